@@ -1,0 +1,17 @@
+using System;
+using Peldevio.ApplicationFramework.Interfaces;
+using Storage.Common;
+
+namespace Peldevio.ApplicationFramework.Tools.DataLogger
+{
+    public class MissingSdCardException : StorageException
+    {
+        public MissingSdCardException()
+            : base(Texts.NoSDCardDetected)
+        { }
+
+        public MissingSdCardException(string p, Exception ex)
+            : base(p, ex)
+        { }
+    }
+}

@@ -1,0 +1,49 @@
+namespace Peldevio.ApplicationFramework.Tools.OpcClient
+{
+	using System;
+	using System.ComponentModel;
+	using Peldevio.ApplicationFramework.Common.Collections;
+    using Core.Api.Service;
+    using Core.Component.Api;
+    using Core.Component.Api.Instantiation;
+    using Core.Api.Event;
+
+    public class IndexRegisters : OwnedList<IndexRegister>, IDisposable
+    {
+        public IndexRegisters(IComponent owner) : this(owner, ServiceContainerCF.GetServiceSafe<IRootComponentService>())
+        {
+        }
+
+        public IndexRegisters(IComponent owner, IRootComponentService rootComponentService) : base(owner)
+        {
+            this.rootComponentService = rootComponentService;
+            if (this.rootComponentService != null)
+            {
+                this.rootComponentService.ConfigurationLoading += new EventHandler<EventArgs<ConfigurationLoadingState>>(this.RootComponentService_ConfigurationLoading);
+            }
+        }
+
+        public new void Dispose()
+        {
+            if (this.rootComponentService != null)
+            {
+                this.rootComponentService.ConfigurationLoading -= new EventHandler<EventArgs<ConfigurationLoadingState>>(this.RootComponentService_ConfigurationLoading);
+            }
+        }
+
+        private void RootComponentService_ConfigurationLoading(object sender, EventArgs<ConfigurationLoadingState> e)
+        {
+            if (e.Message != ConfigurationLoadingState.NonBlockingLoadCompleted)
+            {
+                return;
+            }
+
+            foreach (IndexRegister indexRegister in ((System.Collections.ObjectModel.Collection<IndexRegister>)this))
+            {
+                indexRegister.RegisterValue();
+            }
+        }
+
+        private readonly IRootComponentService rootComponentService;
+    }
+}

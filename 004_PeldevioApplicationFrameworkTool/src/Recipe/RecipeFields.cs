@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace Peldevio.ApplicationFramework.Tools.Recipe
+{
+	/// <summary>
+	/// Allows for databinding
+	/// </summary>
+	public class RecipeFields : BindingList<RecipeField>
+	{
+	}
+}

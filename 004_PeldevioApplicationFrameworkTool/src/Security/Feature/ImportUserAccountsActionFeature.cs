@@ -1,0 +1,8 @@
+using Peldevio.ApplicationFramework.Common.Features;
+
+namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
+
+public class ImportUserAccountsActionFeature : Feature
+{
+  public ImportUserAccountsActionFeature(bool isEnabled) : base(false, isEnabled) { }
+}

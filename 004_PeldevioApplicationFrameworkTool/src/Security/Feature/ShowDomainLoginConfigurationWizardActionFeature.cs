@@ -1,0 +1,8 @@
+using Peldevio.ApplicationFramework.Common.Features;
+
+namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
+
+public class ShowDomainLoginConfigurationWizardActionFeature : Feature
+{
+  public ShowDomainLoginConfigurationWizardActionFeature(bool isEnabled) : base(false, isEnabled) { }
+}

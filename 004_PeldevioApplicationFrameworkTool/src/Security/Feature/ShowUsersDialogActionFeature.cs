@@ -1,0 +1,8 @@
+using Peldevio.ApplicationFramework.Common.Features;
+
+namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
+
+public class ShowUsersDialogActionFeature : Feature
+{
+  public ShowUsersDialogActionFeature(bool isEnabled) : base(false, isEnabled) { }
+}

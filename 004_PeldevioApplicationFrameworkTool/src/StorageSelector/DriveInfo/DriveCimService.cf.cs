@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using log4net;
+using Microsoft.Management.Infrastructure;
+using Peldevio.ApplicationFramework.Common.Storage;
+using Peldevio.ApplicationFramework.Tools.Cim;
+
+namespace Peldevio.ApplicationFramework.Tools.StorageSelector.DriveInfo
+{
+ public sealed class DriveCimService : IDriveCimService
+ {
+  private static readonly ILog Log = LogManager.GetLogger(typeof(DriveCimService));
+  private readonly WMIv1 _wmi = new WMIv1("root/CIMV2","Win32_DiskDrive");
+  private readonly Query _query = new Query("root/CIMV2");
+  private readonly PropertyCast _propertyCast = new PropertyCast("root/CIMV2");
+  private const string WmiNamespace = "root/CIMV2";
+
+  public IDriveInfoWrapper[] GetDrives() 
+  {
+   try 
+   {
+    var diskDrives = _wmi.GetInstances();
+    var partitions = _query.Execute(diskDrives);
+    return _propertyCast.ToDriveInfos(partitions).ToArray();
+   }
+   catch (CimException)
+   {
+   }
+   return Array.Empty<IDriveInfoWrapper>();
+  }
+
+  public string GetDriveLetter(ScriptRequest scriptRequest) 
+  {
+   try
+   {
+    foreach (var diskDrive in _wmi.GetInstances())
+    {
+     if (!IsRequestedDrive(scriptRequest, diskDrive))
+     {
+      continue;
+     }
+
+     var partitions = _query.Execute(new[] { diskDrive });
+     return _propertyCast.ToDriveLetter(partitions);
+    }
+   }
+   catch (CimException ex)
+   {
+    Log.Error(StringResolver.Resolve("", 63298) + ex.Message, ex);
+   }
+   return null;
+  }
+
+  private bool IsRequestedDrive(ScriptRequest scriptRequest, CimDiskDrive diskDrive)
+  {
+   if (CimHelper.MapMediaTypeToDriveType(diskDrive.MediaType) != DriveType.Removable)
+   {
+    return false;
+   }
+
+   if (scriptRequest == ScriptRequest.SdCard && CimHelper.IsPNPDeviceIdSdCard(diskDrive.PNPDeviceID))
+   {
+    return true;
+   }
+
+   if (scriptRequest == ScriptRequest.UsbMemory)
+   {
+    return CimHelper.IsPNPDeviceIdUsb(diskDrive.PNPDeviceID);
+   }
+
+   return false;
+  }
+ }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Specialized;
+using System.Text.RegularExpressions;
+
+namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework
+{
+    /// <summary>
+    /// Handles specifying URI template expressions, which get converted to Regex expressions, for
+    /// matching against incoming URI requests. Regex is great, but the syntax is anything but easy to violingulate, particularly when
+    /// regex patterns are to be specified in configuration files or are built up dynamically at runtime. Uri templates, on the otherhand, have a much
+    /// easier syntax, and variables are named, making things easier to manage.
+    /// </summary>
+    public class UriTemplateMatcher : IUriTemplateMatcher
+    {
+        /// <summary>
+        /// Determines whether the passed in request matches the passed in Uri template.
+        /// If the urls matches then the passed in NameValueCollection is populated with the argname as the key, and the arg value as the uri template variable value.
+        /// </summary>
+        /// <param name="templatePath">The template path.</param>
+        /// <param name="requestPath">The request path.</param>
+        /// <param name="parameters">The parameters.</param>
+        /// <returns></returns>
+        public bool MatchesUriTemplate(string templatePath, string requestPath, out NameValueCollection parameters)
+        {
+            // takes off trailing slash if present and removes any characters including and after '?'
+            var path = GetCleanPath(requestPath);
+
+            // Regex must handle all trailing characters
+            var regex = new Regex(templatePath, RegexOptions.IgnoreCase);
+            var match = regex.Match(path);
+            if (!match.Success)
+            {
+                parameters = null;
+                return false;
+            }
+
+            var rtn = new NameValueCollection();
+            foreach (var name in regex.GetGroupNames())
+            {
+                if (name != "0") // 0 references whole match and indices start at 1
+                {
+                    var group = match.Groups[name];
+                    rtn.Add(name, group.Value);
+                }
+            }
+
+            parameters = rtn;
+            return true;
+        }
+
+        private string GetCleanPath(string path)
+        {
+            var i = path.IndexOf('?');
+            if (i != -1) // if we found '?'
+            {
+                path = path.Substring(0, i);
+            }
+
+            // remove trailing slash if present
+            if (path.Length > 1 && path.EndsWith("/"))
+            {
+                path = path.Remove(path.Length - 1, 1);
+            }
+
+            return path;
+        }
+    }
+}

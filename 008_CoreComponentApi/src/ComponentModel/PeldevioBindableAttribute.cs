@@ -1,0 +1,34 @@
+using System;
+
+namespace Core.Component.Api.ComponentModel
+{
+    #region Using Statements
+
+    #endregion
+
+    public enum PeldevioBindingDirection
+    {
+        OneWay,
+        TwoWay
+    }
+
+    /// <summary>
+    /// Property-only and single-use. There is no Equals override, so instances compare by
+    /// Attribute's default field comparison, which here means by Direction.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
+    public sealed class PeldevioBindableAttribute : Attribute
+    {
+        private readonly PeldevioBindingDirection m_Direction;
+
+        public PeldevioBindableAttribute(PeldevioBindingDirection direction)
+        {
+            m_Direction = direction;
+        }
+
+        public PeldevioBindingDirection Direction
+        {
+            get { return m_Direction; }
+        }
+    };
+}

@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Interface for notifying that the state of the command has changed.
+    /// </summary>
+    public interface ICommandStateNotification
+    {
+        /// <summary>
+        /// Notifies that the state is changed.
+        /// </summary>
+        void NotifyCanExecuteChanged();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Shows the new project wizard; the import flag selects the import variant, and the result is
+    /// the chosen project settings.
+    /// </summary>
+    public interface ICreateNewProjectWizardService
+    {
+        IProjectSettings ShowCreateNewProjectWizard(bool import);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Opens the debugger user interface.
+    /// </summary>
+    public interface IDebuggerService
+    {
+        void ShowDebugger();
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Metadata for a designer type, including whether it loads at startup, whether several
+    /// instances are allowed, and whether it can be hidden, deleted, scripted or imported.
+    /// </summary>
+    public interface IDesignerMetadata
+    {
+        Type DesignerType { get; }
+        string DesignPaneTitle { get; }
+        bool Deletable { get; }
+        bool LoadOnStartup { get; }
+        bool AllowMultiple { get; }
+        bool Hidden { get; }
+        bool Scriptable { get; }
+        bool AllowImport { get; }
+    }
+}

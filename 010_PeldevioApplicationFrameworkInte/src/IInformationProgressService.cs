@@ -1,0 +1,15 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Nested progress tasks identified by name; EndTask closes the task with that name.
+    /// </summary>
+    public interface IInformationProgressService
+    {
+        IProgressTask BeginTask(string name);
+        IProgressTask BeginTask(string name, bool isAbortable);
+        void EndTask(string name);
+        IProgressTask CurrentTask { get; }
+        int TaskCount { get; }
+        bool SupressProgressBar { get; set; }
+    }
+}

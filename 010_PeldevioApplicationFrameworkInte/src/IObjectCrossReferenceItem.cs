@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Information about a designer object.
+    /// </summary>
+    public interface IObjectCrossReferenceItem : ICrossReferenceItem
+    {
+        /// <summary>
+        /// The type of the object.
+        /// </summary>
+        string TargetType { get; set; }
+    }
+}

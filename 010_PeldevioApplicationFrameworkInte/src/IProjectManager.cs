@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using Peldevio.ApplicationFramework.Interfaces.Events;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Central contract for the open project's lifecycle. State flags and the events below let
+    /// other services react to open, load, save, build, run and close without polling.
+    /// </summary>
+    public interface IProjectManager : INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Settable so a project can be attached directly. The open and close methods are the paths
+        /// that raise the lifecycle events.
+        /// </summary>
+        IProject Project { get; set; }
+        bool IsProjectOpen { get; }
+        bool IsProjectClosing { get; }
+        bool IsProjectDirty { get; }
+        bool HasProjectBuildError { get; }
+        List<string> RecentProjects { get; }
+        ProjectActivities ProjectActivity { get; }
+        IProjectManagerUI ProjectManagerUI { get; }
+        /// <summary>
+        /// The four size values are doubles so used space and capacity for terminal memory and the
+        /// internal memory card can be compared as a fraction.
+        /// </summary>
+        double ProjectSizeTerminalMemory {get;}
+        double ProjectSizeInternalMemoryCard {get;}
+        double TerminalMemorySize {get;}
+        double InternalMemoryCardSize {get;}
+        bool IsProjectLoading { get; }
+        
+        /// <summary>
+        /// errorText is passed by ref so a false result can carry a user-facing reason back to the
+        /// caller.
+        /// </summary>
+        bool IsValidProjectPath(string fullPath, ref string errorText);
+        bool IsValidProjectName(string name, ref string errorText);
+        bool IsProjectSupported(string filePath);
+        bool IsProjectRunning { get; }
+
+        void NewProject();
+        bool NewProjectUI();
+        bool ImportProjectUI();
+        bool SaveProject();
+        bool SaveProjectAs();
+        /// <summary>
+        /// The overload taking a path suits callers with no UI. The parameterless form presumably
+        /// takes its target from the UI.
+        /// </summary>
+        bool SaveProjectAs(string filePath);
+        void ExportProject();
+        bool OpenProject();
+        bool OpenProject(string filename);
+        /// <summary>
+        /// userActivated tells a close the user asked for apart from one started by code, such as
+        /// before opening another project.
+        /// </summary>
+        bool CloseProject(bool userActivated);
+        bool ImportFile();
+        bool ImportFile(params string[] filenames);
+        /// <summary>
+        /// When forceBuild is true, a build runs even if nothing would otherwise call for one.
+        /// </summary>
+        bool BuildProject(bool forceBuild);
+        /// <summary>
+        /// The flag chooses between running in simulation and running for real.
+        /// </summary>
+        bool RunProject(bool simulationMode);
+
+        /// <summary>
+        /// Adds a new IDesignerProjectItem of the specified designer type to the current project and returns it.
+        /// </summary>
+        /// <param name="designerType">Type of the designer to add. Must implement IDesignerProjectItem.</param>
+        /// <param name="showSettingsUI">If true shows the settings UI. THIS MUST BE FALSE WHEN DURING XML CONVERSION</param>
+        /// <param name="hidden">Should new item be hidden in the project tree or shown. If true, it will not be saved in the project xml file.</param>
+        /// <param name="name">Name of the new item, if null, it prompts the use for a name.</param>
+        /// <returns>Returns referance to the newly added item.</returns>
+        IDesignerProjectItem AddNewDesigner(System.Type designerType, bool showSettingsUI, bool hidden, string name);
+        /// <summary>
+        /// Shorter overloads of AddNewDesigner leave out name, and hidden as well. The XML
+        /// conversion rule on showSettingsUI applies to them too.
+        /// </summary>
+        IDesignerProjectItem AddNewDesigner(System.Type designerType, bool showSettingsUI, bool hidden);
+        IDesignerProjectItem AddNewDesigner(System.Type designerType, bool showSettingsUI);
+        
+        /// <summary>
+        /// Items flagged for deletion are held until later rather than removed at once. This
+        /// property tells whether any are pending.
+        /// </summary>
+        bool HasItemsFlaggedForDeletion { get; }
+        void FlagForDeletion(IProjectItem projectItem);
+
+        void AddProjectItem(IProjectItem projectItem);
+
+        /// <summary>
+        /// Event raised when a project item created
+        /// </summary>
+        event System.EventHandler<ProjectItemFactoryEventArgs> ProjectItemAdded;
+
+        /// <summary>
+        /// Event raised when a project item removed
+        /// </summary>
+        event System.EventHandler<ProjectItemFactoryEventArgs> ProjectItemRemoved;
+
+        /// <summary>
+        /// Event raised when a project is created
+        /// </summary>
+        event System.EventHandler ProjectCreated;
+
+        /// <summary>
+        /// Event raised when a project is loaded
+        /// </summary>
+        event System.EventHandler ProjectLoaded;
+
+        /// <summary>
+        /// Event raised when the project is about to be be opened
+        /// </summary>
+        event System.EventHandler<ProjectEventArgs> ProjectOpening;
+
+        /// <summary>
+        /// Event raised when the project is opened
+        /// </summary>
+        event System.EventHandler<ProjectOpenedEventArgs> ProjectOpened;
+
+        /// <summary>
+        /// Event raised when the project is closing
+        /// </summary>
+        event System.EventHandler ProjectClosing;
+
+        /// <summary>
+        /// Event raised when the project is closed
+        /// </summary>
+        event System.EventHandler ProjectClosed;
+
+        /// <summary>
+        /// Event raised when the project is started
+        /// </summary>
+        event System.EventHandler ProjectStarted;
+
+        /// <summary>
+        /// Event raised when the project is stopped
+        /// </summary>
+        event System.EventHandler ProjectStopped;
+
+        /// <summary>
+        /// Event raised when the project is saved
+        /// </summary>
+        event System.EventHandler ProjectSaved;
+
+        /// <summary>
+        /// Event raised when the recent project list changes
+        /// </summary>
+        event System.EventHandler RecentProjectsListChanged;
+    }
+}

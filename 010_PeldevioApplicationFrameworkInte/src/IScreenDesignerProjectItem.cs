@@ -1,0 +1,22 @@
+using System;
+using System.Drawing;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public interface IScreenDesignerProjectItem : IDesignerProjectItem
+    {
+        event EventHandler TemplateScreenChanged;
+
+        /// <summary>
+        /// Background and foreground thumbnails are separate so they can be layered, at the
+        /// requested pixel width and height.
+        /// </summary>
+        Image CreateLayeredThumbnailBackground(int width, int height);
+        Image CreateLayeredThumbnailForeground(int width, int height);
+
+        /// <summary>
+        /// When true, the screen is loaded when the runtime starts instead of on first display.
+        /// </summary>
+        bool PreloadAtRuntimeStartup { get; set; }
+    }
+}

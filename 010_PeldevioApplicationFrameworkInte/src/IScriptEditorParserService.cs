@@ -1,0 +1,12 @@
+using System.ComponentModel;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Rebuilds the script parser for a script owner after its script changes.
+    /// </summary>
+    public interface IScriptEditorParserService
+    {
+        void RefreshScriptParser(IScriptOwner scriptOwner, IComponent scriptParser);
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// A machine translation back end. from and to are language codes taken from GetLanguages.
+    /// </summary>
+    public interface ITranslationProvider
+    {
+        string Name { get; }
+
+        string[] GetLanguages();
+
+        // Translate a single sentence / phrase
+        string Translate(string text, string from, string to);
+
+        // Translate multiple sentences / phrase in a single query as this could be faster for a few implementations.
+        List<string> Translate(List<string> texts, string from, string to);
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing.Design;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Catalogue of designers, devices, built-in and third-party controls.
+    /// </summary>
+    public interface ITypeListService
+    {
+        void AddThirdPartyControls(IEnumerable<IRemoteType> types);
+        void RemoveThirdPartyControls(IEnumerable<IRemoteType> types);
+        /// <summary>
+        /// Takes an assembly-qualified name so the type need not be loaded to check it.
+        /// </summary>
+        bool IsTypeSupportedByCurrentTerminal(string assemblyQualifiedName);
+
+        /// <summary>
+        /// Folder where third-party control assemblies are held.
+        /// </summary>
+        string ThirdPartyFolderPath { get; }
+
+        IDesignerInfo GetDesignerInfo(Type type);
+        IControlInfo GetControlInfo(Type type);
+        IControlInfo GetControlInfo(string typeName);
+        IControlInfo GetThirdPartyControlInfo(Type type);
+        List<IDesignerInfo> GetDesigners();
+        List<IDesignerInfo> GetDevices();
+        List<IControlInfo> GetControls();
+        List<IControlInfo> GetThirdPartyControls();
+        Type GetType(ToolboxItem toolboxItem);
+        /// <summary>
+        /// GetCreateType gives the type to instantiate, which may differ from the type GetType
+        /// describes.
+        /// </summary>
+        Type GetCreateType(ToolboxItem toolboxItem);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Kinds of multi-language resource items.
+    /// </summary>
+    public enum MultiLanguageResourceItemTypeEnum
+    {
+        Designer,
+        SystemText
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection;
+
+namespace Core.Api.DI.PlatformFactory {
+  /// <summary>
+  /// Enumeration with all supported Cpu architectures.
+  /// </summary>
+  [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Cpu")]
+  [SuppressMessage("Microsoft.Usage", "CA2217:DoNotMarkEnumsWithFlags")]
+  [SuppressMessage("Microsoft.Naming", "CA1714:FlagsEnumsShouldHavePluralNames")]
+  [Flags,
+    System.Reflection.Obfuscation(Exclude = false, Feature = "rename,legacyXmlSerialization")
+  ]
+  public enum CpuArchitecture {
+    /// <summary>
+    /// To handle the case of "not any".  
+    /// </summary>
+    None = 0,
+
+    /// <summary>
+    /// The x86 architecture.
+    /// </summary>
+    [SuppressMessage("Microsoft.Naming", "CA1709:IdentifiersShouldBeCasedCorrectly", MessageId = "x")]
+    x86 = 1,
+
+    /// <summary>
+    /// The armv4i architecture
+    /// </summary>
+    ArmV4I = 2,
+
+    /// <summary>
+    /// The armv7 architecture.
+    /// </summary>
+    ArmV7 = 4,
+
+    /// <summary>
+    /// Any architecture will do. Used when a plugin can run on any architecture.
+    /// </summary>
+    Any = Int32.MaxValue
+  }
+}

@@ -1,0 +1,85 @@
+using System;
+
+namespace Core.Api.DataSource {
+  /// <summary>
+  /// Quality of a value
+  /// </summary>
+  public enum DataQuality {
+    /// <summary>
+    /// Unknown quality
+    /// </summary>
+    Unknown,
+
+    /// <summary>
+    /// Good quality
+    /// </summary>
+    Good,
+
+    /// <summary>
+    /// Bad quality
+    /// </summary>
+    Bad
+  }
+
+  /// <summary>
+  /// Access rights for datasourcevalue
+  /// </summary>
+  [Flags]
+  public enum AccessRights {
+    /// <summary>
+    /// Not possible to read or write to.
+    /// </summary>
+    None = 0,
+
+    /// <summary>
+    /// Possible to read from.
+    /// </summary>
+    Read = 1,
+
+    /// <summary>
+    /// Possible to write to.
+    /// </summary>
+    Write = 16,
+
+    /// <summary>
+    /// Possible to read from and write to.
+    /// </summary>
+    ReadWrite = Read | Write
+  }
+
+  /// <summary>
+  /// Interface for datasourcevalue information
+  /// </summary>
+  /// <remarks>All values (struct or objecttypes) together with access rights and quality</remarks>
+  public interface IDataSourceValue {
+    /// <summary>
+    /// The name of the value, the name is not unique in any way.
+    /// </summary>
+    string Name { get; }
+
+    /// <summary>
+    /// The current value itself
+    /// </summary>
+    object Value { get; set; }
+
+    /// <summary>
+    /// The Type defining the current value
+    /// </summary>
+    Type DataType { get; }
+
+    /// <summary>
+    /// Current quality of the value, Unknown, Good or Bad
+    /// </summary>
+    DataQuality Quality { get; }
+
+    /// <summary>
+    /// Hints on allowed operation such as reading and/or writing of the value
+    /// </summary>
+    AccessRights AccessRights { get; }
+
+    /// <summary>
+    /// Event mechanism that makes it inform the solution when the value changes
+    /// </summary>
+    event EventHandler<ValueChangedEventArgs> ValueChanged;
+  }
+} 

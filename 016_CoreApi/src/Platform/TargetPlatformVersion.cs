@@ -1,0 +1,14 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Core.Api.Platform
+{
+    /// <summary>
+    /// NotApplicable is used where the target has no CE version, such as Windows.
+    /// </summary>
+    public enum TargetPlatformVersion
+    {
+        NotApplicable,
+        CE6,
+        CE8,
+    }
+}

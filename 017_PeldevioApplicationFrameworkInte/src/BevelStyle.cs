@@ -1,0 +1,21 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+  /// <summary>
+  /// The BevelStyle used for the element border.
+  /// </summary>
+  public enum BevelStyle
+    {
+        /// <summary>
+        /// Bevel style none
+        /// </summary>
+        None,
+        /// <summary>
+        /// Bevel style raised
+        /// </summary>
+        Raised,
+        /// <summary>
+        /// Bevel style recessed
+        /// </summary>
+        Sunken,
+    }
+}

@@ -1,0 +1,12 @@
+using Core.Component.Engine.Design;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Creates a new designer document.
+    /// </summary>
+    public interface IDesignerHostingService
+    {
+        IDesignerDocument CreateDesignerDocument();
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.CodeDom.Compiler;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Collects compiler errors and warnings for the error list.
+    /// </summary>
+    public interface IErrorListService
+    {
+        /// <summary>
+        /// Raised when the user picks an error. Read SelectedError to find out which one.
+        /// </summary>
+        event EventHandler ErrorSelected;
+        CompilerError SelectedError { get; }
+        void Add(CompilerErrorCollection compilerErrors);
+        void Add(CompilerError compilerError);
+        /// <summary>
+        /// With isWarning true, the entry is recorded as a warning rather than an error.
+        /// </summary>
+        void AddNewCompilerError(string errorText, bool isWarning);
+        void Clear();
+        int ErrorCount { get; }
+        CompilerErrorCollection GetCompilerErrors { get; }
+    }
+}

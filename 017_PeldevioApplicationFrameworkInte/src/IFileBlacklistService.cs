@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Returns true when the file at the given path should be skipped.
+    /// </summary>
+    public interface IFileBlacklistService
+    {
+        bool IgnoreFile(string filePath);
+    }
+}

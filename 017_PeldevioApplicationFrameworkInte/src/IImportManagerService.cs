@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Peldevio.ApplicationFramework.PeldevioNativeSignature;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The registered import formats. The list can be replaced.
+    /// </summary>
+    public interface IImportManagerService
+    {
+        List<IImportModule> ImportModules { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Brings the property grid into view.
+    /// </summary>
+    public interface IPropertyGridService
+    {
+        void ShowPropertyGrid();
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using Peldevio.ApplicationFramework.Resources.Texts;
+
+namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
+{
+    /// <summary>
+    /// Action editor whose picker lists only ScreenCarousel objects.
+    /// </summary>
+    public class ScreenCarouselActionEditor : ObjectCollectionActionEditor
+    {
+        public ScreenCarouselActionEditor() : base()
+        {
+        }
+
+        protected override Type ObjectType
+        {
+            get
+            {
+                return typeof(Controls.NavigationControls.Carousel.ScreenCarousel);
+            }
+        }
+
+        protected override string UnSelectedText
+        {
+            get
+            {
+                return TextsIde.SelectScreenCarouselText;
+            }
+        }
+    }
+}

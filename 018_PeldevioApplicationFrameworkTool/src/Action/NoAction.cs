@@ -1,0 +1,20 @@
+using Peldevio.ApplicationFramework.Common.Attributes.Controls;
+using Core.Api.Actions.Attributes;
+using Core.Api.Actions.Enums;
+
+namespace Peldevio.ApplicationFramework.Tools.Action
+{
+	/// <summary>
+	/// Supplies the "None" entry offered in action lists; the method body does nothing on purpose.
+	/// </summary>
+	public class NoAction
+	{
+		/// <summary>
+		/// Supported on key panels but marked unsupported for headless targets.
+		/// </summary>
+		[Action(true, Name = "None", ActionName = "None", Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/none.png", GroupName = "NoneActionGroup", KeyPanelIsSupported = KeyPanelSupport.Supported, HeadlessIsSupported = HeadlessSupport.Unsupported)]
+		public void None()
+		{
+		}
+	}
+}

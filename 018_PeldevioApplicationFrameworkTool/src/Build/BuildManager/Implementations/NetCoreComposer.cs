@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Peldevio.ApplicationFramework.Common.Constants;
+using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Peldevio.ApplicationFramework.Controller;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Build;
+using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
+using Core.Api.ProjectTarget;
+using Core.Api.Service;
+using Core.Api.Utilities;
+
+namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations;
+
+internal class NetCoreComposer : BaseComposer
+{
+    private readonly NetCoreProjectContainer _netProjectContainer;
+
+    /// <summary>
+    /// The code file generator and resource generator are passed as null, so the base composer gets
+    /// no instances of them from this constructor.
+    /// </summary>
+    public NetCoreComposer(IProjectContainer projectContainer) : this(projectContainer
+        , ServiceContainerCF.GetServiceLazy<IBuildFilesHandler>()
+        , ServiceContainerCF.GetServiceLazy<ITargetService>()
+        , ServiceContainerCF.GetServiceLazy<IStorageTableVersionsServiceIde>()
+        , ServiceContainerCF.GetServiceLazy<IOpcClientServiceIde>()
+        , null
+        , null
+        , ServiceContainerCF.GetServiceLazy<IBuildEncryptionService>()
+        , ServiceContainerCF.GetServiceLazy<IControllerManagerService>()
+    ) { }
+
+    public NetCoreComposer(IProjectContainer projectContainer, ILazy<IBuildFilesHandler> buildFilesHandler, ILazy<ITargetService> targetService
+, ILazy<IStorageTableVersionsServiceIde> storageTableVersionsService, ILazy<IOpcClientServiceIde> lazyOpcClientService, ICodeFileGenerator codeFileGenerator, IResourceGenerator resourceGenerator, ILazy<IBuildEncryptionService> buildEncryptionService, ILazy<IControllerManagerService> controllerManager) 
+        : base(buildFilesHandler, targetService, storageTableVersionsService, lazyOpcClientService, codeFileGenerator, resourceGenerator, buildEncryptionService, controllerManager)
+    {
+        // This composer only works with a NetCoreProjectContainer; any other container type fails
+        // the assertion here, at construction.
+        _netProjectContainer = Assert.CastNotNull<NetCoreProjectContainer>(projectContainer);
+    }
+
+    protected override void AddAdditionalFiles()
+    {
+        base.AddAdditionalFiles();
+        _netProjectContainer.AddAdditionalFilesToProject();
+    }
+
+    protected override void AddFilesAsGroup(Action action)
+    {
+        // Grouping runs after the action, so it takes in the files the action added.
+        action.Invoke();
+        _netProjectContainer.AddContentToGroup();
+    }
+
+    protected override async Task FinalizeAsync(string projectFileName)
+    {
+        // The project DLL resource is copied into the build files before drivers are included and
+        // DLLs deleted, because those later steps act on what is copied here.
+        await _netProjectContainer.CopyProjectDllResourceToBuildFiles(m_Project.BuildFilesPath);
+        // Driver names are read once and the same list goes to both IncludeDrivers and
+        // DeleteProjectDll, so the two calls always act on the same drivers.
+        var driverNames = GetDriverNames();
+        _netProjectContainer.IncludeDrivers(driverNames);
+        _netProjectContainer.DeleteProjectDll(driverNames);
+        // Simulation files are added only for the simulation base.
+        if (BaseId == ApplicationFrameworkBaseId.Simulation)
+        {
+            m_Lazy_LocalizationService.Value.AddSimulationFilesFromTools(m_Project, m_Target);
+        }
+
+        m_Lazy_LocalizationService.Value.DeleteProjectTempFiles(m_Lazy_TargetService.Value.CurrentTargetInfo.BuildFilesPath);
+        // The project file is saved only after drivers, simulation files and temp-file removal
+        // have changed the project.
+        _netProjectContainer.SaveProject(projectFileName);
+        m_Lazy_StorageTableVersionsService.Value.SerializeStorageTableVersionsFile(m_Lazy_TargetService.Value.CurrentTargetInfo.GeneratedPath);
+        // The base finalization runs last, after this project is saved and the storage table
+        // versions file is written.
+        await base.FinalizeAsync(projectFileName);
+    }
+
+    protected override void GenerateAndAddToProject(IProjectItem projectItem)
+    {
+        m_CodeFileGenerator.GenerateCodeFile(projectItem);
+        _netProjectContainer.AddToProject(projectItem, m_CodeFileGenerator);
+    }
+
+    protected override string GetCsprojPath()
+    {
+        return m_Project.GeneratedPath;
+    }
+
+    protected override bool PrepareDirectories()
+    {
+        return base.PrepareDirectories();
+    }
+
+    protected override string PrepareProject(string projectName, WarningsBehavior warningsBehavior, NuGetPackageSources packageSource, IReadOnlyCollection<IPackageReference> packageReferences)
+    {
+        _netProjectContainer.CreateNewProject(m_Target.ProjectFileName, m_Project, m_Target);
+        _netProjectContainer.AddPackageReferences(packageReferences);
+        _netProjectContainer.ConfigureProject(warningsBehavior, packageSource);
+        // The returned path joins the generated path and projectName plus CsprojExtension, for
+        // example "Panel" becomes "Panel" plus that extension in the generated folder.
+        return Path.Combine(m_Lazy_TargetService.Value.CurrentTargetInfo.GeneratedPath, projectName + CsprojExtension);
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (!m_IsDisposed)
+        {
+            if (disposing)
+            {
+                _netProjectContainer.Dispose();
+            }
+            m_IsDisposed = true;
+        }
+    }
+}

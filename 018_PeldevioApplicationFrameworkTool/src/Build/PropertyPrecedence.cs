@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Tools.Build
+{
+    /// <summary>
+    /// Kind of property relation a build step resolves; None (0) means no precedence applies.
+    /// </summary>
+    public enum PropertyPrecedence
+    {
+        None = 0,
+        AttachedProperty = 1,
+        SameProperty = 2,
+        MappedProperty = 3,
+    }
+}

@@ -1,0 +1,196 @@
+namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProvider
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using Peldevio.ApplicationFramework.Interfaces;
+    using Peldevio.ApplicationFramework.Tools.OpcUaClient;
+    using Core.Api.Service;
+    
+    /// <summary>
+    /// Aligns the controller's namespace entries with the namespace array of a browsed server,
+    /// keyed by each URI's index in that array.
+    /// </summary>
+    public class NamespaceSynchronizer
+    {
+        private readonly string[] browsedNamespaces;
+
+        private readonly IDataSourceContainer controller;
+        private readonly int originalNamespaceCount;
+
+        private readonly Dictionary<int, string> namespaceIndexToNameMap = new Dictionary<int, string>();
+
+        public readonly IList<IOpcUaNamespaceInfo> m_RemovedNamespaces = new List<IOpcUaNamespaceInfo>();
+
+        public readonly IList<IOpcUaNamespaceInfo> m_AddedNamespaces = new List<IOpcUaNamespaceInfo>();
+
+        public readonly IList<IOpcUaNamespaceInfo> m_UnResolvedNamespaces = new List<IOpcUaNamespaceInfo>();
+
+        public NamespaceSynchronizer(string[] browsedNamespaces, IDataSourceContainer controller)
+        {
+            this.browsedNamespaces = browsedNamespaces.ToArray();
+            this.controller = controller;
+            // Entries with an empty URI are free slots; Fill restores at least this many after
+            // synchronizing.
+            originalNamespaceCount = this.controller.OpcUaNamespaceInfos.Count(x => string.IsNullOrEmpty(x.Uri));
+        }
+
+        public NamespaceSynchResult Synchronize()
+        {
+            // Must run first so that freed entries can be reused by browsed URIs in the next step.
+            RemoveOpcUaNamespacesWhichAreNotBrowsed();
+            UpdateOpcUaNamespaces();
+
+            return new NamespaceSynchResult(namespaceIndexToNameMap)
+                       {
+                           AddedNamespaces = this.m_AddedNamespaces,
+                           RemovedNamespaces = this.m_RemovedNamespaces,
+                           UnResolvedNamespaces = this.m_UnResolvedNamespaces
+                       };
+        }
+
+        public static void PopulateWithNamespacePrefix(
+            IEnumerable<IOpcUaNode> nodes,
+            IDictionary<int, string> namespaceIndexToPrefixMap,
+            char namespaceSeparator)
+        {
+            nodes.Each(x => PopulateWithNamespacePrefix(x, namespaceIndexToPrefixMap));
+        }
+
+        private static void PopulateWithNamespacePrefix(IOpcUaNode node, IDictionary<int, string> namespacePrefixMap)
+        {
+            // A node whose index has no entry in the map fails the whole population with
+            // KeyNotFoundException.
+            if(namespacePrefixMap.ContainsKey(node.NodeInfo.NamespaceIndex) == false)
+            {
+                throw new KeyNotFoundException(string.Format("Invalid namespace index of node {0}", node.NodeInfo.Identifier));
+            }
+
+            var namespacePrefix = namespacePrefixMap[node.NodeInfo.NamespaceIndex];
+
+            // Do the same thing to Children too
+            node.Children.Each(x => PopulateWithNamespacePrefix(x, namespacePrefixMap));
+
+            // Children are populated before the parent, so an exception in a child leaves the
+            // parent's prefix unchanged.
+            node.NodeInfo.NamespacePrefix = namespacePrefix;
+        }
+
+        private void UpdateOpcUaNamespaces()
+        {
+            for (var i = 0; i < browsedNamespaces.Length; i++)
+            {
+                var browsedNamespaceUri = this.browsedNamespaces[i];
+                // Empty browsed URIs still get an entry, so nodes at that index resolve to an
+                // empty prefix.
+                if (string.IsNullOrEmpty(browsedNamespaceUri))
+                {
+                    namespaceIndexToNameMap[i] = string.Empty;
+                    continue;
+                }
+
+                var namespaceInfo = controller.OpcUaNamespaceInfos.FirstOrDefault(x => x.Uri == browsedNamespaceUri);
+                if (namespaceInfo != null)
+                {
+                    // Add throws on a duplicate index; each index is visited only once, so this
+                    // holds.
+                    namespaceIndexToNameMap.Add(i, namespaceInfo.Name);
+                    continue;
+                }
+
+                // Reuses the first free entry before growing the list.
+                var newNamespaceInfo = controller.OpcUaNamespaceInfos.FirstOrDefault(x => string.IsNullOrEmpty(x.Uri));
+                if (newNamespaceInfo != null)
+                {
+                    newNamespaceInfo.Uri = browsedNamespaceUri;
+                    m_AddedNamespaces.Add(newNamespaceInfo);
+                    namespaceIndexToNameMap.Add(i, newNamespaceInfo.Name);
+                    continue;
+                }
+
+                var autoGeneratedNamespaceInfo = CreateOpcUaNamespace(browsedNamespaceUri);
+
+                controller.OpcUaNamespaceInfos.Add(autoGeneratedNamespaceInfo);
+                m_AddedNamespaces.Add(autoGeneratedNamespaceInfo);
+                namespaceIndexToNameMap.Add(i, autoGeneratedNamespaceInfo.Name);
+            }
+
+            Fill();
+        }
+
+        /// <summary>
+        /// Appends free entries until the free count is back to what it was at construction, e.g. 3
+        /// free at start and 1 left means 2 are added.
+        /// </summary>
+        private void Fill()
+        {
+            var currentCount = this.controller.OpcUaNamespaceInfos.Count(x => string.IsNullOrEmpty(x.Uri));
+            if (currentCount >= this.originalNamespaceCount)
+            {
+                return;
+            }
+
+            var numberToAdd = this.originalNamespaceCount - currentCount;
+
+            for (var i = 0; i < numberToAdd; i++)
+            {
+                var opcUaNamespaceInfo = this.CreateOpcUaNamespace(string.Empty);
+
+                this.controller.OpcUaNamespaceInfos.Add(opcUaNamespaceInfo);
+            }
+        }
+
+        private OpcUaNamespaceInfo CreateOpcUaNamespace(string uri)
+        {
+            var nameCreationService = ServiceContainerCF.GetService<INameCreationService>();
+
+            var existingNames = this.controller.OpcUaNamespaceInfos.Select(x => x.Name).ToArray();
+            // The last existing name is the base, so new names follow the naming of the most
+            // recent entry; with an empty list the default name is used.
+            string baseName = existingNames.LastOrDefault() ?? OpcUaNamespaceInfo.OpcUaNamespaceDefaultName;
+
+            // append number if the name already exist.
+            var name = nameCreationService.CreateUniqueName(baseName, existingNames, StringComparison.CurrentCulture);
+            return new OpcUaNamespaceInfo(name, uri);
+        }
+
+        private void RemoveOpcUaNamespacesWhichAreNotBrowsed()
+        {
+            var notBrowsedNamespaceInfos = this.controller.OpcUaNamespaceInfos.Where(this.IsNotBrowsed).ToArray();
+
+            var unusedNamespaceInfos = notBrowsedNamespaceInfos.Where(this.IsNotUsed).ToArray();
+
+            // Entries that are not browsed but still referenced by data items keep their URI and
+            // are only reported.
+            var unresolvedNamespaceInfos = notBrowsedNamespaceInfos.Except(unusedNamespaceInfos);
+            this.m_UnResolvedNamespaces.AddRange(unresolvedNamespaceInfos);
+
+            foreach (var opcUaNamespaceInfo in unusedNamespaceInfos)
+            {
+                // A copy is recorded before clearing the URI, because the entry itself stays in
+                // the list as a free slot.
+                m_RemovedNamespaces.Add(new OpcUaNamespaceInfo(opcUaNamespaceInfo.Name, opcUaNamespaceInfo.Uri));
+                opcUaNamespaceInfo.Uri = string.Empty;
+            }
+        }
+
+        private bool IsNamespaceUsed(string namespaceInfoName)
+        {
+            // Prefix match on the item ID, so a name that begins another namespace's name also
+            // counts as used.
+            return this.controller.DataItemBases.OfType<IDataItem>().Any(x => x.ItemID.StartsWith(namespaceInfoName));
+        }
+
+        private bool IsNotBrowsed(IOpcUaNamespaceInfo namespaceInfo)
+        {
+            // Entries with an empty URI never count as not browsed, so free slots are never
+            // removed or reported.
+            return this.browsedNamespaces.All(x => x != namespaceInfo.Uri && string.IsNullOrEmpty(namespaceInfo.Uri) == false);
+        }
+
+        private bool IsNotUsed(IOpcUaNamespaceInfo namespaceInfo)
+        {
+            return this.IsNamespaceUsed(namespaceInfo.Name) == false;
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common;
+using Peldevio.Compression;
+using Peldevio.Compression.Interfaces;
+
+
+namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
+{
+    /// <summary>
+    /// MPD help generator 
+    /// </summary>
+    internal sealed class MPDHelpGenerator : Generator, IDriverHelpGenerator
+    {
+        // Constructors
+
+        public MPDHelpGenerator()
+            : base()
+        {
+        }
+
+        /// <summary>
+        /// Generate html help files asynchronously
+        /// </summary>
+        /// <param name="settingsDictionary">Information about driver.</param>
+        /// <param name="useCache">If true use cache.</param>
+        /// <returns>Path to the driver help.</returns>
+        public async Task<string> GenerateHelpFileAsync(Common.SettingsDictionary settingsDictionary, bool useCache)
+        {
+            // Set new settings
+            this.m_Settings = settingsDictionary;
+
+            if (useCache)
+            {
+                // Don't regenerate help.
+                return await Task.FromResult(this.HelpFilePath);
+            }
+
+            Exception exception = null;
+            try
+            {
+                /** Initialize cached files */
+                this.m_FilePathCache.Initialize();
+
+                // Only compressed driver help is extracted to a new folder; other driver files go
+                // straight to the parser and writer.
+                if (this.m_Settings[SettingsDictionary.DDFPath].EndsWith(CompressedFileExtension))
+                {
+                    this.GenerateHelpFolder();
+                }
+                    
+                // The parser and writer must run after extraction, because extraction replaces the
+                // help folder setting they read.
+                this.m_htmlParser.Initialize(this.m_Settings);
+                this.m_htmlWriter.Initialize(this.m_Settings);
+            }
+            catch (Exception ex)
+            {
+                // The exception is kept rather than returned at once, so the temporary folder is
+                // still deleted below.
+                exception = ex;
+            }
+
+            // Cleanup runs whether or not generation failed, and runs before the error is
+            // reported.
+            if (this.m_Settings.ContainsKey(SettingsDictionary.DeleteTempFiles))
+            {
+                FileHandler.DeleteFolder(this.m_Settings[SettingsDictionary.DDFPath]);
+            }
+
+            if (exception != null)
+            {
+                s_logger.Error("Unable to create MPD help files.", exception);
+                return await Task.FromResult(this.m_Settings[SettingsDictionary.DefaultHelpFilePath]);
+            }
+
+            return await Task.FromResult(this.HelpFilePath);
+        }
+
+        /// <summary>
+        /// Extract the zip file for the driver help
+        /// </summary>
+        public void GenerateHelpFolder()
+        {
+            ////Driver Pack DT does not contain a HelpFiles so generate it by unzipping Driverhelp.zip and then createing the new help files
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(path);
+
+            using (IZipArchive zip = this.GetDriverHelpZip())
+            {
+                zip.ExtractAll(path);
+            }
+
+            this.UnzipRTFPages(path);
+
+            // The folder setting is replaced so later steps read help from the new folder.
+            this.m_Settings.AddOrReplace(SettingsDictionary.HelpFilesFolderPath, path);
+        }
+    }
+}

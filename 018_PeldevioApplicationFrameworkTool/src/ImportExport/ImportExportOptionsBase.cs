@@ -1,0 +1,69 @@
+using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.Interfaces;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Peldevio.ApplicationFramework.Tools.ImportExport
+{
+	/// <summary>
+	/// Base for the import and export option sets. It stores the chosen module and path and raises
+	/// change events only when a value actually changes.
+	/// </summary>
+	public abstract class ImportExportOptionsBase : IImportExportOptions, INotifyPropertyChanged
+	{
+		private readonly NotifyPropertyChangedHelperCF notify;
+
+		private int selectedModuleIndex;
+
+		private string currentPath;
+
+		[Description("Selected import/export module index")]
+		public int SelectedModuleIndex
+		{
+			get => this.selectedModuleIndex;
+			set
+			{
+				if (this.selectedModuleIndex == value)
+				{
+					return;
+				}
+
+				this.selectedModuleIndex = value;
+				this.notify.FirePropertyChanged("SelectedModuleIndex");
+			}
+		}
+
+		[Description("Current import/export path")]
+		public string CurrentPath
+		{
+			get => this.currentPath;
+			set
+			{
+				if (this.currentPath == value)
+				{
+					return;
+				}
+
+				this.currentPath = value;
+				this.notify.FirePropertyChanged("CurrentPath");
+			}
+		}
+
+		public ImportExportOptionsBase()
+		{
+			this.notify = new NotifyPropertyChangedHelperCF(this);
+		}
+
+		/// <summary>
+		/// A shallow copy: the clone shares the notify helper, so its change events reach the
+		/// original's subscribers.
+		/// </summary>
+		public IImportExportOptions Clone() => (IImportExportOptions)this.MemberwiseClone();
+
+		event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
+		{
+			add => this.notify.PropertyChanged += value;
+			remove => this.notify.PropertyChanged -= value;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using Core.Api.DI;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Resources.Texts;
+
+namespace Peldevio.ApplicationFramework.Tools.ImportThirdPartyControls
+{
+	[PeldevioTool]
+	public class ImportThirdPartyControlsTool : ToolBaseIde
+	{
+		protected override void RegisterServices()
+		{
+			// Registered lazily, so the service and its retry of pending copies are only created
+			// on first request.
+			base.RegisterServiceLazy<IImportThirdPartyControlsService>(() => new ImportThirdPartyControlsService());
+		}
+
+		protected override void Init()
+		{
+			this.Name = TextsIde.ImportToolNameAlias;
+			base.Init();
+		}
+	}
+}

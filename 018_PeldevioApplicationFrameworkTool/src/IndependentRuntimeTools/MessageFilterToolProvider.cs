@@ -1,0 +1,15 @@
+using Core.Api.RuntimeControl;
+using Peldevio.ApplicationFramework.RuntimeControl;
+using Peldevio.ApplicationFramework.Tools.MessageFilter;
+using System.ComponentModel.Composition;
+
+namespace Peldevio.ApplicationFramework.Tools.IndependentRuntimeTools
+{
+    /// <summary>
+    /// Exported through MEF as an IRuntimeToolProvider. All behaviour comes from RuntimeToolBase.
+    /// </summary>
+    [Export(typeof(IRuntimeToolProvider))]
+    internal sealed class MessageFilterToolProvider : RuntimeToolBase<MessageFilterTool>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
+
+[ElementConverter("AlarmContainer")]
+[ElementConverter("AlarmGroupContainer")]
+[ElementConverter("Setup")]
+[ElementConverter("FuncContainer")]
+[ElementConverter("TextStripContainer")]
+[ElementConverter("LEDContainer")]
+public class EmptyConverter : ConverterBase
+{
+}

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference
+{
+    public static class LanguageActionIdentifiers
+    {
+        /// <summary>
+        /// CategoryNames identify the type of the Cross-Reference.
+        /// </summary>
+        public static readonly string CategoryName = "Actions";
+    }
+}

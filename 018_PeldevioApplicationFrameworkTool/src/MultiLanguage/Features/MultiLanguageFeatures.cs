@@ -1,0 +1,35 @@
+using Peldevio.ApplicationFramework.Common.Features;
+
+namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Features
+{
+	/// <summary>
+	/// Always visible; only enabled state varies.
+	/// </summary>
+	public class MultiLanguageTextIdEnableCheckboxFeature : Common.Features.Feature
+	{
+		public MultiLanguageTextIdEnableCheckboxFeature(bool isEnabled) : base(isVisible: true, isEnabled: isEnabled)
+		{ }
+	}
+
+	/// <summary>
+	/// Always visible; isEnabled alone switches the language feature.
+	/// </summary>
+	public class MultiLanguageLanguageFeature : Common.Features.Feature
+	{
+		public MultiLanguageLanguageFeature(bool isEnabled)
+			: base(isVisible: true, isEnabled: isEnabled)
+		{
+		}
+	}
+
+	/// <summary>
+	/// Always visible; isEnabled alone switches system texts.
+	/// </summary>
+	public class MultiLanguageSystemTextsFeature : Common.Features.Feature
+	{
+		public MultiLanguageSystemTextsFeature(bool isEnabled)
+			: base(isVisible: true, isEnabled: isEnabled)
+		{
+		}
+	}
+}

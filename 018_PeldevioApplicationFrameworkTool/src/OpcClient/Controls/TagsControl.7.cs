@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Core.Api.Service;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls;
+using Peldevio.ApplicationFramework.Controls.Designer;
+using Peldevio.ApplicationFramework.Controls.Grid;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Events;
+using Peldevio.ApplicationFramework.Tools.PropertySheet;
+
+namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
+{
+	public partial class TagsControl : MultiControllersDesignerPageControl
+	{
+		/// <summary>
+		/// The handlers are detached only when nom is set, so a page whose setup never created nom
+		/// detaches nothing here.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				if (nom != null)
+				{
+					nom.Dispose();
+
+					if (GlobalController != null)
+					{
+						GlobalController.Triggers.ListChanged -= OnTriggerListChanged;
+						GlobalController.GlobalStructuredTags.ListChanged -= OnGlobalStructuredTagsListChanged;
+
+						// This cast assumes the controller is the concrete GlobalController. Any
+						// other implementation makes gc null and throws here.
+						GlobalController gc = GlobalController as GlobalController;
+						gc.GlobalDataItems.ItemDeleting -= OnGlobalDataItems_ItemDeleting;
+					}
+
+					noo.FilterTextBox.HelpRequested -= OnSearchHelpRequested;
+					UninstallToolBarShowingHandlers();
+					UninstallLoadSaveHandlers();
+					UninstallModelHandlers();
+					UninstallPropertyHandlers();
+					UninstallSelectionHandlers();
+
+					noz.CustomColumnSort -= GridView_CustomColumnSort;
+					noz.ShowingEditor -= OnShowingEditor;
+					noz.ValidatingEditor -= OnValidatingEditor;
+					noz.DragObjectDrop -= View_DragObjectDrop;
+					noz.DataPasted -= View_DataPasted;
+					noz.CustomUnboundColumnData -= GridView_CustomUnboundColumnData;
+					noz.RowCellStyle -= OnGridView_RowCellStyle;
+					noz.CustomDrawCell -= _tagCellSelectionView_CustomDrawCell;
+					ProjectManager.ProjectLoaded -= ProjectManager_ProjectLoaded;
+					npv.CheckedChanged -= OpenCorrespondingReference_CheckedChanged;
+					non.ListChanged -= OnListChanged;
+					non.AddingNew -= OnAddingNew;
+					npt.CheckedChanged -= SyncWriteAccessCheckBox_CheckedChanged;
+					npu.CheckedChanged -= NavigateCheckBox_CheckedChanged;
+					noo.SyncButtonClick -= OnSyncButtonClick;
+				}
+			}
+
+			base.Dispose(disposing);
+		}
+
+		private void UninstallLoadSaveHandlers()
+		{
+			if (nog != null)
+			{
+				nog.ItemClick -= LoadDataItemButton_Clicked;
+			}
+
+			if (noh != null)
+			{
+				noh.ItemClick -= LoadTreeDataItemButton_Clicked;
+			}
+
+			if (noi != null)
+			{
+				noi.ItemClick -= LoadLeavesDataItemButton_Clicked;
+			}
+
+			if (noj != null)
+			{
+				noj.ItemClick -= SaveDataItemButton_Clicked;
+			}
+		}
+
+		private void UninstallToolBarShowingHandlers()
+		{
+			if (noc != null)
+			{
+				noc.ItemClick -= InsertDataItemButtonClicked;
+			}
+
+			if (nod != null)
+			{
+				nod.ItemClick -= CreateDataItemButtonClicked;
+			}
+
+			if (noe != null)
+			{
+				noe.ItemClick -= DeleteDataItemButtonClicked;
+			}
+
+			if (nof != null)
+			{
+				nof.ItemClick -= OnDuplicateDataItemButtonClicked;
+			}
+		}
+
+		private void RenameSelectedObject()
+		{
+			// RenameSelectedObject does nothing unless a data item is selected and a name service
+			// is registered.
+			if(!(nop.GetSelectedObject() is IGlobalDataItem selectedItem) )
+			{
+				return;
+			}
+
+			if(!(ServiceContainerCF.GetServiceSafe<INameService>() is INameService nameService))
+			{
+				return;
+			}
+
+			nameService.RenameObjectWithMessageBox(selectedItem, selectedItem.Name);
+
+			// UpdateCurrentRow redraws the row so the new name shows without a full refresh.
+			GridView.UpdateCurrentRow();
+		}
+
+		private void OnSearchHelpRequested(object sender, HelpEventArgs e)
+		{
+			ShowContextualHelp(@"RID_oit_tags_control##Introduction_and_Overview");
+		}
+
+		/// <summary>
+		/// Sorting is fully taken over: both values are compared as text, so numeric or date
+		/// columns also sort as strings. A null value counts as an empty string, so null cells
+		/// group with empty ones.
+		/// </summary>
+		private void GridView_CustomColumnSort(object sender, CustomColumnSortEventArgs e)
+		{
+			string v1 = e.Value1?.ToString() ?? "";
+			string v2 = e.Value2?.ToString() ?? "";
+
+			// Handled must be set, or the grid ignores Result and falls back to its default
+			// ordering.
+			e.Handled = true;
+			e.Result = nnt.Compare(v1, v2);
+		}
+
+		/// <summary>
+		/// Items with no entry in oldToNew keep their ItemID and are appended to unmatched, so the
+		/// caller can report them. Duplicate ids are added once per item.
+		/// </summary>
+		private void ChangeReference(List<IDataItem> items, IDictionary<string, string> oldToNew, List<string> unmatched)
+		{
+			foreach (IDataItem item in items)
+			{
+				if (oldToNew.TryGetValue(item.ItemID, out string newValue))
+				{
+					item.ItemID = newValue;
+				}
+				else
+				{
+					unmatched.Add(item.ItemID);
+				}
+			}
+		}
+
+		/// <summary>
+		/// An empty nol skips the row lookup, which keeps repainting cheap when nothing needs sync.
+		/// </summary>
+		private void OnGridView_RowCellStyle(object sender, RowCellStyleEventArgs e)
+		{
+			if (nol.Count == 0)
+			{
+				return;
+			}
+
+			if ((GridView.GetRow(e.RowHandle) is IGlobalDataItem dataItem) && nol.Contains((dataItem, e.Column.FieldName)))
+			{
+				e.Appearance.BackColor = Color.Red;
+				e.Appearance.Options.UseBackColor = true;
+			}
+		}
+
+		/// <summary>
+		/// nol is rebuilt from scratch on every call, so cells whose dependency was resolved lose
+		/// their red background.
+		/// </summary>
+		private void UpdateTags(string[] dependencies)
+		{
+			nol.Clear();
+			HashSet<string> variableNames = new HashSet<string>(dependencies);
+
+			// Each column maps to the data source of its lookup or combo editor. Columns without
+			// one fall back to BaseSource. ToDictionary throws if two columns in nnp share a
+			// FieldName.
+			IDictionary<string, IDataSourceContainer> fieldNameToDataSourceContainer = nnp.ToDictionary(
+				keySelector: column => column.FieldName,
+				elementSelector: column => ((column.ColumnEdit as RepositoryItemSearchLookUpEdit)?.DataSource as IDataSourceContainer)
+										?? ((column.ColumnEdit as RepositoryItemGridLookUpEdit)?.DataSource as IDataSourceContainer)
+										?? ((column.ColumnEdit as RepositoryItemComboBox)?.DataSource as IDataSourceContainer)
+										?? DesignerPropertyPageCF.BaseSource);
+
+			// Rows are walked by visible index, so rows hidden by a filter or collapsed group are
+			// not marked.
+			for (int row = 0; row < GridView.RowCount; ++row)
+			{
+				if (nop.GetObject(GridView.GetRowHandle(row)) is IGlobalDataItem dataItem)
+				{
+					foreach (GridColumn column in nnp)
+					{
+						if (CellDependsOnSyncRequiredTags(dataItem, column.FieldName, fieldNameToDataSourceContainer, variableNames))
+						{
+							nol.Add((dataItem, column.FieldName));
+						}
+					}
+				}
+			}
+
+			// RefreshData makes the grid raise RowCellStyle again, so the new nol contents get
+			// painted.
+			GridView.RefreshData();
+		}
+	}
+}

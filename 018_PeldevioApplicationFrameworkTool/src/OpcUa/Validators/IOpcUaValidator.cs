@@ -1,0 +1,22 @@
+using Peldevio.ApplicationFramework.Interfaces;
+
+namespace Peldevio.ApplicationFramework.Tools.OpcUa.Validators
+{
+    /// <summary>
+    /// What to do with a node after validation: keep it unchanged or leave it out.
+    /// </summary>
+    public enum ResolveValidationAction
+    {
+        Nothing,
+        Exclude
+    }
+
+    /// <summary>
+    /// Validator for OPC UA nodes that also tells the caller how to handle nodes that fail
+    /// validation.
+    /// </summary>
+    public interface IOpcUaValidator : IValidator<IOpcUaNode>
+    {
+        ResolveValidationAction ResolveValidationAction { get; }
+    }
+}

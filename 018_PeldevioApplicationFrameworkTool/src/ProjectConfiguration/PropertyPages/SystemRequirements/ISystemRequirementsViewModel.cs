@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements
+{
+    /// <summary>
+    /// Edits the system requirements list and reports validation errors through
+    /// INotifyDataErrorInfo.
+    /// </summary>
+    internal interface ISystemRequirementsViewModel : INotifyDataErrorInfo
+    {
+        IReadOnlyList<string> GetTerminalValidationErrors();
+        void AddSystemRequirement();
+        void RemoveSelectedSystemRequirement();
+    }
+}

@@ -1,0 +1,26 @@
+using Architecture = System.Runtime.InteropServices.Architecture;
+using DisplayResolution = Userland.Packaging.Metadata.DisplayResolution;
+using DisplayRotation = Userland.Packaging.Metadata.Types.DisplayRotation;
+
+namespace Peldevio.ApplicationFramework.Tools.ProjectManager
+{
+    internal sealed class HardwareEnvironmentRequirements
+    {
+        /// <summary>
+        /// Uses the runtime processor architecture enum, unlike the string Architecture in
+        /// SoftwareEnvironmentRequirements.
+        /// </summary>
+        public Architecture Architecture { get; set; }
+
+        public int MainMemory { get; set; }
+
+        /// <summary>
+        /// Initialised to an instance so DisplayResolution is never null unless a caller sets it
+        /// so.
+        /// </summary>
+        public DisplayResolution DisplayResolution { get; set; } = new DisplayResolution();
+
+        public DisplayRotation DisplayRotation { get; set; }
+        public bool RelayOutput { get; set; }
+    }
+}

@@ -1,0 +1,439 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security;
+using System.Xml;
+using System.Xml.Linq;
+using Core.Api.GlobalReference;
+using Core.Api.Utilities;
+using Core.Api.Service;
+using Core.Api.Tools;
+using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Runtime;
+using Peldevio.ApplicationFramework.Resources.Texts;
+using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
+using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
+using Peldevio.ApplicationFramework.Tools.Design;
+using Peldevio.ApplicationFramework.Tools.Serialization;
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+
+namespace Peldevio.ApplicationFramework.Tools.ProjectManager
+{
+   public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
+   {  
+      private bool DoOpenProject(string fileName)
+      {
+         if (!rpo.CheckProjectExists(fileName))
+         {
+            FireProjectOpenFailed(ErrorCodes.CantLoadFile, fileName, "DoOpenProject", null);
+            return false;
+         }
+         // even if this is not a false project loading indication, don't send the indication that we are done loading
+         // it will be sent upon OpenProjectCoreLogic call later on
+         IsProjectLoading = true;
+         HideWelcomeScreen();
+
+         // Lets the UI repaint the hidden welcome screen before the long-running load blocks the
+         // message loop.
+         PeldevioApplication.DoEvents();
+         // route requests from UI to a service
+         ServiceContainerCF.GetService<ITypeListService>().SetupTypeDescriptionProviders();
+
+         //load project items (example .dic, .dbx)
+         try
+         {
+            // OpenProjectCoreLogic is passed as a callback; the open service decides when it runs,
+            // so the loading flag stays set until that callback clears it.
+            if (!ServiceContainerCF.GetService<IProjectManagerOpenService>().OpenProject(fileName, OpenProjectCoreLogic))
+            {
+               FireProjectOpenFailed(ErrorCodes.ProjectOpenFailed, fileName, null, null);
+               return false;
+            }
+         }
+         catch (WrongFileExtensionException ex)
+         {
+            FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedWrongExtension, fileName, "DoOpenProject", ex);
+            ServiceContainerCF.GetService<IErrorReporterService>().ReportAndShow(
+               string.Format(TextsIde.ThisProjectFailedToLoadProjectItemsWrongExtension, ex.FileName, ex.FoundExtension));
+            return false;
+         }
+         return true;
+      }
+
+      // PRE: Project Manager has been previously disposed.
+      // CAUTION: ensure minimal dependencies (low level) as this is used by porting. For example, it should NOT
+      //            open the designer hosting tool as is done outside porting.
+      protected virtual bool OpenProjectCoreLogic(string filename)
+      {
+         try
+         {
+            // indication that we will now load project items (example .dic, .dbx)
+            // need to do it before loading the project so we indicate the things we are loading while loading this project.
+            // also if the loading fails, may aswell show that we failed loading items
+            using (IProgressTask loadingProgress = ServiceContainerCF.GetService<IInformationProgressService>()
+               .BeginTask(TextsIde.OpeningProject, divLogRow: false))
+            {
+               // Done before rpo.OpenProject so the progress task covers item loading and shows
+               // failures there too.
+               PrepareForProject(filename);
+
+               bool fileExtensionIsReadOnly;
+               IProject project = rpo.OpenProject(filename, out fileExtensionIsReadOnly);
+               if (project == null)
+               {
+                  FireProjectOpenFailed(ErrorCodes.NoProjectFileFound, filename, null, null);
+                  return false;
+               }
+
+               this.Project = project;
+
+               FireProjectOpening(Project);
+               OnProjectAssigned();
+               // Calls PrepareForProject a second time, now that Project is assigned, and then
+               // turns off watchdog settings for every opened project.
+               ResetWatchDogSettings(filename);
+               OnProjectItemsLoaded();
+
+               // Must run before FireProjectLoaded so listeners see the project with its final
+               // dirty state already decided.
+               bool superior = CheckForSuperiorExtension(null, false);
+
+               // Loading is cleared just before FireProjectLoaded, which ends the loading
+               // indication raised in DoOpenProject.
+               IsProjectLoading = false;
+               FireProjectLoaded();
+
+               // The recent-projects list is optional; when it is absent the project still opens.
+               if (rqr != null)
+               {
+                  rqr.AddFile(filename);
+                  // Adding first and trimming after keeps the list at its limit even when the new
+                  // file was not already in it.
+                  rqr.RemoveOldestFileIfListIsTooLong();
+               }
+
+               FireProjectOpened(false);
+
+               bool otherExtensionIsSuperior = CheckForDesigntimePreviewExtension();
+               bool tagsImportedFromCommandLine = CheckIfTagsHaveBeenImportedFromCommandLine();
+
+               CheckIfForcedTagImportIndexedAssociations();
+               // Dirty flags set earlier by repair extensions, command-line tag import, a superior
+               // extension or a read-only extension must survive load; only a load with none of
+               // these starts clean.
+               if (!(superior || fileExtensionIsReadOnly || otherExtensionIsSuperior || tagsImportedFromCommandLine))
+                  Project.ResetDirty();
+
+               // Runs after ResetDirty so a command-line quality override always leaves the
+               // project dirty and prompts a save.
+               GraphicsQualityMode? graphicsQualityMode = CheckTemporaryGraphicsQualityMode();
+               if (graphicsQualityMode != null && Project.GraphicsQualityMode != graphicsQualityMode.Value)
+               {
+                  Project.GraphicsQualityMode = graphicsQualityMode.Value;
+                  // Changing the quality mode affects every item, so all of them are marked dirty,
+                  // not just the project file.
+                  Project.SetAllDirty();
+               }
+            }
+         }
+         catch (WrongFileExtensionException ex)
+         {
+            FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedWrongExtension, filename, "OpenProjectCoreLogic", ex);
+            ServiceContainerCF.GetService<IErrorReporterService>().ReportAndShow(
+               string.Format(TextsIde.ThisProjectFailedToLoadProjectItemsWrongExtension, ex.FileName, ex.FoundExtension));
+            return false;
+         }
+         return true;
+      }
+
+      private GraphicsQualityMode? CheckTemporaryGraphicsQualityMode()
+      {
+         // The switch is looked up under the name "High"; its parameter selects the mode, and any
+         // value other than High or Low gives null so the stored mode is kept.
+         string argumentValue = rrz.Value.GetSwitchArgumentParameter(GraphicsQualityMode.High.ToString());
+         if (argumentValue == GraphicsQualityMode.High.ToString())
+            return GraphicsQualityMode.High;
+         if (argumentValue == GraphicsQualityMode.Low.ToString())
+            return GraphicsQualityMode.Low;
+         return null;
+      }
+
+      private void ResetWatchDogSettings(string filename)
+      {
+         PrepareForProject(filename);
+         Project.EnableWatchDogSettings = false;
+      }
+
+      private bool CheckForDesigntimePreviewExtension()
+      {
+         IGlobalReferenceService globalReferenceService = ServiceContainerCF.GetServiceSafe<IGlobalReferenceService>();
+         if (globalReferenceService is null)
+            return false;
+
+         // Only repair items not already dirty are counted, so the result is true only when this
+         // call made at least one item dirty.
+         IDesignerProjectItemRepair[] objects = globalReferenceService.GetObjects<IDesignerProjectItemRepair>(false).Where( t => !t.IsDirty).ToArray();
+
+         bool otherExtensionIsSuperior = false;
+         foreach (IDesignerProjectItemRepair designerProjectItem in objects)
+         {
+            designerProjectItem.SetDirty();
+            otherExtensionIsSuperior = true;
+         }
+
+         return otherExtensionIsSuperior;
+      }
+
+      private bool CheckIfTagsHaveBeenImportedFromCommandLine()
+      {
+         if (projectService.Value == null)
+            return false;
+
+         return projectService.Value.TagsHaveBeenImportedFromCommandLine;
+      }
+
+      private static void ConvertOldDesigntimeDatabaseFiles(string filename, ref bool fileExtensionIsReadOnly)
+      {
+         IPre220DesigntimeDatabaseServiceIde pre220conversionService = ServiceContainerCF.GetServiceSafe<IPre220DesigntimeDatabaseServiceIde>();
+         if (pre220conversionService == null)
+            return;
+
+         if (pre220conversionService.ConvertPre220DesigntimeDatabaseToProject(filename))
+         {
+            //We want to inform it's not save the new file when we convert the dbx
+            fileExtensionIsReadOnly = true;
+         }
+
+      }
+
+      private static void HideWelcomeScreen()
+      {
+         var welcomeScreenService = ServiceContainerCF.GetServiceSafe<IWelcomeScreenService>();
+         if (welcomeScreenService != null)
+            welcomeScreenService.HideWelcomeScreen();
+
+         ServiceContainerCF.GetService<IWelcomeScreenGreetingService>().FireGreeting();
+      }
+
+      // PRE: Project Manager has been previously disposed.
+      // CAUTION: ensure minimal dependencies (low level) as this is used by porting. For example, it should NOT
+      //            open the designer hosting tool as is done outside porting.
+      protected bool OpenProject(string filename)
+      {
+         if (IsCompressedProjectPath(filename))
+         {
+            filename = TryToReadCompressedProject(filename);
+            // An empty result means the user cancelled the password dialog or extraction failed
+            // with an IOException; in both cases the open stops here.
+            if (string.IsNullOrEmpty(filename))
+            {
+               FireProjectOpenFailed(ErrorCodes.CantLoadFile, filename, null, null);
+               return false;
+            }
+         }
+
+         // ask for closing any existing project
+         if (IsProjectOpen)
+         {
+            // special case. If the filename is the same and the user agrees to reload then load the project
+            if (filename.Equals(Project.Filename) && rpp.ShowReloadProjectQuestion() == PeldevioDialogResult.Cancel)
+               return false;
+
+            if (!rps.CloseProject(false)) // returns false if user has cancelled close operation
+               return false;              // i.e. still open, a consequence of a save (minor bug fix)
+         }
+
+         // IsProjectSupported throws ArgumentException when the file does not exist; that case is
+         // reported as CantLoadFile instead of as an unsupported project.
+         try
+         {
+            if (!rps.IsProjectSupported(filename))
+            {
+               string message = GetMessageUnsupportedProject();
+
+               FireProjectOpenFailed(ErrorCodes.UnkonwnProjectType, filename, message, null);
+
+               rrq.Value.Show(message, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
+
+               return false;
+            }
+            if (!IsProjectLicenseValid(filename))
+            {
+               FireProjectOpenFailed(ErrorCodes.ToobigProjectForLicense, filename, null, null);
+               return false;
+            }
+         }
+         catch (ArgumentException ex)
+         {
+            FireProjectOpenFailed(ErrorCodes.CantLoadFile, filename, null, ex);
+            ShowSerializerException(ex, TextsIde.Error);
+            return false;
+         }
+
+         // Projects with the old extension and projects passed with the ProjectFile switch take
+         // the same loading path, but a failure reports a different error code.
+         if (Path.GetExtension(filename) == ProjectConstants.OLD_PROJECT_EXTENSION)
+         {
+            bool projectWasLoaded = DoOpenProject(filename);
+            if (!projectWasLoaded)
+               FireProjectOpenFailed(ErrorCodes.OldProjectFormat, filename, OLD_PROJECT_FORMAT_REASON, null);
+            return projectWasLoaded;
+         }
+
+         if (rrz.Value.CheckSwitch("ProjectFile"))
+         {
+            bool projectWasLoaded = DoOpenProject(filename);
+            if (!projectWasLoaded)
+               FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedPrev2021Project, filename, OLD_PROJECT_FORMAT_REASON, null);
+            return projectWasLoaded;
+         }
+
+         // Reached only by a supported, licensed file that has neither the old extension nor the
+         // ProjectFile switch.
+         FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedUnsupported, filename, TextsIde.ProjectManager_UnsupportedProject, null);
+
+         rrq.Value.Show(TextsIde.ProjectManager_UnsupportedProject, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
+
+         return false;
+
+      }
+
+      private string GetMessageUnsupportedProject()
+      {
+         string message = TextsIde.ProjectManager_UnsupportedProject;
+
+         // It would ideally be from any other product, but it was Integrator's license and now is not supported anymore
+         if (isIntegratorConnectRequired)
+            message += "\n\n" + TextsIde.ProjectManager_UnsupportedProjectDueToIntegratorDiscontinued;
+
+         return message;
+      }
+
+      // PRE: Project Manager has been previously disposed.
+      // CAUTION: ensure minimal dependencies (low level) as this is used by porting. For example, it should NOT
+      //            open the designer hosting tool as is done outside porting.
+      protected virtual bool IsProjectSupported(string filePath)
+      {
+         if (!File.Exists(filePath))
+            throw new ArgumentException(string.Format(TextsIde.ProjectFileMustExist, filePath));
+
+         XDocument xDocument = null;
+         // Reset before parsing so that an earlier open cannot leave the discontinued-product
+         // message set.
+         isIntegratorConnectRequired = false;
+         try
+         {
+            xDocument =
+                ServiceContainerCF.GetService<IObjectSerializerFactoryIde>().GetSerializer().Load(filePath).ToXDocument();
+         }
+         catch (XmlException ex)
+         {
+            rpk.Error("XmlException when trying to serialize file:", ex);
+            return false;
+         }
+
+         if (xDocument == null)
+            return false;
+
+         // Any element of the discontinued type anywhere in the file makes the whole project
+         // unsupported, whatever its project type.
+         XElement firstDiscontinuedTypeInfo = xDocument.Descendants().Where(
+             t => t.Attribute(XmlSerializationConstants.TypeOpenTag) != null &&
+             t.Attribute(XmlSerializationConstants.TypeOpenTag).Value == "Peldevio.Testing.Tools.DummyTel.DummyTelObject").FirstOrDefault();
+         if (firstDiscontinuedTypeInfo != null)
+         {
+            isIntegratorConnectRequired = true;
+            return false;
+         }
+
+         // Only the first TypeInfo element is checked, and it must name the Project type;
+         // StartsWith also accepts type names that carry extra text after the full name.
+         XElement firstProjectTypeInfo = xDocument.Descendants("ObjectSerializer.TypeInfo").FirstOrDefault();
+
+         if (firstProjectTypeInfo == null)
+            return false;
+
+         XAttribute objectTypeAttribute = firstProjectTypeInfo.Attribute(XmlSerializationConstants.ObjectTypeInfoOpenTag);
+
+         if (objectTypeAttribute == null)
+            return false;
+
+         return objectTypeAttribute.Value.StartsWith(typeof(Project).FullName);
+      }
+
+      protected bool OpenProject()
+      {
+         if (rpp.ShowOpenProjectDialog() == PeldevioDialogResult.Cancel)
+            return false;
+
+         string fileName = rpp.OpenFilename;
+         if (IsCompressedProjectPath(fileName))
+         {
+            fileName = TryToReadCompressedProject(fileName);
+            if (string.IsNullOrEmpty(fileName))
+               return false;
+         }
+
+         // Unlike OpenProject(string), this path gives no open-failed notice on a license failure
+         // before handing over to rps.OpenProject.
+         if (!IsProjectLicenseValid(fileName))
+            return false;
+
+         return rps.OpenProject(fileName);
+      }
+
+      private string TryToReadCompressedProject(string filename)
+      {
+         string exceptionMessage = string.Empty;
+         string errorMessage = string.Empty;
+         string projectFilename = filename;
+         string passwordAttempt = string.Empty;
+         // Loops until extraction succeeds, the dialog is cancelled or an IOException occurs; a
+         // wrong password shows the dialog again with an error message.
+         while (rpp.ShowExpandCompressedProjectDialog(projectFilename, ref exceptionMessage, ref passwordAttempt, errorMessage))
+         {
+            try
+            {
+               string openWithSuffixIfNeeded;
+               using (ServiceContainerCF.GetService<IInformationProgressService>().BeginTask(TextsIde.ExpandingCompressedProject))
+                  openWithSuffixIfNeeded = rpo.ExpandCompressedProject(projectFilename, passwordAttempt, exceptionMessage, false);
+               return openWithSuffixIfNeeded;
+            }
+            catch (SecurityException ex)
+            {
+               rpk.Info($"Attempted password for unrar of '{exceptionMessage}' to '{projectFilename}'", ex);
+
+               errorMessage = TextsIde.InvalidOrMissingPassword;
+               // delete an empty project, so we can safely try to reload later and it doesn't complain about file already exists
+               if (Directory.Exists(exceptionMessage))
+                  Directory.Delete(exceptionMessage, true);
+            }
+            catch (IOException ex)
+            {
+               rpk.Error($"Unable to extract '{exceptionMessage}' to '{projectFilename}'", ex);
+
+               rrq.Value.Show(
+                  string.Format(TextsIde.CouldNotExpandProject, filename, exceptionMessage, ex.Message), TextsIde.ExpandCompressedProjectDialogWindow_Title,
+                  PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
+
+               // IO failures are not retried; the loop ends and an empty string is returned.
+               break;
+            }
+         }
+         return string.Empty;
+      }
+      private bool IsCompressedProjectPath(string filename)
+      {
+         // A path that does not exist is never treated as compressed, so the later checks report
+         // it as missing.
+         if (FileHelper.Exists(filename))
+            return Path.GetExtension(filename).Equals(ProjectConstants.COMPRESSED_PROJECT_EXTENSION, StringComparison.CurrentCultureIgnoreCase);
+
+         return false;
+      }
+   }
+}

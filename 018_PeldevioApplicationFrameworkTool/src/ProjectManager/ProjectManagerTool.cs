@@ -1,0 +1,649 @@
+using Core.Api.ProjectTarget;
+using Core.Api.Tools;
+using Core.Api.Utilities;
+using Deployment.Api.Version1;
+using DocumentFormat.OpenXml.EMMA;
+using ManifestInterfaces;
+using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Build;
+using Peldevio.ApplicationFramework.Interfaces.Build.Events;
+using Peldevio.ApplicationFramework.Interfaces.Build.Simulator;
+using Peldevio.ApplicationFramework.Interfaces.Commands;
+using Peldevio.ApplicationFramework.Interfaces.Debug;
+using Peldevio.ApplicationFramework.Interfaces.Events;
+using Peldevio.ApplicationFramework.Interfaces.Exceptions;
+using Peldevio.ApplicationFramework.Interfaces.ObjectNotification;
+using Peldevio.ApplicationFramework.Interfaces.Retentivity;
+using Peldevio.ApplicationFramework.Interfaces.UndoRedo;
+using Peldevio.ApplicationFramework.SampleProjects;
+using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
+using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
+using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
+using Peldevio.ApplicationFramework.Tools.CausalityAnalysis;
+using Peldevio.ApplicationFramework.Tools.CodeGeneration;
+using Peldevio.ApplicationFramework.Tools.CommGraphPane;
+using Peldevio.ApplicationFramework.Tools.CommTableManager;
+using Peldevio.ApplicationFramework.Tools.DataServerManager;
+using Peldevio.ApplicationFramework.Tools.Debugger.RuntimeDebugger;
+using Peldevio.ApplicationFramework.Tools.Design;
+using Peldevio.ApplicationFramework.Tools.Diagnostics;
+using Peldevio.ApplicationFramework.Tools.DIDiagnostics;
+using Peldevio.ApplicationFramework.Tools.DIPlayback;
+using Peldevio.ApplicationFramework.Tools.DownloadSoftwareManager;
+using Peldevio.ApplicationFramework.Tools.ErrorProvider;
+using Peldevio.ApplicationFramework.Tools.Event;
+using Peldevio.ApplicationFramework.Tools.EventDetails;
+using Peldevio.ApplicationFramework.Tools.EventViewer;
+using Peldevio.ApplicationFramework.Tools.GlobalScriptsManager;
+using Peldevio.ApplicationFramework.Tools.Grouping;
+using Peldevio.ApplicationFramework.Tools.Immersive;
+using Peldevio.ApplicationFramework.Tools.LanguageManager;
+using Peldevio.ApplicationFramework.Tools.LicenseManager;
+using Peldevio.ApplicationFramework.Tools.Message;
+using Peldevio.ApplicationFramework.Tools.MessageSelection;
+using Peldevio.ApplicationFramework.Tools.Modularity;
+using Peldevio.ApplicationFramework.Tools.MultiTreeDisplayPane;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
+using Peldevio.ApplicationFramework.Tools.Output;
+using Peldevio.ApplicationFramework.Tools.Packaging;
+using Peldevio.ApplicationFramework.Tools.PackagingManager;
+using Peldevio.ApplicationFramework.Tools.ProjectExplorer;
+using Peldevio.ApplicationFramework.Tools.Properties;
+using Peldevio.ApplicationFramework.Tools.Properties.Interfaces;
+using Peldevio.ApplicationFramework.Tools.PropertySheet;
+using Peldevio.ApplicationFramework.Tools.PropertyValidator;
+using Peldevio.ApplicationFramework.Tools.Proxy;
+using Peldevio.ApplicationFramework.Tools.Proxy.Service;
+using Peldevio.ApplicationFramework.Tools.Resource;
+using Peldevio.ApplicationFramework.Tools.ScreenAnalyzer;
+using Peldevio.ApplicationFramework.Tools.ScreenGroup;
+using Peldevio.ApplicationFramework.Tools.SecurityManager;
+using Peldevio.ApplicationFramework.Tools.Settings;
+using Peldevio.ApplicationFramework.Tools.SnippetManager;
+using Peldevio.ApplicationFramework.Tools.Snippets;
+using Peldevio.ApplicationFramework.Tools.Storage;
+using Peldevio.ApplicationFramework.Tools.StyleLibraryManager;
+using Peldevio.ApplicationFramework.Tools.SymbolReferenceManager;
+using Peldevio.ApplicationFramework.Tools.SystemTagMonitor;
+using Peldevio.ApplicationFramework.Tools.TaskSwitcher;
+using Peldevio.ApplicationFramework.Tools.TemplateFormatManager;
+using Peldevio.ApplicationFramework.Tools.TemplateManager;
+using Peldevio.ApplicationFramework.Tools.ThemeManager;
+using Peldevio.ApplicationFramework.Tools.ToolManager;
+using Peldevio.ApplicationFramework.Tools.Trace;
+using Peldevio.ApplicationFramework.Tools.TrendPane;
+using Peldevio.ApplicationFramework.Tools.Utility;
+using Peldevio.ApplicationFramework.Tools.XrefReport;
+using Peldevio.Device.DeviceCommunicationManager.Diagnostics;
+using Peldevio.Device.TargetBrowser;
+using Peldevio.IO;
+using Peldevio.Windows.Controls;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Controls;
+
+namespace Peldevio.ApplicationFramework.Tools.ProjectManager
+{
+    /// <summary>
+    /// Project managing class responsible for keeping track of the opened project and allowing user to perform actions like new, open, close, save project.
+    /// </summary>
+    public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
+    {
+        /// <summary>
+        /// Generates code for all valid IDesignerProjectItem.
+        /// </summary>
+        private void GenerateCodeForDesignerProjectItems()
+        {
+            // Items flagged invalid are skipped so code is only generated for usable designer
+            // items.
+            var items = ProjectItemFinder.GetProjectItems().OfType<IDesignerProjectItem>().Where(x => !x.IsInvalid);
+            foreach (var item in items)
+            {
+                rrs.Value.GenerateCode(item, true);
+            }
+        }
+
+        private bool OncePerProjectLoadActions()
+        {
+            // With no tag service loaded there is nothing to clean, which counts as success.
+            if (rrl.Value == null)
+            {
+                return true;
+            }
+
+            // Removes the unused tags after the tag manager service has loaded them in.
+            if (rrl.Value.RemoveUnusedTags(true, true))
+            {
+                return rps.SaveProject(null);
+            }
+
+            return false;
+        }
+
+        private Peldevio.ApplicationFramework.Interfaces.IProjectItemFinder ProjectItemFinder => this;
+
+        private bool FindAndSetStartupScreenInTreeStructure()
+        {
+            Type screenType = Type.GetType(ItemTypes.Screens);
+            var screenItems = ProjectItemFinder.GetProjectItems(screenType);
+
+            // The first screen found becomes the startup screen; false means the project has no
+            // screens and the startup screen is left unchanged.
+            if (screenItems == null || !screenItems.Any())
+            {
+                return false;
+            }
+            else
+            {
+                Project.StartupScreen = screenItems[0].Name;
+                return true;
+            }
+        }
+
+        private string GetShowErrorListInfo(bool showProjectLoadErrors)
+            => showProjectLoadErrors ? Peldevio.ApplicationFramework.EngineeringString.TextsIde.ShowProjectLoadErrorList : Peldevio.ApplicationFramework.EngineeringString.TextsIde.DontShowProjectLoadErrorList;
+
+        /// <summary>
+        /// Runs the project.
+        /// </summary>
+        /// <param name="simulationMode"> True to run in simulation mode; false to run it on operating system. </param>
+        /// <returns> True if the project is run successfully; false otherwise. </returns>
+        protected virtual async Task<bool> RunProjectAsync(bool simulationMode)
+        {
+            if (simulationMode)
+            {
+                // The browser client is only used when the project's storage settings enable the
+                // toggle and the current terminal is browser hosted; any missing link in either
+                // chain counts as false.
+                bool hasBrowserToggleFeature = ((Project?.StorageProviderSettings as BrowserHostedProjectStorageProviderSettings)?.HasBrowserToggleFeature).GetValueOrDefault(false);
+                bool isBrowserHosted = (rrm.Value.CurrentTargetInfo.TerminalDescription as Interfaces.ITerminal)?.IsBrowserHosted ?? false;
+                bool runBrowserClient = hasBrowserToggleFeature && isBrowserHosted;
+
+                using var projectComponent = new ProjectRuntimeComponent();
+                var currentProject = projectComponent.GetCurrentProject();
+                // A different project in the runtime is unloaded and this one loaded and
+                // initialized; when the same project is already loaded it is only started again,
+                // and not at all for the browser client.
+                if (currentProject != Project)
+                {
+                    projectComponent.UnloadFormerProjectAndLoadSpecifiedProject(Project, !runBrowserClient);
+                    projectComponent.InitializeAndStartProject();
+                }
+                else if (!runBrowserClient)
+                {
+                    projectComponent.StartProject();
+                }
+
+                if (runBrowserClient)
+                {
+                    StartProjectAsWebClient();
+                }
+                else
+                {
+                    // The wait for runtime initialization is only done for the local runtime; the
+                    // browser client path returns without it.
+                    await projectComponent.WaitRuntimeInitializeCompleteAsync();
+                }
+            }
+            else
+            {
+                var targetInfo = rrm.Value.CurrentTargetInfo;
+                bool isTerminalHeadless = IsTerminalHeadless();
+                // Headless terminals get no local update and no start message, yet the method
+                // still reports true.
+                if (!isTerminalHeadless)
+                {
+                    // The deploy result is not used to stop the run; it only decides whether the
+                    // device start message shows error information.
+                    var isSuccessfulDeploy = Proxy.Service.InstallationServiceToolbarController.UpdateLocalDevice();
+                    if (targetInfo.IsDevice)
+                    {
+                        var info = new StartApplicationInfo(Project.Name);
+                        var startApplicationMessageHandler = new StartApplicationMessageHandler();
+
+                        startApplicationMessageHandler.IsDebugMode = false;
+                        startApplicationMessageHandler.SendMessageToStartApplication(info, showErrorInfo: isSuccessfulDeploy);
+                    }
+                }
+            }
+
+            // Every path returns true, so the result does not say whether the run succeeded.
+            return true;
+        }
+
+        private bool IsTerminalHeadless()
+        {
+            return (rrm.Value.CurrentTargetInfo.TerminalDescription as Interfaces.ITerminal)?.IsHeadless ?? false;
+        }
+
+        protected virtual void StopProject()
+        {
+            // Nothing is running when the process is null, so there is nothing to stop.
+            if (rqs == null)
+            {
+                return;
+            }
+
+            // Try closing application gracefully by sending message to window.
+            if (!rqs.HasExited)
+            {
+                // The main window is asked to close first, and the process gets up to one second
+                // to exit on its own.
+                rqs.CloseMainWindow();
+                rqs.WaitForExit(1000);
+            }
+
+            // If still running, kill to terminate the applications main thread.
+            if (!rqs.HasExited)
+            {
+                rqs.Kill();
+            }
+
+            // The reference is cleared on both paths so a later stop is a no-op.
+            rqs = null;
+        }
+
+        private void HandleExecutableProjectSettings()
+        {
+            if (this.Project.StorageProviderSettings is LocallyHostedProjectStorageProviderSettings locallyHostedProjectStorageProviderSettings)
+            {
+                locallyHostedProjectStorageProviderSettings.StorageLocationIsSdCard = true;
+            }
+        }
+
+        private void SetBuildDirectory()
+        {
+            SetBuildDirectory(string.Empty);
+        }
+
+        private void SetBuildDirectory(string recentProjectFile)
+        {
+            // With an empty path the project's own folder is used; otherwise the folder holding
+            // the given recent project file. For "C:\P\A.proj" the build path becomes "C:\P\Build"
+            // and the temp path "C:\P\Build\Temp".
+            var projectPath = string.IsNullOrEmpty(recentProjectFile) ? Project.FolderPath : Path.GetDirectoryName(recentProjectFile);
+            var buildPath = System.IO.Path.Combine(projectPath, "Build");
+            var tempPath = Path.Combine(buildPath, "Temp");
+
+            var symbolsPath = Path.Combine(projectPath, "Symbols");
+
+            var buildFilesPath = Path.Combine(buildPath, "BuildFiles");
+
+            var projectFilesPath = Path.Combine(projectPath, "UNREADABLE_PROJECT_FILES_FOLDER");
+
+            // Listeners are notified before the new paths are written to the current target info.
+            EventHandlerExtensions.Fire(rqp, this, EventArgs.Empty);
+
+            abrc.CurrentTargetInfo.ProjectPath = projectPath;
+            abrc.CurrentTargetInfo.GeneratedPath = buildPath;
+            abrc.CurrentTargetInfo.BuildFilesPath = buildFilesPath;
+            abrc.CurrentTargetInfo.SymbolsPath = symbolsPath;
+            abrc.CurrentTargetInfo.TempPath = tempPath;
+            abrc.CurrentTargetInfo.ProjectFilesPath = projectFilesPath;
+        }
+
+        private void OnIDEClosing(object sender, System.ComponentModel.CancelEventArgs args)
+        {
+            // Closing the IDE is cancelled when the project refuses to close.
+            if (!rps.CloseProject(false))
+            {
+                args.Cancel = true;
+            }
+        }
+
+        private bool DoSaveProject()
+        {
+            bool isSaved = true;
+            try
+            {
+                rvn(false);
+
+                // The project is marked as having a build error before saving, and the error list
+                // is cleared.
+                Project.SetBuildError(true);
+                rrg.Clear();
+
+                ProjectActivity = ProjectActivities.Saving;
+                var projectFilePath = System.IO.Path.Combine(Project.FolderPath, Project.Filename);
+                // The flag is combined with the save result so any failure reported there leaves
+                // the method returning false.
+                isSaved &= rpo.SaveProject(Project, projectFilePath);
+
+                // The project file is added to the recent files list only when that list exists,
+                // and the list is then trimmed to its limit.
+                if (rqr != null)
+                {
+                    rqr.AddFile(projectFilePath);
+                    rqr.RemoveOldestFileIfListIsTooLong();
+                }
+                ProjectActivity = ProjectActivities.None;
+
+                // Listeners hear of the save even when the save call returned false; only an
+                // exception skips this.
+                FireProjectSaved();
+            }
+            catch (Exception ex)
+            {
+                // Any exception counts as a failed save and is reported instead of thrown; the
+                // activity is not set back to None on this path.
+                isSaved = false;
+                rtq(ex, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.ProjectSaveAsFAILED);
+            }
+
+            return isSaved;
+        }
+
+        private bool CanSaveProject()
+        {
+            // Saving is only possible while the tool has an owner.
+            return Owner != null;
+        }
+
+        #region IProjectManager
+
+        /// <summary>
+        /// Whether the IDE must shut down or abort.
+        /// </summary>
+        /// <returns>False IDE must abort closing; true if IDE can close.</returns>
+        public bool OnIDEClose()
+        {
+            return rps.CloseProject(false);
+        }
+
+        #endregion
+
+        #region "Project Events"
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a build has started.
+        /// </summary>
+        protected void FireBuildStarted()
+        {
+            if (rpt != null)
+            {
+                rpt(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a build has completed.
+        /// </summary>
+        protected void FireBuildCompleted()
+        {
+            if (rpu != null)
+            {
+                rpu(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a build has failed.
+        /// </summary>
+        /// <param name="eventArgs"> The <see cref="BuildFailedEventArgs">BuildFailedEventArgs</see> that describes the failure. </param>
+        protected void FireBuildFailed(BuildFailedEventArgs eventArgs)
+        {
+            if (rpv != null)
+            {
+                rpv(this, eventArgs);
+            }
+        }
+
+        protected void FireProjectItemAdded(IProjectItem projectItem)
+        {
+            if (rpx != null)
+            {
+                rpx(this, new ProjectItemFactoryEventArgs(projectItem));
+            }
+        }
+
+        protected void FireProjectItemRemoved(IProjectItem projectItem)
+        {
+            if (rpy != null)
+            {
+                rpy(this, new ProjectItemFactoryEventArgs(projectItem));
+            }
+        }
+
+        protected void FireProjectCreated()
+        {
+            if (rpz != null)
+            {
+                rpz(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that the project export has failed.
+        /// </summary>
+        protected void FireProjectExportFailed(ErrorCodes errorCode, string fileName, string message = null, System.Exception ex = null)
+        {
+            if (rqa != null)
+            {
+                rqa(this, new ActivityFailedEventArgs(errorCode, fileName, message, ex));
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a new project was loaded in the system;
+        /// </summary>
+        protected void FireProjectLoaded()
+        {
+            // Loaded listeners are fired with breaks, and afterwards the tag service reports
+            // loaded tag types and creates the minimum tag file if it is absent.
+            EventHandlerExtensions.FireWithBreaks(rqb, this, EventArgs.Empty, 325, () =>
+            {
+                loadTimeStat.LoadedNotify();
+
+                var projectTagService = GetService<IEngineeringProjectTagManagerService>();
+                projectTagService.NotifyLoadedTagTypes();
+                projectTagService.AfterThisLoadGenerateMinimumTagFileIfFileIsAbsent(MinimumTagFile.FileName, Constants.MinimumTagFileGenerationTimeout);
+            });
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project is going to open.
+        /// Project is passed in event arg.
+        /// </summary>
+        protected void FireProjectOpening(IProject project)
+        {
+            if (rqc != null)
+            {
+                rqc(this, new ProjectEventArgs(project));
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project opening has failed;
+        /// </summary>
+        protected void FireProjectOpenFailed(ActivityFailedEventArgs eventArgs)
+        {
+            if (rqf != null)
+            {
+                rqf(this, eventArgs);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project opening has failed;
+        /// </summary>
+        protected void FireProjectOpenFailed(ErrorCodes errorCode, string fileName, string message = null, System.Exception ex = null)
+        {
+            // Wraps the arguments into event args so both overloads raise the same event.
+            FireProjectOpenFailed(new ActivityFailedEventArgs(errorCode, fileName, message, ex));
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a new project was opened in the system;
+        /// </summary>
+        /// <param name="newProject"> True if it is a new project; false if it is a opened project. </param>
+        protected void FireProjectOpened(bool newProject)
+        {
+            if (rqd != null)
+            {
+                // The flag only picks the origin reported to listeners: New for a new project,
+                // Loaded otherwise.
+                var eventArgs = new ProjectOpenedEventArgs(newProject ? ProjectOrigin.New : ProjectOrigin.Loaded);
+                rqd(this, eventArgs);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a new project was loaded in the system on command line startup.
+        /// </summary>
+        /// <param name="newProject"> True if it is a new project; false if it is a opened project. </param>
+        protected void FireProjectOpenedOnCommandLine(bool newProject)
+        {
+            if (rqe != null)
+            {
+                var eventArgs = new ProjectOpenedEventArgs(newProject ? ProjectOrigin.New : ProjectOrigin.Loaded);
+                rqe(this, eventArgs);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that the currently opened project was closing.
+        /// </summary>
+        protected void FireProjectClosing()
+        {
+            if (rqg != null)
+            {
+                rqg(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a new project was closed in the system;
+        /// </summary>
+        protected void FireProjectClosed(IProject project)
+        {
+            if (rqh != null)
+            {
+                rqh(this, new ProjectEventArgs(project));
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project started execution.
+        /// </summary>
+        protected void FireProjectStarted()
+        {
+            if (rqi != null)
+            {
+                rqi(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project stopped execution.
+        /// </summary>
+        protected void FireProjectStopped()
+        {
+            if (rqj != null)
+            {
+                rqj(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project is going to be saved.
+        /// </summary>
+        protected void FireProjectSavingAs()
+        {
+            if (rqm != null)
+            {
+                rqm(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project has been saved as.
+        /// </summary>
+        protected void FireProjectSavedAs()
+        {
+            if (rqn != null)
+            {
+                rqn(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project was saved.
+        /// </summary>
+        protected void FireProjectSaved()
+        {
+            if (rqk != null)
+            {
+                rqk(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Immediately notifies all subscribers that a project has been imported from a FrameworkPackage file.
+        /// </summary>
+        protected void FireProjectImported()
+        {
+            if (rql != null)
+            {
+                rql(this, EventArgs.Empty);
+            }
+        }
+
+        #endregion
+
+        #region "New, Open and Import"
+
+        /// <summary>
+        /// Creates a new project with the Project settings.
+        /// If a project was already open, it will be closed before the new one is created.
+        /// </summary>
+        /// <param name="showUI"> True to show new Project Wizard; false to use the given IProjectSettings.</param>
+        /// <param name="import"> True to import a NIP</param>
+        /// <param name="projectSettings"> The new project settings.</param>
+        /// <returns> False if the new project was not successfully created; true otherwise.</returns>
+        protected bool NewProject(bool showUI, bool import, IProjectSettings projectSettings = null)
+        {
+            // Any open project is closed first; if that close is refused, no wizard is shown and
+            // nothing is created.
+            if (!rps.CloseProject(false))
+            {
+                return false;
+            }
+
+            // The loop repeats only while the inner NewProject returns null, showing the wizard
+            // again each time when showUI is true; true or false ends it and is returned as is.
+            bool? success;
+            do
+            {
+                if (showUI)
+                {
+                    projectSettings = rpp.ShowNewProjectWizardInfoDialog(import);
+                    // A null result from the wizard ends creation with false instead of passing
+                    // null settings on.
+                    if (projectSettings == null)
+                    {
+                        return false;
+                    }
+                }
+                // Pending UI messages are processed so the wizard is gone before the project is
+                // built.
+                PeldevioApplication.DoEvents();
+
+                success = NewProject(projectSettings, showUI);
+            }
+            while (success == null);
+
+            return success.Value;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+
+namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation
+{
+    /// <summary>
+    /// Supplies the names of the .NET reference assemblies.
+    /// </summary>
+    internal interface IDotNetRuntimeAssemblyProvider
+    {
+        IReadOnlyCollection<String> GetDotNetReferenceAssemblies();
+    }
+}

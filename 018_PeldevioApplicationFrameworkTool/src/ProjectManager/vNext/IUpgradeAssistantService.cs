@@ -1,0 +1,13 @@
+using Peldevio.ApplicationFramework.Tools.MessageBoxComponent;
+using Peldevio.ApplicationFramework.Tools.UpgradeAssistant;
+
+namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
+{
+    public interface IUpgradeAssistantService
+    {
+        /// <summary>
+        /// Shows the upgrade assistant.
+        /// </summary>
+        void ShowUpgradeAssistant();
+    }
+}

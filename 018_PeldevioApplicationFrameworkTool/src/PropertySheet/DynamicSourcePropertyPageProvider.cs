@@ -1,0 +1,6 @@
+namespace Peldevio.ApplicationFramework.Tools.PropertySheet
+{
+    internal partial class DynamicSourcePropertyPageProvider : PropertyPageProvider
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Core.Component.Api.Design;
+
+namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
+{
+    /// <summary>
+    /// Delegate for assigning ribbon context container visibility.
+    /// </summary>
+    /// <param name="ribbonContextContainers">List of ribbon context container ids to be set visible.</param>
+    public delegate void SetVisibleRibbonContextContainersDelegate(List<IRibbonContextContainer> ribbonContextContainers);
+}

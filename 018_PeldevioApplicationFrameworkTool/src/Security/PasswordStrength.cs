@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace Peldevio.ApplicationFramework.Tools.Security
+{
+    /// <summary>
+    /// Password strength levels in increasing order, with None first.
+    /// </summary>
+    public enum PasswordStrength
+    {
+        None,
+        VeryWeak,
+        Weak,
+        Medium,
+        Strong,
+        VeryStrong
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Tools.Security.Services
+{
+    /// <summary>
+    /// Asks the user for a user name and password and returns both as a tuple.
+    /// </summary>
+    internal interface IAskForCredentialsService
+    {
+        (string Username, string Password) AskForCredentials();
+    }
+}

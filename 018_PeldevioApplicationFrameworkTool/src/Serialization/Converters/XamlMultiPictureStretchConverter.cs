@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Peldevio.ApplicationFramework.Controls.Symbol;
+
+namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
+{
+    [XmlConverterVersionAttribute("2.42.75")]
+    public partial class XamlMultiPictureStretchConverter : XamlConverter
+    {
+        public const string SymbolNamespace = "Peldevio.ApplicationFramework.Controls.Symbol";
+        public const string SymbolAssembly = "Controls";
+        public const string SymbolTypeName = "Symbol";
+        public const string StretchPropertyName = "Stretch";
+        public const string MultiPicturePropertyName = "MultiPicture";
+
+        protected override bool ConvertXaml(XDocument document)
+        {
+            bool convertedVisibility = ConvertVisibility(document);
+
+            Type convertToType = typeof(Symbol);
+            // The && means the stretch element is only retyped when some visibility property was
+            // converted; if none was, the type change is skipped and false is returned.
+            return convertedVisibility && ChangeElementType(StretchPropertyName, SymbolAssembly, MultiPicturePropertyName, convertToType, document);
+        }
+
+        private bool ConvertVisibility(XDocument documentAsXdoc)
+        {
+            // Symbols are looked up under the Controls.Controls namespace here, while the retype
+            // uses the Symbol class from the Controls.Symbol namespace.
+            var xMainWindowCollection = GetFullXamlTypeName("Peldevio.ApplicationFramework.Controls.Controls", "Controls", "Symbol");
+            List<XElement> xMainWindowList = documentAsXdoc.Descendants(xMainWindowCollection).ToList();
+
+            bool removedVisibility = false;
+            // A document with no symbols reports no change.
+            if (!xMainWindowList.Any()) return false;
+
+            foreach (var xMainWindow in xMainWindowList)
+            {
+                if (ConvertVisibilityPropertiesInSubtree(xMainWindow))
+                    removedVisibility = true;
+            }
+            return removedVisibility;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTypesViewer
+{
+    /// <summary>
+    /// Supplies type entities to the structured types viewer and filters them by name.
+    /// </summary>
+    internal interface IStructuredTypesViewerFacade
+    {
+        /// <summary>
+        /// Gets Types entities with structured chidren.
+        /// </summary>
+        IEnumerable<ITypeEntity> GetTypesEntitiesWithStructuredChildren();
+
+        /// <summary>
+        /// Gets Type entity based on the ITypeReference.
+        /// </summary>
+        ITypeEntity GetTypeEntityBasedOnReference(ITypeReference typeReference);
+
+        /// <summary>
+        /// Checks if the type name should be filtered.
+        /// </summary>
+        bool IsFiltered(string typeName);
+
+        /// <summary>
+        /// Sets the name filter.
+        /// </summary>
+        void SetNameFilter(string nameFilter);
+
+        /// <summary>
+        /// Occurs when applying the filter.
+        /// </summary>
+        event EventHandler ApplyFilter;
+    }
+}

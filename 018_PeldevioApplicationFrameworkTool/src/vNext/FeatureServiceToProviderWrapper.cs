@@ -1,0 +1,13 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Tools.vNext;
+
+/// <summary>
+/// Reads the flag lazily on first access and then keeps that value.
+/// </summary>
+internal sealed class FeatureServiceToProviderWrapper : IFeatureProvider
+{
+    private readonly Lazy<bool> isDisableGapsFilteringFeatureActivated;
+
+    public bool IsDisableGapsFilteringFeatureActivated => this.isDisableGapsFilteringFeatureActivated.Value;
+}

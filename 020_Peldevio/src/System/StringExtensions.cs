@@ -1,0 +1,46 @@
+using System.Globalization;
+
+namespace System
+{
+    /// <summary>
+    /// Common string extension methods.
+    /// </summary>
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Standardized way to display a formatted message in the
+        /// CurrentCulture.
+        /// </summary>
+        /// <param name="format">String with the format specified.</param>
+        /// <param name="args">Arguments to bind into the format string.</param>
+        /// <returns>Formatted string with the arguments passed in to the 
+        /// parameter.</returns>
+        public static string CurrentCultureFormat(this string format, params object[] args)
+        {
+            return string.Format(CultureInfo.CurrentCulture, format, args);
+        }
+
+        /// <summary>
+        /// Standardized way to display a formatted message in the
+        /// InvariantCulture.
+        /// </summary>
+        /// <param name="format">String with the format specified.</param>
+        /// <param name="args">Arguments to bind in to the format string.</param>
+        /// <returns>Formatted string with the arguments passed in to the 
+        /// parameter.</returns>
+        public static string InvariantFormat(this string format, params object[] args)
+        {
+            return string.Format(CultureInfo.InvariantCulture, format, args);
+        }
+
+        /// <summary>
+        /// Quotes a piece of text in quotes.
+        /// </summary>
+        /// <param name="text">Initial text block</param>
+        /// <returns>Standardized quoted text.</returns>
+        public static string ToQuoted(this string text)
+        {
+            return "\"" + text + "\"";
+        }
+    }
+}

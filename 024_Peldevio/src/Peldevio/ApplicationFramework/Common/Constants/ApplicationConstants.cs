@@ -1,0 +1,97 @@
+using System.Windows.Media;
+
+namespace Peldevio.ApplicationFramework.Common.Constants
+{
+	#region using statements
+
+	#endregion
+
+	/// <summary>
+	/// Desktop specific application constants
+	/// </summary>
+	public class ApplicationConstants : ApplicationConstantsCF
+	{
+		#region Fields
+
+		/// <summary>
+		/// 800 * 1024 * 1024 = 838860800 bytes.
+		/// </summary>
+		private const long reservedMemoryInBytes = 838860800; // 800*1024*1024;
+
+		private static FontFamily defaultFontFamily;
+
+		/// <summary>
+		/// indicates the safe memory level is 700 MB
+		/// </summary>
+		public const long SafePrivateBytesLevel = 734003200; // 700*1024*1024;
+
+		#endregion
+
+
+		#region Properties
+
+		/// <summary>
+		/// the font family for all complex controls in designer
+		/// </summary>
+		public static System.Windows.Media.FontFamily DefaultFontFamily
+		{
+			get
+			{
+				// The Tahoma font family is created lazily on first access. The null check is
+				// unsynchronised, so concurrent first calls may each create an instance.
+				if (defaultFontFamily == null)
+				{
+					defaultFontFamily = new FontFamily("Tahoma");
+				}
+				return defaultFontFamily;
+			}
+		}
+
+		/// <summary>
+		/// default font size for complex controls
+		/// </summary>
+		public static double DefaultFontSize
+		{
+			// Returns the literal 11 on each call. No font size is stored.
+			get { return 11; }
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Binaries to copy
+		/// </summary>
+		public struct Binaries
+		{
+			public const string TransferClientCLI = "TransferClientCLI.dll";
+			public const string TransferClient = "TransferClient.exe";
+			public const string TransferClientConfig = "TransferSettings.xml";
+			public const string TransferClientPdb = "TransferClient.pdb";
+			public const string TransferClientLog4Net = "TransferClient.log4Net.config";
+			public const string SdCardBackupIniFileName = "ProjectArchive.ini";
+			public const string ProjectForWindowsFile = "ProjectForWindows.exe";
+			public const string UserlandPackageFile = "app.ulpkg";
+
+			public const string TransferClientCliArgumentsFile = "transferclientcli.args";
+
+			public const string X3TransferClient = "X3TransferClient.exe";
+			/// <summary>
+			/// This is a single comma-separated list of file names. Readers must split it on
+			/// commas, and a name must not contain a comma.
+			/// </summary>
+			public const string X3TransferClientBinaries = "X3TransferGUI.dll,X3Transfer.dll,Microsoft.Xaml.Behaviors.dll,Newtonsoft.Json.dll,ReduiX.dll,X3TransferClient.exe.config";
+		}
+
+		/// <summary>
+		/// folders to copy
+		/// </summary>
+		public struct Folders
+		{
+			public const string TransferBinaries = "TransferBinaries";
+			/// <summary>
+			/// A relative path that uses Windows backslash separators.
+			/// </summary>
+			public const string ApplicationInstallFolder = @"Runtime\dotnet\Applications";
+		}
+	}
+}

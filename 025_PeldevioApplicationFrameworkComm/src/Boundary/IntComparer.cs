@@ -1,0 +1,78 @@
+using System;
+using Peldevio.ApplicationFramework.Common.Boundary;
+using Peldevio.ApplicationFramework.Interfaces;
+
+namespace Peldevio.ApplicationFramework.Common.Boundary
+{
+  /// <summary>
+  /// This class has methods that compare data based on different comparer types.
+  /// </summary>
+  public class IntComparer : ComparerBase<int>
+  {
+    /// <summary>
+    /// Creates an instance of the IntComparer class.
+    /// </summary>
+    /// <param name="value">Value used to compare.</param>
+    /// <param name="deadband">Deadband to stabilize comparsion.</param>
+    public IntComparer(int value, int deadband)
+    {
+      m_Value = value;
+      m_DeadBand = deadband;
+
+      m_PreviousResult = false;
+    }
+
+    /// <summary>
+    /// This method compares values based on comparer types (like less than equal to, greater than equal to etc.). 
+    /// This method uses value passed to its constructor to check the comparison.
+    /// </summary>
+    /// <param name="value">Value whose condition need to be verified.</param>
+    /// <param name="type">Type of condition that is required to be verified.</param>
+    /// <returns>True if the condition is true and false if it is not.</returns>
+    public override bool Compare(int value, ComparerTypes type)
+    {
+      bool result;
+
+      int lowerLimit = m_Value;
+      int upperLimit = m_Value;
+
+      var val = value;
+
+      if ((m_PreviousResult == true) && (m_DeadBand != 0))
+      {
+        upperLimit = m_Value + m_DeadBand;
+        lowerLimit = m_Value - m_DeadBand;
+      }
+
+      switch (type)
+      {
+        case ComparerTypes.IsInsideBoundaryWithDeadband:
+          result = val >= lowerLimit && val <= upperLimit;
+          break;
+        case ComparerTypes.LessThan:
+          result = val < m_Value;
+          break;
+        case ComparerTypes.GreaterThan:
+          result = val > m_Value;
+          break;
+        case ComparerTypes.Equal:
+          result = (val == m_Value) ? false : true;
+          break;
+        case ComparerTypes.LessThanOrEqualto:
+          result = val <= m_Value;
+          break;
+        case ComparerTypes.GreaterThanOrEqualTo:
+          result = val >= m_Value;
+          break;
+        default:
+          result = false;
+          break;
+      }
+
+      // we need to save the previous result to be used when method is called next time.
+      m_PreviousResult = result;
+
+      return result;
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Interfaces;
+
+namespace Peldevio.ApplicationFramework.Common.Data
+{
+    public class BindableSite : LightSite
+    {
+        public BindableSite(IComponent component, IContainer container)
+            : base(component, container)
+        {
+            INameCreationService serv = ServiceContainerCF.GetService<INameCreationService>();
+
+            m_Name = serv.CreateNameSimple(m_Container, m_Component.GetType());
+        }
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peldevio.ApplicationFramework.Common.Dynamics
+{
+    public class IntInterval : IntervalCF<int>{}
+
+    public class IntIntervalList : Peldevio.ApplicationFramework.Common.Collections.SortableBindingList<IntInterval> {}
+
+    public class IntIntervalMapper : IntervalMapper<int, IntInterval, IntIntervalList> {}
+}

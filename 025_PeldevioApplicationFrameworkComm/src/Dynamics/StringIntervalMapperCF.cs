@@ -1,0 +1,9 @@
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Common.Collections;
+
+namespace Peldevio.ApplicationFramework.Common.Dynamics
+{
+    public class StringIntervalMapperCF : IntervalMapperBase<string, IInterval<string>, StringIntervalListCF, StringIntervalCFProvider>
+    {
+    }
+}

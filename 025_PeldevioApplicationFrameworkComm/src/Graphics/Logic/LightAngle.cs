@@ -1,0 +1,23 @@
+namespace Peldevio.ApplicationFramework.Common.Graphics.Logic
+{
+    /// <summary>
+    /// Some definitions of angles for light and shadow created from LightAngle degrees in type.
+    /// </summary>
+    public enum LightAngle
+    {
+        /// <summary>
+        /// Light source coming from "none", i.e. no light and no shadow.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Light and shadow coming from UpperLeft
+        /// </summary>
+        UpperLeft = 135,
+
+        /// <summary>
+        /// Light and shadow coming from LowerRight
+        /// </summary>
+        LowerRight = 315
+    }
+}

@@ -1,0 +1,12 @@
+using Storage.Common;
+
+namespace Peldevio.ApplicationFramework.Extensions.Storage.Common
+{
+    public static class StorageExtensions
+    {
+        public static bool IsLocallyHosted(this IStorage storage)
+        {
+            return storage is ILocallyHostedStorage;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Peldevio.ApplicationFramework.Common.ProgressBar
+{
+    /// <summary>
+    /// Defines the progress bar drawing style.
+    /// </summary>
+    public enum DrawStyle
+    {
+        /// <summary>
+        /// The progress bar will be drawn using a solid brush.
+        /// </summary>
+        Solid,
+        
+        /// <summary>
+        /// The progress bar will be drawn using a gradient brush.
+        /// </summary>
+        Gradient
+    }
+}

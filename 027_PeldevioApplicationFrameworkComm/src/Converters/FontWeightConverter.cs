@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Peldevio.ApplicationFramework.Common.Converters
+{
+   public partial class FontWeightConverter : IValueConverter
+   {
+      protected virtual object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+      {
+         // Only a nullable bool target, such as a toggle button's IsChecked, is served; any other
+         // target gets null.
+         if (targetType != typeof(Nullable<bool>))
+            return null;
+         if (value == null)
+            return null;
+
+         // Only Bold counts as on; SemiBold or Black give false.
+         return (FontWeight)value == FontWeights.Bold;
+      }
+
+      #region IValueConverter Members
+
+      object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
+      {
+         return Convert(value, targetType, parameter, culture);
+      }
+
+      object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+      {
+         return ConvertBack(value, targetType, parameter, culture);
+      }
+
+      #endregion
+   }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Controls.Chart
+{
+    public class ChartTypeMulticolorSeriesAttribute : Attribute
+    {
+    }
+}

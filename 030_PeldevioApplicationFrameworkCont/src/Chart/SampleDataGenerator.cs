@@ -1,0 +1,53 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Controls.Chart
+{
+    public class SampleDataGenerator
+    {
+        private static Int32 seed = Environment.TickCount;
+
+        public double Minimum { get; set; }
+
+        public double Maximum { get; set; }
+
+        public Int32 NumberOfSamples { get; set; }
+
+        public Int32 Seed { get; set; }
+
+        public SampleDataGenerator()
+            : this(0, 8)
+        {
+        }
+
+        public SampleDataGenerator(double minimum, double maximum)
+        {
+            Seed = (int)DateTime.Now.Ticks;
+            Minimum = minimum;
+            Maximum = maximum;
+            NumberOfSamples = 25;
+        }
+
+        public double[] GenerateSample()
+        {
+            int num = NumberOfSamples;
+            double num2;
+            double num3;
+            Random rand;
+            double[] sample;
+            int i;
+            if (num < 0)
+            {
+                throw new ArgumentOutOfRangeException("Invalid number of samples");
+            }
+            sample = new double[num];
+            num3 = Math.Min(Maximum, Minimum);
+            rand = new Random(seed++);
+            num2 = Math.Max(Maximum, Minimum);
+            for (i = 0; i < num; i += 1)
+            {
+                sample[i] = rand.NextDouble(num3, num2);
+            }
+            return sample;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Peldevio.ApplicationFramework.Controls.Controls
+{
+    /// <summary>
+    /// How much of a circle a meter's scale covers.
+    /// </summary>
+    public enum MeterAppearanceStyleOptions
+    {
+        Full,
+        Half,
+        Quarter
+    }
+}

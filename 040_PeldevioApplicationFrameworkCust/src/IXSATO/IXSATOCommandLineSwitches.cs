@@ -1,0 +1,20 @@
+namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO
+{
+	/// <summary>
+	/// Switch names this brand recognises on the command line, kept as constants so parser and
+	/// callers match exactly.
+	/// </summary>
+	internal class IXSATOCommandLineSwitches
+	{
+		#region Constants
+		internal const string OPEN_PROJECT = "/OpenProject";
+		internal const string CREATE_NEW_PROJECT = "/NewProject";
+		internal const string LOAD_FROM_TARGET = "/LoadFromTarget";
+
+		internal const string IMPORT = "/Import";
+		internal const string DESTINATION = "/Destination";
+		internal const string PANEL_TYPE = "/PanelType";
+		internal const string ADDRESS = "/Address";
+		#endregion
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Bit flags: Always is all four states combined (0xF), and Never has no bits set.
+    /// </summary>
+    [Flags]
+    public enum AlarmServerAlarmEventsState
+    {
+        Never = 0x0,
+        Active = 0x1,
+        Inactive = 0x2,
+        Acknowledged = 0x4,
+        Normal = 0x8,
+        Always = Active | Inactive | Acknowledged | Normal,
+    }
+}

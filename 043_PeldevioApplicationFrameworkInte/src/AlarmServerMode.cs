@@ -1,0 +1,33 @@
+using System;
+using Peldevio.ApplicationFramework.Attributes;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// An enum indicating which mode the alarm server is running in
+    /// </summary>
+    [Flags]
+    public enum AlarmServerMode
+    {
+        /// <summary>
+        /// The alarm server is not listening to new alarms
+        /// </summary>
+        [EnumDisplayName("DisabledAlarmServerMode")]
+        Disabled = 0x00,
+        /// <summary>
+        /// The alarm server is listening for alarms from local zones
+        /// </summary>
+        [EnumDisplayName("LocalAlarmServerMode")]
+        Local = 0x01,
+        /// <summary>
+        /// The alarm server is listening for alarms from remote zones
+        /// </summary>
+        [EnumDisplayName("RemoteAlarmServerMode")]
+        Remote = 0x02,
+        /// <summary>
+        /// The alarm server is listening for alarms from local and remote zones
+        /// </summary>
+        [EnumDisplayName("BothAlarmServerMode")]
+        Both = 0x03
+    }
+}

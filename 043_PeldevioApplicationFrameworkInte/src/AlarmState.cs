@@ -1,0 +1,34 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The state of an alarm event
+    /// </summary>
+    /// <remarks>The values used in the <see cref="AlarmState"/> determine group display order</remarks>
+    public enum AlarmState
+    {
+        /// <summary>
+        /// The alarm event's state is hasn't been determined
+        /// </summary>
+        Undefined = 0,
+        
+        /// <summary>
+        /// The alarm event is active
+        /// </summary>
+        Active = 1,
+        
+        /// <summary>
+        /// The alarm event is acknowledged
+        /// </summary>
+        Acknowledge = 2,
+
+        /// <summary>
+        /// The alarm event is inactive
+        /// </summary>
+        Inactive = 3,
+
+        /// <summary>
+        /// The alarm event is normal
+        /// </summary>
+        Normal = 4
+    }
+}

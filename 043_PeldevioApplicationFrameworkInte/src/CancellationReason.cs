@@ -1,0 +1,23 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Enums of reasons for cancelling a request to edit a field (new field workflow)
+    /// </summary>
+    public enum CancellationReason
+    {
+        /// <summary>
+        /// The validation of the new context failed.
+        /// </summary>
+        ValidationFailure,
+
+        /// <summary>
+        /// The reason for the cancellation is unknown.
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// The user has explicitly cancelled the request.
+        /// </summary>
+        UserCancelled
+    }
+}

@@ -1,0 +1,21 @@
+namespace Peldevio.ApplicationFramework.Interfaces.Constants
+{
+    /// <summary>
+    /// This class contains constants and properties that are required in many
+    /// places across Application Studio for ensuring that the appropriate .Net
+    /// SDK is in use.
+    /// </summary>
+    public static class DotNetSdkConfig
+    {
+        /// <summary>
+        /// The suffix used in Application Studio project files for properties
+        /// which are dependent upon the .Net target framework.
+        /// </summary>
+        public static readonly string DotNetMoniker = "net8.0";
+
+        /// <summary>
+        /// The current required .Net SDK which is used by Application Studio.
+        /// </summary>
+        public static readonly string RequiredNetSdkVersion = "8.0.0";
+    }
+}

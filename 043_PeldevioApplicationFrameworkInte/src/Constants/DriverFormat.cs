@@ -1,0 +1,18 @@
+namespace Peldevio.ApplicationFramework.Interfaces.Constants
+{
+    /// <summary>
+    /// Driver Format
+    /// for reading from the port.
+    /// </summary>
+    public enum DriverFormat
+    {
+        /// <summary>
+        /// Zero is the default for an unset field of this enum.
+        /// </summary>
+        NONE = 0,
+
+        MPD = 1,
+
+        GEN2 = 2,
+    }
+}

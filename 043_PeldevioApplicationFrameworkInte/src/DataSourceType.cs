@@ -1,0 +1,21 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// An enumeration indicating how to connect to OPC Servers.
+    /// </summary>
+    public enum DataSourceType
+    {
+        /// <summary>
+        /// OPC Classic connecting in-process.
+        /// </summary>
+        DataSourceOpcClassicInprocess,
+        /// <summary>
+        /// OPC Classic connecting out of process.
+        /// </summary>
+        DataSourceOpcClassicExternal,
+        /// <summary>
+        /// OPC UA Connecting out of process.
+        /// </summary>
+        DataSourceOpcUaExternal
+    }
+}

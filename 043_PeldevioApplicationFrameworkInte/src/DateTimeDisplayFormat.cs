@@ -1,0 +1,27 @@
+using System;
+using Peldevio.ApplicationFramework.Attributes;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The different formats DateTime values can take when displayed on a Terminal
+    /// </summary>
+    public enum DateTimeDisplayFormat
+    {
+        /// <summary>
+        /// Display the date and time
+        /// </summary>
+        [EnumDisplayName("DateAndTimeDateTimeDisplayFormat")]
+        DateAndTime = 0,
+        /// <summary>
+        /// Only display the date
+        /// </summary>
+        [EnumDisplayName("DateDateTimeDisplayFormat")]
+        Date,
+        /// <summary>
+        /// Only display the time
+        /// </summary>
+        [EnumDisplayName("TimeDateTimeDisplayFormat")]
+        Time
+    };
+}

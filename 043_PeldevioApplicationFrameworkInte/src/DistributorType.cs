@@ -1,0 +1,17 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Enum representing the type of distributors
+    /// </summary>
+    public enum DistributorType
+    {
+        /// <summary>
+        /// Channels through which an alarm can be distributed.
+        /// </summary>
+        SMS,
+        Email,
+        Printer
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peldevio.ApplicationFramework.Interfaces.Events
+{
+    /// <summary>
+    /// Handler type for events that carry a ValueChangedEventArgs.
+    /// </summary>
+    public delegate void ValueChangedEventHandler(object sender, ValueChangedEventArgs e);
+}

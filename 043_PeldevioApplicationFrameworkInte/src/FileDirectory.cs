@@ -1,0 +1,45 @@
+using System;
+using System.ComponentModel;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// An enum of the possible filters for the FileDialog UITypeEditor
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public enum FileDirectory
+    {
+        /// <summary>
+        /// Not applicable
+        /// </summary>
+        NotApplicable = 0,
+        /// <summary>
+        /// A file
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        Browse = 1,
+        /// <summary>
+        /// Files
+        /// </summary>
+        FilePath = 2,
+        /// <summary>
+        /// Memory card
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        MemoryCard = 3,
+        /// <summary>
+        /// <example>.neoen</example>
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        ProjectFiles = 4,
+        /// <summary>
+        /// USB
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        USB = 5,
+        /// <summary>
+        /// Report templates
+        /// </summary>
+        ReportTemplates = 6
+    }
+}

@@ -1,0 +1,18 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public interface IAlarmCallThreader
+    {
+        int PortNumber { get; set; }
+
+        /// <summary>
+        /// Upper bound on the number of queued alarm messages.
+        /// </summary>
+        int MaxQueueLength { get; set; }
+
+        void Start();
+
+        bool HandleQueuedObject(object queuedObject);
+        void PutAlarmMessageInMessageQueue(AlarmDistributorStorageItem storageItem);
+        void FillQueueWithStorageItems();
+    }
+}

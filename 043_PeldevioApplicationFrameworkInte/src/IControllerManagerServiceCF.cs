@@ -1,0 +1,19 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    using System;
+
+    /// <summary>
+    /// This Interface is used to get <see cref="IControllerProtocol">Controller</see> objects.
+    /// </summary>
+    public interface IControllerManagerServiceCF
+    {
+        /// <summary>
+        /// This method returns the protocol information of a driver.
+        /// </summary>
+        /// <param name="progID">The driver ProgID to return in the protocol object</param>
+        /// <returns>The protocol class for the driver. </returns>
+        /// <exception cref="ApplicationException">Thrown when a driver name that isn't already
+        /// loaded in the system is passed.  </exception>
+        IControllerProtocol GetControllersProtocol(string progID);
+    }
+}

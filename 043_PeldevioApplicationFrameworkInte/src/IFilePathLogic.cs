@@ -1,0 +1,57 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+  /// <summary>
+  /// Builds and checks target file paths, including FTP-safe names and free disk space.
+  /// </summary>
+  public interface IFilePathLogic
+  {
+    /// <summary>
+    /// Returns whether the directory exists afterwards.
+    /// </summary>
+    bool CreateDirectoryIfItDoesNotExist(string path);
+
+    /// <summary>
+    /// With overWrite false the returned path avoids an existing file; subFolder is used only when
+    /// addSubfolder is true.
+    /// </summary>
+    string GetTargetPathForFile(FileDirectory fileDirectory,
+      string fileName, string fileExtension, bool overWrite, bool addSubfolder, string subFolder);
+
+    /// <summary>
+    /// isFtpFriendly makes the name safe for FTP transfer.
+    /// </summary>
+    string GetTargetPathForFile(FileDirectory fileDirectory,
+      string fileName, string fileExtension, bool overWrite, bool addSubfolder, string subFolder, bool isFtpFriendly);
+
+    /// <summary>
+    /// showMessageBox controls whether failures are reported to the user in a dialog.
+    /// </summary>
+    string GetTargetPathForFile(FileDirectory fileDirectory, bool showMessageBox = true);
+
+    string GetSourcePathForFile(FileDirectory fileDirectory);
+
+    string GetFileFormatedDateTimeString();
+
+    /// <summary>
+    /// prependSpace adds a leading space so the stamp can be appended to a file name.
+    /// </summary>
+    string GetFileFormatedDateTimeString(
+      DateTimeDisplayFormat dateTimeDisplayFormat, bool showSeconds, bool showDayOfWeek, bool prependSpace, bool isFtpFriendly = false);
+
+    string MakeFileNameFtpFriendly(string fileName);
+
+    /// <summary>
+    /// neededHarddiskSpace is in bytes; returns false when the target cannot hold the data.
+    /// </summary>
+    bool VerifyDiscSpace(FileDirectory fileDirectory, ulong neededHarddiskSpace, string path);
+
+    bool VerifyDrive(FileDirectory fileDirectory, bool showMessageBox = true);
+
+    bool IsThereEnoughFreeDiskSpace(string path, ulong neededHarddiskSpace);
+
+    /// <summary>
+    /// Returns the directory only, without a file name.
+    /// </summary>
+    string GetFullPathDirectory(FileDirectory fileDirectory, bool addSubfolder, string subFolder, bool isFtpFriendly = false);
+  }
+}

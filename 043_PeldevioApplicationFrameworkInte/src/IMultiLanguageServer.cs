@@ -1,0 +1,25 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{ 
+  /// <summary>
+  /// Resource texts and languages for multi-language projects.
+  /// </summary>
+  public interface IMultiLanguageServer 
+  {
+    IResourceItemList<IDesignerResourceItem> ResourceItems { get; }
+    IResourceItemList<IResourceItem> SystemResourceItems { get; }
+    IResourceItemList<ITextIDResourceItem> TextIDResourceItems { get; }
+    IExtendedBindingList<ILanguageInfo> Languages { get; }
+    
+    /// <summary>
+    /// Removes languages that have no content.
+    /// </summary>
+    void RemoveEmptyLanguages();
+
+    string CurrentLanguageTag { get; set; }
+    IExpressionName CurrentLanguageExpressionName { get; set; }
+    /// <summary>
+    /// Object-typed so it can be bound to a tag.
+    /// </summary>
+    object LanguageIndex { get; set; }
+  }
+}

@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Enables a value to be given a value and to be written.
+    /// </summary>
+    public interface IOutput : IValue
+    {
+        /// <summary>
+        /// Handles a value-change notice and writes the value in e.
+        /// </summary>
+        void OnOutput(object sender, Peldevio.ApplicationFramework.Interfaces.Events.ValueChangedEventArgs e);
+    }
+}

@@ -1,0 +1,29 @@
+using System.Drawing;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    using Peldevio.ApplicationFramework.Storage.Settings;
+
+    public interface IProjectRunTimeSettings
+    {
+        /// <summary>
+        /// Window settings applied to the main screen at runtime; StartupLocation and
+        /// MainScreenSize describe the window before any maximize.
+        /// </summary>
+        string MainScreenTitle { get; set; }
+        bool Topmost { get; set; }
+        bool MaximizeOnStartup { get; set; }
+        bool UseWideScrollbars { get; set; }
+        Point StartupLocation { get; set; }
+        Size MainScreenSize { get; set; }
+        ScreenBorderStyle BorderStyle { get; set; }
+        /// <summary>
+        /// InputDelay is a plain int with no unit or range stated here.
+        /// </summary>
+        int InputDelay { get; set; }
+        bool IsOnScreenKeyboardEnabled { get; set; }
+        string KeyboardLayoutName { get; set; }
+        TerminalGroup TerminalGroup { get; set; }
+        IStorageProviderSettings StorageProviderSettings { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public interface ISupportMultiLanguage
+    {
+        /// <summary>
+        /// Applies the current language.
+        /// </summary>
+        void ApplyLanguage();
+    }
+}

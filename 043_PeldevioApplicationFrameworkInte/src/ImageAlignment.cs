@@ -1,0 +1,28 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    // Zusammenfassung:
+    //     Specifies what alignment is to be used when a smaller image is to be centered
+    //     within a larger area.
+    public enum ImageAlignment
+    {
+        // Zusammenfassung:
+        //     Specifies the image be left aligned.
+        Left = 0,
+        //
+        // Zusammenfassung:
+        //     Specifies the image be top aligned.
+        Top = 1,
+        //
+        // Zusammenfassung:
+        //     Specifies the image be right aligned.
+        Right = 2,
+        //
+        // Zusammenfassung:
+        //     Specifies the image be bottom aligned.
+        Bottom = 3,
+        //
+        // Zusammenfassung:
+        //     Specifies the image stretched to fit the screen area
+        Fill = 4,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum KeyboardHostType
+    {
+        /// <summary>
+        /// Starts at 1, so a default value of 0 matches no member.
+        /// </summary>
+        PeldevioOnScreenKeyboard = 1,
+        SoftwareInputPanel = 2
+    }
+}

@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum NewLineCharType
+    {
+        NONE = 0,
+        /// <summary>
+        /// CRLF is a carriage return followed by a line feed, "\r\n".
+        /// </summary>
+        CRLF = 1,
+        CR = 2,
+        LF = 3
+    }
+}

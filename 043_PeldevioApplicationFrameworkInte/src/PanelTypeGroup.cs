@@ -1,0 +1,25 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum PanelTypeGroup
+    {
+        /// <summary>
+        /// Unknown is 0 and the rest count up in order, so add new members at the end.
+        /// </summary>
+        Unknown = 0,
+        PC,
+        QTermAx,
+        ExterKx,
+        ExterTx,
+        TAx,
+        TxA,
+        TxB,
+        TxC,
+        TxE,
+        TxF,
+        TxESyveNex,
+        TxFSyveNex,
+        TxFSEW,
+        X2,
+        BoX2
+    }
+}

@@ -1,0 +1,15 @@
+using Peldevio.ApplicationFramework.Attributes;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum PrintScreenAction
+    {
+        /// <summary>
+        /// The first argument is the name key and the second is the description key.
+        /// </summary>
+        [EnumDisplayName("PrintScreenActionPrint", "PrintScreenActionPrintDescription")]
+        Print,
+        [EnumDisplayName("PrintScreenActionSaveScreenShot", "PrintScreenActionSaveScreenShotDescription")]
+        SaveScreenShot
+    }
+}

@@ -1,0 +1,22 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum ProjectWizardPanelGroup
+    {
+        /// <summary>
+        /// Unknown is 0 and the rest count up from 1 in order.
+        /// </summary>
+        Unknown = 0,
+        All,
+        Recent,
+        IoT,
+        Base,
+        Pro,
+        Control,
+        Motion,
+        Marine,
+        Extreme,
+        Rugged,
+        Industrial,
+        PC
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// This enum represents the possible types for a reference.
+    /// </summary>
+    public enum ReferenceType
+    {
+        /// <summary>
+        /// The reference object is the same object where the binding is set.
+        /// </summary>
+        This,
+        /// <summary>
+        /// The reference object resides in the global list.
+        /// </summary>
+        Global,
+        /// <summary>
+        /// Object has value 2. Members count up from This at 0, so new ones belong at the end to
+        /// keep stored values.
+        /// </summary>
+        Object,
+        /// <summary>
+        /// The reference object is the global service object.
+        /// </summary>
+        Service,
+        /// <summary>
+        /// The reference object is the tag where the binding is set on.
+        /// </summary>
+        ThisTag,
+        /// <summary>
+        /// The reference object resides in the local list of the screen.
+        /// </summary>
+        Local
+    }
+}

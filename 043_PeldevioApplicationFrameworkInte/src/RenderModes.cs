@@ -1,0 +1,14 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum RenderModes
+    {
+        /// <summary>
+        /// None is 0, Background 1, and Foreground 2.
+        /// </summary>
+        None = 0,
+
+        Background,
+
+        Foreground
+    }
+}

@@ -1,0 +1,22 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// While a simple timer will do its action every specified inverval,
+    /// unchanged by real-time, a scheduling service may run actions at
+    /// given clock times, for example, start the scheduled action at
+    /// 1:30 PM every day, and stop the scheduled action after 1 hour ended at 2:30 PM.
+    /// </summary>
+    public enum SchedulerJobPeriods
+    {
+        /// <summary>
+        /// Once runs a single time; the other periods repeat at their named interval.
+        /// </summary>
+        Once,
+        EveryMinute,
+        EveryHour,
+        Daily,
+        Weekly,
+        Monthly,
+        Yearly
+    }
+}

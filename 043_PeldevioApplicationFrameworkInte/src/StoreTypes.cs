@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    public enum StoreTypes
+    {
+        /// <summary>
+        /// StoreFirst is 0 and StoreLast is 1.
+        /// </summary>
+        StoreFirst,
+        StoreLast
+    }
+}

@@ -1,0 +1,3 @@
+using System.Reflection;
+
+[assembly: System.Reflection.AssemblyVersion("2.46.49.0")]

@@ -1,0 +1,17 @@
+using System.ComponentModel.Composition;
+using Storage.Common;
+
+namespace Storage.Providers.SQLiteDatabase
+{
+    /// <summary>
+    /// Exported as IStorageProvider so MEF composition finds it; all behaviour comes from
+    /// SQLiteDatabaseProvider.
+    /// </summary>
+    [Export(typeof(IStorageProvider))]
+    public sealed class SQLiteDatabaseProviderIde : SQLiteDatabaseProvider
+    {
+        public SQLiteDatabaseProviderIde()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Attribute to mark a parameter whose value is expected not to be null.
+/// </summary>
+internal sealed class NotNullAttribute : System.Attribute
+{
+}

@@ -1,0 +1,27 @@
+namespace Peldevio.ApplicationFramework.Storage.Common
+{
+	/// <summary>Describes the type of error raised by the Storage.</summary>
+	public enum StorageErrorType
+	{
+		/// <summary>No error.</summary>
+		None,
+
+		/// <summary>An unknown error.</summary>
+		Unknown,
+
+		/// <summary>The database found is corrupt.</summary>
+		Corrupt,
+
+        /// <summary>The data caused the storage to exceed the maximum size.</summary>
+        ExceededMaxSize,
+
+		/// <summary>Out of disk space.</summary>
+		OutOfDiskSpace,
+
+		/// <summary>
+		/// Failed to backup. 
+		/// This response implies that the database is readable but could not be backed up.
+		/// </summary>
+		FailedToBackup
+	}
+}

@@ -1,0 +1,23 @@
+namespace Peldevio.ApplicationFramework.Storage.Common
+{
+	/// <summary>
+	/// Specifies the result of the request to verify the storage file.
+	/// </summary>
+	public enum VerificationResult
+	{
+		/// <summary>
+		/// The verification is Ok.
+		/// </summary>
+		Ok,
+
+		/// <summary>
+		/// The verification is Not Ok.
+		/// </summary>
+		NotOk,
+
+		/// <summary>
+		/// When a locking error occurs.
+		/// </summary>
+		LockingError,
+	}
+}

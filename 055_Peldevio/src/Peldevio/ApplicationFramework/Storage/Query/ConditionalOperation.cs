@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Storage.Query
+{
+	/// <summary>
+	/// Specifies how query conditions are combined.
+	/// </summary>
+	public enum ConditionalOperation
+	{
+		And,
+		Or
+	}
+}

@@ -1,0 +1,14 @@
+using Core.Api.Tools;
+using Peldevio.ApplicationFramework.Tools.Storage;
+
+namespace Peldevio.ApplicationFramework.Tools.NonVolatile
+{
+  /// <summary>
+  /// The tool to manage non volatile data.
+  /// </summary>
+  [DependentUponAttribute(typeof(StorageClientTool))]
+  public sealed class NonVolatileTool : NonVolatileToolCF
+  {
+
+  }
+}

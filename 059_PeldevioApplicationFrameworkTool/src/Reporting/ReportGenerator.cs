@@ -1,0 +1,28 @@
+namespace Peldevio.ApplicationFramework.Tools.Reporting
+{
+    using System.Linq;
+    using Core.Api.DI;
+    using Core.Api.DI.PlatformFactory;
+    using Core.Api.Service;
+    using Interfaces;
+    using Interfaces.Reporting;
+    using Peldevio.ApplicationFramework.Common.Runtime;
+    using Peldevio.ApplicationFramework.Common.Utilities;
+    using Peldevio.ApplicationFramework.Tools.Reporting.Generating;
+
+    /// <summary>
+    /// Service implementation of the <see cref="IReportGenerator"/>.
+    /// </summary>
+    [PlatformFactory(typeof(IReportGenerator), platforms: CommonPlatform.Any)]
+    public class ReportGenerator : ReportGeneratorBase
+    {
+        /// <summary>
+        /// Uses the shared globals, the FlexCel-backed Excel provider and the file helper for
+        /// report generation.
+        /// </summary>
+        public ReportGenerator()
+            : base(GlobalsBase.Instance, new ReportExcelProvider(), new FileHelperCF())
+        {
+        }
+    }
+}

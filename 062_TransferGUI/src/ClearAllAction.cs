@@ -1,0 +1,8 @@
+using ReduiX;
+
+/// <summary>
+/// Carries no payload; the action type alone identifies the change.
+/// </summary>
+class ClearAllAction : ReduxAction
+{
+}

@@ -1,0 +1,9 @@
+using ReduiX;
+
+/// <summary>
+/// Payload is a single boolean, so it is always either true or false.
+/// </summary>
+class SetCheckedOneAction : ReduxAction
+{
+    public bool IsChecked { get; set; }
+}

@@ -1,0 +1,15 @@
+namespace TransferGUI.Models
+{
+	/// <summary>
+	///     Settings for a user session.
+	/// </summary>
+	public class SessionSettings
+	{
+		/// <summary>
+		/// IP address to use when the session starts, if one is given.
+		/// </summary>
+		public string PreSelectedIpAddress { get; set; }
+		public bool IsIpAddressManuallyEntered { get; set; }
+		public bool ShouldDisableTimeout { get; set; }
+    }
+}

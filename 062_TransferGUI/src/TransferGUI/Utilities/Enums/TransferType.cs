@@ -1,0 +1,13 @@
+namespace TransferGUI.Utilities.Enums
+{
+    /// <summary>
+    /// Which transfer operation to run against the remote terminal.
+    /// </summary>
+    public enum TransferType
+    {
+        DownloadProject,
+        UploadProject,
+        UploadDatabase,
+        VerifyProject,
+    }
+}
