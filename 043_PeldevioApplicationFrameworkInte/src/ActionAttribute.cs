@@ -3,10 +3,10 @@ using System;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// Marks a class as an action. Inherited = true lets subclasses of a marked class carry the
-    /// same metadata.
+    /// Marks a class or a service method as an action. Inherited = true lets subclasses of a marked
+    /// class carry the same metadata.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = true)]
     public class ActionAttribute : Attribute
     {
         private bool m_DefaultAction;

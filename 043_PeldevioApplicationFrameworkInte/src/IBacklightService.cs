@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Action = Peldevio.ApplicationFramework.Interfaces.ActionAttribute;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -5,22 +5,7 @@ using System.Linq;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
-    /// <summary>
-    /// Reports an exception raised while one record was being turned into an object.
-    /// </summary>
-    public class DataRecordErrorEventArgs : EventArgs
-    {
-        public Exception Exception
-        {
-            get;
-            private set;
-        }
-
-        public DataRecordErrorEventArgs(Exception exception)
-        {
-            Exception = exception;
-        }
-    }
+    // DataRecordErrorEventArgs stood here a second time; the fuller copy in DataRecordErrorEventArgs.cs is built.
 
     /// <summary>
     /// Creates objects from an <see cref="IDataRecord"/> or a reader (<see cref="IDataReader"/>) 

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
 {
     using System.Collections.Generic;
 
-    using Peldevio.ApplicationFramework.SMTP;
+    using Peldevio.ApplicationFramework.Interfaces.SecureMail;
 
     /// <summary>
     /// Defines the structure for a EmailDevice. This class is responsible for allowing the 

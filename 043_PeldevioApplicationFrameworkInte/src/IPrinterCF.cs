@@ -1,20 +1,21 @@
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Printer;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// Writes plain text to the printer device assigned to it.
+    /// Prints documents on the printer device assigned to it.
     /// </summary>
     public interface IPrinterCF
     {
         /// <summary>
-        /// Must be assigned before text is written.
+        /// Must be assigned before a document is printed.
         /// </summary>
-        IPrinterDevice PrinterDevice { get; set; }
+        IPrinterDevice Device { get; set; }
 
         [EditorBrowsable(System.ComponentModel.EditorBrowsableState.Always)]
-        bool WriteTextToPrinter(string message);
+        void PrintAllPages(IFlowDocument flowDocument);
     }
 }

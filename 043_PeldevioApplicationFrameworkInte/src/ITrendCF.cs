@@ -2,7 +2,6 @@ using System;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Drawing.Design;
 using Peldevio.ApplicationFramework.Controls;
-using Peldevio.ApplicationFramework.Designers;
 using System.Drawing.Drawing2D;
 using Peldevio.ApplicationFramework.Attributes;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NamedItemCF;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 
 namespace Peldevio.ApplicationFramework.Interfaces.StructuredType

@@ -1,5 +1,3 @@
-using ActionCF;
-using SignatureInterfacesCF;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Tag
 {

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The member of a structured tag that a global data item is initialized from: its access
+    /// right and its sub-items.
+    /// </summary>
+    public interface IGlobalDataItemMapping
+    {
+        AccessRights AccessRight { get; }
+
+        IEnumerable<IGlobalDataSubItem> GlobalDataSubItems { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Writes an object in the serialized XML form that <see cref="IObjectDeserializer"/> reads.
+    /// </summary>
+    public interface IObjectSerializer : IObjectDeserializer
+    {
+        string SerializeToString(object objectToSerialize);
+    }
+}

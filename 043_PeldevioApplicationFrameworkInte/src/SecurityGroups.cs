@@ -1,0 +1,19 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The security groups as flags, one bit a group. A project's groups are read from its
+    /// security file by name or by number; 0 means no group.
+    /// </summary>
+    [Flags]
+    public enum SecurityGroups
+    {
+        None = 0,
+        NoGroups = None,
+        NoneSelected = None,
+        Undefined = None,
+        UnKnown = None,
+        Administrators = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace Peldevio.ApplicationFramework.SignatureInterfaces.Screen
+{
+    /// <summary>
+    /// A screen as the data item proxies know it.
+    /// </summary>
+    public interface IScreenSignature
+    {
+    }
+}
