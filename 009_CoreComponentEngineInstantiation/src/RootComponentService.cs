@@ -14,7 +14,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
-using Core.Utilities.Measurement;
+using Peldevio.ApplicationFramework.Measurement;
 
 using log4net;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
+using Core.Api.DI;
 
 namespace Peldevio.ApplicationFramework.Attributes
 {
@@ -67,7 +68,7 @@ namespace Peldevio.ApplicationFramework.Attributes
             metadata.Add("InstanceType", InstanceType);
             // The contract type comes from the base attribute, built from the exportType passed to
             // the constructor.
-            metadata.Add("ContractType", GetContractType());
+            metadata.Add("ContractType", ContractType);
         }
     }
 

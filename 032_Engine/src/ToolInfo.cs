@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System;
 using System.Diagnostics;
 
 #endregion

@@ -10,7 +10,7 @@ using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Engine.ToolManager;
 using Core.Utilities.Assertion;
-using Core.Utilities.Measurement;
+using Peldevio.ApplicationFramework.Measurement;
 using log4net;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Core.Api.Event;
-using Core.Utilities.Measurement;
+using Peldevio.ApplicationFramework.Measurement;
 using log4net;
 using Core.Api.Tools;
 

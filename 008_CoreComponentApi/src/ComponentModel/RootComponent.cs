@@ -8,7 +8,7 @@ namespace Core.Component.Api.ComponentModel
 
     #endregion
 
-    public abstract class RootComponent : Component, INotifyPropertyChanged
+    public abstract class RootComponent : System.ComponentModel.Component, INotifyPropertyChanged
     {
         private readonly int m_UniqueIdentifier;
         private string m_Name;

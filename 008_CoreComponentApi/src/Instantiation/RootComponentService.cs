@@ -32,6 +32,24 @@ namespace Core.Component.Api.Instantiation
 
         Initialized,
 
-        Started
+        Started,
+
+        // Other names the callers use for the same states.
+        ConfigurationLoaded = Loaded,
+        InstantiationFinished = Loaded,
+        FinishedInstantiation = Loaded,
+        FeatureInstantiation = Loaded,
+        Config = Starting,
+        Initialize = Starting,
+        LoadingInitialize = Starting,
+        Setup = Initialized,
+        PersistableInitializationCompleted = Initialized,
+        ServicesStarted = Started,
+        Finished = Started,
+        Complete = Started,
+        Completed = Started,
+        EndConfigurationLoading = Started,
+        Finalize = Started,
+        NonBlockingLoadCompleted = Started
     }
 }

@@ -7,6 +7,7 @@ namespace Core.Api.Feature
     {
         High,
         Low,
-        None
+        None,
+        Plus
     }
 }

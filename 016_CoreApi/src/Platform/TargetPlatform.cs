@@ -10,5 +10,6 @@ namespace Core.Api.Platform
     {
         Windows,
         WindowsCE,
+        WindowsMobile = WindowsCE,
     }
 }

@@ -7,6 +7,7 @@ namespace Core.Api.Tools
     {
         DefaultError = -3,
         Error = -1,
-        Ok = 0
+        Ok = 0,
+        Success = Ok
     }
 }

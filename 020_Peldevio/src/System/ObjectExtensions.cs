@@ -53,6 +53,17 @@ namespace System
             return !differences.Any();
         }
 
+        /// <summary>
+        /// Gets the attributes of the given type declared on a type, or on the type of an object.
+        /// </summary>
+        public static IEnumerable<TAttribute> GetAttributes<TAttribute>(this object attributeProvider)
+        {
+            object maybeType = attributeProvider;
+            Core.Utilities.Assertion.Assert.IsNotNull(maybeType, TextResources.DecodeString("", 60789));
+
+            return System.Linq.Enumerable.Cast<TAttribute>(((Type)(maybeType is Type ? maybeType : attributeProvider.GetType())).GetCustomAttributes(typeof(TAttribute), true));
+        }
+
         private static bool ValuesDiffer(object valueA, object valueB)
         {
             if (valueA == valueB)

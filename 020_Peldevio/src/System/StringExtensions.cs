@@ -1,11 +1,12 @@
 using System.Globalization;
+using System.Linq;
 
 namespace System
 {
     /// <summary>
     /// Common string extension methods.
     /// </summary>
-    public static class StringExtensions
+    public static partial class StringExtensions
     {
         /// <summary>
         /// Standardized way to display a formatted message in the
@@ -41,6 +42,15 @@ namespace System
         public static string ToQuoted(this string text)
         {
             return "\"" + text + "\"";
+        }
+
+        /// <summary>
+        /// Removes all whitespaces in the given string.
+        /// </summary>
+        /// <param name="source">The string where whitespaces should be removed.</param>
+        public static string RemoveWhiteSpaces(this string source)
+        {
+            return new string(source.Where(c => !char.IsWhiteSpace(c)).ToArray());
         }
     }
 }

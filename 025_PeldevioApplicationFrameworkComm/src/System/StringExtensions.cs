@@ -4,7 +4,7 @@ using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace System
 {
-    public static class StringExtensions
+    public static partial class StringExtensions
     {
         public static string AddPrefix(this string name, string prefix, string separator)
         {

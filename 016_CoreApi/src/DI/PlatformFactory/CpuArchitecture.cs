@@ -37,6 +37,15 @@ namespace Core.Api.DI.PlatformFactory {
     /// <summary>
     /// Any architecture will do. Used when a plugin can run on any architecture.
     /// </summary>
-    Any = Int32.MaxValue
+    Any = Int32.MaxValue,
+
+    /// <summary>
+    /// The armv4 architecture.
+    /// </summary>
+    Armv4 = 8,
+
+    Unknown = None,
+    X86 = x86,
+    Armv4i = ArmV4I
   }
 }

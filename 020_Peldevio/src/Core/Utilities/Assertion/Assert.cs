@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using JetBrains.Annotations;
 
 namespace Core.Utilities.Assertion
@@ -17,7 +18,7 @@ namespace Core.Utilities.Assertion
         private const string NotCastableMessage = "The value cannot be cast to the preferred type";
 
         [ContractAnnotation("value:null => halt")]
-        public static void IsNotNull<T>([NoEnumeration] [Marker] T value, string message = NotNullMessage) where T : class
+        public static void IsNotNull<T>([NoEnumeration] [ValidatedNotNull] T value, string message = NotNullMessage) where T : class
         {
             if (value == null)
                 Throw(message);
@@ -44,7 +45,7 @@ namespace Core.Utilities.Assertion
                 Throw(message);
         }
 
-        public static void IsNotNullOrEmpty([Marker] string value, string message = NotNullOrEmptyMessage)
+        public static void IsNotNullOrEmpty([ValidatedNotNull] string value, string message = NotNullOrEmptyMessage)
         {
             if (string.IsNullOrEmpty(value))
                 Throw(message);

@@ -46,5 +46,14 @@ namespace Peldevio.ApplicationFramework.Localization {
                 return ResourceManager.GetString("WatchdogTimeoutExceeded", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string NotInitializedException {
+            get {
+                return ResourceManager.GetString("NotInitializedException", resourceCulture);
+            }
+        }
     }
 }

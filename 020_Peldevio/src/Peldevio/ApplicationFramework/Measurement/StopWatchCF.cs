@@ -63,7 +63,22 @@ namespace Peldevio.ApplicationFramework.Measurement
             /// <summary>
             /// Watch will send UDP packet only if 'ShowInstantiateTimes' is true.
             /// </summary>
-            Instantiate
+            Instantiate,
+
+            /// <summary>
+            /// No measurement context is set.
+            /// </summary>
+            None,
+
+            /// <summary>
+            /// Root component services are being loaded.
+            /// </summary>
+            ServiceLoading,
+
+            /// <summary>
+            /// The tool manager measures its start.
+            /// </summary>
+            ShowContextTime
         }
 
         /// <summary>

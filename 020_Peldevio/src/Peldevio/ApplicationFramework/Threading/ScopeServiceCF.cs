@@ -263,7 +263,7 @@ namespace Peldevio.ApplicationFramework.Threading
             {
                 if (this.m_ScopeReleaseExecutor != null && this.m_ScopeReleaseExecutor.Value != null)
                 {
-                    this.m_ScopeReleaseExecutor.Value();
+                    this.m_ScopeReleaseExecutor.Value.Invoke();
                 }
             }
 

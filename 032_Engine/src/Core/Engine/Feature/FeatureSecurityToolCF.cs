@@ -190,6 +190,16 @@ namespace Core.Engine.Feature
       return this.IsRegisteredInternal(type);
     }
 
+    bool IFeatureSecurityService.IsActivated<TTypeOfFeature>()
+    {
+      return this.IsRegisteredInternal<TTypeOfFeature>();
+    }
+
+    SecuredFeatureResult IFeatureSecurityService.Feature<TTypeOfFeature>()
+    {
+      return this.FeatureInternal<TTypeOfFeature>();
+    }
+
     SecuredFeatureResult IFeatureSecurityService.Feature(Type type)
     {
       return this.FeatureInternal(type);

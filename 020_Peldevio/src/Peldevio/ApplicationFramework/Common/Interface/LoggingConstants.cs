@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Common.Interface
+{
+    /// <summary>
+    /// Messages used when an argument check fails.
+    /// </summary>
+    public static class LoggingConstants
+    {
+        public const string ArgumentNull = "The value cannot be null";
+        public const string ArgumentEmptyString = "The value cannot be null or an empty string";
+    }
+}
