@@ -26,6 +26,21 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Write to the tag.
         /// </summary>
-        Write = 0x10 //00010000
+        Write = 0x10, //00010000
+
+        /// <summary>
+        /// Same as None: no access right of its own given.
+        /// </summary>
+        NoneAccess = None,
+
+        /// <summary>
+        /// Same as Read.
+        /// </summary>
+        SyncRead = Read,
+
+        /// <summary>
+        /// Same as Write.
+        /// </summary>
+        SyncWrite = Write
     }
 }

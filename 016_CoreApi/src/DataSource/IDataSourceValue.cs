@@ -18,7 +18,32 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Bad quality
     /// </summary>
-    Bad
+    Bad,
+
+    /// <summary>
+    /// The value may be wrong, e.g. not read from the controller yet
+    /// </summary>
+    Uncertain,
+
+    /// <summary>
+    /// The initial value of a tag, not read from the controller yet
+    /// </summary>
+    UnknownInitialValue,
+
+    /// <summary>
+    /// The value has to be written to the controller again
+    /// </summary>
+    ResendRequired,
+
+    /// <summary>
+    /// No controller is connected
+    /// </summary>
+    NotConnected,
+
+    /// <summary>
+    /// Same as Good
+    /// </summary>
+    Valid = Good
   }
 
   /// <summary>
@@ -44,7 +69,22 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Possible to read from and write to.
     /// </summary>
-    ReadWrite = Read | Write
+    ReadWrite = Read | Write,
+
+    /// <summary>
+    /// Same as None: no access right of its own given.
+    /// </summary>
+    NoneAccess = None,
+
+    /// <summary>
+    /// Same as Read.
+    /// </summary>
+    SyncRead = Read,
+
+    /// <summary>
+    /// Same as Write.
+    /// </summary>
+    SyncWrite = Write
   }
 
   /// <summary>
