@@ -26,6 +26,24 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
       _HostingApplication = hostingApplication;
     }
 
+    /// <summary>
+    /// Creates a new instance of this class for the program that is running: the host application is the
+    /// file name of its executable.
+    /// </summary>
+    /// <param name="isSimulatedCe">Boolean, to specify if simulated mode or not.</param>
+    public CoreApplication(bool isSimulatedCe)
+      : this(isSimulatedCe, Path.GetFileName(HostAssembly.Location))
+    {
+    }
+
+    /// <summary>
+    /// The program's executable, or this assembly where there is none (e.g. when loaded by a test host).
+    /// </summary>
+    private static Assembly HostAssembly
+    {
+      get { return Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly(); }
+    }
+
     const string cSystemWindowsFormsApplicationType= "System.Windows.Forms.Application, System.Windows.Forms, " +
                                                           "Version=2.0.0.0, Culture=neutral, " +
                                                           "PublicKeyToken=b77a5c561934e089";
@@ -53,8 +71,8 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
           }
         }
 
-        // not the most reliable, but a last resort
-        return Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName);
+        // not the most reliable, but a last resort: the folder of the executable
+        return Path.GetDirectoryName(HostAssembly.ManifestModule.FullyQualifiedName);
       }
     }
 

@@ -31,6 +31,7 @@ using log4net.Util;
 using Microsoft.Win32;
 using Peldevio.ApplicationFramework.Common.ComPorts;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
+using Peldevio.ApplicationFramework.Common.Runtime.Screen;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
@@ -157,12 +158,23 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         public static IAuditTrailService AuditTrailService => ServiceContainerCF.GetService<IAuditTrailService>();
 
         private IBeHwApi BeHwApi => beHwApi ?? (beHwApi = new BeHwApiFactory().Create());
+
+        /// <summary>
+        /// The GUID of the running project, as the generated project sets it in its system settings.
+        /// </summary>
+        public static Guid ProjectGuid => Instance != null ? Instance.m_SystemSettings.ProjectGuid : m_ProjectGuid;
+
+        /// <summary>
+        /// True unless the project was built for production: the runtime then uses the files beside the
+        /// executable as they are, instead of copies in the file storage folder.
+        /// </summary>
+        public static bool IsInDevelopmentMode => !IsProductionMode;
         #endregion
 
         #region Implementation of ISettings
 
-        IProjectRunTimeSettings ISettings.ProjectSettings => m_ProjectSettings;
-        ISystemSettings ISettings.SystemSettings => m_SystemSettings;
+        public IProjectRunTimeSettings ProjectSettings => m_ProjectSettings;
+        public ISystemSettings SystemSettings => m_SystemSettings;
         #endregion
         #region Methods
         public static void ReadLog4netConfig()
@@ -207,6 +219,22 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         public static T GetServiceSafe<T>() where T : class
         {
             return ServiceContainerCF.GetServiceSafe<T>();
+        }
+
+        /// <summary>
+        /// Gets the project object of type <typeparamref name="T"/> from the global references: a screen by the
+        /// path of its default instance, any other object (a root component such as Tags) by its type name,
+        /// which is the name it was created and registered under.
+        /// </summary>
+        /// <typeparam name="T">Type of the project object</typeparam>
+        /// <returns>The object, or null if none is registered under that name</returns>
+        protected static T GetObject<T>() where T : class
+        {
+            string path = typeof(IScreen).IsAssignableFrom(typeof(T))
+                ? ScreenPathHelper.GetPath(typeof(T))
+                : typeof(T).Name;
+
+            return GlobalReferenceService.Value.GetObject<T>(path);
         }
 
         /// <summary>

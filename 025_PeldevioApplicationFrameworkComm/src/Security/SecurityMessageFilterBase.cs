@@ -6,6 +6,8 @@ using Microsoft.WindowsCE.Forms;
 using OpenNETCF.Windows.Forms;
 using System.Windows.Forms;
 using System.Drawing;
+using IMessageFilter = OpenNETCF.Windows.Forms.IMessageFilter;
+using Message = Microsoft.WindowsCE.Forms.Message;
 
 namespace Peldevio.ApplicationFramework.Common.Security
 {

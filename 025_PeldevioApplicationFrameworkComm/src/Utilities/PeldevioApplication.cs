@@ -204,7 +204,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             }
             var useAlternateInvokingForERTDebugging = !PeldevioDesignerProperties.IsInDesignMode && IsCompiledForCE;
             PeldevioThreadHelper = ObjectCreatorHelper.Create<WindowThreadHelper>("Peldevio.ApplicationFramework.Utilities.ThreadingCF.ThreadHelperCF",
-                                                                                "InvokeControlWrapperCF", useAlternateInvokingForERTDebugging);
+                                                                                "Peldevio.ApplicationFramework.Utilities.ThreadingCF.ThreadHelperCF", useAlternateInvokingForERTDebugging);
 			var handler = IsInitialized;
 			if(handler != null)
 				handler(typeof(PeldevioApplication), EventArgs.Empty);

@@ -70,7 +70,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         {
             if (Environment.OSVersion.Platform == PlatformID.WinCE)
             {
-                OpenNETCF.Windows.Forms.ApplicationCE.DoEvents();
+                ApplicationCE.DoEvents();
                 return;
             }
 
