@@ -187,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
             {
                 FireShown();
                 MessageBoxCF messageBox = new MessageBoxCF(text);
-                return messageBox.ShowDialog();
+                return (PeldevioDialogResult)messageBox.ShowDialog();
             }
             finally
             {
@@ -209,8 +209,8 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
             try
             {
                 FireShown();
-                MessageBoxCF messageBox = new MessageBoxCF(text, caption, buttons, icon, defaultButton);
-                return messageBox.ShowDialog();
+                MessageBoxCF messageBox = new MessageBoxCF(text, caption, (MessageBoxButtons)buttons, (MessageBoxIcon)icon, (MessageBoxDefaultButton)defaultButton);
+                return (PeldevioDialogResult)messageBox.ShowDialog();
             }
             finally
             {

@@ -1,5 +1,4 @@
 using System;
-using cf = CommonCFResources.CFResources;
 namespace Peldevio.ApplicationFramework.Common.Utilities;
 
 public class TypedWeakReference<T> : WeakReference where T : class

@@ -4,7 +4,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using cf = CommonCFResources.CFResources;
 namespace Peldevio.ApplicationFramework.Common.Utilities;
 
 /// <summary>
