@@ -5,7 +5,7 @@ using Peldevio.ApplicationFramework.Interfaces.Security;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Designer;
-using Peldevio.ApplicationFramework.Common.Events;
+using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Common.Security;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.CodeGeneration;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 
-using Peldevio.ApplicationFramework.Common.Events;
+using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Common.MessageFilter;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Tools;

@@ -1,6 +1,6 @@
 using System;
 
-using Peldevio.ApplicationFramework.Common.Events;
+using Peldevio.ApplicationFramework.Interfaces.Events;
 
 
 

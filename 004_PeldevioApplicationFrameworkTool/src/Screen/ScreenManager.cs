@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
     using Core.Api.Service;
     using Core.Api.Utilities;
     using Core.Component.Api.ComponentModel;
-    using Common.Events;
     using Common.Runtime;
     using Common.Runtime.Screen;
     using Common.Threshold;
