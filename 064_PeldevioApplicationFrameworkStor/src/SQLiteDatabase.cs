@@ -3,7 +3,6 @@ using System.Diagnostics;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
-using Core.Api.Version;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase.Settings;
 using Peldevio.ApplicationFramework.Storage.Settings;

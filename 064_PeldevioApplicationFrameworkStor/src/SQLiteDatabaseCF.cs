@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Legacy;
 using Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase;
 using Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase.Query;
-using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase.Common;
 using Peldevio.ApplicationFramework.Storage.Query;
 using System;
 using System.Collections;
@@ -24,12 +23,12 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 
-[assembly: PlatformFactory(typeof(SQLiteDatabaseCF), typeof(IStorage), null)]
-[assembly: PlatformFactoryUsage(TargetPlatform.WinCE, CpuArchitecture.All)]
-[assembly: CopyToOutput("SQLite.Interop.099.dll", false)]
-[assembly: CopyToOutput("System.Data.SQLite.dll", false)]
 namespace Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase
 {
+    [PlatformFactory(typeof(SQLiteDatabaseCF), typeof(IStorage), null)]
+    [PlatformFactoryUsage(TargetPlatform.WinCE, CpuArchitecture.All)]
+    [CopyToOutput("SQLite.Interop.099.dll", false)]
+    [CopyToOutput("System.Data.SQLite.dll", false)]
     [EditorBrowsable(EditorBrowsableState.Never)]
     internal class SQLiteDatabaseCF : CommonDatabaseBase, ILocallyHostedStorage, IStorage, IEnqueuedStorageOperations, IStorageScheme, IStorageQuery, IDatabaseManagerLegacy
     {
@@ -3606,6 +3605,17 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase
         string ILocallyHostedStorage.RootDirectory
         {
             get { return RootDirectory; }
+        }
+
+        string ILocallyHostedStorage.BackupFileExtension
+        {
+            get { return SQLiteDatabaseConstantsCF.BakFileExtension; }
+        }
+
+        [DebuggerStepThrough]
+        RestoreBackupResult IStorage.RestoreBackup(string sourceLocationAndName)
+        {
+            return RestoreBackup(sourceLocationAndName);
         }
 
         #endregion

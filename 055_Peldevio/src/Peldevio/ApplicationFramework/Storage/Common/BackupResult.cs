@@ -24,5 +24,13 @@ namespace Peldevio.ApplicationFramework.Storage.Common
         /// The backup failed because the maximum size specified by the user was exceeded.
         /// </summary>
         ExceededMaxSize,
+        /// <summary>
+        /// No backup was taken, e.g. because there was no database file to back up.
+        /// </summary>
+        Skipped,
+        /// <summary>The backup succeeded.</summary>
+        Done = Ok,
+        /// <summary>The backup failed.</summary>
+        Failed = NotOk,
 	}
 }

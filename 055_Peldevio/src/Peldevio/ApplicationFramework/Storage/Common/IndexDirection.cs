@@ -10,6 +10,8 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		Asc,
 
 		[SuppressMessage( "Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Desc" )]
-		Desc
+		Desc,
+		Ascending = Asc,
+		Descending = Desc
 	}
 }

@@ -19,5 +19,11 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// The restore operation failed because the backup does not exist.
 		/// </summary>
 		BackupDoesNotExist,
+		/// <summary>The backup was restored successfully.</summary>
+		RestoreDone = Successful,
+		/// <summary>The restore operation failed because an error occurred.</summary>
+		CopyFailed = Failed,
+		/// <summary>The restore operation failed because the backup does not exist.</summary>
+		SourceFileNotFound = BackupDoesNotExist,
 	}
 }

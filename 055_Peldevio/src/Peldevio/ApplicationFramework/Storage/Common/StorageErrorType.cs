@@ -22,6 +22,14 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// Failed to backup. 
 		/// This response implies that the database is readable but could not be backed up.
 		/// </summary>
-		FailedToBackup
+		FailedToBackup,
+		/// <summary>No error.</summary>
+		NoError = None,
+		/// <summary>The data caused the storage to exceed the maximum size.</summary>
+		MaxSizeExceededError = ExceededMaxSize,
+		/// <summary>Out of disk space.</summary>
+		InsufficientSizeError = OutOfDiskSpace,
+		/// <summary>The verification before a backup found the database corrupt.</summary>
+		VerifyDatabaseError = Corrupt
 	}
 }

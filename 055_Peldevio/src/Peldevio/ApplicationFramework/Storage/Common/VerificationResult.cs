@@ -19,5 +19,13 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// When a locking error occurs.
 		/// </summary>
 		LockingError,
+		/// <summary>The verification is Ok.</summary>
+		Done = Ok,
+		/// <summary>The verification is Ok.</summary>
+		SuccessNoErrors = Ok,
+		/// <summary>The verification is Not Ok.</summary>
+		Failed = NotOk,
+		/// <summary>When a locking error occurs.</summary>
+		Locked = LockingError,
 	}
 }

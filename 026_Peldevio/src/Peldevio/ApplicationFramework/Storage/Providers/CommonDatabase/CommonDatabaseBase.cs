@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase
 
         protected string FilePath => this.filePath;
 
-        protected string EscapedFilePath => this.FilePath.Replace("Y", "X");
+        protected string EscapedFilePath => this.FilePath.Replace("'", "''");
 
         protected string Name => this.name;
 
@@ -465,6 +465,30 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase
             add => this.errorRestoredHandler += value;
             remove => this.errorRestoredHandler -= value;
         }
+
+        /// <summary>
+        /// Raises the storage error event.
+        /// </summary>
+        protected void FireError(StorageErrorType errorType, string message, StorageRequestAction requestAction)
+        {
+            var handler = this.errorHandler;
+            if (handler != null)
+            {
+                handler(this, new StorageErrorEventArgs { ErrorType = errorType, ErrorMessage = message, RequestAction = requestAction });
+            }
+        }
+
+        /// <summary>
+        /// Raises the storage error restored event.
+        /// </summary>
+        protected void FireErrorResolved(StorageErrorType errorType)
+        {
+            var handler = this.errorRestoredHandler;
+            if (handler != null)
+            {
+                handler(this, new StorageErrorRestoredEventArgs { ErrorType = errorType });
+            }
+        }
         #endregion
 
         #region internal database backup
@@ -538,7 +562,7 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase
 
             if (result == BackupResult.Done)
             {
-                Log.InfoFormat("Unable to backup database file {0}.", FilePath);
+                Log.InfoFormat("Internal backup of database {0} successful.", FilePath);
             }
             else
             {

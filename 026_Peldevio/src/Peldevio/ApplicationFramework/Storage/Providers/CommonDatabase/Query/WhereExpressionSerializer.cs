@@ -55,22 +55,22 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase.Query
 
                 switch (expression.ComparisonOperation)
                 {
-                    case Storage.Query.ComparisonOperation.Equals:
+                    case Storage.Query.ComparisonOperation.EqualTo:
                         sb.Append("=");
                         break;
-                    case Storage.Query.ComparisonOperation.NotEquals:
+                    case Storage.Query.ComparisonOperation.NotEqualTo:
                         sb.Append("<>");
                         break;
                     case Storage.Query.ComparisonOperation.GreaterThan:
                         sb.Append(">");
                         break;
-                    case Storage.Query.ComparisonOperation.GreaterThanOrEqual:
+                    case Storage.Query.ComparisonOperation.GreaterThanOrEqualTo:
                         sb.Append(">=");
                         break;
                     case Storage.Query.ComparisonOperation.LessThan:
                         sb.Append("<");
                         break;
-                    case Storage.Query.ComparisonOperation.LessThanOrEqual:
+                    case Storage.Query.ComparisonOperation.LessThanOrEqualTo:
                         sb.Append("<=");
                         break;
                     case Storage.Query.ComparisonOperation.Like:
