@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// cbData is the byte count of the block that lpData points to.
         /// </summary>
-        public int dwData;
+        public IntPtr dwData;
         public int cbData;
         public IntPtr lpData;
 	}

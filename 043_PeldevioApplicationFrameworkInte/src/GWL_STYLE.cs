@@ -38,6 +38,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// CallProc address
         /// </summary>
-        WNDPROC = -4
+        WNDPROC = -4,
+        GWL_EXSTYLE = EXSTYLE,
+        GWL_HWNDPARENT = HWNDPARENT,
+        WS_STYLE = STYLE
     }
 }

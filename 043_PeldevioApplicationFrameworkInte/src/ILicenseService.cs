@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace Peldevio.ApplicationFramework.Interfaces
+namespace Peldevio.ApplicationFramework.Interfaces.License
 {
     /// <summary>
     /// Interface between RTS and the half-round projects. 

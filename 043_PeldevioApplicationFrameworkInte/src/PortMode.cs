@@ -9,6 +9,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Marks a port whose mode cannot be set.
         /// </summary>
-        Nonconfigurable = 4
+        Nonconfigurable = 4,
+        RS232 = rs232,
+        Rs485 = rs485,
+        NotSupported = Nonconfigurable,
+        /// <summary>
+        /// RS-458 and two-wire RS-485, as a port's mode text names them.
+        /// </summary>
+        Rs458 = 5,
+        Rs4852Lw = 6
     }
 }

@@ -22,6 +22,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         SWP_NOZORDER = 0x0004,
 
         HWND_TOPMOST = -1,
-        HWND_TOP = 0
+        HWND_TOP = 0,
+        NoSize = SWP_NOSIZE,
+        NoMove = SWP_NOMOVE,
+        NoZOrder = SWP_NOZORDER,
+        FrameChanged = SWP_FRAMECHANGED,
+        ShowWindow = SWP_SHOWWINDOW
     }
 }

@@ -11,6 +11,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public enum SystemLocalesFlags : uint
     {
         Installed = 0x01, // supported by the operating system
-        Supported = 0x02  // supported by the OpenNETCF library (and .NET)
+        Supported = 0x02, // supported by the OpenNETCF library (and .NET)
+        LOCALE_SUPPLEMENTAL = Supported
     }
 }

@@ -583,8 +583,8 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
 				// local time by the new current bias, and broadcasts a WM_TIMECHANGE message to top-level windows (including 
 				// invisible windows) to notify them of the change in local time
 
-				SYSTEMTIME curTime;
-				NativeAPI.GetSystemTime(out curTime);
+				SYSTEMTIME curTime = new SYSTEMTIME();
+				NativeAPI.GetSystemTime(ref curTime);
 				NativeAPI.SetSystemTime(ref curTime);
 			}
 

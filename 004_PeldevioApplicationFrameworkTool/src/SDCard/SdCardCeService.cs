@@ -159,7 +159,7 @@ namespace Peldevio.ApplicationFramework.Tools.SDCard
             freediSkSpace = 0;
             FREEDISKSPACE typeStruct = new FREEDISKSPACE();
 
-            if (!m_nativeApi.GetDiskFreeSpaceEx(diskRoot, out typeStruct))
+            if (!m_nativeApi.GetDiskFreeSpaceEx(diskRoot, ref typeStruct))
             {
                 return false;
             }

@@ -1,0 +1,10 @@
+namespace Peldevio.ApplicationFramework.Interfaces.Storage
+{
+    /// <summary>
+    /// Empties the runtime database.
+    /// </summary>
+    public interface IDatabaseCleanupService
+    {
+        void CleanupDatabase();
+    }
+}
