@@ -94,13 +94,13 @@ namespace Peldevio.ApplicationFramework.Generated
             // All four items have identical settings and name their poll group only by the text
             // "PollGroup1". That is the same text assigned as PollGroup1's Name below, so rename
             // both together.
-            R0 = new GlobalDataItem("R0", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Peldevio.ApplicationFramework.Interfaces.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
+            R0 = new GlobalDataItem("R0", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Core.Api.DataSource.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
             , (short)(1), "", "");
-            D0 = new GlobalDataItem("D0", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Peldevio.ApplicationFramework.Interfaces.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
+            D0 = new GlobalDataItem("D0", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Core.Api.DataSource.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
             , (short)(1), "", "");
-            D1 = new GlobalDataItem("D1", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Peldevio.ApplicationFramework.Interfaces.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
+            D1 = new GlobalDataItem("D1", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Core.Api.DataSource.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
             , (short)(1), "", "");
-            A0 = new GlobalDataItem("A0", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Peldevio.ApplicationFramework.Interfaces.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
+            A0 = new GlobalDataItem("A0", (BEDATATYPE)(2), (short)(1), (double)(0), (double)(1), (short)(0), false, "Value Change", (Core.Api.DataSource.AccessRights)(17), "PollGroup1", false, false, (BEDATATYPE)(0), ""
             , (short)(1), "", "");
             #endregion
 

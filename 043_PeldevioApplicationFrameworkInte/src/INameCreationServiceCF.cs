@@ -106,13 +106,4 @@ namespace Peldevio.ApplicationFramework.Interfaces
             get;
         }
     }
-
-    /// <summary>
-    /// Converts a value to targetType; parameter and culture are passed through for conversions
-    /// that need them.
-    /// </summary>
-    public interface IValueConverterCF
-    {
-        object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
-    }
 }

@@ -8,6 +8,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Handles a value-change notice and writes the value in e.
         /// </summary>
-        void OnOutput(object sender, Peldevio.ApplicationFramework.Interfaces.Events.ValueChangedEventArgs e);
+        void OnOutput(object sender, Core.Api.DataSource.ValueChangedEventArgs e);
     }
 }

@@ -9,7 +9,9 @@ using Peldevio.ApplicationFramework.Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Core.Api.Service;
 using Peldevio.ApplicationFramework.Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Interfaces.Events;
+using Core.Api.DataSource;
 using Peldevio.ApplicationFramework.Tools.Alarm.Remoting;
 using Peldevio.ApplicationFramework.Tools.Alarm.Remoting.Commands;
 

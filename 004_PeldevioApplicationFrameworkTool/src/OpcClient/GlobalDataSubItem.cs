@@ -12,6 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
     using Peldevio.ApplicationFramework.Interfaces;
+    using Core.Api.DataSource;
     using Peldevio.ApplicationFramework.Interfaces.Tag;
 
     using Core.Api.Service;

@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     using System.Windows.Controls;
     using System.Windows.Input;
     using Peldevio.ApplicationFramework.Interfaces;
+    using Core.Api.DataSource;
     using Peldevio.ApplicationFramework.Interop.DataSource;
     using Peldevio.ApplicationFramework.Resources;
     using Peldevio.ApplicationFramework.Resources.Texts;

@@ -3,5 +3,5 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     /// <summary>
     /// Handler type for events that carry a ValueChangedEventArgs.
     /// </summary>
-    public delegate void ValueChangedEventHandler(object sender, ValueChangedEventArgs e);
+    public delegate void ValueChangedEventHandler(object sender, Core.Api.DataSource.ValueChangedEventArgs e);
 }

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Peldevio.ApplicationFramework.Interfaces;
+using Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Core.Api.Service;
 using Peldevio.ApplicationFramework.Core.Api.GlobalReference;

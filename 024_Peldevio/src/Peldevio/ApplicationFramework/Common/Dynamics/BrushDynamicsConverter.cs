@@ -11,6 +11,7 @@ using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Core.Controls.Api.Bindings.PropertyBinders;
 
 namespace Peldevio.ApplicationFramework.Common.Dynamics
 {
