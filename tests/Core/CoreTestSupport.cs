@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
+using Core.Api.Application;
+using Core.Api.Service;
+using Core.Api.Service.Setup;
+using Core.Api.Tools;
+using Core.Engine.Application;
+using Core.Engine.Utilities;
+using Xunit;
+
+namespace Tests.Core
+{
+    /// <summary>
+    /// Tests that use the process-wide service container run one at a time.
+    /// </summary>
+    [CollectionDefinition(Name)]
+    public sealed class ServiceContainerCollection
+    {
+        public const string Name = "ServiceContainerCF";
+    }
+
+    /// <summary>
+    /// The host's part of the start: the application the engine is created for.
+    /// </summary>
+    internal sealed class TestApplication : ICoreApplication
+    {
+        public string StartupPath => Path.GetDirectoryName(typeof(TestApplication).Assembly.Location);
+
+        public string HostingApplication => Path.GetFileName(typeof(TestApplication).Assembly.Location);
+
+        public bool IsInSimulationMode => true;
+    }
+
+    internal static class Start
+    {
+        /// <summary>
+        /// Empties the shared container and writes a tool list with the given tools, as
+        /// &lt;Tools&gt;&lt;Tool&gt;&lt;FileName/&gt;&lt;ObjectTypeName/&gt;&lt;/Tool&gt;...&lt;/Tools&gt;.
+        /// </summary>
+        public static string WriteToolList(params Tuple<string, string>[] tools)
+        {
+            ServiceContainerCF.Instance.Clear();
+            ((IServiceContainerSetup)ServiceContainerCF.Instance).AllowResolvingLazyRegisteredServices = false;
+
+            var path = Path.Combine(Path.GetTempPath(), "Modules." + Guid.NewGuid().ToString("N") + ".cfgtool");
+            var root = new XElement("Tools");
+            foreach (var tool in tools)
+            {
+                root.Add(new XElement("Tool", new XElement("FileName", tool.Item1), new XElement("ObjectTypeName", tool.Item2)));
+            }
+            new XDocument(root).Save(path);
+            return path;
+        }
+
+        public static Tuple<string, string> RuntimeTool(Type type) => Tuple.Create(type.Assembly.Location, type.FullName);
+
+        public static Tuple<string, string> TestTool(Type type) => Tuple.Create(type.Assembly.Location, type.FullName);
+
+        public static IToolManager CreateToolManager(string toolList)
+        {
+            return new ApplicationEngineCe().CreateToolManager(true, new TestApplication(), toolList);
+        }
+    }
+
+    /// <summary>
+    /// A tool that writes down what the tool manager does with it.
+    /// </summary>
+    public class RecordingTool : Tool
+    {
+        public static readonly List<string> Calls = new List<string>();
+
+        protected override void RegisterServices()
+        {
+            Calls.Add(GetType().Name + ".RegisterServices");
+        }
+
+        protected override void Init()
+        {
+            Calls.Add(GetType().Name + ".Init");
+        }
+
+        protected override void Run()
+        {
+            Calls.Add(GetType().Name + ".Run");
+        }
+
+        protected override void Stop()
+        {
+            Calls.Add(GetType().Name + ".Stop");
+        }
+    }
+
+    public sealed class PlatformRecordingTool : RecordingTool, IPlatformFactoryTool
+    {
+    }
+}
