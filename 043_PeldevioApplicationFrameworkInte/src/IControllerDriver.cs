@@ -63,5 +63,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         void LoadDriverSettings();
 
+        ControllerDriverWaitMode WaitMode { set; }
+
     }
 }

@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// This method initializes the driver for a data source container.
         /// </summary>
         /// <param name="driverName">Name of the driver.</param>
-        void InitDriver(string driverName);
+        void InitDriver(string driverName, string initializationString);
 
         /// <summary>
         /// This function propagates the SaveDriverSetting call to our Drivers so they
@@ -66,7 +66,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         ///   Fails silently
         /// </remarks>
         /// <param name="pDriver"></param>
-        bool ShowDriverSettings(object pDriver);
+        bool ShowDriverSettings(object pDriver, System.IntPtr parentWindowHandle);
+
+        bool ShowDriverSettings(object pDriver, System.IntPtr parentWindowHandle, System.Func<bool> showControllerSettingsDialogFallback);
 
         /// <summary>
         /// Sets the target system information for the controller driver.
@@ -86,5 +88,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         /// <param name="path">The path to the project.</param>
         void PutProjectPathToDriver(string path);
+
+        ControllerDriverWaitMode WaitMode { set; }
     }
 }

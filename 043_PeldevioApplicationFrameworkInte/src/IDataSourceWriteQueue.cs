@@ -11,6 +11,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="operation">The operation.</param>
         /// <param name="cookie">The cookie.</param>
         /// <param name="value">The value.</param>
-        void Add(WriteQueueOperationType operation, int cookie, object value); 
+        /// <param name="priority">The priority.</param>
+        void Add(WriteQueueOperationType operation, int cookie, object value, WriteQueuePriority priority = WriteQueuePriority.Normal);
     }
 }

@@ -44,6 +44,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void Write(int cookie, object newVal);
 
+        void Write(int cookie, object newVal, WriteQueuePriority priority);
+
         void Toggle(int cookie);
 
         void IncrementAnalogValue(int cookie, object deltaValue);

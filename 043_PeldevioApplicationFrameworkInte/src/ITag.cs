@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// The Tag represents a structured data item
     /// </summary>
-    public interface ITag : INamedItem, IAddressDescripted
+    public interface ITag : INamedItem, IAddressDescripted, System.ComponentModel.IComponent
     {
         /// <summary>
         /// True for structured tags. Flat and structured tags raise separate change events.

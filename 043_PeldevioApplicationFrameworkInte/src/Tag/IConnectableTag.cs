@@ -15,10 +15,13 @@ namespace Peldevio.ApplicationFramework.Interfaces.Tag
         void ConnectToDataItems(IDictionary<string, IDictionary<string, IDataItem>> dataItemsByControllerNameAndItemNameLookup,
                                 IDictionary<string, TagOverrideInfo> tagOverridesLookup);
 
+        void DisconnectDataItems(IDictionary<string, IDictionary<string, IDataItem>> dataItemsByControllerNameAndItemNameLookup,
+                                IDictionary<string, TagOverrideInfo> tagOverridesLookup);
+
         /// <summary>
         /// Returns only the connected data items that match the given access right.
         /// </summary>
-        IEnumerable<IDataItem> GetConnectedDataItems(AccessRights accessRight);
+        IEnumerable<IDataItem> GetConnectedDataItems(Core.Api.DataSource.AccessRights accessRight);
         
         void Read();
 
