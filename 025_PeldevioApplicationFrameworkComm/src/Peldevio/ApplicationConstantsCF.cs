@@ -20,6 +20,7 @@ namespace Peldevio
             public const string StorageTablesFileName = "StorageTables.xml";
             public const string StorageProviderFileName = "StorageProvider.xml";
             public const string DatabaseName = "Database";
+            public const Peldevio.ApplicationFramework.Common.Runtime.FileStoragePolicy AppDataPolicy = Peldevio.ApplicationFramework.Common.Runtime.FileStoragePolicy.CopyIfMissing; // files shipped beside the executable keep the copy the runtime changed
             public const string PCMaxDatabaseSize = "3999";//max size of sql 2005 express db
             public const string AuditTrailName = "AuditTrail"; 
             public const string NonVolatileName = "NonVolatileDatabase";

@@ -101,7 +101,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
             switch (configured)
             {
                 case false:
-                    GlobalContext.Properties["UnsafePlatformCallDescription"] = Environment.OSVersion.ToString();
+                    GlobalContext.Properties["UnsafePlatformCallDescription"] = System.Environment.OSVersion.ToString();
                     ReadLog4netConfig();
                     break;
             }
@@ -169,6 +169,20 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         /// executable as they are, instead of copies in the file storage folder.
         /// </summary>
         public static bool IsInDevelopmentMode => !IsProductionMode;
+
+        /// <summary>
+        /// The environment the runtime runs in: the folders of the project.
+        /// </summary>
+        public static RuntimeEnvironment Environment { get; } = new RuntimeEnvironment();
+
+        /// <summary>
+        /// The code the process ends with; set before the runtime exits for a reason its starter acts on.
+        /// </summary>
+        public static ApplicationExitCode ExitCode
+        {
+            get => (ApplicationExitCode)System.Environment.ExitCode;
+            set => System.Environment.ExitCode = (int)value;
+        }
         #endregion
 
         #region Implementation of ISettings
@@ -180,7 +194,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         public static void ReadLog4netConfig()
         {
             string configFile = @"\LOOP-XT\log4net.config";
-            if (Environment.OSVersion.Platform == PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
             {
                 if (!System.IO.File.Exists(configFile))
                 {
@@ -238,6 +252,25 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         }
 
         /// <summary>
+        /// Copies a file shipped beside the executable to the file storage folder of the project
+        /// (<see cref="ApplicationEnvironment.CommonApplicationData"/>), as the policy says.
+        /// </summary>
+        /// <param name="sourceFilePath">The file to copy</param>
+        /// <param name="policy">When the file is copied</param>
+        public static void CopyFileToFileStorageFolder(string sourceFilePath, FileStoragePolicy policy)
+        {
+            string storageFolder = Environment.Application.CommonApplicationData;
+            string targetFilePath = Path.Combine(storageFolder, Path.GetFileName(sourceFilePath));
+            if (!System.IO.File.Exists(sourceFilePath) || System.IO.File.Exists(targetFilePath))
+            {
+                return;
+            }
+
+            Directory.CreateDirectory(storageFolder);
+            System.IO.File.Copy(sourceFilePath, targetFilePath);
+        }
+
+        /// <summary>
         /// Creates an instance of the object based on the name
         /// </summary>
         /// <param name="objectName"></param>
@@ -290,7 +323,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         /// </summary>
         public static void CloseRunningVncserverCe()
         {
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 return;
             }
@@ -463,7 +496,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         /// <returns>true if the application can be started, otherwise false after a messagebox has been shown</returns>
         public bool CheckIfApplicationCanRun()
         {
-            if (Environment.OSVersion.Platform == PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
             {
                 return true;
             }
@@ -480,7 +513,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
                 return false;
             }
 
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 if (((ICpuInfoService)Activator.CreateInstance(Type.GetType("Peldevio.ApplicationFramework.Common.Utilities.CpuInfoService, CommonCF.Utilities, Culture=neutral", true))).IsOSArchitectureWoWEmulated())
                 {
@@ -603,7 +636,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         protected static IntPtr CreateMutex(INativeAPI nativeAPI, bool waitForShutdown = false)
         {
             string mutexName = PeldevioProjectMutex;
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 mutexName = string.Format("{0}_{1}", PeldevioProjectMutex, "Desktop");
             }
@@ -647,7 +680,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
                 return false;
             }
 
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 return false;
             }
@@ -664,7 +697,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         protected void SetSerialPortMode()
         {
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 if (!BeHwApiEx.IsOptimus())
                 {
@@ -715,7 +748,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
                 return;
             }
 
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 return;
             }
@@ -732,7 +765,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         protected void SetBeShellMenuPassword()
         {
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 return;
             }
@@ -762,7 +795,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         protected void StartVncServerCe()
         {
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 return;
             }
@@ -798,7 +831,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         protected void ConfigureFtpServer()
         {
-            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
                 return;
             }
@@ -1013,7 +1046,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
                     this.ConfigureVroot(regKeyFtpd);
 
-                    if (Environment.OSVersion.Version.Major >= 8)
+                    if (System.Environment.OSVersion.Version.Major >= 8)
                     {
                         regKeyFtpd.SetValue("UserList", string.Empty);
 
@@ -1122,7 +1155,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
             report.AppendLine(string.Format("Available Physical Memory: {0} kb",
                 memInfo.ullAvailPhys / 1024));
 
-            if (Environment.OSVersion.Platform == PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
             {
                 report.AppendLine(string.Format("Free storage size: {0} kb", storeInfo.dwFreeSize / 1024));
             }
@@ -1291,7 +1324,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         private static void AddIrtExecutableToolErrorHandling()
         {
-            if (Environment.OSVersion.Platform == PlatformID.WinCE)
+            if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
             {
                 return;
             }

@@ -145,6 +145,11 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 	    }
 
 		/// <summary>
+		/// Returns true, unless the project was built for production.
+		/// </summary>
+		public static bool IsInDevelopmentMode { get { return GlobalsBase.IsInDevelopmentMode; } }
+
+		/// <summary>
 		/// Returns true, if the application is being executed on a Windows CE platform.
 		/// </summary>
 		public static bool IsCompiledForCE { get { return GlobalsBase.IsCompiledForCE; } }
