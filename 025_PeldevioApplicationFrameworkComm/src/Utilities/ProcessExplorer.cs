@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using Peldevio.ApplicationFramework.Measurement;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities
 {

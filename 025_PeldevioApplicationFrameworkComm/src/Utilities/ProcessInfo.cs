@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
+using Peldevio.ApplicationFramework.Measurement;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities {
     /// <summary>
@@ -353,7 +354,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
             IntPtr hSnapshot;
             List<ProcessInfo> processes = new List<ProcessInfo>();
             Toolhelp32.ProcessEntry32 temp = new Toolhelp32.ProcessEntry32();
-            hSnapshot = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.SnapshotFlags.TH32CS_SNAPPROCESS, processID);
+            hSnapshot = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.TH32CS_SNAPPROCESS, processID);
 
             if ((hSnapshot != Toolhelp32.INVALID_HANDLE_VALUE)) {
                 try {
@@ -392,7 +393,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
             IntPtr hSnapshot;
             Toolhelp32.ProcessEntry32 temp = new Toolhelp32.ProcessEntry32();
             ProcessInfo foundProc = null;
-            hSnapshot = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.SnapshotFlags.TH32CS_SNAPPROCESS, 0);
+            hSnapshot = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.TH32CS_SNAPPROCESS, 0);
 
             if ((hSnapshot != Toolhelp32.INVALID_HANDLE_VALUE)) {
                 try {
@@ -447,7 +448,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
         Dictionary<uint, uint> GetProcessHeapUsage(uint ProcId) {
             uint heapFlags = 0;
             Dictionary<uint, uint> pUsage = new Dictionary<uint, uint>();
-            IntPtr snapshotHandle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.SnapshotFlags.TH32CS_SNAPHEAPLIST, ProcId);
+            IntPtr snapshotHandle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.TH32CS_SNAPHEAPLIST, ProcId);
             if ((snapshotHandle != Toolhelp32.INVALID_HANDLE_VALUE)) {
                 // Get the list of heaps for the process
                 Toolhelp32.HEAPLIST32 heapList = default(Toolhelp32.HEAPLIST32);
@@ -482,7 +483,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
         /// <returns>List of the processed ThreadInfo class instances.</returns>
         List<ThreadInfo> GetThreads() {
             List<ThreadInfo> threads = new List<ThreadInfo>();
-            IntPtr snapshotHandle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.SnapshotFlags.TH32CS_SNAPTHREAD, ProcessID);
+            IntPtr snapshotHandle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.TH32CS_SNAPTHREAD, ProcessID);
 
             if ((snapshotHandle != Toolhelp32.INVALID_HANDLE_VALUE)) {
                 try {
@@ -514,7 +515,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
         /// ModuleInfo class instances.</returns>
         List<ModuleInfo> GetModules() {
             List<ModuleInfo> modules = new List<ModuleInfo>();
-            IntPtr snapshotHandle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.SnapshotFlags.TH32CS_SNAPMODULE, ProcessID);
+            IntPtr snapshotHandle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.TH32CS_SNAPMODULE, ProcessID);
 
             if ((snapshotHandle != Toolhelp32.INVALID_HANDLE_VALUE)) {
                 try {
@@ -554,7 +555,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
 
             this.memoryUsage = new Dictionary<uint, uint>();
             debugMem = new Dictionary<uint, int>();
-            handle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.SnapshotFlags.TH32CS_SNAPHEAPLIST, ProcessID);
+            handle = Toolhelp32.CreateToolhelp32Snapshot(Toolhelp32.TH32CS_SNAPHEAPLIST, ProcessID);
 
             if ((handle != Toolhelp32.INVALID_HANDLE_VALUE)) {
                 try {

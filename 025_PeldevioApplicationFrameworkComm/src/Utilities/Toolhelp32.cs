@@ -23,6 +23,9 @@ public static class Toolhelp32
 
 	public static System.IntPtr INVALID_HANDLE_VALUE = new System.IntPtr(-1);
 
+	/// <summary>The Win32 BOOL true the byte[] overloads below return on success.</summary>
+	public const int TRUE = 1;
+
 	[StructLayout(LayoutKind.Sequential)]
 	public struct HEAPLIST32
 	{
@@ -221,7 +224,7 @@ public static class Toolhelp32
 		public override byte[] ToByteArray()
 		{
 			byte[] result = new byte[SIZE_OF_PROCESS32];
-			SetUInt(result, dwSize_UINT4_OFFSET, (uint)SIZE_OF_PROCESS32);
+			SetUInt(result, dwSize_UINT4_OFFSET, SIZE_OF_PROCESS32);
 			return result;
 
 		}
