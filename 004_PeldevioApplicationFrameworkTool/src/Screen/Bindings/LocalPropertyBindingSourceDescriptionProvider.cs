@@ -1,6 +1,5 @@
 using System;
 using Core.Controls.Api.Bindings.DataSources;
-using Peldevio.ApplicationFramework.Common.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Reflection;
 using System.Windows.Forms;
