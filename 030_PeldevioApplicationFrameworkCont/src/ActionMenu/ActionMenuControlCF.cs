@@ -16,7 +16,7 @@ using Resco.Controls.AdvancedList;
 using Resco.Controls.CommonControls;
 using Resco.Controls.OutlookControls;
 using Resco.Controls.ScrollBar;
-using IRescoControl = Peldevio.ApplicationFramework.Controls.Extensions.IRescoControl;
+using IRescoControl = Peldevio.ApplicationFramework.Controls.IRescoControl;
 using CellAlignment = Resco.Controls.AdvancedList.Alignment;
 using ItemAlignment = Resco.Controls.CommonControls.Alignment;
 using GradientColor = Resco.Controls.AdvancedList.GradientColor;
@@ -902,7 +902,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
             this.tabRowTemplate.Height = this.ItemHeight;
 
             GradientColor g;
-            Background.GetGradientColor(out g);
+            Background.ToGradientColor(out g);
             this.tabRowTemplate.GradientBackColor = g;
             this.tabRowTemplate.ForeColor = Foreground;
 
@@ -921,7 +921,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
             this.tabActiveRowTemplate.Height = this.ItemHeight;
 
             GradientColor selectedGradient;
-            SelectedBackground.GetGradientColor(out selectedGradient);
+            SelectedBackground.ToGradientColor(out selectedGradient);
             this.tabActiveRowTemplate.GradientBackColor = selectedGradient;
             this.tabActiveRowTemplate.ForeColor = SelectedForeground;
 
@@ -1016,7 +1016,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
             var currentList = new AdvancedList();
 
             GradientColor g;
-            Background.GetGradientColor(out g);
+            Background.ToGradientColor(out g);
             currentList.GradientBackColor = g;
             currentList.GridColor = SeparatorColor;
             currentList.Border = true;
@@ -1330,7 +1330,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
                 var outlookGroup = new Group { Text = group.DisplayName };
 
                 OutlookGradientColor gradient;
-                Background.GetGradientColor(out gradient);
+                Background.ToGradientColor(out gradient);
                 outlookGroup.GradientBackColor = gradient;
                 outlookGroup.UseGradient = true;
                 outlookGroup.ShortcutsImageList = this.outlookShortcutsImageList;
@@ -1978,7 +1978,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 
                 case ViewType.Tab:
                     GradientColor g; 
-                    Background.GetGradientColor(out g);
+                    Background.ToGradientColor(out g);
                     this.tabRowTemplate.GradientBackColor = g;
                     this.tabControl.BackColor = BackColor;
 					var list = this.tabControl.SelectedTab?.Controls.OfType<AdvancedList>().FirstOrDefault();
@@ -2004,7 +2004,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
         private void ApplyBackgroundForOutlook()
         {
             OutlookGradientColor g; 
-            Background.GetGradientColor(out g);
+            Background.ToGradientColor(out g);
             foreach (Group group in this.outlookShortcutBar.Groups)
             {
                 group.GradientBackColor = g;
@@ -2059,7 +2059,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
         private void ApplySelectedBackgroundForTab()
         {
             GradientColor g; 
-            this.SelectedBackground.GetGradientColor(out g);
+            this.SelectedBackground.ToGradientColor(out g);
             this.tabActiveRowTemplate.GradientBackColor = g;
         }
 

@@ -3,8 +3,6 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 	using System.ComponentModel; 
 	using System.Drawing; 
 	using System.Windows.Forms;
-	using Resco.PanelShell; 
-	using Resco.UIElements.TabItems; 
 
 	using Core.Api.DI.PlatformFactory; 
 	using Core.Api.ProjectOutput; 

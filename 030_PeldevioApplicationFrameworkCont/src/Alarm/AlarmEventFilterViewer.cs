@@ -11,7 +11,6 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Resco.Controls.SmartGrid;
-using Resco.Controls.SmartGrid.Cells;
 using Label = Peldevio.ApplicationFramework.Controls.Controls.Label;
 using Button = Peldevio.ApplicationFramework.Controls.Controls.Button;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -41,12 +41,12 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
         {
             get
             {
-                return this.BackgroundGradient.RescoGradientColorToBrush();
+                return this.BackgroundGradient.ToBrushCF();
             }
             set
             {
                 GradientColor gradient;
-                value.BrushToRescoGradientColor(out gradient);
+                value.ToGradientColor(out gradient);
                 this.BackgroundGradient = gradient;
             }
         }
@@ -156,11 +156,11 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
         {
             get
             {
-                return this.AnimationType;
+                return (AnimationDirection)this.AnimationType;
             }
             set
             {
-                this.AnimationType = value;
+                this.AnimationType = (AnimationType)value;
             }
         }
 

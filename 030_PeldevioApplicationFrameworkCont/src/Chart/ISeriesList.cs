@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
     /// <summary>
     /// Defines a container for a series.
     /// </summary>
-    public interface ISeriesList : IExtendableBindingList<ISeries> 
+    public interface ISeriesList : IExtendedBindingList<ISeries> 
     {
 		/// <summary>
 		/// Gets the item with the specified name.

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     /// This is a base class that represents a text output element and is always used in combination with the text interval mapper. 
     /// This element outputs texts that are mapped to tags by means of the text interval mapper.
     /// </summary>
-    public class MultiTextBaseCF : Peldevio.ApplicationFramework.Controls.TextBase, INotifyPropertyChanged
+    public class MultiTextBaseCF : TextBase, INotifyPropertyChanged
     {
         private StringIntervalMapperCF textIntervalMapper;
         protected IntervalsSynchronizerCF<IInterval<string>> m_StringIntervalsSynchronizer;

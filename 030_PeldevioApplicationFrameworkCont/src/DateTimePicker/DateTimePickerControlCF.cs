@@ -33,11 +33,11 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimePicker
 
     BrushCF IRescoControl.Background
     {
-      get { return BackgroundGradient.AsBrushCF(); }
+      get { return BackgroundGradient.ToBrushCF(); }
       set
       {
         GradientColor gradientColor;
-        value.SetAsRescoGradientColor(out gradientColor);
+        value.ToGradientColor(out gradientColor);
         BackgroundGradient = gradientColor;
       }
     }

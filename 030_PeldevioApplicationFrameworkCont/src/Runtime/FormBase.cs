@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Controls.Settings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.KeyPanel;
 using Core.Api.Service;
+using Form = Peldevio.ApplicationFramework.Controls.Controls.Form;
 
 namespace Peldevio.ApplicationFramework.Controls.Runtime
 {
@@ -81,8 +82,8 @@ namespace Peldevio.ApplicationFramework.Controls.Runtime
             {
                 //-----------ACHTUNG------
                 // wenn hier bounds auf Screen.PrimaryScreen.WorkingArea gesetzt wird, dann wird das Windows Start Menü nicht überdeckt auf dem Touchpanel
-                if (this.Bounds.Width > Screen.PrimaryScreen.Bounds.Width || this.Bounds.Height > Screen.PrimaryScreen.Bounds.Height)
-                    this.Bounds = Screen.PrimaryScreen.Bounds;
+                if (this.Bounds.Width > System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width || this.Bounds.Height > System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height)
+                    this.Bounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             }
 
             this.CenterOnScreen();

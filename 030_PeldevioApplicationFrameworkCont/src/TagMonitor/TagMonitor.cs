@@ -16,7 +16,6 @@ using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interfaces.TagMonitor;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Resco.Controls.SmartGrid;
-using Resco.Controls.CommonControls;
 using Core.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Controls.TagMonitor

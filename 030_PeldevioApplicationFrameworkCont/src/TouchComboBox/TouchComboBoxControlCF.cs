@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchComboBox
 			if (template.UseGradient)
 			{
 				GradientColor gradientColor = default(GradientColor);
-				brush.GetGradientColors(out gradientColor);
+				brush.ToAdvancedComboBoxGradientColor(out gradientColor);
 				template.GradientBackColor = gradientColor;
 			}
 			else

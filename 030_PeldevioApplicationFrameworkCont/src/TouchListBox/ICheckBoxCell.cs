@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using Resco.UIElements.ListBoxItems;
 
 namespace Peldevio.ApplicationFramework.Controls.TouchListBox
 {

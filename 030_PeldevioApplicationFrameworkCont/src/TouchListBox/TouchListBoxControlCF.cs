@@ -120,7 +120,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
 
         private void ApplyBackground(RowTemplate m_DataRow, BrushCF background)
         {
-            for  (var gradientColor = default(Resco.Controls.AdvancedList.GradientColor); background != null; ) { RescoGradientColorExtensions.ToRescoGradientColor(background, out gradientColor);  m_DataRow.GradientBackColor = gradientColor; return; }
+            for  (var gradientColor = default(Resco.Controls.AdvancedList.GradientColor); background != null; ) { RescoGradientColorExtensions.ToGradientColor(background, out gradientColor);  m_DataRow.GradientBackColor = gradientColor; return; }
         }
 
         private void CheckListBox(bool isCheckedListBox)
@@ -398,7 +398,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
             {
                 m_background = value;
                 Resco.Controls.AdvancedList.GradientColor gradientColor;
-                RescoGradientColorExtensions.ToRescoGradientColor(value, out gradientColor);
+                RescoGradientColorExtensions.ToGradientColor(value, out gradientColor);
                 base.GradientBackColor = gradientColor;
                 ApplyBackground(m_TouchListItem, value);
             }

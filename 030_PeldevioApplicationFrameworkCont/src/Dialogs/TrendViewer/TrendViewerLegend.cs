@@ -8,6 +8,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Resources;
 using Peldevio.ApplicationFramework.Interfaces;
+using Form = System.Windows.Forms.Form;
 
 using Resco.Controls.ScrollBar;
 
