@@ -853,7 +853,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
             top += height;
             height = this.Height - count * 2;
             this.DrawBackgroundInRenderableControl(g, clipBounds, false, 0, top, this.Left, top + bounds.Top, bounds.Width, height);
-            this.DrawBackgroundInRenderableControl(g, clipBounds, false, count, base.Bounds.Height - count, bounds.Left + count, bounds.Bottom - count, bounds.Width - (count << 1), count);
+            this.DrawBackgroundInRenderableControl(g, clipBounds, false, count, base.Rectangle.Height - count, bounds.Left + count, bounds.Bottom - count, bounds.Width - (count << 1), count);
         }
 
         /// <summary>
@@ -932,7 +932,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
             Font font = null;
             try
             {
-                font = OffscreenGraphics.Instance.GetFont(this.FontName, Convert.ToInt32(this.FontSize), this.isFontBold, this.isFontItalic, this.isFontUnderline);
+                font = TextMeasurementHelper.GetFont(this.FontName, Convert.ToInt32(this.FontSize), this.isFontBold, this.isFontItalic, this.isFontUnderline);
             }
             catch (ArgumentException)
             {
@@ -973,12 +973,12 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
             dataProvider.Maximum = SampleDataGenerator.DefaultSeriesMinimumMaximum;
             dataProvider.Minimum = 0;
 
-            if (yAxisType == YAxisTypes.Primary && !this.IsY1AxisAutomatic)
+            if (yAxisType == YAxisTypes.Y1 && !this.IsY1AxisAutomatic)
             {
                 dataProvider.Minimum = this.Y1AxisMinimum;
                 dataProvider.Maximum = this.Y1AxisMaximum;
             }
-            else if (yAxisType == YAxisTypes.Secondary && !this.IsY2AxisAutomatic)
+            else if (yAxisType == YAxisTypes.Y2 && !this.IsY2AxisAutomatic)
             {
                 dataProvider.Minimum = this.Y2AxisMinimum;
                 dataProvider.Maximum = this.Y2AxisMaximum;
@@ -1033,7 +1033,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
                     var y1Axis = this.CreateTypeOfChartSeries();
                     y1Axis.ColorEach = true;
                     ((System.Collections.ArrayList)y1Axis.Labels).Clear();
-                    this.SetSampleData(YAxisTypes.Primary, SampleDataGenerator.DefaultSamples, dataProvider, y1Axis, new SeriesCF());
+                    this.SetSampleData(YAxisTypes.Y1, SampleDataGenerator.DefaultSamples, dataProvider, y1Axis, new SeriesCF());
                     this.chart.Series.Add(y1Axis);
                 }
 
@@ -1043,7 +1043,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
                     y2Axis.VertAxis = Steema.TeeChart.Styles.VerticalAxis.Right;
                     y2Axis.ColorEach = true;
                     ((System.Collections.ArrayList)y2Axis.Labels).Clear();
-                    this.SetSampleData(YAxisTypes.Secondary, SampleDataGenerator.DefaultSamples, dataProvider, y2Axis, new SeriesCF());
+                    this.SetSampleData(YAxisTypes.Y2, SampleDataGenerator.DefaultSamples, dataProvider, y2Axis, new SeriesCF());
                     this.chart.Series.Add(y2Axis);
                 }
             }
@@ -1133,10 +1133,10 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
             series.Color = observer.Color;
             switch (observer.YAxisType)
             {
-                case YAxisTypes.Primary:
+                case YAxisTypes.Y1:
                     series.VertAxis = Steema.TeeChart.Styles.VerticalAxis.Left;
                     break;
-                case YAxisTypes.Secondary:
+                case YAxisTypes.Y2:
                     series.VertAxis = Steema.TeeChart.Styles.VerticalAxis.Right;
                     break;
             }

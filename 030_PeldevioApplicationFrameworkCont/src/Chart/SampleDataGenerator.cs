@@ -6,6 +6,16 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
     {
         private static Int32 seed = Environment.TickCount;
 
+        /// <summary>
+        /// Upper end of the sample values of a series whose axis scales itself.
+        /// </summary>
+        public const double DefaultSeriesMinimumMaximum = 100;
+
+        /// <summary>
+        /// Number of sample values of the preview series shown before any series is defined.
+        /// </summary>
+        public const int DefaultSamples = 10;
+
         public double Minimum { get; set; }
 
         public double Maximum { get; set; }

@@ -252,6 +252,14 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
         }
         
 		/// <summary>
+		/// Plots the current values once the series has been given its chart series.
+		/// </summary>
+		internal void FirstPopulated()
+		{
+			this.ValueChanged();
+		}
+
+		/// <summary>
 		/// Updates the plotted values.
 		/// </summary>
 		internal void ValueChanged()

@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			// Inset by half the stroke so the pen stays inside the bounds; for strokes wider than
 			// 1 one more pixel is removed, e.g. width 50, stroke 4 gives left + 2 and width 45.
 			int strokeThicknessOffset = StrokeThickness == 1 ? 0 : -1;
-			offscreenGraphics.DrawEllipse(offscreenGraphics.CreateColorPen(Stroke, StrokeThickness), Left + StrokeThickness / 2, Top + StrokeThickness / 2, Width - StrokeThickness + strokeThicknessOffset, Height - StrokeThickness + strokeThicknessOffset);
+			offscreenGraphics.DrawEllipse(offscreenGraphics.CreateColorPen(Stroke_, StrokeThickness), Left + StrokeThickness / 2, Top + StrokeThickness / 2, Width - StrokeThickness + strokeThicknessOffset, Height - StrokeThickness + strokeThicknessOffset);
 		}
 
 		private void FillInside(OffscreenGraphics offscreenGraphics)

@@ -201,7 +201,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     // The fallback control sits at -100,-100, off the visible form, so it can hold
                     // focus without being seen. TabStop is false so tab navigation skips it. It is
                     // created on first use and added to the form.
-                    this.outsideScreenFocusableControl = new TextBox()
+                    this.outsideScreenFocusableControl = new System.Windows.Forms.TextBox()
                     {
                         Left = -100,
                         Top = -100,

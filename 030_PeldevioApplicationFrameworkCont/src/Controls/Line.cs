@@ -171,7 +171,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             }
 
             // Only slanted lines use the pen.
-            g.DrawLine(g.CreateColorPen(pForeColor, StrokeThickness), pX1, pY1, pX2, pY2);
+            g.DrawLine(g.CreateColorPen(Stroke_, StrokeThickness), pX1, pY1, pX2, pY2);
 		}
 
         /// <summary>
@@ -187,14 +187,14 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         {
             int x = Math.Min(pX1, pX2);
             int y = pY1 - StrokeThickness / 2;
-            g.FillRectangle(g.CreateSolidBrush(pForeColor), x, y, Width, StrokeThickness, null);
+            g.FillRectangle(g.CreateSolidBrush(Stroke_), x, y, Width, StrokeThickness, null);
         }
 
         private void PaintVertical(OffscreenGraphics g)
         {
             int x = pX1 - StrokeThickness / 2;
             int y = Math.Min(pY1, pY2);
-            g.FillRectangle(g.CreateSolidBrush(pForeColor), x, y, StrokeThickness, Height, null);
+            g.FillRectangle(g.CreateSolidBrush(Stroke_), x, y, StrokeThickness, Height, null);
         }
 
         public override bool HitTest(Point point)

@@ -329,7 +329,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 if (disposing)
                 {
                     if (this._background != null)
-                        this._background.PropertyChanged -= Background_PropertyChanged;
+                        ((INotifyPropertyChanged)this._background).PropertyChanged -= Background_PropertyChanged;
                 }
                 _disposed = true;
             }

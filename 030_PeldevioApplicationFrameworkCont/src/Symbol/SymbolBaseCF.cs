@@ -291,6 +291,15 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
         }
 
         /// <summary>
+        /// Places the symbol inside the control that paints it (e.g. a button), without
+        /// invalidating the form while it paints.
+        /// </summary>
+        public void SetBounds(Rectangle bounds)
+        {
+            m_Rectangle = bounds;
+        }
+
+        /// <summary>
         /// draws the control.
         /// </summary>
         /// <param name="g"></param>
