@@ -6,8 +6,6 @@ using log4net;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Legacy;
 using Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase;
-using Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase.BasicOperationsStrategy;
-using Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase.BatchedOperationsStrategy;
 using Peldevio.ApplicationFramework.Storage.Query;
 using IStorageQuery = Peldevio.ApplicationFramework.Storage.Query.IStorageQuery;
 

@@ -15,7 +15,6 @@ using Peldevio.ApplicationFramework.Storage.Legacy;
 using Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase;
 using Peldevio.ApplicationFramework.Storage.Providers.SqlCeDatabase;
 using Peldevio.ApplicationFramework.Storage.Query;
-using ColumnInfo = Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase.CommonDatabaseBase.ColumnInfo;
 
 [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
 [PlatformFactory(typeof(SqlCeStorage), typeof(IStorage), null, 0)]
