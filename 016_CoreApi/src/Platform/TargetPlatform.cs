@@ -11,5 +11,9 @@ namespace Core.Api.Platform
         Windows,
         WindowsCE,
         WindowsMobile = WindowsCE,
+        Desktop = Windows,
+        CF = WindowsCE,
+        CompactFramework = WindowsCE,
+        WinCE = WindowsCE,
     }
 }

@@ -46,6 +46,7 @@ namespace Core.Api.DI.PlatformFactory {
 
     Unknown = None,
     X86 = x86,
-    Armv4i = ArmV4I
+    Armv4i = ArmV4I,
+    All = Any
   }
 }
