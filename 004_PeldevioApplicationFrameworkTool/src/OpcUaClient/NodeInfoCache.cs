@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 	using System.Threading.Tasks;
 	using log4net;
 	using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
+	using NodeIdType = Peldevio.ApplicationFramework.Interfaces.OpcUaClient.NodeIdType;
 	using Peldevio.ApplicationFramework.Interop.DataSource;
 	using Opc.Ua;
 	using Opc.Ua.Client;

@@ -1,6 +1,7 @@
 using System;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
+using NodeIdType = Peldevio.ApplicationFramework.Interfaces.OpcUaClient.NodeIdType;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 {
@@ -43,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         /// </returns>
         public string GetDisplayText(string value, bool showDefaultNamespaceAndType)
         {
-            var hasPrefix = value.StartsWith(OpcUaAddressPrefix.ElementLeft);
+            var hasPrefix = value.StartsWith(NetworkPrefixes.OpcUa);
 
             var addressDescriptor = _nodeNameResolver.GetAddressDescriptor(value, OpcUaNodeNameResolver.NamespaceRepresentation.NamespacePrefix);
             if (!addressDescriptor.IsValid)
@@ -54,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             var namespacePart = GetNamespacePart(addressDescriptor, showDefaultNamespaceAndType);
             var nodeIdSuffixPart = GetNodeIdSuffixPart(addressDescriptor, hasPrefix, showDefaultNamespaceAndType);
             var browseNamePart = GetBrowseNamePart(addressDescriptor, hasPrefix);
-            var prefixPart = hasPrefix ? OpcUaAddressPrefix.ElementLeft : string.Empty;
+            var prefixPart = hasPrefix ? NetworkPrefixes.OpcUa : string.Empty;
 
             namespacePart = AppendSeparatorIfNotEmpty(namespacePart);
             nodeIdSuffixPart = AppendSeparatorIfNotEmpty(nodeIdSuffixPart);

@@ -277,6 +277,7 @@ internal class OpcUaClient : IDisposable
 
 	private static readonly ILog Log = LogManager.GetLogger(typeof(OpcUaClient));
 	private static readonly ITelemetryContext TelemetryContext = new FileLoggedTelemetry();
+	internal readonly Microsoft.Extensions.Logging.ILogger m_Logger = new Log4NetLogger(Log);
 	private ConcurrentDictionary<uint, OpcUaConnection> m_ConnectionDictionary;
 	private OpcUaTypeHelper.ConnectionStatusChangedCallback? m_ConnectionStatusChanged;
 	private OpcUaTypeHelper.DataChangeCallback? m_DataChangeCallback;

@@ -1,4 +1,3 @@
-using CoreCF.Utilities;
 using log4net;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
 using Peldevio.ApplicationFramework.Tools.OpcUa;

@@ -85,16 +85,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         }
 
         /// <SUMMARY>
-        /// Unsubscribe all subscribed OPC UA subscription items under client connectionId.
-        /// </SUMMARY>
-        protected virtual async Task<bool> UnSubscribeAllAsync(uint clientConnectionId)
-        {
-            bool success = false;
-
-            return success;
-        }
-
-        /// <SUMMARY>
         /// Replaces all existing data items with the items specified in the input.
         /// Replaces data items of any OPC UA client connections with the items specified in the input
         /// </SUMMARY>
@@ -108,20 +98,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             int count = 0;
 
             return (success, cookies, count);
-        }
-
-        /// <SUMMARY>
-        /// May be called by multi-inherited service components when an OPC server may require pre-stop activities
-        /// </SUMMARY>
-        protected virtual async Task StopAsync()
-        {
-        }
-
-        /// <SUMMARY>
-        /// Deinitializes the OPC UA client service framework.
-        /// </SUMMARY>
-        protected virtual async Task DisposeAsync()
-        {
         }
 
         private async Task DisconnectAllOnShutDownAsync()

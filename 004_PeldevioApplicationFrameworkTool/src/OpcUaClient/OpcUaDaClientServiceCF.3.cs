@@ -145,18 +145,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
       return iret;
     }
 
-    private bool IsServerConnected(uint clientConnectionId)
-    {
-      lock (m_ServerConnectedLock)
-      {
-        if (m_ServerConnected.TryGetValue(clientConnectionId, out var isServerConnnected))
-        {
-          return isServerConnnected;
-        }
-      }
-      return false;
-    }
-
     private object GetCallbackLock(int clientConnectionId)
     {
       return GetCallbackLock((uint)clientConnectionId);
@@ -304,20 +292,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
     uint IOpcUaDaClientService.Init(string controllerName, string url, OpcUaConnectionSecurityOptions securityOptions)
     {
       return Init(controllerName, url, securityOptions);
-    }
-
-    async Task<bool> IOpcUaDaClientService.ConnectAsync(uint clientConnectionId, string? userName, string? password, uint maxNumberOfSubscriptions, uint maxSubscriptionItems, double commonPublishingInterval)
-    {
-      return await Task.Run<bool>(() =>
-      {
-        return Connect(
-          clientConnectionId,
-          userName,
-          password,
-          maxNumberOfSubscriptions,
-          maxSubscriptionItems,
-          commonPublishingInterval);
-      });
     }
 
     #endregion

@@ -14,11 +14,6 @@ internal partial class OpcUaDaClientServiceCF : IOpcUaDaClientService, IDisposab
     return await ConnectAsync(clientConnectionId, userName, password, maxNumberOfSubscriptions, maxSubscriptionItems, commonPublishingInterval);
   }
 
-  async Task<bool> IOpcUaDaClientService.DisconnectAsync(uint clientConnectionId)
-  {
-    return await DisconnectAsync(clientConnectionId);
-  }
-
   async Task<(bool, object[], bool[])> IOpcUaDaClientService.ReadAsync(uint clientConnectionId, int[] cookies)
   {
     return await ReadAsync(clientConnectionId, cookies);

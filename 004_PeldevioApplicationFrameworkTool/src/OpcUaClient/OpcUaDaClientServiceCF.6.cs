@@ -11,10 +11,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 {
     internal partial class OpcUaDaClientServiceCF : IOpcUaDaClientService, IDisposable, IStoppable
     {
-        public async Task<(bool result, bool[] writeResults)> WriteAsync(uint clientConnectionId, int[] cookies, object[] writeValues)
-        {
-            return await WriteAsync(clientConnectionId, cookies, writeValues);
-        }
 
         public async Task<int> ConnectAsync(uint clientConnectionId, string url, string userName, string password, uint maxNumberOfSubscriptions, uint maxSubscriptionItems, double commonPublishingInterval)
         {
@@ -76,16 +72,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         public async Task<int> SubscribeAsync(uint clientConnectionId, int[] cookies, double[] publishingIntervals, double[] samplingIntervals, uint[] queueSizes, uint count, int[] subscribeResults)
         {
             return await m_UaClientSdkWrapper.SubscribeAsync(clientConnectionId, cookies, publishingIntervals, samplingIntervals, queueSizes, count, subscribeResults);
-        }
-
-        public async Task<int> UnSubscribeAsync(uint clientConnectionId, int[] cookies, uint count)
-        {
-            return await m_UaClientSdkWrapper.UnSubscribeAsync(clientConnectionId, cookies, count);
-        }
-
-        public async Task<int> UnSubscribeAllAsync(uint clientConnectionId)
-        {
-            return await m_UaClientSdkWrapper?.UnSubscribeAllAsync(clientConnectionId);
         }
     }
 }

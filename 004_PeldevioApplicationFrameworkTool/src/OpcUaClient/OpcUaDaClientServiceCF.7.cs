@@ -33,21 +33,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         }
 
         /// <summary>
-        /// Writes new values to the <see cref="OpcUaAddressDescriptor"/>s specified by the given address space handles.
-        /// </summary>
-        /// <param name="clientConnectionId"></param>
-        /// <param name="cookies">Address space handles specifiing to which <see cref="OpcUaAddressDescriptor"/>s the values are written.</param>
-        /// <param name="count">Specifies how many of the elements of the input arrays (i.e. <see cref="cookies"/>, <see cref="writeVariants"/> and <see cref="writeResults"/>) should be used.</param>
-        /// <param name="writeVariants">The new values to write.</param>
-        /// <param name="writeResults"></param>
-        /// <returns>The OPC write result code.</returns>
-        public async Task<int> OpcWriteAsync(uint clientConnectionId, [In] int[] cookies /* required, but will not be changed */, uint count, [In] Opc.Ua.Variant[] writeVariants /* required */,
-            int[] writeResults)
-        {   
-            return await m_UaClientSdkWrapper.WriteAsync(clientConnectionId, cookies, count, writeVariants, writeResults);
-        }
-
-        /// <summary>
         /// Reads current from the <see cref="OpcUaAddressDescriptor"/>s specified by the given address space handles.
         /// </summary>
         /// <param name="clientConnectionId"></param>

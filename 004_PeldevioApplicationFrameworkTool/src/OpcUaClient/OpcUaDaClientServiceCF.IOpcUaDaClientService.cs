@@ -25,18 +25,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             return this.IsServerConnected(clientConnectionId);
         }
 
-        /// <summary>
-        /// The cookies returned are the shared item array as a whole, not per connection; it is
-        /// null-guarded and reports length zero when absent.
-        /// </summary>
-        async Task<(bool success, int[] cookies, int length)> IOpcUaDaClientService.ReplaceAllDataItemsAsync(
-            uint clientConnectionId,
-            OpcUaAddressDescriptor[] addresses)
-        {
-            var success = await this.AddOpcItems(clientConnectionId, addresses);
-            return (success, m_subscriptionItems?.ToArray(), m_subscriptionItems?.Length ?? 0);
-        }
-
 
         /// <summary>
         /// On failure the data types are null, so callers must check the result before reading
@@ -49,26 +37,19 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             return success;
         }
 
-        async Task<(bool success, object[] values, bool[] errors)> IOpcUaDaClientService.ReadAsync(
-            uint clientConnectionId,
-            int[] cookies)
-        {
-            return await ReadOpcDataAsync(clientConnectionId, cookies);
-        }
-
-        async Task<(bool success, bool[] errors)> IOpcUaDaClientService.WriteAsync(
+        async Task<(bool Success, bool[] ItemSuccess)> IOpcUaDaClientService.WriteAsync(
             uint clientConnectionId,
             int[] cookies,
             object[] writeValues)
         {
-            return await WriteOpcDataAsync(clientConnectionId, cookies, writeValues);
+            return await OpcUaWriteValuesArrayAsync(clientConnectionId, cookies, writeValues);
         }
 
         /// <summary>
         /// Forwards the task directly without awaiting, so exceptions surface from the returned
         /// task rather than here.
         /// </summary>
-        Task<(bool success, int length, bool[] result)> IOpcUaDaClientService.SubscribeAsync(
+        Task<(bool Success, int Error, bool[])> IOpcUaDaClientService.SubscribeAsync(
         uint clientConnectionId,
         int[] cookies,
         double[] publishingIntervals,
@@ -77,19 +58,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         uint count)
         {
             return SubscribeAsync(clientConnectionId, cookies, publishingIntervals, samplingIntervals, queueSizes, count);
-        }
-
-        async Task<bool> IOpcUaDaClientService.UnSubscribeAllAsync(uint clientConnectionId)
-        {
-            return await OpcUnSubscribeAsync(clientConnectionId);
-        }
-
-        async Task<bool> IOpcUaDaClientService.UnSubscribeAsync(
-            uint clientConnectionId,
-            int[] cookies,
-            uint count)
-        {
-            return await OpcUnSubscribeAsync(clientConnectionId, cookies, count);
         }
     }
 }

@@ -221,9 +221,8 @@ internal partial class OpcUaDaClientServiceCF : IOpcUaDaClientService, IDisposab
   {
     // ConfigureAwait(false) lets the continuation run on a pool thread, so code after the await
     // must not rely on the UI thread. The same applies to the other async wrappers in this class.
-    return await m_UaClientSdkWrapper.ConnectAsync(clientConnectionId, url, userName, password, maxNumberOfSubscriptions,
-                                                     maxSubscriptionItems, commonPublishingInterval,
-                                                     m_CertificateStrategy).ConfigureAwait(false);
+    return await ConnectAsync(clientConnectionId, url, userName, password, maxNumberOfSubscriptions,
+                              maxSubscriptionItems, commonPublishingInterval).ConfigureAwait(false);
   }
 
   /// <summary>
@@ -476,9 +475,9 @@ internal partial class OpcUaDaClientServiceCF : IOpcUaDaClientService, IDisposab
       url = m_ConnectionIdDictionary[clientConnectionId].Second;
     }
 
-    // This dereferences the wrapper, so OpcInit must have created it before ConnectAsync is
-    // called.
-    m_UaClientSdkWrapper.m_Logger.LogInformation("OpcUaDataAccessClientServiceCF.Connect *Begin* New managed wrapper");
+    // The wrapper exists only once OpcInit has run (on the first connect), so before that
+    // nothing is logged here.
+    m_UaClientSdkWrapper?.m_Logger.LogInformation("OpcUaDataAccessClientServiceCF.Connect *Begin* New managed wrapper");
     errorCode = await OpcConnectAsync(clientConnectionId, url, userName, password,
                                        maxNumberOfSubscriptions, maxSubscriptionItems, commonPublishingInterval)
                 .ConfigureAwait(false);

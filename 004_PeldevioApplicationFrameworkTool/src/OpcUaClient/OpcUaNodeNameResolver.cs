@@ -4,6 +4,8 @@ using System.Text;
 
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
+using NodeIdType = Peldevio.ApplicationFramework.Interfaces.OpcUaClient.NodeIdType;
+using static Peldevio.ApplicationFramework.Interfaces.OpcUaClient.NodeIdTypeExtensions;
 
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUaClient

@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                         MonitoredItem monitoredItem = new MonitoredItem(new MonitoredItem((uint)cookies[j], TelemetryContext, null), false, true)
                         {
                             StartNodeId = nodeid,
-                            AttributeId = Attributes.Value,
+                            AttributeId = Opc.Ua.Attributes.Value,
                             SamplingInterval = (int)samplingIntervals[j],
                             QueueSize = queueSizes[j],
                             DiscardOldest = true,

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaCommon
 
             var normalizedValue = NormalizeSecurityPolicyUri(securityPolicyUri);
 
-            return Enum.TryParse<OpcUaSecurityPolicy>(normalizedValue, ignoreCase: true, out var policy) ? policy : null;
+            return Enum.TryParse<OpcUaSecurityPolicy>(normalizedValue.ToString(), ignoreCase: true, out var policy) ? policy : null;
         }
 
         private static ReadOnlySpan<char> NormalizeSecurityPolicyUri(string securityPolicyUri)

@@ -165,6 +165,13 @@ namespace Opc.Ua
         }
     }
 
+    /// <summary>The uris of the security policies of the specification.</summary>
+    public static class SecurityPolicies
+    {
+        public const string Basic128Rsa15 = "http://opcfoundation.org/UA/SecurityPolicy#Basic128Rsa15";
+        public const string Basic256 = "http://opcfoundation.org/UA/SecurityPolicy#Basic256";
+    }
+
     public class EndpointDescription
     {
         public string EndpointUrl { get; set; }
@@ -253,16 +260,15 @@ namespace Opc.Ua
 
     public interface ITelemetryContext
     {
-        ILoggerFactory LoggerFactory { get; }
     }
 
     public class TelemetryContextBase : ITelemetryContext
     {
+        private readonly ILoggerFactory m_LoggerFactory;
+
         public TelemetryContextBase(ILoggerFactory loggerFactory)
         {
-            LoggerFactory = loggerFactory;
+            m_LoggerFactory = loggerFactory;
         }
-
-        public ILoggerFactory LoggerFactory { get; }
     }
 }
