@@ -126,5 +126,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         int RuntimeProductFeatureId { get; }
         string DetailedRuntimeProductName { get; }
+
+        string UpdateGEN2DriverWWWAddress { get; }
+
+        bool StructuredTagsIsSupported { get; }
+
+        string DriverCategory { get; }
+
+        System.Version MinimumVersionRequiredToUpgradeToNextMajorVersion { get; }
     }
 }

@@ -1,7 +1,7 @@
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     using System;
-    using System.Collections.Generic;
+    using System.Globalization;
 
     using Peldevio.ApplicationFramework.Interfaces.Features;
 
@@ -11,12 +11,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IDateTimeEditService
     {
         /// <summary>
-        /// Opens the date time format configuration dialog to configure the Date and Time Format.
-        /// </summary>
-        void Run();
-
-        /// <summary>
-        /// Displays a Runtime feature dialog that lets the user change the Date and Time.
+        /// Kept for projects that still name the Set Date and Time action; the runtime no longer
+        /// shows this dialog.
         /// </summary>
         [Action(
             Name="SetDateAndTime",
@@ -26,7 +22,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
             FeatureType = typeof(ISetDateTimeActionFeature),
             KeyPanelIsSupported = KeyPanelSupport.Supported,
             HeadlessIsSupported = HeadlessSupport.OnlyPanelsWithDisplay)]
-        void ShowChangeDateTimeDialog();
+        void LegacyShowChangeDateTimeDialog();
 
         /// <summary>
         /// Displays a Runtime feature dialog that lets the user change the Time zone, Region and Daylight saving settings. 
@@ -41,56 +37,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void ShowChangeTimeZoneDialog();
 
         /// <summary>
-        /// Sets the system date and time.
+        /// The id of the time zone the runtime shows its times in; null means the system's.
         /// </summary>
-        /// <param name="dateTime">The date time.</param>
-        void SetSystemDateTime(DateTime dateTime);
-
-        /// <summary>
-        /// Sets the system time zone.
-        /// </summary>
-        /// <param name="id">The id.</param>
-        /// <param name="timeZoneDisplayName">Display name of the time zone.</param>
-        void SetSystemTimeZone(int id, string timeZoneDisplayName);
-
-        /// <summary>
-        /// Returns a string contains all time zones supported by the platform.
-        /// </summary>
-        IList<string> GetSystemTimeZoneDisplayNames();
-
-        /// <summary>
-        /// Returns this time zone is supporting a daylight saving or not.
-        /// </summary>
-        /// <param name="timeZoneDisplayName">Display name of the time zone.</param>
-        /// <returns>
-        /// It returns true when {timeZoneDisplayName} supports daylight saving time. otherwise false.
-        /// </returns>
-        /// <remarks>
-        /// See also http://www.microsoft.com/sql/support/kb/kbarticles/kb_viewarticle.asp?kb=814118
-        /// </remarks>
-        bool SupportsDaylightSavingTime(string timeZoneDisplayName);
-
-        /// <summary>
-        /// Sets the system region.
-        /// </summary>
-        /// <param name="timeRegionName">Name of the time region.</param>
-        void SetSystemRegion(string timeRegionName);
-
-        /// <summary>
-        /// Sets the system region.
-        /// </summary>
-        /// <param name="regionLCID">The region LCID.</param>
-        void SetSystemRegion(int regionLCID);
-
-        /// <summary>
-        /// Gets a list of the DateTimeFormatCulture objects, that are registered in the system.
-        /// </summary>
-        IList<CultureInfoWrapper> CultureInfoList { get; }
-
-        /// <summary>
-        /// Gets a current culture information.
-        /// </summary>
-        CultureInfoWrapper CurrentCultureInfo { get; }
+        string TimeZoneOSId { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether [adjust for daylight saving time].
@@ -101,19 +50,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool AdjustForDaylightSaving { get; set; }
 
         /// <summary>
-        /// Creates a string presentation of the specified time.
+        /// Makes the culture the runtime's region for dates, times and numbers.
         /// </summary>
-        /// <param name="dateTime">Date time.</param>
-        /// <param name="displayFormat">Display format.</param>
-        /// <param name="showSeconds">if set to <c>true</c> [show seconds].</param>
-        /// <param name="showDayOfWeek">if set to <c>true</c> [show day of week].</param>
-        /// <returns>Return date/time string</returns>
-        string CreateTimeString(DateTime dateTime, DateTimeDisplayFormat displayFormat, bool showSeconds, bool showDayOfWeek);
+        void SetRegion(CultureInfo culture, bool useUserOverride);
 
         /// <summary>
-        /// Gets a current time zone display name.
+        /// Keeps the time zone, daylight saving and region for the next start.
         /// </summary>
-        string CurrentSystemTimeZoneDisplayName { get; }
+        void SaveSettingsToFile();
 
         /// <summary>
         /// Gets a local time to sample on the Date and Time Format.

@@ -46,7 +46,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
             KeyPanelIsSupported = KeyPanelSupport.Supported,
             HeadlessIsSupported = HeadlessSupport.HeadlessAndDisplaysSupported)]
         [EditorBrowsable(EditorBrowsableState.Always)]
-        void CopyLoggToUsbMemory();
+        void CopyLogToUsbMemory(ExportLocation exportDebugLogAction);
 
         /// <summary>
         /// Updates the status.
@@ -65,6 +65,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Occurs when [debug logger changed].
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Always)]
-        event System.EventHandler DebugLoggerChanged; 
+        event System.EventHandler DebugLoggerChanged;
     }
 }

@@ -18,5 +18,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Keyboard layout selected when this language is active.
     /// </summary>
     bool WordWrapAdjust { get; set; }
+
+    string FontName { get; set; }
+
+    int FontOffset { get; set; }
   }
 }

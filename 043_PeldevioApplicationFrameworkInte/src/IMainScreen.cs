@@ -35,5 +35,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Updates that use much memory.
     /// </summary>
     void MemoryIntensiveUpdate();
+
+    event EventHandler OnPainted;
   }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 { 
   /// <summary>
@@ -21,5 +23,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Object-typed so it can be bound to a tag.
     /// </summary>
     object LanguageIndex { get; set; }
+
+    bool FontTemplatesEnabled { get; set; }
+
+    bool SystemDialogFontTemplatesEnabled { get; set; }
+
+    event EventHandler FontTemplatesEnabledChanged;
   }
 }

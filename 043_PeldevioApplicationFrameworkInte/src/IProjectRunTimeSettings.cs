@@ -25,5 +25,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string KeyboardLayoutName { get; set; }
         TerminalGroup TerminalGroup { get; set; }
         IStorageProviderSettings StorageProviderSettings { get; set; }
+
+        IOnScreenKeyboardSizeProperties OnScreenKeyboardSizeProperties { get; set; }
+
+        bool EnableWatchDogSettings { get; set; }
+
+        int WatchDogTimeOut { get; set; }
     }
 }

@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void SaveRecipe(string recipeFieldName);
         int GetNextVisualSortOrder();
         void ChangeColumnDataType(string columnName, BEDATATYPE dataType);
-        void AddFieldName(string name);
+        void AddFieldName(string fieldName, bool addToRecipeItems);
         void SetFieldName(int rowIndex, string name);
         void RenameRecipeFieldsColumn(string oldColumnName, string newColumnName, BEDATATYPE recipeDataType);
         void DeleteRuntimeData(string recipeTitleName);
@@ -58,5 +58,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Copies the runtime values kept for recipeTitleName into the given row.
         /// </summary>
         void UpdateDataRowWithRuntimeData(DataRow row, string recipeTitleName);
+
+
+        void RefreshAfterImport();
     }
 }

@@ -34,5 +34,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Moves stored runtime data to the new title; used when a recipe set is renamed.
         /// </summary>
         void RenameRuntimeData(string oldRecipeTitleName, string newRecipeTitleName);
+
+        void SetRuntimeData(string recipeTitleName, object value, BEDATATYPE dataType);
     }
 }

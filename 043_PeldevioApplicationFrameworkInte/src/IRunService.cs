@@ -14,6 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         [Action(Name = "Run", ActionName = "Run", FeatureType = typeof(IRunActionFeature), EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels.RunViewModel, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
             HeadlessIsSupported = HeadlessSupport.HeadlessAndDisplaysSupported, KeyPanelIsSupported = KeyPanelSupport.Supported,
             Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/Run.png", ReferenceType=ReferenceType.Service)]
-        void Run(string filePath, string arguments);
+        void LegacyRun(string filePath, string arguments);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.ScreenNavigation;
@@ -252,5 +253,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="action">Type of action performed</param>
         /// <param name="description">Additional description</param>
         void LogActionCloseScreen(string objectName, string eventName, string action, string description);
+
+        bool PaintHourGlass { get; set; }
+
+        void SetHourglassCenterPos(Point point);
     }
 }

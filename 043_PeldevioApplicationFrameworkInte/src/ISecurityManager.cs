@@ -51,5 +51,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         
         bool AddGroup(ISecurityGroup securityGroup);
         bool RemoveGroup(ISecurityGroup securityGroup);
+
+        bool EnforcePasswordPolicy { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface ISystemInformationService
     {
         //Amount of Cpuload percetage
-        short CPULoad { get; }
+        ushort CPULoad { get; }
         // Amount of physical memory available, in bytes. 
         int PhysicalMemoryAvailable { get; }
         // Amount of virtual memory available, in bytes. 

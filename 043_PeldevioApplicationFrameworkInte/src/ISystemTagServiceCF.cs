@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ISystemTagServiceCF
     {
-        void UpdateSystemTags(ISystemTagInfo systemTagInfo, VariantValue newValue);
 
         /// <summary>
         /// This returns a sequence because several system data items can share one system tag info.
@@ -19,5 +18,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Run();
 
         event EventHandler Ready;
+
+        void UpdateSystemTags(ISystemTagInfo systemTagInfo, VariantValue newValue, bool forceValueUpdate);
+
+        void UpdateSystemTags(ISystemTagInfo systemTagInfo, Func<VariantValue> newValue, bool forceValueUpdate);
     }
 }

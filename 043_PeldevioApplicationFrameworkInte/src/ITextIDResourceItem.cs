@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
-    public interface ITextIDResourceItem : IResourceItem, INotifyPropertyChanged, IProtectableItem, IPublic, IProjectGuid
+    public interface ITextIDResourceItem : IResourceItem, INotifyPropertyChanged, IProtectableItem, IPublic, IProjectGuid, IPeldevioNotifyPropertyChanging
     {
         /// <summary>
         /// The same uint TextID as in the designer variant ITextIDDesignerResourceItem.

@@ -26,5 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// how many values come back.
         /// </summary>
         IDictionary<IValue, IList<ILogData>> GetCurveData(string trendName, IEnumerable<string> dataSourceNames, DateTime startTime, DateTime stopTime, int updateInterval, int maxNumberOfValues, bool historyMode);
+
+        void UpdateCacheForTrendViewers(TimeSpan period, string trendViewerName, int historyInterval);
     }
 }

@@ -8,5 +8,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Add(object item);
         void Clear();
         object SelectedItem { get; set; }
+
+        bool IsInitialized { get; }
     }
 }

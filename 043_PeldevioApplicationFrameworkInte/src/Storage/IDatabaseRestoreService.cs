@@ -32,16 +32,5 @@ namespace Peldevio.ApplicationFramework.Interfaces.Storage
         /// </summary>
         /// <param name="storage">The list of storage.</param>
         void CheckAndPerformUserTriggeredRestore(IEnumerable<IStorage> storage);
-
-        /// <summary>
-        /// Restore the databases.
-        /// The system is expected to restart after or shortly after the call to restore the databases has completed
-        /// so that the runtime has delt with any past sessions persisted files before the restore is performed.
-        /// </summary>
-        /// <param name="restoreParams">
-        /// the database file paths. If equal to NULL or all the filepaths are empty then no restore will be performed.
-        /// </param>
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        bool RestoreDatabases(DatabaseParams restoreParams);
     }
 }
