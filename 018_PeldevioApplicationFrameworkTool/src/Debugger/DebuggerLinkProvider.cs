@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Tools.Debugger
         private void Initialize(string displayName, string uriString)
         {
             // Wrapping the text in a Run gives the WPF Hyperlink its visible content.
-            this.hyperLink = new Hyperlink(new Run(displayName));
+            this.hyperLink = new Hyperlink(new System.Windows.Documents.Run(displayName));
             {
                 this.hyperLink.RequestNavigate += OnHyperlinkRequestNavigate;
                 // The Uri constructor throws for a malformed or relative string, so a bad
