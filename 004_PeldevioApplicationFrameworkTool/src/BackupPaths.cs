@@ -8,7 +8,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Generic.Constants;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Database;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using StorageCommon = Peldevio.ApplicationFramework.Generic.Constants.StorageConstantsCF;
 
 internal class BackupPaths

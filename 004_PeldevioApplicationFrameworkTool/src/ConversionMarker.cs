@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 /// <summary>
 /// Helper functions for the conversion process.

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-using Storage.Common;
-using Storage.Legacy;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Query;
 using Storage.Providers.CommonDatabase;
 
 internal partial class SqliteStorage : CommonDatabaseBase, ILocallyHostedStorage, IStorage, IDisposable, IEnqueuedStorageOperations, IStorageScheme, IStorageQuery, IDatabaseManagerLegacy

@@ -9,9 +9,9 @@ using Core.Api.Platform;
 using Core.Api.ProjectOutput;
 using Core.Api.Service;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.SQLiteDatabase;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using Storage.Tools;
 using Storage.Utilities.Assertion;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Storage.Providers.CommonDatabase.Settings;
 using Storage.Utilities.Assertion;
 
-using global::Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 internal sealed class SqliteProviderSettings : CommonDatabaseSettings
 {

@@ -6,10 +6,10 @@ using System.Data;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Storage.Common;
-using Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 using Storage.Providers.CommonDatabase;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 internal partial class SqliteStorage : CommonDatabaseBase, ILocallyHostedStorage, IStorage, IDisposable, IEnqueuedStorageOperations, IStorageScheme, IStorageQuery, IDatabaseManagerLegacy
 {

@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.CommonDatabase;
 
 internal partial class SqliteStorage : 

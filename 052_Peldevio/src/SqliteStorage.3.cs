@@ -9,11 +9,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using Storage.Common;
-using Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 using Storage.Providers.CommonDatabase;
 using Storage.Providers.CommonDatabase.Query;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 // ReSharper disable once CheckNamespace
 internal partial class SqliteStorage : CommonDatabaseBase, ILocallyHostedStorage, IStorage, IDisposable, IEnqueuedStorageOperations, IStorageScheme, IStorageQuery, IDatabaseManagerLegacy

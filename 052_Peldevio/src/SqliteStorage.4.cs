@@ -1,8 +1,8 @@
-using Storage.Common;
-using Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 using Storage.Providers.CommonDatabase;
 using Storage.Providers.CommonDatabase.Query;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Query;
 using Storage.Utilities.Assertion;
 using System;
 using System.Collections.Generic;

@@ -9,10 +9,10 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.CommonDatabase;
 using Storage.Providers.CommonDatabase.Query;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 /// <summary>
 /// Storage provider for small databases running on SQLite.

@@ -10,7 +10,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.CommonDatabase;
 
 internal partial class SqliteStorage : CommonDatabaseBase

@@ -8,7 +8,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.CommonDatabase;
 using Storage.Providers.SQLiteDatabase;
 

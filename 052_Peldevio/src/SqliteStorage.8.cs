@@ -7,7 +7,7 @@ using System.Data.SQLite;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Threading;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.CommonDatabase;
 
 #endregion

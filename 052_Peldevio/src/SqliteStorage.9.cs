@@ -11,7 +11,7 @@ using System.Data.Common;
 using System.Data;
 
 using Storage.Providers.CommonDatabase;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 internal partial class SqliteStorage : CommonDatabaseBase, ILocallyHostedStorage
 {

@@ -10,11 +10,11 @@ using System.Linq;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
-using Storage.Common;
-using Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 using Storage.Providers.CommonDatabase;
 using Storage.Providers.SQLiteDatabase;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
 [PlatformFactory(typeof(SqliteStorage), typeof(IStorage), null, 0)]

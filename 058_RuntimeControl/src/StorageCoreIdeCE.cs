@@ -8,7 +8,7 @@ using Core.Api.DI;
 using Core.Api.ProjectTarget;
 using Core.Api.RuntimeControl;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
 [Export(typeof(IStorageService))]

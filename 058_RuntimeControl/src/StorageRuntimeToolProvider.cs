@@ -2,7 +2,7 @@ using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using Core.Api.ProjectTarget;
 using Core.Api.RuntimeControl;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.RuntimeControl;
 
 [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]

@@ -6,7 +6,7 @@ using System.Text;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Core.Component.Api.ComponentModel;
 using log4net;
 

@@ -6,7 +6,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Component.Api.ComponentModel;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 namespace Peldevio.ApplicationFramework.Tools.Alarm {
     public class AlarmEventBase : AlarmEventLight, IAlarmEvent, IAlarmEventLight, IStorableItem, ICloneable {
         public const string AlarmEventString = "AlarmEvent";

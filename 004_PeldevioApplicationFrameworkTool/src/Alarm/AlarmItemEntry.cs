@@ -2,7 +2,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Data;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Tools.Database;

@@ -33,8 +33,8 @@ using Peldevio.ApplicationFramework.Interfaces.ExternalAlarm;
 using Peldevio.ApplicationFramework.Tools.Actions;
 using Peldevio.ApplicationFramework.Tools.AlarmDistributorClient;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 using Storage.Threading;
 
 namespace Peldevio.ApplicationFramework.Tools.Alarm

@@ -14,8 +14,8 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Storage;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 namespace Peldevio.ApplicationFramework.Tools.Alarm
 {
 	public class AlarmServerStorage : IAlarmServerStorage, IDisposable

@@ -2,12 +2,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 {
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.Database;
-    using global::Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
     using System;
     using System.Collections.Generic;
     using System.Data;
 
-    public class TransferAlarmStorableItem : ITransferAlarmStorableItem, Peldevio.ApplicationFramework.Interfaces.ITransferAlarmEventBase, Peldevio.ApplicationFramework.Interfaces.IAlarmEventBase, global::Storage.Common.IStorableItem
+    public class TransferAlarmStorableItem : ITransferAlarmStorableItem, Peldevio.ApplicationFramework.Interfaces.ITransferAlarmEventBase, Peldevio.ApplicationFramework.Interfaces.IAlarmEventBase, global::Peldevio.ApplicationFramework.Storage.Common.IStorableItem
     {
         public TransferAlarmStorableItem(
           Guid guid,

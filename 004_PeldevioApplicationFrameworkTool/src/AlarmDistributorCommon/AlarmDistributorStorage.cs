@@ -7,7 +7,7 @@ using Peldevio.ApplicationFramework.Common.Alarm;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Alarm;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon
 {

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Events;
     using Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon;
-    using Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
     using log4net;
 
     public class AlarmReceiverTCPServer : IAlarmEventReceiver

@@ -22,8 +22,8 @@ using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.StorageSelector;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 using log4net;
 
 namespace Peldevio.ApplicationFramework.Tools.AuditTrail

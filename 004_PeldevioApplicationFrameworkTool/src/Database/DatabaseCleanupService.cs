@@ -8,7 +8,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 
 using Storage.Api;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Database
 {

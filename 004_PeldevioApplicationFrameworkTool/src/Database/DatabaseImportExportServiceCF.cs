@@ -18,9 +18,9 @@ using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Storage;
-using Storage.Common;
-using Storage.Legacy;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Query;
 using Storage.Threading;
 using System;
 using System.Collections.Generic;
@@ -30,7 +30,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using IController = Storage.Common.IStorage;
+using IController = Peldevio.ApplicationFramework.Storage.Common.IStorage;
 
 #endregion
 

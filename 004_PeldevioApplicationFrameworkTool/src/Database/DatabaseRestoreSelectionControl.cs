@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
 
         private DialogResult PickBackupFile(object sender)
         {
-            var projectStorage = PeldevioApplication.ProjectStorageProviderSettings as global::Storage.Settings.ILocallyHostedStorageProviderSettings;
+            var projectStorage = PeldevioApplication.ProjectStorageProviderSettings as global::Peldevio.ApplicationFramework.Storage.Settings.ILocallyHostedStorageProviderSettings;
             string currentDirectory = projectStorage == null
                 ? GlobalsBase.Environment.Application.CommonApplicationData
                 : projectStorage.RootDirectory ?? string.Empty;

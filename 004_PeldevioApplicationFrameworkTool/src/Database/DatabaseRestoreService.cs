@@ -7,7 +7,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -26,7 +26,7 @@ using Peldevio.ApplicationFramework.Tools.Macro;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Peldevio.ApplicationFramework.Tools.ValueBinding;
 using Storage;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using IDataSourceValue = Core.Api.DataSource.IDataSourceValue;
 using INotification = Core.Api.Notification.INotification;
 using INotifierService = Core.Api.Notification.INotifierService;
@@ -1356,7 +1356,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 		string IDataLogger.DatabaseTableName { get { return DatabaseTableName; } }
 		long IDataLogger.SchemaVersion { get { return SchemaVersion; } set { SchemaVersion = value; } }
 
-		IEnumerable<global::Storage.Common.IStorageColumnType> IDataLogger.StorageColumnTypes
+		IEnumerable<global::Peldevio.ApplicationFramework.Storage.Common.IStorageColumnType> IDataLogger.StorageColumnTypes
 		{
 			get { return CfStorageColumnTypes; }
 		}

@@ -10,9 +10,9 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Database;
-using Storage.Common;
-using Storage.Legacy;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

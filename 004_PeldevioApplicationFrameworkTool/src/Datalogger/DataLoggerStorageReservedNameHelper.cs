@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

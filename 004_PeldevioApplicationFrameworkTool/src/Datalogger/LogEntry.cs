@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

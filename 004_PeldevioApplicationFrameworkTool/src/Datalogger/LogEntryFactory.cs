@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.Formatter;
 
-    using Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
 
     using log4net;
 

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using Peldevio.ApplicationFramework.Interfaces;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

@@ -18,8 +18,8 @@ using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 namespace Peldevio.ApplicationFramework.Tools.NonVolatile
 {

@@ -34,9 +34,9 @@ using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
 using Core.Controls.Api.Designer;
 using ProtoBuf;
-using Storage.Common;
-using Storage.Query;
-using WhereExpression = Storage.Query.WhereExpression;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
+using WhereExpression = Peldevio.ApplicationFramework.Storage.Query.WhereExpression;
 using StorageTableVersion = Peldevio.ApplicationFramework.Tools.Storage.SystemTable.StorageTableVersion;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe

@@ -17,7 +17,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System.Linq;
 using System.Diagnostics;
 

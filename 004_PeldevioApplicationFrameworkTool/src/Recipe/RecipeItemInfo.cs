@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Interfaces;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {

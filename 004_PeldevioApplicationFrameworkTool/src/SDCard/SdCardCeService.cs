@@ -17,8 +17,8 @@ using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.Instantiation;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.SDCard
 {

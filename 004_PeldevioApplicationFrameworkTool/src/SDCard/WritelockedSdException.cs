@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System;
 
 namespace Peldevio.ApplicationFramework.Tools.SDCard

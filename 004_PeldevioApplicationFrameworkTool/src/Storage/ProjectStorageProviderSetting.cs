@@ -1,6 +1,6 @@
 using System;
 using Core.Component.Api.ComponentModel;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.Storage;
 

@@ -6,9 +6,9 @@ using System.Reflection;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Storage.Common;
-using Storage.Legacy;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using static System.StringComparison;
 using static Core.Api.Service.ServiceContainerCF;
 

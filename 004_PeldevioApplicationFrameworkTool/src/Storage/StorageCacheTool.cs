@@ -1,6 +1,6 @@
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using static Core.Api.Service.ServiceContainerCF;
 
 namespace Peldevio.ApplicationFramework.Tools.Storage;

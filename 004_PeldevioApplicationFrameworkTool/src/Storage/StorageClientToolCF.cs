@@ -36,10 +36,10 @@ using Peldevio.ApplicationFramework.Tools.SplashService;
 using Peldevio.ApplicationFramework.Tools.Storage.SystemTable;
 using Peldevio.ApplicationFramework.Tools.SystemTag;
 
-using Storage.Common;
-using Storage.Legacy;
-using Storage.Query;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 using StorageTableVersion = Peldevio.ApplicationFramework.Tools.Storage.SystemTable.StorageTableVersion;
 

@@ -561,7 +561,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 		private void SetProjectSettings(StringBuilder sb)
 		{
 			// Generates the security level parameter for local storage providers
-			var lhspSettings = ProjectSettings.StorageProviderSettings as global::Storage.Settings.ILocallyHostedStorageProviderSettings;
+			var lhspSettings = ProjectSettings.StorageProviderSettings as global::Peldevio.ApplicationFramework.Storage.Settings.ILocallyHostedStorageProviderSettings;
 
 			// Set properties from the ProjectSettings
 			sb.Replace("#StorageProviderTypeName#", ProjectSettings.StorageProviderSettings.DisplayName);
@@ -942,7 +942,7 @@ namespace {0}
     using Peldevio.ApplicationFramework.Interfaces.Screen;
 	using Peldevio.ApplicationFramework.Interfaces.Runtime.Device;
 	using System.Reflection;
-	using Storage.Settings;
+	using Peldevio.ApplicationFramework.Storage.Settings;
 
 	{2}
 

@@ -11,7 +11,7 @@ using Peldevio.ApplicationFramework.Tools;
 using Core.Api.Service;
 using Core.Api.DI.PlatformFactory;
 
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using Core.Api.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.Database

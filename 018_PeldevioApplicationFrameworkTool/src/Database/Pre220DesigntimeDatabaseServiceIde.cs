@@ -6,8 +6,8 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources;
 using Peldevio.ApplicationFramework.Tools.Recipe;
 using Peldevio.ApplicationFramework.Tools.Storage.SystemTable;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         public Pre220DesigntimeDatabaseServiceIde()
             : this(Core.Api.Service.ServiceContainerCF.GetServiceLazy<IMessageBoxServiceIde>(), 
                   Core.Api.Service.ServiceContainerCF.GetServiceLazy<Core.Api.GlobalReference.IGlobalReferenceService>(), 
-                  Core.Api.Service.ServiceContainerCF.GetServiceLazy<global::Storage.Common.IStorageService>())
+                  Core.Api.Service.ServiceContainerCF.GetServiceLazy<global::Peldevio.ApplicationFramework.Storage.Common.IStorageService>())
         {
         }
         public Pre220DesigntimeDatabaseServiceIde(Core.Api.Utilities.ILazy<IMessageBoxServiceIde> messageBoxServiceIde

@@ -30,8 +30,8 @@ using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

@@ -11,7 +11,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Peldevio.ApplicationFramework.Tools.Storage.Resources;
 using Newtonsoft.Json;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using Core.Api.Extensions;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;

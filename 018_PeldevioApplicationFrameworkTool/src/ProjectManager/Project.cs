@@ -17,9 +17,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Core.Api.Utilities;
     using DevExpress.Map;
     using DevExpress.XtraGrid;
-    using global::Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
     using global::Storage.Runtime;
-    using global::Storage.Settings;
+    using Peldevio.ApplicationFramework.Storage.Settings;
     using Microsoft.Xaml.Behaviors;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Security.Messaging;

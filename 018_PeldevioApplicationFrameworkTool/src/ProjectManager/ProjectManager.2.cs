@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Core.Api.ProjectTarget;
 	using Interfaces;
 	using Interfaces.Events;
-	using global::Storage.Common;
+	using Peldevio.ApplicationFramework.Storage.Common;
 	using Tools.Build.DotNetRunner;
 	using Core.Api.Service;
 	using Core.Api.Tools;

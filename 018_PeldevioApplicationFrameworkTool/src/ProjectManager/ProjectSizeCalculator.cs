@@ -15,8 +15,8 @@ using Peldevio.ApplicationFramework.Tools.Alarm;
 using Peldevio.ApplicationFramework.Tools.AuditTrail;
 using Peldevio.ApplicationFramework.Tools.DataLogger;
 using Peldevio.ApplicationFramework.Tools.Recipe;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager;
 

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.Storage.Features;
 
-    using global::Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
 
     /// <summary>
     /// Marked as a tool so it is discovered and created by the dependency injection setup.

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
     using Core.Api.ProjectTarget;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using global::Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
     using Interfaces;
     using Resources.Texts;
 

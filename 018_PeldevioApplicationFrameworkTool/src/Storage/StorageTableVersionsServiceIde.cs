@@ -20,7 +20,7 @@ using Peldevio.ApplicationFramework.Controls.AuditTrail;
 using Peldevio.ApplicationFramework.Controls.NonVolatile;
 using Peldevio.ApplicationFramework.Tools.DataLogger;
 using Peldevio.ApplicationFramework.Common;
-using global::Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 /// <summary>
 ///     This service implementation handles the tasks associated with serializing the

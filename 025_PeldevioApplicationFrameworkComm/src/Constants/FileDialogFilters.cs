@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 using Core.Api.Service;
 

@@ -9,7 +9,7 @@ using Core.Controls.Api.Bindings.PropertyBinders;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

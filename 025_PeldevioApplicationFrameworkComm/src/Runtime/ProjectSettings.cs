@@ -1,7 +1,7 @@
 using System.Drawing;
 using Peldevio.ApplicationFramework.Common.Keyboard;
 using Peldevio.ApplicationFramework.Interfaces;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Common.Runtime
 {

@@ -18,7 +18,7 @@ using Peldevio.ApplicationFramework.Interfaces.License;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using OpenNETCF.Windows.Forms;
 using Storage;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using Environment = System.Environment;
 using IMessageFilter = OpenNETCF.Windows.Forms.IMessageFilter;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Core.Api.Service;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Common.Database;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -22,7 +22,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
     using Peldevio.ApplicationFramework.Controls.Logic;
     using Peldevio.ApplicationFramework.Interfaces.Storage;
     using Peldevio.ApplicationFramework.Resources.Texts;
-    using Storage.Settings;
+    using Peldevio.ApplicationFramework.Storage.Settings;
 
     using Core.Api.GlobalReference;
     using Core.Api.Service;

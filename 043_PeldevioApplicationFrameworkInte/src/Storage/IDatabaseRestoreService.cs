@@ -1,4 +1,4 @@
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System.Collections.Generic;
 using System.ComponentModel;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-namespace Storage.Query
+namespace Peldevio.ApplicationFramework.Storage.Query
 {
 	public static class DataReaderToEnumerableConverter
 	{

@@ -1,5 +1,5 @@
 using System;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Storage.Threading
 {

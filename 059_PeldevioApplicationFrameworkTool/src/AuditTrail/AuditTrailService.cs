@@ -3,7 +3,7 @@ using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using AttributesCF;
 
 namespace Peldevio.ApplicationFramework.Tools.AuditTrail

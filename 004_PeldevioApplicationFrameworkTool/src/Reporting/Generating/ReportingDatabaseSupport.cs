@@ -2,7 +2,7 @@ using System.Data;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 
 namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
 {

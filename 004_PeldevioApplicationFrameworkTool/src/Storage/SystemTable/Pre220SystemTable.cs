@@ -1,6 +1,6 @@
 using log4net;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 using System;
 using System.Collections.Generic;
 using System.Data;

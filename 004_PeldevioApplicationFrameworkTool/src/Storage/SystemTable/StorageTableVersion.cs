@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

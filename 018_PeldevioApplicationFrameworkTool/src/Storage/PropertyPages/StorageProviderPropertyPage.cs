@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;
-using global::Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 /// <summary>
 ///     The storage provider property page.

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages;
 
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Common.Data;
-using global::Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 /// <summary>
 ///     The ViewModel implementation for a storage provider instance.

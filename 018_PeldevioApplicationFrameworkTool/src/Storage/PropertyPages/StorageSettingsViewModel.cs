@@ -5,8 +5,8 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages
   using System.Collections.ObjectModel;
   using Core.Api.Feature;
   using Core.Api.Utilities;
-  using global::Storage.Common;
-  using global::Storage.Settings;
+  using Peldevio.ApplicationFramework.Storage.Common;
+  using Peldevio.ApplicationFramework.Storage.Settings;
   using Peldevio.ApplicationFramework.Common.Data;
   using System.Linq;
   using Core.Api.Service;

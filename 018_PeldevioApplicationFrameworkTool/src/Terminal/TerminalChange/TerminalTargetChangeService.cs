@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 
 		private readonly Core.Api.Utilities.ILazy<IPropertyBinderFactory> propertyBinderFactory;
 		private readonly Core.Api.Utilities.ILazy<IEventMapperService> eventMapperService;
-		private readonly Core.Api.Utilities.ILazy<global::Storage.Common.IStorageService> storageService;
+		private readonly Core.Api.Utilities.ILazy<global::Peldevio.ApplicationFramework.Storage.Common.IStorageService> storageService;
 		private readonly Core.Api.Utilities.ILazy<IProjectManager> projectManager;
 		private readonly Core.Api.Utilities.ILazy<IMessageBoxServiceIde> messageBoxService;
 		private readonly Core.Api.Utilities.ILazy<IProjectItemFinder> projectItemFinder;
@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 		private Size targetScreenSize;
 		private IUndoService undoService;
 
-		public TerminalTargetChangeService(Core.Api.Utilities.ILazy<IPropertyBinderFactory> propertyBinderFactory, Core.Api.Utilities.ILazy<IEventMapperService> eventMapperService, Lazy<IDynamicsSupportHelperIde> dynamicsSupportHelperIde, Lazy<IDynamicsBinderFactory> dynamicsBinderFactory, Core.Api.Utilities.ILazy<global::Storage.Common.IStorageService> storageService, Core.Api.Utilities.ILazy<IProjectManager> projectManager, Core.Api.Utilities.ILazy<IMessageBoxServiceIde> messageBoxService, Core.Api.Utilities.ILazy<IProjectItemFinder> projectItemFinder, Core.Api.Utilities.ILazy<IFastLoggingFeatureLogicService> fastLoggingFeatureLogicService, Core.Api.Utilities.ILazy<ISystemGenerationService> systemGenerationService, Core.Api.Utilities.ILazy<ILegacyActionService> legacyActionService)
+		public TerminalTargetChangeService(Core.Api.Utilities.ILazy<IPropertyBinderFactory> propertyBinderFactory, Core.Api.Utilities.ILazy<IEventMapperService> eventMapperService, Lazy<IDynamicsSupportHelperIde> dynamicsSupportHelperIde, Lazy<IDynamicsBinderFactory> dynamicsBinderFactory, Core.Api.Utilities.ILazy<global::Peldevio.ApplicationFramework.Storage.Common.IStorageService> storageService, Core.Api.Utilities.ILazy<IProjectManager> projectManager, Core.Api.Utilities.ILazy<IMessageBoxServiceIde> messageBoxService, Core.Api.Utilities.ILazy<IProjectItemFinder> projectItemFinder, Core.Api.Utilities.ILazy<IFastLoggingFeatureLogicService> fastLoggingFeatureLogicService, Core.Api.Utilities.ILazy<ISystemGenerationService> systemGenerationService, Core.Api.Utilities.ILazy<ILegacyActionService> legacyActionService)
 		{
 			this.propertyBinderFactory = propertyBinderFactory;
 			this.eventMapperService = eventMapperService;

@@ -1,4 +1,4 @@
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 namespace Storage.Localization {
     using System.Reflection;
     

@@ -164,8 +164,8 @@ namespace Storage.Threading
 
 			// We don't throw an exception if the name is null or empty, it is
 			// good form, to be sure, to name your threads
-			Assert.IsNotNullOrEmpty(name, CoreCF.Resources.ProgrammerMistake + " No name given. Please name the thread passed in");
-			Assert.IsNotNull(scopeService, CoreCF.Resources.ProgrammerMistake);
+			Assert.IsNotNullOrEmpty(name, GUID.Resources.Message_ProgrammingMistake + " No name given. Please name the thread passed in");
+			Assert.IsNotNull(scopeService, GUID.Resources.Message_ProgrammingMistake);
 		}
 
 		/// <summary>
@@ -363,7 +363,7 @@ namespace Storage.Threading
 			// are satisfied
 			_scopeService.Value.RegisterObserver(
 				new ScopeObserver(
-					consumerName, GUID.D,
+					consumerName, ThreadConstants.ThreadPriorityScope,
 					OnActionConsumptionStarts, OnActionConsumptionEnds));
 
 			// Make the actual thread and set the priority
@@ -393,10 +393,10 @@ namespace Storage.Threading
 				{
 					// Block the thread when a request is made
 					// to begin the scope
-					using (_scopeService.Value.RequestScope(consumerName, GUID.D,
-						waitTimeInMilliseconds: 10000, // 10 seconds
-						onEntryComplete: OnScopeEntryComplete,
-						onExitComplete: OnScopeExitComplete))
+					using (_scopeService.Value.RequestScope(consumerName, ThreadConstants.ThreadPriorityScope,
+						timeout: 10000, // 10 seconds
+						onScopeGranted: OnScopeEntryComplete,
+						onScopeReleased: OnScopeExitComplete))
 					{
 						// Thread is running, do work
 						DoWork();

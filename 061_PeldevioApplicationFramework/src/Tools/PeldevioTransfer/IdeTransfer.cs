@@ -17,7 +17,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Transfer;
 using Peldevio.ApplicationFramework.Tools.Transfer.Feature;
 using Peldevio.ApplicationFramework.Transfer.VersionComparer;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Transfer;
 using Transfer.Project;
 using TransferGUI;

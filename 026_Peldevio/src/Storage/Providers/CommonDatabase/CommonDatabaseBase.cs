@@ -8,7 +8,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Linq;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Utilities.Assertion;
 using Storage.Threading;
 using log4net;

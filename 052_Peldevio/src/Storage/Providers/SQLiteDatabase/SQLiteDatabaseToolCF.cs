@@ -4,7 +4,7 @@ namespace Storage.Providers.SQLiteDatabase
   using Core.Api.Tools;
   using Core.Api.DI.PlatformFactory;
   using Core.Api.Service;
-  using Storage.Common;
+  using Peldevio.ApplicationFramework.Storage.Common;
   using Storage.Tools;
 
   [DependentUpon(typeof(StorageToolCF))]

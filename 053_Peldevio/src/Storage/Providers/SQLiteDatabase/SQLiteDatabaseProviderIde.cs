@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Storage.Providers.SQLiteDatabase
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Database;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Controls.NonVolatile
 {

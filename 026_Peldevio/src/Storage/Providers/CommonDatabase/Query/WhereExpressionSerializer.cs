@@ -2,7 +2,7 @@ using System;
 using System.Data.Common;
 using System.Globalization;
 using System.Text;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Query;
 using Storage.Utilities.Assertion;
 
 namespace Storage.Providers.CommonDatabase.Query {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using Storage.Utilities.Assertion;
 
 namespace Storage.Providers.CommonDatabase.Settings {

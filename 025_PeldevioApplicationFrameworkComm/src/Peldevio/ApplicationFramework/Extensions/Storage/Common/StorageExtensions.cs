@@ -1,4 +1,4 @@
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Extensions.Storage.Common
 {

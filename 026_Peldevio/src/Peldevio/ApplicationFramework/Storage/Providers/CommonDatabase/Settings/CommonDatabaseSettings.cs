@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.CommonDatabase.Setting
     using System.Collections.Generic;
     using System.Linq;
     using Core.Utilities.Assertion;
-    using Storage.Settings;
+    using Peldevio.ApplicationFramework.Storage.Settings;
 
     /// <summary>
     /// Abstract settings class for settings shared between storage providers that use a SQL database.
