@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 
 internal class UserImportController : ExportControllerBase, IDocumentExporter

@@ -1,6 +1,6 @@
 using Core.Api.RuntimeRequirement;
 using Userland.Packaging.Metadata;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Userland.Packaging.Metadata.Types;
 using v1 = Userland.Packaging.Metadata.v1;

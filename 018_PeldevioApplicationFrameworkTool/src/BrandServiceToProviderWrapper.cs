@@ -1,4 +1,4 @@
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 

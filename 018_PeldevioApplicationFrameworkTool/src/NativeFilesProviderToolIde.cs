@@ -4,7 +4,7 @@ using System.Linq;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Api.DI;
 using Core.Api.Platform;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.ProjectOutput;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

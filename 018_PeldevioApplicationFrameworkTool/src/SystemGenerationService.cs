@@ -4,7 +4,7 @@ using System.Reflection;
 using Core.Api.Utilities;
 
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools
 {

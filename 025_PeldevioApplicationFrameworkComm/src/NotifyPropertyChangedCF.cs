@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 
 namespace Peldevio.ApplicationFramework.Common
 {

@@ -10,7 +10,7 @@ using Core.Engine.Application;
 using Core.Engine.Utilities;
 using Xunit;
 
-namespace Tests.Core
+namespace Tests.CoreParts
 {
     /// <summary>
     /// Tests that use the process-wide service container run one at a time.

@@ -11,7 +11,7 @@ using Core.Component.Engine.Instantiation;
 using Core.Engine.GlobalReference;
 using Xunit;
 
-namespace Tests.Core.Generated
+namespace Tests.CoreParts.Generated
 {
     /// <summary>
     /// Root components as the generated project holds them.
@@ -51,14 +51,14 @@ namespace Tests.Core.Generated
     }
 }
 
-namespace Tests.Core
+namespace Tests.CoreParts
 {
     using Generated;
 
     [Collection(ServiceContainerCollection.Name)]
     public class RootComponentServiceTests
     {
-        private const string GeneratedNamespace = "Tests.Core.Generated";
+        private const string GeneratedNamespace = "Tests.CoreParts.Generated";
 
         private static IRootComponentServiceSetup StartEngine()
         {

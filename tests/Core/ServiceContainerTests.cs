@@ -6,7 +6,7 @@ using Core.Api.Service.Setup;
 using Core.Utilities.CoreService;
 using Xunit;
 
-namespace Tests.Core
+namespace Tests.CoreParts
 {
     [Collection(ServiceContainerCollection.Name)]
     public class ServiceContainerTests

@@ -10,7 +10,7 @@ using Core.Engine.GlobalReference;
 using AssertException = Core.Utilities.Assertion.AssertException;
 using Xunit;
 
-namespace Tests.Core
+namespace Tests.CoreParts
 {
     [Collection(ServiceContainerCollection.Name)]
     public class ToolManagerTests

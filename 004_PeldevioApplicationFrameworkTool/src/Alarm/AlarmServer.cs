@@ -24,6 +24,7 @@ using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Controls.Alarm;
 using Peldevio.ApplicationFramework.Interfaces;

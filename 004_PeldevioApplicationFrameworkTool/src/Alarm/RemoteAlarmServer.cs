@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Core.Api.DataSource;
 using Peldevio.ApplicationFramework.Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Core.Api.Service;

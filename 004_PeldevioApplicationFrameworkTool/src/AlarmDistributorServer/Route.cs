@@ -14,9 +14,9 @@ using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 
 using Peldevio.ApplicationFramework.Common.AlarmDistributorServer;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Diagnostics;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Tools.Scheduler;

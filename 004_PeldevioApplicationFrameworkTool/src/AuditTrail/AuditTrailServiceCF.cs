@@ -13,7 +13,7 @@ using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.AuditTrail;
 using Peldevio.ApplicationFramework.Extensions.Storage.Common;

@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.Common.ExtensionMethods;
 using Peldevio.ApplicationFramework.Common.ExtensionMethods.SecurityExtensions;
 using Peldevio.ApplicationFramework.Common.TypeConverters;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Macro;

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
     using System.Data;
     using System.Linq;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.Formatter;
 

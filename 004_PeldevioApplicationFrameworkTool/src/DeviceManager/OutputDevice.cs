@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.DeviceManager

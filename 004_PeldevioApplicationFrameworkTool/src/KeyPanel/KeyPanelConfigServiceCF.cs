@@ -2,6 +2,7 @@ using System.Drawing;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.KeyPanel;
 
 namespace Peldevio.ApplicationFramework.Tools.KeyPanel

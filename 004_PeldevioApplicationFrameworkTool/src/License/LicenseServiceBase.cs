@@ -8,7 +8,7 @@ using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using log4net;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;

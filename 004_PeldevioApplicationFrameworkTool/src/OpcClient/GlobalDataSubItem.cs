@@ -9,8 +9,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     using Peldevio.ApplicationFramework.Common.Collections;
     using Peldevio.ApplicationFramework.Common.Runtime;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
-    using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+    using global::Core.Utilities.Assertion;
+    using Peldevio.ApplicationFramework.PropertyChangeHelpers;
     using Peldevio.ApplicationFramework.Interfaces;
     using Core.Api.DataSource;
     using Peldevio.ApplicationFramework.Interfaces.Tag;

@@ -6,6 +6,8 @@ using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
+using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.OpcClient;
 using Peldevio.ApplicationFramework.Interfaces.Tag;

@@ -1,4 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Core.Api.DataSource;
 using Core.Api.Lifecycle;
 using log4net;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Diagnostics;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;

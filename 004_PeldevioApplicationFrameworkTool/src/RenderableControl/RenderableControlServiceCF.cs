@@ -2,6 +2,7 @@ using System.IO;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Tools.RenderableControl;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Tools.Symbol;

@@ -4,6 +4,7 @@ using System.Text;
 using log4net;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;

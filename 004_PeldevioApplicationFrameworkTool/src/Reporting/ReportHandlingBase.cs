@@ -10,6 +10,7 @@ using Core.Api.DI.PlatformFactory;
 using log4net;
 using Peldevio.ApplicationFramework.Tools.CliProcess;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;

@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.Security;

@@ -4,7 +4,7 @@ using Core.Api.Tools;
 using Core.Api.Utilities;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.SystemTag;

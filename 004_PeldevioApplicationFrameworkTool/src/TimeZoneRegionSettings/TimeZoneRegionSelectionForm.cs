@@ -13,7 +13,7 @@ using Peldevio.ApplicationFramework.Controls.Runtime;
 using Peldevio.ApplicationFramework.Controls.Settings;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.StringsCF;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -10,7 +10,7 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -3,6 +3,7 @@ using System.Drawing;
 using JetBrains.Annotations;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.VncServer;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
     using Core.Controls.Api.Mappings;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Graphics;
-    using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+    using Peldevio.ApplicationFramework.PropertyChangeHelpers;
     using Peldevio.ApplicationFramework.Interfaces;
     using System;
     using System.Collections.Generic;

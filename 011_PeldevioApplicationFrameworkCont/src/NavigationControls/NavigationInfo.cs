@@ -10,7 +10,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Core.Component.Api.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Controls.NavigationControls

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Controls.Properties;
 using Peldevio.ApplicationFramework.Interfaces;

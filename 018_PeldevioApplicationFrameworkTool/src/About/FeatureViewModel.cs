@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Feature;
 
 namespace Peldevio.ApplicationFramework.Tools.About

@@ -2,7 +2,7 @@ using log4net;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Actions;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.CliProcess
   using System.Threading;
   using System.Threading.Tasks;
   using log4net;
-  using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+  using global::Core.Utilities.Assertion;
   using Peldevio.ApplicationFramework.Tools.Extensions.Process;
 
   public sealed class CliProcessWrapper : ICliProcessWrapper

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 using log4net;
 
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.Extensions.Process;
 
 namespace Peldevio.ApplicationFramework.Tools.CliProcess

@@ -1,7 +1,7 @@
 using System;
 using Core.Api.Feature;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Transfer.Feature;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -2,7 +2,7 @@
 
 using System.Collections.Generic;
 using log4net;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.Platform;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 
 using Peldevio.ApplicationFramework.Common.Extensions;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Storage.SystemTable;

@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.DatabaseViewer
     using Core.Api.Utilities;
 
     using Peldevio.ApplicationFramework.Controls.DatabaseViewer;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
     /// <summary>
     /// Used to correctly change the reference properties if a cross reference rebind occurs.

@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.GlobalReference;
 using Core.Component.Engine.Design;
 

@@ -11,7 +11,7 @@ using System.Numerics;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System.IO;
 

@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using static Peldevio.ApplicationFramework.Resources.Texts.TextsIde;
 
 namespace Peldevio.ApplicationFramework.Tools.Design

@@ -1,6 +1,6 @@
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Utilities;
 using Core.Api.Service;
 using log4net;

@@ -3,7 +3,7 @@ using Core.Api.PeldevioProject;
 using Core.Api.Serialization;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Dialogs;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

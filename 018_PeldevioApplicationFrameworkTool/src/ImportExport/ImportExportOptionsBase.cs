@@ -1,4 +1,4 @@
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -20,7 +20,7 @@ using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using TextsCF = Peldevio.ApplicationFramework.Resources.Texts.TextsCF;
 using System.Windows.Forms;

@@ -7,7 +7,7 @@ using Core.Api.Service.Setup;
 using Core.Api.Tools;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Linq;
 

@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
     using DevExpress.XtraGrid.Views.BandedGrid;
     using DevExpress.XtraGrid.Views.Grid;
     using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Controls.Designer;
     using Peldevio.ApplicationFramework.Controls.Feature;
     using Peldevio.ApplicationFramework.Controls.Grid;

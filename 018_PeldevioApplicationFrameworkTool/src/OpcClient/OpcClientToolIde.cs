@@ -10,7 +10,7 @@ using Core.Api.Tools;
 using Core.Component.Engine.Design;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Controls.Features;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Entities;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Extensions;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Services;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRepresentation;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interfaces.Events;

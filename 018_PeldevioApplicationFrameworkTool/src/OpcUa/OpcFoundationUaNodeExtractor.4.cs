@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 	using Peldevio.ApplicationFramework.Common.Settings;
 	using Peldevio.ApplicationFramework.Common.TaskHelpers;
 	using Peldevio.ApplicationFramework.Common.Utilities;
-	using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+	using global::Core.Utilities.Assertion;
 	using Peldevio.ApplicationFramework.Controls.BrowseableList.ListFilters;
 	using Peldevio.ApplicationFramework.Interfaces;
 	using Peldevio.ApplicationFramework.SharedDesignerDllLibrary.DataSourceConfiguration.OpcUaSource;

@@ -1,7 +1,7 @@
 using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.OpcUaCommon;
 using System.ComponentModel.Composition;

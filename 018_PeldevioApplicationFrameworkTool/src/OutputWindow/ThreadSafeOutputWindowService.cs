@@ -1,7 +1,7 @@
 namespace Peldevio.ApplicationFramework.Tools.OutputWindow
 {
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
 
     internal class ThreadSafeOutputWindowService : IOutputWindowService

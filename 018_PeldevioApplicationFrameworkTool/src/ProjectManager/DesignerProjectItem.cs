@@ -33,7 +33,7 @@ using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Ide;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Controls.Designer.Editor;

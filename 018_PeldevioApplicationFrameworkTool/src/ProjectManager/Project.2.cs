@@ -11,7 +11,7 @@ using Peldevio.ApplicationFramework.Common.FeatureSecurity;
 using Peldevio.ApplicationFramework.Common.Keyboard;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Generator;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Bookmarks;

@@ -13,7 +13,7 @@ using Peldevio.ApplicationFramework.Common.ModalManagement.ProgressTasks;
 using Peldevio.ApplicationFramework.Common.Services.CommunicationPortSummaryService;
 using Peldevio.ApplicationFramework.Common.Services.DataSources;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Generated.Resources;
 using Peldevio.ApplicationFramework.Interfaces.Structures;
 using Peldevio.ApplicationFramework.Resources.Constants;

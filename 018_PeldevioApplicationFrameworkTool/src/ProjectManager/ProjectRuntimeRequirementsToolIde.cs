@@ -3,7 +3,7 @@ using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Tools.Instance;

@@ -9,7 +9,7 @@ using Core.Api.ProjectValidation;
 using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Peldevio.ApplicationFramework.Resources.Texts;

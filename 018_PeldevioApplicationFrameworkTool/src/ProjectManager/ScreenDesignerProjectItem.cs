@@ -11,6 +11,7 @@ using log4net;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Controls.Features;
 using Peldevio.ApplicationFramework.Controls.Ribbon.ViewModels.Helpers;
 using Peldevio.ApplicationFramework.Controls.Screen.Alias;

@@ -1,6 +1,6 @@
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.UpgradeAssistant;
 

@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script
   using System.Resources;
   using System.Windows.Forms;
 
-  using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+  using global::Core.Utilities.Assertion;
   using Peldevio.ApplicationFramework.Common.Utilities;
   using Peldevio.ApplicationFramework.Controls.Screen;
   using Peldevio.ApplicationFramework.Interfaces;

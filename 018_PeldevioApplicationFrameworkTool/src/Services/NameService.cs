@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Common.Designer;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Dialogs.Rename;
 using Peldevio.ApplicationFramework.Controls.Screen.Alias;

@@ -2,7 +2,7 @@ using System.ComponentModel.Composition;
 using Core.Api.RuntimeControl;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.SystemTag;

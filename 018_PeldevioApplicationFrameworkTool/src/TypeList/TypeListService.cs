@@ -7,7 +7,7 @@ using Core.Controls.Api.AsmMeta;
 using Peldevio.ApplicationFramework.Common.Toolbox;
 using Peldevio.ApplicationFramework.Common.TypeConverters;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeConverters;
 using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders;
 using Peldevio.ApplicationFramework.Interfaces;

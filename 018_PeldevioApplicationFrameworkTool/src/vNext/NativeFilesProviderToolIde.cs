@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using System.IO;
 using Core.Api.Platform;
 using Core.Api.Utilities;

@@ -9,7 +9,7 @@ using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Standard.Extensions;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Utilities.Extensions;
 

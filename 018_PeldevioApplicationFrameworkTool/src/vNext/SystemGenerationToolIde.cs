@@ -7,7 +7,7 @@ using Core.Api.Feature;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.vNext;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext

@@ -2,7 +2,7 @@ using Core.Api.Platform;
 using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext
 {

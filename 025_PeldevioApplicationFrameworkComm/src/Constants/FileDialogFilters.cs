@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Utilities.English;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Constants
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 
 namespace Peldevio.ApplicationFramework.Common.Data
 {

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Proxies;
 
 namespace Peldevio.ApplicationFramework.Common.Data

@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using Core.Api.Application;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Convert=System.Convert;
 
 namespace Peldevio.ApplicationFramework.Common.Runtime

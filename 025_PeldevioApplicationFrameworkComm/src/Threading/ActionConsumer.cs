@@ -9,7 +9,8 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Utilities;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 
 using Storage.Threading;

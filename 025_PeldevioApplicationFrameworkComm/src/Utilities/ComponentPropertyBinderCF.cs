@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     using Core.Controls.Api.Designer;
     using log4net;
     using Peldevio.ApplicationFramework.Common.Data;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Bindings;
     using System;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Interactivity;
 using Peldevio.ApplicationFramework.Common.ViewModels;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Common.Behaviors
 {

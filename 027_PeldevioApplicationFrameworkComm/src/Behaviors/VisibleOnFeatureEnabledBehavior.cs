@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
     using Core.Api.Feature;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
 
     /// <summary>

@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Common.Commands
     using System;
     using System.Windows.Input;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
     /// <summary>
     /// Delegate-based command.

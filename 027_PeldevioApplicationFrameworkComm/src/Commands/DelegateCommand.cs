@@ -4,7 +4,7 @@ namespace Peldevio.ApplicationFramework.Common.Commands
     using System.Threading;
     using System.Windows.Input;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
     /// <summary>
     /// Base command class.

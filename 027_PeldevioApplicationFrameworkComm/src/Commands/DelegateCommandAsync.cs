@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Common.Commands
 {

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
     using System.Linq;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Events;
     using Peldevio.ApplicationFramework.Interfaces.vNext;

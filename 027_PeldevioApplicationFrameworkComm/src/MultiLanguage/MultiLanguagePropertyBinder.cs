@@ -10,7 +10,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using Core.Api.ComponentModel;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.ComponentModel.Design;
 using System.Linq;
 using System.Collections;

@@ -3,7 +3,7 @@ using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.WindowManagement;
 using System;
 

@@ -1,4 +1,4 @@
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using System;
 using System.Timers;
 using System.Windows.Threading;

@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.Collections.Generic;

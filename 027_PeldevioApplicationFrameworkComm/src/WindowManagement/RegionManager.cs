@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Common.WindowManagement
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces.Models;
 using Core.Component.Api.ComponentModel;

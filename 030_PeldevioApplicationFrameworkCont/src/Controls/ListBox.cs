@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Controls.Logic;
     using Peldevio.ApplicationFramework.Common.Dynamics;
-    using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+    using Peldevio.ApplicationFramework.PropertyChangeHelpers;
     using Peldevio.ApplicationFramework.Interfaces.KeyPanel;
 
     using Core.Component.Api.ComponentModel;

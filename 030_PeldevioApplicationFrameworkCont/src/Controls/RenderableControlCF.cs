@@ -3,7 +3,7 @@ using Core.Api.Utilities.Extensions;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;
 using PeldevioAppFxScriptInterfaces;

@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Graphics.Text;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.ToolboxItemConverter;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
 
     using Core.Api.Service;
     using Peldevio.ApplicationFramework.Common.Utilities;
+    using global::Core.Utilities.Utilities;
     using Peldevio.ApplicationFramework.Controls.DataGrids;
 
     /// <summary>

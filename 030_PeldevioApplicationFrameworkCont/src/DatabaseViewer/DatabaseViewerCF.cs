@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
     using Peldevio.ApplicationFramework.Common.Graphics.Logic;
     using Peldevio.ApplicationFramework.Common.MultiLanguage;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Controls.Controls;
     using Peldevio.ApplicationFramework.Controls.Dialogs;
     using Peldevio.ApplicationFramework.Controls.DataGrids;

@@ -6,7 +6,7 @@ using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Controls.RollerPanel;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;

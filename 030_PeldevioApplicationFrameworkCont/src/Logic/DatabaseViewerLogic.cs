@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using System.IO;
 using System.ComponentModel;
 using Core.Api.Service;

@@ -8,7 +8,7 @@ using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Resources;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using System.Runtime.InteropServices;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using AxMediaPlayerCELib;
 using System.Threading;
 using System.IO;

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Controls.PdfViewer

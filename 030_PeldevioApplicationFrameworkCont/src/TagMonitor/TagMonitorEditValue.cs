@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Controls;
 using Resco.Controls.SmartGrid;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;

@@ -9,7 +9,7 @@ using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Core.Api.DataSource;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;

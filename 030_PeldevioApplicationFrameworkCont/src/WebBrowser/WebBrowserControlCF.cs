@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser {
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Collections;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+    using Peldevio.ApplicationFramework.PropertyChangeHelpers;
     using Peldevio.ApplicationFramework.Controls.Script;
     using Peldevio.ApplicationFramework.Interfaces;
 

@@ -1,7 +1,7 @@
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Features;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Properties;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -14,7 +14,7 @@ using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Resources;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectManagement;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
 using Peldevio.ApplicationFramework.Interfaces;

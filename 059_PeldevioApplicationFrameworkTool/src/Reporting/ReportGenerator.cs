@@ -8,6 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
     using Interfaces.Reporting;
     using Peldevio.ApplicationFramework.Common.Runtime;
     using Peldevio.ApplicationFramework.Common.Utilities;
+    using global::Core.Utilities.IO;
     using Peldevio.ApplicationFramework.Tools.Reporting.Generating;
 
     /// <summary>

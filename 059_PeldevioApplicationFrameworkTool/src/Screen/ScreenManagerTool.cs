@@ -6,7 +6,7 @@ using Core.Controls.Api.Bindings;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Controls.Screen.Momentary;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.Design.Bindings;
 using Peldevio.ApplicationFramework.Tools.Screen.Bindings;
 

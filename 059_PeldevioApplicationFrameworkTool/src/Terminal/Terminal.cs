@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal
     using Core.Api.ProjectTarget;
     using Core.Api.Platform;
     using Core.Api.DI.PlatformFactory;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
     /// <summary>
     /// Class to represent a terminal

@@ -4,7 +4,7 @@ using Core.Api.Utilities;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Resources.Texts;

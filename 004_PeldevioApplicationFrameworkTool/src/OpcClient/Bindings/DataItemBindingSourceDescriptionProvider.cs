@@ -4,7 +4,7 @@ using Core.Controls.Api.Bindings.BindingSourceActions;
 using Core.Controls.Api.Bindings.DataSources;
 using Core.Controls.Api.Bindings.Descriptions;
 using Peldevio.ApplicationFramework.Common.Bindings;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Bindings

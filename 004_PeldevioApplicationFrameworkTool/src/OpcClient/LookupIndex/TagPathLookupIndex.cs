@@ -5,6 +5,7 @@ using Core.Api.DataSource;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.LookupIndex
 {

@@ -1,6 +1,7 @@
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;

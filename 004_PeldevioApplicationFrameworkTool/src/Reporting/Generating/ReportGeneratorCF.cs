@@ -1,5 +1,6 @@
 using Core.Api.DI.PlatformFactory;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
 

@@ -2,7 +2,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Common.Runtime.Screen;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System.Windows;
 using Core.Component.Api.ComponentModel;

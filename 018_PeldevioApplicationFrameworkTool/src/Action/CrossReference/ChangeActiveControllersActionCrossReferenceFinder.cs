@@ -4,7 +4,7 @@ using System.ComponentModel.Composition;
 using Core.Api.Actions.Interfaces;
 using Core.Api.CrossReference;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Providers;

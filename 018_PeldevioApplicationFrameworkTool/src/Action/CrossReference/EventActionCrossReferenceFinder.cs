@@ -8,7 +8,7 @@ using Core.Api.Actions.Interfaces;
 using Core.Api.CrossReference;
 using Core.Controls.Api.Mappings;
 using DevExpress.Utils.Extensions;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Providers;

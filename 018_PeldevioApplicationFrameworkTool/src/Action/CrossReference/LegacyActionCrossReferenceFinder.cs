@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 using System.Resources;
 using Peldevio.ApplicationFramework.Common.Actions;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Window;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -3,7 +3,7 @@ using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
 using Core.Controls.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Common.Resources;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;

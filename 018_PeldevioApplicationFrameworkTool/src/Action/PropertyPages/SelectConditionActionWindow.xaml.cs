@@ -4,7 +4,7 @@ using System.CodeDom;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.PropertyPages

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Core.Api.Application;
     using Core.Api.DI;
     using Core.Api.Utilities;

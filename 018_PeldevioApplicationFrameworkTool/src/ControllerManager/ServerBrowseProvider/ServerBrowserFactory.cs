@@ -1,5 +1,5 @@
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.OpcUa;

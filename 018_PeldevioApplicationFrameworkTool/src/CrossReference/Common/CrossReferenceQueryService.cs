@@ -4,7 +4,7 @@ using System.Linq;
 using Core.Api.CrossReference;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.CrossReference;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Common

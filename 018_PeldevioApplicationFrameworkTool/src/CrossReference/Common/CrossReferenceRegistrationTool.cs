@@ -6,7 +6,7 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.CrossReference;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.CrossReference;

@@ -8,7 +8,7 @@ using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
 using System.ComponentModel.Composition;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Interfaces.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder

@@ -6,7 +6,7 @@ using Core.Controls.Api.Bindings;
 
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.Bindings;
 using Peldevio.ApplicationFramework.Tools.Screen.Bindings;
 

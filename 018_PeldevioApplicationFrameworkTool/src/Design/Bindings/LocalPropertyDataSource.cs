@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Core.Controls.Api.Bindings.DataSources;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.Design.Bindings

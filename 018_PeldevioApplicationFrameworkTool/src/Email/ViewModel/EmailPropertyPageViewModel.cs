@@ -2,7 +2,7 @@ using JetBrains.Annotations;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Globalization;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SecureMail;

@@ -1,4 +1,4 @@
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl;
 using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DataSourcesObservers;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Core.Controls.Api.Bindings.DataSources;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl;
 using Texts = Peldevio.ApplicationFramework.Resources.Texts.TextsIde;
 

@@ -6,7 +6,7 @@ using Core.Api.Utilities;
 using Core.Controls.Api.Bindings.DataSources;
 using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Tools.OpcClient;

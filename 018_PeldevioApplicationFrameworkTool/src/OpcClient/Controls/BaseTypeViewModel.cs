@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTypesViewer;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls

@@ -1,5 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTypesViewer;
 using System;
 using System.Collections.Generic;

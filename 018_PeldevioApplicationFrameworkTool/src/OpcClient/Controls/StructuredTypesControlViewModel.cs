@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.Services;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Services;
 using Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTypesViewer;

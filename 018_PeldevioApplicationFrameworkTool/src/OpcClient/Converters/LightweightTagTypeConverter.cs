@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Reflection;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interop.DataSource;

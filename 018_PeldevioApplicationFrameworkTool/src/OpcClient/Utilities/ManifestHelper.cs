@@ -7,7 +7,7 @@ using System.Xml.Linq;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.IO;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using DirectoryHelper = Peldevio.ApplicationFramework.Common.Utilities.DirectoryHelper;
 

@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 using Core.Api.ProjectValidation;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Validation

@@ -5,7 +5,7 @@ using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 using Core.Api.ProjectValidation;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Validation
 {

@@ -5,7 +5,7 @@ using System.IO;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 using Core.Api.ProjectValidation;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Common;
 

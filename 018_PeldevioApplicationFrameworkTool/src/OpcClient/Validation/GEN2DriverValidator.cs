@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 using Core.Api.Actions.Interfaces;

@@ -1,6 +1,6 @@
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.IO;

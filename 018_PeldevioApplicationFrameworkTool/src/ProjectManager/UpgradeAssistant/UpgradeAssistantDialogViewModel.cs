@@ -11,7 +11,7 @@ using System.Windows.Media.Animation;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Dialogs;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.ProjectManager;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -2,7 +2,7 @@ using Core.Api.ProjectTarget;
 using Core.Api.ProjectValidation;
 using log4net;
 using Peldevio.ApplicationFramework.Common.IO;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Resources.Texts;

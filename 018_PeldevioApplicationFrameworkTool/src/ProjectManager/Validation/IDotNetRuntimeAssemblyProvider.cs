@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation

@@ -6,7 +6,7 @@ using Core.Api.ProjectValidation;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation

@@ -9,7 +9,7 @@ using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Userland.Packaging.Metadata;
 using Icon = Userland.Packaging.Metadata.Icon;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext;
 

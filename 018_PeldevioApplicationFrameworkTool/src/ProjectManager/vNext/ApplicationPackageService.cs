@@ -2,7 +2,7 @@ using EncryptionLibrary;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

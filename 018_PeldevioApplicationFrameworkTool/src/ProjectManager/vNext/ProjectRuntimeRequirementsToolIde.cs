@@ -6,7 +6,7 @@ using Core.Api.Tool;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Tools.Libraries.CommonCF;

@@ -7,7 +7,7 @@ using Core.Api.Service;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Peldevio.ApplicationFramework.Interfaces.vNext;

@@ -1,6 +1,6 @@
 using Core.Api.RuntimeControl;
 using Core.Api.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.Collections.Generic;

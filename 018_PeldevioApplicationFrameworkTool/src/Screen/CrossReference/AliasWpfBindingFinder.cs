@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
    using Core.Api.CrossReference;
    using Core.Api.CrossReference.Storage;
 
-   using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+   using global::Core.Utilities.Assertion;
    using Peldevio.ApplicationFramework.Interfaces;
    using Peldevio.ApplicationFramework.Tools.ProjectManager;
 

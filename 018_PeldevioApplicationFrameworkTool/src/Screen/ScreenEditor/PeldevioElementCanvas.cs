@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
     using System.Windows.Shapes;
 
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+    using Peldevio.ApplicationFramework.PropertyChangeHelpers;
     using Peldevio.ApplicationFramework.Controls.Screen;
     using Peldevio.ApplicationFramework.Interfaces;
 

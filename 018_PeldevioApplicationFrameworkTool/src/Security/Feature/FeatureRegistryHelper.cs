@@ -4,7 +4,7 @@ using Microsoft.Win32;
 using System;
 
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 internal static class FeatureRegistryHelper
 {

@@ -5,7 +5,7 @@ using Core.Api.Feature;
 using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 [Export(typeof(IFeatureXmlPathProvider))]
 internal class FeatureServiceXmlPathProvider : ToolBaseIde, IFeatureXmlPathProvider

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
 
 using System.ComponentModel.Composition;
 using Peldevio.ApplicationFramework.Common.Features;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Feature;
 using Core.Api.Traits;
 

@@ -9,7 +9,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Microsoft.Win32;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.Security.Feature
 {

@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
     using System.Collections.Generic;
     using System.Xml.Linq;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Xml.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters

@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages
   using Peldevio.ApplicationFramework.Common.Data;
   using System.Linq;
   using Core.Api.Service;
-  using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+  using global::Core.Utilities.Assertion;
   using Core.Api.ProjectTarget;
   using Peldevio.ApplicationFramework.Interfaces;
   using System.Reflection;

@@ -5,7 +5,7 @@ using System.Linq;
 using Core.Api.DataSource;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.CodeGeneration;
 using Peldevio.ApplicationFramework.Common.Utilities.UserLand;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -1,7 +1,7 @@
 namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services
 {
   using Peldevio.ApplicationFramework.Common.Bindings;
-  using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+  using global::Core.Utilities.Assertion;
   using Peldevio.ApplicationFramework.Controls.Bindings;
   using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
   using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Services;

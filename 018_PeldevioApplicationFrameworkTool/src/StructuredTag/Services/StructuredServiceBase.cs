@@ -1,7 +1,7 @@
 namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services
 {
   using Peldevio.ApplicationFramework.Tools.StructuredType.Model;
-  using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+  using global::Core.Utilities.Assertion;
   using Peldevio.ApplicationFramework.Interfaces;
   using Peldevio.ApplicationFramework.Interfaces.StructuredType;
   using Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRepresentation;

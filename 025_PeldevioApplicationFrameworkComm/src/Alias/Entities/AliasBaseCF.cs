@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 
 namespace Peldevio.ApplicationFramework.Common.Alias.Entities
 {

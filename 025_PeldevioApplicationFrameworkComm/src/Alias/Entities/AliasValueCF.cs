@@ -2,7 +2,7 @@ using System;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Common.Alias.Entities

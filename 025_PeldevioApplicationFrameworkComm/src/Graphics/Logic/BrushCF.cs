@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Logic
    using Core.Component.Api.ComponentModel;
    using Peldevio.ApplicationFramework.Common.TypeConverters;
    using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
    #endregion
 
    /// <summary>

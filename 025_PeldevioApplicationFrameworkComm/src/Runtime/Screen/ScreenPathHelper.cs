@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 
 namespace Peldevio.ApplicationFramework.Common.Runtime.Screen

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
 {
     using System;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
     /// <summary>
     /// Wrapper for an <see cref="Action{T}" />. Preventing reentrant invokations

@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Common.Interfaces.Bindings
     using System.ComponentModel;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
 
     /// <summary>

@@ -5,7 +5,7 @@ using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Runtime;
 using Peldevio.ApplicationFramework.Controls.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Controls.Api.Bindings.DataSources;
 
 namespace Peldevio.ApplicationFramework.Controls.OpcClient.Bindings

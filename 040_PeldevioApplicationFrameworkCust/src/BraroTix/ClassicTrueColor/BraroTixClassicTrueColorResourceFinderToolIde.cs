@@ -8,7 +8,7 @@ using Core.Api.RuntimeControl;
 using Core.Api.Tools;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Keyboard;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ClassicTrueColor;

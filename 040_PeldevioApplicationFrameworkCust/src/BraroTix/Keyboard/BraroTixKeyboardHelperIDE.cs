@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Keyboard
     using Core.Api.Service;
 
     using Peldevio.ApplicationFramework.Common.Keyboard;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Extensions.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces;
 

@@ -6,7 +6,7 @@ using Core.Api.Feature;
 using Core.Api.RuntimeControl;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ElleTec.OpcClient
 {

@@ -4,7 +4,7 @@ using System.Windows.Data;
 using Core.Controls.Api.Bindings.BindingProviders;
 using Core.Controls.Api.Bindings.DataSources;
 using Peldevio.ApplicationFramework.Common.Dynamics;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -4,7 +4,7 @@ using Core.Controls.Api.Bindings;
 using Core.Controls.Api.Bindings.BindingProviders;
 using Core.Controls.Api.Bindings.DataSources;
 using Core.Controls.Api.Bindings.PropertyBinders;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Bindings.Private;
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Host;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Http;
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Codecs;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Host;

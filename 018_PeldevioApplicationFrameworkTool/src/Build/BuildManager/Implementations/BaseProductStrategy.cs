@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;

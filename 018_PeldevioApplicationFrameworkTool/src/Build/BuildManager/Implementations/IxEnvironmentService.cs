@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Peldevio.ApplicationFramework.Common.IO;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations

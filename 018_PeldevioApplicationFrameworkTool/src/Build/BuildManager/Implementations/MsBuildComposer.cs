@@ -11,7 +11,7 @@ using Core.Api.ProjectTarget;
 using Core.Api.ProjectOutput;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations

@@ -8,7 +8,7 @@ using System.Xml.XPath;
 using Core.Api.GlobalReference;
 using Core.Api.ProjectOutput;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Constants;

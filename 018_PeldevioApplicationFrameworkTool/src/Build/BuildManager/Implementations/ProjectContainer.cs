@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
     using System.Linq;
     using System.Threading.Tasks;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Build;
     using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;

@@ -2,7 +2,7 @@ using Core.Api.GlobalReference;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation

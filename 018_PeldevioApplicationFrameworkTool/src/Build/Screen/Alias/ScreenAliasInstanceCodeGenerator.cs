@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
     using System;
     using System.CodeDom;
     using Core.CodeGenerationUtilities;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Controls.Screen.Alias;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 

@@ -1,4 +1,4 @@
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.AssemblyVersion
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using DevExpress.Utils.Extensions;
 using Peldevio.ApplicationFramework.Common.IO;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.AssemblyVersion
 {

@@ -8,7 +8,7 @@ using Core.Api.ProjectValidation;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using log4net;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
 
     using Peldevio.ApplicationFramework.Common;
     using Peldevio.ApplicationFramework.Common.IO;
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces.Constants;
     using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 

@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
     using System.Reflection.PortableExecutable;
     using System.Text;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
 
     /// <summary>
     /// File info utility for MSIL assemblies

@@ -8,7 +8,7 @@ using System.Reflection;
 using Core.Api.Utilities;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using QWhale.Syntax;
 using QWhale.Syntax.CodeCompletion;

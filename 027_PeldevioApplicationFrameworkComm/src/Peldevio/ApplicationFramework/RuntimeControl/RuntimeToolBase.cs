@@ -8,7 +8,7 @@ using Core.Api.RuntimeControl;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 #endregion Using directives
 

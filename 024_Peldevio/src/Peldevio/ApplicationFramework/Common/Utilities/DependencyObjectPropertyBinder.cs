@@ -14,7 +14,7 @@ using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common.Bindings;
 using Peldevio.ApplicationFramework.Common.Converters;
 using Peldevio.ApplicationFramework.Common.Dynamics;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Bindings;
 using Peldevio.ApplicationFramework.Interfaces.Events;

@@ -3,7 +3,7 @@ using Core.Api.Service;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.WebServer;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.WebServerConfig

@@ -9,7 +9,7 @@ using System.Windows.Markup;
 
 using log4net;
 using Peldevio.ApplicationFramework.Common.Security.Feature;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Feature;
 using Core.Api.Platform;

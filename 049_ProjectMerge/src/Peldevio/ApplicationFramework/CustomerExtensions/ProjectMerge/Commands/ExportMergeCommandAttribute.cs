@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Commands
 {
