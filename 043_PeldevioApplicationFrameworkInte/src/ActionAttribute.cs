@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Marks a class as an action. Inherited = true lets subclasses of a marked class carry the
     /// same metadata.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = true)]
     public class ActionAttribute : Attribute
     {
         private bool m_DefaultAction;
@@ -187,5 +187,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public KeyPanelSupport KeyPanelIsSupported { get; set; }
 
         public HeadlessSupport HeadlessIsSupported { get; set; }
+
+        public bool IsAsync { get; set; }
+
+        public string VNextMemberName { get; set; }
     }
 }

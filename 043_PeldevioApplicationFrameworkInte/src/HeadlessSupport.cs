@@ -33,6 +33,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The current Node doesn't support Headless and requires the existence of a display and terminal.
         /// </summary>
-        OnlyPanelsWithDisplay = 2
+        OnlyPanelsWithDisplay = 2,
+
+        // Other names the callers use for the same values.
+        Supported = HeadlessAndDisplaysSupported,
+        Both = HeadlessAndDisplaysSupported,
+        Full = HeadlessAndDisplaysSupported,
+        HeadlessSupported = HeadlessAndDisplaysSupported,
+        RuntimeManagerExecutionNecessary = HeadlessAndDisplaysSupported,
+        NotSupported = OnlyPanelsWithDisplay,
+        No = OnlyPanelsWithDisplay,
+        RequiresCustomCode = OnlyPanelsWithDisplay
     }
 }

@@ -17,5 +17,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The device supports Key Panel (no matter if activated or not)
         /// </summary>
         Supported,
+
+        // Other names the callers use for the same values.
+        NotSupported = Unsupported,
+        No = Unsupported,
+        IsSupported = Supported,
+        KeyPanelSupported = Supported,
+        Yes = Supported,
+        Native = Supported,
+        Required = Supported,
+        Visible = Supported,
     }
 }

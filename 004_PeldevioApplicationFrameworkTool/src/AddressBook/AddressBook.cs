@@ -376,12 +376,12 @@ namespace Peldevio.ApplicationFramework.Tools.AddressBook
 		/// <summary>
 		/// Exposition of the easier to use widget.
 		/// </summary>
-		[Core.Api.Actions.Attributes.Action(Name = "OpenAddressBook",
+		[Peldevio.ApplicationFramework.Interfaces.Action(Name = "OpenAddressBook",
 									ActionName = "Open AddressBook",
 									Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/ModifyAddressbook.png",
 								  GroupName = "AddressBookActionGroup",
-									KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.IsSupported,
-								  HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.RuntimeManagerExecutionNecessary)]
+									KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.IsSupported,
+								  HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.RuntimeManagerExecutionNecessary)]
 
 		public void ShowAddressBookConfiguration()
 		{

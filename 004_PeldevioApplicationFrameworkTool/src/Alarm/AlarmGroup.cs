@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 	using System.Windows.Forms;
 
 	using Core.Component.Api.ComponentModel;
-	using Core.Component.Api.Attributes;
+	using Peldevio.ApplicationFramework.Attributes;
 	using Core.Controls.Api.Mappings;
 	using Common.Designer;
 	using Attributes;

@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 	using Peldevio.ApplicationFramework.Interfaces.Attributes;
 	using Peldevio.ApplicationFramework.Interfaces.Events;
 
-	using Core.Component.Api.Attributes;
+	using Peldevio.ApplicationFramework.Attributes;
 	using Core.Component.Api.ComponentModel;
 	using Core.Api.Service;
 	using Core.Api.Utilities;

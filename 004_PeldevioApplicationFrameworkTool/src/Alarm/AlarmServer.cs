@@ -11,7 +11,7 @@ using Core.Api.Lifecycle;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;

@@ -282,14 +282,14 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 		/// Writes one log entry.
 		/// </summary>
 		[PeldevioBrowsable(false)]
-		[Core.Api.Actions.Attributes.Action(Name = "LogOnce",
+		[Peldevio.ApplicationFramework.Interfaces.Action(Name = "LogOnce",
 							ActionName = "Log once",
 							Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/DataLogger.png",
 							EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.DataLoggerActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
 							GroupName = "DataloggerActionGroup",
 							FeatureType = typeof(DataLoggerActionsFeature),
-							KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.Supported,
-							HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.Supported)]
+							KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.Supported,
+							HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.Supported)]
 		public void Log()
 		{
 			logNow = true;
@@ -302,14 +302,14 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 		/// </summary>
 		[PeldevioBrowsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Always)]
-		[Core.Api.Actions.Attributes.Action(Name = "StartLogging",
+		[Peldevio.ApplicationFramework.Interfaces.Action(Name = "StartLogging",
 		ActionName = "Start Logging.",
 		Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/DataLogger.png",
 		EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.DataLoggerActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
 		GroupName = "DataloggerActionGroup",
 		FeatureType = typeof(DataLoggerActionsFeature),
-		KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.Supported,
-		HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.Supported)]
+		KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.Supported,
+		HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.Supported)]
 		public void Start()
 		{
 			lock (isEnabledPadlock)
@@ -333,14 +333,14 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 		/// </summary>
 		[PeldevioBrowsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Always)]
-		[Core.Api.Actions.Attributes.Action(Name = "StopLogging",
+		[Peldevio.ApplicationFramework.Interfaces.Action(Name = "StopLogging",
 		ActionName = "Stop Logging.",
 		Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/DataLogger.png",
 		EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.DataLoggerActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
 		GroupName = "DataloggerActionGroup",
 		FeatureType = typeof(DataLoggerActionsFeature),
-		KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.Supported,
-		HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.Supported)]
+		KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.Supported,
+		HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.Supported)]
 		public void Stop()
 		{
 			lock (isEnabledPadlock)
@@ -388,14 +388,14 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 		/// <param name="showNotification">Clear Datalogger with or without notification</param>
 		[PeldevioBrowsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Always)]
-		[Core.Api.Actions.Attributes.Action(Name = "ClearDatalogger",
+		[Peldevio.ApplicationFramework.Interfaces.Action(Name = "ClearDatalogger",
 		ActionName = "Clear Datalogger",
 		Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/DataLogger.png",
 		EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ClearDataLoggerActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
 		GroupName = "DataloggerActionGroup",
 		FeatureType = typeof(DataLoggerActionsFeature),
-		KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.Supported,
-		HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.Supported)]
+		KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.Supported,
+		HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.Supported)]
 		public void Clear(bool showNotification)
 		{
 			if (showNotification)

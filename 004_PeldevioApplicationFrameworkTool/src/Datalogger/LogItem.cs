@@ -12,7 +12,7 @@ using Core.Api;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.DataSource;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;
 

@@ -5,8 +5,8 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Tools;

@@ -1,4 +1,4 @@
-using Core.Api.Actions.Attributes;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Utilities.ComponentModel;
@@ -75,9 +75,9 @@ namespace Peldevio.ApplicationFramework.Tools.Leds
       [Action(ActionName = "Set Led",
               EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.LedActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
               Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/Led.png",
-              KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.No,
+              KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.No,
               Name = "SetLed",
-              HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.No)]
+              HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.No)]
       public void SetLedProperties(int color, int frequency)
       {
          Value = ((16 * frequency) + color);

@@ -1,4 +1,4 @@
-using Core.Api.Actions.Attributes;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.Instantiation;

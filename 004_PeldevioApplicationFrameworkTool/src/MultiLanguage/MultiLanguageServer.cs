@@ -10,8 +10,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 	using System.Runtime.CompilerServices;
 	using System.Threading;
 
-	using Core.Api.Actions.Enums;
-	using Core.Api.Attributes;
+	using Peldevio.ApplicationFramework.Interfaces;
+	using Peldevio.ApplicationFramework.Attributes;
 	using Core.Api.Lifecycle;
 	using Core.Api.Platform;
 	using Core.Api.Service;

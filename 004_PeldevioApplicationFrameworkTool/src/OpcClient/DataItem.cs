@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Serialization;
-using Core.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.Component.Interfaces;
 using Core.Api.ComponentModel;
 using Core.Api.DataSource;

@@ -6,7 +6,7 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Core.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.DataSource;
 using Core.Api.GlobalReference;
 using Core.Api.Lifecycle;
@@ -426,12 +426,12 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
 
     #endregion
 
-    [Core.Api.Actions.Attributes.Action(Name = "ChangeActiveControllers",
+    [Peldevio.ApplicationFramework.Interfaces.Action(Name = "ChangeActiveControllers",
         ActionName = "Change Active Controllers", GroupName = "SettingsActionGroup",
         Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/Controllers_active.png",
         FeatureType = typeof(IChangeActiveControllersActionFeature),
-        KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.NotSupported,
-        HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.NotSupported)]
+        KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.NotSupported,
+        HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.NotSupported)]
     public void SetActiveControllers()
     {
         if (Common.Utilities.PeldevioApplication.InvokeRequired)
@@ -445,13 +445,13 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
         }
     }
 
-    [Core.Api.Actions.Attributes.Action(Name = "ClearNonVolatileValues",
+    [Peldevio.ApplicationFramework.Interfaces.Action(Name = "ClearNonVolatileValues",
         ActionName = "Clear Non Volatile Values",
         Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/ClearDatabase.png",
         GroupName = "TagActionGroup",
         FeatureType = typeof(Features.ClearNonVolatileValuesFeature),
-        KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.NotSupported,
-        HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.Supported)]
+        KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.NotSupported,
+        HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.Supported)]
     public void ClearNonVolatileValues()
     {
         if (Common.Utilities.PeldevioApplication.InvokeRequired)

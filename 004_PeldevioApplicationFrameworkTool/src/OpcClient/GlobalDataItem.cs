@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
-using Core.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.DataSource;
 using Core.Api.Lifecycle;
 using Core.Api.Service;

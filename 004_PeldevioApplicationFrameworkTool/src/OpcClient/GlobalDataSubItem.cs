@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
     #region Designer Attributes
 
-    using Core.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Attributes;
     using BeDataSource = Interop.DataSource;
 

@@ -1,8 +1,8 @@
 using log4net;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;

@@ -34,10 +34,10 @@ using Core.Component.Api.Instantiation;
 using Peldevio.ApplicationFramework.Common.Extensions.IO;
 using Peldevio.ApplicationFramework.Common.Utilities.Validator;
 using Peldevio.ApplicationFramework.Tools.Security.ActionEditors.ActionAttributes;
-using Core.Api.Actions.Attributes;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Tools.Security.ViewModels.Feature;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {

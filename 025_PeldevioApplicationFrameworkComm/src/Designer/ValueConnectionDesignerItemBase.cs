@@ -3,7 +3,7 @@
 using Core.Api.DataSource;
 using Core.Api.Service;
 using Core.Component.Api;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Bindings.PropertyBinders;
 using Core.Controls.Api.Designer;

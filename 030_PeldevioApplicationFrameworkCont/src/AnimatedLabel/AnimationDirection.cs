@@ -1,4 +1,4 @@
-using Core.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
 {
