@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.Api.ObjectPrimitives;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,4 +1,3 @@
-using Core.Api.Component;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Core.Api.DataSource;
 using System;

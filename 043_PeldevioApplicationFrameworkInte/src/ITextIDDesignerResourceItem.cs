@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Api.Helper;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

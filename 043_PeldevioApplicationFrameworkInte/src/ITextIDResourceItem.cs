@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Core.Api.Helper;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

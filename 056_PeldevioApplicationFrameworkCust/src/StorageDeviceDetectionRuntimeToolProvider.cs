@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using Core.Api.RuntimeControl;
 using Core.Api.ProjectTarget;
 using Core.Api.Platform;
 using Core.Api.Service;

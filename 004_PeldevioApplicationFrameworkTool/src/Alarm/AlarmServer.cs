@@ -15,7 +15,6 @@ using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
-using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
 using log4net;

@@ -5,7 +5,6 @@ using Core.Api.Service;
 using Core.Component.Api.Instantiation;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.Manager;
 
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Designer;

@@ -1,7 +1,6 @@
 using System;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.UI;
 
 namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 {

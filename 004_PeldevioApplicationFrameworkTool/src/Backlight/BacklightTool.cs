@@ -6,9 +6,7 @@ using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Backlight.Properties;
-using Core.Api.Components;
 using Core.Api.Lifecycle;
-using Core.Api.Feature.Create;
 using Core.Controls.Api.Designer;
 
 namespace Peldevio.ApplicationFramework.Tools.Backlight

@@ -13,9 +13,6 @@ using log4net;
 #if VNEXT_TARGET
 using GlobalsCoreAPI = Peldevio.ApplicationFramework.Interfaces.ISettings;
 #else
-using Core.Api.Helpers;
-using Core.Api.MultiLanguage;
-using Core.Api.Controls;
 using CommonCF.APIInterfaces;
 using Core.Api.Service;
 #endif

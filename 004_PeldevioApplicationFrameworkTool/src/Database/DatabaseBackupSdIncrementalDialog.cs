@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Tools.Database.Services;
 #if VNEXT_TARGET
 using GlobalsCoreAPI = Peldevio.ApplicationFramework.Interfaces.ISettings;
 #else
-using Core.Api.MultiLanguage;
 #endif
 
 namespace Peldevio.ApplicationFramework.Tools.Database

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Api.DataLog;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

@@ -1,8 +1,6 @@
 using Peldevio.ApplicationFramework.Common.Tools;
 using System.Windows.Forms;
 using Core.Api;
-using Core.Api.Project;
-using Core.Api.Common;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

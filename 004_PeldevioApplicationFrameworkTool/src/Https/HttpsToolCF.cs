@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Core.Api.Command;
 using Core.Api.DI;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;

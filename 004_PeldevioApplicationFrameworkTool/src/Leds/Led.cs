@@ -1,7 +1,6 @@
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Utilities.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Type;
 using Peldevio.ApplicationFramework.Controls.Api.Peldevio.ApplicationFramework;

@@ -6,7 +6,6 @@ using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.Instantiation;
-using Core.Component.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Tools.License
 {

@@ -10,8 +10,6 @@ using Core.Api.Lifecycle;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Designer;
-using Core.Api.Keyboard;
-using Core.Api.Keyboard.Interfaces;
 using Microsoft.Win32;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Collections;

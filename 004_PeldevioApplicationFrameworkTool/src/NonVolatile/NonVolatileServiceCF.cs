@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Core.Api.DataSource;
-using Core.Api.Log;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;

@@ -13,7 +13,6 @@ using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
 using Core.Controls.Api.Designer;
-using Core.Controls.Api.Script;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using log4net;
 using Core.Api.Lifecycle;
-using Core.Api.Localization;
 using Core.Api.Notification;
 using Core.Api.Platform;
-using Core.Api.Restore;
 using Core.Api.Utilities;
-using Core.Component.Api.ServiceContainer;
 using System.Runtime.InteropServices;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
@@ -26,9 +23,6 @@ using Peldevio.ApplicationFramework.Tools.Igs;
 using Peldevio.ApplicationFramework.Tools.WriteQueue;
 using Core.Api.DataSource;
 using Core.Api.Service;
-using Core.Api.Export;
-using Core.Api.Platform.AssemblyInfo;
-using Core.Api.Properties;
 using Core.Controls.Api.Designer;
 
 // ReSharper disable CSharpWarnings::CS3008

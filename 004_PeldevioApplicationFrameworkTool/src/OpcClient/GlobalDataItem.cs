@@ -8,7 +8,6 @@ using Core.Api.DataSource;
 using Core.Api.Lifecycle;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.TypeConverter;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
 using Peldevio.ApplicationFramework.Attributes;

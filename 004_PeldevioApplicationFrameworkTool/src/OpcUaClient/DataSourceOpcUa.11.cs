@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Opc.Ua;
 using Opc.Ua.Client;
 using Opc.Ua.Configuration;
-using Core.Api.Logger;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 {

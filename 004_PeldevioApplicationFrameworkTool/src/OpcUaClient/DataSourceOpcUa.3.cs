@@ -3,11 +3,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Core.Attributes.Api;
 using Core.Controls.Api.Designer;
-using Core.Controls.Api.Diagnostics;
-using Core.Interfaces.Api.Context;
-using Core.Storage.Api;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.AccessCenter;
 using Peldevio.ApplicationFramework.Common.Exceptions;

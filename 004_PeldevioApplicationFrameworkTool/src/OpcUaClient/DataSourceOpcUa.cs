@@ -1,5 +1,4 @@
 using Core.Api.Lifecycle;
-using Core.Api.Log;
 using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common.Constants;

@@ -16,9 +16,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.DataSource;
 using Core.Component.Api.Instantiation;
-using Core.Component.Api.IO;
 using Core.Controls.Api.Designer;
 
 using log4net;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics;
-using Core.Api.PropertyGridTab;
 using Core.Api.Service;
 using Core.Component.Api;
 using Core.Component.Api.CodeGeneration;

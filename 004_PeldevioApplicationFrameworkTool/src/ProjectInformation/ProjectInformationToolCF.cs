@@ -1,6 +1,5 @@
 using System;
 using Core.Api.DataSource;
-using Core.Api.DataSource.Provider;
 using Core.Api.Feature;
 using Core.Api.Platform;
 using Core.Api.Service;

@@ -1,6 +1,6 @@
 using System;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Core.Component.Api.ComponentModel;
+using Core.Component.Api.ComponentModel;
 using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe

@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.Implementation;
 using Core.Component.Api.Instantiation;
 using System;
 using System.ComponentModel;

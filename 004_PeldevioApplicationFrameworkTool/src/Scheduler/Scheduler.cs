@@ -14,7 +14,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Api.Server;
 using Peldevio.ApplicationFramework.Tools.Internal.Scheduler;
 
 namespace Peldevio.ApplicationFramework.Tools.Scheduler

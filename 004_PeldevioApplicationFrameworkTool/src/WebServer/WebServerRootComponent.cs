@@ -19,8 +19,6 @@ using Core.Api.DI;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
-using Core.Component.Api.Module;
-using Core.Component.Api.Services.ProjectFiles;
 using Peldevio.ApplicationFramework.Tools.WebServer.Website;
 
 

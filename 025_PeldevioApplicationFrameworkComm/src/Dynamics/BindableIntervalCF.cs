@@ -4,7 +4,6 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
     using System.ComponentModel;
 
     using Core.Api.Feature;
-    using Core.Component.Api.Component;
     using Core.Component.Api.ComponentModel;
 
     using Designer;

@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
-using Core.Api.Threading;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;

@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 	using Core.Api.DI.PlatformFactory; 
 	using Core.Api.ProjectOutput; 
 	using Core.Api.Service; 
-	using Core.Api.Service.ServiceContainer; 
 	using Core.Component.Api.ComponentModel;
 	using Common.Graphics.Logic; 
 	using Common.DIPlatformFactory.Exceptions; 

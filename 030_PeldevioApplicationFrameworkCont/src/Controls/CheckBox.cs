@@ -7,9 +7,7 @@ using Peldevio.ApplicationFramework.Controls.Script;
 using Core.Component.Api;
 using Peldevio.ApplicationFramework.Interfaces.KeyPanel;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.Collections;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Core.Component.Api.Utilities;
 using System.ComponentModel;
 using Core.Controls.Api.Designer;
 

@@ -3,7 +3,6 @@ using Core.Component.Api;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api;
 using Core.Controls.Api.Designer;
-using Core.Platform.Api;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Tools.Download;

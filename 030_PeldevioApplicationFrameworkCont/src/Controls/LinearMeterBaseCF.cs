@@ -19,7 +19,6 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     using Core.Component.Api.ComponentModel;
     using Core.Controls.Api.Designer;
     using Peldevio.ApplicationFramework.Controls.Support;
-    using Core.Api.Base;
 
 
     #endregion

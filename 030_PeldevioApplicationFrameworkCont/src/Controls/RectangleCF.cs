@@ -7,13 +7,9 @@ using System.Drawing.Drawing2D;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ExceptionLogging;
 using Resco.Controls.OutlookControls;
-using Core.Api.Check;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Graphics.Animation;
 using Peldevio.ApplicationFramework.Common.Ini;
-using Core.Component.Api.Tracing;
-using Core.Api.Component;
-using Core.Api.Component.ComponentModel;
 using Peldevio.ApplicationFramework.Controls.Script;
 using System.Windows.Forms;
 

@@ -1,5 +1,4 @@
 using Core.Api.Utilities;
-using Core.Api.Utilities.Extensions;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;

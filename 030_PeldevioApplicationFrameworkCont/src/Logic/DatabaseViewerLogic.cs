@@ -16,7 +16,6 @@ using Peldevio.ApplicationFramework.Storage.Legacy;
 using Storage.Tables;
 using Core.Api.Platform;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Core.Api.DI.ServiceLocator;
 using Core.Api.DI.PlatformFactory;
 using Core.Controls.Api.Designer;
 

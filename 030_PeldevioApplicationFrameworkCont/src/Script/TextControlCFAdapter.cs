@@ -1,7 +1,6 @@
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Controls.Api.Attributes;
 using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Controls.Script

@@ -14,7 +14,6 @@ using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Core.Controls.Api.Designer;
 using System.Diagnostics;
-using Core.Controls.Api.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.Trend
 {

@@ -1,9 +1,5 @@
 using System;
 using System.Windows;
-using Core.Api.ErrorHandling;
-using Core.Api.Logging;
-using Core.Api.Logging.Interface;
-using Core.Api.Runtime;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Api;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Api.DataLog;
 using Core.Api.GlobalReference;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Core.Controls.Api.Bindings.BindingSourceActions;
 using Core.Controls.Api.Bindings.DataSources;
-using Core.Controls.Api.Bindings.Descriptions;
 using Peldevio.ApplicationFramework.Common.Bindings;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;

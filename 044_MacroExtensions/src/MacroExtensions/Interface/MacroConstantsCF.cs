@@ -1,7 +1,5 @@
 namespace MacroExtensions.Interface
 {
-    using Core.Component.Api.Model;
-    using Core.Component.Api.Scripting;
 
     /// <summary>
     /// The constants used by the Macro Extensions

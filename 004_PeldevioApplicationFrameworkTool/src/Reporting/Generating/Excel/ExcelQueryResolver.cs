@@ -7,8 +7,8 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Peldevio.ApplicationFramework.Core.Api.Service;
-using Peldevio.ApplicationFramework.Core.Api.GlobalReference;
+using Core.Api.Service;
+using Core.Api.GlobalReference;
 
 namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating.Excel
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Peldevio.ApplicationFramework.Core.Api.Service;
-using Peldevio.ApplicationFramework.Core.Api.Utilities;
+using Core.Api.Service;
+using Core.Api.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating.Excel
 {

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Core.Api.DI.PlatformFactory;
-using Core.Api.DI.PluginHost;
 using Core.Api.Platform;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Providers.SqlCeDatabase.Settings;
