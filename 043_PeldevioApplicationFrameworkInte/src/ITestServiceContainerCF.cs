@@ -1,4 +1,5 @@
 using System;
+using Core.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Api.Tools;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

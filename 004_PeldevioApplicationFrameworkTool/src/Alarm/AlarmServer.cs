@@ -70,7 +70,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         "Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages.RemoteAlarmServerPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
         Title = "AlarmServerModePropertyPageTitle")]
     [CustomTypeCodeDomSerializerOptions(true)]
-    [DesignerRuntimeInstantiation(useProxy: true, instantiateBeforeDependants: true, "AlarmServer")]
+    [DesignerRuntimeInstantiation(instantiate: true, generateAccessor: true, "AlarmServer")]
     [NotRenamable]
     public partial class AlarmServer : BindableDesignerItemBase, IAlarmServer, IAlarmBase, IAlarmServerEventState, IAlarmEvents, IStartup, IAlarmChildCallback, ISupportDataBindingSerialization, ISupportInitialize
     {

@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     [DesignerMetadata(typeof(Component), typeof(DataSourceContainer), AllowMultiple = true, Deletable = true, LoadOnStartup = false, AlwaysHidden = true, Scriptable = true)]
     [PeldevioDesigner("Peldevio.ApplicationFramework.Tools.OpcClient.DataSourceContainerRootDesigner,  ToolsIde", "System.ComponentModel.Design.IRootDesigner")]
     [DesignerPresentation("Controllers", "DataSourceContainerFunctionDisplayName", "pack://application:,,,/ResourcesIde;component/Images/Designers/Control_32x32.png", "pack://application:,,,/ResourcesIde;component/Images/Designers/ControlNew_32x32.png", null, null, null, null, null)]
-    [DesignerRuntimeInstantiation(simple: true, visible: true, "Controller")]
+    [DesignerRuntimeInstantiation(instantiate: true, generateAccessor: true, "Controller")]
     [NotRenamable]
     [ScriptAdapter(typeof(Peldevio.ApplicationFramework.Tools.Script.DataSourceContainerAdapter))]
     [PropertyPage("Peldevio.ApplicationFramework.Tools.OpcUaClient.Views.OpcUaClientSettingsPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "OpcUaClientSettingsPropertyPageTitle", IsFirstPage = true)]

@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
         "pack://application:,,,/ResourcesIde;component/Images/Designers/Light/Scheduler_32x32.png",
         "pack://application:,,,/ResourcesIde;component/Images/Designers/SchedulerNew_32x32.png",
         "\uF21E")]
-    [DesignerRuntimeInstantiation(useConstructor: true, main: true, propertyProviderName: "Scheduler")]
+    [DesignerRuntimeInstantiation(instantiate: true, generateAccessor: true, defaultInstanceName: "Scheduler")]
     [CustomTypeCodeDomSerializerOptions(true)]
     /// <summary>
     /// Scheduler Class.

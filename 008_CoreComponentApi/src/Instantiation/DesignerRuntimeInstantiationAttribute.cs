@@ -17,7 +17,7 @@ namespace Core.Component.Api.Instantiation
         /// instantiationConditionType is optional and stays null when omitted. The other three
         /// arguments are required.
         /// </summary>
-        public DesignerRuntimeInstantiationAttribute(bool instantiate, bool generateAccessor, string defaultInstanceName, Type instantiationConditionType = null)
+        public DesignerRuntimeInstantiationAttribute(bool instantiate, bool generateAccessor, string defaultInstanceName = null, Type instantiationConditionType = null)
         {
             Instantiate = instantiate;
             GenerateAccessor = generateAccessor;

@@ -11,5 +11,23 @@ namespace Core.Api.Platform
         Windows,
         WindowsCE,
         WindowsMobile = WindowsCE,
+
+        // Other names the callers use for the same platforms.
+        Desktop = Windows,
+        Win32 = Windows,
+        GraphicEditorWin = Windows,
+        CE = WindowsCE,
+        WinCE = WindowsCE,
+        CF = WindowsCE,
+        NET_CF = WindowsCE,
+        Compact = WindowsCE,
+        CompactFramework = WindowsCE,
+        WindowsCF = WindowsCE,
+        WinCECompact = WindowsCE,
+        WindowsCeNetCF = WindowsCE,
+        CeNet350 = WindowsCE,
+        Handheld = WindowsCE,
+        ClientRuntime = WindowsCE,
+        Notifier = WindowsCE,
     }
 }

@@ -44,7 +44,15 @@ namespace Core.Api.DI.PlatformFactory {
     /// </summary>
     Armv4 = 8,
 
+    /// <summary>
+    /// The x64 architecture.
+    /// </summary>
+    x64 = 16,
+
     Unknown = None,
+    All = Any,
+    AnyCPU = Any,
+    Arm = ArmV4I,
     X86 = x86,
     Armv4i = ArmV4I
   }

@@ -35,7 +35,7 @@ namespace MacroExtensions.Model
         MacroConstantsCF.GlobalMacroFunctionDisplayName,
         "pack://application:,,,/MacroExtensionsIde;component/Images/Macro_32x32.png", "pack://application:,,,/MacroExtensionsIde;component/Images/Macro_32x32.png")]
     [CustomTypeCodeDomSerializerOptions(instantiateTopLevelItem: true)]
-    [DesignerRuntimeInstantiation(true, instantiateOnStartup: true, instantiationName: "GlobalMacro")]
+    [DesignerRuntimeInstantiation(true, generateAccessor: true, defaultInstanceName: "GlobalMacro")]
     public class MacroRootComponent : DesignerItemBase    
     {
         /// <summary>
