@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Core.Api.Tools;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
