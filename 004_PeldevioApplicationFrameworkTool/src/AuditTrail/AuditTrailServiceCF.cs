@@ -13,7 +13,7 @@ using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.AuditTrail;
 using Peldevio.ApplicationFramework.Extensions.Storage.Common;
@@ -22,8 +22,8 @@ using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.StorageSelector;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 using log4net;
 
 namespace Peldevio.ApplicationFramework.Tools.AuditTrail

@@ -1,11 +1,11 @@
 using Peldevio.ApplicationFramework.Interfaces;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
