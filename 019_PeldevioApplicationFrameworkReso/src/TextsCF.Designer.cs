@@ -6474,5 +6474,113 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("XMLFiles", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Back Up Non-Volatile Database.
+        /// </summary>
+        public static string BackUpNonVolatileDatabase {
+            get {
+                return ResourceManager.GetString("BackUpNonVolatileDatabase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Communication error: the controller settings are open.
+        /// </summary>
+        public static string CommunicationErrorControllerInConfigMode {
+            get {
+                return ResourceManager.GetString("CommunicationErrorControllerInConfigMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file {0} is corrupt.
+        /// </summary>
+        public static string CorruptXDocument {
+            get {
+                return ResourceManager.GetString("CorruptXDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please insert an SD card.
+        /// </summary>
+        public static string DatabaseRestorePleaseInsertSDCard {
+            get {
+                return ResourceManager.GetString("DatabaseRestorePleaseInsertSDCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to add data item {0} to the controller.
+        /// </summary>
+        public static string FailedToAddDataItemToCF {
+            get {
+                return ResourceManager.GetString("FailedToAddDataItemToCF", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MyComputer.
+        /// </summary>
+        public static string MyComputerName {
+            get {
+                return ResourceManager.GetString("MyComputerName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copying the non-volatile database.
+        /// </summary>
+        public static string NonVolatileCopy {
+            get {
+                return ResourceManager.GetString("NonVolatileCopy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Communication resumed.
+        /// </summary>
+        public static string OpcCommunicationResumed {
+            get {
+                return ResourceManager.GetString("OpcCommunicationResumed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quality {0}: .
+        /// </summary>
+        public static string OpcUa_ReportDataQuality {
+            get {
+                return ResourceManager.GetString("OpcUa_ReportDataQuality", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tag not connected: .
+        /// </summary>
+        public static string OpcUa_ReportUnconnectedTag {
+            get {
+                return ResourceManager.GetString("OpcUa_ReportUnconnectedTag", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reading from the controller failed.
+        /// </summary>
+        public static string ReadFromControllerInCodeFailed {
+            get {
+                return ResourceManager.GetString("ReadFromControllerInCodeFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Size {0} is not supported.
+        /// </summary>
+        public static string SizeNotSupported {
+            get {
+                return ResourceManager.GetString("SizeNotSupported", resourceCulture);
+            }
+        }
     }
 }

@@ -16,6 +16,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// OPC UA Connecting out of process.
         /// </summary>
-        DataSourceOpcUaExternal
+        DataSourceOpcUaExternal,
+
+        /// <summary>
+        /// No controller: a controller with no driver.
+        /// </summary>
+        Simulator,
+
+        OPCClassicDataSource = DataSourceOpcClassicInprocess,
+        OPCClassicExternalDataSource = DataSourceOpcClassicExternal,
+        OPCUADataSource = DataSourceOpcUaExternal,
+        Opc = DataSourceOpcClassicInprocess,
     }
 }

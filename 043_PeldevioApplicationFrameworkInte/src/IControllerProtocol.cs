@@ -51,5 +51,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Gets or sets the Com Flags Property.
         /// </summary>
         string ComFlags { get; set; }
+        /// <summary>
+        /// Gets or sets the format of the driver.
+        /// </summary>
+        Constants.DriverFormat DriverFormat { get; set; }
     }
 }

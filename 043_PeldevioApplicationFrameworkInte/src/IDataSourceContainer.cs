@@ -247,7 +247,37 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Show the driver setting dialog and load the settings
         /// </summary>
         /// <param name="pDriver">driver</param>
-        bool ShowDriverSettings(object pDriver);
+        bool ShowDriverSettings(object pDriver, IntPtr parentWindowHandle);
+
+        bool ShowDriverSettings(object pDriver, IntPtr parentWindowHandle, Func<bool> showControllerSettingsDialogFallback);
+
+        /// <summary>
+        /// How the driver waits for the controller.
+        /// </summary>
+        ControllerDriverWaitMode WaitMode { set; }
+
+        /// <summary>
+        /// The driver file (Gen2 drivers) or settings the driver is loaded with.
+        /// </summary>
+        string DriverInitializationString { get; set; }
+
+        Constants.DriverFormat DriverFormat { get; set; }
+
+        int OpcUaConnectionDelay { get; set; }
+
+        bool OpcUaUsePollGroupValues { get; set; }
+
+        double OpcUaSamplingInterval { get; set; }
+
+        uint OpcUaQueueSize { get; set; }
+
+        OpcUaCommon.OpcUaMessageSecurityMode OpcUaMessageSecurityMode { get; set; }
+
+        OpcUaCommon.OpcUaSecurityPolicy? OpcUaSecurityPolicy { get; set; }
+
+        IDataSourceContainerAdapter Adapter { get; }
+
+        bool IsDataSourceTypeChanged { get; set; }
 
         /// <summary>
         /// Marks the container as modified so it is saved.

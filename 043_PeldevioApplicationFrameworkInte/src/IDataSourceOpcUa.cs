@@ -31,6 +31,26 @@ namespace Peldevio.ApplicationFramework.Interfaces
         int MaxSubscriptionItems { get; set; }
 
         /// <summary>
+        /// The credentials as stored, encrypted.
+        /// </summary>
+        string EncryptedUserName { get; set; }
+
+        string EncryptedPassword { get; set; }
+
+        /// <summary>
+        /// Milliseconds to wait before connecting.
+        /// </summary>
+        int ConnectionDelay { get; set; }
+
+        double SamplingInterval { get; set; }
+
+        uint QueueSize { get; set; }
+
+        OpcUaCommon.OpcUaMessageSecurityMode MessageSecurityMode { get; set; }
+
+        OpcUaCommon.OpcUaSecurityPolicy? SecurityPolicy { get; set; }
+
+        /// <summary>
         /// Validates and corrects the specified URL.
         /// </summary>
         /// <param name="url">The URL to validate and correct.</param>

@@ -34,5 +34,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     new T this[Int32 index] { get; set; }
     new void RemoveAt(int index);
+    new int Count { get; }
   }
 }

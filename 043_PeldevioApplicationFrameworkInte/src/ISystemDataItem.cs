@@ -10,6 +10,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         string SystemTagInfoName { get; }
 
-        void UpdateSystemValue(VariantValue value);
+        void UpdateSystemValue(VariantValue value, bool forceValueUpdate);
     }
 }

@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public const string PeldevioManifestResourceName = "Peldevio.ApplicationFramework.PeldevioIDE.GeneratedManifests.PeldevioIDE.exe.manifest";
 
         public const string Tags = "Tags";
+        public const string Interval = "Interval";
         public const string TagsRoot = "Tags.";
         public const string Globals = "Globals";
         /// <summary>

@@ -684,7 +684,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
                 return;
             }
 
-            var type = BEDATATYPEConverter.ConvertFromBEDATATYPE(globalDataItem.GlobalDataTypeOrDataTypeIfDefault);
+            var type = BEDATATYPEConverter.ConvertFromBEDATATYPE(((IGlobalDataItemBase)globalDataItem).GlobalDataTypeOrDataTypeIfDefault);
 
             SaveDataItemValue(globalDataItem.Name, type, globalDataItem.Value);
         }

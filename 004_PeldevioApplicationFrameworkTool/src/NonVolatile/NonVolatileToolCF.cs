@@ -1,5 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.NonVolatile
 {
+    using System;
     using Core.Api.Service;
     using Core.Api.Tools;
     using Interfaces;

@@ -114,5 +114,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         }
 
         private bool batchActivationStarted;
+        private IOpcClientServiceCF opcClientService;
     }
 }

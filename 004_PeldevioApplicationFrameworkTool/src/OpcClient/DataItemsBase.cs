@@ -5,7 +5,7 @@ using log4net;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient
 {
-    public abstract class DataItemsBase<T> : OwnedList<T> where T : class, INamedItem
+    public abstract class DataItemsBase<T> : OwnedList<T> where T : class, INamedItem, System.ComponentModel.IComponent
     {
         protected abstract void SetController(T item);
 

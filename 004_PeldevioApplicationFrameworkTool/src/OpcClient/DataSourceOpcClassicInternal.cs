@@ -19,6 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         #region members
 
         IControllerDriver                ControllerDriver;                                // contains driver
+        private readonly ILazy<IOpcClientServiceCF> m_OpcClientServiceCF;
         private readonly ILazy<IBrandService> m_brandService;
         private readonly ILazy<IDriverLicensePathServiceCF> m_driverLicensePathService;
 

@@ -23,6 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         bool _isBatching;
         IEnumerable<IDataSourceContainer> _dataSourceContainers;
         IBatchService _batchService;
+        IOpcClientServiceCF _opcClientService;
 
         static DataTrigger()
         {

@@ -16,16 +16,14 @@ using Core.Api.Tools;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
 using Core.Controls.Api.Designer;
+using Peldevio.ApplicationFramework.Attributes;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Common;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.OPCClient;
 using Peldevio.ApplicationFramework.Interfaces.OpcClient;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Tools.OpcClient.LookupIndex;
-using Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM;
 using Peldevio.ApplicationFramework.Tools.StructuredTag.Model;
 using Peldevio.ApplicationFramework.Tools.StructuredType.Model;
 
@@ -358,7 +356,7 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
     }
 
     protected override string[] GetBuildFiles(string sourcePath, string fileName, TargetPlatform buildTarget) =>
-        [Path.Combine(sourcePath, Constants.ControllerRuntimeSettingsFileName)];
+        [Path.Combine(sourcePath, OpcClientServiceCF.ConfigFileName)];
 
     #endregion
 
@@ -440,7 +438,7 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
         }
         else
         {
-            Controls.OpcClient.ActiveControllersDialog dialog = new();
+            Peldevio.ApplicationFramework.Controls.OpcClient.ActiveControllersDialog dialog = new();
             dialog.ShowDialog();
         }
     }

@@ -74,6 +74,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
 			this.RegisterService<IOpcClientServiceCF>(new OpcClientServiceCF());
 
+			this.RegisterService<Interfaces.OpcClient.ITagTraverser>(new Utilities.RuntimeTagTraverser());
+
 		    this._opcClientStatusService = new OPCClientStatusService();
 
 			this.RegisterService<IDataItemCountingService>();

@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.IconResources;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Interop.PropertyBag;

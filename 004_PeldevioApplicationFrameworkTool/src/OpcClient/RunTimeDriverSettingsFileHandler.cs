@@ -9,6 +9,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     {
         private const string ControllerRunTimeSettingsBackupXml = "ControllerRunTimeSettingsBackup.xml";
         private const string ControllerRunTimeSettingsXml = "ControllerRunTimeSettings.xml";
+
+        /// <summary>
+        /// Extension of a controller's driver settings file.
+        /// </summary>
+        public const string DriverSettings = ".settings";
         private static readonly FileHelperCF fileHelperCommon = new FileHelperCF();
 
         public static void PrepareAppDataSettings(string[] files)

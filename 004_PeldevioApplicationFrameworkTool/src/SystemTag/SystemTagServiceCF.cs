@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemTag
         public SystemTagServiceCF() : this(ServiceContainerCF.GetServiceLazy<IOpcClientServiceCF>()) { }
         public SystemTagServiceCF(ILazy<IOpcClientServiceCF> opcClientServiceCF)
         {
-            _systemDataItemLookUp = new Lazy<ReadOnlyDictionary<string, ISystemDataItem[]>>(() => new ReadOnlyDictionary<string, ISystemDataItem[]>(OpcClientService.GlobalController.GetAllTags<ISystemDataItem>().GroupBy(x => x.SystemTagInfoName).ToDictionary(x => x.Key, x => x.ToArray())));
+            _systemDataItemLookUp = new Lazy<ReadOnlyDictionary<string, ISystemDataItem[]>>(() => new ReadOnlyDictionary<string, ISystemDataItem[]>(OpcClientService.GlobalController.GetAllTags<ISystemDataItem>(TagsPredicate.SystemTags).GroupBy(x => x.SystemTagInfoName).ToDictionary(x => x.Key, x => x.ToArray())));
             _opcClientServiceCF = opcClientServiceCF;
         }
         #endregion

@@ -6,6 +6,15 @@ namespace System
 {
     public static partial class StringExtensions
     {
+        /// <summary>
+        /// The name with the prefix and a dot before it (a tag path), or the name alone when the
+        /// prefix is empty.
+        /// </summary>
+        public static string AddPrefix(this string name, string prefix)
+        {
+            return name.AddPrefix(prefix, ".");
+        }
+
         public static string AddPrefix(this string name, string prefix, string separator)
         {
             var nameNotNull = name;

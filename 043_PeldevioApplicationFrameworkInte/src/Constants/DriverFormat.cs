@@ -14,5 +14,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         MPD = 1,
 
         GEN2 = 2,
+
+        Gen2 = GEN2,
     }
 }

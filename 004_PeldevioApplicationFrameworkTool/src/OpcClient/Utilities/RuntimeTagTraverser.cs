@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Utilities
             {
                 if (!guiTag.IsStructured)
                 {
-                    dataItems.Add(guiTag);
+                    dataItems.Add((IGlobalDataItemBase)guiTag);
                 }
                 else
                 {
