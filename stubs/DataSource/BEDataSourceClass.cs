@@ -765,7 +765,14 @@ namespace Peldevio.ApplicationFramework.Interop.DataSource
 
             if (cookies.Length > 0)
             {
-                sink.ValuesChange(values, cookies, qualities);
+                try
+                {
+                    sink.ValuesChange(values, cookies, qualities);
+                }
+                catch (Exception)
+                {
+                    // As over COM, a failing event sink does not stop the data source.
+                }
             }
         }
 
