@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
   /// <summary>
   /// The base class for all communication drivers controllers.
   /// </summary>
-  public abstract class ControllerBase : DesignerItemBase, IControllerBase
+  public abstract class ControllerBase : DesignerItemBase, IControllerBase, Core.Api.Lifecycle.IStartup
   {
     #region ========== Events ==========
 

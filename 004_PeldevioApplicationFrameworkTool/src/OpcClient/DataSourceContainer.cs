@@ -833,7 +833,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
 				if (disposing)
 				{
-					dataItems?.Dispose();
+					(dataItems as IDisposable)?.Dispose();
 
 					(dataSource as IDisposable)?.Dispose();
 				}
