@@ -832,7 +832,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
 				if (disposing)
 				{
-					dataItems?.Dispose();
+					(dataItems as IDisposable)?.Dispose();
 
 					(dataSource as IDisposable)?.Dispose();
 				}
