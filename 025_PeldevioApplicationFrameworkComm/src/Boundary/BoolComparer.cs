@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Common.Boundary
         {
             switch (type)
             {
-                case ComparerTypes.RISING_EDGE:
+                case ComparerTypes.RisingEdge:
                     // Test for only raw boolean; true-outcome on change in value
                     if (value && !m_Value)
                     {
@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Common.Boundary
                         return true;
                     }
                     break;
-                case ComparerTypes.FALLING_EDGE:
+                case ComparerTypes.FallingEdge:
                     // Test for not raw boolean; true-outcome on change in value
                     if (!value && m_Value)
                     {

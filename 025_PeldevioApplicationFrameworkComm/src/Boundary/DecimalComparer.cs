@@ -45,27 +45,27 @@ namespace Peldevio.ApplicationFramework.Common.Boundary
             // Decision b.
             switch (type)
             {
-                case ComparerTypes.EQUAL:
+                case ComparerTypes.EqualTo:
                     isDecision = (value >= lowerBound && value <= upperBound);
                     break;
 
-                case ComparerTypes.LT:
+                case ComparerTypes.LessThan:
                     isDecision = value < this.m_Value;
                     break;
 
-                case ComparerTypes.GT:
+                case ComparerTypes.GreaterThan:
                     isDecision = value > this.m_Value;
                     break;
 
-                case ComparerTypes.NOT_EQUAL:
+                case ComparerTypes.NotEqualTo:
                     isDecision = value != this.m_Value;
                     break;
 
-                case ComparerTypes.LTOREQUAL:
+                case ComparerTypes.EqualToLessThan:
                     isDecision = value <= this.m_Value;
                     break;
 
-                case ComparerTypes.GTOREQUAL:
+                case ComparerTypes.EqualToGreaterThan:
                     isDecision = value >= this.m_Value;
                     break;
             }

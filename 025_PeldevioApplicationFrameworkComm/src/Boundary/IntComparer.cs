@@ -46,7 +46,7 @@ namespace Peldevio.ApplicationFramework.Common.Boundary
 
       switch (type)
       {
-        case ComparerTypes.IsInsideBoundaryWithDeadband:
+        case ComparerTypes.EqualTo:
           result = val >= lowerLimit && val <= upperLimit;
           break;
         case ComparerTypes.LessThan:
@@ -55,13 +55,13 @@ namespace Peldevio.ApplicationFramework.Common.Boundary
         case ComparerTypes.GreaterThan:
           result = val > m_Value;
           break;
-        case ComparerTypes.Equal:
+        case ComparerTypes.NotEqualTo:
           result = (val == m_Value) ? false : true;
           break;
-        case ComparerTypes.LessThanOrEqualto:
+        case ComparerTypes.EqualToLessThan:
           result = val <= m_Value;
           break;
-        case ComparerTypes.GreaterThanOrEqualTo:
+        case ComparerTypes.EqualToGreaterThan:
           result = val >= m_Value;
           break;
         default:

@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Common.Collections
         {
             var s = this.Select(c => c.ToString()).ToArray();
             Array.Sort(s);
-            return String.Join(Constants.Period, s);
+            return String.Join(GlobalDataCF.Constants.Period, s);
         }
 
         public override int GetHashCode()

@@ -8,7 +8,6 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.English;
 using Peldevio.ApplicationFramework.Common.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Constants
