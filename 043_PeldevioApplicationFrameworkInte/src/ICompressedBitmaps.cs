@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle);
         void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle, Color transparentColor);
 
-        MemoryStream UnzipFile(string fileName);
+        Stream UnzipFile(string fileName);
         void Load(string fullSymbolPath, string xmlFileName);
     }
 }

@@ -287,5 +287,39 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol
         {
             return this.IsTransparent(fileName);
         }
+
+        void ICompressedBitmaps.DrawImage(IntPtr hDC, INativeBitmap bitmap, Rectangle rectangle) => Draw(hDC, null, (graphics, drawing) => drawing.DrawImage(graphics, bitmap, rectangle));
+
+        void ICompressedBitmaps.DrawImage(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle) => Draw(hDC, null, (graphics, drawing) => drawing.DrawImage(graphics, bitmap, destinationRectangle, sourceRectangle));
+
+        void ICompressedBitmaps.DrawImage(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle) => Draw(hDC, clipRectangle, (graphics, drawing) => drawing.DrawImage(graphics, bitmap, destinationRectangle, sourceRectangle));
+
+        void ICompressedBitmaps.DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle rectangle) => Draw(hDC, null, (graphics, drawing) => drawing.DrawImageTransparent(graphics, bitmap, rectangle));
+
+        void ICompressedBitmaps.DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle rectangle, Color transparentColor) => Draw(hDC, null, (graphics, drawing) => drawing.DrawImageTransparent(graphics, bitmap, rectangle, transparentColor));
+
+        void ICompressedBitmaps.DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle) => Draw(hDC, null, (graphics, drawing) => drawing.DrawImageTransparentImplicitColor(graphics, bitmap, destinationRectangle, sourceRectangle));
+
+        void ICompressedBitmaps.DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Color transparentColor) => Draw(hDC, null, (graphics, drawing) => drawing.DrawImageTransparent(graphics, bitmap, destinationRectangle, sourceRectangle, transparentColor));
+
+        void ICompressedBitmaps.DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle) => Draw(hDC, clipRectangle, (graphics, drawing) => drawing.DrawImageTransparentImplicitColor(graphics, bitmap, destinationRectangle, sourceRectangle));
+
+        void ICompressedBitmaps.DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle, Color transparentColor) => Draw(hDC, clipRectangle, (graphics, drawing) => drawing.DrawImageTransparent(graphics, bitmap, destinationRectangle, sourceRectangle, transparentColor));
+
+        /// <summary>
+        /// Draws on the device context through the drawing service, clipped where a clip rectangle is given.
+        /// </summary>
+        private static void Draw(IntPtr hDC, Rectangle? clipRectangle, Action<Graphics, IDrawingServiceCF> draw)
+        {
+            using (Graphics graphics = Graphics.FromHdc(hDC))
+            {
+                if (clipRectangle.HasValue)
+                {
+                    graphics.SetClip(clipRectangle.Value);
+                }
+
+                draw(graphics, ServiceContainerCF.GetService<IDrawingServiceCF>());
+            }
+        }
     } // CompressedBitmaps
 }

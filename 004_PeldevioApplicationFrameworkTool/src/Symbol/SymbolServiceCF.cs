@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Graphics;
@@ -182,6 +183,34 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol
         string ISymbolServiceCF.GetZipArchiveEncryptedMd5FilePath(string symbolZipFileFullPath)
         {
             throw new NotSupportedException();
+        }
+
+        void ISymbolServiceCF.DrawImage(Graphics graphics, INativeBitmap bitmap, Rectangle rectangle) => Draw(graphics, hdc => m_symbols.Value.DrawImage(hdc, bitmap, rectangle));
+
+        void ISymbolServiceCF.DrawImage(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle) => Draw(graphics, hdc => m_symbols.Value.DrawImage(hdc, bitmap, destinationRectangle, sourceRectangle));
+
+        void ISymbolServiceCF.DrawImage(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle) => Draw(graphics, hdc => m_symbols.Value.DrawImage(hdc, bitmap, destinationRectangle, sourceRectangle, clipRectangle));
+
+        void ISymbolServiceCF.DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle rectangle) => Draw(graphics, hdc => m_symbols.Value.DrawImageTransparent(hdc, bitmap, rectangle));
+
+        void ISymbolServiceCF.DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle rectangle, Color transparentColor) => Draw(graphics, hdc => m_symbols.Value.DrawImageTransparent(hdc, bitmap, rectangle, transparentColor));
+
+        void ISymbolServiceCF.DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle) => Draw(graphics, hdc => m_symbols.Value.DrawImageTransparent(hdc, bitmap, destinationRectangle, sourceRectangle));
+
+        void ISymbolServiceCF.DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Color transparentColor) => Draw(graphics, hdc => m_symbols.Value.DrawImageTransparent(hdc, bitmap, destinationRectangle, sourceRectangle, transparentColor));
+
+        void ISymbolServiceCF.DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle) => Draw(graphics, hdc => m_symbols.Value.DrawImageTransparent(hdc, bitmap, destinationRectangle, sourceRectangle, clipRectangle));
+
+        void ISymbolServiceCF.DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle, Color transparentColor) => Draw(graphics, hdc => m_symbols.Value.DrawImageTransparent(hdc, bitmap, destinationRectangle, sourceRectangle, clipRectangle, transparentColor));
+
+        /// <summary>
+        /// Draws through the device context of <paramref name="graphics"/>.
+        /// </summary>
+        private static void Draw(Graphics graphics, Action<IntPtr> draw)
+        {
+            IntPtr hdc = graphics.GetHdc();
+            draw(hdc);
+            graphics.ReleaseHdc(hdc);
         }
     }
 }
