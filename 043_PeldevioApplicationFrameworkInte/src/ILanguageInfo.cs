@@ -15,6 +15,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
     bool UseInRuntime { get; set; }
     string KeyboardLayoutName { get; set; }
     /// <summary>
+    /// Font of the language's texts; empty keeps the controls' own.
+    /// </summary>
+    string FontName { get; set; }
+    /// <summary>
+    /// Added to the controls' font sizes.
+    /// </summary>
+    int FontOffset { get; set; }
+    /// <summary>
     /// Keyboard layout selected when this language is active.
     /// </summary>
     bool WordWrapAdjust { get; set; }

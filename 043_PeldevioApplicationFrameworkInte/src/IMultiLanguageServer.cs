@@ -1,9 +1,12 @@
+using System;
+using System.ComponentModel;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 { 
   /// <summary>
   /// Resource texts and languages for multi-language projects.
   /// </summary>
-  public interface IMultiLanguageServer 
+  public interface IMultiLanguageServer : INotifyPropertyChanged
   {
     IResourceItemList<IDesignerResourceItem> ResourceItems { get; }
     IResourceItemList<IResourceItem> SystemResourceItems { get; }
@@ -21,5 +24,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Object-typed so it can be bound to a tag.
     /// </summary>
     object LanguageIndex { get; set; }
+    /// <summary>
+    /// Whether the languages' font templates are applied.
+    /// </summary>
+    bool FontTemplatesEnabled { get; set; }
+    /// <summary>
+    /// Whether the font templates are applied to the system dialogs too.
+    /// </summary>
+    bool SystemDialogFontTemplatesEnabled { get; set; }
+    event EventHandler FontTemplatesEnabledChanged;
   }
 }

@@ -155,6 +155,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void HideHourglass(IScreen screen);
 
         /// <summary>
+        /// Whether the hourglass is painted.
+        /// </summary>
+        bool PaintHourGlass { get; set; }
+
+        /// <summary>
+        /// Sets the centre of the hourglass.
+        /// </summary>
+        void SetHourglassCenterPos(System.Drawing.Point point);
+
+        /// <summary>
         /// PreviewActiveScreenChanged is raised before ActiveScreenChanged, so listeners can react
         /// before the switch.
         /// </summary>

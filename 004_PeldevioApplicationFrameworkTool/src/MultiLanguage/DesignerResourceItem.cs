@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 	using Peldevio.ApplicationFramework.Interfaces;
 	using Peldevio.ApplicationFramework.Resources.Texts;
 
-	public class DesignerResourceItem : ResourceItem, IDesignerResourceItem
+	public class DesignerResourceItem : ResourceItem, IDesignerResourceItem, ICloneable
 	{
 		private const string KeyFormat = "{0}.{1}.{2}";
 

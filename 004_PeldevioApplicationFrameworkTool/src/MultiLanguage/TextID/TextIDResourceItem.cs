@@ -5,7 +5,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID
 {
-	public class TextIDResourceItem : ResourceItem, Interfaces.ITextIDResourceItem
+	public class TextIDResourceItem : ResourceItem, Interfaces.ITextIDResourceItem, Interfaces.IPeldevioNotifyPropertyChanging
 	{
 		private uint m_ID;
 
