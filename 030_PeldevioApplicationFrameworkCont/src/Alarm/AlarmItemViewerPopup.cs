@@ -117,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 			int basicRowHeight = this.dataGrid.RowHeight;
 			int dateColumnWidth = this.dataGrid.Columns[this.dataGrid.Columns.Count - 1].Width;
 
-			var initial = CalculateInitialWindowSize(alarmViewerSize, buttonPosition, buttonSize, buttonMargin, spaceBetweenButtons, numberOfButtons, basicRowHeight, dateColumnWidth, Screen.PrimaryScreen.Bounds.Size);
+			var initial = CalculateInitialWindowSize(alarmViewerSize, buttonPosition, buttonSize, buttonMargin, spaceBetweenButtons, numberOfButtons, basicRowHeight, dateColumnWidth, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size);
 			ClientSize = initial;
 
 			this.CenterOnScreen();

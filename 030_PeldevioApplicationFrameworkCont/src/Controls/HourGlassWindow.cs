@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
             // Centres the window on the primary screen. For example, a 240x320 screen and a 50x50
             // window give the location (95, 135).
-            this.Location = new Point((Screen.PrimaryScreen.Bounds.Width - this.Width) / 2, (Screen.PrimaryScreen.Bounds.Height - this.Height) / 2);  
+            this.Location = new Point((System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width - this.Width) / 2, (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - this.Height) / 2);  
 
             this.Show();
         }

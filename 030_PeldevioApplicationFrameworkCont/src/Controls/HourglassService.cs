@@ -83,7 +83,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             }
             // With no position set, the hourglass is centred on the primary screen. For a 240x320
             // screen that is (120, 160).
-            return new Point(Screen.PrimaryScreen.Bounds.Width / 2, Screen.PrimaryScreen.Bounds.Height / 2);
+            return new Point(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height / 2);
         }
 
             /// <summary>

@@ -24,7 +24,7 @@ public class OffscreenGraphics
 
 		static Nested()
 		{
-			Instance = new OffscreenGraphics(Screen.PrimaryScreen.Bounds.Size);
+			Instance = new OffscreenGraphics(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size);
 		}
 	}
 

@@ -13,9 +13,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     {
         public static int Left(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Left;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Left;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -28,9 +28,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static int Top(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Top;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Top;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -42,9 +42,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static int Right(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Right;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Right;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -56,9 +56,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static int Bottom(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Bottom;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Bottom;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -70,9 +70,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static int Width(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Width;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Width;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -84,9 +84,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static int Height(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Height;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Height;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -98,9 +98,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static Rectangle Rectangle(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Rectangle;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Rectangle;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -116,11 +116,11 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public static bool Visible(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
                 // Passes false to GetVisibility; Control.Visible is used for standard controls
                 // instead.
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).GetVisibility(false);
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).GetVisibility(false);
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -132,9 +132,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         }
         public static bool Enabled(System.ComponentModel.IComponent component)
         {
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Enabled;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Enabled;
             }
             if (component is System.Windows.Forms.Control)
             {
@@ -150,12 +150,12 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             Peldevio.ApplicationFramework.Interfaces.IScreenManager screenManager)
         {
             // Authorize right for this control
-            if (component is Peldevio.ApplicationFramework.Controls.BaseObject)
+            if (component is Peldevio.ApplicationFramework.Controls.Controls.BaseObject)
             {
                 // A BaseObject decides navigability by itself, so the security service is never
                 // asked about it and securityServiceCF and screenManager are not touched on this
                 // path.
-                return ((Peldevio.ApplicationFramework.Controls.BaseObject)component).Maneuverable;
+                return ((Peldevio.ApplicationFramework.Controls.Controls.BaseObject)component).Maneuverable;
             }
             else if (securityServiceCF.IsAccessGranted(component, screenManager.ActiveScreen, false))
             {

@@ -38,17 +38,17 @@ namespace Peldevio.ApplicationFramework.Controls.Script
 
         public override string GetAdaptedProperty(string propertyName)
         {
-            if (propertyName == ControlCF.PropertyName.Fill)
+            if (propertyName == "Fill")
             {
                 return PropFill;
             }
 
-            if (propertyName == ControlCF.PropertyName.Outline)
+            if (propertyName == "Outline")
             {
                 return PropStroke;
             }
 
-            if (propertyName == ControlCF.PropertyName.OutlineThickness)
+            if (propertyName == "OutlineThickness")
             {
                 return PropStrokeThickness;
             }

@@ -1,0 +1,15 @@
+// Stands in for the lookup of the code's hidden strings: their text is not in the sources, so each call hands back what it is given.
+
+/// <summary>
+/// Resolves the hidden strings of the controls. No table is held: the given string comes back unchanged.
+/// </summary>
+public static class bu
+{
+    /// <summary>
+    /// Returns <paramref name="value"/> as given; <paramref name="key"/> is not used.
+    /// </summary>
+    public static string eog(string value, int key)
+    {
+        return value;
+    }
+}
