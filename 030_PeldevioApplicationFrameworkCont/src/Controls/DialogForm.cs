@@ -326,6 +326,17 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			CloseKeyboard();
         }
 
+		/// <summary>
+		/// How much a dialog with lists may grow on this screen: up to the screen height, but not
+		/// beyond MaxHeightSystemDialogsWithLists. False on small screens or when it would not grow.
+		/// </summary>
+		protected bool TryGetDeltaHeightForResizingDialogDependingOnScreenResolution(out int deltaHeight)
+		{
+			int maximumHeight = Math.Min(MainScreenSize.Height, Common.Constants.ApplicationConstantsCF.MaxHeightSystemDialogsWithLists);
+			deltaHeight = maximumHeight - Height;
+			return SupportLargeSystemDialogs && deltaHeight > 0;
+		}
+
 		public override bool HasRoundTitleBackground()
 		{
 			return false;

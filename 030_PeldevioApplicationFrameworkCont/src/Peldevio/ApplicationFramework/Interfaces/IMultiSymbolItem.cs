@@ -1,0 +1,12 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// A symbol shown for an interval of a multi-symbol control.
+    /// </summary>
+    public interface IMultiSymbolItem
+    {
+        string SymbolName { get; set; }
+
+        bool Transparent { get; set; }
+    }
+}
