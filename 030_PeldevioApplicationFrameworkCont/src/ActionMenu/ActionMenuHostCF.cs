@@ -7,10 +7,8 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 	using Core.Api.DI.PlatformFactory; 
 	using Core.Api.ProjectOutput; 
 	using Core.Api.Service; 
-	using Core.Api.Service.ServiceContainer; 
 	using Core.Component.Api.ComponentModel;
 	using Common.Graphics.Logic; 
-	using Common.DIPlatformFactory.Exceptions; 
 	using Interfaces;
     using Common.Collections;
 

@@ -1,5 +1,4 @@
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.ComponentModel.Converters;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -4,14 +4,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Controls.Controls.Api;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;
-using Peldevio.ApplicationFramework.Controls.Common;
-using Peldevio.ApplicationFramework.Controls.Utilities;
 
 #endregion
 

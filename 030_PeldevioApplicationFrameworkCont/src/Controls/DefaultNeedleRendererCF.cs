@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Peldevio.ApplicationFramework.Interfaces.Meters;
-using Peldevio.ApplicationFramework.Interfaces.Meters.CircularMeter.Data;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

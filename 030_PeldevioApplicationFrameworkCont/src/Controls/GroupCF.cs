@@ -9,7 +9,6 @@ using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Attributes;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Controls.Script;

@@ -2,7 +2,6 @@ using System;
 using OpenNETCF.Windows.Forms;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Log;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

@@ -9,17 +9,13 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common;
     using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-    using Peldevio.ApplicationFramework.Common.KeypadPanels;
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Peldevio.ApplicationFramework.Controls.Script;
     using Peldevio.ApplicationFramework.Interfaces;
     using Core.Api.DataSource;
     using Peldevio.ApplicationFramework.Common.Graphics;
-    using Peldevio.ApplicationFramework.Tools.Keyboard;
     using Core.Component.Api.ComponentModel;
     using Core.Controls.Api.Designer;
-    using Peldevio.ApplicationFramework.Controls.Support;
-    using Core.Api.Base;
 
 
     #endregion

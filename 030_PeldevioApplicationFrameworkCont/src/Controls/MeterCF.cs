@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     using Peldevio.ApplicationFramework.Common.Graphics.Logic;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Controls.Script;
-    using Peldevio.ApplicationFramework.Tools.Utility;
 
     /// <summary>
     /// Base class for meter controls.

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Core.Api.UndoWork;
 using Core.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.ComponentModel;
 using Core.Api.Service;
 using Keys = System.Windows.Forms.Keys;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

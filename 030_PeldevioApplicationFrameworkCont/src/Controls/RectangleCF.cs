@@ -5,15 +5,8 @@ using System.Drawing;
 using Core.Component.Api.ComponentModel;
 using System.Drawing.Drawing2D;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.ExceptionLogging;
 using Resco.Controls.OutlookControls;
-using Core.Api.Check;
 using Peldevio.ApplicationFramework.Common.Graphics;
-using Peldevio.ApplicationFramework.Common.Graphics.Animation;
-using Peldevio.ApplicationFramework.Common.Ini;
-using Core.Component.Api.Tracing;
-using Core.Api.Component;
-using Core.Api.Component.ComponentModel;
 using Peldevio.ApplicationFramework.Controls.Script;
 using System.Windows.Forms;
 

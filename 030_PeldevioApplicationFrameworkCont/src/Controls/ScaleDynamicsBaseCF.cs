@@ -4,7 +4,6 @@ using System.Drawing;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Controls.Controls;
-using Core.Api.Disposable;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

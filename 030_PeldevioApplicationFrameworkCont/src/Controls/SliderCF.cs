@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Peldevio.ApplicationFramework.Controls.Logic;
-using Peldevio.ApplicationFramework.Tools.Symbols;
 using Peldevio.ApplicationFramework.Common.Extensions;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls

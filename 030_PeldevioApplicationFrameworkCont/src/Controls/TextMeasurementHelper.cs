@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Common.Drawing;
 using Peldevio.ApplicationFramework.Common.Exceptions;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
-using Core.Controls.Api.SmartGrid;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.DateTimeRoller;
-using Peldevio.ApplicationFramework.Controls.Pages;
 using Peldevio.ApplicationFramework.Common.Utilities;
 
 namespace Peldevio.ApplicationFramework.Controls.DateTimePicker

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Core.Application.Attributes;
 using System.ComponentModel;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Core.Api.ProjectOutput;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
-using Peldevio.ApplicationFramework.Controls.RollerPanel.Base;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Controls.RollerPanel

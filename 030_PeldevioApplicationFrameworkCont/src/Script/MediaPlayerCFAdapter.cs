@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Peldevio.ApplicationFramework.Common.Base;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Controls.Media;
 using Peldevio.ApplicationFramework.Common.Utilities;

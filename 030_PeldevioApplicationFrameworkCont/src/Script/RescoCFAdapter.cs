@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using Core.Component.Api.ComponentModel;
-using Peldevio.ApplicationFramework.Common.Core.Render;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Controls.Logic;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Core.Controls.Api.Interfaces;
 using Peldevio.ApplicationFramework.Common.DelayInput;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.Timers;
 using Peldevio.ApplicationFramework.Interfaces;
 

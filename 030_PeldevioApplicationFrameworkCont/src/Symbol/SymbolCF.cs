@@ -1,7 +1,6 @@
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.ToolBoxCF;
 using System;
 using System.Drawing;
 

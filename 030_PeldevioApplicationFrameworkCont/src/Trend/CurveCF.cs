@@ -10,11 +10,9 @@ using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Drawing = System.Drawing;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Core.Controls.Api.Designer;
 using System.Diagnostics;
-using Core.Controls.Api.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.Trend
 {
