@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Controls.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls
 {

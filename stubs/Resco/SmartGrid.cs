@@ -215,6 +215,22 @@ namespace Resco.Controls.SmartGrid
 
     public delegate void SelectionChangingHandler(object sender, SelectionChangingEventArgs e);
 
+    /// <summary>
+    /// A row of the grid: the item of the data source it shows.
+    /// </summary>
+    public class Row
+    {
+        internal Row(int index, object data)
+        {
+            Index = index;
+            Data = data;
+        }
+
+        public int Index { get; }
+
+        public object Data { get; }
+    }
+
     public class RowList
     {
         private readonly SmartGrid owner;
@@ -227,6 +243,11 @@ namespace Resco.Controls.SmartGrid
         public int Count
         {
             get { return owner.RowCount; }
+        }
+
+        public Row this[int index]
+        {
+            get { return new Row(index, owner.ItemAt(index)); }
         }
     }
 
@@ -406,6 +427,11 @@ namespace Resco.Controls.SmartGrid
         {
             get { return topmostRowIndex * RowHeight; }
             set { TopmostRowIndex = value / Math.Max(1, RowHeight); }
+        }
+
+        internal object ItemAt(int index)
+        {
+            return List[index];
         }
 
         internal int RowCount

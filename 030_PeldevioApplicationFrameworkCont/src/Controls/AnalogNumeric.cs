@@ -309,7 +309,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <summary>
         /// Gets/Sets display format.
         /// </summary>
-        [PeldevioDefaultValue(AnalogNumericDisplayFormat.Float)]
+        [PeldevioDefaultValue(AnalogNumericDisplayFormat.Decimal)]
         public virtual AnalogNumericDisplayFormat DisplayFormat
         {
             get

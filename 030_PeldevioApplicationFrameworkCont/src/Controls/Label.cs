@@ -2,12 +2,10 @@ using System;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Peldevio.ApplicationFramework.Common.Graphics.Gdi;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
 
-using CommonAttributes = Peldevio.ApplicationFramework.Common.Attributes;
 using Core.Component.Api.ComponentModel;
 using AF = Peldevio.ApplicationFramework.Interfaces;
 

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.ComponentModel;
 using Core.Api.Service;
 using Keys = System.Windows.Forms.Keys;
+using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

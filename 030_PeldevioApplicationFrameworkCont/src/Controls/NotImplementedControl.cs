@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     public class NotImplementedControl : UserControl
     {
         private IContainer components = null;
-        private Label m_Label;
+        private System.Windows.Forms.Label m_Label;
 
     
         public NotImplementedControl()
@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         private void InitializeComponent()
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(NotImplementedControl));
-            this.m_Label = new Label();
+            this.m_Label = new System.Windows.Forms.Label();
             base.SuspendLayout();
 
            

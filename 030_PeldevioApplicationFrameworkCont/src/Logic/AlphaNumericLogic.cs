@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
             this.numberOfDecimals = 1;
             this.maxNumberOfCharacters = 10;
             this.Editing = false;
-            this.displayFormat = AnalogNumericDisplayFormat.Decimal;
+            this.displayFormat = AnalogNumericDisplayFormat.Integer;
         }
 
         public event EventHandler<ValueChangedEventArgs> ValueChanged
@@ -133,13 +133,13 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
             {
                 switch (this.DisplayFormat)
                 {
-                    case AnalogNumericDisplayFormat.Decimal:
+                    case AnalogNumericDisplayFormat.Integer:
                         return "\\-?[0-9]*(\\,|\\.)?[0-9]*$";
-                    case AnalogNumericDisplayFormat.Double:
+                    case AnalogNumericDisplayFormat.Decimal:
                         return "^[+-]?((\\d+(\\.\\d*)?)|(\\.\\d+))([eE][+-]?\\d+)?$";
                     case AnalogNumericDisplayFormat.Hex:
                         return "^[0-9a-fA-F]*$";
-                    case AnalogNumericDisplayFormat.Bin:
+                    case AnalogNumericDisplayFormat.Binary:
                         return "^[0-1]*$";
                     default:
                         return string.Empty;
@@ -725,12 +725,12 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
             switch (this.displayFormat)
             {
                 case AnalogNumericDisplayFormat.String:
-                case AnalogNumericDisplayFormat.Decimal:
+                case AnalogNumericDisplayFormat.Integer:
                 case AnalogNumericDisplayFormat.Hex:
-                case AnalogNumericDisplayFormat.Bin:
+                case AnalogNumericDisplayFormat.Binary:
                     return InternalValueToString(val);
 
-                case AnalogNumericDisplayFormat.Double:
+                case AnalogNumericDisplayFormat.Decimal:
                     return this.DoubleValueToString(val);
 
                 default:
@@ -741,6 +741,51 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         private string ConvertValueToString()
         {
             return this.ConvertValueToStringWithCurrentDisplayFormat(this.Value);
+        }
+
+        /// <summary>
+        /// The value as the operator reads it: whole number, fixed number of decimals, hexadecimal
+        /// or binary digits by the display format; text as it is; a bool as 1 or 0.
+        /// </summary>
+        private string ConvertValueToStringWithCurrentDisplayFormat(object val)
+        {
+            if (val == null)
+            {
+                return string.Empty;
+            }
+
+            if (val is bool)
+            {
+                return BoolValueToString(val);
+            }
+
+            switch (this.displayFormat)
+            {
+                case AnalogNumericDisplayFormat.Integer:
+                    return ConvertValueToIntegerString(val);
+
+                case AnalogNumericDisplayFormat.Decimal:
+                    return ValueToDouble(val).ToString("F" + this.numberOfDecimals, System.Globalization.CultureInfo.CurrentCulture);
+
+                case AnalogNumericDisplayFormat.Hex:
+                    return ((long)ValueToDouble(val)).ToString("X");
+
+                case AnalogNumericDisplayFormat.Binary:
+                    return Convert.ToString((long)ValueToDouble(val), 2);
+
+                default:
+                    return InternalValueToString(val);
+            }
+        }
+
+        private static double ValueToDouble(object value)
+        {
+            if (value is VariantValue && !double.IsNaN(((VariantValue)value).Double))
+            {
+                return ((VariantValue)value).Double;
+            }
+
+            return Convert.ToDouble(value.ToString(), System.Globalization.NumberFormatInfo.CurrentInfo);
         }
 
         private string ConvertValueForDesignerToString()
@@ -808,7 +853,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
                 case AnalogNumericDisplayFormat.String:
                     return res;
 
-                case AnalogNumericDisplayFormat.Decimal:
+                case AnalogNumericDisplayFormat.Integer:
                     {
                         if (this.AlphaNumericGUI.GetTypeOfValueSource() == typeof(uint))
                         {
@@ -818,7 +863,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
                         return Convert.ToInt32(res);
                     }
 
-                case AnalogNumericDisplayFormat.Double:
+                case AnalogNumericDisplayFormat.Decimal:
                     {
                         res = this.ConvertCultureInfoDecimalToInvariant(res);
                         return Convert.ToDouble(res, System.Globalization.NumberFormatInfo.InvariantInfo);
@@ -827,7 +872,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
                 case AnalogNumericDisplayFormat.Hex:
                     return Convert.ToInt64(res, 16);
 
-                case AnalogNumericDisplayFormat.Bin:
+                case AnalogNumericDisplayFormat.Binary:
                     return Convert.ToInt64(res, 2);
 
                 default:
@@ -1001,14 +1046,14 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
             var retVal = true;
             switch (this.DisplayFormat)
             {
+                case AnalogNumericDisplayFormat.Integer:
                 case AnalogNumericDisplayFormat.Decimal:
-                case AnalogNumericDisplayFormat.Double:
                     retVal = ValidCharactorDecimal(keyCode);
                     break;
                 case AnalogNumericDisplayFormat.Hex:
                     retVal = ValidCharactorHex(keyCode);
                     break;
-                case AnalogNumericDisplayFormat.Bin:
+                case AnalogNumericDisplayFormat.Binary:
                     retVal = ValidCharactorBinary(keyCode);
                     break;
             }

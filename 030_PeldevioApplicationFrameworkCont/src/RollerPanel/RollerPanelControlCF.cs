@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
     /// </summary>
     [PlatformFactory(typeof(RollerPanelControlCF), typeof(IRollerPanel))]
     [PlatformFactoryUsage(TargetPlatform.WindowsCE)]
-    public class RollerPanelControlCF : UIRollerPanelControl, IRollerPanel
+    public class RollerPanelControlCF : UIRollerPanelControl, IRollerPanel, IRollerPanelIde
     {
         #region Fields
 

@@ -506,7 +506,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
             this.Controls.Add(this.panel1);
             this.Name = "TagMonitorControl";
             this.ResumeLayout(false);
-            this.monitorItemsBindingSource.EndInit();
+            ((ISupportInitialize)this.monitorItemsBindingSource).EndInit();
             ((ISupportInitialize)this.part_ButtonControl).EndInit();
             this.part_ButtonControl.ResumeLayout(false);
         }

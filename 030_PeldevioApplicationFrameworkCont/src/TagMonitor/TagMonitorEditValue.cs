@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 			this.alphaNumericLogic.InputValueChanged += new EventHandler<Core.Api.DataSource.ValueChangedEventArgs>(OnAlphaNumericLogicInputValueChanged);
 			this.OwnerForm = ownerForm;
 
-			if (this.alphaNumericLogic.DisplayFormat != AnalogNumericDisplayFormat.None)
+			if (this.alphaNumericLogic.DisplayFormat != AnalogNumericDisplayFormat.String)
 				this.IsNumeric = true;
 		}
 

@@ -133,14 +133,14 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 		public static AnalogNumericDisplayFormat GetDisplayFormat(Type valueType)
 		{
 			if (valueType == typeof(string))
-				return AnalogNumericDisplayFormat.None;
+				return AnalogNumericDisplayFormat.String;
 			if (valueType == typeof(DateTime))
-				return AnalogNumericDisplayFormat.None;
+				return AnalogNumericDisplayFormat.String;
 			if (valueType == typeof(float))
-				return AnalogNumericDisplayFormat.Float;
+				return AnalogNumericDisplayFormat.Decimal;
 			if (valueType == typeof(double))
-				return AnalogNumericDisplayFormat.Float;			
-			return AnalogNumericDisplayFormat.Int;
+				return AnalogNumericDisplayFormat.Decimal;			
+			return AnalogNumericDisplayFormat.Integer;
 		}
 
 		private string GetFirstActiveConnectedTagAddress()
@@ -337,7 +337,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 		public void Dispose()
 		{
 			OnDeactivated();
-			editValue.Dispose();
+			((IDisposable)editValue).Dispose();
 		}
 
 		public void OnActivated()

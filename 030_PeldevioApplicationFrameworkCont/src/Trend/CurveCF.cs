@@ -10,6 +10,7 @@ using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Drawing = System.Drawing;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
+using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Core.Controls.Api.Designer;
 using System.Diagnostics;
