@@ -408,7 +408,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 
         private static IAlarmServer GetAlarmServer()
         {
-            return Core.Api.Service.ServiceContainerCF.GetService<Core.Api.GlobalReference.IGlobalReferenceService>().GetObject<IAlarmServer>(DllNames.ApplicationFramework);
+            return Core.Api.Service.ServiceContainerCF.GetService<Core.Api.GlobalReference.IGlobalReferenceService>().GetObject<IAlarmServer>(Peldevio.ApplicationFramework.Common.Constants.ApplicationConstantsCF.AlarmServerReferenceName);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
                 // Only the 135 angle lights the top and left sides; every other angle swaps the
                 // shades so that light appears to come from the lower right.
-                if (this.bitmapEffect.BevelLightAngle != BevelLightAngle.Angle135)
+                if (this.bitmapEffect.BevelLightAngle != LightAngle.UpperLeft)
                 {
                     lightColorBrush = offscreenGraphics.CreateSolidBrush(darkColor);
                     darkColorBrush = offscreenGraphics.CreateSolidBrush(lightColor);

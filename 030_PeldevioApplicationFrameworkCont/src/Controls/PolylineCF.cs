@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 				}
 			}
 			if (this.StrokeThickness > 0)
-				c.DrawLines(c.CreateColorPen(this.StrokeColor, this.StrokeThickness), points);
+				c.DrawLines(c.CreateColorPen(this.Stroke_, this.StrokeThickness), points);
 		}
 
 		public override void Scale(System.Drawing.SizeF scaleFactor)

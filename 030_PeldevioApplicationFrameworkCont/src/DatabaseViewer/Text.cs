@@ -1,10 +1,13 @@
 namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
 {
     /// <summary>
-    /// Separator of the fields of a line of the column settings file (*ColumnSetting.csv).
+    /// The database viewer's column settings file: its path (under the start-up folder) and the
+    /// separator of the fields of a line.
     /// </summary>
     internal static class Text
     {
         public const string UserGroupCsvDelimiter = ";";
+
+        public const string DatabaseViewerColumnSettingFilePath = "{0}/DatabaseViewerColumnSetting.csv";
     }
 }

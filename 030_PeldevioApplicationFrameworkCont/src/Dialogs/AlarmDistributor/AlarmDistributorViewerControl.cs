@@ -188,7 +188,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
                 if (this.alarmDistributorServer == null)
                 {
                     var globalReferenceService = Core.Api.Service.ServiceContainerCF.GetService<Core.Api.GlobalReference.IGlobalReferenceService>();
-                    this.alarmDistributorServer = globalReferenceService.GetObject<IAlarmDistributorServer>(ModuleCommon.AlarmDistributor_ModuleName);
+                    this.alarmDistributorServer = globalReferenceService.GetObject<IAlarmDistributorServer>(Peldevio.ApplicationFramework.Common.Constants.ApplicationConstantsCF.AlarmDistributorReferenceName);
                 }
 
                 return this.alarmDistributorServer;

@@ -70,6 +70,26 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
             }
         }
 
+        /// <summary>
+        /// A contact receiver is listed under the current name of its contact in the address book.
+        /// </summary>
+        private IReceiver PerformReceiverModify(IReceiver receiver)
+        {
+            var contactReceiver = receiver as IContactReceiver;
+            if (contactReceiver == null || AddressBook == null)
+            {
+                return receiver;
+            }
+
+            IContact contact = AddressBook.GetContactFromId(contactReceiver.ContactID);
+            if (contact != null)
+            {
+                contactReceiver.ContactFullName = string.Format("{0} {1}", contact.FirstName, contact.LastName);
+            }
+
+            return receiver;
+        }
+
         private IReceiver SelectedReceiver
         {
             get
