@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <summary>
         /// Gets or sets a value indicating whether the check box is in the checked state.
         /// </summary>
-        [PeldevioBindableAttribute(PeldevioBindingDirection.ReadWrite)]
+        [PeldevioBindableAttribute(PeldevioBindingDirection.TwoWay)]
         public new bool Checked
         {
             get { return base.Checked; }

@@ -323,13 +323,13 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             // can be consumed, and only through KeyPressed.
             switch (e.Command)
             {
-                case TerminalKeyEventArgs.KeyCommand.Pressed:
+                case TerminalKeyEventArgs.KeyCommand.Key:
                     handled = this.KeyPressed(e);
                     break;
-                case TerminalKeyEventArgs.KeyCommand.KillKeybdInputFocus:
+                case TerminalKeyEventArgs.KeyCommand.KillFocus:
                     this.KillKeyboardInputFocus();
                     break;
-                case TerminalKeyEventArgs.KeyCommand.InitKeybdInputFocus:
+                case TerminalKeyEventArgs.KeyCommand.SetFocus:
                     this.InitKeyboardInputFocusExtracted();
                     break;
             }

@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		/// <summary>
 		/// Bound read only, so the bar shows data but never writes it back.
 		/// </summary>
-		[PeldevioBindable(PeldevioBindingDirection.Read)]
+		[PeldevioBindable(PeldevioBindingDirection.OneWay)]
 		public int Value
 		{
 			get { return base.Value; }

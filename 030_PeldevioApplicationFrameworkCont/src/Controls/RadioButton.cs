@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		/// <summary>
 		/// Bound both ways, so a user click or keypad toggle writes the value back to the data.
 		/// </summary>
-		[PeldevioBindable(PeldevioBindingDirection.ReadWrite)]
+		[PeldevioBindable(PeldevioBindingDirection.TwoWay)]
 		public new bool Checked
 		{
 			get

@@ -385,7 +385,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         protected override bool KeyPanelHandleKeyEvent(Peldevio.ApplicationFramework.Interfaces.Events.TerminalKeyEventArgs e)
         {
-            if (e.Command == Peldevio.ApplicationFramework.Interfaces.Events.TerminalKeyEventArgs.KeyCommand.Edit)
+            if (e.Command == Peldevio.ApplicationFramework.Interfaces.Events.TerminalKeyEventArgs.KeyCommand.Key)
             {
                 if (e.KeyCode == System.Windows.Forms.Keys.Right || e.KeyCode == System.Windows.Forms.Keys.Up)
                 {

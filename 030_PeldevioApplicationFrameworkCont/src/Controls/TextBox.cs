@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Common.Utilities;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Core.Component.Api;

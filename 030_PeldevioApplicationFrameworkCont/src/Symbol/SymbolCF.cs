@@ -78,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 			}
 		}
 
-		[PeldevioBindable(PeldevioBindingDirection.BindFrom), PeldevioDefaultValue(0)]
+		[PeldevioBindable(PeldevioBindingDirection.OneWay), PeldevioDefaultValue(0)]
 		public double Value
 		{
 			get
