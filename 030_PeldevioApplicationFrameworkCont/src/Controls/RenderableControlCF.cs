@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;
-using PeldevioAppFxScriptInterfaces;
 using System;
 using System.ComponentModel;
 using System.Drawing;

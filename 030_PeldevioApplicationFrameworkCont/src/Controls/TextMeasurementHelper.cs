@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Microsoft.WindowsCE.Forms;
 using Peldevio.ApplicationFramework.Common.Collections;
-using Peldevio.ApplicationFramework.Common.Drawing;
 using Peldevio.ApplicationFramework.Common.Exceptions;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
