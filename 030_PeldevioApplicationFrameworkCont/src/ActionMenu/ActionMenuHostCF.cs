@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 	using Core.Api.Service; 
 	using Core.Component.Api.ComponentModel;
 	using Common.Graphics.Logic; 
-	using Common.DIPlatformFactory.Exceptions; 
 	using Interfaces;
     using Common.Collections;
 
