@@ -253,7 +253,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private int FindFirstNamespaceSeparatorIndex(string value)
 		{
-			return value.IndexOf(DataSourceContainer.OpcUaNamespaceNameBrowseNameSeparator, StringComparison.InvariantCultureIgnoreCase);
+			return value.IndexOf(DataSourceContainer.OpcUaNamespaceNameBrowseNameSeparator.ToString(), StringComparison.InvariantCultureIgnoreCase);
 		}
 
 		/// <summary>
@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private int FindNamespaceNameSeparatorIndex(string value)
 		{
-			return value.IndexOf(DataSourceContainer.OpcUaNamespaceNameBrowseNameSeparator, StringComparison.Ordinal);
+			return value.IndexOf(DataSourceContainer.OpcUaNamespaceNameBrowseNameSeparator.ToString(), StringComparison.Ordinal);
 		}
 
 		/// <summary>
