@@ -1,10 +1,7 @@
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Enums;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.WebServer.Diagnostics;
-using Peldevio.ApplicationFramework.Tools.WebServer.NCTree;
 using Peldevio.ApplicationFramework.Tools.WebServer.Website;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authentication;

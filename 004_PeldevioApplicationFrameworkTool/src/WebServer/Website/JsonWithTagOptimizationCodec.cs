@@ -11,7 +11,6 @@ using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Host;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Http;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Pipeline;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.RemObjectsHost;
-using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Websocket;
 using Peldevio.ApplicationFramework.Tools.WebServer.Website.Tags;
 
 namespace Peldevio.ApplicationFramework.Tools.WebServer.Website
