@@ -5,11 +5,11 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
     using System.Data;
     using System.Linq;
 
-    using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.Formatter;
 
-    using Storage.Common;
+    using Peldevio.ApplicationFramework.Storage.Common;
 
     using log4net;
 

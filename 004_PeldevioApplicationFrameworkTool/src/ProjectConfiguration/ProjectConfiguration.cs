@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics;
-using Core.Api.PropertyGridTab;
 using Core.Api.Service;
 using Core.Component.Api;
 using Core.Component.Api.CodeGeneration;
@@ -12,7 +11,7 @@ using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration

@@ -1,12 +1,11 @@
 using log4net;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.Implementation;
 using Core.Component.Api.Instantiation;
 using System;
 using System.ComponentModel;

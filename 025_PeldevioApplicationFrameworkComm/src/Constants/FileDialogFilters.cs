@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 using Core.Api.Service;
 
@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Utilities.English;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Constants
 {

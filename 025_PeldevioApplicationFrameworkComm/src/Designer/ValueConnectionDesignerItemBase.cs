@@ -3,13 +3,13 @@
 using Core.Api.DataSource;
 using Core.Api.Service;
 using Core.Component.Api;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Bindings.PropertyBinders;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
