@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.ScreenNavigation;
@@ -156,6 +155,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void HideHourglass(IScreen screen);
 
         /// <summary>
+        /// Whether the hourglass is painted.
+        /// </summary>
+        bool PaintHourGlass { get; set; }
+
+        /// <summary>
+        /// Sets the centre of the hourglass.
+        /// </summary>
+        void SetHourglassCenterPos(System.Drawing.Point point);
+
+        /// <summary>
         /// PreviewActiveScreenChanged is raised before ActiveScreenChanged, so listeners can react
         /// before the switch.
         /// </summary>
@@ -253,9 +262,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="action">Type of action performed</param>
         /// <param name="description">Additional description</param>
         void LogActionCloseScreen(string objectName, string eventName, string action, string description);
-
-        bool PaintHourGlass { get; set; }
-
-        void SetHourglassCenterPos(Point point);
     }
 }

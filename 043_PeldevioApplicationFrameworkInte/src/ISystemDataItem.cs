@@ -10,6 +10,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         string SystemTagInfoName { get; }
 
-        void UpdateSystemValue(VariantValue newValue, bool forceValueUpdate);
+        void UpdateSystemValue(VariantValue value, bool forceValueUpdate);
     }
 }

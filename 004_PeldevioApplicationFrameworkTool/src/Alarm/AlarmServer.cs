@@ -11,11 +11,10 @@ using Core.Api.Lifecycle;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
-using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
 using log4net;
@@ -24,6 +23,7 @@ using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Controls.Alarm;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -33,8 +33,8 @@ using Peldevio.ApplicationFramework.Interfaces.ExternalAlarm;
 using Peldevio.ApplicationFramework.Tools.Actions;
 using Peldevio.ApplicationFramework.Tools.AlarmDistributorClient;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 using Storage.Threading;
 
 namespace Peldevio.ApplicationFramework.Tools.Alarm
@@ -70,7 +70,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         "Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages.RemoteAlarmServerPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
         Title = "AlarmServerModePropertyPageTitle")]
     [CustomTypeCodeDomSerializerOptions(true)]
-    [DesignerRuntimeInstantiation(useProxy: true, instantiateBeforeDependants: true, "AlarmServer")]
+    [DesignerRuntimeInstantiation(instantiate: true, generateAccessor: true, "AlarmServer")]
     [NotRenamable]
     public partial class AlarmServer : BindableDesignerItemBase, IAlarmServer, IAlarmBase, IAlarmServerEventState, IAlarmEvents, IStartup, IAlarmChildCallback, ISupportDataBindingSerialization, ISupportInitialize
     {

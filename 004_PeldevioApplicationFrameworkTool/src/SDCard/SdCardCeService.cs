@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -17,8 +18,8 @@ using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.Instantiation;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.SDCard
 {

@@ -23,7 +23,8 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.IO;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Interop.DataSource;
@@ -36,10 +37,10 @@ using Peldevio.ApplicationFramework.Tools.SplashService;
 using Peldevio.ApplicationFramework.Tools.Storage.SystemTable;
 using Peldevio.ApplicationFramework.Tools.SystemTag;
 
-using Storage.Common;
-using Storage.Legacy;
-using Storage.Query;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 using StorageTableVersion = Peldevio.ApplicationFramework.Tools.Storage.SystemTable.StorageTableVersion;
 

@@ -11,7 +11,7 @@ using Peldevio.ApplicationFramework.Common.FeatureSecurity;
 using Peldevio.ApplicationFramework.Common.Keyboard;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Generator;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Bookmarks;
@@ -30,8 +30,8 @@ using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

@@ -8,15 +8,15 @@ using System.Text.Json.Nodes;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Tools.Alarm;
 using Peldevio.ApplicationFramework.Tools.AuditTrail;
 using Peldevio.ApplicationFramework.Tools.DataLogger;
 using Peldevio.ApplicationFramework.Tools.Recipe;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager;
 

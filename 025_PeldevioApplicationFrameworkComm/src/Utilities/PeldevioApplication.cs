@@ -18,7 +18,7 @@ using Peldevio.ApplicationFramework.Interfaces.License;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using OpenNETCF.Windows.Forms;
 using Storage;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Settings;
 using Environment = System.Environment;
 using IMessageFilter = OpenNETCF.Windows.Forms.IMessageFilter;
 
@@ -126,6 +126,23 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         public static IEnumerable<string> StorageNames
 	    {
 	        get { return new[] { PeldevioApplication.CurrentProjectDataStorage, PeldevioApplication.ConfigurationDataStorage, PeldevioApplication.ConfigurationAuxiliaryDataStorage }; }
+	    }
+
+	    /// <summary>
+		/// Gets the folder of this machine's local application data for the projects run here; each
+		/// project keeps its own data in a folder of its own below it.
+		/// </summary>
+        public static string ProjectLocalAppDataFolder
+	    {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio", "Projects"); }
+	    }
+
+	    /// <summary>
+		/// Gets the folder of the run-time settings of the controllers (drivers) of the running project.
+		/// </summary>
+        public static string DriverSettingsLocalAppDataFolder
+	    {
+            get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString("N"), "Settings"); }
 	    }
 
 	    /// <summary>

@@ -5,12 +5,12 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages
   using System.Collections.ObjectModel;
   using Core.Api.Feature;
   using Core.Api.Utilities;
-  using global::Storage.Common;
-  using global::Storage.Settings;
+  using Peldevio.ApplicationFramework.Storage.Common;
+  using Peldevio.ApplicationFramework.Storage.Settings;
   using Peldevio.ApplicationFramework.Common.Data;
   using System.Linq;
   using Core.Api.Service;
-  using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+  using global::Core.Utilities.Assertion;
   using Core.Api.ProjectTarget;
   using Peldevio.ApplicationFramework.Interfaces;
   using System.Reflection;

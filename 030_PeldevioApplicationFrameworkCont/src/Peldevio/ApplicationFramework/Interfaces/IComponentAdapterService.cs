@@ -1,7 +1,7 @@
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The adapter service for the components of a screen.
+    /// The adapter service of the runtime's components (script objects of screens and controls).
     /// </summary>
     public interface IComponentAdapterService : IAdapterService
     {
