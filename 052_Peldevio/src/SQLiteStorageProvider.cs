@@ -13,7 +13,7 @@ using Peldevio.ApplicationFramework.Storage.Common;
 using Storage.Providers.SQLiteDatabase;
 using Peldevio.ApplicationFramework.Storage.Settings;
 using Storage.Tools;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 #region Classes
 

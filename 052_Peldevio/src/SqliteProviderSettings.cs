@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Storage.Providers.CommonDatabase.Settings;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 using Peldevio.ApplicationFramework.Storage.Settings;
 

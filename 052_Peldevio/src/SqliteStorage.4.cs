@@ -3,7 +3,7 @@ using Peldevio.ApplicationFramework.Storage.Legacy;
 using Storage.Providers.CommonDatabase;
 using Storage.Providers.CommonDatabase.Query;
 using Peldevio.ApplicationFramework.Storage.Query;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 /// <summary>
 /// Represents a <see cref="LazyValue{T}"/> that calls the value factory only when

@@ -1,6 +1,6 @@
 using Storage;
 using Storage.Threading;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 /// <summary>
 /// This is a class that will guarantee that a block of code cannot

@@ -2,7 +2,7 @@ using System;
 
 using Storage;
 using Storage.Threading;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 /// <summary>
 /// This is an article on WPF Dispatchers that illustrates some of the issues: 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using Storage.Threading;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 internal sealed class ScopeService : IScopeService
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Core.Api.Service;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 /// <summary>
 /// Registry of view selectors and view factories. Elements get their view applied

@@ -6,7 +6,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using log4net;
 
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Storage.Threading
 {

@@ -8,7 +8,7 @@ namespace Storage.Tools
     using Core.Api.Service;
     using Core.Api.Tools;
     using Localization;
-    using Utilities.Assertion;
+    using Core.Utilities.Assertion;
     using IServiceProvider = System.IServiceProvider;
 
     /// <summary>

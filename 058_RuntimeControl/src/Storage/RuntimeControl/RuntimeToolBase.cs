@@ -8,7 +8,7 @@ using Core.Api.RuntimeControl;
 using Core.Api.Service;
 using Core.Api.Utilities;
 
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Storage.RuntimeControl
 {

@@ -2,7 +2,7 @@ using System;
 using Core.Api.Tools;
 using Core.Api.Utilities;
 using Storage.Tools;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 /// <summary>
 /// IDE-aware Tool base. Hosts the IToolIde members and skips service registration,

@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Threading;
 using System.Linq;
 using Peldevio.ApplicationFramework.Storage.Common;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Storage.Threading;
 using log4net;
 

@@ -3,7 +3,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.Text;
 using Peldevio.ApplicationFramework.Storage.Query;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Storage.Providers.CommonDatabase.Query {
     /// <summary>

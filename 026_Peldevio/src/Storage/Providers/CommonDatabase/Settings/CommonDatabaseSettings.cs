@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Storage.Settings;
-using Storage.Utilities.Assertion;
+using Core.Utilities.Assertion;
 
 namespace Storage.Providers.CommonDatabase.Settings {
     public abstract class CommonDatabaseSettings : ILocallyHostedStorageProviderSettings, IStorageProviderSettings {
