@@ -18,7 +18,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Core.Api.Models;
 namespace Peldevio.ApplicationFramework.Generated
 {
 	/// <summary>

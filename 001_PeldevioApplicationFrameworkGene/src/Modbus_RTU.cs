@@ -12,7 +12,6 @@ using Peldevio.ApplicationFramework.Tools.GDIPlusGraphics;
 using Peldevio.ApplicationFramework.Tools.Math;
 using Peldevio.ApplicationFramework.Tools.RealtimeLog;
 using Peldevio.ApplicationFramework.Tools.S7NetworkCommunication.Runtime;
-using Core.Api.Models;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Generated;
