@@ -5,11 +5,8 @@ using System.Drawing;
 using Core.Component.Api.ComponentModel;
 using System.Drawing.Drawing2D;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.ExceptionLogging;
 using Resco.Controls.OutlookControls;
 using Peldevio.ApplicationFramework.Common.Graphics;
-using Peldevio.ApplicationFramework.Common.Graphics.Animation;
-using Peldevio.ApplicationFramework.Common.Ini;
 using Peldevio.ApplicationFramework.Controls.Script;
 using System.Windows.Forms;
 

@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;
-using PeldevioAppFxScriptInterfaces;
 using System;
 using System.ComponentModel;
 using System.Drawing;
