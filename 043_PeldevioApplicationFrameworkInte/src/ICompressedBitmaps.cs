@@ -17,6 +17,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void CloseBitmap(INativeBitmap bitmap);
     
         bool IsTransparent(string symbolFileName);
+        /// <summary>
+        /// hDC is a native device context handle that the caller owns.
+        /// </summary>
+        void DrawImage(IntPtr hDC, INativeBitmap bitmap, Rectangle rectangle);
+        void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle rectangle);
+        void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle rectangle, Color transparentColor);
+        void DrawImage(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle);
+        void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle);
+        void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Color transparentColor);
+        void DrawImage(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle);
+        void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle);
+        void DrawImageTransparent(IntPtr hDC, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Rectangle clipRectangle, Color transparentColor);
+
         Stream UnzipFile(string fileName);
         void Load(string fullSymbolPath, string xmlFileName);
     }

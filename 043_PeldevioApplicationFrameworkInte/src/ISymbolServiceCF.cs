@@ -22,6 +22,52 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         void CloseSymbol(INativeBitmap symbol);
 
+        void DrawImage(
+            Graphics graphics,
+            INativeBitmap bitmap,
+            Rectangle rectangle);
+
+        void DrawImageTransparent(
+            Graphics graphics,
+            INativeBitmap bitmap,
+            Rectangle rectangle);
+
+        void DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle rectangle, Color transparentColor);
+
+        /// <summary>
+        /// Draws only the sourceRectangle part of the bitmap, scaled into destinationRectangle.
+        /// </summary>
+        void DrawImage(
+            Graphics graphics,
+            INativeBitmap bitmap,
+            Rectangle destinationRectangle,
+            Rectangle sourceRectangle);
+
+        void DrawImageTransparent(
+            Graphics graphics,
+            INativeBitmap bitmap,
+            Rectangle destinationRectangle,
+            Rectangle sourceRectangle);
+
+        void DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle, Rectangle sourceRectangle, Color transparentColor);
+
+        void DrawImage(
+            Graphics graphics,
+            INativeBitmap bitmap,
+            Rectangle destinationRectangle,
+            Rectangle sourceRectangle,
+            Rectangle clipRectangle);
+
+        void DrawImageTransparent(
+            Graphics graphics,
+            INativeBitmap bitmap,
+            Rectangle destinationRectangle,
+            Rectangle sourceRectangle,
+            Rectangle clipRectangle);
+
+        void DrawImageTransparent(Graphics graphics, INativeBitmap bitmap, Rectangle destinationRectangle,
+            Rectangle sourceRectangle, Rectangle clipRectangle, Color transparentColor);
+
         bool IsTransparent(string symbolName);
 
         bool IsAnimationTransparent(string symbolName);
