@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using log4net;
 using Core.Api.Lifecycle;
-using Core.Api.Localization;
 using Core.Api.Notification;
 using Core.Api.Platform;
-using Core.Api.Restore;
 using Core.Api.Utilities;
-using Core.Component.Api.ServiceContainer;
 using System.Runtime.InteropServices;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
@@ -19,9 +16,6 @@ using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.DataSource;
 using Core.Api.Service;
-using Core.Api.Export;
-using Core.Api.Platform.AssemblyInfo;
-using Core.Api.Properties;
 using Core.Controls.Api.Designer;
 
 // ReSharper disable CSharpWarnings::CS3008

@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -17,8 +18,8 @@ using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.Instantiation;
-using Storage.Common;
-using Storage.Settings;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Tools.SDCard
 {
@@ -159,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Tools.SDCard
             freediSkSpace = 0;
             FREEDISKSPACE typeStruct = new FREEDISKSPACE();
 
-            if (!m_nativeApi.GetDiskFreeSpaceEx(diskRoot, out typeStruct))
+            if (!m_nativeApi.GetDiskFreeSpaceEx(diskRoot, ref typeStruct))
             {
                 return false;
             }

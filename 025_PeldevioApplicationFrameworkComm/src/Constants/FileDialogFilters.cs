@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 
-using Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 using Core.Api.Service;
 
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Utilities.English;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Constants
 {

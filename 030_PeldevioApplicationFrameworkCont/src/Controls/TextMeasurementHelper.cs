@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using Microsoft.WindowsCE.Forms;
 using Peldevio.ApplicationFramework.Common.Collections;
-using Peldevio.ApplicationFramework.Common.Drawing;
 using Peldevio.ApplicationFramework.Common.Exceptions;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
-using Core.Controls.Api.SmartGrid;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

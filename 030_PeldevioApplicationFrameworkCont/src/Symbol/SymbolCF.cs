@@ -1,7 +1,6 @@
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.ToolBoxCF;
 using System;
 using System.Drawing;
 
@@ -79,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 			}
 		}
 
-		[PeldevioBindable(PeldevioBindingDirection.BindFrom), PeldevioDefaultValue(0)]
+		[PeldevioBindable(PeldevioBindingDirection.OneWay), PeldevioDefaultValue(0)]
 		public double Value
 		{
 			get
