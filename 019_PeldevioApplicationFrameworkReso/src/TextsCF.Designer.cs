@@ -6582,5 +6582,14 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("SizeNotSupported", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid overridden item: {0}.
+        /// </summary>
+        public static string INVALID_OVERRIDDEN_ITEM {
+            get {
+                return ResourceManager.GetString("INVALID_OVERRIDDEN_ITEM", resourceCulture);
+            }
+        }
     }
 }

@@ -30,7 +30,19 @@ namespace Peldevio.ApplicationFramework.Attributes
             /// <summary>
             /// public member
             /// </summary>
-            Public
+            Public,
+            /// <summary>
+            /// internal member
+            /// </summary>
+            Internal,
+            /// <summary>
+            /// member that can only be read
+            /// </summary>
+            ReadOnly,
+            /// <summary>
+            /// member of the access the code generator chooses
+            /// </summary>
+            Default
         }
 
         /// <summary>

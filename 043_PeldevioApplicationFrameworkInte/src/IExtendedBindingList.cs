@@ -20,6 +20,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Raised before removal, while the item is still in the list.
     /// </summary>
     event EventHandler<ItemEventArgs<T>> ItemDeleting;
+    event EventHandler<Events.ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
     /// <summary>
     /// Redeclared with new so the typed and untyped Clear resolve to one member.
     /// </summary>

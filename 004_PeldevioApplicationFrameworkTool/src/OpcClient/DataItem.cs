@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Serialization;
 using Peldevio.ApplicationFramework.Attributes;
-using Core.Api.ComponentModel;
 using Core.Api.DataSource;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;
@@ -19,7 +18,7 @@ using Peldevio.ApplicationFramework.Tools.ToolsCF;
 namespace Peldevio.ApplicationFramework.Tools.OpcClient
 {
     [Peldevio.ApplicationFramework.Attributes.CodeGeneration(Peldevio.ApplicationFramework.Attributes.CodeGenerationAttribute.MemberAccess.Private)]
-    [global::Core.Api.Attributes.OverrideInstanceDescriptorOnXmlSerialization]
+    [global::Peldevio.ApplicationFramework.Attributes.OverrideInstanceDescriptorOnXmlSerialization]
     [PeldevioMenuFilter("Properties")]
     [EditorBrowsable(EditorBrowsableState.Always)]
     [PeldevioTypeConverter("Peldevio.ApplicationFramework.Tools.OpcClient.DataItemTypeConverter, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]

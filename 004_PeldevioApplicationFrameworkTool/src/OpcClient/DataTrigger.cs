@@ -6,6 +6,7 @@ using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using log4net;
 using Core.Controls.Api.Designer;

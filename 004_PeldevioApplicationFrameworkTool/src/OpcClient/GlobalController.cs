@@ -20,11 +20,11 @@ using Peldevio.ApplicationFramework.Attributes;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Features;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.OpcClient;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Tools.OpcClient.LookupIndex;
-using Peldevio.ApplicationFramework.Tools.StructuredTag.Model;
 using Peldevio.ApplicationFramework.Tools.StructuredType.Model;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient;

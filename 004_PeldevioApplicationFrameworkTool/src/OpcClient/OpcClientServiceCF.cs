@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.IO;
 using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.Interfaces.OpcClient;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -1,6 +1,5 @@
 using System;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Bindings;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Tools;

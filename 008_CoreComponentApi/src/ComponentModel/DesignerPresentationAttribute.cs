@@ -32,6 +32,23 @@ namespace Core.Component.Api.ComponentModel
             TextResourceAssembly = textResourceAssembly;
         }
 
+        /// <summary>
+        /// The form some designers are declared with: three further presentation texts after the
+        /// text resource, which nothing reads.
+        /// </summary>
+        public DesignerPresentationAttribute(string groupDisplayName,
+                                             string functionDisplayName,
+                                             string iconUri,
+                                             string newIconUri,
+                                             string textResourceName,
+                                             string textResourceAssembly,
+                                             string text1,
+                                             string text2,
+                                             string text3)
+            : this(groupDisplayName, functionDisplayName, iconUri, newIconUri, textResourceName, textResourceAssembly)
+        {
+        }
+
         public string FunctionDisplayName { get; private set; }
 
         public string GroupDisplayName { get; private set; }

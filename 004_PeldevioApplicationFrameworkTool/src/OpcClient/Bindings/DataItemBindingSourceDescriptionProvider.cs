@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Core.Controls.Api.Bindings.DataSources;
-using Peldevio.ApplicationFramework.Common.Bindings;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 

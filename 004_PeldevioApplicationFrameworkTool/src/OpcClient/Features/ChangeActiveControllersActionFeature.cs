@@ -1,5 +1,6 @@
 using Core.Api.Feature;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Features;
 using Peldevio.ApplicationFramework.Common.Features;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Features

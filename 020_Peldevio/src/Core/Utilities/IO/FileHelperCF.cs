@@ -112,6 +112,34 @@ namespace Core.Utilities.IO
             return File.Exists(path);
         }
 
+        /// <summary>
+        /// True when the file exists and holds at least one byte.
+        /// </summary>
+        public virtual bool ExistsAndNotEmpty(string path)
+        {
+            return File.Exists(path) && new FileInfo(path).Length > 0;
+        }
+
+        /// <summary>
+        /// Creates (or overwrites) the file; what is written goes straight through to the disk.
+        /// </summary>
+        public virtual FileStream CreateWriteThrough(string path)
+        {
+            return new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None, 4096, FileOptions.WriteThrough);
+        }
+
+        /// <summary>
+        /// Copies the file over the destination, writing straight through to the disk.
+        /// </summary>
+        public virtual void CopyWriteThrough(string sourceFileName, string destinationFileName)
+        {
+            using (var source = File.OpenRead(sourceFileName))
+            using (var destination = CreateWriteThrough(destinationFileName))
+            {
+                source.CopyTo(destination);
+            }
+        }
+
         public virtual bool DirectoryExists(string path)
         {
             return Directory.Exists(path);
