@@ -145,6 +145,61 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 	    }
 
 		/// <summary>
+		/// The name of the storage of the project's data (its database).
+		/// </summary>
+		public const string CurrentProjectDataStorage = "Database";
+
+		/// <summary>
+		/// The name of the storage of the project's configuration data.
+		/// </summary>
+		public const string ConfigurationDataStorage = "ConfigurationData";
+
+		/// <summary>
+		/// The name of the storage of the project's auxiliary configuration data.
+		/// </summary>
+		public const string ConfigurationAuxiliaryDataStorage = "ConfigurationAuxiliaryData";
+
+		/// <summary>
+		/// The folder under the user's local application data where the projects keep their local data, one
+		/// folder per project.
+		/// </summary>
+		public static string ProjectLocalAppDataFolder
+		{
+			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio"); }
+		}
+
+		/// <summary>
+		/// The folder of this project's driver settings in its local application data.
+		/// </summary>
+		public static string DriverSettingsLocalAppDataFolder
+		{
+			get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString(), "Settings"); }
+		}
+
+		/// <summary>
+		/// Returns true if the project is built for the vNext target, that is for neither a Windows CE
+		/// panel nor a desktop Windows panel.
+		/// </summary>
+		public static bool UseVNextTarget
+		{
+			get { return !GlobalsBase.IsCompiledForCE && !GlobalsBase.IsCompiledForDesktopWindowsPanel; }
+		}
+
+		/// <summary>
+		/// Returns true if a project built for the vNext target runs as a simulation (the core application says so).
+		/// </summary>
+		public static bool IsInvNextSimulationMode
+		{
+			get
+			{
+				if (PeldevioDesignerProperties.IsInDesignMode || !UseVNextTarget)
+					return false;
+				ICoreApplication coreApplication = ServiceContainerCF.GetServiceSafe<ICoreApplication>();
+				return coreApplication != null && coreApplication.IsInSimulationMode;
+			}
+		}
+
+		/// <summary>
 		/// Returns true, unless the project was built for production.
 		/// </summary>
 		public static bool IsInDevelopmentMode { get { return GlobalsBase.IsInDevelopmentMode; } }
@@ -443,6 +498,58 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		    return PeldevioThreadHelper.InvokeSynchronized(method, args);
 		}
         
+		/// <summary>
+		/// Runs the given asynchronous method on the main thread and gives its task. Can be used to update GUI of Main thread.
+		/// </summary>
+		/// <param name="method">Method to call</param>
+		/// <returns>A task that completes when the method's task completes</returns>
+		public static System.Threading.Tasks.Task InvokeAsync(Func<System.Threading.Tasks.Task> method)
+		{
+			return InvokeAsync<object>(async () =>
+			{
+				await method();
+				return null;
+			});
+		}
+
+		/// <summary>
+		/// Runs the given asynchronous method on the main thread and gives its task. Can be used to update GUI of Main thread.
+		/// </summary>
+		/// <param name="method">Method to call</param>
+		/// <typeparam name="T">Type of the result</typeparam>
+		/// <returns>A task that completes with the result of the method's task</returns>
+		public static System.Threading.Tasks.Task<T> InvokeAsync<T>(Func<System.Threading.Tasks.Task<T>> method)
+		{
+			if (!InvokeRequired)
+				return method();
+
+			var completion = new System.Threading.Tasks.TaskCompletionSource<T>();
+			InvokeAsynchronous(() =>
+			{
+				System.Threading.Tasks.Task<T> task;
+				try
+				{
+					task = method();
+				}
+				catch (Exception e)
+				{
+					completion.SetException(e);
+					return;
+				}
+
+				task.ContinueWith(done =>
+				{
+					if (done.IsFaulted)
+						completion.SetException(done.Exception.InnerExceptions);
+					else if (done.IsCanceled)
+						completion.SetCanceled();
+					else
+						completion.SetResult(done.Result);
+				}, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously);
+			});
+			return completion.Task;
+		}
+
         public static DialogResult ShowDialog(Form form)
         {
             if (Environment.OSVersion.Platform == PlatformID.WinCE)
