@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Core.Api.DataSource;
-using Core.Api.Log;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;
@@ -18,8 +17,8 @@ using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Storage.Common;
-using Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Query;
 
 namespace Peldevio.ApplicationFramework.Tools.NonVolatile
 {
@@ -684,7 +683,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
                 return;
             }
 
-            var type = BEDATATYPEConverter.ConvertFromBEDATATYPE(globalDataItem.GlobalDataTypeOrDataTypeIfDefault);
+            var type = BEDATATYPEConverter.ConvertFromBEDATATYPE(((IGlobalDataItemBase)globalDataItem).GlobalDataTypeOrDataTypeIfDefault);
 
             SaveDataItemValue(globalDataItem.Name, type, globalDataItem.Value);
         }

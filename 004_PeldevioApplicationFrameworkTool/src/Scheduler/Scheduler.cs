@@ -14,7 +14,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Api.Server;
 using Peldevio.ApplicationFramework.Tools.Internal.Scheduler;
 
 namespace Peldevio.ApplicationFramework.Tools.Scheduler
@@ -27,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
         "pack://application:,,,/ResourcesIde;component/Images/Designers/Light/Scheduler_32x32.png",
         "pack://application:,,,/ResourcesIde;component/Images/Designers/SchedulerNew_32x32.png",
         "\uF21E")]
-    [DesignerRuntimeInstantiation(useConstructor: true, main: true, propertyProviderName: "Scheduler")]
+    [DesignerRuntimeInstantiation(instantiate: true, generateAccessor: true, defaultInstanceName: "Scheduler")]
     [CustomTypeCodeDomSerializerOptions(true)]
     /// <summary>
     /// Scheduler Class.
