@@ -54,7 +54,6 @@ namespace Core.Api.DI.PlatformFactory {
     AnyCPU = Any,
     Arm = ArmV4I,
     X86 = x86,
-    Armv4i = ArmV4I,
-    All = Any
+    Armv4i = ArmV4I
   }
 }
