@@ -30,7 +30,11 @@ namespace Peldevio.ApplicationFramework.Attributes
             /// <summary>
             /// public member
             /// </summary>
-            Public
+            Public,
+            /// <summary>
+            /// public member that can only be read
+            /// </summary>
+            ReadOnly
         }
 
         /// <summary>

@@ -25,6 +25,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The text.
         /// </value>
         string Text { get; }
+
+        /// <summary>
+        /// The name of the text library group the item's replacement marks are looked up in.
+        /// </summary>
+        string TextLibraryGroupName { get; set; }
         
         /// <summary>
         /// used for indexing the Dynamicitem text.

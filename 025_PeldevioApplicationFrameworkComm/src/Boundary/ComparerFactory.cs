@@ -25,20 +25,20 @@ namespace Peldevio.ApplicationFramework.Common.Boundary
         /// <param name="value">Value being compared.</param>
         /// <param name="deadband">Value that specify a range being around Value argument.</param>
         /// <returns>IComparer instance with specified value and deadband.</returns>
-        public static Peldevio.ApplicationFramework.Interfaces.IComparer<T> CreateComparer<T>(T value, T deadband)
+        public static IComparer<T> CreateComparer<T>(T value, T deadband)
         {
             // Create comparer for the value type
             if (typeof(T) == typeof(int))
             {
-                return new IntComparer(Convert.ToInt32(value), Convert.ToInt32(deadband)) as Peldevio.ApplicationFramework.Interfaces.IComparer<T>;
+                return new IntComparer(Convert.ToInt32(value), Convert.ToInt32(deadband)) as IComparer<T>;
             }
             else if (typeof(T) == typeof(double))
             {
-                return new DoubleComparer(Convert.ToDouble(value), Convert.ToDouble(deadband)) as Peldevio.ApplicationFramework.Interfaces.IComparer<T>;
+                return new DoubleComparer(Convert.ToDouble(value), Convert.ToDouble(deadband)) as IComparer<T>;
             }
             else if (typeof(T) == typeof(decimal))
             {
-                return new DecimalComparer(Convert.ToDecimal(value), Convert.ToDecimal(deadband)) as Peldevio.ApplicationFramework.Interfaces.IComparer<T>;
+                return new DecimalComparer(Convert.ToDecimal(value), Convert.ToDecimal(deadband)) as IComparer<T>;
             }
 
             throw new ArgumentException("One of the parameter type is wrong.", "value, deadband");

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using cf = Peldevio.ApplicationFramework.LanguageOperations.RuntimeLocalization;
+using Peldevio.ApplicationFramework.LanguageOperations;
 
 namespace Peldevio.ApplicationFramework.Common.Collections
 {
@@ -260,7 +260,7 @@ namespace Peldevio.ApplicationFramework.Common.Collections
             {
                 throw new NullReferenceException
                     (String.Format
-                        (cf.GetString("RUNTIME_FAILURE_COLLECTION_ITEM_REMOVE_NOT_FOUND"), typeof(T).Name));
+                        (RuntimeLocalization.GetString("RUNTIME_FAILURE_COLLECTION_ITEM_REMOVE_NOT_FOUND"), typeof(T).Name));
             }
             _fullList.Remove(item);
             RefreshCachedList();

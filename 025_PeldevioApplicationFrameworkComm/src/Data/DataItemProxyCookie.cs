@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Common.Data
         /// <summary>
         /// Indicates if the proxy is currently active or inactive
         /// </summary>
-        public bool IsActive
+        public bool AutoRefresh
         {
             get { return _isActive; }
             set { _isActive = value; }
@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Common.Data
         public DataItemProxyCookie(string cookie, bool isActive = true)
         {
             _cookie = cookie;
-            IsActive = isActive;
+            AutoRefresh = isActive;
         }
 
         /// <summary>

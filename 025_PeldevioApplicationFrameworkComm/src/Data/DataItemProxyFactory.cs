@@ -588,11 +588,10 @@ namespace Peldevio.ApplicationFramework.Common.Data
                 if (proxy != null)
                 {
                     var proxyActivity = proxy as IDataItemProxyActivity;
+                    var connectToReadFromRuntime = true;
 
                     if (proxyActivity != null)
                     {
-                        var connectToReadFromRuntime = true;
-
                         if (addClientConnectionIfDisconnected)
                         {
                             if (proxyActivity.HasConnectedClients)

@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
             }
         }
 
-        [PeldevioBindable(PeldevioBindingDirection.Both)]
+        [PeldevioBindable(PeldevioBindingDirection.TwoWay)]
         public T Value
         {
             get { return m_Value; }
