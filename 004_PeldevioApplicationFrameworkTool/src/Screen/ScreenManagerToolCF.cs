@@ -57,7 +57,7 @@ internal sealed class ScreenPathLookupIndex : Core.Api.GlobalReference.IPathLook
       T Core.Api.GlobalReference.IPathLookupIndex.GetObject<T>(string path)
       {
             T obj = default (T);
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNullOrEmpty(path, StringResolver.Resolve("", 60707));
+            global::Core.Utilities.Assertion.Assert.IsNotNullOrEmpty(path, StringResolver.Resolve("", 60707));
             path = ScreenPathHelper.AddDefaultInstanceToPathIfMissing(path);
             if (typeof (IScreen).IsAssignableFrom(typeof (T)))
                   return this.GetScreen(path) as T;
@@ -140,7 +140,7 @@ internal sealed class ScreenPathLookupIndex : Core.Api.GlobalReference.IPathLook
       private void OnScreenReleased(object sender, EventArgs e)
       {
             IScreen screen = sender as IScreen;
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<IScreen>(screen, StringResolver.Resolve("", 61873));
+            global::Core.Utilities.Assertion.Assert.IsNotNull<IScreen>(screen, StringResolver.Resolve("", 61873));
             if (((IInstantiatable) screen).IsCacheable)
                   return;
             string path;
