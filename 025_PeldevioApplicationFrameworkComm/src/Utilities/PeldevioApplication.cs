@@ -334,7 +334,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         {
             if (Environment.OSVersion.Platform != PlatformID.WinCE)
             {
-                ServiceContainerCF.GetServiceSafe<IMessageBoxServiceCF>().Show(TextsCF.ExitAndRebootNotSupported, TextsCF.NotSupported, MessageBoxButtons.OK, MessageBoxIcon.Warning, DialogResult.OK);
+                ServiceContainerCF.GetServiceSafe<IMessageBoxServiceCF>().Show(TextsCF.ExitAndRebootNotSupported, TextsCF.NotSupported, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.OK);
                 return;
             }
             COMHelper.FlushRegistry();
@@ -533,7 +533,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             if (!UnlicensedManagersTypes.Contains(licenseService.GetType()))
             {
                 log.Error("Restricted license found, terminating Application");
-                ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(Environment.NewLine + TextsCF.TerminatingApplication.GetTranslation(), TextsCF.ErrorCaption.GetTranslation(), showOnTop: true, logError: true);
+                ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(Environment.NewLine + TextsCF.TerminatingApplication.GetTranslation(), TextsCF.ErrorCaption.GetTranslation(), true, true);
                 Exit();
             }
 	    }
