@@ -1,9 +1,11 @@
+using System.ComponentModel;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
     /// A symbol shown for an interval of a multi-symbol control.
     /// </summary>
-    public interface IMultiSymbolItem
+    public interface IMultiSymbolItem : INotifyPropertyChanged
     {
         string SymbolName { get; set; }
 
