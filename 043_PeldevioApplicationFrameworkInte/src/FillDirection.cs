@@ -76,6 +76,83 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From center of rectangle to the corners.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        Center = 7
+        Center = 7,
+
+        // The names the controls, brushes and generated screens use for the same fills.
+
+        /// <summary>
+        /// No fill: a solid colour.
+        /// </summary>
+        NONE = None,
+        NotUsed = None,
+        /// <summary>
+        /// From left to right.
+        /// </summary>
+        LeftToRight = HorizontalLeftToRight,
+        Horizontal = HorizontalLeftToRight,
+        /// <summary>
+        /// From right to left.
+        /// </summary>
+        RightToLeft = HorizontalRightToLeft,
+        HorizontalMirrored = HorizontalRightToLeft,
+        /// <summary>
+        /// From top to bottom.
+        /// </summary>
+        TopToBottom = VerticalTopToBottom,
+        Vertical = VerticalTopToBottom,
+        ToBottom = VerticalTopToBottom,
+        /// <summary>
+        /// From bottom to top.
+        /// </summary>
+        BottomToTop = VerticalBottomToTop,
+        VerticalMirrored = VerticalBottomToTop,
+        /// <summary>
+        /// Start colour at both sides, end colour in the middle.
+        /// </summary>
+        LeftObliqueHorizontal = HorizontalWithMiddleStop,
+        HorizontalCenter = HorizontalWithMiddleStop,
+        RightObliqueHorizontal = HorizontalWithMiddleStopInverse,
+        LeftObliqueVertical = VerticalWithMiddleStop,
+        RightObliqueVertical = VerticalWithMiddleStopInverse,
+        /// <summary>
+        /// From upper left corner to lower right corner.
+        /// </summary>
+        ForwardDiagonal = DiagonalTopLeftToBottomRight,
+        DiagonalForward = DiagonalTopLeftToBottomRight,
+        DownwardDiagonal = DiagonalTopLeftToBottomRight,
+        ToBottomRight = DiagonalTopLeftToBottomRight,
+        /// <summary>
+        /// From upper right corner to lower left corner.
+        /// </summary>
+        BackwardDiagonal = DiagonalTopRightToBottomLeft,
+        DiagonalBackward = DiagonalTopRightToBottomLeft,
+        /// <summary>
+        /// From lower left corner to upper right corner.
+        /// </summary>
+        LeftUpDiagonal = DiagonalBottomLeftToTopRight,
+        /// <summary>
+        /// From the center outwards.
+        /// </summary>
+        FromCenter = Center,
+        Ellipse = Center,
+        /// <summary>
+        /// Diagonal fills of the brushes: a right diagonal is stored as the left one with its
+        /// colours swapped.
+        /// </summary>
+        DiagonalLeft = 14,
+        DiagonalLeftCenter = 15,
+        DiagonalRight = 16,
+        DiagonalRightCenter = 17,
+        /// <summary>
+        /// Fills of the gradient painter: a triangle, two vertical halves, fills leaking from an
+        /// edge, and a saturated vertical fill.
+        /// </summary>
+        Triangle = 18,
+        Vertical2Left = 19,
+        LeakUp = 20,
+        LeakRight = 21,
+        LeakDown = 22,
+        LeakLeft = 23,
+        VerticalSaturated = 24
     }
 }
