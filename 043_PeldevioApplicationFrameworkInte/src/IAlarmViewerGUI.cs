@@ -16,7 +16,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         bool AcknowledgeAllButtonIsVisible { get; set; }
 
+        bool AcknowledgeVisibleButtonIsVisible { get; set; }
+
         bool ClearButtonIsVisible { get; set; }
+
+        bool ClearVisibleButtonIsVisible { get; set; }
 
         bool SearchButtonIsVisible { get; set; }
 
@@ -61,9 +65,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void AcknowledgeAll();
 
+        /// <summary>
+        /// Acknowledges the alarms shown in the viewer's rows.
+        /// </summary>
+        void AcknowledgeVisible();
+
         void AcknowledgeSelected();
 
         void ClearNormalAlarms();
+
+        /// <summary>
+        /// Clears the normal alarms shown in the viewer's rows.
+        /// </summary>
+        void ClearVisibleNormalAlarms();
 
         /// <summary>
         /// Shows the search window

@@ -8,5 +8,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Add(object item);
         void Clear();
         object SelectedItem { get; set; }
+
+        /// <summary>
+        /// False until the selector has ended its initialization.
+        /// </summary>
+        bool IsInitialized { get; }
     }
 }
