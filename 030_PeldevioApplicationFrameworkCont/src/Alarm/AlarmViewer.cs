@@ -174,13 +174,13 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 			AddCommandButtons();
 			SetupColumns();
 
-			buttonControl.InitializeButtons();
+			buttonControl.SuspendButtonLayout();
 			AutomaticUpdate = false;
 			ButtonPosition = AnchorStyles.Right;
 			ContextMenusEnabled = true;
 			SortColumn = ActiveTimeColumnMappingName;
 			SortDirection = ListSortDirection.Descending;
-			buttonControl.UpdateButtons( false );
+			buttonControl.ResumeButtonLayout(false);
 			FontFamily = "DefaultFontFamily";
 			FontSizePixels = 11;
 			Bold = false;
@@ -1968,6 +1968,21 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 		private void LogChangeIsEnabledFromContextMenu( IAlarmItem alarmItem )
 		{
 			LogAction( SystemSettings.OperatorName, SystemSettings.NodeName, PeldevioAuditTrailServiceConstants.ToggleIsEnabled, GetAlarmDescription( alarmItem ) );
+		}
+
+		/// <summary>
+		/// Times of an alarm are shown with the culture's date and time, and with milliseconds only
+		/// when ShowMilliseconds is on.
+		/// </summary>
+		private void FormatCellText( Cell cell )
+		{
+			if( !( cell.Data is DateTime ) )
+			{
+				return;
+			}
+
+			var format = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
+			cell.Text = ( (DateTime)cell.Data ).ToString( format.ShortDatePattern + " " + format.LongTimePattern + ( ShowMilliseconds ? ".fff" : string.Empty ) );
 		}
 
 		private void AlarmViewer_CustomizeCell( object sender, CustomizeCellEventArgs e )
