@@ -187,5 +187,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public KeyPanelSupport KeyPanelIsSupported { get; set; }
 
         public HeadlessSupport HeadlessIsSupported { get; set; }
+
+        public bool IsAsync { get; set; }
+
+        public string VNextMemberName { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Core.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.DataSource;
 using Core.Api.GlobalReference;
 using Core.Api.Lifecycle;
@@ -16,16 +16,14 @@ using Core.Api.Tools;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
 using Core.Controls.Api.Designer;
+using Peldevio.ApplicationFramework.Attributes;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Common;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.OPCClient;
 using Peldevio.ApplicationFramework.Interfaces.OpcClient;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Tools.OpcClient.LookupIndex;
-using Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM;
 using Peldevio.ApplicationFramework.Tools.StructuredTag.Model;
 using Peldevio.ApplicationFramework.Tools.StructuredType.Model;
 
@@ -358,7 +356,7 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
     }
 
     protected override string[] GetBuildFiles(string sourcePath, string fileName, TargetPlatform buildTarget) =>
-        [Path.Combine(sourcePath, Constants.ControllerRuntimeSettingsFileName)];
+        [Path.Combine(sourcePath, OpcClientServiceCF.ConfigFileName)];
 
     #endregion
 
@@ -426,12 +424,12 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
 
     #endregion
 
-    [Core.Api.Actions.Attributes.Action(Name = "ChangeActiveControllers",
+    [Peldevio.ApplicationFramework.Interfaces.Action(Name = "ChangeActiveControllers",
         ActionName = "Change Active Controllers", GroupName = "SettingsActionGroup",
         Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/Controllers_active.png",
         FeatureType = typeof(IChangeActiveControllersActionFeature),
-        KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.NotSupported,
-        HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.NotSupported)]
+        KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.NotSupported,
+        HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.NotSupported)]
     public void SetActiveControllers()
     {
         if (Common.Utilities.PeldevioApplication.InvokeRequired)
@@ -440,18 +438,18 @@ public class GlobalController : ControllerBase, IGlobalController, ISupportIniti
         }
         else
         {
-            Controls.OpcClient.ActiveControllersDialog dialog = new();
+            Peldevio.ApplicationFramework.Controls.OpcClient.ActiveControllersDialog dialog = new();
             dialog.ShowDialog();
         }
     }
 
-    [Core.Api.Actions.Attributes.Action(Name = "ClearNonVolatileValues",
+    [Peldevio.ApplicationFramework.Interfaces.Action(Name = "ClearNonVolatileValues",
         ActionName = "Clear Non Volatile Values",
         Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/ClearDatabase.png",
         GroupName = "TagActionGroup",
         FeatureType = typeof(Features.ClearNonVolatileValuesFeature),
-        KeyPanelIsSupported = Core.Api.Actions.Enums.KeyPanelSupport.NotSupported,
-        HeadlessIsSupported = Core.Api.Actions.Enums.HeadlessSupport.Supported)]
+        KeyPanelIsSupported = Peldevio.ApplicationFramework.Interfaces.KeyPanelSupport.NotSupported,
+        HeadlessIsSupported = Peldevio.ApplicationFramework.Interfaces.HeadlessSupport.Supported)]
     public void ClearNonVolatileValues()
     {
         if (Common.Utilities.PeldevioApplication.InvokeRequired)

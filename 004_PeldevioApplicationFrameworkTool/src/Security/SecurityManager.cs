@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.Security;
@@ -34,10 +34,10 @@ using Core.Component.Api.Instantiation;
 using Peldevio.ApplicationFramework.Common.Extensions.IO;
 using Peldevio.ApplicationFramework.Common.Utilities.Validator;
 using Peldevio.ApplicationFramework.Tools.Security.ActionEditors.ActionAttributes;
-using Core.Api.Actions.Attributes;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Tools.Security.ViewModels.Feature;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {

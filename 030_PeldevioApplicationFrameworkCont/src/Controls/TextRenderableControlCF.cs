@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Utilities;
