@@ -6582,5 +6582,86 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("SizeNotSupported", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Acknowledge visible.
+        /// </summary>
+        public static string AlarmViewerAcknowledgeVisible {
+            get {
+                return ResourceManager.GetString("AlarmViewerAcknowledgeVisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Clear visible.
+        /// </summary>
+        public static string AlarmViewerClearVisible {
+            get {
+                return ResourceManager.GetString("AlarmViewerClearVisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Play.
+        /// </summary>
+        public static string AlarmViewerPlay {
+            get {
+                return ResourceManager.GetString("AlarmViewerPlay", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Alarms of a remote alarm server cannot be enabled or disabled here.
+        /// </summary>
+        public static string AlarmViewerRemoteEnableDisableNotAvailable {
+            get {
+                return ResourceManager.GetString("AlarmViewerRemoteEnableDisableNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Alarms of a remote alarm server cannot be managed here.
+        /// </summary>
+        public static string AlarmViewerRemoteManageAlarmsNotAvailable {
+            get {
+                return ResourceManager.GetString("AlarmViewerRemoteManageAlarmsNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search.
+        /// </summary>
+        public static string SearchText {
+            get {
+                return ResourceManager.GetString("SearchText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to : .
+        /// </summary>
+        public static string TextDelimiter {
+            get {
+                return ResourceManager.GetString("TextDelimiter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The video is larger than the player ({0} x {1}). Play it anyway?.
+        /// </summary>
+        public static string HighResolutionError {
+            get {
+                return ResourceManager.GetString("HighResolutionError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Wrong resolution.
+        /// </summary>
+        public static string WrongResolution {
+            get {
+                return ResourceManager.GetString("WrongResolution", resourceCulture);
+            }
+        }
     }
 }

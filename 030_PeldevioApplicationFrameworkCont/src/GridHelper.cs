@@ -111,7 +111,7 @@ namespace Peldevio.ApplicationFramework.Controls
 
 		public static void SetupScrollbarsForCE8(SmartGrid grid)
 		{
-			if (RunTimeTargetHelper.Version == TargetPlatformVersion.WinCE8AndUp)
+			if (RunTimeTargetHelper.Version == TargetPlatformVersion.CE8)
 			{
 				// Only do this for CE8...
 				if (grid != null)

@@ -56,6 +56,53 @@ namespace Peldevio.ApplicationFramework.Controls
 
         #endregion
 
+        #region Sizes of the alarm event filter dialog
+
+        // The filter dialog takes the scaled screen (ScaleHeight x ScaleWidth, see the remarks of the
+        // constructor) and lays its grid out in button-wide cells.
+
+        /// <summary>
+        /// Gets the dialog width
+        /// </summary>
+        internal int width
+        {
+            get { return ScaleHeight; }
+        }
+
+        /// <summary>
+        /// Gets the dialog height
+        /// </summary>
+        internal int height
+        {
+            get { return ScaleWidth; }
+        }
+
+        /// <summary>
+        /// Gets the margin between the dialog border and its controls
+        /// </summary>
+        internal int controlBorderWidth
+        {
+            get { return LabelHeight / 2; }
+        }
+
+        /// <summary>
+        /// Gets the height of a grid row
+        /// </summary>
+        internal int rowHeight
+        {
+            get { return 2 * LabelHeight; }
+        }
+
+        /// <summary>
+        /// Gets the width of a grid cell
+        /// </summary>
+        internal int cellWidth
+        {
+            get { return BtnWidth; }
+        }
+
+        #endregion
+
         #region Constructors
 
         /// <summary>

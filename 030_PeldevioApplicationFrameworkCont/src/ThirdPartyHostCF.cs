@@ -410,7 +410,7 @@ namespace Peldevio.ApplicationFramework.Controls
         {
             if (!enableDynamicsEnabled)
                 return;
-            ControlHelperCF.SetEnabled(this,
+            Enabled = (
                     EnabledDynamicsValue &&
                     Peldevio.ApplicationFramework.Controls.Controls.VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, OwnerForm));
         }

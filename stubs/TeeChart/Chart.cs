@@ -459,8 +459,8 @@ namespace Steema.TeeChart
         {
             IEnumerable<Series> left = visible.Where(s => s.VertAxis != VerticalAxis.Right && !(s is Pie));
             IEnumerable<Series> right = visible.Where(s => s.VertAxis == VerticalAxis.Right && !(s is Pie));
-            Fit(Axes.Left, left.SelectMany(s => s.YValues));
-            Fit(Axes.Right, right.SelectMany(s => s.YValues));
+            Fit(Axes.Left, left.SelectMany(s => s.VerticalExtent()));
+            Fit(Axes.Right, right.SelectMany(s => s.VerticalExtent()));
             Fit(Axes.Bottom, visible.Where(s => !(s is Pie)).SelectMany(s => s.XValuesOrIndexes()));
         }
 

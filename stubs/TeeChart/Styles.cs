@@ -132,6 +132,14 @@ namespace Steema.TeeChart.Styles
             Chart?.Invalidate();
         }
 
+        /// <summary>
+        /// The values the vertical axis has to show for this series.
+        /// </summary>
+        internal virtual IEnumerable<double> VerticalExtent()
+        {
+            return YValues;
+        }
+
         internal IEnumerable<double> XValuesOrIndexes()
         {
             return XValues.Count == YValues.Count ? (IEnumerable<double>)XValues : Enumerable.Range(0, YValues.Count).Select(i => (double)i);
@@ -361,6 +369,14 @@ namespace Steema.TeeChart.Styles
         public Bar(Chart chart)
             : base(chart)
         {
+        }
+
+        /// <summary>
+        /// Bars stand on the origin 0, so the vertical axis always shows it.
+        /// </summary>
+        internal override IEnumerable<double> VerticalExtent()
+        {
+            return YValues.Concat(new[] { 0d });
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 		{
 			Size alarmViewerSize = alarmViewer.Size;
 
-			var buttonPosition = alarmViewer.ButtonPosition;
+			Position buttonPosition = ((IAlarmViewerGUI)alarmViewer).ButtonPosition;
 			var buttonSize = new Size(alarmViewer.ButtonWidth, alarmViewer.ButtonHeight);
 			int buttonMargin = alarmViewer.ButtonMargin;
 			int spaceBetweenButtons = alarmViewer.ButtonMargin;

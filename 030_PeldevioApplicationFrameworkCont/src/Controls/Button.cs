@@ -7,15 +7,9 @@ using Core.Api.Utilities;
 using Core.Component.Api;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Collections.Persistent;
-using Peldevio.ApplicationFramework.Common.Configuration;
 using Peldevio.ApplicationFramework.Common.Dynamics;
-using Peldevio.ApplicationFramework.Common.Graphics.Design;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Controls.Controls.Builders.Common;
-using Peldevio.ApplicationFramework.Controls.Controls.Common;
-using Peldevio.ApplicationFramework.Controls.Render;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 
@@ -98,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
         /// SymbolName are forwarded to it.
         /// </summary>
         private Button(ILazy<IDrawingServiceCF> drawingServiceLazy) {
-            Assertion.Assert.IsNotNull<ILazy<IDrawingServiceCF>>(drawingServiceLazy, "The value cannot be null");
+            global::Core.Utilities.Assertion.Assert.IsNotNull<ILazy<IDrawingServiceCF>>(drawingServiceLazy, "The value cannot be null");
             this.drawingServiceLazy = drawingServiceLazy;
             m_Symbol = new SymbolCF();
             TextHorizontalAlignment = "Center";

@@ -547,7 +547,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
             catch (Exception ex)
             {
                 var serviceMsgBox = ServiceContainerCF.GetServiceSafe<IMessageBoxServiceCF>();
-                serviceMsgBox.Show(ex.Message, String.Format("{0} {1}", TextsCF.FailedToLoadTable.GetTranslation(), tableName), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, DialogResult.OK);
+                serviceMsgBox.Show(ex.Message, String.Format("{0} {1}", TextsCF.FailedToLoadTable.GetTranslation(), tableName), PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Exclamation, PeldevioDialogResult.OK);
             }
 
             if (data == null)

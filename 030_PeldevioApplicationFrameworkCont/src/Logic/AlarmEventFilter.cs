@@ -165,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
                                 case AlarmState.Inactive:
                                     inactiveCount++;
                                     break;
-                                case AlarmState.Acknowledged:
+                                case AlarmState.Acknowledge:
                                     acknowledgedCount++;
                                     break;
 							}
@@ -271,7 +271,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 					if(!group.ShowInactiveAlarms)
 						return false;
 					return true;
-                case AlarmState.Acknowledged:
+                case AlarmState.Acknowledge:
 					if(!group.ShowAcknowledgedAlarms)
 						return false;
 					return true;

@@ -403,6 +403,26 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
       this.timer.Unfreeze();
     }
 
+    /// <summary>
+    /// Filters the client's alarm events, sorted as the viewer sorts, into the shown list again
+    /// (while refreshing is paused only the grid is refreshed, as in the overload without a flag).
+    /// With <paramref name="raiseListChangedEvents"/> the shown list tells its grid at once; else the
+    /// grid takes the new rows the next time it draws.
+    /// </summary>
+    public void UpdateFilteredAlarmEventsList(bool raiseListChangedEvents)
+    {
+      if (this.RefreshFilteredAlarmEventsListAndEnableRaiseListEvents())
+        return;
+      if (this.alarmClient != null)
+      {
+        this.filteredAlarmEvents.RaiseListChangedEvents = false;
+        this.AlarmEventFilter.Filter((IBindingList) this.GetSortedAlarmEvents(), (IBindingList) this.filteredAlarmEvents);
+      }
+      this.filteredAlarmEvents.RaiseListChangedEvents = true;
+      if (raiseListChangedEvents)
+        this.filteredAlarmEvents.ResetBindings();
+    }
+
     public bool ShowErrorIfAlarmServerIsRemote(string serverAddress, string errorMessage)
     {
       if (string.IsNullOrEmpty(serverAddress))
@@ -410,7 +430,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
       Core.Api.Utilities.ILazy<IMessageBoxServiceCF> lazy = this.messageboxService;
       IMessageBoxServiceCF messageBoxService = lazy != null ? lazy.Value : null;
       if (messageBoxService != null)
-        messageBoxService.Show(errorMessage.GetTranslation(), TextsCF.ErrorCaption.GetTranslation(), MessageBoxButtons.OK, DialogResult.OK);
+        messageBoxService.Show(errorMessage.GetTranslation(), TextsCF.ErrorCaption.GetTranslation(), PeldevioMessageBoxButtons.OK, PeldevioDialogResult.OK);
       return true;
     }
 

@@ -541,8 +541,8 @@ namespace Peldevio.ApplicationFramework.Controls.Media
 
             if((newWidth > cfWidth) || (newHeight > cfHeight))
             {
-                var result = messageBoxServiceCF.Value.Show(string.Format(TextsCF.HighResolutionError.GetTranslation(), cfWidth.ToString(), cfHeight.ToString()), TextsCF.WrongResolution.GetTranslation(), MessageBoxButtons.YesNo, DialogResult.No);
-                if(result.Equals(DialogResult.No))
+                var result = messageBoxServiceCF.Value.Show(string.Format(TextsCF.HighResolutionError.GetTranslation(), cfWidth.ToString(), cfHeight.ToString()), TextsCF.WrongResolution.GetTranslation(), PeldevioMessageBoxButtons.YesNo, PeldevioDialogResult.No);
+                if(result.Equals(PeldevioDialogResult.No))
                 {
                     Source = null;
                     CreateGraphics();

@@ -50,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchComboBox
 
         public TouchComboBoxHostCF()
         {
-            ACF.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            ACF.BorderStyle = (int)System.Windows.Forms.BorderStyle.FixedSingle;
             ArrowBoxWidth = 30;
             ItemHeight = 30;
             AutoSizeItemHeight = true;

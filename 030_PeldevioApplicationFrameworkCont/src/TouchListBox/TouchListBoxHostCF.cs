@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Constants;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Dynamics;
@@ -108,7 +107,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
 	    /// <summary>
 	    /// Gets and sets the text property(All the text items that are added in the list box is one string).
 	    /// </summary>
-	    [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+	    [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
 	    public override string Text
 	    {
 	        get => HostedListBox.Text;
@@ -219,7 +218,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// <summary>
         /// Gets or sets the Collection that holds all the items to be displayed in the Listbox.
         /// </summary>
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         [PeldevioBrowsable(false)]
         public BindingList<string> Texts
         {
@@ -243,7 +242,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// <summary>
         /// Gets and sets the value property of the valueselector.
         /// </summary>
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         public object Value
         {
             get => value;
@@ -255,7 +254,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
                     return;
                 }
                 this.value = variantValue;
-                changedHelper.FirePropertyChanged(BehaviorHwStringConstants.PROPERTY_VALUE);
+                changedHelper.FirePropertyChanged("Value");
                 UpdateText();
             }
         }
@@ -264,7 +263,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// This value determines the listbox`s data has to be bound to which datasource.
         /// </summary>
         [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         public object DataSource
         {
             get => HostedListBox.DataSource;
@@ -275,7 +274,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// This value determines the listboxes Data Member Name which will be looked up in the DataSource
         /// </summary>
         [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         public string DataMemberName
         {
             get => HostedListBox.DataMemberName;
@@ -286,7 +285,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// This value determines the checked state of the check cell item
         /// </summary>
         [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         public string CheckCellDataMemberName
         {
             get => HostedListBox.CheckCellDataMemberName;
@@ -297,7 +296,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// This sets the listboxes as edit only or display only.
         /// </summary>
         [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         public bool IsCheckedListBox
         {
             get => HostedListBox.IsCheckedListBox;
@@ -308,7 +307,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// This property determines the user selected item in the ListBox based on the value provided in the DataManager.
         /// </summary>
         [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.PeldevioHidden)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
         public virtual object SelectedItem
         {
             get => HostedListBox.SelectedItem;

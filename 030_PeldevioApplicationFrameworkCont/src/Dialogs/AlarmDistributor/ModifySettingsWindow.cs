@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
 
     public ModifySettingsWindow(ILazy<IGlobalReferenceService> globalReferenceService, IFeatureSecurityService featureSecurityService)
     {
-      Assertion.Assert.IsNotNull(globalReferenceService, "globalReferenceService");
+      global::Core.Utilities.Assertion.Assert.IsNotNull(globalReferenceService, "globalReferenceService");
       this.globalReferenceService = globalReferenceService;
       this.InitializeComponent();
       this.ApplyResourcesOnForm();
