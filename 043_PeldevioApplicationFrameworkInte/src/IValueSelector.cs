@@ -9,6 +9,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Clear();
         object SelectedItem { get; set; }
 
+        /// <summary>
+        /// False until the selector has ended its initialization.
+        /// </summary>
         bool IsInitialized { get; }
     }
 }
