@@ -74,5 +74,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="dataSourceNames">The expected data source names corresponding to the values.</param>
         /// <param name="curveData">The curve data values.</param>
         void AddValuesToCache(int samplingInterval, IEnumerable<string> dataSourceNames, IDictionary<IValue, IList<ILogData>> curveData);
+
+        /// <summary>
+        /// Replaces the cached values of the trend viewer's data sources with the values given.
+        /// </summary>
+        void UpdateCacheValues(IList<string> dataSourceNames, string trendViewerName, IDictionary<IValue, IList<ILogData>> updatedValues, int samplingInterval);
     }
 }

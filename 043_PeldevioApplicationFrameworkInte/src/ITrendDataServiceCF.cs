@@ -26,5 +26,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// how many values come back.
         /// </summary>
         IDictionary<IValue, IList<ILogData>> GetCurveData(string trendName, IEnumerable<string> dataSourceNames, DateTime startTime, DateTime stopTime, int updateInterval, int maxNumberOfValues, bool historyMode);
+
+        /// <summary>
+        /// Fits the trend viewer's caches to a new time range or trend width (one sample for each point of the width).
+        /// </summary>
+        void UpdateCacheForTrendViewers(TimeSpan period, string trendViewerName, int historyInterval);
     }
 }

@@ -9,7 +9,7 @@ using static System.FormattableString;
 
 namespace Peldevio.ApplicationFramework.Tools.TrendViewer
 {
-    public static class TrendDataHelper
+    public static partial class TrendDataHelper
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(TrendDataServiceCF));
 
