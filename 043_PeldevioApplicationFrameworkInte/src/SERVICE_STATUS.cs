@@ -14,6 +14,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         STATUS_STARTING = 2,
         STATUS_SHUTTING_DOWN = 3,
         STATUS_UNLOADING = 4,
-        STATUS_UNINITIALIZED = 5
+        STATUS_UNINITIALIZED = 5,
+
+        // The same states under the names the SNTP client uses.
+        SERVICE_STOPPED = STATUS_OFF,
+        SERVICE_RUNNING = STATUS_ON,
+        SERVICE_STARTING = STATUS_STARTING,
+        SERVICE_STOPPING = STATUS_SHUTTING_DOWN,
+        SERVICE_DELETED = STATUS_UNLOADING,
+        SERVICE_UNINSTALLED = STATUS_UNINITIALIZED
     }
 }
