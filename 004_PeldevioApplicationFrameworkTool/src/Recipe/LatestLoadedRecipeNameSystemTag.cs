@@ -22,7 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
         {
             this.m_SystemTagServiceCF = systemTagServiceCF;
 
-            this.m_LatestLoadedRecipeNameTagInfo = new SystemTagInfo(TextsCF.SystemTagLatestLoadedRecipeNameName, VariantTypes.String,
+            this.m_LatestLoadedRecipeNameTagInfo = new SystemTagInfo(TextsCF.SystemTagLatestLoadedRecipeNameName,
                                                                      TextsCF.SystemTagLatestLoadedRecipeNameDescription, TextsCF.SystemTagProjectCategory,
                                                                      BEDATATYPE.BEDATATYPE_STRING, 100, AccessRights.ReadOnly, string.Empty);
         }

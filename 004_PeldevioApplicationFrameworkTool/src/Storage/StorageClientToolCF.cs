@@ -1484,7 +1484,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 		{
 			try
 			{
-				return storage.Query.Select<IEnumerable<StorageTableVersion>>(StorageTableVersion.Create, FileNaming.StorageTableVersionTableName);
+				return storage.Query.Select<IEnumerable<StorageTableVersion>>(StorageTableVersion.Create, StorageTableVersion.TableVersionTableName);
 			}
 			catch (StorageReaderException)
 			{
