@@ -3,7 +3,8 @@ using System.Runtime.InteropServices;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The operating system's time zone record, in its native layout.
+    /// The native time zone information. Field order and the 32-character names follow the native
+    /// struct; biases are in minutes.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public struct TIME_ZONE_INFORMATION

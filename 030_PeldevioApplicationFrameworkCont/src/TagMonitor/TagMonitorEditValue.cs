@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Controls;
 using Resco.Controls.SmartGrid;
-using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 			this.alphaNumericLogic.InputValueChanged += new EventHandler<Core.Api.DataSource.ValueChangedEventArgs>(OnAlphaNumericLogicInputValueChanged);
 			this.OwnerForm = ownerForm;
 
-			if (this.alphaNumericLogic.DisplayFormat != AnalogNumericDisplayFormat.None)
+			if (this.alphaNumericLogic.DisplayFormat != AnalogNumericDisplayFormat.String)
 				this.IsNumeric = true;
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType;
@@ -27,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Utilities
             {
                 if (!guiTag.IsStructured)
                 {
-                    dataItems.Add(guiTag);
+                    dataItems.Add((IGlobalDataItemBase)guiTag);
                 }
                 else
                 {
