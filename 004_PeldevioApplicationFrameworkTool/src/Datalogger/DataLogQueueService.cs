@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
+using Core.Api.DataLog;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

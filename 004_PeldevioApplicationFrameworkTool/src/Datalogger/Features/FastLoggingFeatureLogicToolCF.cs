@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Core.Api.DataLog;
 using Core.Api.GlobalReference;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
