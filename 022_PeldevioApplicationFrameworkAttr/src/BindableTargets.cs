@@ -26,6 +26,11 @@ namespace Peldevio.ApplicationFramework.Attributes
         /// <summary>
         /// All indicates.
         /// </summary>
-        All = PC | CE
+        All = PC | CE,
+
+        /// <summary>
+        /// Property bindings indicates.
+        /// </summary>
+        Properties = 0x4
     }
 }

@@ -30,7 +30,11 @@ namespace Peldevio.ApplicationFramework.Attributes
             /// <summary>
             /// public member
             /// </summary>
-            Public
+            Public,
+            /// <summary>
+            /// read-only member
+            /// </summary>
+            ReadOnly
         }
 
         /// <summary>

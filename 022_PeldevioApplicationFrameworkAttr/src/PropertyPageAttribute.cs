@@ -25,6 +25,7 @@ namespace Peldevio.ApplicationFramework.Attributes
             // Pages start enabled; IsFirstPage and ShowApplyButton default to false and Title and
             // DefaultProperty to null.
             this.IsEnabled = true;
+            this.SupportsHeadless = true;
         }
 
         /// <summary>
@@ -59,5 +60,10 @@ namespace Peldevio.ApplicationFramework.Attributes
         /// Gets or sets a value whether the specified object is enabled or disabled in ribbon design-time.
         /// </summary>
         public bool IsEnabled { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the page is shown for a headless (screenless) project.
+        /// </summary>
+        public bool SupportsHeadless { get; set; }
     }
 }

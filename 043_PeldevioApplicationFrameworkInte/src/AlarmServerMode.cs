@@ -20,6 +20,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         [EnumDisplayName("LocalAlarmServerMode")]
         Local = 0x01,
         /// <summary>
+        /// The name the alarm server's default value uses for <see cref="Local"/>
+        /// </summary>
+        LocalOnly = Local,
+        /// <summary>
         /// The alarm server is listening for alarms from remote zones
         /// </summary>
         [EnumDisplayName("RemoteAlarmServerMode")]

@@ -10,7 +10,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.AddressBook
 {
-    public class Contact : ValueConnectionDesignerItemBase, IContact
+    public class Contact : ValueConnectionDesignerItemBase, IContact, INotifyPropertyChanged
     {
         private IContainer components;
 

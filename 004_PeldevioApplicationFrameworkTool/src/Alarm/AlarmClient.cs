@@ -9,7 +9,6 @@ using Peldevio.ApplicationFramework.Common.Alarm;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.Interfaces.Resources;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

@@ -86,7 +86,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 							{
 								int port = num;
 								PeldevioSyncClient val7 = new PeldevioSyncClient();
-								return new RemoteAlarmClient(val3.Value, maxAlarmEvents, port, (IPeldevioSyncClient)val7);
+								return new RemoteAlarmClient(val3.Value, port, maxAlarmEvents, (IPeldevioSyncClient)val7);
 							});
 						}
 					}

@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Common.Collections;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Octet;
 using Peldevio.ApplicationFramework.Common.Alarm;
 #pragma warning disable 618
 

@@ -9,12 +9,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 	using Peldevio.ApplicationFramework.Attributes;
 	using Peldevio.ApplicationFramework.Common.Dynamics;
 	using Peldevio.ApplicationFramework.Common.Designer;
-	using Peldevio.ApplicationFramework.Common.Locations;
 	using Peldevio.ApplicationFramework.Common.Utilities;
-	using Peldevio.ApplicationFramework.Controls.Api.Dynamics;
-	using Peldevio.ApplicationFramework.Controls.Dynamics;
 	using Peldevio.ApplicationFramework.Interfaces;
-	using Peldevio.ApplicationFramework.Interfaces.Attributes;
 	using Peldevio.ApplicationFramework.Interfaces.Events;
 
 	using Peldevio.ApplicationFramework.Attributes;

@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Common;
 using Peldevio.ApplicationFramework.Tools.SystemTag;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 

@@ -2,6 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 {
   using Peldevio.ApplicationFramework.Common.Alarm;
   using Peldevio.ApplicationFramework.Interfaces;
+  using System.Collections.Generic;
 
   /// <summary>
   /// Compares and sorts two alarm events based on their activation time and priority

@@ -1,7 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.Alarm
 {
   using System.Xml.Linq;
-  using Common.Persistence;
   using Common.Tools;
   using Common.Utilities;
   using Core.Component.Api.Instantiation;

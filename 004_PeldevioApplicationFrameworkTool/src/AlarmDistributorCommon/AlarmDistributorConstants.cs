@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Interfaces.AlarmsDistributor;
 
 namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon
 {

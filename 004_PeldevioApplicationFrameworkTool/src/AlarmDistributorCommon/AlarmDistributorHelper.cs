@@ -1,6 +1,5 @@
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Alarm;
-using Peldevio.ApplicationFramework.Tools.TimeSynchronization;
 
 namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon
 {

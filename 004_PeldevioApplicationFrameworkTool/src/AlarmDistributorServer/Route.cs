@@ -15,7 +15,6 @@ using Core.Component.Api.ComponentModel;
 
 using Peldevio.ApplicationFramework.Common.AlarmDistributorServer;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Utilities.Diagnostics;
 using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;

@@ -10,7 +10,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
 {
-	public class MessageItem : BindableDesignerItemBase, IMessageItem
+	public class MessageItem : BindableDesignerItemBase, IMessageItem, ISupportInitialize
 	{
         #region Fields
 

@@ -6,7 +6,6 @@ using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
 using Peldevio.ApplicationFramework.Common.Designer;
-using Peldevio.ApplicationFramework.Common.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools;
 

@@ -32,6 +32,29 @@ namespace Core.Component.Api.ComponentModel
             TextResourceAssembly = textResourceAssembly;
         }
 
+        /// <summary>
+        /// The form the 004 designer items use: also a font icon (a glyph) and dark-theme icons.
+        /// </summary>
+        public DesignerPresentationAttribute(string groupDisplayName,
+                                             string functionDisplayName,
+                                             string iconUri,
+                                             string newIconUri,
+                                             string fontIcon,
+                                             string textResourceName,
+                                             string textResourceAssembly,
+                                             string darkIconUri,
+                                             string newDarkIconUri)
+            : this(groupDisplayName, functionDisplayName, iconUri, newIconUri, textResourceName, textResourceAssembly)
+        {
+            FontIcon = fontIcon;
+            DarkIconUri = darkIconUri;
+            NewDarkIconUri = newDarkIconUri;
+        }
+
+        public string FontIcon { get; private set; }
+        public string DarkIconUri { get; private set; }
+        public string NewDarkIconUri { get; private set; }
+
         public string FunctionDisplayName { get; private set; }
 
         public string GroupDisplayName { get; private set; }

@@ -9,7 +9,11 @@ namespace Core.Component.Api.ComponentModel
     public enum PeldevioBindingDirection
     {
         OneWay,
-        TwoWay
+        TwoWay,
+        /// <summary>Not bound.</summary>
+        None,
+        /// <summary>Only read from: the property is the source of its bindings.</summary>
+        Source
     }
 
     /// <summary>

@@ -32,7 +32,12 @@ namespace Core.Component.Api.ComponentModel
         ///     Indicates that design/source serializer should viral serialize
         ///     targeted property.
         /// </summary>
-        Content = 2
+        Content = 2,
+
+        /// <summary>
+        ///     The name some callers use for <see cref="Hidden"/>.
+        /// </summary>
+        None = Hidden
     }
 
     /// <summary>

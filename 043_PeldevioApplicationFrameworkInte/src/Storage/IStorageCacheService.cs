@@ -1,5 +1,5 @@
-using global::Storage.Common;
-using global::Storage.Legacy;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Storage
 {

@@ -1,5 +1,5 @@
 using System.Drawing;
-using global::Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Storage
 {

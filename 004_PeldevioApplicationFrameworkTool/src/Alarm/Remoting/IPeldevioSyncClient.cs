@@ -1,6 +1,5 @@
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using Peldevio.ApplicationFramework.Interfaces.AlarmsDistributor;
 
 namespace Peldevio.ApplicationFramework.Tools.Alarm.Remoting
 {
@@ -20,8 +19,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Remoting
     /// </summary>
     object this[string key] { get; set; }
 
-    event PeldevioSync.DotNetRemoting.ObjDelegate DataReceivedHandler;
-    event PeldevioSync.DotNetRemoting.StatDelegate StatusHandler;
+    event DotNetRemoting.ObjDelegate DataReceivedHandler;
+    event DotNetRemoting.StatDelegate StatusHandler;
 
     void RegisterLicenseCode(string p);
     void Connect();

@@ -12,6 +12,7 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		[SuppressMessage( "Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Desc" )]
 		Desc,
 		Ascending = Asc,
-		Descending = Desc
+		Descending = Desc,
+		DESCENDING = Desc
 	}
 }
