@@ -29,6 +29,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The alarm event is normal
         /// </summary>
-        Normal = 4
+        Normal = 4,
+
+        /// <summary>
+        /// The names most callers use for Acknowledge and Inactive.
+        /// </summary>
+        Acknowledged = Acknowledge,
+        InActive = Inactive
     }
 }

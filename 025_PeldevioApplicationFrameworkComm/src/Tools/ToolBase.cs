@@ -104,7 +104,7 @@ namespace Peldevio.ApplicationFramework.Common.Tools
         {
             string ALLOW_NOT_YET_REGISTERED_SERVICES = "Allow not yet registered services";
 
-            Utilities.Assertion.Assert.IsNotNull(serviceProvider, ALLOW_NOT_YET_REGISTERED_SERVICES);
+            global::Core.Utilities.Assertion.Assert.IsNotNull(serviceProvider, ALLOW_NOT_YET_REGISTERED_SERVICES);
 
             var cont = Owner;
             if (cont == null)
@@ -165,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Common.Tools
         {
             string CALLER_HAVE_TO_ENSURE_NOT_NULL_ARGUMENTS = "Caller has to ensure not null arguments";
 
-            Utilities.Assertion.Assert.IsNotNull(serviceInstance, CALLER_HAVE_TO_ENSURE_NOT_NULL_ARGUMENTS);
+            global::Core.Utilities.Assertion.Assert.IsNotNull(serviceInstance, CALLER_HAVE_TO_ENSURE_NOT_NULL_ARGUMENTS);
 
             var cont = Owner;
             if (cont == null)
