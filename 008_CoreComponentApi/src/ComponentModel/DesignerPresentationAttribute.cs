@@ -33,21 +33,27 @@ namespace Core.Component.Api.ComponentModel
         }
 
         /// <summary>
-        /// The form some designers are declared with: three further presentation texts after the
-        /// text resource, which nothing reads.
+        /// The form the 004 designer items use: also a font icon (a glyph) and dark-theme icons.
         /// </summary>
         public DesignerPresentationAttribute(string groupDisplayName,
                                              string functionDisplayName,
                                              string iconUri,
                                              string newIconUri,
+                                             string fontIcon,
                                              string textResourceName,
                                              string textResourceAssembly,
-                                             string text1,
-                                             string text2,
-                                             string text3)
+                                             string darkIconUri,
+                                             string newDarkIconUri)
             : this(groupDisplayName, functionDisplayName, iconUri, newIconUri, textResourceName, textResourceAssembly)
         {
+            FontIcon = fontIcon;
+            DarkIconUri = darkIconUri;
+            NewDarkIconUri = newDarkIconUri;
         }
+
+        public string FontIcon { get; private set; }
+        public string DarkIconUri { get; private set; }
+        public string NewDarkIconUri { get; private set; }
 
         public string FunctionDisplayName { get; private set; }
 
