@@ -187,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Generated
 			string CodeFileName = typeof(Globals).Module.FullyQualifiedName;
 			// Root components are passed by name, and each name must match the generated type. The
 			// lambda delays reading Background until Go invokes it.
-			GlobalsBase.Instance.Go(assemblyName, CodeFileName, args, new string[] { "Tags", "AlarmServer", "MultipleLanguages", "Expressions", "LicenseRootComponent", "ProjectConfiguration", "Security", "SntpClientRootComponent", "ProjectImages" }, new string[0], () =>
+			GlobalsBase.Instance.Go(assemblyName, CodeFileName, args, new string[] { "Tags", "Modbus_TCP", "Modbus_RTU", "AlarmServer", "MultipleLanguages", "Expressions", "LicenseRootComponent", "ProjectConfiguration", "Security", "SntpClientRootComponent", "ProjectImages" }, new string[0], () =>
 			{
 				return Background;
 			});

@@ -2273,7 +2273,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         }
         #endregion
 
-        protected virtual void ApplyLanguage()
+        protected override void ApplyLanguage()
         {
             FireAlarmsChanged(Enumerable.Empty<IAlarmEvent>());
         }

@@ -29,5 +29,8 @@ namespace Core.Api.Platform
         Handheld = WindowsCE,
         ClientRuntime = WindowsCE,
         Notifier = WindowsCE,
+
+        // Every platform (an implementation that fits any target).
+        All,
     }
 }

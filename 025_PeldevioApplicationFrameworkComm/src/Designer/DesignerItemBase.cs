@@ -194,6 +194,20 @@ namespace Peldevio.ApplicationFramework.Common.Designer
         }
 
         /// <summary>
+        /// Connects the data bindings the project sets on this item; the generated project class adds its own.
+        /// </summary>
+        public virtual void ConnectDataBindings()
+        {
+        }
+
+        /// <summary>
+        /// Applies the current language to the texts of this item; the generated project class adds its own.
+        /// </summary>
+        protected virtual void ApplyLanguage()
+        {
+        }
+
+        /// <summary>
         /// Determines whether [is sub item valid] [the specified component].
         /// </summary>
         /// <param name="component">The component.</param>

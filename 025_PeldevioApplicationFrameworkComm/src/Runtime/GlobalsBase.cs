@@ -419,7 +419,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
                     service.ConfigurationLoading += NotifyOnConfigurationServicesLoading;
 
                     NotifyPropertyChangedHelperBase.SuspendFirePropertyChangedEvents = true;
-                    service.LoadConfig("RootComponentConfig", designersToCreate);
+                    service.LoadConfig(GetType().Namespace, designersToCreate);
                     NotifyPropertyChangedHelperBase.SuspendFirePropertyChangedEvents = false;
                     PreloadScreens = preloadScreenList.Select(item => Type.GetType("Peldevio.ActiveX." + "LoopXT." + item + ", " + executingAssemblyName, true)).ToArray();
 
@@ -501,9 +501,9 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
                 return true;
             }
 
-            var simBasProjectPath = Path.Combine(PathOfSimProjectExe, "SimBasProject.exe");
-            var pcUtilityFile = Path.Combine(PathOfSimProjectExe, "Mdi64CollectReport.dll");
-            var nodeReporterFile = Path.Combine(PathOfSimProjectExe, "NodeReporter.dll");
+            var simBasProjectPath = Path.Combine(PathOfSimProjectExe, ServiceContainerCF.GetService<Core.Api.Application.ICoreApplication>().HostingApplication);
+            var pcUtilityFile = Path.Combine(PathOfSimProjectExe, "Runtime.dll");
+            var nodeReporterFile = Path.Combine(PathOfSimProjectExe, "DataSource.dll");
 
             if (!System.IO.File.Exists(simBasProjectPath) || !System.IO.File.Exists(pcUtilityFile) || !System.IO.File.Exists(nodeReporterFile))
             {
@@ -515,7 +515,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
             if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
             {
-                if (((ICpuInfoService)Activator.CreateInstance(Type.GetType("Peldevio.ApplicationFramework.Common.Utilities.CpuInfoService, CommonCF.Utilities, Culture=neutral", true))).IsOSArchitectureWoWEmulated())
+                if (((ICpuInfoService)Activator.CreateInstance(Type.GetType("Peldevio.ApplicationFramework.Tools.CpuInfo.CpuInfoService, Runtime, Culture=neutral", true))).IsOSArchitectureWoWEmulated())
                 {
                     MessageBox.Show(MultiLanguageCFExtension.GetTranslation(TextsCF.RuntimeVersionNotSupportedOnArm64),
                         MultiLanguageCFExtension.GetTranslation(TextsCF.ApplicationError),

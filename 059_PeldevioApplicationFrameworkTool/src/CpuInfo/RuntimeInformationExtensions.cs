@@ -19,10 +19,19 @@ namespace Peldevio.ApplicationFramework.Tools.CpuInfo
             public static bool IsOSArchitectureWoWEmulated()
             {
                 ushort processMachine;
-                ushort nativeMachine;
-                // The return value is not checked; if the call fails, nativeMachine keeps its
-                // default of 0 and the result is false.
-                IsWow64Process2(Process.GetCurrentProcess().Handle, out processMachine, out nativeMachine);
+                ushort nativeMachine = 0;
+                // The return value is not checked; if the call fails, or the system has no such
+                // call, nativeMachine keeps its default of 0 and the result is false.
+                try
+                {
+                    IsWow64Process2(Process.GetCurrentProcess().Handle, out processMachine, out nativeMachine);
+                }
+                catch (EntryPointNotFoundException)
+                {
+                }
+                catch (DllNotFoundException)
+                {
+                }
                 // 0xAA64 is the image machine type for ARM64, so true means the hardware is ARM64.
                 return nativeMachine == 0xAA64;
             }

@@ -1,0 +1,63 @@
+using System.ComponentModel;
+
+namespace Peldevio.ApplicationFramework.Generated
+{
+	/// <summary>
+	/// This class is auto generated, modifying this code will not have any effect.
+	/// </summary>
+	public class LicenseRootComponent : Peldevio.ApplicationFramework.Tools.License.LicenseRootComponent
+	{
+		#region designer
+
+		public LicenseRootComponent()
+		{
+			InitializeComponent();
+			ApplyLanguageInternal();
+		}
+
+		private void InitializeComponent()
+		{
+			InitializeObjectCreations();
+			InitializeBeginInits();
+			InitializeEndInits();
+			ConnectDataBindings();
+		}
+		protected override void Dispose(bool disposing)
+		{
+			base.Dispose(disposing);
+		}
+		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
+		public override void ConnectDataBindings()
+		{
+			base.ConnectDataBindings();
+		}
+
+		private void InitializeObjectCreations()
+		{
+		}
+
+		private void InitializeBeginInits()
+		{
+		}
+
+		private void InitializeEndInits()
+		{
+		}
+
+		#endregion
+
+		#region Applylanguage
+		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
+		private void ApplyLanguageInternal()
+		{
+			var resourceManager = new Peldevio.ApplicationFramework.Tools.MultiLanguage.MultiLanguageResourceManager(typeof(LicenseRootComponent));
+		}
+		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
+		protected override void ApplyLanguage()
+		{
+			ApplyLanguageInternal();
+			base.ApplyLanguage();
+		}
+		#endregion
+	}
+}
