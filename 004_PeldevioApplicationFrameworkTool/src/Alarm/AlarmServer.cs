@@ -2271,7 +2271,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         }
         #endregion
 
-        protected virtual void ApplyLanguage()
+        protected override void ApplyLanguage()
         {
             FireAlarmsChanged(Enumerable.Empty<IAlarmEvent>());
         }
