@@ -43,7 +43,22 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Same as Good
     /// </summary>
-    Valid = Good
+    Valid = Good,
+
+    /// <summary>
+    /// Same as Bad
+    /// </summary>
+    BAD = Bad,
+
+    /// <summary>
+    /// Same as Uncertain
+    /// </summary>
+    Doubtful = Uncertain,
+
+    /// <summary>
+    /// Same as Unknown: no quality set
+    /// </summary>
+    NotSet = Unknown
   }
 
   /// <summary>

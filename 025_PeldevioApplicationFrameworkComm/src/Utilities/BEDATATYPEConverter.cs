@@ -7,14 +7,14 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     /// <summary>
     /// Provides utilities for the conversion of BEDATATYPE.
     /// </summary>
-    public class BEDATATYPEConverter
+    public static class BEDATATYPEConverter
     {
         /// <summary>
         /// Convert BEDATATYPE value to type
         /// </summary>
         /// <param name="dataType">one of BEDATATYPE type</param>
         /// <returns>value is within range of BEDATATYPE type; else double type</returns>
-        public static Type ConvertFromBEDATATYPE(BEDATATYPE dataType)
+        public static Type ConvertFromBEDATATYPE(this BEDATATYPE dataType)
         {
             switch (dataType)
             {
