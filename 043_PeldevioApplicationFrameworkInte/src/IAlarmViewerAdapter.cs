@@ -15,6 +15,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void ClearNormalAlarms();
 
+        /// <summary>
+        /// Acknowledges the alarms the viewer shows now.
+        /// </summary>
+        void AcknowledgeVisible();
+
+        /// <summary>
+        /// Clears the normal alarms among those the viewer shows now.
+        /// </summary>
+        void ClearVisibleNormalAlarms();
+
         void ShowFilterDialog();
 
         /// <summary>
@@ -31,5 +41,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         event EventHandler<AlarmEventEventArgs> AlarmEventInfoRequested;
 
         void ScrollToTop();
+
+        void AcknowledgeVisible();
+
+        void ClearVisibleNormalAlarms();
     }
 }
