@@ -22,10 +22,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     event EventHandler<ItemEventArgs<T>> ItemDeleting;
     event EventHandler<Events.ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
     /// <summary>
-    /// Raised after an item property changed.
-    /// </summary>
-    event EventHandler<ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
-    /// <summary>
     /// Redeclared with new so the typed and untyped Clear resolve to one member.
     /// </summary>
     new void Clear();
