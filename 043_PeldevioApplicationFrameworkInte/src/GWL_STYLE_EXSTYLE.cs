@@ -19,6 +19,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Window which has a modal dialog border
         /// </summary>
-        WS_EX_DLGMODALFRAME = 0x00000001
+        WS_EX_DLGMODALFRAME = 0x00000001,
+
+        /// <summary>
+        /// Window placed above all non-topmost windows
+        /// </summary>
+        WS_EX_TOPMOST = 0x00000008
     }
 }

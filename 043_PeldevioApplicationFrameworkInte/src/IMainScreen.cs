@@ -32,6 +32,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     event EventHandler Shown;
 
     /// <summary>
+    /// Raised after the main screen has painted.
+    /// </summary>
+    event EventHandler OnPainted;
+
+    /// <summary>
     /// Updates that use much memory.
     /// </summary>
     void MemoryIntensiveUpdate();

@@ -25,5 +25,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string KeyboardLayoutName { get; set; }
         TerminalGroup TerminalGroup { get; set; }
         IStorageProviderSettings StorageProviderSettings { get; set; }
+        IOnScreenKeyboardSizeProperties OnScreenKeyboardSizeProperties { get; set; }
+        /// <summary>
+        /// With EnableWatchDogSettings the panel restarts when the project has not started within
+        /// WatchDogTimeOut seconds.
+        /// </summary>
+        bool EnableWatchDogSettings { get; set; }
+        int WatchDogTimeOut { get; set; }
     }
 }

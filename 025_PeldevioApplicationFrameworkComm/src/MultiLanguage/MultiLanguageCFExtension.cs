@@ -138,8 +138,8 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
 
         public static bool ShouldTranslateProperty(PropertyInfo propertyInfo)
         {
-            bool shouldTranslateProperty = (propertyInfo.GetCustomAttributes(typeof(UntranslatableAttribute), false).Any() == false);
-            if (propertyInfosNotUsedForMultilanguages.Contains(PropertyIdentifier.Create(propertyInfo)))
+            bool shouldTranslateProperty = (propertyInfo.GetCustomAttributes(typeof(Untranslatable), false).Any() == false);
+            if (propertyInfosNotUsedForMultilanguages.Contains(PropertyIdentifier.GetIdentifier(propertyInfo)))
             {
                 shouldTranslateProperty = false;
             }

@@ -76,7 +76,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         private static void SetRuntimeTopMost(INativeAPI nativeAPI, Form form, IntPtr foregroundWindowHandle)
         {
             var foregroundWindowStyle = nativeAPI.GetWindowLong(foregroundWindowHandle, GWL_STYLE.GWL_EXSTYLE);
-            if ((foregroundWindowStyle.ToInt64() & (long)WS_EXSTYLE.WS_EX_TOPMOST) != 0)
+            if ((foregroundWindowStyle.ToInt64() & (long)GWL_STYLE_EXSTYLE.WS_EX_TOPMOST) != 0)
                 nativeAPI.SetWindowPos(form.Handle, new IntPtr(-1), 0, 0, 0, 0, SetWindowPosFlags.NoSize | SetWindowPosFlags.NoMove | SetWindowPosFlags.FrameChanged);
         }
 

@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     using Peldevio.ApplicationFramework.Common.Data;
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
-    using Peldevio.ApplicationFramework.Interfaces.Bindings;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -15,6 +15,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.License;
+using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using OpenNETCF.Windows.Forms;
 using Storage;
@@ -177,23 +178,6 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		public const string ConfigurationAuxiliaryDataStorage = "ConfigurationAuxiliaryData";
 
 		/// <summary>
-		/// The folder under the user's local application data where the projects keep their local data, one
-		/// folder per project.
-		/// </summary>
-		public static string ProjectLocalAppDataFolder
-		{
-			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio"); }
-		}
-
-		/// <summary>
-		/// The folder of this project's driver settings in its local application data.
-		/// </summary>
-		public static string DriverSettingsLocalAppDataFolder
-		{
-			get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString(), "Settings"); }
-		}
-
-		/// <summary>
 		/// Returns true if the project is built for the vNext target, that is for neither a Windows CE
 		/// panel nor a desktop Windows panel.
 		/// </summary>
@@ -230,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// determines wether the application is running on a compact framework
         /// device
         /// </summary>
-        public static bool IsWinCEPlatform { get { return RunTimeTargetHelper.Platform == TargetPlatform.Wince; } }
+        public static bool IsWinCEPlatform { get { return RunTimeTargetHelper.Platform == TargetPlatform.WindowsCE; } }
 
 		/// <summary>
 		/// True if the application is being shutown
@@ -389,7 +373,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         {
             if (Environment.OSVersion.Platform != PlatformID.WinCE)
             {
-                ServiceContainerCF.GetServiceSafe<IMessageBoxServiceCF>().Show(TextsCF.ExitAndRebootNotSupported, TextsCF.NotSupported, MessageBoxButtons.OK, MessageBoxIcon.Warning, DialogResult.OK);
+                ServiceContainerCF.GetServiceSafe<IMessageBoxServiceCF>().Show(TextsCF.ExitAndRebootNotSupported, TextsCF.NotSupported, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.OK);
                 return;
             }
             COMHelper.FlushRegistry();
@@ -640,7 +624,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             if (!UnlicensedManagersTypes.Contains(licenseService.GetType()))
             {
                 log.Error("Restricted license found, terminating Application");
-                ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(Environment.NewLine + TextsCF.TerminatingApplication.GetTranslation(), TextsCF.ErrorCaption.GetTranslation(), showOnTop: true, logError: true);
+                ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(Environment.NewLine + TextsCF.TerminatingApplication.GetTranslation(), TextsCF.ErrorCaption.GetTranslation());
                 Exit();
             }
 	    }

@@ -30,12 +30,12 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
                 if (PeldevioApplication.IsWinCEPlatform)
                 {
                     if (Environment.OSVersion.Version.Major < 8)
-                        return TargetPlatformVersion.Windows7;
+                        return TargetPlatformVersion.CE6;
                     else
-                        return TargetPlatformVersion.Windows8;
+                        return TargetPlatformVersion.CE8;
                 }
                 else
-                    return TargetPlatformVersion.NotDefined;
+                    return TargetPlatformVersion.NotApplicable;
             }
         }
     }

@@ -7,6 +7,23 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 {
 	public static class ServiceHelper
 	{
+		/// <summary>
+		/// Restarts the Windows service of that name: stops it, waits until it has stopped, and starts it again.
+		/// </summary>
+		public static void Restart(string serviceName)
+		{
+			using (var service = new System.ServiceProcess.ServiceController(serviceName))
+			{
+				if (service.Status != System.ServiceProcess.ServiceControllerStatus.Stopped)
+				{
+					service.Stop();
+					service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+				}
+
+				service.Start();
+			}
+		}
+
 		internal static void RestartServiceCF(string serviceName)
 		{
 			int currentAppID = Process.GetCurrentProcess().Id;
