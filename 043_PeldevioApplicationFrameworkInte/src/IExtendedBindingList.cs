@@ -20,7 +20,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Raised before removal, while the item is still in the list.
     /// </summary>
     event EventHandler<ItemEventArgs<T>> ItemDeleting;
-    event EventHandler<Events.ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
     /// <summary>
     /// Raised after an item property changed.
     /// </summary>
