@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Controls.FunctionKey
             set { mFunctionKeyManager = value; }
         }
 
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.ContentOnly)]
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]
         public string ScreenName
         {
             get { return mScreenName; }

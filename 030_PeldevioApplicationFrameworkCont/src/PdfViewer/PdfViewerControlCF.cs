@@ -16,6 +16,8 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.ProjectOutput;
 using Peldevio.ApplicationFramework.Attributes;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 {
@@ -283,7 +285,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 			FileBrowser fileBrowser = new FileBrowser(MultiLanguageCFExtension.GetTranslation(TextsCF.FileBrowserOpenFile));
 			if (this.UseProjectFilesAsSource || !this.UseExternalCFcardAsSource)
 			{
-				fileBrowser.RootFolders.Add(Path.Combine(PeldevioApplication.StartupPath, Constants.ProjectFilesPath));
+				fileBrowser.RootFolders.Add(Path.Combine(PeldevioApplication.StartupPath, DirectoryConstants.ProjectFilesFolderName));
 			}
 			if (this.UseExternalCFcardAsSource)
 			{

@@ -12,7 +12,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Logic;
-using Peldevio.ApplicationFramework.Controls.RollerPanel.Base;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;
 namespace Peldevio.ApplicationFramework.Controls.RollerPanel

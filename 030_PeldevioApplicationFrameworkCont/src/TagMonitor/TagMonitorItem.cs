@@ -126,7 +126,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 
 		public void EditValue(Cell cell)
 		{
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(cell);
+			Assert.IsNotNull(cell);
 			editValue.Edit(cell);
 		}
 
