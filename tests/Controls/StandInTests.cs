@@ -10,9 +10,21 @@ using TeeBar = Steema.TeeChart.Styles.Bar;
 namespace Tests.Controls
 {
     /// <summary>
+    /// Windows Forms tests (they need the X display xvfb-run gives) run on their own, not beside
+    /// the other test classes: run in parallel with them, Mono's Windows Forms now and then could
+    /// not open the display.
+    /// </summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public sealed class WindowsFormsCollection
+    {
+        public const string Name = "Windows Forms";
+    }
+
+    /// <summary>
     /// The stand-ins for Resco's mobile controls and Steema's TeeChart (stubs/Resco, stubs/TeeChart)
     /// behave as 030's touch combo box and trend/chart controls use them.
     /// </summary>
+    [Collection(WindowsFormsCollection.Name)]
     public class StandInTests
     {
         private sealed class Item
