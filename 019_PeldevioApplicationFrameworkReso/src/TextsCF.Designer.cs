@@ -6663,5 +6663,14 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("WrongResolution", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid overridden item: {0}.
+        /// </summary>
+        public static string INVALID_OVERRIDDEN_ITEM {
+            get {
+                return ResourceManager.GetString("INVALID_OVERRIDDEN_ITEM", resourceCulture);
+            }
+        }
     }
 }
