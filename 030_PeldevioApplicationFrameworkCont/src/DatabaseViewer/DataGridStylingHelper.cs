@@ -79,6 +79,15 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
         }
 
         /// <summary>
+        /// Saves the widths of the columns shown so far and forgets them (another table is shown next).
+        /// </summary>
+        public void Reset()
+        {
+            this.UpdateChanges();
+            this.columnsDictionary.Value.Clear();
+        }
+
+        /// <summary>
         /// Gets the column setting repository.
         /// </summary>
         private DatabaseViewerColumnRepository ColumnSetting

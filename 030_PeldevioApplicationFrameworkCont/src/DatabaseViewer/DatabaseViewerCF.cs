@@ -567,7 +567,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
             foreach (DataColumn item in data.Columns)
             {
                 var column = new DatabaseViewerColumn() { ColumnName = item.ColumnName, Screen = this.Parent.Name, Control = this.Name, Database = this.DatabaseName, Table = (this.selectTable.SelectedItem != null) ? this.selectTable.SelectedItem.ToString() : this.DataTableName };
-                CustomDataGridTextBoxColumn customTextCol = this.dataGridStylingHelper.GetColumnStyle(column);
+                CustomDataGridTextBoxColumn customTextCol = this.dataGridStylingHelper.GetColumn(column);
                 style.GridColumnStyles.Add(customTextCol);
             }
 
@@ -641,7 +641,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
         {
             this.SelectDefaultTable();
 
-            this.Font = TextMeasurementHelper.CreateFont(this.FontFamily, this.FontSizePixels);
+            this.Font = TextMeasurementHelper.CreateFont(this.FontFamily, this.FontSizePixels, false, false, false);
         }
 
         void ISupportInitialize.BeginInit()
@@ -672,7 +672,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
 
                 this.FontFamily = value;
 
-                this.Font = TextMeasurementHelper.GetFont(this.FontFamily, this.FontSizePixels);
+                this.Font = TextMeasurementHelper.GetFont(this.FontFamily, this.FontSizePixels, false, false, false);
             }
         }
 
@@ -695,7 +695,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
 
                 this.FontSizePixels = value;
 
-                this.Font = TextMeasurementHelper.GetFont(this.FontFamily, this.FontSizePixels);
+                this.Font = TextMeasurementHelper.GetFont(this.FontFamily, this.FontSizePixels, false, false, false);
             }
         }
 

@@ -141,11 +141,11 @@ namespace Peldevio.ApplicationFramework.Controls.DialogBorder
 
             Bitmap image = new Bitmap(typeof(TextsCF).Assembly.GetManifestResourceStream("Peldevio.ApplicationFramework.Resources.ImagesSource.CloseButton.png"));
             ISymbolInfoCF symbolOff = new SymbolInfoCF(string.Empty, string.Empty, image.Width, image.Height, true);
-            this.closeButton.SymbolOff = new NativeBitmap(string.Empty, string.Empty, image.GetHbitmap(), image.Width, image.Height, symbolOff);
+            this.closeButton.RenderableNormalState = new NativeBitmap(string.Empty, string.Empty, image.GetHbitmap(), image.Width, image.Height, symbolOff);
 
             Bitmap pressedImage = new Bitmap(typeof(TextsCF).Assembly.GetManifestResourceStream("Peldevio.ApplicationFramework.Resources.ImagesSource.CloseButtonPressed.png"));
             ISymbolInfoCF symbolOn = new SymbolInfoCF(string.Empty, string.Empty, pressedImage.Width, pressedImage.Height, true);
-            this.closeButton.SymbolOn = new NativeBitmap(string.Empty, string.Empty, pressedImage.GetHbitmap(), pressedImage.Width, pressedImage.Height, symbolOn);
+            this.closeButton.RenderablePressedState = new NativeBitmap(string.Empty, string.Empty, pressedImage.GetHbitmap(), pressedImage.Width, pressedImage.Height, symbolOn);
 
             this.OwnerForm.DrawingPrimitives.Add(this.closeButton);
             ((ISupportInitialize)this.closeButton).EndInit();

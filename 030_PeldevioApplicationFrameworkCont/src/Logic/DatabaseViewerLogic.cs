@@ -10,10 +10,8 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Storage.Common;
 using System.Data;
 using Peldevio.ApplicationFramework.Storage.Settings;
-using Storage.Scheme;
 using Peldevio.ApplicationFramework.Storage.Query;
 using Peldevio.ApplicationFramework.Storage.Legacy;
-using Storage.Tables;
 using Core.Api.Platform;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.DI.PlatformFactory;
@@ -124,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 				string displayName = PeldevioApplication.ProjectStorageProviderSettings.DisplayName;
 				TargetPlatform platform = RunTimeTargetHelper.Platform;
 				TargetPlatformVersion version = RunTimeTargetHelper.Version;
-				return m_StorageService.Value.CreateProviderSettings(displayName, (int)platform, (int)version) is ILocallyHostedStorageProviderSettings;
+				return m_StorageService.Value.CreateProviderSettings(displayName, platform, version) is ILocallyHostedStorageProviderSettings;
 			}
 		}
 
