@@ -31,9 +31,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
         event EventHandler<AlarmEventEventArgs> AlarmEventInfoRequested;
 
         void ScrollToTop();
-
-        void AcknowledgeVisible();
-
-        void ClearVisibleNormalAlarms();
     }
 }
