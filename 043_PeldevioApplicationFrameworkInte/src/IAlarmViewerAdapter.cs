@@ -15,6 +15,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void ClearNormalAlarms();
 
+        /// <summary>
+        /// Acknowledges the alarms the viewer shows now.
+        /// </summary>
+        void AcknowledgeVisible();
+
+        /// <summary>
+        /// Clears the normal alarms among those the viewer shows now.
+        /// </summary>
+        void ClearVisibleNormalAlarms();
+
         void ShowFilterDialog();
 
         /// <summary>
