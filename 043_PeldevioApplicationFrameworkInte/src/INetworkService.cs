@@ -4,22 +4,20 @@ using System.Collections.Generic;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The panel's network: its operational IP addresses and word when they change.
+    /// The network of the panel: reachability of hosts and the panel's own addresses.
     /// </summary>
     public interface INetworkService
     {
         /// <summary>
-        /// Shows the operating system's IP settings.
+        /// The IP settings dialog of older panels.
         /// </summary>
+        [Obsolete]
         void LegacyShowIpSettings();
 
         bool Ping(string address, int timeout);
 
         IList<string> GetCurrentOperationalIpAddresses();
 
-        /// <summary>
-        /// Raised when the operational IP addresses have changed.
-        /// </summary>
         event EventHandler<EventArgs> OnNetworkChange;
     }
 }
