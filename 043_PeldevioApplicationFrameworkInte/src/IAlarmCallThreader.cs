@@ -12,7 +12,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Start();
 
         bool HandleQueuedObject(object queuedObject);
-        void PutAlarmMessageInMessageQueue(AlarmDistributorStorageItem storageItem);
         void FillQueueWithStorageItems();
     }
 }

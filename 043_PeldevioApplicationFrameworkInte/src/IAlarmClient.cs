@@ -44,5 +44,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Event called when the AlarmGroup list end up being changed.
         /// </summary>
         event EventHandler AlarmGroupsChanged;
+
+        int AlarmEventsCount { get; }
+
+        void Clear( IList<IAlarmEventLight> alarms );
+
+        IList<IAlarmEventLight> GetAllAlarmEvents();
     }
 }

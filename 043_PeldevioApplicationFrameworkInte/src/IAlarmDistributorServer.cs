@@ -55,11 +55,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Show add routes.
         /// </summary>
         void ShowAddRoutes();
-
-        /// <summary>
-        /// Show Print Setting Window.
-        /// </summary>
-        void ShowPrintSettings();
         #endregion
     }
 }

@@ -121,5 +121,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// a plain EventHandler with no event data of their own.
         /// </summary>
         event EventHandler AlarmGroupAcknowledge;
+
+        bool IsAnyActive { get; }
+
+        bool IsAnyAcknowledged { get; }
+
+        bool IsAnyInactive { get; }
     }
 }

@@ -315,5 +315,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void ClearNormalAlarms();
 
         #endregion
+
+        void DeleteAlarms(Guid[] alarmIds);
     }
 }

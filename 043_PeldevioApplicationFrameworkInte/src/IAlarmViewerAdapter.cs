@@ -31,5 +31,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         event EventHandler<AlarmEventEventArgs> AlarmEventInfoRequested;
 
         void ScrollToTop();
+
+        void AcknowledgeVisible();
+
+        void ClearVisibleNormalAlarms();
     }
 }

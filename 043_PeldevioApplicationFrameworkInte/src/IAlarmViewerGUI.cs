@@ -103,5 +103,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         event EventHandler<AlarmEventEventArgs> AlarmEventInfoRequested;
 
         void ScrollToTop();
+
+        bool AcknowledgeVisibleButtonIsVisible { get; set; }
+
+        bool ClearVisibleButtonIsVisible { get; set; }
+
+        void AcknowledgeVisible();
+
+        void ClearVisibleNormalAlarms();
     }
 }

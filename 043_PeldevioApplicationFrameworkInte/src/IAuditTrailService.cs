@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
@@ -28,5 +29,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         bool? SortOnOldestTimeStampFirst { get; set; }
         bool IsLogActionEnabled(string action);
+
+        void ExportAuditTrailDatabase<T>(Func<bool, T> factory);
     }
 }

@@ -21,6 +21,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     event EventHandler<ItemEventArgs<T>> ItemDeleting;
     /// <summary>
+    /// Raised after a property of an item changed.
+    /// </summary>
+    event EventHandler<ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
+    /// <summary>
     /// Redeclared with new so the typed and untyped Clear resolve to one member.
     /// </summary>
     new void Clear();

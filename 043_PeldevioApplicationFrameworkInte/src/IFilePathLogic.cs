@@ -28,6 +28,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     string GetTargetPathForFile(FileDirectory fileDirectory, bool showMessageBox = true);
 
+    /// <summary>
+    /// The path of the folder with fileName in it (the folder's own path when fileName is null).
+    /// </summary>
+    string GetTargetPathForFile(FileDirectory fileDirectory, bool isAbsolutePath, string fileName);
+
     string GetSourcePathForFile(FileDirectory fileDirectory);
 
     string GetFileFormatedDateTimeString();

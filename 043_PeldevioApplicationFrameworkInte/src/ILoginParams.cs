@@ -38,6 +38,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         bool ShowPasswordChangeOption { get; set; }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        Security.IDomainLoginConfiguration DomainLoginConfiguration { get; set; }
         #endregion
     }
 }

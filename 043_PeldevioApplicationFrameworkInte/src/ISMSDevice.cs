@@ -10,6 +10,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         int RetrySending { get; set; }
         int TimeInterval { get; set; }
         int CodePage { get; set; }
-        void ShowSMSConfiguration();
+        void LegacyShowSMSConfiguration();
     }
 }

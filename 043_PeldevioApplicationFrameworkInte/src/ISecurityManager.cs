@@ -10,6 +10,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ISecurityManager
     {
+        /// <summary>
+        /// The project's domain login settings.
+        /// </summary>
+        Security.IDomainLoginConfiguration DomainLoginConfiguration { get; }
+
         AccessDeniedActions ActionOnAccessDenied { get; set; }
         VisibilityModes VisibilityOnAccessDenied { get; set; }
 
@@ -51,5 +56,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         
         bool AddGroup(ISecurityGroup securityGroup);
         bool RemoveGroup(ISecurityGroup securityGroup);
+
+        bool EnforcePasswordPolicy { get; set; }
     }
 }

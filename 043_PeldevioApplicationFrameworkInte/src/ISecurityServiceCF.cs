@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading.Tasks;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 
 namespace Peldevio.ApplicationFramework.Interfaces
@@ -10,6 +11,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ISecurityServiceCF
     {
+        /// <summary>
+        /// The project's domain login settings.
+        /// </summary>
+        Security.IDomainLoginConfiguration DomainLoginConfiguration { get; }
+
         /// <summary>
         /// The two-argument AddUser does not take respectPasswordRules.
         /// </summary>
@@ -95,5 +101,31 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Resets the automatic logout timer.
         /// </summary>
         void UserActive();
+
+        string AccessToken { get; }
+
+        bool LoginUser(string username, string password, bool showLoginSucceededDialog, bool showLoginFailedDialog);
+
+        Task LogoutUserAsync();
+
+        Task LogoutUserAsync(bool showLogoutSucceededDialog);
+
+        bool ShowLoginDialog(ILoginParams loginParams);
+
+        Task<bool> ShowLoginDialogAsync(ILoginParams loginParams);
+
+        event EventHandler<LogoutTimerExpiredEventArgs> LogoutTimerExpired;
+
+        bool AdminUnlockUser(string lockedUsername, string adminUsername, string adminPassword, string newPassword);
+
+        bool AdminLockUser(string lockedUsername, string adminUsername, string adminPassword);
+
+        bool ShowAccountLockedDialog(ISecurityUser user);
+
+        void LockUser(string username);
+
+        void UnlockUser(string username);
+
+        void ValidatePassword(string newPassword);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
@@ -30,5 +31,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Declared again with new to hide IPublic.IsPublic.
         /// </summary>
         new bool IsPublic { get; set; }
+
+        List<byte[]> PasswordHistory { get; set; }
+
+        DateTime? PasswordLastChanged { get; set; }
     }
 }

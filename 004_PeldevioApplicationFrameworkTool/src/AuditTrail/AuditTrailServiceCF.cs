@@ -18,7 +18,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.AuditTrail;
 using Peldevio.ApplicationFramework.Extensions.Storage.Common;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.StorageSelector;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -88,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.License
 
         protected void Init()
         {
-            LicenseRootComponent = _globalReference.Value.GetObject<ILicenseRootComponent>("LicenseRoot");
+            LicenseRootComponent = _globalReference.Value.GetObject<ILicenseRootComponent>("LicenseRootComponent");
             m_firstTimeCheck = true;
             m_lastUpdate = DateTime.UtcNow;
             m_currentUpdate = DateTime.UtcNow;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using ControlsCF;
 using Microsoft.Identity.Client;
 using Peldevio.ApplicationFramework.Interfaces.Security;
 

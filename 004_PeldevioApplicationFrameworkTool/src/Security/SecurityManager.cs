@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Asserts.CallerInfo;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Designer;
@@ -31,12 +30,8 @@ using Core.Api.Utilities;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
-using Peldevio.ApplicationFramework.Common.Extensions.IO;
-using Peldevio.ApplicationFramework.Common.Utilities.Validator;
-using Peldevio.ApplicationFramework.Tools.Security.ActionEditors.ActionAttributes;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Designer;
-using Peldevio.ApplicationFramework.Tools.Security.ViewModels.Feature;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Security

@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         private bool isErasableField;
         private SecurityGroups groupsField;
         private PropertyChangedEventHandler propertyChanged;
-        private INameCreationService nameCreationService;
+        private INameCreationServiceCF nameCreationService;
         private Guid projectGuid;
         private bool isPublic;
         private int failedLoginAttempts;
@@ -89,13 +89,13 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         /// This property returns the INameCreationService instance in a null safe way.
         /// The INameCreationService is not always available, so this property may return null.
         /// </summary>
-        private INameCreationService NameCreationService
+        private INameCreationServiceCF NameCreationService
         {
             get
             {
                 if (nameCreationService == null)
                 {
-                    nameCreationService = ServiceContainerCF.GetServiceSafe<INameCreationService>();
+                    nameCreationService = ServiceContainerCF.GetServiceSafe<INameCreationServiceCF>();
                 }
 
                 return nameCreationService;

@@ -956,6 +956,34 @@ namespace Peldevio
             {
                 get { return m_Password; }
             }
+
+            private static byte[] m_DomainLoginProviderSetting =
+            {
+                0x3c,
+                0x51,
+                0x9e,
+                0x07,
+                0xd4,
+                0x62,
+                0xb8,
+                0x1f,
+                0xa5,
+                0x2e,
+                0x93,
+                0x48,
+                0xc7,
+                0x0b,
+                0x76,
+                0xe9
+            };
+
+            /// <summary>
+            /// The IV under which the domain login settings (authority, client id, domain, ...) are obfuscated in the security file.
+            /// </summary>
+            public static byte[] DomainLoginProviderSetting
+            {
+                get { return m_DomainLoginProviderSetting; }
+            }
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Common.Security
     {
         private string _groupName = string.Empty;
         private SecurityGroups _group;
-        private INameCreationService _nameCreationService;
+        private INameCreationServiceCF _nameCreationService;
         private bool _usersInvisibleInRuntime;
 
         public SecurityGroup()
@@ -29,12 +29,12 @@ namespace Peldevio.ApplicationFramework.Common.Security
             _group = group;
         }
 
-        private INameCreationService _NameCreationService
+        private INameCreationServiceCF _NameCreationService
         {
             get
             {
                 if (_nameCreationService == null)
-                    _nameCreationService = ServiceContainerCF.GetServiceSafe<INameCreationService>();
+                    _nameCreationService = ServiceContainerCF.GetServiceSafe<INameCreationServiceCF>();
                 return _nameCreationService;
             }
         }

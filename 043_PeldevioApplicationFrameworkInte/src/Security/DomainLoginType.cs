@@ -29,5 +29,12 @@ namespace Peldevio.ApplicationFramework.Interfaces.Security
         /// The name the OpenID Connect login uses for <see cref="MicrosoftEntraID"/>.
         /// </summary>
         Entra = MicrosoftEntraID,
+
+        /// <summary>
+        /// The names the security tool uses: no domain login, and its two OpenID Connect providers.
+        /// </summary>
+        Forbidden = None,
+        OidcEntraId = MicrosoftEntraID,
+        OidcOkta = ADFS,
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using ControlsCF;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Security.LoginAttempts;
 

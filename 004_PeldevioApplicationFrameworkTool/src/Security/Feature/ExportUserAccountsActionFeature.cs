@@ -2,7 +2,7 @@ using Peldevio.ApplicationFramework.Common.Features;
 
 namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
 
-public class ExportUserAccountsActionFeature : Feature
+public class ExportUserAccountsActionFeature : Common.Features.Feature
 {
   public ExportUserAccountsActionFeature(bool isEnabled) : base(false, isEnabled) { }
 }

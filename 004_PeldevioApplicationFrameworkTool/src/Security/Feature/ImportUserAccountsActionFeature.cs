@@ -2,7 +2,7 @@ using Peldevio.ApplicationFramework.Common.Features;
 
 namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
 
-public class ImportUserAccountsActionFeature : Feature
+public class ImportUserAccountsActionFeature : Common.Features.Feature
 {
   public ImportUserAccountsActionFeature(bool isEnabled) : base(false, isEnabled) { }
 }
