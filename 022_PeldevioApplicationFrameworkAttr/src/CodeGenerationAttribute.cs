@@ -32,9 +32,17 @@ namespace Peldevio.ApplicationFramework.Attributes
             /// </summary>
             Public,
             /// <summary>
-            /// read-only member
+            /// internal member
             /// </summary>
-            ReadOnly
+            Internal,
+            /// <summary>
+            /// member that can only be read
+            /// </summary>
+            ReadOnly,
+            /// <summary>
+            /// member of the access the code generator chooses
+            /// </summary>
+            Default
         }
 
         /// <summary>
