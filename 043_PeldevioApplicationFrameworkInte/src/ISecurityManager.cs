@@ -10,6 +10,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ISecurityManager
     {
+        /// <summary>
+        /// The project's domain login settings.
+        /// </summary>
+        Security.IDomainLoginConfiguration DomainLoginConfiguration { get; }
+
         AccessDeniedActions ActionOnAccessDenied { get; set; }
         VisibilityModes VisibilityOnAccessDenied { get; set; }
 

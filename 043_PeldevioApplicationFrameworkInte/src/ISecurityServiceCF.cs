@@ -12,6 +12,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface ISecurityServiceCF
     {
         /// <summary>
+        /// The project's domain login settings.
+        /// </summary>
+        Security.IDomainLoginConfiguration DomainLoginConfiguration { get; }
+
+        /// <summary>
         /// The two-argument AddUser does not take respectPasswordRules.
         /// </summary>
         ISecurityUser AddUser(string name, string password);
