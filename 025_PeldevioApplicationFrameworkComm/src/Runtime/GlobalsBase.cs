@@ -421,7 +421,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
                     NotifyPropertyChangedHelperBase.SuspendFirePropertyChangedEvents = true;
                     service.LoadConfig(GetType().Namespace, designersToCreate);
                     NotifyPropertyChangedHelperBase.SuspendFirePropertyChangedEvents = false;
-                    PreloadScreens = preloadScreenList.Select(item => Type.GetType("Peldevio.ActiveX." + "LoopXT." + item + ", " + executingAssemblyName, true)).ToArray();
+                    PreloadScreens = preloadScreenList.Select(item => Type.GetType(GetType().Namespace + "." + item + ", " + executingAssemblyName, true)).ToArray();
 
                     service.Start();
                     IScreenAdapter startupObject = startupobjectProvider();
@@ -1277,7 +1277,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         private static Type ObjectResolver(string objectName)
         {
-            var assemblyQualifiedName = string.Format("{0}.{1}.Runtime", "Peldevio.ActiveX.LoopXT", objectName);
+            var assemblyQualifiedName = string.Format("{0}.{1}", Instance.GetType().Namespace, objectName);
             return Assembly.LoadFrom(ExecutablePath).GetType(assemblyQualifiedName);
         }
 
