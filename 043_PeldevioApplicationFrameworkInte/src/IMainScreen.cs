@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     event EventHandler Shown;
 
     /// <summary>
-    /// Raised after the main screen has painted.
+    /// Raised after the hosted screen has painted.
     /// </summary>
     event EventHandler OnPainted;
 

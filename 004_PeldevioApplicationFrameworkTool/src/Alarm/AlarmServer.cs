@@ -21,13 +21,11 @@ using log4net;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Designer;
-using Peldevio.ApplicationFramework.Common.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Controls.Alarm;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Collections;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.ExternalAlarm;
 using Peldevio.ApplicationFramework.Tools.Actions;
@@ -2273,7 +2271,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         }
         #endregion
 
-        protected virtual void ApplyLanguage()
+        protected override void ApplyLanguage()
         {
             FireAlarmsChanged(Enumerable.Empty<IAlarmEvent>());
         }

@@ -9,7 +9,13 @@ namespace Core.Component.Api.ComponentModel
     public enum PeldevioBindingDirection
     {
         OneWay,
-        TwoWay
+        TwoWay,
+        /// <summary>Not bound.</summary>
+        None,
+        /// <summary>Only read from: the property is the source of its bindings.</summary>
+        Source,
+        /// <summary>Bound to a real-time data item, updated on every change.</summary>
+        Realtime
     }
 
     /// <summary>

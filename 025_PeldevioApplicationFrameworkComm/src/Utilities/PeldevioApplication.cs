@@ -624,7 +624,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             if (!UnlicensedManagersTypes.Contains(licenseService.GetType()))
             {
                 log.Error("Restricted license found, terminating Application");
-                ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(Environment.NewLine + TextsCF.TerminatingApplication.GetTranslation(), TextsCF.ErrorCaption.GetTranslation());
+                ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(Environment.NewLine + TextsCF.TerminatingApplication.GetTranslation(), TextsCF.ErrorCaption.GetTranslation(), true, true);
                 Exit();
             }
 	    }
