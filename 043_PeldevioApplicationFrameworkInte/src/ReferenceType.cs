@@ -31,6 +31,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The reference object resides in the local list of the screen.
         /// </summary>
-        Local
+        Local,
+        /// <summary>
+        /// The action takes two references (the macro actions: the screen and the button).
+        /// </summary>
+        Double
     }
 }

@@ -99,7 +99,12 @@ internal class MacroActionService : IMacroActionService, IMessageFilter
     {
         if (this.macroInterface != null)
         {
-            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.macroInterface);
+            // The macro driver stand-in (where there is no COM) is no COM object and has nothing to release
+            if (System.Runtime.InteropServices.Marshal.IsComObject(this.macroInterface))
+            {
+                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.macroInterface);
+            }
+
             this.macroInterface = null;
 
             while (this.popuupScreens.Count > 0)
@@ -143,7 +148,7 @@ internal class MacroActionService : IMacroActionService, IMessageFilter
             {
                 if (string.IsNullOrEmpty(this.macroDriverComServerName))
                 {
-                    this.macroDriverComServerName = System.IO.Directory.GetCurrentDirectory() + "\\ADPMACRO.EXE";
+                    this.macroDriverComServerName = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "ADPMACRO.EXE");
                 }
             }
 

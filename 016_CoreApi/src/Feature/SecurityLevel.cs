@@ -8,6 +8,13 @@ namespace Core.Api.Feature
         High,
         Low,
         None,
-        Plus
+        Plus,
+
+        // Other names the customer features use: None for the one without security; each of the
+        // others needs the licence, as High does.
+        NoSecurity = None,
+        SECURITY_LEVEL_1 = High,
+        UserWithSecurity = High,
+        Operator = High
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using Core.Utilities.Assertion;
 using Core.Api.ProjectOutput;
+using Core.Api.DI.PlatformFactory;
 
 namespace Core.Api.ProjectOutput {
   /// <summary>
@@ -14,6 +15,8 @@ namespace Core.Api.ProjectOutput {
     /// </summary>
     private string m_FileName;
     private bool m_UseInSimulation;
+    private bool m_IncludeInVNext = true;
+    private CpuArchitecture m_CpuArchitecture = CpuArchitecture.Any;
 
     /// <summary>
     /// Constructor
@@ -29,6 +32,19 @@ namespace Core.Api.ProjectOutput {
     }
 
     /// <summary>
+    /// Constructor
+    /// </summary>
+    /// <param name="fileName"> The name of the file to be copied.</param>
+    /// <param name="useInSimulation">Should file be copied to the simulation output directory.</param>
+    /// <param name="includeInVNext">Should file be copied for the VNxt5 brand.</param>
+    /// <param name="cpuArchitecture">The processor architectures the file is copied for.</param>
+    public CopyToOutputAttribute(string fileName, bool useInSimulation, bool includeInVNext, CpuArchitecture cpuArchitecture = CpuArchitecture.Any)
+      : this(fileName, useInSimulation) {
+      m_IncludeInVNext = includeInVNext;
+      m_CpuArchitecture = cpuArchitecture;
+    }
+
+    /// <summary>
     /// The file name to be copied.
     /// </summary>
     public String FileName
@@ -41,6 +57,20 @@ namespace Core.Api.ProjectOutput {
     /// </summary>
     public bool UseInSimulation {
       get { return m_UseInSimulation; }
+    }
+
+    /// <summary>
+    /// Should it be copied for the VNxt5 brand.
+    /// </summary>
+    public bool IncludeInVNext {
+      get { return m_IncludeInVNext; }
+    }
+
+    /// <summary>
+    /// The processor architectures it is copied for.
+    /// </summary>
+    public CpuArchitecture CpuArchitecture {
+      get { return m_CpuArchitecture; }
     }
   }
 } 

@@ -29,7 +29,15 @@ namespace MacroExtensions.Macro
         {
             const int CLSCTX_INPROCSERVER = 1;
 
-            return CoCreateInstance(ref clsid, null, CLSCTX_INPROCSERVER, ref riid);
+            try
+            {
+                return CoCreateInstance(ref clsid, null, CLSCTX_INPROCSERVER, ref riid);
+            }
+            catch (DllNotFoundException)
+            {
+                // A system without COM (no ole32): the macro driver stand-in is activated instead
+                return ADPMacro.ComActivation.CoCreateInstance(clsid);
+            }
         }
     }
 }

@@ -11,7 +11,6 @@ namespace MacroExtensions.Model
     using MacroExtensions.Interface;
 
     using Peldevio.ApplicationFramework.Common.Designer;
-    using Peldevio.ApplicationFramework.Common.Instantiation;
 
     
 
@@ -29,12 +28,12 @@ namespace MacroExtensions.Model
         AllowImport = false,
         Scriptable = false,
         FeatureType = typeof(MacroFeature))]
-    [PeldevioDesigner(DESIGNER, RootDesignerInterface = "System.ComponentModel.Design.IRootDesigner")]
+    [PeldevioDesigner(DESIGNER, "System.ComponentModel.Design.IRootDesigner")]
     [DesignerPresentation(
         "Functions",
         MacroConstantsCF.GlobalMacroFunctionDisplayName,
         "pack://application:,,,/MacroExtensionsIde;component/Images/Macro_32x32.png", "pack://application:,,,/MacroExtensionsIde;component/Images/Macro_32x32.png")]
-    [CustomTypeCodeDomSerializerOptions(instantiateTopLevelItem: true)]
+    [CustomTypeCodeDomSerializerOptions(true)]
     [DesignerRuntimeInstantiation(true, generateAccessor: true, defaultInstanceName: "GlobalMacro")]
     public class MacroRootComponent : DesignerItemBase    
     {

@@ -78,8 +78,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Keyboard
             AppendBraroTixParameter("U", stringBuilder, keyboardHelperData.BraroTixUnitOfMeasure);
         }
 
-        private static void AppendBraroTixParameter(string parameterName, StringBuilder stringBuilder, VariantValue variantValue)
+        private static void AppendBraroTixParameter(string parameterName, StringBuilder stringBuilder, object value)
         {
+            // The control hands on its bound value as an object: a VariantValue, or a plain value
+            VariantValue variantValue = value as VariantValue ?? (value != null ? new VariantValue(value) : null);
             string propertyValue = string.Empty;
             if (variantValue != null)
             {
