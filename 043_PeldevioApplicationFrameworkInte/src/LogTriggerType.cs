@@ -16,5 +16,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // Zusammenfassung:
         //     Loggen der Daten basiert auf einem Timer.
         LogDataOnTimerEvent = 1,
+
+        // The same triggers under the names the data logger uses.
+        Triggered = LogDataOnObjectEvent,
+        Timed = LogDataOnTimerEvent,
+        Interval = LogDataOnTimerEvent,
     }
 }

@@ -10,6 +10,8 @@ using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {
+    using Resources = RecipeFieldResources;
+
 	/// <summary>
 	/// This is a serializable class that stores Field name and Alias name
 	/// Properties encapsulate the fields.
@@ -107,7 +109,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
             {
                 var list = new List<object>();
                 list.Add(fieldName);
-                foreach (IRecipeItem field in fieldValues){list.Add(field.Value);}
+                foreach (IRecipeItem @field in fieldValues){list.Add(@field.Value);}
                 return list.ToArray();
             }
         }
