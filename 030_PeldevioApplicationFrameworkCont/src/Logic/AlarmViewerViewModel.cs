@@ -864,7 +864,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         }
       }
 
-      private short SystemLoad
+      private ushort SystemLoad
       {
         get
         {
