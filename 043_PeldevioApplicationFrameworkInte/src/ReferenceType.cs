@@ -33,6 +33,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Local,
         /// <summary>
+        /// The reference is a key word of the script language.
+        /// </summary>
+        KeyWord,
+        /// <summary>
         /// The action takes two references (the macro actions: the screen and the button).
         /// </summary>
         Double
