@@ -129,23 +129,6 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 	    }
 
 	    /// <summary>
-		/// Gets the folder of this machine's local application data for the projects run here; each
-		/// project keeps its own data in a folder of its own below it.
-		/// </summary>
-        public static string ProjectLocalAppDataFolder
-	    {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio", "Projects"); }
-	    }
-
-	    /// <summary>
-		/// Gets the folder of the run-time settings of the controllers (drivers) of the running project.
-		/// </summary>
-        public static string DriverSettingsLocalAppDataFolder
-	    {
-            get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString("N"), "Settings"); }
-	    }
-
-	    /// <summary>
 		/// Gets path to the resources.
 		/// </summary>
         public static string ResourcesPath
