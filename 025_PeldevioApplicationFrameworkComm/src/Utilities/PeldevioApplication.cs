@@ -129,6 +129,23 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 	    }
 
 	    /// <summary>
+		/// Gets the folder of this machine's local application data for the projects run here; each
+		/// project keeps its own data in a folder of its own below it.
+		/// </summary>
+        public static string ProjectLocalAppDataFolder
+	    {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio", "Projects"); }
+	    }
+
+	    /// <summary>
+		/// Gets the folder of the run-time settings of the controllers (drivers) of the running project.
+		/// </summary>
+        public static string DriverSettingsLocalAppDataFolder
+	    {
+            get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString("N"), "Settings"); }
+	    }
+
+	    /// <summary>
 		/// Gets path to the resources.
 		/// </summary>
         public static string ResourcesPath
@@ -158,23 +175,6 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		/// The name of the storage of the project's auxiliary configuration data.
 		/// </summary>
 		public const string ConfigurationAuxiliaryDataStorage = "ConfigurationAuxiliaryData";
-
-		/// <summary>
-		/// The folder under the user's local application data where the projects keep their local data, one
-		/// folder per project.
-		/// </summary>
-		public static string ProjectLocalAppDataFolder
-		{
-			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio"); }
-		}
-
-		/// <summary>
-		/// The folder of this project's driver settings in its local application data.
-		/// </summary>
-		public static string DriverSettingsLocalAppDataFolder
-		{
-			get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString(), "Settings"); }
-		}
 
 		/// <summary>
 		/// Returns true if the project is built for the vNext target, that is for neither a Windows CE
