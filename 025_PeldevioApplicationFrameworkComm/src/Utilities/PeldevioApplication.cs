@@ -176,6 +176,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		/// </summary>
 		public const string ConfigurationAuxiliaryDataStorage = "ConfigurationAuxiliaryData";
 
+
 		/// <summary>
 		/// Returns true if the project is built for the vNext target, that is for neither a Windows CE
 		/// panel nor a desktop Windows panel.
