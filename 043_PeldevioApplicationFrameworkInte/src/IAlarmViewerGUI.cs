@@ -117,13 +117,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
         event EventHandler<AlarmEventEventArgs> AlarmEventInfoRequested;
 
         void ScrollToTop();
-
-        bool AcknowledgeVisibleButtonIsVisible { get; set; }
-
-        bool ClearVisibleButtonIsVisible { get; set; }
-
-        void AcknowledgeVisible();
-
-        void ClearVisibleNormalAlarms();
     }
 }

@@ -51,7 +51,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         /// <value>The data connection.</value>
         string DataConnection { get; set; }
-
-        string TextLibraryGroupName { get; set; }
     }
 }

@@ -20,13 +20,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Raised before removal, while the item is still in the list.
     /// </summary>
     event EventHandler<ItemEventArgs<T>> ItemDeleting;
-    event EventHandler<Events.ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
     /// <summary>
     /// Raised after an item property changed.
-    /// </summary>
-    event EventHandler<ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
-    /// <summary>
-    /// Raised after a property of an item changed.
     /// </summary>
     event EventHandler<ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
     /// <summary>

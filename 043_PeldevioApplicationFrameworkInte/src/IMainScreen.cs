@@ -40,7 +40,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Updates that use much memory.
     /// </summary>
     void MemoryIntensiveUpdate();
-
-    event EventHandler OnPainted;
   }
 }
