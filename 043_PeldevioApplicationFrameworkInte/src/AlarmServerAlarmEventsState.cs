@@ -14,5 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Acknowledged = 0x4,
         Normal = 0x8,
         Always = Active | Inactive | Acknowledged | Normal,
+        All = Always,
     }
 }

@@ -32,6 +32,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The alarm server is listening for alarms from local and remote zones
         /// </summary>
         [EnumDisplayName("BothAlarmServerMode")]
-        Both = 0x03
+        Both = 0x03,
+        Off = Disabled
     }
 }

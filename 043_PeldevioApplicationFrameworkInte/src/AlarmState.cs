@@ -35,6 +35,18 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The names most callers use for Acknowledge and Inactive.
         /// </summary>
         Acknowledged = Acknowledge,
-        InActive = Inactive
+        InActive = Inactive,
+
+        /// <summary>
+        /// The names the alarm items use: On and Off for Active and Inactive, None for Undefined.
+        /// </summary>
+        On = Active,
+        Off = Inactive,
+        None = Undefined,
+
+        /// <summary>
+        /// An active alarm that was triggered again.
+        /// </summary>
+        Changed = 5
     }
 }

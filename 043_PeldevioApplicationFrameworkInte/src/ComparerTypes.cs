@@ -46,6 +46,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Falling Edge
         /// </summary>
         [EnumDisplayName("FallingEdgeComparerTypes")]
-        FallingEdge = 7
+        FallingEdge = 7,
+        /// <summary>
+        /// Rate of change: the value rose since the last sample.
+        /// </summary>
+        RoC_Increase = 8,
+        /// <summary>
+        /// Rate of change: the value fell since the last sample.
+        /// </summary>
+        RoC_Decrease = 9
     }
 }

@@ -9,6 +9,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>The server is connected</summary>
         Connected,
         /// <summary>The server is not connected</summary>
-        Disconnected
+        Disconnected,
+        /// <summary>The connection broke off (rather than being closed)</summary>
+        Lost
     }
 }

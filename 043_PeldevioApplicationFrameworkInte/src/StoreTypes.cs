@@ -6,6 +6,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// StoreFirst is 0 and StoreLast is 1.
         /// </summary>
         StoreFirst,
-        StoreLast
+        StoreLast,
+        /// <summary>
+        /// The name the alarm events use for <see cref="StoreFirst"/>.
+        /// </summary>
+        Local = StoreFirst
     }
 }

@@ -1,5 +1,7 @@
 namespace Peldevio.ApplicationFramework.Tools.Alarm
 {
+  using System;
+  using System.IO;
   using System.Xml.Linq;
   using Common.Tools;
   using Common.Utilities;
