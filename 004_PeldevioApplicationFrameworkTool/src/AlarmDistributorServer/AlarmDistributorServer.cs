@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer;
     "\ue73e")]
 [PropertyPage("Peldevio.ApplicationFramework.Tools.Email.PropertyPages.EmailPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
 Title = "EmailPropertyPageTitle", IsFirstPage = true)]
-[CustomTypeCodeDomSerializerOptions(createProperties: true)]
+[CustomTypeCodeDomSerializerOptions(true)]
 [DesignerRuntimeInstantiation(true, true, "AlarmDistributor")]
 public class AlarmDistributorServer : DesignerItemBase, ISupportInitialize, IAlarmDistributorServer
 {

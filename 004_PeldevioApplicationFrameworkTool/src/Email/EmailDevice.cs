@@ -13,14 +13,11 @@ using Core.Api.Tools;
 using Core.Component.Api.ComponentModel;
 
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Properties;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Dialogs.Devices;
 using Peldevio.ApplicationFramework.Controls.Runtime;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Configuration;
 using Peldevio.ApplicationFramework.Interfaces.SecureMail;
-using Peldevio.ApplicationFramework.Tools.Common.Converters;
 using Peldevio.ApplicationFramework.Tools.DeviceManager;
 
 namespace Peldevio.ApplicationFramework.Tools.Email

@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.Email
 {
-    using static AppDesigner.Resources.Tools;
 
     public class EmailSenderTool : ToolBase, IEmailSenderService
     {
