@@ -256,7 +256,11 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
         {
             DATE,
             DATERANGE,
-            WEEKNDAY
+            WEEKNDAY,
+
+            // Other names the schedule properties dialog uses for the same values.
+            Date = DATE,
+            DateRange = DATERANGE
         }
         public CalendarEntryModel(Type type)
         {
