@@ -1,11 +1,18 @@
+using System;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The panel's power LEDs, as the backlight service hands them out (IBacklightService.PowerLeds).
-    /// Its implementers hold the red, green and blue intensities and the blink frequency in
-    /// different number types, and no caller reads them through this contract.
+    /// The power LEDs of a panel (red, green and blue, and their blinking), as the backlight service hands them out.
     /// </summary>
     public interface IPowerLeds
     {
+        event EventHandler RedIntensityChanged;
+
+        event EventHandler GreenIntensityChanged;
+
+        event EventHandler BlueIntensityChanged;
+
+        event EventHandler BlinkFrequencyChanged;
     }
 }

@@ -13,7 +13,9 @@ namespace Core.Component.Api.ComponentModel
         /// <summary>Not bound.</summary>
         None,
         /// <summary>Only read from: the property is the source of its bindings.</summary>
-        Source
+        Source,
+        /// <summary>Bound to a real-time data item, updated on every change.</summary>
+        Realtime
     }
 
     /// <summary>
