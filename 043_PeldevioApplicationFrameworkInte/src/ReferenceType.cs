@@ -31,6 +31,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The reference object resides in the local list of the screen.
         /// </summary>
-        Local
+        Local,
+        /// <summary>
+        /// The reference is a key word of the script language.
+        /// </summary>
+        KeyWord
     }
 }

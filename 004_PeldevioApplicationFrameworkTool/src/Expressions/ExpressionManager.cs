@@ -9,7 +9,6 @@ using Core.Controls.Api.Mappings;
 using global::Peldevio.ApplicationFramework.Attributes;
 using global::Peldevio.ApplicationFramework.Common.Collections;
 using global::Peldevio.ApplicationFramework.Common.Designer;
-using global::Peldevio.ApplicationFramework.Common.Support;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Expressions

@@ -8,7 +8,6 @@ using Core.Controls.Api.Designer;
 using Core.Component.Api.Instantiation;
 using log4net;
 using log4net.Util;
-using Peldevio.ApplicationFramework.Common.Localization;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;

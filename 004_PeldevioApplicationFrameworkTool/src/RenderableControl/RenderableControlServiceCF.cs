@@ -1,6 +1,5 @@
 using System.IO;
 using Peldevio.ApplicationFramework.Common.Runtime;
-using Peldevio.ApplicationFramework.Common.Tools.RenderableControl;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
