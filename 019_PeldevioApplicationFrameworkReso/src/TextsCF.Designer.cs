@@ -6672,5 +6672,41 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("INVALID_OVERRIDDEN_ITEM", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose a value between {0} and {1}.
+        /// </summary>
+        public static string ChooseValueBetweenMinAndMax {
+            get {
+                return ResourceManager.GetString("ChooseValueBetweenMinAndMax", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File not found: {0}.
+        /// </summary>
+        public static string FilenotFoundError {
+            get {
+                return ResourceManager.GetString("FilenotFoundError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Language.
+        /// </summary>
+        public static string Language {
+            get {
+                return ResourceManager.GetString("Language", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reference.
+        /// </summary>
+        public static string ReferenceText {
+            get {
+                return ResourceManager.GetString("ReferenceText", resourceCulture);
+            }
+        }
     }
 }

@@ -6,6 +6,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public enum CancellationReason
     {
         /// <summary>
+        /// No reason given.
+        /// </summary>
+        None,
+
+        /// <summary>
         /// The validation of the new context failed.
         /// </summary>
         ValidationFailure,
@@ -18,6 +23,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The user has explicitly cancelled the request.
         /// </summary>
-        UserCancelled
+        UserCancelled,
+
+        /// <summary>
+        /// The user declined the change.
+        /// </summary>
+        User,
+
+        /// <summary>
+        /// Another reason, e.g. a validator refused the value.
+        /// </summary>
+        Other
     }
 }

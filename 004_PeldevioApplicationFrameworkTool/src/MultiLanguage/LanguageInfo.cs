@@ -325,11 +325,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         /// </returns>
         public override string ToString()
         {
-            var builder = new System.Runtime.CompilerServices.DefaultInterpolatedStringHandler(1, 2);
-            builder.AppendFormatted(Name.Equals(SpecialLanguageName.LandlineProjection) ? 0 : Index);
-            builder.AppendLiteral(" (");
-            builder.AppendFormatted(Name);
-            return builder.ToStringAndClear();
+            return $"{(Name.Equals(SpecialLanguageName.LandlineProjection) ? 0 : Index)} ({Name}";
         }
 
         #endregion

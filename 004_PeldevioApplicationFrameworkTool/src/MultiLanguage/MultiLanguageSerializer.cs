@@ -161,7 +161,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         /// <param name="resourceItems"></param>
         public void SaveTextIDDefaultLanguage(string folderPath, IEnumerable<IResourceItem> resourceItems)
         {
-            using (var stream = new StreamWriter(Path.Combine(folderPath, string.Format(GetFileNameFormat<TextIDResourceItem>(), Peldevio.ApplicationFramework.Config.Constants.ProjectDefaultLanguageName)), false, Encoding.Unicode))
+            using (var stream = new StreamWriter(Path.Combine(folderPath, string.Format(GetFileNameFormat<TextIDResourceItem>(), Peldevio.ApplicationFramework.Common.Constants.ApplicationConstantsCF.DefaultLanguageName)), false, Encoding.Unicode))
             {
                 GetTextIdStorage().Save(stream, resourceItems);
             }

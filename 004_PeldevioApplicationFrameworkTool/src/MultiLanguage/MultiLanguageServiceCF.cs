@@ -13,6 +13,7 @@ using Core.Controls.Api.Designer;
 using Microsoft.Win32;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Collections;
+using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Utilities;
@@ -441,6 +442,11 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             return string.Empty;
         }
 
+        protected virtual IResourceItemList<IResourceItem> GetSystemResourceItemsFromAssemblies()
+        {
+            return new ResourceItemList<ResourceItem, IResourceItem>();
+        }
+
         protected virtual IExtendedBindingList<ILanguageInfo> CreateLanguageList()
         {
             return new ExtendedBindingList<ILanguageInfo>();
@@ -566,7 +572,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 return;
             }
 
-            ((IKeyboard)KeyboardHelperFactory.KeyboardHelper).Hide();
+            KeyboardHelperFactory.KeyboardHelper.HideKeyboard();
 
             IScreenManager screenManager = ServiceContainerCF.GetServiceSafe<IScreenManager>();
 
@@ -615,7 +621,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 return;
             }
 
-            var modifiedKeysFileName = Path.Combine(ApplicationConstants.OnScreenKeyboardDriverFolder, ApplicationConstants.ModifiedKeysFileName);
+            var modifiedKeysFileName = Path.Combine(ApplicationConstantsCF.OnScreenKeyboardDriverFolder, ApplicationConstantsCF.ModifiedKeysFileName);
             if (!File.Exists(modifiedKeysFileName))
             {
                 return;
@@ -649,7 +655,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                         continue;
                     }
 
-                    var destinationFileName = Path.Combine(iMEPath, ApplicationConstants.ModifiedKeysFileName);
+                    var destinationFileName = Path.Combine(iMEPath, ApplicationConstantsCF.ModifiedKeysFileName);
                     File.SetAttributes(destinationFileName, FileAttributes.Normal);
                     File.Copy(modifiedKeysFileName, destinationFileName, true);
 

@@ -35,6 +35,11 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         {
         }
 
+        public ResourceItemCsvStorage(ResourceItemCsvOptions csvOptions, IList<ILanguageInfo> languages)
+            : this(csvOptions, languages, ',')
+        {
+        }
+
         public ResourceItemCsvStorage(IList<ILanguageInfo> languages)
             : this(DefaultCsvOptions, languages, ',')
         {
@@ -65,7 +70,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             return ImportExportHelper.FormatTextForCSV(text, Delimiter);
         }
 
-        protected virtual IEnumerable<IResourceItem> Load(TextReader textReader)
+        public virtual IEnumerable<IResourceItem> Load(TextReader textReader)
         {
             return csvStorageEngine.ReadItems(textReader);
         }
@@ -128,7 +133,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             return string.Join(Delimiter.ToString(), values.ToArray());
         }
 
-        protected virtual void Save(TextWriter textWriter, IEnumerable<IResourceItem> resourceItems)
+        public virtual void Save(TextWriter textWriter, IEnumerable<IResourceItem> resourceItems)
         {
             var head = Regex.Replace(GetHeadString(), @"[\r\n]+", " ");
             textWriter.WriteLine(head);
@@ -180,7 +185,7 @@ internal class ResourceItemCsvReader<T> where T : ResourceItem, new()
         {
             try
             {
-                return Load(csv, languagesText);
+                return Load(csv, languagesText).ToList();
             }
             catch (Exception e)
             {

@@ -642,6 +642,8 @@ namespace Peldevio
             public const string DefaultButtonStyleNamePC = "Default";
             public const string DefaultButtonStyleNameCF = "DefaultCF";
             public const string DefaultLanguageName = "Default";
+            public const string OnScreenKeyboardDriverFolder = @"\Windows"; // where the on-screen keyboard's modified keys file is delivered
+            public const string ModifiedKeysFileName = "ModifiedKeys.txt";
             public const string ReferenceHeaderText = "ReferenceText";
             public const string DefaultTextName = "Default Text";
             public const string ProjectRegistrySettingsFileName = "ProjectRegistrySettings.ini";

@@ -19,5 +19,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
         public object NewValue { get; private set; }
 
         public bool Cancel { get;  set; }
+
+        /// <summary>
+        /// Why the change was refused, where <see cref="Cancel"/> is set.
+        /// </summary>
+        public CancellationReason CancellationReason { get; set; }
     }
 }
