@@ -21,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     event EventHandler<ItemEventArgs<T>> ItemDeleting;
     /// <summary>
-    /// Raised after an item property changed.
+    /// Raised after a property of an item changed.
     /// </summary>
     event EventHandler<ExtendedPropertyChangedEventArgs> ItemsPropertyChanged;
     /// <summary>
