@@ -749,7 +749,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         {
             foreach (var language in Languages)
             {
-                if (language.ToString() != name)
+                if (language.Name != name)
                 {
                     continue;
                 }
