@@ -4152,6 +4152,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Registering {0} failed. .
+        /// </summary>
+        public static string FailedRegistration {
+            get {
+                return ResourceManager.GetString("FailedRegistration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This runtime version is not supported on an ARM64 computer..
+        /// </summary>
+        public static string RuntimeVersionNotSupportedOnArm64 {
+            get {
+                return ResourceManager.GetString("RuntimeVersionNotSupportedOnArm64", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Registering of the drivers failed..
         /// </summary>
         public static string RegisterDriversError {

@@ -17,6 +17,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// RS-458 and two-wire RS-485, as a port's mode text names them.
         /// </summary>
         Rs458 = 5,
-        Rs4852Lw = 6
+        Rs4852Lw = 6,
+        /// <summary>
+        /// The port is used for digital input and output; its mode is not set.
+        /// </summary>
+        PortInOut = 7
     }
 }

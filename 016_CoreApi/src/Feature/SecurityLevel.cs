@@ -8,6 +8,10 @@ namespace Core.Api.Feature
         High,
         Low,
         None,
-        Plus
+        Plus,
+        /// <summary>Only for the developers of the product.</summary>
+        DeveloperOnly,
+        /// <summary>The first licence level.</summary>
+        Level1
     }
 }
