@@ -177,23 +177,6 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		public const string ConfigurationAuxiliaryDataStorage = "ConfigurationAuxiliaryData";
 
 		/// <summary>
-		/// The folder under the user's local application data where the projects keep their local data, one
-		/// folder per project.
-		/// </summary>
-		public static string ProjectLocalAppDataFolder
-		{
-			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Peldevio"); }
-		}
-
-		/// <summary>
-		/// The folder of this project's driver settings in its local application data.
-		/// </summary>
-		public static string DriverSettingsLocalAppDataFolder
-		{
-			get { return Path.Combine(ProjectLocalAppDataFolder, GlobalsBase.ProjectGuid.ToString(), "Settings"); }
-		}
-
-		/// <summary>
 		/// Returns true if the project is built for the vNext target, that is for neither a Windows CE
 		/// panel nor a desktop Windows panel.
 		/// </summary>
