@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.Runtime
 
         public int BrandId
         {
-            get { return (int)Brand.ZalveLio_WebStudio; }
+            get { return (int)Peldevio.ApplicationFramework.Common.Runtime.ProductBrand.ZalveLio_WebStudio; }
         }
 
         public string BrandName

@@ -1,10 +1,11 @@
 namespace Peldevio.ApplicationFramework.Common.Runtime
 {
     /// <summary>
-    /// The product brands a desktop core application can run as; <see cref="CoreApplication.BrandId"/> holds one.
+    /// The product brands a core application can run as; <see cref="CoreApplication.BrandId"/> (desktop) and CoreApplicationCe.BrandId hold one.
     /// </summary>
     public enum ProductBrand
     {
-        Proficy
+        Proficy,
+        ZalveLio_WebStudio
     }
 }
