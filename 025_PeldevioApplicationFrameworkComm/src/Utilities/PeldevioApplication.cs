@@ -15,6 +15,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.License;
+using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using OpenNETCF.Windows.Forms;
 using Storage;
@@ -213,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// determines wether the application is running on a compact framework
         /// device
         /// </summary>
-        public static bool IsWinCEPlatform { get { return RunTimeTargetHelper.Platform == TargetPlatform.Wince; } }
+        public static bool IsWinCEPlatform { get { return RunTimeTargetHelper.Platform == TargetPlatform.WindowsCE; } }
 
 		/// <summary>
 		/// True if the application is being shutown
