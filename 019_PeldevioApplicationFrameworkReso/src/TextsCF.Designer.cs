@@ -2207,15 +2207,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Registering {0} failed..
-        /// </summary>
-        public static string FailedRegistration {
-            get {
-                return ResourceManager.GetString("FailedRegistration", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to An &apos;{0}&apos; named dataitem already exists and failed to add a new data item with the same name. Please change the name of the data item..
         /// </summary>
         public static string FailedToAddDataitem {
@@ -4445,15 +4436,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string RunningBackup {
             get {
                 return ResourceManager.GetString("RunningBackup", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to This runtime version is not supported on ARM64 processors..
-        /// </summary>
-        public static string RuntimeVersionNotSupportedOnArm64 {
-            get {
-                return ResourceManager.GetString("RuntimeVersionNotSupportedOnArm64", resourceCulture);
             }
         }
         
