@@ -15,7 +15,6 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.License;
-using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using OpenNETCF.Windows.Forms;
 using Storage;
@@ -177,6 +176,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		/// </summary>
 		public const string ConfigurationAuxiliaryDataStorage = "ConfigurationAuxiliaryData";
 
+
 		/// <summary>
 		/// Returns true if the project is built for the vNext target, that is for neither a Windows CE
 		/// panel nor a desktop Windows panel.
@@ -214,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// determines wether the application is running on a compact framework
         /// device
         /// </summary>
-        public static bool IsWinCEPlatform { get { return RunTimeTargetHelper.Platform == TargetPlatform.WindowsCE; } }
+        public static bool IsWinCEPlatform { get { return RunTimeTargetHelper.Platform == TargetPlatform.Wince; } }
 
 		/// <summary>
 		/// True if the application is being shutown
