@@ -503,7 +503,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
             var simBasProjectPath = Path.Combine(PathOfSimProjectExe, ServiceContainerCF.GetService<Core.Api.Application.ICoreApplication>().HostingApplication);
             var pcUtilityFile = Path.Combine(PathOfSimProjectExe, "Runtime.dll");
-            var nodeReporterFile = Path.Combine(PathOfSimProjectExe, "DataSource.dll");
+            var nodeReporterFile = Path.Combine(PathOfSimProjectExe, "Interop.DataSource.dll");
 
             if (!System.IO.File.Exists(simBasProjectPath) || !System.IO.File.Exists(pcUtilityFile) || !System.IO.File.Exists(nodeReporterFile))
             {

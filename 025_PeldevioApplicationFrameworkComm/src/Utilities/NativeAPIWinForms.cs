@@ -28,6 +28,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         private const int WaitAbandoned = 0x80;
         private const int WaitTimeout = 0x102;
         private const int ErrorNotSupported = 50;
+        private const int ErrorAlreadyExists = 183;
         private const int GenericRead = unchecked((int)0x80000000);
         private const int GenericWrite = 0x40000000;
         private const int RtldNow = 2;
@@ -360,19 +361,32 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         }
 
         /// <summary>
-        /// Creates the named mutex. A mutex of that name that already exists (another instance of the
-        /// program holds it) is not handed out: the result is then IntPtr.Zero.
+        /// Creates the named mutex, or opens it where it exists: the last error (Marshal.GetLastWin32Error)
+        /// is then ERROR_ALREADY_EXISTS, else 0.
         /// </summary>
         public IntPtr CreateMutex(IntPtr mutexAttributes, bool initialOwner, string name)
         {
             bool createdNew;
             var mutex = new Mutex(initialOwner, name, out createdNew);
-            if (!createdNew)
+            IntPtr handle = AddObject(mutex);
+            SetLastError(createdNew ? 0 : ErrorAlreadyExists);
+            return handle;
+        }
+
+        /// <summary>
+        /// Sets the error code that Marshal.GetLastWin32Error reports next, as a native call does.
+        /// </summary>
+        private static void SetLastError(int errorCode)
+        {
+            if (IsWindows)
             {
-                mutex.Dispose();
-                return IntPtr.Zero;
+                NativeMethods.SetLastError(errorCode);
+                return;
             }
-            return AddObject(mutex);
+
+            // The runtime takes the last error from errno after a call marked SetLastError.
+            Marshal.WriteInt32(NativeMethods.__errno_location(), errorCode);
+            NativeMethods.getpid();
         }
 
         public bool ReleaseMutex(IntPtr hMutex)
@@ -752,6 +766,15 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
             [DllImport("kernel32", SetLastError = true)]
             public static extern bool FreeLibrary(IntPtr module);
+
+            [DllImport("kernel32", SetLastError = true)]
+            public static extern void SetLastError(int errorCode);
+
+            [DllImport("libc.so.6")]
+            public static extern IntPtr __errno_location();
+
+            [DllImport("libc.so.6", SetLastError = true)]
+            public static extern int getpid();
 
             [DllImport("libdl.so.2")]
             public static extern IntPtr dlopen(string fileName, int flags);
