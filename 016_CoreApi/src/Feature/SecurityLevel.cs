@@ -9,16 +9,14 @@ namespace Core.Api.Feature
         Low,
         None,
         Plus,
-        /// <summary>Only for the developers of the product.</summary>
-        DeveloperOnly,
-        /// <summary>The first licence level.</summary>
-        Level1,
 
         // Other names the customer features use: None for the one without security; each of the
         // others needs the licence, as High does.
         NoSecurity = None,
         SECURITY_LEVEL_1 = High,
         UserWithSecurity = High,
-        Operator = High
+        Operator = High,
+        DeveloperOnly = High,
+        Level1 = High
     }
 }
