@@ -46,5 +46,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         /// <value>The data connection.</value>
         string DataConnection { get; set; }
+
+        /// <summary>
+        /// The name of the text library group the item's replacement marks are looked up in.
+        /// </summary>
+        string TextLibraryGroupName { get; set; }
     }
 }
