@@ -1,5 +1,6 @@
 using System;
 using Core.Api.Utilities;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities
 {

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
 {
     using System;
 
-    using Storage.Threading;
+    using global::Storage.Threading;
 
     /// <summary>
     /// Empty scope service simulates scope locking, meaning that every scope request will err

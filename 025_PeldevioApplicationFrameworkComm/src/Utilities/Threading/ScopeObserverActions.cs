@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
     using System;
 
     using global::Core.Utilities.Assertion;
-    using Storage.Threading;
+    using global::Storage.Threading;
 
     /// <summary>
     /// ScopeObserverActions is a concrete implementation of <see cref="IScopeObserver"/>. It provides a fixed
