@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using Core.Api.DI.PlatformFactory;
+using Core.Api.Notification;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
 using Core.Api.Service;

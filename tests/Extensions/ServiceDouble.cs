@@ -30,15 +30,11 @@ namespace Tests.Extensions
         {
             var call = (IMethodCallMessage)msg;
             var args = (object[])call.Args.Clone();
-            object result = null;
-            if (handlers.TryGetValue(call.MethodName, out var handler))
+            object result = handlers.TryGetValue(call.MethodName, out var handler) ? handler(args) : null;
+            var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+            if (result == null && returnType.IsValueType && returnType != typeof(void))
             {
-                result = handler(args);
-            }
-            else
-            {
-                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                result = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                result = Activator.CreateInstance(returnType);
             }
 
             return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.CrossReference.Api;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.ClassicTrueColor
 {

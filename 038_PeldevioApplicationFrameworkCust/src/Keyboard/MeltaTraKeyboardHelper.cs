@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Text;
 using Peldevio.ApplicationFramework.Common.Keyboard;
-using Peldevio.ApplicationFramework.CustomerHelperFunctions.BraroTix;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Keyboard

@@ -45,6 +45,12 @@ namespace Core.Api.DI.PlatformFactory {
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
   public class PlatformFactoryUsageAttribute : PeldevioExportAttribute {
     /// <summary>
+    /// Constructor: used on any target platform.
+    /// </summary>
+    public PlatformFactoryUsageAttribute() : this(TargetPlatform.All) {
+    }
+
+    /// <summary>
     /// Constructor
     /// </summary>
     [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "cpu")]
