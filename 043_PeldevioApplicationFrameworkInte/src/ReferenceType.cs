@@ -39,10 +39,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The action takes two references (the macro actions: the screen and the button).
         /// </summary>
-        Double,
-        /// <summary>
-        /// The reference is a key word of the script language.
-        /// </summary>
-        KeyWord
+        Double
     }
 }
