@@ -18,6 +18,7 @@ namespace Core.Api.Platform
         GraphicEditorWin = Windows,
         CE = WindowsCE,
         WinCE = WindowsCE,
+        Wince = WindowsCE,
         CF = WindowsCE,
         NET_CF = WindowsCE,
         Compact = WindowsCE,

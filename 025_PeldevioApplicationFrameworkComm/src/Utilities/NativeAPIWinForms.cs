@@ -33,6 +33,16 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         private const int GenericWrite = 0x40000000;
         private const int RtldNow = 2;
 
+        /// <summary>
+        /// The type that implements the calls where the program runs off a panel (desktop, simulation).
+        /// </summary>
+        public static readonly string IdentifierEmulator = typeof(NativeAPIWinForms).AssemblyQualifiedName;
+
+        /// <summary>
+        /// The type that implements the calls on a panel; no other implementation is built here.
+        /// </summary>
+        public static readonly string IdentifierService = typeof(NativeAPIWinForms).AssemblyQualifiedName;
+
         private readonly Dictionary<IntPtr, object> m_Objects = new Dictionary<IntPtr, object>();
         private int m_LastHandle = 0x1000;
 
