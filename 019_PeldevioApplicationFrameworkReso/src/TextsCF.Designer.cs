@@ -4152,6 +4152,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Registering {0} failed. .
+        /// </summary>
+        public static string FailedRegistration {
+            get {
+                return ResourceManager.GetString("FailedRegistration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This runtime version is not supported on an ARM64 computer..
+        /// </summary>
+        public static string RuntimeVersionNotSupportedOnArm64 {
+            get {
+                return ResourceManager.GetString("RuntimeVersionNotSupportedOnArm64", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Registering of the drivers failed..
         /// </summary>
         public static string RegisterDriversError {
@@ -6670,6 +6688,42 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string INVALID_OVERRIDDEN_ITEM {
             get {
                 return ResourceManager.GetString("INVALID_OVERRIDDEN_ITEM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose a value between {0} and {1}.
+        /// </summary>
+        public static string ChooseValueBetweenMinAndMax {
+            get {
+                return ResourceManager.GetString("ChooseValueBetweenMinAndMax", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File not found: {0}.
+        /// </summary>
+        public static string FilenotFoundError {
+            get {
+                return ResourceManager.GetString("FilenotFoundError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Language.
+        /// </summary>
+        public static string Language {
+            get {
+                return ResourceManager.GetString("Language", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reference.
+        /// </summary>
+        public static string ReferenceText {
+            get {
+                return ResourceManager.GetString("ReferenceText", resourceCulture);
             }
         }
     }

@@ -15,6 +15,8 @@ namespace Core.Api.Feature
         NoSecurity = None,
         SECURITY_LEVEL_1 = High,
         UserWithSecurity = High,
-        Operator = High
+        Operator = High,
+        DeveloperOnly = High,
+        Level1 = High
     }
 }
