@@ -1539,6 +1539,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The data logger {0} has log items with reserved names: {1}.
+        /// </summary>
+        public static string DataLoggerReservedNamesError {
+            get {
+                return ResourceManager.GetString("DataLoggerReservedNamesError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Data Logger server is trying to log to a group that does not exits or a group that are not configured to log data..
         /// </summary>
         public static string DataLoggingDisabled {
@@ -3289,6 +3298,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The value {0} is not valid: {1}.
+        /// </summary>
+        public static string InvalidValueAndException {
+            get {
+                return ResourceManager.GetString("InvalidValueAndException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The value of {0} is not valid: {1}.
+        /// </summary>
+        public static string ValueNotValid {
+            get {
+                return ResourceManager.GetString("ValueNotValid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Name cannot be empty.
         /// </summary>
         public static string NameCannotBeEmpty {
@@ -3625,6 +3652,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string NotSupported {
             get {
                 return ResourceManager.GetString("NotSupported", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No SD card detected..
+        /// </summary>
+        public static string NoSDCardDetected {
+            get {
+                return ResourceManager.GetString("NoSDCardDetected", resourceCulture);
             }
         }
         
@@ -4823,6 +4859,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string SntpServiceIsNotAvailable {
             get {
                 return ResourceManager.GetString("SntpServiceIsNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The SNTP server {0} could not be configured (error {1})..
+        /// </summary>
+        public static string SntpConfigurationFail {
+            get {
+                return ResourceManager.GetString("SntpConfigurationFail", resourceCulture);
             }
         }
         

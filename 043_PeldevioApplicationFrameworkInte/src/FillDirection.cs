@@ -121,6 +121,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DiagonalForward = DiagonalTopLeftToBottomRight,
         DownwardDiagonal = DiagonalTopLeftToBottomRight,
         ToBottomRight = DiagonalTopLeftToBottomRight,
+        TopLeftToBottomRight = DiagonalTopLeftToBottomRight,
         /// <summary>
         /// From upper right corner to lower left corner.
         /// </summary>

@@ -11,20 +11,15 @@ using System.Threading;
 using Core.Component.Api.ComponentModel;
 using log4net;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.ExtensionMethods;
-using Peldevio.ApplicationFramework.Common.ExtensionMethods.SecurityExtensions;
 using Peldevio.ApplicationFramework.Common.TypeConverters;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Utilities.Threading;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Macro;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.DataLogger.Features;
-using Peldevio.ApplicationFramework.Tools.Macro;
 using Peldevio.ApplicationFramework.Tools.Storage;
-using Peldevio.ApplicationFramework.Tools.ValueBinding;
 using Storage;
 using Peldevio.ApplicationFramework.Storage.Common;
 using IDataSourceValue = Core.Api.DataSource.IDataSourceValue;
@@ -221,7 +216,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 				return null;
 			}
 
-			return new StorageColumnType(logItem.Name, dataType, false, false, IndexDirection.Ascending);
+			return new StorageColumnType(logItem.Name, dataType, false, false, Peldevio.ApplicationFramework.Storage.Common.IndexDirection.Ascending);
 		}
 		#endregion // Properties
 		#region Public Members
@@ -351,6 +346,32 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 			DetachValueBinding();
 			LogItems.DisconnectDataSource();
 			StopWork();
+		}
+
+		/// <summary>
+		/// The trigger's tag is bound to <see cref="Value"/>; while logging is stopped its changes
+		/// are not taken in.
+		/// </summary>
+		private void AttachValueBinding()
+		{
+			m_BindableValuePropertyName = "Value";
+			SetValueBindingUpdateMode(System.Windows.Forms.ControlUpdateMode.OnPropertyChanged);
+		}
+
+		private void DetachValueBinding()
+		{
+			SetValueBindingUpdateMode(System.Windows.Forms.ControlUpdateMode.Never);
+		}
+
+		private void SetValueBindingUpdateMode(System.Windows.Forms.ControlUpdateMode updateMode)
+		{
+			foreach (System.Windows.Forms.Binding binding in DataBindings)
+			{
+				if (binding.PropertyName == BindableValuePropertyName)
+				{
+					binding.ControlUpdateMode = updateMode;
+				}
+			}
 		}
 
 		/// <summary>
@@ -802,14 +823,12 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
 		private void CreateLogEntry(out ILogEntry log, bool useDataSourceValue, DateTime time)
 		{
-			log = new LogEntry(DatabaseTableName)
-			{
-				Time = time,
-			};
+			log = new LogEntry(DatabaseTableName);
+			log.Time = time;
 
 			foreach (var logItem in LogItems.Cast<LogItem>())
 			{
-				var logValue = new LogValue(logItem.Name);
+				ILogValue logValue = new LogValue(logItem.Name);
 
 				if (useDataSourceValue)
 				{
@@ -905,7 +924,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 			{
 				if (columnIndex > 1)
 				{
-					gapEntry.LogData.Add(new LogValue(columnName) { Value = null });
+					gapEntry.LogData.Add(new LogValue(columnName));
 				}
 				columnIndex++;
 			}
@@ -1182,7 +1201,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 		}
 
 		[PeldevioBrowsable(false)]
-		[Core.Component.Api.Attributes.PeldevioPropertyEditor("Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors.DataSourceSelectorEditor, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+		[PeldevioPropertyEditor("Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors.DataSourceSelectorEditor, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 		[PeldevioDesignerSerializationVisibility(Core.Component.Api.ComponentModel.PeldevioDesignerSerializationVisibility.Hidden)]
 		public string TriggerObject
 		{

@@ -7,7 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
-    using Peldevio.ApplicationFramework.Tools.Formatter;
 
     using Peldevio.ApplicationFramework.Storage.Common;
 

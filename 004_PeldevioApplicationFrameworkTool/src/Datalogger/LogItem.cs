@@ -19,7 +19,7 @@ using Core.Controls.Api.Designer;
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {
     [EditorBrowsable(EditorBrowsableState.Always)]
-    public class LogItem : ValueConnectionDesignerItemBase, ILogItem
+    public class LogItem : ValueConnectionDesignerItemBase, ILogItem, IDataSourceValue
     {
         private bool isConnected;
         private IContainer components;
@@ -67,6 +67,8 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
        
 
         #region DatabaseFieldName
+        public const string DatabaseFieldNamePropertyName = "DatabaseFieldName";
+
         private String databaseFieldName;
         /// <summary>
         /// Gets or sets the name of the corresponding field in the database.
@@ -436,7 +438,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
             }
             set
             {
-                throw new NotSupportedException(StringResources.NotSupportedOperationException);
+                throw new NotSupportedException(Peldevio.ApplicationFramework.Resources.Texts.TextsCF.NotSupported);
             }
         }
 

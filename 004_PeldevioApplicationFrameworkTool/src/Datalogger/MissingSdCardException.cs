@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
     public class MissingSdCardException : StorageException
     {
         public MissingSdCardException()
-            : base(Texts.NoSDCardDetected)
+            : base(Peldevio.ApplicationFramework.Resources.Texts.TextsCF.NoSDCardDetected)
         { }
 
         public MissingSdCardException(string p, Exception ex)

@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Common.Collections;
-using Peldevio.ApplicationFramework.Common.Logger;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.Collections.Generic;

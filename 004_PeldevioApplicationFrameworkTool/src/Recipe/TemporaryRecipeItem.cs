@@ -9,7 +9,7 @@ using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {
-    public class TemporaryRecipeItem : IRecipeItem
+    public class TemporaryRecipeItem : IRecipeItem, IStorableItem
     {
         private readonly string _dbTableName;
         private object _value;

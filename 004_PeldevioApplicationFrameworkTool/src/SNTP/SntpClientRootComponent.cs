@@ -14,7 +14,6 @@ using Microsoft.Win32;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.ToolStrip;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SNTP;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -55,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.SNTP
 
         private SntpClientRootComponent(ILazy<INativeAPI> nativeAPI)
         {
-            Assertion.Assert.IsNotNull(nativeAPI);
+            global::Core.Utilities.Assertion.Assert.IsNotNull(nativeAPI);
 
             UpdateInterval = 60;
             this.nativeAPI = nativeAPI;
@@ -269,8 +268,8 @@ namespace Peldevio.ApplicationFramework.Tools.SNTP
 
         private IntPtr OpenDeviceManagerHandle()
         {
-            return nativeAPI.Value.CreateFile("DMG0:", unchecked((int)(Native.GENERIC_READ | Native.GENERIC_WRITE)), 0, IntPtr.Zero,
-            Native.OPEN_EXISTING, 0, IntPtr.Zero);
+            return nativeAPI.Value.CreateFile("DMG0:", unchecked((int)(CREATEFILE.GENERIC_READ | CREATEFILE.GENERIC_WRITE)), 0, IntPtr.Zero,
+            (int)CREATEFILE.OPEN_EXISTING, 0, IntPtr.Zero);
         }
 
         private bool WaitForDeviceManagerToReachStatus(SERVICE_STATUS serviceStatus)

@@ -15,7 +15,9 @@ namespace Core.Component.Api.ComponentModel
         /// <summary>Only read from: the property is the source of its bindings.</summary>
         Source,
         /// <summary>Bound to a real-time data item, updated on every change.</summary>
-        Realtime
+        Realtime,
+        /// <summary>Bound both ways: read from the data source and written back to it.</summary>
+        Mixed
     }
 
     /// <summary>

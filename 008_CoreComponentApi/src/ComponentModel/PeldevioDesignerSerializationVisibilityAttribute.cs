@@ -35,6 +35,12 @@ namespace Core.Component.Api.ComponentModel
         Content = 2,
 
         /// <summary>
+        ///     The name some callers use for <see cref="Content"/>: the property's object is
+        ///     serialized with its contents.
+        /// </summary>
+        Nested = Content,
+
+        /// <summary>
         ///     The name some callers use for <see cref="Hidden"/>.
         /// </summary>
         None = Hidden

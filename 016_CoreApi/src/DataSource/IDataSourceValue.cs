@@ -97,6 +97,16 @@ namespace Core.Api.DataSource {
     SyncRead = Read,
 
     /// <summary>
+    /// Same as Read: only possible to read from.
+    /// </summary>
+    Readable = Read,
+
+    /// <summary>
+    /// Same as Read: only possible to read from.
+    /// </summary>
+    ReadOnly = Read,
+
+    /// <summary>
     /// Same as Write.
     /// </summary>
     SyncWrite = Write

@@ -96,6 +96,11 @@ namespace Peldevio.ApplicationFramework.Tools
       RegisterService(typeof(T), serviceInstance);
     }
 
+    protected void RegisterNamedService<T>(string name, T serviceInstance)
+    {
+      Peldevio.ApplicationFramework.Common.Tools.ServiceContainerExtensions.RegisterNamedService(Owner, name, serviceInstance);
+    }
+
     protected void RegisterServiceLazy<T>(Func<T> serviceProvider)
     {
       if (Owner != null)
