@@ -1,3 +1,5 @@
+using Core.Api.ProjectTarget;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml.Linq;
 
 namespace Peldevio.ApplicationFramework.Interfaces
@@ -40,5 +41,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="document">Parsed but not converted XmlDocument</param>
         /// <returns>Succesful if True, failure or cancel if False</returns>
         bool ConvertXaml(XDocument document);
+
+        /// <summary>
+        /// Converts the cross reference files to the latest version.
+        /// </summary>
+        bool ConvertCrossReferenceFiles(IEnumerable<string> criFileNames);
+
+        /// <summary>
+        /// Converts the type reference files to the latest version.
+        /// </summary>
+        bool ConvertTypeReferenceFiles(IEnumerable<string> trFileNames);
+
+        /// <summary>
+        /// Converts a configuration file to the latest version.
+        /// </summary>
+        bool ConvertConfigurationFile(string folderPath, XDocument document);
     }
 }

@@ -3,6 +3,7 @@ using System.ComponentModel.Design;
 using System.Windows;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Attributes;
+using Core.Api.ProjectTarget;
 
 
 namespace Peldevio.ApplicationFramework.Interfaces

@@ -1,5 +1,6 @@
 using Microsoft.Practices.Composite.Presentation.Events;
 using Peldevio.ApplicationFramework.Interfaces;
+using Core.Api.ProjectTarget;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Events
 {

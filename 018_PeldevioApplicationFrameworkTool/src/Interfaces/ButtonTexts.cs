@@ -1,0 +1,12 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Captions that replace the default texts of message box buttons; a null caption keeps the default.
+    /// </summary>
+    public class ButtonTexts
+    {
+        public string Yes { get; set; }
+
+        public string No { get; set; }
+    }
+}
