@@ -6726,5 +6726,32 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("ReferenceText", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 3e82cca5-3a14-4a6a-9745-bad0de692328.
+        /// </summary>
+        public static string AlarmDistributorFeatureInternalId {
+            get {
+                return ResourceManager.GetString("AlarmDistributorFeatureInternalId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 68660764-9b15-4c07-a6b5-47599abd5b42.
+        /// </summary>
+        public static string ReactivateDeprecatedChartTypesFeatureInternalId {
+            get {
+                return ResourceManager.GetString("ReactivateDeprecatedChartTypesFeatureInternalId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The free space of the disk could not be read..
+        /// </summary>
+        public static string FailedAccessibleSizeMethod {
+            get {
+                return ResourceManager.GetString("FailedAccessibleSizeMethod", resourceCulture);
+            }
+        }
     }
 }

@@ -24,6 +24,21 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// RGN_DIFF
         /// </summary>
         RGN_DIFF = 4,
+
+        /// <summary>
+        /// RGN_AND
+        /// </summary>
+        AND = RGN_AND,
+
+        /// <summary>
+        /// RGN_OR
+        /// </summary>
+        OR = RGN_OR,
+
+        /// <summary>
+        /// RGN_XOR
+        /// </summary>
+        XOR = RGN_XOR,
         
         /// <summary>
         /// RGN_COPY

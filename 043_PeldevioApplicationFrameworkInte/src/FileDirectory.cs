@@ -40,6 +40,30 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Report templates
         /// </summary>
-        ReportTemplates = 6
+        ReportTemplates = 6,
+        /// <summary>
+        /// The runtime's data folder on the USB memory
+        /// </summary>
+        Data_Directory = USB,
+        /// <summary>
+        /// The memory card
+        /// </summary>
+        Memory_Data_Card_Directory = MemoryCard,
+        /// <summary>
+        /// The project's folder on the panel
+        /// </summary>
+        Embedded_Project_Directory = ProjectFiles,
+        /// <summary>
+        /// The runtime's system log folder
+        /// </summary>
+        System_Log_Directory = 7,
+        /// <summary>
+        /// A project folder given as a path
+        /// </summary>
+        Project_Directory = 8,
+        /// <summary>
+        /// An export destination given as a path
+        /// </summary>
+        Export_Destination_Directory = 9
     }
 }

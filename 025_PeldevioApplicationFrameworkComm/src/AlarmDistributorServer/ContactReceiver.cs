@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
 
     private IAddressBook m_cachedAddressBook;
 
-    protected virtual IContact Contact
+    public virtual IContact Contact
     {
       get
       {
@@ -68,7 +68,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
 
     private static IAddressBook GetAddressBookInstance()
     {
-      return ServiceContainerCF.GetService<IGlobalReferenceService>().GetObject<IAddressBook>(ServiceConstantsCF.GlobalReferenceKeyAddressBook);
+      return ServiceContainerCF.GetService<IGlobalReferenceService>().GetObject<IAddressBook>(Constants.ApplicationConstantsCF.AddressBookReferenceName);
     }
 
     public virtual bool ContactExistsInAddressBook()

@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
     /// <summary>
     /// Interface describing running "instances" of SMS receivers
     /// </summary>
-    public interface ISMSReceiver
+    public interface ISMSReceiver : Interfaces.IContactReceiver
     {
         /// <summary>
         /// Returns the type of SMS receiver in text

@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Common.Data
         public BindableSite(IComponent component, IContainer container)
             : base(component, container)
         {
-            INameCreationService serv = ServiceContainerCF.GetService<INameCreationService>();
+            INameCreationServiceCF serv = ServiceContainerCF.GetService<INameCreationServiceCF>();
 
             m_Name = serv.CreateNameSimple(m_Container, m_Component.GetType());
         }

@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
         {
             dynamicItem.Changed += HandleDynamicChanged;
             var item = (DynamicStringItem) dynamicItem;
-            item.dynamicString = this;
+            item.ParentDynamicString = this;
             FireDynamicItemAdded(dynamicItem);
         }
 

@@ -523,6 +523,30 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
         }
 
         /// <summary>
+        /// Return the path of the folder with the file in it.
+        /// </summary>
+        /// <param name="fileDirectory">directory</param>
+        /// <param name="isAbsolutePath">when true, the folder is given as an absolute path</param>
+        /// <param name="fileName">the file's name; null for the folder's own path</param>
+        /// <returns>target path for file, or an empty string when the folder is not there</returns>
+        string IFilePathLogic.GetTargetPathForFile(FileDirectory fileDirectory, bool isAbsolutePath, string fileName)
+        {
+            var path = this.GetTargetPathForFile(fileDirectory, true);
+
+            if (string.IsNullOrEmpty(path))
+            {
+                return string.Empty;
+            }
+
+            if (isAbsolutePath)
+            {
+                path = Path.GetFullPath(path);
+            }
+
+            return fileName == null ? path : Path.Combine(path, fileName);
+        }
+
+        /// <summary>
         /// Return target path for file.
         /// </summary>
         /// <param name="fileDirectory">directory</param>

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System.Xml;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Interfaces;

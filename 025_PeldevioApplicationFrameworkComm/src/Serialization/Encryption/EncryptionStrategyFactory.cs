@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Assertion = Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Common.Serialization.Encryption
 {

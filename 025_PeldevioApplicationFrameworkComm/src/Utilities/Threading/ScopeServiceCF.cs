@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Utilities.Assertion;
+using Core.Utilities.Utilities;
 using Storage.Threading;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities.Threading

@@ -15,6 +15,14 @@ namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
             Status = TaskStatus.Created;
         }
 
+        /// <summary>
+        /// A task with no action of its own, completed from outside (see <see cref="TaskCompletionSource"/>).
+        /// </summary>
+        internal Task()
+            : this(null)
+        {
+        }
+
         public TaskStatus Status { get; private set; }
 
         public Exception Exception { get; private set; }

@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
 
         public void SetException(Exception exception)
         {
-            task.SetException(exception);
+            task.Fault(exception);
         }
 
         public void SetCanceled()

@@ -5,6 +5,11 @@ namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
 {
     public partial class Task<TResult> : Task, ITask<TResult>
     {
+        public Task(Func<TResult> func)
+        {
+            Action = () => ExecuteFunc(func);
+        }
+
         public TResult Result { get; private set; }
 
         private void ExecuteFunc(Func<TResult> func)
