@@ -32,6 +32,7 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
 
         private const string IMEFontFile = "IMEFontFile";
         private const string Default = "Default";
+        private const string KeyboardLayoutsFileExtension = "kbl";
 
         private IMultiLanguageServiceCF m_multiLanguageService;
         private IList<IKeyboardLayoutInfo> m_KeyboardLayouts;
@@ -205,6 +206,14 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
             AppendEditKeyboardParameter(stringBuffer);
 
             return stringBuffer.ToString();
+        }
+
+        /// <summary>
+        /// One argument of the on-screen keyboard's command line, in quotes when asked.
+        /// </summary>
+        private static string BuildMessageHelper(string argument, bool quote)
+        {
+            return quote ? "\"" + argument + "\"" : argument;
         }
 
         private static string BuildText(string text, bool updateSelection = false, int selStart = -1, int selEnd = -1)
@@ -554,7 +563,7 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
                     return changeOfPreloadedImeFailed;
                 }
 
-                if (messageBoxService.Show(TextsCF.ChangeIMEDialogText, TextsCF.ChangeIMEDialogCaption, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button2, System.Windows.Forms.DialogResult.Yes) != System.Windows.Forms.DialogResult.Yes)
+                if (messageBoxService.Show(TextsCF.ChangeIMEDialogText, TextsCF.ChangeIMEDialogCaption, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Warning, PeldevioMessageBoxDefaultButton.Button2, PeldevioDialogResult.Yes) != PeldevioDialogResult.Yes)
                 {
                     return changeOfPreloadedImeFailed;
                 }
@@ -608,11 +617,11 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
             {
                 if (message.Contains(" -e 3"))
                 {
-                    IqqiWrapper.SetPasswordMode(true);
+                    IqqiWrapper.ConfigureKeyboard(true);
                 }
                 else if (message.Contains(" -e 1"))
                 {
-                    IqqiWrapper.SetPasswordMode(false);
+                    IqqiWrapper.ConfigureKeyboard(false);
                 }
             }
             catch (Exception exception)
@@ -657,7 +666,7 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
 
             if (hWnd != IntPtr.Zero)
             {
-                NativeAPI.SendMessage(hWnd, WindowsMessages.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                NativeAPI.SendMessage(hWnd, WindowMessages.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
             }
 
             const int timeoutInMilliSeconds = 500;

@@ -47,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Common.MessageFilter
         [DebuggerStepThrough]
         protected virtual bool PreFilterMessage(Int32 message, IntPtr lParam, IntPtr handle)
         {
-            if(message == Constants.WM_LBUTTONDOWN || message == WM_LBUTTONDBLCLK)
+            if(message == WindowMessages.WM_LBUTTONDOWN || message == WM_LBUTTONDBLCLK)
             {
                 if (!PeldevioFormsWithHandles.GetControlFromHandle(handle, out var sender, out var target))
                 {
@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Common.MessageFilter
 
                 Beep();
             }
-            else if (message == Constants.WM_KEYDOWN)
+            else if (message == WindowMessages.WM_KEYDOWN)
             {
                 Beep();
             }

@@ -13,6 +13,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
             Key,
             KillFocus,
             SetFocus,
+            /// <summary>
+            /// A plain key (the default command).
+            /// </summary>
+            Default = Key,
         }
 
         /// <summary>
