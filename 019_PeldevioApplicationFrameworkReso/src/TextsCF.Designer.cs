@@ -6726,5 +6726,617 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("ReferenceText", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Account locked.
+        /// </summary>
+        public static string AccountLocked {
+            get {
+                return ResourceManager.GetString("AccountLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This account is locked after too many failed login attempts. An administrator must unlock it..
+        /// </summary>
+        public static string AccountLockedMessage {
+            get {
+                return ResourceManager.GetString("AccountLockedMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account {0} is unlocked and its password is reset..
+        /// </summary>
+        public static string AccountUnlockedPasswordReset {
+            get {
+                return ResourceManager.GetString("AccountUnlockedPasswordReset", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Received {0} new alarm events..
+        /// </summary>
+        public static string AlarmEvent_Debug_NewAlarmEvents {
+            get {
+                return ResourceManager.GetString("AlarmEvent_Debug_NewAlarmEvents", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The alarm item {0} could not be added to the repository: {1}.
+        /// </summary>
+        public static string AlarmItemAddToRepositoryFailedError {
+            get {
+                return ResourceManager.GetString("AlarmItemAddToRepositoryFailedError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The audit trail database must be backed up; it cannot be cancelled..
+        /// </summary>
+        public static string AuditTrailCannotChooseCancel {
+            get {
+                return ResourceManager.GetString("AuditTrailCannotChooseCancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Audit trail backup.
+        /// </summary>
+        public static string AuditTrailCannotChooseCancelHeader {
+            get {
+                return ResourceManager.GetString("AuditTrailCannotChooseCancelHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Authentication failed.
+        /// </summary>
+        public static string AuthenticationFailed {
+            get {
+                return ResourceManager.GetString("AuthenticationFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Back up the audit trail database.
+        /// </summary>
+        public static string BackUpAuditTrailDatabase {
+            get {
+                return ResourceManager.GetString("BackUpAuditTrailDatabase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Confirm password.
+        /// </summary>
+        public static string ConfirmPassword {
+            get {
+                return ResourceManager.GetString("ConfirmPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not contact the domain login server..
+        /// </summary>
+        public static string DomainLoginCouldNotContactAuthorityServer {
+            get {
+                return ResourceManager.GetString("DomainLoginCouldNotContactAuthorityServer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not contact the domain login server. Log in as a local user?.
+        /// </summary>
+        public static string DomainLoginCouldNotContactAuthorityServerLocalLoginEnabled {
+            get {
+                return ResourceManager.GetString("DomainLoginCouldNotContactAuthorityServerLocalLoginEnabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not create the domain login client..
+        /// </summary>
+        public static string DomainLoginCouldNotCreateClient {
+            get {
+                return ResourceManager.GetString("DomainLoginCouldNotCreateClient", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not create the domain login client. Log in as a local user?.
+        /// </summary>
+        public static string DomainLoginCouldNotCreateClientLocalLoginEnabled {
+            get {
+                return ResourceManager.GetString("DomainLoginCouldNotCreateClientLocalLoginEnabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not connect to the domain server..
+        /// </summary>
+        public static string DomainServerConnectionError {
+            get {
+                return ResourceManager.GetString("DomainServerConnectionError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Emergency login.
+        /// </summary>
+        public static string EmergencyLogin {
+            get {
+                return ResourceManager.GetString("EmergencyLogin", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The emergency user can only be used to unlock accounts..
+        /// </summary>
+        public static string EmergencyUserOnlyForUnlock {
+            get {
+                return ResourceManager.GetString("EmergencyUserOnlyForUnlock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to reset the password: {0}.
+        /// </summary>
+        public static string FailedToResetPassword {
+            get {
+                return ResourceManager.GetString("FailedToResetPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid username or password..
+        /// </summary>
+        public static string InvalidCredentials {
+            get {
+                return ResourceManager.GetString("InvalidCredentials", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid emergency user.
+        /// </summary>
+        public static string InvalidEmergencyUser {
+            get {
+                return ResourceManager.GetString("InvalidEmergencyUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login temporarily blocked.
+        /// </summary>
+        public static string LoginTemporarilyBlocked {
+            get {
+                return ResourceManager.GetString("LoginTemporarilyBlocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Received {0} new alarm groups..
+        /// </summary>
+        public static string MsgReceiveNewAlarmGroups {
+            get {
+                return ResourceManager.GetString("MsgReceiveNewAlarmGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Network error.
+        /// </summary>
+        public static string NetworkError {
+            get {
+                return ResourceManager.GetString("NetworkError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New password.
+        /// </summary>
+        public static string NewPassword {
+            get {
+                return ResourceManager.GetString("NewPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No administrator accounts are available..
+        /// </summary>
+        public static string NoAdminAccountsAvailable {
+            get {
+                return ResourceManager.GetString("NoAdminAccountsAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The audit trail database is not backed up in simulation mode..
+        /// </summary>
+        public static string NoBackUpOfAuditTrailDatabaseInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoBackUpOfAuditTrailDatabaseInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User accounts are not exported in simulation mode..
+        /// </summary>
+        public static string NoExportUAInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoExportUAInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No folder selected.
+        /// </summary>
+        public static string NoFolderSelected {
+            get {
+                return ResourceManager.GetString("NoFolderSelected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User accounts are not imported in simulation mode..
+        /// </summary>
+        public static string NoImportUAInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoImportUAInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The user is not configured as an emergency user..
+        /// </summary>
+        public static string NotConfiguredAsEmergencyUser {
+            get {
+                return ResourceManager.GetString("NotConfiguredAsEmergencyUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter.
+        /// </summary>
+        public static string Parameter {
+            get {
+                return ResourceManager.GetString("Parameter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Password.
+        /// </summary>
+        public static string Password {
+            get {
+                return ResourceManager.GetString("Password", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password cannot be one of the last {0} passwords..
+        /// </summary>
+        public static string PasswordCannotBeReused {
+            get {
+                return ResourceManager.GetString("PasswordCannotBeReused", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The new password cannot be the same as the current password..
+        /// </summary>
+        public static string PasswordCannotBeSameAsCurrent {
+            get {
+                return ResourceManager.GetString("PasswordCannotBeSameAsCurrent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password must be at least {0} characters long..
+        /// </summary>
+        public static string PasswordMustBeAtLeastCharacters {
+            get {
+                return ResourceManager.GetString("PasswordMustBeAtLeastCharacters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password must not be longer than {0} characters..
+        /// </summary>
+        public static string PasswordMustNotExceedCharacters {
+            get {
+                return ResourceManager.GetString("PasswordMustNotExceedCharacters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password must contain a digit..
+        /// </summary>
+        public static string PasswordRequiresDigit {
+            get {
+                return ResourceManager.GetString("PasswordRequiresDigit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password must contain a lowercase letter..
+        /// </summary>
+        public static string PasswordRequiresLowercase {
+            get {
+                return ResourceManager.GetString("PasswordRequiresLowercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password must contain a special character..
+        /// </summary>
+        public static string PasswordRequiresSpecialCharacter {
+            get {
+                return ResourceManager.GetString("PasswordRequiresSpecialCharacter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The password must contain an uppercase letter..
+        /// </summary>
+        public static string PasswordRequiresUppercase {
+            get {
+                return ResourceManager.GetString("PasswordRequiresUppercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The passwords do not match..
+        /// </summary>
+        public static string PasswordsDoNotMatch {
+            get {
+                return ResourceManager.GetString("PasswordsDoNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please confirm the password..
+        /// </summary>
+        public static string PleaseConfirmPassword {
+            get {
+                return ResourceManager.GetString("PleaseConfirmPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter the emergency username..
+        /// </summary>
+        public static string PleaseEnterEmergencyUsername {
+            get {
+                return ResourceManager.GetString("PleaseEnterEmergencyUsername", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a new password..
+        /// </summary>
+        public static string PleaseEnterNewPassword {
+            get {
+                return ResourceManager.GetString("PleaseEnterNewPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter the password..
+        /// </summary>
+        public static string PleaseEnterPassword {
+            get {
+                return ResourceManager.GetString("PleaseEnterPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please select an administrator..
+        /// </summary>
+        public static string PleaseSelectAdminUsername {
+            get {
+                return ResourceManager.GetString("PleaseSelectAdminUsername", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SMSThread.
+        /// </summary>
+        public static string SMSThreadName {
+            get {
+                return ResourceManager.GetString("SMSThreadName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Security.
+        /// </summary>
+        public static string Security {
+            get {
+                return ResourceManager.GetString("Security", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The alarm server is not connected..
+        /// </summary>
+        public static string ServerNotConnected {
+            get {
+                return ResourceManager.GetString("ServerNotConnected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Set new password.
+        /// </summary>
+        public static string SetNewPassword {
+            get {
+                return ResourceManager.GetString("SetNewPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Success.
+        /// </summary>
+        public static string Success {
+            get {
+                return ResourceManager.GetString("Success", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Supervised unlock.
+        /// </summary>
+        public static string SupervisedUnlock {
+            get {
+                return ResourceManager.GetString("SupervisedUnlock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Days until the current user's password expires..
+        /// </summary>
+        public static string SystemTagPasswordDaysUntilExpirationDescription {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordDaysUntilExpirationDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PasswordDaysUntilExpiration.
+        /// </summary>
+        public static string SystemTagPasswordDaysUntilExpirationName {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordDaysUntilExpirationName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The date the current user's password expires..
+        /// </summary>
+        public static string SystemTagPasswordExpirationDateDescription {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordExpirationDateDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PasswordExpirationDate.
+        /// </summary>
+        public static string SystemTagPasswordExpirationDateName {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordExpirationDateName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to True when the current user's password expires soon..
+        /// </summary>
+        public static string SystemTagPasswordExpirationWarningDescription {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordExpirationWarningDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PasswordExpirationWarning.
+        /// </summary>
+        public static string SystemTagPasswordExpirationWarningName {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordExpirationWarningName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to True when the current user's password has expired..
+        /// </summary>
+        public static string SystemTagPasswordIsExpiredDescription {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordIsExpiredDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PasswordIsExpired.
+        /// </summary>
+        public static string SystemTagPasswordIsExpiredName {
+            get {
+                return ResourceManager.GetString("SystemTagPasswordIsExpiredName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Table.
+        /// </summary>
+        public static string Table {
+            get {
+                return ResourceManager.GetString("Table", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Too many login attempts. Try again in {0}..
+        /// </summary>
+        public static string TooManyRapidLoginAttempts {
+            get {
+                return ResourceManager.GetString("TooManyRapidLoginAttempts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock.
+        /// </summary>
+        public static string Unlock {
+            get {
+                return ResourceManager.GetString("Unlock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to UserAccounts.
+        /// </summary>
+        public static string UserAccounts {
+            get {
+                return ResourceManager.GetString("UserAccounts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User groups updated.
+        /// </summary>
+        public static string UserGroupsUpdated {
+            get {
+                return ResourceManager.GetString("UserGroupsUpdated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Username.
+        /// </summary>
+        public static string Username {
+            get {
+                return ResourceManager.GetString("Username", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Users imported from {0}..
+        /// </summary>
+        public static string UsersImported {
+            get {
+                return ResourceManager.GetString("UsersImported", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to alarmServer_16777215.
+        /// </summary>
+        public static string alarmServer_16777215 {
+            get {
+                return ResourceManager.GetString("alarmServer_16777215", resourceCulture);
+            }
+        }
     }
 }

@@ -22,6 +22,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Show a message indicating that access is denied
         /// </summary>
         [EnumDisplayName("AccessDeniedActionsShowAccessDeniedMessage", "AccessDeniedActionsShowAccessDeniedMessageDescription")]
-        ShowAccessDeniedMessage
+        ShowAccessDeniedMessage,
+        // The names the security manager and its tool use for None and ShowAccessDeniedMessage.
+        DoNothing = None,
+        ShowMessageBox = ShowAccessDeniedMessage
     }
 }

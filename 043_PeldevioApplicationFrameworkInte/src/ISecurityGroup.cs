@@ -17,5 +17,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Declared again with new to hide IPublic.IsPublic.
         /// </summary>
         new bool IsPublic { get; set; }
+        IList<string> DomainGroups { get; set; }
     }
 }

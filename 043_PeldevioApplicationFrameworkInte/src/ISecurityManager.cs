@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Core.Component.Api.ComponentModel;
@@ -58,5 +59,27 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool RemoveGroup(ISecurityGroup securityGroup);
 
         bool EnforcePasswordPolicy { get; set; }
+
+        string CurrentUser { get; }
+
+        bool LoginAttemptLimitEnabled { get; set; }
+
+        int LockoutThreshold { get; set; }
+
+        int LoginAttemptWindowHours { get; set; }
+
+        bool UseProgressiveDelay { get; set; }
+
+        TimeSpan GetDelayForAttempt(int attemptNumber);
+
+        int PasswordHistoryCount { get; set; }
+
+        int PasswordExpirationDays { get; set; }
+
+        int PasswordExpirationWarningDays { get; set; }
+
+        void UnlockUser(string username);
+
+        void LockUser(string username);
     }
 }

@@ -35,5 +35,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         List<byte[]> PasswordHistory { get; set; }
 
         DateTime? PasswordLastChanged { get; set; }
+
+        int FailedLoginAttempts { get; set; }
+
+        DateTime? LastFailedLoginAttempt { get; set; }
+
+        bool IsLocked { get; set; }
+
+        bool IsEmergencyUser { get; set; }
     }
 }

@@ -735,6 +735,13 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 		public event EventHandler AlarmInactive;
 
 		/// <summary>
+		/// Alarm has gone back to normal.
+		/// </summary>
+		[PeldevioMappedCFEvent("AlarmNormal")] //$NON-NLS-1$
+		[EditorBrowsable(EditorBrowsableState.Always)]
+		public event EventHandler AlarmNormal;
+
+		/// <summary>
 		/// Information about an alarm event is requested.
 		/// </summary>
 		[PeldevioMappedCFEvent("AlarmEventInfoRequested")] //$NON-NLS-1$
@@ -1039,6 +1046,10 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
 				case AlarmState.Off:
 					this.FireAlarmAlarmInactive(alarmEvent);
+					break;
+
+				case AlarmState.Normal:
+					this.AlarmNormal?.Invoke(alarmEvent, EventArgs.Empty);
 					break;
 			}
 		}

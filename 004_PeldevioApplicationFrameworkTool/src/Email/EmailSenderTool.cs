@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Email
         protected override void Init()
         {
             base.Init();
-            this.Name = dAlarmNotificationEmail;
+            this.Name = AppDesigner.Resources.Tools.dAlarmNotificationEmail;
             this.emailThread = new EMailThread();
             emailThread.Start();
         }

@@ -16,6 +16,12 @@ namespace Peldevio.ApplicationFramework.Tools.SMS
         #region Fields
 
         SMSSender ISMSSender;
+
+        /// <summary>Stands in the device's URL for the phone number.</summary>
+        private const string UrlPlaceholder = "<phone>";
+
+        /// <summary>Stands in the device's URL for the message text.</summary>
+        private const string TextPlaceholder = "<text>";
         IAlarmDistributorServerLogger alarmDistributorServerLogger;
         SMSThread sMSThread;
         #endregion
@@ -93,16 +99,16 @@ namespace Peldevio.ApplicationFramework.Tools.SMS
             if (SmsDevice == null)
                 return null;
 
-            if( SmsDevice.URL.IndexOf(ISMSDevice.UrlPlaceholder) != -1 && SmsDevice.URL.IndexOf(ISMSDevice.TextPlaceholder) != -1)
+            if( SmsDevice.URL.IndexOf(UrlPlaceholder) != -1 && SmsDevice.URL.IndexOf(TextPlaceholder) != -1)
             {
-                ISMSSender.URL = SmsDevice.URL.Replace(ISMSDevice.UrlPlaceholder, phoneNumber);
+                ISMSSender.URL = SmsDevice.URL.Replace(UrlPlaceholder, phoneNumber);
                 try
                 {
-                    ISMSSender.URL = ISMSSender.URL.Replace(ISMSDevice.TextPlaceholder, SMSTextEncoder.EncodeString(message, Encoding.GetEncoding(smsDevice.CodePage)));
+                    ISMSSender.URL = ISMSSender.URL.Replace(TextPlaceholder, SMSTextEncoder.EncodeString(message, Encoding.GetEncoding(smsDevice.CodePage)));
                 }
                 catch
                 {
-                    ISMSSender.URL = ISMSSender.URL.Replace(ISMSDevice.TextPlaceholder, message);
+                    ISMSSender.URL = ISMSSender.URL.Replace(TextPlaceholder, message);
                 }
             }
             else

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces.Security;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
@@ -11,6 +12,8 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         private readonly OidcSettings microsoftEntraIDConfiguration = new OidcSettings();
         private readonly OidcSettings adfsConfiguration = new OidcSettings();
         private readonly DomainSettings activeDirectoryConfiguration = new DomainSettings();
+        private DomainLoginType domainLoginType;
+        private bool localUsersEnabled;
 
         public DomainLoginConfiguration()
         {
@@ -18,9 +21,27 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             LocalUsersEnabled = true;
         }
 
-        public DomainLoginType DomainLoginType { get; set; }
+        public event PropertyChangedEventHandler PropertyChanged;
 
-        public bool LocalUsersEnabled { get; set; }
+        public DomainLoginType DomainLoginType
+        {
+            get { return domainLoginType; }
+            set
+            {
+                domainLoginType = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DomainLoginType"));
+            }
+        }
+
+        public bool LocalUsersEnabled
+        {
+            get { return localUsersEnabled; }
+            set
+            {
+                localUsersEnabled = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("LocalUsersEnabled"));
+            }
+        }
 
         public Guid ProjectGuid { get; set; }
 

@@ -51,6 +51,21 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         }
 
         /// <summary>
+        /// Inserts the characters typed before the cursor: the text box holds the mask and the new characters in plain text.
+        /// </summary>
+        private static void HandleCharacterAddition(string newString, ref string passwordString, int cursorIndex)
+        {
+            var addedCount = newString.Length - passwordString.Length;
+            if (addedCount <= 0 || cursorIndex < addedCount)
+            {
+                return;
+            }
+
+            var start = cursorIndex - addedCount;
+            passwordString = passwordString.Insert(start, newString.Substring(start, addedCount));
+        }
+
+        /// <summary>
         /// Gets the asterisk characters to display in the password text box.
         /// </summary>
         /// <param name="length">The length of the password string to be hidden with asterisks</param>

@@ -26,6 +26,17 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         #region Fields
 
         private const string securityOperator = "operator";
+        private const string propNameUsername = "Username";
+        private const string propNameDescription = "Description";
+        private const string propNameGroups = "Groups";
+        private const string propNameSecurityGroups = "SecurityGroups";
+        private const string propNameFailedLoginAttempts = "FailedLoginAttempts";
+        private const string propNameLastFailedLoginAttempt = "LastFailedLoginAttempt";
+        private const string propNameIsLocked = "IsLocked";
+        private const string propNameIsEmergencyUser = "IsEmergencyUser";
+        private const string propNameIsPublic = "IsPublic";
+        private const string propNamePasswordHistory = "PasswordHistory";
+        private const string propNamePasswordLastChanged = "PasswordLastChanged";
 
         private string username;
         private string password;

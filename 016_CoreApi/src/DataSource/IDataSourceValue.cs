@@ -97,6 +97,11 @@ namespace Core.Api.DataSource {
     SyncRead = Read,
 
     /// <summary>
+    /// Same as Read (the alarm server's state tags name it so).
+    /// </summary>
+    READ_ACCESS = Read,
+
+    /// <summary>
     /// Same as Write.
     /// </summary>
     SyncWrite = Write

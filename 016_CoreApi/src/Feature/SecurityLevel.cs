@@ -17,6 +17,7 @@ namespace Core.Api.Feature
         UserWithSecurity = High,
         Operator = High,
         DeveloperOnly = High,
-        Level1 = High
+        Level1 = High,
+        SystemAdministrator = High
     }
 }

@@ -18,6 +18,7 @@ namespace Peldevio.ApplicationFramework.Common.Security
         private SecurityGroups _group;
         private INameCreationServiceCF _nameCreationService;
         private bool _usersInvisibleInRuntime;
+        private IList<string> _domainGroups = new List<string>();
 
         public SecurityGroup()
         {
@@ -105,6 +106,17 @@ namespace Peldevio.ApplicationFramework.Common.Security
             {
                 _usersInvisibleInRuntime = value;
                 FirePropertyChanged("UsersInvisibleInRuntime");
+            }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Always)]
+        public virtual IList<string> DomainGroups
+        {
+            get { return _domainGroups; }
+            set
+            {
+                _domainGroups = value;
+                FirePropertyChanged("DomainGroups");
             }
         }
 

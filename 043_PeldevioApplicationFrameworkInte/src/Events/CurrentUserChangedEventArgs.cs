@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Events
 {
@@ -8,12 +9,19 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     public class CurrentUserChangedEventArgs : EventArgs
     {
         /// <summary>
-        /// Only Login and Logout are defined.
+        /// The kinds of change; the security tool names them LoggedIn, LoggedOut, GroupsChanged and Refreshed,
+        /// the audit trail Login, Logout, GroupChange and Authentication.
         /// </summary>
         public enum UserChangedTypes
         {
             Login, 
             Logout, 
+            GroupChange,
+            Authentication,
+            LoggedIn = Login,
+            LoggedOut = Logout,
+            GroupsChanged = GroupChange,
+            Refreshed = Authentication,
         }
 
         public CurrentUserChangedEventArgs(string userName, string previousUserName, UserChangedTypes userChangedType)
@@ -23,8 +31,18 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
             UserChangedType = userChangedType;
         }
 
+        public CurrentUserChangedEventArgs(string userName, string previousUserName, UserChangedTypes userChangedType,
+            IReadOnlyList<string> securityGroups, IReadOnlyList<string> previousSecurityGroups)
+            : this(userName, previousUserName, userChangedType)
+        {
+            SecurityGroups = securityGroups;
+            PreviousSecurityGroups = previousSecurityGroups;
+        }
+
         public string UserName { get; private set; }
         public string PreviousUserName { get; private set; }
         public UserChangedTypes UserChangedType { get; private set; }
+        public IReadOnlyList<string> SecurityGroups { get; private set; }
+        public IReadOnlyList<string> PreviousSecurityGroups { get; private set; }
     }
 }

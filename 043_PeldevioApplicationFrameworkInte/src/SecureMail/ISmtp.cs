@@ -15,7 +15,12 @@ namespace Peldevio.ApplicationFramework.Interfaces.SecureMail
         /// <summary>
         /// Uses the simple AUTH LOGIN authentication
         /// </summary>
-        AuthLogin = 1
+        AuthLogin = 1,
+
+        /// <summary>
+        /// The secure mail sender's name for AuthLogin
+        /// </summary>
+        Login = AuthLogin
     };
 
     /// <summary>
@@ -36,7 +41,12 @@ namespace Peldevio.ApplicationFramework.Interfaces.SecureMail
         /// <summary>
         /// SMTP with the STARTTLS command to exchange SMTP commands and email messages
         /// </summary>
-        ExplicitSSL = 2
+        ExplicitSSL = 2,
+
+        /// <summary>
+        /// The secure mail sender's name for ImplicitSSL (it connects with implicit SSL)
+        /// </summary>
+        SSL = ImplicitSSL
     };
 
     /// <summary>

@@ -1,11 +1,12 @@
 using System;
+using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Security
 {
     /// <summary>
     /// The project's domain login settings: which kind is used, and the settings of each kind.
     /// </summary>
-    public interface IDomainLoginConfiguration
+    public interface IDomainLoginConfiguration : INotifyPropertyChanged
     {
         DomainLoginType DomainLoginType { get; set; }
 
