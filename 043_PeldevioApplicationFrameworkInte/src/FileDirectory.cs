@@ -40,6 +40,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Report templates
         /// </summary>
-        ReportTemplates = 6
+        ReportTemplates = 6,
+
+        /// <summary>
+        /// The user account export's names: the USB memory (as USB), its manufacturing and OEM folders, and the target's root folder.
+        /// </summary>
+        USBMemory = USB,
+        USBMemoryManufacturing = 10,
+        USBMemoryOEM = 11,
+        TargetRoot = 12
     }
 }
