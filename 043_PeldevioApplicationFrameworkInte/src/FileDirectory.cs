@@ -64,6 +64,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// An export destination given as a path
         /// </summary>
-        Export_Destination_Directory = 9
+        Export_Destination_Directory = 9,
+
+        /// <summary>
+        /// The user account export's names: the USB memory (as USB), its manufacturing and OEM folders, and the target's root folder.
+        /// </summary>
+        USBMemory = USB,
+        USBMemoryManufacturing = 10,
+        USBMemoryOEM = 11,
+        TargetRoot = 12
     }
 }

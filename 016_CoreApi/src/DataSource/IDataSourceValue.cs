@@ -107,6 +107,11 @@ namespace Core.Api.DataSource {
     ReadOnly = Read,
 
     /// <summary>
+    /// Same as Read (the alarm server's state tags name it so).
+    /// </summary>
+    READ_ACCESS = Read,
+
+    /// <summary>
     /// Same as Write.
     /// </summary>
     SyncWrite = Write
