@@ -23,10 +23,11 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
         protected virtual long Id { get; set; }
 
         /// <summary>
-        /// The descending index matches reading the newest entries first.
+        /// The descending index matches reading the newest entries first. The column is the
+        /// logger's TimeStamp (<see cref="LogTable.ColumnDateTime"/>), which its queries name.
         /// </summary>
         [StoragePersist(Indexed = IndexDirection.Descending)]
-        protected virtual DateTime Time { get; set; }
+        protected virtual DateTime TimeStamp { get; set; }
 
         /// <summary>
         /// Being a collection, this property is left out of the reserved column names.
@@ -57,8 +58,8 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
         DateTime ILogEntry.Time
         {
-            get => Time;
-            set => Time = value;
+            get => TimeStamp;
+            set => TimeStamp = value;
         }
 
         IList<ILogValue> ILogEntry.LogData

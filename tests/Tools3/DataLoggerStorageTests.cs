@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Core.Api.Platform;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+using Peldevio.ApplicationFramework.Storage.Settings;
+using Peldevio.ApplicationFramework.Tools.DataLogger;
+using Peldevio.ApplicationFramework.Tools.Storage;
+using Peldevio.ApplicationFramework.Tools.TrendViewer;
+using Peldevio.ApplicationFramework.Threading;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+
+namespace Tests.Tools3
+{
+    /// <summary>
+    /// A data logger's entries in the storage the runtime creates: the storage cache hands out the
+    /// "LoggingDriver" storage of the project's SQLite settings.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class DataLoggerStorageTests : IDisposable
+    {
+        private readonly string rootDirectory = Path.Combine(Path.GetTempPath(), "Yard logger " + Guid.NewGuid().ToString("N"));
+        private readonly StorageCacheService storageCache;
+
+        public DataLoggerStorageTests()
+        {
+            Directory.CreateDirectory(rootDirectory);
+            ServiceContainerCF.Instance.Clear();
+
+            IStorageService storageService = new StorageServiceCF();
+            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
+            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
+            // What the scope tool registers on a single core (the storage's write thread asks for it).
+            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+
+            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
+            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
+            storageCache = new StorageCacheService(settings);
+        }
+
+        public void Dispose()
+        {
+            storageCache.Dispose();
+            ServiceContainerCF.Instance.Clear();
+            Directory.Delete(rootDirectory, true);
+        }
+
+        private static IDataLogger Logger(string name)
+        {
+            return new ServiceDouble<IDataLogger>()
+                .On("get_Name", a => name)
+                .On("get_DatabaseTableName", a => name)
+                .On("get_MaxNumberOfLogItems", a => 100)
+                .On("get_LogTrigger", a => LogTriggerType.Triggered)
+                .Service;
+        }
+
+        private IDataLoggerStorage CreateLoggerStorage(IDataLogger logger)
+        {
+            return new DataLoggerStorage(logger, new LazyWrapper<IStorageCacheService>(() => storageCache),
+                new LazyWrapper<IDateTimeEditService>(() => null), null);
+        }
+
+        private static ILogEntry Entry(string logger, DateTime time, params Tuple<string, object>[] values)
+        {
+            ILogEntry entry = new LogEntry(logger);
+            entry.Time = time;
+            foreach (var value in values)
+            {
+                ILogValue logValue = new LogValue(value.Item1);
+                logValue.Value = value.Item2;
+                entry.LogData.Add(logValue);
+            }
+            return entry;
+        }
+
+        [Fact]
+        public void LoggedEntriesAreStoredInTheLoggingDatabaseAndReadBackPerLogItem()
+        {
+            var loggedAt = new DateTime(2026, 3, 1, 8, 30, 0);
+            var logger = Logger("Temperatures");
+            var boiler = new LogItem { Name = "Boiler" };
+            var outdoor = new LogItem { Name = "Outdoor" };
+
+            IDataLoggerStorage loggerStorage = CreateLoggerStorage(logger);
+            var entries = new[]
+            {
+                Entry("Temperatures", loggedAt, Tuple.Create("Boiler", (object)71.5), Tuple.Create("Outdoor", (object)4.0)),
+                Entry("Temperatures", loggedAt.AddSeconds(10), Tuple.Create("Boiler", (object)72.0), Tuple.Create("Outdoor", (object)null)),
+            };
+            Assert.True(loggerStorage.EnsureTableExists(entries[0]));
+            loggerStorage.SetLogEntryId(entries);
+            using (var saved = new ManualResetEvent(false))
+            {
+                loggerStorage.SaveLogEntriesAsync(entries, () => saved.Set());
+                Assert.True(saved.WaitOne(TimeSpan.FromSeconds(10)));
+            }
+
+            Assert.True(File.Exists(Path.Combine(rootDirectory, "LoggingDriver.db")));
+            Assert.Equal(loggedAt.AddSeconds(10), loggerStorage.TimeOnLastStoredSample());
+
+            // A new start reads the same database file.
+            ((IStorageCacheService)storageCache).RemoveStorage("LoggingDriver");
+            IDictionary<ILogItem, IList<ILogData>> logData = CreateLoggerStorage(logger).GetLogData(
+                new ILogItem[] { boiler, outdoor }, new TrendLogFilter(0, loggedAt.AddMinutes(-1), loggedAt.AddMinutes(1)));
+
+            Assert.Equal(new object[] { 71.5, 72.0 }, logData[boiler].Select(d => d.LogValue).ToArray());
+            Assert.Equal(new[] { loggedAt, loggedAt.AddSeconds(10) }, logData[boiler].Select(d => d.LogTime).ToArray());
+            Assert.Equal(4.0, logData[outdoor][0].LogValue);
+        }
+    }
+}
