@@ -4134,6 +4134,33 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Recipes cannot be exported in simulation mode..
+        /// </summary>
+        public static string NoRecipeExportInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoRecipeExportInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recipes cannot be imported in simulation mode..
+        /// </summary>
+        public static string NoRecipeImportInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoRecipeImportInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to There are communication errors. {0} anyway?.
+        /// </summary>
+        public static string CommunicationErrorWarningDuringRecipeAction {
+            get {
+                return ResourceManager.GetString("CommunicationErrorWarningDuringRecipeAction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Recipe Name.
         /// </summary>
         public static string RecipeName {

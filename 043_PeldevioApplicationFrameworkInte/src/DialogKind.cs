@@ -7,6 +7,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
 	{
 		Load,
 		Save,
-		Delete
+		Delete,
+		// The names the recipe uses for the same dialogs.
+		LoadRecipe = Load,
+		SaveRecipe = Save,
+		DeleteRecipe = Delete
 	}
 }

@@ -14,6 +14,29 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         NotApplicable = 0,
         /// <summary>
+        /// The folder the runtime starts from
+        /// </summary>
+        StartupPath = 20,
+        /// <summary>
+        /// A folder given as a full path
+        /// </summary>
+        AbsolutePath = 21,
+        /// <summary>
+        /// Kept inside the runtime: no file is written
+        /// </summary>
+        Internal = 22,
+        /// <summary>
+        /// The external storage chosen for backups
+        /// </summary>
+        Storage = 23,
+        /// <summary>
+        /// The names the storage and export code use for the USB memory and the memory card
+        /// </summary>
+        Usb = 5,
+        USBMemory = 5,
+        SdCard = 3,
+        SDCard = 3,
+        /// <summary>
         /// A file
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]

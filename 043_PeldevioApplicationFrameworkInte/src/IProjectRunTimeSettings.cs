@@ -32,5 +32,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         bool EnableWatchDogSettings { get; set; }
         int WatchDogTimeOut { get; set; }
+        /// <summary>
+        /// The project's time zone, as the operating system names it; with AdjustForDaylightSaving
+        /// the clock follows its daylight saving time.
+        /// </summary>
+        string TimeZoneOSId { get; set; }
+        bool AdjustForDaylightSaving { get; set; }
     }
 }

@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.Service;
 using Core.Api.Utilities;
 
-using Storage.Api;
 using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Database

@@ -11,7 +11,6 @@ using Peldevio.ApplicationFramework.Tools.OpcUaCommon;
 using Peldevio.ApplicationFramework.Tools.OpcUaClient.CertificateHandling;
 using Opc.Ua;
 using Core.Api.Lifecycle;
-using Storage.Api;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Threading;
 using Peldevio.ApplicationFramework.Common.Designer;
-using Peldevio.ApplicationFramework.Tools.Interfaces;
 using Core.Component.Api;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
@@ -14,7 +13,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Internal.Scheduler;
 
 namespace Peldevio.ApplicationFramework.Tools.Scheduler
 {

@@ -26,6 +26,8 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         private bool enableWatchDogSettings;
         private int watchDogTimeOut;
         private bool useWideScrollbars;
+        private string timeZoneOSId;
+        private bool adjustForDaylightSaving;
         #endregion
 
         #region Constructors
@@ -272,6 +274,18 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         {
             get { return this.WatchDogTimeOut; }
             set { this.WatchDogTimeOut = value; }
+        }
+
+        string IProjectRunTimeSettings.TimeZoneOSId
+        {
+            get { return this.timeZoneOSId; }
+            set { this.timeZoneOSId = value; }
+        }
+
+        bool IProjectRunTimeSettings.AdjustForDaylightSaving
+        {
+            get { return this.adjustForDaylightSaving; }
+            set { this.adjustForDaylightSaving = value; }
         }
 
         #endregion

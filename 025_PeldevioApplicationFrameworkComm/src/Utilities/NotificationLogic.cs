@@ -21,6 +21,11 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     private bool _hideNotificationImmediatelyOnTimeout;
     private readonly object syncObject;
 
+    public NotificationLogic()
+      : this(null)
+    {
+    }
+
     public NotificationLogic(Bitmap bitmap)
     {
       // The bitmap is kept only on the client desktop or before globals exist; other terminal

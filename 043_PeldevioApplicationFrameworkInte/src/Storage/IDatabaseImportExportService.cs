@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Storage
 
         void Export(string databaseName, string tableName, FileDirectory csvFileDirectory, string groupName, string fileName, string path, bool overwrite, bool delimitedWithComma, bool showMilliseconds, IEnumerable<string> sortedColumns, bool overWriteOlderFiles, bool groupByDate, Action onFinishedAction);
 
-        void Export(string databaseName, string tableName, FileDirectory csvFileDirectory, string groupName, string fileName, string path, bool overwrite, bool delimitedWithComma, bool showMilliseconds, IEnumerable<string> sortedColumns, bool overWriteOlderFiles, bool groupByDate, int encodingCodePage, Action onFinishedAction);
+        void Export(string databaseName, string tableName, FileDirectory csvFileDirectory, string groupName, string fileName, string path, bool overwrite, bool delimitedWithComma, bool showMilliseconds, IEnumerable<string> sortedColumns, bool overWriteOlderFiles, bool groupByDate, int encodingCodePage, Action onFinishedAction = null);
 
         /// <summary>
         /// Checks the import file of the parameters and returns them with the path set.
