@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using Core.Api.CrossReference;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Drawing;
+using Core.Component.Api.Design;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,4 +1,5 @@
 using System;
+using Core.Component.Api.Design;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,3 +1,5 @@
+using Core.Api.CrossReference;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>

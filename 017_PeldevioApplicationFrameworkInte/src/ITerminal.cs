@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Generic;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -157,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The available COM-Ports of a device
         /// </summary>
-        IDictionary<Common.Generic.ComPort, IComPortSettings> ComPortModes { get; }
+        IDictionary<ComPort, IComPortSettings> ComPortModes { get; }
 
         // see enumerator CommunicationFlags
         /// <summary>

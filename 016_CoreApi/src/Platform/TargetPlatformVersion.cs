@@ -10,5 +10,10 @@ namespace Core.Api.Platform
         NotApplicable,
         CE6,
         CE8,
+
+        /// <summary>
+        /// No version given (the name ITargetService's callers use for NotApplicable).
+        /// </summary>
+        None = NotApplicable,
     }
 }

@@ -7,7 +7,7 @@ using Core.Api.CrossReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Commands;
-using Peldevio.ApplicationFramework.CrossReference;
+using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference

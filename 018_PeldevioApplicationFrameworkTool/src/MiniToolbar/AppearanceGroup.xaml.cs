@@ -8,6 +8,7 @@ using Peldevio.ApplicationFramework.Common.Font;
 using Peldevio.ApplicationFramework.Controls.Commands.CommandHandling;
 using Peldevio.ApplicationFramework.Controls.RibbonContent;
 using Core.Api.Service;
+using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.MiniToolbar

@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows;
 using Core.Api.Utilities;
 using Core.Component.Api;
+using Core.Component.Api.Design;
 using Core.Component.Engine.Service;
 using Core.Utilities;
 using Core.Utilities.Assertion;

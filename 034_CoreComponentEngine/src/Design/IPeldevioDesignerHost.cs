@@ -1,4 +1,4 @@
-namespace Core.Component.Engine.Design
+namespace Core.Component.Api.Design
 {
     using System;
     using System.ComponentModel.Design;

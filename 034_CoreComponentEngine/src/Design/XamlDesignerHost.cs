@@ -4,6 +4,7 @@ namespace Core.Component.Engine.Design
     using System.Collections;
     using System.ComponentModel;
     using System.ComponentModel.Design;
+    using Core.Component.Api.Design;
 
     /// <summary>
     /// Class definition <see cref="XamlDesignerHost"/>

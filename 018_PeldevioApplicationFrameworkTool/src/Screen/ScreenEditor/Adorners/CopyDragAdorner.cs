@@ -9,7 +9,7 @@ using System.Windows.Shapes;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.Core.Component.Api.Design;
+using Core.Component.Api.Design;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 {

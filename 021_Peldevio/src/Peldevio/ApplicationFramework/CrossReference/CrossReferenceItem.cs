@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
 
-namespace Peldevio.ApplicationFramework.CrossReference
+namespace Peldevio.ApplicationFramework.Common.CrossReference
 {
 	/// <summary>
 	/// One binding entry: the source that feeds a target property. The three public string

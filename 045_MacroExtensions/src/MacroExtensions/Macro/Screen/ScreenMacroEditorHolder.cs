@@ -5,6 +5,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using MacroExtensions.Resources;
 using Core.Component.Engine.Design;
+using Core.Component.Api.Design;
 using System.ComponentModel.Design;
 
 namespace MacroExtensions.Macro.Screen

@@ -1,4 +1,4 @@
-namespace Peldevio.ApplicationFramework.Interfaces
+namespace Core.Api.CrossReference
 {
     /// <summary>
     /// Interface for cross reference items.
@@ -29,5 +29,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The source full name.
         /// </summary>
         string SourceFullName { get; }
+
+        /// <summary>
+        /// True when the reference is left out of the project validation.
+        /// </summary>
+        bool IgnoreValidation { get; }
     }
 }

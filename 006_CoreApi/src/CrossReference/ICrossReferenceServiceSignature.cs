@@ -1,0 +1,10 @@
+namespace Core.Api.CrossReference
+{
+	/// <summary>
+	/// Registration of cross reference providers.
+	/// </summary>
+	public interface ICrossReferenceServiceSignature
+	{
+		void RegisterCrossReferenceProvider(ICrossReferenceProvider crossReferenceProvider);
+	}
+}
