@@ -20,13 +20,13 @@ namespace Peldevio.ApplicationFramework.Controls
     using Core.Api.Platform;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using Core.Component.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Component.Api.ComponentModel;
     using Core.Controls.Api;
     using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Designer;
     using Core.Controls.Api.Mappings;
-    using Core.Controls.Api.Script;
+    using Peldevio.ApplicationFramework.Attributes;
     using Resources.Texts;
 
     /// <summary>

@@ -18,13 +18,13 @@ namespace Peldevio.ApplicationFramework.Controls
     using System.Windows.Media.Imaging;
     using System.Windows.Threading;
 
-    using Core.Component.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Component.Api.ComponentModel;
     using Core.Controls.Api;
     using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Configuration;
     using Core.Controls.Api.Mappings;
-    using Core.Controls.Api.Script;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api.Variations;
 
     using Peldevio.ApplicationFramework.Attributes;

@@ -16,7 +16,7 @@ using Core.Api.Utilities;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls
 {

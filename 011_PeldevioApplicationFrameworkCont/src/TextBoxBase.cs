@@ -9,7 +9,7 @@ using Core.Api.Keyboard.Enums;
 using Core.Api.Keyboard.Interfaces;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;

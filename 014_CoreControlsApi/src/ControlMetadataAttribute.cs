@@ -97,6 +97,11 @@ namespace Core.Controls.Api
         public bool IsKeyPanelType { get; set; }
 
         /// <summary>
+        /// Gets or sets the character of the icon font shown for the control in the toolbox palette.
+        /// </summary>
+        public string FontIconUniCodeCharacter { get; set; }
+
+        /// <summary>
         /// Adds metadata to exported entry.
         /// </summary>
         /// <param name="metadata">Dictionary of metadata</param>
@@ -117,6 +122,7 @@ namespace Core.Controls.Api
             // FeatureType has no default and is published as null when unset.
             metadata.Add("FeatureType", FeatureType);
             metadata.Add("IsKeyPanelType", IsKeyPanelType);
+            metadata.Add("FontIconUniCodeCharacter", FontIconUniCodeCharacter);
         }
     }
 }

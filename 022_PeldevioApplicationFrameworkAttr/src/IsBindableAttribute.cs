@@ -28,6 +28,14 @@ namespace Peldevio.ApplicationFramework.Attributes
         private readonly BindableTargets m_BindableTargets;
 
         /// <summary>
+        /// Marks a property bindable on every target.
+        /// </summary>
+        public IsBindableAttribute()
+            : this( BindableTargets.All )
+        {
+        }
+
+        /// <summary>
         /// Constructs a new IsBindableAttribute.
         /// </summary>
         /// <param name="bindableTargets"> Bindable Targets.</param>

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
 using InvalidateEventArgs = System.Windows.Forms.InvalidateEventArgs;
 using Orientation = System.Windows.Forms.Orientation;
@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu;
 [Core.Controls.Api.Attributes.HelpID("objects.html#action-menu-object")]
 [Core.Controls.Api.ControlMetadata(typeof(ActionMenuHost), DefaultWidth = 200d, DefaultHeight = 300d, DisplayName = "ActionMenuObject", GroupName = "ObjectsGalleryGroupNameHmiControls", FontIconUniCodeCharacter = "\uF38D", Priority = 35)]
 [Core.Controls.Api.Mappings.MappedCFType(typeof(ActionMenuHostCF))]
-[Core.Controls.Api.Script.ScriptAdapter(typeof(Peldevio.ApplicationFramework.Controls.Script.ActionMenuAdapter))]
+[Peldevio.ApplicationFramework.Attributes.ScriptAdapter(typeof(Peldevio.ApplicationFramework.Controls.Script.ActionMenuAdapter))]
 [Peldevio.ApplicationFramework.Attributes.ControlsDesignerHelper("Peldevio.ApplicationFramework.Controls.Designer.ActionMenuDesigner, ControlsIde")]
 [RibbonDefaultContext("General")]
 [RibbonContextContainer("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.ActionMenu.SettingsViewModel, ControlsIde", SortOrder = 0)]
@@ -194,7 +194,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     ///     Gets or sets the selected background brush.
     /// </summary>
     /// <value>The selected background brush.</value>
-    [Core.Controls.Api.Attributes.IsBindableAttribute(Core.Controls.Api.Attributes.BindableTargets.Property | Core.Controls.Api.Attributes.BindableTargets.Function)]
+    [Peldevio.ApplicationFramework.Attributes.IsBindableAttribute(Peldevio.ApplicationFramework.Attributes.BindableTargets.Property | Peldevio.ApplicationFramework.Attributes.BindableTargets.Function)]
     [System.ComponentModel.DescriptionAttribute("Get and set the selected background color.")]
     [System.ComponentModel.CategoryAttribute("PropertyCategory_Appearance")]
     [System.ComponentModel.DisplayNameAttribute("Property_SelectedBackground")]
@@ -208,7 +208,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     ///     Gets or sets the selected foreground brush.
     /// </summary>
     /// <value>The selected foreground brush.</value>
-    [Core.Controls.Api.Attributes.IsBindableAttribute(Core.Controls.Api.Attributes.BindableTargets.Property | Core.Controls.Api.Attributes.BindableTargets.Function)]
+    [Peldevio.ApplicationFramework.Attributes.IsBindableAttribute(Peldevio.ApplicationFramework.Attributes.BindableTargets.Property | Peldevio.ApplicationFramework.Attributes.BindableTargets.Function)]
     [System.ComponentModel.DescriptionAttribute("Set and gets the selected foreground color.")]
     [System.ComponentModel.CategoryAttribute("PropertyCategory_Appearance")]
     [System.ComponentModel.DisplayNameAttribute("Property_SelectedForeground")]
@@ -222,7 +222,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     ///     Gets or sets the group background brush.
     /// </summary>
     /// <value>The group background brush.</value>
-    [Core.Controls.Api.Attributes.IsBindableAttribute(Core.Controls.Api.Attributes.BindableTargets.Property | Core.Controls.Api.Attributes.BindableTargets.Function)]
+    [Peldevio.ApplicationFramework.Attributes.IsBindableAttribute(Peldevio.ApplicationFramework.Attributes.BindableTargets.Property | Peldevio.ApplicationFramework.Attributes.BindableTargets.Function)]
     [System.ComponentModel.DescriptionAttribute("Set and gets the group background color.")]
     [System.ComponentModel.CategoryAttribute("PropertyCategory_Appearance")]
     [System.ComponentModel.DisplayNameAttribute("Property_GroupBackground")]
@@ -236,7 +236,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     ///     Gets or sets the group foreground brush.
     /// </summary>
     /// <value>The group foreground brush.</value>
-    [Core.Controls.Api.Attributes.IsBindableAttribute(Core.Controls.Api.Attributes.BindableTargets.Property | Core.Controls.Api.Attributes.BindableTargets.Function)]
+    [Peldevio.ApplicationFramework.Attributes.IsBindableAttribute(Peldevio.ApplicationFramework.Attributes.BindableTargets.Property | Peldevio.ApplicationFramework.Attributes.BindableTargets.Function)]
     [System.ComponentModel.DescriptionAttribute("Set and gets the group foreground color.")]
     [System.ComponentModel.CategoryAttribute("PropertyCategory_Appearance")]
     [System.ComponentModel.DisplayNameAttribute("Property_GroupForeground")]
@@ -250,7 +250,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     ///     Gets or sets the selected group background brush.
     /// </summary>
     /// <value>The selected group background brush.</value>
-    [Core.Controls.Api.Attributes.IsBindableAttribute(Core.Controls.Api.Attributes.BindableTargets.Property | Core.Controls.Api.Attributes.BindableTargets.Function)]
+    [Peldevio.ApplicationFramework.Attributes.IsBindableAttribute(Peldevio.ApplicationFramework.Attributes.BindableTargets.Property | Peldevio.ApplicationFramework.Attributes.BindableTargets.Function)]
     [System.ComponentModel.DescriptionAttribute("Set and gets the selected group background color.")]
     [System.ComponentModel.CategoryAttribute("PropertyCategory_Appearance")]
     [System.ComponentModel.DisplayNameAttribute("Property_SelectedGroupBackground")]
@@ -264,7 +264,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     ///     Gets or sets the selected group foreground brush.
     /// </summary>
     /// <value>The selected group foreground brush.</value>
-    [Core.Controls.Api.Attributes.IsBindableAttribute(Core.Controls.Api.Attributes.BindableTargets.Property | Core.Controls.Api.Attributes.BindableTargets.Function)]
+    [Peldevio.ApplicationFramework.Attributes.IsBindableAttribute(Peldevio.ApplicationFramework.Attributes.BindableTargets.Property | Peldevio.ApplicationFramework.Attributes.BindableTargets.Function)]
     [System.ComponentModel.DescriptionAttribute("Set and gets the selected group foreground color.")]
     [System.ComponentModel.CategoryAttribute("PropertyCategory_Appearance")]
     [System.ComponentModel.DisplayNameAttribute("Property_SelectedGroupForeground")]

@@ -21,7 +21,7 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.ProjectTarget;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.Actions.Attributes;
 using Core.Api.Actions.Enums;
 using Core.Api.Feature;
@@ -29,7 +29,7 @@ using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Lifecycle;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Utilities.Features;
 using Peldevio.ApplicationFramework.Common.Graphics.Controls;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -50,15 +50,15 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
    [Core.Controls.Api.Mappings.MappedCFEvent("MouseLeave", "MouseLeave", null)]
    [Core.Controls.Api.Mappings.MappedCFEvent("MouseUp", "MouseUp", null)]
    [Core.Controls.Api.Mappings.MappedCFEvent("MouseDown", "MouseDown", null)]
-   [Core.Controls.Api.Script.ScriptAdapterAttribute(typeof(AlarmViewerAdapter))]
+   [Peldevio.ApplicationFramework.Attributes.ScriptAdapterAttribute(typeof(AlarmViewerAdapter))]
    [NoDefaultDataItemAttribute]
    [Core.Controls.Api.Visualization.NonRotatableAttribute]
    [Core.Controls.Api.Variations.SupportsSaveVariationAttribute(true)]
    [NoAction]
    [ControlsDesignerHelper("Peldevio.ApplicationFramework.Controls.Designer.AlarmViewerDesigner, ControlsIde")]
    [RibbonDefaultContext("General")]
-   [Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.AlarmViewer.DisplaySettingsViewModel, ControlsIde", SortOrder = 2)]
-   [Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.AlarmViewer.ButtonsViewModel, ControlsIde", SortOrder = 1)]
+   [Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.AlarmViewer.DisplaySettingsViewModel, ControlsIde", SortOrder = 2)]
+   [Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.AlarmViewer.ButtonsViewModel, ControlsIde", SortOrder = 1)]
    public partial class AlarmViewerFX : UserControl, IAlarmViewerGUI, INotifyPropertyChanged, IDisposable, ISupportApplyResource, IScreenOwner, IHibernation, IFontInitialInfo
    {
       private readonly IAuditTrailService auditTrail;

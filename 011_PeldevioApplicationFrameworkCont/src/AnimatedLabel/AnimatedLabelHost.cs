@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Windows;
 using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
 using Peldevio.ApplicationFramework.Controls.Script;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Designer;
 using Core.Controls.Api.Lifecycle;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
 {

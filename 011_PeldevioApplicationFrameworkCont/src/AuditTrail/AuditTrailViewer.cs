@@ -12,7 +12,7 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;

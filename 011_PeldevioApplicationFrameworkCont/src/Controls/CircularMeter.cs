@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
 using Peldevio.ApplicationFramework.Common.Utilities;
@@ -20,11 +20,11 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     [Core.Controls.Api.Mappings.MappedCFTypeAttribute(typeof(Peldevio.ApplicationFramework.Controls.Controls.CircularMeterCF))]
     [Core.Controls.Api.Mappings.MappedCFPropertyAttribute("Visibility", "Visible")]
     [Core.Controls.Api.Mappings.MappedCFPropertyAttribute("IsEnabled", "Enabled")]
-    [Core.Component.Api.Attributes.RibbonDefaultContextAttribute("General")]
-    [Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.AngularViewModel, ControlsIde", SortOrder=1)]
-    [Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.RegionViewModel, ControlsIde", SortOrder=2)]
-    [Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.ValueScaleViewModel, ControlsIde", SortOrder=3)]
-    [Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.Meter.CircularMeterAnimationViewModel, ControlsIde", SortOrder=6)]
+    [Peldevio.ApplicationFramework.Attributes.RibbonDefaultContextAttribute("General")]
+    [Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.AngularViewModel, ControlsIde", SortOrder=1)]
+    [Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.RegionViewModel, ControlsIde", SortOrder=2)]
+    [Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.ValueScaleViewModel, ControlsIde", SortOrder=3)]
+    [Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.Meter.CircularMeterAnimationViewModel, ControlsIde", SortOrder=6)]
     public class CircularMeter : Peldevio.ApplicationFramework.Controls.Controls.Meter, Peldevio.ApplicationFramework.Interfaces.IArc
     {
         ///<summary>

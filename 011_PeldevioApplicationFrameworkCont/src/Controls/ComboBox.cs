@@ -21,12 +21,12 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
     using Core.Api.DataSource;
     using Core.Api.Platform;
-    using Core.Component.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api;
     using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Configuration;
     using Core.Controls.Api.Mappings;
-    using Core.Controls.Api.Script;
+    using Peldevio.ApplicationFramework.Attributes;
 
     /// <summary>
     /// The combo box.

@@ -3,11 +3,11 @@ using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Controls.RibbonContent.Ribbon;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

@@ -4,7 +4,7 @@ using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
 using Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels;
 using Peldevio.ApplicationFramework.Controls.RibbonContent.PropertyPages;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;

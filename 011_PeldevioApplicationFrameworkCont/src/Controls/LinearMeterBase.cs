@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -11,8 +11,8 @@ using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Controls.Shapes;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 
 #endregion
 

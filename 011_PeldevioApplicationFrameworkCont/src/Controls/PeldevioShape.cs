@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Core.Controls.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api.Mappings;
 using Peldevio.ApplicationFramework.Common.Bevel;
 using Peldevio.ApplicationFramework.Controls.Controls.Effects;

@@ -4,7 +4,7 @@ using System.Windows.Shapes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Script;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls

@@ -236,9 +236,9 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimeRoller {
 		}
 	}
 
-	[Core.Component.Api.Attributes.RibbonDefaultContextAttribute("General")]
-	[Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.DateTimeRoller.SettingsViewModel, ControlsIde", SortOrder = 0)]
-	[Core.Controls.Api.Script.ScriptAdapterAttribute(typeof(Peldevio.ApplicationFramework.Controls.Script.DateTimeRollerAdapter))]
+	[Peldevio.ApplicationFramework.Attributes.RibbonDefaultContextAttribute("General")]
+	[Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.DateTimeRoller.SettingsViewModel, ControlsIde", SortOrder = 0)]
+	[Peldevio.ApplicationFramework.Attributes.ScriptAdapterAttribute(typeof(Peldevio.ApplicationFramework.Controls.Script.DateTimeRollerAdapter))]
 	[Core.Controls.Api.Mappings.MappedCFTypeAttribute(typeof(DateTimeRollerHostCF))]
 	public class DateTimeRollerHost : Peldevio.ApplicationFramework.Controls.RollerPanel.RollerPanelHostBase {
 		public static readonly System.Windows.DependencyProperty ValueProperty;
@@ -273,7 +273,7 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimeRoller {
 			base.HostedControl = (Core.Controls.Api.IControl)new DateTimeRollerHostCF();
 		}
 
-		[Core.Controls.Api.Attributes.IsBindable(Core.Controls.Api.Attributes.BindableTargets.Display | Core.Controls.Api.Attributes.BindableTargets.In)]
+		[Peldevio.ApplicationFramework.Attributes.IsBindable(Peldevio.ApplicationFramework.Attributes.BindableTargets.Display | Peldevio.ApplicationFramework.Attributes.BindableTargets.In)]
 		[System.ComponentModel.Category("Appearance")]
 		[System.ComponentModel.Description("Set and gets the default value color.")]
 		public System.Windows.Media.Brush DefaultValueColor {
@@ -652,9 +652,9 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimePicker {
 	}
 
 	[Core.Controls.Api.Mappings.MappedCFTypeAttribute(typeof(DateTimePickerHostCF))]
-	[Core.Component.Api.Attributes.RibbonDefaultContextAttribute("General")]
-	[Core.Component.Api.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.DateTimeRoller.SettingsViewModel, ControlsIde", SortOrder = 0)]
-	[Core.Controls.Api.Script.ScriptAdapterAttribute(typeof(Peldevio.ApplicationFramework.Controls.Script.DateTimePickerAdapter))]
+	[Peldevio.ApplicationFramework.Attributes.RibbonDefaultContextAttribute("General")]
+	[Peldevio.ApplicationFramework.Attributes.RibbonContextContainerAttribute("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.DateTimeRoller.SettingsViewModel, ControlsIde", SortOrder = 0)]
+	[Peldevio.ApplicationFramework.Attributes.ScriptAdapterAttribute(typeof(Peldevio.ApplicationFramework.Controls.Script.DateTimePickerAdapter))]
 	public class DateTimePickerHost : Peldevio.ApplicationFramework.Controls.DateTimeRoller.DateTimeRollerHost {
 		static DateTimePickerHost() {
 			System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(DateTimePickerHost), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)typeof(DateTimePickerHost)));

@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows;
 using System.ComponentModel.Design.Serialization;
 using Core.Controls.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Core.Api.Service;

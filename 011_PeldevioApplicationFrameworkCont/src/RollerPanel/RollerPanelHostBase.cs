@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 
 using Core.Controls.Api.Attributes;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 {

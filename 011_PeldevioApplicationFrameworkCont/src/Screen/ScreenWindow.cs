@@ -30,8 +30,8 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
     using Peldevio.ApplicationFramework.SignatureInterfaces.Screen;
     using Core.Api.Utilities;
     using Core.Api.Service;
-    using Core.Component.Api.Attributes;
-    using Core.Controls.Api.Script;
+    using Peldevio.ApplicationFramework.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Controls.Script;
 
     [NoDefaultDataItem()]

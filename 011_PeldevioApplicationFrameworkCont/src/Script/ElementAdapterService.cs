@@ -13,7 +13,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Core.Api.Service;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Button = System.Windows.Controls.Button;

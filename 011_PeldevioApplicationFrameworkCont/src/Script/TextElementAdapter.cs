@@ -2,6 +2,7 @@ using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Controls.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using System.ComponentModel;
 

@@ -4,6 +4,7 @@ using Peldevio.ApplicationFramework.Controls.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using System;
 using System.ComponentModel;
 using System.Windows;

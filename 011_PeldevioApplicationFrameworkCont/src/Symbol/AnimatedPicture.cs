@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.Controls.ControlSupport;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Picture = Peldevio.ApplicationFramework.Controls.Symbol.Picture;
 
 namespace Peldevio.ApplicationFramework.Controls.Symbol

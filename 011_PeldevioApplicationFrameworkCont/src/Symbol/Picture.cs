@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
     using Core.Api.ProjectTarget;
     using Core.Api.Service;
     using Core.Api.Trace;
-    using Core.Component.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api;
     using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Mappings;

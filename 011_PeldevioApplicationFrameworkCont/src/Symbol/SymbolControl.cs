@@ -8,7 +8,7 @@ using Core.Controls.Api.Mappings;
 using Core.Controls.Api.Permissions;
 using Core.Controls.Api.Platform;
 using Core.Controls.Api.Attributes;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Script;
 

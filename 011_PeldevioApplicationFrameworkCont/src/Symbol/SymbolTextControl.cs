@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.Symbol
 {

@@ -13,7 +13,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.SignatureInterfaces.Controls.Symbol;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.Symbol
 {

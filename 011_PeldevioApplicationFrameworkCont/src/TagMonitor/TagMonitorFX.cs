@@ -16,7 +16,7 @@ using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
 using Core.Controls.Api.Variations;
 using Core.Controls.Api;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api.Lifecycle;
 using ComponentModel = System.ComponentModel;
 using Core.Api.ProjectTarget;
@@ -309,7 +309,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
         }
 
         [ComponentModel.DisplayName("Property_VisibleColumns")]
-        [Core.Component.Api.Attributes.PeldevioPropertyEditor("Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors.ViewerColumnsEditor, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+        [Peldevio.ApplicationFramework.Attributes.PeldevioPropertyEditor("Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors.ViewerColumnsEditor, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
         [Core.Component.Api.ComponentModel.PeldevioDesignerSerializationVisibility(Core.Component.Api.ComponentModel.PeldevioDesignerSerializationVisibility.All)]
         public IColumnInfo[] VisibleColumns
         {

@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Script;
 
 namespace Peldevio.ApplicationFramework.Controls.TouchCheckBox

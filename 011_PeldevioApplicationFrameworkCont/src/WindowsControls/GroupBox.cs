@@ -1,8 +1,8 @@
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.Assets;
 using Core.Component.Api.ComponentModel;
 using System.Windows;

@@ -26,9 +26,9 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 	[Core.Controls.Api.Mappings.MappedCFEvent(nameof(MouseUp), nameof(MouseUp), null)]
 	[Core.Controls.Api.Mappings.MappedCFEvent(nameof(MouseDown), nameof(MouseDown), null)]
 	[Core.Controls.Api.Mappings.MappedCFEvent(nameof(SelectionChanged), nameof(SelectionChanged), null)]
-	[Core.Controls.Api.Script.ScriptAdapter(typeof(Peldevio.ApplicationFramework.Controls.Script.ListBoxAdapter))]
-	[Core.Component.Api.Attributes.RibbonDefaultContext("General")]
-	[Core.Component.Api.Attributes.RibbonContextContainer("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.TextSelectorViewModel, ControlsIde")]
+	[Peldevio.ApplicationFramework.Attributes.ScriptAdapter(typeof(Peldevio.ApplicationFramework.Controls.Script.ListBoxAdapter))]
+	[Peldevio.ApplicationFramework.Attributes.RibbonDefaultContext("General")]
+	[Peldevio.ApplicationFramework.Attributes.RibbonContextContainer("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.TextSelectorViewModel, ControlsIde")]
 	[DefaultProperty(nameof(Value))]
 	public class ListBox :
 		System.Windows.Controls.ListBox,
@@ -226,7 +226,7 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 		[Localizable(true)]
 		[System.ComponentModel.DisplayName("Property_Texts")]
 		[System.ComponentModel.Category("PropertyCategory_Text")]
-		[Core.Component.Api.Attributes.PeldevioPropertyEditor("Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors.TextsEditor, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+		[Peldevio.ApplicationFramework.Attributes.PeldevioPropertyEditor("Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors.TextsEditor, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[MultiTextProperty(nameof(ListBox.IntervalMapper))]
 		[Core.Controls.Api.Configuration.DependentPropertyGroup(GroupName = TextIntervalsGroup, SortOrder = 1)]

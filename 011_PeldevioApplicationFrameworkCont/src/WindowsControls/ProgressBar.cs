@@ -1,9 +1,9 @@
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.Platform;
 using Core.Controls.Api;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;

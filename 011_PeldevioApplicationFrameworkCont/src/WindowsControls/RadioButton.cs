@@ -5,11 +5,11 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
     using Peldevio.ApplicationFramework.Controls.Logic;
     using Peldevio.ApplicationFramework.Controls.Script;
     using Core.Api.Platform;
-    using Core.Component.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api;
     using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Mappings;
-    using Core.Controls.Api.Script;
+    using Peldevio.ApplicationFramework.Attributes;
     using System;
     using System.Diagnostics;
     using System.Windows;

@@ -1,4 +1,4 @@
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.Service;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;

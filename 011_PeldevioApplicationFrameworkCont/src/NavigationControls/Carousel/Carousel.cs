@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.NavigationControls.Carousel

@@ -16,7 +16,7 @@ using log4net;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;

@@ -3,11 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Script;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Attributes;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Script;
+using Peldevio.ApplicationFramework.Attributes;
 
 
 namespace Peldevio.ApplicationFramework.Controls.ReferenceSample.Control

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
 {
