@@ -11,6 +11,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>Connect to Database through ETHERNET.</summary>
         ETHERNET,
         /// <summary>Connect to Database through SERIAL.</summary>
-        SERIAL
+        SERIAL,
+        /// <summary>A printer on a serial (COM) port.</summary>
+        Serial = SERIAL,
+        /// <summary>A printer on a serial (COM) port.</summary>
+        COM = SERIAL,
+        /// <summary>A printer on the network.</summary>
+        Network = ETHERNET,
+        /// <summary>A printer on the panel's local (USB) port.</summary>
+        Port = USB
     }
 }

@@ -14,5 +14,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Handshake CTS/RTS
         /// </summary>
         CTSRTS = 1,
+
+        /// <summary>
+        /// Handshake CTS/RTS
+        /// </summary>
+        RequestToSend = CTSRTS,
     }
 }

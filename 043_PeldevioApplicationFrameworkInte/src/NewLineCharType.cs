@@ -8,6 +8,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         CRLF = 1,
         CR = 2,
-        LF = 3
+        LF = 3,
+        Cr = CR,
+        Lf = LF,
+        /// <summary>
+        /// The serial printer's name of the two-character new line.
+        /// </summary>
+        LfCr = CRLF
     }
 }

@@ -212,16 +212,16 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
             }
 
             // Buffer connected, just add message to the buffer.
-            if (bufferPrinter.NOfAlarmsInBuffer++ > 0) { bufferPrinter.Document.Blocks.Add(new Paragraph("<'cr>")); }
+            if (bufferPrinter.TotalSize++ > 0) { bufferPrinter.Document.Blocks.Add(new Paragraph("<'cr>")); }
             bufferPrinter.Document.Blocks.Add(this.getParagraphForPrint(alarmEvent));
 
             sendResult.SendOK = true;
 
-            if (bufferPrinter.NOfAlarmsInBuffer >= this.BufferMaxAlarms)
+            if (bufferPrinter.TotalSize >= this.BufferMaxAlarms)
             {
                 this.resetTime();
                 AlarmDistributorServerLogger.Log(TextsCF.PrintingMessage.GetTranslation());
-                bufferPrinter.TimerCallBack(null);
+                bufferPrinter.PrintAllText(null);
             }
         }
 
@@ -248,7 +248,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
 
             bufferPrinter.Logger = this.AlarmDistributorServerLogger;
             this.setTimerToStopWaiting(bufferPrinter);
-            bufferPrinter.PrinterService = printerService;
+            bufferPrinter.PrinterServiceCF = printerService;
             lastBufferWaitingTime = this.BufferWaitingTime;
         }
 
@@ -298,7 +298,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
             long waitingTime = this.BufferWaitingTime * 60 * 1000; // in milli second
             using (System.Threading.AutoResetEvent autoEvent = new System.Threading.AutoResetEvent(false))
             {
-                bufferTimer = new System.Threading.Timer(new System.Threading.TimerCallback(obj.TimerCallBack),
+                bufferTimer = new System.Threading.Timer(new System.Threading.TimerCallback(obj.PrintAllText),
                     autoEvent, waitingTime, waitingTime);
             }
 
@@ -313,7 +313,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
             if (bufferTimer == null) { return; }
             bufferTimer.Dispose();
             bufferPrinterInstantiated = false;
-            bufferPrinter.NOfAlarmsInBuffer = 0;
+            bufferPrinter.TotalSize = 0;
         }
         #endregion
 

@@ -7,6 +7,8 @@ namespace Peldevio.ApplicationFramework.Common.Printer.Document
     {
         Left,
 
-         Center
+         Center,
+
+         Near = Left
     }
 }
