@@ -35,6 +35,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
 
+        bool GetCaretPos(ref System.Drawing.Point point);
+
         void keybd_event(byte virtualKey, byte scanCode, uint flags, uint extraInfo);
 
         void SetRenderingMode();

@@ -12,6 +12,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Guid ProjectGuid { get; set; }
 
         /// <summary>
+        /// The user logged in on the panel, as the audit trail records who acted.
+        /// </summary>
+        string OperatorName { get; }
+
+        /// <summary>
+        /// The name of this panel on the network, as the audit trail records where an action was taken.
+        /// </summary>
+        string NodeName { get; }
+
+        /// <summary>
         /// Right after a new project is download, the data much be reinitialized
         /// this is when the Config.xsys file is different from the installed version
         /// </summary>

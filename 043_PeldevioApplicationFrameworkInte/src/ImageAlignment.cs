@@ -24,5 +24,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // Zusammenfassung:
         //     Specifies the image stretched to fit the screen area
         Fill = 4,
+        //
+        // Zusammenfassung:
+        //     Specifies the image be centered.
+        Middle = 5,
+        //
+        // Zusammenfassung:
+        //     Specifies the image be bottom aligned and centered horizontally.
+        BottomCenter = 6,
     }
 }

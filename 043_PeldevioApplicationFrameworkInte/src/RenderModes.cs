@@ -9,6 +9,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         Background,
 
-        Foreground
+        Foreground,
+
+        /// <summary>
+        /// A template screen's default render mode.
+        /// </summary>
+        Rotating
     }
 }

@@ -10,5 +10,8 @@ namespace Core.Api.Platform
         NotApplicable,
         CE6,
         CE8,
+        WindowsCE5,
+        CEDevice5,
+        ElegantSlate,
     }
 }

@@ -6,9 +6,7 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
     using Core.Component.Api.ComponentModel;
 
     using Interfaces;
-    using Controls.Designer;
     using Core.Controls.Api.Designer;
-    using DataSourceInterop;
 
     [PeldevioTypeConverter("Peldevio.ApplicationFramework.Common.TypeConverters.BoolDynamicsConverterCFTypeConverter, CommonIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
     public class BoolDynamicsConverterCF : ConverterBaseCF, IValueConverterCF, IExpressionConverter, IExpressionName

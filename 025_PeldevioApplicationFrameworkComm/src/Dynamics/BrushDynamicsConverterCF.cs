@@ -7,7 +7,6 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
     using Core.Controls.Api.Bindings.PropertyBinders;
 
     using Interfaces;
-    using Controls.Designer;
     using Designer;
     using Core.Controls.Api.Designer;
     using Graphics.Logic;

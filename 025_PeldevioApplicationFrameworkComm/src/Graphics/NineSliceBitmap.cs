@@ -5,6 +5,8 @@ using log4net;
 
 namespace Peldevio.ApplicationFramework.Common.Graphics
 {
+	using Graphics = System.Drawing.Graphics;
+
 	/// <summary>
 	/// Represents a bitmap image that can be resized by using a nine-slice technique. This allows a strict set of rules
 	/// to be defined for splitting a single bitmap into nine discrete regions. This class can also construct its bitmap

@@ -13,6 +13,11 @@ namespace Peldevio.ApplicationFramework.Common.ProgressBar
         /// <summary>
         /// The progress bar will be drawn using a gradient brush.
         /// </summary>
-        Gradient
+        Gradient,
+
+        /// <summary>
+        /// The progress bar will be drawn as a plain block of the bar colour.
+        /// </summary>
+        Block
     }
 }

@@ -13,6 +13,11 @@ namespace Peldevio.ApplicationFramework.Common.ProgressBar
         /// <summary>
         /// A mid background gradient, gradient (color1 to color2 to color1) from top to middle and middle to bottom.
         /// </summary>
-        Middle
+        Middle,
+
+        /// <summary>
+        /// The gradient runs one way only, from the left edge to the right.
+        /// </summary>
+        RightOnly
     }
 }

@@ -48,6 +48,20 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
 
         #region ISystemSettings Members
 
+        string ISystemSettings.OperatorName
+        {
+            get
+            {
+                var security = Core.Api.Service.ServiceContainerCF.GetServiceSafe<ISecurityServiceCF>();
+                return security == null ? string.Empty : security.CurrentUser;
+            }
+        }
+
+        string ISystemSettings.NodeName
+        {
+            get { return Environment.MachineName; }
+        }
+
         Guid ISystemSettings.ProjectGuid
         {
             get { return this.projectGuid; }

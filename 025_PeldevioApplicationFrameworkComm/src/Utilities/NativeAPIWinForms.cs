@@ -271,6 +271,13 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             return IntPtr.Zero;
         }
 
+        public bool GetCaretPos(ref Point point)
+        {
+            // Windows Forms does not expose the native caret: report the position Win32 gives when there is no usable caret.
+            point = new Point(-20000, -20000);
+            return false;
+        }
+
         public void keybd_event(byte virtualKey, byte scanCode, uint flags, uint extraInfo)
         {
             // Synthesised key strokes need the native input queue, which Windows Forms does not expose.

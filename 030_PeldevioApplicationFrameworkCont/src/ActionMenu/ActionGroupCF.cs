@@ -5,7 +5,6 @@ using System.Drawing;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Utilities.Assertion;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Interfaces.Models;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;
 using Core.Api.Utilities;

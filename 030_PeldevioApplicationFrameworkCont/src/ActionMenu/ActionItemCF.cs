@@ -9,7 +9,6 @@ using Peldevio.ApplicationFramework.Common.Collections;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Nc = Peldevio.ApplicationFramework.Common;
 
 namespace Peldevio.ApplicationFramework.Controls.ActionMenu

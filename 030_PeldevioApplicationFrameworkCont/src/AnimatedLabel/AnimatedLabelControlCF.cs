@@ -9,7 +9,7 @@ using Resco.UIElements.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
 {
-    [PlatformFactory(typeof(IAnimatedLabel)), PlatformFactoryUsage(TargetPlatform.ClientRuntime, CpuArchitecture.All)]
+    [PlatformFactory(typeof(AnimatedLabelControlCF), typeof(IAnimatedLabel)), PlatformFactoryUsage(TargetPlatform.ClientRuntime, CpuArchitecture.All)]
     public class AnimatedLabelControlCF : UIAnimatedLabelControl, IAnimatedLabel, IRescoControl, IThirdPartyControl
     {
         #region IRescoControl Members

@@ -7,8 +7,7 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
     using Core.Controls.Api;
     using Core.Controls.Api.Designer;
     using Attributes;
-    using Drawing;
-    using Resources.Texts;
+    using Peldevio.ApplicationFramework.Resources.Texts;
     using Script;
     using System.Windows.Forms;
 

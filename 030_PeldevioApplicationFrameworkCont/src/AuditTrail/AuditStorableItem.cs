@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Common.Database;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Resources.Strings;
 
 namespace Peldevio.ApplicationFramework.Controls.AuditTrail
 {

@@ -5,7 +5,6 @@ using Core.Controls.Api;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Controls.Script;
-using Peldevio.ApplicationFramework.Tools.Download;
 
 namespace Peldevio.ApplicationFramework.Controls.Controls {
 	/// <summary>

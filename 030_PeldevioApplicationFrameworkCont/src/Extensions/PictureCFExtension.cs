@@ -2,7 +2,6 @@ using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Resources.ResourcesCF;
 using System.Drawing;
 
 namespace Peldevio.ApplicationFramework.Controls.Extensions

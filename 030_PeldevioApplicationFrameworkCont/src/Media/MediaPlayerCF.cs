@@ -5,21 +5,18 @@ using System.ComponentModel;
 using System.Resources;
 using System.Drawing;
 using Peldevio.ApplicationFramework.Common.Runtime;
-using Peldevio.ApplicationFramework.Common.Resources;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using System.Runtime.InteropServices;
-using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using AxMediaPlayerCELib;
+using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using System.Threading;
 using System.IO;
-using Peldevio.ApplicationFramework.Common.Settings;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Dialogs;
 using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System.Diagnostics.CodeAnalysis;
-using Peldevio.ApplicationFramework.Resources.Resources.Controls;
 using Core.Api.DI;
 using Core.Api.ProjectOutput;
 using Core.Api.Service;
@@ -27,6 +24,7 @@ using Core.Api.Utilities;
 using Core.Controls.Api.Lifecycle;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Attributes;
+using CpuArchitecture = Core.Api.DI.PlatformFactory.CpuArchitecture;
 
 namespace Peldevio.ApplicationFramework.Controls.Media
 {

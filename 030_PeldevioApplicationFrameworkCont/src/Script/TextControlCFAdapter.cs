@@ -1,3 +1,4 @@
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -1,9 +1,7 @@
 namespace Peldevio.ApplicationFramework.Common.Graphics.Logic
 {
-   using Peldevio.ApplicationFramework.Common.Graphics.Graphical;
    using Peldevio.ApplicationFramework.Common.TypeConverters;
    using Peldevio.ApplicationFramework.Interfaces;
-   using Peldevio.ApplicationFramework.Interfaces.Graphics;
    using System;
    using Core.Component.Api.ComponentModel;
 

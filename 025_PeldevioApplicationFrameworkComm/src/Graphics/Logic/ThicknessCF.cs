@@ -5,7 +5,6 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Logic
 
    using Core.Component.Api.ComponentModel;
    using Peldevio.ApplicationFramework.Interfaces;
-   using Peldevio.ApplicationFramework.Interfaces.Graphics;
    using Peldevio.ApplicationFramework.Common.TypeConverters;
 
    /// <summary>

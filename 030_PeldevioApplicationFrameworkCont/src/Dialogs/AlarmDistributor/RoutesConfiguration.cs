@@ -7,7 +7,6 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Runtime;
-using Peldevio.ApplicationFramework.Controls.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

@@ -8,7 +8,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.Rendering;
 using Core.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary
