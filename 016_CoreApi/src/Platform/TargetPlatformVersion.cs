@@ -10,6 +10,9 @@ namespace Core.Api.Platform
         NotApplicable,
         CE6,
         CE8,
+        WindowsCE5,
+        CEDevice5,
+        ElegantSlate,
 
         /// <summary>
         /// No version given (the name ITargetService's callers use for NotApplicable).
