@@ -6726,5 +6726,23 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("ReferenceText", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The runtime runs in test mode.
+        /// </summary>
+        public static string TestModeRuntimeNotification {
+            get {
+                return ResourceManager.GetString("TestModeRuntimeNotification", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The timer resolution could not be set.
+        /// </summary>
+        public static string TimeBeginPeriodErrorMessage {
+            get {
+                return ResourceManager.GetString("TimeBeginPeriodErrorMessage", resourceCulture);
+            }
+        }
     }
 }

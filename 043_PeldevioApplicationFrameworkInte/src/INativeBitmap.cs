@@ -6,8 +6,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// A native bitmap held by its handle, with the symbol it was loaded for. Age and the
     /// reference count let a cache drop bitmaps that are old and no longer used.
     /// </summary>
-    public interface INativeBitmap
+    public interface INativeBitmap : IDisposable
     {
+        /// <summary>
+        /// The image itself, for drawing with System.Drawing.
+        /// </summary>
+        System.Drawing.Bitmap Bitmap { get; }
+
         string FileName { get; }
 
         string SymbolName { get; }

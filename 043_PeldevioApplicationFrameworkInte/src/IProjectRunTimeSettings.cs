@@ -32,5 +32,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         bool EnableWatchDogSettings { get; set; }
         int WatchDogTimeOut { get; set; }
+        /// <summary>
+        /// How the project draws its graphics (which symbol set it loads).
+        /// </summary>
+        Runtime.GraphicsQualityMode GraphicsQualityMode { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IResourceItemList<TItem> : IBindingList, IList<TItem>, ITypedList
     {
+        new TItem this[int index] { get; set; }
+
         void AddUnique(TItem item);
     }
 }

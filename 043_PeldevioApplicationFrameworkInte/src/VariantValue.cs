@@ -280,6 +280,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
             return VariantValueOperations.ApplyBinaryOperation(first, second, BinaryOperations.GreaterThan).Bool;
         }
 
+        public static bool operator <=(VariantValue first, VariantValue second)
+        {
+            return !(first > second);
+        }
+
+        public static bool operator >=(VariantValue first, VariantValue second)
+        {
+            return !(first < second);
+        }
+
         public static VariantValue operator |(VariantValue first, VariantValue second)
         {
             return VariantValueOperations.ApplyBinaryOperation(first, second, BinaryOperations.BitwiseOr);

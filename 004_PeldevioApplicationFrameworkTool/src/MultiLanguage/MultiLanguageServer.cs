@@ -29,7 +29,6 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 	using Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID;
 	using Peldevio.ApplicationFramework.Tools.OpcClient;
 
-	using Action = Core.Api.Actions.Attributes.ActionAttribute;
 
 	[DesignerMetadata(typeof(System.ComponentModel.Component), typeof(MultiLanguageServer), AllowMultiple = false, Scriptable = false, Deletable = false, LoadOnStartup = true)]
 	[PeldevioDesigner("Peldevio.ApplicationFramework.Tools.MultiLanguage.MultiLanguageRootDesigner, ToolsIde", "System.ComponentModel.Design.IRootDesigner")]

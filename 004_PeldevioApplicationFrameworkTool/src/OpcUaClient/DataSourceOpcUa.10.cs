@@ -4,7 +4,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Peldevio.ApplicationFramework.Tools.ToolsCF.Properties;
 using Opc.Ua;
 using System;
 using System.Collections.Generic;

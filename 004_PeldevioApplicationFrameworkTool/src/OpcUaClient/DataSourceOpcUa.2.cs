@@ -1,13 +1,10 @@
 using Core.Api.DataSource;
 using Core.Api.Lifecycle;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
-using Peldevio.ApplicationFramework.Interop.Exceptions;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Session = Opc.Ua.Client.Session;
 using System;
 using System.Collections.Generic;
 using System.Linq;

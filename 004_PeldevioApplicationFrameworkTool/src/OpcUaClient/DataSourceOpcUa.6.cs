@@ -2,12 +2,10 @@ using Core.Api.DataSource;
 using Core.Api.Lifecycle;
 using log4net;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Utilities.Diagnostics;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using OpcUaManagement;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -167,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 			return this.SetConnectionStateAsync(false);
 		}
 
-		protected class OpcUaAddressDescriptors
+		protected internal class OpcUaAddressDescriptors
 		{
 			private readonly OpcUaAddressDescriptor[] descriptors;
 

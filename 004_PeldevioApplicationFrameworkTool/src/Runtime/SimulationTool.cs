@@ -21,6 +21,14 @@ namespace Peldevio.ApplicationFramework.Tools.Runtime
         }
         private System.Collections.Generic.List<IntPtr> m_dlls;
 
+        /// <summary>
+        /// The folder the simulated runtime starts from, with a closing separator: its bin folder holds the toolset's native DLLs.
+        /// </summary>
+        private static string ToolsetStartupPath
+        {
+            get { return Common.Utilities.PeldevioApplication.StartupPath.TrimEnd('\\') + "\\"; }
+        }
+
         protected override void Init()
         {
             base.Init();

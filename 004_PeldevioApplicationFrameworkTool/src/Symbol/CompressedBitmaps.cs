@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Security;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;

@@ -21,6 +21,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimerResolution
             typeof(TimerResolutionToolCF));
         private readonly Core.Api.Utilities.ILazy<INativeAPI> nativeApi;
         private readonly Core.Api.Utilities.ILazy<IRootComponentService> rootComponentServiceSetup;
+        private readonly Core.Api.Utilities.ILazy<IOpcClientServiceCF> opcClientServiceCF;
         private const uint TimeBeginPeriodResolutionInMilliseconds = 1;
 
         public TimerResolutionToolCF()

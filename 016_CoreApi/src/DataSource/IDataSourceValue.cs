@@ -99,7 +99,17 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Same as Write.
     /// </summary>
-    SyncWrite = Write
+    SyncWrite = Write,
+
+    /// <summary>
+    /// Same as Read: possible to read from only.
+    /// </summary>
+    ReadOnly = Read,
+
+    /// <summary>
+    /// Writing to it starts an action (with Write).
+    /// </summary>
+    Invoke = 0x100
   }
 
   /// <summary>

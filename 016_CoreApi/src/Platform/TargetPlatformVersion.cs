@@ -10,5 +10,6 @@ namespace Core.Api.Platform
         NotApplicable,
         CE6,
         CE8,
+        Desktop = NotApplicable,
     }
 }

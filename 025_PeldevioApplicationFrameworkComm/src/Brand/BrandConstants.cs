@@ -11,6 +11,9 @@ namespace Peldevio.ApplicationFramework.Common.Brand
         public const string InformationDesignerProductName = "Information Designer";
         public const string ProductName = "iX Developer 2.52";
         public const string ProductVersion = "2.52";
+        public const string Version = ProductVersion;
+        public const string BrandNameKey = "BrandTool";
+        public static readonly System.Version MinimumVersionRequiredToUpgradeToNextMajorVersion = new System.Version(OldVersion20);
         public const string ProductNameWithoutVersionNumber = "iX Developer";
         public const string ProjectFileExtension = ".neoproj";
         public const string RegistrationUrl = "https://www.beijerelectronics.example/registration";

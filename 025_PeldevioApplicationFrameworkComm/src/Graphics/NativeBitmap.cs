@@ -31,9 +31,27 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
             FileName = fileName;
         }
 
+        /// <summary>
+        /// A NativeBitmap over an image already loaded (no native handle).
+        /// </summary>
+        public NativeBitmap(string symbolName, string fileName, Bitmap bitmap, int width, int height, ISymbolInfoCF information)
+            : this(symbolName, fileName, IntPtr.Zero, width, height, information)
+        {
+            this.bitmap = bitmap;
+        }
+
         private void Dispose(bool disposing)
         {
-            Core.Api.Service.ServiceContainerCF.GetService<INativeAPI>().CloseBitmap(BitmapHandle);
+            if (disposing && bitmap != null)
+            {
+                bitmap.Dispose();
+                bitmap = null;
+            }
+
+            if (BitmapHandle != IntPtr.Zero)
+            {
+                Core.Api.Service.ServiceContainerCF.GetService<INativeAPI>().CloseBitmap(BitmapHandle);
+            }
             BitmapHandle = IntPtr.Zero;
         }
 
@@ -48,6 +66,18 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
 
         
         #region Properties
+
+        Bitmap INativeBitmap.Bitmap
+        {
+            get
+            {
+                if (bitmap == null && BitmapHandle != IntPtr.Zero)
+                {
+                    bitmap = Image.FromHbitmap(BitmapHandle);
+                }
+                return bitmap;
+            }
+        }
 
         string INativeBitmap.FileName { get { return FileName; } }
 
@@ -105,6 +135,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
         private string symbolName = null;
         private string fileName = null;
         private IntPtr hBitmap;
+        private Bitmap bitmap;
         private int width = 0;
         private int height = 0;
         private int age = 0;

@@ -180,6 +180,11 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
             set { this.watchDogTimeOut = value; }
         }
 
+        /// <summary>
+        /// Gets or sets how the project draws its graphics.
+        /// </summary>
+        protected virtual Interfaces.Runtime.GraphicsQualityMode GraphicsQualityMode { get; set; }
+
         #endregion
 
         #region IProjectRunTimeSettings Explicit Interface Implementation
@@ -272,6 +277,12 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         {
             get { return this.WatchDogTimeOut; }
             set { this.WatchDogTimeOut = value; }
+        }
+
+        Interfaces.Runtime.GraphicsQualityMode IProjectRunTimeSettings.GraphicsQualityMode
+        {
+            get { return this.GraphicsQualityMode; }
+            set { this.GraphicsQualityMode = value; }
         }
 
         #endregion

@@ -9,6 +9,18 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
     public class SymbolInfoCF : ISymbolInfoCF
     {
         /// <summary>
+        /// Element and attribute names of the symbols' information file (one Symbol element per file, Frame elements for animations).
+        /// </summary>
+        public const string RootTagName = "Symbols";
+        public const string SymbolGroup = "Symbol";
+        public const string FileNameAttribute = "Name";
+        public const string TransparentAttribute = "Transparent";
+        public const string WithAttribute = "Width";
+        public const string HeightAttribute = "Height";
+        public const string FrameGroup = "Frame";
+        public const string TimeAttribute = "Time";
+
+        /// <summary>
         /// Holds the shared variable <see cref="Height" />
         /// </summary>
         private int m_Height;

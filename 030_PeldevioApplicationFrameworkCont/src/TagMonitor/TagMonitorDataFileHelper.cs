@@ -5,7 +5,6 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Serialization;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.TagMonitor;
-using Peldevio.ApplicationFramework.Tools.GlobalResource;
 
 namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Utilities.Assertion;
 using Storage.Threading;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
 {
