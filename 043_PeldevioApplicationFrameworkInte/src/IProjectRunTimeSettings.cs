@@ -36,5 +36,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// How the project draws its graphics (which symbol set it loads).
         /// </summary>
         Runtime.GraphicsQualityMode GraphicsQualityMode { get; set; }
+        /// <summary>
+        /// The project's time zone, as the operating system names it; with AdjustForDaylightSaving
+        /// the clock follows its daylight saving time.
+        /// </summary>
+        string TimeZoneOSId { get; set; }
+        bool AdjustForDaylightSaving { get; set; }
     }
 }

@@ -97,14 +97,24 @@ namespace Core.Api.DataSource {
     SyncRead = Read,
 
     /// <summary>
+    /// Same as Read: only possible to read from.
+    /// </summary>
+    Readable = Read,
+
+    /// <summary>
+    /// Same as Read: only possible to read from.
+    /// </summary>
+    ReadOnly = Read,
+
+    /// <summary>
+    /// Same as Read (the alarm server's state tags name it so).
+    /// </summary>
+    READ_ACCESS = Read,
+
+    /// <summary>
     /// Same as Write.
     /// </summary>
     SyncWrite = Write,
-
-    /// <summary>
-    /// Same as Read: possible to read from only.
-    /// </summary>
-    ReadOnly = Read,
 
     /// <summary>
     /// Writing to it starts an action (with Write).

@@ -11,5 +11,10 @@ namespace Core.Api.Platform
         CE6,
         CE8,
         Desktop = NotApplicable,
+
+        /// <summary>
+        /// No version given (the name ITargetService's callers use for NotApplicable).
+        /// </summary>
+        None = NotApplicable,
     }
 }
