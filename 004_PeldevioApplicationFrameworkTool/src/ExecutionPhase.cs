@@ -9,5 +9,14 @@ internal enum ExecutionPhase
   Phase3,
   Phase4,
   Phase5,
-  Phase6
+  Phase6,
+
+  // The message box's buttons, by their place in MessageBoxLayouts.DialogButtons.
+  OK = Phase0,
+  Yes = Phase1,
+  No = Phase2,
+  Abort = Phase3,
+  Retry = Phase4,
+  Ignore = Phase5,
+  Cancel = Phase6
 }

@@ -7455,5 +7455,23 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("TimeBeginPeriodErrorMessage", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No reference sample manager is in the global references.
+        /// </summary>
+        public static string SampleServiceMessageBoxNoReferenceSampleManagerMessage {
+            get {
+                return ResourceManager.GetString("SampleServiceMessageBoxNoReferenceSampleManagerMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reference sample manager {0}: {1}.
+        /// </summary>
+        public static string SampleServiceMessageBoxReferenceSampleManagerFoundMessage {
+            get {
+                return ResourceManager.GetString("SampleServiceMessageBoxReferenceSampleManagerFoundMessage", resourceCulture);
+            }
+        }
     }
 }

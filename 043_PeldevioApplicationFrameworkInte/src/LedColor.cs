@@ -17,5 +17,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Always)]
         RedGreen,
+        /// <summary>Red and green lit together.</summary>
+        Yellow = RedGreen,
     }
 }

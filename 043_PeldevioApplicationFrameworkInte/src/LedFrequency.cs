@@ -21,5 +21,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Slow,
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Always)]
         Slower,
+
+        // The LED's own names: L1 (fastest) to L6 (slowest), Off for no blinking.
+        L1 = Fastest,
+        L2 = Faster,
+        L3 = Fast,
+        L4 = Normal,
+        L5 = Slow,
+        L6 = Slower,
+        Off = AlwaysOn,
     }
 }

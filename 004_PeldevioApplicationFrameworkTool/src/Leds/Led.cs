@@ -2,8 +2,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Designer;
-using Peldevio.ApplicationFramework.Common.Type;
-using Peldevio.ApplicationFramework.Controls.Api.Peldevio.ApplicationFramework;
 using Peldevio.ApplicationFramework.Devices.Api.LED;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
@@ -142,9 +140,9 @@ namespace Peldevio.ApplicationFramework.Tools.Leds
             switch ((i & 0x0f))
             {
                case 1:
-                  return LedColor.Red;
-               case 2:
                   return LedColor.Green;
+               case 2:
+                  return LedColor.Red;
                case 3:
                   return LedColor.Yellow;
                default:

@@ -14,9 +14,21 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
             KillFocus,
             SetFocus,
             /// <summary>
+            /// A form became the active one and receives the keys from now on.
+            /// </summary>
+            NewActiveForm,
+            /// <summary>
+            /// The active form stopped receiving the keys.
+            /// </summary>
+            TerminateActiveForm,
+            /// <summary>
             /// A plain key (the default command).
             /// </summary>
             Default = Key,
+            /// <summary>
+            /// A plain key: no command of its own.
+            /// </summary>
+            None = Key,
         }
 
         /// <summary>
