@@ -7437,5 +7437,41 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("alarmServer_16777215", resourceCulture);
             }
         }
-}
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The runtime runs in test mode.
+        /// </summary>
+        public static string TestModeRuntimeNotification {
+            get {
+                return ResourceManager.GetString("TestModeRuntimeNotification", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The timer resolution could not be set.
+        /// </summary>
+        public static string TimeBeginPeriodErrorMessage {
+            get {
+                return ResourceManager.GetString("TimeBeginPeriodErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No reference sample manager is in the global references.
+        /// </summary>
+        public static string SampleServiceMessageBoxNoReferenceSampleManagerMessage {
+            get {
+                return ResourceManager.GetString("SampleServiceMessageBoxNoReferenceSampleManagerMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reference sample manager {0}: {1}.
+        /// </summary>
+        public static string SampleServiceMessageBoxReferenceSampleManagerFoundMessage {
+            get {
+                return ResourceManager.GetString("SampleServiceMessageBoxReferenceSampleManagerFoundMessage", resourceCulture);
+            }
+        }
+    }
 }

@@ -13,6 +13,7 @@ namespace Core.Api.Platform
         WindowsCE5,
         CEDevice5,
         ElegantSlate,
+        Desktop = NotApplicable,
 
         /// <summary>
         /// No version given (the name ITargetService's callers use for NotApplicable).
