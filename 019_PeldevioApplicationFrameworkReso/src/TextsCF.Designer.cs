@@ -7338,5 +7338,14 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("alarmServer_16777215", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 1E047F74-039A-434D-928D-A33C720EB791.
+        /// </summary>
+        public static string AlarmDistributorFeatureInternalId {
+            get {
+                return ResourceManager.GetString("AlarmDistributorFeatureInternalId", resourceCulture);
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Test project or the link that specified in that page.
     /// </summary>
     /// <a href="http://en.wikipedia.org/wiki/Abstract_factory_pattern">http://en.wikipedia.org/wiki/Abstract_factory_pattern</a>
-    public interface IDistributorFactory
+    public interface IDistributorFactory : System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Gets the printer distributor.

@@ -17,6 +17,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Daily,
         Weekly,
         Monthly,
-        Yearly
+        Yearly,
+
+        /// <summary>
+        /// The alarm distributor's routes name the daily and weekly periods so.
+        /// </summary>
+        Day = Daily,
+        WeekFrom = Weekly
     }
 }

@@ -145,7 +145,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorClient
                 if (distributorWebService == null)
                 {
                     IGlobalReferenceService service = ServiceContainerCF.GetService<IGlobalReferenceService>();
-                    distributorWebService = service.GetObject<IAlarmDistributorServer>("AlarmDistributorServer");
+                    distributorWebService = service.GetObject<IAlarmDistributorServer>("AlarmDistributor");
                 }
 
                 return distributorWebService;

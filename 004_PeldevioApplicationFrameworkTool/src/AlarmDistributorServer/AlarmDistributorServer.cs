@@ -12,6 +12,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Event;
 using Core.Api.Feature;
+using Peldevio.ApplicationFramework.Common.Features;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Tools;
@@ -74,7 +75,7 @@ public class AlarmDistributorServer : DesignerItemBase, ISupportInitialize, IAla
         AddRoutesManagerToInstantiationManager(new RouteManager());
         _webServer = new AlarmReceiverTCPServer();
 
-        _distributorFactory = new DistributorFactory();
+        _distributorFactory = new DistributorFactory(!featureSecurityService.Value.IsActivated<AlarmDistributorAdditionalFeature>());
         _distributorFactory.PropertyChanged += DistributorFactory_PropertyChanged;
 
         ((IAlarmEventReceiver)_webServer).AlarmEventReceived += OnAlarmEventReceived;

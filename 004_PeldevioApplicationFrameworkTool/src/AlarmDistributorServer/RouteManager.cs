@@ -331,7 +331,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
         private void OnDistributionInfo(object sender, DistributionInfoEventArgs e)
         {
-            Route route = sender as Route;
+            IRoute route = sender as IRoute;
 
             if (route == null)
             {

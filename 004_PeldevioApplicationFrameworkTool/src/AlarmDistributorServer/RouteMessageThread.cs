@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
         public RouteMessageThread()
             : base()
         {
-            ThreadName = Resources.ThreadNameRouteMessage;
+            ThreadName = Description_Resources.ThreadNameRouteMessage;
         }
 
         public override bool HandleQueuedObject(object queuedObject)

@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
 
     private IAddressBook m_cachedAddressBook;
 
-    protected virtual IContact Contact
+    public virtual IContact Contact
     {
       get
       {

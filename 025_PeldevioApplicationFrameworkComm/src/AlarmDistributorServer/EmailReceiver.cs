@@ -8,6 +8,8 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
     /// </summary>
     public class EmailReceiver : ContactReceiver
     {
+        private const string Name_of_Receiver_with_Type_Format = "{0}";
+
         /// <summary>
         /// Gets a System.String that means the receiver type is email.
         /// </summary>

@@ -1,3 +1,5 @@
+using Peldevio.ApplicationFramework.Interfaces;
+
 namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
 {
     /// <summary>
@@ -17,5 +19,10 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
             // through this interface.
             get;
         }
+
+        /// <summary>
+        /// The address book contact the SMS goes to.
+        /// </summary>
+        IContact Contact { get; }
     }
 }
