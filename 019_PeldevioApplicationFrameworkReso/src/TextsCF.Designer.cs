@@ -1539,6 +1539,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The data logger {0} has log items with reserved names: {1}.
+        /// </summary>
+        public static string DataLoggerReservedNamesError {
+            get {
+                return ResourceManager.GetString("DataLoggerReservedNamesError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Data Logger server is trying to log to a group that does not exits or a group that are not configured to log data..
         /// </summary>
         public static string DataLoggingDisabled {
@@ -3289,6 +3298,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The value {0} is not valid: {1}.
+        /// </summary>
+        public static string InvalidValueAndException {
+            get {
+                return ResourceManager.GetString("InvalidValueAndException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The value of {0} is not valid: {1}.
+        /// </summary>
+        public static string ValueNotValid {
+            get {
+                return ResourceManager.GetString("ValueNotValid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Name cannot be empty.
         /// </summary>
         public static string NameCannotBeEmpty {
@@ -3625,6 +3652,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string NotSupported {
             get {
                 return ResourceManager.GetString("NotSupported", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No SD card detected..
+        /// </summary>
+        public static string NoSDCardDetected {
+            get {
+                return ResourceManager.GetString("NoSDCardDetected", resourceCulture);
             }
         }
         
@@ -4094,6 +4130,33 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string RecipeLoadError {
             get {
                 return ResourceManager.GetString("RecipeLoadError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recipes cannot be exported in simulation mode..
+        /// </summary>
+        public static string NoRecipeExportInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoRecipeExportInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recipes cannot be imported in simulation mode..
+        /// </summary>
+        public static string NoRecipeImportInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoRecipeImportInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to There are communication errors. {0} anyway?.
+        /// </summary>
+        public static string CommunicationErrorWarningDuringRecipeAction {
+            get {
+                return ResourceManager.GetString("CommunicationErrorWarningDuringRecipeAction", resourceCulture);
             }
         }
         
@@ -4823,6 +4886,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string SntpServiceIsNotAvailable {
             get {
                 return ResourceManager.GetString("SntpServiceIsNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The SNTP server {0} could not be configured (error {1})..
+        /// </summary>
+        public static string SntpConfigurationFail {
+            get {
+                return ResourceManager.GetString("SntpConfigurationFail", resourceCulture);
             }
         }
         
@@ -6728,6 +6800,33 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to 3e82cca5-3a14-4a6a-9745-bad0de692328.
+        /// </summary>
+        public static string AlarmDistributorFeatureInternalId {
+            get {
+                return ResourceManager.GetString("AlarmDistributorFeatureInternalId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 68660764-9b15-4c07-a6b5-47599abd5b42.
+        /// </summary>
+        public static string ReactivateDeprecatedChartTypesFeatureInternalId {
+            get {
+                return ResourceManager.GetString("ReactivateDeprecatedChartTypesFeatureInternalId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The free space of the disk could not be read..
+        /// </summary>
+        public static string FailedAccessibleSizeMethod {
+            get {
+                return ResourceManager.GetString("FailedAccessibleSizeMethod", resourceCulture);
+            }
+        }
+            
+        /// <summary>
         ///   Looks up a localized string similar to Account locked.
         /// </summary>
         public static string AccountLocked {
@@ -7336,15 +7435,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string alarmServer_16777215 {
             get {
                 return ResourceManager.GetString("alarmServer_16777215", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to 1E047F74-039A-434D-928D-A33C720EB791.
-        /// </summary>
-        public static string AlarmDistributorFeatureInternalId {
-            get {
-                return ResourceManager.GetString("AlarmDistributorFeatureInternalId", resourceCulture);
             }
         }
     }

@@ -8,6 +8,9 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
     /// </summary>
     public class EmailReceiver : ContactReceiver
     {
+        /// <summary>
+        /// The receiver's type text: the type name alone, as for the other receivers.
+        /// </summary>
         private const string Name_of_Receiver_with_Type_Format = "{0}";
 
         /// <summary>

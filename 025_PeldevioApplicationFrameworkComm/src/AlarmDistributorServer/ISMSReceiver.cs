@@ -1,11 +1,9 @@
-using Peldevio.ApplicationFramework.Interfaces;
-
 namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
 {
     /// <summary>
     /// Interface describing running "instances" of SMS receivers
     /// </summary>
-    public interface ISMSReceiver
+    public interface ISMSReceiver : Interfaces.IContactReceiver
     {
         /// <summary>
         /// Returns the type of SMS receiver in text
@@ -19,10 +17,5 @@ namespace Peldevio.ApplicationFramework.Common.AlarmDistributorServer
             // through this interface.
             get;
         }
-
-        /// <summary>
-        /// The address book contact the SMS goes to.
-        /// </summary>
-        IContact Contact { get; }
     }
 }
