@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Core.Api.ProjectTarget;
+using Core.Api.RuntimeControl;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Utilities;

@@ -16,6 +16,7 @@ namespace Core.Api.Platform
         Desktop = Windows,
         Win32 = Windows,
         GraphicEditorWin = Windows,
+        WM8 = Windows,
         CE = WindowsCE,
         WinCE = WindowsCE,
         Wince = WindowsCE,
