@@ -7,6 +7,7 @@ using Peldevio.ApplicationFramework.Interfaces.CachedDataItem;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Tools.CachedDataItem;
 using Peldevio.ApplicationFramework.Tools.OpcUaServer;
+using Peldevio.ApplicationFramework.Interfaces.OpcUaServer;
 using Core.Api.Service;
 using Core.Api.Utilities;
 
@@ -35,6 +36,7 @@ internal partial class OpcUaTagSubscriptionCache
 
     private readonly object m_opcTagsLock;
     private IBatchService m_opcBatchService;
+    private IOpcClientServiceCF m_opcServiceCf;
 
     private readonly IOpcUaItemHost m_mainThreadService;
 

@@ -3746,6 +3746,78 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} ({1}).
+        /// </summary>
+        public static string OpcUaInfoMessageTemplate {
+            get {
+                return ResourceManager.GetString("OpcUaInfoMessageTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown OPC UA error..
+        /// </summary>
+        public static string OpcUaUnknownError {
+            get {
+                return ResourceManager.GetString("OpcUaUnknownError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OPC UA communication error..
+        /// </summary>
+        public static string OpcUaCommunicationError {
+            get {
+                return ResourceManager.GetString("OpcUaCommunicationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OPC UA certificate not trusted.
+        /// </summary>
+        public static string OpcUaCertificateNotTrustedTitle {
+            get {
+                return ResourceManager.GetString("OpcUaCertificateNotTrustedTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The certificate of the OPC UA server is not trusted. Retry shows the certificate, Abort opens the system settings..
+        /// </summary>
+        public static string OpcUaCertificateNotTrustedDescription {
+            get {
+                return ResourceManager.GetString("OpcUaCertificateNotTrustedDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The OPC UA server has no endpoint with the configured security..
+        /// </summary>
+        public static string OpcUaCommunicationNoMatchingEndpoint {
+            get {
+                return ResourceManager.GetString("OpcUaCommunicationNoMatchingEndpoint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The OPC UA server certificate is not trusted..
+        /// </summary>
+        public static string OpcUaCommunicationErrorServerCertUntrusted {
+            get {
+                return ResourceManager.GetString("OpcUaCommunicationErrorServerCertUntrusted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The OPC UA server rejected the client certificate..
+        /// </summary>
+        public static string OpcUaCommunicationErrorClientCertRejected {
+            get {
+                return ResourceManager.GetString("OpcUaCommunicationErrorClientCertRejected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to OPC UA Server is not supported in simulation mode. Please run the project on a target..
         /// </summary>
         public static string OpcUaServerNotSupportedInDemoMode {

@@ -319,7 +319,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             set { QueueSize = value; }
         }
 
-        OpcUaCommon.OpcUaMessageSecurityMode IDataSourceOpcUa.MessageSecurityMode
+        Interfaces.OpcUaCommon.OpcUaMessageSecurityMode IDataSourceOpcUa.MessageSecurityMode
         {
             [DebuggerStepThrough]
             get { return MessageSecurityMode; }
@@ -327,7 +327,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             set { MessageSecurityMode = value; }
         }
 
-        OpcUaCommon.OpcUaSecurityPolicy? IDataSourceOpcUa.SecurityPolicy
+        Interfaces.OpcUaCommon.OpcUaSecurityPolicy? IDataSourceOpcUa.SecurityPolicy
         {
             [DebuggerStepThrough]
             get { return SecurityPolicy; }

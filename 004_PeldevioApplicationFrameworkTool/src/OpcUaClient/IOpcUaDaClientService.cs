@@ -1,13 +1,11 @@
 using System;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
-using ControlsCF;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaClient.Dotnet;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Tools.OpcUaCommon;
 using Opc.Ua;
-using static Peldevio.ApplicationFramework.Common.FeatureDiscoverer.FeatureDiscoverer;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 {

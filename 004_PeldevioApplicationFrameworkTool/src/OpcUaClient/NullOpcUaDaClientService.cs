@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             return false;
         }
 
-        Task<(bool success, int[] cookies, int itemCount)> IOpcUaDaClientService.ReplaceAllDataItemsAsync(uint clientConnectionId, Interfaces.OpcUaClient.Dotnet.OpcUaAddressDescriptor[] addresses)
+        Task<(bool Success, int[] Cookies, int Error)> IOpcUaDaClientService.ReplaceAllDataItemsAsync(uint clientConnectionId, Interfaces.OpcUaClient.Dotnet.OpcUaAddressDescriptor[] addresses)
         {
             return Task.FromResult((false, new int[0], 0));
         }
@@ -54,20 +54,20 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             return false;
         }
 
-        Task<(bool success, object[] values, bool[] qualities)> IOpcUaDaClientService.ReadAsync(uint clientConnectionId, int[] cookies)
+        Task<(bool Success, object[] Values, bool[] ItemSuccess)> IOpcUaDaClientService.ReadAsync(uint clientConnectionId, int[] cookies)
         {
             var values = new object[0];
             var qualities = new bool[0];
             return Task.FromResult((true, values, qualities));
         }
 
-        Task<(bool success, bool[] results)> IOpcUaDaClientService.WriteAsync(uint clientConnectionId, int[] cookies, object[] writeValues)
+        Task<(bool Success, bool[] ItemSuccess)> IOpcUaDaClientService.WriteAsync(uint clientConnectionId, int[] cookies, object[] writeValues)
         {
             var results = new bool[cookies?.Length ?? 0];
             return Task.FromResult((false, results));
         }
 
-        Task<(bool success, int intSubscriptionId, bool[] results)> IOpcUaDaClientService.SubscribeAsync(uint clientConnectionId, int[] cookies, double[] publishingIntervals, double[] samplingIntervals, uint[] queueSizes, uint count)
+        Task<(bool Success, int Error, bool[])> IOpcUaDaClientService.SubscribeAsync(uint clientConnectionId, int[] cookies, double[] publishingIntervals, double[] samplingIntervals, uint[] queueSizes, uint count)
         {
             var intSubscriptionId = 0;
             var results = new bool[cookies?.Length ?? 0];

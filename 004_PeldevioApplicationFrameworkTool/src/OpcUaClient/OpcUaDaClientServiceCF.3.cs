@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -986,6 +986,20 @@ namespace Peldevio
             {
                 get { return m_DomainLoginProviderSetting; }
             }
+
+            private static byte[] m_PasswordStrength =
+            {
+                0x5a, 0x17, 0xc3, 0x8e, 0x21, 0xf4, 0x6b, 0x90,
+                0x0d, 0xb2, 0x7f, 0x36, 0xe8, 0x4c, 0x95, 0x1a
+            };
+
+            /// <summary>
+            /// The IV under which the OPC UA server's password is obfuscated in the project.
+            /// </summary>
+            public static byte[] PasswordStrength
+            {
+                get { return m_PasswordStrength; }
+            }
         }
     }
 }
