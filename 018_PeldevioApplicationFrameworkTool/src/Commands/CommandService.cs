@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         /// <summary>
         /// The Protected Methods
         /// </summary>
-        protected bool Execute(ICommand triggeredCommand, ICommand command, Action action, out bool isHandled)
+        protected bool Execute(ICommand triggeredCommand, ICommand command, System.Action action, out bool isHandled)
         {
             // Not-handled is the default, so a mismatched command leaves the caller free to try
             // another handler.

@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBoxIde
             return ShowContent(CreateIde(ownerHandle), content, caption, buttons, icon, defaultButton, true);
         }
 
-        internal static DialogResult Show(IntPtr ownerHandle, string text, string caption, int timeOut, bool modal, Action closeAction = null)
+        internal static DialogResult Show(IntPtr ownerHandle, string text, string caption, int timeOut, bool modal, System.Action closeAction = null)
         {
             var messageBox = CreateIde(ownerHandle);
             if (timeOut > 0)
@@ -143,7 +143,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBoxIde
             return Show(new MessageBoxIde { Owner = owner }, text, caption, buttons, icon, defaultButton, true);
         }
 
-        private static DialogResult Show(MessageBoxIde messageBox, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool modal, Action closeAction = null)
+        private static DialogResult Show(MessageBoxIde messageBox, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool modal, System.Action closeAction = null)
         {
             var textBlock = new TextBlock
             {
@@ -157,7 +157,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBoxIde
             return ShowContent(messageBox, textBlock, caption, buttons, icon, defaultButton, modal, closeAction);
         }
 
-        private static DialogResult ShowContent(MessageBoxIde messageBox, object content, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool modal, Action closeAction = null)
+        private static DialogResult ShowContent(MessageBoxIde messageBox, object content, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool modal, System.Action closeAction = null)
         {            
             var maximumWindowSize = GetMaximumWindowSize();            
 

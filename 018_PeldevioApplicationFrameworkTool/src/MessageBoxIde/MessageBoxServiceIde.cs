@@ -206,7 +206,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBoxIde
       return result;
     }
 
-    protected override DialogResult InternalShow(string text, string caption, bool useTimeout, bool modal, Action messageBoxClosedAction = null)
+    protected override DialogResult InternalShow(string text, string caption, bool useTimeout, bool modal, System.Action messageBoxClosedAction = null)
     {
       // A timeout of 0 is passed when useTimeout is false.
       int timeout = 0;

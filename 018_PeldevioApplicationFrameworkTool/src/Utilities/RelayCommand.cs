@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.Utilities
         /// <param name="canExecute">The execution status logic.</param>
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1", Justification = "No check if delegate is null.")]
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0", Justification = "No check if delegate is null.")]
-        public RelayCommand(Action execute, Func<bool> canExecute = null)
+        public RelayCommand(System.Action execute, Func<bool> canExecute = null)
         {
             _execute = delegate(object o) { execute(); };
 

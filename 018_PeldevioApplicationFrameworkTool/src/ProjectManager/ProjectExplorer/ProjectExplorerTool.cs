@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
             InvokeIfNameIsUnique(() => projectCommands.CreateScreenGroup(screenGroup), screenGroup.Name);
         }
 
-        private void InvokeIfNameIsUnique(Action action, string name)
+        private void InvokeIfNameIsUnique(System.Action action, string name)
         {
             // The check covers the whole project, not just screen groups, so a group cannot take
             // the name of any existing item.

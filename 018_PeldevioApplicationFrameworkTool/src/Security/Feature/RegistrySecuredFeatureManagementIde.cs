@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Feature
     {
         private const string ConversionKey = "ConversionDone";
 
-        private readonly Action m_Convert;
+        private readonly System.Action m_Convert;
         
         public RegistrySecuredFeatureManagementIde()
         {

@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
             return bindingList;
         }
 
-        public virtual void UpdateProjectSettings(Action createProjectFunc)
+        public virtual void UpdateProjectSettings(System.Action createProjectFunc)
         {
             createProjectFunc();
         }

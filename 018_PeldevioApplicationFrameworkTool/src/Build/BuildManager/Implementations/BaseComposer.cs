@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
         protected bool disposedValue;
 
         protected abstract void AddAdditionalFiles();
-        protected abstract void AddFilesAsGroup(Action addAction);
+        protected abstract void AddFilesAsGroup(System.Action addAction);
         protected abstract void GenerateAndAddToProject(IProjectItem file);
         protected abstract string GetCsprojPath();
         protected abstract string PrepareProject(string compilerParams, WarningsBehavior warnings,
@@ -149,6 +149,6 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
         /// </summary>
         async Task IComposer.FinalizeAsync(string outputBuildPath) => await FinalizeAsync(outputBuildPath);
 
-        void IComposer.AddFilesAsGroup(Action addAction) => AddFilesAsGroup(addAction);
+        void IComposer.AddFilesAsGroup(System.Action addAction) => AddFilesAsGroup(addAction);
     }
 }

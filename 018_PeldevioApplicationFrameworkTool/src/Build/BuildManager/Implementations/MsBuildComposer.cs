@@ -75,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
         /// <summary>
         /// Files are added one by one with no grouping; the action runs at once.
         /// </summary>
-        protected override void AddFilesAsGroup(Action addFiles)
+        protected override void AddFilesAsGroup(System.Action addFiles)
         {
             addFiles();
         }

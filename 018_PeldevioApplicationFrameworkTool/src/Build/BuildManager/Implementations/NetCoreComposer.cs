@@ -50,7 +50,7 @@ internal class NetCoreComposer : BaseComposer
         _netProjectContainer.AddAdditionalFilesToProject();
     }
 
-    protected override void AddFilesAsGroup(Action action)
+    protected override void AddFilesAsGroup(System.Action action)
     {
         // Grouping runs after the action, so it takes in the files the action added.
         action.Invoke();

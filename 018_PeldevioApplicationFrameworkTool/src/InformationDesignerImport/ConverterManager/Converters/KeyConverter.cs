@@ -302,6 +302,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// <summary>
         /// Null means keys offer no analog input setup.
         /// </summary>
-        Action IMacroActionHandler.SetupInputAnalog => null;
+        System.Action IMacroActionHandler.SetupInputAnalog => null;
     }
 }

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         private string portNumberText = string.Empty;
         private readonly ICommand addCommand;
 
-        public event Action AddSucceeded;
+        public event System.Action AddSucceeded;
 
         public AddComPortDialogViewModel(IEnumerable<int> existingPorts)
         {

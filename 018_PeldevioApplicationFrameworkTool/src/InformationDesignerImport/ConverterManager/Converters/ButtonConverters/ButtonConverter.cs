@@ -349,7 +349,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         string IMacroActionHandler.CouldNotResolveActionErrorMsg => Texts.CouldNotResolveButtonActionType;
 
-        Action IMacroActionHandler.SetupInputAnalog => SetupInputAnalog;
+        System.Action IMacroActionHandler.SetupInputAnalog => SetupInputAnalog;
 
         #endregion
 

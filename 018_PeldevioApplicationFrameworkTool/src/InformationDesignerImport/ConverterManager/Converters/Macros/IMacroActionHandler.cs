@@ -23,6 +23,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         Action<string> SetDataItemBinding { get; }
         string CouldNotResolveEventTypeErrorMsg { get; }
         string CouldNotResolveActionErrorMsg { get; }
-        Action SetupInputAnalog { get; }
+        System.Action SetupInputAnalog { get; }
     }
 }
