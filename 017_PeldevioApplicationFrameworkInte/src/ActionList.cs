@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Core.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,4 +1,5 @@
 using System;
+using Core.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,3 +1,5 @@
+using Core.Api.Actions.Interfaces;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>

@@ -10,6 +10,7 @@ using Core.Api.CrossReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Core.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.NavigationManager
 {

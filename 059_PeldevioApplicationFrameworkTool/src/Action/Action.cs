@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 
 using Core.Component.Api.ComponentModel;
 using System.ComponentModel;
+using Core.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Action
 {

@@ -5,6 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 	using System.Linq;
 
     using Peldevio.ApplicationFramework.Interfaces;
+    using Core.Api.Actions.Interfaces;
 
 	/// <summary>
 	/// Collection of actions that will all execute together

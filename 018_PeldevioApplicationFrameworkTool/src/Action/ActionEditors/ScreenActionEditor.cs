@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Tools.Screen.Utilities;
 using Peldevio.ApplicationFramework.Tools.ScreenObjectDecorator;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using System.Drawing;
+using Core.Api.Actions.Interfaces;
 using Point = System.Drawing.Point;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors

@@ -36,6 +36,7 @@ using Peldevio.ApplicationFramework.Tools.OpcUaServer;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Scheduler;
 using Peldevio.ApplicationFramework.Tools.Storage;
+using Core.Api.Actions.Interfaces;
 using CoreCommands = Peldevio.ApplicationFramework.Controls.Commands.CommandFacade;
 using IAction = Core.Api.Actions.Interfaces.IAction;
 

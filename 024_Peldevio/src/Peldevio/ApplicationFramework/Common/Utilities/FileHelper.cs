@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using Core.Utilities.IO;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities
 {

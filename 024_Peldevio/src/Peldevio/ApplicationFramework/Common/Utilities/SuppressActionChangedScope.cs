@@ -1,5 +1,6 @@
 using System;
 using Peldevio.ApplicationFramework.Interfaces;
+using Core.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities
 {

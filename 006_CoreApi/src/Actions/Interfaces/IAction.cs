@@ -1,4 +1,6 @@
-namespace Peldevio.ApplicationFramework.Interfaces
+using Peldevio.ApplicationFramework.Interfaces;
+
+namespace Core.Api.Actions.Interfaces
 {
     /// <summary>
     /// A single action linked to an element.
