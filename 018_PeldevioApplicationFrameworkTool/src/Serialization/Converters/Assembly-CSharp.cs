@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         public void Convert(XamlConversionContext context)
         {
-            ReplaceAssemblyNameToQRCodeControl(context.CurrentDocument);
+            ReplaceAssemblyNameToQRCodeControl(context.XmlDocument);
         }
 
         private bool ReplaceAssemblyNameToQRCodeControl(XDocument document)

@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             // Projects at version 12.0 or later are already in the new format and are left
             // unchanged.
-            if (context.Document.GetVersion() >= new Version(12, 0))
+            if (context.XmlDocument.GetVersion() >= new Version(12, 0))
             {
                 return;
             }

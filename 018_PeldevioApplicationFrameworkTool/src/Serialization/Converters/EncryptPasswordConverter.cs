@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         public void Convert(ProjectConversionContext context)
         {
-            var doc = context.SourceProjectDocument;
+            var doc = context.XmlDocument;
             var attributeName = DataSourceContainerConstantsXml.Store;
             var searchConditions = new[]
                 {

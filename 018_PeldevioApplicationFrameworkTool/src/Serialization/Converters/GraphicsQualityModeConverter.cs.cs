@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         public void Convert(ProjectConversionContext context)
         {
-            Convert_CountForParentRasterization_0070before0070_to_0080(context.ProjectXmlDocument);
+            Convert_CountForParentRasterization_0070before0070_to_0080(context.XmlDocument);
         }
 
         /// <param name="xmlDocument">The XDocument to review and possibly alter</param>

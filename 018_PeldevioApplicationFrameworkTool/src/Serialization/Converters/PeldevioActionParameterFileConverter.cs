@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         public void Convert(ProjectConversionContext context)
         {
-            var projectDirectoryPath = context.FolderPath;
+            var projectDirectoryPath = context.ProjectPath;
             // A missing or empty folder path makes this a no-op instead of letting
             // Directory.GetFiles throw.
             if (string.IsNullOrEmpty(projectDirectoryPath) || !Directory.Exists(projectDirectoryPath))

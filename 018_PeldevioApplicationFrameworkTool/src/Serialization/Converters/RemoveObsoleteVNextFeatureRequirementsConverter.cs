@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         public void Convert(ProjectConversionContext context)
         {
-            RemoveFeatures(context.ProjectXmlDocument);
+            RemoveFeatures(context.XmlDocument);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         public void Convert(ProjectConversionContext context)
         {
             // A context without a project document has nothing to convert.
-            if (context == null || context.ProjectDocument == null)
+            if (context == null || context.XmlDocument == null)
                 return;
 
             DeviceManagerProjectItemTagTraverser(context);
@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             // Only the first device manager project item is processed; any further ones are left
             // unchanged.
-            var deviceManagerProjectItem = GetDeviceManagerProjectItemTags(context.ProjectDocument, DeviceManagerProjectItemTag).FirstOrDefault();
+            var deviceManagerProjectItem = GetDeviceManagerProjectItemTags(context.XmlDocument, DeviceManagerProjectItemTag).FirstOrDefault();
 
             if (deviceManagerProjectItem == null)
                 return;

@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 return;
             }
 
-            var document = context.CurrentDocument;
+            var document = context.XmlDocument;
             var name = GetFullXamlTypeName(ActionParameterInfoTypeName, AssemblyName, NameAttributeName);
             // Both queries are materialized with ToList before any attribute is changed, so the
             // later updates do not affect which elements were selected.

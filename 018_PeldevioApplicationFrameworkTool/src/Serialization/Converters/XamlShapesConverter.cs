@@ -24,10 +24,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 				{
 				return;
 				}
-			var drawingElements = FindElements(context.XamlDocument, global::dgk.aair(129317), global::dgk.aair(129566), global::dgk.aair(129547));
-			var shapeElements = FindElements(context.XamlDocument, global::dgk.aair(129317), global::dgk.aair(129566), global::dgk.aair(129541));
-			var viewBoxElements = context.XamlDocument.Descendants(XNamespace.Get(global::dgk.aair(130045)) + global::dgk.aair(129991));
-			var drawingGroupElements = context.XamlDocument.Descendants(XNamespace.Get(global::dgk.aair(130045)) + global::dgk.aair(129922));
+			var drawingElements = FindElements(context.XmlDocument, global::dgk.aair(129317), global::dgk.aair(129566), global::dgk.aair(129547));
+			var shapeElements = FindElements(context.XmlDocument, global::dgk.aair(129317), global::dgk.aair(129566), global::dgk.aair(129541));
+			var viewBoxElements = context.XmlDocument.Descendants(XNamespace.Get(global::dgk.aair(130045)) + global::dgk.aair(129991));
+			var drawingGroupElements = context.XmlDocument.Descendants(XNamespace.Get(global::dgk.aair(130045)) + global::dgk.aair(129922));
 			// The four sets are rewritten one after another. An element found by more than one
 			// query is visited again, but it no longer starts with the old prefix.
 			this.ReplaceAttributeValues(drawingElements);

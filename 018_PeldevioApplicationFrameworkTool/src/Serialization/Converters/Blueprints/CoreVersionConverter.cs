@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Blueprint
 
         public void Convert(DesignerConversionContext context)
         {
-            ConvertCommonDataTypes(context.DocumentXml);
+            ConvertCommonDataTypes(context.XmlDocument);
         }
 
         /// <summary>

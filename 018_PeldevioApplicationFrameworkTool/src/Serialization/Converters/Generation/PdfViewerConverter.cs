@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
 
         public void Convert(XamlConversionContext context)
         {
-            ConvertPdfViewerToJsViewerPrimitive(context.ConvertedXamlXDocument);
+            ConvertPdfViewerToJsViewerPrimitive(context.XmlDocument);
         }
         
         /// <summary>

@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         {
             // Only the first element named Project is stamped, matched by local name whatever its
             // namespace.
-            var projectElement = context.ParsedXaml.Descendants().FirstOrDefault(e => e.Name.LocalName == "Project");
+            var projectElement = context.XmlDocument.Descendants().FirstOrDefault(e => e.Name.LocalName == "Project");
 
             if (projectElement != null)
             {

@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.WebServer
 
             // Without the root component element in the project XAML, nothing is changed: no
             // settings file is written and no obsolete file is deleted.
-            if (false == TryGetRootComponent(context.ParsedXaml, out var xml))
+            if (false == TryGetRootComponent(context.XmlDocument, out var xml))
             {
                 return;
             }

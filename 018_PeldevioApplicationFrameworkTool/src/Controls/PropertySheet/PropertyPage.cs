@@ -1,0 +1,64 @@
+using System;
+using System.Windows.Controls;
+
+namespace Peldevio.ApplicationFramework.Controls.PropertySheet
+{
+    /// <summary>
+    /// A page of the property sheet. The sheet shows the page for an object, asks it to validate,
+    /// then to apply or cancel its changes, and disposes it when the sheet closes.
+    /// </summary>
+    public class PropertyPage : UserControl, IDisposable
+    {
+        /// <summary>
+        /// The help topic of the page.
+        /// </summary>
+        public string HelpId { get; set; }
+
+        /// <summary>
+        /// Shows the page for the object whose properties it edits.
+        /// </summary>
+        public virtual void Show(object propertyObject)
+        {
+        }
+
+        /// <summary>
+        /// Shows the page for the object; defaultPropertyName names the property to start at.
+        /// </summary>
+        public virtual void Show(object propertyObject, string defaultPropertyName)
+        {
+            Show(propertyObject);
+        }
+
+        /// <summary>
+        /// Writes the page's changes to the object.
+        /// </summary>
+        public virtual void Apply()
+        {
+        }
+
+        /// <summary>
+        /// True when the page's values can be applied.
+        /// </summary>
+        public virtual bool Validate()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Drops the page's changes.
+        /// </summary>
+        public virtual void Cancel()
+        {
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
+}
