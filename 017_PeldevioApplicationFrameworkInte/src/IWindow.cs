@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using Microsoft.Practices.Composite.Presentation.Regions;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 

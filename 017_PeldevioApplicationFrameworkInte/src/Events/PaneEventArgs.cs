@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Interfaces.Behaviors;
 using System;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Events

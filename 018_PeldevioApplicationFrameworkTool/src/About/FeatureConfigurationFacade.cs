@@ -4,7 +4,7 @@ namespace Peldevio.ApplicationFramework.Tools.About
     using System.Collections.Generic;
     using System.Linq;
     using Build.BuildManager.Implementations;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Core.Api.Feature;
     using Core.Api.Service;
     using Security.Feature;

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.About
     using Build.BuildManager.Implementations;
     using Common.Commands;
     using Common.Data;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Core.Api.Service;
     using Core.Api.Utilities;
     using Interfaces;

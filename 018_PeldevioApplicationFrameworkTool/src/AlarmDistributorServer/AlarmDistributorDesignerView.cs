@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
         public AlarmDistributorDesignerView(ILazy<IProjectManager> projectManager, ILazy<IProtectableItemServiceIde> protectableItemServiceIde, ILazy<IFeatureSecurityServiceIde> featureSecurityServiceIde)
         {
-            Common.Utilities.Assertion.Assert.IsNotNull(projectManager, nameof(projectManager));
+            global::Core.Utilities.Assertion.Assert.IsNotNull(projectManager, nameof(projectManager));
             this.projectManager = projectManager;
             this.protectableItemServiceIde = protectableItemServiceIde;
             this.featureSecurityServiceIde = featureSecurityServiceIde;

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.CreateSeries
     using Controls.Layout;
     using OpcClient;
     using Resources.Texts;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Interfaces;
     using Common.Utilities;
     using Controls.OpcClient.Bindings;

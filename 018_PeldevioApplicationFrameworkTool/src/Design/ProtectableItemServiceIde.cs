@@ -1,6 +1,6 @@
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
-using static Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert;
+using static global::Core.Utilities.Assertion.Assert;
 using Core.Api.Service;
 using Core.Api.Utilities;
 

@@ -15,7 +15,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
-using Assertion = Common.Utilities.Assertion.Assert;
+using Assertion = global::Core.Utilities.Assertion.Assert;
 
 public class ImportManager : ImportExportManager, IImportManagerService, IImportService
 {

@@ -1,6 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.OpcClient
 {
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Core.Api.DataSource;
     using Core.Api.GlobalReference;
     using Interfaces;

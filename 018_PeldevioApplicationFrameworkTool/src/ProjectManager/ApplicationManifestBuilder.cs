@@ -22,11 +22,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		{
 			// Each dependency is checked before being stored, so a null lazy fails at construction
 			// rather than at the first build.
-			Common.Utilities.Assertion.Assert.IsNotNull(runtimeRequirementsService, "projectRuntimeRequirementsProviderService");
+			global::Core.Utilities.Assertion.Assert.IsNotNull(runtimeRequirementsService, "projectRuntimeRequirementsProviderService");
 			_runtimeRequirementsService = runtimeRequirementsService;
-			Common.Utilities.Assertion.Assert.IsNotNull(projectRuntimeRequirementsService, "projectRuntimeRequirementsProviderService");
+			global::Core.Utilities.Assertion.Assert.IsNotNull(projectRuntimeRequirementsService, "projectRuntimeRequirementsProviderService");
 			_projectRuntimeRequirementsService = projectRuntimeRequirementsService;
-			Common.Utilities.Assertion.Assert.IsNotNull(serialPortReservationService, "serialPortReservationService");
+			global::Core.Utilities.Assertion.Assert.IsNotNull(serialPortReservationService, "serialPortReservationService");
 			_serialPortReservationService = serialPortReservationService;
 		}
 

@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 		public FallbackPathLookupIndex(ILazy<IProjectManager> projectManager)
 		{
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(projectManager, nameof(projectManager));
+			global::Core.Utilities.Assertion.Assert.IsNotNull(projectManager, nameof(projectManager));
 
 			this.m_ProjectManager = projectManager;
 		}

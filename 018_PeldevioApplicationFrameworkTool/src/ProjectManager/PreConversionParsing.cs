@@ -4,7 +4,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Interfaces;
 
     internal static class PreConversionParsing

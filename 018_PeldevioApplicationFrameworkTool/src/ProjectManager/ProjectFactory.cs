@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Core.Api.Utilities;
     using Common.Attributes;
     using Common.IO;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using log4net;
     using Interfaces;
     using Interfaces.Events;

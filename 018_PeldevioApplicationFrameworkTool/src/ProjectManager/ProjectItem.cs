@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         internal ProjectItem(string name, Core.Api.Utilities.ILazy<IProjectManager> projectManager)
         {
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(projectManager);
+            global::Core.Utilities.Assertion.Assert.IsNotNull(projectManager);
 
             m_Name = name;
             m_ProjectManager = projectManager;

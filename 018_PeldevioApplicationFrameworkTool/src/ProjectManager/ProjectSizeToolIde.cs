@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		{
 			// The project manager is held lazily and only resolved in Init, so construction does
 			// not need the service to exist yet.
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IProjectManager>>(projectManager, AssertionMessages.CreateAssertion);
+			global::Core.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IProjectManager>>(projectManager, AssertionMessages.CreateAssertion);
 
 			this.projectManager = projectManager;
 

@@ -23,15 +23,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         public UpgradeAssistantService(Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IProjectManager> projectManager, Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceIde> messageBoxService, Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IErrorListService> errorListService)
 		{
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IProjectManager>>(projectManager, AssertionMessages.ServiceNotNull);
+			global::Core.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IProjectManager>>(projectManager, AssertionMessages.ServiceNotNull);
 
 			this.projectManager = projectManager;
 
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceIde>>(messageBoxService, AssertionMessages.ServiceNotNull);
+			global::Core.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceIde>>(messageBoxService, AssertionMessages.ServiceNotNull);
 
 			this.messageBoxService = messageBoxService;
 
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IErrorListService>>(errorListService, AssertionMessages.ServiceNotNull);
+			global::Core.Utilities.Assertion.Assert.IsNotNull<Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IErrorListService>>(errorListService, AssertionMessages.ServiceNotNull);
 
 			this.errorListService = errorListService;
 		}

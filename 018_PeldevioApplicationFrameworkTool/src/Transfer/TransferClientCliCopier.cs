@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.Transfer
 		/// <param name="projectManager">The project manager.</param>
 		public TransferClientCliCopier(ILazy<IProjectManager> projectManager)
 		{
-			Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(projectManager, "projectManager");
+			global::Core.Utilities.Assertion.Assert.IsNotNull(projectManager, "projectManager");
 			m_ProjectManager = projectManager;
 		}
 

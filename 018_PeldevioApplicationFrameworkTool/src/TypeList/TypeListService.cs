@@ -649,7 +649,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
         protected virtual string ThirdPartyFolderPath
 		{
 			// Asserts that a project is open. Callers must check IsProjectOpen first.
-			get { Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(projectManager.Value.Project); return projectManager.Value.Project.FolderPath; }
+			get { global::Core.Utilities.Assertion.Assert.IsNotNull(projectManager.Value.Project); return projectManager.Value.Project.FolderPath; }
 		}
 
         private ITargetService TargetService

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.PostImportCommands
     using System.Linq;
     using System.Reflection;
     using System.Xml.Linq;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Interfaces;
     using log4net;
 

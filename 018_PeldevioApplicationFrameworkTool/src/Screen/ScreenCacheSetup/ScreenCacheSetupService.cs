@@ -18,9 +18,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenCacheSetup
             global::Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IScreenGroupServiceIde> screenGroupServiceIde,
             global::Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IProjectManager> projectManager )
         {
-            global::Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull( screenGroupServiceIde, "screenGroupServiceIde" );
+            global::Core.Utilities.Assertion.Assert.IsNotNull( screenGroupServiceIde, "screenGroupServiceIde" );
             this.screenGroupServiceIde = screenGroupServiceIde;
-            global::Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull( projectManager, "screenGroupServiceIde" );
+            global::Core.Utilities.Assertion.Assert.IsNotNull( projectManager, "screenGroupServiceIde" );
             this.projectManager = projectManager;
         }
 
@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenCacheSetup
         private void SetCacheOnAllScreens(bool isCacheable)
         {
             // ScreenRoot must already exist when this is called.
-            global::Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull( this.screenGroupServiceIde.Value.ScreenRoot, "call is setup service first." );
+            global::Core.Utilities.Assertion.Assert.IsNotNull( this.screenGroupServiceIde.Value.ScreenRoot, "call is setup service first." );
             global::Peldevio.ApplicationFramework.Interfaces.IProjectTreeItem parent = this.screenGroupServiceIde.Value.ScreenRoot.Parent;
             // When the screen root has no parent, the root's own items are used.
             if (object.Equals(parent, null))

@@ -19,7 +19,7 @@ using Peldevio.ApplicationFramework.Controls.Screen.Design;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
-using Assert = Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert;
+using Assert = global::Core.Utilities.Assertion.Assert;
 using Image = System.Drawing.Image;
 using Stopwatch = Peldevio.ApplicationFramework.Common.Utilities.Stopwatch;
 

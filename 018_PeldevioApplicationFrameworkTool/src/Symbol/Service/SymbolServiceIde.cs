@@ -217,7 +217,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         /// </summary>
         private IEnumerable<string> AddSymbolsInternal(IEnumerable<InternalSymbolInfo> infos, bool deleteFiles)
         {
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(infos, "IEnumerable of symbol Paths must not be null");
+            global::Core.Utilities.Assertion.Assert.IsNotNull(infos, "IEnumerable of symbol Paths must not be null");
             List<string> symbolNames = new List<string>();
             List<InternalSymbolInfo> internalSymbolInfos = new List<InternalSymbolInfo>();
             string vectorResultPath = null;
@@ -360,11 +360,11 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         /// </summary>
         private void AddSymbolToLibrary(IEnumerable<string> animationFilePaths)
         {
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(animationFilePaths, "Collection of animation file paths must not be null");
+            global::Core.Utilities.Assertion.Assert.IsNotNull(animationFilePaths, "Collection of animation file paths must not be null");
             List<InternalSymbolInfo> newSymbolInfos = new List<InternalSymbolInfo>();
             foreach (string animationFilePath in animationFilePaths)
             {
-                Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNullOrEmpty(animationFilePath, "animationFilePath");
+                global::Core.Utilities.Assertion.Assert.IsNotNullOrEmpty(animationFilePath, "animationFilePath");
                 string animationName = SymbolHelper.GetSymbolName(Path.GetFileName(animationFilePath));
                 if (IsSymbolExist(animationName))
                 {
@@ -382,7 +382,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         /// </summary>
         private void ProcessAddSymbols(IEnumerable<InternalSymbolInfo> symbolInfos)
         {
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(symbolInfos, "IEnumerable of symbols must not be null");
+            global::Core.Utilities.Assertion.Assert.IsNotNull(symbolInfos, "IEnumerable of symbols must not be null");
             // An empty batch returns early, so no ItemsChanged event is raised for it.
             if (!symbolInfos.Any())
             {
@@ -715,7 +715,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         /// </summary>
         private void RemoveSymbols(IEnumerable<string> symbolNames, bool deleteFromDisc)
         {
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(symbolNames, "IEnumerable of symbol Paths must not be null");
+            global::Core.Utilities.Assertion.Assert.IsNotNull(symbolNames, "IEnumerable of symbol Paths must not be null");
             if (deleteFromDisc)
             {
                 foreach (string symbolName in symbolNames)

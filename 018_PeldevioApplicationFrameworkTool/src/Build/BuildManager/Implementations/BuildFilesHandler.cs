@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
     using Core.Api.Tools;
     using Core.Api.ProjectTarget;
     using Core.Api.ProjectOutput;
-    using Common.Utilities.Assertion;
+    using global::Core.Utilities.Assertion;
     using Core.Api.Utilities;
     using Abstractions;
     

@@ -31,9 +31,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
                                    ILazy<IErrorListService> errorListService,
                                    ILazy<IOutputWindowService> outputWindowService)
     {
-      Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<ILazy<IGlobalReferenceService>>(globalReferenceService, "globalReferenceService");
-      Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<ILazy<IErrorListService>>(errorListService, "errorListService");
-      Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull<ILazy<IOutputWindowService>>(outputWindowService, "outputWindowService");
+      global::Core.Utilities.Assertion.Assert.IsNotNull<ILazy<IGlobalReferenceService>>(globalReferenceService, "globalReferenceService");
+      global::Core.Utilities.Assertion.Assert.IsNotNull<ILazy<IErrorListService>>(errorListService, "errorListService");
+      global::Core.Utilities.Assertion.Assert.IsNotNull<ILazy<IOutputWindowService>>(outputWindowService, "outputWindowService");
       this.globalReferenceService = globalReferenceService;
       this.errorListService = errorListService;
       this.outputWindowService = outputWindowService;
