@@ -43,6 +43,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         RuntimeManagerExecutionNecessary = HeadlessAndDisplaysSupported,
         NotSupported = OnlyPanelsWithDisplay,
         No = OnlyPanelsWithDisplay,
-        RequiresCustomCode = OnlyPanelsWithDisplay
+        RequiresCustomCode = OnlyPanelsWithDisplay,
+        DisplayedAndLoadedOrNot = HeadlessAndDisplaysSupported,
+        Actions = HeadlessAndDisplaysSupported
     }
 }

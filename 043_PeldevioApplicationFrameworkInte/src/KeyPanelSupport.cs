@@ -27,5 +27,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Native = Supported,
         Required = Supported,
         Visible = Supported,
+        VirtualKeyboardAndHardKeys = Supported,
+        OnlyHardKeys = Supported,
+        Actions = Supported,
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Transfer.Validation.StorageTable;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 // ReSharper disable once CheckNamespace
 [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]

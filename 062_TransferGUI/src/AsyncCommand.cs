@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Peldevio.ApplicationFramework.Interfaces;
 internal class AsyncCommand<T0> : IAsyncCommand, ICommand
 {
 	private readonly Func<object, CancellationToken, Task<T0>> m_Command;

@@ -6,6 +6,7 @@ namespace TransferGUI.Services
 {
     using TransferGUI.Models;
     using TransferGUI.Utilities.Enums;
+    using Peldevio.ApplicationFramework.Interfaces;
 
     /// <summary>
     /// Settings holder for one transfer session. It has no validation or defaults beyond

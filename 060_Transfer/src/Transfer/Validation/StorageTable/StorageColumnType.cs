@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Peldevio.ApplicationFramework.Storage.Common;
 
 namespace Transfer.Validation.StorageTable
 {

@@ -1,3 +1,5 @@
+using Peldevio.ApplicationFramework.Interfaces;
+
 namespace TransferGUI.ViewModels.Controls;
 
 /// <summary>

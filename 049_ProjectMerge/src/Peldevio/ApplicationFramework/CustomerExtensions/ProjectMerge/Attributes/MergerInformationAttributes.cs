@@ -23,6 +23,14 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Attribut
 
         private readonly IEnumerable<Type> _dependentUpon;
 
+        /// <summary>
+        /// Exports a merger that runs in sequence, with no dependencies.
+        /// </summary>
+        public ExportMergerAttribute(Type contractType, Type target, MergeStrategy strategy)
+                : this(contractType, target, strategy, MergeExecution.Sequence)
+        {
+        }
+
         /// <param name="contractType">The contractType is typically <see cref="IMergable{TSelf}"/>. This overloaded
         /// constructor allows the user to specify the type of contract.
         /// This leaves the doors open

@@ -1,0 +1,7 @@
+/// <summary>
+/// Chooses the parser that fits the version of a terminal's configuration reply.
+/// </summary>
+internal interface ITerminalInfoParserFactory
+{
+    ITerminalInfoParser Create(string[] lines);
+}
