@@ -92,7 +92,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The user account export's names: the USB memory (as USB), its manufacturing and OEM folders, and the target's root folder.
         /// </summary>
-        USBMemory = USB,
         USBMemoryManufacturing = 10,
         USBMemoryOEM = 11,
         TargetRoot = 12
