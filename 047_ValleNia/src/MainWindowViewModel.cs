@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using ValleNia.Extensions;
 using ValleNia.Wizard;
 using ValleNia.Localization;
 

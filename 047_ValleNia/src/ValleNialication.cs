@@ -234,7 +234,7 @@ namespace ValleNia
             }
         }
 
-        protected override void OnProgress(ProgressEventArgs args)
+        protected override void OnProgress(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ProgressEventArgs args)
         {
             // Once the user has confirmed the cancel, every progress callback answers Cancel.
             if (m_CancelInstallationPremature)

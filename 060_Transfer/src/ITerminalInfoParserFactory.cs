@@ -3,5 +3,5 @@
 /// </summary>
 internal interface ITerminalInfoParserFactory
 {
-    ITerminalInfoParser Create(string[] lines);
+    ITerminalInfoParser CreateFromDevice(string[] lines);
 }

@@ -1,4 +1,4 @@
-internal static class StringExtensions
+internal static partial class StringExtensions
 {
     public static bool ContainsWithComparison(this string source, string toCheck, System.StringComparison comp)
     {

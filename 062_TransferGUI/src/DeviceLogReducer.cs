@@ -32,7 +32,7 @@ internal class DeviceLogReducer : Reducer<List<TransferPanelState>>
                 );
 
             case LogVisibilityChangedAction updateShowLogStatusAction:
-                return UpdatePanelStates(
+                return UpdatePanelLogVisibility(
                     oldState, 
                     updateShowLogStatusAction.IpAddress,
                     updateShowLogStatusAction.IsLogVisible
@@ -220,7 +220,7 @@ internal class DeviceLogReducer : Reducer<List<TransferPanelState>>
                 }).ToList();
     }
 
-    private static List<TransferPanelState> UpdatePanelStates(List<TransferPanelState> oldState,
+    private static List<TransferPanelState> UpdatePanelLogVisibility(List<TransferPanelState> oldState,
         string ipAddress, 
         bool isLogVisible)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal static class StringExtensions
+internal static partial class StringExtensions
 {
     public static bool NotContains(this string sourceString, string targetString, StringComparison stringComparison)
     {

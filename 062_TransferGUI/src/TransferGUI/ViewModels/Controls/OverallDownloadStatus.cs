@@ -24,13 +24,13 @@ namespace TransferGUI.ViewModels.Controls
         }
 
         /// <summary>
-        /// Retrieves the localized title text corresponding to the current overall transfer status.
+        /// Retrieves the localized status text corresponding to the current overall transfer status.
         /// </summary>
         /// <param name="currentSummaryStatus">The specific summary status state used to determine the title message.</param>
         /// <returns>
         /// A <see cref="string"/> containing the appropriate localized resource, or <see cref="string.Empty"/> for unhandled states.
         /// </returns>
-        protected override string GetTitle(StatusSummary currentSummaryStatus) => currentSummaryStatus switch
+        protected override string GetStatusMessage(StatusSummary currentSummaryStatus) => currentSummaryStatus switch
         {
             StatusSummary.Success => TransferTexts.DownloadSummarySuccess,
             StatusSummary.Failure => TransferTexts.DownloadSummaryFailure,
