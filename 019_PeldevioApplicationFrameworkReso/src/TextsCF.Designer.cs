@@ -7545,5 +7545,70 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("SampleServiceMessageBoxReferenceSampleManagerFoundMessage", resourceCulture);
             }
         }
+            public static string WaitingForConnectionToServer {
+            get {
+                return ResourceManager.GetString("WaitingForConnectionToServer", resourceCulture);
+            }
+        }
+        
+        public static string DataSourceOpcUa_ConnectAsync_InitialDelay {
+            get {
+                return ResourceManager.GetString("DataSourceOpcUa_ConnectAsync_InitialDelay", resourceCulture);
+            }
+        }
+        
+        public static string DataSourceOpcUa_ConnectAsync_FindingServers {
+            get {
+                return ResourceManager.GetString("DataSourceOpcUa_ConnectAsync_FindingServers", resourceCulture);
+            }
+        }
+        
+        public static string DataSourceOpcUa_ConnectAsync_Error {
+            get {
+                return ResourceManager.GetString("DataSourceOpcUa_ConnectAsync_Error", resourceCulture);
+            }
+        }
+        
+        public static string DataSourceOpcUa_ConnectAsync_FirstConnectError {
+            get {
+                return ResourceManager.GetString("DataSourceOpcUa_ConnectAsync_FirstConnectError", resourceCulture);
+            }
+        }
+        
+        public static string DataSourceOpcUa_ConnectAsync_Success {
+            get {
+                return ResourceManager.GetString("DataSourceOpcUa_ConnectAsync_Success", resourceCulture);
+            }
+        }
+        
+        public static string OpcDaWarningItemCookieNotFound {
+            get {
+                return ResourceManager.GetString("OpcDaWarningItemCookieNotFound", resourceCulture);
+            }
+        }
+        
+        public static string NodeError {
+            get {
+                return ResourceManager.GetString("NodeError", resourceCulture);
+            }
+        }
+        
+        public static string CannotCreateGroupAndOrItem_AddressOfItem_In_ {
+            get {
+                return ResourceManager.GetString("CannotCreateGroupAndOrItem_AddressOfItem_In_", resourceCulture);
+            }
+        }
+        
+        public static string ErrorCode_DoubleColon_Cannot {
+            get {
+                return ResourceManager.GetString("ErrorCode_DoubleColon_Cannot", resourceCulture);
+            }
+        }
+        
+        public static string CannotConnect_Server_DestinationId_ {
+            get {
+                return ResourceManager.GetString("CannotConnect_Server_DestinationId_", resourceCulture);
+            }
+        }
     }
 }

@@ -49,22 +49,22 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
                     if (descriptor is NodeIdAddressDescriptor nodeAddressDescriptor)
                     {
-                        NodeId nodeId = nodeAddressDescriptor.NodeIdValue;
+                        var nodeId = nodeAddressDescriptor.NodeIdValue;
 
                         string sNodeId = nodeId.ToString();
 
-                        log.ErrorFormat(Resources.CannotCreateGroupAndOrItem_AddressOfItem_In_, sNodeId, descriptor?.NamespaceValue);
+                        log.ErrorFormat(Resources.Texts.TextsCF.CannotCreateGroupAndOrItem_AddressOfItem_In_, sNodeId, descriptor?.NamespaceValue);
                     }
                     else if (descriptor is BrowseNameAddressDescriptor browseNameAddressDescriptor)
                     {
                         string browseName = browseNameAddressDescriptor.BrowseName;
-                        log.ErrorFormat(Resources.CannotCreateGroupAndOrItem_AddressOfItem_In_, browseName, descriptor?.NamespaceValue);
+                        log.ErrorFormat(Resources.Texts.TextsCF.CannotCreateGroupAndOrItem_AddressOfItem_In_, browseName, descriptor?.NamespaceValue);
                     }
                     else
                     {
-                        string sName = RootString;
+                        string sName = descriptor?.ToString();
 
-                        log.ErrorFormat(Resources.CannotCreateGroupAndOrItem_AddressOfItem_In_, sName, descriptor?.NamespaceValue);
+                        log.ErrorFormat(Resources.Texts.TextsCF.CannotCreateGroupAndOrItem_AddressOfItem_In_, sName, descriptor?.NamespaceValue);
                     }
 
                     continue;
@@ -96,7 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         {
             try
             {
-                await InitializeAsync().ConfigureAwait(false);
+                await AddDataItemsAsync().ConfigureAwait(false);
 
             }
             finally
@@ -123,12 +123,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                 double[] samplingIntervals = subscriptionSettings.Values.Select(setting => setting.SamplingInterval).ToArray();
                 uint[] queueSizes = subscriptionSettings.Values.Select(setting => setting.QueueSize).ToArray();
 
-                (bool success, int result) = await WriteItemsAsync(ResetSubscriptions, monitoredItemIds, subscriptionIds, publishingIntervals,
+                (bool success, int result) = await StopConnectingAsync(ResetSubscriptions, monitoredItemIds, subscriptionIds, publishingIntervals,
                                                                                                          samplingIntervals, queueSizes).ConfigureAwait(false);
                 if (success)
                     return true;
 
-                (success, result) = await WriteItemsAsync(true, monitoredItemIds, subscriptionIds, publishingIntervals,
+                (success, result) = await StopConnectingAsync(true, monitoredItemIds, subscriptionIds, publishingIntervals,
                                                                                    samplingIntervals, queueSizes).ConfigureAwait(false);
                 if (success)
                     return true;
@@ -138,13 +138,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                                                                 result != unchecked((int)0x80AD0000) &&
                                                                               result != unchecked((int)0x80AE0000))
                 {
-                    message = string.Format(Resources.ErrorCode_DoubleColon_Cannot, result, Url);
+                    message = string.Format(Resources.Texts.TextsCF.ErrorCode_DoubleColon_Cannot, result, Url);
 
                     isReadPending = true;
                 }
                 else
                 {
-                    message = string.Format(Resources.CannotConnect_Server_DestinationId_, result, Url);
+                    message = string.Format(Resources.Texts.TextsCF.CannotConnect_Server_DestinationId_, result, Url);
                 }
 
                 log.Error(message);
@@ -180,7 +180,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
             while (true)
             {
-                (bool success, object data, bool active) = await ReadItemValueAsync(DataItemId);
+                (bool success, object data, bool active) = await ReadSingleValueAsync(DataItemId);
 
                 if (!success)
                     return false;

@@ -17,14 +17,35 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             Idle = 0,
             Pending = 1,
             Completed = 2,
-            Failed = 3
+            Failed = 3,
+            Inactive = 4,
+            Active = 5,
+            InBatch = 6,
+            Initialized = 7,
+            BusyEmpty = 8,
+            BusyContainsItemsError = 9,
+            NoWriteWrite = 10,
+            WriteThenRead = 11,
+            WriteReverseOnRead = 12
         }
 
         private enum ConnectResult2
         {
             Disconnected = 0,
             Connecting = 1,
-            Connected = 2
+            Connected = 2,
+            NotStarted = 3,
+            Pending = 4,
+            Success = 5,
+            Failed = 6,
+            OK = 7,
+            ConnectionFailed = 8,
+            ProcessFailed = 9,
+            ConnectCalledSuccess = 10,
+            ConnectAlreadyConnecting = 11,
+            ConnectSuccess = 12,
+            ConnectFailed = 13,
+            ConnectionStopped = 14
         }
 
         /// <summary>

@@ -23,19 +23,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 	{
 		protected virtual async Task<(bool, int[], BEDATATYPE[])> TryGetCookiesAndDataTypesAsync(OpcUaAddressDescriptors addresses)
 		{
-			await daClientService.GetItemsAsync(true, addresses.AddressNames.ToArray())
-				.WithCancellation(Timeout);
-			var cookies = addresses.ReadWriteAddressNames // collect all valid handles of write/readwrite addresses
-							.Select(addr => daClientService.GetDataItemServerHandle(addr))
-							.Where(hServer => hServer > 0)
-							.ToArray();
-			var possibleDataTypes = await daClientService.GetDataItemsPossibleDataTypesAsync(false, cookies)
-										.WithCancellation(Timeout);
-			var dataTypes = possibleDataTypes?.Select(types => types.Contains(ExpectedDataType) ? ExpectedDataType : types.FirstOrDefault()).ToArray() ?? new BEDATATYPE[] { };
+			var (_, cookies, _) = await daClientService.ReplaceAllDataItemsAsync(clientConnectionId, addresses.Descriptors)
+				.WithCancellation(DefaultTimeoutMs);
+			cookies = cookies ?? new int[] { };
+			daClientService.GetBeDataTypes(clientConnectionId, cookies, out BEDATATYPE[] dataTypes);
+			dataTypes = dataTypes ?? new BEDATATYPE[] { };
 
 			// validate optimize requirements
-			if (!dataTypes.All(dataType => dataType.IsEitherOf(BEDATATYPE.VT_UI1, BEDATATYPE.VT_I1, BEDATATYPE.VT_UI2, BEDATATYPE.VT_I2, BEDATATYPE.VT_UI4, BEDATATYPE.VT_I4,
-														BEDATATYPE.VT_UI8, BEDATATYPE.VT_I8, BEDATATYPE.VT_R4, BEDATATYPE.VT_R8, BEDATATYPE.VT_BOOL, BEDATATYPE.VT_BSTR, BEDATATYPE.VT_DATE)))
+			if (!dataTypes.All(dataType => new[] { BEDATATYPE.VT_UI1, BEDATATYPE.VT_I1, BEDATATYPE.VT_UI2, BEDATATYPE.VT_I2, BEDATATYPE.VT_UI4, BEDATATYPE.VT_I4,
+														BEDATATYPE.VT_UI8, BEDATATYPE.VT_I8, BEDATATYPE.VT_R4, BEDATATYPE.VT_R8, BEDATATYPE.VT_BOOL, BEDATATYPE.VT_BSTR, BEDATATYPE.VT_DATE }.Contains(dataType)))
 			{
 				return (false, cookies, dataTypes);
 			}
@@ -56,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private async Task UpdateConnectionsAsync()
 		{
-			var addressesCount = _addressNames.Count;
+			var addressesCount = dataItems.Count;
 			var hServer = new int[addressesCount];
 			var dataType = new short[addressesCount];
 			var offline = new BEACTIVETYPE[addressesCount];
@@ -71,10 +67,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 				count++;
 			}
 
-			var result = await daClientService.SetMultipleDataItemsOfflineStatusAsync((short)addressesCount, hServer, dataType, offline, false)
-								.WithCancellation(Timeout);
-
-			AdviseAllOffline(result);
+			for (int i = 0; i < count; i++)
+				SetItemOffline(hServer[i], offline[i] == BEACTIVETYPE.Passive);
+			await TryConnectControllerAsync(false);
 		}
 
 		protected override void UpdateDataItems(DataQuality dataQuality, short opcQuality)
@@ -131,9 +126,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		protected virtual async Task SetActiveAsync(int cookie, BEACTIVETYPE newVal)
 		{
-			await daClientService.SetDataItemOfflineStatusAsync(cookie,
-				(short)GetDataType(cookie), newVal == BEACTIVETYPE.Passive, false)
-				.WithCancellation(Timeout);
+			SetItemOffline(cookie, newVal == BEACTIVETYPE.Passive);
+			await TryConnectControllerAsync(false);
 		}
 
 		protected virtual bool GetOffline(int cookie)
@@ -174,6 +168,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		protected override void Stop()
 		{
+			Stopping = true;
 			base.Stop();
 			TryConnect(false);
 		}
@@ -183,7 +178,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 			OpcUaDataItem dataItem;
 			if (!dataItems.TryGetValue(cookie, out dataItem))
 			{
-				var ex = new ArgumentException(string.Format(DataSourceStrings.OpcDaWarningItemCookieNotFound, cookie));
+				var ex = new ArgumentException(string.Format(Resources.Texts.TextsCF.OpcDaWarningItemCookieNotFound, cookie));
 				throw ex;
 			}
 			return dataItem.Value;
@@ -219,13 +214,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 			foreach (int hServer in pendingValues.Keys)
 			{
 				var dataItem = dataItems[hServer];
-				var newValue = dataItem.Value;
-				dataItem.Value = pendingValues[hServer];
+				var newValue = pendingValues[hServer];
+				dataItem.Value = ConvertItemValue(newValue, dataItem.DataType);
 				_inWrite.Add(new BatchDataItem()
 				{
 					hServer = hServer,
 					value = newValue,
-					quality = dataItem.QualityOpc
+					quality = DataItem.OpcQualityFromDataItemQuality(dataItem.Value.Quality)
 				});
 			}
 			pendingValues.Clear();
@@ -239,7 +234,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 			if (dataItems.TryGetValue(cookie, out dataItem))
 				return DataItem.OpcQualityFromDataItemQuality(dataItem.Value.Quality);
 
-			throw new ArgumentException(string.Format(DataSourceStrings.OpcDaWarningItemCookieNotFound, cookie));
+			throw new ArgumentException(string.Format(Resources.Texts.TextsCF.OpcDaWarningItemCookieNotFound, cookie));
 		}
 		#region Private methods / "helper functions"
 
@@ -311,7 +306,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 			LogVerbose(LogMessageCategory.Entry);
 			try
 			{
-				await RemoveSession();
+				ResetSession();
 			}
 			catch
 			{
@@ -328,14 +323,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 				else
 				{
 					// if connect was not successful, start timer for next connect attempt
-					StartConnectTimer(DataSource.Timer.Interval);
+					StartReconnectTimer();
 				}
 				LogVerbose(LogMessageCategory.Exit);
 			}
 			catch (Exception exception)
 			{
 				LogWarning(LogMessageCategory.Exit, exception.Message, exception.StackTrace);
-				StartConnectTimer(DataSource.Timer.Interval);
+				StartReconnectTimer();
 			}
 		}
 

@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             IDataItem dataItem;
             if (!DataItemsDictionary.TryGetValue(dataItemIndex, out dataItem))
             {
-                var errMessage = String.Format(SR.GetString(SR.NodeError), dataItemIndex);
+                var errMessage = String.Format(Resources.Texts.TextsCF.NodeError, dataItemIndex);
                 log.Error(errMessage);
                 return false;
             }
@@ -63,7 +63,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                 }
 
                 m_ConnectDelayElapsed = false;
-                HandleServerInfoAsync(e);
+                InitializeConnection(e);
             }
             else if (IsRecoveryInfo(e.InfoType))
             {
@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             {
                 if (obj is ServerInfoArgs)
                 {
-                    HandleServerInfoAsync(obj as ServerInfoArgs);
+                    InitializeConnection(obj as ServerInfoArgs);
                 }
             }
             catch (Exception ex)
@@ -165,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             OpcUaDataItem item;
             if (!dataItems.TryGetValue(itemId, out item))
             {
-                throw new ArgumentException(String.Format(SR.GetString(SR.NodeError), itemId));
+                throw new ArgumentException(String.Format(Resources.Texts.TextsCF.NodeError, itemId));
             }
 
             return item.UpdateRate;
@@ -176,7 +176,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             OpcUaDataItem item;
             if (!dataItems.TryGetValue(itemId, out item))
             {
-                throw new ArgumentException(String.Format(SR.GetString(SR.NodeError), itemId));
+                throw new ArgumentException(String.Format(Resources.Texts.TextsCF.NodeError, itemId));
             }
 
             item.UpdateRate = opcUpdateRate;
@@ -220,7 +220,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             OpcUaDataItem item;
             if (!dataItems.TryGetValue(itemIndex, out item))
             {
-                throw new ArgumentException(String.Format(SR.GetString(SR.NodeError), itemIndex));
+                throw new ArgumentException(String.Format(Resources.Texts.TextsCF.NodeError, itemIndex));
             }
 
             item.Value.Quality = DataItem.DataItemQualityFromOpcQuality(opcQuality);
@@ -421,12 +421,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
         Task<bool> IWriteQueueDataSourceAsync.WriteValuesAsync(int[] indexes, object[] values)
         {
-            return WriteValuesAsync(indexes, values);
+            return WriteItemsAsync(indexes, values);
         }
 
         Task<bool> IWriteQueueDataSourceAsync.SetValuesAsync(int[] indexes, object[] values)
         {
-            return WriteValuesAsync(indexes, values);
+            return WriteItemsAsync(indexes, values);
         }
 
         Task<(bool, double)> IWriteQueueDataSourceAsync.ReadValueAsync(int index)

@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private async Task<bool> ConnectInternalAsync()
 		{
-			bool result = await this.SetConnectionStateAsync(false).ConfigureAwait(continueOnCapturedContext: false);
+			bool result = await this.TryConnectControllerAsync(false).ConfigureAwait(continueOnCapturedContext: false);
 			return result;
 		}
 
@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private Task<bool> ConnectAsync2()
 		{
-			return this.SetConnectionStateAsync(false);
+			return this.TryConnectControllerAsync(false);
 		}
 
 		protected internal class OpcUaAddressDescriptors

@@ -99,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                         this.pendingValues.Keys.CopyTo(arrayWriteToHardWareTag, 0);
 
                         //First write the data to controller 
-                        await this.WriteValuesAsync(arrayWriteToHardWareTag, arrayWriteToHardWareData);
+                        await this.WriteItemsAsync(arrayWriteToHardWareTag, arrayWriteToHardWareData);
                     }
                 }
                 // The queue is cleared even when the state matched neither write mode, so values

@@ -18,13 +18,13 @@ public partial class DataSourceOpcUa : DataSourceOpcBase, IDataSourceOpcUa, IDat
     {
         ServerInfoArgs serverInfoArgs = (ServerInfoArgs)argument;
 
-        if (!await this.InitializeAsync())
+        if (!await this.AddDataItemsAsync())
         {
             return;
         }
         this.RestoreActiveStateOnDataItems();
         this.isClientConnected = true;
-        await this.SetConnectionStateAsync(true);
+        await this.TryConnectControllerAsync(true);
         this.ResetSession();
         this.FireUnconnectedDataItems();
         ((IControllerBase)this.DataSourceContainer).FireServerInfo(serverInfoArgs.InfoType, serverInfoArgs.ErrorId, serverInfoArgs.Message);
@@ -66,7 +66,7 @@ public partial class DataSourceOpcUa : DataSourceOpcBase, IDataSourceOpcUa, IDat
             return (false, 0.0);
         }
 
-        bool flag = await ConnectItemAsync(itemId).ConfigureAwait(continueOnCapturedContext: false);
+        bool flag = await ReadAllDataItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
         if (!flag)
         {
             flag = await WriteItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);

@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             this.SetItemActive(dataItem.Active, id, dataItem);
             if (!this.IsControllerConnected || !this.isConfigurationLoaded || this.InBatchActivation)
                 return;
-            await this.SetConnectionStateAsync(false).ConfigureAwait(false);
+            await this.TryConnectControllerAsync(false).ConfigureAwait(false);
         }
 
         internal async Task<(bool Success, int[] IDs, Peldevio.ApplicationFramework.Interop.DataSource.BEDATATYPE[] DataTypes)> BrowseAddressSpace(

@@ -286,7 +286,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
         private bool HasClientConnection => clientConnectionId != 0;
 
-        private IDataSourceWriteQueue WriteQueue => writeQueue ??= DataSourceWriteQueueFactory.GetOrCreate(this);
+        private IDataSourceWriteQueue WriteQueue => writeQueue ??= DataSourceWriteQueueFactory.CreateDataSourceWriteQueue(this);
 
         /// <summary>
         /// Returns the cached list of data items which aren't connected yet. Empty in design mode.
@@ -355,19 +355,19 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
                 if (uri.Scheme != StringResolver.Resolve("", 57858))
                 {
-                    validationError = string.Format(StringResolver.Resolve("", 60454), Texts.TextsCF.OpcUaClientUrlMustStartWith, StringResolver.Resolve("", 58323));
+                    validationError = string.Format(StringResolver.Resolve("", 60454), Resources.Texts.TextsCF.OpcUaClientUrlMustStartWith, StringResolver.Resolve("", 58323));
                     return false;
                 }
 
                 if (string.IsNullOrEmpty(uri.Host))
                 {
-                    validationError = Texts.TextsCF.OpcUaClientUrlMustContainAHost;
+                    validationError = Resources.Texts.TextsCF.OpcUaClientUrlMustContainAHost;
                     return false;
                 }
 
                 if (!uri.IsWellFormedOriginalString())
                 {
-                    validationError = Texts.TextsCF.OpcUaClientUrlIsNotWellFormed;
+                    validationError = Resources.Texts.TextsCF.OpcUaClientUrlIsNotWellFormed;
                     return false;
                 }
             }
