@@ -11,6 +11,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Nonconfigurable = 4,
         RS232 = rs232,
+        /// <summary>
+        /// Four-wire RS-422 with its line terminated, the name the generated project's port settings use.
+        /// </summary>
+        RS422_4WireTerminated = rs422,
         Rs485 = rs485,
         NotSupported = Nonconfigurable,
         /// <summary>
