@@ -33,6 +33,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool EnableWatchDogSettings { get; set; }
         int WatchDogTimeOut { get; set; }
         /// <summary>
+        /// How the project draws its graphics (which symbol set it loads).
+        /// </summary>
+        Runtime.GraphicsQualityMode GraphicsQualityMode { get; set; }
+        /// <summary>
         /// The project's time zone, as the operating system names it; with AdjustForDaylightSaving
         /// the clock follows its daylight saving time.
         /// </summary>
