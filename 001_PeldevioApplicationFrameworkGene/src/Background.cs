@@ -184,24 +184,24 @@ namespace Peldevio.ApplicationFramework.Generated
             m_Picture = new PictureCF();
             m_LinearMeter = new LinearMeterCF();
 
-            m_DigitalClock.BeginInit();
-            m_MultiPicture1.BeginInit();
-            m_MultiPicture4.BeginInit();
-            m_Slider.BeginInit();
-            m_Switch01.BeginInit();
-            m_Switch02.BeginInit();
-            m_Text.BeginInit();
-            m_Text1.BeginInit();
-            m_Text2.BeginInit();
-            m_Text3.BeginInit();
-            m_AnalogNumeric1.BeginInit();
-            m_AnalogNumeric2.BeginInit();
-            m_Text4.BeginInit();
-            m_Text5.BeginInit();
-            m_Text6.BeginInit();
-            m_Text7.BeginInit();
-            m_Picture.BeginInit();
-            m_LinearMeter.BeginInit();
+            ((ISupportInitialize)m_DigitalClock).BeginInit();
+            ((ISupportInitialize)m_MultiPicture1).BeginInit();
+            ((ISupportInitialize)m_MultiPicture4).BeginInit();
+            ((ISupportInitialize)m_Slider).BeginInit();
+            ((ISupportInitialize)m_Switch01).BeginInit();
+            ((ISupportInitialize)m_Switch02).BeginInit();
+            ((ISupportInitialize)m_Text).BeginInit();
+            ((ISupportInitialize)m_Text1).BeginInit();
+            ((ISupportInitialize)m_Text2).BeginInit();
+            ((ISupportInitialize)m_Text3).BeginInit();
+            ((ISupportInitialize)m_AnalogNumeric1).BeginInit();
+            ((ISupportInitialize)m_AnalogNumeric2).BeginInit();
+            ((ISupportInitialize)m_Text4).BeginInit();
+            ((ISupportInitialize)m_Text5).BeginInit();
+            ((ISupportInitialize)m_Text6).BeginInit();
+            ((ISupportInitialize)m_Text7).BeginInit();
+            ((ISupportInitialize)m_Picture).BeginInit();
+            ((ISupportInitialize)m_LinearMeter).BeginInit();
             SuspendLayout();
 
             // Background
@@ -783,24 +783,24 @@ namespace Peldevio.ApplicationFramework.Generated
             // Each EndInit pairs with a BeginInit in InitializeComponent and runs only after the
             // control is in DrawingPrimitives. m_SymbolViewbox1, m_Rectangle and m_Line get
             // neither call, so do not add EndInit for them alone.
-            m_DigitalClock.EndInit();
-            m_MultiPicture1.EndInit();
-            m_MultiPicture4.EndInit();
-            m_Slider.EndInit();
-            m_Switch01.EndInit();
-            m_Switch02.EndInit();
-            m_Text.EndInit();
-            m_Text1.EndInit();
-            m_Text2.EndInit();
-            m_Text3.EndInit();
-            m_AnalogNumeric1.EndInit();
-            m_AnalogNumeric2.EndInit();
-            m_Text4.EndInit();
-            m_Text5.EndInit();
-            m_Text6.EndInit();
-            m_Text7.EndInit();
-            m_Picture.EndInit();
-            m_LinearMeter.EndInit();
+            ((ISupportInitialize)m_DigitalClock).EndInit();
+            ((ISupportInitialize)m_MultiPicture1).EndInit();
+            ((ISupportInitialize)m_MultiPicture4).EndInit();
+            ((ISupportInitialize)m_Slider).EndInit();
+            ((ISupportInitialize)m_Switch01).EndInit();
+            ((ISupportInitialize)m_Switch02).EndInit();
+            ((ISupportInitialize)m_Text).EndInit();
+            ((ISupportInitialize)m_Text1).EndInit();
+            ((ISupportInitialize)m_Text2).EndInit();
+            ((ISupportInitialize)m_Text3).EndInit();
+            ((ISupportInitialize)m_AnalogNumeric1).EndInit();
+            ((ISupportInitialize)m_AnalogNumeric2).EndInit();
+            ((ISupportInitialize)m_Text4).EndInit();
+            ((ISupportInitialize)m_Text5).EndInit();
+            ((ISupportInitialize)m_Text6).EndInit();
+            ((ISupportInitialize)m_Text7).EndInit();
+            ((ISupportInitialize)m_Picture).EndInit();
+            ((ISupportInitialize)m_LinearMeter).EndInit();
         }
 
         void m_MultiPicture4_Action_MouseDown(object sender, EventArgs e)
