@@ -22,13 +22,13 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 		private IContainer components;
 
-		private Button okButton;
+		private System.Windows.Forms.Button okButton;
 
 		private Panel containerPanel;
 
 		private Panel buttonsPanel;
 
-		private Button cancelButton;
+		private System.Windows.Forms.Button cancelButton;
 
 		public bool ShowButtonPanel
 		{
@@ -166,10 +166,10 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		private void InitializeComponent()
 		{
 			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(SettingsForm));
-			this.okButton = new Button();
+			this.okButton = new System.Windows.Forms.Button();
 			this.containerPanel = new Panel();
 			this.buttonsPanel = new Panel();
-			this.cancelButton = new Button();
+			this.cancelButton = new System.Windows.Forms.Button();
 			this.buttonsPanel.SuspendLayout();
 			base.SuspendLayout();
 			componentResourceManager.ApplyResources(this.okButton, "okButton");

@@ -17,6 +17,8 @@ namespace Core.Api.Feature
         UserWithSecurity = High,
         Operator = High,
         DeveloperOnly = High,
-        Level1 = High
+        Level1 = High,
+        L1 = High,
+        SystemAdministrator = High
     }
 }

@@ -13,5 +13,10 @@ namespace Core.Api.Platform
         WindowsCE5,
         CEDevice5,
         ElegantSlate,
+
+        /// <summary>
+        /// No version given (the name ITargetService's callers use for NotApplicable).
+        /// </summary>
+        None = NotApplicable,
     }
 }
