@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Core.Api.DataSource;
+using Core.Api.DI.PlatformFactory;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
+using Peldevio.ApplicationFramework.Common.Keyboard;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -24,23 +27,49 @@ namespace Tests.Controls
     /// generated code does it: values of tags reach them through data item proxies, and what the
     /// operator does with them reaches the tags.
     /// </summary>
-    [Collection(WindowsFormsCollection.Name)]
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class BackgroundScreenControlsTests : IDisposable
     {
         private readonly Dictionary<string, Tag> tags = new Dictionary<string, Tag>();
 
         public BackgroundScreenControlsTests()
         {
-            ServiceContainerCF.Instance.ReplaceService(typeof(IGlobalReferenceService), new TagLookup(tags));
+            Register(typeof(IGlobalReferenceService), new TagLookup(tags));
+            Register(typeof(ISymbolServiceCF), new Tests.Extensions.ServiceDouble<ISymbolServiceCF>().Service);
+            Register(typeof(IPlatformFactoryService), new PlatformFactory());
+            Register(typeof(INativeAPI), new NativeAPIWinForms());
+            try
+            {
+                PeldevioApplication.Initialize();
+            }
+            catch (InvalidOperationException)
+            {
+                // Initialized by an earlier test: the application's thread helper stays for the process.
+            }
+            // The proxy factory keeps the proxy of a name, and with it the tag it found first.
+            DataItemProxyFactory.Instance.Clear();
             foreach (string name in new[] { "Tags.R0", "Tags.D0", "Tags.D1", "Tags.A0" })
             {
                 tags[name] = new Tag(name);
             }
         }
 
+        private static void Register(Type service, object instance)
+        {
+            if (ServiceContainerCF.Instance.GetService(service) != null)
+            {
+                ServiceContainerCF.Instance.RemoveService(service);
+            }
+
+            ServiceContainerCF.Instance.AddService(service, instance);
+        }
+
         public void Dispose()
         {
             ServiceContainerCF.Instance.RemoveService(typeof(IGlobalReferenceService));
+            ServiceContainerCF.Instance.RemoveService(typeof(ISymbolServiceCF));
+            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
+            ServiceContainerCF.Instance.RemoveService(typeof(INativeAPI));
         }
 
         [Fact]
@@ -49,8 +78,8 @@ namespace Tests.Controls
             using (var screen = new Screen())
             {
                 SymbolCF lamp = screen.AddLamp();
-                LinearMeterCF meter = screen.Add(new LinearMeterCF { Left = 578, Top = 320, Width = 33, Height = 119, Minimum = 0, Maximum = 1000, Orientation = OrientationCF.Vertical });
-                SliderCF slider = screen.Add(new SliderCF { Left = 62, Top = 342, Width = 252, Height = 75, Minimum = 0, Maximum = 255, Orientation = OrientationCF.Horizontal });
+                LinearMeterCF meter = screen.Add(new LinearMeterCF { Left = 578, Top = 320, Width = 33, Height = 119, Minimum = 0, Maximum = 1000, Orientation = OrientationCF.Vertical, IndicatorMargin = new ThicknessCF(7d, 7d, 7d, 7d) });
+                SliderCF slider = screen.Add(new SliderCF { Left = 62, Top = 342, Width = 252, Height = 75, Minimum = 0, Maximum = 255, Orientation = OrientationCF.Horizontal, IndicatorMargin = new ThicknessCF(16d, 10d, 16d, 10d) });
                 AnalogNumeric numeric = screen.Add(new AnalogNumeric { Left = 603, Top = 184, Width = 100, Height = 50, ReadOnly = true });
                 screen.Bind(lamp, "Tags.R0", DataSourceUpdateMode.Never);
                 screen.Bind(meter, "Tags.A0", DataSourceUpdateMode.Never);
@@ -80,7 +109,7 @@ namespace Tests.Controls
         {
             using (var screen = new Screen())
             {
-                SliderCF slider = screen.Add(new SliderCF { Left = 62, Top = 342, Width = 252, Height = 75, Minimum = 0, Maximum = 255, Orientation = OrientationCF.Horizontal });
+                SliderCF slider = screen.Add(new SliderCF { Left = 62, Top = 342, Width = 252, Height = 75, Minimum = 0, Maximum = 255, Orientation = OrientationCF.Horizontal, IndicatorMargin = new ThicknessCF(16d, 10d, 16d, 10d) });
                 screen.Bind(slider, "Tags.D0", DataSourceUpdateMode.OnPropertyChanged);
                 screen.Show();
 
@@ -116,7 +145,7 @@ namespace Tests.Controls
         {
             using (var screen = new Screen())
             {
-                screen.Add(new RectangleCF { Left = 10, Top = 10, Width = 100, Height = 50, Fill = new BrushCF(Color.Blue), Stroke = new BrushCF(Color.Yellow) });
+                screen.Add(new RectangleCF { Left = 10, Top = 10, Width = 100, Height = 50, Fill = new BrushCF(Color.Blue), Stroke = new BrushCF(Color.Yellow), BitmapEffect = new BitmapEffectCF() });
                 screen.Add(new Line { X1 = 200, Y1 = 10, X2 = 200, Y2 = 200, StrokeThickness = 3, Stroke = new BrushCF(Color.Lime) });
                 var label = screen.Add(new Label { Left = 300, Top = 10, Width = 100, Height = 30, Foreground = Color.White, FontSizePixels = 20 });
                 label.Text = "Outputs";
@@ -259,6 +288,17 @@ namespace Tests.Controls
             {
                 value = new VariantValue(newValue);
                 ValueChange?.Invoke(this, new ValueChangedEventArgs(value));
+            }
+        }
+
+        /// <summary>
+        /// The platform factory as far as the controls use it: the keyboard helper of this platform.
+        /// </summary>
+        private sealed class PlatformFactory : IPlatformFactoryService
+        {
+            public T Create<T>() where T : class
+            {
+                return typeof(T) == typeof(IKeyboardHelper) ? new KeyboardHelperCF() as T : null;
             }
         }
 
