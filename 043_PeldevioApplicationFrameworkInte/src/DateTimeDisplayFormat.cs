@@ -22,6 +22,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Only display the time
         /// </summary>
         [EnumDisplayName("TimeDateTimeDisplayFormat")]
-        Time
+        Time,
+
+        /// <summary>
+        /// The name the generated screens use for DateAndTime
+        /// </summary>
+        DateTime = DateAndTime
     };
 }

@@ -16,6 +16,7 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
+using Tests.Extensions;
 using Xunit;
 using Form = Peldevio.ApplicationFramework.Controls.Controls.Form;
 using Label = Peldevio.ApplicationFramework.Controls.Controls.Label;
@@ -31,11 +32,14 @@ namespace Tests.Controls
     public class BackgroundScreenControlsTests : IDisposable
     {
         private readonly Dictionary<string, Tag> tags = new Dictionary<string, Tag>();
+        private readonly ServiceDouble<ISymbolServiceCF> symbols = new ServiceDouble<ISymbolServiceCF>();
+        private readonly ServiceDouble<IDrawingServiceCF> drawing = new ServiceDouble<IDrawingServiceCF>();
 
         public BackgroundScreenControlsTests()
         {
             Register(typeof(IGlobalReferenceService), new TagLookup(tags));
-            Register(typeof(ISymbolServiceCF), new Tests.Extensions.ServiceDouble<ISymbolServiceCF>().Service);
+            Register(typeof(ISymbolServiceCF), symbols.Service);
+            Register(typeof(IDrawingServiceCF), drawing.Service);
             Register(typeof(IPlatformFactoryService), new PlatformFactory());
             Register(typeof(INativeAPI), new NativeAPIWinForms());
             try
@@ -68,6 +72,7 @@ namespace Tests.Controls
         {
             ServiceContainerCF.Instance.RemoveService(typeof(IGlobalReferenceService));
             ServiceContainerCF.Instance.RemoveService(typeof(ISymbolServiceCF));
+            ServiceContainerCF.Instance.RemoveService(typeof(IDrawingServiceCF));
             ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
             ServiceContainerCF.Instance.RemoveService(typeof(INativeAPI));
         }
@@ -158,6 +163,58 @@ namespace Tests.Controls
                     Assert.Equal(Color.Lime.ToArgb(), bitmap.GetPixel(200, 100).ToArgb());
                     Assert.Contains(Color.White.ToArgb(), Pixels(bitmap, new Rectangle(300, 10, 100, 30)));
                 }
+            }
+        }
+
+        [Fact]
+        public void ThePictureDrawsItsSymbolOverItsArea()
+        {
+            var logo = new ServiceDouble<INativeBitmap>().On("get_SymbolName", args => "jalritia_logo").Service;
+            symbols.On("GetSymbol", args => (string)args[0] == "jalritia_logo" ? logo : null);
+            var drawn = new List<Rectangle>();
+            drawing.On("DrawImage", args =>
+            {
+                if (args[1] == logo)
+                {
+                    drawn.Add((Rectangle)args[2]);
+                }
+
+                return null;
+            });
+
+            using (var screen = new Screen())
+            {
+                var picture = new PictureCF { Left = 5, Top = 1, Width = 288, Height = 97, Stretch = true };
+                ((System.ComponentModel.ISupportInitialize)picture).BeginInit();
+                picture.SymbolName = "jalritia_logo";
+                screen.Add(picture);
+                ((System.ComponentModel.ISupportInitialize)picture).EndInit();
+                screen.Show();
+
+                using (var bitmap = new Bitmap(screen.ClientSize.Width, screen.ClientSize.Height))
+                {
+                    screen.DrawToBitmap(bitmap, new Rectangle(Point.Empty, screen.ClientSize));
+                }
+            }
+
+            Assert.Contains(new Rectangle(5, 1, 288, 97), drawn);
+        }
+
+        [Fact]
+        public void TheClockShowsThePanelsDateAndTime()
+        {
+            var now = new DateTime(2026, 12, 13, 14, 5, 0);
+            Register(typeof(IDateTimeEditService), new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", args => now).Service);
+            try
+            {
+                using (var clock = new DigitalClockCF { DisplayFormat = DateTimeDisplayFormat.DateTime, ShowSeconds = false, ShowDayOfWeek = false })
+                {
+                    Assert.Equal(now.ToShortDateString() + " " + now.ToShortTimeString(), clock.Text);
+                }
+            }
+            finally
+            {
+                ServiceContainerCF.Instance.RemoveService(typeof(IDateTimeEditService));
             }
         }
 

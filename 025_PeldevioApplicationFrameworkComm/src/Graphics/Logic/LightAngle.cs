@@ -18,6 +18,11 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Logic
         /// <summary>
         /// Light and shadow coming from LowerRight
         /// </summary>
-        LowerRight = 315
+        LowerRight = 315,
+
+        /// <summary>
+        /// The name the generated screens use for LowerRight
+        /// </summary>
+        BottomRight = LowerRight
     }
 }
