@@ -4,6 +4,7 @@ using System.Linq;
 using Core.Utilities.Assertion;
 using Core.Utilities.Utilities;
 using Storage.Threading;
+using Core.Utilities.Utilities;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities.Threading
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
+using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Runtime;
@@ -50,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
             {
                 if (alarmDistributorServer == null)
                 {
-                    alarmDistributorServer = globalReferenceService.Value.GetObject<IAlarmDistributorServer>(Constants.AlarmDistributorObjectName);
+                    alarmDistributorServer = globalReferenceService.Value.GetObject<IAlarmDistributorServer>(ApplicationConstantsCF.AlarmDistributorReferenceName);
                 }
                 return alarmDistributorServer;
             }
@@ -72,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
         {
             routesListBox.DataSource = null;
             routesListBox.DataSource = RouteManager.Routes;
-            routesListBox.DisplayMember = Constants.AlarmDistributorRouteMemberName;
+            routesListBox.DisplayMember = "Name";
         }
 
         private void EditRoute(IRoute route)
@@ -103,7 +104,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
         {
             get
             {
-                return globalReferenceService.Value.GetObject<IAddressBook>(Constants.AddressBookObjectName);
+                return globalReferenceService.Value.GetObject<IAddressBook>(ApplicationConstantsCF.AddressBookReferenceName);
             }
         }
 

@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
         private void InitializeComponent()
         {
-            var resources = new System.Resources.ComponentResourceManager(typeof(OpcUaClientSettingsForm));
+            var resources = new System.ComponentModel.ComponentResourceManager(typeof(OpcUaClientSettingsForm));
             this.btnOk = new System.Windows.Forms.Button();
             this.txtUrl = new System.Windows.Forms.TextBox();
             this.lblUrl = new System.Windows.Forms.Label();
