@@ -20,5 +20,8 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
         public const string TrendViewer_WorkAreaGraphics_Trace = "Curve not drawn: the trend viewer has no work area graphics.";
 
         public const string TrendViewer_WorkAreaBitmap_Trace = "Curve not drawn: the trend viewer has no work area bitmap.";
+
+        /// <summary>{0}: the curve's data source name.</summary>
+        public const string LogItemIsNullReceivedForCurveWithDataSourceName = "No logged data received for the curve with data source {0}.";
     }
 }

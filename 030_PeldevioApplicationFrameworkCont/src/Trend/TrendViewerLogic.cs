@@ -620,7 +620,7 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
 				}
 
 				log.Error(string.Format(
-					Resource.LogItemIsNullReceivedForCurveWithDataSourceName, curve.DataSourceName));
+					PeldevioApplicationFrameworkItem.LogItemIsNullReceivedForCurveWithDataSourceName, curve.DataSourceName));
 				this.TryAddAllForSingleCurve(this.lastQueuedHistoryParameters);
 				return;
 			}
