@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Controls.CircularMeter
         protected override void RegisterServices()
         {
             base.RegisterServices();
-            var needleAppearanceService = new NeedleAppearanceServiceCF();
+            INeedleAppearanceServiceCF needleAppearanceService = new NeedleAppearanceServiceCF();
 
             needleAppearanceService.RegisterNeedleRenderer(new DefaultNeedleRendererCF());
 
