@@ -90,9 +90,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Export_Destination_Directory = 9,
 
         /// <summary>
-        /// The user account export's names: the USB memory (as USB), its manufacturing and OEM folders, and the target's root folder.
+        /// The user account export's names: the USB memory (USBMemory above), its manufacturing and OEM folders, and the target's root folder.
         /// </summary>
-        USBMemory = USB,
         USBMemoryManufacturing = 10,
         USBMemoryOEM = 11,
         TargetRoot = 12
