@@ -169,7 +169,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
                 for (i = 0; i < readerColumns.Length; i++)
                 {
                     var columnName = readerColumns[i];
-                    if (!columnName.Equals("Name"))
+                    if (!columnName.Equals("FieldName"))
                     {
                         var fieldValue = new RecipeItem { ColumnName = columnName, Value = values[i] };
                         items.Add(fieldValue);
@@ -179,7 +179,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
                     new RecipeField
                     {
                         TableName = tableName,
-                        FieldName = (string)reader["Name"],
+                        FieldName = (string)reader["FieldName"],
                         FieldValues = items
                     });
             }
