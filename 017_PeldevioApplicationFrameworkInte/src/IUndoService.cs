@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.Tools.UndoRedo;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using PropertyChangeHelpers = Peldevio.ApplicationFramework.Common.Utilities.PropertyChangeHelpers;
+using PropertyChangeHelpers = Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
