@@ -114,7 +114,12 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Same as Write.
     /// </summary>
-    SyncWrite = Write
+    SyncWrite = Write,
+
+    /// <summary>
+    /// Writing to it starts an action (with Write).
+    /// </summary>
+    Invoke = 0x100
   }
 
   /// <summary>

@@ -10,6 +10,10 @@ namespace Core.Api.Platform
         NotApplicable,
         CE6,
         CE8,
+        WindowsCE5,
+        CEDevice5,
+        ElegantSlate,
+        Desktop = NotApplicable,
 
         /// <summary>
         /// No version given (the name ITargetService's callers use for NotApplicable).
