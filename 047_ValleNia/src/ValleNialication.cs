@@ -31,6 +31,11 @@ namespace ValleNia
         /// unless a cancel, a failed apply or a restart request sets it.
         /// </summary>
         public static int EngineQuitResult { private get; set; }
+
+        /// <summary>
+        /// Exit code for Engine.Quit when the computer must restart to finish.
+        /// </summary>
+        public const int QuitRestartRequest = 102;
         public static string PeldevioInstallFolder { get; set; }
         /// <summary>
         /// Set from outside this class. While true, closing the window asks for confirmation first.
