@@ -7,6 +7,7 @@ using System.Data.SqlServerCe;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
+using Core.Utilities.Assertion;
 using System.Reflection;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Legacy;
@@ -50,8 +51,8 @@ internal sealed partial class SqlCeStorage :
     [SuppressMessage("Microsoft.Security", "CA2100:Review SQL queries for security vulnerabilities")]
     private bool TryRenameTable(string oldTableName, string newTableName)
     {
-        EnsureNotNullOrEmpty(oldTableName, "oldTableName");
-        EnsureNotNullOrEmpty(newTableName, "newTableName");
+        Assert.IsNotNullOrEmpty(oldTableName, "oldTableName");
+        Assert.IsNotNullOrEmpty(newTableName, "newTableName");
         lock (DatabaseAccessLock)
         {
             var successfulRename = false;
@@ -95,7 +96,7 @@ internal sealed partial class SqlCeStorage :
     [SuppressMessage("Microsoft.Security", "CA2100:Review SQL queries for security vulnerabilities")]
     private void DropTable(string tableName)
     {
-        this.ValidateTableName(tableName);
+        ValidateIdentifier(tableName);
 
         lock (this.DatabaseAccessLock)
         {
@@ -168,7 +169,7 @@ internal sealed partial class SqlCeStorage :
         if (this.EnsureTableLoaded(storableItem.TableName))
         {
             List<string> columns = this.GetColumnNames(storableItem.TableName);
-            int persistentPropertyCount = storableItem.GetPersistentPropertyCount();
+            int persistentPropertyCount = PersistentPropertyInfoHelper.GetPersistentPropertyCount(storableItem);
             if (columns.Count == persistentPropertyCount)
             {
                 return this.SaveItemAndCollections(storableItem, null, false);
@@ -250,7 +251,7 @@ internal sealed partial class SqlCeStorage :
             return;
         }
 
-        var containsOnlyNewItems = this.ContainsOnlyNewItems(storableItems);
+        var containsOnlyNewItems = ContainsOnlyNewItems(storableItems);
 
         lock (this.DatabaseAccessLock)
         {
@@ -383,7 +384,7 @@ internal sealed partial class SqlCeStorage :
 
         if (!storableItems.OfType<IStorableOverwriteItem>().Any())
         {
-            var containsOnlyNewItems = this.ContainsOnlyNewItems(storableItems.ToArray());
+            var containsOnlyNewItems = ContainsOnlyNewItems(storableItems.ToArray());
 
             // This lock is necessary, so the CheckDatabaseSize method doesn't execute, while the database is in use
             lock (this.DatabaseAccessLock)

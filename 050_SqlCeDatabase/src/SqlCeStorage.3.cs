@@ -185,13 +185,13 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 	private void InsertItem(SqlCeResultSet sqlCeResultSet, IStorableItem data)
 	{
 		SqlCeUpdatableRecord updateRecord = sqlCeResultSet.CreateRecord();
-		InsertRecord(data, ref updateRecord, addPrimary: false);
+		BuildInsertOrUpdateRecordFields(data, ref updateRecord, false);
 		sqlCeResultSet.Insert(updateRecord);
 	}
 
 	private void UpdateItem(SqlCeResultSet sqlCeResultSet, IStorableItem data, bool isInsertCommand)
 	{
-		PopulateResultSet(data, sqlCeResultSet, addPrimary: false, isInsertCommand: isInsertCommand);
+		PopulateResultSet(data, sqlCeResultSet, false, false);
 		sqlCeResultSet.Update();
 	}
 
@@ -222,7 +222,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 	[SuppressMessage("Microsoft.Security", "CA2100:Review SQL queries for security vulnerabilities")]
 	private SqlCeCommand CreateTableCommand(string tableName)
 	{
-		CheckTableName(tableName);
+		ValidateIdentifier(tableName);
 
 		SqlCeCommand sqlCommand = (SqlCeCommand)CreateDbCommand();
 

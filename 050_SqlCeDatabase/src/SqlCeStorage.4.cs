@@ -45,7 +45,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 		}
 		if (selectColumns == null)
 		{
-			sb.Append(TextTransformer.Transform("", 61774));
+			sb.Append(StringResolver.Resolve("", 61774));
 		}
 		else
 		{
@@ -57,7 +57,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 			{
 				throw new ArgumentException(CommonStrings.ExceptionInvalidQueryContainingEmptyStrings, CommonStrings.ArgumentNameSelectColumns);
 			}
-			sb.Append(TextTransformer.Transform("", 58341)).Append(string.Join(", ", selectColumns)).Append(" ");
+			sb.Append(StringResolver.Resolve("", 58341)).Append(string.Join(", ", selectColumns)).Append(" ");
 		}
 		sb.Append(" FROM ").Append(procedureName).Append(" ");
 		if (whereExpression != null)
@@ -84,7 +84,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 			{
 				sb.Append(", ");
 			}
-			sb.Append(TextTransformer.Transform("", 61097)).Append(sortAttribute.ColumnName).Append(" ");
+			sb.Append(StringResolver.Resolve("", 61097)).Append(sortAttribute.ColumnName).Append(" ");
 			if (sortAttribute.Direction == ListSortDirection.Descending)
 			{
 				sb.Append("DESC ");
@@ -110,7 +110,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 	/// <param name="name"></param>
 	private static void ValidateIdentifier(string name)
 	{
-		ValidateContainsNoSemicolon(name, TextTransformer.Transform("", 63593));
+		ValidateContainsNoSemicolon(name, StringResolver.Resolve("", 63593));
 	}
 
 	/// <summary>
@@ -158,7 +158,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 	/// <returns>The names returned by the query.</returns>
 	private IEnumerable<string> ExecuteSQLQuery()
 	{
-		return Query<IEnumerable<string>>(CreateHelper.Create<string>, TextTransformer.Transform("", 63124));
+		return Query<IEnumerable<string>>(CreateHelper.Create<string>, StringResolver.Resolve("", 63124));
 	}
 
 	/// <summary>
@@ -218,7 +218,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 		{
 			using (DbCommand command = CreateDbCommand())
 			{
-				command.CommandText = string.Format(CultureInfo.InvariantCulture, TextTransformer.Transform("", 62451), name);
+				command.CommandText = string.Format(CultureInfo.InvariantCulture, StringResolver.Resolve("", 62451), name);
 				ExecuteCreateProcedureCommand(command);
 			}
 			ExecuteFollowUpCommand(name);
@@ -238,7 +238,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 			OpenDatabaseConnection();
 			using (DbCommand command = CreateDbCommand())
 			{
-				command.CommandText = string.Format(CultureInfo.InvariantCulture, TextTransformer.Transform("", 61759), name);
+				command.CommandText = string.Format(CultureInfo.InvariantCulture, StringResolver.Resolve("", 61759), name);
 				ExecuteCreateProcedureCommand(command);
 			}
 			CloseConnection();
@@ -261,7 +261,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 		OpenDatabaseConnection();
 		using (DbCommand command = CreateDbCommand())
 		{
-			command.CommandText = string.Format(CultureInfo.InvariantCulture, TextTransformer.Transform("", 58656), name);
+			command.CommandText = string.Format(CultureInfo.InvariantCulture, StringResolver.Resolve("", 58656), name);
 			command.ExecuteNonQuery();
 		}
 	}

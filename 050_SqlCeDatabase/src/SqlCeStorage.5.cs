@@ -219,7 +219,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 
         if (!string.IsNullOrEmpty(columnName))
         {
-            VerifyName(columnName);
+            ValidateIdentifier(columnName);
             result.Append(columnName);
             hasColumnName = true;
         }
@@ -320,7 +320,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
     {
         object queryResult = null;
 
-        VerifyTableName(tableName);
+        ValidateIdentifier(tableName);
         Monitor.Enter(DatabaseAccessLock);
 
         try

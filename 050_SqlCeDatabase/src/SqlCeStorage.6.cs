@@ -316,7 +316,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 
         #endregion
 
-        dbCreated = CreateDatabaseIfMissing();
+        dbCreated = BootstrapEmptyDatabase();
 
         const byte numberOfRetries = 2;
         for (byte tries = 0; tries < numberOfRetries; tries++)
@@ -363,7 +363,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
         
         if (dbCreated)
         {
-            CreateDatabaseSchema();
+            OnCreated();
         }
     }
 

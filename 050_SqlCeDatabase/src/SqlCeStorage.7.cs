@@ -102,7 +102,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase
       return false;
     }
 
-    ValidateColumnName(columnName);
+    ValidateIdentifier(columnName);
     return GetColumnNames(tableName).Contains(columnName);
   }
 
@@ -154,7 +154,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase
       {
         var dataTable = new DataTable { Locale = CultureInfo.InvariantCulture };
 
-        command.CommandText = String.Format(CultureInfo.InvariantCulture, Resources.CommandSelectAllByTableName, tableName);
+        command.CommandText = String.Format(CultureInfo.InvariantCulture, SelectAllQueryFormat, tableName);
 
         if (!FillTable(dataTable, (SqlCeCommand)command))
         {

@@ -410,7 +410,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
     [DebuggerStepThrough]
     T IDatabaseManagerLegacy.SelectWithoutDotNetLock<T>(Func<IDataReader, T> callback, string tableName, WhereExpression whereExpression, string[] columns, int top, IEnumerable<SortColumn> sortColumns)
     {
-        return SelectDatabaseRowsWithoutDotNetLock(callback, tableName, whereExpression, columns, top, sortColumns);
+        return ExecuteSelectCommandInternal(callback, tableName, whereExpression, columns, top, sortColumns);
     }
     
 

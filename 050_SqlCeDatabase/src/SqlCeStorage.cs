@@ -39,7 +39,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
     {
         get
         {
-            return TextTransformer.Transform("", 62458);
+            return StringResolver.Resolve("", 62458);
         }
     }
 
@@ -74,7 +74,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
             }
         }
 
-        BakFileExtension = ".sdf" + BackupPrefix;
+        BakFileExtension = SqlCeDatabaseConstants.BakFileExtension;
 
         tableCache = new Dictionary<string, TableInfo>(StringComparer.CurrentCultureIgnoreCase);
 
@@ -124,7 +124,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
             return new List<string>();
         }
 
-        return GetColumnInfos(tableName).Select(c => c.Name).ToList();
+        return GetColumnInfos(tableName).Select(c => c.ColumnName).ToList();
     }
 
     private string GetTableDefinition(string name)
@@ -217,11 +217,11 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
             return;
         }
 
-        ValidateName(newColumnName, TextTransformer.Transform("", 62665));
+        ValidateContainsNoSemicolon(newColumnName, StringResolver.Resolve("", 62665));
 
         lock (DatabaseAccessLock)
         {
-            ColumnInfo column = GetColumnInfos(tableName).FirstOrDefault(c => c.Name == oldColumnName);
+            ColumnInfo column = GetColumnInfos(tableName).FirstOrDefault(c => c.ColumnName == oldColumnName);
             if (column == null)
             {
                 return;
@@ -234,19 +234,19 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
             using (var command = CreateDbCommand())
             {
                 command.CommandText = string.Format(
-                    CultureInfo.InvariantCulture, TextTransformer.Transform("", 61362), tableName, newColumnName, sqlType);
+                    CultureInfo.InvariantCulture, StringResolver.Resolve("", 61362), tableName, newColumnName, sqlType);
                 TryExecuteNonQuery(command);
 
                 command.CommandText = string.Format(
-                    CultureInfo.InvariantCulture, TextTransformer.Transform("", 63298), tableName, newColumnName, oldColumnName);
+                    CultureInfo.InvariantCulture, StringResolver.Resolve("", 63298), tableName, newColumnName, oldColumnName);
                 if (!TryExecuteNonQuery(command))
                 {
                     Log.Warn(string.Format(
-                        CultureInfo.InvariantCulture, TextTransformer.Transform("", 61378), oldColumnName, newColumnName));
+                        CultureInfo.InvariantCulture, StringResolver.Resolve("", 61378), oldColumnName, newColumnName));
                 }
 
                 command.CommandText = string.Format(
-                    CultureInfo.InvariantCulture, TextTransformer.Transform("", 63291), tableName, oldColumnName);
+                    CultureInfo.InvariantCulture, StringResolver.Resolve("", 63291), tableName, oldColumnName);
                 TryExecuteNonQuery(command);
             }
             EnsureTableInfo(tableName);
@@ -256,8 +256,8 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
     [SuppressMessage("Microsoft.Security", "CA2100:Review SQL queries for security vulnerabilities")]
     private void EnsureTableSchema(string tableName, string columnName, Type columnType)
     {
-        ValidateTableName(tableName);
-        ValidateColumnName(columnName);
+        ValidateIdentifier(tableName);
+        ValidateIdentifier(columnName);
 
         lock (DatabaseAccessLock)
         {
@@ -270,20 +270,20 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
             using (var command = CreateDbCommand())
             {
                 command.CommandText = string.Format(
-                    CultureInfo.InvariantCulture, TextTransformer.Transform("", 60192), tableName, columnName);
+                    CultureInfo.InvariantCulture, StringResolver.Resolve("", 60192), tableName, columnName);
                 succeeded = TryExecuteNonQuery(command);
 
                 if (succeeded)
                 {
                     command.CommandText = string.Format(
-                        CultureInfo.InvariantCulture, TextTransformer.Transform("", 59608), tableName, columnName, sqlType);
+                        CultureInfo.InvariantCulture, StringResolver.Resolve("", 59608), tableName, columnName, sqlType);
                     succeeded = TryExecuteNonQuery(command);
                 }
 
                 if (succeeded)
                 {
                     command.CommandText = string.Format(
-                        CultureInfo.InvariantCulture, TextTransformer.Transform("", 60067), tableName, columnName);
+                        CultureInfo.InvariantCulture, StringResolver.Resolve("", 60067), tableName, columnName);
                     succeeded = TryExecuteNonQuery(command);
                 }
             }
@@ -294,7 +294,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
                 return;
             }
 
-            string temporaryColumnName = TextTransformer.Transform("", 60028);
+            string temporaryColumnName = StringResolver.Resolve("", 60028);
             RenameColumn(tableName, columnName, temporaryColumnName, columnType);
             RenameColumn(tableName, temporaryColumnName, columnName, columnType);
         }
@@ -302,7 +302,7 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 
     private bool ColumnMatches(string tableName, string columnName, Type columnType)
     {
-        Func<ColumnInfo, bool> byName = c => c.Name == columnName;
+        Func<ColumnInfo, bool> byName = c => c.ColumnName == columnName;
         Func<ColumnInfo, bool> byType = c => IsColumnOfType(columnType, c);
 
         if (EnsureTableLoaded(tableName) == false)

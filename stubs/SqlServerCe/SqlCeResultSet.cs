@@ -31,10 +31,8 @@ namespace System.Data.SqlServerCe
     /// <summary>
     /// A row to insert through a <see cref="SqlCeResultSet"/>.
     /// </summary>
-    public abstract class SqlCeUpdatableRecord
+    public abstract class SqlCeUpdatableRecord : DbDataRecord
     {
-        public abstract int GetOrdinal(string name);
-
         public abstract void SetValue(int ordinal, object value);
     }
 

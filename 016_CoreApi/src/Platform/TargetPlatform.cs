@@ -34,5 +34,8 @@ namespace Core.Api.Platform
 
         // Every platform (an implementation that fits any target).
         All,
+
+        // The Compact Framework platform of the SPB panels (its storage provider checks the version).
+        CompactFrameworkSpb,
     }
 }

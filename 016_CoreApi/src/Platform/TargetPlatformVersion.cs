@@ -13,6 +13,7 @@ namespace Core.Api.Platform
         WindowsCE5,
         CEDevice5,
         ElegantSlate,
+        Version40,
         Desktop = NotApplicable,
 
         /// <summary>

@@ -30,6 +30,10 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// <summary>Out of disk space.</summary>
 		InsufficientSizeError = OutOfDiskSpace,
 		/// <summary>The verification before a backup found the database corrupt.</summary>
-		VerifyDatabaseError = Corrupt
+		VerifyDatabaseError = Corrupt,
+		/// <summary>An exception was thrown while the database was accessed.</summary>
+		Exception = Unknown,
+		/// <summary>A statement could not be executed on the database.</summary>
+		DataAccessFailure = Unknown
 	}
 }

@@ -18,6 +18,21 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// <summary>
 		/// Specifies request action is 'Corrupt-Request-Upgrade'
 		/// </summary>
-		CorruptRequestUpgrade
+		CorruptRequestUpgrade,
+
+		/// <summary>
+		/// The failed request is tried again.
+		/// </summary>
+		Retry,
+
+		/// <summary>
+		/// The failed request is given up.
+		/// </summary>
+		Abort,
+
+		/// <summary>
+		/// The failed request was an insert.
+		/// </summary>
+		Insert
 	}
 }

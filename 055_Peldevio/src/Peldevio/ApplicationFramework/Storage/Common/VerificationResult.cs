@@ -27,5 +27,11 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		Failed = NotOk,
 		/// <summary>When a locking error occurs.</summary>
 		Locked = LockingError,
+		/// <summary>The verification is Ok.</summary>
+		Success = Ok,
+		/// <summary>The database file could not be read.</summary>
+		FileNotFound = NotOk,
+		/// <summary>The verification failed for a reason not known.</summary>
+		UnknownError = NotOk,
 	}
 }

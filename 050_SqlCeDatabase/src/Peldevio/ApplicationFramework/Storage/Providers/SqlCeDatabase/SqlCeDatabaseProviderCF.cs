@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.SqlCeDatabase
         /// </summary>
         string IStorageProvider.DisplayName
         {
-            get { return "SQL Server CE 4.0"; }
+            get { return SqlCeDatabaseConstants.DisplayName; }
         }
 
         /// <summary>

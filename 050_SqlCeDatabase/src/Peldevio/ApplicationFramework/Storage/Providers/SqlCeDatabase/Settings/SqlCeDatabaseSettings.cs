@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.SqlCeDatabase.Settings
         /// <value>The display name.</value>
         protected override string DisplayName
         {
-            get { return "SQL Server Compact 4.0"; }
+            get { return SqlCeDatabaseConstants.DisplayName; }
         }
         #endregion
 
