@@ -27,5 +27,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         OPCClassicExternalDataSource = DataSourceOpcClassicExternal,
         OPCUADataSource = DataSourceOpcUaExternal,
         Opc = DataSourceOpcClassicInprocess,
+
+        /// <summary>
+        /// Names the controller settings dialogs use: the runtime's own (in-process) driver, an OPC
+        /// Classic client reaching a node over the network, and an OPC UA client.
+        /// </summary>
+        Runtime = DataSourceOpcClassicInprocess,
+        OpcClient = DataSourceOpcClassicExternal,
+        Ethernet = DataSourceOpcClassicExternal,
+        OpcUaClient = DataSourceOpcUaExternal,
     }
 }

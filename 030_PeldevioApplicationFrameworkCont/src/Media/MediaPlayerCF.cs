@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Resources;
 using System.Drawing;
 using Peldevio.ApplicationFramework.Common.Runtime;
+using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using System.Runtime.InteropServices;
 using AxMediaPlayerCELib;
@@ -299,7 +300,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
                 return;
 
             dragInProgress = true;
-            SetTrackPosition((int)(mediaPlayer.CurrentPosition / trackBarTickCount));
+            SetTrackPosition((int)(mediaPlayer.Position / trackBarTickCount));
             dragInProgress = false;
         }
 
@@ -337,7 +338,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
             if (mediaPlayer == null)
                 return;
 
-            duration = new TimeSpan(mediaPlayer.TotalDuration);
+            duration = new TimeSpan(mediaPlayer.Duration);
 
             // Wait until StateChange so all needed information is available
             progressTrackBar.Maximum = (int)duration.TotalMilliseconds;
@@ -437,7 +438,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
 
                 if (string.IsNullOrEmpty(Source))
                 {
-                    mediaPlayer.FileName = string.Empty;
+                    mediaPlayer.Source = string.Empty;
                     return true;
                 }
 
@@ -446,7 +447,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
                 if (string.IsNullOrEmpty(source))
                     return false;
 
-                mediaPlayer.FileName = source;
+                mediaPlayer.Source = source;
             }
             catch (FileNotFoundException)
             {
@@ -467,7 +468,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
 
             if (mediaPlayer == null)
                 return;
-            mediaPlayer.FileName = string.Empty;
+            mediaPlayer.Source = string.Empty;
         }
 
         private void InvokeHibernationScriptResume()
@@ -488,7 +489,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
             if (mediaPlayer == null)
                 return;
 
-            mediaPlayer.CurrentPosition = position * (long)trackBarTickCount;
+            mediaPlayer.Position = position * (long)trackBarTickCount;
         }
 
         private int GetPosition()
@@ -496,7 +497,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
             if (mediaPlayer == null)
                 return 0;
 
-            return (int)(mediaPlayer.CurrentPosition / trackBarTickCount);
+            return (int)(mediaPlayer.Position / trackBarTickCount);
         }
 
         private void OnOpenButtonClick(object sender, EventArgs e)
@@ -506,7 +507,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
             FileBrowser fileBrowser = new FileBrowser(TextsCF.FileBrowserOpenFile.GetTranslation());
 
             if (UseProjectFilesAsSource || UseExternalCFcardAsSource)
-                fileBrowser.RootFolders.Add(Path.Combine(PeldevioApplication.StartupPath, ProjectPaths.Data));
+                fileBrowser.RootFolders.Add(Path.Combine(PeldevioApplication.StartupPath, DirectoryConstants.ProjectFilesFolderName));
 
             if (UseExternalCFcardAsSource)
                 fileBrowser.RootFolders.Add(TerminalHelper.ExternalStorageCardPath);
@@ -535,7 +536,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
             var cfWidth = peldevioSize.Width;
             var cfHeight = peldevioSize.Height;
 
-            mediaPlayer.GetVideoSize(out newWidth, out newHeight);
+            mediaPlayer.GetVideoDimensions(out newWidth, out newHeight);
 
             if((newWidth > cfWidth) || (newHeight > cfHeight))
             {

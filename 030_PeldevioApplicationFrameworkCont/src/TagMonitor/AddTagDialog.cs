@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
     {
         #region private fields
 
-        private static readonly string FilterText = Resources.Texts.TextsCF.Filter.GetTranslation();
+        private static readonly string FilterText = Peldevio.ApplicationFramework.Resources.Texts.TextsCF.Filter.GetTranslation();
         private string _lastFilter;
         private readonly IEnumerable<IBasicTag> _tags;
         private IEnumerator<IBasicTag> _tagEnumerator;
@@ -41,8 +41,8 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
         public AddTagDialog(IEnumerable<IBasicTag> tags)
         {
             InitializeComponent();
-            _okButton.Text = Resources.Texts.TextsCF.Ok.GetTranslation();
-            _cancelButton.Text = Resources.Texts.TextsCF.Cancel.GetTranslation();
+            _okButton.Text = Peldevio.ApplicationFramework.Resources.Texts.TextsCF.Ok.GetTranslation();
+            _cancelButton.Text = Peldevio.ApplicationFramework.Resources.Texts.TextsCF.Cancel.GetTranslation();
             _tags = tags;
             LoadData();
         }
@@ -228,7 +228,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
             _filterTextBox.Height = 28;
             _filterTextBox.IsNumeric = false;
             _filterTextBox.ScreenOwnerName = "AddTag";
-            _filterTextBox.TextVerticalAlignment = Peldevio.ApplicationFramework.Controls.Alignment.VerticalAlignment.Center;
+            _filterTextBox.TextVerticalAlignment = "Center";
             _filterTextBox.Text = Peldevio.ApplicationFramework.Resources.Texts.TextsCF.Filter;
             _filterTextBox.TextChanged += new EventHandler(OnTextChanged);
             _filterTextBox.GotFocus += new EventHandler(OnFilterGotFocus);
