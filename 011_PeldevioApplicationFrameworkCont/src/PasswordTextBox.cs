@@ -8,6 +8,7 @@ namespace Peldevio.ApplicationFramework.Controls
     using Core.Component.Api.ComponentModel;
     using Security;
     using Core.Controls.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api.Designer;
     using Core.Controls.Api.Mappings;
     using Resources;

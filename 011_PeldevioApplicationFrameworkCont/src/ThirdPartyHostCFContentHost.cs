@@ -8,6 +8,7 @@ namespace Peldevio.ApplicationFramework.Controls
 	using Common;
 	using Core.Component.Api.ComponentModel;
 	using Core.Controls.Api.Attributes;
+	using Peldevio.ApplicationFramework.Attributes;
 	using Core.Controls.Api.Mappings;
 	using Controls;
     using Interfaces;

@@ -12,6 +12,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
     using System.Windows.Media;
     using log4net;
     using Core.Controls.Api.Attributes;
+    using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api.Designer;
     using Core.Api.ProjectTarget;
     using Peldevio.ApplicationFramework.Controls.Alarm;
