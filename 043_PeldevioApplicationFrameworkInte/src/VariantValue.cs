@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// a DateTime counts as its OLE Automation date number, a bool as 1 or 0, and a value that can not
     /// be converted gives the target type's zero. Operators go through VariantValueOperations.
     /// </summary>
-    public class VariantValue
+    public class VariantValue : IConvertible
     {
         /// <summary>
         /// Creates an empty value (null) of Good quality.
@@ -220,6 +220,29 @@ namespace Peldevio.ApplicationFramework.Interfaces
         {
             return String;
         }
+
+        #region IConvertible
+
+        // The controls take a bound tag's value with Convert.ToDouble and the like: the value converts as its properties above do.
+        TypeCode IConvertible.GetTypeCode() { return TypeCode.Object; }
+        bool IConvertible.ToBoolean(IFormatProvider provider) { return Bool; }
+        char IConvertible.ToChar(IFormatProvider provider) { return System.Convert.ToChar(Int); }
+        sbyte IConvertible.ToSByte(IFormatProvider provider) { return System.Convert.ToSByte(Double); }
+        byte IConvertible.ToByte(IFormatProvider provider) { return System.Convert.ToByte(Double); }
+        short IConvertible.ToInt16(IFormatProvider provider) { return System.Convert.ToInt16(Double); }
+        ushort IConvertible.ToUInt16(IFormatProvider provider) { return System.Convert.ToUInt16(Double); }
+        int IConvertible.ToInt32(IFormatProvider provider) { return Int; }
+        uint IConvertible.ToUInt32(IFormatProvider provider) { return UInt; }
+        long IConvertible.ToInt64(IFormatProvider provider) { return System.Convert.ToInt64(Double); }
+        ulong IConvertible.ToUInt64(IFormatProvider provider) { return System.Convert.ToUInt64(Double); }
+        float IConvertible.ToSingle(IFormatProvider provider) { return (float)Double; }
+        double IConvertible.ToDouble(IFormatProvider provider) { return Double; }
+        decimal IConvertible.ToDecimal(IFormatProvider provider) { return Decimal; }
+        DateTime IConvertible.ToDateTime(IFormatProvider provider) { return DateTime; }
+        string IConvertible.ToString(IFormatProvider provider) { return String; }
+        object IConvertible.ToType(Type conversionType, IFormatProvider provider) { return System.Convert.ChangeType(Value, conversionType, provider); }
+
+        #endregion
 
         #region Conversions
 

@@ -18,6 +18,7 @@ namespace Core.Api.Feature
         Operator = High,
         DeveloperOnly = High,
         Level1 = High,
+        L1 = High,
         SystemAdministrator = High
     }
 }
