@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Export_Destination_Directory = 9,
 
         /// <summary>
-        /// The user account export's names: the USB memory (USBMemory above), its manufacturing and OEM folders, and the target's root folder.
+        /// The user account export's names: the USB memory's manufacturing and OEM folders, and the target's root folder.
         /// </summary>
         USBMemoryManufacturing = 10,
         USBMemoryOEM = 11,

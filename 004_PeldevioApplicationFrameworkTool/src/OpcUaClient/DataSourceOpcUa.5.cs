@@ -429,6 +429,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             return WriteValuesAsync(indexes, values);
         }
 
+        Task<(bool, double)> IWriteQueueDataSourceAsync.ReadValueAsync(int index)
+        {
+            return ReadItemValueAsync(index);
+        }
+
         #endregion
     }
 }
