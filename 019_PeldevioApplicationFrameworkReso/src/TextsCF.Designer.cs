@@ -3665,6 +3665,33 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The SD card is write-locked..
+        /// </summary>
+        public static string SDCardWriteLockedException {
+            get {
+                return ResourceManager.GetString("SDCardWriteLockedException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The SD card does not have enough free memory..
+        /// </summary>
+        public static string SdCardDoesNotHaveEnoughMemoryAvailable {
+            get {
+                return ResourceManager.GetString("SdCardDoesNotHaveEnoughMemoryAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The SD card is not available..
+        /// </summary>
+        public static string SdCardNotAvailable {
+            get {
+                return ResourceManager.GetString("SdCardNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to No user.
         /// </summary>
         public static string NoUser {

@@ -28,6 +28,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Generic error occurred while formatting
         /// </summary>
-        Error
+        Error,
+
+        // The names the SD card service uses for the same results.
+        FormatOK = Ok,
+        ExternalStorageWasNotFoundOnHardDisk = NotPresent
     }
 }

@@ -23,6 +23,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The alarm distributor's routes name the daily and weekly periods so.
         /// </summary>
         Day = Daily,
-        WeekFrom = Weekly
+        WeekFrom = Weekly,
+
+        // The names the scheduler's jobs use.
+        Never = 7,
+        EveryDay = Daily,
+        EveryWeek = Weekly,
+        EveryYear = Yearly
     }
 }

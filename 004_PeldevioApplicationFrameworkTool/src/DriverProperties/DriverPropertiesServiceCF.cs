@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using log4net;
 using Peldevio.ApplicationFramework.Interop.PropertyBag;
-using Peldevio.ApplicationFramework.Tools.Error;
 
 namespace Peldevio.ApplicationFramework.Tools.DriverProperties
 {
