@@ -293,6 +293,30 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// set, only the part of rect overlapping redrawRect is stamped; redrawRect edges are
         /// treated as inclusive.
         /// </summary>
+        /// <summary>
+        /// Paints the gradient strip: through the native GradientFill where the system has it,
+        /// with a GDI+ gradient brush on Unix, which has no msimg32. Mode 0 runs the colours
+        /// horizontally, mode 1 vertically.
+        /// </summary>
+        private static void FillStrip(Graphics gra, GradientFillAPIWrapper.TRIVERTEX[] vertices, GradientFillAPIWrapper.GRADIENT_RECT[] meshes, uint mode)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX)
+            {
+                Rectangle area = System.Drawing.Rectangle.FromLTRB(vertices[0].x, vertices[0].y, vertices[1].x, vertices[1].y);
+                Color from = Color.FromArgb(vertices[0].Red >> 8, vertices[0].Green >> 8, vertices[0].Blue >> 8);
+                Color to = Color.FromArgb(vertices[1].Red >> 8, vertices[1].Green >> 8, vertices[1].Blue >> 8);
+                using (var brush = new System.Drawing.Drawing2D.LinearGradientBrush(area, from, to, mode == 0U ? System.Drawing.Drawing2D.LinearGradientMode.Horizontal : System.Drawing.Drawing2D.LinearGradientMode.Vertical))
+                {
+                    gra.FillRectangle(brush, area);
+                }
+                return;
+            }
+
+            IntPtr hdc = gra.GetHdc();
+            GradientFillAPIWrapper.GradientFill(hdc, vertices, 2U, meshes, 1U, mode);
+            gra.ReleaseHdc(hdc);
+        }
+
         private static void GradientFillByAPI(Graphics g, Rectangle rect, Color startColor, Color endColor, int x, int y, FillDirection direction, bool quickRedraw, Rectangle redrawRect, Region clipRegion)
         {
             Bitmap graphicsEx = null;
@@ -338,17 +362,14 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     graphicsEx = new Bitmap(vertices[1].x, vertices[1].y);
                     gra = Graphics.FromImage(graphicsEx);
 
-                    IntPtr hdc = gra.GetHdc();
-
                     if (direction == FillDirection.DiagonalBackward || direction == FillDirection.DiagonalForward)
                     {
-                        GradientFillAPIWrapper.GradientFill(hdc, vertices, 2U, meshes, 1U, 0U);
+                        FillStrip(gra, vertices, meshes, 0U);
                     }
                     else
                     {
-                        GradientFillAPIWrapper.GradientFill(hdc, vertices, 2U, meshes, 1U, 1U);
+                        FillStrip(gra, vertices, meshes, 1U);
                     }
-                    gra.ReleaseHdc(hdc);
                 }
                 else
                 {
@@ -371,9 +392,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     graphicsEx = new Bitmap(vertices[1].x, vertices[1].y);
                     gra = Graphics.FromImage(graphicsEx);
 
-                    IntPtr hdc = gra.GetHdc();
-                    GradientFillAPIWrapper.GradientFill(hdc, vertices, 2U, meshes, 1U, 0U);
-                    gra.ReleaseHdc(hdc);
+                    FillStrip(gra, vertices, meshes, 0U);
                 }
                 // This is the horizontal shift per row. For example, a 100x50 rect shifts each
                 // row's strip 2 pixels further left.

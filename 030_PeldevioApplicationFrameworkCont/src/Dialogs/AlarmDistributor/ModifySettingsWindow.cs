@@ -5,6 +5,7 @@ using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Designer;
+using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Features;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
@@ -57,7 +58,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
     {
       get
       {
-        return this.globalReferenceService.Value.GetObject<IAlarmDistributorServer>(GlobalReferenceId.AlarmDistributor);
+        return this.globalReferenceService.Value.GetObject<IAlarmDistributorServer>(ApplicationConstantsCF.AlarmDistributorReferenceName);
       }
     }
 
@@ -98,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
 
     private void OnButtonAddressClick(object sender, EventArgs e)
     {
-      IAddressBook objIAddressBook = this.globalReferenceService.Value.GetObject<IAddressBook>(GlobalReferenceId.AddressBook);
+      IAddressBook objIAddressBook = this.globalReferenceService.Value.GetObject<IAddressBook>(ApplicationConstantsCF.AddressBookReferenceName);
       if (objIAddressBook == null)
       {
         MessageBox.Show(MultiLanguageCFExtension.GetTranslation(TextsCF.AddressBookMissing));
