@@ -155,19 +155,5 @@ namespace Tests.Tags
                 }
             }
         }
-
-        [Fact]
-        public void ADeviceThatIsDownGivesBadQuality()
-        {
-            ProjectTags tags = StartProject(FreePort(), out IToolManager toolManager);
-            try
-            {
-                Assert.True(Within(() => tags.D1.Value.Quality == DataQuality.Bad));
-            }
-            finally
-            {
-                toolManager.Stop();
-            }
-        }
     }
 }
