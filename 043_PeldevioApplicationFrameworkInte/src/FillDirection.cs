@@ -85,11 +85,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         NONE = None,
         NotUsed = None,
+        Solid = None,
+        TO_NO_DIRECTION = None,
         /// <summary>
         /// From left to right.
         /// </summary>
         LeftToRight = HorizontalLeftToRight,
         Horizontal = HorizontalLeftToRight,
+        /// <summary>
+        /// Fills named by their angle (clockwise from left to right): 0 degrees runs left to right,
+        /// 225 degrees from the lower right corner to the upper left one.
+        /// </summary>
+        Degree0 = HorizontalLeftToRight,
+        TO_RIGHT = HorizontalLeftToRight,
+        Degree225 = DiagonalBottomRightToTopLeft,
         /// <summary>
         /// From right to left.
         /// </summary>
@@ -101,6 +110,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         TopToBottom = VerticalTopToBottom,
         Vertical = VerticalTopToBottom,
         ToBottom = VerticalTopToBottom,
+        TopBottom = VerticalTopToBottom,
+        TO_BOTTOM = VerticalTopToBottom,
+        Down = VerticalTopToBottom,
         /// <summary>
         /// From bottom to top.
         /// </summary>
@@ -114,6 +126,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         RightObliqueHorizontal = HorizontalWithMiddleStopInverse,
         LeftObliqueVertical = VerticalWithMiddleStop,
         RightObliqueVertical = VerticalWithMiddleStopInverse,
+        VerticalCenter = VerticalWithMiddleStop,
         /// <summary>
         /// From upper left corner to lower right corner.
         /// </summary>
@@ -122,6 +135,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DownwardDiagonal = DiagonalTopLeftToBottomRight,
         ToBottomRight = DiagonalTopLeftToBottomRight,
         TopLeftToBottomRight = DiagonalTopLeftToBottomRight,
+        TopLeftBottomRight = DiagonalTopLeftToBottomRight,
         /// <summary>
         /// From upper right corner to lower left corner.
         /// </summary>

@@ -127,5 +127,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void UnlockUser(string username);
 
         void ValidatePassword(string newPassword);
+
+        void LogSecurityEvent(string message, string description, string username);
     }
 }

@@ -20,6 +20,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         TxFSyveNex,
         TxFSEW,
         X2,
-        BoX2
+        BoX2,
+        ACP2
     }
 }

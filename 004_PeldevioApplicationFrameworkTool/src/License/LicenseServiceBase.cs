@@ -492,11 +492,11 @@ namespace Peldevio.ApplicationFramework.Tools.License
             IEnumerable<string> controllerSN = NetworkInterface.GetAllNetworkInterfaces()
                                                                .Select(a => a.GetPhysicalAddress())
                                                                .Select(a => a.GetAddressBytes())
-                                                               .Select(a => Convert.ToHexString(a))
+                                                               .Select(a => BitConverter.ToString(a).Replace("-", ""))
                                                                .Where(a => a.Length >= lengthCpuSerialId)
                                                                .Select(a => a.Substring(0, lengthCpuSerialId));
 
-            var cpuSid = Convert.ToHexString(m_evvedex_OemId);
+            var cpuSid = BitConverter.ToString(m_evvedex_OemId).Replace("-", "");
 
             // Error if there is no controller serial number
             if (!controllerSN.Any())

@@ -18,6 +18,7 @@ using TextBox = Peldevio.ApplicationFramework.Controls.Controls.TextBox;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {
+    using Controls = Peldevio.ApplicationFramework.Controls; // Tools.Controls (the needle tools) would hide it
     public class ActiveDirectoryLoginForm : DialogForm, IActiveDirectoryLoginView
     {
         private readonly ILoginParams loginParams;

@@ -23,6 +23,7 @@ using TextBox = Peldevio.ApplicationFramework.Controls.Controls.TextBox;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {
+    using Controls = Peldevio.ApplicationFramework.Controls; // Tools.Controls (the needle tools) would hide it
 	using Core.Api.Service;
 
 	public class DomainLoginConfigurationWizardForm : DialogForm

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {
+    using Controls = Peldevio.ApplicationFramework.Controls; // Tools.Controls (the needle tools) would hide it
     public class LoginForm : DialogForm
     {
         #region Fields

@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Controls;

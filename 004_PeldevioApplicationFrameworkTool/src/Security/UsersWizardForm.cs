@@ -24,6 +24,7 @@ using TextBox = Peldevio.ApplicationFramework.Controls.Controls.TextBox;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {
+    using Controls = Peldevio.ApplicationFramework.Controls; // Tools.Controls (the needle tools) would hide it
     public class UsersWizardForm : DialogForm
     {
         #region Types Definitions

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Common.Security
     public static class SecurityGroupHelper
     {
         // turns on the bit for the given group.
-        public static SecurityGroups FlagGroup(SecurityGroups groups, SecurityGroups groupToFlag)
+        public static SecurityGroups FlagGroup(this SecurityGroups groups, SecurityGroups groupToFlag)
         {
             return groups | groupToFlag;
         }
@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Common.Security
         /// Checks to see if any of the specified groups were flagged.
         /// </summary>
         /// <returns>True if any of the groups were flagged</returns>
-        public static bool IsAnyGroupFlagged(SecurityGroups groups, SecurityGroups groupsToCheck)
+        public static bool IsAnyGroupFlagged(this SecurityGroups groups, SecurityGroups groupsToCheck)
         {
             return (groups & groupsToCheck) != 0;
         }       

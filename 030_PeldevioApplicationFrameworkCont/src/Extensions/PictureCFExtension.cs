@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Controls.Extensions
                 picture.CurrentBitmap = null;
                 return;
             }
-            Bitmap systemImage = new Bitmap(typeof(TextsCF).Assembly.GetManifestResourceStream(string.Format(Resources.BitmapFormat, imageName)));
+            Bitmap systemImage = new Bitmap(typeof(TextsCF).Assembly.GetManifestResourceStream(string.Format(Resources.Resources.BitmapFormat, imageName)));
             ISymbolInfoCF symbol = new SymbolInfoCF(string.Empty, string.Empty, systemImage.Width, systemImage.Height, true);
             picture.CurrentBitmap = new NativeBitmap(string.Empty, string.Empty, systemImage.GetHbitmap(), systemImage.Width, systemImage.Height, symbol);
         }

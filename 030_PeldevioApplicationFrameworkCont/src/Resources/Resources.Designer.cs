@@ -48,6 +48,15 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string: the manifest resource name of a system image ({0}: the image's name).
+        /// </summary>
+        internal static string BitmapFormat {
+            get {
+                return ResourceManager.GetString("BitmapFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap ButtonCancelFocus {

@@ -250,6 +250,15 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser {
         }
 
         /// <summary>
+        /// Gets or sets the size in points of the control's text.
+        /// </summary>
+        public int FontSize
+        {
+            get { return (int)Font.Size; }
+            set { Font = new Font(Font.FontFamily, value); }
+        }
+
+        /// <summary>
         /// Gets or sets a value indicating whether the address is readonly.
         /// </summary>
         public bool AddressReadOnly
