@@ -161,6 +161,25 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                   ServiceContainerCF.GetServiceLazy<IAlarmEventFactory>())
         {
         }
+
+        public AlarmServer(IAlarmServerStorage alarmServerStorage, LazyCF<IActionConsumer> actionConsumer, ILazy<IRootComponentService> rootComponentService,
+            ILazy<ISystemTagServiceCF> systemTagService, ILazy<IAlarmEventFactory> alarmEventFactory)
+        {
+            _id = Guid.NewGuid();
+            _lock = new object();
+            _alarmGroups = new AlarmGroups(this);
+            _alarmEvents = new AlarmEventList();
+            _alarmEventsToChangeQueue = new ThreadSafeQueue<AlarmStateChange>();
+            _componentsToDispose = new List<IComponent>();
+            _actionConsumer = actionConsumer;
+            this.rootComponentService = rootComponentService;
+            this.alarmEventFactory = alarmEventFactory;
+            _numberOfDisabledAlarmsSystemTag = new NumberOfDisabledAlarmsSystemTag(systemTagService);
+            _refreshTimer = new System.Threading.Timer(RefreshAlarmEventStates, null, Timeout.Infinite, Timeout.Infinite);
+            _storageEvent = new AlarmEvent();
+            _deleteWhereExpression = WhereExpression.Where(AlarmEventBase.StateColumnName).IsEqualTo((int)AlarmState.Normal);
+            alarmStorage = alarmServerStorage ?? new AlarmServerStorage(this);
+        }
         #endregion
 
         #region Public Properties
@@ -1095,6 +1114,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         {
             var acknowledgeRequest = new AcknowledgeRequest { AlarmId = guid, UserName = userName };
             this.InvokeAction(AcknowledgeAlarm, acknowledgeRequest);
+        }
+
+        private void AcknowledgeAlarms(object state)
+        {
+            foreach (IAlarmEvent alarmEvent in SnapshotAlarmEvents())
+                alarmEvent.Acknowledge(state as string);
         }
 
         private void AcknowledgeAlarm(object state)

@@ -102,6 +102,11 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
         }
 
         /// <summary>
+        /// Gets or sets the alarm indicator of the alarm server.
+        /// </summary>
+        public IAlarmIndicator AlarmIndicator { get; set; }
+
+        /// <summary>
         /// Gets or sets the first active alarms image.
         /// </summary>
         public Image AnyActiveAlarmsImageOne
@@ -365,7 +370,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
             bool flag = this.active;
             if (flag)
             {
-                flag = this.IsModeSet(AlarmServerAlarmEventsState.Change);
+                flag = this.IsModeSet(AlarmServerAlarmEventsState.Active);
                 if (flag)
                 {
                     return true;
@@ -375,7 +380,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
             flag = this.inactive;
             if (flag)
             {
-                if (this.IsModeSet(AlarmServerAlarmEventsState.Status))
+                if (this.IsModeSet(AlarmServerAlarmEventsState.Inactive))
                 {
                     return true;
                 }
@@ -384,7 +389,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
             flag = this.unacknowledged;
             if (flag)
             {
-                if (this.IsModeSet(AlarmServerAlarmEventsState.Acknowledgement))
+                if (this.IsModeSet(AlarmServerAlarmEventsState.Acknowledged))
                 {
                     return true;
                 }

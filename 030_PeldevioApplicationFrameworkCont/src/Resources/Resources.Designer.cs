@@ -206,5 +206,85 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_ACTIVE_ONE_240x160 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_ACTIVE_ONE_240x160", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_ACTIVE_TWO_240x160 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_ACTIVE_TWO_240x160", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_UNACK_ONE_240x160 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_UNACK_ONE_240x160", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_UNACK_TWO_240x160 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_UNACK_TWO_240x160", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_ACTIVE_ONE_320x240 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_ACTIVE_ONE_320x240", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_ACTIVE_TWO_320x240 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_ACTIVE_TWO_320x240", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_UNACK_ONE_320x240 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_UNACK_ONE_320x240", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_UNACK_TWO_320x240 {
+            get {
+                object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_UNACK_TWO_320x240", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }
