@@ -171,6 +171,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
             _alarmEvents = new AlarmEventList();
             _alarmEventsToChangeQueue = new ThreadSafeQueue<AlarmStateChange>();
             _componentsToDispose = new List<IComponent>();
+            _alarmIndicator = new AlarmIndicator();
             _actionConsumer = actionConsumer;
             this.rootComponentService = rootComponentService;
             this.alarmEventFactory = alarmEventFactory;
