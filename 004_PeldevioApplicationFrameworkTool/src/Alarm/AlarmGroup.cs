@@ -52,6 +52,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 		private EventHandler<AlarmEventEventArgs> eventHandlerAlarmEventInfoRequested;
 		#endregion
 
+		public AlarmGroup()
+		{
+			alarmItems = new AlarmItems(this);
+			isEnabled = true;
+		}
+
 		#region Public properties
 
 		[PeldevioBrowsable(false)]

@@ -172,6 +172,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
             _alarmEventsToChangeQueue = new ThreadSafeQueue<AlarmStateChange>();
             _componentsToDispose = new List<IComponent>();
             _alarmIndicator = new AlarmIndicator();
+            _alarmItemRepository = new AlarmItemRepository();
             _actionConsumer = actionConsumer;
             this.rootComponentService = rootComponentService;
             this.alarmEventFactory = alarmEventFactory;
