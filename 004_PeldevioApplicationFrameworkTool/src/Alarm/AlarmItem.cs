@@ -932,6 +932,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 				}
 			}
 
+			alarmEvent.State = AlarmState.On;
 			this.OutputActiveChange(alarmEvent);
 		}
 

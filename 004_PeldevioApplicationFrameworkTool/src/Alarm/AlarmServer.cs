@@ -173,6 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
             _componentsToDispose = new List<IComponent>();
             _alarmIndicator = new AlarmIndicator();
             _alarmItemRepository = new AlarmItemRepository();
+            ServerMode = AlarmServerMode.LocalOnly;
             _actionConsumer = actionConsumer;
             this.rootComponentService = rootComponentService;
             this.alarmEventFactory = alarmEventFactory;
