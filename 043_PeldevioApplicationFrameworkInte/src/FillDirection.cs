@@ -86,6 +86,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         NONE = None,
         NotUsed = None,
         Solid = None,
+        Biased = None,
         TO_NO_DIRECTION = None,
         /// <summary>
         /// From left to right.
@@ -111,6 +112,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Vertical = VerticalTopToBottom,
         ToBottom = VerticalTopToBottom,
         TopBottom = VerticalTopToBottom,
+        Top = VerticalTopToBottom,
         TO_BOTTOM = VerticalTopToBottom,
         Down = VerticalTopToBottom,
         /// <summary>

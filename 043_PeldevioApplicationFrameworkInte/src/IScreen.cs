@@ -15,6 +15,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// CloseNavigation differs from Close in that it also affects navigation history.
         /// </summary>
         void Close();
+        void CloseOnMemoryBoundaryReached();
         void CloseNavigation();
         void Hide();
         void Show();

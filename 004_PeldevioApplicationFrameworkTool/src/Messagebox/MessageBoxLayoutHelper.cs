@@ -301,7 +301,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 				return 0;
 			}
 			int width = (MainScreenSize.Width > 0) ? MainScreenSize.Width : MaximumWidth;
-			SizeF sizeF = TextMeasurementHelper.MeasureString(Caption, ProjectUISettingsCF.TitleFont, width);
+			SizeF sizeF = TextMeasurementHelper.MeasureString(Caption, width, ProjectUISettingsCF.TitleFont);
 			return (int)sizeF.Width + CaptionLabelBounds.Left;
 		}
 

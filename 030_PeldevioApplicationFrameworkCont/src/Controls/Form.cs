@@ -210,7 +210,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             }
         }
 
-        private static IScreenManager ScreenManager
+        protected static IScreenManager ScreenManager
         {
             get { return ServiceContainerCF.GetServiceSafe<IScreenManager>(); }
         }

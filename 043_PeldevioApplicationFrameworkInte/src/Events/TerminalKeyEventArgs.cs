@@ -25,6 +25,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
             /// A plain key (the default command).
             /// </summary>
             Default = Key,
+            KeyDown = Key,
             /// <summary>
             /// A plain key: no command of its own.
             /// </summary>
