@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
 {
     [PeldevioDesigner("Peldevio.ApplicationFramework.Tools.FunctionKey.FunctionKeyRootDesigner, ToolsIde", "System.ComponentModel.Design.IRootDesigner")]
     [DesignerMetadata(typeof (Component), typeof (FunctionKeyManager), Deletable = true, LoadOnStartup = false, Scriptable = true, AllowMultiple = false, AllowImport = false)]
-    [DesignerPresentation(designerName: "Functions", text: "FunctionKeyManagerFunctionDisplayName", imgResource: "pack://application:,,,/ResourcesIde;component/Images/Designers/Light/FunctionKey_32x32.png", imgResourceDark: "pack://application:,,,/ResourcesIde;component/Images/Designers/FunctionKeyNew_32x32.png", SegoeMDL2Icon: "\uF4B9")]
+    [DesignerPresentation("Functions", "FunctionKeyManagerFunctionDisplayName", "pack://application:,,,/ResourcesIde;component/Images/Designers/Light/FunctionKey_32x32.png", "pack://application:,,,/ResourcesIde;component/Images/Designers/FunctionKeyNew_32x32.png", "\uF4B9", null, null, null, null)]
     [DesignerRuntimeInstantiation(true, true, "FunctionKeys")]
     [CustomTypeCodeDomSerializerOptions(true)]
     [DependentUpon(typeof (SecurityManager))]
