@@ -907,6 +907,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Audit trail backup failed: the audit trail database was not found..
+        /// </summary>
+        public static string AuditTrailBackUpFailedFileNotFound {
+            get {
+                return ResourceManager.GetString("AuditTrailBackUpFailedFileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Audit trail backup.
+        /// </summary>
+        public static string AuditTrailBackUpFailedFileNotFoundCaption {
+            get {
+                return ResourceManager.GetString("AuditTrailBackUpFailedFileNotFoundCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Copy.
         /// </summary>
         public static string AuditTrailCopy {
@@ -1467,11 +1485,56 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The selected file does not match the database of this project..
+        /// </summary>
+        public static string DatabaseRestoreFileNotMatch {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreFileNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore.
+        /// </summary>
+        public static string DatabaseRestoreFileNotMatchCaption {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreFileNotMatchCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Please insert USB memory with database file in root folder..
         /// </summary>
         public static string DatabaseRestorePleaseInsertMemoryCard {
             get {
                 return ResourceManager.GetString("DatabaseRestorePleaseInsertMemoryCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore is not supported in headless mode..
+        /// </summary>
+        public static string DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_headless_mode {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_headless_mode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore is not supported in simulation mode..
+        /// </summary>
+        public static string DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_simulation_mode {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_simulation_mode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Validating the database file....
+        /// </summary>
+        public static string DatabaseRestoreValidatingFile {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreValidatingFile", resourceCulture);
             }
         }
         
@@ -1870,6 +1933,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string DriverNotFound {
             get {
                 return ResourceManager.GetString("DriverNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Table {0} holds columns with the same name: {1}.
+        /// </summary>
+        public static string DuplicateColumnNamesError {
+            get {
+                return ResourceManager.GetString("DuplicateColumnNamesError", resourceCulture);
             }
         }
         
@@ -3303,6 +3375,105 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string InvalidValueAndException {
             get {
                 return ResourceManager.GetString("InvalidValueAndException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database export not supported for simulation mode/demo license..
+        /// </summary>
+        public static string NoDatabaseExportInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoDatabaseExportInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Backup failed: not enough space on SD card..
+        /// </summary>
+        public static string NotEnoughSpaceOnSDCard {
+            get {
+                return ResourceManager.GetString("NotEnoughSpaceOnSDCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The databases of this project do not support restore..
+        /// </summary>
+        public static string RestoreDatabase_DatabaseTypeError {
+            get {
+                return ResourceManager.GetString("RestoreDatabase_DatabaseTypeError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not enough disk space to restore the database {0} from {1}..
+        /// </summary>
+        public static string RestoreDatabaseInsufficientDiskSpace {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseInsufficientDiskSpace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore.
+        /// </summary>
+        public static string RestoreDatabaseInsufficientDiskSpaceCaption {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseInsufficientDiskSpaceCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The application shuts down to restore the databases..
+        /// </summary>
+        public static string RestoreDatabaseShutdown {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseShutdown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore.
+        /// </summary>
+        public static string RestoreDatabaseShutdownCaption {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseShutdownCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Backup is not supported for the storage .
+        /// </summary>
+        public static string StorageDoesNotSupportBackup {
+            get {
+                return ResourceManager.GetString("StorageDoesNotSupportBackup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Storage integrity check: backup started..
+        /// </summary>
+        public static string StorageIntegrityBackupInitiated {
+            get {
+                return ResourceManager.GetString("StorageIntegrityBackupInitiated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Storage.
+        /// </summary>
+        public static string StorageTool {
+            get {
+                return ResourceManager.GetString("StorageTool", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to . Use data exchange to export its data..
+        /// </summary>
+        public static string UseDataExchange {
+            get {
+                return ResourceManager.GetString("UseDataExchange", resourceCulture);
             }
         }
         

@@ -94,6 +94,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         USBMemoryManufacturing = 10,
         USBMemoryOEM = 11,
-        TargetRoot = 12
+        TargetRoot = 12,
+
+        /// <summary>
+        /// The database backup's targets: the root of the operating system's drive, the application data folder and the current folder.
+        /// </summary>
+        OsRoot = 30,
+        AppData = 31,
+        CurrentDirectory = 32
     }
 }

@@ -7,13 +7,11 @@ using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Database.Resources;
 using Peldevio.ApplicationFramework.Tools.Database.Services;
 using log4net;
 #if VNEXT_TARGET
 using GlobalsCoreAPI = Peldevio.ApplicationFramework.Interfaces.ISettings;
 #else
-using CommonCF.APIInterfaces;
 using Core.Api.Service;
 #endif
 
@@ -61,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
             this.ApplyResourcesOnForm();
             this.Text = DialogTitle;
             copyCheckTimer.Enabled = true;
-            Rectangle screen = Screen.PrimaryScreen.Bounds;
+            Rectangle screen = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             this.Location = new Point((screen.Width - this.Size.Width) / 2, (screen.Height - this.Size.Height) / 2);
 
             // add this for prevent flicker 

@@ -1,6 +1,5 @@
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Database.Resources;
 using Peldevio.ApplicationFramework.Tools.Database.Services;
 #if VNEXT_TARGET
 using GlobalsCoreAPI = Peldevio.ApplicationFramework.Interfaces.ISettings;

@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.IO;
 using Core.Utilities.Utilities;
 using Core.Utilities.Assertion;
+using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;

@@ -161,7 +161,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
         }
 
         // ReSharper disable once RedundantNameQualifier
-        protected override Storage.Common.IStorage Storage
+        protected override IStorage Storage
         {
             // ReSharper disable once RedundantNameQualifier
             get
@@ -183,7 +183,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
         private bool StorageHasTable()
         {
             // ReSharper disable once RedundantNameQualifier
-            if (StorageCacheService.GetStorage(STORAGE_SCHEME) is Storage.Common.IStorage storage)
+            if (StorageCacheService.GetStorage(STORAGE_SCHEME) is IStorage storage)
             {
                 if (storage.Exists())
                 {

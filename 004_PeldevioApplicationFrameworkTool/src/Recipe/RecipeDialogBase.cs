@@ -14,6 +14,9 @@ using System.Windows.Forms;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {
+    // The controls of 030, not this part's Tools.Controls
+    using Controls = Peldevio.ApplicationFramework.Controls;
+
     public class RecipeDialogBase : DialogForm
     {
         private RecipeField selectedField;
