@@ -92,6 +92,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From left to right.
         /// </summary>
         LeftToRight = HorizontalLeftToRight,
+        LeftRight = HorizontalLeftToRight,
         Horizontal = HorizontalLeftToRight,
         /// <summary>
         /// Fills named by their angle (clockwise from left to right): 0 degrees runs left to right,

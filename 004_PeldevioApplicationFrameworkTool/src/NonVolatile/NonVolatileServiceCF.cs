@@ -188,7 +188,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
                 if (storage.Exists())
                 {
                     // ReSharper disable once RedundantNameQualifier
-                    return storage.Scheme.TableExists(typeof(NonVolatileStorableItem));
+                    return storage.Scheme.TableExists(NonVolatileStorableItem.StorageTableName);
                 }
             }
 
@@ -206,7 +206,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
             get
             {
                 // ReSharper disable once RedundantNameQualifier
-                if (this.Storage is Storage.Common.ILocallyHostedStorage storage)
+                if (this.Storage is ILocallyHostedStorage storage)
                 {
                     return storage.FlushInterval > 0;
                 }
@@ -410,12 +410,12 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
                 {
                     // load it from the database
 
-                    var whereExpression = WhereExpression.Where("DataItem").IsEqualTo(dataItem);
+                    var whereExpression = WhereExpression.Where(NonVolatileStorableItem.TagColumnName).IsEqualTo(dataItem);
 
                     try
                     {
                         // ReSharper disable once RedundantNameQualifier
-                        var storableItemsResult = this.Storage.Query.Select(NonVolatileStorableItem.Create, ReadingMode.LastDirtyRow, whereExpression).ToList();
+                        var storableItemsResult = this.Storage.Query.Select(NonVolatileStorableItem.Create, NonVolatileStorableItem.StorageTableName, whereExpression).ToList();
 
                         switch (storableItemsResult.Count)
                         {
@@ -558,7 +558,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
                 }
 
                 // Loading the storable items
-                var nonVolatileStorageData = this.Storage.Query.Select(NonVolatileStorableItem.Create, ReadingMode.LastDirtyRow).ToList();
+                var nonVolatileStorageData = this.Storage.Query.Select(NonVolatileStorableItem.Create, NonVolatileStorableItem.StorageTableName).ToList();
 
                 if (!nonVolatileStorageData.Any())
                 {
@@ -612,7 +612,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
                     return;
                 }
 
-                this.Storage.Query.Delete(invalidStorables.ToArray());
+                this.Storage.Query.Delete(invalidStorables.Cast<IStorableItem>().ToArray());
 
                 m_NonVolatileDataItemsCache.Clear();
             }
@@ -635,7 +635,7 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
             lock (m_StorageLock)
             {
                 // ReSharper disable once RedundantNameQualifier
-                this.Storage.Scheme.RemoveTable(typeof(NonVolatileStorableItem));
+                this.Storage.Scheme.RemoveTable(NonVolatileStorableItem.StorageTableName);
                 m_NonVolatileDataItemsCache.Clear();
 
                 CreateStorage();

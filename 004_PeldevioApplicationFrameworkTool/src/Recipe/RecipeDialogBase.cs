@@ -279,7 +279,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 						this.labelFieldName.Left = 8;
 						this.labelFieldName.Name = "labelFieldName";
 						this.labelFieldName.ScreenOwnerName = "RecipeDialogForm";
-						this.labelFieldName.TextHorizontalAlignment = Peldevio.ApplicationFramework.Controls.Controls.TextHorizontalAlignment.Right;
+						this.labelFieldName.TextHorizontalAlignment = "Right";
 						this.labelFieldName.Top = 194;
 						this.labelFieldName.Width = 75;
 
@@ -296,7 +296,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 						this.textBoxFieldName.Left = 127;
 						this.textBoxFieldName.Name = "textBoxFieldName";
 						this.textBoxFieldName.ScreenOwnerName = "RecipeDialogForm";
-						this.textBoxFieldName.TextVerticalAlignment = Peldevio.ApplicationFramework.Controls.Controls.TextVerticalAlignment.Center;
+						this.textBoxFieldName.TextVerticalAlignment = "Center";
 						this.textBoxFieldName.Top = 191;
 						this.textBoxFieldName.Width = 262; 
 

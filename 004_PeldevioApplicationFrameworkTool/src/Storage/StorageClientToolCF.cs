@@ -677,7 +677,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 			string defaultStorageProvider = GetDefaultStorageProvider();
 			if (string.IsNullOrEmpty(defaultStorageProvider))
 			{
-				if (!ServiceContainerCF.GetService<IStorageService>().ProvidersSupportedByTarget((int) RunTimeTargetHelper.Platform, (int) RunTimeTargetHelper.Version).Contains(StringResolver.Resolve("", 60239)))
+				if (!ServiceContainerCF.GetService<IStorageService>().ProvidersSupportedByTarget(RunTimeTargetHelper.Platform, RunTimeTargetHelper.Version).Contains(StringResolver.Resolve("", 60239)))
 				{
 					_useDefaultStorageProvider = false;
 					return _useDefaultStorageProvider.Value;
@@ -690,7 +690,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 
 			if (_useDefaultStorageProvider.Value)
 			{
-				ProjectSpecificStorageProviderSettings = StorageService.CreateProviderSettings(defaultStorageProvider, (int) RunTimeTargetHelper.Platform, (int) RunTimeTargetHelper.Version);
+				ProjectSpecificStorageProviderSettings = StorageService.CreateProviderSettings(defaultStorageProvider, RunTimeTargetHelper.Platform, RunTimeTargetHelper.Version);
 			}
 
 			return _useDefaultStorageProvider.Value;
@@ -1210,11 +1210,11 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 			BackupResult backupResult = new BackupResult();
 			if (suppressBackupException)
 			{
-				backupResult = storage.InternalBackup();
+				backupResult = storage.InternalBackup(false);
 			}
 			else
 			{
-				GetEnqueueSyncHelperOrNull(storage).EnqueueSync(q => storage.InternalBackup(shouldThrowBackupException: true));
+				GetEnqueueSyncHelperOrNull(storage).EnqueueSync(q => storage.InternalBackup(true));
 				backupResult = storage.LatestBackupResult;
 			}
 
@@ -1538,7 +1538,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 		{
 			var versionFileName = GetStorageProviderSettingsLocation();
 			var serializer = new XmlSerializer(typeof(string));
-			if (FileHelper.MissingOrEmpty(versionFileName))
+			if (!FileHelper.ExistsAndNotEmpty(versionFileName))
 			{
 				using (FileStream fileStream = FileHelper.CreateWriteThrough(versionFileName))
 				{

@@ -80,6 +80,18 @@ using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 
       /// <summary>
       /// Initializes a new instance of the <see cref="BrushCF"/> class.  Specifying the
+      /// start color and end color, with no fill direction.
+      /// </summary>
+      /// <param name="startColor">The start color.</param>
+      /// <param name="endColor">The end color.</param>
+      [EditorBrowsable(EditorBrowsableState.Always)]
+      public BrushCF(Color startColor, Color endColor)
+         : this(startColor, endColor, FillDirection.None)
+      {
+      }
+
+      /// <summary>
+      /// Initializes a new instance of the <see cref="BrushCF"/> class.  Specifying the
       /// start color, end color and fill direction.
       /// </summary>
       /// <param name="startColor">The start color.</param>

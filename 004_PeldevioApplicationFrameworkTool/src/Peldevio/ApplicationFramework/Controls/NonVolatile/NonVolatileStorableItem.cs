@@ -18,6 +18,8 @@ namespace Peldevio.ApplicationFramework.Controls.NonVolatile
 		/// <summary>Column name for Value</summary>
 		public const string ValueColumnName = "Value";
 
+		public const string StorageTableName = "NonVolatileStorageTable";
+
 		/// <summary>NonVolatileStorableItem - constructor to create new item</summary>
 		/// <param name="nonVolatileStorableItem">a NonVolatileStorableItem</param>		
 		public NonVolatileStorableItem(INonVolatileStorableItem nonVolatileStorableItem) : this(nonVolatileStorableItem.DataItem, nonVolatileStorableItem.DataTypeName, nonVolatileStorableItem.Value)
@@ -48,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Controls.NonVolatile
 		public string Value { get; set; }
 
 		/// <summary>Table name</summary>
-		protected string TableName => "NonVolatileStorageTable";
+		protected string TableName => StorageTableName;
 
 		/// <summary>Primary key</summary>
 		protected virtual object PrimaryKey => Tag;

@@ -32,5 +32,7 @@ namespace Peldevio.ApplicationFramework.Storage.Common
         Done = Ok,
         /// <summary>The backup failed.</summary>
         Failed = NotOk,
+        /// <summary>The backup succeeded.</summary>
+        Success = Ok,
 	}
 }

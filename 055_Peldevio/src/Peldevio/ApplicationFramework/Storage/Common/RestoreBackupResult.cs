@@ -25,5 +25,7 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		CopyFailed = Failed,
 		/// <summary>The restore operation failed because the backup does not exist.</summary>
 		SourceFileNotFound = BackupDoesNotExist,
+		/// <summary>The backup was restored successfully.</summary>
+		Success = Successful,
 	}
 }

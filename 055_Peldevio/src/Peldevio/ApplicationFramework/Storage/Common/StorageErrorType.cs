@@ -34,6 +34,14 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// <summary>An exception was thrown while the database was accessed.</summary>
 		Exception = Unknown,
 		/// <summary>A statement could not be executed on the database.</summary>
-		DataAccessFailure = Unknown
+		DataAccessFailure = Unknown,
+		/// <summary>The storage failed for a reason not known, e.g. when it was opened.</summary>
+		FailedToInitialize = Unknown,
+		/// <summary>The database was found corrupt while it runs.</summary>
+		FailedWhenRunning = Corrupt,
+		/// <summary>The data caused the storage to exceed the maximum size.</summary>
+		MaximumSizeExceeded = ExceededMaxSize,
+		/// <summary>The database is readable but could not be backed up.</summary>
+		BackupFailed = FailedToBackup
 	}
 }

@@ -33,6 +33,16 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		/// <summary>
 		/// The failed request was an insert.
 		/// </summary>
-		Insert
+		Insert,
+
+		/// <summary>
+		/// The corrupt database is repaired from its backup.
+		/// </summary>
+		RunBackup = CorruptRequestRepair,
+
+		/// <summary>
+		/// The database is upgraded.
+		/// </summary>
+		Upgrade = CorruptRequestUpgrade
 	}
 }

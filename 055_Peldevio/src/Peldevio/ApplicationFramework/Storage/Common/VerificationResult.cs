@@ -33,5 +33,11 @@ namespace Peldevio.ApplicationFramework.Storage.Common
 		FileNotFound = NotOk,
 		/// <summary>The verification failed for a reason not known.</summary>
 		UnknownError = NotOk,
+		/// <summary>The verification is Ok.</summary>
+		Verified = Ok,
+		/// <summary>The verification is Not Ok.</summary>
+		Error = NotOk,
+		/// <summary>The database is locked by another client.</summary>
+		NotAllowed = LockingError,
 	}
 }
