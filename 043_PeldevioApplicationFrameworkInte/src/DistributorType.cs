@@ -12,6 +12,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         SMS,
         Email,
-        Printer
+        Printer,
+
+        /// <summary>
+        /// The names the distributor settings dialog gives them.
+        /// </summary>
+        Mail = Email,
+        Print = Printer,
+        SMTP = SMS
     }
 }

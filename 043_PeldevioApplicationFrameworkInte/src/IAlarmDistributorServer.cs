@@ -55,6 +55,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Show add routes.
         /// </summary>
         void ShowAddRoutes();
+
+        /// <summary>
+        /// Show Print Setting Window.
+        /// </summary>
+        void ShowPrintSettings();
         #endregion
     }
 }

@@ -6,6 +6,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Add is 0 and Edit is 1.
         /// </summary>
         Add,
-        Edit
+        Edit,
+
+        /// <summary>
+        /// The names the routes dialog gives them: a new route, a route edited.
+        /// </summary>
+        SendNotification = Add,
+        SetSupervisor = Edit
     }
 }

@@ -441,6 +441,13 @@ public class AlarmDistributorServer : DesignerItemBase, ISupportInitialize, IAla
         ShowAddRoutes();
     }
 
+    void IAlarmDistributorServer.ShowPrintSettings()
+    {
+        var printSettingsDialog = new PrintSettings();
+        printSettingsDialog.ControlBox = false;
+        printSettingsDialog.ShowDialog();
+    }
+
     public void ShowAddRoutes()
     {
         RoutesConfigurationAddEdit routesAddDialog;

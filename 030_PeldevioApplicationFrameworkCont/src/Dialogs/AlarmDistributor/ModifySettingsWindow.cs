@@ -139,7 +139,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
     {
       if (!this.IsOutputDeviceAvailable<ISMSDevice>(MultiLanguageCFExtension.GetTranslation(TextsCF.SMS)))
         return;
-      this.DeviceManagerService.GetOutputDevice<ISMSDevice>().ShowSMSConfiguration();
+      this.DeviceManagerService.GetOutputDevice<ISMSDevice>().LegacyShowSMSConfiguration();
     }
 
     private void OnCheckBoxPrintCheckStateChanged(object sender, EventArgs e)
