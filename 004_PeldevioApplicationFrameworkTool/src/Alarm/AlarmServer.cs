@@ -459,7 +459,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         /// </summary>
         protected virtual void Init()
         {
-            (_summaryAlarmControl as SummaryAlarmControl).AlarmIndicator = AlarmIndicator;
+            if (_summaryAlarmControl is SummaryAlarmControl summaryAlarmControl)
+                summaryAlarmControl.AlarmIndicator = AlarmIndicator;
 
             ((AlarmItemRepository) AlarmItemRepository).LoadItems();
             NumberOfDisabledAlarms = AlarmItemRepository.NumberOfDisabledAlarms;

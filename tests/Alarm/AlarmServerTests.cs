@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Core.Api.Application;
+using Core.Api.Platform;
+using Core.Api.Service;
+using Core.Api.Tools;
+using Core.Component.Api.Instantiation;
+using Core.Component.Engine.Instantiation;
+using Core.Engine.Application;
+using Core.Engine.GlobalReference;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+using Peldevio.ApplicationFramework.Storage.Settings;
+using Peldevio.ApplicationFramework.Threading;
+using Peldevio.ApplicationFramework.Tools.Alarm;
+using Peldevio.ApplicationFramework.Tools.Storage;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+using ProjectAlarmServer = Peldevio.ApplicationFramework.Generated.AlarmServer;
+
+namespace Tests.Alarm
+{
+    /// <summary>
+    /// The project's alarm server, created by the root component service as at start (the licence check
+    /// stands before this point and is not passed here), with an alarm group and item as a project with alarms
+    /// holds them: a value over the trigger raises an alarm event in the server, acknowledging acknowledges it.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class AlarmServerTests : IDisposable
+    {
+        private sealed class ProjectApplication : ICoreApplication
+        {
+            private static readonly string assembly = typeof(ProjectAlarmServer).Assembly.Location;
+
+            public string StartupPath => Path.GetDirectoryName(assembly);
+
+            public string HostingApplication => Path.GetFileName(assembly);
+
+            public bool IsInSimulationMode => false;
+        }
+
+        private readonly string rootDirectory = Path.Combine(Path.GetTempPath(), "Alarms " + Guid.NewGuid().ToString("N"));
+        private StorageCacheService storageCache;
+        private IToolManager toolManager;
+
+        public void Dispose()
+        {
+            toolManager?.Stop();
+            storageCache?.Dispose();
+            ServiceContainerCF.Instance.Clear();
+            Directory.Delete(rootDirectory, true);
+        }
+
+        private ProjectAlarmServer StartAlarmServer()
+        {
+            Directory.CreateDirectory(rootDirectory);
+            toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(AlarmTool))));
+            toolManager.LoadTools();
+            toolManager.Start();
+
+            IStorageService storageService = new StorageServiceCF();
+            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
+            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
+            // What the scope tool registers on a single core (the storage's and the alarm server's worker threads ask for it).
+            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+            ServiceContainerCF.Instance.AddService(typeof(global::Storage.Threading.IScopeService),
+                new Peldevio.ApplicationFramework.Common.Utilities.Threading.ScopeServiceCF());
+            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
+            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
+            storageCache = new StorageCacheService(settings);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), storageCache);
+            ServiceContainerCF.Instance.AddService(typeof(IDateTimeEditService),
+                new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", a => DateTime.Now).Service);
+            ServiceContainerCF.Instance.AddService(typeof(ISystemInformationService), new ServiceDouble<ISystemInformationService>().Service);
+
+            var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+            var server = setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "AlarmServer" }).OfType<ProjectAlarmServer>().Single();
+            setup.Start();
+            return server;
+        }
+
+        private static bool Within(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(100);
+            }
+
+            return condition();
+        }
+
+        [Fact]
+        public void AValueOverTheTriggerRaisesAnAlarmEventAndAcknowledgingAcknowledgesIt()
+        {
+            ProjectAlarmServer server = StartAlarmServer();
+            var group = new AlarmGroup { Name = "Pumps" };
+            server.AlarmGroups.Add(group);
+            var item = new AlarmItem { Name = "Overpressure", TriggerValue = 90 };
+            group.AlarmItems.Add(item);
+            ((IAlarmItem)item).EnableValueInput = true;
+            int raised = 0;
+            server.AlarmActive += (sender, e) => raised++;
+
+            item.Value = 10;
+            item.Value = 95;
+
+            Assert.True(Within(() => server.NumberOfAlarms == 1));
+            Assert.Equal(1, raised);
+            Assert.True(server.IsAnyActive);
+            Assert.False(server.IsAcknowledged);
+
+            server.Acknowledge("operator1");
+
+            Assert.True(Within(() => server.IsAcknowledged));
+            Assert.Equal(1, server.NumberOfAcknowledgedAlarms);
+        }
+    }
+}
