@@ -15,7 +15,7 @@ internal static class CellExtensions
         while (pos < cellAddress.Length && char.IsLetter(cellAddress[pos])) pos++;
 
         string colRef = cellAddress.Substring(0, pos);
-        uint colNum = uint.Parse(cellAddress.AsSpan(pos));
+        uint colNum = uint.Parse(cellAddress.Substring(pos));
         return (colRef, colNum);
     }
 }

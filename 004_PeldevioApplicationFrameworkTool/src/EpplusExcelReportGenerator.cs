@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Tools.Reporting.Generating;
-using Peldevio.ApplicationFramework.Tools.Reporting.Standard;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,6 +7,7 @@ using log4net;
 using Peldevio.ApplicationFramework.Tools.Reporting.Generating;
 
 using _Row = DocumentFormat.OpenXml.Spreadsheet.Row;
+using Resources = Peldevio.ApplicationFramework.Resources.Texts.TextsCF;
 
 /// <summary>
 /// Provides methods for writing values to the rows of a worksheet.

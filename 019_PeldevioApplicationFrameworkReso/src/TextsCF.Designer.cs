@@ -2507,11 +2507,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Generating the Excel file failed.
+        /// </summary>
+        public static string GeneratingExcelFileFailedMessage {
+            get {
+                return ResourceManager.GetString("GeneratingExcelFileFailedMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Generating {0}.
         /// </summary>
         public static string GeneratingPdfFile {
             get {
                 return ResourceManager.GetString("GeneratingPdfFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generating the PDF file failed.
+        /// </summary>
+        public static string GeneratingPdfFileFailed {
+            get {
+                return ResourceManager.GetString("GeneratingPdfFileFailed", resourceCulture);
             }
         }
         
@@ -4454,6 +4472,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string ReportGenerationFailedCaption {
             get {
                 return ResourceManager.GetString("ReportGenerationFailedCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report generation failed. See the log file for details.
+        /// </summary>
+        public static string ReportGenerationFailedSeeLogCaption {
+            get {
+                return ResourceManager.GetString("ReportGenerationFailedSeeLogCaption", resourceCulture);
             }
         }
         

@@ -65,6 +65,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         ReportTemplates = 6,
         /// <summary>
+        /// The names the report code uses for the report templates' folder
+        /// </summary>
+        Templates = ReportTemplates,
+        OfflineReportTemplates = ReportTemplates,
+        ReportTemplateFilesFolder = ReportTemplates,
+        /// <summary>
+        /// No directory chosen
+        /// </summary>
+        None = NotApplicable,
+        /// <summary>
+        /// A destination given as a path by the caller
+        /// </summary>
+        Other = 24,
+        /// <summary>
         /// The runtime's data folder on the USB memory
         /// </summary>
         Data_Directory = USB,

@@ -1,3 +1,5 @@
+using Peldevio.ApplicationFramework.Interfaces.FilePath;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
   /// <summary>
@@ -33,7 +35,17 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     string GetTargetPathForFile(FileDirectory fileDirectory, bool isAbsolutePath, string fileName);
 
+    /// <summary>
+    /// overWrite, addSubfolder and isFtpFriendly as in the overloads above.
+    /// </summary>
+    string GetTargetPathForFile(TargetPathFileInfo targetPathFileInfo, bool overWrite, bool addSubfolder, bool isFtpFriendly);
+
     string GetSourcePathForFile(FileDirectory fileDirectory);
+
+    /// <summary>
+    /// The folder that fileName is read from.
+    /// </summary>
+    string GetSourcePathForFile(FileDirectory fileDirectory, string fileName);
 
     string GetFileFormatedDateTimeString();
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Core.Component.Api.ComponentModel;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
@@ -16,11 +17,11 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting;
 
 public sealed class Report : DesignerItemBase, IReport, IComponent, IDisposable, IProtectableItem, IPublic, IProjectGuid
 {
-    public static readonly FileDirectory[] AddExportToDirectories;
+    public static readonly FileDirectory[] AddExportToDirectories = { };
 
-    public static readonly FileDirectory[] AllowedDirectories;
+    public static readonly FileDirectory[] AllowedDirectories = { };
 
-    private static readonly ILog _logger;
+    private static readonly ILog _logger = LogManager.GetLogger(typeof(Report));
 
     private IReportHandling _reportHandling;
     private string _fileName;
@@ -95,11 +96,11 @@ public sealed class Report : DesignerItemBase, IReport, IComponent, IDisposable,
         }
         try
         {
-            if (AddExportToDirectories.AsSpan().Contains(fileDirectory))
+            if (AddExportToDirectories.Contains(fileDirectory))
             {
                 targetPath = Path.Combine(targetPath, "Exports");
             }
-            if (AllowedDirectories.AsSpan().Contains(fileDirectory))
+            if (AllowedDirectories.Contains(fileDirectory))
             {
                 targetPath = Path.Combine(targetPath, "Reports");
                 Directory.CreateDirectory(targetPath);

@@ -82,6 +82,18 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
         }
 
         /// <summary>
+        /// <see cref="ReportHandlingBase"/>
+        /// </summary>
+        protected ReportHandlingBase(ReportDiskSpaceChecker diskChecker, ExtendedThreadPool extendedThreadPool, NotificationLogic notificationLogic, IFilePathLogic filePathLogic, FileHelperCF fileHelper, IPrinterServiceCF printerService)
+            : this(diskChecker, extendedThreadPool)
+        {
+            this.notificationLogic = notificationLogic;
+            this.filePathLogic = filePathLogic;
+            this.fileHelper = fileHelper;
+            this.printerService = printerService;
+        }
+
+        /// <summary>
         /// Gets the report disk space checker.
         /// </summary>
         protected ReportDiskSpaceChecker DiskChecker
@@ -264,7 +276,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
                     int rc = 0;
 
                     //run the external process & wait for it to finish
-                    var options = new CliProcessOptions(stdOutputAction: s => { stringBuilder.Append(s); });
+                    var options = new CliProcessOptions(receiveOutput: s => { stringBuilder.Append(s); });
                     rc = this.cliProcessWrapper.Run(xlsToPdfConverterPath, arguments, options);
 
                     if (rc != 0)
@@ -273,8 +285,8 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
 
                         var messageBoxService = messageBoxServiceCF;
 
-                        messageBoxService?.Show(TextsCF.GeneratingPdfFileFailed.GetTranslation(), TextsCF.Error.GetTranslation(), MessageBoxButtons.OK,
-                            MessageBoxIcon.Error, DialogResult.OK);
+                        messageBoxService?.Show(TextsCF.GeneratingPdfFileFailed.GetTranslation(), TextsCF.Error.GetTranslation(), PeldevioMessageBoxButtons.OK,
+                            PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
                     }
 
                     Log.Debug("Generated Pdf");

@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
     /// <summary>
     /// All public members should be accessed by PlatformFactory to avoid invoking component internals
     /// </summary>
-    [PlatformFactory(typeof(IReportHandling))]
+    [PlatformFactory(typeof(ReportHandlingCF), typeof(IReportHandling))]
     [PlatformFactoryUsage(TargetPlatform.CF, CpuArchitecture.All)]
     public class ReportHandlingCF : ReportHandlingBase
     {

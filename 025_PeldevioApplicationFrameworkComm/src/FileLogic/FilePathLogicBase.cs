@@ -181,6 +181,8 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
                     return Path.Combine(PeldevioApplication.StartupPath, Constants.Common.ProjecFolder);
                 case FileDirectory.System_Log_Directory:
                     return Path.Combine(PeldevioApplication.StartupPath, Constants.SystemLog.LogFolder);
+                case FileDirectory.ReportTemplates:
+                    return Path.Combine(PeldevioApplication.StartupPath, Constants.DirectoryConstants.ReportTemplatesFolderPath.Replace('\\', Path.DirectorySeparatorChar));
                 default:
                     this.HandleErrorMessage(string.Format(TextsCF.DirectoryDestinationIsNotSupported, fileDirectory), TextsCF.Warning, null, string.Empty);
                     return string.Empty;
@@ -581,6 +583,23 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
         }
 
         /// <summary>
+        /// Return target path for file: the file is named after the info's file name, or its default name when
+        /// none is given; a name without extension gets none.
+        /// </summary>
+        /// <param name="targetPathFileInfo">directory, names and subfolder of the file</param>
+        /// <param name="overWrite">over write</param>
+        /// <param name="addSubfolder">add the info's subfolder</param>
+        /// <param name="isFtpFriendly">if true will contain path with underscore</param>
+        /// <returns>target path for file</returns>
+        string IFilePathLogic.GetTargetPathForFile(Peldevio.ApplicationFramework.Interfaces.FilePath.TargetPathFileInfo targetPathFileInfo, bool overWrite, bool addSubfolder, bool isFtpFriendly)
+        {
+            var name = string.IsNullOrEmpty(targetPathFileInfo.FileName) ? targetPathFileInfo.DefaultFileName : targetPathFileInfo.FileName;
+            var path = ((IFilePathLogic)this).GetTargetPathForFile(targetPathFileInfo.FileDirectory, Path.GetFileNameWithoutExtension(name), Path.GetExtension(name).TrimStart('.'), overWrite, addSubfolder, targetPathFileInfo.SubFolder, isFtpFriendly);
+
+            return path.EndsWith(".", StringComparison.Ordinal) ? path.Substring(0, path.Length - 1) : path;
+        }
+
+        /// <summary>
         /// Checks whether the fileDirectory is writable.
         /// </summary>
         /// <param name="fileDirectory">file directory</param>
@@ -612,6 +631,17 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
         /// <param name="fileDirectory">The directory in which to get the current directory path.</param>
         /// <returns>A string containing the path to the file.</returns>
         string IFilePathLogic.GetSourcePathForFile(FileDirectory fileDirectory)
+        {
+            return this.GetSourcePathForFile(fileDirectory);
+        }
+
+        /// <summary>
+        /// Gets the folder that the file is read from.
+        /// </summary>
+        /// <param name="fileDirectory">The directory the file is read from.</param>
+        /// <param name="fileName">The file's name (the folder is the same for every file).</param>
+        /// <returns>A string containing the path to the folder.</returns>
+        string IFilePathLogic.GetSourcePathForFile(FileDirectory fileDirectory, string fileName)
         {
             return this.GetSourcePathForFile(fileDirectory);
         }

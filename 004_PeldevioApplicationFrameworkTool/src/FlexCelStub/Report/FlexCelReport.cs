@@ -9,7 +9,7 @@ namespace FlexCelStub.Report
     {
         bool _errorsInResultFile;
 
-        public FlexCelReport(bool aAllowOverwritingFiles)
+        public FlexCelReport(bool createDefaultValues)
         {
             throw new System.NotImplementedException();
         }

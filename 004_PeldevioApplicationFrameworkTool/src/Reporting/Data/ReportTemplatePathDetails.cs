@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
 
@@ -26,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Data
         /// <summary>
         /// The file name of the template file under the selected template directory.
         /// </summary>
-        protected virtual string TemplateFilename { get; private set; }
+        public virtual string TemplateFilename { get; set; }
 
         /// <summary>
         /// Gets the <see cref="IFilePathLogic"/>.

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using log4net;
@@ -113,7 +114,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
 			try
 			{
 				using var source = SpreadsheetDocument.Open(templatePath, false);
-				var clone = source.Clone(filenameWithExtension, true);
+				var clone = (SpreadsheetDocument)source.Clone(filenameWithExtension, true);
 
 				return clone;
 			}

@@ -1,6 +1,5 @@
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
-using Peldevio.ApplicationFramework.Tools.Common;
 using Peldevio.ApplicationFramework.Tools.Reporting;
 using Peldevio.ApplicationFramework.Tools.Reporting.Generating;
 using System.Collections.Generic;
@@ -69,6 +68,10 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
                 return templateXlsFile;
             }
         }
+
+        private static Regex GetTagRegex() => TagRegex;
+
+        private static readonly Regex TagRegex = new Regex(@"\[\[\s*(.*?)\s*\]\]", RegexOptions.IgnoreCase);
 
         private IEnumerable<string> GetSheetTags(XlsFile templateXlsFile)
         {

@@ -7,7 +7,6 @@ using log4net;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.IO;
-using Peldevio.ApplicationFramework.Common.Utilities.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;

@@ -210,7 +210,7 @@ namespace Core.Utilities.IO
         /// <param name="extension">The extension to the file name.</param>
         /// <returns>The generated file name</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]
-        public string GetRandomFileName(string directoryPath, string prefix, string extension)
+        public string GetRandomFileName(string directoryPath, string prefix = "", string extension = "")
         {
             var fileNameGuid = Guid.NewGuid();
             string fileName = fileNameGuid.ToString().Replace("-", string.Empty).Substring(0, 19);
