@@ -45,6 +45,12 @@ namespace Rebex.Net
         }
     }
 
+    /// <summary>The response type of Rebex's own HTTP client; here requests go through the framework's, so its responses are HttpWebResponse.</summary>
+    public class HttpResponse : WebResponse
+    {
+        public HttpStatusCode StatusCode { get; protected set; }
+    }
+
     public class HttpRequestCreator
     {
         public event EventHandler<SslCertificateValidationEventArgs> ValidatingCertificate;

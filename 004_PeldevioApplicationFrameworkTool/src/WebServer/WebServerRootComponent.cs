@@ -9,7 +9,6 @@ using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WebServer;
-using Peldevio.Tools.Resources.Texts;
 using System.Net.Sockets;
 using Core.Api.Lifecycle;
 using Core.Api.ProjectOutput;
@@ -33,8 +32,8 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer
     [CustomTypeCodeDomSerializerOptions(true)]
     [DesignerRuntimeInstantiation(true, true, "WebServerRootComponent", null)]
     [Peldevio.ApplicationFramework.Attributes.VNextGap(true, true)]
-    [CopyToOutput("Newtonsoft.Json.Compact.dll", false, false, PlatformFactory.CpuArchitecture.All)]
-    [CopyToOutput("RemObjects.InternetPack.dll", false, false, PlatformFactory.CpuArchitecture.All)]
+    [CopyToOutput("Newtonsoft.Json.Compact.dll", false, false, Core.Api.DI.PlatformFactory.CpuArchitecture.All)]
+    [CopyToOutput("RemObjects.InternetPack.dll", false, false, Core.Api.DI.PlatformFactory.CpuArchitecture.All)]
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class WebServerRootComponent : DesignerItemBase, IWebServerRootComponent, IStartup, IStoppable
     {
@@ -102,7 +101,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer
 
         private void CreatePeldevioWebSiteDirectory()
         {
-            var websitePath = Path.Combine(Path.Combine(PeldevioApplication.StartupPath, ProjectProperties.ProjectFolder),
+            var websitePath = Path.Combine(Path.Combine(PeldevioApplication.StartupPath, WebServerConstants.ApplicationPath),
                 DirectoryConstants.WebSiteFolderName);
 
             Directory.CreateDirectory(websitePath);

@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework
             var path = GetCleanPath(requestPath);
 
             // Regex must handle all trailing characters
-            var regex = new Regex(templatePath, RegexOptions.IgnoreCase);
+            var regex = new Regex(ToRegex(templatePath), RegexOptions.IgnoreCase);
             var match = regex.Match(path);
             if (!match.Success)
             {
@@ -46,6 +46,17 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework
 
             parameters = rtn;
             return true;
+        }
+
+        /// <summary>
+        /// Converts a template to its regex: {*name} takes the rest of the path, {name} one segment, every other
+        /// character stands for itself; the path may go on below the template ("/login" matches "/login/index.html").
+        /// </summary>
+        private static string ToRegex(string templatePath)
+        {
+            var pattern = Regex.Replace(Regex.Escape(templatePath), @"\\\{(\\\*)?(\w+)}",
+                m => string.Format("(?<{0}>{1})", m.Groups[2].Value, m.Groups[1].Success ? ".*" : "[^/]+"));
+            return "^" + pattern + "(?:/.*)?$";
         }
 
         private string GetCleanPath(string path)

@@ -6,6 +6,8 @@ using IConfiguration = Peldevio.ApplicationFramework.Tools.WebServer.WebFramewor
 
 namespace Peldevio.ApplicationFramework.Tools.WebServer.Website
 {
+    using RouteTable = WebFramework.RouteTable; // the alarm distributor's RouteTable stands in the global namespace
+
     public class DefaultConfiguration : IConfiguration
     {
         public RouteTable GetRouteTable()
@@ -18,13 +20,13 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.Website
             AddRoute<BatchTagsHandler, BatchTagOperationDto>(routeTable, "/batch/operations/tags", new JsonWithTagOptimizationCodec());
 
             // Read tags
-            AddRoute<TagsHandler, TagDto>(routeTable, "/tags/{*tagname}", new JsonCodec(), new XHtmlTagCodec());
-            AddRoute<TagsHandler, TagDto>(routeTable, "/tags/{*tagname}*", new JsonCodec(), new XHtmlTagCodec());
+            AddRoute<TagsHandler, TagDto>(routeTable, "/tags/{*tagName}", new JsonCodec(), new XHtmlTagCodec());
+            AddRoute<TagsHandler, TagDto>(routeTable, "/tags/{*tagName}*", new JsonCodec(), new XHtmlTagCodec());
 
-            AddRoute<EmbeddedFileHandler, StreamResource>(routeTable, "/Embedded/{*path}");
+            AddRoute<EmbeddedFileHandler, StreamResource>(routeTable, "/Embedded/{*filename}");
 
-            staticRoute = AddRoute<FileHandler, FileResource>(routeTable, "/Static/{*path}");
-            secureStaticRoute = AddRoute<FileHandler, FileResource>(routeTable, "/{*path}");
+            staticRoute = AddRoute<FileHandler, FileResource>(routeTable, "/Static/{*filename}");
+            secureStaticRoute = AddRoute<FileHandler, FileResource>(routeTable, "/{*filename}");
             staticRoute.RedirectToLogin = true;
             secureStaticRoute.RedirectToLogin = true;
 
