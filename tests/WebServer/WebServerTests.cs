@@ -27,6 +27,23 @@ namespace Tests.WebServer.Generated
     }
 }
 
+namespace Tests.WebServer.GeneratedWithLogin
+{
+    /// <summary>
+    /// A web server whose designer asks for a login.
+    /// </summary>
+    public class WebServer : WebServerRootComponent
+    {
+        public WebServer()
+        {
+            Port = Generated.WebServer.DesignedPort;
+            UseBasicAuthentication = true;
+            UserName = "operator";
+            Password = "pump";
+        }
+    }
+}
+
 namespace Tests.WebServer
 {
     [Collection(ServiceContainerCollection.Name)]
@@ -41,10 +58,60 @@ namespace Tests.WebServer
             return port;
         }
 
-        private static HttpWebResponse Get(string url)
+        private static IRootComponentServiceSetup StartWebServer(string generatedNamespace)
+        {
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(WebServerConfigToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            Generated.WebServer.DesignedPort = FreePort();
+            var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+            setup.LoadConfig(generatedNamespace, new[] { "WebServer" });
+            setup.Start();
+            return setup;
+        }
+
+        private static string WritePage()
+        {
+            string site = Path.Combine(Path.GetDirectoryName(typeof(WebServerTests).Assembly.Location), "WebServer", DirectoryConstants.WebSiteFolderName);
+            string page = Path.Combine(site, "page" + Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(page, "<html>Pump 1 running</html>");
+            return page;
+        }
+
+        private static string Root => "http://" + IPAddress.Loopback + ":" + Generated.WebServer.DesignedPort + "/";
+
+        private static HttpWebRequest Request(string url, CookieContainer cookies)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.Timeout = 10000;
+            request.AllowAutoRedirect = false;
+            request.CookieContainer = cookies;
+            return request;
+        }
+
+        private static HttpWebResponse Get(string url, CookieContainer cookies = null)
+        {
+            return Response(Request(url, cookies));
+        }
+
+        private static HttpWebResponse Post(string url, string form, CookieContainer cookies)
+        {
+            var request = Request(url, cookies);
+            request.Method = "POST";
+            request.ContentType = "application/x-www-form-urlencoded";
+            using (var writer = new StreamWriter(request.GetRequestStream()))
+            {
+                writer.Write(form);
+            }
+
+            return Response(request);
+        }
+
+        private static HttpWebResponse Response(HttpWebRequest request)
+        {
             try
             {
                 return (HttpWebResponse)request.GetResponse();
@@ -58,22 +125,11 @@ namespace Tests.WebServer
         [Fact]
         public void TheRuntimesWebServerServesTheWebSiteFolderOnItsPort()
         {
-            var toolManager = Start.CreateToolManager(Start.WriteToolList(
-                Start.RuntimeTool(typeof(GlobalReferenceTool)),
-                Start.RuntimeTool(typeof(RootComponentTool)),
-                Start.RuntimeTool(typeof(WebServerConfigToolCF))));
-            toolManager.LoadTools();
-            toolManager.Start();
-            Generated.WebServer.DesignedPort = FreePort();
-            var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
-            setup.LoadConfig("Tests.WebServer.Generated", new[] { "WebServer" });
-            setup.Start();
-            string site = Path.Combine(Path.GetDirectoryName(typeof(WebServerTests).Assembly.Location), "WebServer", DirectoryConstants.WebSiteFolderName);
-            string page = Path.Combine(site, "page" + Guid.NewGuid().ToString("N") + ".html");
+            var setup = StartWebServer("Tests.WebServer.Generated");
+            string page = WritePage();
             try
             {
-                File.WriteAllText(page, "<html>Pump 1 running</html>");
-                string root = "http://" + IPAddress.Loopback + ":" + Generated.WebServer.DesignedPort + "/";
+                string root = Root;
 
                 using (var response = Get(root + Path.GetFileName(page)))
                 using (var reader = new StreamReader(response.GetResponseStream()))
@@ -87,6 +143,56 @@ namespace Tests.WebServer
                 using (var response = Get(root + "missing.html"))
                 {
                     Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                }
+            }
+            finally
+            {
+                File.Delete(page);
+                setup.Stop();
+            }
+        }
+
+        [Fact]
+        public void WithALoginTheWebSiteAnswersOnlyASessionThatLoggedIn()
+        {
+            var setup = StartWebServer("Tests.WebServer.GeneratedWithLogin");
+            string page = WritePage();
+            try
+            {
+                string url = Root + Path.GetFileName(page);
+                var cookies = new CookieContainer();
+
+                using (var response = Get(url, cookies))
+                {
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                    Assert.Equal("/login/" + Path.GetFileName(page), response.Headers[HttpResponseHeader.Location]);
+                }
+
+                using (var response = Post(Root + "login", "login.username=operator&login.password=wrong", cookies))
+                {
+                    Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+                }
+
+                using (var response = Get(url, cookies))
+                {
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                }
+
+                using (var response = Post(Root + "login", "login.username=operator&login.password=pump", cookies))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                }
+
+                using (var response = Get(url, cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
+                }
+
+                using (var response = Get(url))
+                {
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
                 }
             }
             finally
