@@ -1276,6 +1276,150 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The debug log cannot be exported in simulation mode..
+        /// </summary>
+        public static string NoExportDebugLogInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoExportDebugLogInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exporting the debug log....
+        /// </summary>
+        public static string ExportingDebugLogFile {
+            get {
+                return ResourceManager.GetString("ExportingDebugLogFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to the SD card failed: there is not enough space on it..
+        /// </summary>
+        public static string NotEnoughSpaceOnSDCard {
+            get {
+                return ResourceManager.GetString("NotEnoughSpaceOnSDCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No display: the export is written to the virtual file system instead of a selected storage..
+        /// </summary>
+        public static string HeadlessModeStorageSelectionRedirected {
+            get {
+                return ResourceManager.GetString("HeadlessModeStorageSelectionRedirected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Debug Log.
+        /// </summary>
+        public static string DebugLog {
+            get {
+                return ResourceManager.GetString("DebugLog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No file selected..
+        /// </summary>
+        public static string NoFileSelected {
+            get {
+                return ResourceManager.GetString("NoFileSelected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select File.
+        /// </summary>
+        public static string FileSelector {
+            get {
+                return ResourceManager.GetString("FileSelector", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Application Data.
+        /// </summary>
+        public static string StorageLocationEnumAppdata {
+            get {
+                return ResourceManager.GetString("StorageLocationEnumAppdata", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The application's data folder on the panel.
+        /// </summary>
+        public static string StorageLocationEnumAppdataDescription {
+            get {
+                return ResourceManager.GetString("StorageLocationEnumAppdataDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Storage.
+        /// </summary>
+        public static string StorageSelectorFormTitle {
+            get {
+                return ResourceManager.GetString("StorageSelectorFormTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to: {0}.
+        /// </summary>
+        public static string ExportPathText {
+            get {
+                return ResourceManager.GetString("ExportPathText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh.
+        /// </summary>
+        public static string Refresh {
+            get {
+                return ResourceManager.GetString("Refresh", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The export path was not found..
+        /// </summary>
+        public static string ExportPathNotFoundText {
+            get {
+                return ResourceManager.GetString("ExportPathNotFoundText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image Version.
+        /// </summary>
+        public static string SystemTagImageVersion {
+            get {
+                return ResourceManager.GetString("SystemTagImageVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version of the panel's operating system image.
+        /// </summary>
+        public static string SystemTagImageVersionDescription {
+            get {
+                return ResourceManager.GetString("SystemTagImageVersionDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System Setting.
+        /// </summary>
+        public static string SystemSetting {
+            get {
+                return ResourceManager.GetString("SystemSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Database corrupt.
         /// </summary>
         public static string CorruptDocument {

@@ -16,5 +16,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Color type
         /// </summary>
         COLOR = 2,
+
+        BlackAndWhite = MONOCHROME,
     }
 }

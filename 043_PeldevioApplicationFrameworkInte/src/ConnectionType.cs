@@ -18,6 +18,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         COM = SERIAL,
         /// <summary>A printer on the network.</summary>
         Network = ETHERNET,
+        LAN = ETHERNET,
         /// <summary>A printer on the panel's local (USB) port.</summary>
         Port = USB
     }

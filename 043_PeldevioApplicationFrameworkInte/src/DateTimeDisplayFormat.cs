@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
 
 namespace Peldevio.ApplicationFramework.Interfaces
@@ -27,6 +28,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The name the generated screens use for DateAndTime
         /// </summary>
-        DateTime = DateAndTime
+        DateTime = DateAndTime,
+
+        /// <summary>
+        /// The date as year-month-day and the time: sorts as text (file lists)
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        YearMonthDayTime = 3
     };
 }

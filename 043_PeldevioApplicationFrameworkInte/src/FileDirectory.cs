@@ -34,6 +34,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Usb = 5,
         USBMemory = 5,
+        UsbMemory = 5,
         SdCard = 3,
         SDCard = 3,
         /// <summary>

@@ -119,6 +119,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From bottom to top.
         /// </summary>
         BottomToTop = VerticalBottomToTop,
+        FillUp = VerticalBottomToTop,
         VerticalMirrored = VerticalBottomToTop,
         /// <summary>
         /// Start colour at both sides, end colour in the middle.
@@ -142,6 +143,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From upper right corner to lower left corner.
         /// </summary>
         BackwardDiagonal = DiagonalTopRightToBottomLeft,
+        TopRightToBottomLeft = DiagonalTopRightToBottomLeft,
         DiagonalBackward = DiagonalTopRightToBottomLeft,
         /// <summary>
         /// From lower left corner to upper right corner.
@@ -159,6 +161,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DiagonalLeft = 14,
         DiagonalLeftCenter = 15,
         DiagonalRight = 16,
+        RightDiagonal = DiagonalRight,
         DiagonalRightCenter = 17,
         /// <summary>
         /// Fills of the gradient painter: a triangle, two vertical halves, fills leaking from an

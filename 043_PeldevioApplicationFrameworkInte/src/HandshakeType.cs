@@ -19,5 +19,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Handshake CTS/RTS
         /// </summary>
         RequestToSend = CTSRTS,
+
+        /// <summary>
+        /// No handshake.
+        /// </summary>
+        None = 2,
     }
 }

@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The serial printer's name of the two-character new line.
         /// </summary>
-        LfCr = CRLF
+        LfCr = CRLF,
+        CR_LF = CRLF
     }
 }

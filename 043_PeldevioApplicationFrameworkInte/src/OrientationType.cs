@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Starts at 1, so default(OrientationType) is 0 and matches no member.
         /// </summary>
         PORTRAIT = 1,
-        LANDSCAPE = 2
+        LANDSCAPE = 2,
+        Portrait = PORTRAIT
     }
 }

@@ -10,6 +10,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         [EnumDisplayName("PrintScreenActionPrint", "PrintScreenActionPrintDescription")]
         Print,
         [EnumDisplayName("PrintScreenActionSaveScreenShot", "PrintScreenActionSaveScreenShotDescription")]
-        SaveScreenShot
+        SaveScreenShot,
+
+        /// <summary>
+        /// The runtime's name of <see cref="SaveScreenShot"/>.
+        /// </summary>
+        Screenshot = SaveScreenShot
     }
 }

@@ -17,8 +17,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.FilePath;
-using Peldevio.ApplicationFramework.Interfaces.MessageBox;
-using Peldevio.ApplicationFramework.Interfaces.Printing;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Printer;
 
@@ -41,18 +39,18 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
 
         private static bool isCurrentlyInSave;
 
-        private readonly Peldevio.ApplicationFramework.Common.Utilities.LazyCF<ISystemSettings> systemSettings;
+        private readonly Core.Utilities.Utilities.LazyCF<ISystemSettings> systemSettings;
         private IScreenManager screenManager;
         private IFilePathLogic filePathLogic;
         private NotificationLogic notificationLogic;
         private IMessageBoxServiceCF messageBox;
 
-        public PrintScreenServiceCF(Peldevio.ApplicationFramework.Common.Utilities.LazyCF<ISystemSettings> systemSettings)
+        public PrintScreenServiceCF(Core.Utilities.Utilities.LazyCF<ISystemSettings> systemSettings)
         {
             this.systemSettings = systemSettings;
         }
         public PrintScreenServiceCF()
-            : this(new Peldevio.ApplicationFramework.Common.Utilities.LazyCF<ISystemSettings>(() => GlobalsBase.Instance.SystemSettings)) { }
+            : this(new Core.Utilities.Utilities.LazyCF<ISystemSettings>(() => GlobalsBase.Instance.SystemSettings)) { }
 
         protected IScreenManager ScreenManager
         {

@@ -181,7 +181,7 @@ namespace Peldevio.ApplicationFramework.Tools.StorageSelector
 
             int RecalculateWindowSize()
             {
-                responseWidth = Screen.PrimaryScreen.Bounds.Width > 500
+                responseWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width > 500
                     ? Width_1080p
                     : Width_720p;
                 Width = responseWidth;

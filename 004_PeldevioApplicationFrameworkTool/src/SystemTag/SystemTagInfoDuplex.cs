@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemTag
 
         #region IValue implementation
 
-        event EventHandler<ValueChangedEventArgs> IValue.ValueChange
+        public event EventHandler<ValueChangedEventArgs> ValueChange
         {
             add { SystemTagInfoDuplexValueChange += value; }
             remove { SystemTagInfoDuplexValueChange -= value; }

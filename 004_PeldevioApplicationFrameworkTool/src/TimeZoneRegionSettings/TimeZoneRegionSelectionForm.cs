@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimeZoneRegionSettings
 
 		private static int GetMaxDropDownItemsSize(int defaultSize)
 		{
-			if (Screen.PrimaryScreen.Bounds.Height > 480)
+			if (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height > 480)
 			{
 				return defaultSize;
 			}

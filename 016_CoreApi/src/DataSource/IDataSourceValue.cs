@@ -119,7 +119,12 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Writing to it starts an action (with Write).
     /// </summary>
-    Invoke = 0x100
+    Invoke = 0x100,
+
+    /// <summary>
+    /// Changes of the value are watched (with Read).
+    /// </summary>
+    Monitored = 0x200
   }
 
   /// <summary>

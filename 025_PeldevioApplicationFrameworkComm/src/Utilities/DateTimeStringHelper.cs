@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		/// <param name="displayFormat">The display format</param>
 		/// <param name="showSeconds">Include seconds in the time part</param>
 		/// <param name="showDayOfWeek">Include the day of week in the displayed date</param>
-		public static string CreateTimeString(DateTime dateTime, Interfaces.DateTimeDisplayFormat displayFormat, bool showSeconds, bool showDayOfWeek)
+		public static string CreateTimeString(DateTime dateTime, Interfaces.DateTimeDisplayFormat displayFormat, bool showSeconds, bool showDayOfWeek = false)
 		{
 			switch (displayFormat)
 			{
@@ -25,6 +25,8 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 					return GetDateText(dateTime, showDayOfWeek);
 				case Interfaces.DateTimeDisplayFormat.Time:
 					return GetTimeText(dateTime, showSeconds, showDayOfWeek);
+				case Interfaces.DateTimeDisplayFormat.YearMonthDayTime:
+					return dateTime.ToString(showSeconds ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm");
 				default:
 					return string.Empty;
 			}

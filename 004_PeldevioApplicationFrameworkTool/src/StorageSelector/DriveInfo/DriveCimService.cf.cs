@@ -11,18 +11,18 @@ namespace Peldevio.ApplicationFramework.Tools.StorageSelector.DriveInfo
  public sealed class DriveCimService : IDriveCimService
  {
   private static readonly ILog Log = LogManager.GetLogger(typeof(DriveCimService));
-  private readonly WMIv1 _wmi = new WMIv1("root/CIMV2","Win32_DiskDrive");
-  private readonly Query _query = new Query("root/CIMV2");
-  private readonly PropertyCast _propertyCast = new PropertyCast("root/CIMV2");
+  private readonly DiskDriveCim _wmi = new DiskDriveCim("root/CIMV2","Win32_DiskDrive");
+  private readonly DiskPartitionCim _query = new DiskPartitionCim("root/CIMV2");
+  private readonly RemovableDevicesCim _propertyCast = new RemovableDevicesCim("root/CIMV2");
   private const string WmiNamespace = "root/CIMV2";
 
   public IDriveInfoWrapper[] GetDrives() 
   {
    try 
    {
-    var diskDrives = _wmi.GetInstances();
-    var partitions = _query.Execute(diskDrives);
-    return _propertyCast.ToDriveInfos(partitions).ToArray();
+    var diskDrives = _wmi.GetDiskInfo();
+    var partitions = _query.GetPartitionInfo(diskDrives);
+    return _propertyCast.GetRemovableDevices(partitions).ToArray();
    }
    catch (CimException)
    {
@@ -34,15 +34,15 @@ namespace Peldevio.ApplicationFramework.Tools.StorageSelector.DriveInfo
   {
    try
    {
-    foreach (var diskDrive in _wmi.GetInstances())
+    foreach (var diskDrive in _wmi.GetDiskInfo())
     {
      if (!IsRequestedDrive(scriptRequest, diskDrive))
      {
       continue;
      }
 
-     var partitions = _query.Execute(new[] { diskDrive });
-     return _propertyCast.ToDriveLetter(partitions);
+     var partitions = _query.GetPartitionInfo(new[] { diskDrive });
+     return _propertyCast.GetRemovableDevices(partitions).FirstOrDefault()?.Name;
     }
    }
    catch (CimException ex)
@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.StorageSelector.DriveInfo
    return null;
   }
 
-  private bool IsRequestedDrive(ScriptRequest scriptRequest, CimDiskDrive diskDrive)
+  private bool IsRequestedDrive(ScriptRequest scriptRequest, v diskDrive)
   {
    if (CimHelper.MapMediaTypeToDriveType(diskDrive.MediaType) != DriveType.Removable)
    {
