@@ -9,7 +9,7 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 
 using Drawing = System.Drawing;
 
-internal class NotificationBar
+internal class NotificationBar : IDisposable
 {
     internal const Int32 MinimumHeight = 30;
     internal const Int32 IconWidth = 36;
@@ -42,6 +42,14 @@ internal class NotificationBar
     internal void SetFont(Font font)
     {
         this.TextFont = font;
+    }
+
+    /// <summary>
+    /// Releases the text font the view handed in.
+    /// </summary>
+    public void Dispose()
+    {
+        this.TextFont?.Dispose();
     }
 
     internal void DrawNotifications(Graphics graphics, Rectangle clipRectangle, Boolean isDarkTheme)
@@ -104,7 +112,7 @@ internal class NotificationBar
 
         BrushCF brush = new BrushCF(color1, color2, Peldevio.ApplicationFramework.Interfaces.FillDirection.HORIZONTAL);
 
-        RectangleGradient.DrawFill(brush, clipRectangle, graphics);
+        GradientFill.Rectangle(graphics, clipRectangle, brush.StartColor, brush.EndColor, brush.FillDirection, null);
     }
 
     private void DrawLine(Graphics graphics, Pen pen, RectangleF clip)

@@ -93,6 +93,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         LeftToRight = HorizontalLeftToRight,
         Horizontal = HorizontalLeftToRight,
+        HORIZONTAL = HorizontalLeftToRight,
         /// <summary>
         /// Fills named by their angle (clockwise from left to right): 0 degrees runs left to right,
         /// 225 degrees from the lower right corner to the upper left one.

@@ -52,6 +52,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IComponent SummaryComponent { get; set; }
 
         /// <summary>
+        /// Gets the indicator that shows the alarm state (the notifier window shows it too).
+        /// </summary>
+        IAlarmIndicator AlarmIndicator { get; }
+
+        /// <summary>
         /// Gets the list of alarm groups.
         /// </summary>
         BindingList<IAlarmGroup> AlarmGroups { get; }

@@ -42,5 +42,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         string TimeZoneOSId { get; set; }
         bool AdjustForDaylightSaving { get; set; }
+        /// <summary>
+        /// With KeepDisplayOnWhileNotifierWindowIsVisible the display does not sleep while the
+        /// notifier window shows.
+        /// </summary>
+        bool KeepDisplayOnWhileNotifierWindowIsVisible { get; set; }
     }
 }

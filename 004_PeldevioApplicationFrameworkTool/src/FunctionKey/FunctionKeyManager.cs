@@ -49,6 +49,44 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
             set { base.Name = value; }
         }
 
+        /// <summary>
+        /// The function keys that act on every screen.
+        /// </summary>
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]
+        [PeldevioBrowsable(false)]
+        public FunctionKeys GlobalFunctionKeys
+        {
+            get
+            {
+                if (this.functionKeys == null)
+                {
+                    this.functionKeys = new FunctionKeys(this);
+                    this.functionKeys.ListChanged += this.OnListChanged;
+                }
+
+                return this.functionKeys;
+            }
+        }
+
+        /// <summary>
+        /// The function keys of each screen, one context a screen.
+        /// </summary>
+        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]
+        [PeldevioBrowsable(false)]
+        public OwnedList<FunctionKeyContext> LocalFunctionKeys
+        {
+            get
+            {
+                if (this.functionKeyContexts == null)
+                {
+                    this.functionKeyContexts = new OwnedList<FunctionKeyContext>(this, typeof(FunctionKeyContext));
+                    this.functionKeyContexts.ListChanged += this.OnListChanged;
+                }
+
+                return this.functionKeyContexts;
+            }
+        }
+
         private void RegisterWithScreenManager()
         {
             IMessageFilterService inputService = ServiceContainerCF.GetServiceSafe<IMessageFilterService>();

@@ -28,6 +28,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         private bool useWideScrollbars;
         private string timeZoneOSId;
         private bool adjustForDaylightSaving;
+        private bool keepDisplayOnWhileNotifierWindowIsVisible;
         #endregion
 
         #region Constructors
@@ -297,6 +298,12 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         {
             get { return this.adjustForDaylightSaving; }
             set { this.adjustForDaylightSaving = value; }
+        }
+
+        bool IProjectRunTimeSettings.KeepDisplayOnWhileNotifierWindowIsVisible
+        {
+            get { return this.keepDisplayOnWhileNotifierWindowIsVisible; }
+            set { this.keepDisplayOnWhileNotifierWindowIsVisible = value; }
         }
 
         #endregion
