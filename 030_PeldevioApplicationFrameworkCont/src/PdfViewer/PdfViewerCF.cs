@@ -336,8 +336,8 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 
 			//Get the screen resolution - needed for the conversions of page
 			//dimensions into pixels. Calculated as per the screen resolution
-			width = this.pdfSdkCF.GetDeviceCaps(hDC, LOGPIXELSX);
-			height = this.pdfSdkCF.GetDeviceCaps(hDC, LOGPIXELSY);
+			width = this.pdfSdkCF.GetDeviceCapability(hDC, LOGPIXELSX);
+			height = this.pdfSdkCF.GetDeviceCapability(hDC, LOGPIXELSY);
 
 			//Convert the bitmap page width into pixels with screen
 			//resolution information - else the drawing will put all the content in a small 

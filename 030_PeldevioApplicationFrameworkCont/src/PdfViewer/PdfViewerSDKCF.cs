@@ -144,6 +144,59 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
       return IntPtr.Zero; 
     }
 
+    // The wrapper calls under the names PdfViewerCF uses: one SDK instance, a document handle,
+    // a page handle standing for the page's bitmap.
+    public IntPtr CreateInstance ()
+    {
+      return NullHandle();
+    }
+
+    public void InitIdentitySDK (IntPtr instance)
+    {
+      Initialize(instance);
+    }
+
+    public void ReleaseIdentitySDK ()
+    {
+      Shutdown();
+    }
+
+    public int LoadPdfFile (string szIn_FilePath, string szIn_Password)
+    {
+      return LoadDocument(szIn_FilePath, szIn_Password);
+    }
+
+    public int GetPages (int nDocID)
+    {
+      return GetPageCount(nDocID);
+    }
+
+    public int GetPdfData (int nDocID, int nPageIndex)
+    {
+      return OpenPage(nDocID, nPageIndex);
+    }
+
+    public void PrintGraphs (IntPtr hdc, int nPageID, int xDst, int yDst, int wDst,
+      int hDst, int xSrc, int ySrc, int wSrc, int hSrc)
+    {
+      RenderPage(hdc, nPageID, xDst, yDst, wDst, hDst, xSrc, ySrc, wSrc, hSrc);
+    }
+
+    public int DeleteObject (int nPageID)
+    {
+      return ClosePage(nPageID);
+    }
+
+    public int ReleasePdfPageCache (int nDocID)
+    {
+      return CloseDocument(nDocID);
+    }
+
+    public bool GetTocData (int nDocID, TreeView tocTreeView)
+    {
+      return PopulateTableOfContents(nDocID, tocTreeView);
+    }
+
     private PdfViewerCFBookmark ReadBookmark (int docID, int bookmarkID)
     {
       uint cntBytes = 0;

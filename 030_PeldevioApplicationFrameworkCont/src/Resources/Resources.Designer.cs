@@ -219,6 +219,26 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap CurveNotVisible {
+            get {
+                object obj = ResourceManager.GetObject("CurveNotVisible", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CurveVisible {
+            get {
+                object obj = ResourceManager.GetObject("CurveVisible", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_ACTIVE_ONE_240x160 {
             get {
                 object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_ACTIVE_ONE_240x160", resourceCulture);
@@ -292,6 +312,16 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
         internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_UNACK_TWO_320x240 {
             get {
                 object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_UNACK_TWO_320x240", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap esx {
+            get {
+                object obj = ResourceManager.GetObject("esx", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
