@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Core.Api.DataSource;
+using Core.Api.GlobalReference;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Data;
+using Peldevio.ApplicationFramework.Common.Graphics.Logic;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.Trend;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.TrendViewer;
+using Tests.Extensions;
+using Xunit;
+using Form = Peldevio.ApplicationFramework.Controls.Controls.Form;
+
+namespace Tests.Controls
+{
+    /// <summary>
+    /// A trend viewer on a screen: on each tick of the panel's timer its curve takes the value of
+    /// its tag and draws it.
+    /// </summary>
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
+    public class TrendViewerTests : IDisposable
+    {
+        private static readonly Type[] Services =
+        {
+            typeof(IGlobalReferenceService), typeof(IDateTimeEditService), typeof(ITimerService),
+            typeof(IFastLoggingFeatureLogicService), typeof(ITrendDataServiceCF), typeof(IDrawingServiceCF), typeof(IRenderableControlService)
+        };
+
+        private readonly Tag tag = new Tag();
+        private readonly List<Action<int, bool>> ticks = new List<Action<int, bool>>();
+        private DateTime now = new DateTime(2026, 12, 13, 14, 0, 0);
+
+        public TrendViewerTests()
+        {
+            var tags = new ServiceDouble<IGlobalReferenceService>()
+                .On("GetObject", args => (string)args[0] == "Tags.A0" ? tag : null)
+                .On("GetObjects", args => new IDataLogger[0]).Service;
+            var clock = new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", args => now).Service;
+            Register(typeof(IGlobalReferenceService), tags);
+            Register(typeof(IDateTimeEditService), clock);
+            Register(typeof(ITimerService), new ServiceDouble<ITimerService>().On("Register", args =>
+            {
+                ticks.Add((Action<int, bool>)args[1]);
+                return null;
+            }).Service);
+            Register(typeof(IDrawingServiceCF), new Peldevio.ApplicationFramework.Tools.Drawing.DrawingServiceCF());
+            // The trend's background as the designer renders it for the panel.
+            var background = new Bitmap(320, 200);
+            var rendered = new ServiceDouble<INativeBitmap>().On("get_Bitmap", args => background).On("get_Width", args => 320).On("get_Height", args => 200).Service;
+            Register(typeof(IRenderableControlService), new ServiceDouble<IRenderableControlService>().On("GetSymbol", args => (string)args[0] == "Background.Trend1" ? rendered : null).Service);
+            Register(typeof(IFastLoggingFeatureLogicService), new ServiceDouble<IFastLoggingFeatureLogicService>().Service);
+            // The trend data tool's service, its caches set up from the project's trend viewer list.
+            var trendData = new TrendData(tags, clock);
+            trendData.Setup(new XDocument(new XElement("TrendViewers",
+                new XElement("TrendViewer", new XAttribute("Name", "Background.Trend1"), new XAttribute("Time", "PT4M"), new XAttribute("HistoryInterval", "300"),
+                    new XElement("DataSources", new XElement("DataSource", new XAttribute("Name", "Tags.A0")))))));
+            Register(typeof(ITrendDataServiceCF), trendData);
+            try
+            {
+                PeldevioApplication.Initialize();
+            }
+            catch (InvalidOperationException)
+            {
+                // Initialized by an earlier test.
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (Type service in Services)
+            {
+                ServiceContainerCF.Instance.RemoveService(service);
+            }
+        }
+
+        private static void Register(Type service, object instance)
+        {
+            if (ServiceContainerCF.Instance.GetService(service) != null)
+            {
+                ServiceContainerCF.Instance.RemoveService(service);
+            }
+
+            ServiceContainerCF.Instance.AddService(service, instance);
+        }
+
+        [Fact]
+        public void TheCurveTakesItsTagsValuesOnEachTick()
+        {
+            using (var screen = new Screen())
+            {
+                var trend = new TrendViewerCF
+                {
+                    Name = "Trend1", Left = 10, Top = 10, Width = 320, Height = 200, ValueScaleMinimum = 0, ValueScaleMaximum = 100,
+                    Background = new BrushCF(Color.Black), Foreground = new BrushCF(Color.White), ScaleColor = new BrushCF(Color.White), GridLineColor = new BrushCF(Color.Gray),
+                    IndicatorMargin = new ThicknessCF(40d, 20d, 10d, 30d), TimeTextScaleMargin = new ThicknessCF(40d, 175d, 10d, 5d),
+                    ValueTextScaleMargin = new ThicknessCF(2d, 20d, 285d, 30d), ValueTextScaleMaxMargin = new ThicknessCF(2d, 20d, 285d, 30d),
+                    ValueMajorScaleMargin = new ThicknessCF(30d, 20d, 282d, 30d), ValueMajorScaleMaxMargin = new ThicknessCF(30d, 20d, 282d, 30d),
+                    ValueMinorScaleMargin = new ThicknessCF(34d, 20d, 282d, 30d), ValueMinorScaleMaxMargin = new ThicknessCF(34d, 20d, 282d, 30d)
+                };
+                var curve = new CurveCF { Name = "Curve1", Color = Color.Red, DataSourceName = "Tags.A0" };
+                ((System.ComponentModel.ISupportInitialize)trend).BeginInit();
+                trend.Curves.Add(curve);
+                screen.Add(trend);
+                ((System.ComponentModel.ISupportInitialize)trend).EndInit();
+                screen.Show();
+                screen.Paint();
+                WaitUntil(() => !trend.TrendViewerLogic.IsLoadingData);
+                Assert.NotEmpty(ticks);
+
+                tag.Change(20);
+                Tick();
+                tag.Change(80);
+                Tick();
+
+                Assert.Equal(80d, ((VariantValue)((ICurve)curve).GetCurveValueAtTime(now)).Double);
+                Assert.Equal(20d, ((VariantValue)((ICurve)curve).GetCurveValueAtTime(now.AddSeconds(-1))).Double);
+                Assert.Contains(Color.Red.ToArgb(), Pixels(trend.WorkAreaBitmap));
+            }
+        }
+
+        private void Tick()
+        {
+            now = now.AddSeconds(1);
+            ticks.ForEach(tick => tick(1000, true));
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+
+            Assert.True(condition());
+        }
+
+        private static IEnumerable<int> Pixels(Bitmap bitmap)
+        {
+            for (int x = 0; x < bitmap.Width; x++)
+            {
+                for (int y = 0; y < bitmap.Height; y++)
+                {
+                    yield return bitmap.GetPixel(x, y).ToArgb();
+                }
+            }
+        }
+
+        private sealed class Screen : Form
+        {
+            public Screen()
+            {
+                ClientSize = new Size(400, 300);
+                FormBorderStyle = FormBorderStyle.None;
+                Background = new BrushCF(Color.Black);
+            }
+
+            public void Add(BaseObject primitive)
+            {
+                primitive.ScreenOwnerName = "Background";
+                DrawingPrimitives.Add(primitive);
+            }
+
+            public new void Paint()
+            {
+                using (var bitmap = new Bitmap(ClientSize.Width, ClientSize.Height))
+                {
+                    DrawToBitmap(bitmap, new Rectangle(Point.Empty, ClientSize));
+                }
+            }
+        }
+
+        private sealed class TrendData : TrendDataServiceCF
+        {
+            public TrendData(IGlobalReferenceService tags, IDateTimeEditService clock)
+                : base(new LazyWrapper<IGlobalReferenceService>(() => tags), new LazyWrapper<IDateTimeEditService>(() => clock))
+            {
+            }
+
+            public void Setup(XDocument trendViewers)
+            {
+                SetupCachesFromDocumentContent(trendViewers);
+            }
+        }
+
+        /// <summary>
+        /// A tag as the trend sees it: its value.
+        /// </summary>
+        private sealed class Tag : IValue
+        {
+            private object value = new VariantValue(0);
+
+            public event EventHandler<ValueChangedEventArgs> ValueChange;
+
+            public object Value
+            {
+                get { return value; }
+                set { Change(new VariantValue(value).Double); }
+            }
+
+            public void Change(double newValue)
+            {
+                value = new VariantValue(newValue);
+                ValueChange?.Invoke(this, new ValueChangedEventArgs((VariantValue)value));
+            }
+        }
+    }
+}
