@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Text.RegularExpressions;
+using System.Xml;
+using System.Xml.Linq;
 using Common.Api.Interfaces;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
@@ -76,6 +78,18 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
         public XDocumentLoader( IXmlEncryptionStrategyDesigntime serializationEncryptionStrategy )
         {
             _serializationEncryptionStrategy = serializationEncryptionStrategy;
+        }
+
+        public XDocument Load( string path )
+        {
+            var xmlDocument = new XmlDocument();
+            xmlDocument.Load( path );
+            if ( _serializationEncryptionStrategy.IsDocumentEcrypted( xmlDocument ) )
+            {
+                xmlDocument = _serializationEncryptionStrategy.DecryptDocument( xmlDocument );
+            }
+
+            return XDocument.Parse( xmlDocument.OuterXml );
         }
     }
 

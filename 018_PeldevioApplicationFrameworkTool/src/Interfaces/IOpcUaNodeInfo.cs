@@ -1,0 +1,23 @@
+using System;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The contract OpcUaNodeInfo implements; the members its callers use.
+    /// </summary>
+    public interface IOpcUaNodeInfo
+    {
+        string BrowseName { get; set; }
+        ushort BrowseNameNamespaceIndex { get; set; }
+        string DisplayName { get; set; }
+        string NamespaceUri { get; set; }
+        string IdType { get; set; }
+        object Identifier { get; set; }
+        ushort NamespaceIndex { get; set; }
+        uint ServerIndex { get; set; }
+        Type Type { get; set; }
+        AccessLevel UserAccessLevel { get; set; }
+        int ValueRank { get; set; }
+        string NamespacePrefix { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// The contract ScreenGroupProjectItem implements; the members its callers use.
+    /// </summary>
+    public interface IScreenGroupProjectItem
+    {
+        void MoveChildToParent(IProjectItem child);
+        void MoveChildFromParentGroup(IProjectItem child);
+        void AddContextualCommands(IMenuCommand[] menuCommands);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
+{
+    /// <summary>
+    /// The contract SystemRequirements implements; the members its callers use.
+    /// </summary>
+    public interface ISystemRequirements
+    {
+        bool? SntpTimeSynchronization { get; set; }
+        string SntpTimeServer { get; set; }
+        int? SntpTimeUpdateInterval { get; set; }
+        bool? PowerSavingDisplay { get; set; }
+        int? PowerSavingDisplayTimeout { get; set; }
+    }
+}
