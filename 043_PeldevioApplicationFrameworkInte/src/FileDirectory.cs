@@ -34,6 +34,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Usb = 5,
         USBMemory = 5,
+        UsbMemory = 5,
         SdCard = 3,
         SDCard = 3,
         /// <summary>
@@ -64,6 +65,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Report templates
         /// </summary>
         ReportTemplates = 6,
+        /// <summary>
+        /// The names the report code uses for the report templates' folder
+        /// </summary>
+        Templates = ReportTemplates,
+        OfflineReportTemplates = ReportTemplates,
+        ReportTemplateFilesFolder = ReportTemplates,
+        /// <summary>
+        /// No directory chosen
+        /// </summary>
+        None = NotApplicable,
+        /// <summary>
+        /// A destination given as a path by the caller
+        /// </summary>
+        Other = 24,
         /// <summary>
         /// The runtime's data folder on the USB memory
         /// </summary>

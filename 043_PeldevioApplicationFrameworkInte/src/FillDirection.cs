@@ -94,6 +94,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         LeftToRight = HorizontalLeftToRight,
         LeftRight = HorizontalLeftToRight,
         Horizontal = HorizontalLeftToRight,
+        HORIZONTAL = HorizontalLeftToRight,
         /// <summary>
         /// Fills named by their angle (clockwise from left to right): 0 degrees runs left to right,
         /// 225 degrees from the lower right corner to the upper left one.
@@ -120,6 +121,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From bottom to top.
         /// </summary>
         BottomToTop = VerticalBottomToTop,
+        FillUp = VerticalBottomToTop,
         VerticalMirrored = VerticalBottomToTop,
         /// <summary>
         /// Start colour at both sides, end colour in the middle.
@@ -143,6 +145,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From upper right corner to lower left corner.
         /// </summary>
         BackwardDiagonal = DiagonalTopRightToBottomLeft,
+        TopRightToBottomLeft = DiagonalTopRightToBottomLeft,
         DiagonalBackward = DiagonalTopRightToBottomLeft,
         /// <summary>
         /// From lower left corner to upper right corner.
@@ -160,6 +163,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DiagonalLeft = 14,
         DiagonalLeftCenter = 15,
         DiagonalRight = 16,
+        RightDiagonal = DiagonalRight,
         DiagonalRightCenter = 17,
         /// <summary>
         /// Fills of the gradient painter: a triangle, two vertical halves, fills leaking from an
