@@ -31,6 +31,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DateTime = DateAndTime,
 
         /// <summary>
+        /// The name the database export's date folders use for Date
+        /// </summary>
+        LongDate = Date,
+
+        /// <summary>
         /// The date as year-month-day and the time: sorts as text (file lists)
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]

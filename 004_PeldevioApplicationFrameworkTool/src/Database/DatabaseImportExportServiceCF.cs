@@ -8,7 +8,6 @@ using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Database;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
-using Peldevio.ApplicationFramework.Common.Runtime.Tasks;
 using Peldevio.ApplicationFramework.Common.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.IO;
@@ -74,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         public DatabaseImportExportServiceCF() : this(
             Core.Api.Service.ServiceContainerCF.GetServiceLazy<Core.Api.GlobalReference.IGlobalReferenceService>(),
             new LazyCF<ISystemSettings>(() => GlobalsBase.Instance.SystemSettings),
-            new ActionConsumer(typeof(DatabaseImportExportServiceCF).FullName, (int)RuntimeTaskPriority.Database, System.Threading.ThreadPriority.Normal, runSeparatedFromBackgroundTasks: false),
+            new Peldevio.ApplicationFramework.Common.Threading.ActionConsumer(typeof(DatabaseImportExportServiceCF).FullName, priority: System.Threading.ThreadPriority.Normal, yieldBetweenJobs: false),
             !PeldevioApplication.UseVNextTarget)
         {
         }
@@ -128,7 +127,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
 
             this.ExportToFile(exportParams);
 
-            this.actionConsumer.Enqueue(() => this.Export(exportParams), onFinishedAction, isUrgent: false);
+            this.actionConsumer.Enqueue(() => this.Export(exportParams), onFinishedAction);
         }
 
         private bool InformationBeforeExport()
@@ -282,6 +281,35 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         private FileHelperCF FileHelper => fileHelperCf ??= new FileHelperCF();
 
         private IAlarmServer AlarmServer => alarmServer ??= globalReferenceService.Value.GetObject<IAlarmServer>("IOPCAlarmAndEvent");
+
+        /// <summary>
+        /// The storage the alarm server keeps its alarms in.
+        /// </summary>
+        private const string AlarmServerStorageName = "AlarmServerStorage";
+
+        private static bool IsExportingAlarmDatabase(IDatabaseExportParams exportParams)
+        {
+            return exportParams.DatabaseName == AlarmServerStorageName;
+        }
+
+        private bool IsExportingAlarmTable(IDatabaseExportParams exportParams)
+        {
+            return AlarmServer != null && exportParams.TableName == AlarmServer.DataBaseTableName;
+        }
+
+        /// <summary>
+        /// An export to the internal directory is kept beside the runtime: it gets no group or date subfolder.
+        /// </summary>
+        private void AdjustSubfolder(IDatabaseExportParams exportParams, ref string useSubFolder, ref bool addSubfolder)
+        {
+            if (exportParams.CSVFileDirectory != FileDirectory.Internal)
+            {
+                return;
+            }
+
+            useSubFolder = string.Empty;
+            addSubfolder = false;
+        }
 
         private void WriteAlarmsToDatabase()
         {
