@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using Core.Api.DI.PlatformFactory;
+using Core.Api.GlobalReference;
+using Core.Api.Platform;
+using Core.Api.Service;
+using Core.Engine.GlobalReference;
+using Peldevio.ApplicationFramework.Controls.NonVolatile;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+using Peldevio.ApplicationFramework.Storage.Query;
+using Peldevio.ApplicationFramework.Storage.Settings;
+using Peldevio.ApplicationFramework.Threading;
+using Peldevio.ApplicationFramework.Tools.Database;
+using Peldevio.ApplicationFramework.Tools.NonVolatile;
+using Peldevio.ApplicationFramework.Tools.Storage;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+
+namespace Tests.Tools3
+{
+    /// <summary>
+    /// The databases backed up to the files the caller names, through the database backup service (as the
+    /// database tool registers it): the main runtime database by the service itself, the non-volatile one
+    /// by the non-volatile service; each backup opens as a database holding the rows written before it.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class DatabaseBackupTests : IDisposable
+    {
+        private readonly string rootDirectory = Path.Combine(Path.GetTempPath(), "Yard backup " + Guid.NewGuid().ToString("N"));
+        private readonly string backupDirectory;
+        private readonly IStorageService storageService = new StorageServiceCF();
+        private readonly StorageCacheService storageCache;
+        private StorageCacheService backupCache;
+
+        public DatabaseBackupTests()
+        {
+            backupDirectory = Path.Combine(rootDirectory, "Backup");
+            Directory.CreateDirectory(backupDirectory);
+            ServiceContainerCF.Instance.Clear();
+
+            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
+            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
+            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+            ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().Service);
+            ServiceContainerCF.Instance.AddService(typeof(IOpcClientServiceCF), new ServiceDouble<IOpcClientServiceCF>().Service);
+            // The project's objects (no alarm server here) and the import/export service the database tool registers beside the backup service.
+            ServiceContainerCF.Instance.AddService(typeof(IGlobalReferenceService), new GlobalReferenceTool());
+            ServiceContainerCF.Instance.AddService(typeof(IDatabaseImportExportService), new DatabaseImportExportServiceCF());
+
+            storageCache = new StorageCacheService(Settings(rootDirectory));
+            ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), storageCache);
+        }
+
+        public void Dispose()
+        {
+            backupCache?.Dispose();
+            storageCache.Dispose();
+            ServiceContainerCF.Instance.Clear();
+            Directory.Delete(rootDirectory, true);
+        }
+
+        private IStorageProviderSettings Settings(string directory)
+        {
+            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
+            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = directory;
+            return settings;
+        }
+
+        private static void Store(IStorage storage, string tag, string value)
+        {
+            var item = new NonVolatileStorableItem(tag, typeof(string).Name, value);
+            storage.Scheme.EnsureTable(item);
+            storage.Query.Insert(item);
+        }
+
+        [Fact]
+        public void TheMainAndNonVolatileDatabasesAreBackedUpToTheNamedFiles()
+        {
+            IStorageCacheService cache = storageCache;
+            Store(cache.GetStorage("RuntimeData"), "Main", "1");
+            Store(cache.GetStorage("RuntimeData"), "Main2", "2");
+            Store(cache.GetStorage("NonVolatile"), "Speed", "1250");
+            ServiceContainerCF.Instance.AddService(typeof(INonVolatileService), new NonVolatileServiceCF());
+
+            IDatabaseBackupService backupService = new DatabaseBackupService();
+            Assert.True(backupService.BackupDatabases(new DatabaseParams
+            {
+                MainDatabaseFilepath = Path.Combine(backupDirectory, "RuntimeData.db"),
+                NonVolatileDatabaseFilepath = Path.Combine(backupDirectory, "NonVolatile.db")
+            }));
+
+            backupCache = new StorageCacheService(Settings(backupDirectory));
+            IStorageCacheService backups = backupCache;
+            // The project's storages share the runtime's database file: each backup holds every row written before it.
+            Assert.Equal(3, backups.GetStorage("RuntimeData").Query.Count(NonVolatileStorableItem.StorageTableName));
+            Assert.Equal(1, backups.GetStorage("NonVolatile").Query.Count(NonVolatileStorableItem.StorageTableName,
+                WhereExpression.Where(NonVolatileStorableItem.TagColumnName).IsEqualTo("Speed").And(NonVolatileStorableItem.ValueColumnName).IsEqualTo("1250")));
+            // Nothing named: nothing to back up.
+            Assert.False(backupService.BackupDatabases(new DatabaseParams()));
+        }
+    }
+}
