@@ -46,7 +46,7 @@ namespace Tests.Tags
             public bool IsInSimulationMode => false;
         }
 
-        private sealed class Device : IDisposable
+        internal sealed class Device : IDisposable
         {
             private readonly Process process;
 
@@ -85,7 +85,7 @@ namespace Tests.Tags
             }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -9,6 +9,8 @@ namespace Core.Engine.GlobalReference
     public sealed class GlobalReferenceTool : Tool, IGlobalReferenceService
     {
         private const string globalsKeyWord = "Globals.";
+        // The local project's root as tag paths name it (e.g. the report's tag resolver's "\\This\Tags.D1").
+        private const string thisKeyWord = @"\\This\";
         private readonly IFallbackPathLookupIndex fallbackLookupIndex;
         private readonly Dictionary<string, IPathLookupIndex> pathLookupIndices;
 
@@ -132,6 +134,11 @@ namespace Core.Engine.GlobalReference
 
         private static string RemoveKeyWord(string path)
         {
+            if (path.StartsWith(thisKeyWord, System.StringComparison.OrdinalIgnoreCase))
+            {
+                path = path.Substring(thisKeyWord.Length);
+            }
+
             return path.StartsWith(globalsKeyWord, System.StringComparison.OrdinalIgnoreCase)
                 ? path.Substring(globalsKeyWord.Length)
                 : path;

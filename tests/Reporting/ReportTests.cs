@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Core.Api.Application;
+using Core.Api.GlobalReference;
+using Core.Api.Service;
+using Core.Component.Api.Instantiation;
+using Core.Component.Engine.Instantiation;
+using Core.Engine.Application;
+using Core.Engine.DI.PlatformFactory;
+using Core.Engine.GlobalReference;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Reporting;
+using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
+using Peldevio.ApplicationFramework.Tools.DriverProperties;
+using Peldevio.ApplicationFramework.Tools.Native;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
+using Peldevio.ApplicationFramework.Tools.Reporting;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Tests.Tags;
+using Xunit;
+using ProjectTags = Peldevio.ApplicationFramework.Generated.Tags;
+
+namespace Tests.Reporting
+{
+    /// <summary>
+    /// A report of the project's tag values: its Excel template in the project's report templates folder,
+    /// saved through the Reports root component's generate action, with the values the Modbus device stand-in holds.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public class ReportTests
+    {
+        /// <summary>
+        /// The project assembly hosts the run, in simulation as off a panel (the platform factory's candidates).
+        /// </summary>
+        private sealed class ProjectApplication : ICoreApplication
+        {
+            private static readonly string assembly = typeof(ProjectTags).Assembly.Location;
+
+            public string StartupPath => Path.GetDirectoryName(assembly);
+
+            public string HostingApplication => Path.GetFileName(assembly);
+
+            public bool IsInSimulationMode => true;
+        }
+
+        /// <summary>
+        /// A generated project with reports registers its Reports root component under its name, as this does.
+        /// </summary>
+        private sealed class RootIndex : IPathLookupIndex
+        {
+            private readonly object root;
+
+            public RootIndex(string rootName, object root)
+            {
+                RootName = rootName;
+                this.root = root;
+            }
+
+            public string RootName { get; }
+
+            public T GetObject<T>(string path) where T : class => path == RootName ? root as T : null;
+
+            public T[] GetObjects<T>(bool includeMembers = true) where T : class => root is T t ? new[] { t } : new T[0];
+        }
+
+        private static void WriteTemplate(string path, params string[] cellTexts)
+        {
+            using (var document = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
+            {
+                var workbookPart = document.AddWorkbookPart();
+                workbookPart.Workbook = new Workbook();
+                var strings = workbookPart.AddNewPart<SharedStringTablePart>();
+                strings.SharedStringTable = new SharedStringTable(cellTexts.Select(t => new SharedStringItem(new Text(t))));
+                var sheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                var rows = cellTexts.Select((t, i) => new Row(new Cell { CellReference = "A" + (i + 1), DataType = CellValues.SharedString, CellValue = new CellValue(i.ToString()) }) { RowIndex = (uint)(i + 1) });
+                sheetPart.Worksheet = new Worksheet(new SheetData(rows));
+                workbookPart.Workbook.AppendChild(new Sheets(new Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = 1, Name = "Report" }));
+            }
+        }
+
+        private static string CellText(WorkbookPart workbookPart, string reference)
+        {
+            var cell = workbookPart.WorksheetParts.Single().Worksheet.Descendants<Cell>().Single(c => c.CellReference == reference);
+            return cell.DataType != null && cell.DataType.Value == CellValues.SharedString
+                ? workbookPart.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().ElementAt(int.Parse(cell.CellValue.Text)).InnerText
+                : cell.CellValue?.Text ?? cell.InlineString?.InnerText;
+        }
+
+        [Fact]
+        public void ASavedReportHoldsTheTagValuesWhereItsTemplateNamesTheTags()
+        {
+            int port = ModbusTagTests.FreePort();
+            string output = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            string template = null;
+            using (new ModbusTagTests.Device(port, "1=1234", "3=77"))
+            {
+                Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
+                File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
+                    "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
+                var toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+                    Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
+                    Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                    Start.RuntimeTool(typeof(RootComponentTool)),
+                    Start.RuntimeTool(typeof(NativeToolCF)),
+                    Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
+                    Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
+                    Start.RuntimeTool(typeof(OpcClientToolCF))));
+                toolManager.LoadTools();
+                toolManager.Start();
+                try
+                {
+                    ServiceContainerCF.Instance.AddService(typeof(IBrandService), new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
+                    // The date/time tool (not in the build yet) gives the panel's local time for the report's file name.
+                    ServiceContainerCF.Instance.AddService(typeof(IDateTimeEditService), new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", a => DateTime.Now).Service);
+                    new Tools1.Generated.Globals(toolManager);
+                    var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+                    setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
+                    setup.Start();
+                    string templates = Path.Combine(PeldevioApplication.StartupPath, "Project Files", "Reports", "Templates");
+                    Directory.CreateDirectory(templates);
+                    template = Path.Combine(templates, "Shift.xlsx");
+                    WriteTemplate(template, "[[Tags.D1]]", "Speed [[Tags.A0]] rpm", "[[Tags.NoSuchTag]]");
+
+                    var reports = new Reports();
+                    ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex(new RootIndex("Reports", reports));
+                    var report = new Report("Shift.xlsx") { Name = "Shift" };
+                    reports.ReportItems.Add(report);
+                    reports.GenerateReport(GenerateReportAction.SaveReport, "Shift", FileDirectory.Other, output);
+
+                    // The report is written on a background task and moved to its time-stamped name when complete.
+                    for (int i = 0; i < 200 && !(Directory.Exists(output) && Directory.GetFiles(output, "Shift_*.xlsx").Any()); i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    string saved = Assert.Single(Directory.GetFiles(output, "*.xlsx"));
+                    Assert.StartsWith("Shift_", Path.GetFileName(saved));
+                    using (var document = SpreadsheetDocument.Open(saved, false))
+                    {
+                        Assert.Equal("1234", CellText(document.WorkbookPart, "A1"));
+                        Assert.Equal("Speed 77 rpm", CellText(document.WorkbookPart, "A2"));
+                        Assert.Equal("####", CellText(document.WorkbookPart, "A3"));
+                    }
+                }
+                finally
+                {
+                    toolManager.Stop();
+                    if (template != null)
+                    {
+                        File.Delete(template);
+                    }
+
+                    if (Directory.Exists(output))
+                    {
+                        Directory.Delete(output, true);
+                    }
+                }
+            }
+        }
+    }
+}
