@@ -1,14 +1,27 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using Core.Api.Application;
+using Core.Api.Lifecycle;
 using Core.Api.Service;
 using Core.Component.Api.Instantiation;
 using Core.Component.Engine.Instantiation;
+using Core.Engine.Application;
 using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.Common.Constants;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.CachedDataItem;
+using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
+using Peldevio.ApplicationFramework.Tools.DriverProperties;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.WebServer;
 using Tests.CoreParts;
+using Tests.Extensions;
 using Xunit;
 
 namespace Tests.WebServer.Generated
@@ -199,6 +212,94 @@ namespace Tests.WebServer
             {
                 File.Delete(page);
                 setup.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The project assembly is the hosting application the generated root components are created from.
+        /// </summary>
+        private sealed class ProjectApplication : ICoreApplication
+        {
+            private static readonly string assembly = typeof(Peldevio.ApplicationFramework.Generated.Tags).Assembly.Location;
+
+            public string StartupPath => Path.GetDirectoryName(assembly);
+
+            public string HostingApplication => Path.GetFileName(assembly);
+
+            public bool IsInSimulationMode => false;
+        }
+
+        [Fact]
+        public void TheWebServerReadsTheProjectsTagsFromTheController()
+        {
+            int devicePort = FreePort();
+            string dir = Path.GetDirectoryName(typeof(WebServerTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "stubs", "ModbusDevice", "modbus_device.py")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+
+            var device = Process.Start(new ProcessStartInfo("/usr/bin/python3", Path.Combine(dir, "stubs", "ModbusDevice", "modbus_device.py") + " --port " + devicePort + " --commands --set 1=1234")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            });
+            Assert.Equal("ready", device.StandardOutput.ReadLine());
+            Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
+            File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
+                "Host=localhost\nPort=" + devicePort + "\nStation=1\nTimeout=500\n");
+            var toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
+                Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
+                Start.RuntimeTool(typeof(OpcClientToolCF)),
+                Start.RuntimeTool(typeof(CachedDataItemToolCF)),
+                Start.RuntimeTool(typeof(WebServerConfigToolCF))));
+            Generated.WebServer webServer = null;
+            try
+            {
+                toolManager.LoadTools();
+                toolManager.Start();
+                ServiceContainerCF.Instance.AddService(typeof(IBrandService),
+                    new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
+                Generated.WebServer.DesignedPort = FreePort();
+                var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+                var tags = setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" }).OfType<Peldevio.ApplicationFramework.Generated.Tags>().Single();
+                setup.Start();
+                // The project holds no web server; one is started beside its root components.
+                webServer = new Generated.WebServer();
+                ((IStartup)webServer).Init();
+                ((IStartup)webServer).Run();
+                for (int i = 0; i < 100 && tags.D1.Value.Int != 1234; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                using (var response = Get(Root + "tags/D1"))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    var tag = Newtonsoft.Json.Linq.JObject.Parse(reader.ReadToEnd());
+                    Assert.Equal("D1", (string)tag["name"]);
+                    Assert.Equal(1234, (int)tag["value"]);
+                }
+
+                using (var response = Get(Root + "tags/NoSuchTag"))
+                {
+                    Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                }
+            }
+            finally
+            {
+                ((IStoppable)webServer)?.Stop();
+                toolManager.Stop();
+                device.StandardInput.Close();
+                if (!device.WaitForExit(5000))
+                {
+                    device.Kill();
+                }
             }
         }
     }
