@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimeZoneRegionSettings
 
 		private void InitializeLanguageDropdown()
         {
-            bool isMultiLanguageDisplayEnabled = ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings["EnableMulti-LanguageDisplay"]?.Value == Texts.Yes;
+            bool isMultiLanguageDisplayEnabled = ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings["EnableMulti-LanguageDisplay"]?.Value == TextsCF.Yes;
 			CultureInfo currentCulture = this.cultureInfoList.FirstOrDefault((CultureInfo cultureInfo) => IsSameCultureInfoAs(cultureInfo, CultureInfo.CurrentCulture));
 			List<string> languageNames = this.cultureInfoList.Select((CultureInfo cultureInfo) => cultureInfo.NativeName).ToList();
             languageNames.Insert(0, TextsCF.SystemSetting.GetTranslation() + " - " + CultureInfo.InstalledUICulture.NativeName + ")");

@@ -1,0 +1,93 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Core.Api.Application;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
+using Peldevio.ApplicationFramework.Tools.TimeZoneRegionSettings;
+using Tests.Extensions;
+using Xunit;
+
+namespace Tests.Panel
+{
+    /// <summary>
+    /// The time zone set on the date/time service is kept in the runtime's settings file: the next start reads
+    /// it back, gives its local time and shows it in the time zone and region dialog.
+    /// </summary>
+    public class DateTimeServiceTests
+    {
+        private sealed class Host : ICoreApplication
+        {
+            public string StartupPath => Path.GetDirectoryName(typeof(DateTimeServiceTests).Assembly.Location);
+
+            public string HostingApplication => "Tests";
+
+            public bool IsInSimulationMode => true;
+        }
+
+        private static readonly string[] Keys = { "TimeZone", "DaylightSaving", "RegionSettings" };
+
+        [Fact]
+        public void TheZoneSetIsKeptAndReadAgainAtTheNextStart()
+        {
+            var before = Keys.ToDictionary(k => k, k => ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings[k]?.Value);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var uiCulture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                SetKeys(Keys.ToDictionary(k => k, k => (string)null));
+                IDateTimeEditService service = new DateTimeServiceCF();
+                Assert.Null(service.TimeZoneOSId);
+
+                // What the dialog's OK does with the zone the operator picked.
+                service.TimeZoneOSId = "Asia/Tokyo";
+                service.AdjustForDaylightSaving = false;
+                service.SaveSettingsToFile();
+
+                Assert.Equal("Asia/Tokyo", service.TimeZoneOSId);
+
+                IDateTimeEditService next = new DateTimeServiceCF();
+                Assert.Equal("Asia/Tokyo", next.TimeZoneOSId);
+                var tokyo = DateTime.UtcNow.AddHours(9);
+                Assert.InRange(next.LocalTime, tokyo.AddMinutes(-1), tokyo.AddMinutes(1));
+
+                // The dialog offers the zones of the runtime's list and shows the service's zone.
+                // Not disposed: disposing a dialog closes the panel's on-screen keyboard (a native process).
+                var form = new TimeZoneRegionSelectionForm(
+                    new LazyWrapper<ICoreApplication>(() => new Host()),
+                    new LazyWrapper<ISystemSettingsService>(() => new ServiceDouble<ISystemSettingsService>().Service),
+                    new LazyWrapper<IDateTimeEditService>(() => next),
+                    new[] { CultureInfo.InvariantCulture });
+                var zones = (ComboBox)form.Controls.Find("cb_timeZone", false).Single();
+                Assert.Equal(16, zones.Items.Count);
+                Assert.Equal("(UTC+09:00) Tokyo", zones.Text);
+            }
+            finally
+            {
+                SetKeys(before);
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+            }
+        }
+
+        private static void SetKeys(System.Collections.Generic.IDictionary<string, string> values)
+        {
+            var configuration = ConfigurationHelper.GetConfigurationFromAppData();
+            foreach (var value in values)
+            {
+                configuration.AppSettings.Settings.Remove(value.Key);
+                if (value.Value != null)
+                {
+                    configuration.AppSettings.Settings.Add(value.Key, value.Value);
+                }
+            }
+
+            configuration.Save(System.Configuration.ConfigurationSaveMode.Full);
+            System.Configuration.ConfigurationManager.RefreshSection("appSettings");
+        }
+    }
+}
