@@ -121,6 +121,15 @@ namespace Tests.Tags
             return created.OfType<ProjectTags>().Single();
         }
 
+        /// <summary>
+        /// Listens to the tag as a screen that shows it does: a tag nobody listens to (and not
+        /// always active) is made inactive when the tags start, and is not polled.
+        /// </summary>
+        private static void Show(GlobalDataItem tag)
+        {
+            tag.ValueChange += (sender, args) => { };
+        }
+
         private static bool Within(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
@@ -140,6 +149,8 @@ namespace Tests.Tags
                 ProjectTags tags = StartProject(port, out IToolManager toolManager);
                 try
                 {
+                    Show(tags.D1);
+                    Show(tags.A0);
                     Assert.True(Within(() => tags.D1.Value.Int == 1234 && tags.A0.Value.Int == 77));
                     Assert.Equal(DataQuality.Good, tags.D1.Value.Quality);
 
@@ -153,6 +164,21 @@ namespace Tests.Tags
                 {
                     toolManager.Stop();
                 }
+            }
+        }
+
+        [Fact]
+        public void ADeviceThatIsDownGivesBadQuality()
+        {
+            ProjectTags tags = StartProject(FreePort(), out IToolManager toolManager);
+            try
+            {
+                Show(tags.D1);
+                Assert.True(Within(() => tags.D1.Value.Quality == DataQuality.Bad));
+            }
+            finally
+            {
+                toolManager.Stop();
             }
         }
     }
