@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Core.Api.DataSource;
@@ -11,6 +13,7 @@ using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.Dialogs.TrendViewer;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.TrendViewer;
@@ -30,7 +33,7 @@ namespace Tests.Controls
         private static readonly Type[] Services =
         {
             typeof(IGlobalReferenceService), typeof(IDateTimeEditService), typeof(ITimerService),
-            typeof(IFastLoggingFeatureLogicService), typeof(ITrendDataServiceCF), typeof(IDrawingServiceCF), typeof(IRenderableControlService)
+            typeof(IFastLoggingFeatureLogicService), typeof(ITrendDataServiceCF), typeof(IDrawingServiceCF), typeof(IRenderableControlService), typeof(IScreenManager), typeof(INativeAPI)
         };
 
         private readonly Tag tag = new Tag();
@@ -95,24 +98,8 @@ namespace Tests.Controls
         {
             using (var screen = new Screen())
             {
-                var trend = new TrendViewerCF
-                {
-                    Name = "Trend1", Left = 10, Top = 10, Width = 320, Height = 200, ValueScaleMinimum = 0, ValueScaleMaximum = 100,
-                    Background = new BrushCF(Color.Black), Foreground = new BrushCF(Color.White), ScaleColor = new BrushCF(Color.White), GridLineColor = new BrushCF(Color.Gray),
-                    IndicatorMargin = new ThicknessCF(40d, 20d, 10d, 30d), TimeTextScaleMargin = new ThicknessCF(40d, 175d, 10d, 5d),
-                    ValueTextScaleMargin = new ThicknessCF(2d, 20d, 285d, 30d), ValueTextScaleMaxMargin = new ThicknessCF(2d, 20d, 285d, 30d),
-                    ValueMajorScaleMargin = new ThicknessCF(30d, 20d, 282d, 30d), ValueMajorScaleMaxMargin = new ThicknessCF(30d, 20d, 282d, 30d),
-                    ValueMinorScaleMargin = new ThicknessCF(34d, 20d, 282d, 30d), ValueMinorScaleMaxMargin = new ThicknessCF(34d, 20d, 282d, 30d)
-                };
-                var curve = new CurveCF { Name = "Curve1", Color = Color.Red, DataSourceName = "Tags.A0" };
-                ((System.ComponentModel.ISupportInitialize)trend).BeginInit();
-                trend.Curves.Add(curve);
-                screen.Add(trend);
-                ((System.ComponentModel.ISupportInitialize)trend).EndInit();
-                screen.Show();
-                screen.Paint();
-                WaitUntil(() => !trend.TrendViewerLogic.IsLoadingData);
-                Assert.NotEmpty(ticks);
+                CurveCF curve;
+                TrendViewerCF trend = ShowTrend(screen, out curve);
 
                 tag.Change(20);
                 Tick();
@@ -123,6 +110,54 @@ namespace Tests.Controls
                 Assert.Equal(20d, ((VariantValue)((ICurve)curve).GetCurveValueAtTime(now.AddSeconds(-1))).Double);
                 Assert.Contains(Color.Red.ToArgb(), Pixels(trend.WorkAreaBitmap));
             }
+        }
+
+        [Fact]
+        public void PressingTheCurvesIconInTheLegendHidesTheCurve()
+        {
+            using (var screen = new Screen())
+            {
+                Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).Service);
+                Register(typeof(INativeAPI), new NativeAPIWinForms());
+                CurveCF curve;
+                TrendViewerCF trend = ShowTrend(screen, out curve);
+
+                trend.ShowLegend();
+                var legend = screen.OwnedForms.OfType<TrendViewerLegend>().Single();
+                Control legendArea = legend.Controls.OfType<Panel>().Single();
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(legendArea, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 8, 8, 0) });
+
+                Assert.False(((ICurve)curve).IsVisible);
+                Assert.Equal(new[] { false }, trend.TrendViewerLegendSettings.CurveVisibility);
+                ((ITrendViewerCF)trend).CloseTrendLegend();
+            }
+        }
+
+        /// <summary>
+        /// A trend of one curve on Tags.A0, as the generated screen sets it up, shown and painted
+        /// once (which starts it); its history loaded.
+        /// </summary>
+        private static TrendViewerCF ShowTrend(Screen screen, out CurveCF curve)
+        {
+            var trend = new TrendViewerCF
+            {
+                Name = "Trend1", Left = 10, Top = 10, Width = 320, Height = 200, ValueScaleMinimum = 0, ValueScaleMaximum = 100,
+                Background = new BrushCF(Color.Black), Foreground = new BrushCF(Color.White), ScaleColor = new BrushCF(Color.White), GridLineColor = new BrushCF(Color.Gray),
+                IndicatorMargin = new ThicknessCF(40d, 20d, 10d, 30d), TimeTextScaleMargin = new ThicknessCF(40d, 175d, 10d, 5d),
+                ValueTextScaleMargin = new ThicknessCF(2d, 20d, 285d, 30d), ValueTextScaleMaxMargin = new ThicknessCF(2d, 20d, 285d, 30d),
+                ValueMajorScaleMargin = new ThicknessCF(30d, 20d, 282d, 30d), ValueMajorScaleMaxMargin = new ThicknessCF(30d, 20d, 282d, 30d),
+                ValueMinorScaleMargin = new ThicknessCF(34d, 20d, 282d, 30d), ValueMinorScaleMaxMargin = new ThicknessCF(34d, 20d, 282d, 30d)
+            };
+            curve = new CurveCF { Name = "Curve1", Color = Color.Red, DataSourceName = "Tags.A0" };
+            ((System.ComponentModel.ISupportInitialize)trend).BeginInit();
+            trend.Curves.Add(curve);
+            screen.Add(trend);
+            ((System.ComponentModel.ISupportInitialize)trend).EndInit();
+            screen.Show();
+            screen.Paint();
+            WaitUntil(() => !trend.TrendViewerLogic.IsLoadingData);
+            return trend;
         }
 
         private void Tick()
