@@ -11,6 +11,7 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
+using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Dialogs.TrendViewer;
@@ -53,6 +54,7 @@ namespace Tests.Controls
                 ticks.Add((Action<int, bool>)args[1]);
                 return null;
             }).Service);
+            Register(typeof(INativeAPI), new NativeAPIWinForms());
             Register(typeof(IDrawingServiceCF), new Peldevio.ApplicationFramework.Tools.Drawing.DrawingServiceCF());
             // The trend's background as the designer renders it for the panel.
             var background = new Bitmap(320, 200);
@@ -118,20 +120,65 @@ namespace Tests.Controls
             using (var screen = new Screen())
             {
                 Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).Service);
-                Register(typeof(INativeAPI), new NativeAPIWinForms());
                 CurveCF curve;
                 TrendViewerCF trend = ShowTrend(screen, out curve);
 
                 trend.ShowLegend();
                 var legend = screen.OwnedForms.OfType<TrendViewerLegend>().Single();
                 Control legendArea = legend.Controls.OfType<Panel>().Single();
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(legendArea, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 8, 8, 0) });
+                Press(legendArea, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 8, 8, 0));
 
                 Assert.False(((ICurve)curve).IsVisible);
                 Assert.Equal(new[] { false }, trend.TrendViewerLegendSettings.CurveVisibility);
                 ((ITrendViewerCF)trend).CloseTrendLegend();
             }
+        }
+
+        [Fact]
+        public void ConfirmingTheHistoryDialogShowsItsRange()
+        {
+            using (var screen = new Screen())
+            {
+                Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).On("get_OpenScreens", args => new List<IScreen> { screen }).Service);
+                if (GlobalsBase.Instance == null)
+                {
+                    // The running project's globals, whose settings the dialog reads.
+                    new Tests.Tools1.Generated.Globals(new ServiceDouble<Core.Api.Tools.IToolManager>().Service);
+                }
+
+                CurveCF curve;
+                TrendViewerCF trend = ShowTrend(screen, out curve);
+                EventHandler pressOk = null;
+                pressOk = (sender, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<TrendViewerHistoryDialog>().FirstOrDefault();
+                    if (dialog == null)
+                    {
+                        return;
+                    }
+
+                    Application.Idle -= pressOk;
+                    var okButton = new MouseEventArgs(MouseButtons.Left, 1, 393, 201, 0);
+                    Press(dialog, "OnMouseDown", okButton);
+                    Press(dialog, "OnMouseUp", okButton);
+                    if (dialog.Visible)
+                    {
+                        dialog.Close();
+                    }
+                };
+                Application.Idle += pressOk;
+
+                trend.ShowHistory(string.Empty);
+
+                Assert.True(trend.TrendViewerLogic.IsHistoryMode);
+                Assert.Equal(TrendViewerLogic.DateTimeToDouble(now), trend.TimeScaleMaximum, 6);
+                Assert.Equal(TrendViewerLogic.DateTimeToDouble(now - trend.TimeRange), trend.TimeScaleMinimum, 6);
+            }
+        }
+
+        private static void Press(Control control, string handler, MouseEventArgs e)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         private static DialogResult DisplayDialogWithOwnerAssigned(Form form, IntPtr owner)
         {
             var showDialogWithOwner = form.GetType().GetMethod("ShowDialog",
-              new[] { Type.GetType("System.IntPtr") });
+              new[] { typeof(IWin32Window) });
             if (showDialogWithOwner == null) return DialogResult.None;
 
             var messageForm = Type.GetType("Peldevio.ApplicationFramework.Windows.Controls.MessageForm");

@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.TrendViewer
         /// <see cref="FontObject.Font"/>
         public override Font Font
         {
-            get { return _font; }
+            get { return _font ?? base.Font; }
             set { _font = value; }
         }
 
