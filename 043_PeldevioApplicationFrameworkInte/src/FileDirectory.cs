@@ -34,6 +34,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Usb = 5,
         USBMemory = 5,
+        UsbMemory = 5,
         SdCard = 3,
         SDCard = 3,
         /// <summary>
@@ -65,6 +66,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         ReportTemplates = 6,
         /// <summary>
+        /// The names the report code uses for the report templates' folder
+        /// </summary>
+        Templates = ReportTemplates,
+        OfflineReportTemplates = ReportTemplates,
+        ReportTemplateFilesFolder = ReportTemplates,
+        /// <summary>
+        /// No directory chosen
+        /// </summary>
+        None = NotApplicable,
+        /// <summary>
+        /// A destination given as a path by the caller
+        /// </summary>
+        Other = 24,
+        /// <summary>
         /// The runtime's data folder on the USB memory
         /// </summary>
         Data_Directory = USB,
@@ -94,6 +109,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         USBMemoryManufacturing = 10,
         USBMemoryOEM = 11,
-        TargetRoot = 12
+        TargetRoot = 12,
+
+        /// <summary>
+        /// The database backup's targets: the root of the operating system's drive, the application data folder and the current folder.
+        /// </summary>
+        OsRoot = 30,
+        AppData = 31,
+        CurrentDirectory = 32
     }
 }
