@@ -125,7 +125,7 @@ namespace Tests.Controls
 
                 trend.ShowLegend();
                 var legend = screen.OwnedForms.OfType<TrendViewerLegend>().Single();
-                Control legendArea = legend.Controls.OfType<Panel>().Single();
+                Control legendArea = legend.Controls.OfType<System.Windows.Forms.Panel>().Single();
                 Press(legendArea, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 8, 8, 0));
 
                 Assert.False(((ICurve)curve).IsVisible);
