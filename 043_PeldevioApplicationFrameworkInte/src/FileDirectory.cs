@@ -116,6 +116,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         OsRoot = 30,
         AppData = 31,
-        CurrentDirectory = 32
+        CurrentDirectory = 32,
+
+        /// <summary>
+        /// The audit trail's names: the application data folder, and the folder a database backup is written to.
+        /// </summary>
+        AppDataPath = AppData,
+        BackupPath = 33
     }
 }

@@ -30,6 +30,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool? SortOnOldestTimeStampFirst { get; set; }
         bool IsLogActionEnabled(string action);
 
-        void ExportAuditTrailDatabase<T>(Func<bool, T> factory);
+        void ExportAuditTrailDatabase<T>(Func<bool, T> factory) where T : class, IDisposable;
     }
 }

@@ -12,11 +12,11 @@ using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Database;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.AuditTrail;
-using Peldevio.ApplicationFramework.Extensions.Storage.Common;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.StorageSelector;
@@ -34,6 +34,8 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
         private const string databaseExtension = ".db";
         private const string defaultExportFolderName = "Exports";
         private const string defaultAppDataFolder = "AppData";
+        private const string AuditStorageName = "AuditTrail";
+        private const string AuditItemsTableName = SystemTableNames.AuditTableName;
 
         private readonly NotifyPropertyChangedHelperCF notifyPropertyChangedHelper;
         private IAuditTrail auditTrail;
@@ -183,8 +185,8 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
                                                                {
                                                                    reader.Read();
                                                                    return Convert.ToInt64(value: reader[i: 0]);
-                                                               }, tableName: AuditItemsTableName, fields: new[] { AuditItemQualifiedColumnNames.Id }, maxRows: 1,
-                            sortColumns: new[] { new SortColumn(columnName: AuditItemTableColumns.Id, sortDirection: ListSortDirection.Descending) });
+                                                               }, tableName: AuditItemsTableName, columns: new[] { AuditItemQualifiedColumnNames.Id }, top: 1,
+                            sortColumns: new[] { new SortColumn(columnName: AuditItemTableColumns.Id, direction: ListSortDirection.Descending) });
                     }
                 }
 
@@ -232,7 +234,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 
             if (EnableEnqueue)
             {
-                EnqueuedStorageOperations.EnqueueAsync(operation: (storageQuery) => LogItemInDatabase(item, description, userName));
+                EnqueuedStorageOperations.EnqueueAsync(actionToDo: (storageQuery) => LogItemInDatabase(item, description, userName));
             }
             else
             {
@@ -256,7 +258,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 
             if (EnableEnqueue)
             {
-                EnqueuedStorageOperations.EnqueueAsync(operation:(storageQuery) => LogItemInDatabase(item, description, valueBefore, valueAfter));
+                EnqueuedStorageOperations.EnqueueAsync(actionToDo:(storageQuery) => LogItemInDatabase(item, description, valueBefore, valueAfter));
             }
             else
             {
@@ -272,7 +274,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             var dlg = factory(arg: enableCancel);
             try
             {
-                ShowBackupDatabase(enableCancel, databaseBackupDialog:(DatabaseBackupDialog)(object)dlg, feature: BackupDatabasesResources.AuditTrailDatabase.GetTranslation());
+                ShowBackupDatabase(enableCancel, exportDialog:(DatabaseBackupDialog)(object)dlg, fileNameToDisplay: BackupDatabasesResources.AuditTrailDatabase.GetTranslation());
             }
             finally
             {
@@ -383,7 +385,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
                 return;
             }
 
-            Storage.Scheme.EnsureTable(tableInfo: new AuditStorableItem(message: string.Empty));
+            Storage.Scheme.EnsureTable(item: new AuditStorableItem(message: string.Empty));
         }
 
         private void LogItemInDatabase(AuditStorableItem item, string description, string userName)
@@ -419,13 +421,13 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
                     itemCount = 1;
                 }
 
-                StorableOverwriteItem overWrite = new StorableOverwriteItem(tableItem: item, itemKeyValue: itemCount, dontUpdateKey: false);
-                Storage.Query.Replace(overWrites:overWrite);
+                StorableOverwriteItem overWrite = new StorableOverwriteItem(storableItem: item, overwriteKey: itemCount, overwritePrimaryKey: false);
+                Storage.Query.Replace(items: new[] { overWrite });
             }
             else
             {
                 // Insert a new row
-                Storage.Query.Insert(tableItems: item);
+                Storage.Query.Insert(items: item);
             }
         }
 
@@ -532,7 +534,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 
             try
             {
-                return Storage.Query.Select(sel:AuditStorableItem.Create, tableName:AuditItemsTableName).Cast<IAuditStorableItem>().ToList();
+                return Storage.Query.Select(callback:AuditStorableItem.Create, tableName:AuditItemsTableName).Cast<IAuditStorableItem>().ToList();
             }
             catch (StorageReaderException exception)
             {

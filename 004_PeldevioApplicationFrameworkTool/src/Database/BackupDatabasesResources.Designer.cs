@@ -67,6 +67,15 @@ namespace Peldevio.ApplicationFramework.Tools.Database {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Backup.
+        /// </summary>
+        public static string BackupFolderName {
+            get {
+                return ResourceManager.GetString("BackupFolderName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Browse....
         /// </summary>
         public static string Browse {
