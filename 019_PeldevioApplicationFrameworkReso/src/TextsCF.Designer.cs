@@ -3550,15 +3550,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Backup failed: not enough space on SD card..
-        /// </summary>
-        public static string NotEnoughSpaceOnSDCard {
-            get {
-                return ResourceManager.GetString("NotEnoughSpaceOnSDCard", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to The databases of this project do not support restore..
         /// </summary>
         public static string RestoreDatabase_DatabaseTypeError {

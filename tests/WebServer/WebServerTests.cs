@@ -1,10 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using Core.Api.Application;
 using Core.Api.Lifecycle;
 using Core.Api.Service;
@@ -13,6 +11,7 @@ using Core.Component.Engine.Instantiation;
 using Core.Engine.Application;
 using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.Common.Constants;
+using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CachedDataItem;
@@ -266,17 +265,12 @@ namespace Tests.WebServer
                     new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
                 Generated.WebServer.DesignedPort = FreePort();
                 var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
-                var tags = setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" }).OfType<Peldevio.ApplicationFramework.Generated.Tags>().Single();
+                setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
                 setup.Start();
                 // The project holds no web server; one is started beside its root components.
                 webServer = new Generated.WebServer();
                 ((IStartup)webServer).Init();
                 ((IStartup)webServer).Run();
-                for (int i = 0; i < 100 && tags.D1.Value.Int != 1234; i++)
-                {
-                    Thread.Sleep(100);
-                }
-
                 using (var response = Get(Root + "tags/D1"))
                 using (var reader = new StreamReader(response.GetResponseStream()))
                 {
@@ -295,6 +289,8 @@ namespace Tests.WebServer
             {
                 ((IStoppable)webServer)?.Stop();
                 toolManager.Stop();
+                // The proxy factory keeps the proxy of a name, and with it the tag it found first.
+                DataItemProxyFactory.Instance.Clear();
                 device.StandardInput.Close();
                 if (!device.WaitForExit(5000))
                 {

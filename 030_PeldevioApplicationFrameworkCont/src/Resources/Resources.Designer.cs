@@ -326,14 +326,5 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
-        internal static System.Drawing.Bitmap esx {
-            get {
-                object obj = ResourceManager.GetObject("esx", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
-        }
     }
 }
