@@ -142,8 +142,9 @@ namespace Tests.WebServer
             try
             {
                 string root = Root;
+                var cookies = new CookieContainer();
 
-                using (var response = Get(root + Path.GetFileName(page)))
+                using (var response = Get(root + Path.GetFileName(page), cookies))
                 using (var reader = new StreamReader(response.GetResponseStream()))
                 {
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -152,13 +153,22 @@ namespace Tests.WebServer
                     Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
                 }
 
-                using (var response = Get(root + "missing.html"))
+                using (var response = Get(root + "missing.html", cookies))
                 {
                     Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                }
+
+                File.Copy(page, Path.Combine(Path.GetDirectoryName(page), "index.html"));
+                using (var response = Get(root, cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
                 }
             }
             finally
             {
+                File.Delete(Path.Combine(Path.GetDirectoryName(page), "index.html"));
                 File.Delete(page);
                 setup.Stop();
             }
@@ -178,6 +188,21 @@ namespace Tests.WebServer
                 {
                     Assert.Equal(HttpStatusCode.Found, response.StatusCode);
                     Assert.Equal("/login/" + Path.GetFileName(page), response.Headers[HttpResponseHeader.Location]);
+                }
+
+                // The built-in login page, and its script
+                using (var response = Get(Root + "login/" + Path.GetFileName(page), cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Contains("<script src=\"/login.js\">", reader.ReadToEnd());
+                }
+
+                using (var response = Get(Root + "login.js", cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal("text/javascript", response.ContentType);
+                    Assert.Contains("function login(form)", reader.ReadToEnd());
                 }
 
                 using (var response = Post(Root + "login", "login.username=operator&login.password=wrong", cookies))

@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework
             var rtn = new NameValueCollection();
             foreach (var name in regex.GetGroupNames())
             {
-                if (name != "0") // 0 references whole match and indices start at 1
+                if (name != "0" && match.Groups[name].Success) // 0 references whole match and indices start at 1; an empty {*name} is no argument
                 {
                     var group = match.Groups[name];
                     rtn.Add(name, group.Value);
@@ -49,13 +49,13 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework
         }
 
         /// <summary>
-        /// Converts a template to its regex: {*name} takes the rest of the path, {name} one segment, every other
+        /// Converts a template to its regex: {*name} takes the rest of the path (if any), {name} one segment, every other
         /// character stands for itself; the path may go on below the template ("/login" matches "/login/index.html").
         /// </summary>
         private static string ToRegex(string templatePath)
         {
             var pattern = Regex.Replace(Regex.Escape(templatePath), @"\\\{(\\\*)?(\w+)}",
-                m => string.Format("(?<{0}>{1})", m.Groups[2].Value, m.Groups[1].Success ? ".*" : "[^/]+"));
+                m => m.Groups[1].Success ? "(?<" + m.Groups[2].Value + ">.+)?" : "(?<" + m.Groups[2].Value + ">[^/]+)");
             return "^" + pattern + "(?:/.*)?$";
         }
 

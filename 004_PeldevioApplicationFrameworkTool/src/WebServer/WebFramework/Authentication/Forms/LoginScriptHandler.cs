@@ -9,13 +9,13 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authenticat
 
         public LoginScriptHandler(IRequest request, IResponse response)
         {
-            m_embeddedFileReader = new EmbeddedFileReader(request, response, "/login.js");
+            m_embeddedFileReader = new EmbeddedFileReader(request, response, "/login");
         }
 
         public object Get()
         {
             // This is not supposed to throw. It is an embedded resource and it must exist.
-            return m_embeddedFileReader.Get("login.js");
+            return m_embeddedFileReader.Get("/login.js");
         }
     }
 }
