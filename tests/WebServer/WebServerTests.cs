@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Core.Api.Application;
 using Core.Api.Lifecycle;
 using Core.Api.Service;
@@ -109,14 +110,14 @@ namespace Tests.WebServer
             return Response(Request(url, cookies));
         }
 
-        private static HttpWebResponse Post(string url, string form, CookieContainer cookies)
+        private static HttpWebResponse Post(string url, string contentType, string body, CookieContainer cookies)
         {
             var request = Request(url, cookies);
             request.Method = "POST";
-            request.ContentType = "application/x-www-form-urlencoded";
+            request.ContentType = contentType;
             using (var writer = new StreamWriter(request.GetRequestStream()))
             {
-                writer.Write(form);
+                writer.Write(body);
             }
 
             return Response(request);
@@ -205,7 +206,7 @@ namespace Tests.WebServer
                     Assert.Contains("function login(form)", reader.ReadToEnd());
                 }
 
-                using (var response = Post(Root + "login", "login.username=operator&login.password=wrong", cookies))
+                using (var response = Post(Root + "login", "application/x-www-form-urlencoded", "login.username=operator&login.password=wrong", cookies))
                 {
                     Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
                 }
@@ -215,7 +216,7 @@ namespace Tests.WebServer
                     Assert.Equal(HttpStatusCode.Found, response.StatusCode);
                 }
 
-                using (var response = Post(Root + "login", "login.username=operator&login.password=pump", cookies))
+                using (var response = Post(Root + "login", "application/x-www-form-urlencoded", "login.username=operator&login.password=pump", cookies))
                 {
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
                 }
@@ -296,7 +297,8 @@ namespace Tests.WebServer
                 webServer = new Generated.WebServer();
                 ((IStartup)webServer).Init();
                 ((IStartup)webServer).Run();
-                using (var response = Get(Root + "tags/D1"))
+                var cookies = new CookieContainer();
+                using (var response = Get(Root + "tags/D1", cookies))
                 using (var reader = new StreamReader(response.GetResponseStream()))
                 {
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -305,10 +307,28 @@ namespace Tests.WebServer
                     Assert.Equal(1234, (int)tag["value"]);
                 }
 
-                using (var response = Get(Root + "tags/NoSuchTag"))
+                using (var response = Get(Root + "tags/NoSuchTag", cookies))
                 {
                     Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
                 }
+
+                // A batch: D0 written to the controller, D1 read
+                using (var response = Post(Root + "batch/operations/tags", "application/json", "{\"setTags\":[{\"name\":\"D0\",\"value\":200}],\"getTags\":[\"D1\"]}", cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("{\"tags\":[{\"i\":\"D1\",\"v\":1234}]}", reader.ReadToEnd());
+                }
+
+                int register0 = 0;
+                for (int i = 0; i < 100 && register0 != 200; i++)
+                {
+                    Thread.Sleep(100);
+                    device.StandardInput.WriteLine("get 0");
+                    register0 = int.Parse(device.StandardOutput.ReadLine());
+                }
+
+                Assert.Equal(200, register0);
             }
             finally
             {

@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.Website
 
             IList<string> tags = new List<string>();
             reader.Read();
-            while (reader.Depth == 3)
+            while (reader.TokenType != JsonToken.EndArray)
             {
                 if (reader.TokenType != JsonToken.String)
                 {
