@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -13,6 +12,7 @@ using Core.Component.Engine.Instantiation;
 using Core.Engine.Application;
 using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.Common.Constants;
+using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CachedDataItem;
@@ -110,14 +110,14 @@ namespace Tests.WebServer
             return Response(Request(url, cookies));
         }
 
-        private static HttpWebResponse Post(string url, string form, CookieContainer cookies)
+        private static HttpWebResponse Post(string url, string contentType, string body, CookieContainer cookies)
         {
             var request = Request(url, cookies);
             request.Method = "POST";
-            request.ContentType = "application/x-www-form-urlencoded";
+            request.ContentType = contentType;
             using (var writer = new StreamWriter(request.GetRequestStream()))
             {
-                writer.Write(form);
+                writer.Write(body);
             }
 
             return Response(request);
@@ -143,8 +143,9 @@ namespace Tests.WebServer
             try
             {
                 string root = Root;
+                var cookies = new CookieContainer();
 
-                using (var response = Get(root + Path.GetFileName(page)))
+                using (var response = Get(root + Path.GetFileName(page), cookies))
                 using (var reader = new StreamReader(response.GetResponseStream()))
                 {
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -153,13 +154,22 @@ namespace Tests.WebServer
                     Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
                 }
 
-                using (var response = Get(root + "missing.html"))
+                using (var response = Get(root + "missing.html", cookies))
                 {
                     Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                }
+
+                File.Copy(page, Path.Combine(Path.GetDirectoryName(page), "index.html"));
+                using (var response = Get(root, cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
                 }
             }
             finally
             {
+                File.Delete(Path.Combine(Path.GetDirectoryName(page), "index.html"));
                 File.Delete(page);
                 setup.Stop();
             }
@@ -181,7 +191,22 @@ namespace Tests.WebServer
                     Assert.Equal("/login/" + Path.GetFileName(page), response.Headers[HttpResponseHeader.Location]);
                 }
 
-                using (var response = Post(Root + "login", "login.username=operator&login.password=wrong", cookies))
+                // The built-in login page, and its script
+                using (var response = Get(Root + "login/" + Path.GetFileName(page), cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Contains("<script src=\"/login.js\">", reader.ReadToEnd());
+                }
+
+                using (var response = Get(Root + "login.js", cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal("text/javascript", response.ContentType);
+                    Assert.Contains("function login(form)", reader.ReadToEnd());
+                }
+
+                using (var response = Post(Root + "login", "application/x-www-form-urlencoded", "login.username=operator&login.password=wrong", cookies))
                 {
                     Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
                 }
@@ -191,7 +216,7 @@ namespace Tests.WebServer
                     Assert.Equal(HttpStatusCode.Found, response.StatusCode);
                 }
 
-                using (var response = Post(Root + "login", "login.username=operator&login.password=pump", cookies))
+                using (var response = Post(Root + "login", "application/x-www-form-urlencoded", "login.username=operator&login.password=pump", cookies))
                 {
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
                 }
@@ -266,18 +291,14 @@ namespace Tests.WebServer
                     new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
                 Generated.WebServer.DesignedPort = FreePort();
                 var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
-                var tags = setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" }).OfType<Peldevio.ApplicationFramework.Generated.Tags>().Single();
+                setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
                 setup.Start();
                 // The project holds no web server; one is started beside its root components.
                 webServer = new Generated.WebServer();
                 ((IStartup)webServer).Init();
                 ((IStartup)webServer).Run();
-                for (int i = 0; i < 100 && tags.D1.Value.Int != 1234; i++)
-                {
-                    Thread.Sleep(100);
-                }
-
-                using (var response = Get(Root + "tags/D1"))
+                var cookies = new CookieContainer();
+                using (var response = Get(Root + "tags/D1", cookies))
                 using (var reader = new StreamReader(response.GetResponseStream()))
                 {
                     Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -286,15 +307,35 @@ namespace Tests.WebServer
                     Assert.Equal(1234, (int)tag["value"]);
                 }
 
-                using (var response = Get(Root + "tags/NoSuchTag"))
+                using (var response = Get(Root + "tags/NoSuchTag", cookies))
                 {
                     Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
                 }
+
+                // A batch: D0 written to the controller, D1 read
+                using (var response = Post(Root + "batch/operations/tags", "application/json", "{\"setTags\":[{\"name\":\"D0\",\"value\":200}],\"getTags\":[\"D1\"]}", cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("{\"tags\":[{\"i\":\"D1\",\"v\":1234}]}", reader.ReadToEnd());
+                }
+
+                int register0 = 0;
+                for (int i = 0; i < 100 && register0 != 200; i++)
+                {
+                    Thread.Sleep(100);
+                    device.StandardInput.WriteLine("get 0");
+                    register0 = int.Parse(device.StandardOutput.ReadLine());
+                }
+
+                Assert.Equal(200, register0);
             }
             finally
             {
                 ((IStoppable)webServer)?.Stop();
                 toolManager.Stop();
+                // The proxy factory keeps the proxy of a name, and with it the tag it found first.
+                DataItemProxyFactory.Instance.Clear();
                 device.StandardInput.Close();
                 if (!device.WaitForExit(5000))
                 {
