@@ -59,6 +59,16 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap esx {
+            get {
+                object obj = ResourceManager.GetObject("esx", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap ButtonCancelFocus {
             get {
                 object obj = ResourceManager.GetObject("ButtonCancelFocus", resourceCulture);
@@ -219,6 +229,26 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap CurveNotVisible {
+            get {
+                object obj = ResourceManager.GetObject("CurveNotVisible", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CurveVisible {
+            get {
+                object obj = ResourceManager.GetObject("CurveVisible", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap alarm_control_indicator_ALARM_ACTIVE_ONE_240x160 {
             get {
                 object obj = ResourceManager.GetObject("alarm_control_indicator_ALARM_ACTIVE_ONE_240x160", resourceCulture);
@@ -295,5 +325,6 @@ namespace Peldevio.ApplicationFramework.Controls.Resources {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
     }
 }
