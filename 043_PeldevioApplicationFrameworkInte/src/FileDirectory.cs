@@ -116,6 +116,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         OsRoot = 30,
         AppData = 31,
-        CurrentDirectory = 32
+        CurrentDirectory = 32,
+
+        /// <summary>
+        /// Destinations the screenshot export names: the FTP server's folder, a file share, the recipe folder on
+        /// the USB memory and the screenshot share; a screenshot goes into a Screenshots folder there.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        FtpServer = 33,
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        Share = 34,
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        RecipeUsb = 35,
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        ScreenShotShare = 36
     }
 }

@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.DebugLogger
 		private readonly ILazy<IMessageBoxServiceCF> messageBoxService;
 		private readonly ILazy<IDateTimeEditService> dateTimeEditService;
         private const string AppDataKeyName = "AppData";
-        private const string ExportsPath = @"\Exports";
+        private const string ExportsPath = "Exports";
         private readonly ILazy<IPlatformFactoryService> platformFactoryService;
         private readonly LazyCF<NotificationLogic> notificationLogic;
         private readonly RemovableDriveUtility utility = new RemovableDriveUtility();
@@ -160,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Tools.DebugLogger
 
             notificationLogic.Value.UpdateNotificationMessage(TextsCF.ExportingDebugLogFile.GetTranslation(), 5, true);
 
-            string exportsPath = exportPath + ExportsPath;
+            string exportsPath = Path.Combine(exportPath, ExportsPath);
             exportPath = Path.Combine(exportsPath, $"{StringResolver.Resolve("", 58909)}{dateTimeEditService.Value.LocalTime:dd_MM_yyyy__HH_mm_ss}");
             try
             {
