@@ -2,9 +2,9 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Core.Api.Application;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
@@ -18,6 +18,7 @@ namespace Tests.Panel
     /// The time zone set on the date/time service is kept in the runtime's settings file: the next start reads
     /// it back, gives its local time and shows it in the time zone and region dialog.
     /// </summary>
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class DateTimeServiceTests
     {
         private sealed class Host : ICoreApplication
@@ -35,8 +36,9 @@ namespace Tests.Panel
         public void TheZoneSetIsKeptAndReadAgainAtTheNextStart()
         {
             var before = Keys.ToDictionary(k => k, k => ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings[k]?.Value);
-            var culture = Thread.CurrentThread.CurrentCulture;
-            var uiCulture = Thread.CurrentThread.CurrentUICulture;
+            // No language service of other tests: the dialog shows the runtime's own texts.
+            var languages = ServiceContainerCF.Instance.GetService(typeof(IMultiLanguageServiceCF));
+            ServiceContainerCF.Instance.RemoveService(typeof(IMultiLanguageServiceCF));
             try
             {
                 SetKeys(Keys.ToDictionary(k => k, k => (string)null));
@@ -68,9 +70,12 @@ namespace Tests.Panel
             }
             finally
             {
+                if (languages != null)
+                {
+                    ServiceContainerCF.Instance.AddService(typeof(IMultiLanguageServiceCF), languages);
+                }
+
                 SetKeys(before);
-                Thread.CurrentThread.CurrentCulture = culture;
-                Thread.CurrentThread.CurrentUICulture = uiCulture;
             }
         }
 

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Core.Api.Application;
 using Core.Api.DI.PlatformFactory;
+using Core.Api.Notification;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -40,8 +42,10 @@ namespace Tests.Panel
             File.WriteAllText(Path.Combine(dataFolder, "runtime.log"), "started");
             File.WriteAllText(Path.Combine(dataFolder, "opc.opcserverlog"), "connected");
             File.WriteAllText(Path.Combine(dataFolder, "project.xml"), "<Project />");
-            var previous = ServiceContainerCF.Instance.GetService(typeof(ICoreApplication));
-            ServiceContainerCF.Instance.RemoveService(typeof(ICoreApplication));
+            // The panel runs the project from the data folder, with no language or notification service of other tests.
+            var replaced = new[] { typeof(ICoreApplication), typeof(IMultiLanguageServiceCF), typeof(INotifierService) };
+            var previous = replaced.Select(type => ServiceContainerCF.Instance.GetService(type)).ToArray();
+            Array.ForEach(replaced, type => ServiceContainerCF.Instance.RemoveService(type));
             ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Panel(dataFolder));
             var now = new DateTime(2026, 3, 4, 5, 6, 7);
             try
@@ -64,9 +68,12 @@ namespace Tests.Panel
             finally
             {
                 ServiceContainerCF.Instance.RemoveService(typeof(ICoreApplication));
-                if (previous != null)
+                for (int i = 0; i < replaced.Length; i++)
                 {
-                    ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), previous);
+                    if (previous[i] != null)
+                    {
+                        ServiceContainerCF.Instance.AddService(replaced[i], previous[i]);
+                    }
                 }
 
                 Directory.Delete(dataFolder, true);
