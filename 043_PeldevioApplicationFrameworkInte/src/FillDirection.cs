@@ -92,6 +92,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// From left to right.
         /// </summary>
         LeftToRight = HorizontalLeftToRight,
+        LeftRight = HorizontalLeftToRight,
         Horizontal = HorizontalLeftToRight,
         HORIZONTAL = HorizontalLeftToRight,
         /// <summary>
