@@ -122,6 +122,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The audit trail's names: the application data folder, and the folder a database backup is written to.
         /// </summary>
         AppDataPath = AppData,
-        BackupPath = 33
+        BackupPath = 33,
+
+        /// <summary>
+        /// Destinations the screenshot export names: the FTP server's folder, a file share, the recipe folder on
+        /// the USB memory and the screenshot share; a screenshot goes into a Screenshots folder there.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        FtpServer = 34,
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        Share = 35,
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        RecipeUsb = 36,
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        ScreenShotShare = 37
     }
 }
