@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Opc;
-using Opc.Da;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Generic;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Peldevio.ApplicationFramework.Common.Generic;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

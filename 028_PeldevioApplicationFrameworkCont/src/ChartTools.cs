@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Data.DataBinding;
 
 namespace Peldevio.ApplicationFramework.Controls.Chart
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Media;
-using Peldevio.ApplicationFramework.Controls.Chart.Properties;
 using ImageSource = System.Windows.Media.ImageSource;
 using Peldevio.ApplicationFramework.Common;
 using WpfBitmap = System.Windows.Media.Imaging.BitmapImage;

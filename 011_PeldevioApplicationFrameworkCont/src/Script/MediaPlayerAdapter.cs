@@ -1,7 +1,6 @@
 namespace Peldevio.ApplicationFramework.Controls.Script
 {
     using System.Diagnostics.CodeAnalysis;
-    using Peldevio.ApplicationFramework.Controls.MediaPlayer;
     using Peldevio.ApplicationFramework.Interfaces;
 
     /// <summary>

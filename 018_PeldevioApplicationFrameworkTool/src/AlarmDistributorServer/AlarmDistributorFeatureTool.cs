@@ -1,6 +1,4 @@
-using Core.Api.Tools.FeatureAccessControl;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Generic.AlarmDistributorServer;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.ComponentModel.Composition;
 

@@ -3,7 +3,6 @@
 using System.Runtime.InteropServices;
 using Core.Api.DI;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Common.Utilities.DI;
 #endregion
 
 

@@ -5,7 +5,6 @@ namespace Peldevio.ApplicationFramework.Tools.Controls
     using System.Windows.Controls;
     using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Data;
     using System.Windows.Media;
-    using Peldevio.ApplicationFramework.Tools.Controls.Properties;
     using System.Windows.Input;
 
     /// <summary>

@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using Core.Api.PeldevioProject;
-using Core.Api.Serialization;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.PropertyChangeHelpers;

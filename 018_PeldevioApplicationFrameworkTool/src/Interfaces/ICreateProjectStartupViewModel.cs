@@ -1,23 +1,13 @@
 using System;
-using System.Collections.Generic;
-using Peldevio.ApplicationFramework.Common.Utilities;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The contract TerminalSelectionScene and InstalledTemplateProjectsViewModel implement; the members its callers use.
+    /// The start page of the new-project wizard, as the wizard reads it (TerminalSelectionScene and InstalledTemplateProjectsViewModel implement it).
     /// </summary>
     public interface ICreateProjectStartupViewModel
     {
-        IList<string> RecentTerminals { get; set; }
-        void UpdateRecentTerminals();
-        Interfaces.ITerminal SelectedTerminal { get; set; }
-        Guid TemplateProjectGuid { get; set; }
-        ProjectWizardPanelGroup SelectedPanelTypeGroup { get; set; }
-        bool SupportChangeResolution { get; set; }
-        ScreenResolution Resolution { get; set; }
-        bool ShowHeadlessProjects { get; set; }
-        ITemplateProjectInformation SelectedTemplateProject { get; set; }
-        IProject ReferenceProject { get; set; }
+        ITerminal SelectedTerminal { get; set; }
+        Guid TemplateProjectGuid { get; }
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The contract OpcUaNodeInfo implements; the members its callers use.
+    /// The full description of an OPC UA node (OpcUaNodeInfo implements it).
     /// </summary>
     public interface IOpcUaNodeInfo
     {

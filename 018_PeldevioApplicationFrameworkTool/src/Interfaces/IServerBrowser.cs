@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRepresentation;
 
 namespace Peldevio.ApplicationFramework.Interfaces
@@ -13,8 +11,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         Task<IEnumerable<ITagImportReference>> BrowseAsync(bool multiSelect);
         void Import(ITagImportReference[] nodes);
-        IEnumerable<string> Warnings { get; set; }
-        bool HasError { get; set; }
-        IEnumerable<string> Errors { get; set; }
     }
 }

@@ -3,7 +3,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectSupport
     using System.ComponentModel.Composition;
 
     using Core.Api.Feature;
-    using Core.Api.Narod;
     using Core.Api.Tools;
 
     using Peldevio.ApplicationFramework.Common.Tools;

@@ -5,7 +5,6 @@ using System.Resources;
 using System.Windows;
 using System.Collections.Concurrent;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.AffComponents;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;

@@ -1,5 +1,3 @@
-using Peldevio.ApplicationFramework.Tools.MessageBoxComponent;
-using Peldevio.ApplicationFramework.Tools.UpgradeAssistant;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

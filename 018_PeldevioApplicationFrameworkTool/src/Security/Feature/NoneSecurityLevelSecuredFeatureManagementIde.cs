@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using Peldevio.ApplicationFramework.Common.Features;
 using Core.Utilities.Assertion;
 using Core.Api.Feature;
-using Core.Api.Traits;
 
 /// <summary>
 /// Resolver for features that need no security level; grants access only to those and keeps no

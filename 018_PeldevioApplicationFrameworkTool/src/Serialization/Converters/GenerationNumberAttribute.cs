@@ -1,6 +1,5 @@
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters {
    using System;
-   using Peldevio.ApplicationFramework.Interfaces.Attributes;
 
    /// <summary>
    /// Carries a single generation number, set once through the constructor.

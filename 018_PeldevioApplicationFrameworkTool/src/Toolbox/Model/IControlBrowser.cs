@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.FeatureManagement;
 
 namespace Peldevio.ApplicationFramework.Tools.Toolbox.Model
 {

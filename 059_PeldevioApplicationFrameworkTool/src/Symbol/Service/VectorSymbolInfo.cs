@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Symbol.Service;
 using System.Windows.Media.Imaging;
-using Peldevio.ApplicationFramework.Interfaces.Modularization;
 using System.IO;
 using Peldevio.ApplicationFramework.Common.Graphics;
 

@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Interop.DataSource;
-using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeItems;
 
 using System;
 

@@ -1,6 +1,5 @@
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Model;
 using System;
 using System.Windows;
 

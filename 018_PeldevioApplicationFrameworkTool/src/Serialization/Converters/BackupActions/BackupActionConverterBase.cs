@@ -1,7 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.BackupActions
 {
     using System.Collections.Generic;
-    using Common.Enumerations;
 
     /// <summary>
     /// Provides the base logic for a back up action converter.

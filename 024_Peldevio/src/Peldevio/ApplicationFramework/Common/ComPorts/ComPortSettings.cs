@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Core.Api.Mappings;
 
 namespace Peldevio.ApplicationFramework.Common.ComPorts
 {

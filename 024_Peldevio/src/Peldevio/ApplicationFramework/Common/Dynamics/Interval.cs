@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-using Peldevio.ApplicationFramework.Common.Logging;
 
 // ReSharper disable InconsistentNaming
 namespace Peldevio.ApplicationFramework.Common.Dynamics

@@ -9,8 +9,6 @@ using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
 
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Expressions;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Generic;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge
 {
