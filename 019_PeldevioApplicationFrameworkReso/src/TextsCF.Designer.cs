@@ -907,6 +907,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Audit trail backup failed: the audit trail database was not found..
+        /// </summary>
+        public static string AuditTrailBackUpFailedFileNotFound {
+            get {
+                return ResourceManager.GetString("AuditTrailBackUpFailedFileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Audit trail backup.
+        /// </summary>
+        public static string AuditTrailBackUpFailedFileNotFoundCaption {
+            get {
+                return ResourceManager.GetString("AuditTrailBackUpFailedFileNotFoundCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Copy.
         /// </summary>
         public static string AuditTrailCopy {
@@ -1276,6 +1294,159 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The debug log cannot be exported in simulation mode..
+        /// </summary>
+        public static string NoExportDebugLogInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoExportDebugLogInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exporting the debug log....
+        /// </summary>
+        public static string ExportingDebugLogFile {
+            get {
+                return ResourceManager.GetString("ExportingDebugLogFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to the SD card failed: there is not enough space on it..
+        /// </summary>
+        public static string NotEnoughSpaceOnSDCard {
+            get {
+                return ResourceManager.GetString("NotEnoughSpaceOnSDCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No display: the export is written to the virtual file system instead of a selected storage..
+        /// </summary>
+        public static string HeadlessModeStorageSelectionRedirected {
+            get {
+                return ResourceManager.GetString("HeadlessModeStorageSelectionRedirected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Debug Log.
+        /// </summary>
+        public static string DebugLog {
+            get {
+                return ResourceManager.GetString("DebugLog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No file selected..
+        /// </summary>
+        public static string NoFileSelected {
+            get {
+                return ResourceManager.GetString("NoFileSelected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select File.
+        /// </summary>
+        public static string FileSelector {
+            get {
+                return ResourceManager.GetString("FileSelector", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Application Data.
+        /// </summary>
+        public static string StorageLocationEnumAppdata {
+            get {
+                return ResourceManager.GetString("StorageLocationEnumAppdata", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The application's data folder on the panel.
+        /// </summary>
+        public static string StorageLocationEnumAppdataDescription {
+            get {
+                return ResourceManager.GetString("StorageLocationEnumAppdataDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Storage.
+        /// </summary>
+        public static string StorageSelectorFormTitle {
+            get {
+                return ResourceManager.GetString("StorageSelectorFormTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to: {0}.
+        /// </summary>
+        public static string ExportPathText {
+            get {
+                return ResourceManager.GetString("ExportPathText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh.
+        /// </summary>
+        public static string Refresh {
+            get {
+                return ResourceManager.GetString("Refresh", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The export path was not found..
+        /// </summary>
+        public static string ExportPathNotFoundText {
+            get {
+                return ResourceManager.GetString("ExportPathNotFoundText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image Version.
+        /// </summary>
+        public static string SystemTagImageVersion {
+            get {
+                return ResourceManager.GetString("SystemTagImageVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version of the panel's operating system image.
+        /// </summary>
+        public static string SystemTagImageVersionDescription {
+            get {
+                return ResourceManager.GetString("SystemTagImageVersionDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to System Setting.
+        /// </summary>
+        public static string SystemSetting {
+            get {
+                return ResourceManager.GetString("SystemSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes.
+        /// </summary>
+        public static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Database corrupt.
         /// </summary>
         public static string CorruptDocument {
@@ -1467,11 +1638,56 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The selected file does not match the database of this project..
+        /// </summary>
+        public static string DatabaseRestoreFileNotMatch {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreFileNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore.
+        /// </summary>
+        public static string DatabaseRestoreFileNotMatchCaption {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreFileNotMatchCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Please insert USB memory with database file in root folder..
         /// </summary>
         public static string DatabaseRestorePleaseInsertMemoryCard {
             get {
                 return ResourceManager.GetString("DatabaseRestorePleaseInsertMemoryCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore is not supported in headless mode..
+        /// </summary>
+        public static string DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_headless_mode {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_headless_mode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore is not supported in simulation mode..
+        /// </summary>
+        public static string DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_simulation_mode {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreSelectionDialog_Database_restore_is_not_supported_in_simulation_mode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Validating the database file....
+        /// </summary>
+        public static string DatabaseRestoreValidatingFile {
+            get {
+                return ResourceManager.GetString("DatabaseRestoreValidatingFile", resourceCulture);
             }
         }
         
@@ -1870,6 +2086,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string DriverNotFound {
             get {
                 return ResourceManager.GetString("DriverNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Table {0} holds columns with the same name: {1}.
+        /// </summary>
+        public static string DuplicateColumnNamesError {
+            get {
+                return ResourceManager.GetString("DuplicateColumnNamesError", resourceCulture);
             }
         }
         
@@ -2507,11 +2732,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Generating the Excel file failed.
+        /// </summary>
+        public static string GeneratingExcelFileFailedMessage {
+            get {
+                return ResourceManager.GetString("GeneratingExcelFileFailedMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Generating {0}.
         /// </summary>
         public static string GeneratingPdfFile {
             get {
                 return ResourceManager.GetString("GeneratingPdfFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generating the PDF file failed.
+        /// </summary>
+        public static string GeneratingPdfFileFailed {
+            get {
+                return ResourceManager.GetString("GeneratingPdfFileFailed", resourceCulture);
             }
         }
         
@@ -3303,6 +3546,96 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string InvalidValueAndException {
             get {
                 return ResourceManager.GetString("InvalidValueAndException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database export not supported for simulation mode/demo license..
+        /// </summary>
+        public static string NoDatabaseExportInSimulationMode {
+            get {
+                return ResourceManager.GetString("NoDatabaseExportInSimulationMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The databases of this project do not support restore..
+        /// </summary>
+        public static string RestoreDatabase_DatabaseTypeError {
+            get {
+                return ResourceManager.GetString("RestoreDatabase_DatabaseTypeError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not enough disk space to restore the database {0} from {1}..
+        /// </summary>
+        public static string RestoreDatabaseInsufficientDiskSpace {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseInsufficientDiskSpace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore.
+        /// </summary>
+        public static string RestoreDatabaseInsufficientDiskSpaceCaption {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseInsufficientDiskSpaceCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The application shuts down to restore the databases..
+        /// </summary>
+        public static string RestoreDatabaseShutdown {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseShutdown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database restore.
+        /// </summary>
+        public static string RestoreDatabaseShutdownCaption {
+            get {
+                return ResourceManager.GetString("RestoreDatabaseShutdownCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Backup is not supported for the storage .
+        /// </summary>
+        public static string StorageDoesNotSupportBackup {
+            get {
+                return ResourceManager.GetString("StorageDoesNotSupportBackup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Storage integrity check: backup started..
+        /// </summary>
+        public static string StorageIntegrityBackupInitiated {
+            get {
+                return ResourceManager.GetString("StorageIntegrityBackupInitiated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Storage.
+        /// </summary>
+        public static string StorageTool {
+            get {
+                return ResourceManager.GetString("StorageTool", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to . Use data exchange to export its data..
+        /// </summary>
+        public static string UseDataExchange {
+            get {
+                return ResourceManager.GetString("UseDataExchange", resourceCulture);
             }
         }
         
@@ -4454,6 +4787,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
         public static string ReportGenerationFailedCaption {
             get {
                 return ResourceManager.GetString("ReportGenerationFailedCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report generation failed. See the log file for details.
+        /// </summary>
+        public static string ReportGenerationFailedSeeLogCaption {
+            get {
+                return ResourceManager.GetString("ReportGenerationFailedSeeLogCaption", resourceCulture);
             }
         }
         

@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimeZoneRegionSettings
 
 		private static int GetMaxDropDownItemsSize(int defaultSize)
 		{
-			if (Screen.PrimaryScreen.Bounds.Height > 480)
+			if (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height > 480)
 			{
 				return defaultSize;
 			}
@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimeZoneRegionSettings
 
 		private void InitializeLanguageDropdown()
         {
-            bool isMultiLanguageDisplayEnabled = ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings["EnableMulti-LanguageDisplay"]?.Value == Texts.Yes;
+            bool isMultiLanguageDisplayEnabled = ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings["EnableMulti-LanguageDisplay"]?.Value == TextsCF.Yes;
 			CultureInfo currentCulture = this.cultureInfoList.FirstOrDefault((CultureInfo cultureInfo) => IsSameCultureInfoAs(cultureInfo, CultureInfo.CurrentCulture));
 			List<string> languageNames = this.cultureInfoList.Select((CultureInfo cultureInfo) => cultureInfo.NativeName).ToList();
             languageNames.Insert(0, TextsCF.SystemSetting.GetTranslation() + " - " + CultureInfo.InstalledUICulture.NativeName + ")");

@@ -1,0 +1,306 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Core.Api.Application;
+using Core.Api.Lifecycle;
+using Core.Api.Service;
+using Core.Component.Api.Instantiation;
+using Core.Component.Engine.Instantiation;
+using Core.Engine.Application;
+using Core.Engine.GlobalReference;
+using Peldevio.ApplicationFramework.Common.Constants;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.CachedDataItem;
+using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
+using Peldevio.ApplicationFramework.Tools.DriverProperties;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
+using Peldevio.ApplicationFramework.Tools.WebServer;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+
+namespace Tests.WebServer.Generated
+{
+    /// <summary>
+    /// The web server root component as the generated project holds it: the designer's port.
+    /// </summary>
+    public class WebServer : WebServerRootComponent
+    {
+        public static int DesignedPort;
+
+        public WebServer()
+        {
+            Port = DesignedPort;
+        }
+    }
+}
+
+namespace Tests.WebServer.GeneratedWithLogin
+{
+    /// <summary>
+    /// A web server whose designer asks for a login.
+    /// </summary>
+    public class WebServer : WebServerRootComponent
+    {
+        public WebServer()
+        {
+            Port = Generated.WebServer.DesignedPort;
+            UseBasicAuthentication = true;
+            UserName = "operator";
+            Password = "pump";
+        }
+    }
+}
+
+namespace Tests.WebServer
+{
+    [Collection(ServiceContainerCollection.Name)]
+    public class WebServerTests
+    {
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static IRootComponentServiceSetup StartWebServer(string generatedNamespace)
+        {
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(WebServerConfigToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            Generated.WebServer.DesignedPort = FreePort();
+            var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+            setup.LoadConfig(generatedNamespace, new[] { "WebServer" });
+            setup.Start();
+            return setup;
+        }
+
+        private static string WritePage()
+        {
+            string site = Path.Combine(Path.GetDirectoryName(typeof(WebServerTests).Assembly.Location), "WebServer", DirectoryConstants.WebSiteFolderName);
+            string page = Path.Combine(site, "page" + Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(page, "<html>Pump 1 running</html>");
+            return page;
+        }
+
+        private static string Root => "http://" + IPAddress.Loopback + ":" + Generated.WebServer.DesignedPort + "/";
+
+        private static HttpWebRequest Request(string url, CookieContainer cookies)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Timeout = 10000;
+            request.AllowAutoRedirect = false;
+            request.CookieContainer = cookies;
+            return request;
+        }
+
+        private static HttpWebResponse Get(string url, CookieContainer cookies = null)
+        {
+            return Response(Request(url, cookies));
+        }
+
+        private static HttpWebResponse Post(string url, string form, CookieContainer cookies)
+        {
+            var request = Request(url, cookies);
+            request.Method = "POST";
+            request.ContentType = "application/x-www-form-urlencoded";
+            using (var writer = new StreamWriter(request.GetRequestStream()))
+            {
+                writer.Write(form);
+            }
+
+            return Response(request);
+        }
+
+        private static HttpWebResponse Response(HttpWebRequest request)
+        {
+            try
+            {
+                return (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException ex) when (ex.Response != null)
+            {
+                return (HttpWebResponse)ex.Response;
+            }
+        }
+
+        [Fact]
+        public void TheRuntimesWebServerServesTheWebSiteFolderOnItsPort()
+        {
+            var setup = StartWebServer("Tests.WebServer.Generated");
+            string page = WritePage();
+            try
+            {
+                string root = Root;
+
+                using (var response = Get(root + Path.GetFileName(page)))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("text/html", response.ContentType);
+                    Assert.StartsWith("session=", response.Headers[HttpResponseHeader.SetCookie]);
+                    Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
+                }
+
+                using (var response = Get(root + "missing.html"))
+                {
+                    Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                }
+            }
+            finally
+            {
+                File.Delete(page);
+                setup.Stop();
+            }
+        }
+
+        [Fact]
+        public void WithALoginTheWebSiteAnswersOnlyASessionThatLoggedIn()
+        {
+            var setup = StartWebServer("Tests.WebServer.GeneratedWithLogin");
+            string page = WritePage();
+            try
+            {
+                string url = Root + Path.GetFileName(page);
+                var cookies = new CookieContainer();
+
+                using (var response = Get(url, cookies))
+                {
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                    Assert.Equal("/login/" + Path.GetFileName(page), response.Headers[HttpResponseHeader.Location]);
+                }
+
+                using (var response = Post(Root + "login", "login.username=operator&login.password=wrong", cookies))
+                {
+                    Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+                }
+
+                using (var response = Get(url, cookies))
+                {
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                }
+
+                using (var response = Post(Root + "login", "login.username=operator&login.password=pump", cookies))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                }
+
+                using (var response = Get(url, cookies))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.Equal("<html>Pump 1 running</html>", reader.ReadToEnd());
+                }
+
+                using (var response = Get(url))
+                {
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                }
+            }
+            finally
+            {
+                File.Delete(page);
+                setup.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The project assembly is the hosting application the generated root components are created from.
+        /// </summary>
+        private sealed class ProjectApplication : ICoreApplication
+        {
+            private static readonly string assembly = typeof(Peldevio.ApplicationFramework.Generated.Tags).Assembly.Location;
+
+            public string StartupPath => Path.GetDirectoryName(assembly);
+
+            public string HostingApplication => Path.GetFileName(assembly);
+
+            public bool IsInSimulationMode => false;
+        }
+
+        [Fact]
+        public void TheWebServerReadsTheProjectsTagsFromTheController()
+        {
+            int devicePort = FreePort();
+            string dir = Path.GetDirectoryName(typeof(WebServerTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "stubs", "ModbusDevice", "modbus_device.py")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+
+            var device = Process.Start(new ProcessStartInfo("/usr/bin/python3", Path.Combine(dir, "stubs", "ModbusDevice", "modbus_device.py") + " --port " + devicePort + " --commands --set 1=1234")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            });
+            Assert.Equal("ready", device.StandardOutput.ReadLine());
+            Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
+            File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
+                "Host=localhost\nPort=" + devicePort + "\nStation=1\nTimeout=500\n");
+            var toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
+                Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
+                Start.RuntimeTool(typeof(OpcClientToolCF)),
+                Start.RuntimeTool(typeof(CachedDataItemToolCF)),
+                Start.RuntimeTool(typeof(WebServerConfigToolCF))));
+            Generated.WebServer webServer = null;
+            try
+            {
+                toolManager.LoadTools();
+                toolManager.Start();
+                ServiceContainerCF.Instance.AddService(typeof(IBrandService),
+                    new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
+                Generated.WebServer.DesignedPort = FreePort();
+                var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+                var tags = setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" }).OfType<Peldevio.ApplicationFramework.Generated.Tags>().Single();
+                setup.Start();
+                // The project holds no web server; one is started beside its root components.
+                webServer = new Generated.WebServer();
+                ((IStartup)webServer).Init();
+                ((IStartup)webServer).Run();
+                for (int i = 0; i < 100 && tags.D1.Value.Int != 1234; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                using (var response = Get(Root + "tags/D1"))
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    var tag = Newtonsoft.Json.Linq.JObject.Parse(reader.ReadToEnd());
+                    Assert.Equal("D1", (string)tag["name"]);
+                    Assert.Equal(1234, (int)tag["value"]);
+                }
+
+                using (var response = Get(Root + "tags/NoSuchTag"))
+                {
+                    Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                }
+            }
+            finally
+            {
+                ((IStoppable)webServer)?.Stop();
+                toolManager.Stop();
+                device.StandardInput.Close();
+                if (!device.WaitForExit(5000))
+                {
+                    device.Kill();
+                }
+            }
+        }
+    }
+}
