@@ -41,7 +41,7 @@ internal class AlarmServerMerger : FileMergeBase
     }
 
     // Runs before the commands, so RemoveAllExtensionItems has to be set here for them to see it.
-    protected override void InitializeSettings()
+    protected override void InitializeIXmlBasicSettings()
     {
         // The settings are read through ReadSettingsSafe, and when
         // PermitExtensionProjectAlarmServer is false every extension item is removed.

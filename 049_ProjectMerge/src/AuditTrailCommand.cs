@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Commands;
-using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Common;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers;

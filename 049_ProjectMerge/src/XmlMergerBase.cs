@@ -8,7 +8,7 @@ using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result;
-using Peldevio.ApplicationFramework.Core.Component.Api.ComponentModel;
+using Core.Component.Api.ComponentModel;
 using FileInfo = Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO.FileInfo;
 
 /// <summary>

@@ -3,6 +3,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.WindowManagement;
+using Peldevio.ApplicationFramework.Common.WindowManagement;
 using System;
 
 namespace Peldevio.ApplicationFramework.Tools

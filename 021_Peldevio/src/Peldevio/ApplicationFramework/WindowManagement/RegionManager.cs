@@ -4,6 +4,7 @@ using System.Windows;
 using Core.Utilities.Assertion;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.WindowManagement;
+using Peldevio.ApplicationFramework.Common.WindowManagement;
 
 /// <summary>
 /// WINDOWS only

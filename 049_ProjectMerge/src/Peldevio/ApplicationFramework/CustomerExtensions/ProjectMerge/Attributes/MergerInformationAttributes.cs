@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Sorting;
 using Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Attributes

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Sorting;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Commands

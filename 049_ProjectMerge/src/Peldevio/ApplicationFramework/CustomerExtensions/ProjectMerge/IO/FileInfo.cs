@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.IO;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.ExtensionMethods;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO
 {

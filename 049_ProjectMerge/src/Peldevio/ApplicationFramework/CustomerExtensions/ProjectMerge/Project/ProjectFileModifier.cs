@@ -2,7 +2,6 @@ using Core.Component.Api.ComponentModel;
 using log4net;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Resources;
-using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.DeviceManager;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;

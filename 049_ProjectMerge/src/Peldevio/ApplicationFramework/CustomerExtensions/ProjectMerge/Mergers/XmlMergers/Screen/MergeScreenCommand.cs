@@ -1,8 +1,6 @@
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Commands;
-using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Common;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
-using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.Common;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Resources;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result;
 using Peldevio.ApplicationFramework.Interfaces;
