@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.PeldevioNativeSignature;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.PeldevioNativeSignature;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

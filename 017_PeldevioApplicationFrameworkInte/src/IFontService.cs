@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
-using Peldevio.ApplicationFramework.PeldevioNativeSignature;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.PeldevioNativeSignature;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Peldevio.ApplicationFramework.Tools.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Peldevio.ApplicationFramework.Tools.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {

@@ -549,12 +549,6 @@ internal sealed class DeflateDecoder
     }
 }
 
-internal enum ToggleState : int
-{
-    Inactive = 0,
-    Active = 1,
-}
-
 internal struct HuffmanCode
 {
     /// <summary>

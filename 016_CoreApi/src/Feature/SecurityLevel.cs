@@ -19,6 +19,8 @@ namespace Core.Api.Feature
         DeveloperOnly = High,
         Level1 = High,
         L1 = High,
-        SystemAdministrator = High
+        SystemAdministrator = High,
+        User = High,
+        Limitation = High
     }
 }

@@ -31,9 +31,11 @@ namespace Core.Api.Platform
         Handheld = WindowsCE,
         ClientRuntime = WindowsCE,
         Notifier = WindowsCE,
+        Device = WindowsCE,
 
         // Every platform (an implementation that fits any target).
         All,
+        Any = All,
 
         // The Compact Framework platform of the SPB panels (its storage provider checks the version).
         CompactFrameworkSpb,

@@ -103,9 +103,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO
           throw new FileFormatException(ProjectMergeTextsIde.FileDoesNotExistCannotBeCopied.CurrentCultureFormat(Path));
         }
 
-        if (!Directory.Exists(targetPath))
+        if (!System.IO.Directory.Exists(targetPath))
         {
-          Directory.CreateDirectory(targetPath);
+          System.IO.Directory.CreateDirectory(targetPath);
         }
 
         // DestinationFilename overrides the source file name only when it is non-null.

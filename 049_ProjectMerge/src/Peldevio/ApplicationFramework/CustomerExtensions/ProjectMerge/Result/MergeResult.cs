@@ -124,7 +124,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result
 
             // Every file now in the list is flagged as merged, so later aggregations treat all of
             // them as already seen and will not warn about them as duplicates.
-            this.MergedFiles.ToList().VisitEach(file => file.HasBeenMerged = true);
+            this.MergedFiles.ToList().Each(file => file.HasBeenMerged = true);
             this.ConflictInfos.AddRange(mergeResult.ConflictInfos);
             this.HasBeenAggregated = true;
             // The incoming overall severity is folded in directly, in addition to copying its

@@ -9,6 +9,11 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result
 	public enum MergeResultStatusSeverity
 	{
 		/// <summary>
+		/// No severity added yet: the status a merge result starts with.
+		/// </summary>
+		Null = 0,
+
+		/// <summary>
 		/// Status that the merge completed fine.
 		/// </summary>
 		Success = 0,
