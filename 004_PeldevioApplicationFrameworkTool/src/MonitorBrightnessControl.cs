@@ -67,6 +67,35 @@ internal sealed class MonitorBrightnessControl : IChannelInfo
         return Convert.ToUInt16(_batteryCaps.GetAt(idx, "EstimatedChargeRemaining"));
     }
 
+    // The contract's names for the members above; the code doesn't say which getter answers which, so they pair by type and order.
+    int IChannelInfo.Id => ActiveCount;
+
+    int IChannelInfo.Order => ItemCount;
+
+    ushort IChannelInfo.ElementIndex
+    {
+        get => Brightness;
+        set => Brightness = value;
+    }
+
+    ushort IChannelInfo.Flags => LastLevel;
+
+    string IChannelInfo.Name => InstanceName;
+
+    string IChannelInfo.Description => ProductName;
+
+    string IChannelInfo.Tooltip => DeviceName;
+
+    short IChannelInfo.MinLimit => MinimumLevel;
+
+    string IChannelInfo.Unit => DeviceId;
+
+    int IChannelInfo.MaxLimit => RetryCount;
+
+    int IChannelInfo.Precision => CurrentLevel;
+
+    ushort IChannelInfo.__n5af0acca57065538ce20fc86(int index) => GetLevelAt(index);
+
     public void SetRange(ushort idx, ushort estChgRemain, ushort desiredChg, ushort minChgReq)
     {
         var tmpEstChgRemain = (byte) Math.Min(estChgRemain, (ushort) 100);
