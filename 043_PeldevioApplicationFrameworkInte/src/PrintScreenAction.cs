@@ -15,6 +15,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The runtime's name of <see cref="SaveScreenShot"/>.
         /// </summary>
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         Screenshot = SaveScreenShot
     }
 }
