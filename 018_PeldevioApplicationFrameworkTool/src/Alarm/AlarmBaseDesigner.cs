@@ -1,6 +1,5 @@
 using Core.Api.CrossReference;
 using Core.Api.DI;
-using DevComponents.DotNetBar;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Collections;
 using System.Collections.Generic;
