@@ -143,7 +143,7 @@ namespace Transfer.Project
                 return outputFiles;
             }
 
-            var foldersToConfirm = this.CreateFolderTree(projectFolderElement, localFiles.Where(x => StringExtensions.ContainsWithComparison(x, $"{StringTable.GetString(20718)}{Path.DirectorySeparatorChar}", StringComparison.InvariantCultureIgnoreCase)))?.ToList();
+            var foldersToConfirm = this.CreateFolderTree(projectFolderElement, localFiles.Where(x => global::StringExtensions.ContainsWithComparison(x, $"{StringTable.GetString(20718)}{Path.DirectorySeparatorChar}", StringComparison.InvariantCultureIgnoreCase)))?.ToList();
             foldersToConfirm?.ForEach(x => outputFiles.ItemsToConfirm.AddFile(x));
 
             // Data storages are overwritten when the project differs, or when the database matches
@@ -287,7 +287,7 @@ namespace Transfer.Project
         {
             // Returns null when the terminal has no matching folder, which callers treat as
             // nothing to confirm.
-            var itemOnDestination = this.GetProjectRootItems(projectFolderElement).FirstOrDefault(x => x?.Name == ProjectItemType.Folder.ToString() && x.Attribute("name") != null && StringExtensions.ContainsWithComparison(x.Attribute("name").Value, StringTable.GetString(20731), StringComparison.OrdinalIgnoreCase));
+            var itemOnDestination = this.GetProjectRootItems(projectFolderElement).FirstOrDefault(x => x?.Name == ProjectItemType.Folder.ToString() && x.Attribute("name") != null && global::StringExtensions.ContainsWithComparison(x.Attribute("name").Value, StringTable.GetString(20731), StringComparison.OrdinalIgnoreCase));
             var filesFromDestination = itemOnDestination?.Elements().Where(x => x?.Name == ProjectItemType.File.ToString()).Select(x => StringTable.GetString(20621) + x.Attribute("name")?.Value);
             if (filesFromDestination == null)
             {

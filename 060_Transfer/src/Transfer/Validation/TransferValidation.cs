@@ -144,8 +144,8 @@ namespace Transfer.Validation
         {
             var result = new List<IStorageTableVersion>();
 
-            var added = remoteTable.Versions.Intersect(sourceTable.Versions, new StorageTableVersionComparer(true, true, false, false, false, false)).ToArray();
-            var deleted = remoteTable.Versions.Intersect(sourceTable.Versions, new StorageTableVersionComparer(false, false, true, true, false, false)).ToArray();
+            var added = remoteTable.Tables.Intersect(sourceTable.Tables, new StorageTableVersionComparer(true, true, false, false, false, false)).ToArray();
+            var deleted = remoteTable.Tables.Intersect(sourceTable.Tables, new StorageTableVersionComparer(false, false, true, true, false, false)).ToArray();
 
             result.AddRange(added);
             // Filters on Name so that a table already taken from the first comparer is not added a
@@ -162,7 +162,7 @@ namespace Transfer.Validation
 
             if (remoteTable != null && sourceTable != null)
             {
-                return sourceTable.ProjectGuid == remoteTable.ProjectGuid;
+                return sourceTable.Version2 == remoteTable.Version2;
             }
             return false;
         }
