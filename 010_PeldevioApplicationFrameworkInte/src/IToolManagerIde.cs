@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Core.Api.Tools;
 
-namespace Peldevio.ApplicationFramework.Interfaces
+namespace Core.Api.Tools
 {
     /// <summary>
     /// Starts and stops the IDE's tools and keeps the ExitCode given when it shuts down.
@@ -17,6 +16,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         ExitCode ExitCode { get; set; }
         event EventHandler OnToolAdded;
         event EventHandler ToolInitialized;
+        event EventHandler ToolRegisteredServices;
+        event EventHandler<ExceptionEventArgs> OnCompositionException;
         IList<ITool> Tools { get; }
     }
 }

@@ -2,8 +2,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 
 using System.ComponentModel;
 using System.Windows.Forms;
-using DevExpress.Data;
-using DevExpress.XtraGrid.Views.Base;
 using Peldevio.ApplicationFramework.Common.Designer;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
