@@ -1,6 +1,7 @@
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     using System;
+    using System.Collections.Generic;
     using System.Globalization;
 
     using Peldevio.ApplicationFramework.Interfaces.Features;
@@ -10,6 +11,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IDateTimeEditService
     {
+        /// <summary>
+        /// Opens the date time format configuration dialog to configure the Date and Time Format.
+        /// </summary>
+        void Run();
+
         /// <summary>
         /// Kept for projects that still name the Set Date and Time action; the runtime no longer
         /// shows this dialog.
@@ -35,6 +41,63 @@ namespace Peldevio.ApplicationFramework.Interfaces
             KeyPanelIsSupported = KeyPanelSupport.Supported,
             HeadlessIsSupported = HeadlessSupport.OnlyPanelsWithDisplay)]
         void ShowChangeTimeZoneDialog();
+
+        /// <summary>
+        /// Sets the system date and time.
+        /// </summary>
+        /// <param name="dateTime">The date time.</param>
+        void SetSystemDateTime(DateTime dateTime);
+
+        /// <summary>
+        /// Sets the system time zone.
+        /// </summary>
+        /// <param name="id">The id.</param>
+        /// <param name="timeZoneDisplayName">Display name of the time zone.</param>
+        void SetSystemTimeZone(int id, string timeZoneDisplayName);
+
+        /// <summary>
+        /// Returns a string contains all time zones supported by the platform.
+        /// </summary>
+        IList<string> GetSystemTimeZoneDisplayNames();
+
+        /// <summary>
+        /// Returns this time zone is supporting a daylight saving or not.
+        /// </summary>
+        /// <param name="timeZoneDisplayName">Display name of the time zone.</param>
+        /// <returns>
+        /// It returns true when {timeZoneDisplayName} supports daylight saving time. otherwise false.
+        /// </returns>
+        /// <remarks>
+        /// See also http://www.microsoft.com/sql/support/kb/kbarticles/kb_viewarticle.asp?kb=814118
+        /// </remarks>
+        bool SupportsDaylightSavingTime(string timeZoneDisplayName);
+
+        /// <summary>
+        /// Sets the system region.
+        /// </summary>
+        /// <param name="timeRegionName">Name of the time region.</param>
+        void SetSystemRegion(string timeRegionName);
+
+        /// <summary>
+        /// Sets the system region.
+        /// </summary>
+        /// <param name="regionLCID">The region LCID.</param>
+        void SetSystemRegion(int regionLCID);
+
+        /// <summary>
+        /// Gets a list of the DateTimeFormatCulture objects, that are registered in the system.
+        /// </summary>
+        IList<CultureInfoWrapper> CultureInfoList { get; }
+
+        /// <summary>
+        /// Gets a current culture information.
+        /// </summary>
+        CultureInfoWrapper CurrentCultureInfo { get; }
+
+        /// <summary>
+        /// Gets a current time zone display name.
+        /// </summary>
+        string CurrentSystemTimeZoneDisplayName { get; }
 
         /// <summary>
         /// The id of the time zone the runtime shows its times in; null means the system's.

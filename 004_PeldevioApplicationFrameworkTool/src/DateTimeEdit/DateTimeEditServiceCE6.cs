@@ -841,7 +841,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
 			Run();
 		}
 
-		void IDateTimeEditService.ShowChangeDateTimeDialog()
+		void IDateTimeEditService.LegacyShowChangeDateTimeDialog()
 		{
 			ShowChangeDateTimeDialog();
 		}
@@ -899,6 +899,22 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
 				return currentCultureInfo;
 			}
 		}
+		string IDateTimeEditService.TimeZoneOSId
+		{
+			get { return GetCurrentSystemTimeZoneDisplayName(); }
+			set { SetSystemTimeZone(-1, value); }
+		}
+
+		void IDateTimeEditService.SetRegion(CultureInfo culture, bool useUserOverride)
+		{
+			SetSystemRegion(culture);
+		}
+
+		void IDateTimeEditService.SaveSettingsToFile()
+		{
+			COMHelper.FlushRegistry();
+		}
+
 		bool IDateTimeEditService.AdjustForDaylightSaving 
 		{
 			get { return AdjustForDaylightSaving; }

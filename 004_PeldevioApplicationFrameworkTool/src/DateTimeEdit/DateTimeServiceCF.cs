@@ -22,6 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
         private readonly Func<DateTime> utc;
         private IList<CultureInfo> cultures;
         private CultureInfo Culture;
+        private IList<CultureInfoWrapper> cultureInfoList;
   
         // ====================================================================
         public DateTimeServiceCF() : this(()=> DateTime.UtcNow, ((ISettings)GlobalsBase.Instance)?.ProjectSettings)
@@ -206,6 +207,71 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
         {
             add { SystemEvents.TimeChanged += value; }
             remove { SystemEvents.TimeChanged -= value; }
+        }
+
+        // ====================================================================
+        // The first contract's members, by this service's own zone, region and cultures.
+        void IDateTimeEditService.Run()
+        {
+            // The settings are read when the service is created.
+        }
+
+        void IDateTimeEditService.SetSystemDateTime(DateTime dateTime)
+        {
+            throw new NotSupportedException();
+        }
+
+        void IDateTimeEditService.SetSystemTimeZone(int id, string timeZoneDisplayName)
+        {
+            this.TimeZoneInfo = TimeZoneInfo.GetSystemTimeZones().FirstOrDefault(info => info.DisplayName == timeZoneDisplayName);
+        }
+
+        IList<string> IDateTimeEditService.GetSystemTimeZoneDisplayNames()
+        {
+            return TimeZoneInfo.GetSystemTimeZones().Select(info => info.DisplayName).ToList();
+        }
+
+        bool IDateTimeEditService.SupportsDaylightSavingTime(string timeZoneDisplayName)
+        {
+            return TimeZoneInfo.GetSystemTimeZones().Any(info => info.DisplayName == timeZoneDisplayName && info.SupportsDaylightSavingTime);
+        }
+
+        string IDateTimeEditService.CurrentSystemTimeZoneDisplayName
+        {
+            get { return (this.TimeZoneInfo ?? TimeZoneInfo.Local).DisplayName; }
+        }
+
+        void IDateTimeEditService.SetSystemRegion(string timeRegionName)
+        {
+            SetSystemRegion(CultureInfoList.FirstOrDefault(wrapper => wrapper.FriendlyName == timeRegionName)?.CultureInfo);
+        }
+
+        void IDateTimeEditService.SetSystemRegion(int regionLCID)
+        {
+            SetSystemRegion(this.cultures.FirstOrDefault(culture => culture.LCID == regionLCID));
+        }
+
+        private void SetSystemRegion(CultureInfo culture)
+        {
+            if (culture != null)
+            {
+                ((IDateTimeEditService)this).SetRegion(culture, true);
+            }
+        }
+
+        private IList<CultureInfoWrapper> CultureInfoList
+        {
+            get { return this.cultureInfoList ?? (this.cultureInfoList = this.cultures.Select(culture => new CultureInfoWrapper(culture)).ToList()); }
+        }
+
+        IList<CultureInfoWrapper> IDateTimeEditService.CultureInfoList
+        {
+            get { return CultureInfoList; }
+        }
+
+        CultureInfoWrapper IDateTimeEditService.CurrentCultureInfo
+        {
+            get { return CultureInfoList.FirstOrDefault(wrapper => wrapper.CultureInfo.Name == (this.Culture ?? CultureInfo.CurrentCulture).Name); }
         }
 
         /// <summary>
