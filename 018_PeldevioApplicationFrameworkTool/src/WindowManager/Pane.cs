@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Forms.Integration;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 
 namespace Peldevio.ApplicationFramework.Tools.WindowManager

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// A cross reference that refers to several data sources.
+    /// </summary>
+    public interface IMultipleSourcesCrossReferenceItem
+    {
+        IList<string> DataSourceNames { get; }
+    }
+}

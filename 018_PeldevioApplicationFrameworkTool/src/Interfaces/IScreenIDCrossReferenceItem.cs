@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// A cross reference to a screen by its ID (ScreenIDCrossReferenceItem implements it).
+    /// </summary>
+    public interface IScreenIDCrossReferenceItem
+    {
+        ushort? ScreenID { get; }
+        string ScreenName { get; }
+    }
+}

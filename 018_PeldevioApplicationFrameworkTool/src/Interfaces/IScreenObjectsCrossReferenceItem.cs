@@ -1,0 +1,11 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// A cross reference to the objects of a screen (ScreenObjectsCrossReferenceItem implements it).
+    /// </summary>
+    public interface IScreenObjectsCrossReferenceItem
+    {
+        int ObjectsCount { get; }
+        string ScreenName { get; }
+    }
+}
