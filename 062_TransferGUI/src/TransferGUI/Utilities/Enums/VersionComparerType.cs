@@ -7,6 +7,13 @@ namespace TransferGUI.Utilities.Enums
     {
         DefaultVersionComparer,
         MajorMinorVersionComparer,
-        AlwaysTrueVersionComparer
+        AlwaysTrueVersionComparer,
+
+        // The names the comparers and the IDE transfer give the same values (Legacy: no comparer
+        // registered, compared strictly).
+        Default = DefaultVersionComparer,
+        MajorMinor = MajorMinorVersionComparer,
+        AlwaysTrue = AlwaysTrueVersionComparer,
+        Legacy = DefaultVersionComparer
     }
 }
