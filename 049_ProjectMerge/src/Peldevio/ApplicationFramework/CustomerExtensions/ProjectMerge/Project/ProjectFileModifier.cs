@@ -394,7 +394,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
             var templateProjectFileDateTicks = this.projectFileExtractor.GetTemplateProjectFileDateTicksAttribute(projectXml, true);
             // The attribute was requested with create set to true, so a null here is treated as an
             // assertion failure, not a false return.
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(templateProjectFileDateTicks, Common.ExtractTemplateProjectGuidMissingError);
+            Core.Utilities.Assertion.Assert.IsNotNull(templateProjectFileDateTicks, Common.ExtractTemplateProjectGuidMissingError);
             templateProjectFileDateTicks.SetValue(ticks);
         }
     }

@@ -11,6 +11,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
 		Valid = 0x00,
 		GenerateError = 0x01,
 		SuppressMerge = 0x02, 
-		CloseAndReopen = 0x04
+		CloseAndReopen = 0x04,
+		None = Valid
 	}
 }

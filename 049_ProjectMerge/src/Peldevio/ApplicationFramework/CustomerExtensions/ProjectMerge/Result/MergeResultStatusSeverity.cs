@@ -36,6 +36,11 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result
 		/// <summary>
 		/// Merge result has indicated that it encountered an error while merging and fail is the result of merge.
 		/// </summary>
-		Error = 1 << 3
+		Error = 1 << 3,
+
+		/// <summary>
+		/// Merge result has indicated an error that stops the merge; reported as an error.
+		/// </summary>
+		CriticalError = 1 << 4
 	}
 }

@@ -39,7 +39,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
             var guidAttribute = element.Attribute(ProjectGuidPropertyName);
             // Elements without a GUID attribute fail this assertion. Use
             // IsTemplateOrUnspecifiedElement for elements that may be untagged.
-            Assertion.Assert.IsNotNull(guidAttribute, "GUID must be present as a project tag.");
+            Core.Utilities.Assertion.Assert.IsNotNull(guidAttribute, "GUID must be present as a project tag.");
 
             return guidAttribute.Value == this.extensionGuid;
         }

@@ -265,7 +265,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
 
             // The NoFill step always sets the attribute, so this assertion only guards against
             // that step being changed.
-            Peldevio.ApplicationFramework.Common.Utilities.Assertion.Assert.IsNotNull(fillAttribute, "FillStyle was not found" );
+            Core.Utilities.Assertion.Assert.IsNotNull(fillAttribute, "FillStyle was not found" );
             fillAttribute.Value = newValue;
         }
 
