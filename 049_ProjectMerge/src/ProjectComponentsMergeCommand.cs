@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Composition;
 using Core.Api.Service;
 using Core.Api.Utilities;

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System;
 using System.ComponentModel.Composition;
 using Core.Api.Service;
 using Core.Api.Utilities;

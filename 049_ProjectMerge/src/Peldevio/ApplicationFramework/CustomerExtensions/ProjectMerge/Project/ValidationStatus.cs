@@ -12,6 +12,11 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
 		GenerateError = 0x01,
 		SuppressMerge = 0x02, 
 		CloseAndReopen = 0x04,
-		None = Valid
+		// The pre-merge validator's results: Passed sets no flag, the others stop the merge.
+		Warning = 0x08,
+		ConflictingDictionary = 0x10,
+		VersionOrPathMissmatch = 0x20,
+		None = Valid,
+		Passed = Valid
 	}
 }
