@@ -57,7 +57,8 @@ namespace Tests.AuditTrail
             Directory.CreateDirectory(rootDirectory);
             toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
-                Start.RuntimeTool(typeof(PlatformFactoryToolCF))));
+                Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
+                Start.RuntimeTool(typeof(AuditTrailToolCF))));
             toolManager.LoadTools();
             toolManager.Start();
 
@@ -103,8 +104,7 @@ namespace Tests.AuditTrail
             manager.Users.Add(new SecurityUser("operator1", hashing.HashPassword("s3cret")));
             security.SecurityManager = manager;
             ServiceContainerCF.Instance.AddService(typeof(ISecurityServiceCF), security);
-            IAuditTrailService service = new AuditTrailServiceCF(true);
-            ServiceContainerCF.Instance.AddService(typeof(IAuditTrailService), service);
+            IAuditTrailService service = ServiceContainerCF.GetService<IAuditTrailService>();
             var auditTrail = new Peldevio.ApplicationFramework.Tools.AuditTrail.AuditTrail();
             Assert.True(security.LoginUser("operator1", "s3cret", false, false));
 

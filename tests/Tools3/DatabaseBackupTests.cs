@@ -1,10 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
+using Core.Api.Application;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.GlobalReference;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Engine.GlobalReference;
+using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.NonVolatile;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
@@ -102,6 +106,31 @@ namespace Tests.Tools3
                 WhereExpression.Where(NonVolatileStorableItem.TagColumnName).IsEqualTo("Speed").And(NonVolatileStorableItem.ValueColumnName).IsEqualTo("1250")));
             // Nothing named: nothing to back up.
             Assert.False(backupService.BackupDatabases(new DatabaseParams()));
+        }
+
+        [Fact]
+        public void AScheduledRestoreOfTheMainDatabaseRestoresItsBackupAtStart()
+        {
+            IStorageCacheService cache = storageCache;
+            // The storages the storage client restores at start, before it initializes them.
+            var storages = PeldevioApplication.StorageNames.Select(cache.GetStorage).ToList();
+            Store(storages[0], "Main", "1");
+            string backupFile = Path.Combine(backupDirectory, "Main.db");
+            Assert.True(((IDatabaseBackupService)new DatabaseBackupService()).BackupDatabases(new DatabaseParams { MainDatabaseFilepath = backupFile }));
+            Store(storages[0], "Main2", "2");
+
+            // The restore the user scheduled (what the restore service saves before it ends the program).
+            string scheduled = Path.Combine(PeldevioApplication.ProjectLocalAppDataFolder, "RestoreDatabaseDto.Xml");
+            Directory.CreateDirectory(PeldevioApplication.ProjectLocalAppDataFolder);
+            XmlTypeSerializer.Instance.Save(scheduled, new RestoreDatabaseDto { RestoreMainDatabase = true, MainDatabaseFilename = backupFile });
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new ServiceDouble<ICoreApplication>().Service);
+            ServiceContainerCF.Instance.AddService(typeof(INativeAPI), new ServiceDouble<INativeAPI>().On("GetDiskClusterSize", args => 4096).Service);
+            storages[0].FreeDiskSpaceFunc = path => ulong.MaxValue / 2;
+
+            ((IDatabaseRestoreService)new DatabaseRestoreService()).CheckAndPerformUserTriggeredRestore(storages);
+
+            Assert.False(File.Exists(scheduled));
+            Assert.Equal(1, cache.GetStorage("RuntimeData").Query.Count(NonVolatileStorableItem.StorageTableName));
         }
     }
 }

@@ -4,6 +4,7 @@ using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Generic.Constants;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -219,12 +220,12 @@ namespace Peldevio.ApplicationFramework.Tools.Database
             RestoreDatabaseDto restoreDatabaseDto = RestoreDatabaseDto.Load();
             if (restoreDatabaseDto.RestoreMainDatabase)
             {
-                lookupTable.Add("MainDB", restoreDatabaseDto.MainDatabaseFilename);
+                lookupTable.Add(StorageConstantsCF.MainControlCollectionStorageName, restoreDatabaseDto.MainDatabaseFilename);
             }
 
             if (restoreDatabaseDto.RestoreNonVolatileDatabase)
             {
-                lookupTable.Add("NvData", restoreDatabaseDto.NonVolatileDatabaseFilename);
+                lookupTable.Add(StorageConstantsCF.VolatileDataDatabase, restoreDatabaseDto.NonVolatileDatabaseFilename);
             }
             return lookupTable;
         }

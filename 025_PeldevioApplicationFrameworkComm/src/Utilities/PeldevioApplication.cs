@@ -163,9 +163,10 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 	    }
 
 		/// <summary>
-		/// The name of the storage of the project's data (its database).
+		/// The name of the storage of the project's data: the main runtime database that the database
+		/// backup service backs up and the restore at start restores.
 		/// </summary>
-		public const string CurrentProjectDataStorage = "Database";
+		public const string CurrentProjectDataStorage = "RuntimeData";
 
 		/// <summary>
 		/// The name of the storage of the project's configuration data.
