@@ -27,6 +27,7 @@ namespace Peldevio.ApplicationFramework.Controls
     using Core.Api.Service;
     using Core.Api.Utilities;
     using Core.Controls.Api.Designer;
+    using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Lifecycle;
     using Core.Controls.Api.Mappings;
     using Core.Controls.Api.Variations;

@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api;
 using Core.Controls.Api.Mappings;
 using Core.Controls.Api.Designer;
+using Core.Controls.Api.Attributes;
 
 namespace Peldevio.ApplicationFramework.Controls.Chart
 {

@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     /// <summary>
     /// Object acts as a wrapper for Ionic.Zip.ZipFile. It provides helper methods to insert and extract files.
     /// </summary>
-    public class PeldevioZipFile : PeldevioZipFileFolder, Interfaces.IZipFileArchive
+    public class PeldevioZipFile : PeldevioZipFileFolder, Peldevio.ApplicationFramework.Interfaces.IZipFileArchive
     {
         private static readonly ILog m_log = LogManager.GetLogger(typeof(PeldevioZipFile));
         private readonly Dictionary<string, Stream> m_extractedFileStreamDictionary;
