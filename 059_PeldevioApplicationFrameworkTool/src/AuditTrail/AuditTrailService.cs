@@ -4,7 +4,6 @@ using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Storage.Common;
-using AttributesCF;
 
 namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 {

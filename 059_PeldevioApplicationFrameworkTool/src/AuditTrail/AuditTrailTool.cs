@@ -2,7 +2,6 @@ using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Storage;
-using AttributesCF;
 
 namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 {

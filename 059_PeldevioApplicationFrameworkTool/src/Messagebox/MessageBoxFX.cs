@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
             return ShowContent(CreateWithOwnerHandle(ownerHandle), content, caption, buttons, icon, defaultButton, true);
         }
 
-        internal static DialogResult ShowWithCloseTimeout(IntPtr ownerHandle, string text, string caption, int closeTimeout, bool showModal, Action continueLogic = null)
+        internal static DialogResult ShowWithCloseTimeout(IntPtr ownerHandle, string text, string caption, int closeTimeout, bool showModal, System.Action continueLogic = null)
         {
             MessageBoxFX messageBoxFX = CreateWithOwnerHandle(ownerHandle);
             // A zero or negative timeout leaves no timer, so the dialog only closes by a button or
@@ -187,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
             return ShowText(owner2, text, caption, buttons, icon, defaultButton, true);
         }
 
-        private static DialogResult ShowText(MessageBoxFX fx, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool showModal, Action continueLogic = null)
+        private static DialogResult ShowText(MessageBoxFX fx, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool showModal, System.Action continueLogic = null)
         {
             TextBlock textBlock = new TextBlock
             {
@@ -200,7 +200,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
             return ShowContent(fx, textBlock, caption, buttons, icon, defaultButton, showModal, continueLogic);
         }
 
-        private static DialogResult ShowContent(MessageBoxFX fx, object content, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool showModal, Action continueLogic = null)
+        private static DialogResult ShowContent(MessageBoxFX fx, object content, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, bool showModal, System.Action continueLogic = null)
         {
             fx.Title = caption;
             fx.MessageBoxContent = content;
