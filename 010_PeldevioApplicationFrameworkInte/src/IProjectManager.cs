@@ -96,6 +96,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void AddProjectItem(IProjectItem projectItem);
 
         /// <summary>
+        /// Writes the project, saved first when dirty, to a compressed file protected by the password.
+        /// </summary>
+        void CompressTo(string filePath, string password);
+
+        /// <summary>
         /// Event raised when a project item created
         /// </summary>
         event System.EventHandler<ProjectItemFactoryEventArgs> ProjectItemAdded;

@@ -30,4 +30,11 @@ internal abstract class PageViewModel : ObservableBase
             RaisePropertyChanged("CloseButton");
         }
     }
+
+    /// <summary>
+    /// Called on a dialog as it is closed, before it is dropped.
+    /// </summary>
+    public virtual void Destroy()
+    {
+    }
 }

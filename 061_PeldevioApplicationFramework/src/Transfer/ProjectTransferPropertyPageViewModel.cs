@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Data;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Transfer.Feature;
 using TransferGUI.Utilities.Enums;

@@ -15,6 +15,11 @@ namespace TransferGUI.Services
     public class TransferSettingsService
     {
         /// <summary>
+        /// The session's settings, the one the service locator holds.
+        /// </summary>
+        public static TransferSettingsService Instance => ServiceLocator.GetService<TransferSettingsService>();
+
+        /// <summary>
         /// Takes two string arguments and returns a task. Callers must check it for null before
         /// invoking it.
         /// </summary>

@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Transfer.Feature
         /// Initializes a new instance for the <see cref="RememberZipPasswordFeature"/> class.
         /// </summary>
         public RememberZipPasswordFeature()
-            : base(isRemovable: false, isParent: true)
+            : base(false, true)
         {
             
         }

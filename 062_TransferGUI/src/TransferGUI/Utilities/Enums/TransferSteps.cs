@@ -8,5 +8,7 @@ namespace TransferGUI.Utilities.Enums
         None,
         Selection,
         Transfer,
+        FileSelection,
+        Verification,
     }
 }

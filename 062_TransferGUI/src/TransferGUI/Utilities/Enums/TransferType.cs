@@ -9,5 +9,8 @@ namespace TransferGUI.Utilities.Enums
         UploadProject,
         UploadDatabase,
         VerifyProject,
+        // The names the other transfer views use for the same operations.
+        Download = DownloadProject,
+        VerifyProjectVersions = VerifyProject,
     }
 }

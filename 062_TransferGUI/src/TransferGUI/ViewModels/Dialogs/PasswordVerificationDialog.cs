@@ -223,7 +223,7 @@ namespace TransferGUI.ViewModels.Dialogs
 
         private void SetActionStatus()
         {
-            ((RelayCommand)Download).InvokeCanExcuteChangedEvent();
+            ((RelayCommand)Download).RaiseCanExecuteChanged();
         }
     }
 }
