@@ -114,7 +114,7 @@ namespace Tests.Alarm
             item.Value = 10;
             item.Value = 95;
 
-            Assert.True(Within(() => server.NumberOfAlarms == 1));
+            Assert.True(Within(() => server.NumberOfAlarms == 1 && raised == 1));
             Assert.Equal(1, raised);
             Assert.True(server.IsAnyActive);
             Assert.False(server.IsAcknowledged);
