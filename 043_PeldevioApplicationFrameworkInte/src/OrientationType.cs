@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         PORTRAIT = 1,
         LANDSCAPE = 2,
+        Landscape = LANDSCAPE,
         Portrait = PORTRAIT
     }
 }

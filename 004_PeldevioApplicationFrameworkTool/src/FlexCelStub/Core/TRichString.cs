@@ -24,6 +24,14 @@ namespace FlexCelStub.Core
         }
     }
 
+    public static class StringFormatter
+    {
+        public static TRichString Format(object value, object format, ref System.Drawing.Color color, object workbook, out bool hasDate, out bool hasTime)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+
     public class TFlexCelUserFunction
     {
         public virtual object Evaluate(object[] parameters)

@@ -172,6 +172,16 @@ namespace FlexCelStub.XlsAdapter
             throw new NotImplementedException();
         }
 
+        public double GetCanvasDpiX()
+        {
+            throw new NotImplementedException();
+        }
+
+        public double GetCanvasDpiY()
+        {
+            throw new NotImplementedException();
+        }
+
         public TFlxFont GetFont(object fontIndex)
         {
             throw new NotImplementedException();

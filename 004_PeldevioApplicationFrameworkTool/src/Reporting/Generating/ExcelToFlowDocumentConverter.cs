@@ -309,7 +309,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
         {
             // Only explicit RGB colors are carried over. Theme, indexed and automatic colors
             // become black.
-            if (color.ColorType == TExcelColorType.RGB)
+            if (color.ColorType == TColorType.RGB)
                 return System.Drawing.Color.FromArgb(color.RGB);
 
             return System.Drawing.Color.Black;
