@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 namespace System.Windows
 {
@@ -244,6 +245,44 @@ namespace System.Windows
             // ignored.
             return !Controls.Validation.GetHasError(obj) &&
                    LogicalTreeHelper.GetChildren(obj).OfType<DependencyObject>().All(IsValid);
+        }
+
+        /// <summary>The nearest visual parent, grandparent, ... of the object that is a T; null if none.</summary>
+        public static T FindVisualAncestor<T>(this DependencyObject dependencyObject) where T : class
+        {
+            var current = dependencyObject;
+            while (current is Visual || current is System.Windows.Media.Media3D.Visual3D)
+            {
+                current = VisualTreeHelper.GetParent(current);
+                var found = current as T;
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The nearest ancestor of the object that is a T, going up the logical tree and, where an
+        /// element has no logical parent, its visual parent; null if none.
+        /// </summary>
+        public static T FindAncestor<T>(this DependencyObject dependencyObject) where T : class
+        {
+            var current = dependencyObject;
+            while (current != null)
+            {
+                current = LogicalTreeHelper.GetParent(current) ??
+                    (current is Visual || current is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(current) : null);
+                var found = current as T;
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
         }
     }
 }
