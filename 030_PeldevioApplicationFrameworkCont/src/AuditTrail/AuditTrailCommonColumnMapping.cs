@@ -1,3 +1,5 @@
+using Peldevio.ApplicationFramework.Common.Database;
+
 namespace Peldevio.ApplicationFramework.Controls.AuditTrail
 {
     /// <summary>
@@ -5,11 +7,11 @@ namespace Peldevio.ApplicationFramework.Controls.AuditTrail
     /// </summary>
     public static class AuditTrailCommonColumnMapping
     {
-        public const string Message = "Message";
+        public const string Message = SystemTableNames.AuditFields.MESSAGE;
         public const string CriticalLevel = "Action";
-        public const string Author = "ValueBefore";
-        public const string Area = "ValueAfter";
-        public const string TimeStamp = "TimeStamp";
-        public const string UserClass = "UserName";
+        public const string Author = SystemTableNames.AuditFields.OLD_VALUE;
+        public const string Area = SystemTableNames.AuditFields.NEW_VALUE;
+        public const string TimeStamp = SystemTableNames.AuditFields.ENERGISE_TIMESTAMP;
+        public const string UserClass = SystemTableNames.AuditFields.USER_ID;
     }
 }
