@@ -39,6 +39,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void keybd_event(byte virtualKey, byte scanCode, uint flags, uint extraInfo);
 
+        IntPtr GetForegroundWindow();
+
+        bool SetForegroundWindow(IntPtr hWnd);
+
+        IntPtr ShellExecute(IntPtr hWnd, string operation, string file, string parameters, string directory, ShowCommands showCommand);
+
+        bool Wow64DisableWow64FsRedirection(ref IntPtr oldValue);
+
+        bool Wow64RevertWow64FsRedirection(IntPtr oldValue);
+
         void SetRenderingMode();
 
         void SetScrollbarWidthToWide();

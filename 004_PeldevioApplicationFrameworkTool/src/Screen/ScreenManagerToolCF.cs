@@ -74,7 +74,7 @@ internal sealed class ScreenPathLookupIndex : Core.Api.GlobalReference.IPathLook
       {
             get
             {
-                  return StringResolver.Resolve("", 62159);
+                  return ScreenPathHelper.RootName;
             }
       }
 

@@ -283,6 +283,57 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             // Synthesised key strokes need the native input queue, which Windows Forms does not expose.
         }
 
+        public IntPtr GetForegroundWindow()
+        {
+            return HandleOf(Form.ActiveForm);
+        }
+
+        public bool SetForegroundWindow(IntPtr hWnd)
+        {
+            var form = FromHandle(hWnd) as Form;
+            if (form == null)
+            {
+                return false;
+            }
+
+            form.Activate();
+            return true;
+        }
+
+        /// <summary>
+        /// Starts <paramref name="file"/> through the shell: a value above 32 when it started, else the
+        /// shell's "file not found" (2).
+        /// </summary>
+        public IntPtr ShellExecute(IntPtr hWnd, string operation, string file, string parameters, string directory, ShowCommands showCommand)
+        {
+            var startInfo = new System.Diagnostics.ProcessStartInfo(file, parameters ?? string.Empty)
+            {
+                UseShellExecute = true,
+                Verb = operation,
+                WorkingDirectory = directory ?? string.Empty
+            };
+            try
+            {
+                System.Diagnostics.Process.Start(startInfo);
+                return new IntPtr(33);
+            }
+            catch (Exception exception) when (exception is System.ComponentModel.Win32Exception || exception is FileNotFoundException || exception is InvalidOperationException)
+            {
+                return new IntPtr(2);
+            }
+        }
+
+        public bool Wow64DisableWow64FsRedirection(ref IntPtr oldValue)
+        {
+            // File system redirection exists only for 32-bit programs on 64-bit Windows.
+            return false;
+        }
+
+        public bool Wow64RevertWow64FsRedirection(IntPtr oldValue)
+        {
+            return false;
+        }
+
         #endregion
 
         #region Drawing
