@@ -71,7 +71,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimerResolution
         {
             var xmlDoc = new XmlDocument();
             xmlDoc.Load(
-                Path.Combine(PeldevioApplication.StartupPath, @"TimerResolution.xml"));
+                Path.Combine(PeldevioApplication.StartupPath, @"TimerResolutionSettings.xml"));
             try
             {
                 var mainNode = xmlDoc.DocumentElement.SelectNodes(@"/TimerResolutionSettings/ApplicationStopKillsEngine").Item(0);
@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimerResolution
             }
             catch (FormatException ex)
             {
-                log.Error(@"Format errors in 'TimerResolution.xml':" + ex);
+                log.Error(@"Format errors in 'TimerResolutionSettings.xml':" + ex);
             }
             return default(TimerResolutionSettings);
         }

@@ -39,8 +39,9 @@ namespace Core.Component.Api.Instantiation
         InstantiationFinished = Loaded,
         FinishedInstantiation = Loaded,
         FeatureInstantiation = Loaded,
+        // The OPC client initializes the controllers on it: the users of Loaded read their tags.
+        Initialize = Loaded,
         Config = Starting,
-        Initialize = Starting,
         LoadingInitialize = Starting,
         Setup = Initialized,
         PersistableInitializationCompleted = Initialized,

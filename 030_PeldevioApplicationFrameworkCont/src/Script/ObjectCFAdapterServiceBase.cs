@@ -28,9 +28,8 @@ namespace Peldevio.ApplicationFramework.Controls.Script
         }
 
         /// <summary>
-        /// If the provider has no IComponentContainerService, InitializeAdapter will fail for
-        /// component adapters outside design mode, because it calls the service without a null
-        /// check.
+        /// Component adapters are added to the provider's IComponentContainerService; without one
+        /// (as with the parameterless constructor) they are not put in a container.
         /// </summary>
         public ObjectCFAdapterServiceBase(IServiceProvider serviceProvider) : this()
         {
@@ -100,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Controls.Script
                 return;
             }
 
-            if (!PeldevioDesignerProperties.IsInDesignMode)
+            if (!PeldevioDesignerProperties.IsInDesignMode && !ReferenceEquals(m_ComponentContainerService, null))
             {
                 m_ComponentContainerService.AddComponent(component);
             }
