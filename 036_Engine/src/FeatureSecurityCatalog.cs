@@ -7,10 +7,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using Core.Api.DI.PlatformFactory;
-using Core.Api.ExceptionHandling;
 using Core.Api.Feature;
 using Core.Api.Service;
-using Core.Utilities.Reflection;
 
 /// <summary>
 /// Catalog that only exposes the exports of activated features.

@@ -5,7 +5,6 @@ using System.IO;
 using Core.Api.Feature;
 using Core.Engine.DI.Configuration;
 using Core.Utilities;
-using Core.Utilities.Reflection;
 
 /// <summary>
 /// Writes the activated feature list as an XML file named by FeatureXmlDocument.FileName inside the

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Core.Api.DI.ServiceLocator;
 using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -1,6 +1,5 @@
 using log4net;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Controls.Common;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Windows.Forms;

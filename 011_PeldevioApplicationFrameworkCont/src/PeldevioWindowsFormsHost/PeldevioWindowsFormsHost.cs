@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Controls.Security;
 using System.Collections.Generic;
 using System.Windows.Interop;
 using Peldevio.ApplicationFramework.Common.Converters;
-using Peldevio.ApplicationFramework.Common.Utilities.Extensions;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Graphics;
 

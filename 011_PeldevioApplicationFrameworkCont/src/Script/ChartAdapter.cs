@@ -4,7 +4,6 @@ using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Converters;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.ApplicationForms;
 using Peldevio.ApplicationFramework.Tools.Script;
 
 namespace Peldevio.ApplicationFramework.Controls.Script

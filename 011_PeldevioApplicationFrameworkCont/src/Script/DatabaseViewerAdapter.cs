@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Controls.DatabaseViewer;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.DatabaseViewer;
 
 namespace Peldevio.ApplicationFramework.Controls.Script
 {

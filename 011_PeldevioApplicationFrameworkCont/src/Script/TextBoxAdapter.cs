@@ -1,5 +1,4 @@
 using System;
-using Peldevio.ApplicationFramework.Controls.Api;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Windows.Controls;
 using System.Windows;

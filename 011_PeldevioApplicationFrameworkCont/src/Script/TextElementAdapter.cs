@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Controls.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Attributes;
 using Peldevio.ApplicationFramework.Attributes;

@@ -1,6 +1,4 @@
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Controls.Api;
-using Peldevio.ApplicationFramework.Controls.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Controls.Api.Attributes;

@@ -5,7 +5,6 @@ namespace Peldevio.ApplicationFramework.Controls.Script
     using System.Windows;
     using Peldevio.ApplicationFramework.Common;
     using Peldevio.ApplicationFramework.Tools;
-    using Peldevio.ApplicationFramework.Controls.Converters;
 
     /// <summary>
     /// Represents windows content adapter.

@@ -8,21 +8,16 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 	using System.Windows.Controls.Primitives;
 	using System.Windows.Media;
 	using System.Windows.Media.Imaging;
-	using Core.Api.Designer;
     using Core.Api.ProjectTarget;
     using Core.Api.Service;
-    using Core.Api.Trace;
     using Peldevio.ApplicationFramework.Attributes;
     using Core.Controls.Api;
     using Core.Controls.Api.Attributes;
     using Core.Controls.Api.Mappings;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Data;
-    using Peldevio.ApplicationFramework.Common.Enumerations;
     using Peldevio.ApplicationFramework.Controls.Layout;
     using Peldevio.ApplicationFramework.Interfaces;
-    using Peldevio.ApplicationFramework.Interfaces.DrawingObject;
-    using Peldevio.ApplicationFramework.Common.StringConstants;
 
 	[ControlMetadata( typeof( Picture ), DefaultWidth = 0, DefaultHeight = 0, DisplayName = "PictureObject", GroupName = "ObjectsGalleryGroupNameHmiControls", FontIconUniCodeCharacter = "\uF489", Priority = 20, IsKeyPanelType = true )]
 	[HelpID("objects.html#picture-object")]

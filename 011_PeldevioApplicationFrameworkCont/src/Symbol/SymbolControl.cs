@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Core.Controls.Api.Mappings;
-using Core.Controls.Api.Permissions;
 using Core.Controls.Api.Platform;
 using Core.Controls.Api.Attributes;
 using Peldevio.ApplicationFramework.Attributes;

@@ -3,7 +3,6 @@ using System.Windows;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Logic;
-using Peldevio.ApplicationFramework.Controls.Properties;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Common.Data;

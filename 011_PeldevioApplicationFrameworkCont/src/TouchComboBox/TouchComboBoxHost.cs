@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Configuration;
 using Peldevio.ApplicationFramework.Attributes;
-using Core.Controls.Api.Theming;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
 using Peldevio.ApplicationFramework.Common.Dynamics;

@@ -3,17 +3,14 @@ using Core.Controls.Api.Mappings;
 using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Peldevio.ApplicationFramework.Attributes;
-using Core.Component.Api.Assets;
 using Core.Component.Api.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Utility;
 using Peldevio.ApplicationFramework.Controls.Script;
 using System.Windows.Automation.Peers;
 using System.ComponentModel;
-using Peldevio.ApplicationFramework.Controls.ControlsUtility;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Controls.WindowsControls

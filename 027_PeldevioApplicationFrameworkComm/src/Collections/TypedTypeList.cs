@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Peldevio.ApplicationFramework.Resources.Properties;
 
 namespace Peldevio.ApplicationFramework.Common.Collections
 {

@@ -11,7 +11,6 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using Core.Api.ComponentModel;
 using Core.Utilities.Assertion;
-using Core.Api.ComponentModel.Design;
 using System.Linq;
 using System.Collections;
 using System.Windows.Forms;

@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using Core.Api.Attributes;
 using Core.Api.Service;
 using log4net;
 using Peldevio.ApplicationFramework.Attributes;

@@ -11,7 +11,6 @@ namespace Core.Controls.Engine.Bindings
     using Core.Engine.CoreService;
     using Core.Utilities.Assertion;
     using Core.Utilities.CoreService;
-    using Core.Utilities.EventHandling;
 
     /// <summary>
     /// Binding service

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Core.Api.DI;
 using Core.Api.RuntimeControl;
-using Core.Engine.Resources;
 using Core.Engine.Utilities;
 
 namespace Core.Component.Engine.Instantiation

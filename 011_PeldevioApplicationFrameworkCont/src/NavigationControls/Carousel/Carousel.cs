@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Interfaces.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.NavigationControls.Carousel
 {

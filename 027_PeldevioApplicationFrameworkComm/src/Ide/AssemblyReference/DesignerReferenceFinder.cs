@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using Core.Controls.Api.AsmMeta;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 

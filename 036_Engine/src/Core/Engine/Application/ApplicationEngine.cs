@@ -6,7 +6,6 @@ using Core.Engine.DI;
 using Core.Engine.DI.Configuration;
 using Core.Utilities.Assertion;
 using Core.Utilities.CoreService;
-using Core.Utilities.Extensions;
 
 namespace Core.Engine.Application {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Windows;
 using System.ComponentModel;
 
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Diagnostics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 
 namespace Peldevio.ApplicationFramework.Common.Bevel

@@ -13,7 +13,6 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
     using System.Windows.Media.Imaging;
 
     using log4net;
-    using Peldevio.ApplicationFramework.Interfaces.Graphics;
 
     public class AnimatedGifHelper
     {

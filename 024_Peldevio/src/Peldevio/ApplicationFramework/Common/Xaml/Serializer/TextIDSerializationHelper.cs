@@ -1,6 +1,5 @@
 using System;
 using Peldevio.ApplicationFramework.Common.Serialization;
-using Peldevio.ApplicationFramework.Tools.TextIDManager;
 
 namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
 {
