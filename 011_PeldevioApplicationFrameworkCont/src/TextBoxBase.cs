@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Controls
     #endregion
 
     #endregion
-    public class TextBoxBase : TextBox, IFontInitialInfo
+    public class TextBoxBase : System.Windows.Controls.TextBox, IFontInitialInfo
     {
         #region Member Variable
 
