@@ -9,5 +9,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Notifies that the state is changed.
         /// </summary>
         void NotifyCanExecuteChanged();
+
+        /// <summary>
+        /// Whether the command takes part in the automatic can-execute requery.
+        /// </summary>
+        bool IsCanExecuteRequeryEnabled { get; }
     }
 }

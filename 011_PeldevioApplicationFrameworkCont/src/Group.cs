@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Controls
     [TemplatePart(Name = CanvasTemplatePartName, Type = typeof (Canvas))]
     [ControlsDesignerHelper("Peldevio.ApplicationFramework.Controls.Designer.GroupDesigner, ControlsIde")]
     [MappedCFType(typeof (Controls.GroupCF))]
-    public class Group : ItemsControl, IGroup
+    public class Group : ItemsControl, IGroup, ISubItemsBase, ISubitemLayoutHandler, IDisposable
     {
         #region fields
 

@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Controls.Script
     /// The container fires an event when components are added or removed from it.  When components are
     /// added, you can override the ComponentSite behavior by deriving from ComponentSite.
     /// </summary>
-    public class ComponentContainerService : Container, IComponentContainerService
+    public class ComponentContainerService : Container, IComponentContainerService, IServiceProvider
     {
         #region Fields
 

@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Controls.Script
     /// NOTE : This class is not part of the Peldevio script API but is provided with the open source code.
     /// </para>
     /// </summary>
-    public class ElementAdapterService : ObjectCFAdapterServiceBase, IElementAdapterService
+    public class ElementAdapterService : ObjectCFAdapterServiceBase, IElementAdapterService, IDisposable
     {
         #region Fields
 

@@ -47,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
     [ControlsDesignerHelper("Peldevio.ApplicationFramework.Controls.Designer.MultiSymbolDesigner, ControlsIde")]
     [RibbonDefaultContext("General")]
     [RibbonContextContainer("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.Picture.MultiPictureViewModel, ControlsIde")]
-    public class Symbol : SymbolBase, IMultiSymbol
+    public class Symbol : SymbolBase, IMultiSymbol, INotifyPropertyChanged
     {
         #region Dependency properties
 

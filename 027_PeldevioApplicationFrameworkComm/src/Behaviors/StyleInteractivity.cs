@@ -78,5 +78,5 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
     /// <summary>
     /// Concrete list type so that XAML can build the collection inside a style setter.
     /// </summary>
-    public class StyleTriggers : List<TriggerBase> { }
+    public class StyleTriggers : List<System.Windows.Interactivity.TriggerBase> { }
 }

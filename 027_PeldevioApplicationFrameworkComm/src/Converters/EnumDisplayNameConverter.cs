@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
-using Core.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Api.Feature;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.EncodingsList;

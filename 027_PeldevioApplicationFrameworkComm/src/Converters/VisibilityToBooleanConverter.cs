@@ -35,5 +35,19 @@ namespace Peldevio.ApplicationFramework.Common.Converters
             // Example: Hidden with parameter Hidden gives true.
             return ((Visibility)value == visibilityParameter);
         }
+
+        /// <summary>
+        /// True gives the compared visibility (the parameter, else Visible); false gives Collapsed, or
+        /// Visible when the compared visibility is not Visible.
+        /// </summary>
+        public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var visibilityParameter = parameter is Visibility visibilityArg ? visibilityArg : Visibility.Visible;
+            if (value is bool isEqual && isEqual)
+            {
+                return visibilityParameter;
+            }
+            return visibilityParameter == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+        }
     }
 }

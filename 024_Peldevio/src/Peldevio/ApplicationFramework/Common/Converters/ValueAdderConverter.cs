@@ -36,6 +36,14 @@ namespace Peldevio.ApplicationFramework.Common.Converters
 			}
 		}
 
+		/// <summary>
+		/// Adds <see cref="Diff"/> to a whole-number value; other values pass unchanged.
+		/// </summary>
+		object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			return value is int intValue ? intValue + this.Diff : value;
+		}
+
 		object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			// Returns the target value as-is, so any offset applied in the forward direction is
