@@ -1172,7 +1172,7 @@ namespace Peldevio.ApplicationFramework.Controls
             WaitForRenderComplete();
         }
 
-        private static readonly Action NullDelegate = () => { };
+        private static readonly System.Action NullDelegate = () => { };
 
         // Renders one state image named by filePath. The switch picks the state: pressed,
         // disabled, or anything else rendered as the normal state. The symbol index picks the

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using Core.Api.Keyboard.Enums;
-using Core.Api.Keyboard.Interfaces;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Attributes;
@@ -305,7 +303,7 @@ namespace Peldevio.ApplicationFramework.Controls
                 if (keyboard == null)
                     return;
 
-                IKeyboardData keyboardInputStart = new KeyboardHelperData();
+                IKeyboardHelperData keyboardInputStart = new KeyboardHelperData();
                 keyboardInputStart.ShowEditDisplay = ShowEditDisplay;
                 keyboardInputStart.Text = this.Text;
                 keyboardInputStart.ShowAsterix = false;           
@@ -314,18 +312,18 @@ namespace Peldevio.ApplicationFramework.Controls
                     if (displayFormat == AnalogNumericDisplayFormat.Hex)
                     {
                         // Keypad Numeric Hex
-                        keyboard.Show(KeyboardType.KeyPadNumericHex, rectangle, keyboardInputStart);
+                        keyboard.ShowNumericHexKeyboard(rectangle, keyboardInputStart);
                     }
                     else
                     {
                         // Keypad Numeric
-                        keyboard.Show(KeyboardType.KeyPadNumeric, rectangle, keyboardInputStart);
+                        keyboard.ShowNumericKeyboard(rectangle, keyboardInputStart);
                     }
                 }
                 else
                 {
                     // Alphanumeric keyboard
-                    keyboard.Show(KeyboardType.Alphanumeric, rectangle, keyboardInputStart);
+                    keyboard.ShowFullKeyboard(rectangle, keyboardInputStart);
                 }
             }
             catch (Exception e)
@@ -350,7 +348,7 @@ namespace Peldevio.ApplicationFramework.Controls
 
             var keyboard = KeyboardHelperFactory.KeyboardHelper;
             if (keyboard != null)
-                keyboard.Hide();
+                keyboard.HideKeyboard();
         }
 
         /// <summary>

@@ -13,8 +13,28 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// The folder structure is specified when adding a folder with the
     /// CreateFolder method.
     /// </remarks>
-    public interface IZipFileFolder : ISupportInitialize
+    public interface IZipFileFolder
     {
+        /// <summary>
+        /// Adds the files of a folder, under the folder's name.
+        /// </summary>
+        void AddFiles(string sourceFolder);
+
+        /// <summary>
+        /// Adds the files of a folder to the root of the ZIP file.
+        /// </summary>
+        void AddAllFilesInRoot(string sourceFolder);
+
+        /// <summary>
+        /// Adds one file.
+        /// </summary>
+        void AddFile(string filePath);
+
+        /// <summary>
+        /// Writes the ZIP file.
+        /// </summary>
+        void SaveZipFile();
+
         /// <summary>
         /// Adds an image to the ZIP file.
         /// </summary>

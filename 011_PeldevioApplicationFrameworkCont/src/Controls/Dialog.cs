@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Core.Api.Keyboard.Enums;
-using Core.Api.Keyboard.Interfaces;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Settings;
@@ -129,7 +127,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 return;
             }
 
-            keyboard.Show(KeyboardType.OnScreen,GetDesignerWindowAsRectangle,true);
+            keyboard.ShowFullKeyboard(GetDesignerWindowAsRectangle);
         }
 
         /// <summary>
@@ -140,7 +138,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             var keyboard = KeyboardHelperFactory.KeyboardHelper;
             
             if(keyboard != null)
-            keyboard.Hide();
+            keyboard.HideKeyboard();
         }
         
         /// <summary>

@@ -11,8 +11,6 @@ using System.Windows.Forms.Integration;
 using System.Windows.Input;
 using System.Windows.Media;
 using Core.Api.DI.PlatformFactory;
-using Core.Api.Keyboard.Enums;
-using Core.Api.Keyboard.Interfaces;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
 using Core.Api.ProjectTarget;
@@ -460,7 +458,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 				return;
 			}
 
-			nscKeyboard.Show(KeyboardType.Standard, GetScreenArea(searchTextBox), false);
+			nscKeyboard.ShowFullKeyboard(GetScreenArea(searchTextBox));
 		}
 
 		/// <summary>
@@ -474,7 +472,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 				return;
 			}
 
-			nscKeyboard.Show(KeyboardType.Numeric, GetScreenArea(gotoPageTextBox), false);
+			nscKeyboard.ShowNumericKeyboard(GetScreenArea(gotoPageTextBox));
 		}
 
 		/// <summary>
@@ -488,7 +486,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 				return;
 			}
 
-			keyboard.Hide();
+			keyboard.HideKeyboard();
 		}
 
 		/// <summary>

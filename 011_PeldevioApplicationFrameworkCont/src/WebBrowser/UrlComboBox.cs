@@ -6,10 +6,8 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
     using System.Windows.Controls;
     using System.Windows.Input;
     using Core.Controls.Api.Designer;
-    using Core.Controls.Api.Keyboard;
     using Peldevio.ApplicationFramework.Common.Designer;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Core.Api.Keyboard.Enums;
 
     /// <summary>
     /// Represents a ComboBox that contains a URL.
@@ -272,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
             {
                 // The keyboard is placed using the box's own screen rectangle, taken from
                 // ScreenBounds.
-                keyboard.Show(KeyboardType.OnScreenKeyboard, this.ScreenBounds, true);
+                keyboard.ShowFullKeyboard(this.ScreenBounds);
             }
         }
 
@@ -284,7 +282,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
             var keyboard = KeyboardHelperFactory.KeyboardHelper;
             if (keyboard != null)
             {
-                keyboard.Hide();
+                keyboard.HideKeyboard();
             }
         }
 

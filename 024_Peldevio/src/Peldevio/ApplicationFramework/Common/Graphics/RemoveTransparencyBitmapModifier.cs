@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
     {
     }
 
-    protected override void SetColor(ColorBgra* currentColor)
+    protected override void ModifyPixel(ColorBgra* currentColor)
     {
       byte currentAlpha = currentColor->A;
 

@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
 
     }
 
-    protected override void SetColor(ColorBgra* currentColor)
+    protected override void ModifyPixel(ColorBgra* currentColor)
     {
       // The first pixel visited fixes the colour to match, and it is then recoloured itself.
       if (!oldColor.HasValue)
