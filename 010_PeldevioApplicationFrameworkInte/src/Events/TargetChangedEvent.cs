@@ -1,4 +1,3 @@
-using Microsoft.Practices.Composite.Presentation.Events;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.ProjectTarget;
 
@@ -8,9 +7,9 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     ///     This event class is used to notify modules that the target
     ///     has been changed.
     /// </summary>
-    public class TargetChangedEvent : CompositeWpfEvent<TargetChangedEventArgs>
+    public class TargetChangedEvent
     {
-        //Empty class. Only used for defining an alias using template class.
+        //Empty class. Only used as the key of the event.
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Prism.Events;
 
 namespace Peldevio.ApplicationFramework.Interfaces.Events
 {
@@ -10,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     /// The framework reacts upon this event and creates a BindingNonVisualActionReference to allow
     /// to bind actions on non visual elements.
     /// </summary>
-    public class BindingAddedOnNonVisualEvent : PubSubEvent<BindingEventArgs>
+    public class BindingAddedOnNonVisualEvent
     {
     }
 
@@ -18,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     /// This event will be fired whenever a binding expression was removed on a non visual element.
     /// A non visual element is a class, item, tag, template parameter, etc.
     /// </summary>
-    public class BindingRemovedOnNonVisualEvent : PubSubEvent<BindingEventArgs>
+    public class BindingRemovedOnNonVisualEvent
     {
     }
 
@@ -27,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     /// The framework reacts upon this event and creates a BindEvent to allow to bind actions on
     /// objects that are not supporting dependency properties, such as a tag.
     /// </summary>
-    public class BindingAddedEvent : PubSubEvent<BindingEventArgs>
+    public class BindingAddedEvent
     {
 
     }
@@ -61,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     /// <summary>
     /// This event will be fired whenever a binding expression was removed from a dependency property.
     /// </summary>
-    public class BindingRemovedEvent : PubSubEvent<BindingEventArgs>
+    public class BindingRemovedEvent
     {
 
     }

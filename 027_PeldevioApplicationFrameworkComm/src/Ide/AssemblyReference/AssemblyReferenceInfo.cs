@@ -181,6 +181,22 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
 		{
 			return GetUniqueReferences();
 		}
+
+		/// <summary>
+		/// This assembly, then each reference with its own references, depth-first; an assembly
+		/// reached on several branches comes once per branch.
+		/// </summary>
+		IEnumerable<IAssemblyReferenceInfo> IAssemblyReferenceInfo.GetAllReferences()
+		{
+			yield return this;
+			foreach (IAssemblyReferenceInfo reference in References)
+			{
+				foreach (IAssemblyReferenceInfo child in reference.GetAllReferences())
+				{
+					yield return child;
+				}
+			}
+		}
 		#endregion
 	}
 }
