@@ -5,13 +5,20 @@ using System.Drawing;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using System.Windows;
+using System.Collections.ObjectModel;
+using Core.Api.Platform;
+using Peldevio.ApplicationFramework.Interfaces.Build;
+using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
+using Peldevio.ApplicationFramework.Interfaces.Runtime;
+using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
+using Peldevio.ApplicationFramework.Storage.Settings;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
     /// The project root item, holding display, terminal, transfer and reference settings.
     /// </summary>
-    public interface IProject : IProjectItem
+    public interface IProject : IProjectItem, IDynamicPropertyPageSource<IProject>
     {
         bool BuildError { get; }
         /// <summary>
@@ -24,6 +31,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string FolderPath { get; set; }
 
         /// <summary>
+        /// Path of the project file.
+        /// </summary>
+        string FilePath { get; }
+
+        /// <summary>
         /// Returns the designer types that the project knows about.
         /// </summary>
         IList<IDesignerInfo> GetDesignerTypeInfoList();
@@ -34,7 +46,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         event EventHandler<Events.PropertyChangingEventArgs> StartupObjectChanged;
 
-        TargetEnum CurrentTargetPlatform { get; set; }
+        TargetPlatform CurrentTargetPlatform { get; set; }
+
+        TargetPlatformVersion CurrentTargetPlatformVersion { get; set; }
+
+        void SetCurrentTargetPlatform(TargetPlatform targetPlatform, TargetPlatformVersion targetPlatformVersion);
 
         ScreenBorderStyle DesignerScreenBorderStyle { get; set; }
 
@@ -60,17 +76,27 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         bool MaximizeScreenOnStartup { get; set; }
 
-        Font SystemFont { get; set; }
-
         bool IsOnScreenKeyboardEnabled { get; set; }
 
         IKeyboardLayoutInfo KeyboardLayout { get; set; }
 
         bool IsKeyPanel { get; }
 
-        bool IsUsingMemoryCard { get; }
+        bool IsHeadless { get; set; }
 
-        double MemoryCardSize { get; set; }
+        bool UseWideScrollbars { get; set; }
+
+        IOnScreenKeyboardSizeProperties OnScreenKeyboardSizeProperties { get; set; }
+
+        bool IsMultiLanguageTextIDsEnabled { get; set; }
+
+        event EventHandler MultiLanguageTextIDsEnabledChanged;
+
+        IEnumerable<string> VisibleLanguageColumns { get; }
+
+        void AddVisibleLanguageColumn(string column);
+
+        void RemoveVisibleLanguageColumn(string column);
 
         //Input delay in miliseconds
         int InputDelay { get; set; }
@@ -80,9 +106,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         IDictionary<ComPort, PortMode> ComPortModes { get; set; }
 
+        void SetComPortMode(ComPort comPort, PortMode mode);
+
+        bool TouchBeep { get; set; }
+
         bool KeyBeep { get; set; }
 
         string TimeZoneDisplayName { get; set; }
+
+        int TimeZoneId { get; set; }
 
         int RegionLCID { get; set; }
 
@@ -109,8 +141,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         BindingList<IReferencedAssemblyInfo> ReferencedAssemblies { get; }
 
-        // When a Designer has no longer references to an assembly, call this method to remove that assemly from the project.
-        void RemoveUnusedProjectReferences();
         // Removes all files in the Build folder
         bool CleanBuildFiles();
 
@@ -122,7 +152,25 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Project identity, which is read-only.
         /// </summary>
-        Guid Guid { get; }
+        Guid Guid { get; set; }
+
+        Guid TemplateProjectGuid { get; set; }
+
+        long TemplateProjectFileTicks { get; set; }
+
+        ITemplateScreen TemplateProjectForcedParentScreen { get; set; }
+
+        ITemplateProjectSettings TemplateProjectSettings { get; set; }
+
+        int GenerationNumber { get; set; }
+
+        int ProjectRevision { get; set; }
+
+        void InitNewProject();
+
+        void SetProjectRootDirty();
+
+        void CleanOldProjectFiles(string projectDirectory);
 
         IVncServerSettings VncServerSettings { get; set; }
 
@@ -144,5 +192,46 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Defines what to do with files on the target, ie if they should be overwritten or skipped.
         /// </summary>
         OverwriteFilesEnum OverwriteFilesOnTarget { get; set; }
+
+        bool IsProductionMode { get; set; }
+
+        bool IncludeSourceCode { get; set; }
+
+        /// <summary>
+        /// The features the project's designers depend on.
+        /// </summary>
+        IEnumerable<IFeatureDependency> FeatureDependencies { get; }
+
+        IStorageProviderSettings StorageProviderSettings { get; set; }
+
+        bool ScreenCacheDefault { get; set; }
+
+        bool IsGcServerMode { get; set; }
+
+        bool IsPasswordEnableOnTarget { get; set; }
+
+        string TargetPasswordForTransfer { get; set; }
+
+        bool IsRememberZipPasswordEnable { get; set; }
+
+        string PasswordForZip { get; set; }
+
+        WarningsBehavior ScriptWarningsBehavior { get; set; }
+
+        NuGetPackageSources NuGetPackageSources { get; set; }
+
+        ObservableCollection<IPackageReference> InstalledPackages { get; }
+
+        bool SuppressUnsupportedFeatures { get; set; }
+
+        bool IsConvertedFrom2x { get; set; }
+
+        bool ShowErrorUnsupportedAlarmDistributionSettings { get; set; }
+
+        ISystemRequirements SystemRequirements { get; set; }
+
+        GraphicsQualityMode GraphicsQualityMode { get; set; }
+
+        bool ShowUpgradeAssistantButton { get; set; }
     }
 }

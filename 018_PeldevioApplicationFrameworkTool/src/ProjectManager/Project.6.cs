@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
-using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.VNextOverwriteFiles;
+using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.OverwriteFilesEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             set => this.PostTransferCommands = value;
         }
 
-        VNextOverwriteFiles IProject.VNextOverwriteFilesOnTarget
+        VNextOverwriteFiles IProject.OverwriteFilesOnTarget
         {
             get => this.VNextOverwriteFilesOnTarget;
             set => this.VNextOverwriteFilesOnTarget = value;

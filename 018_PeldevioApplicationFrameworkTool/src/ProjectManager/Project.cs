@@ -26,6 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Build;
+    using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.OverwriteFilesEnum;
     using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
     using Peldevio.ApplicationFramework.Interfaces.SafeConfiguration;
     using Peldevio.ApplicationFramework.Interfaces.SecureScreenHandling;
