@@ -1,4 +1,3 @@
-using Core.Api.RuntimeRequirement;
 using Userland.Packaging.Metadata;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;

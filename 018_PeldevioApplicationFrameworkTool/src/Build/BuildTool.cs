@@ -8,8 +8,6 @@ using Core.Api.Tools;
 using Core.Api.Utilities;
 using Core.Component.Engine.Design;
 using Core.Utilities.Assertion;
-using Microsoft.Build.Evaluation;
-using Microsoft.Build.Exceptions;
 using Peldevio.ApplicationFramework.Common.Ide;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;

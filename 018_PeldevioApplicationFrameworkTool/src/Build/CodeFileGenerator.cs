@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Measurement;
-using Peldevio.ApplicationFramework.Tools.Project;
 using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Core.Api.Service;

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Core.Component.Api.Instantiation;
-using Core.Controls.Api.Script;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Runtime.Screen;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;

@@ -9,8 +9,6 @@ using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Platform;
-using Microsoft.Build.Construction;
-using Microsoft.Build.Evaluation;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

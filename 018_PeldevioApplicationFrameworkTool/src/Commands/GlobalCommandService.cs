@@ -8,10 +8,7 @@ using System.Windows.Input;
 using Core.Api.Service;
 using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Common.Commands;
-using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.CommandService;
-using Peldevio.ApplicationFramework.Tools.Project;
 using ApplicationCommands = Peldevio.ApplicationFramework.Common.Commands.ApplicationCommands;
 
 namespace Peldevio.ApplicationFramework.Tools.Commands

@@ -14,18 +14,14 @@ using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Screen;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.ScreenEditorView;
 using Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements;
-using Peldevio.ApplicationFramework.Tools.DynamicStyle;
 using Core.Api.Service;
 using Core.Component.Api;
 using Core.Component.Engine.Design;
 using Core.Api.Utilities;
 using Core.Api.ProjectTarget;
-using Core.Api.ProjectTarget.Constants;
 using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Tools.Settings;
-using Peldevio.ApplicationFramework.Tools.ProjectBrowser.EngineeringStudio;
 
 namespace Peldevio.ApplicationFramework.Tools.Commands
 {

@@ -6,7 +6,6 @@ using System.Windows.Markup.Primitives;
 using Core.Api.CrossReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -1,16 +1,12 @@
-using Core.Api.Actions.Enums;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.CodeGenerationUtilities;
 using Core.Controls.Api.Bindings.DataSources;
-using Core.Controls.Api.Script;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Common.Xaml.Converter;
-using Peldevio.ApplicationFramework.Controls.Action;
-using Peldevio.ApplicationFramework.Controls.Bindings;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Bindings;

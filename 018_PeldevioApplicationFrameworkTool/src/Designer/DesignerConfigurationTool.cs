@@ -1,7 +1,6 @@
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 using Core.Api.Feature;
-using Peldevio.ApplicationFramework.Controls.Features;
 using Core.Api.DI;
 
 namespace Peldevio.ApplicationFramework.Tools.Designer

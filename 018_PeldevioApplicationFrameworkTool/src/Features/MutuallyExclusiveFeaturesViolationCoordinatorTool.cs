@@ -2,15 +2,11 @@ using System;
 using System.Text;
 using Core.Api.DI;
 using Core.Api.Feature;
-using Core.Api.Threading;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.ArgumentValidation;
 using Peldevio.ApplicationFramework.Common.Extensions;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Core.Api.Extensions;
 
 namespace Peldevio.ApplicationFramework.Tools.Features
 {

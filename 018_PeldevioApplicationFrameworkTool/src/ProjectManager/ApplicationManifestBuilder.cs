@@ -1,4 +1,3 @@
-using Core.Api.RuntimeRequirement;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using System;

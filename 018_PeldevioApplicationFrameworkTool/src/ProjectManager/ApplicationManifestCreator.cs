@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Core.Api.Feature;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Utilities;
 using Userland.Packaging.Metadata;
 using Userland.Packaging.Metadata.Types;

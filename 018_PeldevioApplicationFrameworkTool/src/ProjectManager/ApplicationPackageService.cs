@@ -20,7 +20,6 @@ using Userland.Packaging.Metadata.v1;
 using Userland.Packaging.Metadata.v2;
 using Core.Api.Utilities;
 using Core.Api.Feature;
-using Core.Api.RuntimeRequirement;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

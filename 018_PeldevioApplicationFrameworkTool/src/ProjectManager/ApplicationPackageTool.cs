@@ -1,6 +1,5 @@
 using Core.Api.DI;
 using Core.Api.Feature;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;

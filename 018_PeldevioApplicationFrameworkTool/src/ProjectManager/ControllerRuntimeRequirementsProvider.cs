@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using CommunicationPortUsage;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Controls.ProjectManager;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager

@@ -7,7 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using System.Linq;
 
 	using Peldevio.ApplicationFramework.Common.Utilities;
-	using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 	using Peldevio.ApplicationFramework.Interfaces;
 	using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 

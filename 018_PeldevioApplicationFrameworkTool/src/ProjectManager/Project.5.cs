@@ -22,7 +22,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Build;
     using Peldevio.ApplicationFramework.Interfaces.Events;
-    using Peldevio.ApplicationFramework.Controls.Commands;
 
     using Core.Component.Api.Design;
 

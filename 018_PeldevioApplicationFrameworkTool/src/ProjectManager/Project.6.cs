@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using Peldevio.ApplicationFramework.Storage.Settings;
-using Core.Api.Extensions;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
 using Peldevio.ApplicationFramework.Attributes;

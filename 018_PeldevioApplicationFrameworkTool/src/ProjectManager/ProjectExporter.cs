@@ -11,7 +11,6 @@ using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Controls;
 using Peldevio.ApplicationFramework.Tools.Transfer;
-using Core.Api.Context;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using log4net;

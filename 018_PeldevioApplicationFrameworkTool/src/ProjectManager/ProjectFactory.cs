@@ -5,10 +5,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
-    using Core.Api.Debug;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using Common.Attributes;
     using Common.IO;
     using global::Core.Utilities.Assertion;
     using log4net;
@@ -18,9 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Serialization.Conversion;
     using Constants = Common.Brand.BrandConstants;
     using Peldevio.ApplicationFramework.Tools.ProjectManager.TargetSupport;
-    using Peldevio.ApplicationFramework.Tools.Serialization.Converters.SignalSource.Base;
     using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
-    using Peldevio.ApplicationFramework.Common.Sql;
     using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
 
     /// <summary>

@@ -14,16 +14,12 @@ using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Event;
-using Peldevio.ApplicationFramework.Tools.Navigator;
 using log4net;
-using Core.Api.Attributes;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
-using DevExpress.XtraEditors;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.ProjectConfiguration;
-using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

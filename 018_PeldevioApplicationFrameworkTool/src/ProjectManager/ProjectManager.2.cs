@@ -12,9 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using System.Windows;
 	using Common.Utilities;
 	using Core.Api;
-	using Core.Api.DI.PlatformFactory.Contract;
 	using Core.Api.Feature;
-	using Core.Api.IO;
 	using Core.Api.ProjectTarget;
 	using Interfaces;
 	using Interfaces.Events;
@@ -23,21 +21,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Core.Api.Service;
 	using Core.Api.Tools;
 	using global::Tools.ProjectManager;
-	using Interfaces.Internal;
 	using Core.Api.Utilities;
 	using Interfaces.Build;
 	using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
-	using OPCDriverManager;
 	using Common.Tools;
-	using ApplicationFramework.Common.Utilities.Assertion;
 	using Design;
-	using IO;
-	using ProjectConfiguration.PropertyPages.CodeGeneration;
 	using Services;
 	using Tools.Build.BuildManager.Abstractions;
 	using Tools.CliProcess;
 	using AutoUpdateServer;
-	using QWhaleApplication;
 
 	/// <summary>
 	/// This class is the ProjectManager Tool.

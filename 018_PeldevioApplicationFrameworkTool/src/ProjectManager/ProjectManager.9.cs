@@ -15,7 +15,6 @@ using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
-using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Serialization;
 using System.ComponentModel;

@@ -4,8 +4,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Peldevio.ApplicationFramework.Common.Constants;
     using Peldevio.ApplicationFramework.Common.TypeConverters;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Controls.Dialogs.Rename;
-    using Peldevio.ApplicationFramework.Controls.ProjectManager;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
     using Peldevio.ApplicationFramework.Resources.Texts;

@@ -2,7 +2,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
     using System.IO;
     using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.Compression;
 
     /// <summary>
     /// Zips the contents of a project output directory.  This is 

@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
-using Peldevio.ApplicationFramework.Tools.Instance;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

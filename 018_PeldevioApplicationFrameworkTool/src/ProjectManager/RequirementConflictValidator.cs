@@ -4,9 +4,7 @@ using System.Linq;
 using System.Net.Sockets;
 using PeldevioRuntimeRequirements = Core.Api.RuntimeRequirement.RuntimeRequirements;
 
-using Core.Api.Collections;
 using Core.Api.ProjectValidation;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;

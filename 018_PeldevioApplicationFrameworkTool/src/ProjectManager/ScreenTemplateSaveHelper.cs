@@ -3,8 +3,6 @@ using Core.Api.Utilities;
 using Core.Component.Api.Design;
 using Core.Controls.Api.Attributes;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Dialogs.ScreenTemplate;
-using Peldevio.ApplicationFramework.Controls.ScreenTemplateBrowseControl;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Screen;

@@ -1,7 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
     using System.Collections.Generic;
-    using Core.Api.RuntimeRequirement;
     using Peldevio.ApplicationFramework.Common.Utilities;
 
     /// <summary>

@@ -10,7 +10,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Interfaces;
     using log4net;
     using Newtonsoft.Json;
-    using Packaging;
     using X3Transfer.Communication.WebApi.FileFetch;
     using X3Transfer.Models;
 

@@ -7,8 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.Template
     using Interfaces;
     using System.IO;
     using System.Windows;
-    using Controls.ObjectStyles;
-    using Controls.Template;
     using System;
 
     #endregion

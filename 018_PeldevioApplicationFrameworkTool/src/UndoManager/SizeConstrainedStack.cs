@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Controls.Actions;
 
 namespace Peldevio.ApplicationFramework.Tools.UndoManager
 {

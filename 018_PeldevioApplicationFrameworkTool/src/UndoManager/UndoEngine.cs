@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using log4net;
-using Peldevio.ApplicationFramework.Common.CultureSpecific.Info;
-using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.UndoManager

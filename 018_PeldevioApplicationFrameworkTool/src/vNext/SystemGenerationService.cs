@@ -7,11 +7,8 @@ using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
-using Peldevio.ApplicationFramework.Standard.Extensions;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Utilities.Extensions;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext
 {

@@ -6,7 +6,6 @@ using Core.Api.Utilities;
 using Core.Api.Feature;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common;
 

@@ -12,34 +12,25 @@ using log4net;
 
 using Core.Api.DI;
 using Core.Api.ProjectTarget;
-using Core.Api.SharedResources;
-using Core.Api.SharedSource;
 using Core.Api.Utilities;
 using Core.Component.Engine.Design;
 
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
-using Peldevio.ApplicationFramework.Interfaces.Database;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.Models;
 using Peldevio.ApplicationFramework.Interfaces.Security;
-using Peldevio.ApplicationFramework.Interfaces.SystemGeneration;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations;
 using Peldevio.ApplicationFramework.Tools.Cabinet;
 using Peldevio.ApplicationFramework.Tools.ProjectConfiguration;
-using Peldevio.ApplicationFramework.Tools.Project;
-using Peldevio.ApplicationFramework.Tools.ProjectDataBuilder;
 using Peldevio.ApplicationFramework.Tools.Symbol;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenId;
-using Peldevio.ApplicationFramework.Tools.Utility;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 {

@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Converters;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.SystemSettings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.Api.Utilities;

@@ -4,7 +4,6 @@ using Core.Api.DI;
 using Peldevio.ApplicationFramework.Common.IO;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.IO;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations;
 

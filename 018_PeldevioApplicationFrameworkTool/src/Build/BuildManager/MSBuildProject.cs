@@ -10,8 +10,6 @@ using Core.Api.Platform;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Microsoft.Build.Construction;
-using Microsoft.Build.Evaluation;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -24,7 +24,6 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
     using Peldevio.ApplicationFramework.Tools.Build.BuildManager.vNext;
     using Peldevio.ApplicationFramework.Tools.CliProcess;
     using Peldevio.ApplicationFramework.Tools.ProjectManager;
-    using Core.Api.Extensions;
     using Core.Api.ProjectTarget;
     using Core.Api.Service;
     using Core.Api.Utilities;

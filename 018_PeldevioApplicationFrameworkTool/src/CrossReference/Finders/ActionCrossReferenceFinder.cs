@@ -2,7 +2,6 @@ using System;
 using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.CrossReference;
 using Core.Api.Service;

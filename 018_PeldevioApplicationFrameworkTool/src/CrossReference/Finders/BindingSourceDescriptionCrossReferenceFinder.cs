@@ -4,8 +4,6 @@ using Core.Api.Utilities;
 using Core.Controls.Api.Bindings.DataSources;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.DataGrid.Binding;
-using Peldevio.ApplicationFramework.Controls.DataSource;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;

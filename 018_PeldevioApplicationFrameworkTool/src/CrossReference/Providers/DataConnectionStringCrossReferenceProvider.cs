@@ -7,9 +7,7 @@ using Core.Api.CrossReference;
 using Core.Api.CrossReference.Storage;
 
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Common;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
-using Peldevio.ApplicationFramework.Tools.DataConnectionManager;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Providers

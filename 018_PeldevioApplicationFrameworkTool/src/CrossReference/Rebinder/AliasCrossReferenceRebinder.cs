@@ -1,8 +1,6 @@
 using Core.Api.CrossReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.CrossReference;
-using Peldevio.ApplicationFramework.Controls.Screen.Alias;
-using Peldevio.ApplicationFramework.Controls.Screen.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 using JetBrains.Annotations;
 

@@ -5,8 +5,6 @@ using System.Windows;
 
 using Core.Component.Api.Design;
 
-using Peldevio.ApplicationFramework.Controls.Commands;
-using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Screen.Bindings;

@@ -4,8 +4,6 @@ using System.Linq;
 using Core.Api.Service;
 using Core.Component.Api.Design;
 using Core.Controls.Api.Bindings.DataSources;
-using Peldevio.ApplicationFramework.Common.Design.Bindings;
-using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 

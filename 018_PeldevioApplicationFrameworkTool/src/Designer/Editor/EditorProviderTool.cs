@@ -1,7 +1,6 @@
 using Core.Api.Service;
 
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Controls.Designer.Editor;
 using Peldevio.ApplicationFramework.Tools.Designer.Editor.Private;
 using Core.Api.DI;
 

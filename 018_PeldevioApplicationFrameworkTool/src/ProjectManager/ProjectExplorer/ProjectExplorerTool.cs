@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Commands;
 using Peldevio.ApplicationFramework.Tools.ContextMenu;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer;
-using Core.Api.Log;
 using Core.Api.Service;
 using Core.Api.Tools;
 using System.Collections.Concurrent;

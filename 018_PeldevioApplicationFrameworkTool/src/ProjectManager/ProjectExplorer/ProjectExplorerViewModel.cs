@@ -3,7 +3,6 @@ using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Resources.Fonts;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ContextMenu;
@@ -16,7 +15,6 @@ using System.Windows.Media;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Controls;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.FunctionView;
 using System.Collections.ObjectModel;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer

@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Dialogs;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.ProjectManager;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;

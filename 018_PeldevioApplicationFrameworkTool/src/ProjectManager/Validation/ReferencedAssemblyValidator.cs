@@ -15,7 +15,6 @@ using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Peldevio.ApplicationFramework.Tools.SignatureManager;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Utilities;
 using Core.Api.Feature;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;

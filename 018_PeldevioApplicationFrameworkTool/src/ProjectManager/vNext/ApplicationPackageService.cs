@@ -6,7 +6,6 @@ using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System;
 using System.IO;

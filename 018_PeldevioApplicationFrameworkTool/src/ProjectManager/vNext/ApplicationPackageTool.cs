@@ -1,12 +1,10 @@
 using Core.Api.Feature;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
 using System;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Net.Sockets;
-using Core.Api.RuntimeRequirement;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;

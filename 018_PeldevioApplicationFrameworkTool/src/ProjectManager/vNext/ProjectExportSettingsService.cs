@@ -1,5 +1,4 @@
 using System.Windows;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.vNext.ProjectExport;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

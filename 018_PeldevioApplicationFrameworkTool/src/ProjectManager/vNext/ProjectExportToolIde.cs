@@ -1,17 +1,9 @@
 using Core.Api.DI;
 using Core.Api.Service;
-using Core.Api.Tool;
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Project.EditableServices;
-using Peldevio.ApplicationFramework.Tools.MadeChecker;
 using Peldevio.ApplicationFramework.Tools.Report;
-using Peldevio.ApplicationFramework.Tools.Report.KpiReport.Agents;
-using Peldevio.ApplicationFramework.Tools.Report.ReportMaker;
-using Peldevio.ApplicationFramework.Tools.Report.ReportWriter;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

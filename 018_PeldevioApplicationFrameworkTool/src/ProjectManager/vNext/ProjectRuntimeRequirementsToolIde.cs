@@ -2,14 +2,11 @@ using System.ComponentModel.Composition;
 using Core.Api.DI;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
-using Core.Api.Tool;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
-using Peldevio.ApplicationFramework.Tools.Libraries.CommonCF;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.SecureTransfer;
 

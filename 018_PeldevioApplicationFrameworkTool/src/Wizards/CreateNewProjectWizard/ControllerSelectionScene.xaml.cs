@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 	using System.Collections.Generic;
 
 	using Interfaces;
-	using Controls.UiThread;
 	using Common.Utilities;
 	using Controls.Dialogs;
 	using Resources.Texts;
@@ -18,11 +17,9 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 	using Tools.OpcUaClient;
 	using Utilities;
 	using Core.Api.Platform;
-	using Core.WpfUtilities;
 	using Core.Api.ProjectTarget;
 	using Attributes;
 	using System.Reflection;
-	using Common.UserManagement;
 
 	public partial class ControllerSelectionScene : Grid, IValidator
 	{

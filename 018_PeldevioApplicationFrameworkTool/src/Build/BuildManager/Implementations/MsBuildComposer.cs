@@ -12,7 +12,6 @@ using Core.Api.ProjectOutput;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Interfaces.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 {

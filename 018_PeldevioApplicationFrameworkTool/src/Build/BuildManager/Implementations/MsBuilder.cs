@@ -5,8 +5,6 @@ using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Core.Api.Service;
 using System.IO;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.GenericHelperClasses;
-using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Compiling.MSBuild;
 using System.Threading;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations

@@ -3,7 +3,6 @@ using Core.Api.Utilities;
 using log4net;
 using Peldevio.ApplicationFramework.Common.IO;
 using Peldevio.ApplicationFramework.Interfaces.Build;
-using Peldevio.ApplicationFramework.Interfaces.Logic.ADO;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Peldevio.ApplicationFramework.Tools.Build.DotNetRunner;
 using Peldevio.ApplicationFramework.Tools.Intellisense;

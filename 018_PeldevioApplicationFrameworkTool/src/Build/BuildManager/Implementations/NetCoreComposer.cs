@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Controller;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;

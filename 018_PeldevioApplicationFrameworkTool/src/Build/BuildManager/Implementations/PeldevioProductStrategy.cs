@@ -2,7 +2,6 @@ using System.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
-using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Services;
 using Core.Api.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations

@@ -4,7 +4,6 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
     using System.CodeDom;
     using Core.CodeGenerationUtilities;
     using global::Core.Utilities.Assertion;
-    using Peldevio.ApplicationFramework.Controls.Screen.Alias;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 
     internal sealed class ScreenAliasInstanceCodeGenerator : ScreenAliasInstanceCodeGeneratorBase

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom;
 using Core.CodeGenerationUtilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
-using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
 {

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom;
 using System.ComponentModel;
 using System.Reflection;
-using Peldevio.ApplicationFramework.Common.Screen;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias

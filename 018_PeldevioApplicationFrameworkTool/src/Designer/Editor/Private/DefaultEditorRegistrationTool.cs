@@ -7,7 +7,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Controls.Designer.Editor;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Script.Editor;
 using Peldevio.ApplicationFramework.Tools.Script.Editor.Features;

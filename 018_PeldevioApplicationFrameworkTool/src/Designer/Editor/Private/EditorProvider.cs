@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Controls.Designer.Editor;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Designer.Editor.Private

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Extensions;
-using Peldevio.ApplicationFramework.Controls.Common.UI.Commands;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Features;
 
 using Core.Api.Service;
 using Core.Api.Feature;

@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.Feature;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Controls.Features;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

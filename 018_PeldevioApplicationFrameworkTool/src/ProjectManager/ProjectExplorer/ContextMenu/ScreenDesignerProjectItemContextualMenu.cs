@@ -5,7 +5,6 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Features.DesignerItemBase;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Controls.Features;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.ContextMenu;

@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
     using System.Windows.Controls;
     using System.Windows.Documents;
     using Peldevio.ApplicationFramework.Controls;
-    using Peldevio.ApplicationFramework.Controls.ComponentLibrary.View;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Events;
     using Peldevio.ApplicationFramework.Resources.Texts;

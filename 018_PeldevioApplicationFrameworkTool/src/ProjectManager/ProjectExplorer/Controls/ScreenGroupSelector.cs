@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Services;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Controls
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DevExpress.Utils.Extensions;
 using Peldevio.ApplicationFramework.Common.IO;
 using Core.Utilities.Assertion;
 

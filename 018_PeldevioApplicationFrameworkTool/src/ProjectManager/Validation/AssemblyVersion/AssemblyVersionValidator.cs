@@ -14,8 +14,6 @@ using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 using Peldevio.ApplicationFramework.Tools.Build.DotNetRunner;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Runtime;
-using Peldevio.ApplicationFramework.Resources.Texts.ProjectManager;
 using Texts = Peldevio.ApplicationFramework.Resources.Texts.TextsIde;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.AssemblyVersion

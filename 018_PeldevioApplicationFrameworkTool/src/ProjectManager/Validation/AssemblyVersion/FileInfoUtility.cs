@@ -4,8 +4,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
     using System.Diagnostics;
     using System.IO;
     using System.Reflection;
-    using System.Reflection.Metadata;
-    using System.Reflection.PortableExecutable;
     using System.Text;
 
     using global::Core.Utilities.Assertion;
