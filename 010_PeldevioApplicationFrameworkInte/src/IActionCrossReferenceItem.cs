@@ -16,5 +16,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// A string representation of the action.
         /// </summary>
         string ActionName { get; set; }
+
+        string ActionParam { get; set; }
     }
 }

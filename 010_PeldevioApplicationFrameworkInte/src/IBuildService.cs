@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using System.CodeDom.Compiler;
@@ -16,10 +17,24 @@ namespace Peldevio.ApplicationFramework.Interfaces
         CompilerResults BuildResult { get; }
         event EventHandler BuildStarted;
         event EventHandler BuildCompleted;
-        event EventHandler BuildFailed;
+        event EventHandler<BuildFailedEventArgs> BuildFailed;
         /// <summary>
         /// Indicate wether we are in build process or not
         /// </summary>
         bool IsBuilding { get; }
+
+        Task<(bool, bool)> BuildAsync(string projectName, IList<IProjectItem> projectItems);
+
+        Task<bool> PublishAsync(string toFolder);
+
+        void GenerateCode(IProjectItem projectItem, bool force);
+
+        bool RequiresBuild();
+
+        string GetExecutablePath();
+
+        event EventHandler ProjectItemBuildCompleted;
+
+        event EventHandler BuildCanceled;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     using System.Windows;
@@ -18,5 +19,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Runs the CommandManager's QueryCommandState on the main application window.
         /// </summary>
         void QueryCommandStates();
+
+        void UnregisterCommand(ICommand command);
+
+        void RefreshCommandStates();
+
+        void QueueRefresh(IList<ICommand> commands);
     }
 }

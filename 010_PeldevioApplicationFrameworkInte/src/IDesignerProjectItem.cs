@@ -28,5 +28,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         void UpdateDuringImport(string filePath);
         void UpdateAfterImport();
+
+        bool? IsActivated { get; }
+
+        bool IsEnabled { get; }
+
+        string DisplayName { get; }
+
+        string FontFamilyBaseUriString { get; }
+
+        string FontFamilyName { get; }
+
+        string FontIcon { get; }
+
+        bool ForceSaveUponRename { get; }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows.Input;
 
 namespace Peldevio.ApplicationFramework.Interfaces
@@ -17,5 +19,23 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         bool CanExecute<T>(ICommand command, T parameter);
         void Execute<T>(ICommand command, T parameter);        
+
+        Task ExecuteAsync<T>(ICommand command, T parameter);
+
+        void SetProperty(string propertyName, object value);
+
+        void SetProperty(string propertyName, object value, string undoDescription);
+
+        void SetProperty(string propertyName, object targetObject, object value, string undoDescription);
+
+        void SetPropertyWithUndoDependencies<T>(string propertyName, IList<string> dependentProperties, IEnumerable<T> targetObjects, object value, string undoDescription);
+
+        object GetProperty(string propertyName, object defaultValue);
+
+        object GetProperty(object propertyObject, string propertyName, object defaultValue);
+
+        bool HasProperty(string propertyName);
+
+        bool HasProperty(object propertyObject, string propertyName);
     }
 }

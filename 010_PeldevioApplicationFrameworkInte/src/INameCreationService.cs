@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
@@ -10,5 +13,37 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool IsUniqueAndValidName(string name, IProject project, ref string errorText);
         bool IsUniqueAndValidName(string name, ISubItems subItems, ref string errorText);
         string GetUniqueName(IProject project, string name);
+
+        string CreateName(IContainer container, Type dataType);
+
+        string CreateName(IContainer container, Type dataType, string prefix);
+
+        string CreateName(IContainer container, string name);
+
+        string CreateNameSimple(IContainer container, Type dataType);
+
+        string CreateUniqueName(string name, IEnumerable<string> names, StringComparison comparison);
+
+        bool IsValidName(string name);
+
+        bool IsValidName(string name, ref string errorMessage);
+
+        bool IsValidFileName(string name, ref string errorMessage);
+
+        bool IsValidCharacter(char character, int position);
+
+        void ValidateName(string name);
+
+        string GetValidName(string name);
+
+        bool IsUniqueName(IContainer container, string name);
+
+        bool IsUniqueAndValidName(string name, IContainer container, ref string errorMessage);
+
+        bool IsUniqueAndValidName(string name, IEnumerable<string> names, ref string errorMessage, StringComparison comparison);
+
+        string RemoveIllegalCharactersInName(string input);
+
+        bool IsValidAndNonReservedName(string name, ref string errorMessage);
     }
 }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -121,5 +122,23 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Marks this item to be deleted, so that the item can get a chance to notify depending items of this fact.
         /// </summary>
         void NotifyToBeDeleted();
+
+        void HideScriptPanes();
+
+        Task<(bool success, bool isPublishSuccessful)> BuildAsync();
+
+        void SetDirty();
+
+        void SetAllDirty();
+
+        void ResetIsPublishNeeded();
+
+        bool IsPublishNeeded { get; }
+
+        DateTime LastModified { get; }
+
+        IEnumerable<IMenuCommand> ContextualCommands { get; }
+
+        string GetGeneratedFileExtension();
     }
 }

@@ -28,5 +28,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IProjectItem ImportDesigner(string filePath, string newName);
         void CopyDesigner(string sourceFilePath, string destFilePath);
         event EventHandler<ProjectItemFactoryEventArgs> GroupCreated;
+
+        IProjectItem CreateGroup<TGroupType>(string group);
+
+        IProjectItem ImportDesigner(string filePath, string newName, bool convertImportIfNeeded);
     }
 }

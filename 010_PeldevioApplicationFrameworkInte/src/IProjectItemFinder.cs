@@ -14,5 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IProjectItem GetProjectItem(Func<IProjectItem, bool> predicate);
         IProjectItem[] GetProjectItems(Func<IProjectItem, bool> predicate);
         IList<IDesignerProjectItem> GetProjectItems(Type designerType);
+        IList<TTypeOfProjectItem> GetProjectItems<TTypeOfProjectItem>() where TTypeOfProjectItem : IProjectItem;
     }
 }

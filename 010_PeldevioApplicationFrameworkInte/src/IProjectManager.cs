@@ -1,3 +1,7 @@
+using Core.Component.Api.Design;
+using System;
+using System.Threading.Tasks;
+using System.Windows;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces.Events;
@@ -159,5 +163,85 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Event raised when the recent project list changes
         /// </summary>
         event System.EventHandler RecentProjectsListChanged;
+
+        bool HasOtherDirtyProjectItems(IPeldevioDesignerHost designerHost);
+
+        bool IsProjectPublishNeeded { get; }
+
+        bool IsProjectStarting { get; }
+
+        string GenericDriverEngineVersion { get; }
+
+        void RemoveDesigner(IDesignerProjectItem designerProjectItem);
+
+        IDesignerProjectItem GetDesigner(string name);
+
+        bool SaveProjectAs(FrameworkElement help);
+
+        bool SaveProjectAs(string projPathLocation, FrameworkElement help);
+
+        void ShowBackupProject();
+
+        void ShowBackupProject(string projectPathLocation);
+
+        void ShowUpgradeAssistant();
+
+        void Compress(string password, string savingPath, string projectPath, string fileName);
+
+        Task ExportProjectAsync();
+
+        Task ExportProjectAsync(string projectPath, bool showMessageBox);
+
+        void DeleteGeneratedFolders();
+
+        Task<bool> CanBuildProjectAsync();
+
+        Task<(bool success, bool cancelled)> BuildProjectAsync(bool resmakeRequired);
+
+        event EventHandler BuildStarted;
+
+        event EventHandler BuildCompleted;
+
+        event EventHandler<BuildFailedEventArgs> BuildFailed;
+
+        event EventHandler<ProjectItemFactoryEventArgs> ProjectItemLoaded;
+
+        event EventHandler<ActivityFailedEventArgs> ProjectExportFailed;
+
+        event EventHandler<ActivityFailedEventArgs> ProjectOpenFailed;
+
+        event EventHandler<ProjectOpenedEventArgs> ProjectOpenedOnCommandLine;
+
+        event EventHandler ProjectSavingAs;
+
+        event EventHandler ProjectSavedAs;
+
+        event EventHandler ProjectImported;
+
+        event EventHandler TargetInfoSet;
+
+        string GetProjectExecutableName();
+
+        IScreenDesignerProjectItem AddNewScreen(string name);
+
+        IScreenGroupProjectItem AddNewScreenGroup(string name);
+
+        Task RebuildProjectAsync();
+
+        Task<bool> RunProjectAsync(bool resmakeRequired);
+
+        void FireProjectItemLoaded(IProjectItem projectItem);
+
+        void ConfigureDefaultTimeSyncSettings();
+
+        bool IsProjectNameOccupied(string projectName);
+
+        void NewProject(IProjectSettings projectSettings);
+
+        void ImportProject(IProjectSettings projectSettings);
+
+        bool SaveProject(FrameworkElement help);
+
+        bool EnsureProjectSaved(string message);
     }
 }

@@ -23,7 +23,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DialogResult ShowSaveProjectQuestion();
         DialogResult ShowSaveAsDialog(string filename, string directoryPath);
         DialogResult ShowExportProjectDialog(string directoryPath);
-        DialogResult ShowImportFileDialog();
+        DialogResult ShowImportFileDialog(bool onlyNonScreenFiles);
+        bool ShowExpandCompressedProjectDialog(string compressedProjectFilePath, ref string destinationFolderPath, ref string decryptionPassword, string errorMessage);
+        bool ShowBackupProjectDialog(string defaultFilePath, out string backupProjectFilePath, out string encryptionPassword);
+        void ResetExportFilename();
         /// <summary>
         /// newName is an out value and is only meaningful when the dialog returns an accepting
         /// result.

@@ -58,5 +58,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// object.
         /// </summary>
         event EventHandler<ObjectEventArgs> ItemRemoved;  // This event gets raised by the base class when the item is removed
+
+        bool IsAlwaysHidden { get; set; }
+
+        bool IsVisible();
+
+        void RemoveItem(IProjectItem projectItem);
+
+        event PropertyChangedEventHandler ChildPropertyChanged;
+
+        event EventHandler<ObjectEventArgs> BeforeItemRemoved;
+
+        event EventHandler ItemRenamed;
+
+        string TreePath { get; }
     }
 }

@@ -18,5 +18,27 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// When true, the screen is loaded when the runtime starts instead of on first display.
         /// </summary>
         bool PreloadAtRuntimeStartup { get; set; }
+
+        bool IsPopUp { get; set; }
+
+        bool IsShowable { get; }
+
+        bool IsRenamable { get; }
+
+        bool CanBeSavedAsTemplate { get; }
+
+        bool IsExtensionScreen { get; }
+
+        System.Nullable<UInt16> ScreenID { get; set; }
+
+        void HookupLanguageChangedEvent();
+
+        void UnhookLanguageChangedEvent();
+
+        System.Drawing.Image RefreshThumbnail();
+
+        void CreateTemplateScreen();
+
+        void CreateProjectTemplateScreen();
     }
 }

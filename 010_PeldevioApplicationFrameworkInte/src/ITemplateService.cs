@@ -12,5 +12,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void LoadDefault(FrameworkElement element);
         void ClearDefault(FrameworkElement element);
         bool IsDefaultSaved(FrameworkElement element);
+
+        void SaveVariation(FrameworkElement element);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.CodeDom.Compiler;
 
@@ -22,5 +23,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Clear();
         int ErrorCount { get; }
         CompilerErrorCollection GetCompilerErrors { get; }
+
+        Interfaces.ErrorListItem SelectedItem { get; }
+
+        void Add(ErrorListSeverity severity, string text);
+
+        IReadOnlyList<Interfaces.ErrorListItem> Items { get; }
+
+        void Add(Interfaces.ErrorListItem errorListItem);
     }
 }

@@ -1,3 +1,4 @@
+using Core.Api.CrossReference.Storage;
 namespace Core.Api.CrossReference
 {
 	/// <summary>
@@ -6,5 +7,7 @@ namespace Core.Api.CrossReference
 	public interface ICrossReferenceItemSourceInternal
 	{
 		bool AllowExaminationBy(ICrossReferenceProvider crossReferenceProvider);
+
+	    bool AllowExaminationBy(IDetailedCrossReferenceTargetProvider crossReferenceProvider);
 	}
 }

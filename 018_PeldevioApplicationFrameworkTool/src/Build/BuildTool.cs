@@ -242,7 +242,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
             {
                 if (!this.projectValidator.Value.Validate())
                 {
-                    this.FireBuildFailed(BuildFailedVariantEnum.ProjectValidation);
+                    this.FireBuildFailed(BuildFailedVariant.ProjectValidation);
                     return false;
                 }
             }
@@ -778,7 +778,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
             return projectItem as IAdditionalStorage ?? (projectItem.ContainedObject as IAdditionalStorage);
         }
 
-        protected virtual void FireBuildFailed(BuildFailedVariantEnum variant = BuildFailedVariantEnum.ErrorList)
+        protected virtual void FireBuildFailed(BuildFailedVariant variant = BuildFailedVariant.ErrorList)
         {
             // Every terminal event resets isBuilding. BuildStarted alone sets it.
             this.isBuilding = false;

@@ -26,19 +26,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Control = System.Windows.Forms.Control;
     using DataFormats = System.Windows.Forms.DataFormats;
     using DataObject = System.Windows.Forms.DataObject;
-    using EmbeddedResources = Peldevio.ApplicationFramework.Tools.EmbeddedResources.Resources;
-    using IServiceProvider = Peldevio.ApplicationFramework.Common.IServiceProvider;
-    using Logger = Peldevio.ApplicationFramework.Tools.Logger;
-    using MessageBox = DevExpress.XtraEditors.XtraMessageBox;
     using Path = System.IO.Path;
     using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
-    using RemoteScreen = Peldevio.ApplicationFramework.Tools.Controls.RemoteScreen;
     using Resources = Peldevio.ApplicationFramework.Tools.ProjectManager.UI.Properties.Resources;
-    using SecurityLogLevel = Peldevio.ApplicationFramework.Interfaces.SecureScreenHandling.SecurityLogLevel;
-    using StorageProviders = Peldevio.ApplicationFramework.Interfaces.StorageProviders;
-    using StringHelper = Peldevio.ApplicationFramework.Common.Utilities.StringHelper;
-    using TargetDevices = Peldevio.ApplicationFramework.Interfaces.TargetDevices;
-    using XmlLoader = Peldevio.ApplicationFramework.Interfaces.XmlLoader;
 
     [PropertyPage("Peldevio.ApplicationFramework.Controls.PropertySheet.Views.DisplayPanelPropertyPageView, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "DisplayPanelPropertyPageTitle")]
     [PropertyPage("Peldevio.ApplicationFramework.Tools.Transfer.PropertyPages.ProjectTransferPropertyPage, TransferClientToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "ProjectTransferPropertyPageTitle")]

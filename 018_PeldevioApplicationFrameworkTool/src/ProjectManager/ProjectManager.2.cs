@@ -20,7 +20,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Tools.Build.DotNetRunner;
 	using Core.Api.Service;
 	using Core.Api.Tools;
-	using global::Tools.ProjectManager;
 	using Core.Api.Utilities;
 	using Interfaces.Build;
 	using Peldevio.ApplicationFramework.Interfaces.WindowManagement;

@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
 using Peldevio.ApplicationFramework.Tools.Localization;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenManager;
+using static Peldevio.ApplicationFramework.Tools.Screen.ScreenManager;
 using Core.Api.Tools;
 using System;
 using System.Collections.Generic;

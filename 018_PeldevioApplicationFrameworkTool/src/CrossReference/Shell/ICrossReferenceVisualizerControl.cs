@@ -9,5 +9,9 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
     {
         void Initialize(object structuredReferenceItem);
         FrameworkElement GetElement();
+
+        void ShowCrossReference(object parameter);
+
+        FrameworkElement CreateUIElement();
     }
 }
