@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         bool IsKeyPanel { get; }
 
-        bool IsHeadless { get; set; }
+        bool IsHeadless { get; }
 
         bool UseWideScrollbars { get; set; }
 
@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         event EventHandler MultiLanguageTextIDsEnabledChanged;
 
-        IEnumerable<string> VisibleLanguageColumns { get; }
+        IEnumerable<string> VisibleLanguageColumns { get; set; }
 
         void AddVisibleLanguageColumn(string column);
 

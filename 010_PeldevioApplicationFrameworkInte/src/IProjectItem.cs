@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IProjectItem
     {
-        string DependentUpon { get; set; }
+        string DependentUpon { get; }
 
         /// <summary>
         /// Indicates that the item is deleted and its parent group can be removed if it is empty, eg if in folder

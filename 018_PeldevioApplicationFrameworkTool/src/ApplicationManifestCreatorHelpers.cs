@@ -1,7 +1,5 @@
-using Userland.Packaging.Metadata;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
-using Userland.Packaging.Metadata.Types;
 using v1 = Userland.Packaging.Metadata.v1;
 using v2 = Userland.Packaging.Metadata.v2;
 using Metadata = Userland.Packaging.Metadata;

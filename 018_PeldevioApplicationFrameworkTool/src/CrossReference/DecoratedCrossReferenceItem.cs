@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Utilities;
-using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference
 {

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Utilities;
-using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference
 {

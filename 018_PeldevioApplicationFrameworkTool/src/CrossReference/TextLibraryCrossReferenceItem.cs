@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 using Peldevio.ApplicationFramework.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference

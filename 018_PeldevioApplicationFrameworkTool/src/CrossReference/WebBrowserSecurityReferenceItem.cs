@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using Peldevio.ApplicationFramework.Utilities;
-using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference

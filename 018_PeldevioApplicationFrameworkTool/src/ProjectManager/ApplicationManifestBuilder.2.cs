@@ -1,5 +1,4 @@
 using System;
-using Userland.Packaging.Metadata;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager

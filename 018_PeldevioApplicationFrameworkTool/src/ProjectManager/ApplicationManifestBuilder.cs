@@ -3,7 +3,6 @@ using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Userland.Packaging.Metadata;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Core.Api.Feature;
 using Core.Api.Utilities;
-using Userland.Packaging.Metadata;
-using Userland.Packaging.Metadata.Types;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

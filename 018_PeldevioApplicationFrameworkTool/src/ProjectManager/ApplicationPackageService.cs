@@ -11,13 +11,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 
-using Userland.Packaging;
-using Userland.Packaging.Common;
-using Userland.Packaging.Common.Abstractions;
-using Userland.Packaging.Metadata;
-using Userland.Packaging.Metadata.Abstractions;
-using Userland.Packaging.Metadata.v1;
-using Userland.Packaging.Metadata.v2;
 using Core.Api.Utilities;
 using Core.Api.Feature;
 

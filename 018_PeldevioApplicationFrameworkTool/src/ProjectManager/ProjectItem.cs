@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
 using System;
 using System.Collections.Generic;

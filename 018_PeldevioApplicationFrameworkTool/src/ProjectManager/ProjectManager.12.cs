@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
 using Peldevio.ApplicationFramework.Tools.Design;
-using Peldevio.ApplicationFramework.Tools.Event;
 using log4net;
 using Core.Api.Service;
 using Core.Api.Tools;

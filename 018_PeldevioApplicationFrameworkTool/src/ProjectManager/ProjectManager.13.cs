@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     [Export(typeof(ITool))]
     [DependentUpon(typeof(Tools.Design.DesignerHostTool), typeof(Build.BuildManager.BuildTool), typeof(Build.ErrorListManager.ErrorListTool), typeof(Build.TargetManager.TargetSynchronizerTool))]
-    public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
+    public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
     {
         public async Task ExportProjectAsync()
         {

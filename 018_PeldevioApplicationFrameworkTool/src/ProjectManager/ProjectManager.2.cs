@@ -39,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		typeof(Build.ErrorListManager.ErrorListTool),
 		typeof(Build.TargetManager.TargetSynchronizerTool)
 	)]
-	public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
+	public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
 	{
 		#region Constants
 		private const string buildFiles = "BuildFiles";

@@ -295,14 +295,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         }
 
 
-        /// <summary>
-        /// Rebuilds the whole project.
-        /// </summary>
-        protected async Task RebuildProjectAsync()
-        {
-            DirectoryHelper.DeleteIfExists(targetService.Value.CurrentTargetInfo.GeneratedPath);
-        }
-
         private void HandleException(Exception ex, string title)
         {
             log.Error(title, ex);
@@ -322,15 +314,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         }
 
         #region Check builds
-
-        /// <summary>
-        /// Checks if the project can be built.
-        /// </summary>
-        /// <returns><see cref="Boolean"/></returns>
-        protected async Task<bool> CanBuildProjectAsync()
-        {
-            return true;
-        }
 
         /// <summary>
         /// Builds the project.

@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Interfaces.SNTP;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
-using Peldevio.ApplicationFramework.Tools.ScreenObjectDecorator;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
 using Peldevio.ApplicationFramework.Tools.Localization;

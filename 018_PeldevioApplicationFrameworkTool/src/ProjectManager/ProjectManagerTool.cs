@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
 using Peldevio.ApplicationFramework.Tools.Design;
-using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.Properties;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;

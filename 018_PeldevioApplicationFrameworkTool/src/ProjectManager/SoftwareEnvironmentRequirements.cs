@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Userland.Packaging.Metadata;
 using OperatingSystem = Userland.Packaging.Metadata.Types.OperatingSystem;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager

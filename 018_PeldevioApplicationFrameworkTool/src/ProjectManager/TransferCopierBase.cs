@@ -10,8 +10,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Interfaces;
     using log4net;
     using Newtonsoft.Json;
-    using X3Transfer.Communication.WebApi.FileFetch;
-    using X3Transfer.Models;
 
     /// <summary>
     /// Base for copiers that hand a project to the separate transfer program by writing its

@@ -14,7 +14,6 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
     using Core.Api.Utilities;
     using Core.Component.Engine.Design;
     using Interfaces;
-    using Tools.Event;
 
     #endregion
 

@@ -7,7 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.Template
     using Core.Api.DI;
     using Core.Api.Tools;
     using Interfaces;
-    using ScreenObjectDecorator;
 
     #endregion
 

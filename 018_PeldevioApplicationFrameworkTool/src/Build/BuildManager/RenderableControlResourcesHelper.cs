@@ -14,7 +14,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
-using Peldevio.ApplicationFramework.Tools.BitmapGeneration;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Drawing.Size;
 

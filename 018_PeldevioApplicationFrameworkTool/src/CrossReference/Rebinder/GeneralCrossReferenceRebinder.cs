@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.ComponentModel.Composition;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Interfaces.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder
 {

@@ -7,7 +7,6 @@ using Core.Controls.Api.Bindings;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Tools.Bindings;
 using Peldevio.ApplicationFramework.Tools.Screen.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.Design.Bindings

@@ -8,7 +8,6 @@ using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Commands;
-using Peldevio.ApplicationFramework.Tools.ContextMenu;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer;
 using Core.Api.Service;
 using Core.Api.Tools;

@@ -4,7 +4,6 @@ using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ContextMenu;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Data;
 using System;

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Core.Api.Utilities;
 using Core.Api.Feature;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
-using Userland.Packaging.Metadata;
 using Icon = Userland.Packaging.Metadata.Icon;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;

@@ -11,7 +11,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Threading.Tasks;
-using Userland.Packaging;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

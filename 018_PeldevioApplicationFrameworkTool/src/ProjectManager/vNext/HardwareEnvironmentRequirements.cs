@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Userland.Packaging.Metadata;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

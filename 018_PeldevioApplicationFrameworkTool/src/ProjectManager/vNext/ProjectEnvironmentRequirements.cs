@@ -1,4 +1,3 @@
-using Userland.Packaging.Metadata;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Userland.Packaging.Metadata;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

@@ -9,8 +9,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Utilities;
 using Newtonsoft.Json;
-using X3Transfer.Communication.WebApi.FileFetch;
-using X3Transfer.Models;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {

@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 
 	using Interfaces;
 	using Common.Utilities;
-	using Controls.Dialogs;
 	using Resources.Texts;
 	using Core.Api.Service;
 	using Core.Api.Utilities;

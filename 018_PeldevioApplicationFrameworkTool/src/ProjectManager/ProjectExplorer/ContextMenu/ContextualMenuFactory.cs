@@ -1,7 +1,6 @@
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Commands;
-using Peldevio.ApplicationFramework.Tools.ContextMenu;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ContextMenu
 {

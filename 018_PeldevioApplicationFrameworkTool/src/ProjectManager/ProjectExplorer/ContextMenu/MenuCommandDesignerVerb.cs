@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Tools.Commands;
-using Peldevio.ApplicationFramework.Tools.ContextMenu;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ContextMenu
