@@ -10,6 +10,11 @@ namespace Core.Api.CrossReference
 	public interface ICrossReferenceItemSource : ICrossReferenceItemSourceSignature
 	{
 		/// <summary>
+		/// Name of the source, used in log messages.
+		/// </summary>
+		string Name { get; }
+
+		/// <summary>
 		/// The objects the finders examine.
 		/// </summary>
 		IEnumerable GetTargets();

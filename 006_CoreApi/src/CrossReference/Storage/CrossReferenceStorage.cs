@@ -417,7 +417,7 @@ namespace Core.Api.CrossReference.Storage
 		{
 			foreach (IDetailedCrossReferenceTargetProvider detailedCrossReferenceTargetProvider in m_DetailedCrossReferenceTargetProviders)
 			{
-				IEnumerable<object> detailedTargets = detailedCrossReferenceTargetProvider.GetDetailedTargets(target);
+				IEnumerable detailedTargets = detailedCrossReferenceTargetProvider.GetDetailedTargets(target);
 				foreach (object detailedComponent in detailedTargets)
 				{
 					FindReferences(detailedComponent, actionToPerform, ref visitedTargets, categoryNames);
