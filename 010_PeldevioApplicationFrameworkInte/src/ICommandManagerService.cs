@@ -15,10 +15,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="command">Command to register.</param>
         void RegisterCommand(ICommand command);
 
-        /// <summary>
-        /// Runs the CommandManager's QueryCommandState on the main application window.
-        /// </summary>
-        void QueryCommandStates();
 
         void UnregisterCommand(ICommand command);
 

@@ -12,7 +12,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string CreateProjectItemName(IProjectItem projectItem, string baseName);
         bool IsUniqueAndValidName(string name, IProject project, ref string errorText);
         bool IsUniqueAndValidName(string name, ISubItems subItems, ref string errorText);
-        string GetUniqueName(IProject project, string name);
 
         string CreateName(IContainer container, Type dataType);
 

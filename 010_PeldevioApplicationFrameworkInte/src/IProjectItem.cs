@@ -73,7 +73,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void Save();
 
-        void AddContextMenuCommand(ContextMenuShowingEventArgs contextMenuShowingEventArgs);
 
         void Show();
 
@@ -83,7 +82,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         IDesignerProjectItem[] GetDesignerProjectItems(Type designerType);
 
-        void Build();
         void Close();
 
         Image CreateThumbnail(int width, int height);
@@ -106,11 +104,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         event EventHandler Dirty;
 
-        /// <summary>
-        /// This function should return the name of interface used when a object of this type is created in the target.
-        /// </summary>
-        /// <returns></returns>
-        string GetContainedObjectInterfaceName();
 
         /// <summary>
         /// Connects to another ProjectItem. <see cref="ProjectItem.DependentUpon"/>.

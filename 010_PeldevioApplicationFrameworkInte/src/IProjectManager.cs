@@ -26,14 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         List<string> RecentProjects { get; }
         ProjectActivities ProjectActivity { get; }
         IProjectManagerUI ProjectManagerUI { get; }
-        /// <summary>
-        /// The four size values are doubles so used space and capacity for terminal memory and the
-        /// internal memory card can be compared as a fraction.
-        /// </summary>
-        double ProjectSizeTerminalMemory {get;}
-        double ProjectSizeInternalMemoryCard {get;}
         double TerminalMemorySize {get;}
-        double InternalMemoryCardSize {get;}
         bool IsProjectLoading { get; }
         
         /// <summary>
@@ -47,15 +40,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void NewProject();
         bool NewProjectUI();
-        bool ImportProjectUI();
         bool SaveProject();
-        bool SaveProjectAs();
-        /// <summary>
-        /// The overload taking a path suits callers with no UI. The parameterless form presumably
-        /// takes its target from the UI.
-        /// </summary>
-        bool SaveProjectAs(string filePath);
-        void ExportProject();
         bool OpenProject();
         bool OpenProject(string filename);
         /// <summary>
@@ -65,14 +50,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool CloseProject(bool userActivated);
         bool ImportFile();
         bool ImportFile(params string[] filenames);
-        /// <summary>
-        /// When forceBuild is true, a build runs even if nothing would otherwise call for one.
-        /// </summary>
-        bool BuildProject(bool forceBuild);
-        /// <summary>
-        /// The flag chooses between running in simulation and running for real.
-        /// </summary>
-        bool RunProject(bool simulationMode);
 
         /// <summary>
         /// Adds a new IDesignerProjectItem of the specified designer type to the current project and returns it.

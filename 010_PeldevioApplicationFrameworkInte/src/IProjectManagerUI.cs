@@ -40,10 +40,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DialogResult ShowReloadProjectQuestion();
         void ShowUserMultipleProjectItemsNotAllowed();
 
-        // User interface managgement
-        void ResetLayout();
         void AddProjectItem(IProjectTreeItem projectTreeItem);
-        void UpdateProjectTree();
-        void UpdateProjectItem(IProjectTreeItem projectTreeItem);
     }
 }

@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     // There are these two interface because the project tree contains other 
     // items that aren't part of the project xml data (eg folders). The tree
     // nodes are also IProjectItems (for certain types of nodes, like drivers)
-    public interface IProjectTreeItem : IProjectItem, IDisplayName
+    public interface IProjectTreeItem : IProjectItem
     {
         /// <summary>
         /// An array of the current child nodes, used to walk the project tree.
@@ -26,13 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // If this item a folder?
         bool IsFolder { get; }
 
-        // The icon to use within the project tree
-        Bitmap Bitmap { get; }
 
-        // Returns true if this tree item is hidden from the project tree UI.
-        // Hidden items still exist in the project's memory and xml file. Right now
-        // hiding is only used within the scripts folder.
-        bool IsHidden { get; set; }
 
         // Defines if the item can be added multiple times to the project tree or not.
         // Example: AlarmDeviceProjectItem can be added only once.

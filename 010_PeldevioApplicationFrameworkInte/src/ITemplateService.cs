@@ -8,10 +8,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ITemplateService
     {
-        void SaveDefault(FrameworkElement element);
-        void LoadDefault(FrameworkElement element);
-        void ClearDefault(FrameworkElement element);
-        bool IsDefaultSaved(FrameworkElement element);
 
         void SaveVariation(FrameworkElement element);
     }

@@ -22,7 +22,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void AddNewCompilerError(string errorText, bool isWarning);
         void Clear();
         int ErrorCount { get; }
-        CompilerErrorCollection GetCompilerErrors { get; }
 
         Interfaces.ErrorListItem SelectedItem { get; }
 

@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
     internal interface ICrossReferenceVisualizerControl
     {
         void Initialize(object structuredReferenceItem);
-        FrameworkElement GetElement();
 
         void ShowCrossReference(object parameter);
 
