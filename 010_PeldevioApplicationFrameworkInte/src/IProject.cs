@@ -233,5 +233,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         GraphicsQualityMode GraphicsQualityMode { get; set; }
 
         bool ShowUpgradeAssistantButton { get; set; }
+
+        /// <summary>
+        /// The settings the extensions keep in the project.
+        /// </summary>
+        List<Core.Api.Extensions.IExtensionSettings> ExtensionSettings { get; }
     }
 }

@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// A node in the project tree: a file-backed item with children, groups, dirty tracking,
     /// thumbnails and a build step.
     /// </summary>
-    public interface IProjectItem
+    public interface IProjectItem : System.ComponentModel.INotifyPropertyChanged
     {
         string DependentUpon { get; }
 

@@ -24,8 +24,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         IDesignerProjectItem CreateDesigner(IProjectItem parentProjectItem, Type designerType, bool hidden, string name);
 
-        IProjectItem CreateGroup(string groupType);
-        IProjectItem ImportDesigner(string filePath, string newName);
         void CopyDesigner(string sourceFilePath, string destFilePath);
         event EventHandler<ProjectItemFactoryEventArgs> GroupCreated;
 

@@ -119,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Event raised when the project is closed
         /// </summary>
-        event System.EventHandler ProjectClosed;
+        event System.EventHandler<ProjectEventArgs> ProjectClosed;
 
         /// <summary>
         /// Event raised when the project is started

@@ -13,7 +13,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Raised when the user picks an error. Read SelectedError to find out which one.
         /// </summary>
         event EventHandler ErrorSelected;
-        CompilerError SelectedError { get; }
         void Add(CompilerErrorCollection compilerErrors);
         void Add(CompilerError compilerError);
         /// <summary>
@@ -21,7 +20,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         void AddNewCompilerError(string errorText, bool isWarning);
         void Clear();
-        int ErrorCount { get; }
 
         Interfaces.ErrorListItem SelectedItem { get; }
 

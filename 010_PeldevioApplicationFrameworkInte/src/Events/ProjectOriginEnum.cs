@@ -6,6 +6,13 @@ namespace Peldevio.ApplicationFramework.Interfaces.Events
     public enum ProjectOriginEnum
     {
         Created,
-        Loaded
+        Loaded,
+
+        // Other names the callers use for the same origins.
+        New = Created,
+        Newly = Created,
+        CreateOrCloneProject = Created,
+        Open = Loaded,
+        OpenedFromFile = Loaded,
     }
 }

@@ -19,6 +19,7 @@ using Peldevio.ApplicationFramework.Tools.MessageBox;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Core.Api.ProjectTarget;
 using System.Windows.Forms;
+using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 namespace Peldevio.ApplicationFramework.Tools.Commands
 {

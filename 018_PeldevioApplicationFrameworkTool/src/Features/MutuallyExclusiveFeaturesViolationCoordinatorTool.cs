@@ -7,6 +7,7 @@ using Peldevio.ApplicationFramework.Common.Extensions;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Core.Api.Extensions;
 
 namespace Peldevio.ApplicationFramework.Tools.Features
 {

@@ -25,6 +25,7 @@ using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Settings;
+using Core.Api.Extensions;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -522,7 +523,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
         }
 
-        public List<IExtensionSettings> ExtensionSettings => this.extensionSettings;
+        public List<IExtensionSettings> ExtensionSettings => this.extensions;
 
         /// <summary>
         /// Gets or sets language columns which should be visible in variables table.

@@ -176,13 +176,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       {
         UnsupportedExtensionSettings unsupported = unsupportedExtensionSettings;
         string s = Encoding.UTF8.GetString(Convert.FromBase64String(unsupported.Value));
-        Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault<Assembly>(a => a.GetName().Name == unsupported.abqx);
+        Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault<Assembly>(a => a.GetName().Name == unsupported.UnsupportedExtensionSettingsAssemblyFilename);
         // A wrapped setting is replaced only when its assembly is already loaded in this AppDomain
         // and that assembly declares a type with the saved full name. Any other wrapped setting
         // stays as it is and can be resolved on a later call.
-        if (assembly != null && !assembly.GetTypes().All<Type>(t => t.FullName != unsupported.abqw))
+        if (assembly != null && !assembly.GetTypes().All<Type>(t => t.FullName != unsupported.UnsupportedExtensionSettingsTypeNamespace))
         {
-          Type type = assembly.GetType(unsupported.abqw);
+          Type type = assembly.GetType(unsupported.UnsupportedExtensionSettingsTypeNamespace);
           // If the deserialized object does not implement IExtensionSettings, the "as" cast gives
           // null, and that null is still added in place of the wrapped setting.
           Core.Api.Extensions.IExtensionSettings extensionSettings1 = JsonConvert.DeserializeObject(s, type) as Core.Api.Extensions.IExtensionSettings;
@@ -223,8 +223,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
           UnsupportedExtensionSettings extensionSettings = new UnsupportedExtensionSettings()
           {
             Value = Convert.ToBase64String(Encoding.UTF8.GetBytes(json)),
-            abqw = typeName,
-            abqx = str
+            UnsupportedExtensionSettingsTypeNamespace = typeName,
+            UnsupportedExtensionSettingsAssemblyFilename = str
           };
           this.ExtensionSettings.Add((Core.Api.Extensions.IExtensionSettings) extensionSettings);
         }

@@ -13,6 +13,7 @@ using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
+using Core.Api.Extensions;
 using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
 using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.OverwriteFilesEnum;
 
@@ -397,6 +398,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             public string UnsupportedExtensionSettingsAssemblyFilename { get; set; }
 
             public bool IsDirty { get; set; }
+
+            public void ResetDirty()
+            {
+                IsDirty = false;
+            }
         }
 
         /// <summary>

@@ -22,13 +22,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
     using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
     using Peldevio.ApplicationFramework.Tools.Controls;
+    using Core.Api.Extensions;
     using BindingFlags = System.Reflection.BindingFlags;
     using Control = System.Windows.Forms.Control;
     using DataFormats = System.Windows.Forms.DataFormats;
     using DataObject = System.Windows.Forms.DataObject;
     using Path = System.IO.Path;
     using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
-    using Resources = Peldevio.ApplicationFramework.Tools.ProjectManager.UI.Properties.Resources;
 
     [PropertyPage("Peldevio.ApplicationFramework.Controls.PropertySheet.Views.DisplayPanelPropertyPageView, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "DisplayPanelPropertyPageTitle")]
     [PropertyPage("Peldevio.ApplicationFramework.Tools.Transfer.PropertyPages.ProjectTransferPropertyPage, TransferClientToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "ProjectTransferPropertyPageTitle")]
@@ -128,7 +128,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Common.Serialization.Encryption.IEncryptionStrategyFactory> encryptionStrategyFactory;
         private readonly Core.Api.Utilities.ILazy<IStorageService> storageService;
         private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.ISystemGenerationService> systemGenerationService;
-        private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.Build.IBuildService> buildService;
+        private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IBuildService> buildService;
         private readonly Core.Api.Utilities.ILazy<IFeatureSecurityServiceIde> featureSecurityService; 
         private readonly Core.Api.Utilities.ILazy<IIDEOptionsService> optionsService;
         private IStorageProviderSettings localProviderSettings;
@@ -170,7 +170,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <summary>
         /// The reference is fixed after construction, but the list contents stay mutable.
         /// </summary>
-        private readonly List<IExtensionSettings> extensions;
+        private readonly List<IExtensionSettings> extensions = new List<IExtensionSettings>();
 
         #region Others...
         private bool isSufExtendedFeatureSetEnabled;

@@ -25,6 +25,7 @@ using System.Windows.Forms;
 using FrameworkElementImage = System.Windows.Controls.Image;
 using FrameworkElementImageSource = System.Windows.Media.ImageSource;
 using IDataObject = System.Windows.IDataObject;
+using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

@@ -29,6 +29,7 @@ using Core.Api.Tools;
 using Core.Component.Api;
 using Core.Component.Api.Design;
 using Core.Api.Service;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 using MessageBox = System.Windows.MessageBox;
 using DialogResult = System.Windows.Forms.DialogResult;
 

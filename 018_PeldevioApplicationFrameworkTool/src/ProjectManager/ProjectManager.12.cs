@@ -19,6 +19,7 @@ using Core.Api.Tools;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.ProjectConfiguration;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

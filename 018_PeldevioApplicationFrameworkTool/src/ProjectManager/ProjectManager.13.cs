@@ -18,7 +18,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     #endregion
 
     [Export(typeof(ITool))]
-    [DependentUpon(typeof(Tools.Design.DesignerHostTool), typeof(Build.BuildManager.BuildTool), typeof(Build.ErrorListManager.ErrorListTool), typeof(Build.TargetManager.TargetSynchronizerTool))]
     public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
     {
         public async Task ExportProjectAsync()

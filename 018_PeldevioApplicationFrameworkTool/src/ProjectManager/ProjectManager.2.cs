@@ -29,16 +29,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Tools.Build.BuildManager.Abstractions;
 	using Tools.CliProcess;
 	using AutoUpdateServer;
+	using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 	/// <summary>
 	/// This class is the ProjectManager Tool.
 	/// </summary>
 	[Export(typeof(ITool))]
-	[DependentUpon(typeof(Design.DesignerHostTool),
-		typeof(Build.BuildManager.BuildTool),
-		typeof(Build.ErrorListManager.ErrorListTool),
-		typeof(Build.TargetManager.TargetSynchronizerTool)
-	)]
 	public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
 	{
 		#region Constants

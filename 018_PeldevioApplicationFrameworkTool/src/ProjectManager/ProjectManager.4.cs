@@ -180,7 +180,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             try
             {
                
-                var item = ProjectItemFactory.ImportDesigner(filename, string.Empty);
+                var item = ProjectItemFactory.ImportDesigner(filename, string.Empty, true);
 
                 if (item == null)
                 {

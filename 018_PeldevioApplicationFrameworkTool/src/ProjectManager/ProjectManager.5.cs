@@ -28,6 +28,7 @@ using Core.Api.ProjectTarget;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
 using System.Windows.Threading;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -98,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// Returns true when there is no project or nothing changed. In the save-as branch, its
         /// result is passed straight back to the caller.
         /// </summary>
-        private bool SaveProject()
+        public bool SaveProject()
         {
             //No project, nothing to save.
             if (Project == null)

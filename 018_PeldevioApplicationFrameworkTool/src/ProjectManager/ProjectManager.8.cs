@@ -32,6 +32,7 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
 using Core.Api.Utilities;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 
 using static Peldevio.ApplicationFramework.Tools.PropertySheet.PropertyHelper;
 

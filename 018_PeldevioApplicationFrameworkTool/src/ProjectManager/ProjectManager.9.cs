@@ -19,6 +19,7 @@ using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Serialization;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

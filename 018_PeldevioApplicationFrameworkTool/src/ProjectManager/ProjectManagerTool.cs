@@ -24,6 +24,8 @@ using System.IO.Packaging;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
+using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -85,74 +87,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private string GetShowErrorListInfo(bool showProjectLoadErrors)
             => showProjectLoadErrors ? Peldevio.ApplicationFramework.EngineeringString.TextsIde.ShowProjectLoadErrorList : Peldevio.ApplicationFramework.EngineeringString.TextsIde.DontShowProjectLoadErrorList;
-
-        /// <summary>
-        /// Runs the project.
-        /// </summary>
-        /// <param name="simulationMode"> True to run in simulation mode; false to run it on operating system. </param>
-        /// <returns> True if the project is run successfully; false otherwise. </returns>
-        protected virtual async Task<bool> RunProjectAsync(bool simulationMode)
-        {
-            if (simulationMode)
-            {
-                // The browser client is only used when the project's storage settings enable the
-                // toggle and the current terminal is browser hosted; any missing link in either
-                // chain counts as false.
-                bool hasBrowserToggleFeature = ((Project?.StorageProviderSettings as BrowserHostedProjectStorageProviderSettings)?.HasBrowserToggleFeature).GetValueOrDefault(false);
-                bool isBrowserHosted = (rrm.Value.CurrentTargetInfo.TerminalDescription as Interfaces.ITerminal)?.IsBrowserHosted ?? false;
-                bool runBrowserClient = hasBrowserToggleFeature && isBrowserHosted;
-
-                using var projectComponent = new ProjectRuntimeComponent();
-                var currentProject = projectComponent.GetCurrentProject();
-                // A different project in the runtime is unloaded and this one loaded and
-                // initialized; when the same project is already loaded it is only started again,
-                // and not at all for the browser client.
-                if (currentProject != Project)
-                {
-                    projectComponent.UnloadFormerProjectAndLoadSpecifiedProject(Project, !runBrowserClient);
-                    projectComponent.InitializeAndStartProject();
-                }
-                else if (!runBrowserClient)
-                {
-                    projectComponent.StartProject();
-                }
-
-                if (runBrowserClient)
-                {
-                    StartProjectAsWebClient();
-                }
-                else
-                {
-                    // The wait for runtime initialization is only done for the local runtime; the
-                    // browser client path returns without it.
-                    await projectComponent.WaitRuntimeInitializeCompleteAsync();
-                }
-            }
-            else
-            {
-                var targetInfo = rrm.Value.CurrentTargetInfo;
-                bool isTerminalHeadless = IsTerminalHeadless();
-                // Headless terminals get no local update and no start message, yet the method
-                // still reports true.
-                if (!isTerminalHeadless)
-                {
-                    // The deploy result is not used to stop the run; it only decides whether the
-                    // device start message shows error information.
-                    var isSuccessfulDeploy = Proxy.Service.InstallationServiceToolbarController.UpdateLocalDevice();
-                    if (targetInfo.IsDevice)
-                    {
-                        var info = new StartApplicationInfo(Project.Name);
-                        var startApplicationMessageHandler = new StartApplicationMessageHandler();
-
-                        startApplicationMessageHandler.IsDebugMode = false;
-                        startApplicationMessageHandler.SendMessageToStartApplication(info, showErrorInfo: isSuccessfulDeploy);
-                    }
-                }
-            }
-
-            // Every path returns true, so the result does not say whether the run succeeded.
-            return true;
-        }
 
         private bool IsTerminalHeadless()
         {

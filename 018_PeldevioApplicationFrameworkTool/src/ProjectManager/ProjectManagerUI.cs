@@ -13,6 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using System.IO;
     using System.Windows;
     using System.Windows.Forms;
+    using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
     public class ProjectManagerUI : System.Windows.Forms.Control, IProjectManagerUI
     {

@@ -27,6 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
     using Core.Api.ProjectTarget;
     using Core.Api.Service;
     using Core.Api.Utilities;
+    using Core.Api.Extensions;
 
     internal sealed class DotNetRunnerService : IDotNetRunnerService
     {
