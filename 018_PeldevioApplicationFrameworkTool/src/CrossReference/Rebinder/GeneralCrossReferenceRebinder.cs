@@ -3,13 +3,10 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Bindings.DataSources;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
 using System.ComponentModel.Composition;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Interfaces.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder
 {

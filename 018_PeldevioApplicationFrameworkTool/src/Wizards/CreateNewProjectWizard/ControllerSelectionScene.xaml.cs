@@ -8,9 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 	using System.Collections.Generic;
 
 	using Interfaces;
-	using Controls.UiThread;
 	using Common.Utilities;
-	using Controls.Dialogs;
 	using Resources.Texts;
 	using Core.Api.Service;
 	using Core.Api.Utilities;
@@ -18,11 +16,9 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 	using Tools.OpcUaClient;
 	using Utilities;
 	using Core.Api.Platform;
-	using Core.WpfUtilities;
 	using Core.Api.ProjectTarget;
 	using Attributes;
 	using System.Reflection;
-	using Common.UserManagement;
 
 	public partial class ControllerSelectionScene : Grid, IValidator
 	{
