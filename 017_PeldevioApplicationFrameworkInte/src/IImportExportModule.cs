@@ -150,5 +150,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         /// <value>If <c>true</c> then is the default module otherwise <c>false</c>.</value>
         bool IsDefaultModule { get; set; }
+
+        int ControllerIndex { get; set; }
     }
 }

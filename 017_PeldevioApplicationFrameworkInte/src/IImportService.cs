@@ -11,15 +11,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The delegates let the caller decide how names are read, written and validated.
         /// </summary>
-        IList<T> Import<T>(IList<T> listExistingItems, string[] propertiesToImport, IImportManager importManager, GetFullNameDelegate getFullName, GetShortNameDelegate getShortName, SetShortNameDelegate setShortName, ValidatePropertyDelegate validatePropery);
+        IList<T> Import<T>(IList<T> listExistingItems, string[] propertiesToImport, IImportManager importManager, GetFullNameDelegate getFullName, GetShortNameDelegate getShortName, SetShortNameDelegate setShortName, ValidatePropertyDelegate validateProperty, IImportExportOptions importOptions);
         /// <summary>
-        /// Also returns the items left unchanged and the items deleted.
+        /// Imports from the given file (no dialog when a file is given) with settings for importing tags;
+        /// returns the imported items, the new and duplicate counts, whether a silent import failed, and the
+        /// items left unchanged and deleted.
         /// </summary>
-        IList<T> Import<T>(IList<T> listExistingItems, string[] propertiesToImport, IImportManager importManager, string importFileName, ValidatePropertyDelegate validateProperty, IImportSettings importSettings, out IList<T> unmodifiedItems, out IList<T> deletedItems);
-        /// <summary>
-        /// Same as the overload above, but with settings for importing tags.
-        /// </summary>
-        IList<T> Import<T>(IList<T> listExistingItems, string[] propertiesToImport, IImportManager importManager, string importFileName, ValidatePropertyDelegate validateProperty, IImportTagsSettings importTagsSettings, out IList<T> unmodifiedItems, out IList<T> deletedItems);
+        (IList<T>, int, int, bool, IList<T>, IList<T>) Import<T>(IList<T> listExistingItems, string[] propertiesToImport, IImportManager importManager, string importFileName, ValidatePropertyDelegate validateProperty, IImportTagsSettings importSettings, IImportExportOptions importOptions, GetFullNameDelegate getFullName, GetShortNameDelegate getShortName, SetShortNameDelegate setShortName);
         /// <summary>
         /// Merges dictionaries already read from a file. availableMergeOptions limits which merge
         /// actions may be used.
@@ -29,6 +27,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Reads rows from the chosen module without merging them.
         /// </summary>
         IList<Dictionary<string, string>> ImportPreviewFromModule(IImportModule selectedImportModule);
+        /// <summary>
+        /// Adds the messages to the import log.
+        /// </summary>
+        void AppendToImportLog(IList<string> messages);
+        /// <summary>
+        /// Shows the result of an import.
+        /// </summary>
+        void ShowImportResults(int newCount, int duplicateCount, bool silentImportFailed);
 
         #endregion
     }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interfaces;
-using IImportModule = Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportModule;
+using IImportModule = Peldevio.ApplicationFramework.Interfaces.IImportModule;
 
 namespace Peldevio.ApplicationFramework.Tools.ImportExport
 {

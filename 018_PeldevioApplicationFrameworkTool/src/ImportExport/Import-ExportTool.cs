@@ -5,7 +5,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Resources=Peldevio.ApplicationFramework.Generic.Resources;
-using Peldevio.ApplicationFramework.Core.Api.DI;
+using Core.Api.DI;
 
 namespace Peldevio.ApplicationFramework.Tools.ImportExport
 {

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using Assertion = global::Core.Utilities.Assertion.Assert;
+using MergeAction = Peldevio.ApplicationFramework.Interfaces.MergeAction;
 
 public class ImportManager : ImportExportManager, IImportManagerService, IImportService
 {

@@ -2,6 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 {
     using System.Collections.Generic;
     using System.IO;
+    using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.InformationDesignerImport.API;
     using Peldevio.ApplicationFramework.Resources.Texts;
     using Peldevio.ApplicationFramework.Tools.Properties;

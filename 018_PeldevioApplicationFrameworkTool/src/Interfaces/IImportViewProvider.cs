@@ -10,8 +10,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string Title { get; }
         bool SupportsSaveMapping { get; }
         IImportSettings ImportSettings { get; }
-        ImportMode UpdateMode { get; }
-        IList<Dictionary<string, string>> ImportedData { get; }
-        IList<string> ParametersToImport { get; }
+        ImportMode UpdateMode { get; set; }
+        IList<Dictionary<string, string>> ImportedData { get; set; }
+        IList<string> ParametersToImport { get; set; }
     }
 }
