@@ -120,7 +120,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// Gets the selected import export module.
         /// </summary>
         /// <value>The selected import export module.</value>
-        public InformationDesignerImport.API.IImportExportModule SelectedImportExportModule
+        public IImportExportModule SelectedImportExportModule
         {
             get
             {
@@ -132,9 +132,9 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// Gets the selected import export module.
         /// </summary>
         /// <returns>The selected import export module.</returns>
-        protected InformationDesignerImport.API.IImportExportModule GetSelectedImportExportModule()
+        protected IImportExportModule GetSelectedImportExportModule()
         {
-            return (InformationDesignerImport.API.IImportExportModule)this.comboBoxImportExportModules.SelectedItem;
+            return (IImportExportModule)this.comboBoxImportExportModules.SelectedItem;
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         {
             this.comboBoxImportExportModules.Items.Clear();
 
-            foreach (InformationDesignerImport.API.IImportExportModule importExportModule in importExportModules)
+            foreach (IImportExportModule importExportModule in importExportModules)
             {
                 this.comboBoxImportExportModules.Items.Add(importExportModule);
             }
@@ -421,7 +421,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         private bool CheckFileNameSupport()
         {
             // Without a selected module, file name support is treated as off.
-            var importExportModule = this.comboBoxImportExportModules.SelectedItem as InformationDesignerImport.API.IImportExportModule;
+            var importExportModule = this.comboBoxImportExportModules.SelectedItem as IImportExportModule;
             if (importExportModule != null && importExportModule.SupportFileName)
             {
                 return true;
@@ -439,7 +439,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             // The button rule: a module must be selected; a file name is required only when the
             // module supports file names, and at least one checked column only when it supports
             // column editing. A module supporting neither is always allowed.
-            var importExportModule = this.comboBoxImportExportModules.SelectedItem as InformationDesignerImport.API.IImportExportModule;
+            var importExportModule = this.comboBoxImportExportModules.SelectedItem as IImportExportModule;
             if (importExportModule != null)
             {
                 if (importExportModule.SupportFileName)
@@ -530,7 +530,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// <returns>true for supported, false otherwise</returns>
         private bool CheckColumnsSupported()
         {
-            var importExportModule = this.comboBoxImportExportModules.SelectedItem as InformationDesignerImport.API.IImportExportModule;
+            var importExportModule = this.comboBoxImportExportModules.SelectedItem as IImportExportModule;
             // With no module selected, the columns group is disabled.
             if (importExportModule != null)
             {
