@@ -27,8 +27,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 PropertyInfo property = textType.GetProperty(textName, flags);
                 if (property != null)
                     return property.GetValue(null, null) as string;
-                FieldInfo field = textType.GetField(textName, flags);
-                return field != null ? field.GetValue(null) as string : textName;
+                FieldInfo textField = textType.GetField(textName, flags);
+                return textField != null ? textField.GetValue(null) as string : textName;
             }
         }
     }

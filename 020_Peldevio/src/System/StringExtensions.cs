@@ -52,5 +52,16 @@ namespace System
         {
             return new string(source.Where(c => !char.IsWhiteSpace(c)).ToArray());
         }
+
+        /// <summary>
+        /// Parses a version; an unparsable or null text gives 0.0 (024's StringExtensions.ToVersion, which
+        /// stays out as it repeats this class).
+        /// </summary>
+        public static Version ToVersion(this string version)
+        {
+            Version v;
+            Version.TryParse(version, out v);
+            return v ?? new Version();
+        }
     }
 }
