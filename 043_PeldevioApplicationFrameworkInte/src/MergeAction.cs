@@ -13,6 +13,22 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Skip = 0x10,
         Callback = 0x20,
         Merge = 0x40,            
+        // The names the import/export (018) reads: the same flags under the names it uses, and its further actions.
+        Overwrite = OverWrite,
+        Change = ChangeName,
+        NotSpecified = None,
+        Undecided = None,
+        CreateNew = 0x80,
+        CreateNewAndOverwrite = 0x100,
+        MergeWithDontCreate = 0x200,
+        Remove = 0x400,
+        Update = 0x800,
+        Rename = 0x1000,
+        UpdateMasterConfiguration = 0x2000,
+        KeepLocal = 0x4000,
+        AskUser = 0x8000,
+        SetReference = 0x10000,
+        OverwriteLibrary = 0x20000,
         /// <summary>
         /// All sets every bit, 0xFFFFFFFF.
         /// </summary>

@@ -114,7 +114,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 					// only when the module returned true.
 					if (result && exportDialogOptions.ShowResults)
 					{
-						exportView.ShowExportResult(exportObjects.Count, Log.Select(x => new LogItem(x, LogLevel.Info)).ToArray());
+						exportView.ShowExportResult(exportObjects.Count, Log.Select(x => new LogItem(x, LogLevel.Information)).ToArray());
 					}
 				}
             }

@@ -110,7 +110,7 @@ namespace Peldevio.ApplicationFramework.Tools.Office
 
       foreach (var rowData in values)
       {
-        sheetData.Append(RowUtility.CreateDataRow(index++, rowData));
+        sheetData.Append(RowUtility.CreateRowFromStringList(index++, rowData));
       }
     }
 
@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.Office
       }
 
       // Column count
-      var columnCount = RowUtility.ColumnNameToIndex(sheetData.Elements<Row>().First().Elements<Cell>().Last().CellReference) + 1;
+      var columnCount = RowUtility.ResolveExcelColumnNameIntoColumnIndex(sheetData.Elements<Row>().First().Elements<Cell>().Last().CellReference) + 1;
 
       return sheetData.Elements<Row>().Select(row => ReadOneRow(sharedString, row, columnCount)).ToArray();
     }
@@ -214,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Tools.Office
     {
       // Each row is padded or cut to the header's column count, so a missing cell reads as an
       // empty string; the row index decides whether values are quoted.
-      string[] columns = Enumerable.Range(0, columnCount).Select(index => RowUtility.GetColumn(index, row)).Select(a => GetCellValue(a, sharedString, row.RowIndex)).ToArray();
+      string[] columns = Enumerable.Range(0, columnCount).Select(index => RowUtility.GetOrCreateCell(index, row)).Select(a => GetCellValue(a, sharedString, row.RowIndex)).ToArray();
 
       return string.Join(Tab, columns);
     }
