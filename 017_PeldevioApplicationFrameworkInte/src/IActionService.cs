@@ -9,6 +9,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IActionService
     {
         IEnumerable<IActionInfo> GetAllSupportedActions();
+        IEnumerable<IActionInfo> GetAllSupportedUserTriggeredActions();
         List<IActionInfo> GetActions(System.Type actionType);
         /// <summary>
         /// Every known action info; GetAllSupportedActions returns only the supported ones.
@@ -34,10 +35,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void SetActionList(object obj, ActionList actionList);
         IList<IAction> GetFullActionList(object frameworkElement);
         IActionEditor CreateActionEditor(string actionName);
-        /// <summary>
-        /// The member name is spelled this way and implementations have to match it.
-        /// </summary>
-        string GetActionsDesctiption(object actionObject);
+        string GetActionsDescription(object actionObject);
         event System.EventHandler ActionChanged;
         /// <summary>
         /// Raises ActionChanged for the given object.

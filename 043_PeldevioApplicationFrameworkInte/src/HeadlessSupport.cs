@@ -42,6 +42,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         HeadlessSupported = HeadlessAndDisplaysSupported,
         RuntimeManagerExecutionNecessary = HeadlessAndDisplaysSupported,
         NotSupported = OnlyPanelsWithDisplay,
+        Unsupported = OnlyPanelsWithDisplay,
         No = OnlyPanelsWithDisplay,
         RequiresCustomCode = OnlyPanelsWithDisplay,
         DisplayedAndLoadedOrNot = HeadlessAndDisplaysSupported,

@@ -3,7 +3,6 @@ using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Actions;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
@@ -16,15 +15,12 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Xml.Serialization;
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Feature;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.Design;
-using Core.Controls.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Action
 {

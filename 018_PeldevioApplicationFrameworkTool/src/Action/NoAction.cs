@@ -1,6 +1,4 @@
-using Peldevio.ApplicationFramework.Common.Attributes.Controls;
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Action
 {
@@ -12,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 		/// <summary>
 		/// Supported on key panels but marked unsupported for headless targets.
 		/// </summary>
-		[Action(true, Name = "None", ActionName = "None", Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/none.png", GroupName = "NoneActionGroup", KeyPanelIsSupported = KeyPanelSupport.Supported, HeadlessIsSupported = HeadlessSupport.Unsupported)]
+		[ActionAttribute(true, Name = "None", ActionName = "None", Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/none.png", GroupName = "NoneActionGroup", KeyPanelIsSupported = KeyPanelSupport.Supported, HeadlessIsSupported = HeadlessSupport.Unsupported)]
 		public void None()
 		{
 		}
