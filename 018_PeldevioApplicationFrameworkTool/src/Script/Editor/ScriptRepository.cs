@@ -9,8 +9,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools;
-using Peldevio.ApplicationFramework.Tools.Script.Editor.ControlBinding;
-using Peldevio.ApplicationFramework.Tools.Script.Editor.Validation;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.ProjectTarget;

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor.Parsing
          Assert.IsNotNull(assembliesBlackListedFromParsing, nameof(assembliesBlackListedFromParsing));
          // The encryption strategy is resolved at once, so the lazy factory is created in the
          // constructor.
-         csEncryption = csEncryptor.Value.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>();
+         csEncryption = csEncryptor.Value.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>(true);
          scriptLastModified = new Dictionary<string, DateTime>();
          toDeleteScriptSyntaxTreeIds = new List<string>();
          this.assembliesBlackListedFromParsing = assembliesBlackListedFromParsing;
