@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
     /// <summary>
     /// A specific kind of symbol with functionality for drawing, link management and moving.
     /// </summary>
-    public partial class ScreenSymbol : Symbol, IScreenSymbol
+    public partial class ScreenSymbol : Syncfusion.Windows.Forms.Diagram.Symbol, IScreenSymbol
     {
         #region Constants
 
