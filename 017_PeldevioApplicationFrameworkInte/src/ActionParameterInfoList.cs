@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Items that do not implement ICloneable are dropped, so the clone can hold fewer
         /// parameters than the source.
         /// </summary>
-        protected virtual object Clone()
+        public virtual object Clone()
         {
             ActionParameterInfoList clone = new ActionParameterInfoList();
             foreach (IActionParameterInfo item in this)

@@ -39,6 +39,30 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The action takes two references (the macro actions: the screen and the button).
         /// </summary>
-        Double
+        Double,
+        /// <summary>
+        /// An action method with no reference object yet.
+        /// </summary>
+        None,
+        /// <summary>
+        /// The action's reference object is a project object, looked up by name.
+        /// </summary>
+        Project,
+        /// <summary>
+        /// The action's reference object is an object of a library ("parent->name").
+        /// </summary>
+        LibraryObject,
+        /// <summary>
+        /// The action's reference object is the object that holds the action.
+        /// </summary>
+        Me,
+        /// <summary>
+        /// The action's reference object is named by its type ("TypeContainingObject:...").
+        /// </summary>
+        Combined,
+        /// <summary>
+        /// The action's reference object is the object a template action is merged into.
+        /// </summary>
+        CombinedProvider
     }
 }

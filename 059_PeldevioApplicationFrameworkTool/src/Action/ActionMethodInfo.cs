@@ -5,7 +5,6 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Component.Api.ComponentModel;
-using Peldevio.ApplicationFramework.Common.Converter;
 
 
 namespace Peldevio.ApplicationFramework.Tools.Action
