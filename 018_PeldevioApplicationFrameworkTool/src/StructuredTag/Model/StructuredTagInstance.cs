@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Utilities.CodeGeneration;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Entities;

@@ -19,10 +19,14 @@ namespace Peldevio.ApplicationFramework.Interfaces.StructuredTag.Services
         void CreateTagInstances(IEnumerable<IStructuredReference> structuredReferences, string context);
         void ResolveToValidTagNames(string prefix, IEnumerable<ITagImportReference> tagImportReferences);
         IConflict[] GetConflictingTagNames(IEnumerable<ITagImportReference> tagsToBeImported);
+        bool IsValidNewName(string nameCandidate, INamingContext namingContext, bool checkForConflictingComponents);
+        IAddressToTagInstancePathMapping GetAddressPathMapping(IEnumerable<IStructuredTagInstance> structuredTagInstances, char nodeSeperator);
+        void DeleteStructuredTagInstances(IEnumerable<IStructuredTagInstance> structuredTagInstances, IDataSourceContainer dataSourceContainer);
         void DeleteStructuredTagInstance(string tagName);
         void DeleteAllStructuredTagInstances();
         bool IsTypeUsedByAnyTag(string typeName);
         event EventHandler TagsChanged;
         event EventHandler<StructuredTagsEnabledEventArgs> StructuredTagsEnabledChanged;
+        event EventHandler<StructuredTagsVisualizationEnabledEventArgs> StructuredTagsVisualizationEnabledChanged;
     }
 }

@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRep
     public interface IStructuredTypeInfo
     {
         string TypeName { get; set; }
-        ITagImportReference[] Members { get; set; }
+        ITagImportReference[] Members { get; }
         IAddressDescriptor AddressDescriptor { get; set; }
         void AddMember(ITagImportReference member);
         IStructuredTypeInfo BaseType { get; set; }

@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.StructuredType.Services
     /// <summary>
     /// The contract StructuredTypeService implements; the members its callers use.
     /// </summary>
-    public interface IStructuredTypeService
+    public interface IStructuredTypeService : IStructuredService, ITypeNameResolver
     {
         IStructuredTypeRootComponent GetType(string typeName);
         IStructuredTypeRootComponent CreateType(IDataSourceContainer container, IStructuredTypeInfo typeInfo);
@@ -23,6 +23,11 @@ namespace Peldevio.ApplicationFramework.Interfaces.StructuredType.Services
         void DeleteTypes(IEnumerable<string> typeNames);
         void DeleteAllTypes();
         IEnumerable<IStructuredTypeRootComponent> GetAllTypes();
+        bool IsMemberNameValid(string name, IStructuredTypeInfo existingType);
+        bool HasSameTypeDefinition(IStructuredTypeInfo info);
+        IAddressToTypeNameMapping ResolveToValidTypeNames(IDataSourceContainer container, IEnumerable<IStructuredTypeInfo> lightWeightRepresentations, Func<IStructuredTypeInfo, string> selectNameFromItemThatIsNoBaseType);
+        bool IsValidNewName(string typeName, INamingContext namingContext);
+        IEnumerable<TResult> FlattenHierarchy<TResult>(IStructuredTypeReference structuredTypeReference, Func<IStructuredTypeRootComponent, IStructuredTypeReference, ITag, TResult, TResult> applyOnStructuredType, bool followStructures, TResult initial);
         event EventHandler TypesChanged;
     }
 }
