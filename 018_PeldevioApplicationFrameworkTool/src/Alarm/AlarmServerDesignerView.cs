@@ -13,7 +13,6 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
     using DevExpress.XtraGrid.Views.Base;
     using DevExpress.XtraGrid.Views.Grid;
     using Peldevio.ApplicationFramework.Controls.Designer;
-    using Peldevio.ApplicationFramework.Controls.Feature;
     using Peldevio.ApplicationFramework.Controls.Grid;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;

@@ -5,8 +5,6 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
     using System.Linq;
     using System.Windows.Forms;
     using Common.AlarmDistributorServer;
-    using Controls.Designer;
-    using Controls.Grid;
     using Core.Api.Feature;
     using Core.Api.Service;
     using Core.Api.Utilities;

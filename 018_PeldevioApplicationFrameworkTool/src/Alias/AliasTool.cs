@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using Core.Api.CrossReference;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Controls.Screen.CrossReference;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder;
 using Peldevio.ApplicationFramework.Tools.Screen.Alias.CrossReference;
 

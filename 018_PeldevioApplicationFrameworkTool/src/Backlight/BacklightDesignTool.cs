@@ -1,10 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Text;
-using Core.Api.Common.Data;
-using Core.Api.Common.Displays;
 using Core.Api.Tools;
-using Core.Common;
-using Core.Common.Properties.Validation;
 using Peldevio.ApplicationFramework.Common.Tools;
 
 namespace Peldevio.ApplicationFramework.Tools.Backlight

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Data;
-using Microsoft.Data.Sqlite;
-using Peldevio.ApplicationFramework.Generators;
 
 namespace Peldevio.ApplicationFramework.Tools.BrandedFramework
 {

@@ -2,7 +2,6 @@ namespace Peldevio.ApplicationFramework.Tools.ComponentLibrary
 {
     using System.Collections.Generic;
     using Interfaces;
-    using Peldevio.ApplicationFramework.Interfaces.ComponentAppearances;
 
     /// <summary>
     /// Keeps track of the categories that are expanded in the component library picker.

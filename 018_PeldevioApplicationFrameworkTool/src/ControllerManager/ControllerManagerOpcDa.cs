@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Opc;
-using Opc.Da;
 using OpcCom;
 using Server=Opc.Da.Server;
 using ItemIdentifier=Opc.ItemIdentifier;

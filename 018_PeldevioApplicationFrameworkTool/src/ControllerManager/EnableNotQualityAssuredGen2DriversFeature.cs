@@ -2,7 +2,6 @@ using System;
 using Peldevio.ApplicationFramework.Common.Features;
 using Core.Api.Feature;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Resources.Core;
 
 namespace Peldevio.ApplicationFramework.Tools.ControllerManager
 {

@@ -7,14 +7,11 @@ namespace Peldevio.ApplicationFramework.Tools.CreateSeries
     using System.Windows.Data;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using Controls.Commands;
-    using Controls.Layout;
     using OpcClient;
     using Resources.Texts;
     using global::Core.Utilities.Assertion;
     using Interfaces;
     using Common.Utilities;
-    using Controls.OpcClient.Bindings;
     using Core.Controls.Api.Bindings.DataSources;
 
     /// <summary>

@@ -3,7 +3,6 @@ using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Storage.Api;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger
 {

@@ -1,13 +1,11 @@
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Project;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.SystemTag;
 using Core.Api.DI;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Peldevio.ApplicationFramework.Tools.Database.BackupDatabases;
-using Peldevio.Foundation.Framework;
 using Core.Api.Tools;
 
 namespace Peldevio.ApplicationFramework.Tools.Database

@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.RuntimeControl;
 using Core.Component.Api.CodeGeneration;
 using Core.Api.Service;
-using Core.CodeGenerationUtilities.CreationHelper;
 using System.CodeDom;
 using Peldevio.ApplicationFramework.Tools.DelayInput;
 using System.Windows;

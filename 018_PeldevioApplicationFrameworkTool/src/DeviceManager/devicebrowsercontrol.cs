@@ -1,5 +1,3 @@
-using Core.Api.Error;
-using Core.Api.Extension;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Controls;

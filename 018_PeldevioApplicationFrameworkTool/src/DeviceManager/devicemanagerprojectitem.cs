@@ -1,4 +1,3 @@
-using Core.Api.Error;
 using Core.Api.ProjectOutput;
 using Core.Api.ProjectTarget;
 using Peldevio.ApplicationFramework.Common;

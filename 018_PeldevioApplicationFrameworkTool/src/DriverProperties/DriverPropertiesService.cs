@@ -8,7 +8,6 @@ using Core.Api.Utilities;
 
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interop.OPCDriverManager;
 using Peldevio.ApplicationFramework.Tools.Brand;
 using Peldevio.ApplicationFramework.Tools.Help;
 

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Controls.Dialogs.Rename;
-using Peldevio.ApplicationFramework.Controls.Expressions;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Resources.Texts;

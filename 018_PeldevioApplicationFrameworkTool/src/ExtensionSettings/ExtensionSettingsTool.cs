@@ -1,5 +1,4 @@
 using Core.Api.DI;
-using Core.Api.Extensions;
 using Peldevio.ApplicationFramework.Common.Tools;
 
 namespace Peldevio.ApplicationFramework.Tools.ExtensionSettings

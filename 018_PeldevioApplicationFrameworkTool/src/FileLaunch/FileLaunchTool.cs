@@ -1,7 +1,6 @@
 using Core.Api.DI;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Controls.FileLaunch;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.FileLaunch

@@ -6,7 +6,6 @@ using System.Globalization;
 
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Font;
 using Peldevio.ApplicationFramework.Tools.Font;
 using System.Linq;
 using System.IO;

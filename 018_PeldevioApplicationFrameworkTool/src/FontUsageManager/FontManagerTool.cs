@@ -3,7 +3,6 @@ using Core.Api.DI;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Threading;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Font;
 
 namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
 {

@@ -5,8 +5,6 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
    using System.Drawing;
    using System.Windows;
    using Interfaces;
-   using Controls.PropertyAdapters.Appearance;
-   using Common.Font;
    using Peldevio.ApplicationFramework.Tools.Font;
    using System.Diagnostics;
 

@@ -3,7 +3,6 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
     using Peldevio.ApplicationFramework.Controls.Designer;
     using Peldevio.ApplicationFramework.Controls.Grid;
     using Peldevio.ApplicationFramework.Controls.Grid.Editors;
-    using Peldevio.ApplicationFramework.Controls.ScreenBrowseControl;
     using Peldevio.ApplicationFramework.Controls.FunctionKey;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;

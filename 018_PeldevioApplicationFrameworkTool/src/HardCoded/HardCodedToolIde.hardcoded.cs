@@ -1,5 +1,4 @@
 using Core.Api.DI;
-using Core.Api.Experimental;
 using HardCoded.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -2,7 +2,6 @@ using Core.Api.RuntimeControl;
 using Peldevio.ApplicationFramework.RuntimeControl;
 using Peldevio.ApplicationFramework.Tools.Talrabex;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.RuntimeControl.Packages;
 using System.ComponentModel.Composition;
 
 namespace Peldevio.ApplicationFramework.Tools.IndependentRuntimeTools

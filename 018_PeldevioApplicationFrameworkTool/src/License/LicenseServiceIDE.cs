@@ -1,6 +1,5 @@
 using System;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.License;
 

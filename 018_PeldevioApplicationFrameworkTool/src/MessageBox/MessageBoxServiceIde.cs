@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBox
 	using Peldevio.ApplicationFramework.Interfaces;
 	using Peldevio.ApplicationFramework.Resources.Texts;
 	using Peldevio.ApplicationFramework.Tools.Localization;
-	using Peldevio.ApplicationFramework.Tools.Logging;
 	using Peldevio.ApplicationFramework.Tools.Messagebox;
 	using Peldevio.ApplicationFramework.Tools.ProjectManager;
 

@@ -11,7 +11,6 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
     using Peldevio.ApplicationFramework.Common.MultiLanguage;
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Peldevio.ApplicationFramework.Controls.Designer;
-    using Peldevio.ApplicationFramework.Controls.Font;
     using Peldevio.ApplicationFramework.Controls.Grid;
     using Peldevio.ApplicationFramework.Controls.TextIdBrowser;
     using Peldevio.ApplicationFramework.Interfaces;

@@ -8,17 +8,12 @@ using DataSourceInterop;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Properties;
 using Peldevio.ApplicationFramework.Common.Serialization;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.Exporter;
-using Peldevio.ApplicationFramework.Interfaces.Models;
-using Peldevio.ApplicationFramework.Interfaces.ProjectItems;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.DataSource;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using System;
@@ -30,7 +25,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Tools.Properties;
-using Peldevio.ApplicationFramework.Tools.SystemGeneration;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 {

@@ -1,16 +1,13 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Resources;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Platform;
 using Core.Api.Feature;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.MultiLanguage.Pages;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage.Features;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage.Private;

@@ -6,10 +6,8 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Commands;
-using Peldevio.ApplicationFramework.Controls.PropertySections;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Event;
 

@@ -7,7 +7,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
-using Peldevio.ApplicationFramework.Tools.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient
 {

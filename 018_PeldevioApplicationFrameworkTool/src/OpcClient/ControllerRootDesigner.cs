@@ -7,18 +7,13 @@ using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using log4net;
-using Peldevio.ApplicationFramework.Common.Ide.ProtectableItem;
-using Peldevio.ApplicationFramework.Common.Ide.ProtectableItem.Feature;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build;
-using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
-using Peldevio.ApplicationFramework.Tools.Event.Features;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Features;
-using Peldevio.ApplicationFramework.Tools.OpcClient.Tasks.Validations;
 using Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient

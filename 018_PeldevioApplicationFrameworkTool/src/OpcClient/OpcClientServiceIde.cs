@@ -24,7 +24,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     using Peldevio.ApplicationFramework.Interop.DataSource;
     using Peldevio.ApplicationFramework.Resources.Texts;
     using Peldevio.ApplicationFramework.Tools.Build;
-    using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
     using Peldevio.ApplicationFramework.Tools.ImportExport;
     using Peldevio.ApplicationFramework.Tools.OpcClient.Views;
 

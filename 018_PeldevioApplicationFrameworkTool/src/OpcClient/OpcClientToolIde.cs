@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Core.Api;
 using Core.Api.Service;
-using Core.Api.ServiceState;
 using Core.Api.Tools;
 using Core.Component.Engine.Design;
 using Peldevio.ApplicationFramework.Common.Data;

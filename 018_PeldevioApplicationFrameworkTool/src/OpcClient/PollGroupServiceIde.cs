@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Tools.Resources.Common.Utilities.Ide;
 using Core.Api.DI;
 using Core.Api.Service;
 

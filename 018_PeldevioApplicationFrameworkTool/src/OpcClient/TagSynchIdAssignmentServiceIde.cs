@@ -7,7 +7,6 @@ using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Core.Controls.Api.Designer;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.UnitManagement;
 using Peldevio.ApplicationFramework.Tools.OpcUaServer;
 using Peldevio.ApplicationFramework.Resources.Texts;
 

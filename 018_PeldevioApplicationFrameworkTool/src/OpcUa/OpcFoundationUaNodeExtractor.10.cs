@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Peldevio.ApplicationFramework.Common.Implementations;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.DataAccess.OpcUa;
 using Opc.Ua;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUa

@@ -3,7 +3,6 @@ using Peldevio.ApplicationFramework.Common.Extensions;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
-using Peldevio.ApplicationFramework.Tools.ClientServer;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
 using Opc.Ua;

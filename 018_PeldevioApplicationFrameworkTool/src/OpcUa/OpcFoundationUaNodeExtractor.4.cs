@@ -3,16 +3,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 	using log4net;
 
 	using Peldevio.ApplicationFramework.Common;
-	using Peldevio.ApplicationFramework.Common.Settings;
-	using Peldevio.ApplicationFramework.Common.TaskHelpers;
 	using Peldevio.ApplicationFramework.Common.Utilities;
 	using global::Core.Utilities.Assertion;
-	using Peldevio.ApplicationFramework.Controls.BrowseableList.ListFilters;
 	using Peldevio.ApplicationFramework.Interfaces;
-	using Peldevio.ApplicationFramework.SharedDesignerDllLibrary.DataSourceConfiguration.OpcUaSource;
-	using Peldevio.ApplicationFramework.SharedDesignerDllLibrary.OpcBrowse;
-	using Peldevio.ApplicationFramework.Tools.DataSourceExplorer;
-	using Peldevio.ApplicationFramework.Tools.OpcUa.Interfaces;
 	using Peldevio.ApplicationFramework.Tools.Properties;
 
 	using Opc.Ua;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces.OpcUaServer;
-using Core.Api.Component.Editor;
-using Peldevio.ApplicationFramework.Tools.OpcUaServerEditor;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
 
 namespace Peldevio.ApplicationFramework.Tools.OPCUAServer

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using Core.Api.CrossReference;
-using Peldevio.ApplicationFramework.Tools.OpcUaServerEditor;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
 
 namespace Peldevio.ApplicationFramework.Tools.OPCUAServer

@@ -3,7 +3,6 @@ namespace Peldevio.ApplicationFramework.Tools.Options
     using System.ComponentModel.Composition;
 
     using Core.Api.Feature;
-    using Core.Api.Narod;
     using Core.Api.Service;
     using Core.Api.Tools;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Controls.ProjectManager;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Services;

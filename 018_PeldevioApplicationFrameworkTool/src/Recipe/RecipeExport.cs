@@ -5,7 +5,6 @@ using System.Text;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
-using Core.Component.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Csv;
 using Peldevio.ApplicationFramework.Common.EncodingsList;
 using Peldevio.ApplicationFramework.Interfaces;

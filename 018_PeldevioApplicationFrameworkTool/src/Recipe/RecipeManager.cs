@@ -4,10 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Recipe;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
-using Peldevio.ApplicationFramework.Tools.WpfControls;
-using Peldevio.ApplicationFramework.Tools.WpfControls.PropertyGridObjectWrapper;
 using PropertyGrid = System.Windows.Controls.WpfPropertyGrid.PropertyGrid;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe

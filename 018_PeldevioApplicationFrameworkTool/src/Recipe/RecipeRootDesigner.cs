@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Designer;
-using Peldevio.ApplicationFramework.Packaging.Metadata;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Peldevio.ApplicationFramework.Interfaces.Storage;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using Core.Api.Component;
 using Core.Api.Service;
 using log4net;
 using Peldevio.ApplicationFramework.Controls.Designer;

@@ -7,7 +7,6 @@ using Core.Api.Service;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Controls.DatabaseImportExport;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.Storage;

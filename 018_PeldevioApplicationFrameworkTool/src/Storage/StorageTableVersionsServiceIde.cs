@@ -13,7 +13,6 @@ using System.Xml.Serialization;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Service;
 using Peldevio.ApplicationFramework.Tools.Alarm;
 using Peldevio.ApplicationFramework.Tools.Storage.SystemTable;
 using Peldevio.ApplicationFramework.Controls.AuditTrail;

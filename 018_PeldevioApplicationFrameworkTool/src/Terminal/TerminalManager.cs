@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Resources.Properties;
 using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.ObjectNotification;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;

@@ -4,7 +4,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Reporting.ProjectItem;
 
 namespace Peldevio.ApplicationFramework.Tools.TransferClient
 {

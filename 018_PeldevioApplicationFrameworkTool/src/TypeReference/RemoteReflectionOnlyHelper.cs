@@ -6,9 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
-using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeConverters;
-using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders;
-using Core.Controls.Api.AsmMeta;
 using Core.Api.Platform;
 
 namespace Peldevio.ApplicationFramework.Tools.TypeReference

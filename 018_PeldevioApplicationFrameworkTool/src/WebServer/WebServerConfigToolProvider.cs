@@ -1,10 +1,7 @@
 using System.ComponentModel.Composition;
-using Core.Api.Container;
 using Core.Api.Platform;
 using Core.Api.RuntimeControl;
-using Peldevio.ApplicationFramework.Common.Platform.TargetRuntimes;
 using Peldevio.ApplicationFramework.RuntimeControl;
-using Peldevio.ApplicationFramework.Tools.Compositions.AutoConnection;
 
 namespace Peldevio.ApplicationFramework.Tools.WebServer
 {

@@ -1,19 +1,13 @@
 using System.ComponentModel.Composition;
-using Core.Api.Container;
 using Core.Api.Feature;
 using Core.Api.Platform;
 using Core.Api.Project;
 using Core.Api.ProjectValidation;
-using Core.Api.Serialization;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Features.Ribbon;
-using Peldevio.ApplicationFramework.Common.Platform.TargetRuntimes;
-using Peldevio.ApplicationFramework.Common.Policies;
 using Peldevio.ApplicationFramework.Interfaces.WebServer;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
-using Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.WebServer;
-using Peldevio.ApplicationFramework.Tools.Serialization.Policies;
 
 namespace Peldevio.ApplicationFramework.Tools.WebServer
 {

@@ -2,7 +2,6 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages
 {
     using System.Windows;
     using Peldevio.ApplicationFramework.Controls.PropertySheet;
-    using Peldevio.ApplicationFramework.Generic.ObjectNotification;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.PropertySheet;
     using Peldevio.ApplicationFramework.Resources.Texts;

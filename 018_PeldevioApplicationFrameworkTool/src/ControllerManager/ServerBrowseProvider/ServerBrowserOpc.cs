@@ -1,10 +1,8 @@
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRepresentation;
 using Peldevio.ApplicationFramework.Tools.StructuredType.LightweightRepresentation.Implementation;
 using Core.Api.DataSource;
-using Core.Api.Extensions.Enumeration;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using System;

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Core.Api.CrossReference;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference.Storage;
 
 namespace Peldevio.ApplicationFramework.Tools.DataLogger.CrossReference
 {

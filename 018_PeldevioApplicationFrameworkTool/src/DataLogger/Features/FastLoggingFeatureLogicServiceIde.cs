@@ -4,7 +4,6 @@ using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Features;
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Storage;
 

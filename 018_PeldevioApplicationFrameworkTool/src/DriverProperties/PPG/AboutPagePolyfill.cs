@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Core.Api.Service;
 
-using Peldevio.ApplicationFramework.Common.Logging;
 
 /// <summary>
 /// COM class registered under this fixed GUID and exposing ISuppressPropertyPage.

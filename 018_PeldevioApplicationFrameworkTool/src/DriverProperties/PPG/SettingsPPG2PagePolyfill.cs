@@ -2,7 +2,6 @@ namespace Peldevio.ApplicationFramework.Tools.DriverProperties.PPG;
 
 using System;
 using System.Runtime.InteropServices;
-using Peldevio.ApplicationFramework.Common.Logging;
 
 /// <summary>
 /// COM class registered under this fixed GUID and exposing ISuppressPropertyPage.

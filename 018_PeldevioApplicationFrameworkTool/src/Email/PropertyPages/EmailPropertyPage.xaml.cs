@@ -1,7 +1,6 @@
 using System.CodeDom.Compiler;
 using System.ComponentModel.Design;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;
-using Peldevio.ApplicationFramework.Tools.Email.Server;
 using Peldevio.ApplicationFramework.Tools.Email.ViewModel;
 using Peldevio.ApplicationFramework.Tools.Properties;
 

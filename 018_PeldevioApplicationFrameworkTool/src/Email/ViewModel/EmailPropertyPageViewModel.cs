@@ -3,7 +3,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Data;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Utilities.Globalization;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SecureMail;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -3,7 +3,6 @@ using System.Linq;
 using Core.Api.CrossReference;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.MultiLanguage.Scripting;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference
 {

@@ -9,7 +9,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Tools.MultiLanguage.Server;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID
 {

@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
     using log4net;
 
     using Peldevio.ApplicationFramework.Interfaces;
-    using Peldevio.ApplicationFramework.Tools.Abstract;
 
     using Core.Api.Service;
     using Peldevio.ApplicationFramework.Resources.Texts;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.MultiLanguage.Scripting;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using log4net;
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Tools.ObjectNotification;
 using Core.Api.Service;
-using Core.Api.Generic;
 using Core.Api.Feature;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Tools.Event;

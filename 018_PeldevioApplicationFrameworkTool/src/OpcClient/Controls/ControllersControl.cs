@@ -23,9 +23,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Entities;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
-using Peldevio.ApplicationFramework.Tools.PropertySheet.PropertySheets;
 using Peldevio.ApplicationFramework.Resources;
-using Peldevio.Globalization;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.Services;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls

@@ -6,7 +6,6 @@ using System.Drawing;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.Addresses;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using DevExpress.XtraGrid.Views.Base;
 using Peldevio.ApplicationFramework.Interfaces;

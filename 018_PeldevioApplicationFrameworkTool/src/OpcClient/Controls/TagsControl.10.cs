@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.XtraGrid.Columns;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.CommonIde;
 using Peldevio.ApplicationFramework.Tools.OpcUa;
 using Peldevio.ApplicationFramework.Tools.OpcUaCommon;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Core.Api.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference.Finder;
 using Resources = Peldevio.ApplicationFramework.Resources.Texts.TextsIde;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.CrossReference

@@ -4,8 +4,6 @@ using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.Services;
-using Peldevio.ApplicationFramework.Tools.Common;
-using Peldevio.ApplicationFramework.Tools.OpcClient.ToolTypeConverters;
 using Peldevio.ApplicationFramework.Tools.StructuredType.Model;
 using Core.Api.Service;
 

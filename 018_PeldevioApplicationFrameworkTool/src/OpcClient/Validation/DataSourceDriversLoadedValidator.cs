@@ -7,7 +7,6 @@ using Core.Api.ProjectValidation;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Validation
 {

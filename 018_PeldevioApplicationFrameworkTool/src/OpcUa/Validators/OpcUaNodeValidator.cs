@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.OpcUa.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUa.Validators
 {

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Controls.TreeViews;
-using Peldevio.ApplicationFramework.Interfaces.OpcClient.Client;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
 {

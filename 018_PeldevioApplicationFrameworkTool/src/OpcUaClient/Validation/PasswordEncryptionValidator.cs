@@ -3,7 +3,6 @@
 using System.ComponentModel.Composition;
 using System.Linq;
 
-using Core.Api.ErrorList;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
 using Core.Api.Utilities;

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Controls.Helper;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;

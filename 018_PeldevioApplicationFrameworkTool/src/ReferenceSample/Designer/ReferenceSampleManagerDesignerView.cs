@@ -1,10 +1,8 @@
 using System;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using Peldevio.ApplicationFramework.Common.Designer.Command;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Controls.Grid;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.CommandManagement;
 using Peldevio.ApplicationFramework.Common.ReferenceSample.Designer;
 using Peldevio.ApplicationFramework.Controls.Designer.Command;
 

@@ -1,5 +1,4 @@
 using System;
-using Core.Api.Diagnostic;
 using Peldevio.ApplicationFramework.Common.Features;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Feature;

@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Tools.SMS.PropertyPages
     using Peldevio.ApplicationFramework.Controls.PropertySheet;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;
-    using Peldevio.ApplicationFramework.Tools.Common;
 
     public partial class SMSPropertyPage : PropertyPage
     {

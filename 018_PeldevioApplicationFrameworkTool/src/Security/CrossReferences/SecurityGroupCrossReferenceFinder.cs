@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
     using Common.CrossReference;
     using Common.Security;
     using Common.Utilities;
-    using Controls.Screen;
     using Core.Api.CrossReference;
     using Core.Api.Service;
     using Interfaces;

@@ -5,7 +5,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
     using System.ComponentModel.Composition;
     using System.Linq;
     using Common.CrossReference;
-    using Controls.Screen;
     using Core.Api.CrossReference;
     using Core.Api.CrossReference.Storage;
     using Tools.CrossReference.Providers;

@@ -4,7 +4,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
-    using System.Windows.Controls.WpfPropertyGrid;
     using Common.CrossReference;
     using Core.Api.CrossReference;
     using Core.Api.Service;

@@ -3,7 +3,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Feature;
 using System.ComponentModel.Composition;
 using Core.Api.Feature;
 using Core.Api.Service;
-using Core.Api.Traits;
 using Core.Api.Utilities;
 using Common.Features;
 using Interfaces;

@@ -6,8 +6,6 @@ using Core.Api.DataSource;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Common.Utilities.CodeGeneration;
-using Peldevio.ApplicationFramework.Common.Utilities.UserLand;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Entities;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType;

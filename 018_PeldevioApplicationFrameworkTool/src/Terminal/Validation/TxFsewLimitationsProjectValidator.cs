@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Configuration;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.OpcUaServer;

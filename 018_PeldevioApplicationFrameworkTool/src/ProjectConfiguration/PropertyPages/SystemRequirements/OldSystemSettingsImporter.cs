@@ -11,7 +11,6 @@ using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.ComPorts;
-using Peldevio.ApplicationFramework.Tools.CommunicationPortUsage;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements
 {

@@ -1,6 +1,4 @@
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.PropertyDeclaration;
-using Peldevio.ApplicationFramework.Common.ValidationRules;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements
 {
