@@ -17,6 +17,8 @@ namespace Core.Api.Platform
         Win32 = Windows,
         GraphicEditorWin = Windows,
         WM8 = Windows,
+        Pc = Windows,
+        PC = Windows,
         CE = WindowsCE,
         WinCE = WindowsCE,
         Wince = WindowsCE,
