@@ -1,5 +1,3 @@
-// Plain stand-in for the panel's command client (no panel here): finds terminals by a UDP broadcast on the
-// terminal port and sends each command as a command document over the terminal's TCP channel (TransferClient).
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -10,6 +8,10 @@ using System.Threading.Tasks;
 using Transfer;
 using Transfer.Communication;
 
+/// <summary>
+/// The panel's command client: finds terminals by a UDP request on the terminal port and sends each
+/// command as a command document over the terminal's TCP channel (TransferClient).
+/// </summary>
 internal sealed class DeviceClient : ITerminalCommandService
 {
     private const int TerminalPort = 9999;

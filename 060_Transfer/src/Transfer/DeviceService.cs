@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Transfer.Communication;
@@ -38,9 +40,10 @@ namespace Transfer
       // A null callback becomes a no-op so the relay below can always invoke it.
       relayTerminalInfo = relayTerminalInfo ?? (t => { });
 
-      // Discovery uses a short-lived client at a fixed address with the caller's progress and
-      // timeout, not the bound device or constructor settings.
-      using (var temporal_device_service = new DeviceClient("192.168.123.11", progress, awaitResponseTimeout, ""))
+      // Discovery uses a short-lived client at the discovery address (the "TransferDiscoveryAddress"
+      // setting, this machine where none is set) with the caller's progress and timeout, not the
+      // bound device or constructor settings.
+      using (var temporal_device_service = new DeviceClient(ConfigurationManager.AppSettings["TransferDiscoveryAddress"] ?? IPAddress.Loopback.ToString(), progress, awaitResponseTimeout, ""))
         await temporal_device_service.RequestConnectedTerminalsAsync(t => { relayTerminalInfo(t); responses.Add(t); }, cancellationToken, this.isTargetWindowsCE);
 
       // Returns whatever was collected by the time discovery completes; empty if no terminal
