@@ -1,8 +1,6 @@
-using Core.Api.Common;
 using Core.Api.Feature;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Core.Interface.Scada;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.LicenseResolverTools.License;
 

@@ -54,6 +54,8 @@ namespace Core.Api.DI.PlatformFactory {
     AnyCPU = Any,
     Arm = ArmV4I,
     X86 = x86,
-    Armv4i = ArmV4I
+    Armv4i = ArmV4I,
+    All32Bit = x86 | ArmV4I | ArmV7 | Armv4,
+    All64Bit = x64
   }
 }

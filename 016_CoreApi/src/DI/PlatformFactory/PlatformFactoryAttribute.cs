@@ -39,6 +39,12 @@ namespace Core.Api.DI.PlatformFactory {
     }
 
     /// <summary>
+    /// Constructor with platform factory flags (None: the neutral priority order)
+    /// </summary>
+    public PlatformFactoryAttribute(Type instanceType, Type contractType, Type featureType, PlatformFactoryFlags flags) : this(instanceType, contractType, featureType, NeutralPriority) {
+    }
+
+    /// <summary>
     /// The type of the actual instance being created for runtimeusage 
     /// </summary>
     public Type InstanceType { get; private set; }
