@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ReduiX;
 using TransferGUI.Services;
@@ -273,7 +274,7 @@ namespace TransferGUI.ViewModels.Controls
             // Disposal is only checked between rounds, so the running request finishes first.
             while (!IsDisposed)
             {
-                await transferService.RequestConnectedTerminalsAsync(HandleTerminalInfo, progress: progress, requestTimeoutInMs: PanelFetchRequestTimeout);
+                await transferService.RequestConnectedTerminalsAsync(HandleTerminalInfo, CancellationToken.None, progress, PanelFetchRequestTimeout);
 
                 // After each round, devices that have gone quiet are sent updates.
                 NotifyDataContextChanged();
