@@ -38,6 +38,8 @@ namespace Transfer
         Task SetTerminalIpSettings(string ipAddress, ITerminalInfo terminal, int awaitResponseTimeout,
             IProgress<TransferResult> progress);
 
+        Task CopyToMemoryCardAsync(string panelIp, int awaitResponseTimeout, IProgress<TransferResult> progress);
+
         Task<string> GetTransferLock(string ipAddress, int awaitResponseTimeout, IProgress<TransferResult> progress);
     }
 }
