@@ -210,6 +210,18 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string MajorMinorVersionControlFeature_Description {
+            get {
+                return ResourceManager.GetString("MajorMinorVersionControlFeature_Description", resourceCulture);
+            }
+        }
+        
+        public static string MajorMinorVersionControlFeature_FriendlyName {
+            get {
+                return ResourceManager.GetString("MajorMinorVersionControlFeature_FriendlyName", resourceCulture);
+            }
+        }
+        
         public static string RecycleBin_Failure {
             get {
                 return ResourceManager.GetString("RecycleBin_Failure", resourceCulture);
