@@ -112,6 +112,20 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
         }
 
         /// <summary>
+        ///  Removes the extension's own (non-template) items from the collection of the extension file.
+        ///  Without a template file, the extension file is added to the files to be merged if template
+        ///  items remain in it.
+        /// </summary>
+        protected virtual void MergeRemovingExtensionItems(MergeResult mergeResult)
+        {
+            _xmlExtractor.GetAllNonTemplateCollectionItems(_settings.ExtensionXml.XmlFile).ToList().Remove();
+            if (_settings.TemplateXml == null && _xmlExtractor.GetAllCollectionItems(_settings.ExtensionXml.XmlFile).Any())
+            {
+                AddFileToMerge(_settings.ExtensionXml, mergeResult);
+            }
+        }
+
+        /// <summary>
         /// Compare extension file collection (collection maybe empty) with template collection item by Name.
         /// </summary>
         protected virtual void MergeExistingItems(MergeResult mergeResult)
