@@ -31,5 +31,13 @@ namespace Tests.Transfer
                 Assert.Equal("Demo", terminal.Project);
             }
         }
+
+        [Fact]
+        public void DownloadServerNeedsABoundDevice()
+        {
+            var service = new DeviceService(new Progress<TransferResult>());
+
+            Assert.Throws<InvalidOperationException>(() => service.ConfigureDownloadServerAddress("127.0.0.1").GetAwaiter().GetResult());
+        }
     }
 }
