@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using Core.Api.Feature;
 using Core.Api.Service;
