@@ -161,11 +161,11 @@ namespace Peldevio.ApplicationFramework.Common
                 // same as assigning them directly.
                 if (GetLowerWord(message.LParam) != 0)
                 {
-                    point.X = GetLowerWord(message.LParam);
+                    point.X = (int)GetLowerWord(message.LParam);
                 }
                 if (GetHigherWord(message.LParam) != 0)
                 {
-                    point.Y = GetHigherWord(message.LParam);
+                    point.Y = (int)GetHigherWord(message.LParam);
                 }
                 // LParam holds client coordinates of the target window; they are turned into
                 // screen coordinates, and if that fails no event is raised and the message passes

@@ -20,6 +20,17 @@ namespace Peldevio.ApplicationFramework.Common.Converters
          return (FontStyle)value == FontStyles.Italic;
       }
 
+      /// <summary>
+      /// Checked gives Italic, unchecked Normal; anything else leaves the source unchanged.
+      /// </summary>
+      protected virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+      {
+         if (!(value is bool isItalic))
+            return DependencyProperty.UnsetValue;
+
+         return isItalic ? FontStyles.Italic : FontStyles.Normal;
+      }
+
       #region IValueConverter Members
 
       object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)

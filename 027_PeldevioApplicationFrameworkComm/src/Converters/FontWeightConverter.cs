@@ -20,6 +20,17 @@ namespace Peldevio.ApplicationFramework.Common.Converters
          return (FontWeight)value == FontWeights.Bold;
       }
 
+      /// <summary>
+      /// Checked gives Bold, unchecked Normal; anything else leaves the source unchanged.
+      /// </summary>
+      protected virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+      {
+         if (!(value is bool isBold))
+            return DependencyProperty.UnsetValue;
+
+         return isBold ? FontWeights.Bold : FontWeights.Normal;
+      }
+
       #region IValueConverter Members
 
       object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)

@@ -42,6 +42,18 @@ namespace Peldevio.ApplicationFramework.Common.Converters
         /// <returns>
         /// A converted value. If the method returns null, the valid null value is used.
         /// </returns>
+        /// <summary>
+        /// Checked gives an underline, unchecked no decoration; anything else leaves the source
+        /// unchanged.
+        /// </summary>
+        protected virtual object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!(value is bool isUnderlined))
+                return DependencyProperty.UnsetValue;
+
+            return isUnderlined ? TextDecorations.Underline : new TextDecorationCollection();
+        }
+
         protected virtual object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Only a bool? target is served; other targets receive null.

@@ -45,6 +45,18 @@ namespace Peldevio.ApplicationFramework.Common.Converters
             return DependencyProperty.UnsetValue;
         }
 
+        /// <summary>
+        /// Writes a TimeSpan as its total seconds in the binding culture; other values give
+        /// UnsetValue.
+        /// </summary>
+        protected virtual object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!(value is TimeSpan timeSpan))
+                return DependencyProperty.UnsetValue;
+
+            return timeSpan.TotalSeconds.ToString(culture);
+        }
+
         #region IValueConverter Members
         /// <summary>
         /// Forwards to the Convert defined in another part of this partial class.

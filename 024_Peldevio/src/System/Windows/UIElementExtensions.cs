@@ -78,7 +78,7 @@ namespace System.Windows
         ///     The way the logical children are enumerated here is the same as in the method that was proposed for prevention of memory leaks in the related document:
         ///     http://www.codeproject.com/KB/WPF/WPFMemoryLeaks.aspx
         /// </remarks>
-        public static void DisposeLogicalDescendents(this UIElement element)
+        public static void DisposeLogicalDescendants(this UIElement element)
         {
             if (element is null)
             {
@@ -92,7 +92,7 @@ namespace System.Windows
             foreach (UIElement child in children)
             {
                 // Descendants are disposed before their parent, deepest first.
-                child.DisposeLogicalDescendents();
+                child.DisposeLogicalDescendants();
                 child.DisposeDisposable();
             }
         }

@@ -250,6 +250,31 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         }
 
         /// <summary>
+        /// Searches the visual tree below dependencyObject, depth-first, for the first element of
+        /// type T; sets visual to it and returns true, or returns false when there is none.
+        /// </summary>
+        public static bool FindVisual<T>(DependencyObject dependencyObject, ref T visual) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(dependencyObject); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(dependencyObject, i);
+                T match = child as T;
+                if (match != null)
+                {
+                    visual = match;
+                    return true;
+                }
+
+                if (FindVisual(child, ref visual))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
         /// 取得具備命名能力的物件的全名。
         /// </summary>
         /// <param name="namedObject">具備命名能力的物件。</param>

@@ -63,7 +63,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             {
                 // Entries are stored without compression. UTF-8 is used for entry names only when
                 // they cannot be encoded in the default code page.
-                var zipFile = new ZipFile(zipDiskFile) { CompressionLevel = CompressionLevel.None, CompressionMethod = CompressionMethod.Stored, AlternateEncoding = Encoding.UTF8, AlternateEncodingUsage = ZipOption.AsNecessary };
+                var zipFile = new ZipFile(zipDiskFile) { CompressionLevel = CompressionLevel.None, CompressionMethod = CompressionMethod.None, AlternateEncoding = Encoding.UTF8, AlternateEncodingUsage = ZipOption.AsNecessary };
 
             // A null or empty password leaves the archive unencrypted. Any other value is used for
             // entries added and read from then on.

@@ -1,0 +1,15 @@
+// Stands in for the lookup of the code's hidden numbers: their values are not in the sources, so each call hands back what it is given.
+
+/// <summary>
+/// Resolves the hidden numbers of the common IDE library. No table is held: the given value comes back unchanged.
+/// </summary>
+internal static class cw
+{
+    /// <summary>
+    /// Returns <paramref name="value"/> as given.
+    /// </summary>
+    public static int bay(int value)
+    {
+        return value;
+    }
+}
