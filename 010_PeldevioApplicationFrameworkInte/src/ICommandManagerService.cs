@@ -15,8 +15,18 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void RegisterCommand(ICommand command);
 
         /// <summary>
+        /// Unregisters a command.
+        /// </summary>
+        void UnregisterCommand(ICommand command);
+
+        /// <summary>
         /// Runs the CommandManager's QueryCommandState on the main application window.
         /// </summary>
-        void QueryCommandStates();
+        void RefreshCommandStates();
+
+        /// <summary>
+        /// Queues the commands for a refresh of their states.
+        /// </summary>
+        void QueueRefresh(System.Collections.Generic.IList<ICommand> commands);
     }
 }

@@ -10,6 +10,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// match the Windows definitions exactly.
         /// </summary>
         public const int WM_ACTIVATE = 0x0006;
+        public const int WA_ACTIVE = 1;
         public const int WM_CLOSE = 0x0010;
         public const int WM_ACTIVATEAPP = 0x001C;
         public const int WM_NCACTIVATE = 0x0086;
@@ -21,6 +22,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public const int WM_CHAR = 0x0102;
         public const int WM_SYSKEYDOWN = 0x0104;
         public const int WM_SYSKEYUP = 0x0105;
+        public const int WM_SYSCHAR = 0x0106;
         public const int WM_MOUSEMOVE = 0x0200;
         public const int WM_LBUTTONDOWN = 0x0201;
         public const int WM_LBUTTONUP = 0x0202;

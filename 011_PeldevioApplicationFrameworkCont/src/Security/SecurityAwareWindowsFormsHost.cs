@@ -173,20 +173,20 @@ namespace Peldevio.ApplicationFramework.Controls.Security
         {
             // Activation counts as input only for the active state held in WParam; other
             // activation states pass through.
-            return m.Msg == Win32Message.WM_KEYUP ||
-                   m.Msg == Win32Message.WM_KEYDOWN ||
-                   m.Msg == Win32Message.WM_CHAR ||
-                   m.Msg == Win32Message.WM_SYSKEYUP ||
-                   m.Msg == Win32Message.WM_SYSKEYDOWN ||
-                   m.Msg == Win32Message.WM_SYSCHAR ||
-                   m.Msg == Win32Message.WM_MOUSEMOVE ||
-                   m.Msg == Win32Message.WM_LBUTTONDOWN ||
-                   m.Msg == Win32Message.WM_LBUTTONUP ||
-                   m.Msg == Win32Message.WM_MBUTTONDOWN ||
-                   m.Msg == Win32Message.WM_MBUTTONUP ||
-                   m.Msg == Win32Message.WM_RBUTTONDOWN ||
-                   m.Msg == Win32Message.WM_RBUTTONUP ||
-                   (m.Msg == Win32Message.WM_ACTIVATE && (int)m.WParam == (int)Win32Message.WA_ACTIVEATE);
+            return m.Msg == WindowMessages.WM_KEYUP ||
+                   m.Msg == WindowMessages.WM_KEYDOWN ||
+                   m.Msg == WindowMessages.WM_CHAR ||
+                   m.Msg == WindowMessages.WM_SYSKEYUP ||
+                   m.Msg == WindowMessages.WM_SYSKEYDOWN ||
+                   m.Msg == WindowMessages.WM_SYSCHAR ||
+                   m.Msg == WindowMessages.WM_MOUSEMOVE ||
+                   m.Msg == WindowMessages.WM_LBUTTONDOWN ||
+                   m.Msg == WindowMessages.WM_LBUTTONUP ||
+                   m.Msg == WindowMessages.WM_MBUTTONDOWN ||
+                   m.Msg == WindowMessages.WM_MBUTTONUP ||
+                   m.Msg == WindowMessages.WM_RBUTTONDOWN ||
+                   m.Msg == WindowMessages.WM_RBUTTONUP ||
+                   (m.Msg == WindowMessages.WM_ACTIVATE && (int)m.WParam == (int)WindowMessages.WA_ACTIVE);
         }
     }
 }
