@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
             // moment rather than against zero.
             this.lastKeyTicks = System.DateTime.Now.Ticks;
             this.searchText = string.Empty;
-            this.isCycling = global::cw.bay(0) != 0;
+            this.isCycling = global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(0) != 0;
             this.AssociatedObject.Loaded += this.OnLoaded;
             this.AssociatedObject.SelectionChanged += this.OnSelectionChanged;
             this.AssociatedObject.PreviewKeyDown += this.OnPreviewKeyDown;
@@ -47,17 +47,17 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
                 if (!System.Linq.Enumerable.Contains(this.ignoredKeys, e.Key))
                 {
                     string text = e.Key.ToString();
-                    if (text.Length > global::cw.bay(1)
-                        && System.Text.RegularExpressions.Regex.IsMatch(text, global::ct.bau(29039), (System.Text.RegularExpressions.RegexOptions)global::cw.bay(1)))
+                    if (text.Length > global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1)
+                        && System.Text.RegularExpressions.Regex.IsMatch(text, global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(29039), (System.Text.RegularExpressions.RegexOptions)global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1)))
                     {
-                        text = System.Text.RegularExpressions.Regex.Replace(text, global::ct.bau(29020), "", (System.Text.RegularExpressions.RegexOptions)global::cw.bay(1));
+                        text = System.Text.RegularExpressions.Regex.Replace(text, global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(29020), "", (System.Text.RegularExpressions.RegexOptions)global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1));
                     }
 
-                    if (System.Text.RegularExpressions.Regex.IsMatch(text.ToString(System.Globalization.CultureInfo.InvariantCulture), global::ct.bau(29005)))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(text.ToString(System.Globalization.CultureInfo.InvariantCulture), global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(29005)))
                     {
                         // If too long has passed since the previous key, the search starts over
                         // instead of extending the earlier text.
-                        if (System.DateTime.Now.Ticks - this.lastKeyTicks > global::cw.bay(63))
+                        if (System.DateTime.Now.Ticks - this.lastKeyTicks > global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(63))
                         {
                             this.ResetSearch();
                         }
@@ -71,13 +71,13 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
                             this.AssociatedObject.SelectedIndex = index;
                         }
                         else if (System.StringExtensions.IsNullOrEmpty(this.searchText)
-                            || this.searchText.ToLower().LastIndexOf(text.ToLower(), (System.StringComparison)global::cw.bay(4)) != this.searchText.Length - global::cw.bay(1))
+                            || this.searchText.ToLower().LastIndexOf(text.ToLower(), (System.StringComparison)global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(4)) != this.searchText.Length - global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1))
                         {
                             this.ResetSearch();
                         }
                         else
                         {
-                            this.isCycling = global::cw.bay(1) != 0;
+                            this.isCycling = global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1) != 0;
                             this.AssociatedObject.SelectedIndex = this.FindNextIndex(this.searchText);
                         }
                     }
@@ -99,8 +99,8 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
         {
             this.searchText = string.Empty;
             // Reset also moves the selection to the first item, not just the search state.
-            this.AssociatedObject.SelectedIndex = global::cw.bay(0);
-            this.isCycling = global::cw.bay(0) != 0;
+            this.AssociatedObject.SelectedIndex = global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(0);
+            this.isCycling = global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(0) != 0;
         }
 
         /// <summary>
@@ -112,19 +112,19 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
         {
             // Scans from the top and returns the first match, so the earliest matching entry
             // always wins.
-            int index = global::cw.bay(0);
+            int index = global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(0);
             while (index < this.AssociatedObject.Items.Count)
             {
                 object item = this.AssociatedObject.Items[index];
-                System.Reflection.PropertyInfo property = item.GetType().GetProperty(global::ct.bau(29000));
+                System.Reflection.PropertyInfo property = item.GetType().GetProperty(global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(29000));
                 // Items without the looked-up property are skipped, not treated as failures.
                 if (property != null
-                    && property.GetValue(item, null).ToString().StartsWith(searchTerm, global::cw.bay(1) != 0, System.Globalization.CultureInfo.InvariantCulture))
+                    && property.GetValue(item, null).ToString().StartsWith(searchTerm, global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1) != 0, System.Globalization.CultureInfo.InvariantCulture))
                 {
                     return index;
                 }
 
-                index += global::cw.bay(1);
+                index += global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1);
             }
 
             return -1;
@@ -140,12 +140,12 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
             int count = this.AssociatedObject.Items.Count;
             // Only the item directly after the selection is checked; if it does not match, the
             // search falls back to the first match from the top, which wraps the cycle.
-            if (count > this.AssociatedObject.SelectedIndex + global::cw.bay(1))
+            if (count > this.AssociatedObject.SelectedIndex + global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1))
             {
-                object item = this.AssociatedObject.Items[this.AssociatedObject.SelectedIndex + global::cw.bay(1)];
-                if (item.GetType().GetProperty(global::ct.bau(29107)).GetValue(item, null).ToString().StartsWith(searchTerm, global::cw.bay(1) != 0, System.Globalization.CultureInfo.InvariantCulture))
+                object item = this.AssociatedObject.Items[this.AssociatedObject.SelectedIndex + global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1)];
+                if (item.GetType().GetProperty(global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(29107)).GetValue(item, null).ToString().StartsWith(searchTerm, global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1) != 0, System.Globalization.CultureInfo.InvariantCulture))
                 {
-                    return this.AssociatedObject.SelectedIndex + global::cw.bay(1);
+                    return this.AssociatedObject.SelectedIndex + global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(1);
                 }
             }
 
@@ -179,7 +179,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
         {
             // Deferred through the dispatcher so scrolling happens after layout has caught up with
             // the new selection.
-            this.AssociatedObject.Dispatcher.BeginInvoke((System.Windows.Threading.DispatcherPriority)global::cw.bay(50), new System.Action(this.ScrollIntoViewTarget));
+            this.AssociatedObject.Dispatcher.BeginInvoke((System.Windows.Threading.DispatcherPriority)global::Common.Ide.StringCatalogs.CommonIdeNumericCatalogAccessor.bay(50), new System.Action(this.ScrollIntoViewTarget));
         }
 
         /// <summary>

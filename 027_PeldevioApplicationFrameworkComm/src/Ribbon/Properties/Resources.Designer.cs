@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Common.Ribbon.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(global::ct.bau(6840), typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(6840), typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Common.Ribbon.Properties {
         /// </summary>
         internal static global::System.Drawing.Bitmap Image1 {
             get {
-                object obj = ResourceManager.GetObject(global::ct.bau(6908), resourceCulture);
+                object obj = ResourceManager.GetObject(global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(6908), resourceCulture);
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Common.Ribbon.Properties {
         /// </summary>
         internal static global::System.Drawing.Bitmap Image2 {
             get {
-                object obj = ResourceManager.GetObject(global::ct.bau(6890), resourceCulture);
+                object obj = ResourceManager.GetObject(global::Common.Ide.StringCatalogs.CommonIdeStringCatalogAccessor.bau(6890), resourceCulture);
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
