@@ -21,7 +21,6 @@ using Peldevio.ApplicationFramework.Tools.Alarm;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
 using Peldevio.ApplicationFramework.Tools.Design;
-using Peldevio.ApplicationFramework.Tools.ObjectNotification;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 using Core.Api.Feature;

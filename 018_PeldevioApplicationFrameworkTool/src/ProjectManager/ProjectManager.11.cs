@@ -16,7 +16,6 @@ using Peldevio.ApplicationFramework.Interfaces.Events;
 
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Design;
-using Peldevio.ApplicationFramework.Tools.ObjectNotification;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
