@@ -12,6 +12,7 @@ namespace Core.CodeGenerationUtilities
     using System.Windows;
     using Core.Utilities.Assertion;
     using Core.Utilities.Reflection;
+    using Peldevio.ApplicationFramework.Interfaces;
 
     /// <summary>
     /// A helper object to make CodeDOM generation easier.

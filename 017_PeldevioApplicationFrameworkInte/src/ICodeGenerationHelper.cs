@@ -10,10 +10,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ICodeGenerationHelper
     {
-        /// <summary>
-        /// Adds the default constructor with call to InitializeComponent().
-        /// </summary>
-        void AddDefualtConstructor();
 
         /// <summary>
         /// Summary:
@@ -32,11 +28,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         void AddDisposeMethod();
 
-        /// <summary>
-        /// Adds namesspaces to the code generated file.
-        /// </summary>
-        /// <param name="codeImports">Collection of namespaces.</param>
-        void AddImports(params string[] codeImports);
 
         /// <summary>
         /// Method for adding generated tag elements.
@@ -174,20 +165,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// all componentes that reference the type will have their code copied as well.</param>
         void CopyCode(CodeMemberMethod fromMethod, CodeMemberMethod toMethod, System.Type copyAllTypeReferences);
 
-        /// <summary>
-        /// Method for adding event declaration code.
-        /// </summary>
-        /// <param name="objectName">Name of the object that the event belongs to.</param>
-        /// <param name="objectType">The type of the object that the event belongs to.</param>
-        /// <param name="eventName">The name of the event.</param>
-        /// <param name="eventDeclaration">The complete event declaration.</param>
-        void AddEventDeclaration(string objectName, System.Type objectType, string eventName, string eventDeclaration);
 
-        /// <summary>
-        /// Gets the CodeNamespace.
-        /// </summary>
-        /// <value>A <see cref="CodeNamespace"/></value>
-        CodeNamespace Namespace { get; }
 
         /// <summary>
         /// Gets the Default Constructor.
@@ -207,11 +185,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <value>A <see cref="CodeTypeDeclaration"/></value>
         CodeTypeDeclaration CodeTypeDeclaration { get; }
 
-        /// <summary>
-        /// Gets the CodeCompileUnit.
-        /// </summary>
-        /// <value>The <see cref="CodeCompileUnit"/></value>
-        CodeCompileUnit CodeCompileUnit { get; }
 
         /// <summary>
         /// Get the actual class object that is being generated.
@@ -219,13 +192,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <value>The cluss object.</value>
         object CodeObject { get; }
 
-        /// <summary>
-        /// Method for retreiving all the statements for a certain type from a CodeMemberMethod.
-        /// </summary>
-        /// <param name="codeMemberMethod">The CodeMemberMethod to fetch statements from.</param>
-        /// <param name="type">The type of the CodeStatements that should be fetched.</param>
-        /// <returns></returns>
-        List<CodeStatement> GetCodeStatments(CodeMemberMethod codeMemberMethod, System.Type type);
 
         /// <summary>
         /// Method for adding code snippets to the code.
@@ -233,13 +199,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="scriptText">The script text.</param>
         void AddCodeSnippet(string scriptText);
 
-        /// <summary>
-        /// Method for adding actions code to the constructor.
-        /// </summary>
-        /// <param name="objectName">Name of the bound object.</param>
-        /// <param name="actionObject">The object being bound to.</param>
-        /// <param name="actions">List of actions.</param>
-        void AddActions(string objectName, object actionObject, ActionList actions);
 
         /// <summary>
         /// Method for adding properties for all fields in class.
@@ -259,27 +218,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <returns>true if a change was successful.</returns>
         bool ChangeInherits(string fromClass, string toClass);
 
-        /// <summary>
-        /// Method for adding code statements to a certain method.
-        /// </summary>
-        /// <param name="toMethod">The method to add statements to.</param>
-        /// <param name="codeStatments">The statements to add.</param>
-        void AddCodeStatementsToMethod(CodeMemberMethod toMethod, List<CodeStatement> codeStatments);
 
-        /// <summary>
-        /// Method for inserting code statements to a certain method.
-        /// </summary>
-        /// <param name="toMethod">The method to add statements to.</param>
-        /// <param name="index">The index where to insert the statements in the method.</param>
-        /// <param name="codeStatments">The statements to add.</param>
-        void InsertCodeStatementsToMethod(CodeMemberMethod toMethod, int index, List<CodeStatement> codeStatments);
 
-        /// <summary>
-        /// Method for removing code statements from a certain method.
-        /// </summary>
-        /// <param name="fromMethod">The method to remove statements from.</param>
-        /// <param name="codeStatements">The statements to remove.</param>
-        void RemoveCodeStatementsFromMethod(CodeMemberMethod fromMethod, List<CodeStatement> codeStatements);
 
         /// <summary>
         /// Method for finding out if a field is already generated.
@@ -294,5 +234,27 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="codeParameters">The CodeExpressionCollection containing the variables.</param>
         /// <param name="variables">Variable collection.</param>
         void FindVariableReferencesInParameters(CodeExpressionCollection codeParameters, ICollection<string> variables);
+
+        void AddCodeStatementsToMethod(CodeMemberMethod toMethod, IEnumerable<CodeStatement> codeStatements);
+
+        void InsertCodeStatementsToMethod(CodeMemberMethod toMethod, int index, IEnumerable<CodeStatement> codeStatements);
+
+        void RemoveCodeStatementsFromMethod(CodeMemberMethod fromMethod, IEnumerable<CodeStatement> codeStatements);
+
+        IEnumerable<CodeStatement> GetCodeStatements(CodeMemberMethod codeMemberMethod, Type componentTypeReferences);
+
+        CodeStatementCollection GenerateCodeStatementsUsingSerializer(object objectToSerialize);
+
+        CodeMemberMethod InitializeObjectCreations { get; }
+
+        CodeMemberMethod InitializeObjects { get; }
+
+        CodeMemberField AddField(CodeMemberField codeMemberField);
+
+        void AddDefaultConstructor();
+
+        void AddProperty(CodeMemberProperty codeMemberProperty);
+
+        void AddNotificationPropertyWithBackingField(Type type, string propertyName);
     }
 }
