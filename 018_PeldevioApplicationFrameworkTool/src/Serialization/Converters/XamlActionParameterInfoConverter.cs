@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         public void Convert(XamlConversionContext context)
         {
             // A missing context or document is treated as nothing to convert.
-            if (context?.CurrentDocument == null)
+            if (context?.XmlDocument == null)
             {
                 return;
             }

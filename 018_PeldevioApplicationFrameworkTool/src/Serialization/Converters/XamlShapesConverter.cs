@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 		public void Convert(XamlConversionContext context)
 			{
 			// A missing context or document is a no-op rather than an error.
-			if (context?.XamlDocument == null)
+			if (context?.XmlDocument == null)
 				{
 				return;
 				}
