@@ -1,3 +1,7 @@
+using Core.Component.Api.Design;
+using System;
+using System.Threading.Tasks;
+using System.Windows;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces.Events;
@@ -22,14 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         List<string> RecentProjects { get; }
         ProjectActivities ProjectActivity { get; }
         IProjectManagerUI ProjectManagerUI { get; }
-        /// <summary>
-        /// The four size values are doubles so used space and capacity for terminal memory and the
-        /// internal memory card can be compared as a fraction.
-        /// </summary>
-        double ProjectSizeTerminalMemory {get;}
-        double ProjectSizeInternalMemoryCard {get;}
         double TerminalMemorySize {get;}
-        double InternalMemoryCardSize {get;}
         bool IsProjectLoading { get; }
         
         /// <summary>
@@ -43,15 +40,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void NewProject();
         bool NewProjectUI();
-        bool ImportProjectUI();
         bool SaveProject();
-        bool SaveProjectAs();
-        /// <summary>
-        /// The overload taking a path suits callers with no UI. The parameterless form presumably
-        /// takes its target from the UI.
-        /// </summary>
-        bool SaveProjectAs(string filePath);
-        void ExportProject();
         bool OpenProject();
         bool OpenProject(string filename);
         /// <summary>
@@ -61,14 +50,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool CloseProject(bool userActivated);
         bool ImportFile();
         bool ImportFile(params string[] filenames);
-        /// <summary>
-        /// When forceBuild is true, a build runs even if nothing would otherwise call for one.
-        /// </summary>
-        bool BuildProject(bool forceBuild);
-        /// <summary>
-        /// The flag chooses between running in simulation and running for real.
-        /// </summary>
-        bool RunProject(bool simulationMode);
 
         /// <summary>
         /// Adds a new IDesignerProjectItem of the specified designer type to the current project and returns it.
@@ -138,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Event raised when the project is closed
         /// </summary>
-        event System.EventHandler ProjectClosed;
+        event System.EventHandler<ProjectEventArgs> ProjectClosed;
 
         /// <summary>
         /// Event raised when the project is started
@@ -159,5 +140,85 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Event raised when the recent project list changes
         /// </summary>
         event System.EventHandler RecentProjectsListChanged;
+
+        bool HasOtherDirtyProjectItems(IPeldevioDesignerHost designerHost);
+
+        bool IsProjectPublishNeeded { get; }
+
+        bool IsProjectStarting { get; }
+
+        string GenericDriverEngineVersion { get; }
+
+        void RemoveDesigner(IDesignerProjectItem designerProjectItem);
+
+        IDesignerProjectItem GetDesigner(string name);
+
+        bool SaveProjectAs(FrameworkElement help);
+
+        bool SaveProjectAs(string projPathLocation, FrameworkElement help);
+
+        void ShowBackupProject();
+
+        void ShowBackupProject(string projectPathLocation);
+
+        void ShowUpgradeAssistant();
+
+        void Compress(string password, string savingPath, string projectPath, string fileName);
+
+        Task ExportProjectAsync();
+
+        Task ExportProjectAsync(string projectPath, bool showMessageBox);
+
+        void DeleteGeneratedFolders();
+
+        Task<bool> CanBuildProjectAsync();
+
+        Task<(bool success, bool cancelled)> BuildProjectAsync(bool resmakeRequired);
+
+        event EventHandler BuildStarted;
+
+        event EventHandler BuildCompleted;
+
+        event EventHandler<BuildFailedEventArgs> BuildFailed;
+
+        event EventHandler<ProjectItemFactoryEventArgs> ProjectItemLoaded;
+
+        event EventHandler<ActivityFailedEventArgs> ProjectExportFailed;
+
+        event EventHandler<ActivityFailedEventArgs> ProjectOpenFailed;
+
+        event EventHandler<ProjectOpenedEventArgs> ProjectOpenedOnCommandLine;
+
+        event EventHandler ProjectSavingAs;
+
+        event EventHandler ProjectSavedAs;
+
+        event EventHandler ProjectImported;
+
+        event EventHandler TargetInfoSet;
+
+        string GetProjectExecutableName();
+
+        IScreenDesignerProjectItem AddNewScreen(string name);
+
+        IScreenGroupProjectItem AddNewScreenGroup(string name);
+
+        Task RebuildProjectAsync();
+
+        Task<bool> RunProjectAsync(bool resmakeRequired);
+
+        void FireProjectItemLoaded(IProjectItem projectItem);
+
+        void ConfigureDefaultTimeSyncSettings();
+
+        bool IsProjectNameOccupied(string projectName);
+
+        void NewProject(IProjectSettings projectSettings);
+
+        void ImportProject(IProjectSettings projectSettings);
+
+        bool SaveProject(FrameworkElement help);
+
+        bool EnsureProjectSaved(string message);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.CodeDom.Compiler;
 
@@ -12,7 +13,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Raised when the user picks an error. Read SelectedError to find out which one.
         /// </summary>
         event EventHandler ErrorSelected;
-        CompilerError SelectedError { get; }
         void Add(CompilerErrorCollection compilerErrors);
         void Add(CompilerError compilerError);
         /// <summary>
@@ -20,7 +20,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         void AddNewCompilerError(string errorText, bool isWarning);
         void Clear();
-        int ErrorCount { get; }
-        CompilerErrorCollection GetCompilerErrors { get; }
+
+        Interfaces.ErrorListItem SelectedItem { get; }
+
+        void Add(ErrorListSeverity severity, string text);
+
+        IReadOnlyList<Interfaces.ErrorListItem> Items { get; }
+
+        void Add(Interfaces.ErrorListItem errorListItem);
     }
 }

@@ -4,17 +4,12 @@ using Core.Component.Api.Design;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Dependency;
 using Peldevio.ApplicationFramework.Common.Extensions;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.Licensing;
-using Peldevio.ApplicationFramework.Interfaces.ScreenObjectDecorator;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
 using System;
 using System.Collections.Generic;
@@ -30,6 +25,7 @@ using System.Windows.Forms;
 using FrameworkElementImage = System.Windows.Controls.Image;
 using FrameworkElementImageSource = System.Windows.Media.ImageSource;
 using IDataObject = System.Windows.IDataObject;
+using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

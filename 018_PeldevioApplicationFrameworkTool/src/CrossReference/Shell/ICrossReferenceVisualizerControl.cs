@@ -8,6 +8,9 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
     internal interface ICrossReferenceVisualizerControl
     {
         void Initialize(object structuredReferenceItem);
-        FrameworkElement GetElement();
+
+        void ShowCrossReference(object parameter);
+
+        FrameworkElement CreateUIElement();
     }
 }
