@@ -5,24 +5,17 @@ using System.Linq;
 using System.Windows;
 using log4net;
 using Peldevio.ApplicationFramework.Attributes;
-using Peldevio.ApplicationFramework.Common.Enums;
-using Peldevio.ApplicationFramework.Common.Enums.Security;
-using Peldevio.ApplicationFramework.Common.FeatureSecurity;
 using Peldevio.ApplicationFramework.Common.Keyboard;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
-using Peldevio.ApplicationFramework.Generator;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Bookmarks;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Interfaces.Security;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
-using Peldevio.ApplicationFramework.Tools.Command;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
-using Core.Api.Extensions;
 using Core.Api.Feature;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
@@ -32,6 +25,7 @@ using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Settings;
+using Core.Api.Extensions;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -529,7 +523,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
         }
 
-        public List<IExtensionSettings> ExtensionSettings => this.extensionSettings;
+        public List<IExtensionSettings> ExtensionSettings => this.extensions;
 
         /// <summary>
         /// Gets or sets language columns which should be visible in variables table.

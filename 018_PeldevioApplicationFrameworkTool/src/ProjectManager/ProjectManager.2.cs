@@ -12,9 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using System.Windows;
 	using Common.Utilities;
 	using Core.Api;
-	using Core.Api.DI.PlatformFactory.Contract;
 	using Core.Api.Feature;
-	using Core.Api.IO;
 	using Core.Api.ProjectTarget;
 	using Interfaces;
 	using Interfaces.Events;
@@ -22,33 +20,22 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Tools.Build.DotNetRunner;
 	using Core.Api.Service;
 	using Core.Api.Tools;
-	using global::Tools.ProjectManager;
-	using Interfaces.Internal;
 	using Core.Api.Utilities;
 	using Interfaces.Build;
 	using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
-	using OPCDriverManager;
 	using Common.Tools;
-	using ApplicationFramework.Common.Utilities.Assertion;
 	using Design;
-	using IO;
-	using ProjectConfiguration.PropertyPages.CodeGeneration;
 	using Services;
 	using Tools.Build.BuildManager.Abstractions;
 	using Tools.CliProcess;
 	using AutoUpdateServer;
-	using QWhaleApplication;
+	using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 	/// <summary>
 	/// This class is the ProjectManager Tool.
 	/// </summary>
 	[Export(typeof(ITool))]
-	[DependentUpon(typeof(Design.DesignerHostTool),
-		typeof(Build.BuildManager.BuildTool),
-		typeof(Build.ErrorListManager.ErrorListTool),
-		typeof(Build.TargetManager.TargetSynchronizerTool)
-	)]
-	public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
+	public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
 	{
 		#region Constants
 		private const string buildFiles = "BuildFiles";

@@ -1,37 +1,20 @@
 using Core.Api.Service;
 using Core.Api.GlobalReference;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.Attributes;
 using Peldevio.ApplicationFramework.Common.Exceptions;
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Common.Verifiers;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Error;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Interfaces.SNTP;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
-using Peldevio.ApplicationFramework.Tools.Build.ToolWindow;
-using Peldevio.ApplicationFramework.Tools.ProjectManager.Dialog;
-using Peldevio.ApplicationFramework.Tools.MessageBoxService;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
-using Peldevio.ApplicationFramework.Tools.ScreenObjectDecorator;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
-using Peldevio.ApplicationFramework.Tools.Device;
-using Peldevio.ApplicationFramework.Tools.FileDialog;
 using Peldevio.ApplicationFramework.Tools.Localization;
-using Peldevio.ApplicationFramework.Tools.Project;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenManager;
-using Peldevio.ApplicationFramework.Tools.Target;
-using Peldevio.ApplicationFramework.Tools.Target.AutomaticClockSynchronization;
-using Peldevio.ApplicationFramework.Tools.ProgressService;
-using Peldevio.ApplicationFramework.Tools.StoreServer.Service;
-using RibbonControlsLibrary;
+using static Peldevio.ApplicationFramework.Tools.Screen.ScreenManager;
 using Core.Api.Tools;
 using System;
 using System.Collections.Generic;
@@ -42,15 +25,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Core.Api.ProjectTarget;
-using Peldevio.ApplicationFramework.Interfaces.Multilanguage;
-using Peldevio.ApplicationFramework.Tools.Multilanguage.MultilangDeleteString;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
 using System.Windows.Threading;
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Strings;
-using Peldevio.ApplicationFramework.Interfaces.Invalidation;
-using Peldevio.ApplicationFramework.Interfaces.Loggers;
-using Peldevio.ApplicationFramework.Tools.Build.ToolOutput;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -121,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// Returns true when there is no project or nothing changed. In the save-as branch, its
         /// result is passed straight back to the caller.
         /// </summary>
-        private bool SaveProject()
+        public bool SaveProject()
         {
             //No project, nothing to save.
             if (Project == null)

@@ -6,13 +6,11 @@ using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
-using Peldevio.ApplicationFramework.Interfaces.vNext;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System;
 using System.IO;
 using System.IO.Compression;
 using System.Threading.Tasks;
-using Userland.Packaging;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.vNext
 {
