@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Tools.OpcUaServer;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
 using Core.Api.Utilities;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Validation
 {

@@ -1,4 +1,5 @@
 using Peldevio.ApplicationFramework.Resources;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements
 {

@@ -2,6 +2,7 @@ using Peldevio.ApplicationFramework.Resources;
 using System;
 using System.Collections;
 using System.ComponentModel;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements
 {
