@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -9,9 +10,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// A node in the project tree: a file-backed item with children, groups, dirty tracking,
     /// thumbnails and a build step.
     /// </summary>
-    public interface IProjectItem
+    public interface IProjectItem : System.ComponentModel.INotifyPropertyChanged
     {
-        string DependentUpon { get; set; }
+        string DependentUpon { get; }
 
         /// <summary>
         /// Indicates that the item is deleted and its parent group can be removed if it is empty, eg if in folder
@@ -72,7 +73,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         void Save();
 
-        void AddContextMenuCommand(ContextMenuShowingEventArgs contextMenuShowingEventArgs);
 
         void Show();
 
@@ -82,7 +82,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         IDesignerProjectItem[] GetDesignerProjectItems(Type designerType);
 
-        void Build();
         void Close();
 
         Image CreateThumbnail(int width, int height);
@@ -105,11 +104,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         event EventHandler Dirty;
 
-        /// <summary>
-        /// This function should return the name of interface used when a object of this type is created in the target.
-        /// </summary>
-        /// <returns></returns>
-        string GetContainedObjectInterfaceName();
 
         /// <summary>
         /// Connects to another ProjectItem. <see cref="ProjectItem.DependentUpon"/>.
@@ -121,5 +115,23 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Marks this item to be deleted, so that the item can get a chance to notify depending items of this fact.
         /// </summary>
         void NotifyToBeDeleted();
+
+        void HideScriptPanes();
+
+        Task<(bool success, bool isPublishSuccessful)> BuildAsync();
+
+        void SetDirty();
+
+        void SetAllDirty();
+
+        void ResetIsPublishNeeded();
+
+        bool IsPublishNeeded { get; }
+
+        DateTime LastModified { get; }
+
+        IEnumerable<IMenuCommand> ContextualCommands { get; }
+
+        string GetGeneratedFileExtension();
     }
 }

@@ -24,9 +24,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         IDesignerProjectItem CreateDesigner(IProjectItem parentProjectItem, Type designerType, bool hidden, string name);
 
-        IProjectItem CreateGroup(string groupType);
-        IProjectItem ImportDesigner(string filePath, string newName);
         void CopyDesigner(string sourceFilePath, string destFilePath);
         event EventHandler<ProjectItemFactoryEventArgs> GroupCreated;
+
+        IProjectItem CreateGroup<TGroupType>(string group);
+
+        IProjectItem ImportDesigner(string filePath, string newName, bool convertImportIfNeeded);
     }
 }

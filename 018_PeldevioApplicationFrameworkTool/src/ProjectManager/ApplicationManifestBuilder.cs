@@ -1,10 +1,8 @@
-using Core.Api.RuntimeRequirement;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Userland.Packaging.Metadata;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

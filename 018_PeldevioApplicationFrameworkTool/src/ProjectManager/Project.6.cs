@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using Peldevio.ApplicationFramework.Storage.Settings;
-using Core.Api.Extensions;
 using Core.Api.Platform;
 using Core.Api.ProjectOutput;
 using Peldevio.ApplicationFramework.Attributes;
@@ -14,8 +13,9 @@ using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
+using Core.Api.Extensions;
 using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
-using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.VNextOverwriteFiles;
+using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.OverwriteFilesEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             set => this.PostTransferCommands = value;
         }
 
-        VNextOverwriteFiles IProject.VNextOverwriteFilesOnTarget
+        VNextOverwriteFiles IProject.OverwriteFilesOnTarget
         {
             get => this.VNextOverwriteFilesOnTarget;
             set => this.VNextOverwriteFilesOnTarget = value;
@@ -398,6 +398,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             public string UnsupportedExtensionSettingsAssemblyFilename { get; set; }
 
             public bool IsDirty { get; set; }
+
+            public void ResetDirty()
+            {
+                IsDirty = false;
+            }
         }
 
         /// <summary>

@@ -8,58 +8,27 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using System.IO;
     using System.Threading;
     using System.Windows.Forms;
-    using Core.Api.Extensions;
     using Core.Api.Feature;
-    using Core.Api.ImportExport;
     using Core.Api.ProjectOutput;
     using Core.Api.ProjectTarget;
-    using Core.Api.Target;
     using Core.Api.Utilities;
-    using DevExpress.Map;
-    using DevExpress.XtraGrid;
     using Peldevio.ApplicationFramework.Storage.Common;
-    using global::Storage.Runtime;
     using Peldevio.ApplicationFramework.Storage.Settings;
-    using Microsoft.Xaml.Behaviors;
     using Peldevio.ApplicationFramework.Attributes;
-    using Peldevio.ApplicationFramework.Common.Security.Messaging;
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Build;
+    using VNextOverwriteFiles = Peldevio.ApplicationFramework.Interfaces.OverwriteFilesEnum;
     using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
-    using Peldevio.ApplicationFramework.Interfaces.SafeConfiguration;
-    using Peldevio.ApplicationFramework.Interfaces.SecureScreenHandling;
     using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
     using Peldevio.ApplicationFramework.Tools.Controls;
-    using Peldevio.ApplicationFramework.Tools.OpcClient.Addresses;
-    using Peldevio.ApplicationFramework.Tools.ProjectManager.Commands;
-    using Peldevio.ApplicationFramework.Tools.ProjectManager.Factories;
-    using Peldevio.ApplicationFramework.Tools.ProjectManager.Generators;
-    using Peldevio.ApplicationFramework.Tools.ProjectManager.Interfaces;
-    using Peldevio.ApplicationFramework.Tools.ProjectManager.Services;
-    using Peldevio.ApplicationFramework.Tools.ProjectManager.Views;
-    using Peldevio.ApplicationFramework.Tools.Storage.Devices.DataStorage;
-    using Peldevio.ApplicationFramework.Tools.Storage.Devices.DataStorage.SQLite;
-    using Peldevio.ApplicationFramework.Tools.Storage.Devices.SystemDataStorage;
-    using Peldevio.ApplicationFramework.Tools.Storage.Devices.SystemDataStorage.SQLite;
-    using global::Storage.Settings.Providers.Local.Configuration;
+    using Core.Api.Extensions;
     using BindingFlags = System.Reflection.BindingFlags;
     using Control = System.Windows.Forms.Control;
     using DataFormats = System.Windows.Forms.DataFormats;
     using DataObject = System.Windows.Forms.DataObject;
-    using EmbeddedResources = Peldevio.ApplicationFramework.Tools.EmbeddedResources.Resources;
-    using IServiceProvider = Peldevio.ApplicationFramework.Common.IServiceProvider;
-    using Logger = Peldevio.ApplicationFramework.Tools.Logger;
-    using MessageBox = DevExpress.XtraEditors.XtraMessageBox;
     using Path = System.IO.Path;
     using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
-    using RemoteScreen = Peldevio.ApplicationFramework.Tools.Controls.RemoteScreen;
-    using Resources = Peldevio.ApplicationFramework.Tools.ProjectManager.UI.Properties.Resources;
-    using SecurityLogLevel = Peldevio.ApplicationFramework.Interfaces.SecureScreenHandling.SecurityLogLevel;
-    using StorageProviders = Peldevio.ApplicationFramework.Interfaces.StorageProviders;
-    using StringHelper = Peldevio.ApplicationFramework.Common.Utilities.StringHelper;
-    using TargetDevices = Peldevio.ApplicationFramework.Interfaces.TargetDevices;
-    using XmlLoader = Peldevio.ApplicationFramework.Interfaces.XmlLoader;
 
     [PropertyPage("Peldevio.ApplicationFramework.Controls.PropertySheet.Views.DisplayPanelPropertyPageView, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "DisplayPanelPropertyPageTitle")]
     [PropertyPage("Peldevio.ApplicationFramework.Tools.Transfer.PropertyPages.ProjectTransferPropertyPage, TransferClientToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "ProjectTransferPropertyPageTitle")]
@@ -159,7 +128,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Common.Serialization.Encryption.IEncryptionStrategyFactory> encryptionStrategyFactory;
         private readonly Core.Api.Utilities.ILazy<IStorageService> storageService;
         private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.ISystemGenerationService> systemGenerationService;
-        private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.Build.IBuildService> buildService;
+        private readonly Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Interfaces.IBuildService> buildService;
         private readonly Core.Api.Utilities.ILazy<IFeatureSecurityServiceIde> featureSecurityService; 
         private readonly Core.Api.Utilities.ILazy<IIDEOptionsService> optionsService;
         private IStorageProviderSettings localProviderSettings;
@@ -201,7 +170,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <summary>
         /// The reference is fixed after construction, but the list contents stay mutable.
         /// </summary>
-        private readonly List<IExtensionSettings> extensions;
+        private readonly List<IExtensionSettings> extensions = new List<IExtensionSettings>();
 
         #region Others...
         private bool isSufExtendedFeatureSetEnabled;
