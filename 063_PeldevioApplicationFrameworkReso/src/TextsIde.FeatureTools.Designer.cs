@@ -755,5 +755,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("WordWrapAdjustFeature_FriendlyName", resourceCulture);
             }
         }
+        
+        public static string SystemRequirements_AvailableSerialPortsWillBeReserved {
+            get {
+                return ResourceManager.GetString("SystemRequirements_AvailableSerialPortsWillBeReserved", resourceCulture);
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.About
     /// The features activated through the registry, as the feature configuration dialog shows and
     /// changes them.
     /// </summary>
-    internal interface IFeatureConfigurationFacade
+    public interface IFeatureConfigurationFacade
     {
         IEnumerable<FeatureDto> GetActivatedFeaturesControlledByRegistry();
 

@@ -22,7 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 if (this.pollGroupFilter is null)
                     return this.pollGroupFilter = new ItemFilterProvider<IPollGroup>(new List<IFuncFilter<IPollGroup>>()
                     {
-                        new ItemFilter<IPollGroup>(pg => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible(pg), true),
+                        new ItemFilter<IPollGroup>(pg => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)pg), true),
                     });
                 else
                     return this.pollGroupFilter;                          

@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                     List<IFuncFilter<ISecurityGroup>> obj2 = list;
                     // The service is resolved on every evaluation, not when the filter is built,
                     // so building the filter never requires the service to exist yet.
-                    obj2.Add((IFuncFilter<ISecurityGroup>)new ItemFilter<ISecurityGroup>((ISecurityGroup group) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)group), inclusive: true));
+                    obj2.Add((IFuncFilter<ISecurityGroup>)new ItemFilter<ISecurityGroup>((ISecurityGroup group) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)group), true));
                     // Built once on first read and cached; without locking, two threads reading at
                     // once may each build one and the last write wins.
                     obj = m_SecurityGroupFilter = new ItemFilterProvider<ISecurityGroup>(list);
@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                     List<IFuncFilter<ISecurityUser>> obj2 = list;
                     // The cast assumes every user is also an IProtectableItem; otherwise this
                     // throws when the filter runs.
-                    obj2.Add((IFuncFilter<ISecurityUser>)new ItemFilter<ISecurityUser>((ISecurityUser user) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)user), inclusive: true));
+                    obj2.Add((IFuncFilter<ISecurityUser>)new ItemFilter<ISecurityUser>((ISecurityUser user) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)user), true));
                     obj = m_SecurityUserFilter = new ItemFilterProvider<ISecurityUser>(list);
                 }
                 return obj;

@@ -22,7 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             InitializeComponent();
 
             // Resources
-            m_textLabel.Text = Resources.TextsIde.SystemRequirements_AvailableSerialPortsWillBeReserved;
+            m_textLabel.Text = Resources.Texts.TextsIde.SystemRequirements_AvailableSerialPortsWillBeReserved;
         }
 
         #endregion

@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Model
         private IStructuredTagInstanceMapping m_InstanceMapping;
         private IGlobalController m_GlobalController;
 
-        public StructuredTagInstance() : this(null, null, null)
+        public StructuredTagInstance() : this(null, null, (IStructuredTagInstanceMapping)null)
         {
         }
 
