@@ -2,6 +2,11 @@ namespace Peldevio.ApplicationFramework.Common.Data
 {
     public class StructuredTagProxyFactory
     {
+        /// <summary>
+        /// The name of the static method that creates a proxy from its full path (what generated code calls).
+        /// </summary>
+        public const string CreateMethodName = nameof(CreateProxy);
+
         public static StructuredTagProxyFactory Instance { get; private set; }
 
         static StructuredTagProxyFactory()
