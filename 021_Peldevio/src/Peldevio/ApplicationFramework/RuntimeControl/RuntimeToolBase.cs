@@ -18,7 +18,10 @@ namespace Peldevio.ApplicationFramework.RuntimeControl
 	public abstract class RuntimeToolBase<TRuntime> : RuntimeToolBase<TRuntime, TRuntime>
 		where TRuntime : ITool
 	{
-
+		/// <summary>
+		/// The runtime tool type, for CF and PC alike (what providers that add tools yield first).
+		/// </summary>
+		protected Type Type => typeof(TRuntime);
 	}
 
 	/// <summary>
