@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using Peldevio.ApplicationFramework.Attributes;
+using Peldevio.ApplicationFramework.Interfaces.Events;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -15,8 +16,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Moves the translations from the old language name to the new one.
         /// </summary>
         void ChangeLanguageOfTranslations(string oldLanguageName, string newLanguageName);
-        void Export(string filePath, IList<string> languageNames, MultiLanguageResourceItemTypeEnum resourceType, char delimiter, IExportModule exportModule);
-        void Import(string filePath, IList<string> languageNames, MultiLanguageResourceItemTypeEnum resourceType, char delimiter, MultiLanguageImportStrategyEnum importStrategy, IImportModule importModule);
+        void Export(string filePath, IList<string> languageNames, MultiLanguageResourceItemType resourceType, char delimiter, IExportModule exportModule);
+        void Import(string filePath, IList<string> languageNames, MultiLanguageResourceItemType resourceType, char delimiter, MultiLanguageImportStrategy importStrategy, IImportModule importModule);
         ILanguageInfo AddLanguage(string language);
         IList<string> GetObjectNames(string designerName);
         string CurrentLanguageTag { get; set; }
@@ -25,6 +26,17 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// list.
         /// </summary>
         IEnumerable<ILanguageInfo> GetSortedLanguages(bool includeDefaultLanguage);
-        IList<string> GetLanguageBuildFiles(TargetEnum target);
+        IList<string> GetLanguageBuildFiles(Core.Api.Platform.TargetPlatform target);
+        /// <summary>
+        /// Like GetSortedLanguages, ordered by the languages' index.
+        /// </summary>
+        IEnumerable<ILanguageInfo> GetLanguagesSortedByIndex(bool includeDefaultLanguage);
+        /// <summary>
+        /// Sets the keyboard layout of languages whose layout is not supported to the default one;
+        /// returns the names of the languages changed.
+        /// </summary>
+        IList<string> ChangeNotSupportedKeyboardsToDefault();
+        void SetMultiLanguageServerIfAppropriate(ProjectItemFactoryEventArgs e);
+        void EnsureRootComponentAndServiceConnected();
     }
 }

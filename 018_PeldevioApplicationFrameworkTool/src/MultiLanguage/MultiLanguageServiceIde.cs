@@ -1,10 +1,8 @@
-using ControlsIde;
 using Core.Api.DI;
 using Core.Api.Platform;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using DataSourceInterop;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Constants;
