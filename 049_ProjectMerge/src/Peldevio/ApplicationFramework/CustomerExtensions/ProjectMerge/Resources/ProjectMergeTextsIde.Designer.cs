@@ -474,6 +474,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Resource
             }
         }
         
+        public static string SomeInfoInMergeWillBeNotUsed {
+            get {
+                return ResourceManager.GetString("SomeInfoInMergeWillBeNotUsed", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to Conflict for symbol: {0}. Symbols file will not be merged..
         /// </summary>

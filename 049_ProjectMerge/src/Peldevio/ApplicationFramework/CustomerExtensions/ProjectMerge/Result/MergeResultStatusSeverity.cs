@@ -23,6 +23,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result
 		/// </summary>
 		Info = 1,
 
+		Information = Info,
+
 		/// <summary>
 		/// Merge result has indicated that project file conflict was found.
 		/// </summary>
