@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Error;
 using Peldevio.ApplicationFramework.Tools.Settings;
 using System;
 using System.Collections.Generic;
@@ -16,6 +15,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using Assertion = global::Core.Utilities.Assertion.Assert;
+using MergeAction = Peldevio.ApplicationFramework.Interfaces.MergeAction;
 
 public class ImportManager : ImportExportManager, IImportManagerService, IImportService
 {

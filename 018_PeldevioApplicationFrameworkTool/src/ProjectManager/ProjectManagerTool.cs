@@ -1,86 +1,20 @@
 using Core.Api.ProjectTarget;
 using Core.Api.Tools;
 using Core.Api.Utilities;
-using Deployment.Api.Version1;
 using DocumentFormat.OpenXml.EMMA;
-using ManifestInterfaces;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
-using Peldevio.ApplicationFramework.Interfaces.Build.Events;
-using Peldevio.ApplicationFramework.Interfaces.Build.Simulator;
-using Peldevio.ApplicationFramework.Interfaces.Commands;
-using Peldevio.ApplicationFramework.Interfaces.Debug;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Interfaces.Exceptions;
-using Peldevio.ApplicationFramework.Interfaces.ObjectNotification;
-using Peldevio.ApplicationFramework.Interfaces.Retentivity;
-using Peldevio.ApplicationFramework.Interfaces.UndoRedo;
-using Peldevio.ApplicationFramework.SampleProjects;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager;
 using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager;
-using Peldevio.ApplicationFramework.Tools.Build.ErrorListManager.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
-using Peldevio.ApplicationFramework.Tools.CausalityAnalysis;
-using Peldevio.ApplicationFramework.Tools.CodeGeneration;
-using Peldevio.ApplicationFramework.Tools.CommGraphPane;
-using Peldevio.ApplicationFramework.Tools.CommTableManager;
-using Peldevio.ApplicationFramework.Tools.DataServerManager;
-using Peldevio.ApplicationFramework.Tools.Debugger.RuntimeDebugger;
 using Peldevio.ApplicationFramework.Tools.Design;
-using Peldevio.ApplicationFramework.Tools.Diagnostics;
-using Peldevio.ApplicationFramework.Tools.DIDiagnostics;
-using Peldevio.ApplicationFramework.Tools.DIPlayback;
-using Peldevio.ApplicationFramework.Tools.DownloadSoftwareManager;
-using Peldevio.ApplicationFramework.Tools.ErrorProvider;
-using Peldevio.ApplicationFramework.Tools.Event;
-using Peldevio.ApplicationFramework.Tools.EventDetails;
-using Peldevio.ApplicationFramework.Tools.EventViewer;
-using Peldevio.ApplicationFramework.Tools.GlobalScriptsManager;
-using Peldevio.ApplicationFramework.Tools.Grouping;
-using Peldevio.ApplicationFramework.Tools.Immersive;
-using Peldevio.ApplicationFramework.Tools.LanguageManager;
-using Peldevio.ApplicationFramework.Tools.LicenseManager;
-using Peldevio.ApplicationFramework.Tools.Message;
-using Peldevio.ApplicationFramework.Tools.MessageSelection;
-using Peldevio.ApplicationFramework.Tools.Modularity;
-using Peldevio.ApplicationFramework.Tools.MultiTreeDisplayPane;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
-using Peldevio.ApplicationFramework.Tools.Output;
-using Peldevio.ApplicationFramework.Tools.Packaging;
-using Peldevio.ApplicationFramework.Tools.PackagingManager;
-using Peldevio.ApplicationFramework.Tools.ProjectExplorer;
 using Peldevio.ApplicationFramework.Tools.Properties;
-using Peldevio.ApplicationFramework.Tools.Properties.Interfaces;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
-using Peldevio.ApplicationFramework.Tools.PropertyValidator;
-using Peldevio.ApplicationFramework.Tools.Proxy;
-using Peldevio.ApplicationFramework.Tools.Proxy.Service;
-using Peldevio.ApplicationFramework.Tools.Resource;
-using Peldevio.ApplicationFramework.Tools.ScreenAnalyzer;
-using Peldevio.ApplicationFramework.Tools.ScreenGroup;
-using Peldevio.ApplicationFramework.Tools.SecurityManager;
 using Peldevio.ApplicationFramework.Tools.Settings;
-using Peldevio.ApplicationFramework.Tools.SnippetManager;
-using Peldevio.ApplicationFramework.Tools.Snippets;
 using Peldevio.ApplicationFramework.Tools.Storage;
-using Peldevio.ApplicationFramework.Tools.StyleLibraryManager;
-using Peldevio.ApplicationFramework.Tools.SymbolReferenceManager;
-using Peldevio.ApplicationFramework.Tools.SystemTagMonitor;
-using Peldevio.ApplicationFramework.Tools.TaskSwitcher;
-using Peldevio.ApplicationFramework.Tools.TemplateFormatManager;
-using Peldevio.ApplicationFramework.Tools.TemplateManager;
-using Peldevio.ApplicationFramework.Tools.ThemeManager;
-using Peldevio.ApplicationFramework.Tools.ToolManager;
-using Peldevio.ApplicationFramework.Tools.Trace;
-using Peldevio.ApplicationFramework.Tools.TrendPane;
-using Peldevio.ApplicationFramework.Tools.Utility;
-using Peldevio.ApplicationFramework.Tools.XrefReport;
-using Peldevio.Device.DeviceCommunicationManager.Diagnostics;
-using Peldevio.Device.TargetBrowser;
-using Peldevio.IO;
-using Peldevio.Windows.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -90,6 +24,8 @@ using System.IO.Packaging;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
+using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -151,74 +87,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private string GetShowErrorListInfo(bool showProjectLoadErrors)
             => showProjectLoadErrors ? Peldevio.ApplicationFramework.EngineeringString.TextsIde.ShowProjectLoadErrorList : Peldevio.ApplicationFramework.EngineeringString.TextsIde.DontShowProjectLoadErrorList;
-
-        /// <summary>
-        /// Runs the project.
-        /// </summary>
-        /// <param name="simulationMode"> True to run in simulation mode; false to run it on operating system. </param>
-        /// <returns> True if the project is run successfully; false otherwise. </returns>
-        protected virtual async Task<bool> RunProjectAsync(bool simulationMode)
-        {
-            if (simulationMode)
-            {
-                // The browser client is only used when the project's storage settings enable the
-                // toggle and the current terminal is browser hosted; any missing link in either
-                // chain counts as false.
-                bool hasBrowserToggleFeature = ((Project?.StorageProviderSettings as BrowserHostedProjectStorageProviderSettings)?.HasBrowserToggleFeature).GetValueOrDefault(false);
-                bool isBrowserHosted = (rrm.Value.CurrentTargetInfo.TerminalDescription as Interfaces.ITerminal)?.IsBrowserHosted ?? false;
-                bool runBrowserClient = hasBrowserToggleFeature && isBrowserHosted;
-
-                using var projectComponent = new ProjectRuntimeComponent();
-                var currentProject = projectComponent.GetCurrentProject();
-                // A different project in the runtime is unloaded and this one loaded and
-                // initialized; when the same project is already loaded it is only started again,
-                // and not at all for the browser client.
-                if (currentProject != Project)
-                {
-                    projectComponent.UnloadFormerProjectAndLoadSpecifiedProject(Project, !runBrowserClient);
-                    projectComponent.InitializeAndStartProject();
-                }
-                else if (!runBrowserClient)
-                {
-                    projectComponent.StartProject();
-                }
-
-                if (runBrowserClient)
-                {
-                    StartProjectAsWebClient();
-                }
-                else
-                {
-                    // The wait for runtime initialization is only done for the local runtime; the
-                    // browser client path returns without it.
-                    await projectComponent.WaitRuntimeInitializeCompleteAsync();
-                }
-            }
-            else
-            {
-                var targetInfo = rrm.Value.CurrentTargetInfo;
-                bool isTerminalHeadless = IsTerminalHeadless();
-                // Headless terminals get no local update and no start message, yet the method
-                // still reports true.
-                if (!isTerminalHeadless)
-                {
-                    // The deploy result is not used to stop the run; it only decides whether the
-                    // device start message shows error information.
-                    var isSuccessfulDeploy = Proxy.Service.InstallationServiceToolbarController.UpdateLocalDevice();
-                    if (targetInfo.IsDevice)
-                    {
-                        var info = new StartApplicationInfo(Project.Name);
-                        var startApplicationMessageHandler = new StartApplicationMessageHandler();
-
-                        startApplicationMessageHandler.IsDebugMode = false;
-                        startApplicationMessageHandler.SendMessageToStartApplication(info, showErrorInfo: isSuccessfulDeploy);
-                    }
-                }
-            }
-
-            // Every path returns true, so the result does not say whether the run succeeded.
-            return true;
-        }
 
         private bool IsTerminalHeadless()
         {
