@@ -153,7 +153,8 @@ internal static class TransferTasks
 
     /// <summary>
     /// Each device's work runs only one branch: when shouldCopyProjectToMemoryCard is set, the
-    /// project is copied to the panel's memory card, and otherwise the transfer is cancelled. Neither filesToKeep nor updateDownloadResult is read in this method.
+    /// project is copied to the panel's memory card, and otherwise the modules service is read and the transfer is
+    /// cancelled. Neither filesToKeep nor updateDownloadResult is read in this method.
     /// </summary>
     internal static async Task CopyProjectToDevicesAsync(ICollection<TransferPanelState> devicesInTransfer, bool shouldCopyProjectToMemoryCard,
         Func<DeviceEntry, CancellationTokenSource, bool, IProgress<TransferResult>> getUpdateProgressFunc, Action<string, bool> updateDownloadResult, int awaitResponseTimeOut, List<string> filesToKeep = null)
@@ -171,6 +172,9 @@ internal static class TransferTasks
             }
             else
             {
+                // GetResult blocks this thread until the modules service task completes; the
+                // null-conditional skips the wait when GetModulesService returns null.
+                ITransferModules transferModules = transferService.GetModulesService(targetDevice.Device.TerminalInfo.IpAddress)?.GetAwaiter().GetResult();
                 await transferService.CancelTransferAsync(targetDevice.Device.TerminalInfo.IpAddress, awaitResponseTimeOut, getUpdateProgressFunc(targetDevice.Device, cancellationTokenSource, true));
             }
         }));

@@ -40,6 +40,8 @@ namespace Transfer
 
         Task CopyToMemoryCardAsync(string panelIp, int awaitResponseTimeout, IProgress<TransferResult> progress);
 
+        Task<ITransferModules> GetModulesService(string panelIp);
+
         Task<string> GetTransferLock(string ipAddress, int awaitResponseTimeout, IProgress<TransferResult> progress);
     }
 }

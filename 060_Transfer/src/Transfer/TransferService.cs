@@ -926,6 +926,14 @@ namespace Transfer
         }
 
         /// <inheritdoc />
+        /// <summary>
+        /// The panel's modules service: no panel command for it is named, so there is none (null).
+        /// </summary>
+        public Task<ITransferModules> GetModulesService(string panelIp)
+        {
+            return null;
+        }
+
         public async Task CopyToMemoryCardAsync(string panelIp, int awaitResponseTimeout,
             IProgress<TransferResult> progress)
         {
