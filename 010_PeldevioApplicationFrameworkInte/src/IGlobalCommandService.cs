@@ -17,5 +17,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         bool CanExecute<T>(ICommand command, T parameter);
         void Execute<T>(ICommand command, T parameter);        
+
+        /// <summary>
+        /// Executes the command without blocking the caller; the task ends when the command has run.
+        /// </summary>
+        System.Threading.Tasks.Task ExecuteAsync<T>(ICommand command, T parameter);
     }
 }

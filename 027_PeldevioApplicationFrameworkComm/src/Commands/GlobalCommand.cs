@@ -31,7 +31,7 @@ public class GlobalCommand : CommandBase
     {
         var commandStateNotification = false;
         var globalCommandService = Core.Api.Service.ServiceContainerCF.GetServiceSafe<IGlobalCommandService>();
-        return globalCommandService == null ? false : globalCommandService.CanExecute(this, parameter, ref commandStateNotification);
+        return globalCommandService == null ? false : globalCommandService.CanExecute(this, parameter, out commandStateNotification);
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public class GlobalCommand : CommandBase
             return;
         }
 
-        globalCommandService.Execute(this, parameter, ref commandStateNotification);
+        globalCommandService.Execute(this, parameter, out commandStateNotification);
     }
 
     protected override bool IsCanExecuteRequeryEnabled

@@ -79,7 +79,7 @@ namespace Peldevio.ApplicationFramework.Common.Commands
             }
 
             this.m_ContainingViewModel = containingViewModel;
-            this.m_ContainingViewModel.RegisterLocalCommand(this);
+            this.m_ContainingViewModel.AddSimpleCommand(this);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace Peldevio.ApplicationFramework.Common.Commands
             }
             // The cast throws if the behavior already holds a view model of another type.
             this.m_ContainingViewModel = (LocalViewModel)behavior.ViewModel;
-            this.m_ContainingViewModel.RegisterLocalCommand(this);
+            this.m_ContainingViewModel.AddSimpleCommand(this);
         }
 
         /// <summary>
