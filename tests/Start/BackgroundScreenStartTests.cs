@@ -1,0 +1,167 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Core.Api.Application;
+using Core.Api.GlobalReference;
+using Core.Api.Service;
+using Core.Api.Tools;
+using Core.Engine.Application;
+using Core.Component.Engine.Instantiation;
+using Peldevio.ApplicationFramework.Common.Data;
+using Peldevio.ApplicationFramework.Common.Runtime;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls;
+using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.Symbol;
+using Peldevio.ApplicationFramework.Generated;
+using Peldevio.ApplicationFramework.Interfaces;
+using Tests.CoreParts;
+using Tests.Tags;
+using Xunit;
+using Form = System.Windows.Forms.Form;
+
+namespace Tests.Startup
+{
+    /// <summary>
+    /// The Background screen's jobs through the program's own start, behind the licence check (the licence tool's
+    /// check and PeldevioApplication.Run's are not run): the tools Modules.cfgtool lists, the root components
+    /// Globals.Main names, the screen the screen manager hands out through its path index, shown as the main
+    /// screen, with the Modbus device stand-in on a free port.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class BackgroundScreenStartTests
+    {
+        private sealed class ProjectApplication : ICoreApplication
+        {
+            public string StartupPath => Path.GetDirectoryName(typeof(Globals).Assembly.Location);
+
+            public string HostingApplication => Path.GetFileName(typeof(Globals).Assembly.Location);
+
+            public bool IsInSimulationMode => true;
+        }
+
+        // The root components Globals.Main hands to Go.
+        private static readonly string[] RootComponents = { "Tags", "Modbus_TCP", "Modbus_RTU", "AlarmServer", "MultipleLanguages", "Expressions", "LicenseRootComponent", "ProjectConfiguration", "Security", "SntpClientRootComponent", "ProjectImages" };
+
+        private Background background;
+
+        /// <summary>
+        /// Starts the program on a thread of its own, its UI thread (as Main's), runs the test there and stops the program.
+        /// </summary>
+        private void RunProgram(Action test)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    RunProgramOnThisThread(test);
+                }
+                catch (Exception exception)
+                {
+                    failure = exception;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the program's thread did not end");
+            if (failure != null)
+            {
+                throw new Exception(failure.Message, failure);
+            }
+        }
+
+        private void RunProgramOnThisThread(Action test)
+        {
+            int port = ModbusTagTests.FreePort();
+            using (new ModbusTagTests.Device(port, "1=42", "3=500"))
+            {
+                DataItemProxyFactory.Instance.Clear();
+                typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                typeof(GlobalsBase).GetField("GlobalReferenceService", BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>());
+
+                // Globals.Main, with the tools of Modules.cfgtool but the licence tool, for the project's executable
+                ServiceContainerCF.Instance.Clear();
+                GlobalsBase.IsCompiledForCE = true;
+                typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { new Globals() });
+                var application = new ProjectApplication();
+                XDocument tools = XDocument.Load(Path.Combine(application.StartupPath, "Modules.cfgtool"));
+                tools.Root.Elements("Tool").Where(tool => tool.Element("ObjectTypeName").Value.EndsWith(".LicenseToolCF")).Remove();
+                string toolList = Path.Combine(Path.GetTempPath(), "Modules." + Guid.NewGuid().ToString("N") + ".cfgtool");
+                tools.Save(toolList);
+                ServiceContainerCF.Instance.Clear();
+                IToolManager toolManager = new ApplicationEngineCe().CreateToolManager(true, application, toolList);
+                Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
+                File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
+                    "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
+
+                // GlobalsBase.Go up to Run
+                typeof(GlobalsBase).GetProperty("ExecutablePath").GetSetMethod(true).Invoke(null, new object[] { typeof(Globals).Module.FullyQualifiedName });
+                toolManager.LoadTools();
+                PeldevioApplication.Initialize();
+                toolManager.Start();
+                var rootComponents = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+                try
+                {
+                    rootComponents.LoadConfig(typeof(Globals).Namespace, RootComponents);
+                    rootComponents.Start();
+                    background = (Background)Globals.Background.AdaptedObject;
+                    PeldevioApplication.SetMainScreen(background);
+                    using (var mainScreen = (Form)PeldevioApplication.MainScreen)
+                    {
+                        mainScreen.Show();
+                        Application.DoEvents();
+                        test();
+                    }
+                }
+                finally
+                {
+                    // GlobalsBase.Go's end
+                    toolManager.StopStoppable();
+                    rootComponents.Stop();
+                    ServiceContainerCF.Instance.Clear();
+                    File.Delete(toolList);
+                }
+            }
+        }
+
+        private T Control<T>(string name)
+        {
+            return (T)typeof(Background).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(background);
+        }
+
+        /// <summary>
+        /// Waits while the program's UI thread handles its messages.
+        /// </summary>
+        private static bool Within(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+
+            return condition();
+        }
+
+        [Fact]
+        public void TheClockShowsTheTime()
+        {
+            RunProgram(() =>
+            {
+                var clock = Control<DigitalClockCF>("m_DigitalClock");
+                Assert.True(Within(() =>
+                {
+                    DateTime now = DateTime.Now;
+                    return clock.Text == now.ToShortDateString() + " " + now.ToShortTimeString();
+                }));
+            });
+        }
+    }
+}
