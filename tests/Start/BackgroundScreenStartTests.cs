@@ -53,7 +53,7 @@ namespace Tests.Startup
         /// <summary>
         /// Starts the program on a thread of its own, its UI thread (as Main's), runs the test there and stops the program.
         /// </summary>
-        private void RunProgram(Action test)
+        private void RunProgram(Action<ModbusTagTests.Device> test)
         {
             Exception failure = null;
             var thread = new Thread(() =>
@@ -76,10 +76,10 @@ namespace Tests.Startup
             }
         }
 
-        private void RunProgramOnThisThread(Action test)
+        private void RunProgramOnThisThread(Action<ModbusTagTests.Device> test)
         {
             int port = ModbusTagTests.FreePort();
-            using (new ModbusTagTests.Device(port, "1=42", "3=500"))
+            using (var device = new ModbusTagTests.Device(port, "1=42", "3=500"))
             {
                 DataItemProxyFactory.Instance.Clear();
                 typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -115,9 +115,12 @@ namespace Tests.Startup
                     PeldevioApplication.SetMainScreen(background);
                     using (var mainScreen = (Form)PeldevioApplication.MainScreen)
                     {
+                        // Without a handler, Mono's Windows Forms ends the application on an exception in a window message
+                        // (Windows shows its exception dialog); here NotifierView.OnResize calls Gdi32.dll, which Linux has not.
+                        Application.ThreadException += (sender, args) => Console.WriteLine(args.Exception);
                         mainScreen.Show();
                         Application.DoEvents();
-                        test();
+                        test(device);
                     }
                 }
                 finally
@@ -137,6 +140,16 @@ namespace Tests.Startup
         }
 
         /// <summary>
+        /// The value the control shows.
+        /// </summary>
+        private int Shown(string name)
+        {
+            object control = Control<object>(name);
+            object value = control.GetType().GetProperty("Value").GetValue(control);
+            return value is VariantValue ? ((VariantValue)value).Int : Convert.ToInt32(value);
+        }
+
+        /// <summary>
         /// Waits while the program's UI thread handles its messages.
         /// </summary>
         private static bool Within(Func<bool> condition)
@@ -153,7 +166,7 @@ namespace Tests.Startup
         [Fact]
         public void TheClockShowsTheTime()
         {
-            RunProgram(() =>
+            RunProgram(device =>
             {
                 var clock = Control<DigitalClockCF>("m_DigitalClock");
                 Assert.True(Within(() =>
@@ -161,6 +174,18 @@ namespace Tests.Startup
                     DateTime now = DateTime.Now;
                     return clock.Text == now.ToShortDateString() + " " + now.ToShortTimeString();
                 }));
+            });
+        }
+
+        [Fact]
+        public void D1AndA0ShowTheDevicesValuesAndFollowItsChanges()
+        {
+            RunProgram(device =>
+            {
+                Assert.True(Within(() => Shown("m_AnalogNumeric1") == 42 && Shown("m_AnalogNumeric2") == 500 && Shown("m_LinearMeter") == 500));
+                device.Set(1, 43);
+                device.Set(3, 250);
+                Assert.True(Within(() => Shown("m_AnalogNumeric1") == 43 && Shown("m_AnalogNumeric2") == 250 && Shown("m_LinearMeter") == 250));
             });
         }
     }

@@ -75,6 +75,12 @@ namespace Tests.Tags
                 return int.Parse(process.StandardOutput.ReadLine());
             }
 
+            public void Set(int register, int value)
+            {
+                process.StandardInput.WriteLine("set " + register + " " + value);
+                Assert.Equal("ok", process.StandardOutput.ReadLine());
+            }
+
             public void Dispose()
             {
                 process.StandardInput.Close();
