@@ -150,6 +150,22 @@ namespace Tests.Startup
         }
 
         /// <summary>
+        /// Presses and releases the left mouse button on the screen at the part of the control given (0..1 of its
+        /// width, its middle height): the button messages go to the screen's window procedure, as the display's would.
+        /// </summary>
+        private void Press(string name, double across = 0.5)
+        {
+            object control = Control<object>(name);
+            Func<string, int> get = property => Convert.ToInt32(control.GetType().GetProperty(property).GetValue(control));
+            int x = get("Left") + (int)(get("Width") * across), y = get("Top") + get("Height") / 2;
+            MethodInfo windowProcedure = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (int message in new[] { 0x201, 0x202 })
+            {
+                windowProcedure.Invoke(background, new object[] { Message.Create(background.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)((y << 16) | x)) });
+            }
+        }
+
+        /// <summary>
         /// Waits while the program's UI thread handles its messages.
         /// </summary>
         private static bool Within(Func<bool> condition)
@@ -186,6 +202,33 @@ namespace Tests.Startup
                 device.Set(1, 43);
                 device.Set(3, 250);
                 Assert.True(Within(() => Shown("m_AnalogNumeric1") == 43 && Shown("m_AnalogNumeric2") == 250 && Shown("m_LinearMeter") == 250));
+            });
+        }
+
+        [Fact]
+        public void TheSliderAndThe0And255ButtonsWriteD0()
+        {
+            RunProgram(device =>
+            {
+                Press("m_Switch02");
+                Assert.True(Within(() => device.Get(0) == 255));
+                Press("m_Switch01");
+                Assert.True(Within(() => device.Get(0) == 0));
+                Press("m_Slider");
+                Assert.True(Within(() => device.Get(0) > 0 && device.Get(0) < 255));
+            });
+        }
+
+        [Fact]
+        public void TheSwitchTogglesR0AndItsLampFollows()
+        {
+            RunProgram(device =>
+            {
+                Assert.True(Within(() => Shown("m_MultiPicture1") == 0));
+                Press("m_MultiPicture4");
+                Assert.True(Within(() => device.Get(2) == 1 && Shown("m_MultiPicture1") == 1));
+                Press("m_MultiPicture4");
+                Assert.True(Within(() => device.Get(2) == 0 && Shown("m_MultiPicture1") == 0));
             });
         }
     }
