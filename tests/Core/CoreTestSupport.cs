@@ -10,6 +10,9 @@ using Core.Engine.Application;
 using Core.Engine.Utilities;
 using Xunit;
 
+// The runtime keeps process-wide state (services, tag proxies, the application's thread helper): test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests.CoreParts
 {
     /// <summary>

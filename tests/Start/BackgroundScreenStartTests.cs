@@ -82,6 +82,9 @@ namespace Tests.Startup
             using (var device = new ModbusTagTests.Device(port, "1=42", "3=500"))
             {
                 DataItemProxyFactory.Instance.Clear();
+                // other tests in this process point the storage cache's shared settings at their own folders;
+                // the program starts with none set, and the project's are read
+                typeof(Peldevio.ApplicationFramework.Tools.Storage.StorageCacheService).GetField("settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 typeof(GlobalsBase).GetField("GlobalReferenceService", BindingFlags.NonPublic | BindingFlags.Static)
                     .SetValue(null, ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>());
@@ -128,7 +131,12 @@ namespace Tests.Startup
                     // GlobalsBase.Go's end
                     toolManager.StopStoppable();
                     rootComponents.Stop();
+                    // the process would end here: its tools' timers go with it
+                    toolManager.Stop();
                     ServiceContainerCF.Instance.Clear();
+                    // the next start in this process looks its global reference service up again
+                    typeof(GlobalsBase).GetField("GlobalReferenceService", BindingFlags.NonPublic | BindingFlags.Static)
+                        .SetValue(null, ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>());
                     File.Delete(toolList);
                 }
             }
