@@ -21,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             if (!fileExists)
                 return;
 
-            Help.ShowHelp(null, _helpFilePath, HelpNavigator.TableOfContents);
+            System.Windows.Forms.Help.ShowHelp(null, _helpFilePath, HelpNavigator.TableOfContents);
 
             HostingHelpForm.FormClosed += OnHelpFormClosed;
         }
