@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         IPeldevioDesignerHost DesignerHost { get; }
         IPeldevioDesignerHost DesignerHostInternal { get; }
-        IDesignerDocument DesignerDocument { get; }
+        Core.Component.Engine.Design.IDesignerDocument DesignerDocument { get; }
         Type DesignerType { get; }
         IDesignerViewUI DesignerViewUI { get; }
         IDocumentWindow DesignerWindow { get; }

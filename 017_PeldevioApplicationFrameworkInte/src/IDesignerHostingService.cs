@@ -7,6 +7,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IDesignerHostingService
     {
-        IDesignerDocument CreateDesignerDocument();
+        Core.Component.Engine.Design.IDesignerDocument CreateDesignerDocument();
     }
 }

@@ -10,6 +10,7 @@ using Core.Api.Tools;
 using Core.Api.Utilities;
 using Core.Component.Api.Design;
 using Core.Component.Engine.Design;
+using IDesignerDocument = Core.Component.Engine.Design.IDesignerDocument;
 
 using Peldevio.ApplicationFramework.Common.Features;
 using Peldevio.ApplicationFramework.Common.Tools;

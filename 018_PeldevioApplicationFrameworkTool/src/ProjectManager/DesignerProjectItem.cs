@@ -27,6 +27,7 @@ using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Design;
 using Core.Component.Api.Instantiation;
 using Core.Component.Engine.Design;
+using IDesignerDocument = Core.Component.Engine.Design.IDesignerDocument;
 using log4net;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Designer;

@@ -346,8 +346,11 @@ namespace Core.Component.Engine.Design
             set
             {
                 DesignerLoader.ScriptText = value;
+                ScriptTextChanged?.Invoke(this, EventArgs.Empty);
             }
         }
+
+        public event EventHandler ScriptTextChanged;
 
         void IDesignerDocument.Delete(string fileName)
         {

@@ -123,6 +123,11 @@ namespace Core.Component.Engine.Design
         /// <value>The script text.</value>
         string ScriptText { get; set; }
 
+        /// <summary>
+        /// Raised when <see cref="ScriptText"/> has been set.
+        /// </summary>
+        event EventHandler ScriptTextChanged;
+
 
         /// <summary>
         /// Gets the parent service container.
