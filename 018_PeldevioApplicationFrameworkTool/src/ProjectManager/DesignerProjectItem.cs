@@ -2175,7 +2175,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// The previous pane is deactivated before the new one is activated. isActivated is true
         /// when the same pane is shown again.
         /// </summary>
-        private void OnDesignerWindowPaneShown(object sender, PaneEventArgs e)
+        private void OnDesignerWindowPaneShown(object sender, Peldevio.ApplicationFramework.Interfaces.Events.PaneEventArgs e)
         {
             DetermineActiveDesignerPane(e.Pane);
 

@@ -7,6 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// </summary>
     internal interface ILastBuiltProjectVersionProvider
     {
-        bool TryGetVersion(ProjectDocument projectDocument, out Version version);
+        bool GetLastBuildVersion(ProjectDocument projectDocument, out Version version);
     }
 }

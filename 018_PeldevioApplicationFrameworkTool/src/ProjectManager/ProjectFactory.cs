@@ -609,7 +609,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // If the last built version cannot be read, the project counts as too old. A legacy
             // project with no build record is therefore refused.
-            if (!lastBuiltProjectVersionProvider.TryGetValue(document, out var projectVersion))
+            if (!lastBuiltProjectVersionProvider.GetLastBuildVersion(document, out var projectVersion))
                 return true;
 
             return projectVersion < brandService.Value.MinimumVersionRequiredToUpgradeToNextMajorVersion;

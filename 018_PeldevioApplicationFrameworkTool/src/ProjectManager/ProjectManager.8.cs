@@ -11,7 +11,6 @@ using static Peldevio.ApplicationFramework.Resources.Constants;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
-using Peldevio.ApplicationFramework.Generated;
 using log4net.Core;
 using System;
 using System.IO;
