@@ -27,6 +27,7 @@ using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Design;
 using Core.Component.Api.Instantiation;
 using Core.Component.Engine.Design;
+using IDesignerDocument = Core.Component.Engine.Design.IDesignerDocument;
 using log4net;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Designer;
@@ -2174,7 +2175,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// The previous pane is deactivated before the new one is activated. isActivated is true
         /// when the same pane is shown again.
         /// </summary>
-        private void OnDesignerWindowPaneShown(object sender, PaneEventArgs e)
+        private void OnDesignerWindowPaneShown(object sender, Peldevio.ApplicationFramework.Interfaces.Events.PaneEventArgs e)
         {
             DetermineActiveDesignerPane(e.Pane);
 
