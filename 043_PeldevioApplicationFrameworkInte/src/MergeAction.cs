@@ -29,6 +29,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         AskUser = 0x8000,
         SetReference = 0x10000,
         OverwriteLibrary = 0x20000,
+        New = 0x40000,
+        ModifyExisting = 0x80000,
+        ModifyExistingAndOverwriteType = 0x100000,
         /// <summary>
         /// All sets every bit, 0xFFFFFFFF.
         /// </summary>

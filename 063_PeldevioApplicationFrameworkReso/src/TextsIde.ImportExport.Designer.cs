@@ -60,6 +60,12 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string InvalidTagImportItemRemoved {
+            get {
+                return ResourceManager.GetString("InvalidTagImportItemRemoved", resourceCulture);
+            }
+        }
+        
         public static string ScreenRotationNotSupported {
             get {
                 return ResourceManager.GetString("ScreenRotationNotSupported", resourceCulture);
