@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     using System.Windows;
@@ -15,11 +14,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <param name="command">Command to register.</param>
         void RegisterCommand(ICommand command);
 
-
+        /// <summary>
+        /// Unregisters a command.
+        /// </summary>
         void UnregisterCommand(ICommand command);
 
+        /// <summary>
+        /// Runs the CommandManager's QueryCommandState on the main application window.
+        /// </summary>
         void RefreshCommandStates();
 
-        void QueueRefresh(IList<ICommand> commands);
+        /// <summary>
+        /// Queues the commands for a refresh of their states.
+        /// </summary>
+        void QueueRefresh(System.Collections.Generic.IList<ICommand> commands);
     }
 }
