@@ -27,8 +27,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private;
 using Core.Api.GlobalReference;
-using Core.Api.OperationResult;
-using Core.Api.OperationResult.Adapter;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager
 {
