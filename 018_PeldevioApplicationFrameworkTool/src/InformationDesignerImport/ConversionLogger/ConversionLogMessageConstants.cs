@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger.Resources;
-using Peldevio.ApplicationFramework.Tools.Resources;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger
 {

@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterMan
 using System.Windows;
 using System;
 using Core.Api.Utilities;
-using Core.Api.Environment;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger
 {

@@ -1,6 +1,4 @@
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converters.Common;
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.Tools.Resources;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger
 {
