@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.VncServer
     using Core.Api.Service;
     using Core.Api.Utilities;
 
+    using ApplicationFramework.Controls.Features;
     using ApplicationFramework.Interfaces;
     using ApplicationFramework.Resources.Texts;
     using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
