@@ -47,5 +47,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference
         {
             return itemSource is Interfaces.IDesignerProjectItem;
         }
+
+        public ICrossReferenceRebinder CreateCrossReferenceRebinder()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

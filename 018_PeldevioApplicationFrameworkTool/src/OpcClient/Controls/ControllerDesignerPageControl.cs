@@ -11,6 +11,7 @@ using Core.Api.Service;
 using Core.Api.Feature;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Tools.Event;
+using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
 
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls

@@ -170,7 +170,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Services
         {
             // A null username is the only sign of cancellation checked here; the password is
             // passed on unchanged and may be empty.
-            var (username, password) = askForCredentialsService.Value.TryGetCredentials();
+            var (username, password) = askForCredentialsService.Value.AskForCredentials();
             return username != null
                 ? (username, password, null)
                 : (null, null, new ConfigurationValidationResultViewModel(false, DomainLoginTexts.ValidationUserCanceledLogin));

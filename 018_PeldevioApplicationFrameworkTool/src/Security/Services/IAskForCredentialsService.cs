@@ -5,6 +5,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Services
     /// </summary>
     internal interface IAskForCredentialsService
     {
-        (string Username, string Password) AskForCredentials();
+        (string userName, string password) AskForCredentials();
     }
 }

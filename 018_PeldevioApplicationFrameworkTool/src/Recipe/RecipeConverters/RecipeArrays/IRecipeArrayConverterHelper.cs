@@ -19,6 +19,6 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArra
         /// Takes a plain object, so callers can test any item before treating it as an array item.
         /// </summary>
         bool IsArrayItem(object arrayItem);
-        (bool success, string errorMessage) UpdateRecipeArrayTagAddress(object arrayItem, IDataItem dataItem, IDataSourceContainer dataSourceContainer);
+        (bool success, string errorDescription) UpdateRecipeArrayTagAddress(object arrayItem, IDataItem dataItem, IDataSourceContainer dataSourceContainer);
     }
 }
