@@ -50,6 +50,22 @@ namespace Tests.Startup
 
         private Background background;
 
+        static BackgroundScreenStartTests()
+        {
+            // Without a handler, Mono's Windows Forms ends the application on an exception in a window message
+            // (Windows shows its exception dialog); here NotifierView.OnResize calls Gdi32.dll, which Linux has not.
+            Application.ThreadException += (sender, args) => Console.WriteLine(args.Exception);
+        }
+
+        /// <summary>
+        /// GlobalsBase keeps the global reference service it first looked up; a start in this process looks it up again.
+        /// </summary>
+        private static void LookUpGlobalReferenceServiceAgain()
+        {
+            typeof(GlobalsBase).GetField("GlobalReferenceService", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>());
+        }
+
         /// <summary>
         /// Starts the program on a thread of its own, its UI thread (as Main's), runs the test there and stops the program.
         /// </summary>
@@ -86,8 +102,7 @@ namespace Tests.Startup
                 // the program starts with none set, and the project's are read
                 typeof(Peldevio.ApplicationFramework.Tools.Storage.StorageCacheService).GetField("settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                typeof(GlobalsBase).GetField("GlobalReferenceService", BindingFlags.NonPublic | BindingFlags.Static)
-                    .SetValue(null, ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>());
+                LookUpGlobalReferenceServiceAgain();
 
                 // Globals.Main, with the tools of Modules.cfgtool but the licence tool, for the project's executable
                 ServiceContainerCF.Instance.Clear();
@@ -118,9 +133,6 @@ namespace Tests.Startup
                     PeldevioApplication.SetMainScreen(background);
                     using (var mainScreen = (Form)PeldevioApplication.MainScreen)
                     {
-                        // Without a handler, Mono's Windows Forms ends the application on an exception in a window message
-                        // (Windows shows its exception dialog); here NotifierView.OnResize calls Gdi32.dll, which Linux has not.
-                        Application.ThreadException += (sender, args) => Console.WriteLine(args.Exception);
                         mainScreen.Show();
                         Application.DoEvents();
                         test(device);
@@ -134,9 +146,8 @@ namespace Tests.Startup
                     // the process would end here: its tools' timers go with it
                     toolManager.Stop();
                     ServiceContainerCF.Instance.Clear();
-                    // the next start in this process looks its global reference service up again
-                    typeof(GlobalsBase).GetField("GlobalReferenceService", BindingFlags.NonPublic | BindingFlags.Static)
-                        .SetValue(null, ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>());
+                    // and the next start in this process (another test's too)
+                    LookUpGlobalReferenceServiceAgain();
                     File.Delete(toolList);
                 }
             }
