@@ -215,6 +215,7 @@ namespace DevExpress.XtraEditors.Repository
 	{
 		public Mask.MaskProperties Mask { get; } = new Mask.MaskProperties();
 		public int MaxLength { get; set; }
+		public DefaultBoolean AllowNullInput { get; set; }
 		public CharacterCasing CharacterCasing { get; set; }
 		public char PasswordChar { get; set; }
 		public override DataGridViewColumn CreateGridColumn()
@@ -223,7 +224,6 @@ namespace DevExpress.XtraEditors.Repository
 
 	public class RepositoryItemButtonEdit : RepositoryItemTextEdit
 	{
-		public RepositoryItemButtonEdit() { Buttons.Add( new EditorButton( ButtonPredefines.Ellipsis ) ); }
 		public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
 		public TextEditStyles TextEditStyle { get; set; }
 		public event ButtonPressedEventHandler ButtonClick;
@@ -243,7 +243,6 @@ namespace DevExpress.XtraEditors.Repository
 
 	public class RepositoryItemPopupBase : RepositoryItemButtonEdit
 	{
-		public RepositoryItemPopupBase() { Buttons.Clear(); Buttons.Add( new EditorButton( ButtonPredefines.Combo ) ); }
 		public bool CloseOnLostFocus { get; set; } = true;
 		public bool CloseOnOuterMouseClick { get; set; } = true;
 		public bool ShowPopupCloseButton { get; set; } = true;
@@ -322,7 +321,6 @@ namespace DevExpress.XtraEditors.Repository
 
 	public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
 	{
-		public RepositoryItemTimeEdit() { Buttons.Clear(); Buttons.Add( new EditorButton( ButtonPredefines.Combo ) ); }
 		public string TimeEditMask { get; set; } = "T";
 		public override string GetDisplayText( object value )
 			=> value is DateTime d && string.IsNullOrEmpty( DisplayFormat.FormatString ) ? base.GetDisplayText( d.ToString( TimeEditMask ) ) : base.GetDisplayText( value );
@@ -435,4 +433,32 @@ namespace DevExpress.XtraEditors
 	public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
 
 	public class XtraUserControl : UserControl { }
+}
+
+namespace DevExpress.XtraEditors
+{
+	public enum DropDownArrowStyle { Default, SplitButton, Show, Hide }
+
+	/// <summary>A button with a drop-down: the arrow part (or the whole button without a split) shows its drop-down menu.</summary>
+	public class DropDownButton : SimpleButton
+	{
+		public DropDownArrowStyle DropDownArrowStyle { get; set; }
+		public XtraBars.PopupMenu DropDownControl { get; set; }
+		public event EventHandler ArrowButtonClick;
+
+		bool HasMenu => DropDownControl != null && DropDownControl.ItemLinks.Count > 0 && DropDownArrowStyle != DropDownArrowStyle.Hide;
+
+		protected override void OnClick( EventArgs e )
+		{
+			var point = PointToClient( Cursor.Position );
+			bool onArrow = DropDownArrowStyle == DropDownArrowStyle.SplitButton ? point.X > Width - 16 : DropDownArrowStyle == DropDownArrowStyle.Show;
+			if( HasMenu && ( onArrow || DropDownArrowStyle == DropDownArrowStyle.Default ) )
+			{
+				ArrowButtonClick?.Invoke( this, EventArgs.Empty );
+				DropDownControl.ShowPopup( PointToScreen( new Point( 0, Height ) ) );
+				return;
+			}
+			base.OnClick( e );
+		}
+	}
 }

@@ -239,8 +239,7 @@ namespace DevExpress.XtraGrid.Columns
 		public bool AllowFocus { get; set; } = true;
 		public bool AllowMove { get; set; } = true;
 		public bool AllowSize { get; set; } = true;
-		public bool AllowSort { get; set; } = true;
-		public DefaultBoolean AllowSortCore { get; set; }
+		public DefaultBoolean AllowSort { get; set; }
 		public bool ReadOnly { get; set; }
 		public bool FixedWidth { get; set; }
 		public bool ShowCaption { get; set; } = true;
@@ -288,6 +287,7 @@ namespace DevExpress.XtraGrid.Columns
 		public object Tag { get; set; }
 		public ColumnView View { get; internal set; }
 		public int AbsoluteIndex => View?.Columns.IndexOf( this ) ?? -1;
+		public int ColumnHandle => AbsoluteIndex;
 		public bool IsUnbound => UnboundType != UnboundColumnType.Bound;
 
 		/// <summary>The type of the values the column shows: the bound property's type, or the unbound type.</summary>
@@ -310,6 +310,26 @@ namespace DevExpress.XtraGrid.Columns
 
 		public void BestFit() => View?.BestFitColumn( this );
 		public override string ToString() => string.IsNullOrEmpty( caption ) ? FieldName : caption;
+	}
+
+	public class GridColumnSortInfo
+	{
+		public GridColumnSortInfo( GridColumn column, ColumnSortOrder sortOrder ) { Column = column; SortOrder = sortOrder; }
+		public GridColumn Column { get; }
+		public ColumnSortOrder SortOrder { get; }
+	}
+
+	/// <summary>The columns the rows are sorted by; setting it sorts the grid by the first one.</summary>
+	public class ColumnSortInfoCollection : Collection<GridColumnSortInfo>
+	{
+		public void ClearAndAddRange( GridColumnSortInfo[] sortInfos )
+		{
+			foreach( var c in this ) c.Column.SortOrder = ColumnSortOrder.None;
+			Clear();
+			foreach( var info in sortInfos ) { info.Column.SortOrder = info.SortOrder; info.Column.SortIndex = Count; Add( info ); }
+			var first = sortInfos.FirstOrDefault( i => i.SortOrder != ColumnSortOrder.None );
+			first?.Column.View?.SortBy( first.Column, first.SortOrder );
+		}
 	}
 
 	public class GridColumnCollection : Collection<GridColumn>

@@ -84,8 +84,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool ShowIndicator { get; set; } = true;
 		public bool ColumnAutoWidth { get; set; } = true;
 		public bool ShowColumnHeaders { get; set; } = true;
-		public bool ShowHorizontalLines { get; set; } = true;
-		public bool ShowVerticalLines { get; set; } = true;
+		public DefaultBoolean ShowHorizontalLines { get; set; }
+		public DefaultBoolean ShowVerticalLines { get; set; }
 		public bool ShowDetailButtons { get; set; } = true;
 		public bool ShowBands { get; set; } = true;
 		public bool EnableAppearanceEvenRow { get; set; }
@@ -206,6 +206,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public int DefaultRelationIndex { get; set; }
 		public string NewItemRowText { get; set; } = string.Empty;
 		public int RowHeight { get; set; } = -1;
+		public Rectangle CustomizationFormBounds { get; set; }
+		public bool SynchronizeClones { get; set; } = true;
+
+		/// <summary>Whether the row has details: the grid has detail levels, or the rows' list serves child lists.</summary>
+		public bool IsMasterRow( int rowHandle )
+			=> IsDataRow( rowHandle ) && OptionsDetail.EnableMasterViewMode && ( ( GridControl?.LevelTree.Nodes.Count ?? 0 ) > 0 || ( DataRows as Data.IRelationList )?.RelationCount > 0 );
 
 		public event RowCellCustomDrawEventHandler CustomDrawCell;
 		public event RowCellStyleEventHandler RowCellStyle;
@@ -213,6 +219,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public event PopupMenuShowingEventHandler PopupMenuShowing;
 		public event MasterRowGetLevelDefaultViewEventHandler MasterRowGetLevelDefaultView;
 		public event MasterRowCanExpandEventHandler MasterRowEmpty;
+		public event MasterRowCanExpandEventHandler MasterRowExpanding;
 		public event CustomMasterRowEventHandler MasterRowExpanded;
 		public event CustomMasterRowEventHandler MasterRowCollapsed;
 		public event RowCellClickEventHandler RowCellClick;
@@ -233,8 +240,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 			g.RowHeadersVisible = OptionsView.ShowIndicator;
 			g.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
 			g.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
-			g.CellBorderStyle = OptionsView.ShowHorizontalLines && OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.Single
-				: OptionsView.ShowHorizontalLines ? DataGridViewCellBorderStyle.SingleHorizontal : OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
+			bool horizontal = OptionsView.ShowHorizontalLines != DefaultBoolean.False, vertical = OptionsView.ShowVerticalLines != DefaultBoolean.False;
+			g.CellBorderStyle = horizontal && vertical ? DataGridViewCellBorderStyle.Single
+				: horizontal ? DataGridViewCellBorderStyle.SingleHorizontal : vertical ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
 			g.ScrollBars = HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.Vertical : ScrollBars.Both;
 			g.SelectionMode = OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect ? DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.RowHeaderSelect;
 			Appearance.SelectedRow.ApplyTo( g.DefaultCellStyle.SelectionBackColor == Color.Empty ? g.DefaultCellStyle : g.DefaultCellStyle );
@@ -349,6 +357,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public void ExpandMasterRow( int rowHandle ) => ExpandMasterRow( rowHandle, DefaultRelationIndex );
 		public void ExpandMasterRow( int rowHandle, int relationIndex )
 		{
+			var can = new MasterRowCanExpandEventArgs( rowHandle, relationIndex );
+			MasterRowExpanding?.Invoke( this, can );
+			if( !can.Allow ) return;
 			if( OptionsDetail.AllowOnlyOneMasterRowExpanded ) foreach( var handle in expandedRelation.Keys.ToList() ) CollapseMasterRow( handle );
 			expandedRelation[ rowHandle ] = relationIndex;
 			MasterRowExpanded?.Invoke( this, new CustomMasterRowEventArgs( rowHandle, relationIndex ) );
@@ -390,11 +401,20 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 		public bool AutoFillDown { get; set; }
 	}
 
-	public class BandedGridColumnCollection : Collection<BandedGridColumn>
+	public class GridBandColumnCollection : Collection<BandedGridColumn>
 	{
 		readonly GridBand band;
-		public BandedGridColumnCollection( GridBand band ) { this.band = band; }
+		public GridBandColumnCollection( GridBand band ) { this.band = band; }
 		public void AddRange( BandedGridColumn[] columns ) { foreach( var c in columns ) Add( c ); }
+		/// <summary>Moves the column to the index among the band's columns.</summary>
+		public void MoveTo( int index, BandedGridColumn column )
+		{
+			if( !Contains( column ) ) return;
+			Items.Remove( column );
+			Items.Insert( Math.Max( 0, Math.Min( index, Count ) ), column );
+			for( int i = 0; i < Count; i++ ) this[ i ].ColVIndex = i;
+			band.View?.LayoutChanged();
+		}
 		protected override void InsertItem( int index, BandedGridColumn item ) { if( Contains( item ) ) return; item.OwnerBand = band; base.InsertItem( index, item ); band.View?.LayoutChanged(); }
 		protected override void RemoveItem( int index ) { if( this[ index ].OwnerBand == band ) this[ index ].OwnerBand = null; base.RemoveItem( index ); band.View?.LayoutChanged(); }
 	}
@@ -402,7 +422,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 	/// <summary>A header over a group of columns; the band's columns are shown in the band order.</summary>
 	public class GridBand
 	{
-		public GridBand() { Columns = new BandedGridColumnCollection( this ); Children = new GridBandCollection( null ); }
+		public GridBand() { Columns = new GridBandColumnCollection( this ); Children = new GridBandCollection( null ); }
 		public string Name { get; set; } = string.Empty;
 		public string Caption { get; set; } = string.Empty;
 		public bool Visible { get; set; } = true;
@@ -411,7 +431,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 		public int MinWidth { get; set; }
 		public object Tag { get; set; }
 		public string ToolTip { get; set; }
-		public BandedGridColumnCollection Columns { get; }
+		public GridBandColumnCollection Columns { get; }
 		public GridBandCollection Children { get; }
 		public OptionsBand OptionsBand { get; } = new OptionsBand();
 		public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
@@ -431,12 +451,22 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 		protected override void ClearItems() { foreach( var b in this ) b.View = null; base.ClearItems(); view?.LayoutChanged(); }
 	}
 
+	/// <summary>A banded view's columns.</summary>
+	public class BandedGridColumnCollection : GridColumnCollection
+	{
+		public BandedGridColumnCollection( ColumnView view ) : base( view ) { }
+		public new BandedGridColumn this[ string fieldName ] => ColumnByFieldName( fieldName ) as BandedGridColumn;
+		public new BandedGridColumn this[ int index ] => (BandedGridColumn)base[ index ];
+	}
+
 	/// <summary>The banded view: the DataGridView shows the visible bands' columns band after band (a column in no band keeps its own place after them).</summary>
 	public class BandedGridView : Grid.GridView
 	{
 		public BandedGridView() { Bands = new GridBandCollection( this ); }
 		public BandedGridView( GridControl grid ) : this() { grid.RegisterView( this ); }
 		public GridBandCollection Bands { get; }
+		public new BandedGridColumnCollection Columns => (BandedGridColumnCollection)base.Columns;
+		protected override GridColumnCollection CreateColumnCollection() => new BandedGridColumnCollection( this );
 
 		protected override IEnumerable<GridColumn> VisibleColumnsInOrder
 		{

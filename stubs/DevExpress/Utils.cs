@@ -122,6 +122,9 @@ namespace DevExpress.Utils
 			};
 		}
 
+		/// <summary>Shows the super tip's lines as the control's tool tip.</summary>
+		public void SetSuperTip( Control control, SuperToolTip superTip ) => toolTip.SetToolTip( control, superTip == null ? null : string.Join( Environment.NewLine, superTip.Items ) );
+
 		protected override void Dispose( bool disposing ) { if( disposing ) toolTip.Dispose(); base.Dispose( disposing ); }
 	}
 
@@ -187,6 +190,15 @@ namespace DevExpress.Utils.Menu
 			foreach( var item in Items ) if( item.Visible ) strip.Items.Add( item.ToToolStripItem() );
 			strip.Show( control, point );
 		}
+	}
+}
+
+namespace DevExpress.Utils.Extensions
+{
+	public static class EnumerableExtensions
+	{
+		/// <summary>Runs the action on each item.</summary>
+		public static void ForEach<T>( this IEnumerable<T> items, Action<T> action ) { foreach( var item in items ) action( item ); }
 	}
 }
 

@@ -184,6 +184,13 @@ namespace DevExpress.XtraGrid.Views.Base
 		public bool AllowChangeColumnParent { get; set; }
 	}
 
+	public class ViewFilter
+	{
+		public string Expression { get; set; } = string.Empty;
+		public bool IsEmpty => string.IsNullOrEmpty( Expression );
+		public void Clear() => Expression = string.Empty;
+	}
+
 	/// <summary>A view of a grid: owns nothing but its grid, name, update lock and layout persistence.</summary>
 	public class BaseView : Component, ISupportInitialize
 	{
@@ -244,7 +251,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		GridColumn focusedColumn;
 		DataGridView boundGrid;
 
-		public ColumnView() { Columns = new GridColumnCollection( this ); }
+		public ColumnView() { Columns = CreateColumnCollection(); }
+		protected virtual GridColumnCollection CreateColumnCollection() => new GridColumnCollection( this );
 
 		public GridColumnCollection Columns { get; }
 		public StyleFormatConditionCollection FormatConditions { get; } = new StyleFormatConditionCollection();
@@ -252,7 +260,9 @@ namespace DevExpress.XtraGrid.Views.Base
 		public ColumnViewOptionsBehavior OptionsBehavior { get; } = new ColumnViewOptionsBehavior();
 		public ColumnViewOptionsFilter OptionsFilter { get; } = new ColumnViewOptionsFilter();
 		public ColumnViewOptionsCustomization OptionsCustomization { get; } = new ColumnViewOptionsCustomization();
-		public string ActiveFilterString { get; set; } = string.Empty;
+		public string ActiveFilterString { get => ActiveFilter.Expression; set => ActiveFilter.Expression = value ?? string.Empty; }
+		public ViewFilter ActiveFilter { get; } = new ViewFilter();
+		public ColumnSortInfoCollection SortInfo { get; } = new ColumnSortInfoCollection();
 		public bool ActiveFilterEnabled { get; set; } = true;
 
 		public event CancelEventHandler ShowingEditor;
@@ -270,6 +280,9 @@ namespace DevExpress.XtraGrid.Views.Base
 		public event InitNewRowEventHandler InitNewRow;
 		public event EventHandler ColumnFilterChanged;
 		public event EventHandler DataSourceChanged;
+		public event EventHandler ColumnChanged;
+		public event DragObjectDropEventHandler DragObjectDrop;
+		internal void RaiseDragObjectDrop( object dragObject, object dropInfo ) => DragObjectDrop?.Invoke( this, new DragObjectDropEventArgs( dragObject, dropInfo ) );
 
 		protected DataGridView Grid => GridControl?.Grid;
 
@@ -300,7 +313,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 
 		internal void OnColumnsChanged() { if( updateCount == 0 && IsInitialized ) GridControl?.RefreshDataSource(); }
-		internal void OnColumnChanged( GridColumn column ) => OnColumnsChanged();
+		internal void OnColumnChanged( GridColumn column ) { OnColumnsChanged(); ColumnChanged?.Invoke( column, EventArgs.Empty ); }
 
 		protected virtual IEnumerable<GridColumn> VisibleColumnsInOrder => Columns.Where( c => c.Visible ).OrderBy( c => c.VisibleIndex );
 		public IList<GridColumn> VisibleColumns => VisibleColumnsInOrder.ToList();
@@ -325,7 +338,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					gridColumn.Width = Math.Max( column.MinWidth, column.Width );
 					gridColumn.MinimumWidth = Math.Max( 2, column.MinWidth );
 					gridColumn.ReadOnly = gridColumn.ReadOnly || column.OptionsColumn.ReadOnly || !column.OptionsColumn.AllowEdit || !OptionsBehavior.Editable || OptionsBehavior.ReadOnly || ( edit?.ReadOnly ?? false );
-					gridColumn.SortMode = column.OptionsColumn.AllowSort && OptionsCustomization.AllowSort ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+					gridColumn.SortMode = column.OptionsColumn.AllowSort != DefaultBoolean.False && OptionsCustomization.AllowSort ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 					gridColumn.Resizable = column.OptionsColumn.AllowSize && !column.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
 					gridColumn.ToolTipText = column.ToolTip;
 					column.AppearanceCell.ApplyTo( gridColumn.DefaultCellStyle );
@@ -652,15 +665,23 @@ namespace DevExpress.XtraGrid.Views.Base
 		void OnCellDoubleClick( object sender, DataGridViewCellEventArgs e )
 		{
 			// a button editor's first button is pressed by double-clicking its cell
-			if( e.RowIndex >= 0 && ColumnOf( e.ColumnIndex )?.ColumnEdit is RepositoryItemButtonEdit edit && edit.Buttons.Count > 0 && edit.Enabled )
+			if( e.RowIndex >= 0 && ColumnOf( e.ColumnIndex )?.ColumnEdit is RepositoryItemButtonEdit edit && edit.Enabled )
 			{
 				var args = new CancelEventArgs();
 				ShowingEditor?.Invoke( this, args );
-				if( !args.Cancel ) edit.PerformClick( this, edit.Buttons[ 0 ] );
+				if( !args.Cancel ) edit.PerformClick( this, edit.Buttons.Count > 0 ? edit.Buttons[ 0 ] : new EditorButton() );
 			}
 		}
 
 		internal void RaiseColumnFilterChanged() => ColumnFilterChanged?.Invoke( this, EventArgs.Empty );
+
+		/// <summary>Sorts the rows by the column where the bound list can sort.</summary>
+		public void SortBy( GridColumn column, ColumnSortOrder order )
+		{
+			int i = GridIndexOf( column );
+			if( i < 0 || order == ColumnSortOrder.None || !( Grid.DataSource == null || ( DataRows as IBindingList )?.SupportsSorting == true ) ) return;
+			Grid.Sort( Grid.Columns[ i ], order == ColumnSortOrder.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending );
+		}
 
 		internal int CompareRows( GridColumn column, object row1, object row2, ColumnSortOrder order )
 		{

@@ -16,6 +16,7 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
         private bool allowDeleteRow = true;
         private bool allowEditRow = true;
         private bool autoCommitAllRows = true;
+        private bool allowNewRowOnGoingDownOnLast = true;
 
         public PeldevioGridControl()
         {
@@ -51,10 +52,22 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             set { autoCommitAllRows = value; ApplyToViews(); }
         }
 
+        /// <summary>Whether pressing Down on the last row may add a new row (the view's NewRowOnMoveNextLastRow too must allow it).</summary>
+        public bool AllowNewRowOnGoingDownOnLast
+        {
+            get { return allowNewRowOnGoingDownOnLast; }
+            set { allowNewRowOnGoingDownOnLast = value; }
+        }
+
         /// <summary>The main view, as the IDE's view.</summary>
         public PeldevioGridViewBase GridView
         {
             get { return MainView as PeldevioGridViewBase; }
+        }
+
+        public PeldevioGridViewBase PeldevioGridView
+        {
+            get { return GridView; }
         }
 
         /// <summary>The row object focused in the main view.</summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.BandedGrid;
+using Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView;
 
 namespace Peldevio.ApplicationFramework.Controls.Grid
 {
@@ -29,6 +30,12 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
 
         /// <summary>Whether the view loads and saves its own layout; false when its owner does it (LoadLayout/SaveLayout).</summary>
         public bool HandleLayoutInternally { get; set; } = true;
+
+        /// <summary>Whether Ctrl+V pastes the clipboard's rows into the cells.</summary>
+        public bool AllowCopyPaste { get; set; }
+
+        /// <summary>Whether pressing Down on the last row adds a new row (where adding rows is allowed).</summary>
+        public bool NewRowOnMoveNextLastRow { get; set; } = true;
 
         /// <summary>The field names of the columns the filter text searches; empty: all columns.</summary>
         public string[] FilteringActivatedColumns { get; set; } = new string[0];
@@ -230,16 +237,21 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
 
         private void OnGridKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Control && e.KeyCode == Keys.V && !Grid.IsCurrentCellInEditMode)
+            if (AllowCopyPaste && e.Control && e.KeyCode == Keys.V && !Grid.IsCurrentCellInEditMode)
             {
                 PasteFromClipboard();
+                e.Handled = true;
+            }
+            else if (e.KeyCode == Keys.Down && NewRowOnMoveNextLastRow && (GridControl as PeldevioGridControl)?.AllowNewRowOnGoingDownOnLast != false && OptionsBehavior.AllowAddRows && RowCount > 0 && FocusedRowHandle == RowCount - 1)
+            {
+                AddNewRow();
                 e.Handled = true;
             }
         }
     }
 
     /// <summary>The IDE's view where single cells are selected.</summary>
-    public class PeldevioGridCellSelectionView : PeldevioGridViewBase
+    public class PeldevioGridCellSelectionView : PeldevioGridProtectableSelectionView
     {
         public PeldevioGridCellSelectionView()
         {
@@ -249,7 +261,7 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
     }
 
     /// <summary>The IDE's view where whole rows are selected.</summary>
-    public class PeldevioGridRowSelectionView : PeldevioGridViewBase
+    public class PeldevioGridRowSelectionView : PeldevioGridProtectableSelectionView
     {
         public PeldevioGridRowSelectionView()
         {
