@@ -462,3 +462,44 @@ namespace DevExpress.XtraEditors
 		}
 	}
 }
+
+namespace DevExpress.XtraEditors
+{
+	/// <summary>A check box editor whose EditValue is its repository item's checked or unchecked value.</summary>
+	public class CheckEdit : BaseEdit
+	{
+		public Repository.RepositoryItemCheckEdit Properties { get; } = new Repository.RepositoryItemCheckEdit();
+		protected override Repository.RepositoryItem PropertiesBase => Properties;
+		public event EventHandler CheckedChanged;
+
+		public bool Checked
+		{
+			get => Equals( EditValue, Properties.ValueChecked );
+			set => EditValue = value ? Properties.ValueChecked : Properties.ValueUnchecked;
+		}
+
+		public CheckState CheckState
+		{
+			get => Checked ? CheckState.Checked : Properties.AllowGrayed && Equals( EditValue, Properties.ValueGrayed ) ? CheckState.Indeterminate : CheckState.Unchecked;
+			set => EditValue = value == CheckState.Checked ? Properties.ValueChecked : value == CheckState.Indeterminate ? Properties.ValueGrayed : Properties.ValueUnchecked;
+		}
+
+		protected override void OnEditValueChanged()
+		{
+			base.OnEditValueChanged();
+			Properties.RaiseCheckedChanged( this );
+			CheckedChanged?.Invoke( this, EventArgs.Empty );
+			Invalidate();
+		}
+
+		protected override void OnClick( EventArgs e ) { base.OnClick( e ); if( !Properties.ReadOnly ) Checked = !Checked; }
+
+		protected override void OnPaint( PaintEventArgs e )
+		{
+			base.OnPaint( e );
+			CheckBoxRenderer.DrawCheckBox( e.Graphics, new Point( 0, Math.Max( 0, ( Height - 13 ) / 2 ) ),
+				CheckState == CheckState.Checked ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : CheckState == CheckState.Indeterminate ? System.Windows.Forms.VisualStyles.CheckBoxState.MixedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal );
+			TextRenderer.DrawText( e.Graphics, Properties.Caption, Font, new Point( 16, Math.Max( 0, ( Height - Font.Height ) / 2 ) ), ForeColor );
+		}
+	}
+}

@@ -210,9 +210,13 @@ namespace DevExpress.XtraGrid.Views.Base
 		public event KeyEventHandler KeyDown;
 		public event EventHandler Layout;
 
+		DataGridView attachedGrid;
+
 		internal virtual void Attach( GridControl grid )
 		{
 			GridControl = grid;
+			if( attachedGrid == grid.Grid ) return;
+			attachedGrid = grid.Grid;
 			grid.Grid.Click += ( s, e ) => Click?.Invoke( this, e );
 			grid.Grid.DoubleClick += ( s, e ) => DoubleClick?.Invoke( this, e );
 			grid.Grid.MouseDown += ( s, e ) => MouseDown?.Invoke( this, e );

@@ -1,14 +1,24 @@
-// Stand-in for Steema TeeChart (Steema.TeeChart, .Drawing, .Pocket): the chart model and control, drawing with plain System.Drawing.
+// Stand-in for Steema TeeChart (Steema.TeeChart, .Drawing, .Pocket; with TEECHART_WPF the same model as Steema.TeeChart.WPF, .WPF.Drawing with WPF colours): the chart model and control, drawing with plain System.Drawing.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+#if TEECHART_WPF
+using Steema.TeeChart.WPF.Drawing;
+using Steema.TeeChart.WPF.Styles;
+using Color = System.Windows.Media.Color;
+#else
 using Steema.TeeChart.Drawing;
 using Steema.TeeChart.Styles;
+#endif
 
+#if TEECHART_WPF
+namespace Steema.TeeChart.WPF.Drawing
+#else
 namespace Steema.TeeChart.Drawing
+#endif
 {
     public enum BevelStyles
     {
@@ -32,33 +42,64 @@ namespace Steema.TeeChart.Drawing
 
         public string Name { get; set; }
 
+#if TEECHART_WPF
+        public double Size { get; set; }
+#else
         public int Size { get; set; }
+#endif
 
         public bool Bold { get; set; }
 
         public bool Italic { get; set; }
 
-        public Color Color { get; set; } = Color.Black;
+        public bool Underline { get; set; }
+
+        public Color Color { get; set; } = ChartColor.Named(System.Drawing.Color.Black);
 
         internal Font ToFont()
         {
-            return new Font(Name, Math.Max(1, Size), (Bold ? FontStyle.Bold : FontStyle.Regular) | (Italic ? FontStyle.Italic : FontStyle.Regular));
+            return new Font(Name, (float)Math.Max(1, Size), (Bold ? FontStyle.Bold : FontStyle.Regular) | (Italic ? FontStyle.Italic : FontStyle.Regular) | (Underline ? FontStyle.Underline : FontStyle.Regular));
         }
+    }
+
+    public class Shape
+    {
+        public bool Visible { get; set; } = true;
+    }
+
+    /// <summary>The colours the model uses, as the build's colour type (System.Drawing, or WPF's with TEECHART_WPF), and their System.Drawing form for drawing.</summary>
+    internal static class ChartColor
+    {
+#if TEECHART_WPF
+        internal static readonly Color Empty = default(Color);
+        internal static Color Named(System.Drawing.Color color) => Color.FromArgb(color.A, color.R, color.G, color.B);
+        internal static System.Drawing.Color ToDrawing(Color color) => IsEmpty(color) ? System.Drawing.Color.Empty : System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        internal static bool IsEmpty(Color color) => color == default(Color);
+#else
+        internal static readonly Color Empty = Color.Empty;
+        internal static Color Named(Color color) => color;
+        internal static Color ToDrawing(Color color) => color;
+        internal static bool IsEmpty(Color color) => color.IsEmpty;
+#endif
     }
 
     public class ChartPen
     {
         public bool Visible { get; set; } = true;
 
-        public Color Color { get; set; } = Color.Black;
+        public Color Color { get; set; } = ChartColor.Named(System.Drawing.Color.Black);
 
         public int Width { get; set; } = 1;
     }
 }
 
+#if TEECHART_WPF
+namespace Steema.TeeChart.WPF
+#else
 namespace Steema.TeeChart
+#endif
 {
-    public class TextShape
+    public class TextShape : Shape
     {
         internal TextShape(Chart chart)
         {
@@ -66,8 +107,6 @@ namespace Steema.TeeChart
         }
 
         public string Text { get; set; } = string.Empty;
-
-        public bool Visible { get; set; } = true;
 
         public ChartFont Font { get; set; }
     }
@@ -88,7 +127,7 @@ namespace Steema.TeeChart
     {
         public Grid()
         {
-            Color = Color.LightGray;
+            Color = ChartColor.Named(System.Drawing.Color.LightGray);
         }
     }
 
@@ -228,7 +267,7 @@ namespace Steema.TeeChart
 
     public class Wall
     {
-        public Color Color { get; set; } = Color.White;
+        public Color Color { get; set; } = ChartColor.Named(System.Drawing.Color.White);
 
         public bool Visible { get; set; } = true;
     }
@@ -250,7 +289,7 @@ namespace Steema.TeeChart
 
         public BevelStyles BevelOuter { get; set; } = BevelStyles.Raised;
 
-        public Color Color { get; set; } = SystemColors.Control;
+        public Color Color { get; set; } = ChartColor.Named(SystemColors.Control);
     }
 
     public class Aspect
@@ -344,17 +383,17 @@ namespace Steema.TeeChart
     /// </summary>
     public class Chart
     {
-        internal Chart(Control parent)
+        private readonly Action invalidate;
+
+        internal Chart(Action invalidate)
         {
-            Parent = parent;
+            this.invalidate = invalidate;
             Header = new TextShape(this) { Text = "TeeChart" };
             Legend = new Legend(this);
             Axes = new Axes(this);
             Zoom = new Zoom(this);
             Series = new SeriesCollection(this);
         }
-
-        internal Control Parent { get; }
 
         public TextShape Header { get; }
 
@@ -374,14 +413,14 @@ namespace Steema.TeeChart
 
         public void Invalidate()
         {
-            Parent?.Invalidate();
+            invalidate?.Invoke();
         }
 
         public void Draw(Graphics graphics, Rectangle bounds)
         {
             if (Panel.Visible)
             {
-                using (var brush = new SolidBrush(Panel.Color))
+                using (var brush = new SolidBrush(ChartColor.ToDrawing(Panel.Color)))
                 {
                     graphics.FillRectangle(brush, bounds);
                 }
@@ -398,7 +437,7 @@ namespace Steema.TeeChart
                 using (Font font = Header.Font.ToFont())
                 {
                     int height = TextRenderer.MeasureText(Header.Text, font).Height;
-                    TextRenderer.DrawText(graphics, Header.Text, font, new Rectangle(area.X, area.Y, area.Width, height), Header.Font.Color, TextFormatFlags.HorizontalCenter);
+                    TextRenderer.DrawText(graphics, Header.Text, font, new Rectangle(area.X, area.Y, area.Width, height), ChartColor.ToDrawing(Header.Font.Color), TextFormatFlags.HorizontalCenter);
                     area = new Rectangle(area.X, area.Y + height + 4, area.Width, area.Height - height - 4);
                 }
             }
@@ -415,12 +454,12 @@ namespace Steema.TeeChart
                     for (int i = 0; i < visible.Count; i++)
                     {
                         int y = legend.Y + 2 + i * (font.Height + 2);
-                        using (var brush = new SolidBrush(visible[i].Color))
+                        using (var brush = new SolidBrush(ChartColor.ToDrawing(visible[i].Color)))
                         {
                             graphics.FillRectangle(brush, legend.X + 4, y + 2, 12, font.Height - 4);
                         }
 
-                        TextRenderer.DrawText(graphics, visible[i].Title, font, new Point(legend.X + 20, y), Legend.Font.Color);
+                        TextRenderer.DrawText(graphics, visible[i].Title, font, new Point(legend.X + 20, y), ChartColor.ToDrawing(Legend.Font.Color));
                     }
 
                     area = new Rectangle(area.X, area.Y, area.Width - width - 4, area.Height);
@@ -436,7 +475,7 @@ namespace Steema.TeeChart
             FitAxes(visible);
             if (Walls.Back.Visible)
             {
-                using (var brush = new SolidBrush(Walls.Back.Color))
+                using (var brush = new SolidBrush(ChartColor.ToDrawing(Walls.Back.Color)))
                 {
                     graphics.FillRectangle(brush, plot);
                 }
@@ -477,7 +516,7 @@ namespace Steema.TeeChart
                 return;
             }
 
-            using (var pen = new Pen(axis.Grid.Color, axis.Grid.Width))
+            using (var pen = new Pen(ChartColor.ToDrawing(axis.Grid.Color), axis.Grid.Width))
             using (Font font = axis.Labels.Font.ToFont())
             {
                 for (int i = 0; i <= 5; i++)
@@ -489,7 +528,7 @@ namespace Steema.TeeChart
                         graphics.DrawLine(pen, x, plot.Top, x, plot.Bottom);
                         if (axis.Labels.Visible)
                         {
-                            TextRenderer.DrawText(graphics, value.ToString("G4"), font, new Point(x - 8, plot.Bottom + 2), Color.Black);
+                            TextRenderer.DrawText(graphics, value.ToString("G4"), font, new Point(x - 8, plot.Bottom + 2), System.Drawing.Color.Black);
                         }
                     }
                     else
@@ -498,7 +537,7 @@ namespace Steema.TeeChart
                         graphics.DrawLine(pen, plot.Left, y, plot.Right, y);
                         if (axis.Labels.Visible)
                         {
-                            TextRenderer.DrawText(graphics, value.ToString("G4"), font, new Rectangle(plot.Left - 40, y - font.Height / 2, 38, font.Height), Color.Black, TextFormatFlags.Right);
+                            TextRenderer.DrawText(graphics, value.ToString("G4"), font, new Rectangle(plot.Left - 40, y - font.Height / 2, 38, font.Height), System.Drawing.Color.Black, TextFormatFlags.Right);
                         }
                     }
                 }
@@ -512,7 +551,7 @@ namespace Steema.TeeChart
                 return;
             }
 
-            using (var pen = new Pen(axis.AxisPen.Color, axis.AxisPen.Width))
+            using (var pen = new Pen(ChartColor.ToDrawing(axis.AxisPen.Color), axis.AxisPen.Width))
             {
                 graphics.DrawLine(pen, from, to);
             }
@@ -520,6 +559,7 @@ namespace Steema.TeeChart
     }
 }
 
+#if !TEECHART_WPF
 namespace Steema.TeeChart.Pocket
 {
     /// <summary>
@@ -530,7 +570,7 @@ namespace Steema.TeeChart.Pocket
         public TChart()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
-            Chart = new Chart(this);
+            Chart = new Chart(Invalidate);
         }
 
         public Chart Chart { get; }
@@ -598,3 +638,4 @@ namespace Steema.TeeChart.Pocket
         }
     }
 }
+#endif

@@ -1,12 +1,21 @@
-// Stand-in for Steema TeeChart (Steema.TeeChart.Styles): series types, drawing with plain System.Drawing.
+// Stand-in for Steema TeeChart (Steema.TeeChart.Styles; with TEECHART_WPF Steema.TeeChart.WPF.Styles with WPF colours): series types, drawing with plain System.Drawing.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
+#if TEECHART_WPF
+using Steema.TeeChart.WPF.Drawing;
+using Color = System.Windows.Media.Color;
+#else
 using Steema.TeeChart.Drawing;
+#endif
 
+#if TEECHART_WPF
+namespace Steema.TeeChart.WPF.Styles
+#else
 namespace Steema.TeeChart.Styles
+#endif
 {
     public enum VerticalAxis
     {
@@ -38,7 +47,7 @@ namespace Steema.TeeChart.Styles
     /// </summary>
     public abstract class Series
     {
-        private static readonly Color[] Palette = { Color.Red, Color.Green, Color.Yellow, Color.Blue, Color.White, Color.Gray, Color.Fuchsia, Color.Teal };
+        private static readonly Color[] Palette = new[] { System.Drawing.Color.Red, System.Drawing.Color.Green, System.Drawing.Color.Yellow, System.Drawing.Color.Blue, System.Drawing.Color.White, System.Drawing.Color.Gray, System.Drawing.Color.Fuchsia, System.Drawing.Color.Teal }.Select(ChartColor.Named).ToArray();
         private static int created;
 
         protected Series(Chart chart)
@@ -79,7 +88,7 @@ namespace Steema.TeeChart.Styles
 
         public int Add(double value)
         {
-            return Add(value, Color.Empty);
+            return Add(value, ChartColor.Empty);
         }
 
         public int Add(double value, Color color)
@@ -89,7 +98,7 @@ namespace Steema.TeeChart.Styles
 
         public int Add(double x, double y)
         {
-            return Add(x, y, Color.Empty);
+            return Add(x, y, ChartColor.Empty);
         }
 
         public int Add(double x, double y, Color color)
@@ -145,10 +154,10 @@ namespace Steema.TeeChart.Styles
             return XValues.Count == YValues.Count ? (IEnumerable<double>)XValues : Enumerable.Range(0, YValues.Count).Select(i => (double)i);
         }
 
-        protected Color PointColor(int index)
+        protected System.Drawing.Color PointColor(int index)
         {
-            Color color = ColorEach && index < Colors.Count && !Colors[index].IsEmpty ? Colors[index] : Color;
-            return color.IsEmpty ? Color : color;
+            Color color = ColorEach && index < Colors.Count && !ChartColor.IsEmpty(Colors[index]) ? Colors[index] : Color;
+            return ChartColor.ToDrawing(ChartColor.IsEmpty(color) ? Color : color);
         }
 
         protected PointF[] Points(Rectangle plot, Axis horizontal, Axis vertical)
@@ -215,7 +224,7 @@ namespace Steema.TeeChart.Styles
                 return;
             }
 
-            using (var pen = new Pen(Color, Math.Max(1, LinePen.Width)))
+            using (var pen = new Pen(ChartColor.ToDrawing(Color), Math.Max(1, LinePen.Width)))
             {
                 graphics.DrawLines(pen, points);
             }
@@ -242,7 +251,7 @@ namespace Steema.TeeChart.Styles
             var polygon = new List<PointF> { new PointF(points[0].X, plot.Bottom) };
             polygon.AddRange(points);
             polygon.Add(new PointF(points[points.Length - 1].X, plot.Bottom));
-            using (var brush = new SolidBrush(Color.FromArgb(160, Color)))
+            using (var brush = new SolidBrush(System.Drawing.Color.FromArgb(160, ChartColor.ToDrawing(Color))))
             {
                 graphics.FillPolygon(brush, polygon.ToArray());
             }

@@ -71,6 +71,12 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
         }
 
         /// <summary>The row object focused in the main view.</summary>
+        public object CurrentRow
+        {
+            get { return GridView?.CurrentRow; }
+        }
+
+        /// <summary>The row object focused in the main view.</summary>
         public object GetSelectedObject()
         {
             return GridView?.GetSelectedObject();

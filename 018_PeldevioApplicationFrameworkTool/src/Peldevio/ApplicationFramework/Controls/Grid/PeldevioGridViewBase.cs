@@ -87,6 +87,12 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
         }
 
         /// <summary>The focused row's object.</summary>
+        public object CurrentRow
+        {
+            get { return GetFocusedRow(); }
+        }
+
+        /// <summary>The focused row's object.</summary>
         public object GetSelectedObject()
         {
             return GetRow(FocusedRowHandle);
