@@ -14,5 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// values derived from it.
         /// </summary>
         void CreatePropertyUndoUnit(string propertyName, IList<string> dependentProperties, string description);
+        void CreatePropertyUndoUnit(System.Windows.FrameworkElement element, string propertyName, string description);
     }
 }

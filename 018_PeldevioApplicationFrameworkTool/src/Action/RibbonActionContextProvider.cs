@@ -7,6 +7,7 @@ using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels;
 using Core.Api.Service;
 using Core.Component.Api.Design;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Action
 {

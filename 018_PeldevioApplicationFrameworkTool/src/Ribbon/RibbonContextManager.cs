@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
         /// </summary>
         protected virtual Interfaces.IRibbonContextProviderService RibbonContextProviderService => Core.Api.Service.ServiceContainerCF.GetService<Interfaces.IRibbonContextProviderService>();
 
-        protected virtual System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer> SetVisibleContextContainersForSelection(System.Collections.ICollection selection)
+        protected virtual System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> SetVisibleContextContainersForSelection(System.Collections.ICollection selection)
         {
             var ribbonContextContainers = RibbonContextProviderService.GetRibbonContextContainers(selection);
             SetContextualRibbonContainers(ribbonContextContainers);
@@ -67,7 +67,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
             return ribbonContextContainers;
         }
 
-        private void SetContextualRibbonContainers(System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer> ribbonContextContainers)
+        private void SetContextualRibbonContainers(System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> ribbonContextContainers)
         {
             try
             {
@@ -104,7 +104,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
             UpdateContent(ribbonContextContainers);
         }
 
-        protected virtual void UpdateContent(System.Collections.Generic.IList<Core.Component.Api.Design.IRibbonContextContainer> ribbonContextContainers)
+        protected virtual void UpdateContent(System.Collections.Generic.IList<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> ribbonContextContainers)
         {
             // Updates are skipped while they are disabled. Without this check, a refresh could run
             // in the middle of SetContextualRibbonContainers.
@@ -192,8 +192,8 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
         Microsoft.Windows.Controls.Ribbon.RibbonTab IRibbonContextManager.SelectedRibbonTab { get => SelectedRibbonTab; set => SelectedRibbonTab = value; }
         Interfaces.IRibbonContextProviderService IRibbonContextManager.RibbonContextProviderService => RibbonContextProviderService;
         string IRibbonContextManager.GetDefaultRibbonContext(System.Collections.ICollection a) => GetDefaultRibbonContext(a);
-        System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer> IRibbonContextManager.SetVisibleContextContainersForSelection(System.Collections.ICollection a) => SetVisibleContextContainersForSelection(a);
-        void IRibbonContextManager.UpdateContent(System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer> a) => UpdateContent(a);
+        System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> IRibbonContextManager.SetVisibleContextContainersForSelection(System.Collections.ICollection a) => SetVisibleContextContainersForSelection(a);
+        void IRibbonContextManager.UpdateContent(System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> a) => UpdateContent(a);
         void IRibbonContextManager.SelectRibbonTab(string a) => SelectRibbonTab(a);
     }
 }

@@ -20,11 +20,11 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
         protected virtual void RemoveProvider(Interfaces.IRibbonContextProvider ribbonContextProvider) => _ribbonContextProviders.Remove(ribbonContextProvider);
         protected virtual void AddFirst(Interfaces.IRibbonContextProvider ribbonContextProvider) => _ribbonContextProviders.Insert(0, ribbonContextProvider);
 
-        protected virtual System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer> GetRibbonContextContainers(System.Collections.ICollection collection)
+        protected virtual System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> GetRibbonContextContainers(System.Collections.ICollection collection)
         {
             // Containers from all providers are joined in provider order. A provider that returns
             // null contributes nothing.
-            var ribbonProvider = new System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer>();
+            var ribbonProvider = new System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer>();
 
             foreach (var contextProvider in _ribbonContextProviders)
             {
@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
         void Interfaces.IRibbonContextProviderService.AddProvider(Interfaces.IRibbonContextProvider a) => AddProvider(a);
         void Interfaces.IRibbonContextProviderService.RemoveProvider(Interfaces.IRibbonContextProvider a) => RemoveProvider(a);
         void Interfaces.IRibbonContextProviderService.AddFirst(Interfaces.IRibbonContextProvider a) => AddFirst(a);
-        System.Collections.Generic.List<Core.Component.Api.Design.IRibbonContextContainer> Interfaces.IRibbonContextProviderService.GetRibbonContextContainers(System.Collections.ICollection a) => GetRibbonContextContainers(a);
+        System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IRibbonContextContainer> Interfaces.IRibbonContextProviderService.GetRibbonContextContainers(System.Collections.ICollection a) => GetRibbonContextContainers(a);
         string Interfaces.IRibbonContextProviderService.GetDefaultRibbonContext(object a)
             => GetDefaultRibbonContext(a);
     }

@@ -1,3 +1,4 @@
+using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.UndoManager
@@ -72,15 +73,15 @@ namespace Peldevio.ApplicationFramework.Tools.UndoManager
             if (lastUndoUnit is IParentUndoUnit)
                 return;
 
-            var parentLastUndoUnit = lastUndoUnit as Controls.Undo.UndoFrameworkElement;
-            if (!(undoUnit is Controls.Undo.UndoFrameworkElement) || parentLastUndoUnit == null)
+            var parentLastUndoUnit = lastUndoUnit as UndoFrameworkElement;
+            if (!(undoUnit is UndoFrameworkElement) || parentLastUndoUnit == null)
                 return;
 
-            var previousUndoUnit = m_UndoUnits.PeekPrevious();
+            var previousUndoUnit = m_UndoUnits.PeekNext();
             if (previousUndoUnit == null)
                 return;
 
-            if (!(previousUndoUnit is Controls.Undo.UndoFrameworkElement))
+            if (!(previousUndoUnit is UndoFrameworkElement))
                 return;
 
             if (!EqualUndoDescription(previousUndoUnit, undoUnit))

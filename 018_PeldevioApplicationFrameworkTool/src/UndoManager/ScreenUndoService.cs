@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using Core.Component.Api.Design;
+using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.UndoManager

@@ -1,4 +1,5 @@
 using Core.Component.Api.Design;
+using Peldevio.ApplicationFramework.Interfaces;
 using System.Collections;
 using System.Collections.Generic;
 

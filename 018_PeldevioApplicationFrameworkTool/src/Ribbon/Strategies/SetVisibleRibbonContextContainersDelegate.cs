@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Core.Component.Api.Design;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
 {
