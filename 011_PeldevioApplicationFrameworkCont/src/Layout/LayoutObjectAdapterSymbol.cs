@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
     {
         #region Fields
 
-        private readonly Controls.Symbol.Symbol baseSymbol;
+        private readonly global::Peldevio.ApplicationFramework.Controls.Symbol.Symbol baseSymbol;
 
         #endregion // Fields
 
@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         /// Initializes a new instance of the <see cref="LayoutObjectAdapterSymbol" /> class.
         /// </summary>
         /// <param name="symbol">The symbol.</param>
-        public LayoutObjectAdapterSymbol(Controls.Symbol.Symbol symbol)
+        public LayoutObjectAdapterSymbol(global::Peldevio.ApplicationFramework.Controls.Symbol.Symbol symbol)
             : base((FrameworkElement)symbol)
         {
             baseSymbol = symbol;
