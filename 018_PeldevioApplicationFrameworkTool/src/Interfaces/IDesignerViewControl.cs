@@ -1,32 +1,29 @@
-using System;
-using System.Windows.Forms;
-
 namespace Peldevio.ApplicationFramework.Interfaces
 {
-    /// <summary>The button bar over a designer view's grid, whose buttons are shown per designed type.</summary>
+    /// <summary>
+    /// The grid view of a designer (tags, alarms, loggers, ...) with its add, delete, settings,
+    /// import/export and extra buttons; the designer view control service sets which it shows.
+    /// </summary>
     public interface IDesignerViewControl
     {
-        /// <summary>The full name of the designed component's type; the button-state actions are keyed by it.</summary>
+        /// <summary>
+        /// Names the kind of item the view edits; the service keys its button-state actions by it.
+        /// </summary>
         string Identifier { get; }
 
-        Control Parent { get; }
-
-        bool ShowImportExportButtons { get; set; }
-
-        bool ShowSettingsButton { get; set; }
-
-        bool ShowExtraButton { get; set; }
+        /// <summary>
+        /// The designer view the control sits in.
+        /// </summary>
+        System.Windows.Forms.Control Parent { get; }
 
         bool ShowAddButton { get; set; }
 
         bool ShowDeleteButton { get; set; }
-    }
 
-    /// <summary>Sets the buttons of designer view controls by the action registered for their designed type.</summary>
-    public interface IDesignerViewControlService
-    {
-        void SetButtonStates(IDesignerViewControl designerViewControl);
+        bool ShowSettingsButton { get; set; }
 
-        void ReplaceSetButtonStatesAction(string identifier, Action<IDesignerViewControl> setButtonStatesAction, ButtonStateActionPriority buttonStateActionPriority);
+        bool ShowImportExportButtons { get; set; }
+
+        bool ShowExtraButton { get; set; }
     }
 }
