@@ -19,6 +19,7 @@ namespace Core.Api.Platform
         WM8 = Windows,
         Pc = Windows,
         PC = Windows,
+        WPF = Windows,
         CE = WindowsCE,
         WinCE = WindowsCE,
         Wince = WindowsCE,

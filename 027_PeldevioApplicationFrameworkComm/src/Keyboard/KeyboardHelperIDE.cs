@@ -11,6 +11,8 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
     using Peldevio.ApplicationFramework.Interfaces.Events;
     using Peldevio.ApplicationFramework.Interfaces.vNext;
     using Core.Api.DI.PlatformFactory;
+    using PlatformFactoryAttribute = Core.Api.DI.PlatformFactory.PlatformFactoryAttribute;
+    using PlatformFactoryDesignTimeUsageAttribute = Core.Api.DI.PlatformFactory.PlatformFactoryDesignTimeUsageAttribute;
     using Core.Api.Platform;
     using Core.Api.ProjectTarget;
     using Core.Api.Service;

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
+using SpecialFolder = System.Environment.SpecialFolder;
 
 namespace Peldevio.ApplicationFramework.Common.Constants
 {
