@@ -2,6 +2,7 @@ using System;
 using Peldevio.ApplicationFramework.Common.DelayInput;
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Interfaces;
+using Screen = System.Windows.Forms.Screen;
 
 namespace Peldevio.ApplicationFramework.Common.DelayInput
 {

@@ -104,7 +104,7 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
             var doubleValue = variantValue.Double;
             // When no interval matches and GetValue reports failure, null is returned rather than
             // a brush.
-            if (!BrushIntervalMapper.GetValue(doubleValue, ref brushCF))
+            if (!BrushIntervalMapper.GetValue(doubleValue, out brushCF))
             {
                 return null;
             }
