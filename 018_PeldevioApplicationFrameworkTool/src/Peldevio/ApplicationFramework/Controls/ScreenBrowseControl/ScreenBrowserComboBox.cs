@@ -8,6 +8,7 @@ using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Controls.ScreenBrowseControl
 {
@@ -18,8 +19,6 @@ namespace Peldevio.ApplicationFramework.Controls.ScreenBrowseControl
     public class ScreenBrowserComboBox : ComboBox
     {
         private const int ThumbnailSize = 32;
-
-        private readonly bool isImageVisible;
 
         private bool isChangingSelection;
 
@@ -32,8 +31,8 @@ namespace Peldevio.ApplicationFramework.Controls.ScreenBrowseControl
 
         public ScreenBrowserComboBox(bool isImageVisible)
         {
-            this.isImageVisible = isImageVisible;
             LoadNoneScreen = true;
+            unselectedText = TextsIde.ScreenBrowserUnselectedText;
             if (!isImageVisible)
             {
                 DisplayMemberPath = nameof(ScreenInfo.DisplayName);
