@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon.PropertyPages
             // Both no selection and the null-object entry clear the target to an empty string
             // rather than storing a name.
             if (selection == null ||
-                selection is Controls.ScreenBrowseControl.ScreenInfoNullObject)
+                selection is Peldevio.ApplicationFramework.Controls.ScreenBrowseControl.ScreenInfoNullObject)
             {
                 _project.AlarmButtonShowScreenTarget = string.Empty;
             }

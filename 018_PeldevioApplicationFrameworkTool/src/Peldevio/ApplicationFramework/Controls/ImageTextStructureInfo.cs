@@ -1,17 +1,13 @@
 namespace Peldevio.ApplicationFramework.Controls
 {
     /// <summary>
-    /// An item of an <see cref="ImageTextComboBox"/>: the name it shows.
+    /// An item of an <see cref="ImageTextComboBox"/> that names a structure (a recipe, a field, an element).
     /// </summary>
-    public class ImageTextStructureInfo
+    public class ImageTextStructureInfo : ImageTextItemInfo
     {
         public ImageTextStructureInfo(string name)
+            : base(name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
-
-        public override string ToString() => Name;
     }
 }
