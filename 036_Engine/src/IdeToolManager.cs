@@ -64,7 +64,7 @@ internal sealed class IdeToolManager : IToolManagerIde
     /// </summary>
     private void Init()
     {
-        using (Core.Utilities.Measurement.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolManagerStopWatch))
+        using (Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolManagerStopWatch))
         {
             _mefCatalog.Compose(this);
         }
@@ -110,20 +110,20 @@ internal sealed class IdeToolManager : IToolManagerIde
 
     private void RunTools()
     {
-        using Core.Utilities.Measurement.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolRunStopWatch);
+        using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolRunStopWatch);
         foreach (ITool tool in ImportedTools)
         {
-            using Core.Utilities.Measurement.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolRunStopWatch1 + tool.Name);
+            using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolRunStopWatch1 + tool.Name);
             tool.Run();
         }
     }
 
     private void InitializeTools()
     {
-        using Core.Utilities.Measurement.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolInitializeStopWatch);
+        using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolInitializeStopWatch);
         foreach (ITool tool in ImportedTools)
         {
-            using Core.Utilities.Measurement.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolInitializeStopWatch1 + tool.Name);
+            using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolInitializeStopWatch1 + tool.Name);
             tool.Init();
 
             EventHandlerExtensions.Fire(_onToolInitialized, tool, EventArgs.Empty);
@@ -132,10 +132,10 @@ internal sealed class IdeToolManager : IToolManagerIde
 
     private void RegisterServices()
     {
-        using Core.Utilities.Measurement.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolRegisterServicesStopWatch);
+        using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolRegisterServicesStopWatch);
         foreach (ITool tool in ImportedTools)
         {
-            using Core.Utilities.Measurement.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolRegiserServicesStopWatch1 + tool.Name);
+            using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolRegiserServicesStopWatch1 + tool.Name);
             // Owner is set right before RegisterServices so the tool registers into the shared
             // container.
             tool.Owner = _services;
@@ -147,11 +147,11 @@ internal sealed class IdeToolManager : IToolManagerIde
 
     private void RegisterFeatureAccess()
     {
-        using Core.Utilities.Measurement.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolRegisterFeatureAccessStopWatch);
+        using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholder = new(IdeToolManager.Log, Resource.ToolRegisterFeatureAccessStopWatch);
         // Only IToolIde tools take part in feature access; other tools are skipped.
         foreach (IToolIde tool in ImportedTools.OfType<IToolIde>())
         {
-            using Core.Utilities.Measurement.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolRegisterFeatureAccessStopWatch1 + ((ITool)tool).Name);
+            using Peldevio.ApplicationFramework.Common.Utilities.Stopwatch placeholderInner = new(IdeToolManager.Log, Resource.ToolRegisterFeatureAccessStopWatch1 + ((ITool)tool).Name);
             tool.RegisterFeatureAccess();
         }
     }

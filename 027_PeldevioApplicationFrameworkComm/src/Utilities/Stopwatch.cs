@@ -4,9 +4,12 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
 using log4net;
+using Peldevio.ApplicationFramework.Measurement;
 
 namespace Peldevio.ApplicationFramework.Common.Utilities
 {
+    using StringExtensions = System.StringExtensions;
+
     /// <summary>
     /// Very very simple stop watch used for getting timing values for performance timing.
     /// </summary>
