@@ -1,4 +1,5 @@
 using System;
+using Core.Component.Api.CodeGeneration;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -10,8 +11,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Interface for adding specific code to the code generation CodeDom tree.
         /// </summary>
-        /// <param name="codeGenerationHelper">Helper interface with several helper methods for adding different code elements.</param>
+        /// <param name="compileUnitGenerator">The compile unit being generated: its namespace, type declaration and designed object.</param>
         /// <param name="serviceProvider">IServiceprovider that provides code generation services.</param>
-        void AddCode(ICodeGenerationHelper codeGenerationHelper, IServiceProvider serviceProvider);
+        void AddCode(ICompileUnitGenerator compileUnitGenerator, IServiceProvider serviceProvider);
     }
 }

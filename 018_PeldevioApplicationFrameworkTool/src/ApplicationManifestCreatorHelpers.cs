@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using v1 = Userland.Packaging.Metadata.v1;

@@ -1,4 +1,6 @@
 using System;
+using Microsoft.Build.Construction;
+using Microsoft.Build.Evaluation;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using System;

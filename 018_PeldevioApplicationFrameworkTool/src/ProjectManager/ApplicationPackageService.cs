@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using Peldevio.ApplicationFramework.Common.Constants;
 using EncryptionLibrary;
 using Peldevio.ApplicationFramework.Common.Utilities;

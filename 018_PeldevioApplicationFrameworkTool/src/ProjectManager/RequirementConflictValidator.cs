@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

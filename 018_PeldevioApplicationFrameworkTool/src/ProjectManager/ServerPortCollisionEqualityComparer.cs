@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
     using System.Collections.Generic;

@@ -8,6 +8,7 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.IO;
 using Core.Component.Api.CodeGeneration;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Utilities;
 using Microsoft.CSharp;
 

@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using EncryptionLibrary;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Constants;

@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using Core.Api.Feature;
 using Core.Api.Service;
 using Core.Api.Utilities;

@@ -1,3 +1,4 @@
+using Core.Api.RuntimeRequirement;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;

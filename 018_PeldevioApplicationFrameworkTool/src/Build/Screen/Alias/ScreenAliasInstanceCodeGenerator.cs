@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
     using System;
     using System.CodeDom;
     using Core.CodeGenerationUtilities;
+    using Peldevio.ApplicationFramework.Interfaces;
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 

@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom;
 using Core.CodeGenerationUtilities;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Controls;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
