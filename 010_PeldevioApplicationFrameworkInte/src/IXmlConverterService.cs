@@ -49,5 +49,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         /// <param name="xmlConverter"></param>
         void RegisterConverter(IXmlConverter xmlConverter);
+
+        /// <summary>
+        /// The version of the last converter, written into the files' processing instruction.
+        /// </summary>
+        Version LastConverterVersion { get; }
     }
 }

@@ -1,3 +1,5 @@
+using System.Xml;
+
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
@@ -6,5 +8,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IObjectSerializer : IObjectDeserializer
     {
         string SerializeToString(object objectToSerialize);
+
+        void SerializeToFile(object objectToSave, string filePath);
+
+        XmlDocument Load(string fileName);
     }
 }

@@ -6,7 +6,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
-using Common.Api.Interfaces;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -18,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
     {
         private const string VersionPattern = @", Version=\d+.\d+.\d+.\d+";
 
-        internal static Type GetTypeWithoutAssemblyQualifiedName( string fullName )
+        internal static Type GetTypeByFullname( string fullName )
         {
             Type ret = null;
             try
@@ -33,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
             return ret;
         }
 
-        internal static Type GetType( string fullName )
+        internal static Type FindType( string fullName )
         {
             // Accepts only a name with exactly one "Version=...," segment. A name without one, or
             // with several (such as generic arguments that carry versions), resolves to null.
@@ -57,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
 
         private static Version GetVersion( string version )
         {
-            return new Version( version.Split( '=' ).Last() );
+            return new Version( version.Split( '=' ).Last().TrimEnd( ',' ) );
         }
 
         private static string RemoveAssemblyQualifiedNameVersion( string className )

@@ -474,6 +474,24 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
             }
         }
 
+        /// <summary>
+        /// Serializes each property of a component, as the reader (ReadProperties) finds them again: a primitive
+        /// or a string is written as its value.
+        /// </summary>
+        private void SerializeComponentProperties(object component, XmlNode node)
+        {
+            if (component.GetType().IsPrimitive || component is string)
+            {
+                SerializeUsingConverter(component, node);
+                return;
+            }
+
+            foreach (PropertyDescriptor propertyDescriptor in GetPropertyDescriptors(component))
+            {
+                SerializeProperty(component, node, propertyDescriptor);
+            }
+        }
+
         private bool ShouldSerializeProperty(PropertyDescriptor propertyDescriptor, object component)
         {
             return propertyDescriptor.ShouldSerializeValue(component);

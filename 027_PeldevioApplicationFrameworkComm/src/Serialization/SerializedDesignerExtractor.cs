@@ -14,6 +14,44 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
             _objectSerializerFactory = objectSerializerFactory;
         }
 
+        public Type DeserializeType(string fileName)
+        {
+            var typeName = (string)GetMainObjectAttribute(Load(fileName), SerializedObjectNodes.TypeAttributeName);
+            if (string.IsNullOrEmpty(typeName))
+                return null;
+
+            return TypeHelper.FindType(typeName) ?? TypeHelper.GetTypeByFullname(typeName);
+        }
+
+        public string GetNameInDesignerFile(string filePath)
+        {
+            return (string)GetMainObjectAttribute(Load(filePath), SerializedObjectNodes.NameAttributeName);
+        }
+
+        public void SetNameInDesignerFile(string name, string filePath)
+        {
+            var document = Load(filePath);
+            var nameAttribute = GetMainObjectAttribute(document, SerializedObjectNodes.NameAttributeName);
+            if (nameAttribute == null)
+                return;
+
+            nameAttribute.Value = name;
+            document.Save(filePath);
+        }
+
+        private XDocument Load(string filePath)
+        {
+            return _objectSerializerFactory.GetXDocumentLoader().Load(filePath);
+        }
+
+        /// <summary>
+        /// The attribute of the serialized main object (the root's first element), by its local name.
+        /// </summary>
+        private static XAttribute GetMainObjectAttribute(XDocument document, string localName)
+        {
+            return document.Root?.Elements().FirstOrDefault()?.Attributes().FirstOrDefault(a => a.Name.LocalName == localName);
+        }
+
         /// <summary>
         /// Tries to extract the designer information from an xdocument, where the objects have
         /// been serialized.

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Xml;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Interfaces;
+using INameCreationService = Peldevio.ApplicationFramework.Interfaces.INameCreationService;
 
 namespace Peldevio.ApplicationFramework.Common.Serialization
 {

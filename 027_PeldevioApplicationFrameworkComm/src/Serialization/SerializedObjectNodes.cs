@@ -3,20 +3,24 @@ using Peldevio.ApplicationFramework.Common.Constants;
 namespace Peldevio.ApplicationFramework.Common.Serialization
 {
     /// <summary>
-    /// Element and attribute names of the project item files the object serializer writes and reads. The
-    /// names are those the runtime's SerializerConstants and the project file converters read and write for
-    /// the same elements; where no code shows a name, the member's own name stands for it.
+    /// Element and attribute names of the files the object serializer writes and reads. ObjectSerializer reads
+    /// its files back through its base ObjectSerializerCF, so the names are the ones that base reads (root "o",
+    /// "type" and "objectType" without a namespace, "value", "k"/"v"); others come from SerializerConstants;
+    /// where no code shows a name, the member's own name stands for it.
     /// </summary>
     public static class SerializedObjectNodes
     {
-        public const string NodeRootName = SerializerConstants.RootElementName;
+        public const string NodeRootName = "o";
         public const string ObjectNodeName = SerializerConstants.ObjectElementName;
-        public const string ObjectSerializerNamespaceUri = SerializerConstants.SerializerNamespace;
-        public const string NameAttributeName = SerializerConstants.NameAttributeName;
-
         /// <summary>
-        /// The type attribute in the serializer's namespace (d1p1:type in the converters' project items).
+        /// ObjectSerializerCF reads the type attribute without a namespace.
         /// </summary>
+        public const string ObjectSerializerNamespaceUri = "";
+        /// <summary>
+        /// The site name, which ObjectSerializerCF hands to CreateInstance.
+        /// </summary>
+        public const string NameAttributeName = "objectType";
+
         public const string TypeAttributeName = "type";
 
         /// <summary>
@@ -27,9 +31,9 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
         public const string InstanceDescriptorParameterName = SerializerConstants.ParameterElementName;
 
         /// <summary>
-        /// A value written through its type converter (primitive.value in the converters' project items).
+        /// A value written through its type converter, read back by ObjectSerializerCF as the primitive value.
         /// </summary>
-        public const string ConverterAttributeName = SerializerConstants.PrimitiveValueAttributeName;
+        public const string ConverterAttributeName = "value";
 
         public const string ObjectNodeEventsName = SerializerConstants.EventsElementName;
         public const string ObjectEventNoteName = SerializerConstants.EventElementName;
@@ -42,11 +46,11 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
         public const string ObjectNodeSinkEventsQuery = "{0}/{1}";
 
         /// <summary>
-        /// A dictionary entry and its key and value, as the X2 name converter reads them.
+        /// A dictionary entry (the X2 name converter's name) and its key and value, as ObjectSerializerCF reads them.
         /// </summary>
         public const string DictionaryObjectName = "KeyValuePair";
-        public const string DictionaryKeyName = "Key";
-        public const string DictionaryValueName = "Value";
+        public const string DictionaryKeyName = "k";
+        public const string DictionaryValueName = "v";
 
         /// <summary>
         /// A collection's Capacity property, which is read but not set.
@@ -57,7 +61,11 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
         /// No code in the repository shows these names: each holds its own name.
         /// </summary>
         public const string SerializerAttributeName = nameof(SerializerAttributeName);
-        public const string DataItemAttributeName = nameof(DataItemAttributeName);
+
+        /// <summary>
+        /// An instance descriptor's data item argument, read back under the type attribute.
+        /// </summary>
+        public const string DataItemAttributeName = TypeAttributeName;
         public const string DataItemNameAttributeName = nameof(DataItemNameAttributeName);
     }
 }
