@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Alarm;
 using Peldevio.ApplicationFramework.Controls.DatabaseViewer;
-using Peldevio.ApplicationFramework.Interfaces.Licensing;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

@@ -8,7 +8,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
-using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;

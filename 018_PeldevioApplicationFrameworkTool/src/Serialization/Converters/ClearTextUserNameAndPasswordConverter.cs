@@ -8,8 +8,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Security;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Serialization.Exceptions;
-using Peldevio.ApplicationFramework.Tools.Serialization.Projects;
 using System;
 using System.IO;
 using System.Collections.Generic;

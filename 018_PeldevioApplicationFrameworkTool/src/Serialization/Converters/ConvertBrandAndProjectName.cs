@@ -6,7 +6,6 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
-using Peldevio.ApplicationFramework.Common.Constant.XmlAttribute.Project;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

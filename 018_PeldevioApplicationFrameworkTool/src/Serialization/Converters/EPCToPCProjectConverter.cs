@@ -1,6 +1,5 @@
 using System.IO;
 using System.Xml.Linq;
-using Peldevio.ApplicationFramework.Tools.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

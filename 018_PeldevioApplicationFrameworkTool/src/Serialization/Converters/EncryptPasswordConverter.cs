@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using Peldevio.ApplicationFramework.Common.Constant.DataSourceContainer;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
 

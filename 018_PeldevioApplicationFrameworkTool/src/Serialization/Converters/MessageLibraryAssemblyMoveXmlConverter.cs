@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
-using Peldevio.ApplicationFramework.Environment;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Controls.Screen;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
-using Peldevio.IconPack;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

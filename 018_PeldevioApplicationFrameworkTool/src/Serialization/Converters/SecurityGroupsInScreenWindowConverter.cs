@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Logging;
 using Peldevio.ApplicationFramework.Tools.Utilities;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml.Linq;
-using Peldevio.ApplicationFramework.Tools.Storage.Features;
 using Core.Api.Utilities;
 using Core.Api.Service;
 using Core.Api.Feature;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Bevel;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

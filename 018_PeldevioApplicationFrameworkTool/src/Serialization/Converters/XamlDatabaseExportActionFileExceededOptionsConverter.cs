@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Tools.Action;
-using Peldevio.ApplicationFramework.Tools.Converters;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

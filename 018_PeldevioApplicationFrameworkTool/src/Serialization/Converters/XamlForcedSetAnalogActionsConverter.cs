@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Peldevio.ApplicationFramework.Tools.Action;
-using Peldevio.ApplicationFramework.Tools.Serialization.Actions;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Peldevio.ApplicationFramework.Tools.CodeGeneration.Generators;
-using Peldevio.ApplicationFramework.Tools.Common;
-using Peldevio.ApplicationFramework.Tools.Serialization.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Controls.Screen;
-using Peldevio.ApplicationFramework.Tools.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

@@ -8,7 +8,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage;
 using Peldevio.ApplicationFramework.Tools.Serialization;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
-using Peldevio.ApplicationFramework.Tools.ToolBoxCommandText;
 
 using static Core.Api.Service.ServiceContainerCF;
 

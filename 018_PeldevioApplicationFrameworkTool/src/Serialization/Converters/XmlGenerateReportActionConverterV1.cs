@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
 using Peldevio.ApplicationFramework.Tools.Action;
-using Peldevio.ApplicationFramework.Tools.Converters;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

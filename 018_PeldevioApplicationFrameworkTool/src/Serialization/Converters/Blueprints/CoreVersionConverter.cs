@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using Peldevio.ApplicationFramework.Common.Legacy;
-using Peldevio.ApplicationFramework.Common.XmlSerializationConstants;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
-using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Constants;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
-using Peldevio.ApplicationFramework.Tools.OCI.Contracts.Serialization;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generation

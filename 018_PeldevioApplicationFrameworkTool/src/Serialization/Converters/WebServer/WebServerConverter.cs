@@ -7,7 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.WebServer
     using System.Xml.Linq;
     using Conversion.Pipeline.Contexts;
     using Conversion.Pipeline.Interfaces;
-    using Declarations;
     using EncryptionLibrary;
 
     internal class WebServerConverter : IProjectConverter, IConverter<ProjectConversionContext>

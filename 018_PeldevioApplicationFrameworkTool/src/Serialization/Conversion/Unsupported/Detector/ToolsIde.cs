@@ -16,7 +16,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
     using System.Windows.Controls;
-    using Peldevio.ApplicationFramework.Common.Cache;
 
     internal abstract partial class UnsupportedFeatureOPCUA_Base
     {

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Controls.Graphics.Converter;
 
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
