@@ -1,5 +1,4 @@
 using Core.Api.Actions.Interfaces;
-using Core.Api.Actions.Model;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.DataLogger;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.ImportExport
 {

@@ -6,7 +6,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Dialogs;
-using Peldevio.ApplicationFramework.Controls.ControllerManager.OpcTreeView;
 
 
 namespace Peldevio.ApplicationFramework.Tools.ImportExport

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Common.Csv;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger
 {

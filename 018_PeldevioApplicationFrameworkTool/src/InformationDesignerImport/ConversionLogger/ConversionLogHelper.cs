@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Web;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger.Resources;
-using Peldevio.ApplicationFramework.Tools.Resources;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger
 {

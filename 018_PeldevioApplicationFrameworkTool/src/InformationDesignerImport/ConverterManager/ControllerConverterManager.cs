@@ -5,14 +5,12 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Common.DocumentModel;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private;
 using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArrays;
 using System.Collections.Generic;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
-using Peldevio.ApplicationFramework.InformationDesignerImport.API.Serializers;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager

@@ -1,7 +1,6 @@
 #region Usings
 
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.ConversionApi.Controls;
 
 #endregion
 

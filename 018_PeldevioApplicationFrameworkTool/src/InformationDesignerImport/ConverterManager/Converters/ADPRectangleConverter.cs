@@ -1,6 +1,5 @@
 #region Usings
 
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.ConversionApi.Controls;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 
 #endregion

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager;
-using Peldevio.ApplicationFramework.Tools.Logging;
 using System.Collections.Generic;
 using Core.Api.Service;
 

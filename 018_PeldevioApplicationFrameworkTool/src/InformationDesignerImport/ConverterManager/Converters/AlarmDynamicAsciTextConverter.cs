@@ -1,6 +1,5 @@
 using System;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.InformationDesigner;
 using Peldevio.ApplicationFramework.Tools.Symbol;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Tools.ProjectConfiguration;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.InformationDesigner;
 using Peldevio.ApplicationFramework.Tools.MessageLibrary;
 using Peldevio.ApplicationFramework.Tools.ProjectConfiguration;
 

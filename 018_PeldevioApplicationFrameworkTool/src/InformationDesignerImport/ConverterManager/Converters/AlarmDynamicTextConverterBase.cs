@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Peldevio.ApplicationFramework.Common.DesignerItems;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Serialization;

@@ -1,8 +1,5 @@
 using System.Windows;
-using Peldevio.ApplicationFramework.Common.Bevel;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Controls;
-using Peldevio.ApplicationFramework.Common.DesignerItems;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -1,7 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
     using System.Windows;
-    using Exceptions;
 
     [ElementConverter("IONamingContainer")]
     public class IONamingContainerConverter : ConverterBase

@@ -5,7 +5,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     using System.Linq;
     using System.Windows;
     using Peldevio.ApplicationFramework.InformationDesignerImport.API;
-    using Exceptions;
 
     [ElementConverter("IONaming")]
     public class IONamingConverter : ConverterBase

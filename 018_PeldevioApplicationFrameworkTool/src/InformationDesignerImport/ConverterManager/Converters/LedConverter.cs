@@ -3,9 +3,7 @@ using System.Linq;
 using System.Windows;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using Peldevio.ApplicationFramework.Common.ExpressionInterfaces;
 using Peldevio.ApplicationFramework.Controls.Blink;
-using Peldevio.ApplicationFramework.Controls.Dynamics;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -4,8 +4,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     using System.Windows;
     using Common.Dynamics;
     using Controls;
-    using Controls.Dynamics;
-    using Controls.OpcClient.Bindings;
 
     [ElementConverter("GrLibText")]
     public class LibTextConverter : StaticTextConverter

@@ -2,12 +2,8 @@ using System;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Controls.WindowsControls;
-using Peldevio.ApplicationFramework.Interfaces.IOAccess.DataTypes;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
-using Peldevio.ApplicationFramework.Tools.DataExchange;
 using System.Windows;
-using Peldevio.ApplicationFramework.Common.Graphics.Controls;
-using Peldevio.ApplicationFramework.Interfaces.Controls.WindowsControls;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

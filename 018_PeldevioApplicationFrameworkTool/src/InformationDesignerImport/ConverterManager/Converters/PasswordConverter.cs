@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.DataExchange;
 using Peldevio.ApplicationFramework.Tools.Security;
-using Peldevio.ApplicationFramework.Interfaces.IOAccess.DataTypes;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -2,7 +2,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 {
     using System.Windows;
 
-    using Peldevio.ApplicationFramework.Controls.Container;
     using Peldevio.ApplicationFramework.Controls.Controls;
 
     /// <summary>

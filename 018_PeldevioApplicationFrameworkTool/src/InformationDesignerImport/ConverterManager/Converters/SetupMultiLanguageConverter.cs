@@ -1,7 +1,6 @@
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage;
-using Peldevio.ApplicationFramework.Interfaces.IOAccess.DataTypes;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

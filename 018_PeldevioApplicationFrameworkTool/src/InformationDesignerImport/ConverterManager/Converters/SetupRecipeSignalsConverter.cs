@@ -1,11 +1,8 @@
 using System;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.ResourceUtilities.Library;
 using Peldevio.ApplicationFramework.Tools.ImportExport;
 using Peldevio.ApplicationFramework.Tools.Recipe;
 using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters;
-using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.Interfaces;
-using Peldevio.ApplicationFramework.Tools.Runtime.Language;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

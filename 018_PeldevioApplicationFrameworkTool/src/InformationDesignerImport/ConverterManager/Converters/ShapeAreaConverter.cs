@@ -1,7 +1,4 @@
 using System.Windows;
-using Peldevio.ApplicationFramework.Tools.DataExchange;
-using Peldevio.ApplicationFramework.Interfaces.Controls.Controls;
-using Peldevio.ApplicationFramework.Common.Graphics.Controls;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

@@ -1,7 +1,5 @@
 using System;
-using Peldevio.ApplicationFramework.Common.Math;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
-using Peldevio.ApplicationFramework.Tools.DataExchange;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Tools.DataExchange;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 using Peldevio.ApplicationFramework.Tools.MessageLibrary;
-using Peldevio.ApplicationFramework.Tools.DataExchange;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

@@ -8,13 +8,10 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Controls.Api.Bindings.DataSources;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Controls.Bindings;
 using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interop.DataSource;
-using OemTranslator;
-using Peldevio.ApplicationFramework.Tools.Common.GammaScript;
 using Peldevio.ApplicationFramework.Tools.Report;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private

@@ -6,9 +6,7 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterLibrary.Helper;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Interfaces;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewModels;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Shapes;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Controls.Dynamics;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
 using System.Drawing;
 

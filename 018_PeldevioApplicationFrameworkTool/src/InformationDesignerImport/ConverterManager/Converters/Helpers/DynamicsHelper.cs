@@ -1,10 +1,6 @@
-using Peldevio.ApplicationFramework.Common.Resources;
-using Peldevio.ApplicationFramework.Common.TrendInterop;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Trend;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Extensions;
-using Peldevio.ApplicationFramework.Tools.Serialization.Converter.IgtMigrationTool.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Widgets.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Script.Editor;
 using System.Collections.Generic;
 

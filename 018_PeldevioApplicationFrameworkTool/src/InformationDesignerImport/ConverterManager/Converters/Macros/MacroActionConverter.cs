@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.XdImportData;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Macros
 {
