@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Hosts Windows Forms controls and WPF elements as modal forms, tool windows and document
     /// windows. It also loads and saves the desktop layout.
     /// </summary>
-    public interface IWindowServiceIde : IWindowService
+    public interface IWindowServiceIde : WindowManagement.IWindowService
     {
         /// <summary>
         /// Returns the Form so the caller can show it modally. The bitmap is its icon.
@@ -18,15 +18,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Form CreateModalForm(Control controlToBeSited, string windowTitle, System.Drawing.Bitmap bitmap);
         Form CreateModalForm(Control controlToBeSited, string windowTitle);
 
-        IWindow CreateWindow(Control controlToBeSited, string windowTitle, System.Drawing.Bitmap bitmap);
-        IWindow CreateWindow(Control controlToBeSited, string windowTitle);
-        IWindow CreateWindow(FrameworkElement element, string windowTitle);
+        WindowManagement.IWindow CreateWindow(Control controlToBeSited, string windowTitle, System.Drawing.Bitmap bitmap);
+        WindowManagement.IWindow CreateWindow(Control controlToBeSited, string windowTitle);
+        WindowManagement.IWindow CreateWindow(FrameworkElement element, string windowTitle);
         
         /// <summary>
         /// toolName identifies the tool window, while windowTitle is only its caption.
         /// </summary>
-        IToolWindow CreateToolWindow(FrameworkElement element, string toolName, string windowTitle);
-        IToolWindow CreateToolWindow(FrameworkElement element, string toolName, string windowTitle, Uri imageUri); 
+        IToolWindow CreateToolWindow(Func<FrameworkElement> contentProvider, string toolName, string windowTitle, bool allowFloating);
+        IToolWindow CreateToolWindow(Func<FrameworkElement> contentProvider, string toolName, string windowTitle, string overlayImage, bool allowFloating);
+        T CreateAutoHideToolWindow<T>(Func<FrameworkElement> contentProvider, string toolName, string windowTitle, string overlayImage, bool allowFloating);
+        IToolWindow GetToolWindow(string key);
+        void EnableToolWindowsAndRibbon(bool enable);
+        void EnableSwitcher();
+        void DisableSwitcher();
 
         IDocumentWindow CreateDocumentWindow(FrameworkElement control, string windowTitle, string windowName);
         IDocumentWindow CreateDocumentWindow(FrameworkElement control, string windowTitle);

@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// Defines a Dockable window, it adds the ability to display left and right panes.
     /// </summary>
-    public interface IDocumentWindow : IWindow
+    public interface IDocumentWindow : WindowManagement.IWindow
     {
         /// <summary>
         /// Adds a DataItemUsageCounter control to the designer's toolstrip. 
@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Instead of a finished control, this overload takes a callback that builds the pane's
         /// control. The control then comes from the callback rather than from the caller.
         /// </summary>
-        IPane AddPane(string text, System.Drawing.Image image, string name, CreateControlCallback callback);
+        IPane AddPane(string text, System.Drawing.Image image, string name, WindowManagement.CreateControlCallback callback);
 
         /// <summary>
         /// Displays the content of a specified pane.
@@ -45,9 +45,19 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool ShowPane(IPane pane);
 
         /// <summary>
-        /// Determines if the active pane is the Script pane.
+        /// Displays the first pane whose control has exactly this type.
         /// </summary>
-        bool IsScriptPaneActive { get; }
+        bool ShowPane(Type paneControlType);
+
+        /// <summary>
+        /// Determines if the active pane is the screen designer.
+        /// </summary>
+        bool IsCurrentPaneScreenDesigner { get; }
+
+        /// <summary>
+        /// The pane shown now.
+        /// </summary>
+        IPane CurrentPane { get; }
 
         /// <summary>
         /// Determines if the window has overflow navigator panes.
@@ -78,6 +88,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Gets or sets the name of the window.
         /// </summary>
         /// <value>The name of the window.</value>
-        string Name { get; }
+        string Name { get; set; }
     }
 }

@@ -4,6 +4,8 @@ using Core.Component.Engine.Design;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using Peldevio.ApplicationFramework.Interfaces.Events;
+using CreateControlCallback = Peldevio.ApplicationFramework.Interfaces.WindowManagement.CreateControlCallback;
 using Peldevio.ApplicationFramework.Tools.Event;
 using System;
 using System.Collections.Generic;

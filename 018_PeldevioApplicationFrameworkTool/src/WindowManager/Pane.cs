@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Forms.Integration;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using CreateControlCallback = Peldevio.ApplicationFramework.Interfaces.WindowManagement.CreateControlCallback;
 
 namespace Peldevio.ApplicationFramework.Tools.WindowManager
 {

@@ -8,6 +8,8 @@ using System.Windows.Input;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using Peldevio.ApplicationFramework.Interfaces.Events;
+using CreateControlCallback = Peldevio.ApplicationFramework.Interfaces.WindowManagement.CreateControlCallback;
 using System.Windows.Forms.Integration;
 
 namespace Peldevio.ApplicationFramework.Tools.WindowManager

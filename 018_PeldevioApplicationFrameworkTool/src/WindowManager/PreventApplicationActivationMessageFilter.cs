@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Peldevio.ApplicationFramework.Tools.ObjectNotification;
-using Peldevio.ApplicationFramework.Common.Toolkit;
 
 namespace Peldevio.ApplicationFramework.Tools.WindowManager
 {

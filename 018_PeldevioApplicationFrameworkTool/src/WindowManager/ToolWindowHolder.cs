@@ -1,11 +1,9 @@
 using System;
 using ActiproSoftware.Windows.Controls.Docking;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.Media;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
-using Peldevio.ApplicationFramework.Resources.Fonts;
-using Peldevio.ApplicationFramework.Common.Toolkit;
+using IToolWindow = Peldevio.ApplicationFramework.Interfaces.IToolWindow;
 using System.Windows;
 using System.Windows.Forms.Integration;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Microsoft.Win32;
@@ -11,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
     /// Default IWindow implementation: all operations are no-ops, the window reports itself
     /// visible, enabled, not created and not active, and subclasses override what they support.
     /// </summary>
-    public abstract class WindowHolder : IWindow
+    public abstract class WindowHolder : IWindow, IDisposable
     {
         #region Member variables
 
