@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindow = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindow;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.MessageBox;
 using Peldevio.ApplicationFramework.Tools.Storage;

@@ -15,6 +15,7 @@ using Peldevio.ApplicationFramework.Decorators;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindow = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindow;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.NavigationManager.Features;
 using Peldevio.ApplicationFramework.Tools.NavigationManager.Properties;

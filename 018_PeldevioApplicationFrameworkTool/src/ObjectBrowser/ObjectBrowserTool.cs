@@ -2,6 +2,7 @@ using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindow = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindow;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System;
 using System.ComponentModel.Composition;

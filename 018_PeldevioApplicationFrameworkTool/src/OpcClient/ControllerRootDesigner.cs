@@ -11,6 +11,7 @@ using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Features;

@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Controls.PropertyGrid;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindow = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindow;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Tools.Localization;

@@ -23,6 +23,7 @@ using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.Security;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations;

@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.LoadOnDemand
 {

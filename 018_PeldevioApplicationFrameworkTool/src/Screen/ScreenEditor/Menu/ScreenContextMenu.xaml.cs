@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
