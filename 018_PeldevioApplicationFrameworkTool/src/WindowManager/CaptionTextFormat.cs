@@ -18,7 +18,13 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
         /// <summary>
         /// Indicates that the caption text contains the project name, product name and build version.
         /// </summary>
-        ProjectName_ProductName_Build
+        ProjectName_ProductName_Build,
 
+        // The names the window manager and the caption helper use for these.
+        Default = ProductName,
+        Short = ProductName,
+        Long = ProductName_Build,
+        Full = ProjectName_ProductName_Build,
+        LongWithPath = ProjectName_ProductName_Build
     }
 }

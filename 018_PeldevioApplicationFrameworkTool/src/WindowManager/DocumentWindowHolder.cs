@@ -5,6 +5,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Interfaces.Events;
+using IDesignerWindow = Core.Component.Engine.Design.IDesignerWindow;
 using CreateControlCallback = Peldevio.ApplicationFramework.Interfaces.WindowManagement.CreateControlCallback;
 using Peldevio.ApplicationFramework.Tools.Event;
 using System;

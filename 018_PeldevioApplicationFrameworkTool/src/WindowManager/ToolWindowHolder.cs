@@ -1,5 +1,7 @@
 using System;
 using ActiproSoftware.Windows.Controls.Docking;
+using Peldevio.ApplicationFramework.Resources.Fonts;
+using Peldevio.ApplicationFramework.Common.Toolkit;
 using Peldevio.ApplicationFramework.Common.Media;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
