@@ -28,5 +28,22 @@ namespace Tests.IdeScreen
             Assert.True(script.IndexOf(handler) > script.IndexOf("class Screen1"));
             Assert.Equal(script.IndexOf(handler), script.LastIndexOf(handler));
         }
+    
+        [Fact]
+        public void CreateEventHandler_HandlersGoInsideTheClass_AndAreFoundAsCompatible()
+        {
+            var generator = new CSharpScriptGenerator();
+            var disposed = TypeDescriptor.GetEvents(typeof(Component))["Disposed"];
+            string script = null;
+
+            generator.CreateEventHandler(disposed, "Button1_Disposed", "Screen1", ref script);
+            generator.CreateEventHandler(disposed, "Button2_Disposed", "Screen1", ref script);
+
+            // Both handlers sit before the class's closing brace, which is followed only by the
+            // namespace's.
+            var classEnd = script.LastIndexOf('}', script.LastIndexOf('}') - 1);
+            Assert.True(script.IndexOf("Button2_Disposed") < classEnd);
+            Assert.Equal(new[] { "Button1_Disposed", "Button2_Disposed" }, generator.GetCompatibleMethods(disposed, script));
+        }
     }
 }

@@ -26,10 +26,9 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             {
                 if (methodSignatureRule == null)
                 {
-                    // Matches the word just before an opening parenthesis when whitespace precedes
-                    // it; the lookbehind rejects words that follow an equals sign, so calls on the
-                    // right of an assignment are skipped.
-                    methodSignatureRule = new Regex(@"(?<=\s)\w+(?<!=\s*)(?=\s*\()", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                    // A return type, the method name and the parameter list followed by an opening
+                    // brace, so calls (which end in ';' or sit in an expression) are skipped.
+                    methodSignatureRule = new Regex(@"(?<RETURNTYPE>[\w.]+(?:<[\w.,\s]+>)?(?:\[\])?)\s+(?<METHODNAME>\w+)\s*\((?<PARAMETERS>[^()]*)\)\s*\{", RegexOptions.Compiled);
                 }
                 return methodSignatureRule;
             }
@@ -41,9 +40,8 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             {
                 if (methodParametersRule == null)
                 {
-                    // Lazy match stops at the first closing parenthesis, so a parameter list
-                    // holding nested parentheses is cut short.
-                    methodParametersRule = new Regex(@"\(.*?\)", RegexOptions.Singleline | RegexOptions.Compiled);
+                    // One "type name" pair of a parameter list, e.g. "System.EventArgs e".
+                    methodParametersRule = new Regex(@"(?<PARAMTYPE>[\w.]+(?:<[\w.,\s]+>)?(?:\[\])?)\s+(?<PARAMNAME>\w+)", RegexOptions.Compiled);
                 }
                 return methodParametersRule;
             }
@@ -55,10 +53,9 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             {
                 if (classEndRule == null)
                 {
-                    // Matches the empty position just after the last closing brace in the whole
-                    // text; Singleline lets the lookahead cross line breaks, so this is where
-                    // members are appended.
-                    classEndRule = new Regex(@"(?<=})(?!.*})", RegexOptions.Singleline | RegexOptions.Compiled);
+                    // The class's closing brace: the script class sits in a namespace, so it is the
+                    // brace followed by just one more (the namespace's) up to the end.
+                    classEndRule = new Regex(@"}(?=[^}]*}[^}]*$)", RegexOptions.Compiled);
                 }
                 return classEndRule;
 

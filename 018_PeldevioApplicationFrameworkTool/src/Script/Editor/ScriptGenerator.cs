@@ -185,7 +185,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
                         // signature.
                         if (paramName != string.Empty)
                             if (paramType != string.Empty)
-                                parsedMethod.AddParameter(paramName, paramType);
+                                parsedMethod.AddParameter(paramType, paramName);
 
                         paramMatch = paramMatch.NextMatch();
                     }
