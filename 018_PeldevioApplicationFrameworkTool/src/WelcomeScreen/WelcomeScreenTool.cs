@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Windows;
-using Peldevio.ApplicationFramework.Common.Properties;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Api.DI;
 using Core.Api.Service;
