@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
-using Opc.Da;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -45,51 +44,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         IControllerProtocol GetControllersProtocol(string progId, ITerminal terminal);
 
-        ///<summary>
-        /// Gets the tagname of the selected tagname in a Direct controller selection window or OpcController selection window depending
-        /// on the selected brand. The selected window will then provide also the tag name.
-        /// </summary>
-        string GetOpcServerDataItemByBrowse(IDataSourceContainer dataSourceContainer, string currentItemName);
-        /// <summary>
-        /// This overload takes an owner window handle, so the browse dialog is parented to that
-        /// window; the other overload takes no owner.
-        /// </summary>
-        string GetOpcServerDataItemByBrowse(IDataSourceContainer dataSourceContainer, string currentItemName, IntPtr owner);
-
-        /// <summary>
-        /// Gets a list of tag names from the selected controller
-        /// </summary>
-        IList<string> GetOpcServerDataItemsByBrowse(IDataSourceContainer dataSourceContainer);
-        /// <summary>
-        /// Owner-window variant of the multi-item browse; it returns the list of selected tag
-        /// names.
-        /// </summary>
-        IList<string> GetOpcServerDataItemsByBrowse(IDataSourceContainer dataSourceContainer, IntPtr owner);
-
-        /// <summary>
-        /// Returns one property collection per item identifier, read from the given connected OPC
-        /// DA server.
-        /// </summary>
-        ItemPropertyCollection[] GetDataTypeProperties(Opc.ItemIdentifier[] itemIdentifiers, Opc.Da.IServer opcServer);
-
-        /// <summary>
-        /// This overload checks by tag id against the server, while the overload taking an
-        /// ItemProperty checks a property that has already been read.
-        /// </summary>
-        bool IsTypeSupported(string tagItemID, Opc.Da.IServer opcServer);
-
-        bool IsTypeSupported(Opc.Da.ItemProperty itemProperty);
-
-        /// <summary>
-        /// Returns an OPC DA server that is already connected at the given URL.
-        /// </summary>
-        Opc.Da.IServer CreateConnectedOpcServer(string opcRootUrl);
-
         /// <summary>
         /// When InitializeService is running in the background (spawned from Peldevio.Ide.exe)
         /// we want to be able to explicit run InitializeService when the user actually wants
         /// to change the used controller.
         /// </summary>
         void Init();
+
+        /// <summary>
+        /// Browses for the controllers on the calling thread and returns when the lists are ready.
+        /// </summary>
+        void Initialize();
     }
 }

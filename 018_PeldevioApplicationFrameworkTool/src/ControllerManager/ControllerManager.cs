@@ -16,6 +16,7 @@ using System.Threading;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
 using Core.Api.DI;
+using DriverType = Peldevio.ApplicationFramework.Interfaces.Constants.DriverFormat;
 
 #endregion
 

@@ -8,6 +8,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Opc;
 using OpcCom;
+using Opc.Da;
 using Server=Opc.Da.Server;
 using ItemIdentifier=Opc.ItemIdentifier;
 using Peldevio.ApplicationFramework.Controls.ControllerManager;

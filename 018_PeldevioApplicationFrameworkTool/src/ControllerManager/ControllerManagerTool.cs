@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
 		public string PlatformFlags { get; set; }
 		public string ComFlags { get; set; }
 		public string DriverInitializationString { get; set; }
-		public Constants.DriverFormat DriverFormat { get; set; }
+		public Interfaces.Constants.DriverFormat DriverFormat { get; set; }
 		public bool IsQualityAssured { get; set; }
 		public string Corresponding2xProgId { get; set; }
 	}

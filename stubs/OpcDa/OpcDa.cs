@@ -1,0 +1,76 @@
+// Stand-in for the OPC classic .NET API's namespace Opc.Da (IServer, Server, PropertyID, ItemProperty, ItemPropertyCollection).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Opc.Da
+{
+    /// <summary>An item property's id; 1 is the item's canonical data type.</summary>
+    public struct PropertyID
+    {
+        public PropertyID(int code)
+        {
+            Code = code;
+        }
+
+        public int Code { get; }
+    }
+
+    public static class Property
+    {
+        public static readonly PropertyID DATATYPE = new PropertyID(1);
+    }
+
+    public class ItemProperty
+    {
+        public PropertyID ID { get; set; }
+        public object Value { get; set; }
+        public string ItemName { get; set; }
+    }
+
+    /// <summary>The properties read for one item; ResultID tells why none were read.</summary>
+    public class ItemPropertyCollection : ICollection, IEnumerable<ItemProperty>
+    {
+        private readonly List<ItemProperty> properties = new List<ItemProperty>();
+
+        public ItemPropertyCollection(ItemIdentifier itemId)
+        {
+            ItemName = itemId == null ? null : itemId.ItemName;
+            ItemPath = itemId == null ? null : itemId.ItemPath;
+        }
+
+        public string ItemName { get; }
+        public string ItemPath { get; }
+        public string ResultID { get; set; }
+
+        public ItemProperty this[int index] => properties[index];
+        public int Count => properties.Count;
+        public void Add(ItemProperty property) => properties.Add(property);
+
+        object ICollection.SyncRoot => this;
+        bool ICollection.IsSynchronized => false;
+        void ICollection.CopyTo(Array array, int index) => ((ICollection)properties).CopyTo(array, index);
+        public IEnumerator<ItemProperty> GetEnumerator() => properties.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => properties.GetEnumerator();
+    }
+
+    public interface IServer : Opc.IServer
+    {
+        ItemPropertyCollection[] GetProperties(ItemIdentifier[] itemIds, PropertyID[] propertyIDs, bool returnValues);
+    }
+
+    /// <summary>A DA server a client connects to; the calls go to the server the factory created.</summary>
+    public class Server : Opc.Server, IServer
+    {
+        public Server(IFactory factory, URL url) : base(factory, url)
+        {
+        }
+
+        public ItemPropertyCollection[] GetProperties(ItemIdentifier[] itemIds, PropertyID[] propertyIDs, bool returnValues)
+        {
+            var server = ConnectedServer as IServer;
+            if (server == null) throw new InvalidOperationException("The server is not connected.");
+            return server.GetProperties(itemIds, propertyIDs, returnValues);
+        }
+    }
+}
