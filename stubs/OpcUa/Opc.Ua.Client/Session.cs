@@ -55,6 +55,12 @@ namespace Opc.Ua.Client
 
         Task<WriteResponse> WriteAsync(RequestHeader requestHeader, WriteValueCollection nodesToWrite, CancellationToken ct);
 
+        OperationLimits OperationLimits { get; }
+
+        Task<BrowseResponse> BrowseAsync(RequestHeader requestHeader, ViewDescription view, uint requestedMaxReferencesPerNode, BrowseDescriptionCollection nodesToBrowse, CancellationToken ct);
+
+        Task<BrowseNextResponse> BrowseNextAsync(RequestHeader requestHeader, bool releaseContinuationPoints, ByteStringCollection continuationPoints, CancellationToken ct);
+
         Task<DataValue> ReadValueAsync(NodeId nodeId, CancellationToken ct = default);
 
         Task<StatusCode> CloseAsync(bool closeChannel, CancellationToken ct = default);

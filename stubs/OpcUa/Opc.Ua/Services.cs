@@ -30,6 +30,22 @@ namespace Opc.Ua
         public const uint Value = 13;
         public const uint DataType = 14;
         public const uint ValueRank = 15;
+        public const uint ArrayDimensions = 16;
+        public const uint UserAccessLevel = 18;
+
+        /// <summary>The attribute's name as the specification spells it; null for an unknown id.</summary>
+        public static string GetBrowseName(uint identifier)
+        {
+            foreach (var field in typeof(Attributes).GetFields())
+            {
+                if (field.IsLiteral && (uint)field.GetValue(null) == identifier)
+                {
+                    return field.Name;
+                }
+            }
+
+            return null;
+        }
     }
 
     /// <summary>Well-known variable nodes of every server.</summary>
@@ -110,6 +126,22 @@ namespace Opc.Ua
 
     public static class ClientBase
     {
+        /// <summary>A response must hold one result for each item of the request.</summary>
+        public static void ValidateResponse<TRequest, TResult>(IList<TResult> response, IList<TRequest> request)
+        {
+            ValidateResponse((IEnumerable)response, request);
+        }
+
+        /// <summary>Diagnostics, when the server returns any, must stand one for each item of the request.</summary>
+        public static void ValidateDiagnosticInfos<TRequest>(DiagnosticInfoCollection response, IList<TRequest> request)
+        {
+            if (response != null && response.Count > 0 && response.Count != request.Count)
+            {
+                throw new ServiceResultException(StatusCodes.BadUnexpectedError,
+                    string.Format("The server returned {0} diagnostics for {1} requested items.", response.Count, request.Count));
+            }
+        }
+
         /// <summary>A response must hold one result for each item of the request.</summary>
         public static void ValidateResponse(IEnumerable response, IEnumerable request)
         {

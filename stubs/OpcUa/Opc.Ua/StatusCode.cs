@@ -84,6 +84,12 @@ namespace Opc.Ua
         public const uint BadUnexpectedError = 0x80010000;
         public const uint BadCertificateInvalid = 0x80120000;
         public const uint BadSecurityChecksFailed = 0x80130000;
+        public const uint BadTimeout = 0x800A0000;
+        public const uint BadUserAccessDenied = 0x801F0000;
+        public const uint BadIdentityTokenRejected = 0x80210000;
+        public const uint BadAttributeIdInvalid = 0x80350000;
+        public const uint BadNoContinuationPoints = 0x804B0000;
+        public const uint BadNotFound = 0x803E0000;
         public const uint BadCertificateTimeInvalid = 0x80140000;
         public const uint BadCertificateIssuerTimeInvalid = 0x80150000;
         public const uint BadCertificateHostNameInvalid = 0x80160000;
