@@ -14,10 +14,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// システム要件のプロジェクト生成をします。
         /// </summary>
         /// <param name="systemRequirementCollection">システム要件のコレクションを指定します。</param>
-        /// <returns>生成した <see cref="ProjectManager.SystemRequirements"/> のインスタンスを返します。</returns>
-        public static ProjectManager.SystemRequirements Create(IReadOnlyCollection<SystemRequirement> systemRequirementCollection)
+        /// <returns>生成した <see cref="SystemRequirements"/> のインスタンスを返します。</returns>
+        public static SystemRequirements Create(IReadOnlyCollection<SystemRequirement> systemRequirementCollection)
         {
-            var generatedSystemRequirements = new ProjectManager.SystemRequirements();
+            var generatedSystemRequirements = new SystemRequirements();
 
             // Requirements are applied in collection order. For single-valued settings, a later
             // requirement with the same setting overwrites an earlier one.
@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件プロジェクトを指定します。</param>
         /// <param name="requirement">システム要件を指定します。</param>
-        private static void Generate(ProjectManager.SystemRequirements systemRequirements, SystemRequirement requirement)
+        private static void Generate(SystemRequirements systemRequirements, SystemRequirement requirement)
         {
             // Each cast below throws InvalidCastException if the requirement object does not have
             // the class expected for its Setting. A Setting with no case here is ignored.
@@ -116,7 +116,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件のプロジェクトを指定します。</param>
         /// <param name="systemRequirement">DHCPシステム要件を指定します。</param>
-        private static void Generate(ProjectManager.SystemRequirements systemRequirements, DhcpSystemRequirement systemRequirement)
+        private static void Generate(SystemRequirements systemRequirements, DhcpSystemRequirement systemRequirement)
         {
             // The interface entry is created on first use, so the settings of one interface can
             // come in any order and end up in one shared entry.
@@ -132,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件のプロジェクトを指定します。</param>
         /// <param name="systemRequirement">IPアドレスのシステム要件を指定します。</param>
-        private static void Generate(ProjectManager.SystemRequirements systemRequirements, IPAddressSystemRequirement systemRequirement)
+        private static void Generate(SystemRequirements systemRequirements, IPAddressSystemRequirement systemRequirement)
         {
             systemRequirements.NetworkInterfaceRequirements.AddInitializedForKey(
                 systemRequirement.InterfaceNumber,
@@ -145,7 +145,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件のプロジェクトを指定します。</param>
         /// <param name="systemRequirement">ネットワークのシステム要件を指定します。</param>
-        private static void GenerateSubnetMask(ProjectManager.SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
+        private static void GenerateSubnetMask(SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
         {
             systemRequirements.NetworkInterfaceRequirements.AddInitializedForKey(
                 systemRequirement.InterfaceNumber,
@@ -159,7 +159,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件のプロジェクトを指定します。</param>
         /// <param name="systemRequirement">ネットワークのシステム要件を指定します。</param>
-        private static void GenerateDefaultGateway(ProjectManager.SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
+        private static void GenerateDefaultGateway(SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
         {
             systemRequirements.NetworkInterfaceRequirements.AddInitializedForKey(
                 systemRequirement.InterfaceNumber,
@@ -173,7 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件のプロジェクトを指定します。</param>
         /// <param name="systemRequirement">ネットワークのシステム要件を指定します。</param>
-        private static void GeneratePrimaryDnsServer(ProjectManager.SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
+        private static void GeneratePrimaryDnsServer(SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
         {
             systemRequirements.NetworkInterfaceRequirements.AddInitializedForKey(
                 systemRequirement.InterfaceNumber,
@@ -187,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         /// <param name="systemRequirements">システム要件のプロジェクトを指定します。</param>
         /// <param name="systemRequirement">ネットワークのシステム要件を指定します。</param>
-        private static void GenerateSecondaryDnsServer(ProjectManager.SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
+        private static void GenerateSecondaryDnsServer(SystemRequirements systemRequirements, NetworkSystemRequirement systemRequirement)
         {
             systemRequirements.NetworkInterfaceRequirements.AddInitializedForKey(
                 systemRequirement.InterfaceNumber,
