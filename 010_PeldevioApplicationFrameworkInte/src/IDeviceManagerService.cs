@@ -10,11 +10,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         IProjectItem DeviceManagerProjectItem { get; }
 
+        /// <summary>
+        /// Adds the devices marked to load on startup that the project lacks; tells whether any was added.
+        /// </summary>
+        bool CreateDefaultDevices();
+
         void AddDevice(Type deviceType);
 
         void DeleteDevice(IProjectItem outputDeviceProjectItem);
 
-        List<IProjectItem> OutputDeviceProjectItems { get; }
+        IList<IProjectItem> OutputDeviceProjectItems { get; }
 
         T GetOutputDevice<T>() where T : class;
     }
