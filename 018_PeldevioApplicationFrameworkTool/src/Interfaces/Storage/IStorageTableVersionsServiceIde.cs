@@ -10,6 +10,8 @@ namespace Peldevio.ApplicationFramework.Interfaces.Storage
     /// </summary>
     public interface IStorageTableVersionsServiceIde
     {
+        IStorageTableVersions GetStorageTableVersions();
+
         void SerializeStorageTableVersionsFile(string resourcesDir);
     }
 }
