@@ -25,11 +25,11 @@ internal class MergersProvider : IMergersProvider
 
     public IEnumerable<IMerger> GetParallelMergers()
     {
-        // Sorting by dependency happens before filtering. Only Parallel mergers with the Merger
+        // Sorting by dependency happens before filtering. Only Parallell mergers with the Xml
         // strategy are returned.
         var sortedMergers = MergerDepenencySorter<IMerger>.Sort(this.mergers);
-        var filteredMerges = sortedMergers.Where(m => m.Metadata.Strategy == Strategy.Merger &&
-                                                      m.Metadata.Execution == ExecutionType.Parallel);
+        var filteredMerges = sortedMergers.Where(m => m.Metadata.Strategy == MergeStrategy.Xml &&
+                                                      m.Metadata.Execution == MergeExecution.Parallell);
         
         // Value creates each merger lazily, on first enumeration.
         return filteredMerges.Select(m => m.Value);
@@ -38,9 +38,9 @@ internal class MergersProvider : IMergersProvider
     public IEnumerable<IResultDependentMerger> GetResultMergers()
     {
         var sortedMergers = MergerDepenencySorter<IResultDependentMerger>.Sort(this.resultMergers);
-        // Result-dependent mergers are kept only if their execution type is Sequencial.
-        var filteredMerges = sortedMergers.Where(m => m.Metadata.Strategy == Strategy.Merger &&
-                                                     m.Metadata.Execution == ExecutionType.Sequencial);
+        // Result-dependent mergers are kept only if their execution type is Sequence.
+        var filteredMerges = sortedMergers.Where(m => m.Metadata.Strategy == MergeStrategy.Xml &&
+                                                     m.Metadata.Execution == MergeExecution.Sequence);
         
         return filteredMerges.Select(m => m.Value);
     }

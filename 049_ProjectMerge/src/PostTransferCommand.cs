@@ -30,5 +30,5 @@ internal class PostTransferCommand : TransferCommandsMergeBase
     /// handles merging.
     /// </summary>
     protected override IEnumerable<XElement> SelectTransferCommands(XmlFileInfo xmlFile) =>
-        _projectFileCommandTransferCommandsExtractor.ExtractPostTransferElements(xmlFile: xmlFile);
+        transferCommandsExtractor.ExtractPostTransferElements(projectFileXml: xmlFile);
 }

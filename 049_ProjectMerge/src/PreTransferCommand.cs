@@ -29,5 +29,5 @@ internal class PreTransferCommand : TransferCommandsMergeBase
     /// Selects pre-transfer elements; all selection and merge logic lives in the base.
     /// </summary>
     protected override IEnumerable<XElement> SelectTransferCommands(XmlFileInfo xmlFile) => 
-        _projectFileCommandTransferCommandsExtractor.ExtractPreTransferElements(xmlFile: xmlFile);
+        transferCommandsExtractor.ExtractPreTransferElements(projectFileXml: xmlFile);
 }

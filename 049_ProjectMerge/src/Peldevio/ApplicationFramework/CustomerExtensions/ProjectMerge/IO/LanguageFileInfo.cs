@@ -40,14 +40,14 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO
       {
         // The key stays null when no header was read, and then no header line is written.
         if (Headers.Key != null)
-          streamWriter.WriteLine(StringExtensions.CurrentCultureFormat("{0}{1}{2}",
+          streamWriter.WriteLine(System.StringExtensions.CurrentCultureFormat("{0}{1}{2}",
             ImportExportHelper.FormatTextForCSV(Headers.Key, CsvSeperator), //{0}=Text
             CsvSeperator, //{1}=csv separator
             ImportExportHelper.FormatTextForCSV(Headers.Value, CsvSeperator))); //{2}=Translation
 
         if (LanguageTexts == null) return;
         foreach (var keyValuePair in LanguageTexts)
-          streamWriter.WriteLine(StringExtensions.CurrentCultureFormat("{0}{1}{2}",
+          streamWriter.WriteLine(System.StringExtensions.CurrentCultureFormat("{0}{1}{2}",
             ImportExportHelper.FormatTextForCSV(keyValuePair.Key, CsvSeperator), //{0}=Text
             CsvSeperator, //{1}=csv separator
             ImportExportHelper.FormatTextForCSV(keyValuePair.Value,CsvSeperator))); //{2}=Translation

@@ -59,6 +59,36 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
             return status;
         }
 
+        /// <summary>
+        /// The language dictionaries (*.lng) of both projects must hold each text once: the merge's
+        /// language command loads them as key/value dictionaries, and a text listed twice in one file
+        /// is reported here as a conflicting dictionary, which stops the merge before it starts.
+        /// </summary>
+        private ValidationStatus ValidateDictionaryConflicts(MergeProjectsInfo mergeProjectsInfo, StringBuilder messages)
+        {
+            var status = ValidationStatus.Passed;
+            foreach (var projectPath in new[] { mergeProjectsInfo.TemplateInfo.ProjectFolderPath, mergeProjectsInfo.ExtensionInfo.ProjectFolderPath })
+            {
+                if (!_directoryService.DirectoryExists(projectPath))
+                {
+                    continue;
+                }
+                foreach (var file in _directoryService.GetAllFiles(projectPath, "*.lng"))
+                {
+                    try
+                    {
+                        _fileInfoFactory.CreateFileInfo<LanguageFileInfo>(file).LoadCsvDocument();
+                    }
+                    catch (ArgumentException)
+                    {
+                        status |= ValidationStatus.ConflictingDictionary;
+                        messages.AppendLine(String.Format(ProjectMergeTextsIde.MergeLng_Conflict_In_MultiLanguage, file));
+                    }
+                }
+            }
+            return status;
+        }
+
         private XmlFileInfo GetProjectFile(string projectPath)
         {
             // Single() throws InvalidOperationException when the folder holds zero or several
