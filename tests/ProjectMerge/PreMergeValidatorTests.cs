@@ -22,7 +22,7 @@ namespace Tests.ProjectMerge
             var folder = Path.Combine(root, name);
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, name + ".x4proj"), "<Project />");
-            File.WriteAllText(Path.Combine(folder, "Designer.lng"), dictionary);
+            File.WriteAllText(Path.Combine(folder, "Designer.de-DE.csv"), dictionary);
             return new ProjectInfo { ProjectFolderPath = folder };
         }
 
@@ -39,7 +39,7 @@ namespace Tests.ProjectMerge
             var status = validator.ValidateAll(new MergeProjectsInfo(template, extension, null, Path.Combine(root, "Out")), out var details);
 
             Assert.Equal(ValidationStatus.ConflictingDictionary, status);
-            Assert.Contains(Path.Combine(extension.ProjectFolderPath, "Designer.lng"), details);
+            Assert.Contains(Path.Combine(extension.ProjectFolderPath, "Designer.de-DE.csv"), details);
             Assert.DoesNotContain(template.ProjectFolderPath + Path.DirectorySeparatorChar, details);
         }
     }

@@ -9,6 +9,8 @@ using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Resources;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Peldevio.ApplicationFramework.Tools.MultiLanguage;
+using Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
 {
@@ -60,9 +62,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
         }
 
         /// <summary>
-        /// The language dictionaries (*.lng) of both projects must hold each text once: the merge's
-        /// language command loads them as key/value dictionaries, and a text listed twice in one file
-        /// is reported here as a conflicting dictionary, which stops the merge before it starts.
+        /// The language dictionaries of both projects (the files the multi-language serializer names)
+        /// must hold each text once: the merge loads them as key/value dictionaries, and a text listed
+        /// twice in one file is reported here as a conflicting dictionary, which stops the merge.
         /// </summary>
         private ValidationStatus ValidateDictionaryConflicts(MergeProjectsInfo mergeProjectsInfo, StringBuilder messages)
         {
@@ -73,7 +75,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
                 {
                     continue;
                 }
-                foreach (var file in _directoryService.GetAllFiles(projectPath, "*.lng"))
+                var fileNames = new[] { MultiLanguageSerializer.GetFileNameFormat<DesignerResourceItem>(), MultiLanguageSerializer.GetFileNameFormat<TextIDResourceItem>(), MultiLanguageSerializer.GetFileNameFormat<ResourceItem>() };
+                foreach (var file in fileNames.SelectMany(name => _directoryService.GetAllFiles(projectPath, String.Format(name, "*"))))
                 {
                     try
                     {
