@@ -21,6 +21,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         TxFSEW,
         X2,
         BoX2,
-        ACP2
+        ACP2,
+        // A PC target in this group gets 1 data item from the PC runtime's licence service (059), others 40; no terminal names it here.
+        Hidden
     }
 }

@@ -654,7 +654,13 @@ namespace Peldevio.ApplicationFramework.Tools.License
             WrongPanelTypeInProject,
             WrongPanelHardware,
             WrongPanelBrandID,
-            WrongPanelOemID
+            WrongPanelOemID,
+            // The statuses the PC runtime's licence service (059) sets: an unsupported brand, simulation,
+            // and the capacity reservation's limited and demo answers.
+            Invalid,
+            Valid,
+            Limited,
+            Demo
         }
     }
 }

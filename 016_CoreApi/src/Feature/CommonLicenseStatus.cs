@@ -20,6 +20,14 @@ namespace Core.Api.Feature {
     /// <summary>
     /// The licens status is exceeded.
     /// </summary>
-    Exceeded
+    Exceeded,
+
+    /// <summary>
+    /// A capacity reservation's answers as the PC runtime's licence service (059) reads them: only
+    /// ReservationPossible grants the reservation.
+    /// </summary>
+    ReservationPossible,
+    LimitationReached,
+    DemoMode
   }
 } 

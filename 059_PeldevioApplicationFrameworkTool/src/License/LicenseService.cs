@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Tools.License
 
 		private void ShowMessageBox(string header, string body)
 		{
-			messageBoxServiceLazy.Value.Show(header, body, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, DialogResult.OK);
+			messageBoxServiceLazy.Value.Show(header, body, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Exclamation, PeldevioDialogResult.OK);
 		}
 
 		protected override bool IsPanelBrandIdValid()
@@ -198,7 +198,7 @@ namespace Peldevio.ApplicationFramework.Tools.License
 						return base.MaxLimitDataitems;
 					}
 
-					if (TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().PanelTypeGroup != Core.Api.ProjectTarget.PanelTypeGroup.Hidden)
+					if (TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().PanelTypeGroup != PanelTypeGroup.Hidden)
 					{
 						isLimitedTarget = true;
 					}

@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Tools.License
 		private static readonly Guid internalId = new Guid("AEF9E119-96B4-4176-AF17-4C654848761A");
 
 		public PCRTProductFeature()
-			: base(runtimeActivated: false)
+			: base(false, true)
 		{
 			// Resolved lazily, so the brand service is only needed once ExternalId or FriendlyName
 			// is read.
@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.License
 		private readonly static Guid internalId = new Guid("C26799C0-9E4F-41CF-B91A-74E7B0956AD9");
 
 		public PCRTTagLevelFeature()
-			: base(runtimeActivated: false)
+			: base(false, true)
 		{
 		}
 

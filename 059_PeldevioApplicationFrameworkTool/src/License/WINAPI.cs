@@ -13,6 +13,8 @@ namespace Peldevio.ApplicationFramework.Tools.License
 
 		public const uint GENERIC_READ = 0x80000000;
 		public const uint OPEN_EXISTING = 3;
+		/// <summary>CTL_CODE(FILE_DEVICE_KEYBOARD, 104, METHOD_OUT_DIRECT, FILE_ANY_ACCESS): reads an input report from a HID device.</summary>
+		public const uint IOCTL_HID_GET_INPUT_REPORT = 0x000B01A2;
 
 		/// <summary>
 		/// CreateFile returns this when the open fails. Test for it before passing the handle to
