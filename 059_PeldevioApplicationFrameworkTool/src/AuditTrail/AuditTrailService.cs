@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             using (var saveFileDialog = new SaveFileDialog())
             {
                 saveFileDialog.Filter = FileDialogFilters.DatabaseFiles.Value;
-                saveFileDialog.Title = TextsCF.AuditTrailSave.GetTranslation();
+                saveFileDialog.Title = Texts.AuditTrailSave.GetTranslation();
                 // Only the file name of the current storage file is suggested; the folder is left
                 // to the dialog.
                 saveFileDialog.FileName = System.IO.Path.GetFileName(this.Storage.FileName);
@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
                 {
                     // The warning is optional; without a message box the dialog simply reopens.
                     if(this.MessageBox != null)
-                        this.MessageBox.Show(TextsCF.AuditTrailCannotChooseCancel.GetTranslation(), TextsCF.AuditTrailCannotChooseCancelHeader.GetTranslation(), MessageBoxButtons.OK, MessageBoxIcon.Warning, DialogResult.Yes);
+                        this.MessageBox.Show(TextsCF.AuditTrailCannotChooseCancel.GetTranslation(), TextsCF.AuditTrailCannotChooseCancelHeader.GetTranslation(), PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.Yes);
 
                     // Recursion repeats until the user confirms a file, so each cancel adds one
                     // stack frame.

@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
 
         public ScreenManagerTool(ILazy<IBindingService> bindingService)
         {
-            Assertion.Assert.IsNotNull(bindingService, nameof(bindingService));
+            Assert.IsNotNull(bindingService, nameof(bindingService));
             Log.Debug("Creating ScreenManagerTool");
             Name = "ScreenManagerTool";
             this.bindingService = bindingService;

@@ -29,7 +29,7 @@ internal class SplashScreenHelper
         {
             // Off the UI thread, re-enter this method on the window's dispatcher from a pool task,
             // so the calling thread never blocks on the UI thread.
-            Task.Factory.StartNew(() => SplashScreen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(ShowSplashScreen)));
+            Task.Factory.StartNew(() => SplashScreen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(ShowSplashScreen)));
         }
     }
 
@@ -45,7 +45,7 @@ internal class SplashScreenHelper
         }
         else
         {
-            Task.Factory.StartNew(() => SplashScreen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(HideSplashScreen)));
+            Task.Factory.StartNew(() => SplashScreen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(HideSplashScreen)));
         }
     }
 
@@ -67,7 +67,7 @@ internal class SplashScreenHelper
         }
         else
         {
-            Task.Factory.StartNew(() => SplashScreen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => UpdateSplashDebugMessage(msg))));
+            Task.Factory.StartNew(() => SplashScreen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() => UpdateSplashDebugMessage(msg))));
         }
     }
 }

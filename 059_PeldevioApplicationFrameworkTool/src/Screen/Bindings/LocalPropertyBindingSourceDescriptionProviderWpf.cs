@@ -7,6 +7,7 @@ using Core.Controls.Api.Bindings.BindingProviders;
 using Core.Controls.Api.Bindings.DataSources;
 
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces.Bindings;
 
@@ -25,10 +26,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Bindings
             ILocalPropertyTypeResolver localPropertyTypeResolver, IBindingProvider bindingProvider)
         {
             // Both dependencies are required; null fails the assertion.
-            Assertion.Assert.IsNotNull(localPropertyTypeResolver, nameof(localPropertyTypeResolver));
+            Assert.IsNotNull(localPropertyTypeResolver, nameof(localPropertyTypeResolver));
             this.localPropertyTypeResolver = localPropertyTypeResolver;
             this.bindingProvider = bindingProvider;
-            Assertion.Assert.IsNotNull(bindingProvider, nameof(bindingProvider));
+            Assert.IsNotNull(bindingProvider, nameof(bindingProvider));
         }
 
         /// <summary>

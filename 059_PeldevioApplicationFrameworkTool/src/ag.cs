@@ -1,0 +1,13 @@
+// Stands in for the lookup of the code's hidden strings: their text is not in the sources, so each call hands back what it is given.
+using System.Globalization;
+
+/// <summary>
+/// Resolves the hidden strings of the runtime tools. No table is held: the given id comes back as text.
+/// </summary>
+internal static class ag
+{
+    public static string px(int id)
+    {
+        return id.ToString(CultureInfo.InvariantCulture);
+    }
+}
