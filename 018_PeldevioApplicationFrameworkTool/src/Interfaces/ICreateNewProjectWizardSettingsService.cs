@@ -12,5 +12,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IControllerProtocol SelectedDriver { get; }
         ITerminal SelectedTerminal { get; }
         bool IsFileSelectionEnabled { get; }
+        bool IsSelectLocationAvailable { get; }
     }
 }

@@ -154,7 +154,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.CommandLine
                                                           string.Empty,
                                                           ProjectDocumentationPath,
                                                           Terminal,
-                                                          isSmartMultiport: false, 
+                                                          isSelectLocationAvailable: false, 
                                                           m_ControllerManagerService);
     }
 
@@ -169,7 +169,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.CommandLine
                                                           string.Empty,
                                                           ProjectDocumentationPath,
                                                           Terminal,
-                                                          isSmartMultiport: true,
+                                                          isSelectLocationAvailable: true,
                                                           m_ControllerManagerService);
     }
   }
