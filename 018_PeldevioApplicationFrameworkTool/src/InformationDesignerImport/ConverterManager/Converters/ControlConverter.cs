@@ -3,19 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using ConverterManager;
-using ConverterManager.IDS_ControlLibrary;
 using Core.Api.Service;
-using Core.Controls.Api.Image;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools;
-using Peldevio.ApplicationFramework.Tools.Controls.ImageManager;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
 using Peldevio.ApplicationFramework.Tools.Serialization;
-using Peldevio.ApplicationFramework.Tools.Symbols;
-using DisplayPropertiesConstants = Peldevio.ApplicationFramework.Tools.Symbols.DisplayPropertiesConstants;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
