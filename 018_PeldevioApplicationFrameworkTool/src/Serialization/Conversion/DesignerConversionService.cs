@@ -1,6 +1,5 @@
 #pragma warning disable 618
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Attributes;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;

@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Attributes;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.Service;

@@ -9,14 +9,17 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interface
     {
         void SaveDocument(XDocument document, string fileName);
         /// <summary>
-        /// Saves the document with no leading XML declaration.
+        /// Loads the document through the project's document loader (DocumentIoHelper and its callers name it
+        /// LoadDocument; LoadPeldevioDocument here before).
         /// </summary>
-        void SaveDocumentWithoutXmlDeclaration(XDocument document, string fileName);
-        XDocument LoadPeldevioDocument(string fileName);
-        XDocument LoadXmlProjectFile(string fileName);
+        XDocument LoadDocument(string fileName);
+        /// <summary>
+        /// Loads the document through the serializer's type-only resolver.
+        /// </summary>
+        XDocument LoadUsingTypeOnlyResolver(string fileName);
         /// <summary>
         /// Loads the document with its whitespace preserved.
         /// </summary>
-        XDocument LoadDocumentPreserveWhitespaces(string fileName);
+        XDocument DirectLoad(string fileName);
     }
 }
