@@ -10,6 +10,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interface
         /// <summary>
         /// Returns whether the conversion succeeded.
         /// </summary>
-        bool Convert(string targetVersion, IConverter converter);
+        bool ConvertDocument(string designerDocumentPath, IConverter converter);
     }
 }

@@ -171,7 +171,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
             bool anyRun = false;
             foreach (string designerPath in designerFiles)
             {
-                if (this.designerConversionService.Value.RunConverter(designerPath, converter))
+                if (this.designerConversionService.Value.ConvertDocument(designerPath, converter))
                 {
                     anyRun = true;
                 }
@@ -209,7 +209,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
                 return false;
             }
 
-            var converted = this.designerConversionService.Value.RunConverter(designerFilePath, converter);
+            var converted = this.designerConversionService.Value.ConvertDocument(designerFilePath, converter);
             return converted;
         }
     }
