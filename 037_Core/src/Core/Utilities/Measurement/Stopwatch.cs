@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using log4net;
+using Peldevio.ApplicationFramework.Measurement;
 
 namespace Core.Utilities.Measurement
 {
