@@ -31,6 +31,16 @@ namespace System
         }
 
         /// <summary>
+        /// Fires an event handler with empty event arguments.
+        /// </summary>
+        /// <param name="handler">Handler we are calling.</param>
+        /// <param name="sender">Object sending the handler.</param>
+        public static void Fire(this EventHandler handler, object sender)
+        {
+            handler.Fire(sender, EventArgs.Empty);
+        }
+
+        /// <summary>
         /// Fires an event handler without parameters, stopping when
         /// you hit the break interval
         /// </summary>
