@@ -5,6 +5,7 @@ namespace Peldevio.ApplicationFramework.Controls.Script
    using System.Windows;
    using Core.Api.DataSource;
    using Peldevio.ApplicationFramework.Controls.Controls;
+   using Peldevio.ApplicationFramework.Interfaces;
 
    /// <summary>
    /// Provides access to the Dial and linear implementations of the Meter object to the programmer.
