@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference
     /// Records for each eligible screen element which font it uses, under the Font category.
     /// </summary>
     [UsedImplicitly]
-    public class ScreenFontCrossReferenceFinder : Common.CrossReference.CrossReferenceFinder
+    public class ScreenFontCrossReferenceFinder : CrossReferenceFinder
     {
         private IFontService fontService;
         private IObjectPropertyService objectPropertyService;

@@ -10,7 +10,6 @@ using Core.Component.Api.Design;
 using Core.Component.Engine.Service;
 using Core.Utilities;
 using Core.Utilities.Assertion;
-using Core.Utilities.Exception;
 
 namespace Core.Component.Engine.Design
 {

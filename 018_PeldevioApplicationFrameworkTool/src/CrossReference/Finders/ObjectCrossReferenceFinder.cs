@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Controls.Media;
 using Peldevio.ApplicationFramework.Controls.RollerPanel;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.CrossReference;
+using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces.CrossReference;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders

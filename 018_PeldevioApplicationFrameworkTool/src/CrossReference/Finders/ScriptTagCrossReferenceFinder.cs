@@ -95,9 +95,10 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
         {
             var allTagNamesMatches = scriptTagRegex.Matches(scriptContent).Cast<Match>();
             // Duplicates are removed before validation, so each distinct match is checked once.
+            // The character before "TAGS." that the first group matches is not part of the name.
             // After "TAGS." is stripped, a dotted path such as "Tank1.Level" is not a single
             // identifier and is dropped.
-            return allTagNamesMatches.Select(q => q.Value).Distinct().ToArray().Where(IsValidIdentifier).ToArray();
+            return allTagNamesMatches.Select(q => q.Value.Substring(q.Groups[1].Length)).Distinct().ToArray().Where(IsValidIdentifier).ToArray();
         }
 
         private IEnumerable<string> GetAllTagNamesFromScriptDocument(string scriptFilePath, bool relatedToTagsScript)

@@ -4,6 +4,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.CrossReference;
+using Peldevio.ApplicationFramework.Common.CrossReference;
 using Core.Api.Service;
 using Core.Api.Utilities;
 

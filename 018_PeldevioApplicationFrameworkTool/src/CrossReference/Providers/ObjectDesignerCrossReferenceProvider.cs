@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Providers
 
             foreach (var type in this.additionalDataModelTypes)
             {
-                finder.AddType(type);
+                ((IObjectCrossReferenceFinder)finder).AddType(type);
             }
 
             return finder;
