@@ -75,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
         private bool TryGetScreenWithCharts(out List<ScreenWithCharts> result)
         {
             result = new List<ScreenWithCharts>();
-            var screenDesignerProjectItems = _crossReferenceService.Value.GetReferences<ILegacyItemMetadata>();
+            var screenDesignerProjectItems = _crossReferenceService.Value.GetReferences<IDesignerProjectItemMetadata>();
             // Screens with no details hold no charts and are skipped.
             var groupedItemsFromSameScreen = screenDesignerProjectItems.Where(x => x.Details.Count > 0).ToList();
             foreach (var groupedItem in groupedItemsFromSameScreen)

@@ -88,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
             builder.Append(errorMessage);
 
             // Items without details are dropped here, so they produce no line in the message.
-            var legacyItems = _crossReferenceService.Value.GetReferences<ILegacyItemMetadata>()
+            var legacyItems = _crossReferenceService.Value.GetReferences<IDesignerProjectItemMetadata>()
                 .Where(x => x.Details.Count > 0).ToList();
 
             foreach (var legacyItem in legacyItems)
@@ -116,7 +116,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
 
         private bool UsesDeprecatedChartTypesForLegacyScreenObject()
         {
-            return _crossReferenceService.Value.GetReferences<ILegacyItemMetadata>()
+            return _crossReferenceService.Value.GetReferences<IDesignerProjectItemMetadata>()
                 .Where(x => x.ItemName == LegacyScreenObjectsKey)
                 .SelectMany(x => x.Details)
                 .Any(x => DeprecatedChartTypes.Contains(x.Key));

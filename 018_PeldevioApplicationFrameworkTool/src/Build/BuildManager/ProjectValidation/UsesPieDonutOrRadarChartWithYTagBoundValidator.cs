@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
 
         private bool FetchScreensWithRadarChart()
         {
-            var itemMeta = _crossReferenceServiceLazy.Value.GetReferences<ILegacyItemMetadata>();
+            var itemMeta = _crossReferenceServiceLazy.Value.GetReferences<IDesignerProjectItemMetadata>();
 
             // Items without metadata details cannot name a chart field, so they are dropped before
             // matching.
@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
         /// Returns the values of the details whose key equals one of the given chart keys; the
         /// result is empty when no key matches.
         /// </summary>
-        private static List<string> GetChartFieldNamesIfProjectItemIsContainingAny(ILegacyItemMetadata projectItem, List<string> strings)
+        private static List<string> GetChartFieldNamesIfProjectItemIsContainingAny(IDesignerProjectItemMetadata projectItem, List<string> strings)
         {
             var chartDetails = projectItem.Details.Where(detail => detail.Key.EqualsAny(strings));
             return chartDetails.Select(details => (details.Key, details.Value)).Select(details => details.Value).ToList();

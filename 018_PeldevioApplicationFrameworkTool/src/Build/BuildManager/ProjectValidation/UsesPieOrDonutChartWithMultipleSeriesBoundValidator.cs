@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
 
         private bool TryGetScreensWithCharts()
         {
-            var metadata = _crossReferenceService.Value.GetReferences<ILegacyItemMetadata>().Where(i => i.Details.Count > 0).ToList();
+            var metadata = _crossReferenceService.Value.GetReferences<IDesignerProjectItemMetadata>().Where(i => i.Details.Count > 0).ToList();
             // Detail keys are matched exactly against the enum name plus a trailing dot, such as
             // "Pie." for ChartType.Pie.
             var pieName = Enum.GetName(typeof(ChartType), ChartType.Pie) + ".";
@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
             return _screensWithCharts.Count > 0;
         }
 
-        private static IEnumerable<string> GetChartValuesFromDetails(ILegacyItemMetadata item, string pieName, string donutName)
+        private static IEnumerable<string> GetChartValuesFromDetails(IDesignerProjectItemMetadata item, string pieName, string donutName)
         {
             var keyValuePairs = item.Details.Where(detail => detail.Key.EqualsAny(pieName, donutName)).Select(detail => (detail.Key, detail.Value)).ToList();
             return keyValuePairs.Select(keyValuePair => keyValuePair.Item2).ToList();
