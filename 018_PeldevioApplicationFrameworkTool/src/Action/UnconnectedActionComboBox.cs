@@ -1,7 +1,6 @@
 using System.Windows;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Interfaces;
-using Core.Controls.Api.Actions.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Action
 {

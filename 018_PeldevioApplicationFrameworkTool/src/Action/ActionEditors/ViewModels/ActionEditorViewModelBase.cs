@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Core.Api.Actions.Interfaces;
-using Core.Controls.Api.Actions.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.ViewModels;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels
