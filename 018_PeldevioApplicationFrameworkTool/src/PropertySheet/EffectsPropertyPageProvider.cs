@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;
-using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.RibbonContent.PropertyPages;
 using Core.Controls.Api.Attributes;
 using System.ComponentModel;
