@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
 {
     using System.Linq;
     using Core.Api.Service;
-    using Controls.Screen.Alias;
+    using Peldevio.ApplicationFramework.Controls.Screen.Alias;
     using Common.Utilities;
     using Interfaces;
 
@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             return globalReferenceService.GetObject<IGlobalDataItemBase>(name);
         }
 
-        internal static AliasValue GetAliasValue(int row, DevExpress.XtraGrid.Columns.GridColumn column, Controls.Grid.PeldevioGridRowSelectionView view)
+        internal static AliasValue GetAliasValue(int row, DevExpress.XtraGrid.Columns.GridColumn column, Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridRowSelectionView view)
         {
             // Rows that are not alias instances, including an invalid row handle, yield null
             // rather than throwing.

@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
       }
     }
 
-    internal void AddUnknownTagNamesToProjectAfterUserConfirmation(Controls.Screen.Alias.AliasInstanceList configurationAfterImport)
+    internal void AddUnknownTagNamesToProjectAfterUserConfirmation(Peldevio.ApplicationFramework.Controls.Screen.Alias.AliasInstanceList configurationAfterImport)
     {
       var tags = GetAliasTags(configurationAfterImport);
       var importHelper = new ImportDesignerHelper();
