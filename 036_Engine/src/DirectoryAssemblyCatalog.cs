@@ -6,8 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Core.Api.ExceptionHandling;
-using Core.Api.Logging;
 using Core.Utilities.Assertion;
 using Resources;
 

@@ -9,6 +9,7 @@ using System.Reflection;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Feature;
 using Core.Api.Service;
+using Core.Utilities.Reflection;
 
 /// <summary>
 /// Catalog that only exposes the exports of activated features.
