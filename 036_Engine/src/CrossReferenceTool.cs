@@ -34,6 +34,6 @@ internal sealed class CrossReferenceTool : ToolIde
         RegisterServiceLazy<ICrossReferenceRebinderService>(_crossReferenceRebinderService);
         RegisterServiceLazy<ICrossReferenceService>(_crossReferenceService);
         // The signature interface is served by the same service instance as the main interface.
-        RegisterServiceLazy<ICrossReferenceServiceSignature>(() => _crossReferenceService.Value);
+        RegisterServiceLazy<ICrossReferenceServiceSignature>(() => (ICrossReferenceServiceSignature)_crossReferenceService.Value);
     }
 }

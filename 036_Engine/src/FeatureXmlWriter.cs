@@ -7,7 +7,7 @@ using Core.Engine.DI.Configuration;
 using Core.Utilities;
 
 /// <summary>
-/// Writes the activated feature list as an XML file named by FeatureXmlDocument.FileName inside the
+/// Writes the activated feature list as an XML file named by FeatureConstants.FileName inside the
 /// folder given by the path provider.
 /// </summary>
 internal sealed class FeatureXmlWriter
@@ -24,21 +24,21 @@ internal sealed class FeatureXmlWriter
     {
         // The path provider is resolved only here, on the first write, not when the writer is
         // built.
-        string fileName = Path.Combine(this.lazyPathProvider.Value.Path, FeatureXmlDocument.FileName);
+        string fileName = Path.Combine(this.lazyPathProvider.Value.Path, FeatureConstants.FileName);
         try
         {
             using (var writer = System.Xml.XmlWriter.Create(fileName))
             {
                 writer.WriteStartDocument();
-                writer.WriteStartElement(FeatureXmlDocument.RootElementName);
+                writer.WriteStartElement(FeatureConstants.FeaturesXmlElementName);
                 foreach (var feature in features)
                 {
                     IFeature currentFeature = feature;
-                    writer.WriteStartElement(FeatureXmlDocument.FeatureElementName);
+                    writer.WriteStartElement(FeatureConstants.FeatureXmlElementName);
                     // Each feature element records the full assembly name and the full type name
                     // of its runtime type, which is enough to locate that type again.
-                    writer.WriteAttributeString(FeatureXmlDocument.FeatureElementAssemblyAttributeName, currentFeature.RuntimeFeatureType.Assembly.GetName().FullName);
-                    writer.WriteAttributeString(FeatureXmlDocument.FeatureElementNameAttributeName, currentFeature.RuntimeFeatureType.FullName);
+                    writer.WriteAttributeString(FeatureConstants.FeatureAssemblyXmlAttributeName, currentFeature.RuntimeFeatureType.Assembly.GetName().FullName);
+                    writer.WriteAttributeString(FeatureConstants.FeatureTypeXmlAttributeName, currentFeature.RuntimeFeatureType.FullName);
                     writer.WriteEndElement();
                 }
 
