@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using CoreCF.Engine.Loaders.ModuleLoading;
 using Core.Api.GlobalReference;
 using Core.Api.RuntimeControl;
 using Core.Api.Tools;
