@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
 
 namespace Core.Engine.DI
 {
-	public partial class PeldevioExportTypeCatalog
+	public partial class PeldevioExportTypeCatalog : TypeCatalog
 	{
 		/// <summary>
 		/// A catalog of the parts among <paramref name="types"/>.
