@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Controls
     using System;
     using System.ComponentModel;
     using System.Diagnostics;
+    using Stopwatch = System.Diagnostics.Stopwatch;
     using System.Diagnostics.Contracts;
     using System.Windows;
     using System.Windows.Controls;
