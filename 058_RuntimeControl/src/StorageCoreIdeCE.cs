@@ -68,6 +68,6 @@ internal sealed class StorageServiceModule : AccessGatedTool
 	/// <returns>string[]</returns>
 	protected override string[] GetReferencedAssemblies(Core.Api.Platform.TargetPlatform targetPlatform)
 	{
-		return this.storage.Value.GetReferencedAssemblies();
+		return this.storage.Value.GetReferencedAssemblies(null);
 	}
 }

@@ -101,7 +101,7 @@ internal class ViewRegistry : IViewRegistry
         IViewSelector viewSelector;
         if (false == this.viewSelectorRegistry.TryGetValue(s.GetType(), out viewSelector))
         {
-            throw new ArgumentException(StringExtensions.InvariantFormat("Could not find the selector for {0}", new object[] { s }), "s");
+            throw new ArgumentException(System.StringExtensions.InvariantFormat("Could not find the selector for {0}", new object[] { s }), "s");
         }
 
         ViewFactory viewFactory;

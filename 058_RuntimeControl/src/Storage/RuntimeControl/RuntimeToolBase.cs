@@ -55,7 +55,7 @@ namespace Storage.RuntimeControl
 
 		private RuntimeToolBase(ILazy<ITargetService> targetService)
 		{
-			Assert.IsNotNull(targetService, Properties.Settings.Default.Assert_Parameter_NotNull("targetService"));
+			Assert.IsNotNull(targetService, "targetService");
 			this.targetService = targetService;
 		}
 

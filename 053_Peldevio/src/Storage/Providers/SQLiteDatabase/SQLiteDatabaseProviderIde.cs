@@ -1,6 +1,8 @@
 using System.ComponentModel.Composition;
 using Peldevio.ApplicationFramework.Storage.Common;
 
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+
 namespace Storage.Providers.SQLiteDatabase
 {
     /// <summary>

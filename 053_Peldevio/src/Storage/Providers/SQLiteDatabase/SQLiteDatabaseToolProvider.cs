@@ -2,6 +2,8 @@ using Core.Api.RuntimeControl;
 using Storage.RuntimeControl;
 using System.ComponentModel.Composition;
 
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+
 namespace Storage.Providers.SQLiteDatabase
 {
     /// <summary>
