@@ -5,10 +5,12 @@ using System.Windows;
 using Core.Api.Service;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.LoadOnDemand
 {
