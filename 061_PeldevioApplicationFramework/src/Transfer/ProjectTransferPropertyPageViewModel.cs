@@ -223,7 +223,7 @@ namespace Peldevio.ApplicationFramework.Transfer
             // error even if one field is empty.
             if (IsPasswordEnabled && !IsPasswordValid)
             {
-                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_PasswordDoNotMatch, TextsIde.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.Abort);
+                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_PasswordDoNotMatch, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.Abort);
                 return false;
             }
 
@@ -231,7 +231,7 @@ namespace Peldevio.ApplicationFramework.Transfer
             // caught as a mismatch.
             if (IsPasswordEnabled && string.IsNullOrEmpty(Password) && string.IsNullOrEmpty(RetypePassword))
             {
-                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_EnterPassword, TextsIde.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.Abort);
+                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_EnterPassword, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.Abort);
                 return false;
             }
 
@@ -243,13 +243,13 @@ namespace Peldevio.ApplicationFramework.Transfer
             // Same order as the transfer password checks: mismatch first, then both empty.
             if (IsRememberZipPasswordEnabled && !IsZipPasswordValid)
             {
-                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_ZipPasswordDoNotMatch, TextsIde.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.Abort);
+                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_ZipPasswordDoNotMatch, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.Abort);
                 return false;
             }
 
             if (IsRememberZipPasswordEnabled && string.IsNullOrEmpty(ZipPassword) && string.IsNullOrEmpty(RetypeZipPassword))
             {
-                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_EnterZipPassword, TextsIde.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.Abort);
+                m_MessageBoxServiceIde.Value.Show(TextsIde.ProjectTransfer_EnterZipPassword, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.Abort);
                 return false;
             }
 
