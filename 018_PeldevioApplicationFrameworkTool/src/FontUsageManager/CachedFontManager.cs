@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using Peldevio.ApplicationFramework.Interfaces;
+using IFontManager = Peldevio.ApplicationFramework.Tools.Font.IFontManager;
 using Peldevio.ApplicationFramework.Tools.Font;
 
 namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
