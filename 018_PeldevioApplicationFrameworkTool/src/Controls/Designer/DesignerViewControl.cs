@@ -99,6 +99,30 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             ShowSettingsButton = false;
         }
 
+        /// <summary>
+        /// A bar whose buttons are set by <paramref name="setButtonStates"/>: it becomes the
+        /// identifier's button-state action (Normal priority, so a High one registered for the same
+        /// identifier wins) and is applied at once.
+        /// </summary>
+        public DesignerViewControl(string identifier, Action<DesignerViewControl> setButtonStates)
+            : this()
+        {
+            Identifier = identifier;
+            var service = ServiceContainerCF.GetServiceSafe<IDesignerViewControlService>();
+            if (service == null || string.IsNullOrEmpty(identifier))
+            {
+                setButtonStates?.Invoke(this);
+                return;
+            }
+
+            if (setButtonStates != null)
+            {
+                service.ReplaceSetButtonStatesAction(identifier, control => setButtonStates((DesignerViewControl)control), ButtonStateActionPriority.Normal);
+            }
+
+            service.SetButtonStates(this);
+        }
+
         public event EventHandler ImportButtonClick;
         public event EventHandler ExportButtonClick;
         public event EventHandler SettingButtonClick;
@@ -164,8 +188,11 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
 
         public IDesignerLoaderHost DesignerLoaderHost { get; set; }
 
-        /// <summary>The full name of the designed component's type, known once InitializeDataGridView ran.</summary>
+        /// <summary>The name the button-state actions are keyed by: given to the constructor, else the designed component's type's full name (InitializeDataGridView).</summary>
         public string Identifier { get; private set; }
+
+        /// <summary>The field names of the columns the filter text searches; null: the grid view's (PeldevioGridViewBase.FilteringActivatedColumns).</summary>
+        public string[] FilteringActivatedColumns { get; set; }
 
         /// <summary>The grid the buttons act on; it gets the bar's context menu.</summary>
         public GridControl GridControl
@@ -237,8 +264,12 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
         public void InitializeDataGridView(object designer)
         {
             DesignerBase = designer as IDesignerBase ?? DesignerBase;
-            Identifier = (designer as ComponentDesigner)?.Component?.GetType().FullName;
-            ServiceContainerCF.GetServiceLazy<IDesignerViewControlService>().Value?.SetButtonStates(this);
+            if (string.IsNullOrEmpty(Identifier))
+            {
+                Identifier = (designer as ComponentDesigner)?.Component?.GetType().FullName;
+            }
+
+            ServiceContainerCF.GetServiceSafe<IDesignerViewControlService>()?.SetButtonStates(this);
         }
 
         /// <summary>Adds a row to the grid, unless an AddingNew handler cancels (it then adds the row itself).</summary>
@@ -287,7 +318,7 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             }
 
             string text = FilterTextBox.Text.Trim();
-            var columns = (gridControl as PeldevioGridControl)?.GridView?.FilteringActivatedColumns;
+            var columns = FilteringActivatedColumns ?? (gridControl as PeldevioGridControl)?.GridView?.FilteringActivatedColumns;
             var currencyManager = grid.DataSource != null ? (CurrencyManager)BindingContext[grid.DataSource, grid.DataMember] : null;
             currencyManager?.SuspendBinding();
             if (text.Length > 0)

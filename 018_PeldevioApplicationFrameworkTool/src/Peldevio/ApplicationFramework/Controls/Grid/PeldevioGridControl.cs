@@ -59,6 +59,9 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             set { allowNewRowOnGoingDownOnLast = value; }
         }
 
+        /// <summary>The designer host of the document the grid edits.</summary>
+        public System.ComponentModel.Design.Serialization.IDesignerLoaderHost DesignerLoaderHost { get; set; }
+
         /// <summary>The main view, as the IDE's view.</summary>
         public PeldevioGridViewBase GridView
         {

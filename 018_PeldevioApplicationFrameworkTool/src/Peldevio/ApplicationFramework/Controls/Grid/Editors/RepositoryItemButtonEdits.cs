@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.Editors
         {
             get
             {
-                var service = ServiceContainerCF.GetServiceLazy<IExpressionsService>().Value;
+                var service = ServiceContainerCF.GetServiceSafe<IExpressionsService>();
                 return service?.AllGlobalExpressions.Select(expression => expression.Name) ?? Enumerable.Empty<string>();
             }
         }

@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView
             DeletingRow += OnDeletingRow;
         }
 
-        /// <summary>Whether the row's item may be acted on: it is no protected item, or the protection service enables it.</summary>
+        /// <summary>Whether the row's item may be acted on: it is no protected item, or the protection service (if any) enables it.</summary>
         public bool IsRowEnabled(int rowHandle)
         {
             if (!IsValidRowHandle(rowHandle))
@@ -25,8 +25,9 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView
                 return false;
             }
 
+            // without a protection service nothing is protected
             return !(GetRow(rowHandle) is IProtectableItem item)
-                || ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsEnabled(item);
+                || ServiceContainerCF.GetServiceSafe<IProtectableItemServiceIde>()?.IsEnabled(item) != false;
         }
 
         /// <summary>Whether rows are selected and all of them may be acted on.</summary>
