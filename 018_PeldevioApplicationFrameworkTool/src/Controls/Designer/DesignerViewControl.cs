@@ -254,6 +254,15 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
         /// <summary>Whether the bar (the home tab with its buttons) is shown.</summary>
         public bool ShowDesignerTabControl { get { return homeTab.Visible; } set { homeTab.Visible = value; } }
 
+        /// <summary>Enables or disables the bar's own buttons and filter text (the controls a view placed on the bar keep their state).</summary>
+        public void EnableDisableButtons(bool isEnabled)
+        {
+            foreach (Control control in new Control[] { AddButton, DeleteButton, CopyButton, ImportButton, ExportButton, SettingsButton, ExtraButton, SyncButton, CrossReferenceButton, SelectAllButton, DeselectAllButton, FilterTextBox })
+            {
+                control.Enabled = isEnabled;
+            }
+        }
+
         /// <summary>Places a view's own control on the bar.</summary>
         public void InjectToHomeTab(Control control)
         {
