@@ -15,6 +15,8 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
     using DevExpress.XtraGrid.Views.BandedGrid;
     using DevExpress.XtraGrid.Views.Grid;
     using Interfaces;
+    using Peldevio.ApplicationFramework.Controls.Designer;
+    using Peldevio.ApplicationFramework.Controls.Grid;
     using Interfaces.WindowManagement;
     using log4net;
     using Resources.Texts;

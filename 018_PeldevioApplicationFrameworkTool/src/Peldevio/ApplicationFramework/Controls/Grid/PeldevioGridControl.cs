@@ -73,6 +73,26 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             get { return GridView; }
         }
 
+        /// <summary>Focuses and selects the row showing the data source's item at the index (nothing for an index outside the list).</summary>
+        public void SelectRow(int dataSourceIndex)
+        {
+            var view = GridView;
+            if (view == null)
+            {
+                return;
+            }
+
+            int rowHandle = view.GetRowHandle(dataSourceIndex);
+            if (view.IsValidRowHandle(rowHandle))
+            {
+                view.SelectAndFocusRow(rowHandle);
+            }
+            else
+            {
+                view.ClearSelection();
+            }
+        }
+
         /// <summary>The row object focused in the main view.</summary>
         public object CurrentRow
         {

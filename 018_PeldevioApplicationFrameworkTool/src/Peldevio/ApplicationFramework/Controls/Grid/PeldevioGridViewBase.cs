@@ -264,12 +264,26 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             OptionsSelection.MultiSelect = true;
             OptionsSelection.MultiSelectMode = DevExpress.XtraGrid.Views.Grid.GridMultiSelectMode.CellSelect;
         }
+
+        public PeldevioGridCellSelectionView(Lazy<Peldevio.ApplicationFramework.Interfaces.IProtectableItemServiceIde> protectableItemService)
+            : base(protectableItemService)
+        {
+            OptionsSelection.MultiSelect = true;
+            OptionsSelection.MultiSelectMode = DevExpress.XtraGrid.Views.Grid.GridMultiSelectMode.CellSelect;
+        }
     }
 
     /// <summary>The IDE's view where whole rows are selected.</summary>
     public class PeldevioGridRowSelectionView : PeldevioGridProtectableSelectionView
     {
         public PeldevioGridRowSelectionView()
+        {
+            OptionsSelection.MultiSelect = true;
+            OptionsSelection.MultiSelectMode = DevExpress.XtraGrid.Views.Grid.GridMultiSelectMode.RowSelect;
+        }
+
+        public PeldevioGridRowSelectionView(Lazy<Peldevio.ApplicationFramework.Interfaces.IProtectableItemServiceIde> protectableItemService)
+            : base(protectableItemService)
         {
             OptionsSelection.MultiSelect = true;
             OptionsSelection.MultiSelectMode = DevExpress.XtraGrid.Views.Grid.GridMultiSelectMode.RowSelect;

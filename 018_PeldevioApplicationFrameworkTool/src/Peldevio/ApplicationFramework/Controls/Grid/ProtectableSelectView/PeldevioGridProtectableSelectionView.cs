@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Linq;
 using Core.Api.Service;
@@ -11,8 +12,17 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView
     /// </summary>
     public class PeldevioGridProtectableSelectionView : PeldevioGridViewBase
     {
+        private readonly Lazy<IProtectableItemServiceIde> protectableItemService;
+
+        /// <summary>Protection as the registered protection service says (none registered: nothing protected).</summary>
         public PeldevioGridProtectableSelectionView()
+            : this(new Lazy<IProtectableItemServiceIde>(() => ServiceContainerCF.GetServiceSafe<IProtectableItemServiceIde>()))
         {
+        }
+
+        public PeldevioGridProtectableSelectionView(Lazy<IProtectableItemServiceIde> protectableItemService)
+        {
+            this.protectableItemService = protectableItemService;
             ShowingEditor += OnShowingEditor;
             DeletingRow += OnDeletingRow;
         }
@@ -27,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView
 
             // without a protection service nothing is protected
             return !(GetRow(rowHandle) is IProtectableItem item)
-                || ServiceContainerCF.GetServiceSafe<IProtectableItemServiceIde>()?.IsEnabled(item) != false;
+                || protectableItemService.Value?.IsEnabled(item) != false;
         }
 
         /// <summary>Whether rows are selected and all of them may be acted on.</summary>
