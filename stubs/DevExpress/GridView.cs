@@ -245,11 +245,20 @@ namespace DevExpress.XtraGrid.Views.Grid
 				: horizontal ? DataGridViewCellBorderStyle.SingleHorizontal : vertical ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
 			g.ScrollBars = HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.Vertical : ScrollBars.Both;
 			g.SelectionMode = OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect ? DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.RowHeaderSelect;
-			Appearance.SelectedRow.ApplyTo( g.DefaultCellStyle.SelectionBackColor == Color.Empty ? g.DefaultCellStyle : g.DefaultCellStyle );
-			if( Appearance.FocusedCell.Options.UseBackColor ) g.DefaultCellStyle.SelectionBackColor = Appearance.FocusedCell.BackColor;
-			if( Appearance.FocusedCell.Options.UseForeColor ) g.DefaultCellStyle.SelectionForeColor = Appearance.FocusedCell.ForeColor;
+			// selected cells: the selected-row colours, the focused cell's where set
+			foreach( var selected in new[] { Appearance.SelectedRow, Appearance.FocusedCell } )
+			{
+				if( selected.Options.UseBackColor && !selected.BackColor.IsEmpty ) g.DefaultCellStyle.SelectionBackColor = selected.BackColor;
+				if( selected.Options.UseForeColor && !selected.ForeColor.IsEmpty ) g.DefaultCellStyle.SelectionForeColor = selected.ForeColor;
+			}
 			Appearance.HeaderPanel.ApplyTo( g.ColumnHeadersDefaultCellStyle );
-			if( Appearance.EvenRow.Options.UseBackColor ) g.AlternatingRowsDefaultCellStyle.BackColor = Appearance.EvenRow.BackColor;
+			// even rows are the first, third, ... (DataGridView's alternating rows are the others); used only where the view enables them
+			if( OptionsView.EnableAppearanceEvenRow )
+			{
+				Appearance.EvenRow.ApplyTo( g.RowsDefaultCellStyle );
+				g.AlternatingRowsDefaultCellStyle.BackColor = g.DefaultCellStyle.BackColor;
+			}
+			if( OptionsView.EnableAppearanceOddRow ) Appearance.OddRow.ApplyTo( g.AlternatingRowsDefaultCellStyle );
 			if( RowHeight > 0 ) g.RowTemplate.Height = RowHeight;
 		}
 
