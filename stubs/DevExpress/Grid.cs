@@ -254,10 +254,14 @@ namespace DevExpress.XtraGrid.Columns
 		public bool AllowAutoFilter { get; set; } = true;
 	}
 
-	/// <summary>A column of a view: which field of the row it shows (FieldName), with which editor (ColumnEdit).</summary>
+	/// <summary>
+	/// A column of a view: which field of the row it shows (FieldName), with which editor (ColumnEdit).
+	/// The views' .resx files (captions, visibility, order) are not in the repository, so a column shows
+	/// unless code hides it, after the columns given a VisibleIndex, headed by its caption or else its field name.
+	/// </summary>
 	public class GridColumn : Component
 	{
-		bool visible;
+		bool visible = true;
 		int visibleIndex = -1;
 		string caption = string.Empty;
 
@@ -337,7 +341,7 @@ namespace DevExpress.XtraGrid.Columns
 		readonly ColumnView view;
 		public GridColumnCollection( ColumnView view ) { this.view = view; }
 		public void AddRange( GridColumn[] columns ) { foreach( var c in columns ) Add( c ); }
-		public GridColumn AddField( string fieldName ) { var c = new GridColumn { FieldName = fieldName, Name = "col" + fieldName }; Add( c ); return c; }
+		public GridColumn AddField( string fieldName ) { var c = new GridColumn { FieldName = fieldName, Name = "col" + fieldName, Visible = false }; Add( c ); return c; }
 		public GridColumn AddVisible( string fieldName ) { var c = AddField( fieldName ); c.Visible = true; return c; }
 		public GridColumn ColumnByFieldName( string fieldName ) => this.FirstOrDefault( c => c.FieldName == fieldName );
 		public GridColumn ColumnByName( string name ) => this.FirstOrDefault( c => c.Name == name );

@@ -319,7 +319,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal void OnColumnsChanged() { if( updateCount == 0 && IsInitialized ) GridControl?.RefreshDataSource(); }
 		internal void OnColumnChanged( GridColumn column ) { OnColumnsChanged(); ColumnChanged?.Invoke( column, EventArgs.Empty ); }
 
-		protected virtual IEnumerable<GridColumn> VisibleColumnsInOrder => Columns.Where( c => c.Visible ).OrderBy( c => c.VisibleIndex );
+		protected virtual IEnumerable<GridColumn> VisibleColumnsInOrder => Columns.Where( c => c.Visible ).OrderBy( c => c.VisibleIndex < 0 ? int.MaxValue : c.VisibleIndex ).ThenBy( c => Columns.IndexOf( c ) );
 		public IList<GridColumn> VisibleColumns => VisibleColumnsInOrder.ToList();
 
 		/// <summary>Makes one DataGridView column per visible column, bound to its field, edited by its repository item, then shows the data source.</summary>
@@ -337,7 +337,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					var edit = column.ColumnEdit;
 					var gridColumn = edit?.CreateGridColumn() ?? new DataGridViewTextBoxColumn();
 					gridColumn.Name = string.IsNullOrEmpty( column.Name ) ? column.FieldName : column.Name;
-					gridColumn.HeaderText = column.Caption;
+					gridColumn.HeaderText = string.IsNullOrEmpty( column.Caption ) ? column.FieldName : column.Caption;
 					gridColumn.DataPropertyName = column.IsUnbound ? string.Empty : column.FieldName;
 					gridColumn.Width = Math.Max( column.MinWidth, column.Width );
 					gridColumn.MinimumWidth = Math.Max( 2, column.MinWidth );
