@@ -9,6 +9,8 @@ using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Resources;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Peldevio.ApplicationFramework.Tools.MultiLanguage;
+using Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
 {
@@ -56,6 +58,37 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
                 status |= ValidateConflictingItem(mergeProjectsInfo, messages);
             }
             details = messages.ToString();
+            return status;
+        }
+
+        /// <summary>
+        /// The language dictionaries of both projects (the files the multi-language serializer names)
+        /// must hold each text once: the merge loads them as key/value dictionaries, and a text listed
+        /// twice in one file is reported here as a conflicting dictionary, which stops the merge.
+        /// </summary>
+        private ValidationStatus ValidateDictionaryConflicts(MergeProjectsInfo mergeProjectsInfo, StringBuilder messages)
+        {
+            var status = ValidationStatus.Passed;
+            foreach (var projectPath in new[] { mergeProjectsInfo.TemplateInfo.ProjectFolderPath, mergeProjectsInfo.ExtensionInfo.ProjectFolderPath })
+            {
+                if (!_directoryService.DirectoryExists(projectPath))
+                {
+                    continue;
+                }
+                var fileNames = new[] { MultiLanguageSerializer.GetFileNameFormat<DesignerResourceItem>(), MultiLanguageSerializer.GetFileNameFormat<TextIDResourceItem>(), MultiLanguageSerializer.GetFileNameFormat<ResourceItem>() };
+                foreach (var file in fileNames.SelectMany(name => _directoryService.GetAllFiles(projectPath, String.Format(name, "*"))))
+                {
+                    try
+                    {
+                        _fileInfoFactory.CreateFileInfo<LanguageFileInfo>(file).LoadCsvDocument();
+                    }
+                    catch (ArgumentException)
+                    {
+                        status |= ValidationStatus.ConflictingDictionary;
+                        messages.AppendLine(String.Format(ProjectMergeTextsIde.MergeLng_Conflict_In_MultiLanguage, file));
+                    }
+                }
+            }
             return status;
         }
 
