@@ -518,6 +518,14 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
             }
         }
 
+        /// <summary>
+        /// The route's tabs can be edited only while a route is selected.
+        /// </summary>
+        private void EnableControls()
+        {
+            this.tabControl1.Enabled = this.SelectedRoute != null;
+        }
+
         private void ButtonReceivers_Click(object sender, EventArgs e)
         {
             if (this.SelectedRoute == null)

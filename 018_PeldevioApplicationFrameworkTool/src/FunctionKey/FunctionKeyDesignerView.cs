@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
         private RepositoryItemTextEdit repositoryItemTextEditNumberInput;
         private RepositoryItemTextEdit repositoryItemTextEditInput;
         private ElementHost comboBoxScreens;
-        private Controls.Grid.PeldevioGridCellSelectionView gridViewDesigner;
+        private global::Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridCellSelectionView gridViewDesigner;
         private PeldevioGridColumn gridColumnNumber;
         private PeldevioGridColumn gridColumnKey;
         private RepositoryItemActionButtonEdit repositoryItemButtonEditSelectKey;
@@ -71,7 +71,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
         /// </summary>
         public string SelectedScreenName => this.selectedScreenInfo?.Name ?? string.Empty;
 
-        public Controls.Screen.Alias.IScreenRootComponent SelectedScreenRootComponent => this.selectedScreenInfo?.ScreenRootComponent;
+        public global::Peldevio.ApplicationFramework.Controls.Screen.Alias.IScreenRootComponent SelectedScreenRootComponent => this.selectedScreenInfo?.ScreenRootComponent;
 
         protected override void Activate()
         {

@@ -29,6 +29,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		{
 			if (disposing)
 			{
+				// The designer part's components are disposed here too (its own Dispose merged in).
+				components?.Dispose();
+
 				if (nom != null)
 				{
 					nom.Dispose();

@@ -383,7 +383,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         #region Members
 
-        private IContainer components = null;
         private BindingSource m_bindingSource;
         private DesignerViewControl m_designerViewControl;
         private PeldevioGridControl m_gridControl;
