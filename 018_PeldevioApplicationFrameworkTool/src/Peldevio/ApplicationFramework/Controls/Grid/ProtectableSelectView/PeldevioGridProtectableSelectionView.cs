@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Linq;
 using Core.Api.Service;
@@ -11,13 +12,22 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView
     /// </summary>
     public class PeldevioGridProtectableSelectionView : PeldevioGridViewBase
     {
+        private readonly Lazy<IProtectableItemServiceIde> protectableItemService;
+
+        /// <summary>Protection as the registered protection service says (none registered: nothing protected).</summary>
         public PeldevioGridProtectableSelectionView()
+            : this(new Lazy<IProtectableItemServiceIde>(() => ServiceContainerCF.GetServiceSafe<IProtectableItemServiceIde>()))
         {
+        }
+
+        public PeldevioGridProtectableSelectionView(Lazy<IProtectableItemServiceIde> protectableItemService)
+        {
+            this.protectableItemService = protectableItemService;
             ShowingEditor += OnShowingEditor;
             DeletingRow += OnDeletingRow;
         }
 
-        /// <summary>Whether the row's item may be acted on: it is no protected item, or the protection service enables it.</summary>
+        /// <summary>Whether the row's item may be acted on: it is no protected item, or the protection service (if any) enables it.</summary>
         public bool IsRowEnabled(int rowHandle)
         {
             if (!IsValidRowHandle(rowHandle))
@@ -25,8 +35,9 @@ namespace Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView
                 return false;
             }
 
+            // without a protection service nothing is protected
             return !(GetRow(rowHandle) is IProtectableItem item)
-                || ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsEnabled(item);
+                || protectableItemService.Value?.IsEnabled(item) != false;
         }
 
         /// <summary>Whether rows are selected and all of them may be acted on.</summary>
