@@ -40,6 +40,14 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             get { return designer as DesignerBase; }
         }
 
+        /// <summary>
+        /// The root designer, as <see cref="RootDesigner"/> (the name some views use).
+        /// </summary>
+        protected DesignerBase DesignerBase
+        {
+            get { return RootDesigner; }
+        }
+
         protected IPeldevioDesignerHost DesignerHost
         {
             get { return designer != null ? designer.DesignerHost : null; }
