@@ -27,6 +27,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string GetFontFile(Font font);
 
         /// <summary>
+        /// Overload that takes a font family name.
+        /// </summary>
+        string GetFontFile(string fontName);
+
+        /// <summary>
         /// Reads the font settings of a single element.
         /// </summary>
         IFontInfo GetFontInfo(FrameworkElement element);

@@ -6,6 +6,7 @@ using System.Globalization;
 
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Common.Font;
 using IFontManager = Peldevio.ApplicationFramework.Tools.Font.IFontManager;
 using Peldevio.ApplicationFramework.Tools.Font;
 using System.Linq;

@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
    using System.Windows;
    using Interfaces;
    using Peldevio.ApplicationFramework.Tools.Font;
+   using Common.Font;
    using IFontManager = Peldevio.ApplicationFramework.Tools.Font.IFontManager;
    using System.Diagnostics;
 
