@@ -1,0 +1,15 @@
+namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
+{
+    /// <summary>
+    /// The mode the project's system requirements ask of a serial port; stored by its text
+    /// (SerialPortTypeExtensions) and listed in this order in the serial ports page.
+    /// </summary>
+    public enum SerialPortType
+    {
+        None,
+        RS232,
+        RS422,
+        RS422MP,
+        RS485,
+    }
+}
