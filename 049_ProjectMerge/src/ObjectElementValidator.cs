@@ -22,7 +22,7 @@ internal class ObjectElementValidator : IObjectElementValidator
         var result = true;
         // Walks the tree depth-first; group items are only containers and are checked through
         // their children.
-        foreach (var element in _projectFileProjectItemsExtractor.ExtractChildObjects(element: groupsProject))
+        foreach (var element in _projectFileProjectItemsExtractor.ExtractChildObjects(parentGroupObjectElement: groupsProject))
         {
             if (_projectFileProjectItemsExtractor.IsGroupProjectItem(element))
             {

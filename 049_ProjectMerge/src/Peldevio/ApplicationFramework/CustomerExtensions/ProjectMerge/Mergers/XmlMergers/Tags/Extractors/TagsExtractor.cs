@@ -88,6 +88,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
         /// </summary>
         private static string PeldevioRegistersElement => "PeldevioRegisters";
 
+        // The serializer's namespace (XmlNamespaces.Peldevio), which NameAttribute is read under.
+        private static readonly Lazy<XNamespace> XmlNamespace = new Lazy<XNamespace>(() => XmlNamespaces.Peldevio);
+
         /// <summary>
         /// Gets NameAttribute.
         /// </summary>
