@@ -59,6 +59,9 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             set { allowNewRowOnGoingDownOnLast = value; }
         }
 
+        /// <summary>The designer host of the document the grid edits.</summary>
+        public System.ComponentModel.Design.Serialization.IDesignerLoaderHost DesignerLoaderHost { get; set; }
+
         /// <summary>The main view, as the IDE's view.</summary>
         public PeldevioGridViewBase GridView
         {
@@ -68,6 +71,26 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
         public PeldevioGridViewBase PeldevioGridView
         {
             get { return GridView; }
+        }
+
+        /// <summary>Focuses and selects the row showing the data source's item at the index (nothing for an index outside the list).</summary>
+        public void SelectRow(int dataSourceIndex)
+        {
+            var view = GridView;
+            if (view == null)
+            {
+                return;
+            }
+
+            int rowHandle = view.GetRowHandle(dataSourceIndex);
+            if (view.IsValidRowHandle(rowHandle))
+            {
+                view.SelectAndFocusRow(rowHandle);
+            }
+            else
+            {
+                view.ClearSelection();
+            }
         }
 
         /// <summary>The row object focused in the main view.</summary>
