@@ -12,6 +12,6 @@ namespace Peldevio.ApplicationFramework.Tools.Help
         /// </summary>
         /// <param name="driverFormat">The format of the driver.</param>
         /// <returns>The driver help generator.</returns>
-        IDriverHelpGenerator CreateDriverHelpGenerator(DriverFormat driverFormat);
+        IDriverHelpGenerator GetDriverHelpGenerator(DriverFormat driverFormat);
     }
 }

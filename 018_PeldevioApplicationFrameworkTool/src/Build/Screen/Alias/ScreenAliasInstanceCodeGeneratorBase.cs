@@ -136,7 +136,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
 
             CodeAssignStatement aliasInstInitAssgnStmt =
                 new CodeAssignStatement(new CodePropertyReferenceExpression(new CodeVariableReferenceExpression("aliasInstances"),
-                                                                            "Aliases"),
+                                                                            "Instances"),
                                         new CodeMethodInvokeExpression(new CodeVariableReferenceExpression("list"), "ToArray"));
 
             method.Statements.Add(aliasInstInitAssgnStmt);

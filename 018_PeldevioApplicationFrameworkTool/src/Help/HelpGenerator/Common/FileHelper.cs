@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using Peldevio.ApplicationFramework.Common.Resources.DesignTime;
 using Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html;
 
 namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
