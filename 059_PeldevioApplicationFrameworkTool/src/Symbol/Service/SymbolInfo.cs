@@ -6,7 +6,6 @@ using System.Windows.Media.Imaging;
 using System.IO;
 using System.Windows;
 using Peldevio.ApplicationFramework.Common.Graphics;
-using Peldevio.ApplicationFramework.Interfaces.Modularization;
 
 namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
 {

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Modularization;
 
 
 namespace Peldevio.ApplicationFramework.Tools.Symbol.Service

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Ionic.Zip;
+using ZipFile = Ionic.Zip.ZipFile;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Utilities;
@@ -275,6 +276,28 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         {
             return GetZipArchiveEncryptedMd5FilePath(zipArchivePath);
         }
+
+        // The compact bitmaps are drawn by the registered drawing service; a clip rectangle limits
+        // the graphics while the image is drawn.
+        private static IDrawingServiceCF Drawing => Core.Api.Service.ServiceContainerCF.GetService<IDrawingServiceCF>();
+
+        private static void DrawClipped(System.Drawing.Graphics graphics, System.Drawing.Rectangle clipRectangle, System.Action draw)
+        {
+            var state = graphics.Save();
+            graphics.SetClip(clipRectangle);
+            draw();
+            graphics.Restore(state);
+        }
+
+        void ISymbolServiceCF.DrawImage(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle rectangle) => Drawing.DrawImage(graphics, bitmap, rectangle);
+        void ISymbolServiceCF.DrawImageTransparent(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle rectangle) => Drawing.DrawImageTransparent(graphics, bitmap, rectangle);
+        void ISymbolServiceCF.DrawImageTransparent(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle rectangle, System.Drawing.Color transparentColor) => Drawing.DrawImageTransparent(graphics, bitmap, rectangle, transparentColor);
+        void ISymbolServiceCF.DrawImage(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle destinationRectangle, System.Drawing.Rectangle sourceRectangle) => Drawing.DrawImage(graphics, bitmap, destinationRectangle, sourceRectangle);
+        void ISymbolServiceCF.DrawImageTransparent(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle destinationRectangle, System.Drawing.Rectangle sourceRectangle) => Drawing.DrawImageTransparentImplicitColor(graphics, bitmap, destinationRectangle, sourceRectangle);
+        void ISymbolServiceCF.DrawImageTransparent(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle destinationRectangle, System.Drawing.Rectangle sourceRectangle, System.Drawing.Color transparentColor) => Drawing.DrawImageTransparent(graphics, bitmap, destinationRectangle, sourceRectangle, transparentColor);
+        void ISymbolServiceCF.DrawImage(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle destinationRectangle, System.Drawing.Rectangle sourceRectangle, System.Drawing.Rectangle clipRectangle) => DrawClipped(graphics, clipRectangle, () => Drawing.DrawImage(graphics, bitmap, destinationRectangle, sourceRectangle));
+        void ISymbolServiceCF.DrawImageTransparent(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle destinationRectangle, System.Drawing.Rectangle sourceRectangle, System.Drawing.Rectangle clipRectangle) => DrawClipped(graphics, clipRectangle, () => Drawing.DrawImageTransparentImplicitColor(graphics, bitmap, destinationRectangle, sourceRectangle));
+        void ISymbolServiceCF.DrawImageTransparent(System.Drawing.Graphics graphics, INativeBitmap bitmap, System.Drawing.Rectangle destinationRectangle, System.Drawing.Rectangle sourceRectangle, System.Drawing.Rectangle clipRectangle, System.Drawing.Color transparentColor) => DrawClipped(graphics, clipRectangle, () => Drawing.DrawImageTransparent(graphics, bitmap, destinationRectangle, sourceRectangle, transparentColor));
         #endregion
     }
 }
