@@ -15,6 +15,8 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
     using DevExpress.XtraGrid.Views.BandedGrid;
     using DevExpress.XtraGrid.Views.Grid;
     using Interfaces;
+    using Peldevio.ApplicationFramework.Controls.Designer;
+    using Peldevio.ApplicationFramework.Controls.Grid;
     using Interfaces.WindowManagement;
     using log4net;
     using Resources.Texts;
@@ -514,6 +516,14 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
             {
                 System.Windows.Forms.MessageBox.Show(Resources.Texts.TextsIde.RouteNameCanNotBeEmpty);
             }
+        }
+
+        /// <summary>
+        /// The route's tabs can be edited only while a route is selected.
+        /// </summary>
+        private void EnableControls()
+        {
+            this.tabControl1.Enabled = this.SelectedRoute != null;
         }
 
         private void ButtonReceivers_Click(object sender, EventArgs e)
