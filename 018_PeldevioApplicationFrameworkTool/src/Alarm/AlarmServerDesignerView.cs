@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
     using DevExpress.XtraGrid.Views.Grid;
     using Peldevio.ApplicationFramework.Controls.Designer;
     using Peldevio.ApplicationFramework.Controls.Grid;
+    using Peldevio.ApplicationFramework.Controls.TextIdBrowser;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;
 

@@ -9,6 +9,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DataSourcesObservers;
+using DataItemBrowseControl = Peldevio.ApplicationFramework.Controls.DataItemBrowseControl;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Controls.Grid;
 using Peldevio.ApplicationFramework.Controls.Grid.Editors;
