@@ -4,6 +4,30 @@ using System.Windows.Controls;
 
 namespace Microsoft.Windows.Controls.Ribbon
 {
+    public class Ribbon : System.Windows.Controls.Ribbon.Ribbon
+    {
+        static Ribbon()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Ribbon), new FrameworkPropertyMetadata(typeof(System.Windows.Controls.Ribbon.Ribbon)));
+        }
+    }
+
+    public class RibbonContextualTabGroup : System.Windows.Controls.Ribbon.RibbonContextualTabGroup
+    {
+        static RibbonContextualTabGroup()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RibbonContextualTabGroup), new FrameworkPropertyMetadata(typeof(System.Windows.Controls.Ribbon.RibbonContextualTabGroup)));
+        }
+    }
+
+    public class RibbonQuickAccessToolBar : System.Windows.Controls.Ribbon.RibbonQuickAccessToolBar
+    {
+        static RibbonQuickAccessToolBar()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RibbonQuickAccessToolBar), new FrameworkPropertyMetadata(typeof(System.Windows.Controls.Ribbon.RibbonQuickAccessToolBar)));
+        }
+    }
+
     public class RibbonWindow : System.Windows.Controls.Ribbon.RibbonWindow
     {
         static RibbonWindow()

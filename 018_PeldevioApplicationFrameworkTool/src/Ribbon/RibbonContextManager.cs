@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
                 _ribbonStrategy = new Strategies.SimpleRibbonStrategy(this);
         }
 
-        private readonly Controls.Ribbon.RibbonControl _ribbonControl;
+        private readonly Peldevio.ApplicationFramework.Controls.Ribbon.RibbonControl _ribbonControl;
         private Strategies.IRibbonStrategy _ribbonStrategy;
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
             _ribbonControl.LoadQuickAccessToolbarElements(strArray);
         }
 
-        private void OnTabChanged(object sender, Controls.Ribbon.RibbonTabChangedEventArgs e) => UpdateCurrentContent();
+        private void OnTabChanged(object sender, Peldevio.ApplicationFramework.Controls.Ribbon.RibbonTabChangedEventArgs e) => UpdateCurrentContent();
         private void OnUpdateContentEnabledChanged(object sender, System.EventArgs e)
         {
             if (_ribbonControl.IsUpdateContentEnabled == default)
