@@ -45,6 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
 
         private readonly Peldevio.ApplicationFramework.Controls.Ribbon.RibbonControl _ribbonControl;
         private Strategies.IRibbonStrategy _ribbonStrategy;
+        private System.ComponentModel.Design.ISelectionService jta;
 
         /// <summary>
         /// The selection service is looked up once and cached. The other services are looked up on
