@@ -43,8 +43,9 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
                 _ribbonStrategy = new Strategies.SimpleRibbonStrategy(this);
         }
 
-        private readonly Controls.Ribbon.RibbonControl _ribbonControl;
+        private readonly Peldevio.ApplicationFramework.Controls.Ribbon.RibbonControl _ribbonControl;
         private Strategies.IRibbonStrategy _ribbonStrategy;
+        private System.ComponentModel.Design.ISelectionService jta;
 
         /// <summary>
         /// The selection service is looked up once and cached. The other services are looked up on
@@ -141,7 +142,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
             _ribbonControl.LoadQuickAccessToolbarElements(strArray);
         }
 
-        private void OnTabChanged(object sender, Controls.Ribbon.RibbonTabChangedEventArgs e) => UpdateCurrentContent();
+        private void OnTabChanged(object sender, Peldevio.ApplicationFramework.Controls.Ribbon.RibbonTabChangedEventArgs e) => UpdateCurrentContent();
         private void OnUpdateContentEnabledChanged(object sender, System.EventArgs e)
         {
             if (_ribbonControl.IsUpdateContentEnabled == default)
