@@ -48,6 +48,7 @@ using Peldevio.ApplicationFramework.Tools.Recipe.CrossReference;
 using Peldevio.ApplicationFramework.Tools.Script.Editor;
 using Peldevio.ApplicationFramework.Tools.ScriptModule.Features;
 using Stopwatch = Peldevio.ApplicationFramework.Common.Utilities.Stopwatch;
+using Peldevio.ApplicationFramework.Controls.Commands;
 
 #endregion
 

@@ -19,6 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
     using Peldevio.ApplicationFramework.Common.Utilities;
+    using Peldevio.ApplicationFramework.Controls.Commands;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Build;
     using Peldevio.ApplicationFramework.Interfaces.Events;

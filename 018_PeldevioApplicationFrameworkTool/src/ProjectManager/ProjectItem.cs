@@ -26,6 +26,7 @@ using FrameworkElementImage = System.Windows.Controls.Image;
 using FrameworkElementImageSource = System.Windows.Media.ImageSource;
 using IDataObject = System.Windows.IDataObject;
 using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
+using Peldevio.ApplicationFramework.Controls.Commands;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

@@ -16,6 +16,7 @@ using Core.Api.Feature;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
+using Peldevio.ApplicationFramework.Controls.Commands;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

@@ -16,6 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Microsoft.Win32;
     using Peldevio.ApplicationFramework.Attributes;
     using Peldevio.ApplicationFramework.Common.Utilities;
+    using Peldevio.ApplicationFramework.Controls.Commands;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Build;
     using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;

@@ -710,6 +710,16 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
             return PublishAsync(toFolder);
         }
 
+        void IBuildService.Build(string projectName, IList<IProjectItem> projectItems)
+        {
+            _ = BuildAsync(projectName, projectItems); // the result comes through BuildCompleted/BuildFailed
+        }
+
+        void IBuildService.GenerateCode(IProjectItem projectItem)
+        {
+            GenerateCode(projectItem);
+        }
+
         void IBuildService.GenerateCode(IProjectItem projectItem, bool force)
         {
             GenerateCode(projectItem, force);

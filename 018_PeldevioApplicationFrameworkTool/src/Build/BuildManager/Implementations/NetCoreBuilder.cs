@@ -58,7 +58,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 			this.buildToken = buildToken;
 		}
 
-		protected override async Task<ICompilerResultsContainer> BuildCore(string moduleFilepath)
+		protected override async Task<ICompilerResultsContainer> BuildAsync(string moduleFilepath)
 		{
 			ICompilerResultsContainer result;
 
@@ -88,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 
 		}
 
-		protected override async Task<ICompilerResultsContainer> PublishCore(string moduleFilepath, string publishDirectoryPath)
+		protected override async Task<ICompilerResultsContainer> PublishAsync(string moduleFilepath, string publishDirectoryPath)
 		{
 			IDotNetRunnerService dotnetRunnerService = dotNetRunnerService.Value;
 			// Publishing skips the code-completion refresh and leaves the recorded build output

@@ -29,12 +29,12 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
             m_ProjectContainer = new NetCoreProjectContainer();
         }
 
-        protected override IBuilder GetBuilder(CancellationToken cancellationToken)
+        protected override IBuilder CreateBuilder(CancellationToken cancellationToken)
         {
             return new NetCoreBuilder(m_ProjectName, cancellationToken);
         }
 
-        protected override IComposer GetComposer()
+        protected override IComposer CreateComposer()
         {
             return new NetCoreComposer(m_ProjectContainer);
         }
