@@ -36,6 +36,40 @@ namespace Peldevio.ApplicationFramework.Tools.Extensions.Project
 			return result;
 		}
 
+		/// <summary>
+		/// The product version the project was last saved with (written by the converter service),
+		/// or null when it is missing or unparsable.
+		/// </summary>
+		public static Version GetPeldevioVersion(this XDocument document)
+		{
+			Version result;
+			return Version.TryParse(ReadProjectAttribute(document, CharacteristicsNames.ProductVersionAttribName), out result) ? result : null;
+		}
+
+		/// <summary>
+		/// The key of the last converter run on the project (written by the converter service), or
+		/// null when the project was never converted.
+		/// </summary>
+		public static int? GetLastConverterKey(this XDocument document)
+		{
+			int result;
+			return Int32.TryParse(ReadProjectAttribute(document, CharacteristicsNames.ConversionKeyAttributeName), out result) ? result : (int?)null;
+		}
+
+		/// <summary>
+		/// The Core Api version the project uses (the project's CoreApiVersion property), or null.
+		/// </summary>
+		public static Version GetCoreApiVersion(this XDocument document)
+		{
+			Version result;
+			return Version.TryParse(ReadProjectAttribute(document, "CoreApiVersion"), out result) ? result : null;
+		}
+
+		static string ReadProjectAttribute(XDocument document, string name)
+		{
+			return (string)document.Element(CharacteristicsNames.RootName)?.Element(CharacteristicsNames.ProjectTaggedName)?.Attribute(name);
+		}
+
 		public static int? GetRunTimeVersion(this XDocument document)
 		{
 			return GetRunTimeVersionInternal(document);
