@@ -8,27 +8,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IXmlConverterService
     {
         /// <summary>
-        /// Looks for projects that need conversion. Assumes .pj file as the input. Attemts to find the document
-        /// version and the product version in a simple way. Might not work 100%. Meant to present a warning to
-        /// user, hence failure are desired more than success except for product release notes.
+        /// The key of the newest converter.
         /// </summary>
-        /// <param name="projectFilePath">Absolute path of the project file</param>
-        /// <returns>True if the project needs conversion, false otherwise.</returns>
-        bool IsConversionNeeded(string projectFilePath);
+        int LastConverterKey { get; }
 
         /// <summary>
-        /// Takes an absolute file path, internally parses the file and returns the version.
+        /// Converts the project document with the converters it still needs.
         /// </summary>
-        /// <param name="filePath">File to parse</param>
-        /// <returns>Version of the file format.</returns>
-        Version GetDocumentVersion(string filePath);
-
-        /// <summary>
-        /// Converts a product specific file to its most recent version. Saves the results to the same location as the input file.
-        /// </summary>
-        /// <param name="projectFilePath">Absolute file path</param>
-        /// <returns>True if succesful, false otherwise.</returns>
-        bool Convert(string projectFilePath);
+        /// <returns>False if the user declined the conversion, true otherwise.</returns>
+        bool ConvertProjectIfNeeded(IProjectDocument projectDoc, ref bool isWkDouglasUpdateApplied, bool showUAInfo);
 
         /// <summary>
         /// Converts a .scn file to its most recent version        
@@ -45,10 +33,18 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool ConvertXaml(ref string xaml);
 
         /// <summary>
-        /// Use this method to add your own xml file converters from components/products.
+        /// Takes an absolute file path, internally parses the file and returns the product version.
         /// </summary>
-        /// <param name="xmlConverter"></param>
-        void RegisterConverter(IXmlConverter xmlConverter);
+        Version GetDocumentProductVersion(string filePath);
+
+        /// <summary>
+        /// Takes an absolute file path, internally parses the file and returns its converter key.
+        /// </summary>
+        int? GetDocumentLastConverterKey(string filePath);
+
+        bool UpgradeAssistantVersionIfNeeded(IProjectDocument projectDoc, int newUpgradeAssistantVersion);
+
+        bool DetermineUpgradeAssistantVisibility(IProjectDocument doc);
 
         /// <summary>
         /// The version of the last converter, written into the files' processing instruction.

@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     /// </summary>
     public bool IsConversionNeeded(int? currentXamlVersion)
     {
-      return currentXamlVersion == null || convertersProvider.Value.LastConversionVersion > (int)currentXamlVersion;
+      return currentXamlVersion == null || convertersProvider.Value.LastApplicationFrameworkVersion > (int)currentXamlVersion;
     }
   }
 }

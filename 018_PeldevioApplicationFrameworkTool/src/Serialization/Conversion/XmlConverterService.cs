@@ -242,10 +242,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
             // unsupported feature is detected.
             yield return new SystemSettingsNoLongerSupportedConversionNotification();
 
-            var unsupportedFeatureList = _unsupportedFeaturesDetector.Value.DetermineUnsupportedFeatures(doc);
+            var unsupportedFeatureList = _unsupportedFeaturesDetector.Value.Detect(doc);
             // The detector is asked to create notifications only when it found at least one
             // feature or control.
-            if (unsupportedFeatureList.Features.Count > 0 || unsupportedFeatureList.Controls.Count > 0)
+            if (unsupportedFeatureList.UnsupportedFeatures.Count > 0 || unsupportedFeatureList.Controls.Count > 0)
             {
                 foreach (var notification in _unsupportedFeaturesDetector.Value.CreateConversionNotifications(unsupportedFeatureList))
                 {
@@ -268,14 +268,19 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 
         private bool IsPeldevioLite4LastConversionNeeded(int? lastConverterKey)
         {
-            return _peldevioDocumentConversionHelperLazy.Value.IsPeldevioLite4LastConversionNeeded(lastConverterKey);
+            return _peldevioDocumentConversionHelperLazy.Value.IsConversionNeeded(lastConverterKey);
         }
 
         /// <summary>
         /// This reports the newest converter version known to the provider, not the key stored in
         /// any document.
         /// </summary>
-        int IXmlConverterService.LastConverterKey => convertersProviderLazy.Value.Version;
+        int IXmlConverterService.LastConverterKey => convertersProviderLazy.Value.LastApplicationFrameworkVersion;
+
+        /// <summary>
+        /// The newest converter's key, as the version the files' processing instruction carries.
+        /// </summary>
+        Version IXmlConverterService.LastConverterVersion => new Version(convertersProviderLazy.Value.LastApplicationFrameworkVersion, 0);
 
         /// <summary>
         /// Converts the project <paramref name="projectDoc"/> using the appropriate converters if needed.
@@ -389,7 +394,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
                 return;
             }
 
-            rootElement.SetAttributeValue(CharacteristicsNames.ConversionKeyAttributeName, convertersProviderLazy.Value.Version);
+            rootElement.SetAttributeValue(CharacteristicsNames.ConversionKeyAttributeName, convertersProviderLazy.Value.LastApplicationFrameworkVersion);
         }
 
         private static void UpdateVersionNumber(IProjectDocument document)
@@ -406,7 +411,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 
         bool IXmlConverterService.ConvertDesigner(string targetPath)
         {
-            return conversionPipelineLazy.Value.Execute(targetPath);
+            return conversionPipelineLazy.Value.RunFromDesignerFile(targetPath);
         }
 
         bool IXmlConverterService.ConvertXaml(ref string xamlPath)
@@ -469,8 +474,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 
             // Even after an upgrade, the assistant appears only if at least one unsupported
             // feature or control remains.
-            var unsupportedFeatureList = _unsupportedFeaturesDetector.Value.DetermineUnsupportedFeatures(doc);
-            return unsupportedFeatureList.Features.Count > 0 || unsupportedFeatureList.Controls.Count > 0;
+            var unsupportedFeatureList = _unsupportedFeaturesDetector.Value.Detect(doc);
+            return unsupportedFeatureList.UnsupportedFeatures.Count > 0 || unsupportedFeatureList.Controls.Count > 0;
         }
 
         void IDisposable.Dispose()

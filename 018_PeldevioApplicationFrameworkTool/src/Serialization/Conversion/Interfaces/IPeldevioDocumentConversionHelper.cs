@@ -6,8 +6,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interface
     interface IPeldevioDocumentConversionHelper
     {
         /// <summary>
-        /// Checks if the version given in parameter is supported in 3.5, i.e. that it represents V1V5 or V2020. 
+        /// Whether a document at the given converter key still needs the converters after it.
         /// </summary>
-        bool IsSupportedByConverter(int? version);
+        bool IsConversionNeeded(int? currentXamlVersion);
     }
 }

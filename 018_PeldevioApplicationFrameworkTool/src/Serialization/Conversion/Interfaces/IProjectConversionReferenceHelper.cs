@@ -4,19 +4,13 @@ using System.Xml.Linq;
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces
 {
     /// <summary>
-    /// Reads names from project XML documents that a conversion has to keep track of.
+    /// Reads from project XML documents the files a conversion has to visit.
     /// </summary>
     internal interface IProjectConversionReferenceHelper
     {
-        /// <summary>
-        /// Returns the names of the references listed in the project document.
-        /// </summary>
-        IEnumerable<string> GetProjectReferences(XDocument projectDocument);
-        IEnumerable<string> GetEventProtocolDataItems(string dataItemName, XDocument screenCollection);
-        IEnumerable<string> GetHistoryDataItems(string dataItemName, XDocument history);
-        /// <summary>
-        /// Returns the tag names used by tagged actions of the data changed kind.
-        /// </summary>
-        IEnumerable<string> GetTaggedActionTagNamesForDataChangedAction(XDocument taggedAction);
+        IEnumerable<string> GetDesignerReferences(XDocument project);
+        IEnumerable<string> GetDesignerReferences(string path, XDocument project);
+        IEnumerable<string> GetScreenReferences(string path, XDocument project);
+        IEnumerable<string> GetOutputDeviceReferences(XDocument project);
     }
 }

@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
 
         private IEnumerable<string> FetchDesignerFilePaths(string projectFolder, XDocument document)
         {
-            foreach (string relativePath in this.referenceHelper.Value.FetchDesignerPaths(document))
+            foreach (string relativePath in this.referenceHelper.Value.GetDesignerReferences(document))
             {
                 // Referenced screen paths are relative to the folder holding the project file.
                 yield return Path.Combine(projectFolder, relativePath);
@@ -120,7 +120,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
         private IEnumerable<IConverter> TraverseConverters(XDocument document)
         {
             int startingVersion = this.ComputeStartingProjectVersion(document);
-            int startingIndex = this.convertersProvider.Value.IndexOfVersion(startingVersion);
+            int startingIndex = this.convertersProvider.Value.SmallestApplicationFrameworkVersion(startingVersion);
 
             // Starts one past the matched index, so the converter for the document's own version
             // is skipped and only later ones run, in provider order.

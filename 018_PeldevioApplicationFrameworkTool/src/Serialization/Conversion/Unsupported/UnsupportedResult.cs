@@ -15,11 +15,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
         /// </summary>
         public UnsupportedResult(IReadOnlyList<IUnsupportedFeature> features, IReadOnlyList<string> controls)
         {
-            this.FeatureList = features;
+            this.UnsupportedFeatures = features;
             this.Controls = controls;
         }
 
-        public IReadOnlyList<IUnsupportedFeature> FeatureList { get; }
+        public IReadOnlyList<IUnsupportedFeature> UnsupportedFeatures { get; }
 
         public IReadOnlyList<string> Controls { get; }
     }

@@ -4,15 +4,15 @@ using Peldevio.ApplicationFramework.Interfaces;
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces
 {
     /// <summary>
-    /// Converts a project document, a file or an XDocument.
+    /// Converts a project document, a designer file or designer content.
     /// </summary>
     internal interface IConversionPipeline
     {
         /// <summary>
-        /// Each overload returns whether the conversion succeeded.
+        /// Each returns whether any converter changed something.
         /// </summary>
-        bool Convert(IProjectDocument document);
-        bool Convert(string fileName);
-        bool Convert(XDocument document);
+        bool RunFromProjectDocument(IProjectDocument projectDocument);
+        bool RunFromDesignerFile(string designerFilePath);
+        bool RunWithXamlContent(XDocument designerDocument);
     }
 }

@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.
         /// <summary>
         /// Maps a document version to a position in the converter order.
         /// </summary>
-        int Order(int version);
-        int MaximalOrder { get; }
+        int SmallestApplicationFrameworkVersion(int version);
+        int LastApplicationFrameworkVersion { get; }
     }
 }

@@ -8,6 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
     /// </summary>
     internal interface IUnsupportedControls
     {
-        IReadOnlyList<string> Get(IProjectDocument projectDocument);
+        IReadOnlyList<string> GetControls(IProjectDocument projectDocument);
     }
 }

@@ -9,9 +9,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
     /// </summary>
     internal interface IUnsupportedFeaturesDetector
     {
-        UnsupportedResult Get(IProjectDocument projectDocument);
+        UnsupportedResult Detect(IProjectDocument projectDocument);
         /// <summary>
-        /// Builds the notifications from a result already returned by Get.
+        /// Builds the notifications from a result already returned by Detect.
         /// </summary>
         IEnumerable<IConversionNotification> CreateConversionNotifications(UnsupportedResult result);
     }

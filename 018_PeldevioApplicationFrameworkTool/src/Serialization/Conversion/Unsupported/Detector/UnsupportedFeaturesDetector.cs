@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
         /// Yields at most two notices, features first and controls second; nothing is yielded when
         /// both lists are empty.
         /// </summary>
-        public IEnumerable<IConversionNotification> GetUnsupportedFeaturesNotifications(UnsupportedResult result)
+        public IEnumerable<IConversionNotification> CreateConversionNotifications(UnsupportedResult result)
         {
             {
                 // Only features without custom display logic are listed here; the rest are left to
