@@ -543,7 +543,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                 await m_OidcLogin.RemoveAllAccountsInCacheAsync(DomainLoginConfiguration);
             }
 
-            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
+            UpdateVisibilityWithInvoke();
             FireCurrentUserChangedEvent(username, CurrentUserChangedEventArgs.UserChangedTypes.LoggedOut);
 		}
 
@@ -804,7 +804,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
             m_CurrentUser = user;
             StartTokenRefreshTimer();
-            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
+            UpdateVisibilityWithInvoke();
 
             if (isRefresh && isGroupEqual)
             {
@@ -909,7 +909,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
 			if (!_loginAttemptTracker.ValidatePasswordAndHandleFailure(user, password, showLoginFailedDialog))
 			{
-				m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
+				UpdateVisibilityWithInvoke();
 				return false;
 			}
 
@@ -953,7 +953,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
             StartAutomaticLogoutTimer();
 
-            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
+            UpdateVisibilityWithInvoke();
 
             FireCurrentUserChangedEvent(oldUsername, CurrentUserChangedEventArgs.UserChangedTypes.LoggedIn);
 
@@ -1012,7 +1012,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                              StringResolver.Resolve("", 61954) + username + StringResolver.Resolve("", 58061),
                              username);
 
-            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
+            UpdateVisibilityWithInvoke();
             FireCurrentUserChangedEvent(username, CurrentUserChangedEventArgs.UserChangedTypes.LoggedOut);
         }
 
@@ -1948,12 +1948,12 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
         void ISecurityServiceCF.UpdateVisibility(object currentObject)
         {
-            m_VisibilityUpdater.Value.Update(currentObject, m_CurrentUser, m_SecurityExtenders, this.SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+            UpdateVisibility(currentObject);
         }
 
         void ISecurityServiceCF.UpdateAllVisibility()
         {
-            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, this.SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+            UpdateVisibilityWithInvoke();
         }
 
         event EventHandler<CurrentUserChangedEventArgs> ISecurityServiceCF.CurrentUserChanged
@@ -2069,5 +2069,22 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         #endregion
 
         protected delegate void ShowStartupScreen(Type screenType);
+        // The desktop tool (059 SecurityManagerTool) overrides these to walk its WPF screens; the base hands the update to the visibility updater.
+        protected virtual void UpdateVisibilityWithInvoke()
+        {
+            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+        }
+
+        protected virtual void UpdateVisibility()
+        {
+            m_VisibilityUpdater.Value.Update(m_CurrentUser, m_SecurityExtenders, SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+        }
+
+        protected virtual void UpdateVisibility(object rootObject)
+        {
+            m_VisibilityUpdater.Value.Update(rootObject, m_CurrentUser, m_SecurityExtenders, SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+        }
+
+        protected delegate void UpdateVisibilityDelegate();
     }
 }

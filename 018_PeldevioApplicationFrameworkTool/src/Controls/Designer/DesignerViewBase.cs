@@ -193,6 +193,17 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             }
         }
 
+        /// <summary>
+        /// Selects the object in the designer (its selection service), e.g. the grid's current row.
+        /// </summary>
+        protected void SelectObject(object objectToSelect)
+        {
+            if (designer != null)
+            {
+                designer.SelectObject(objectToSelect);
+            }
+        }
+
         protected virtual void Activate()
         {
         }

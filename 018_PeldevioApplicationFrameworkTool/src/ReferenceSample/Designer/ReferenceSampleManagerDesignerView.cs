@@ -4,7 +4,6 @@ using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Controls.Grid;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.ReferenceSample.Designer;
-using Peldevio.ApplicationFramework.Controls.Designer.Command;
 
 namespace Peldevio.ApplicationFramework.Tools.ReferenceSample.Designer
 {

@@ -8,8 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
     using Core.Api.CrossReference;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using global::Tools.Presentation.TypeConvertersAttributes;
-    using global::Tools.Properties;
     using Interfaces;
 
     /// <summary>

@@ -11,6 +11,6 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Services
         /// <summary>
         /// The configuration type is fully qualified here.
         /// </summary>
-        IEnumerable<ConfigurationValidationResultViewModel> Validate(Peldevio.ApplicationFramework.Interfaces.Security.IActiveDirectoryConfiguration configuration);
+        IEnumerable<ConfigurationValidationResultViewModel> ValidateConfiguration(Peldevio.ApplicationFramework.Interfaces.Security.IActiveDirectoryConfiguration configuration);
     }
 }

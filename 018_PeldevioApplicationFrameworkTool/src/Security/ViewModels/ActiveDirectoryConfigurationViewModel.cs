@@ -61,11 +61,11 @@ namespace Peldevio.ApplicationFramework.Tools.Security.ViewModels
             }
         }
 
-        protected override Task CheckConfigAsyncCore()
+        protected override Task TestConfigurationAsync()
         {
             // Cleared first so results from an earlier check do not mix with the new ones.
             this.ValidationResults.Clear();
-            foreach ( var result in this.m_ActiveDirectoryConfigurationValidationService.Value.GetValidationResults(this.m_ActiveDirectoryConfiguration))
+            foreach ( var result in this.m_ActiveDirectoryConfigurationValidationService.Value.ValidateConfiguration(this.m_ActiveDirectoryConfiguration))
             {
                 this.ValidationResults.Add(result);
             }

@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.ViewModels
         /// </summary>
         public override bool IsScopeVisible { get =>true; }
 
-        protected override async Task CheckConfigAsyncCore()
+        protected override async Task TestConfigurationAsync()
         {
             // The service fills ValidationResults itself, tagged with the federation login type;
             // both this and the cloud identity model share one validation service.

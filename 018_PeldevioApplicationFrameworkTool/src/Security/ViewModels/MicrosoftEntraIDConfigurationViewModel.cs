@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.ViewModels
             // Validation results are written into the shared ValidationResults collection, which
             // the view displays. ValidationService.Value resolves the lazy service on first test,
             // not at construction.
-            await ValidationService.Value.ValidateConfigurationAsync(DomainLoginType.MicrosoftEntraId, m_Configuration, ValidationResults);
+            await ValidationService.Value.Validate(DomainLoginType.MicrosoftEntraId, m_Configuration, ValidationResults);
         }
     }
 }
