@@ -24,6 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 		private readonly IDirectoryWrapper directoryWrapper;
 
 		private readonly string shortName;
+		private readonly CancellationToken buildToken;
 
 		/// <summary>
 		/// Resolves its services lazily from the service container, so none is created until a
@@ -81,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 			// output path is recorded whether or not the build succeeded. Example: module at
 			// C:\proj\M\M.csproj with CLI output "bin" gives
 			// C:\proj\M\bin\<shortName><ExpectedSubPath>.
-			buildOutputPath = ExpectedBuildOutputPath(moduleFilepath, runnerService.CLIConfig.GetBuildOutputPath());
+			_ExecutablePath = ExpectedBuildOutputPath(moduleFilepath, runnerService.CLIConfig.GetBuildOutputPath());
 
 
 			return result;
