@@ -12,5 +12,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string DefaultProjectFolderName { get; }
         string AutomaticUpdateName { get; }
         Image StartButtonImage { get; }
+        string ExtendedDetailedProductName { get; }
     }
 }

@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
         /// </summary>
         private bool OnIdleNotificationFiltering(int msg, IntPtr lParam)
         {
-            bool isHit = this._messageHitDetectionLazy.Value.IsHit(msg: msg, lParam: lParam);
+            bool isHit = this._messageHitDetectionLazy.Value.IsHit(msg, lParam);
             if (isHit)
             {
                 this._idleNotificationFilteringLazy.Value.ForceFireIdleEvent();
