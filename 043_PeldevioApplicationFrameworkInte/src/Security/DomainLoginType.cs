@@ -36,5 +36,12 @@ namespace Peldevio.ApplicationFramework.Interfaces.Security
         Forbidden = None,
         OidcEntraId = MicrosoftEntraID,
         OidcOkta = ADFS,
+
+        /// <summary>
+        /// The names the designer's login settings pages use.
+        /// </summary>
+        MicrosoftEntraId = MicrosoftEntraID,
+        OpenIdConnect = MicrosoftEntraID,
+        Adfs = ADFS,
     }
 }
