@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// The contract CSharpEncryptionStrategy and CSharpNonEncryptionStrategy implement; the members its callers use.
     /// </summary>
-    public interface ICSharpSerializationEncryptionStrategy
+    public interface ICSharpSerializationEncryptionStrategy : IEncryptionStrategyBase
     {
         void SaveScriptFile(string csFilename, string fileContents);
         void SaveScriptFile(string csFilename, string fileContents, Encoding encoding);
@@ -17,7 +17,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void DeleteUnencryptedBuildFiles();
         void DecryptFilesForBuild(params string[] paths);
         DateTime GetScriptLastWriteTime(string csFilename);
-        bool StrategyIsEncrypted { get; }
         IEnumerable<string> GetScriptsFromDirectory(string directoryName);
     }
 }

@@ -79,13 +79,42 @@ namespace Peldevio.ApplicationFramework.Tools.Script
     }
 
     /// <summary>
+    /// The base name of the tags (global controller) script file.
+    /// </summary>
+    internal const string TagsFileNameBase = StringConstants.Tags;
+
+    /// <summary>
+    /// Gets the script file name, relative to the project folder, that holds the target's script.
+    /// </summary>
+    internal static string GetScriptFileHeaderFileName(object target)
+    {
+      return GetScriptFileName(target);
+    }
+
+    /// <summary>
+    /// Gets the full path of the target's script file in the project folder.
+    /// </summary>
+    internal static string GetScriptFileFullName(object target)
+    {
+      return Path.Combine(global::Core.Api.Service.ServiceContainerCF.GetService<IProjectManager>().Project.FolderPath, GetScriptFileName(target));
+    }
+
+    /// <summary>
+    /// Determines whether the target is a designer owning a script (a screen).
+    /// </summary>
+    internal static bool IsDesigner(object target)
+    {
+      return IsScreen(target);
+    }
+
+    /// <summary>
     /// Determines whether specified target is screen.
     /// </summary>
     /// <param name="target">The target.</param>
     /// <returns><b>true</b> if specified target is screen; otherwise, <b>false</b>.</returns>
     internal static bool IsScreen(object target)
     {
-      return target is Form || target is ScreenWindow;
+      return target is Form || target is IScreenWindow;
     }
   }
 }

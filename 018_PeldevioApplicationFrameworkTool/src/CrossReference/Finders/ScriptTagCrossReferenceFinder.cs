@@ -50,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
         internal ScriptTagCrossReferenceFinder(IProjectManager projectManager, ILazy<IEncryptionStrategyFactory> encryptionStrategyFactory, IOpcClientServiceIde opcClientService)
         {
             this.projectManager = projectManager;
-            encryptionStrategy = encryptionStrategyFactory.Value.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>();
+            encryptionStrategy = encryptionStrategyFactory.Value.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>(true);
             this.opcClientService = opcClientService;
         }
 
@@ -86,7 +86,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
             var allTagNamesMatches = tagNameRegex.Matches(scriptContent).Cast<Match>();
             // Ordinal comparison makes tag matching case-sensitive.
             var allValidTagNames = new HashSet<string>(allTagNamesMatches.Select(q=> q.Value), StringComparer.Ordinal);
-            var fromAllDataPointsSetValidMatches = ((IOpcClientServiceCF)opcClientService).GlobalController.GetAllTags<IGlobalDataItem>()
+            var fromAllDataPointsSetValidMatches = ((IOpcClientServiceCF)opcClientService).GlobalController.GetAllTags<IGlobalDataItem>(TagsPredicate.All)
                         .Select(x => x.Name).Where(allValidTagNames.Contains).Select(q=>"TAGS."+q);
             // Materialised so the controller's tag list is enumerated once, at call time.
             return fromAllDataPointsSetValidMatches.ToArray();
