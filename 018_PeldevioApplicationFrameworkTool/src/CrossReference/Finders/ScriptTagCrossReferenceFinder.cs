@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
         {
             var allTagNamesMatches = tagNameRegex.Matches(scriptContent).Cast<Match>();
             // Ordinal comparison makes tag matching case-sensitive.
-            var allValidTagNames = new HashSet<string>(allTagNamesMatches.Select(q=> q.Value), StringComparer.Ordinal);
+            var allValidTagNames = new HashSet<string>(allTagNamesMatches.Select(q=> q.Groups[1].Value), StringComparer.Ordinal);
             var fromAllDataPointsSetValidMatches = ((IOpcClientServiceCF)opcClientService).GlobalController.GetAllTags<IGlobalDataItem>(TagsPredicate.All)
                         .Select(x => x.Name).Where(allValidTagNames.Contains).Select(q=>"TAGS."+q);
             // Materialised so the controller's tag list is enumerated once, at call time.
