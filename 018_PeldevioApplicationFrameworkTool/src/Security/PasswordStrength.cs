@@ -12,6 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         Weak,
         Medium,
         Strong,
-        VeryStrong
+        VeryStrong,
+        Max = VeryStrong
     }
 }

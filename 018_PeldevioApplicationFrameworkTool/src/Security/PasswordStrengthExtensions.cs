@@ -11,17 +11,17 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             switch (passwordStrength)
             {
                 case PasswordStrength.None:
-                    return Resources.Texts.TextsIde.PasswordStrength_None;
+                    return ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength_None;
                 case PasswordStrength.VeryWeak:
-                    return Resources.Texts.TextsIde.PasswordStrength_VeryWeak;
+                    return ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength_VeryWeak;
                 case PasswordStrength.Weak:
-                    return Resources.Texts.TextsIde.PasswordStrength_Weak;
+                    return ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength_Weak;
                 case PasswordStrength.Medium:
-                    return Resources.Texts.TextsIde.PasswordStrength_Medium;
+                    return ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength_Medium;
                 case PasswordStrength.Strong:
-                    return Resources.Texts.TextsIde.PasswordStrength_Strong;
+                    return ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength_Strong;
                 case PasswordStrength.VeryStrong:
-                    return Resources.Texts.TextsIde.PasswordStrength_VeryStrong;
+                    return ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength_VeryStrong;
             }
 
             // Reached only for values outside the listed cases, such as an undefined cast integer.
