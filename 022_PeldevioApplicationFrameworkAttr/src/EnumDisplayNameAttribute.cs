@@ -55,6 +55,15 @@ namespace Peldevio.ApplicationFramework.Attributes
         /// <remarks>
         /// <para>Initializes a new instance of the EnumDisplayNameAttribute class.</para>
         /// </remarks>
+        public EnumDisplayNameAttribute( string displayName, string description, bool isVisible, Type featureToEnsureVisible )
+            : this( displayName, description, isVisible )
+        {
+            this.FeatureToEnsureVisible = featureToEnsureVisible;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the EnumDisplayNameAttribute class.
+        /// </summary>
         public EnumDisplayNameAttribute( string displayName, string description, bool isVisible )
         {
             // Every shorter overload funnels here: a name alone is visible with empty description,
@@ -86,5 +95,10 @@ namespace Peldevio.ApplicationFramework.Attributes
         /// </summary>
         /// <value>Whether or not this field is visible.</value>
         public Boolean IsVisible { get; private set;  }
+
+        /// <summary>
+        /// Gets or sets the feature that, when active, makes this field visible.
+        /// </summary>
+        public Type FeatureToEnsureVisible { get; private set; }
     }
 }

@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Common.EncodingsList
             // An empty path is treated like null, so the settings service supplies the default
             // file name.
             this.filePath =
-                !filePath.IsNullOrEmpty() ? filePath : this._fileSettingsService.FileNameInCommonApplicationDataFolder(Texts.EncodingsList);
+                !filePath.IsNullOrEmpty() ? filePath : this._fileSettingsService.FileNameInCommonApplicationDataFolder(EncodingConstants.EncodingsListFileName);
 
             if (!this.EncodingsListFileExists())
             {

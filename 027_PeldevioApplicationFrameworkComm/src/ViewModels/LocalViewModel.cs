@@ -79,6 +79,16 @@ namespace Peldevio.ApplicationFramework.Common.ViewModels
                 UpdateAllCommands(value);
             }
         }
+        /// <summary>
+        /// Marks this view model's context as the active one: it is in context and the states of
+        /// its commands are requeried.
+        /// </summary>
+        public void MarkContextAsActive()
+        {
+            IsInContext = true;
+            QueueRefresh();
+        }
+
         internal void QueueRefresh()
         {
             m_CommandManagerService.QueueRefresh(m_LocalCommands);
