@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
             // following row holds one field with its value in every item. With fields A and B and
             // items R1 and R2, the rows are "Field Names,R1,R2", "A,a1,a2", "B,b1,b2".
             var recipeHeader = new List<string> { "Field Names" };
-            recipeHeader.AddRange(recipe.RecipeItems.ColumnNames);
+            recipeHeader.AddRange(recipe.RecipeItems.Select(item => item.ColumnName));
             allRecipeRows.Add(recipeHeader);
 
             foreach (var fieldName in recipe.FieldNames.ToList())

@@ -81,6 +81,11 @@ public abstract class CommandBase : NotifyPropertyChanged, ICommand, ICommandSta
         }
     }
 
+    /// <summary>
+    /// The font icon glyph shown for this command; null when the command has none.
+    /// </summary>
+    public string FontIcon { get; set; }
+
     public ImageSource LargeImage
     {
         get

@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Common.Csv
                         csvReader.Read();
                         csvReader.ReadHeader();
 
-                        var header = csvReader.Context.HeaderRecord;
+                        var header = csvReader.HeaderRecord;
 
                         records.Add(header.ToList());
 
@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Common.Csv
                         {
                             // The raw fields of the current row are used, without mapping to a
                             // type.
-                            var record = csvReader.Context.Record;
+                            var record = csvReader.Parser.Record;
 
                             records.Add(record.ToList());
                         }
