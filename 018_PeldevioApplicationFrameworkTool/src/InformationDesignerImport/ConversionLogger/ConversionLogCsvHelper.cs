@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using Peldevio.ApplicationFramework.Common.Csv;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger
