@@ -1948,12 +1948,12 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
         void ISecurityServiceCF.UpdateVisibility(object currentObject)
         {
-            UpdateVisibility(currentObject);
+            m_VisibilityUpdater.Value.Update(currentObject, m_CurrentUser, m_SecurityExtenders, this.SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
         }
 
         void ISecurityServiceCF.UpdateAllVisibility()
         {
-            UpdateVisibilityWithInvoke();
+            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, this.SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
         }
 
         event EventHandler<CurrentUserChangedEventArgs> ISecurityServiceCF.CurrentUserChanged
@@ -2072,17 +2072,17 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         // The desktop tool (059 SecurityManagerTool) overrides these to walk its WPF screens; the base hands the update to the visibility updater.
         protected virtual void UpdateVisibilityWithInvoke()
         {
-            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+            m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
         }
 
         protected virtual void UpdateVisibility()
         {
-            m_VisibilityUpdater.Value.Update(m_CurrentUser, m_SecurityExtenders, SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+            m_VisibilityUpdater.Value.Update(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
         }
 
         protected virtual void UpdateVisibility(object rootObject)
         {
-            m_VisibilityUpdater.Value.Update(rootObject, m_CurrentUser, m_SecurityExtenders, SecurityManager?.VisibilityOnAccessDenied ?? VisibilityModes.Unspecified);
+            m_VisibilityUpdater.Value.Update(rootObject, m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);
         }
 
         protected delegate void UpdateVisibilityDelegate();
