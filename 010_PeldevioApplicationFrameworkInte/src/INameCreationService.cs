@@ -9,10 +9,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface INameCreationService : INameCreationServiceCF
     {
-        string CreateProjectItemName(IProjectItem projectItem, string baseName);
-        bool IsUniqueAndValidName(string name, IProject project, ref string errorText);
-        bool IsUniqueAndValidName(string name, ISubItems subItems, ref string errorText);
-
         string CreateName(IContainer container, Type dataType);
 
         string CreateName(IContainer container, Type dataType, string prefix);

@@ -39,7 +39,5 @@ namespace Peldevio.ApplicationFramework.Interfaces
         DialogResult ShowOpenProjectDialog();
         DialogResult ShowReloadProjectQuestion();
         void ShowUserMultipleProjectItemsNotAllowed();
-
-        void AddProjectItem(IProjectTreeItem projectTreeItem);
     }
 }

@@ -554,6 +554,40 @@ namespace Peldevio.ApplicationFramework.Tools.Design
             return IsValidAndNonReservedName(name, ref errorMessage);
         }
 
+        #region IF (CF)
+
+        string INameCreationServiceCF.CreateName(IContainer container, Type dataType) => CreateName(container, dataType);
+
+        string INameCreationServiceCF.CreateName(IContainer container, Type dataType, string prefix) => CreateName(container, dataType, prefix);
+
+        string INameCreationServiceCF.CreateName(IContainer container, string basedOn) => ((INameCreationService)this).CreateName(container, basedOn);
+
+        string INameCreationServiceCF.CreateNameSimple(IContainer container, Type dataType) => CreateNameSimple(container, dataType);
+
+        string INameCreationServiceCF.CreateUniqueName(string name, IList<string> comparerList) => CreateUniqueName(name, comparerList, StringComparison.CurrentCulture);
+
+        bool INameCreationServiceCF.IsValidName(string name) => IsValidName(name);
+
+        bool INameCreationServiceCF.IsValidName(string name, ref string errorText) => IsValidName(name, ref errorText);
+
+        bool INameCreationServiceCF.IsNameValidBasedOnNotNullCharactersAndLength(string name, ref string errorText) => IsValidName(name, ref errorText) && IsFileNameLengthValid(name, ref errorText);
+
+        bool INameCreationServiceCF.IsValidCharacter(char character, int position) => IsValidCharacter(character, position);
+
+        void INameCreationServiceCF.ValidateName(string name) => ValidateName(name);
+
+        bool INameCreationServiceCF.IsUniqueName(IContainer container, string name) => IsUniqueName(container, name);
+
+        bool INameCreationServiceCF.IsUniqueAndValidName(string name, IContainer container, ref string errorText) => IsUniqueAndValidName(name, container, ref errorText);
+
+        string INameCreationServiceCF.RemoveIllegalCharactersInName(string name) => RemoveIllegalCharactersInName(name);
+
+        IList<string> INameCreationServiceCF.ReservedSystemNames => m_NamingConstraints.ReservedSystemNames.ToList();
+
+        IList<string> INameCreationServiceCF.ReservedApplicationConstants => m_NamingConstraints.ReservedApplicationNames.ToList();
+
+        #endregion IF (CF)
+
         #region IF (Design)
 
         [DebuggerStepThrough]

@@ -4,6 +4,7 @@ using System.Linq;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
+using Core.Utilities.Sorting;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager

@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
     using Core.Api.Utilities;
     using Core.Component.Engine.Design;
     using Interfaces;
+    using IPeldevioDesignerEventService = Core.Component.Engine.Design.IPeldevioDesignerEventService;
 
     #endregion
 
