@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Peldevio.ApplicationFramework.Interfaces.Runtime;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -48,5 +50,17 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         /// <value>The import file name.</value>
         string ImportFileName { get; set; }
+
+        Guid TemplateProjectGuid { get; set; }
+
+        IList<string> RecentTerminals { get; set; }
+
+        ProjectWizardPanelGroup SelectedPanelTypeGroup { get; set; }
+
+        DataSourceType DataSourceType { get; set; }
+
+        string OpcUaUrl { get; set; }
+
+        GraphicsQualityMode GraphicsQualityMode { get; set; }
     }
 }

@@ -8,7 +8,6 @@ using Core.Api.CrossReference.Storage;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using UserlandInterfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe.CrossReference
 {
