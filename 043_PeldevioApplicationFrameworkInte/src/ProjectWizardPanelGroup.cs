@@ -17,6 +17,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Extreme,
         Rugged,
         Industrial,
-        PC
+        PC,
+        StandardPanels,
+        WidePanels,
+        NoGroup = Unknown
     }
 }

@@ -21,6 +21,8 @@ namespace Core.Api.Feature
         L1 = High,
         SystemAdministrator = High,
         User = High,
-        Limitation = High
+        Limitation = High,
+        Accessible = None,
+        VendorOnly = High
     }
 }

@@ -57,15 +57,15 @@ namespace Peldevio.ApplicationFramework.Tools.Design
             // Default start value used when the name is null or empty.
             number = 1;
 
-            if (!match.Success)
+            // The pattern also matches a name without trailing digits (with an empty digit
+            // group), which keeps the default start value.
+            if (!match.Success || match.Groups[2].Length == 0)
             {
                 return name;
             }
 
             string result = match.Groups[1].Value;
-            // Groups[2] is non-empty here because a missing or empty digit group would not pass
-            // the earlier branch only when the name has no digits; BigInteger avoids overflow on
-            // long digit runs.
+            // BigInteger avoids overflow on long digit runs.
             number = BigInteger.Parse(match.Groups[2].Value);
 
             return result;

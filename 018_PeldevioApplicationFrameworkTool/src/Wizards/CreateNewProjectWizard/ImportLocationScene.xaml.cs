@@ -196,7 +196,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 			TextBox textBox = sender as TextBox;
 			// Deferred at Input priority so it runs after the focus change finishes, which would
 			// otherwise reset the caret. It then scrolls to the end so long paths show their tail.
-			textBox?.Dispatcher.BeginInvoke(DispatcherPriority.Input, (Action)delegate
+			textBox?.Dispatcher.BeginInvoke(DispatcherPriority.Input, (System.Action)delegate
 			{
 				textBox.CaretIndex = textBox.Text.Length;
 				Rect rectFromCharacterIndex = textBox.GetRectFromCharacterIndex(textBox.CaretIndex);

@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
         void Name_GotFocus(object sender, RoutedEventArgs e)
         {
             if (sender is System.Windows.Controls.TextBox textBox)
-                textBox.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                textBox.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new System.Action(() =>
                 {
                     textBox.CaretIndex = textBox.Text.Length;
                     Rect location = textBox.GetRectFromCharacterIndex(textBox.CaretIndex);

@@ -100,9 +100,8 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
         {
             IsValid = true;
             var message = string.Empty;
-            // message is overwritten by the out parameter, so its initial empty value is never
-            // read.
-            if (!ProjectManager.IsValidProjectName(ProjectName, out message))
+            // message is filled by the ref parameter when the name is rejected.
+            if (!ProjectManager.IsValidProjectName(ProjectName, ref message))
             {
                 ErrorMessage = message;
                 IsValid = false;
@@ -125,7 +124,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
             // Project file path is the folder name repeated, e.g. location C:\Work with name Demo
             // gives C:\Work\Demo\Demo.
             var projectPath = Path.Combine(projectDirectory, ProjectName);
-            if (!ProjectManager.IsValidProjectPath(projectPath, out message))
+            if (!ProjectManager.IsValidProjectPath(projectPath, ref message))
             {
                 ErrorMessage = message;
                 IsValid = false;
