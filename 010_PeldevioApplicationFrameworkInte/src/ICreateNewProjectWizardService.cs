@@ -7,5 +7,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface ICreateNewProjectWizardService
     {
         IProjectSettings ShowCreateNewProjectWizard(bool import);
+
+        System.Collections.Generic.IList<ITargetItem> GetTargets(bool filterMasterTerminal);
+
+        string[] ShowImportBrowseDialog(ITargetItem targetItem, System.Func<string> showInformationDesignerBrowseDialog);
     }
 }

@@ -9,5 +9,11 @@ namespace Peldevio.ApplicationFramework.Tools.Build
         AttachedProperty = 1,
         SameProperty = 2,
         MappedProperty = 3,
+
+        // The names the WPF to CF code generator gives them: a property copied under its own
+        // name, an attached property copied under its simple name, a mapped property.
+        Base = SameProperty,
+        Override = AttachedProperty,
+        Mapped = MappedProperty,
     }
 }
