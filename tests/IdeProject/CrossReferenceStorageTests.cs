@@ -120,6 +120,7 @@ namespace Tests.IdeProject
             public string TargetDesignerName { get; set; }
             public string SourceFullName { get; set; }
             public bool IgnoreValidation { get; set; }
+            public string SummaryText => TargetFullName;
         }
 
         private sealed class GroupDetails : IDetailedCrossReferenceTargetProvider

@@ -34,5 +34,10 @@ namespace Core.Api.CrossReference
         /// True when the reference is left out of the project validation.
         /// </summary>
         bool IgnoreValidation { get; }
+
+        /// <summary>
+        /// The text that stands for the reference in summaries and validation messages.
+        /// </summary>
+        string SummaryText { get; }
     }
 }

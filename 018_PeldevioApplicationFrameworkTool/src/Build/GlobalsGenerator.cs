@@ -13,6 +13,7 @@ using System.Text;
 using Core.Component.Api.Instantiation;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Runtime.Screen;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
@@ -834,7 +835,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
         private string GenerateScreenInstanceIndexerCode(string screenName, string[] redundantNames)
         {
             var indexerCodeGenerator = new ScreenInstanceIndexerCodeGenerator();
-            CodeTypeDeclaration indexerType = indexerCodeGenerator.GenerateIndexerType(screenName, redundantNames);
+            CodeTypeDeclaration indexerType = indexerCodeGenerator.Generate(screenName, redundantNames);
 
             // The CodeDOM output uses default generator options. The lines are split on
             // Environment.NewLine afterwards, so this relies on the provider emitting that line

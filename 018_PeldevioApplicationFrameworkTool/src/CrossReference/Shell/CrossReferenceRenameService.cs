@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
             params string[] sourceFullNamesFilter) where T : class, ICrossReferenceItem
         {
             // If the project wasnt saved - do nothing
-            if (this.projectManager.Value.EnsureProjectSaved() == false)
+            if (this.projectManager.Value.EnsureProjectSaved(null) == false)
             {
                 return false;
             }
@@ -70,7 +70,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
             // A supplied finder takes the place of the type-filtered lookup, and the source name
             // filter is then ignored for the search.
             var existingReferences = findExistingReferences == null ?
-                                     GetExistingReferences<T>(oldname, sourceFullNamesFilter).ToList() :
+                                     GetExistingReferences<T>(oldname, sourceFullNamesFilter).ToList<ICrossReferenceItem>() :
                                      findExistingReferences(oldname).ToList();
 
             if (existingReferences.Any() == false)

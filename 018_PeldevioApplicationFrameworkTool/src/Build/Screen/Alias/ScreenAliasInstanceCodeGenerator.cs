@@ -6,10 +6,11 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
     using Peldevio.ApplicationFramework.Interfaces;
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
+    using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
     internal sealed class ScreenAliasInstanceCodeGenerator : ScreenAliasInstanceCodeGeneratorBase
     {
-        protected override bool CanGenerateFor(object codeObject)
+        protected override bool IsInstantiable(object codeObject)
         {
             return codeObject is Screen;
         }
@@ -18,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
         /// The property is registered under the screen's name as owner, with the alias's dependency
         /// property name, and the alias name as the property name.
         /// </summary>
-        protected override void AddDependencyProperty(
+        protected override void GenerateBackingFieldPropertyPair(
             ICodeGenerationHelper codeGenerationHelper,
             AliasDefinition aliasDefinition)
         {
@@ -38,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
         /// Builds a call of the form this.SetAliasName(ScreenName.PropertyField, "AliasName"), with
         /// the field reached through the screen's type name.
         /// </summary>
-        protected override CodeMethodInvokeExpression CreateSetAliasNameMethodInvoke(
+        protected override CodeMethodInvokeExpression GenerateIfInvokeExpression(
             ICodeGenerationHelper codeGenerationHelper,
             AliasDefinition aliasDefinition)
         {

@@ -8,6 +8,7 @@ using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Common.Alias.Entities;
+using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 using Peldevio.ApplicationFramework.Tools.Design.CodeGeneration;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 using System.CodeDom.Compiler;

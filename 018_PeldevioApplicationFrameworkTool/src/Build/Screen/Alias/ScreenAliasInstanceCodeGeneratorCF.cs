@@ -3,6 +3,7 @@ using System.CodeDom;
 using Core.CodeGenerationUtilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
 {

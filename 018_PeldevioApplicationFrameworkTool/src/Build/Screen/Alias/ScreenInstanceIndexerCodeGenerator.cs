@@ -3,11 +3,14 @@ using System.CodeDom;
 using System.ComponentModel;
 using System.Reflection;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Common.Runtime.Screen;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
 {
     internal sealed partial class ScreenInstanceIndexerCodeGenerator
     {
+        private const string GENERATED_PREFIX = "Generated";
+
         /// <summary>
         /// Builds a public &lt;screen&gt;Indexer class deriving from ScreenIndexer&lt;screen&gt;,
         /// with one read-only IScreenAdapter property per valid index value, and hides it from
