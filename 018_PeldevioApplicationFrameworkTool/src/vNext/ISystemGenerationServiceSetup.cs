@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.vNext
     /// </summary>
     internal interface ISystemGenerationServiceSetup
     {
-        void Setup(string projectPath, bool isBeingInRunningProcess, bool isBeingRunning);
+        void SetTypeGaps(string projectPath, bool isBeingInRunningProcess, bool isBeingRunning);
         IBrandProvider GetBrandProvider();
         IFeatureProvider GetFeatureProvider();
         ITargetProvider GetTargetProvider();

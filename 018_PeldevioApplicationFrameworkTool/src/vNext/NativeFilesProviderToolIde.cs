@@ -8,6 +8,7 @@ using Core.Api.Platform;
 using Core.Api.Utilities;
 using Core.Api.DI;
 using Core.Api.ProjectOutput;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext;
 

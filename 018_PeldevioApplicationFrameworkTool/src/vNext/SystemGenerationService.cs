@@ -252,7 +252,7 @@ namespace Peldevio.ApplicationFramework.Tools.vNext
         /// <summary>
         /// Marker type that is a gap on all platforms.
         /// </summary>
-        [VNextGap(wpfGap: true, winFormsGap: true)]
+        [VNextGap(wpfIsGap: true, winFormsIsGap: true)]
         private sealed class HasGapsImpl
         {
 

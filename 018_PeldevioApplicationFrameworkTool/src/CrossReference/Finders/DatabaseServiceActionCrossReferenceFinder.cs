@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
             }
             // Only object-bound actions are considered; other reference types cannot target a
             // database service.
-            if (method.ReferenceType != ActionReferenceType.Object)
+            if (method.ReferenceType != ReferenceType.Object)
             {
                 return;
             }

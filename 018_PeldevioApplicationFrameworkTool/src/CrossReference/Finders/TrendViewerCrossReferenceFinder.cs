@@ -66,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
             if (pBinder == null)
                 return string.Empty;
 
-            var propertyName = TrendViewer.TimeRangeProperty.Name;
+            var propertyName = global::Peldevio.ApplicationFramework.Controls.Trend.TrendViewer.TimeRangeProperty.Name;
 
             var boundDataItemName = pBinder.GetBoundDataItemName(referenceTarget, propertyName);
 

@@ -8,6 +8,8 @@ namespace Peldevio.ApplicationFramework.Interfaces.NuGetPackages
     /// </summary>
     public interface INuGetPackagesService
     {
+        ReadOnlyObservableCollection<ResolvedPackage> ResolvedPackages { get; }
+        IReadOnlyObservableValue<bool> AreResolvedPackagesDirty { get; }
         IReadOnlyList<string> GetNuGetSources(NuGetPackageSources source, string workingDirectory, bool autoCreateFolders);
         IDictionary<string, string> GetPackageDependencyChainErrorTexts(string packageId, IReadOnlyList<string> versionStrings);
     }

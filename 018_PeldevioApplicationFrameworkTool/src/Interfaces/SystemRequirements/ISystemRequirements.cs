@@ -12,5 +12,9 @@ namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
         int? SntpTimeUpdateInterval { get; set; }
         bool? PowerSavingDisplay { get; set; }
         int? PowerSavingDisplayTimeout { get; set; }
+        IDictionary<int, SerialPortType> SerialPortTypes { get; }
+        IDictionary<int, NetworkInterfaceRequirements> NetworkInterfaceRequirements { get; }
+        IList<TcpServerPortRequirement> TcpServerPortRequirements { get; }
+        IList<UdpServerPortRequirement> UdpServerPortRequirements { get; }
     }
 }

@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
                 var message = GetWarningMessage(screenChartsWithoutSeriesBinding);
                 // The warning is marked as ignorable in build, so it is reported without failing
                 // the build.
-                ErrorListService.AddNewCompilerError(message, canBeIgnoredInBuild : true);
+                ErrorListService.AddNewCompilerError(message, isWarning : true);
             }
 
             // The check always returns true; problems are reported only through the error list,

@@ -1,0 +1,12 @@
+namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
+{
+    /// <summary>
+    /// A TCP server port (or port range) the project needs on the panel.
+    /// </summary>
+    public class TcpServerPortRequirement : IServerPortRequirement
+    {
+        public int Number { get; set; }
+
+        public int? EndOfRange { get; set; }
+    }
+}
