@@ -256,5 +256,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void AddProperty(CodeMemberProperty codeMemberProperty);
 
         void AddNotificationPropertyWithBackingField(Type type, string propertyName);
+
+        /// <summary>
+        /// Adds a DependencyProperty with propertyName that can be used in XAML bindings (its static backing field first).
+        /// </summary>
+        void AddDependencyProperty(string className, Type targetType, string dependencyPropertyName, string propertyName);
     }
 }
