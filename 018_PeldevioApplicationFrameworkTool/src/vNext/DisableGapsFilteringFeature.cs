@@ -30,7 +30,7 @@ public sealed class DisableGapsFilteringFeature : SecuredFeature
     protected override bool IsEssential => true;
 
     public DisableGapsFilteringFeature()
-        : base(essentialInstall: true, isSelectableByDefault: true)
+        : base(true, true)
     {
     }
 }
