@@ -42,5 +42,8 @@ namespace Core.Api.Platform
 
         // The Compact Framework platform of the SPB panels (its storage provider checks the version).
         CompactFrameworkSpb,
+
+        // The Windows Store (WinRT) platform; its COM registration build gets a marker file.
+        WindowsStore,
     }
 }
