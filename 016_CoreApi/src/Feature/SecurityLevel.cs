@@ -23,6 +23,7 @@ namespace Core.Api.Feature
         User = High,
         Limitation = High,
         Accessible = None,
-        VendorOnly = High
+        VendorOnly = High,
+        System = High
     }
 }
