@@ -583,7 +583,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         readonly ExportManager exportManager;
         public ImportExportTool()
         {
-            Name = Resources.ImportExportTool;
+            Name = global::Peldevio.ApplicationFramework.Generic.Resources.ImportExportTool;
             // Both managers are created in the constructor so they already exist when
             // RegisterServices runs.
             importManager     = new ImportManager();

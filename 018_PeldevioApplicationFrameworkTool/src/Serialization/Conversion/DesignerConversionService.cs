@@ -146,12 +146,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     }
 
     /// <summary>
-    /// Swaps the extension for the controller extension, so "Main.scr" becomes "Main.ctl" if that
-    /// is the configured one. An empty result falls back to the screen path itself.
+    /// Swaps the extension for the project items' file extension, so the screen's designer file
+    /// beside it is found. An empty result falls back to the screen path itself.
     /// </summary>
     private string GetDesignerDocumentPath(string screenDocumentPath)
     {
-      string designerDocumentPath = Path.ChangeExtension(screenDocumentPath, brandServiceIde.Value.ControllerFileExtension);
+      string designerDocumentPath = Path.ChangeExtension(screenDocumentPath, brandServiceIde.Value.FileExtension);
       return string.IsNullOrEmpty(designerDocumentPath) ? screenDocumentPath : designerDocumentPath;
     }
 

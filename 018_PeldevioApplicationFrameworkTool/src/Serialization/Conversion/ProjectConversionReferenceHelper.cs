@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Peldevio.ApplicationFramework.Common.Constants;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 {
@@ -105,6 +106,23 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     IEnumerable<string> IProjectConversionReferenceHelper.GetOutputDeviceReferences(XDocument project)
     {
       return GetOutputDeviceReferences(project);
+    }
+
+    /// <summary>
+    /// The cross reference file of each designer the project references: its path in the project
+    /// folder with the cross reference extension.
+    /// </summary>
+    IEnumerable<string> IProjectConversionReferenceHelper.GetCrossReferenceFiles(string path, XDocument project)
+    {
+      return LoadReferencesFromDesignerTypes(project).Select(x => Path.Combine(path, Path.ChangeExtension(x, ApplicationConstantsCF.CrossReferenceFileExtension)));
+    }
+
+    /// <summary>
+    /// The type reference file of each designer the project references, as for the cross reference files.
+    /// </summary>
+    IEnumerable<string> IProjectConversionReferenceHelper.GetTypeReferenceFiles(string path, XDocument project)
+    {
+      return LoadReferencesFromDesignerTypes(project).Select(x => Path.Combine(path, Path.ChangeExtension(x, ApplicationConstantsCF.TypeReferenceFileExtension)));
     }
 
     #endregion

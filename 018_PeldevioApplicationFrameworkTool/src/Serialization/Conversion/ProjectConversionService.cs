@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     {
       var projectPath = Path.GetDirectoryName(projectDocument.FilePath);
 
-      bool result = conversionPipeline.Value.ConvertProjectDocument(projectDocument);
+      bool result = conversionPipeline.Value.RunFromProjectDocument(projectDocument);
 
       if (result)
       {

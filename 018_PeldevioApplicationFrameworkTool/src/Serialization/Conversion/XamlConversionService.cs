@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
         throw;
       }
 
-      if (conversionPipeline.Value.ConvertXaml(doc))
+      if (conversionPipeline.Value.RunWithXamlContent(doc))
       {
         // ToString drops the XML declaration and reformats the output, even though whitespace was
         // kept while parsing.

@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Controls.Dialogs.BackupProject;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Extensions.Collections;
 using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.ConversionNotifications;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
@@ -19,8 +18,6 @@ using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Inte
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported.Detector;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
-using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Providers.AllConvertersForProject;
-using Peldevio.ApplicationFramework.Tools.UnsupportedFeature.Detector;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

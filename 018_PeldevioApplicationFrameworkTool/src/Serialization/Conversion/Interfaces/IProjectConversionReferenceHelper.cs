@@ -12,5 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interface
         IEnumerable<string> GetDesignerReferences(string path, XDocument project);
         IEnumerable<string> GetScreenReferences(string path, XDocument project);
         IEnumerable<string> GetOutputDeviceReferences(XDocument project);
+        IEnumerable<string> GetCrossReferenceFiles(string path, XDocument project);
+        IEnumerable<string> GetTypeReferenceFiles(string path, XDocument project);
     }
 }

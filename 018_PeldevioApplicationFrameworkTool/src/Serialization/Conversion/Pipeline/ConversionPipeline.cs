@@ -68,7 +68,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
 
         bool IConversionPipeline.RunFromDesignerFile(string designerFilePath)
         {
-            XDocument designerDocument = this.documentLoader.Value.LoadDocumentAsXDocument(designerFilePath);
+            XDocument designerDocument = this.documentLoader.Value.LoadDocument(designerFilePath);
 
             bool anyConverted = false;
 
@@ -132,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
 
         private int ComputeStartingProjectVersion(XDocument document)
         {
-            int? explicitVersion = document.ProjectDocumentVersion();
+            int? explicitVersion = document.GetLastConverterKey();
             if (explicitVersion.HasValue)
             {
                 return explicitVersion.Value;
@@ -140,7 +140,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline
 
             int? projectFileVersion = this.ReadRuntimeVersion(document);
             const int VersioningIntroducedIn = 46;
-            var major = document.ProjectDocumentProjectCreationVersion().Major;
+            var major = document.GetVersion().Major;
             // A project without an explicit document version still counts as version 46 when
             // either its runtime "Os" attribute or the major part of its creation version is at
             // least 46; otherwise every converter runs from the beginning.

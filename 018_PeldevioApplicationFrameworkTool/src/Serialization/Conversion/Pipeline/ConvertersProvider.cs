@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Converters;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generation;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Script.ScriptChanges;
+using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Script3x;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters.WebServer;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline

@@ -31,6 +31,14 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         {
         }
 
+        /// <summary>
+        /// The change log file's name given as the id of a hidden string.
+        /// </summary>
+        public ScriptConverter(string[] scriptDirectories, int scriptChangesFileNameId)
+            : this(scriptDirectories, StringResolver.GetString(scriptChangesFileNameId))
+        {
+        }
+
         internal ScriptConverter(
             ILazy<IMessageBoxServiceIde> messageBoxService, 
             ILazy<IEncryptionStrategyFactory> encryptionStrategyFactory, 
@@ -76,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
             var changes = false;
             foreach (var dir in this.scriptDirectories)
             {
-                var scriptRules = ScriptRegexParser.ParseTranslationRules(dir).ToList();
+                var scriptRules = ScriptRegexParser.DeserializeRules(dir).ToList();
                 var outdatedScripts = this.checkDirectoryForOutdatedScripts(directory, scriptRules);
                 if (!outdatedScripts.Any())
                 {
@@ -139,7 +147,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         {
             foreach (var scriptChangeKey in scriptChanges)
             {
-                foreach (var rule in scriptChangeKey.Value.ConversionRules)
+                foreach (var rule in scriptChangeKey.Value.ChangedRules)
                 {
                     var scriptChangeInfo = new ScriptConversionInfo
                     {
@@ -150,8 +158,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
                     {
                         case ScriptConversionType.ReplaceExpression:
                             var expressionConversionRule = (ExpressionConversionRule)rule;
-                            scriptChangeInfo.Before = expressionConversionRule.RegexBefore;
-                            scriptChangeInfo.After = expressionConversionRule.RegexAfter;
+                            scriptChangeInfo.Before = expressionConversionRule.NamespaceBefore;
+                            scriptChangeInfo.After = expressionConversionRule.NamespaceAfter;
                             scriptChangeInfo.Comment = TextsIde.ScriptChangesTypeNameChanged;
                             break;
                         case ScriptConversionType.ReplaceType:
@@ -182,11 +190,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
             NamespaceConversionRule namespaceConversionRule,
             ScriptConversionInfo scriptChangeInfo)
         {
-            scriptChangeInfo.Before = namespaceConversionRule.TypeBefore;
-            if (namespaceConversionRule.Type == UsingConversionTypeDetail.Obsolete)
+            scriptChangeInfo.Before = namespaceConversionRule.NamespaceBeforeAsConversionUnit;
+            if (namespaceConversionRule.ConversionType == ScriptConversionType.HintType)
             {
                 scriptChangeInfo.Comment = TextsIde.ScriptChangesHint;
-                scriptChangeInfo.After = namespaceConversionRule.TypeAfter;
+                scriptChangeInfo.After = namespaceConversionRule.NamespaceAfterAsConversionUnit;
             }
             else
             {
@@ -206,8 +214,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
             {
                 // Rules are applied in memory only. Nothing is written until the user agrees in
                 // saveFile.
-                var scriptChange = ScriptRegexParser.ApplyScriptChanges(this.EncryptionStrategy.LoadScriptFile(scriptFile), scriptConversionRules);
-                if (!scriptChange.HasChanges)
+                var scriptChange = ScriptRegexParser.ConvertScriptAndKeepModifyInfo(this.EncryptionStrategy.LoadScriptFile(scriptFile), scriptConversionRules);
+                if (!scriptChange.AnyRuleUsedForRefactoring)
                 {
                     continue;
                 }
@@ -224,7 +232,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         {
             foreach (var scriptKey in scriptChanges)
             {
-                this.EncryptionStrategy.SaveScriptFile(scriptKey.Key, scriptKey.Value.SingleScript);
+                this.EncryptionStrategy.SaveScriptFile(scriptKey.Key, scriptKey.Value.ConvertedScript);
             }
         }
     }

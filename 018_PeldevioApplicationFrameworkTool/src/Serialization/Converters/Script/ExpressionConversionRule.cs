@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Script
 			NamespaceAfter = toExpression;
 		}
 
-		public ScriptConversionType ConversionType => ScriptConversionType.Expression;
+		public ScriptConversionType ConversionType => ScriptConversionType.ReplaceExpression;
 
 		/// <summary>
 		/// Gets the expression we want to convert from.

@@ -16,6 +16,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Script
     /// </summary>
     internal interface IScriptConversionRule
     {
-        ScriptConversionType ChangeType { get; }
+        ScriptConversionType ConversionType { get; }
     }
 }

@@ -31,6 +31,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Script
 		/// Virtual so derived rules can report another conversion type while reusing these
 		/// namespace properties.
 		/// </summary>
-		public virtual ScriptConversionType ConversionType => ScriptConversionType.Namespace;
+		public virtual ScriptConversionType ConversionType => ScriptConversionType.ReplaceObsoleteUsing;
 	}
 }

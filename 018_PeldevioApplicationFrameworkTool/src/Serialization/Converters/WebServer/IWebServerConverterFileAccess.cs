@@ -8,25 +8,14 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.WebServer
     /// </summary>
     internal interface IWebServerConverterFileAccess
     {
-        /// <summary>
-        /// Removes the web sites under the given folder.
-        /// </summary>
-        void RemoveWebSites(string vStudioFolder);
+        // The members WebServerConverter calls (the class implements these; the earlier list
+        // RemoveWebSites/WebServerWebSiteInVSExists/CopyFile/TryReadAndParseProjectFile had no caller).
+        void WriteAllText(string projectDirectory, string text);
 
-        /// <summary>
-        /// Checks whether a web server web site exists that matches the filter.
-        /// </summary>
-        bool WebServerWebSiteInVSExists(string filter);
+        void RemoveObsoleteFiles(string projectDirectory);
 
-        /// <summary>
-        /// Copies the source file to the target path.
-        /// </summary>
-        void CopyFile(string source, string target);
+        bool PathExists(string projectDirectory);
 
-        /// <summary> Reads file from given path and places it into new xmldocument. </summary>
-        /// <param name="path">File path from which to read xml.</param>
-        /// <param name="document">XDocument containing read data</param>
-        /// <returns>True if file is succesfully loaded and false if file is not XML file</returns>
-        bool TryReadAndParseProjectFile(string path, out XDocument document);
+        bool TryGetRootComponentFile(string projectDirectory, out XDocument rootComponent);
     }
 }

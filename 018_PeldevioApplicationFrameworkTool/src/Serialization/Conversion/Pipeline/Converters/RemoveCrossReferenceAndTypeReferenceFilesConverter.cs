@@ -36,8 +36,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.
 		{
 			// With kioskSkipCriRemoval set, cross reference files are kept and only type reference
 			// files are deleted.
-			var filesCri = (_kioskSkipCriRemoval) ? Enumerable.Empty<string>() : _projectConversionReferenceHelper.Value.GetCrossReferenceFiles(context.ProjectPath, context.Project);
-			var filesTri = _projectConversionReferenceHelper.Value.GetTypeReferenceFiles(context.ProjectPath, context.Project);
+			var filesCri = (_kioskSkipCriRemoval) ? Enumerable.Empty<string>() : _projectConversionReferenceHelper.Value.GetCrossReferenceFiles(context.ProjectPath, context.XmlDocument);
+			var filesTri = _projectConversionReferenceHelper.Value.GetTypeReferenceFiles(context.ProjectPath, context.XmlDocument);
 			var files = filesCri.Concat(filesTri);
 
 			// Files are deleted in parallel, so the order is not defined; an exception from one

@@ -139,5 +139,41 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Script.Sc
                 return ResourceManager.GetString("ScriptChangesWarning", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up the script change rules resource 120_to_130.
+        /// </summary>
+        internal static string _120_to_130 {
+            get {
+                return ResourceManager.GetString("120_to_130", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the script change rules resource abxz.
+        /// </summary>
+        internal static string abxz {
+            get {
+                return ResourceManager.GetString("abxz", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the script change rules resource abya.
+        /// </summary>
+        internal static string abya {
+            get {
+                return ResourceManager.GetString("abya", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the script change rules resource abyb.
+        /// </summary>
+        internal static string abyb {
+            get {
+                return ResourceManager.GetString("abyb", resourceCulture);
+            }
+        }
     }
 }
