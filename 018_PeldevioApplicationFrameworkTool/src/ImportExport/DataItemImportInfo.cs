@@ -147,7 +147,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 else
                 {
                     this.Addresses.Add("");
-                    this.AccessRights.Add(AccessRights.None);
+                    this.AccessRights.Add(global::Core.Api.DataSource.AccessRights.None);
                 }
             }
         }

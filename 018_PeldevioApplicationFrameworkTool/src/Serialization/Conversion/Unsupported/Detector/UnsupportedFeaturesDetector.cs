@@ -76,7 +76,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
                         // those names are reported in a separate notice.
                         if (unsupportedFeature is IUnsupportedControls unsupportedControlsFeature)
                         {
-                            controls.AddRange(unsupportedControlsFeature.GetControlsOnFromSpecificProject(document).ToList());
+                            controls.AddRange(unsupportedControlsFeature.GetControls(document).ToList());
                         }
                         else
                         {
