@@ -13,5 +13,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string AutomaticUpdateName { get; }
         Image StartButtonImage { get; }
         string ExtendedDetailedProductName { get; }
+
+        /// <summary>
+        /// The product's folder under the company's folder in the shared documents.
+        /// </summary>
+        string ProductFolderName { get; }
     }
 }

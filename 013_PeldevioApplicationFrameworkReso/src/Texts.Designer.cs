@@ -1366,5 +1366,53 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("UnableToGetService", resourceCulture);
             }
         }
+        
+        public static string FileSettingsDTTool_Name {
+            get {
+                return ResourceManager.GetString("FileSettingsDTTool_Name", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_Application_Settings_Must_Be_Assigned {
+            get {
+                return ResourceManager.GetString("FileSettings_Application_Settings_Must_Be_Assigned", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_FormatError {
+            get {
+                return ResourceManager.GetString("FileSettings_FormatError", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_NotImplementedForCurrentProject {
+            get {
+                return ResourceManager.GetString("FileSettings_NotImplementedForCurrentProject", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_SettingsFileEmpty {
+            get {
+                return ResourceManager.GetString("FileSettings_SettingsFileEmpty", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_TemporaryFileNameExtension {
+            get {
+                return ResourceManager.GetString("FileSettings_TemporaryFileNameExtension", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_Tool_Name {
+            get {
+                return ResourceManager.GetString("FileSettings_Tool_Name", resourceCulture);
+            }
+        }
+        
+        public static string FileSettings_XmlError {
+            get {
+                return ResourceManager.GetString("FileSettings_XmlError", resourceCulture);
+            }
+        }
     }
 }

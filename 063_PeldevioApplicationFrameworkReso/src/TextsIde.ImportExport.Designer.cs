@@ -947,5 +947,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("YouMustLaterConfirmThisWhenBuildingTheProject", resourceCulture);
             }
         }
+        
+        public static string FileSettingsTool_ImportTemplateFolder {
+            get {
+                return ResourceManager.GetString("FileSettingsTool_ImportTemplateFolder", resourceCulture);
+            }
+        }
     }
 }

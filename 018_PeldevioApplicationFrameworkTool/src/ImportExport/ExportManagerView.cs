@@ -84,11 +84,11 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 				// call later uses the settings from this dialog.
 				if (SelectedExportModule != null)
 				{
-					(SelectedExportModule as Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportExportModule).FileName = exportDialog.Filename;
-					(SelectedExportModule as Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportExportModule).Properties = exportDialog.Columns.ToArray();
+					(SelectedExportModule as Peldevio.ApplicationFramework.Interfaces.IImportExportModule).FileName = exportDialog.Filename;
+					(SelectedExportModule as Peldevio.ApplicationFramework.Interfaces.IImportExportModule).Properties = exportDialog.Columns.ToArray();
 
 					exportOptions.CopyPropertiesFrom(myImportExportOptions);
-					(SelectedExportModule as Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportExportModule).Separator = exportDialog.Separator;
+					(SelectedExportModule as Peldevio.ApplicationFramework.Interfaces.IImportExportModule).Separator = exportDialog.Separator;
 
 					return DialogResult.OK;
 				}

@@ -199,7 +199,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             set { templateFileExtension = value; }
         }
 
-        protected string DefaultTemplateFolder
+        public string DefaultTemplateFolder
         {
             get { return defaultTemplateFolder; }
             set { defaultTemplateFolder = value; }

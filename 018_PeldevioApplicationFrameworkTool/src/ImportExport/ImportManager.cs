@@ -6,6 +6,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Peldevio.ApplicationFramework.Tools.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -667,7 +668,7 @@ public class ImportManager : ImportExportManager, IImportManagerService, IImport
         {
             // Only the Name property is cleared, and First throws if the descriptors lack it.
             // Listeners are then notified through the action service.
-            properties.First(p => p.Name == Peldevio.ApplicationFramework.Common.Constants.HmiTags.Name).SetValue(item, null);
+            properties.First(p => p.Name == Peldevio.ApplicationFramework.Common.Constants.Tags.Name).SetValue(item, null);
 
             Core.Api.Service.ServiceContainerCF.GetService<IActionService>().FireActionChanged(item);
         }

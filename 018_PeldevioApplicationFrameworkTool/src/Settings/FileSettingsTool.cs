@@ -6,6 +6,7 @@ using Core.Api.DI;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Api.Utilities;
+using Assertion = Core.Utilities.Assertion;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;

@@ -1,0 +1,226 @@
+namespace Peldevio.ApplicationFramework.Tools.ImportExport
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Linq;
+    using Peldevio.ApplicationFramework.Interfaces;
+    using Peldevio.ApplicationFramework.Resources.Texts;
+
+    /// <summary>
+    /// Merges imported rows (property name to value) into a list of existing items: a row whose
+    /// name no item has becomes a new item, a row whose name an item has is merged with it as the
+    /// import mode, the default merge action or the user decides.
+    /// </summary>
+    public class ListManager<T>
+    {
+        public delegate MergeAction ValidateObjectDelegate(object item, out string message);
+
+        private readonly MergeAction defaultMergeAction;
+        private readonly MergeAction availableMergeOptions;
+
+        public Func<string, string> m_GetValidName;
+        public ValidateObjectDelegate m_ValidateObject;
+        public Func<string, bool> m_IsValidName;
+        public Func<Type, object> m_CreateNewObject;
+        public GetFullNameDelegate m_GetFullNameFromProperties;
+        public SetFullNameDelegate m_SetFullNameInProperties;
+        public GetShortNameDelegate m_GetShortNameFromProperties;
+        public SetShortNameDelegate m_SetShortNameInProperties;
+        public ValidatePropertyDelegate m_ValidateProperties;
+        public ClearPropertyValuesDelegate m_ClearPropertyValuesDelegate;
+
+        public ListManager(MergeAction defaultMergeAction, MergeAction availableMergeOptions)
+        {
+            this.defaultMergeAction = defaultMergeAction;
+            this.availableMergeOptions = availableMergeOptions;
+        }
+
+        /// <summary>
+        /// Whether a row whose name an existing item has is put to the user.
+        /// </summary>
+        public bool ShowMergeConflictDialog { get; set; }
+
+        /// <summary>
+        /// The type new items are created as; T when not set.
+        /// </summary>
+        public Type TypeToImport { get; set; }
+
+        public IList<T> ImportedItems { get; } = new List<T>();
+
+        public IList<T> DeletedItems { get; } = new List<T>();
+
+        public IList<T> SkippedItems { get; } = new List<T>();
+
+        public List<string> Log { get; } = new List<string>();
+
+        /// <summary>
+        /// Imported names that were not valid, with the names the items got instead.
+        /// </summary>
+        public IDictionary<string, string> RemappedNames { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Resets the given properties of an item to their defaults before imported values are written.
+        /// </summary>
+        public void ClearPropertyValues(IEnumerable<PropertyDescriptor> propertyDescriptors, object importedObject)
+        {
+            foreach (var property in propertyDescriptors.Where(p => !p.IsReadOnly && p.CanResetValue(importedObject)))
+            {
+                property.ResetValue(importedObject);
+            }
+        }
+
+        public void MergeLists(IList<T> existingItems, IList<Dictionary<string, string>> itemsToImport, ImportMode importMode, IImportTagsSettings importSettings)
+        {
+            var importedNames = new HashSet<string>();
+
+            foreach (var row in itemsToImport)
+            {
+                var properties = new Dictionary<string, string>(row);
+                string errorMessage = string.Empty;
+                if (m_ValidateProperties != null && !m_ValidateProperties(ref properties, ref errorMessage, importSettings?.AutomaticImportRules))
+                {
+                    Log.Add(errorMessage);
+                    continue;
+                }
+
+                string name = m_GetFullNameFromProperties(ref properties);
+                if (string.IsNullOrEmpty(name))
+                {
+                    Log.Add(TextsIde.ErrorCouldNotCreateMapFor + string.Join(",", properties.Values));
+                    continue;
+                }
+
+                importedNames.Add(name);
+                T existingItem = existingItems.FirstOrDefault(item => name.Equals(GetName(item)));
+                if (existingItem == null)
+                {
+                    AddNewItem(properties, name);
+                    continue;
+                }
+
+                MergeAction action = DecideMergeAction(importMode, name);
+
+                if (action == MergeAction.Cancel)
+                {
+                    return;
+                }
+
+                if (action == MergeAction.Overwrite)
+                {
+                    SetProperties(existingItem, properties);
+                    ImportedItems.Add(existingItem);
+                }
+                else if (action == MergeAction.Change)
+                {
+                    string newName = m_GetValidName(name);
+                    m_SetFullNameInProperties(ref properties, newName);
+                    RemappedNames[name] = newName;
+                    AddNewItem(properties, newName);
+                }
+                else
+                {
+                    SkippedItems.Add(existingItem);
+                }
+            }
+
+            if (importSettings != null && importSettings.RemoveAllUnusedTags)
+            {
+                foreach (T item in existingItems.Where(item => !importedNames.Contains(GetName(item))))
+                {
+                    DeletedItems.Add(item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Append-only imports skip rows of existing names, updating imports overwrite them; other
+        /// modes ask the user when the conflict dialog is on, else take the default merge action.
+        /// </summary>
+        private MergeAction DecideMergeAction(ImportMode importMode, string name)
+        {
+            switch (importMode)
+            {
+                case ImportMode.AppendNew:
+                    return MergeAction.Skip;
+                case ImportMode.UpdateExisting:
+                    return MergeAction.Overwrite;
+            }
+
+            if (ShowMergeConflictDialog)
+            {
+                return AskUser(name);
+            }
+
+            return defaultMergeAction == MergeAction.Undecided || (availableMergeOptions & defaultMergeAction) == 0 ? MergeAction.Skip : defaultMergeAction;
+        }
+
+        /// <summary>
+        /// Yes overwrites the existing item, No keeps it, Cancel stops the import.
+        /// </summary>
+        private MergeAction AskUser(string name)
+        {
+            var messageBoxService = (IMessageBoxServiceCF)Core.Api.Service.ServiceContainerCF.GetService<IMessageBoxServiceIde>();
+            PeldevioDialogResult result = messageBoxService.Show(name, TextsIde.SelectImportItemsDialog_WindowTitleItems, PeldevioMessageBoxButtons.YesNoCancel, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.Yes);
+            switch (result)
+            {
+                case PeldevioDialogResult.Yes:
+                    return MergeAction.Overwrite;
+                case PeldevioDialogResult.Cancel:
+                    return MergeAction.Cancel;
+                default:
+                    return MergeAction.Skip;
+            }
+        }
+
+        private void AddNewItem(Dictionary<string, string> properties, string name)
+        {
+            if (m_IsValidName != null && !m_IsValidName(name))
+            {
+                string validName = m_GetValidName(name);
+                m_SetFullNameInProperties(ref properties, validName);
+                RemappedNames[name] = validName;
+            }
+
+            var item = (T)m_CreateNewObject(TypeToImport ?? typeof(T));
+            SetProperties(item, properties);
+            if (m_ValidateObject != null && m_ValidateObject(item, out string message) == MergeAction.Skip)
+            {
+                Log.Add(message);
+                return;
+            }
+
+            ImportedItems.Add(item);
+        }
+
+        /// <summary>
+        /// Writes each imported value through the item's property of that name, converted from text.
+        /// </summary>
+        private void SetProperties(object item, Dictionary<string, string> properties)
+        {
+            PropertyDescriptorCollection descriptors = TypeDescriptor.GetProperties(item);
+            var imported = properties
+                .Select(value => new { Property = descriptors.Find(value.Key, true), Text = value.Value })
+                .Where(x => x.Property != null && !x.Property.IsReadOnly)
+                .ToList();
+            m_ClearPropertyValuesDelegate?.Invoke(imported.Select(x => x.Property).ToList(), item);
+
+            foreach (var value in imported)
+            {
+                try
+                {
+                    value.Property.SetValue(item, value.Property.Converter.ConvertFromInvariantString(value.Text));
+                }
+                catch (Exception ex)
+                {
+                    Log.Add(value.Property.Name + ": " + ex.Message);
+                }
+            }
+        }
+
+        private static string GetName(T item)
+        {
+            return TypeDescriptor.GetProperties(item)[Peldevio.ApplicationFramework.Common.Constants.Tags.Name]?.GetValue(item) as string;
+        }
+    }
+}
