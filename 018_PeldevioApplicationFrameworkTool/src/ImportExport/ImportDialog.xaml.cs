@@ -335,7 +335,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                     if (this.PropertyMapping.TryGetValue(property, out column))
                     {
                         this.PropertyMapping.Clear();
-                        MessageBox.Show(string.Format(TextsIde.ImportDialog_PropertyUsedMoreThanOnce, property), TextsIde.ImportDialog_MappingError, MessageBoxButton.OK);
+                        System.Windows.MessageBox.Show(string.Format(TextsIde.ImportDialog_PropertyUsedMoreThanOnce, property), TextsIde.ImportDialog_MappingError, MessageBoxButton.OK);
                         return false;
                     }
                     this.PropertyMapping.Add(property, (int)comboBox.Tag);
@@ -356,7 +356,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 {
                     if (this.PropertyMapping.ContainsKey(property) == false)
                     {
-                        MessageBox.Show(string.Format(TextsIde.ImportDialog_PropertyMustBeUsed, property), TextsIde.ImportDialog_MappingError, MessageBoxButton.OK);
+                        System.Windows.MessageBox.Show(string.Format(TextsIde.ImportDialog_PropertyMustBeUsed, property), TextsIde.ImportDialog_MappingError, MessageBoxButton.OK);
                         return false;
                     }
                 }
@@ -1050,6 +1050,11 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             this.DialogResult = true;
             this.Close();
         }
+        private void OnImportModuleSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            this.SelectedImportExportModule = this.m_ImportModule.SelectedItem as IImportModule;
+        }
+
         private void OnSeparatorSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 			string oldSeparator = this.Separator;

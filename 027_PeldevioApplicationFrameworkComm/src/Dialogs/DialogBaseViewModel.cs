@@ -25,7 +25,9 @@ namespace Peldevio.ApplicationFramework.Common.Dialogs
         public enum CommandType
         {
             Auto,
-            Delegate
+            Delegate,
+            // A dialog with only its confirm button; its commands are made as Auto's.
+            OkOnly
         }
 
         /// <summary>
@@ -36,6 +38,7 @@ namespace Peldevio.ApplicationFramework.Common.Dialogs
             switch (commandType)
             {
                 case CommandType.Auto:
+                case CommandType.OkOnly:
                     return new AutoDelegateCommand(action, canExecuteAction);
                 case CommandType.Delegate:
                     return new DelegateCommand(action, canExecuteAction);
