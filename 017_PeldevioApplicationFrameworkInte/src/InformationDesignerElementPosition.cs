@@ -6,6 +6,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public enum InformationDesignerElementPosition
     {
         /// <summary>
+        /// No position given (the import reads an unknown or empty value as this).
+        /// </summary>
+        Undefined = -1,
+        /// <summary>
         /// The values number the positions in rows, top to bottom and left to right.
         /// </summary>
         UpperLeft = 0,

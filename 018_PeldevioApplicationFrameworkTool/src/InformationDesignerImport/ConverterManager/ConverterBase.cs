@@ -754,7 +754,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// </summary>
         protected double GetValueAsDouble(string value, string valueName)
         {
-            var doubleString = value.ConvertToLocalDecimalString();
+            var doubleString = NumberStringConverter.ConvertToLocalDecimalString(value);
 
             double result;
             if (!double.TryParse(doubleString, out result))
@@ -853,7 +853,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 ? DataItemBindingSourceDescription.Create(GetDataConnectionString(Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22267)), null)
                 : DataItemBindingSourceDescription.Create(GetDataConnectionString(Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22267), index), null);
             var attribute = (ElementConverterAttribute)GetType().GetCustomAttributes(typeof(ElementConverterAttribute), false).First();
-            var logMessage = string.Format(messageFormatString, UnconvertedDynamicTranslator.GetTranslation(propertyName, attribute.ElementName), ConvertedObject.GetDesignerName(), ConvertedObject.GetDisplayName(), source.DisplayName) + Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22227) + additionalmessage;
+            var logMessage = string.Format(messageFormatString, UnconvertedDynamicTranslator.GetTranslation(propertyName, attribute.FilterString), ConvertedObject.GetDesignerName(), ConvertedObject.GetDisplayName(), source.DisplayName) + Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22227) + additionalmessage;
 
             ConverterManager.ImportLogger.LogWarning(logMessage);
 

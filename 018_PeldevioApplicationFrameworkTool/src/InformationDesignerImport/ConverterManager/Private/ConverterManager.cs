@@ -44,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         public void IncrementProgressbarValue()
         {
-            ProgressBarManagerVM.IncreaseProgressbarValue();
+            ProgressBarManagerVM.IncreaseProgressBarValue();
 
             // Counts are copied after each step so the view shows running totals; the view model
             // only sees changes made here.
@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // references kept here; the map is then dropped so the next access builds an empty
             // one.
             foreach (var converter in ElementConverterMap)
-                converter.Value.Dispose();
+                ((IDisposable)converter.Value).Dispose();
             ElementConverterMap.Clear();
 
             ProgressBarManagerVM.ImportFinished();
@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             if (m_converterRepository != null)
             {
-                m_converterRepository.Dispose();
+                ((IDisposable)m_converterRepository).Dispose();
                 m_converterRepository = null;
             }
         }
@@ -200,7 +200,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                     // Dictionary.Add throws on a duplicate key, so two ElementConverterAttribute
                     // entries with the same SourceTag in the assembly make registration fail with
                     // an ArgumentException.
-                    ElementConverterMap.Add(attr.SourceTag, instance);
+                    ElementConverterMap.Add(attr.FilterString, instance);
             }
         }
 

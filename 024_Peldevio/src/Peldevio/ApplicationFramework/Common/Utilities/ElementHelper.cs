@@ -416,7 +416,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// </summary>
         /// <param name="namedObject">具備命名能力的物件。</param>
         /// <returns>具備命名能力的物件的設計者名稱。</returns>
-        public static string GetDesignerName(object namedObject)
+        public static string GetDesignerName(this object namedObject)
         {
             return ObjectNameImpl.GetDesignerName(namedObject);
         }
@@ -426,7 +426,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// </summary>
         /// <param name="namedObject">具備命名能力的物件。</param>
         /// <returns>具備命名能力的物件的變數名稱。</returns>
-        public static string GetVariableName(object namedObject)
+        public static string GetVariableName(this object namedObject)
         {
             return ObjectNameImpl.GetVariableName(namedObject);
         }
@@ -436,7 +436,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// </summary>
         /// <param name="namedObject">具備命名能力的物件。</param>
         /// <returns>具備命名能力的物件的顯示名稱。</returns>
-        public static string GetDisplayName(object namedObject)
+        public static string GetDisplayName(this object namedObject)
         {
             IDisplayName displayName = namedObject as IDisplayName;
             if (displayName != null)
