@@ -185,7 +185,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
                 // This cast only succeeds for the concrete ConverterManager; any other
                 // IConverterManager implementation makes it throw, which the generic catch below
                 // turns into a failed import.
-                this.importLogViewModel = ((ConverterManager.Private.ConverterManager) converterManager.Value).ImportLogViewModel;
+                this.importLogViewModel = ((ConverterManager.Private.ConverterManager) converterManager.Value).ProgressBarManagerVM;
                 this.importLogViewModel.ProjectName = Path.GetFileNameWithoutExtension(inputFileName);
 
                 actionService.Value.InitDefaultActionTypes();

@@ -78,6 +78,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             DataItems = new List<IImportDataItemLight>();
         }
 
+        /// <summary>
+        /// Takes the services from the service container, as the converter manager creates it.
+        /// </summary>
+        public ControllerConverterManager()
+            : this(new GlobalDataItemHelper(), ServiceContainerCF.GetService<IConverterManager>(),
+                ServiceContainerCF.GetServiceLazy<IConverterApiService>(),
+                ServiceContainerCF.GetServiceLazy<IRecipeArrayConverterHelper>(), ServiceContainerCF.GetServiceLazy<IGlobalDataItemScriptHelper>())
+        {
+        }
+
         public List<IImportDataItemLight> DataItems
         {
             get => _dataItems;
@@ -150,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                     // gave it.
                     if (!importDataItem.DataTypeNotDefined)
                     {
-                        dataItem.DataType = importDataItem.DataType;
+                        dataItem.DataType = (BEDATATYPE)importDataItem.DataType;
                     }
 
                     dataItem.Description = importDataItem.Description;
@@ -177,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                             dataItem.NonVolatile = globalDataItem.NonVolatile;
                             SetGlobalDataItemActions(dataItem, globalDataItem);
                             dataItem.AlwaysActive = globalDataItem.AlwaysActive;
-                            GlobalDataItemScriptHelper.ReplaceScriptInfos(dataItem, globalDataItem.ScriptEventInfos);
+                            GlobalDataItemScriptHelper.HandleGlobalDataItemScriptEventInfos(dataItem, globalDataItem.ScriptEventInfos);
                         }
                     }
 
@@ -264,12 +274,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             {
                 try
                 {
-                    dataItem2.DataType = dataItemLight.DataType;
+                    dataItem2.DataType = (BEDATATYPE)dataItemLight.DataType;
                 }
                 catch (ArgumentException exception)
                 {
                     var address = dataItemLight.Address ?? string.Empty;
-                    string newDataType = BEDATATYPENameConverter.DataTypeToFriendlyName(dataItemLight.DataType);
+                    string newDataType = BEDATATYPENameConverter.DataTypeToFriendlyName((BEDATATYPE)dataItemLight.DataType);
                     ConverterManager.ImportLogger.LogWarning(
                         $"{TextsIde.ProblemsWithCreatingDatatag} ({address}). {newDataType}. {exception.Message}");
                 }

@@ -245,7 +245,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
                 var allTagsWithSameOffsetAndGain = ConverterManager.ControllerConverterManager.DataItems.FindAll(otherTag =>
                     otherTag.OriginalName.Equals(dataItem.OriginalName)
-                        && ConversionHelper.ConvertDataTypeToString(otherTag.DataType).Equals(ConversionHelper.ConvertDataTypeToString(dataItem.DataType))
+                        && ConversionHelper.ConvertDataTypeToString((Interop.DataSource.BEDATATYPE)otherTag.DataType).Equals(ConversionHelper.ConvertDataTypeToString((Interop.DataSource.BEDATATYPE)dataItem.DataType))
                         && otherTag.Offset == dataItem.Offset
                         && otherTag.Gain == dataItem.Gain
                         && otherTag.Address.Equals(dataItem.Address));
@@ -314,7 +314,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         private void SetReadExpressionOn(string readExpression)
         {
-            if (ConvertedObject is TrendViewer trend)
+            if (ConvertedObject is Peldevio.ApplicationFramework.Controls.Trend.TrendViewer trend)
             {
                 // A trend binds through its most recently added curve, so the curve for this
                 // object must already be added. The read expression is given the global expression

@@ -265,7 +265,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                x.Offset.Equals(dataItem.Offset) &&
                string.CompareOrdinal(x.ReadExpression, dataItem.ReadExpression).Equals(0) &&
                string.CompareOrdinal(x.WriteExpression, dataItem.WriteExpression).Equals(0) &&
-               ConvertDataTypeToString(x.DataType).Equals(ConvertDataTypeToString(dataItem.DataType)) &&
+               ConvertDataTypeToString((BEDATATYPE)x.DataType).Equals(ConvertDataTypeToString((BEDATATYPE)dataItem.DataType)) &&
                x.Address.Equals(dataItem.Address) &&
                addCopy == false &&
                x.ControllerNumber == dataItem.ControllerNumber).ToList();

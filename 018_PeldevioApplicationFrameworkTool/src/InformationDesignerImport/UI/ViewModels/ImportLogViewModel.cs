@@ -231,6 +231,22 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
          }
       }
 
+      /// <summary>
+      /// Ends the progress of an import: the dialog is closed.
+      /// </summary>
+      public void CompleteProgress()
+      {
+         CloseDialog();
+      }
+
+      /// <summary>
+      /// The import is over: the counters and the progress start again from zero.
+      /// </summary>
+      public void ImportFinished()
+      {
+         ClearData();
+      }
+
       internal void IncreaseProgressBarValue()
       {
          lock (syncObject)

@@ -2,7 +2,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Script.Editor;
 using System;
 using System.Collections.Generic;
@@ -35,12 +34,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         /// <summary>
         /// Looks the screen up again on every access. First throws if no root component has the
-        /// configured screen name, and the catch in SetScriptEvents then logs that as errors.
+        /// configured screen name, and the catch in HandleGlobalDataItemScriptEventInfos then logs that as errors.
         /// </summary>
         private IDesignerProjectItem Screen =>
             _projectItemFinderLazy.Value.GetProjectItems(typeof(Core.Component.Api.ComponentModel.RootComponent)).First(x => x.BaseName == ComponentConfiguration.ScreenName);
 
-        void IGlobalDataItemScriptHelper.SetScriptEvents(IGlobalDataItem globalDataItem, IList<GlobalDataItemScriptEventInfo> globalDataScriptEvents)
+        void IGlobalDataItemScriptHelper.HandleGlobalDataItemScriptEventInfos(IGlobalDataItem globalDataItem, IList<GlobalDataItemScriptEventInfo> globalDataScriptEvents)
         {
             // An empty list returns before the screen is looked up, so the script text is left
             // untouched.
