@@ -9,6 +9,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>The security manager's VisibilityOnAccessDenied applies.</summary>
         Unspecified = 0,
         UseMaskVisiblility = Unspecified,
+        Default = Unspecified,
 
         /// <summary>The control stays as it is.</summary>
         DoNotChangeWhenAccessDenied = 1,

@@ -14,7 +14,13 @@ namespace Tests.IdeSerial
             public IPeldevioDesignerHost CurrentDesignerHost { get; set; }
             public IScreenDesignerView CurrentScreenDesignerView => null;
             public bool CurrentScreenConversionFinished { get; set; }
+            public IScreenEditorCommands CurrentScreenEditorCommands => null;
             public void Dispose() { }
+            public void CleanUp() { }
+            public void AddControlToScreen(System.Windows.UIElement control) { }
+            public void LayoutControlOnScreen(System.Windows.UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true) { }
+            public void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues) { }
+            public void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo) { }
         }
 
         [Fact]

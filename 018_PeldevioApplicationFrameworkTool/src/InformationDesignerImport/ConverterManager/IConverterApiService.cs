@@ -1,6 +1,7 @@
 using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
+using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager
 {
@@ -13,5 +14,37 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         IPeldevioDesignerHost CurrentDesignerHost { get; set; }
         IScreenDesignerView CurrentScreenDesignerView { get; }
         bool CurrentScreenConversionFinished { get; set; }
+
+        /// <summary>
+        /// The editing commands of the screen being converted.
+        /// </summary>
+        IScreenEditorCommands CurrentScreenEditorCommands { get; }
+
+        /// <summary>
+        /// Ends the work on the current screen: the designer host is let go and the flag cleared.
+        /// </summary>
+        void CleanUp();
+
+        /// <summary>
+        /// Adds the converted control to the screen being converted.
+        /// </summary>
+        void AddControlToScreen(UIElement control);
+
+        /// <summary>
+        /// Places the control on the screen being converted, in the older designer's coordinates
+        /// (the screen is scaled to the target afterwards).
+        /// </summary>
+        void LayoutControlOnScreen(UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true);
+
+        /// <summary>
+        /// Creates the named action on the given event, fills its parameters in order with the
+        /// given values and adds it to the object's actions.
+        /// </summary>
+        void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues);
+
+        /// <summary>
+        /// As <see cref="CreateAndAddAction"/>, with the action run only under the given condition.
+        /// </summary>
+        void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo);
     }
 }

@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     // 제어 객체변환기의 기본 클래스
     //
     //======================================================================
-    public abstract class ControlConverter : ConverterBase
+    public abstract partial class ControlConverter : ConverterBase
     {
         /// <summary>
         /// True when the disable flag is set, and also whenever the locks key is absent.
@@ -31,8 +31,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             get
             {
                 var position = new PointD();
-                position.X = Convert.ToDouble(GetValue(PositionKeyX));
-                position.Y = Convert.ToDouble(GetValue(PositionKeyY));
+                position.X = System.Convert.ToDouble(GetValue(PositionKeyX));
+                position.Y = System.Convert.ToDouble(GetValue(PositionKeyY));
                 return position;
             }
         }

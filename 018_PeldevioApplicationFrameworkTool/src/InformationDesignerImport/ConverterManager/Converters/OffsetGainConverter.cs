@@ -97,8 +97,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         {
             foundTag = null;
 
-            var readExpressionObj = CreateExpression(GetReadExpressionName(originalAddress), IEC61131FunctionNameRead, readExpression);
-            var writeExpressionObj = CreateExpression(GetWriteExpressionName(originalAddress), IEC61131FunctionNameWrite, writeExpression);
+            var readExpressionObj = CreateExpression(GetReadExpressionName(originalAddress), ReadExpressionNameSuffix, readExpression);
+            var writeExpressionObj = CreateExpression(GetWriteExpressionName(originalAddress), WriteExpressionNameSuffix, writeExpression);
 
             var controllerExpressionManager = AddExpressionDesigner();
             // Fresh expressions are registered only when neither name exists yet and the address

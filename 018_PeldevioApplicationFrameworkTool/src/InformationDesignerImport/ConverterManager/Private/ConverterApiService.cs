@@ -1,5 +1,9 @@
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Controls.Layout;
+using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
+using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private
 {
@@ -37,6 +41,82 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// Throws a NullReferenceException when no designer host is set, including after Dispose.
         /// </summary>
         public IScreenDesignerView CurrentScreenDesignerView => CurrentDesignerHost.GetService<IScreenDesignerView>();
+
+        /// <summary>
+        /// Throws a NullReferenceException when no designer host is set.
+        /// </summary>
+        public IScreenEditorCommands CurrentScreenEditorCommands => CurrentDesignerHost.GetService<IScreenEditorCommands>();
+
+        /// <summary>
+        /// Lets the designer host go and clears the conversion-finished flag for the next screen.
+        /// </summary>
+        public void CleanUp()
+        {
+            UnsubscribeFromDesignerHostEvents();
+            CurrentScreenConversionFinished = false;
+        }
+
+        /// <summary>
+        /// Throws when no screen is being converted or the control is no framework element.
+        /// </summary>
+        public void AddControlToScreen(UIElement control)
+        {
+            CurrentScreenDesignerView.AddElement((FrameworkElement)control);
+        }
+
+        /// <summary>
+        /// The size is set first with the upper left corner kept, then the control is moved to the
+        /// position; the flag is handed to the layout adapter's move.
+        /// </summary>
+        public void LayoutControlOnScreen(UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true)
+        {
+            var layoutObjectAdapter = CurrentDesignerHost.GetService<ILayoutManager>().GetLayoutObjectAdapter(control);
+            layoutObjectAdapter.Resize(width, height, Corner.TopLeft);
+            layoutObjectAdapter.Move(left, top, targetAdjustOffsetPosition);
+        }
+
+        public void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues)
+        {
+            AddAction(actionObject, CreateAction(actionName, eventName, parameterValues));
+        }
+
+        /// <summary>
+        /// The action is wrapped in a condition action on the same event, which runs it only when
+        /// the condition holds.
+        /// </summary>
+        public void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo)
+        {
+            var conditionAction = ActionService.CreateConditionAction();
+            conditionAction.ActionMethodInfo.EventName = eventName;
+            conditionAction.ConditionOperator = conditionInfo.ConditionOperator;
+            conditionAction.ConditionValue = conditionInfo.ConditionValue;
+            conditionAction.Actions.Add(CreateAction(actionName, eventName, new object[] { parameterValue }));
+            AddAction(actionObject, conditionAction);
+        }
+
+        private static IActionService ActionService => ServiceContainerCF.GetService<IActionService>();
+
+        /// <summary>
+        /// Values beyond the action's parameters are left out.
+        /// </summary>
+        private static IAction CreateAction(string actionName, string eventName, object[] parameterValues)
+        {
+            var action = ActionService.CreateAction(actionName, eventName);
+            var parameters = action.ActionMethodInfo.ActionParameterInfo;
+            for (var i = 0; i < parameterValues.Length && parameters != null && i < parameters.Count; i++)
+            {
+                parameters[i].Value = parameterValues[i];
+            }
+
+            return action;
+        }
+
+        private static void AddAction(object actionObject, IAction action)
+        {
+            var actions = ActionService.GetActionList(actionObject) ?? new ActionList();
+            actions.Add(action);
+            ActionService.SetActionList(actionObject, actions);
+        }
 
         private void UnsubscribeFromDesignerHostEvents()
         {

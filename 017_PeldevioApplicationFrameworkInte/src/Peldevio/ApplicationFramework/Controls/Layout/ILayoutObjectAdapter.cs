@@ -76,6 +76,10 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         /// and height passed in.
         /// </summary>
         void Translate(double scaleFactorX, double scaleFactorY, double leftOffset, double topOffset, double originalWidth, double originalHeight);
+        /// <summary>
+        /// The element's position once scaled and offset as given (the position Translate moves it to).
+        /// </summary>
+        Point GetTranslatedPosition(double scaleFactorX, double scaleFactorY, double leftOffset, double topOffset);
 	}
 
     public enum Corner

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Xml;
 using Peldevio.ApplicationFramework.Resources;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers
 {

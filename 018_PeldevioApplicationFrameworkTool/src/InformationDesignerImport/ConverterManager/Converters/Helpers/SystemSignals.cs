@@ -114,7 +114,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             }
 
             // The new item is attached only to the first global data item of the system tag.
-            correspondingSystemDataItem.GlobalDataItems[0].DataItems.Add(dataItemAdded);
+            correspondingSystemDataItem[0].DataItems.Add(dataItemAdded);
         }
     }
 }
