@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             ICollection<string> existingTextGroupNames = converterManager.ConverterRepository.MessageLibaryIndexToNameDictionary.Values;
             string errorMessage = null;
 
-            if (!NameCreationService.IsUniqueAndValidName(updatedMessageGroupsName, existingTextGroupNames, out errorMessage))
+            if (!NameCreationService.IsUniqueAndValidName(updatedMessageGroupsName, existingTextGroupNames, ref errorMessage, StringComparison.CurrentCulture))
             {
                 // A reserved name gets a trailing underscore before the unique name is made, e.g.
                 // SYMBOL_TEXT becomes SYMBOL_TEXT_.
@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
                 // Any other failure, such as a duplicate, is resolved by the name creation service
                 // against the existing group names.
-                return NameCreationService.CreateUniqueName(updatedMessageGroupsName, existingTextGroupNames);
+                return NameCreationService.CreateUniqueName(updatedMessageGroupsName, existingTextGroupNames.ToList());
             }
             return updatedMessageGroupsName;
         }
