@@ -17,6 +17,7 @@ namespace Tests.IdeSerial
             public IScreenEditorCommands CurrentScreenEditorCommands => null;
             public void Dispose() { }
             public void CleanUp() { }
+            public Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportDataItemLight CreateDataItemFromIoAddress(string ioAddress) => null;
             public void AddControlToScreen(System.Windows.UIElement control) { }
             public void LayoutControlOnScreen(System.Windows.UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true) { }
             public void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues) { }

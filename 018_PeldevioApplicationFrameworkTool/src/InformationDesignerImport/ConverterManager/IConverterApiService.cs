@@ -1,4 +1,5 @@
 using Core.Component.Api.Design;
+using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.Windows;
@@ -24,6 +25,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// Ends the work on the current screen: the designer host is let go and the flag cleared.
         /// </summary>
         void CleanUp();
+
+        /// <summary>
+        /// The data item the older designer's I/O address stands for, built through the driver
+        /// set up for its controller.
+        /// </summary>
+        IImportDataItemLight CreateDataItemFromIoAddress(string ioAddress);
 
         /// <summary>
         /// Adds the converted control to the screen being converted.

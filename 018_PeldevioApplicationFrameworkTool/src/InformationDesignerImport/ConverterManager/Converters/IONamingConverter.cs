@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             // An existing imported tag matches only when name, data type as string, offset, gain
             // and address all agree; otherwise the lookup falls back to the component name.
-            var importDataItem = this.ConverterManager.ControllerConverterManager.DataItems.FirstOrDefault(x => x.OriginalName.Equals(dataItem.OriginalName) && ConversionHelper.ConvertDataTypeToString(x.DataType).Equals(ConversionHelper.ConvertDataTypeToString(dataItem.DataType)) && x.Offset == dataItem.Offset && x.Gain == dataItem.Gain && x.Address.Equals(dataItem.Address));
+            var importDataItem = this.ConverterManager.ControllerConverterManager.DataItems.FirstOrDefault(x => x.OriginalName.Equals(dataItem.OriginalName) && ConversionHelper.ConvertDataTypeToString((Interop.DataSource.BEDATATYPE)x.DataType).Equals(ConversionHelper.ConvertDataTypeToString((Interop.DataSource.BEDATATYPE)dataItem.DataType)) && x.Offset == dataItem.Offset && x.Gain == dataItem.Gain && x.Address.Equals(dataItem.Address));
 
             if (importDataItem == null)
             {

@@ -1,7 +1,9 @@
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Core.Api.Actions.Interfaces;
+using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interop.InformationDesignerImport;
 using System;
 using System.Windows;
 
@@ -14,6 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     {
         private Core.Component.Api.Design.IPeldevioDesignerHost _currentDesignerHost;
         private bool _currentScreenConversionFinished;
+        private InformationDesignerImportManager _importManager;
 
         public ConverterApiService()
         {
@@ -54,6 +57,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         {
             UnsubscribeFromDesignerHostEvents();
             CurrentScreenConversionFinished = false;
+        }
+
+        /// <summary>
+        /// Made on first use; it keeps the controller drivers the import sets up.
+        /// </summary>
+        private InformationDesignerImportManager ImportManager => _importManager ?? (_importManager = new InformationDesignerImportManager());
+
+        public IImportDataItemLight CreateDataItemFromIoAddress(string ioAddress)
+        {
+            return ImportManager.CreateDataItemFromAddress(ioAddress);
         }
 
         /// <summary>
