@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             base.DoConvert();
 
             // Setup multi language service.
-            this.AddNewDesigner(typeof(MultiLanguageServer));
+            this.AddNewDesigner(typeof(MultiLanguageServer), false, false);
 
             // Change the current language expression.
             var multiLanguageService = Core.Api.Service.ServiceContainerCF.GetService<IMultiLanguageServiceIde>();
