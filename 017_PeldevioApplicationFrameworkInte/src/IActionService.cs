@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// Provides a managed interface to manage actions.
     /// </summary>
-    public interface IActionService
+    public interface IActionService : System.ComponentModel.INotifyPropertyChanged
     {
         IEnumerable<IActionInfo> GetAllSupportedActions();
         IEnumerable<IActionInfo> GetAllSupportedUserTriggeredActions();

@@ -47,6 +47,12 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string Options {
+            get {
+                return ResourceManager.GetString("Options", resourceCulture);
+            }
+        }
+        
         public static string AddScreen {
             get {
                 return ResourceManager.GetString("AddScreen", resourceCulture);

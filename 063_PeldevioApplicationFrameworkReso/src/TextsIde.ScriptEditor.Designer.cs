@@ -2,9 +2,15 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's script editor (018 Script) names that the other TextsIde files do not hold; looked up like theirs.
+    ///   The texts the IDE's script editor (018 Script) and options dialog name that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {
+        
+        public static string EnableCertificateVerificationWarning {
+            get {
+                return ResourceManager.GetString("EnableCertificateVerificationWarning", resourceCulture);
+            }
+        }
         
         public static string ScriptHelpFileName {
             get {

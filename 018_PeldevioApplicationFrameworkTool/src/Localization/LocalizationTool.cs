@@ -34,6 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.Localization
         private const string StandardColorsLabel = "colorpicker_standardcolorslabel";
 
         private readonly ILazy<ICommandLineService> commandLineService;
+        private readonly ILazy<IOpcClientServiceIde> opcClientServiceIde;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LocalizationTool"/> class.

@@ -10,6 +10,8 @@ namespace Peldevio.ApplicationFramework.Tools.UpdateManager
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
     public class UpdateSoftwareOptions
     {
+        public const string CertificateVerificationPropertyName = nameof(EnableCertificateVerification);
+
         public UpdateSoftwareOptions()
         {
             m_showUpdateInfoOnStartup = true;

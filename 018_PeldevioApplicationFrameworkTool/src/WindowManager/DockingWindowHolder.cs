@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                 messageBoxService.Value.ShowContent(
                     string.Format(TextsIde.AppDataRoamingMustBeCleared, productName, AppDataFolder),
                     TextsIde.AppDataRoamingMustBeClearedTitle, PeldevioMessageBoxButtons.OK,
-                    PeldevioMessageBoxIcon.Error);
+                    PeldevioMessageBoxIcon.Error, false, null);
             }
         }
 

@@ -173,6 +173,61 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             }
         }
 
+        /// <summary>
+        /// Makes this window the application's main window, so the application ends when it closes
+        /// and dialogs take it as their owner.
+        /// </summary>
+        private void InitializeWindow()
+        {
+            if (Application.Current != null)
+            {
+                Application.Current.MainWindow = this;
+            }
+        }
+
+        internal ToolWindow AddDockingWindow(FrameworkElement content, string id, string title)
+        {
+            return this.CreateToolWindow(content, title ?? string.Empty, id);
+        }
+
+        /// <summary>
+        /// Hides the desktop: tool windows and documents are closed and the ribbon is hidden.
+        /// </summary>
+        internal void HideDockingLayout()
+        {
+            this.DisposeAllToolWindow();
+            foreach (DocumentWindow documentWindow in new List<DocumentWindow>(m_DockSite.Documents))
+            {
+                documentWindow.Close();
+            }
+
+            _ribbonControl?.Hide();
+        }
+
+        /// <summary>
+        /// Places the ribbon above the dock site and measures it, so its size is known before it is shown.
+        /// </summary>
+        internal void CalculatedRibbonSize(RibbonControl ribbonControl)
+        {
+            if (_ribbonControl != ribbonControl)
+            {
+                this.AddRibbonControl(ribbonControl);
+            }
+
+            ribbonControl.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+        }
+
+        /// <summary>
+        /// Enables or disables the parts of the window that are not tool windows: the ribbon.
+        /// </summary>
+        internal void EnableGenericComponents(bool enable)
+        {
+            if (_ribbonControl != null)
+            {
+                _ribbonControl.IsEnabled = enable;
+            }
+        }
+
         internal DocumentWindow CreateDocumentWindow(FrameworkElement content, string title, string id)
         {
             return new DocumentWindow(m_DockSite, id, title, null, content);
@@ -198,7 +253,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             return content is WindowsFormsHost;
         }
 
-        internal bool LoadDockSiteLayoutLayoutFromFile(string fileName)
+        internal bool LoadDockingLayout(string fileName)
         {
             try
             {
@@ -216,7 +271,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             return true;
         }
 
-        internal void SaveLayoutFile(string fileName)
+        internal void SaveDockingLayout(string fileName)
         {
             var xmlDockSiteLayoutSerializer = new DockSiteLayoutSerializer();
             xmlDockSiteLayoutSerializer.SaveToFile(fileName, m_DockSite);
@@ -236,7 +291,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
         /// 設定主視窗標題
         /// </summary>
         /// <param name="title">標題</param>
-        internal void SetTitle(string title)
+        internal void UpdateCaptionText(string title)
         {
             this.Title = title;
         }

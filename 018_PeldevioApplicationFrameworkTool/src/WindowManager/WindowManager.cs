@@ -27,6 +27,8 @@ using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Core.Component.Api.Design;
 using FrameworkElement = System.Windows.FrameworkElement;
+using Screen = System.Windows.Forms.Screen;
+using Action = System.Action;
 
 namespace Peldevio.ApplicationFramework.Tools.WindowManager
 {
