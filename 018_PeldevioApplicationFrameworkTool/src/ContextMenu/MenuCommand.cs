@@ -94,6 +94,8 @@ namespace Peldevio.ApplicationFramework.Tools.ContextMenu
             }
         }
 
+        public System.ComponentModel.Design.CommandID MenuCommandID { get; set; }
+
         public string Text
         {
             get

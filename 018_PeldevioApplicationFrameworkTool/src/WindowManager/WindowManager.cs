@@ -27,8 +27,6 @@ using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Core.Component.Api.Design;
 using FrameworkElement = System.Windows.FrameworkElement;
-using Screen = System.Windows.Forms.Screen;
-using Action = System.Action;
 
 namespace Peldevio.ApplicationFramework.Tools.WindowManager
 {
@@ -221,8 +219,8 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
         {
             // Default when no settings service or no saved bounds exist: maximised on the primary
             // screen's working area.
-            _mainWindow.Width = Screen.PrimaryScreen.WorkingArea.Width;
-            _mainWindow.Height = Screen.PrimaryScreen.WorkingArea.Height;
+            _mainWindow.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
+            _mainWindow.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
             _mainWindow.WindowState = WindowState.Maximized;
 
             var fileSettingsService = ServiceContainerCF.GetServiceSafe<IFileSettingsService>();
@@ -250,8 +248,8 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                     else
                     {
                         LoadWindowSizeSettings(startupSettings);
-                        _mainWindow.Left = Screen.PrimaryScreen.WorkingArea.Left;
-                        _mainWindow.Top = Screen.PrimaryScreen.WorkingArea.Top;
+                        _mainWindow.Left = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Left;
+                        _mainWindow.Top = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Top;
                     }
                 }
             }
@@ -259,7 +257,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
 
         private bool CheckWindowVisibility(Rectangle windowBounds)
         {
-            foreach (var screen in Screen.AllScreens)
+            foreach (var screen in System.Windows.Forms.Screen.AllScreens)
             {
                 // Any overlap counts, even one pixel, so a window mostly off-screen is still
                 // restored where it was.
@@ -408,7 +406,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             // return before the filter changes.
             if (!_mainWindow.CheckAccess())
             {
-                _mainWindow.Dispatcher.BeginInvoke((Action) DeactivateMainForm);
+                _mainWindow.Dispatcher.BeginInvoke((System.Action) DeactivateMainForm);
                 return;
             }
             // While this filter is installed the application is kept from being activated;
@@ -422,7 +420,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                 return;
             if (!_mainWindow.CheckAccess())
             {
-                _mainWindow.Dispatcher.BeginInvoke((Action) ActivateMainForm);
+                _mainWindow.Dispatcher.BeginInvoke((System.Action) ActivateMainForm);
                 return;
             }
             System.Windows.Forms.Application.RemoveMessageFilter(_preventApplicationActivationMessageFilter);

@@ -393,6 +393,11 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             }
         }
 
+        bool IDesignerViewUI.ShowSettings()
+        {
+            return false;
+        }
+
         System.Windows.Media.Imaging.BitmapSource IDesignerViewUI.DesignerBitmap
         {
             get
