@@ -8,5 +8,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IScriptEditorParserService
     {
         void RefreshScriptParser(IScriptOwner scriptOwner, IComponent scriptParser);
+
+        /// <summary>
+        /// Raised when the project's resolved NuGet packages change (the parsers then know other types).
+        /// </summary>
+        event System.EventHandler ResolvedPackagesChanged;
     }
 }

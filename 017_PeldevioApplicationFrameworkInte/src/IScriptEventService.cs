@@ -31,6 +31,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         );
 
         /// <summary>
+        /// The handler name the event of this object gets, unique in the script.
+        /// </summary>
+        string CreateUniqueMethodName(object eventObject, EventDescriptor e);
+
+        /// <summary>
         /// Reports whether the event on this object already has a handler.
         /// </summary>
         bool IsEventHookedUp

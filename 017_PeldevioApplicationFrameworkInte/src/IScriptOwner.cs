@@ -18,6 +18,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         #endregion
 
+        /// <summary>
+        /// Raised when the script text changes.
+        /// </summary>
+        event System.EventHandler ScriptTextChanged;
+
         #region Properties
 
         string ScriptFile { get; }

@@ -12,6 +12,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string EventTreeView_HookupAllExistingEventHandlerForAllTags {
+            get {
+                return ResourceManager.GetString("EventTreeView_HookupAllExistingEventHandlerForAllTags", resourceCulture);
+            }
+        }
+        
+        public static string EventTreeView_HookupAllExistingEventHandler {
+            get {
+                return ResourceManager.GetString("EventTreeView_HookupAllExistingEventHandler", resourceCulture);
+            }
+        }
+        
+        public static string FailedToAdd3rdPartyNuGetAssembliesToScriptEditor {
+            get {
+                return ResourceManager.GetString("FailedToAdd3rdPartyNuGetAssembliesToScriptEditor", resourceCulture);
+            }
+        }
+        
         public static string ScriptHelpFileName {
             get {
                 return ResourceManager.GetString("ScriptHelpFileName", resourceCulture);

@@ -12,7 +12,8 @@ namespace QWhale.Syntax
         CaseSensitive = 1,
         CodeCompletion = 2,
         QuickInfoTips = 4,
-        FormatCase = 8
+        FormatCase = 8,
+        Outline = 16
     }
 
     /// <summary>Kinds of node in a .NET language syntax tree.</summary>

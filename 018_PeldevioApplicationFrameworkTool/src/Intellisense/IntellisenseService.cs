@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 using Peldevio.ApplicationFramework.Common.IO;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Assertion = Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.Intellisense
 {

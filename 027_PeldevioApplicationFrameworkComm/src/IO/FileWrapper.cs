@@ -28,6 +28,11 @@ namespace Peldevio.ApplicationFramework.Common.IO
             return File.Exists(file);
         }
 
+        void IFileWrapper.Delete(string file)
+        {
+            File.Delete(file);
+        }
+
         StreamReader IFileWrapper.OpenText(string file)
         {
             return File.OpenText(file);

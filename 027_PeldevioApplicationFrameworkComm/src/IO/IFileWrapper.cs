@@ -11,6 +11,8 @@ namespace Peldevio.ApplicationFramework.Common.IO
 
         bool Exists(string file);
 
+        void Delete(string file);
+
         Stream OpenRead(string file);
 
         StreamReader OpenText(string file);

@@ -84,13 +84,13 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
         /// <summary>
         /// HelpLauncherクラスの取得
         /// </summary>
-        public HelpLauncher HelpLauncher
+        public ScriptEditorHelpLauncher HelpLauncher
         {
             get
             {
                 if (this.helpLauncher == null)
                 {
-                    this.helpLauncher = new HelpLauncher();
+                    this.helpLauncher = new ScriptEditorHelpLauncher();
                 }
                 return this.helpLauncher;
             }
@@ -963,7 +963,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
         private readonly ILazy<ISystemGenerationService> systemGenerationService;
         private PeldevioScriptingCsParser scriptDataParser;
 
-        private HelpLauncher helpLauncher;
+        private ScriptEditorHelpLauncher helpLauncher;
         private bool disposed;
 
         private readonly IScriptOwner scriptOwner;

@@ -25,6 +25,11 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor.Parsing
       private readonly IEnumerable<string> assembliesBlackListedFromParsing;
       List<string> registeredAssemblies = new List<string>();
 
+      public PeldevioScriptingCsParser()
+         : this(new string[0], Core.Api.Service.ServiceContainerCF.GetServiceLazy<IEncryptionStrategyFactory>())
+      {
+      }
+
       public PeldevioScriptingCsParser(IEnumerable<string> assembliesBlackListedFromParsing, ILazy<IEncryptionStrategyFactory> csEncryptor)
       {
          Assert.IsNotNull(assembliesBlackListedFromParsing, nameof(assembliesBlackListedFromParsing));
