@@ -13,7 +13,7 @@ using ApplicationCommands = Peldevio.ApplicationFramework.Common.Commands.Applic
 
 namespace Peldevio.ApplicationFramework.Tools.Commands
 {
-    public class GlobalCommandService : CommandService.CommandService, IGlobalCommandService
+    public class GlobalCommandService : CommandService, IGlobalCommandService
     {
         private readonly ProjectCommands _projectCommands = new ProjectCommands();
         private IProjectManager _projectManager;

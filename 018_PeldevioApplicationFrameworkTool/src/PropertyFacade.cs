@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 
-namespace Peldevio.ApplicationFramework.Controls.Commands
+namespace Peldevio.ApplicationFramework.Tools
 {
     /// <summary>
     /// Reads the properties of designed objects the way the designer sees them (through the type
