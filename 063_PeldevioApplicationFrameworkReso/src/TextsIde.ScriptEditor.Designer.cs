@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's script editor (018 Script) and options dialog name that the other TextsIde files do not hold; looked up like theirs.
+    ///   The texts the IDE's script editor (018 Script), options dialog and print-screen action editor name that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {
         
@@ -27,6 +27,12 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string FailedToAdd3rdPartyNuGetAssembliesToScriptEditor {
             get {
                 return ResourceManager.GetString("FailedToAdd3rdPartyNuGetAssembliesToScriptEditor", resourceCulture);
+            }
+        }
+        
+        public static string UnsupportedAction {
+            get {
+                return ResourceManager.GetString("UnsupportedAction", resourceCulture);
             }
         }
         
