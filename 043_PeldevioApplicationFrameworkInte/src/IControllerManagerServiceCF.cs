@@ -15,5 +15,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <exception cref="ApplicationException">Thrown when a driver name that isn't already
         /// loaded in the system is passed.  </exception>
         IControllerProtocol GetControllersProtocol(string progID);
+
+        /// <summary>
+        /// Returns the ProgID of the installed driver that replaces the given 2.x ProgID, or null.
+        /// </summary>
+        string GetProgIdFromCorresponding2xProgId(string oldProgId);
     }
 }

@@ -55,5 +55,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Gets or sets the format of the driver.
         /// </summary>
         Constants.DriverFormat DriverFormat { get; set; }
+        /// <summary>
+        /// Gets or sets whether the driver has passed quality assurance.
+        /// </summary>
+        bool IsQualityAssured { get; set; }
     }
 }

@@ -6,6 +6,12 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     /// </summary>
     public partial class TextsIde {
         
+        public static string ConnectToOPCServerOnComputerFailedMessage {
+            get {
+                return ResourceManager.GetString("ConnectToOPCServerOnComputerFailedMessage", resourceCulture);
+            }
+        }
+        
         public static string DataLogger_ReservedNameMessage {
             get {
                 return ResourceManager.GetString("DataLogger_ReservedNameMessage", resourceCulture);

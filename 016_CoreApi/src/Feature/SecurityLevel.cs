@@ -21,6 +21,7 @@ namespace Core.Api.Feature
         L1 = High,
         SystemAdministrator = High,
         User = High,
-        Limitation = High
+        Limitation = High,
+        CoreIde = High
     }
 }

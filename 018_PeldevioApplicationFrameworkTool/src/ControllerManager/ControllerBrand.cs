@@ -9,6 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
     using System.Windows.Media;
 
     using Core.Api.Feature;
+    using Peldevio.ApplicationFramework.Interfaces.Constants;
     using Core.Api.Service;
     using Core.Api.Utilities;
 

@@ -256,7 +256,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
             }
 
             // Windows targets are matched on Win32Intel alone; other targets are matched by CPU,
-            // and any CPU other than I486 or ARM supports no driver.
+            // and any CPU other than x86 or ARM supports no driver.
             if (terminal.Platform == TargetPlatform.Windows)
             {
                 return platformFlags.HasFlag(PlatformFlags.Win32Intel);
@@ -265,8 +265,9 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
             var cpu = terminal.CpuArchitecture;
             switch (cpu)
             {
-                case PlatformFactory.CpuArchitecture.I486: return platformFlags.HasFlag(PlatformFlags.Windows32Intel);
-                case PlatformFactory.CpuArchitecture.ARM: return platformFlags.HasFlag(PlatformFlags.WinARM);
+                case Core.Api.DI.PlatformFactory.CpuArchitecture.x86: return platformFlags.HasFlag(PlatformFlags.Windows32Intel);
+                case Core.Api.DI.PlatformFactory.CpuArchitecture.ArmV4I:
+                case Core.Api.DI.PlatformFactory.CpuArchitecture.ArmV7: return platformFlags.HasFlag(PlatformFlags.WinARM);
                 default: return false;
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRepresentation;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -25,6 +26,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         int GetIndexOfController(string controllerName);
 
         void ImportTags(IControllerBase controllerBase);
+
+        void ImportTags(IDataSourceContainer controllerBase, IPrimitiveReference[] tags, bool deleteInControllerNotInImportSource);
 
         void ExportTags(IControllerBase controllerBase, bool minimalUI);
 

@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     using Core.Api.Service;
     using Core.Api.Utilities;
 
-    public class OpcClientServiceIde : OpcClientServiceCF, IOpcClientServiceCF
+    public class OpcClientServiceIde : OpcClientServiceCF, IOpcClientServiceIde
     {
         private readonly ILazy<IProtectableItemServiceIde> protectableItemProtector;
 

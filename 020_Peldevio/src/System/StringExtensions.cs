@@ -63,5 +63,13 @@ namespace System
             Version.TryParse(version, out v);
             return v ?? new Version();
         }
+
+        /// <summary>
+        /// Checks if string is null or empty
+        /// </summary>
+        public static bool IsNullOrEmpty(this string value)
+        {
+            return String.IsNullOrEmpty(value);
+        }
     }
 }

@@ -16,5 +16,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         GEN2 = 2,
 
         Gen2 = GEN2,
+
+        /// <summary>
+        /// A ForceIO driver; a Gen2 driver of the same protocol name replaces it.
+        /// </summary>
+        ForceIO = 3,
     }
 }

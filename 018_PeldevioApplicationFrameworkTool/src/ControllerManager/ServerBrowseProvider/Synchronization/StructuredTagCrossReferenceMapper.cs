@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Services;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.Misc;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.Services;
+using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProvider.Synchronization
 {
