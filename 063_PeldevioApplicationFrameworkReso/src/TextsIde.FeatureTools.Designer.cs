@@ -12,6 +12,54 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string LeafNodeIsNotPrimitive {
+            get {
+                return ResourceManager.GetString("LeafNodeIsNotPrimitive", resourceCulture);
+            }
+        }
+        
+        public static string PrimitiveNodeWithPropertiesRemoved {
+            get {
+                return ResourceManager.GetString("PrimitiveNodeWithPropertiesRemoved", resourceCulture);
+            }
+        }
+        
+        public static string DoesNotImplementBaseType {
+            get {
+                return ResourceManager.GetString("DoesNotImplementBaseType", resourceCulture);
+            }
+        }
+        
+        public static string NodeIdBaseTypeListing {
+            get {
+                return ResourceManager.GetString("NodeIdBaseTypeListing", resourceCulture);
+            }
+        }
+        
+        public static string OnlySupportsValidationOf {
+            get {
+                return ResourceManager.GetString("OnlySupportsValidationOf", resourceCulture);
+            }
+        }
+        
+        public static string IsOfUnsupportedType {
+            get {
+                return ResourceManager.GetString("IsOfUnsupportedType", resourceCulture);
+            }
+        }
+        
+        public static string NamesNotUniqueFormat {
+            get {
+                return ResourceManager.GetString("NamesNotUniqueFormat", resourceCulture);
+            }
+        }
+        
+        public static string NodeIdentifierTypeUnsupported {
+            get {
+                return ResourceManager.GetString("NodeIdentifierTypeUnsupported", resourceCulture);
+            }
+        }
+        
         public static string DataLogger_ReservedNameMessage {
             get {
                 return ResourceManager.GetString("DataLogger_ReservedNameMessage", resourceCulture);

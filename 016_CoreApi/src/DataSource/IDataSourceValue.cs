@@ -112,6 +112,14 @@ namespace Core.Api.DataSource {
     READ_ACCESS = Read,
 
     /// <summary>
+    /// The access names the OPC UA node import uses: none, read only, write only, read and write.
+    /// </summary>
+    NONE = None,
+    READ_ONLY = Read,
+    WRITE_ONLY = Write,
+    READ_WRITE = ReadWrite,
+
+    /// <summary>
     /// Same as Write.
     /// </summary>
     SyncWrite = Write,

@@ -1,3 +1,4 @@
+using System;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IOpcUaNode
     {
-        IList<IOpcUaNode> Children { get; set; }
+        IList<IOpcUaNode> Children { get; }
         IOpcUaParentDescriptor ParentDescriptor { get; set; }
         IOpcUaNode BaseType { get; set; }
         NodeRepresentation NodeRepresentation { get; set; }

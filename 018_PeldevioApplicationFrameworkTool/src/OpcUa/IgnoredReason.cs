@@ -14,5 +14,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         ArrayType = 3,
         PropertyType = 4,
         StructuralNode = 5,
+        EmptyBrowseName = 6,
     }
 }

@@ -10,6 +10,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 {
     public partial class OpcFoundationUaNodeExtractor : IOpcUaNodeExtractor
     {
+        // The extractor contract's names for the members below and in the other parts.
+        Task IOpcUaNodeExtractor.ConnectAsync(string url) => this.ConnectToServerAsync(url);
+
+        Task<NodeExtractionResult<LazyBrowseOpcUaNode>> IOpcUaNodeExtractor.CreateOpcUaNodeFromObjectsAsync() => this.RetrieveOpcUaNodesLazyAsync();
+
+        Task<NodeExtractionResult<IEnumerable<Interfaces.IOpcUaNode>>> IOpcUaNodeExtractor.CreateOpcUaNodeFromNodesAsync(IEnumerable<IOpcUaAddressAndPositionInfo> nodeInfos) => this.ExtractNodesAsync(nodeInfos);
+
+        Task<string[]> IOpcUaNodeExtractor.ExtractNamespaceArrayAsync() => this.GetEndpointsAsync();
+
+        Task<ServerProbeResult> IOpcUaNodeExtractor.ProbeServerAsync(int maxNodes, int maxDepth) => this.ProbeServerAsync(maxNodes, maxDepth);
+
         public async Task<NodeExtractionResult<LazyBrowseOpcUaNode>> RetrieveOpcUaNodesLazyAsync(CancellationToken cancellationToken = default)
         {
             this.EnsureConnected();

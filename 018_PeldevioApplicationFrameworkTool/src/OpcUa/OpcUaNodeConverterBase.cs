@@ -168,7 +168,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 			var type = node.NodeInfo.Type;
 			// A node type with no BEDATATYPE mapping stops the whole conversion with an exception,
 			// not just a skipped node.
-			if (!BEDATATYPEConverter.TryConvertFromType(type, ref bedatatype))
+			if (!BEDATATYPEConverter.TryConvertFromType(type, out bedatatype))
 			{
 				throw new InvalidCastException("No corresponding BEDATATYPE found for CLR-Type" + type.FullName);
 			}

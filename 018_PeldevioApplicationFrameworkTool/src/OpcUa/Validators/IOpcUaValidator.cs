@@ -8,7 +8,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.Validators
     public enum ResolveValidationAction
     {
         Nothing,
-        Exclude
+        Exclude,
+        Cancel,
+
+        // The names the validators set: no action, or the node left out as an error.
+        None = Nothing,
+        NoResolveAction = Nothing,
+        ResolveAsError = Exclude
     }
 
     /// <summary>

@@ -217,7 +217,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
                     if (m_IsExpanded && !m_AreChildrenCreated && !m_AreChildrenCreationPending)
                     {
                         m_AreChildrenCreationPending = true;
-                        Task.Run(new Action(this.BrowseChildren));
+                        Task.Run(new System.Action(this.BrowseChildren));
                     }
                     this.FirePropertyChanged<bool>((Expression<Func<bool>>)(() => this.IsExpanded));
                 }

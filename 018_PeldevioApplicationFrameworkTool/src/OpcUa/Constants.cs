@@ -1,0 +1,12 @@
+namespace Peldevio.ApplicationFramework.Tools.OpcUa
+{
+    /// <summary>
+    /// Separators of the OPC UA import messages.
+    /// </summary>
+    internal static class Constants
+    {
+        public const string Colon = ":";
+
+        public const string WhiteSpace = " ";
+    }
+}
