@@ -245,5 +245,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// True for targets that are kept only for existing projects.
         /// </summary>
         bool IsDeprecated { get; }
+
+        /// <summary>
+        /// True when the device supports the cloud connection.
+        /// </summary>
+        bool SupportCloud { get; }
+
+        /// <summary>
+        /// True when all power LEDs of the device are disabled.
+        /// </summary>
+        bool DisablePowerLeds { get; }
     }
 }

@@ -36,5 +36,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         OpcClient = DataSourceOpcClassicExternal,
         Ethernet = DataSourceOpcClassicExternal,
         OpcUaClient = DataSourceOpcUaExternal,
+        OpcUa = DataSourceOpcUaExternal,
     }
 }

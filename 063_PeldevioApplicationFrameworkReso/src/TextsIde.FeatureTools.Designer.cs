@@ -60,6 +60,18 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string OpcuaClient {
+            get {
+                return ResourceManager.GetString("OpcuaClient", resourceCulture);
+            }
+        }
+        
+        public static string OpcUaServerSettingsPropertyPageTitle {
+            get {
+                return ResourceManager.GetString("OpcUaServerSettingsPropertyPageTitle", resourceCulture);
+            }
+        }
+        
         public static string DataLogger_ReservedNameMessage {
             get {
                 return ResourceManager.GetString("DataLogger_ReservedNameMessage", resourceCulture);
