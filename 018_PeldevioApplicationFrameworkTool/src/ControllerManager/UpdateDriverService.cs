@@ -4,6 +4,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using log4net;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interop.UpdateDriverTool;
 using Peldevio.ApplicationFramework.Tools.Brand;
 using Peldevio.ApplicationFramework.Tools.UpdateManager;
 
