@@ -24,6 +24,7 @@ namespace Core.Api.Feature
         Limitation = High,
         Accessible = None,
         VendorOnly = High,
-        System = High
+        System = High,
+        CoreIde = High
     }
 }
