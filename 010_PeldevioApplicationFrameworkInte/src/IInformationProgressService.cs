@@ -5,11 +5,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IInformationProgressService
     {
-        IProgressTask BeginTask(string name);
-        IProgressTask BeginTask(string name, bool isAbortable);
+        IProgressTask BeginTask(string name, bool canAbort = false, System.Windows.FrameworkElement busyIndicator = null, bool isCancelable = true);
         void EndTask(string name);
         IProgressTask CurrentTask { get; }
         int TaskCount { get; }
         bool SupressProgressBar { get; set; }
+        event System.EventHandler ProgressClosed;
+        event System.EventHandler ProgressTaskChanged;
     }
 }
