@@ -10,8 +10,27 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         string RegistrationCodeSeed { get; }
         string DefaultProjectFolderName { get; }
-        string AutomaticUpdateName { get; }
         Image StartButtonImage { get; }
         string ExtendedDetailedProductName { get; }
+        int ProductFeatureId { get; }
+        string DetailedProductName { get; }
+        string ProductFolderName { get; }
+        string ProductFamilyRegistryPath { get; }
+        bool ShowTransitionGuideLink { get; }
+        bool ShowUsersGuideLink { get; }
+        bool ShowThirdPartyLicensesText { get; }
+        bool ShowImportModuleLicensesText { get; }
+        bool ShowEulaDocumentation { get; }
+        bool AllowTrialMode { get; }
+        string StartupVersionInfoSummary { get; }
+        string StartupVersionInfoSummary1 { get; }
+        string StartupVersionInfoSummary2 { get; }
+        string StartupVersionInfoText { get; }
+        string StartupVersionInfoTitle { get; }
+        bool ShowVersionInfoBox { get; }
+        string HelpBaseUrl { get; }
+        string ReferenceManualVersion { get; }
+        string TransitionGuideVersion { get; }
+        string UserGuideVersion { get; }
     }
 }

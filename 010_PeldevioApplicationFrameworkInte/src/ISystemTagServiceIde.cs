@@ -8,6 +8,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface ISystemTagServiceIde : ISystemTagServiceCF
     {
         void Register(ISystemTagInfo systemTagInfo);
+        void RegisterTargetDependent(ITargetDependentSystemTag systemTag);
+        void UnRegister(ISystemTagInfo systemTagInfo);
+        bool IsRegistered(ISystemTagInfo systemTagInfo);
+        bool IsTargetDependentSystemTagSupported(ITerminal terminalDescription, string name);
         IEnumerable<ISystemTagInfo> SystemTagInfos { get; }
         /// <summary>
         /// Brings a tag's initial values in line with its registered info.

@@ -9,6 +9,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         string Name { get; }
 
+        string UserKey { get; set; }
+
+        string Secret { get; set; }
+
         string[] GetLanguages();
 
         // Translate a single sentence / phrase

@@ -9,7 +9,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ITranslationService
     {
-        IList<CultureInfo> CultureInfos{ get; }
+        IList<CultureInfo> SpecificCultureInfos { get; }
+
+        IFilterProvider<IResourceItem> ResourceItemFilter { get; }
 
         ITranslationProvider TranslationProvider { get; set; }
 

@@ -4,7 +4,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 namespace Peldevio.ApplicationFramework.Interfaces
 {
     /// <summary>
-    /// The contract TextIdService implements; the members its callers use.
+    /// The contract TextIdService implements; the members it implements explicitly.
     /// </summary>
     public interface ITextIdService
     {
@@ -12,5 +12,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IEnumerable<ITextIDResourceItem> TextIDResourceItems { get; }
         ITextIDDesignerResourceItem ChangeToTextID(uint textID, string designerName, string objectName, string propertyName);
         IDesignerResourceItem ChangeFromTextID(string designerName, string objectName, string propertyName, object value);
+        ITextIDResourceItem CreateTextIDResourceItemIfNotExist(uint textID, string referenceText);
+        bool TextIDResourceItemExists(uint textID);
+        void ReplaceAllTextIDs();
+        object GetBoundTextResource(System.Windows.DependencyObject dependencyObject, string propertyName);
+        event System.EventHandler<System.ComponentModel.ListChangedEventArgs> TextIDResourceItemsChanged;
     }
 }
