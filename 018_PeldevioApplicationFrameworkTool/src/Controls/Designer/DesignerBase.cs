@@ -95,6 +95,23 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
         }
 
         /// <summary>
+        /// A name for a new object of the given type, unused in the document's container.
+        /// </summary>
+        protected string CreateName(Type type, string prefix = null)
+        {
+            return prefix == null ? GetNameCreationService().CreateName(DesignerHost.Container, type) : GetNameCreationService().CreateName(DesignerHost.Container, type, prefix);
+        }
+
+        /// <summary>
+        /// The full name of the tag that follows the given one; empty when there is none.
+        /// </summary>
+        protected string GetNextDataConnectionString(string dataConnection)
+        {
+            IDataItemBase next = ServiceContainerCF.GetService<IOpcClientServiceIde>().GetNextDataItem(dataConnection);
+            return next == null ? string.Empty : next.FullName;
+        }
+
+        /// <summary>
         /// Makes the actions of the given type available to the document's objects.
         /// </summary>
         protected void AddActionType(Type actionType)

@@ -152,7 +152,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
             foreach (ILanguageInfo languageInfo in languageInfos)
             {
                 // The invariant language is always kept, whether or not the provider supports it.
-                if (languageInfo == LanguageInfo.Invariant)
+                if (languageInfo == LanguageInfo.Default)
                 {
                     result.Add(languageInfo);
                     continue;
