@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Controls
     using Core.Controls.Api.Designer;
     using Core.Controls.Api.Mappings;
     using Peldevio.ApplicationFramework.Attributes;
-    using Resources.Texts;
+    using Peldevio.ApplicationFramework.Resources.Texts;
 
     /// <summary>
     /// Provides a numeric input field based on <see cref="TextBoxBase"/> that displays and edits an analog value.

@@ -17,5 +17,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Bevel style recessed
         /// </summary>
         Sunken,
+        /// <summary>
+        /// Bevel style the bevel effect converter lights from the northwest
+        /// </summary>
+        LowProfile,
     }
 }

@@ -14,8 +14,6 @@ using Core.Api.ProjectTarget;
 using Core.Api.RuntimeControl;
 using Core.Api.Tools;
 using Core.Utilities.Assertion;
-using CoreIde.Api.Models;
-using CoreIde.Utilities;
 using Core.Engine.Utilities;
 using Core.Engine.Feature;
 

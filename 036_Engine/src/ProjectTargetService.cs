@@ -5,7 +5,6 @@ using Core.Api.Tools;
 using Core.Engine.ToolManager;
 using Core.Utilities.Assertion;
 using Core.Utility.ToolsCommon;
-using Core.Utility.ToolsCommon.Properties;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;

@@ -41,6 +41,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
             DefaultAction = defaultAction;
         }
 
+        /// <summary>
+        /// The form the alarm viewer's actions are marked with.
+        /// </summary>
+        public ActionAttribute(bool buildAndSortActionsForAlarmViewers, bool defaultAction = false) : this(defaultAction)
+        {
+            BuildAndSortActionsForAlarmViewers = buildAndSortActionsForAlarmViewers;
+        }
+
+        public bool BuildAndSortActionsForAlarmViewers { get; set; }
+
         public string GroupName
         {
             get

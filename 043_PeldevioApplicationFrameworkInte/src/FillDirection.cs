@@ -175,6 +175,32 @@ namespace Peldevio.ApplicationFramework.Interfaces
         LeakRight = 21,
         LeakDown = 22,
         LeakLeft = 23,
-        VerticalSaturated = 24
+        VerticalSaturated = 24,
+
+        // The names the brush factory, the WPF-to-CF brush converter and the Resco gradient
+        // extensions use: "To..." names the side the fill runs towards, "...WithMiddle" and
+        // "From...ToCenter" carry the start colour at both sides and the end colour in the middle.
+        ToLeft = HorizontalRightToLeft,
+        ToRight = HorizontalLeftToRight,
+        ToTop = VerticalBottomToTop,
+        ToLeftBottom = DiagonalTopRightToBottomLeft,
+        ToLeftTop = DiagonalBottomRightToTopLeft,
+        ToRightBottom = DiagonalTopLeftToBottomRight,
+        ToRightTop = DiagonalBottomLeftToTopRight,
+        RightLeft = HorizontalRightToLeft,
+        BottomTop = VerticalBottomToTop,
+        TopLeft_BottomRight = DiagonalTopLeftToBottomRight,
+        TopRight_BottomLeft = DiagonalTopRightToBottomLeft,
+        BottomLeft_TopRight = DiagonalBottomLeftToTopRight,
+        Bottomright_TopLeft = DiagonalBottomRightToTopLeft,
+        Radial = Center,
+        FromTopToCenter = VerticalWithMiddleStop,
+        FromCenterToTop = VerticalWithMiddleStopInverse,
+        FromLeftToCenter = HorizontalWithMiddleStop,
+        FromCenterToLeft = HorizontalWithMiddleStopInverse,
+        TopToBottomWithMiddle = VerticalWithMiddleStop,
+        BottomToTopWithMiddle = VerticalWithMiddleStopInverse,
+        LeftToRightWithMiddle = HorizontalWithMiddleStop,
+        RightToLeftWithMiddle = HorizontalWithMiddleStopInverse
     }
 }

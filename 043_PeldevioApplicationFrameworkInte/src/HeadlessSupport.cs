@@ -46,6 +46,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         No = OnlyPanelsWithDisplay,
         RequiresCustomCode = OnlyPanelsWithDisplay,
         DisplayedAndLoadedOrNot = HeadlessAndDisplaysSupported,
-        Actions = HeadlessAndDisplaysSupported
+        Actions = HeadlessAndDisplaysSupported,
+        Screen = 3
     }
 }

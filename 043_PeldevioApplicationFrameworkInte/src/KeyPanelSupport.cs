@@ -30,5 +30,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         VirtualKeyboardAndHardKeys = Supported,
         OnlyHardKeys = Supported,
         Actions = Supported,
+        All,
+        Screen,
     }
 }

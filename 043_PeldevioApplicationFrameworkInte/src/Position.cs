@@ -14,6 +14,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         [EnumDisplayName("Right")]
         Right,
         [EnumDisplayName("Top")]
-        Top
+        Top,
+
+        // The names the tag monitor uses for the same sides.
+        BOTTOM = Bottom,
+        LEFT = Left,
+        RIGHT = Right,
+        TOP = Top
     }
 }

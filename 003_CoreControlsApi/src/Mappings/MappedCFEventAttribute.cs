@@ -22,7 +22,7 @@ public sealed class MappedCFEventAttribute : PeldevioMappedCFEventAttribute
     public MappedCFEventAttribute(
         string eventName,
         string mappedEventName,
-        TargetPlatform[] supportedTargets = null)
+        params TargetPlatform[] supportedTargets)
         : base(eventName, mappedEventName, supportedTargets)
 	{
 	}

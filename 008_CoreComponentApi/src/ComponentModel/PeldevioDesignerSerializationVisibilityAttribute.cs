@@ -43,7 +43,12 @@ namespace Core.Component.Api.ComponentModel
         /// <summary>
         ///     The name some callers use for <see cref="Hidden"/>.
         /// </summary>
-        None = Hidden
+        None = Hidden,
+
+        /// <summary>
+        ///     The name the tag monitor's column list is marked with.
+        /// </summary>
+        All = 3
     }
 
     /// <summary>

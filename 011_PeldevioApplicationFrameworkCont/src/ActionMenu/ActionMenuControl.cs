@@ -13,7 +13,6 @@ using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Extensions;
-using Peldevio.ApplicationFramework.Interfaces.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 {

@@ -22,8 +22,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.ProjectTarget;
 using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Attributes;
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
 using Core.Api.Feature;
 using Core.Api.Service;
 using Core.Controls.Api.Designer;

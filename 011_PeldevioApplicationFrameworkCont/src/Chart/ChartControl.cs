@@ -6,8 +6,6 @@ using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common.Converters;
 using Peldevio.ApplicationFramework.Controls.Controls;
-using Peldevio.ApplicationFramework.Controls.Controls.ContextSensitiveHelp;
-using Peldevio.ApplicationFramework.Controls.PeldevioDesignTime;
 using Peldevio.ApplicationFramework.Interfaces;
 using Steema.TeeChart.WPF;
 using Steema.TeeChart.WPF.Drawing;

@@ -2,7 +2,6 @@ using System.Windows.Media;
 using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Script;
-using Peldevio.ApplicationFramework.Controls.RibbonContent.Ribbon;
 using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;

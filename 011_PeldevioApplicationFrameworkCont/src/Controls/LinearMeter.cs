@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
-using Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels;
-using Peldevio.ApplicationFramework.Controls.RibbonContent.PropertyPages;
 using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;
@@ -23,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 	[HelpID("objects.html#linear-meter-object")]
 	[MappedCFType(typeof(LinearMeterCF))]
 	[MappedCFProperty("Visibility", nameof(Visibility.Visible))]
-	[MappedCFProperty("IsEnabled", nameof(Enabled))]
+	[MappedCFProperty("IsEnabled", "Enabled")]
 	[CloneWithBindings]
 	public class LinearMeter : LinearMeterBase
 	{

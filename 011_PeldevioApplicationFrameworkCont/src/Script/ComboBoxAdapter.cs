@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Peldevio.ApplicationFramework.Common.TypeConverters;
 using Peldevio.ApplicationFramework.Controls.WindowsControls;
+using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Controls.Script

@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Dynamics;
-using Peldevio.ApplicationFramework.Controls.Primitives;
 using Peldevio.ApplicationFramework.Attributes;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;
@@ -16,9 +15,7 @@ using Core.Controls.Api.Designer;
 using Core.Controls.Api.Mappings;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Attributes.CloneStrategy;
-using Peldevio.ApplicationFramework.Common.Graphics.Converter;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Interfaces.ControlsCF;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Script;
@@ -39,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
     [DefaultProperty("Value")]
     [HelpID("objects.html#touch-list-box-object")]
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "accepted")]
-    public class TouchListBoxHost : RescoHostCFContentHost, ISupportStringIntervals, ISubItems
+    public class TouchListBoxHost : RescoHostCFContentHost, ISupportStringIntervals, ISubItems, IParentContainer, IDisplayName
     {
         /// <summary>
         /// /// Represents Peldevio.ApplicationFramework.Controls.TouchListBox.TouchListBoxHost.IntervalMapperProperty.

@@ -6,8 +6,6 @@ using Peldevio.ApplicationFramework.Controls.Script;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.SignatureInterfaces.Trend;
-using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
 using Core.Api.Service;
 using Core.Controls.Api;
 using Core.Controls.Api.Attributes;

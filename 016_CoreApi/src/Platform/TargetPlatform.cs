@@ -42,5 +42,9 @@ namespace Core.Api.Platform
 
         // The Compact Framework platform of the SPB panels (its storage provider checks the version).
         CompactFrameworkSpb,
+
+        // Names the IDE's style helper and the controls tool provider compare with.
+        Terminal,
+        Unknown,
     }
 }

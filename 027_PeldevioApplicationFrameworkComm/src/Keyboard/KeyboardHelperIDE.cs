@@ -9,7 +9,6 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces.Events;
-    using Peldevio.ApplicationFramework.Interfaces.vNext;
     using Core.Api.DI.PlatformFactory;
     using PlatformFactoryAttribute = Core.Api.DI.PlatformFactory.PlatformFactoryAttribute;
     using PlatformFactoryDesignTimeUsageAttribute = Core.Api.DI.PlatformFactory.PlatformFactoryDesignTimeUsageAttribute;

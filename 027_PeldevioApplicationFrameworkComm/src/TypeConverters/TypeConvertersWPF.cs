@@ -11,8 +11,6 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
-using Peldevio.ApplicationFramework.Common.Ide.ConfigurationAssembly.Interfaces;
-using Peldevio.ApplicationFramework.Common.ScriptLanguages.VB.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -16,5 +16,12 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 		
 		[EnumDisplayName("TabViewType", "TabViewTypeDescription")]
 		Tab,
+
+		// Names the desktop action menu and its host use: the first three for the same layouts.
+		Toolbar = Bar,
+		ActionPage = Expand,
+		Tabs = Tab,
+		Text,
+		Image,
     }
 }

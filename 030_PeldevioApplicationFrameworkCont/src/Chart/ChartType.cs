@@ -36,6 +36,8 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
         [EnumDisplayName("PointsChartType")]
 		Points = 12,
         [EnumDisplayName("RadarChartType")]
-		Radar = 13
+		Radar = 13,
+		// The desktop chart host's default type: no other code names it.
+		XY = 14
 	}
 }

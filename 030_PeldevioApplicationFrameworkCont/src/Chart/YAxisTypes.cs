@@ -8,5 +8,10 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
     {
         Y1 = 0,
         Y2,
+
+        // The names the desktop chart and its series use: the series' left axis is the CF series' default, Y1.
+        Left = Y1,
+        Y1Axis = Y1,
+        Y2Axis = Y2,
     }
 }

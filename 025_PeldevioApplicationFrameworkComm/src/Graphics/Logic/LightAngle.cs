@@ -23,6 +23,16 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Logic
         /// <summary>
         /// The name the generated screens use for LowerRight
         /// </summary>
-        BottomRight = LowerRight
+        BottomRight = LowerRight,
+
+        /// <summary>
+        /// Light from the top (the angles count counterclockwise from the right), as the bevel effect converter names it
+        /// </summary>
+        North = 90,
+
+        /// <summary>
+        /// The name the bevel effect converter uses for UpperLeft
+        /// </summary>
+        Northwest = UpperLeft
     }
 }

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
     
     public ReplaceColorBitmapModifier(Color newColor)
     {
-      this.newColor = ColorBgra.ToBgra(newColor);
+      this.newColor = ColorBgra.FromColor(newColor);
 
     }
 
