@@ -12,6 +12,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// Gradient color type end color
         /// </summary>
-        EndColor
+        EndColor,
+        /// <summary>
+        /// The names the brush adapters use for the same colours
+        /// </summary>
+        Start = StartColor,
+        End = EndColor
     };
 }

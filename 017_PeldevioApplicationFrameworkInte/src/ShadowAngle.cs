@@ -14,6 +14,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Right = 0,
         LowerRight = 315,
         Bottom = 270,
-        LowerLeft = 225
+        LowerLeft = 225,
+        /// <summary>
+        /// The name the appearance adapters use for None
+        /// </summary>
+        NoShadow = None
     }
 }

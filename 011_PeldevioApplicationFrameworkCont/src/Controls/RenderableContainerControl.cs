@@ -11,35 +11,35 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// Returns the on-screen rectangle of a named template part, relative to this control; a
         /// missing name or part gives Rectangle.Empty.
         /// </summary>
-        protected virtual Rectangle GetBounds(string elementPartName)
+        protected virtual System.Drawing.Rectangle GetBounds(string elementPartName)
         {
             if (string.IsNullOrEmpty(elementPartName))
             {
-                return Rectangle.Empty;
+                return System.Drawing.Rectangle.Empty;
             }
 
             FrameworkElement e = GetTemplateChild(elementPartName) as FrameworkElement;
 
             if (e == null)
             {
-                return Rectangle.Empty;
+                return System.Drawing.Rectangle.Empty;
             }
 
             return GetBounds(e);
         }
 
-        protected virtual Rectangle GetBounds(FrameworkElement element)
+        protected virtual System.Drawing.Rectangle GetBounds(FrameworkElement element)
         {
             if (element == null)
             {
-                return Rectangle.Empty;
+                return System.Drawing.Rectangle.Empty;
             }
 
             GeneralTransform generalTransform = GetTransform(element, this);
 
             if (generalTransform == null)
             {
-                return Rectangle.Empty;
+                return System.Drawing.Rectangle.Empty;
             }
 
             // m_TopLeft and m_BottomRight are reused fields, so the bottom-right point is
@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
             // Coordinates are truncated to int, so a part at 10.7,20.9 sized 30.5 by 5.2 becomes
             // 10,20,31,5 after subtracting the truncated-free doubles 41.2-10.7 and 26.1-20.9.
-            return new Rectangle((int)topLeft.X, (int)topLeft.Y, (int)(bottomRight.X - topLeft.X),
+            return new System.Drawing.Rectangle((int)topLeft.X, (int)topLeft.Y, (int)(bottomRight.X - topLeft.X),
                 (int)(bottomRight.Y - topLeft.Y));
         }
 

@@ -15,13 +15,13 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// <summary>
         /// The cast requires the converter to return a BrushCF for this target type.
         /// </summary>
-        public static Graphics.Logic.BrushCF ConvertToBrushCF(Brush brush)
+        public static Graphics.Logic.BrushCF ConvertToBrushCF(this Brush brush)
                 => (Graphics.Logic.BrushCF)WPFToCFBrushConverter.ConvertTo(brush, typeof(Graphics.Logic.BrushCF));
 
         /// <summary>
         /// Passes no type descriptor context and uses the current culture.
         /// </summary>
-        public static Brush ConvertFromBrushCF(BrushCF brushCF)
+        public static Brush ConvertFromBrushCF(this BrushCF brushCF)
             => (Brush)WPFToCFBrushConverter.ConvertFrom(null, CultureInfo.CurrentCulture, brushCF);
 
         private static WPFToCFBrushConverter WPFToCFBrushConverter
