@@ -45,5 +45,9 @@ namespace Core.Api.Platform
 
         // The Windows Store (WinRT) platform; its COM registration build gets a marker file.
         WindowsStore,
+
+        // Names the IDE's style helper and the controls tool provider compare with.
+        Terminal,
+        Unknown,
     }
 }
