@@ -47,11 +47,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
-        public static string Options {
-            get {
-                return ResourceManager.GetString("Options", resourceCulture);
-            }
-        }
         
         public static string AddScreen {
             get {

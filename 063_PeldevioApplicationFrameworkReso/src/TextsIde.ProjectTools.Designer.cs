@@ -12,17 +12,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
-        public static string DisableGapsFiltering_FriendlyName {
-            get {
-                return ResourceManager.GetString("DisableGapsFiltering_FriendlyName", resourceCulture);
-            }
-        }
         
-        public static string ExperimentalPanels_FriendlyName {
-            get {
-                return ResourceManager.GetString("ExperimentalPanels_FriendlyName", resourceCulture);
-            }
-        }
         
         public static string MutuallyExclusiveFeature_StartupError {
             get {
@@ -95,11 +85,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ImportSettings", resourceCulture);
             }
         }
-        
-        public static string FileSettingsTool_ImportTemplateFolder {
-            get {
-                return ResourceManager.GetString("FileSettingsTool_ImportTemplateFolder", resourceCulture);
-            }
-        }
+
     }
 }

@@ -63,13 +63,5 @@ namespace System
             Version.TryParse(version, out v);
             return v ?? new Version();
         }
-
-        /// <summary>
-        /// Checks if string is null or empty
-        /// </summary>
-        public static bool IsNullOrEmpty(this string value)
-        {
-            return String.IsNullOrEmpty(value);
-        }
     }
 }
