@@ -20,6 +20,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IProject : IProjectItem, IDynamicPropertyPageSource<IProject>
     {
+        bool EnableWatchDogSettings { get; set; }
+
         bool BuildError { get; }
         /// <summary>
         /// Sets the flag that BuildError then reports.

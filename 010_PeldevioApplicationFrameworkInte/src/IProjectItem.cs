@@ -12,6 +12,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IProjectItem : System.ComponentModel.INotifyPropertyChanged
     {
+        IProjectTreeItem Parent { get; }
+
         string DependentUpon { get; }
 
         /// <summary>
@@ -48,6 +50,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void Add(IProjectItem projectItem);
 
         void DeleteChildItem(IProjectItem childProjectItem);
+
+        /// <summary>
+        /// Removes the child from this item and, below it, from every descendant.
+        /// </summary>
+        void RemoveChildItem(IProjectItem projectItem);
 
         void Delete();
 

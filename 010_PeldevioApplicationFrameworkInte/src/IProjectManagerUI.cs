@@ -8,6 +8,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface IProjectManagerUI
     {
+        void ShowUserThisProjectItemNotAllowed(string name);
+
         /// <summary>
         /// The filename properties hold what the matching Show dialog last picked. They are read
         /// after a DialogResult comes back.

@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             dynamicPropertyPages = new List<IDynamicPropertyPageInfoSource<IProject>>();
             Func<IProject, bool> hiddenPage = delegate { return false; };
-            Func<IProject, bool> handheldPage = p => p.TargetPlatform == TargetPlatform.Handheld;
+            Func<IProject, bool> handheldPage = p => p.CurrentTargetPlatform == TargetPlatform.Handheld;
             // The display panel and keyboard pages share one predicate and show only for the
             // Handheld platform.
             DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(handheldPage, string.Empty, "DisplayPanelPropertyPageTitle", true));
@@ -50,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // The transfer page predicate always returns false, so this page is registered but
             // never shown.
             DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(hiddenPage, string.Empty, "ProjectTransferPropertyPageTitle", false));
-            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(p => p.TargetPlatform == TargetPlatform.Handheld, string.Empty, "TouchBeepAndKeyBeepPropertyPageTitle", false));
+            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(p => p.CurrentTargetPlatform == TargetPlatform.Handheld, string.Empty, "TouchBeepAndKeyBeepPropertyPageTitle", false));
             // The storage provider page predicate also always returns false.
             DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(p => false, string.Empty, "StorageProviderPropertyPageTitle", false));
         }
