@@ -124,7 +124,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         {
             // Background priority lets pending input and rendering run first; several calls in a
             // row collapse into one requery.
-            _requeryCommandsOperation = _dispatcher.BeginInvoke(new Action(OnRequeryCommands), DispatcherPriority.Background);
+            _requeryCommandsOperation = _dispatcher.BeginInvoke(new System.Action(OnRequeryCommands), DispatcherPriority.Background);
         }
 
         private void OnRequeryCommands()

@@ -11,6 +11,7 @@ using Core.Api.Utilities;
 using Core.Component.Api.Design;
 using Core.Component.Engine.Design;
 using IDesignerDocument = Core.Component.Engine.Design.IDesignerDocument;
+using INameCreationService = System.ComponentModel.Design.Serialization.INameCreationService;
 
 using Peldevio.ApplicationFramework.Common.Features;
 using Peldevio.ApplicationFramework.Common.Tools;

@@ -52,6 +52,11 @@ namespace Peldevio.ApplicationFramework.Tools.Settings
             }
         }
 
+        /// <summary>
+        /// The name of the assembly the process started from (the IDE's exe).
+        /// </summary>
+        static string EntryPointAssemblyName => System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
+
         static string GetAssemblyAttributeValue<T>()
         {
             // Index 0 throws when the attribute is absent, and the value is read from the
