@@ -72,6 +72,48 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        public static string WarningsDisplayed {
+            get {
+                return ResourceManager.GetString("WarningsDisplayed", resourceCulture);
+            }
+        }
+        
+        public static string ImportResultWarningNotification {
+            get {
+                return ResourceManager.GetString("ImportResultWarningNotification", resourceCulture);
+            }
+        }
+        
+        public static string TagAlreadyExistsInformation {
+            get {
+                return ResourceManager.GetString("TagAlreadyExistsInformation", resourceCulture);
+            }
+        }
+        
+        public static string ConflictResolveNotification {
+            get {
+                return ResourceManager.GetString("ConflictResolveNotification", resourceCulture);
+            }
+        }
+        
+        public static string ConflictsFound {
+            get {
+                return ResourceManager.GetString("ConflictsFound", resourceCulture);
+            }
+        }
+        
+        public static string ListType {
+            get {
+                return ResourceManager.GetString("ListType", resourceCulture);
+            }
+        }
+        
+        public static string ListTagMember {
+            get {
+                return ResourceManager.GetString("ListTagMember", resourceCulture);
+            }
+        }
+        
         public static string DataLogger_ReservedNameMessage {
             get {
                 return ResourceManager.GetString("DataLogger_ReservedNameMessage", resourceCulture);

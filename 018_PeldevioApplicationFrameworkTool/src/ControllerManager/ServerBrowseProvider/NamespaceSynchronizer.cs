@@ -147,7 +147,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
             var existingNames = this.controller.OpcUaNamespaceInfos.Select(x => x.Name).ToArray();
             // The last existing name is the base, so new names follow the naming of the most
             // recent entry; with an empty list the default name is used.
-            string baseName = existingNames.LastOrDefault() ?? OpcUaNamespaceInfo.OpcUaNamespaceDefaultName;
+            string baseName = existingNames.LastOrDefault() ?? OpcUaNamespaceInfo.Prefix;
 
             // append number if the name already exist.
             var name = nameCreationService.CreateUniqueName(baseName, existingNames, StringComparison.CurrentCulture);

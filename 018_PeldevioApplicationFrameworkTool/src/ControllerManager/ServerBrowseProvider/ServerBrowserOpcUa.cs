@@ -9,6 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
     using Peldevio.ApplicationFramework.Interfaces.StructuredType.Misc;
     using Peldevio.ApplicationFramework.Interfaces.StructuredType.Services;
     using Peldevio.ApplicationFramework.Resources.Texts;
+    using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
     using Peldevio.ApplicationFramework.Tools.OpcClient;
     using Peldevio.ApplicationFramework.Tools.OpcUa;
     using Peldevio.ApplicationFramework.Tools.OpcUa.Validators;
@@ -30,6 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
         private readonly OpcUaNodeSelector opcUaNodeSelector;
         private readonly ILazy<ITagImportService> tagImportService;
         private readonly ILazy<IStructuredTagService> structuredTagService;
+        private readonly IOpcClientServiceIde globalOpcClientService;
 
         public ServerBrowserOpcUa(
             IDataSourceContainer controller,
@@ -281,7 +283,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
 
                     // Rejection is independent of severity: a warning may still reject a node, and
                     // an error may leave it importable.
-                    if (validator.ResolveValidationAction == ValidationAction.Rejection)
+                    if (validator.ResolveValidationAction == ResolveValidationAction.Exclude)
                     {
                         currentNodeValid = false;
                     }
