@@ -65,13 +65,13 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
 
         private IOpcUaNodeBrowseInfo ToBrowseInfo(IAddressDescriptor addressDescriptor, string[] namespaceNames)
         {
-            // Numeric node IDs are browsed as Data nodes and string node IDs as Attribute nodes.
+            // The browse info names the id type ("Numeric" or "String") as OpcUaNodeUtility reads it.
             // Both take their namespace index from the server's current namespace array, not a
             // stored index.
             if (addressDescriptor is OpcUaNumericNodeID nameSpacedAddressDescriptor)
-                return new OpcUaNodeBrowseInfo(nameSpacedAddressDescriptor.Identifier.Value, nameSpacedAddressDescriptor.BrowseName, GetNamespaceIndex(nameSpacedAddressDescriptor.NameSpacePrefix, namespaceNames), nameof(NotifyType.Data), "");
+                return new OpcUaNodeBrowseInfo(nameSpacedAddressDescriptor.Identifier.Value, nameSpacedAddressDescriptor.BrowseName, GetNamespaceIndex(nameSpacedAddressDescriptor.NameSpacePrefix, namespaceNames), OpcUaNodeUtility.NumericIdType, "");
             if (addressDescriptor is OpcUaStringNodeID stringAddressDescriptor)
-                return new OpcUaNodeBrowseInfo(stringAddressDescriptor.Identifier, stringAddressDescriptor.BrowseName, GetNamespaceIndex(stringAddressDescriptor.NameSpacePrefix, namespaceNames), nameof(NotifyType.Attribute), "");
+                return new OpcUaNodeBrowseInfo(stringAddressDescriptor.Identifier, stringAddressDescriptor.BrowseName, GetNamespaceIndex(stringAddressDescriptor.NameSpacePrefix, namespaceNames), OpcUaNodeUtility.StringIdType, "");
             // Any other descriptor type yields null, and those entries are dropped by the caller.
             return null;
         }
