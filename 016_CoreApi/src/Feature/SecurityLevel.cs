@@ -22,6 +22,9 @@ namespace Core.Api.Feature
         SystemAdministrator = High,
         User = High,
         Limitation = High,
+        Accessible = None,
+        VendorOnly = High,
+        System = High,
         CoreIde = High
     }
 }
