@@ -6,16 +6,17 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 {
     /// <summary>
     /// The value names a control of the older designer's project is read with, and the lookup of
-    /// its font. No code in the repository shows these names, so each stands for its own member name.
+    /// its font. Where <see cref="ConverterTagConstants"/> reads the same value its name is used; no
+    /// code in the repository shows the others, so each stands for its own member name.
     /// </summary>
     public abstract partial class ControlConverter
     {
         protected const string DisabledForOperatorInputKey = "DisabledForOperatorInputKey";
         protected const string LocksKey = "LocksKey";
-        protected const string PositionKeyX = "PositionKeyX";
-        protected const string PositionKeyY = "PositionKeyY";
+        protected const string PositionKeyX = ConverterTagConstants.GeneralX;
+        protected const string PositionKeyY = ConverterTagConstants.GeneralY;
         protected const string TextAlignMentKey = "TextAlignMentKey";
-        protected const string FontKey = "FontKey";
+        protected const string FontKey = ConverterTagConstants.GeneralFont;
         protected const string FontColorKey = "FontColorKey";
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // before the first message is converted there are no messages in the messageItemCoverterHashtable. Texts from the message library are not set correctly in that case.
             // this check is only needed to prevent exceptions while converting global variable screens.
             if (this.ParentConverter is TextLibraryTableConverter)
-                ((TextLibraryTableConverter)this.ParentConverter).LookupTableItems.Add(endValue, messageItemCoverterContainer);
+                ((TextLibraryTableConverter)this.ParentConverter).MessageItemConverters.Add(endValue, messageItemCoverterContainer);
 
             // StartValue is set after the item is registered. The container holds the same item
             // reference.
