@@ -260,7 +260,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
             string logCsvFile = Path.Combine(logFilePath, ConversionLogCsvFileName);
 
             // Log the conversion logger messages
-            ConversionLogHelper.SaveLog(logFile, converterManager.Value.ImportLogger);
+            ConversionLogHelper.WriteLogToFile(logFile, converterManager.Value.ImportLogger);
 
             // The logs are written on both success and failure, so the finished dialog can always
             // point to a log file, even if conversion stopped early.

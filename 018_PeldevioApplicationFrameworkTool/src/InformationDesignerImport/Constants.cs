@@ -1,0 +1,39 @@
+namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
+{
+    /// <summary>
+    /// Values the designer import's converters and its conversion log use.
+    /// </summary>
+    internal static class Constants
+    {
+        /// <summary>
+        /// The offset a data connection of the older designer is read with: none (the conversion
+        /// helper's own default).
+        /// </summary>
+        public const double IdeNamespaceString = 0.0;
+
+        /// <summary>
+        /// The gain a data connection of the older designer is read with: none (the conversion
+        /// helper's own default).
+        /// </summary>
+        public const double InformationDesignerNamespaceString = 1.0;
+
+        /// <summary>
+        /// The folder beside the conversion log that holds the files its page links, and those
+        /// files under the names the page links them by.
+        /// </summary>
+        public const string IncludesMessages = "Includes";
+        public const string AllMessages = "All-messages-white-icon.svg";
+        public const string ErrorIcon = "error-icon-small.svg";
+        public const string ErrorWhite = "Error-white-icon.svg";
+        public const string InfoIcon = "info-icon-small.svg";
+        public const string InfoWhite = "Info-white-icon.svg";
+        public const string WarningIcon = "warning-icon-small.svg";
+        public const string WarningWhite = "Warning-white-icon.svg";
+
+        // No code in the repository shows these names, so each stands for its own member name.
+        public const string LogHeaderMessage = "LogHeaderMessage";
+        public const string LogFooterMessage = "LogFooterMessage";
+        public const string ConversionTitleImage = "ConversionTitleImage";
+        public const string UnknownLogEntryLevel = "UnknownLogEntryLevel";
+    }
+}
