@@ -18,8 +18,8 @@ namespace Tests.IdeSerial
             public void Dispose() { }
             public void CleanUp() { }
             public Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportDataItemLight CreateDataItemFromIoAddress(string ioAddress) => null;
-            public void AddControlToScreen(System.Windows.UIElement control) { }
-            public void LayoutControlOnScreen(System.Windows.UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true) { }
+            public void AddControlToScreen(object control) { }
+            public void LayoutControlOnScreen(object control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true) { }
             public void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues) { }
             public void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo) { }
         }

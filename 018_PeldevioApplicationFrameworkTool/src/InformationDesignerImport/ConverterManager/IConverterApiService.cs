@@ -2,7 +2,6 @@ using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interfaces;
 using System;
-using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager
 {
@@ -35,13 +34,13 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// <summary>
         /// Adds the converted control to the screen being converted.
         /// </summary>
-        void AddControlToScreen(UIElement control);
+        void AddControlToScreen(object control);
 
         /// <summary>
         /// Places the control on the screen being converted, in the older designer's coordinates
         /// (the screen is scaled to the target afterwards).
         /// </summary>
-        void LayoutControlOnScreen(UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true);
+        void LayoutControlOnScreen(object control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true);
 
         /// <summary>
         /// Creates the named action on the given event, fills its parameters in order with the

@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// <summary>
         /// Throws when no screen is being converted or the control is no framework element.
         /// </summary>
-        public void AddControlToScreen(UIElement control)
+        public void AddControlToScreen(object control)
         {
             CurrentScreenDesignerView.AddElement((FrameworkElement)control);
         }
@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// The size is set first with the upper left corner kept, then the control is moved to the
         /// position; the flag is handed to the layout adapter's move.
         /// </summary>
-        public void LayoutControlOnScreen(UIElement control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true)
+        public void LayoutControlOnScreen(object control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true)
         {
             var layoutObjectAdapter = CurrentDesignerHost.GetService<ILayoutManager>().GetLayoutObjectAdapter(control);
             layoutObjectAdapter.Resize(width, height, Corner.TopLeft);
