@@ -631,7 +631,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
             csv.Read();
             csv.ReadHeader();
             var headerCheckValid = csv.HeaderRecord.Length == csv.HeaderRecord.Distinct().Count();
-            var lengthHeaderFieldValid = csv.ColumnCount == importParams.SortedColumns.Count + 1;
+            var lengthHeaderFieldValid = csv.Parser.Count == importParams.SortedColumns.Count + 1;
 
             if (lengthHeaderFieldValid && headerCheckValid)
             {
@@ -639,7 +639,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
                 while (csv.Read())
                 {
                     var resultLine = new List<string>();
-                    for (var i = 0; i < csv.ColumnCount; i++)
+                    for (var i = 0; i < csv.Parser.Count; i++)
                     {
                         resultLine.Add(csv[i]);
                     }

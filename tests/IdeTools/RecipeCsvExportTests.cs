@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Core.Api.GlobalReference;
+using Core.Api.Service;
+using Core.Engine.GlobalReference;
+using Core.Utilities.Utilities;
+using Peldevio.ApplicationFramework.Common.Csv;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Tools.Database;
+using Peldevio.ApplicationFramework.Tools.Recipe;
+using Tests.CoreParts;
+using Xunit;
+
+namespace Tests.IdeTools
+{
+    /// <summary>
+    /// A recipe's values exported by the IDE's recipe export (a comma separated file, one row per
+    /// recipe) are read by the runtime's database import as the recipe import reads them: a header of
+    /// the recipe's item columns and one row per recipe with its value in every item.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class RecipeCsvExportTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "RecipeCsvExportTests" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            ServiceContainerCF.Instance.Clear();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheRuntimeImportReadsTheRecipeTheIdeExported()
+        {
+            Directory.CreateDirectory(folder);
+            // Recipe items look up their tags here; these items are bound to none.
+            ServiceContainerCF.Instance.AddService(typeof(IGlobalReferenceService), new GlobalReferenceTool());
+            var recipe = new Recipe();
+            recipe.RecipeItems.Add(new RecipeItem { ColumnName = "Speed" });
+            recipe.RecipeItems.Add(new RecipeItem { ColumnName = "Temperature" });
+            IRecipe designed = recipe;
+            designed.AddFieldName("Bread", true);
+            designed.AddFieldName("Cake", true);
+            designed.RecipeItems[0].SetRuntimeData("Bread", "1200");
+            designed.RecipeItems[1].SetRuntimeData("Bread", "180");
+            designed.RecipeItems[0].SetRuntimeData("Cake", "900");
+            designed.RecipeItems[1].SetRuntimeData("Cake", "160");
+            // ExportAsCsv finds the recipe through its project item, whose contract names WPF types Mono
+            // cannot load; its rows and its writer are taken here as ExportAsCsv takes them.
+            var rows = (List<List<string>>)typeof(RecipeExport).GetMethod("GetRecipeCsvRows", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { recipe });
+            ((ICsvHelperIde)new CsvHelperIde()).ExportDataToCsv(rows, Encoding.UTF8, Path.Combine(folder, "Recipe_Baking.csv"), ",", false);
+
+            IDatabaseImportExportService runtime = new DatabaseImportExportServiceCF(
+                ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>(), new LazyCF<ISystemSettings>(() => null), null, false);
+            var read = runtime.ParseCsvFile(new DatabaseExportParams
+            {
+                TableName = "Baking", Path = Path.Combine(folder, "Recipe"), FileName = "Baking",
+                DelimitedWithComma = true, SortedColumns = recipe.RecipeItems.GetSortedColumnNames(),
+            });
+
+            Assert.Equal(new[] { "Field Names", "Speed", "Temperature" }, read[0].ToArray());
+            Assert.Equal(new[] { "Bread", "1200", "180" }, read[1].ToArray());
+            Assert.Equal(new[] { "Cake", "900", "160" }, read[2].ToArray());
+            Assert.Equal(3, read.Count);
+        }
+    }
+}
