@@ -25,6 +25,11 @@ namespace Peldevio.ApplicationFramework.Tools.Security
     public static readonly PasswordValidator Instance = new PasswordValidator();
 
     /// <summary>
+    /// The length from which a password can reach the strongest rating (the tooltips' minimum length).
+    /// </summary>
+    public int MinimumLength => VeryStrongLength;
+
+    /// <summary>
     /// Keys are lower-case MD5 hashes of lower-cased passwords; only key presence is used, the
     /// value is ignored.
     /// </summary>
