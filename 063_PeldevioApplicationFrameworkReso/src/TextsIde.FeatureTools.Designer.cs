@@ -6,6 +6,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     /// </summary>
     public partial class TextsIde {
         
+        public static string Error_InfoMustBeTypeOfSystemTagInfo {
+            get {
+                return ResourceManager.GetString("Error_InfoMustBeTypeOfSystemTagInfo", resourceCulture);
+            }
+        }
+        
+        public static string Error_SystemTag_SystemTagAlreadyRegistered {
+            get {
+                return ResourceManager.GetString("Error_SystemTag_SystemTagAlreadyRegistered", resourceCulture);
+            }
+        }
+        
+        public static string Error_SystemTag_CannotCreateNotRegitsteredSystemTag {
+            get {
+                return ResourceManager.GetString("Error_SystemTag_CannotCreateNotRegitsteredSystemTag", resourceCulture);
+            }
+        }
+        
         public static string DataLogger_ReservedNameMessage {
             get {
                 return ResourceManager.GetString("DataLogger_ReservedNameMessage", resourceCulture);

@@ -43,6 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemTag
 
     private readonly ILazy<IFeatureSecurityServiceIde> m_FeatureSecurityService;
     private readonly ILazy<ITargetService> m_TargetService;
+    private readonly ILazy<IOpcClientServiceIde> m_OpcClientService;
     
     private readonly List<SystemTagInfo> m_SystemTagInfos;
     private readonly List<ITargetDependentSystemTag> m_TargetDependentSystemTagInfos;
