@@ -111,6 +111,21 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string ListTagMember {
             get {
                 return ResourceManager.GetString("ListTagMember", resourceCulture);
+        public static string Error_InfoMustBeTypeOfSystemTagInfo {
+            get {
+                return ResourceManager.GetString("Error_InfoMustBeTypeOfSystemTagInfo", resourceCulture);
+            }
+        }
+        
+        public static string Error_SystemTag_SystemTagAlreadyRegistered {
+            get {
+                return ResourceManager.GetString("Error_SystemTag_SystemTagAlreadyRegistered", resourceCulture);
+            }
+        }
+        
+        public static string Error_SystemTag_CannotCreateNotRegitsteredSystemTag {
+            get {
+                return ResourceManager.GetString("Error_SystemTag_CannotCreateNotRegitsteredSystemTag", resourceCulture);
             }
         }
         
