@@ -111,21 +111,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string ListTagMember {
             get {
                 return ResourceManager.GetString("ListTagMember", resourceCulture);
-        public static string Error_InfoMustBeTypeOfSystemTagInfo {
-            get {
-                return ResourceManager.GetString("Error_InfoMustBeTypeOfSystemTagInfo", resourceCulture);
-            }
-        }
-        
-        public static string Error_SystemTag_SystemTagAlreadyRegistered {
-            get {
-                return ResourceManager.GetString("Error_SystemTag_SystemTagAlreadyRegistered", resourceCulture);
-            }
-        }
-        
-        public static string Error_SystemTag_CannotCreateNotRegitsteredSystemTag {
-            get {
-                return ResourceManager.GetString("Error_SystemTag_CannotCreateNotRegitsteredSystemTag", resourceCulture);
             }
         }
         
@@ -882,6 +867,24 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string SystemRequirements_AvailableSerialPortsWillBeReserved {
             get {
                 return ResourceManager.GetString("SystemRequirements_AvailableSerialPortsWillBeReserved", resourceCulture);
+            }
+        }
+        
+        public static string Error_InfoMustBeTypeOfSystemTagInfo {
+            get {
+                return ResourceManager.GetString("Error_InfoMustBeTypeOfSystemTagInfo", resourceCulture);
+            }
+        }
+        
+        public static string Error_SystemTag_SystemTagAlreadyRegistered {
+            get {
+                return ResourceManager.GetString("Error_SystemTag_SystemTagAlreadyRegistered", resourceCulture);
+            }
+        }
+        
+        public static string Error_SystemTag_CannotCreateNotRegitsteredSystemTag {
+            get {
+                return ResourceManager.GetString("Error_SystemTag_CannotCreateNotRegitsteredSystemTag", resourceCulture);
             }
         }
     }
