@@ -21,5 +21,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Bevel style the bevel effect converter lights from the northwest
         /// </summary>
         LowProfile,
+        /// <summary>
+        /// Bevel style whose gradient colours the bevel visual swaps
+        /// </summary>
+        Glow,
     }
 }

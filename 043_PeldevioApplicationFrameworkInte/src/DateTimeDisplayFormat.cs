@@ -34,6 +34,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The name the database export's date folders use for Date
         /// </summary>
         LongDate = Date,
+        // The names the digital clock and the trend time scale use for the same formats.
+        ShortDateLongTime = DateAndTime,
+        TimeOnly = Time,
 
         /// <summary>
         /// The date as year-month-day and the time: sorts as text (file lists)

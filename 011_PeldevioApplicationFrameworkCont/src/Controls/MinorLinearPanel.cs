@@ -1,6 +1,7 @@
 #region Using directives
 
 using System.Windows;
+using Orientation = System.Windows.Controls.Orientation;
 using Peldevio.ApplicationFramework.Controls.Shapes;
 
 #endregion

@@ -289,7 +289,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             foreach (var bevel in _visualChildren.OfType<BevelVisual>())
             {
                 // The bevel is sized to the full final size, not the stroke-inset geometry area.
-                bevel.UpdateSizeAndPosition(finalSize);
+                bevel.Draw(finalSize);
             }
 
             return finalSize;

@@ -458,7 +458,7 @@ namespace Peldevio.ApplicationFramework.Controls.Media
                 // CastTo is assumed to give a usable ITerminal for any terminal description the
                 // target reports.
                 ITerminal terminal = targetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>();
-                if (terminal.ExternalMemCardSupport == true)
+                if (terminal.ExternalMemCardSupport > 0)
                 {
                     return true;
                 }

@@ -749,7 +749,7 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
                 TrendViewer parent = null;
                 // This gives the TrendViewer that contains the canvas, not the canvas itself. It
                 // is null when no such ancestor is found.
-                ElementHelper.FindAncestor(TrendViewerCanvasControl, ref parent);
+                parent = TrendViewerCanvasControl.FindAncestor<TrendViewer>();
                 return parent;
             }
         }

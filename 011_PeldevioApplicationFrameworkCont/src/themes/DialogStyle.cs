@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Controls.themes
         
         private void OnCancelClick(object sender, RoutedEventArgs e)
         {
-            ((System.Windows.Controls.Button)sender).FindVisualAncestor<Dialog>().CloseWithCancel();
+            ((Button)sender).FindVisualAncestor<Dialog>().CloseWithCancel();
         }
         
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

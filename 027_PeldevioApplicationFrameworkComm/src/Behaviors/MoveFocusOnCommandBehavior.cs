@@ -33,11 +33,11 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
         {
             if (ClearFocus)
             {
-                Keyboard.ClearFocus();
+                System.Windows.Input.Keyboard.ClearFocus();
             }
             else
                 if(!AssociatedObject.MoveFocus(new TraversalRequest(Direction)))
-                    Keyboard.ClearFocus();
+                    System.Windows.Input.Keyboard.ClearFocus();
         }
     }
 }

@@ -215,7 +215,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls.Effects
             }
             finally
             {
-                drawing?.Dispose();
+                drawing?.Close();
             }
         }
 

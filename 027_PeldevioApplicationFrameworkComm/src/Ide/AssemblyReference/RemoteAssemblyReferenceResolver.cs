@@ -113,9 +113,9 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
             try
             {
                 if (string.IsNullOrEmpty(root.Location))
-                    asm = AssemblyReferenceLoader.Load(root.FullName);
+                    asm = (Assembly)AssemblyReferenceLoader.Load(root.FullName);
                 else
-                    asm = AssemblyReferenceLoader.LoadFrom(root.Location);
+                    asm = (Assembly)AssemblyReferenceLoader.LoadFrom(root.Location);
             }
             catch (FileNotFoundException)
             {
