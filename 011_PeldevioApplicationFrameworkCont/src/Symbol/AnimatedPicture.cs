@@ -238,6 +238,14 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
         
         #endregion
 
+        /// <summary>
+        /// Animates only while shown, as activation and deactivation do.
+        /// </summary>
+        private void OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            this.AnimationSwitch((bool)e.NewValue);
+        }
+
         #region IHibernation implementation
 
         public void OnDeactivated()

@@ -37,6 +37,9 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 		#region Fields and Properties
 
 		public static readonly DependencyProperty ContentProperty;
+		// The visual states the picture goes to for vector and bitmap content; no template here names them, so each is its own name.
+		private const string StretchFalseVisualStateName = nameof(StretchFalseVisualStateName);
+		private const string StretchTrueVisualStateName = nameof(StretchTrueVisualStateName);
 		private readonly NotifyPropertyChangedHelper propertyChangedHelper;
 		private double vectorSymbolWidth;
 		private double vectorSymbolHeight;
@@ -247,7 +250,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 				// keeping its aspect ratio.
 				if (viewBox != null)
 				{
-					viewBox.Stretch = Stretch.Fill;
+					viewBox.Stretch = System.Windows.Media.Stretch.Fill;
 					viewBox.StretchDirection = StretchDirection.Both;
 				}
 				// Source is cleared so a previous bitmap does not remain alongside the vector

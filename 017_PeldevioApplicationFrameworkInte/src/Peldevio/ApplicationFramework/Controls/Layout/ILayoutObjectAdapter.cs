@@ -87,6 +87,8 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         TopLeft,
         TopRight,
         BottomLeft,
-        BottomRight
+        BottomRight,
+        // The name the picture uses for the same corner.
+        LeftTop = TopLeft
     }
 }
