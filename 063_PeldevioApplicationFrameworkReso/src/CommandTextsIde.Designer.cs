@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    public class CommandTextsIde {
+    public partial class CommandTextsIde {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

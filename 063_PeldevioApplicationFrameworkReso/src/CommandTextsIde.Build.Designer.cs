@@ -1,0 +1,40 @@
+namespace Peldevio.ApplicationFramework.Resources.Texts {
+    
+    
+    /// <summary>
+    ///   The command texts the server validators and the build strategies (018 FtpServer, OpcUaServer, VncServer,
+    ///   Build) name that CommandTextsIde.Designer.cs does not hold; looked up like its own.
+    /// </summary>
+    public partial class CommandTextsIde {
+        
+        public static string Ftp {
+            get {
+                return ResourceManager.GetString("Ftp", resourceCulture);
+            }
+        }
+        
+        public static string OpcUaServer {
+            get {
+                return ResourceManager.GetString("OpcUaServer", resourceCulture);
+            }
+        }
+        
+        public static string RemoteAccess {
+            get {
+                return ResourceManager.GetString("RemoteAccess", resourceCulture);
+            }
+        }
+        
+        public static string ProductionBuildTitle {
+            get {
+                return ResourceManager.GetString("ProductionBuildTitle", resourceCulture);
+            }
+        }
+        
+        public static string TestBuildTitle {
+            get {
+                return ResourceManager.GetString("TestBuildTitle", resourceCulture);
+            }
+        }
+    }
+}
