@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
@@ -8,6 +9,30 @@ namespace System
     /// </summary>
     public static partial class StringExtensions
     {
+        /// <summary>
+        /// True when the string equals one of the given strings (ordinal comparison).
+        /// </summary>
+        public static bool EqualsAny(this string source, IEnumerable<string> values)
+        {
+            return values.Contains(source);
+        }
+
+        /// <summary>
+        /// string.Equals ignoring case (ordinal).
+        /// </summary>
+        public static bool EqualsIgnoreCase(this string source, string other)
+        {
+            return string.Equals(source, other, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// string.Contains ignoring case (ordinal).
+        /// </summary>
+        public static bool ContainsIgnoreCase(this string source, string value)
+        {
+            return source.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
         /// <summary>
         /// Standardized way to display a formatted message in the
         /// CurrentCulture.
