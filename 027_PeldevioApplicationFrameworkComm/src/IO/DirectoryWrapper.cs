@@ -68,5 +68,13 @@ namespace Peldevio.ApplicationFramework.Common.IO
             // With recursive false, a directory that is not empty throws IOException.
             Directory.Delete(path, recursive);
         }
+
+        /// <summary>
+        /// Gets the parent directory of the specified path.
+        /// </summary>
+        public DirectoryInfo GetParent(string path)
+        {
+            return Directory.GetParent(path);
+        }
     }
 }

@@ -12,5 +12,6 @@ namespace Peldevio.ApplicationFramework.Common.IO
         string[] GetFiles(string path);
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
         void Delete(string path, bool recursive = false);
+        DirectoryInfo GetParent(string path);
     }
 }
