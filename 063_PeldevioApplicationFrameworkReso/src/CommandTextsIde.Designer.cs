@@ -47,6 +47,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
+        
         public static string AddScreen {
             get {
                 return ResourceManager.GetString("AddScreen", resourceCulture);

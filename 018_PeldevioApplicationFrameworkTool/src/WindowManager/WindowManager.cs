@@ -219,8 +219,8 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
         {
             // Default when no settings service or no saved bounds exist: maximised on the primary
             // screen's working area.
-            _mainWindow.Width = Screen.PrimaryScreen.WorkingArea.Width;
-            _mainWindow.Height = Screen.PrimaryScreen.WorkingArea.Height;
+            _mainWindow.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
+            _mainWindow.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
             _mainWindow.WindowState = WindowState.Maximized;
 
             var fileSettingsService = ServiceContainerCF.GetServiceSafe<IFileSettingsService>();
@@ -248,8 +248,8 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                     else
                     {
                         LoadWindowSizeSettings(startupSettings);
-                        _mainWindow.Left = Screen.PrimaryScreen.WorkingArea.Left;
-                        _mainWindow.Top = Screen.PrimaryScreen.WorkingArea.Top;
+                        _mainWindow.Left = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Left;
+                        _mainWindow.Top = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Top;
                     }
                 }
             }
@@ -257,7 +257,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
 
         private bool CheckWindowVisibility(Rectangle windowBounds)
         {
-            foreach (var screen in Screen.AllScreens)
+            foreach (var screen in System.Windows.Forms.Screen.AllScreens)
             {
                 // Any overlap counts, even one pixel, so a window mostly off-screen is still
                 // restored where it was.
@@ -406,7 +406,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             // return before the filter changes.
             if (!_mainWindow.CheckAccess())
             {
-                _mainWindow.Dispatcher.BeginInvoke((Action) DeactivateMainForm);
+                _mainWindow.Dispatcher.BeginInvoke((System.Action) DeactivateMainForm);
                 return;
             }
             // While this filter is installed the application is kept from being activated;
@@ -420,7 +420,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                 return;
             if (!_mainWindow.CheckAccess())
             {
-                _mainWindow.Dispatcher.BeginInvoke((Action) ActivateMainForm);
+                _mainWindow.Dispatcher.BeginInvoke((System.Action) ActivateMainForm);
                 return;
             }
             System.Windows.Forms.Application.RemoveMessageFilter(_preventApplicationActivationMessageFilter);

@@ -84,13 +84,13 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
         /// <summary>
         /// HelpLauncherクラスの取得
         /// </summary>
-        public HelpLauncher HelpLauncher
+        public ScriptEditorHelpLauncher HelpLauncher
         {
             get
             {
                 if (this.helpLauncher == null)
                 {
-                    this.helpLauncher = new HelpLauncher();
+                    this.helpLauncher = new ScriptEditorHelpLauncher();
                 }
                 return this.helpLauncher;
             }
@@ -391,6 +391,11 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             {
                 return false;
             }
+        }
+
+        bool IDesignerViewUI.ShowSettings()
+        {
+            return false;
         }
 
         System.Windows.Media.Imaging.BitmapSource IDesignerViewUI.DesignerBitmap
@@ -958,7 +963,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
         private readonly ILazy<ISystemGenerationService> systemGenerationService;
         private PeldevioScriptingCsParser scriptDataParser;
 
-        private HelpLauncher helpLauncher;
+        private ScriptEditorHelpLauncher helpLauncher;
         private bool disposed;
 
         private readonly IScriptOwner scriptOwner;
