@@ -2,8 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The command texts the server validators and the build strategies (018 FtpServer, OpcUaServer, VncServer,
-    ///   Build) name that CommandTextsIde.Designer.cs does not hold; looked up like its own.
+    ///   The command texts the server validators (018 FtpServer, OpcUaServer, VncServer) name that CommandTextsIde.Designer.cs does not hold; looked up like its own.
     /// </summary>
     public partial class CommandTextsIde {
         
@@ -22,18 +21,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string RemoteAccess {
             get {
                 return ResourceManager.GetString("RemoteAccess", resourceCulture);
-            }
-        }
-        
-        public static string ProductionBuildTitle {
-            get {
-                return ResourceManager.GetString("ProductionBuildTitle", resourceCulture);
-            }
-        }
-        
-        public static string TestBuildTitle {
-            get {
-                return ResourceManager.GetString("TestBuildTitle", resourceCulture);
             }
         }
     }
