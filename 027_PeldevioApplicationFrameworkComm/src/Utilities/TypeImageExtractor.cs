@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         public System.IO.Stream GetStreamForWpfType(Type type, int requestedWidth, int requestedHeight)
         {
             ExtensibleIconLookup iconLookup = new ExtensibleIconLookup(type, requestedWidth, requestedHeight);
-            return iconLookup.IconStream;
+            return iconLookup.BestMatchImageStream;
         }
 
         /// <summary>
