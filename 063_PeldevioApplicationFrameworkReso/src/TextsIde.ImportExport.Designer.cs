@@ -953,5 +953,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("FileSettingsTool_ImportTemplateFolder", resourceCulture);
             }
         }
+        
+        public static string FolderNotSelected {
+            get {
+                return ResourceManager.GetString("FolderNotSelected", resourceCulture);
+            }
+        }
+        
+        public static string ImportRecipe {
+            get {
+                return ResourceManager.GetString("ImportRecipe", resourceCulture);
+            }
+        }
+        
+        public static string RecipeImportOptions {
+            get {
+                return ResourceManager.GetString("RecipeImportOptions", resourceCulture);
+            }
+        }
+        
+        public static string RecipeLegacyImportOptions {
+            get {
+                return ResourceManager.GetString("RecipeLegacyImportOptions", resourceCulture);
+            }
+        }
     }
 }

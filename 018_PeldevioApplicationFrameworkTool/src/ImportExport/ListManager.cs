@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
     using System.Linq;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;
+    using Peldevio.ApplicationFramework.Tools.ImportExport.Dialogs;
 
     /// <summary>
     /// Merges imported rows (property name to value) into a list of existing items: a row whose
@@ -73,6 +74,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         public void MergeLists(IList<T> existingItems, IList<Dictionary<string, string>> itemsToImport, ImportMode importMode, IImportTagsSettings importSettings)
         {
             var importedNames = new HashSet<string>();
+            MergeAction actionForAll = MergeAction.Undecided;
 
             foreach (var row in itemsToImport)
             {
@@ -99,21 +101,31 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                     continue;
                 }
 
-                MergeAction action = DecideMergeAction(importMode, name);
+                MergeAction action = actionForAll;
+                string newName = null;
+                if (action == MergeAction.Undecided)
+                {
+                    action = DecideMergeAction(importMode, name, out bool forAll, out newName);
+                    if (forAll)
+                    {
+                        actionForAll = action;
+                    }
+                }
 
                 if (action == MergeAction.Cancel)
                 {
                     return;
                 }
 
-                if (action == MergeAction.Overwrite)
+                if (action == MergeAction.Overwrite || action == MergeAction.Merge)
                 {
-                    SetProperties(existingItem, properties);
+                    // Overwrite clears the imported properties first; Merge only writes them.
+                    SetProperties(existingItem, properties, action == MergeAction.Overwrite);
                     ImportedItems.Add(existingItem);
                 }
                 else if (action == MergeAction.Change)
                 {
-                    string newName = m_GetValidName(name);
+                    newName = string.IsNullOrEmpty(newName) ? m_GetValidName(name) : newName;
                     m_SetFullNameInProperties(ref properties, newName);
                     RemappedNames[name] = newName;
                     AddNewItem(properties, newName);
@@ -137,8 +149,10 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// Append-only imports skip rows of existing names, updating imports overwrite them; other
         /// modes ask the user when the conflict dialog is on, else take the default merge action.
         /// </summary>
-        private MergeAction DecideMergeAction(ImportMode importMode, string name)
+        private MergeAction DecideMergeAction(ImportMode importMode, string name, out bool forAll, out string newName)
         {
+            forAll = false;
+            newName = null;
             switch (importMode)
             {
                 case ImportMode.AppendNew:
@@ -149,28 +163,32 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 
             if (ShowMergeConflictDialog)
             {
-                return AskUser(name);
+                return AskUser(name, out forAll, out newName);
             }
 
             return defaultMergeAction == MergeAction.Undecided || (availableMergeOptions & defaultMergeAction) == 0 ? MergeAction.Skip : defaultMergeAction;
         }
 
         /// <summary>
-        /// Yes overwrites the existing item, No keeps it, Cancel stops the import.
+        /// The import's merge dialog: the user picks what becomes of the row (and may give a new
+        /// name, or take the choice for all further rows); closing it stops the import.
         /// </summary>
-        private MergeAction AskUser(string name)
+        private MergeAction AskUser(string name, out bool forAll, out string newName)
         {
-            var messageBoxService = (IMessageBoxServiceCF)Core.Api.Service.ServiceContainerCF.GetService<IMessageBoxServiceIde>();
-            PeldevioDialogResult result = messageBoxService.Show(name, TextsIde.SelectImportItemsDialog_WindowTitleItems, PeldevioMessageBoxButtons.YesNoCancel, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.Yes);
-            switch (result)
+            var viewModel = new ImportExportMergeViewModel
             {
-                case PeldevioDialogResult.Yes:
-                    return MergeAction.Overwrite;
-                case PeldevioDialogResult.Cancel:
-                    return MergeAction.Cancel;
-                default:
-                    return MergeAction.Skip;
-            }
+                DialogTitle = TextsIde.SelectImportItemsDialog_WindowTitleItems,
+                ImportedItem = name,
+                ExistingItem = name,
+                CurrentName = name,
+                NewName = m_GetValidName(name),
+                PossibleMergeActions = availableMergeOptions,
+                DefaultButton = defaultMergeAction,
+            };
+            Core.Api.Service.ServiceContainerCF.GetService<IMessageBoxServiceIde>().ShowWpfDialog(new ImportExportMergeDialog(viewModel), true, true);
+            forAll = viewModel.ApplyForAllObjects;
+            newName = viewModel.NewName;
+            return viewModel.MergeDialogResult == MergeAction.None ? MergeAction.Cancel : viewModel.MergeDialogResult;
         }
 
         private void AddNewItem(Dictionary<string, string> properties, string name)
@@ -183,7 +201,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             }
 
             var item = (T)m_CreateNewObject(TypeToImport ?? typeof(T));
-            SetProperties(item, properties);
+            SetProperties(item, properties, true);
             if (m_ValidateObject != null && m_ValidateObject(item, out string message) == MergeAction.Skip)
             {
                 Log.Add(message);
@@ -196,14 +214,17 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// <summary>
         /// Writes each imported value through the item's property of that name, converted from text.
         /// </summary>
-        private void SetProperties(object item, Dictionary<string, string> properties)
+        private void SetProperties(object item, Dictionary<string, string> properties, bool clearFirst)
         {
             PropertyDescriptorCollection descriptors = TypeDescriptor.GetProperties(item);
             var imported = properties
                 .Select(value => new { Property = descriptors.Find(value.Key, true), Text = value.Value })
                 .Where(x => x.Property != null && !x.Property.IsReadOnly)
                 .ToList();
-            m_ClearPropertyValuesDelegate?.Invoke(imported.Select(x => x.Property).ToList(), item);
+            if (clearFirst)
+            {
+                m_ClearPropertyValuesDelegate?.Invoke(imported.Select(x => x.Property).ToList(), item);
+            }
 
             foreach (var value in imported)
             {

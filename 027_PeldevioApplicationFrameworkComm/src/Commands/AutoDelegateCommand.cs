@@ -35,6 +35,14 @@ namespace Peldevio.ApplicationFramework.Common.Commands
         /// <param name="canExecute">
         /// A function that returns true if the action can be executed.
         /// </param>
+        /// <summary>
+        /// A command that can always execute.
+        /// </summary>
+        public AutoDelegateCommand(Action execute)
+            : this(execute, () => true)
+        {
+        }
+
         public AutoDelegateCommand(Action execute, Func<bool> canExecute)
         {
             // Unlike DelegateCommand, both delegates are required here.

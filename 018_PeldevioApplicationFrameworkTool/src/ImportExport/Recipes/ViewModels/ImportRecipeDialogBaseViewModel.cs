@@ -28,8 +28,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.ViewModels
         /// These two flags are derived, so the setter of SelectedRecipeImportType raises their
         /// change notifications too; binding them directly would otherwise leave the view stale.
         /// </summary>
-        public bool IsRecipeRuntimeDataEnable => SelectedRecipeImportType == ImportRecipeTypes.RecipeRuntimeData;
-        public bool IsLegacyRecipeImportEnable => SelectedRecipeImportType == ImportRecipeTypes.ExportAsLegacyRecipeFiles;
+        public bool IsRecipeRuntimeDataEnable => SelectedRecipeImportType == ImportRecipeTypes.RuntimeData;
+        public bool IsLegacyRecipeImportEnable => SelectedRecipeImportType == ImportRecipeTypes.Legacy;
 
         public ImportRecipeTypes SelectedRecipeImportType
         {
@@ -116,10 +116,10 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.ViewModels
             // validation.
             switch (SelectedRecipeImportType)
             {
-                case ImportRecipeTypes.ExportAsLegacyRecipeFiles:
+                case ImportRecipeTypes.Legacy:
                     errorMessage = ValidateLegacyRecipeFileImportPath();
                     break;
-                case ImportRecipeTypes.RecipeRuntimeData:
+                case ImportRecipeTypes.RuntimeData:
                     errorMessage = ValidateRecipeRuntimeDataImportPath();
                     break;
             }

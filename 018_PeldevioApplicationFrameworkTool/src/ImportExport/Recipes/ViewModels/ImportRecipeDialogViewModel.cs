@@ -75,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.ViewModels
 
             // Order matters: the import kind is set first so both flags are raised, then the
             // defaults, then the recipe list is read, which creates recipeImport.
-            SelectedRecipeImportType = ImportRecipeTypes.RecipeRuntimeData;
+            SelectedRecipeImportType = ImportRecipeTypes.RuntimeData;
             IsRenameStrategySelected = true;
             // Sets the backing fields directly, so no change notification is raised; the view
             // reads the values on first bind.
