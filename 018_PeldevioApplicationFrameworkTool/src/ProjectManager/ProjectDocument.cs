@@ -105,7 +105,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 				// read again on every access.
 				if (peldevioVersion == null)
 				{
-					peldevioVersion = Peldevio.ApplicationFramework.Tools.Extensions.Project.ProjectDocumentExtensions.GetPeldevioVersion(Document);
+					peldevioVersion = Peldevio.ApplicationFramework.Tools.Extensions.Project.ProjectDocumentExtensions.GetProductVersion(Document);
 				}
 
 				return peldevioVersion;

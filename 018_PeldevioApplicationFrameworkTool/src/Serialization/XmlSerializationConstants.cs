@@ -11,4 +11,43 @@ internal static class XmlSerializationConstants
     public const string INSTANCE_DESCRIPTOR_TAG = "InstanceDescriptor";
     public const string PROPERTY_TAG = "Property";
     public static readonly string INCLUDE_TAG = nameof(INCLUDE_TAG);
+
+    /// <summary>
+    /// The type attribute of an "Object" element, as the object serializer writes it (the type's full name first).
+    /// </summary>
+    public const string DefaultTypeConverterAttribute = "type";
+
+    /// <summary>
+    /// Names no other code reads or writes: each holds its own name.
+    /// </summary>
+    public const string XamlElementHierarchy = nameof(XamlElementHierarchy);
+    public const string XamlPeldevioObjectTags = nameof(XamlPeldevioObjectTags);
+    public const string XamlPeldevioObjectTagFormat = nameof(XamlPeldevioObjectTagFormat);
+    public const string TagFolder = nameof(TagFolder);
+    public const string Variable = nameof(Variable);
+    public const string IsVirtualKeyboardEnabledTagName_Old = nameof(IsVirtualKeyboardEnabledTagName_Old);
+    public const string IsVirtualKeyboardEnabledTagName_New = nameof(IsVirtualKeyboardEnabledTagName_New);
+    public const string XAMLPeldevioButtonInstanceElement = nameof(XAMLPeldevioButtonInstanceElement);
+    public const string XAMLPresentationClassNamespacePrefix = nameof(XAMLPresentationClassNamespacePrefix);
+    public const string PeldevioApplicationFrameworkClassNamespace = nameof(PeldevioApplicationFrameworkClassNamespace);
+    public const string XAMLActionAttribute = nameof(XAMLActionAttribute);
+    public const string XamlPeldevioLoginActionAttribute = nameof(XamlPeldevioLoginActionAttribute);
+    public const string XamlPeldevioLoginActionValue = nameof(XamlPeldevioLoginActionValue);
+    public const string EngineFileName = nameof(EngineFileName);
+    public const string ValueTag = nameof(ValueTag);
+    public const string ValueType = nameof(ValueType);
+    public const string EngineObject = nameof(EngineObject);
+    public const string TagContainer = nameof(TagContainer);
+    public const string StaticTagFolder = nameof(StaticTagFolder);
+    public const string Tag = nameof(Tag);
+    public const string StandardTag = nameof(StandardTag);
+    public const string StandardTagRecord = nameof(StandardTagRecord);
+    public const string AlarmBrief = nameof(AlarmBrief);
+    public const string AlarmFull = nameof(AlarmFull);
+    public const string OwnerValue = nameof(OwnerValue);
+    public const string OwnerTesterValue = nameof(OwnerTesterValue);
+    public const string StandardTagValue = nameof(StandardTagValue);
+    public const string NullStringKey = nameof(NullStringKey);
+    public const string DefaultTagNamePattern = nameof(DefaultTagNamePattern);
+    public const string ReplaceWithUnderscore = nameof(ReplaceWithUnderscore);
 }

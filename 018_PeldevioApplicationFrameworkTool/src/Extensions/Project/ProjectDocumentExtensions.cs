@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.Extensions.Project
 		/// The product version the project was last saved with (written by the converter service),
 		/// or null when it is missing or unparsable.
 		/// </summary>
-		public static Version GetPeldevioVersion(this XDocument document)
+		public static Version GetProductVersion(this XDocument document)
 		{
 			Version result;
 			return Version.TryParse(ReadProjectAttribute(document, CharacteristicsNames.ProductVersionAttribName), out result) ? result : null;

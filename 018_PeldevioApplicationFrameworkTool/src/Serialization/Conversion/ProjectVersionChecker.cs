@@ -20,6 +20,15 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     }
 
     /// <summary>
+    /// The product version of the running tool, written into converted projects.
+    /// </summary>
+    /// <returns>tool version</returns>
+    public static Version GetCurrentProductVersion()
+    {
+      return Assembly.GetExecutingAssembly().GetName().Version;
+    }
+
+    /// <summary>
     /// Determines if a project version matches the application support version
     /// </summary>
     /// <param name="projectVersion">the version of the project</param>

@@ -26,6 +26,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Xml.Linq;
 using System.Xml.Schema;
+using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 {
@@ -289,7 +290,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
         {
             // An already-current product version skips every converter below, including the
             // brand/project-name and driver-model ones, and counts as success.
-            if (_projectVersionChecker.IsCurrentVersion(projectDoc.Document.GetProductVersion()))
+            if (_projectVersionChecker.VerifyProjectVersion(projectDoc.Document.GetProductVersion()))
             {
                 return true;
             }
@@ -303,7 +304,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 
             lastConverterKey = projectDoc.LastConverterKey;
             isLastConverterKeyConversionNeeded = IsPeldevioLite4LastConversionNeeded(lastConverterKey);
-            isUserCoreVersionUpdated = _projectVersionChecker.IsUserCoreVersionUpdated(projectDoc);
+            isUserCoreVersionUpdated = _projectVersionChecker.VerifyFrameworkVersion(projectDoc);
             isSlaveXpUpdateRequired = _projectVersionChecker.IsSlaveXpUpdateRequired(projectDoc.Document.GetProductVersion());
 
             brandAndProjectNameConverter.FindControllersToConvert(projectDoc.FilePath, projectDoc.Document);
@@ -339,7 +340,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
                             // This may set the ref flag to false, and the core-version branch
                             // below sets it back to true. The later cross-reference cleanup
                             // therefore depends on the order of these two blocks.
-                            isWkDouglasUpdateApplied = _projectConversionServiceLazy.Value.CheckIfProjectContainsWkDouglasDriverDevices(projectDoc);
+                            isWkDouglasUpdateApplied = _projectConversionServiceLazy.Value.ConvertProject(projectDoc);
                             // The new converter key is written only to the in-memory document.
                             // Persisting it is up to the caller.
                             UpdateAppliedPeldevioLite4ConvertersVersion(projectDoc);

@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 		/// <param name="projectFile">The project file.</param>
 		public void Convert(ProjectConversionContext projectFile)
 		{
-			var projectDocument = projectFile.ProjectDocument;
+			var projectDocument = projectFile.XmlDocument;
 			// Each call finds the first ProjectBrowserItems node whose ScriptName contains the
 			// given name and blanks the listed attributes on it; a missing node or attribute is
 			// skipped.

@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Blueprint
 
         public CoreVersionConverter()
         {
-            var coreVersion = ProjectVersionChecker.GetDesignerVersion();
+            var coreVersion = ProjectVersionChecker.GetFrameworkVersion();
             _precachedReplacement = string.Format(ComponentManifestConstants.CoreVersionFormat, ComponentManifestConstants.CoreManifestNameString, coreVersion);
         }
 

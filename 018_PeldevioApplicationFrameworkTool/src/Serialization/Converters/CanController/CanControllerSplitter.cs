@@ -209,7 +209,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
         {
             // First throws if the project has no item named "Controllers". No guard exists for
             // that case.
-            XElement propertyIndexElement = this.ProjectConversionContext.Document
+            XElement propertyIndexElement = this.ProjectConversionContext.XmlDocument
                 .Traverse("Project", "Items", "Item")
                 .First(delegate (XElement xElement)
                 {
@@ -238,7 +238,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
 
             // The project document is saved once per split file, so the changes from earlier
             // iterations are kept on disk.
-            this.ProjectConversionContext.Document.Save(this.ProjectConversionContext.FilePath);
+            this.ProjectConversionContext.XmlDocument.Save(this.ProjectConversionContext.FilePath);
         }
 
         /// <summary>

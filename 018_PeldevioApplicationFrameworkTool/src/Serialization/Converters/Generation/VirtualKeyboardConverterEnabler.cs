@@ -61,8 +61,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         /// </summary>
         public void Convert(ProjectConversionContext conversionContext)
         {
-            UpdateProject(conversionContext.FilePath, conversionContext.Document);
-            SetupInMemoryOnScreenKeyboardEnabled(conversionContext.FilePath, conversionContext.Document);
+            UpdateProject(conversionContext.FilePath, conversionContext.XmlDocument);
+            SetupInMemoryOnScreenKeyboardEnabled(conversionContext.FilePath, conversionContext.XmlDocument);
         }
 
         /// <summary>

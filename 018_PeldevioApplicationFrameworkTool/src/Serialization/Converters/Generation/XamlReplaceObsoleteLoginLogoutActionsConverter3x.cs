@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
 
         public void Convert(XamlConversionContext conversionContext)
         {
-            UpdateBinding(conversionContext.Document);
+            UpdateBinding(conversionContext.XmlDocument);
         }
 
         /// <summary>
