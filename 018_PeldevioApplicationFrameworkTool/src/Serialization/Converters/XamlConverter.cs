@@ -15,6 +15,16 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 	public class XamlConverter : XmlConverter, IXmlModifier
 	{
 		/// <summary>
+		/// The attribute of an ActionMethodInfo element that holds the action's name (its Name property).
+		/// </summary>
+		public const string PositionKey = "Name";
+
+		/// <summary>
+		/// The declaration of the XAML "x" prefix, as an expanded attribute name.
+		/// </summary>
+		public const string XamlNamespace = "{http://www.w3.org/2000/xmlns/}x";
+
+		/// <summary>
 		/// Gets an <see cref="XName" /> for XAML Type.
 		/// </summary>
 		/// <param name="newType">The type to get the name for.</param>

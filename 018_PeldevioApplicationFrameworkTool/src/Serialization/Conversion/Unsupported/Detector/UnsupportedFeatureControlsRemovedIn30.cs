@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
         /// <returns>True if the control name contains the marker character.</returns>
         private bool ContainsControlMarker(string control)
         {
-            return StringExtensions.Contains(control, new[] { 'L' });
+            return System.StringExtensions.Contains(control, new[] { 'L' });
         }
 
         /// <summary>
