@@ -69,7 +69,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         protected bool RemoveProperties(XDocument document, string objectNamespace, string objectAssembly, string objectName)
         {
-            var elementName = GetFullXamlTypeName(objectNamespace, objectAssembly, objectName);
+            var elementName = XamlConverter.GetFullXamlTypeName(objectNamespace, objectAssembly, objectName);
 
             var objects = document.Descendants(elementName).ToList();
 
