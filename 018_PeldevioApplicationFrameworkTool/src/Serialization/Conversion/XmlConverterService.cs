@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.ConversionNotifications;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
+using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Converters;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported.Detector;
