@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Measurement;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers;
