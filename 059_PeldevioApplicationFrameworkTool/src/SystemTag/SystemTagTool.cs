@@ -1,5 +1,4 @@
 using Core.Api.Tools;
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
