@@ -40,19 +40,19 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         static Project()
         {
-            dynamicPropertyPages = new List<IDynamicPropertyPageInfoSource<IProject>>();
+            projectComponentsPropertyPageInfoSources = new List<IDynamicPropertyPageInfoSource<IProject>>();
             Func<IProject, bool> hiddenPage = delegate { return false; };
             Func<IProject, bool> handheldPage = p => p.CurrentTargetPlatform == TargetPlatform.Handheld;
             // The display panel and keyboard pages share one predicate and show only for the
             // Handheld platform.
-            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(handheldPage, string.Empty, "DisplayPanelPropertyPageTitle", true));
-            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(handheldPage, string.Empty, "KeyboardPageTitle", false));
+            ProjectInfoSources.Add(new DynamicPropertyPageInfoSource<IProject>(handheldPage, string.Empty, "DisplayPanelPropertyPageTitle", true));
+            ProjectInfoSources.Add(new DynamicPropertyPageInfoSource<IProject>(handheldPage, string.Empty, "KeyboardPageTitle", false));
             // The transfer page predicate always returns false, so this page is registered but
             // never shown.
-            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(hiddenPage, string.Empty, "ProjectTransferPropertyPageTitle", false));
-            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(p => p.CurrentTargetPlatform == TargetPlatform.Handheld, string.Empty, "TouchBeepAndKeyBeepPropertyPageTitle", false));
+            ProjectInfoSources.Add(new DynamicPropertyPageInfoSource<IProject>(hiddenPage, string.Empty, "ProjectTransferPropertyPageTitle", false));
+            ProjectInfoSources.Add(new DynamicPropertyPageInfoSource<IProject>(p => p.CurrentTargetPlatform == TargetPlatform.Handheld, string.Empty, "TouchBeepAndKeyBeepPropertyPageTitle", false));
             // The storage provider page predicate also always returns false.
-            DynamicPropertyPages.Add(new DynamicPropertyPageInfoSource<IProject>(p => false, string.Empty, "StorageProviderPropertyPageTitle", false));
+            ProjectInfoSources.Add(new DynamicPropertyPageInfoSource<IProject>(p => false, string.Empty, "StorageProviderPropertyPageTitle", false));
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.systemGenerationService = systemGenerationService;
             this.buildService = buildService;
             this.featureSecurityService = featureSecurityServiceIde;
-            this.ideOptionsService = ideOptionsService;
+            this.optionsService = ideOptionsService;
             // Subscribes once the service fields are assigned, so handlers that run later can rely
             // on them.
             this.SubscribeToServiceEvents();
@@ -117,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // InputDelay
             this.inputDelay = 100;
 
-            this.version = new Version(0, 0, 0, 0);
+            this.compilerVersion = new Version(0, 0, 0, 0);
             // New projects start at generation number 8, not at 0.
             this.generationNumber = 8;
 
@@ -130,11 +130,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             TemplateProjectFileTicks = 0;
 
             FeatureDependencies = new BindingList<FeatureDependency>();
-            this.onScreenKeyboardSizeProperties = new OnScreenKeyboardSizeProperties();
+            this.onScreenKeyboardSize = new OnScreenKeyboardSizeProperties();
 
             // Warning behavior default setting
             this.warningsBehavior = WarningsBehavior.ShowNotificationsForNewWarningsOnly;
-            this.nuGetPackageSources = NuGetPackageSources.MicrosoftAndPeldevioSoftwareInOneFeed;
+            this.packageSources = NuGetPackageSources.MicrosoftAndPeldevioSoftwareInOneFeed;
 
             // Goes through SetStorageProviderSettings and not the property setter, so no change
             // notification is raised while the object is being built.
@@ -283,11 +283,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         public IOnScreenKeyboardSizeProperties OnScreenKeyboardSizeProperties
         {
-            get => this.onScreenKeyboardSizeProperties;
+            get => this.onScreenKeyboardSize;
 
             set
             {
-                this.onScreenKeyboardSizeProperties = value;
+                this.onScreenKeyboardSize = value;
                 this.FireItemChanged();
             }
         }
@@ -316,7 +316,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]
         public IStorageProviderSettings StorageProviderSettings
         {
-            get => this.storageProviderSettings;
+            get => this.localProviderSettings;
             set
             {
                 // Applies the settings first so that listeners see the new value when the change
@@ -348,34 +348,34 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 // Created on first read and subscribed at once, so edits made through the list
                 // also mark the project changed.
-                if (this.preTransferCommands != null)
+                if (this.systemPriorities != null)
                 {
-                    return this.preTransferCommands;
+                    return this.systemPriorities;
                 }
 
-                this.preTransferCommands = new BindingList<IPriorityRow>();
-                this.preTransferCommands.ListChanged += this.OnCommandsListChanged;
-                return this.preTransferCommands;
+                this.systemPriorities = new BindingList<IPriorityRow>();
+                this.systemPriorities.ListChanged += this.OnCommandsListChanged;
+                return this.systemPriorities;
             }
 
             set
             {
-                if (this.preTransferCommands == value)
+                if (this.systemPriorities == value)
                 {
                     return;
                 }
 
                 // Detaches the old list so it stops reporting to this project.
-                if (this.preTransferCommands != null)
+                if (this.systemPriorities != null)
                 {
-                    this.preTransferCommands.ListChanged -= this.OnCommandsListChanged;
+                    this.systemPriorities.ListChanged -= this.OnCommandsListChanged;
                 }
 
                 // Replacing the list does not itself raise a change; only later edits to the new
                 // list do. A null value throws on the next line.
-                this.preTransferCommands = value;
+                this.systemPriorities = value;
                 // Subscribing to the new list keeps command edits reported after a replacement.
-                this.preTransferCommands.ListChanged += this.OnCommandsListChanged;
+                this.systemPriorities.ListChanged += this.OnCommandsListChanged;
             }
         }
 
@@ -384,33 +384,33 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                if (this.postTransferCommands != null)
+                if (this.productionPriorities != null)
                 {
-                    return this.postTransferCommands;
+                    return this.productionPriorities;
                 }
 
                 // Works the same way as PreTransferCommands: created on first read, and every list
                 // edit is reported.
-                this.postTransferCommands = new BindingList<IPriorityRow>();
-                this.postTransferCommands.ListChanged += this.OnCommandsListChanged;
-                return this.postTransferCommands;
+                this.productionPriorities = new BindingList<IPriorityRow>();
+                this.productionPriorities.ListChanged += this.OnCommandsListChanged;
+                return this.productionPriorities;
             }
 
             set
             {
-                if (this.postTransferCommands == value)
+                if (this.productionPriorities == value)
                 {
                     return;
                 }
 
-                if (this.postTransferCommands != null)
+                if (this.productionPriorities != null)
                 {
-                    this.postTransferCommands.ListChanged -= this.OnCommandsListChanged;
+                    this.productionPriorities.ListChanged -= this.OnCommandsListChanged;
                 }
 
-                this.postTransferCommands = value;
+                this.productionPriorities = value;
                 // A null value throws here, after the field has already been set.
-                this.postTransferCommands.ListChanged += this.OnCommandsListChanged;
+                this.productionPriorities.ListChanged += this.OnCommandsListChanged;
             }
         }
 
@@ -615,10 +615,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         public virtual ScreenBorderStyle DesignerScreenBorderStyle
         {
-            get => this.designerScreenBorderStyle;
+            get => this.screenBorder;
             set
             {
-                this.designerScreenBorderStyle = value;
+                this.screenBorder = value;
                 this.FireItemChanged();
             }
         }

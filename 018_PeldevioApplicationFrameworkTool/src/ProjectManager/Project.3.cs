@@ -33,7 +33,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // Build output is cleaned only when the stored version differs from
             // CurrentBuildVersion; the command-line switch above overrides this and keeps the
             // files.
-            if (rbz != CurrentBuildVersion)
+            if (compilerVersion != Build)
                 return CleanBuildFiles();
 
             return false;
@@ -73,12 +73,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 }
                 catch (UnauthorizedAccessException ex)
                 {
-                    rbo.Error("CLEAN: Can't delete directory", ex);
+                    log.Error("CLEAN: Can't delete directory", ex);
                     return false;
                 }
                 catch (IOException ex)
                 {
-                    rbo.Error("CLEAN: Can't delete directory", ex);
+                    log.Error("CLEAN: Can't delete directory", ex);
                     return false;
                 }
             }

@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
   {
     private IStorageProviderSettings CreateDefaultStorageProviderSettings()
     {
-      return (IStorageProviderSettings) new LocallyHostedProjectStorageProviderSettings((ILocallyHostedStorageProviderSettings) this.rcu.Value.CreateProviderSettings(Texts.DefaultStorageProviderDisplayName, (int) this.CurrentTargetPlatform, (int) this.CurrentTargetPlatformVersion));
+      return (IStorageProviderSettings) new LocallyHostedProjectStorageProviderSettings((ILocallyHostedStorageProviderSettings) this.storageService.Value.CreateProviderSettings(Texts.DefaultStorageProviderDisplayName, (int) this.CurrentTargetPlatform, (int) this.CurrentTargetPlatformVersion));
     }
 
     private bool IsAssemblyReferenced(string filename)
@@ -49,12 +49,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     private void SetStorageProviderSettings(IStorageProviderSettings newSettings)
     {
-      this.rcz = newSettings;
+      this.localProviderSettings = newSettings;
       // The settings are always stored. The provider name is passed on only when rcu holds a
       // value.
-      if (this.rcu.Value == null)
+      if (this.storageService.Value == null)
         return;
-      this.rcu.Value.CurrentProviderName = newSettings.DisplayName;
+      this.storageService.Value.CurrentProviderName = newSettings.DisplayName;
     }
 
     private void ResetTimeSettings()
@@ -87,7 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       // Without a target service the target stays unchanged and no change is raised.
       if (this.TargetService == null)
         return;
-      this.rbr.CurrentTarget = this.rbr.GetTarget(desiredTargetPlatform, desiredTargetPlatformVersion);
+      this.targetService.CurrentTarget = this.targetService.GetTarget(desiredTargetPlatform, desiredTargetPlatformVersion);
       this.FireItemChanged();
     }
 
@@ -111,13 +111,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       }
       catch (IOException ex)
       {
-        Project.rbo.Debug((object) Texts.CouldNotFindFileForProjectTransfer, (Exception) ex);
+        Project.log.Debug((object) Texts.CouldNotFindFileForProjectTransfer, (Exception) ex);
       }
     }
 
     private void OnProjectPropertyChanging(string propertyName, string newValue)
     {
-      EventHandler<PropertyChangingEventArgs> projectPropertyChanging = this.rdu;
+      EventHandler<PropertyChangingEventArgs> projectPropertyChanging = this.PropertyChanging;
       if (projectPropertyChanging == null)
         return;
       projectPropertyChanging((object) this, new PropertyChangingEventArgs("Project", (object) propertyName, (object) newValue));
@@ -125,7 +125,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     private void OnReferencedAssemblyAdded(IReferencedAssemblyInfo assemblyInfo)
     {
-      EventHandler<ReferencedAssemblyEventArg> assemblyAdded = this.rdv;
+      EventHandler<ReferencedAssemblyEventArg> assemblyAdded = this.ReferenceAdded;
       if (assemblyAdded != null)
         assemblyAdded((object) this, new ReferencedAssemblyEventArg(assemblyInfo));
       this.FireItemChanged();
@@ -133,7 +133,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     private void OnReferencedAssemblyRemoved(IReferencedAssemblyInfo assemblyInfo)
     {
-      EventHandler<ReferencedAssemblyEventArg> assemblyRemoved = this.rdw;
+      EventHandler<ReferencedAssemblyEventArg> assemblyRemoved = this.ReferenceRemoved;
       if (assemblyRemoved != null)
         assemblyRemoved((object) this, new ReferencedAssemblyEventArg(assemblyInfo));
       this.FireItemChanged();
@@ -141,7 +141,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     private void OnTargetChanged()
     {
-      EventHandler targetChanged = this.rdx;
+      EventHandler targetChanged = this.ReferencedAssembliesChanged;
       if (targetChanged == null)
         return;
       // This event is raised with a null sender.
@@ -152,16 +152,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     {
       IObjectNotificationService service = ProjectItem.GetServiceSafe<IObjectNotificationService>();
       if (service != null)
-        service.ObjectChanged += new ObjectChangedEventHandler(this.rgy);
-      this.rcw.Value.BuildCompleted += new EventHandler(this.rha);
+        service.ObjectChanged += new ObjectChangedEventHandler(this.OnProjectChanged);
+      this.buildService.Value.BuildCompleted += new EventHandler(this.OnBuildCompleted);
       ITargetService service1 = ProjectItem.GetServiceSafe<ITargetService>();
       if (service1 != null)
-        ((INotifyPropertyChanged) service1).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.rgv);
-      ((INotifyPropertyChanged) this.FtpServerSettings).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.rgw);
-      ((INotifyPropertyChanged) this.VncServerSettings).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.rgw);
+        ((INotifyPropertyChanged) service1).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.HandleProjectChange);
+      ((INotifyPropertyChanged) this.FtpServerSettings).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.HandleFtpChange);
+      ((INotifyPropertyChanged) this.VncServerSettings).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.HandleFtpChange);
       INameService service2 = ProjectItem.GetServiceSafe<INameService>();
       if (service2 != null)
-        service2.AfterRename += new EventHandler<RenameEventArgs>(this.rgx);
+        service2.AfterRename += new EventHandler<RenameEventArgs>(this.OnAfterProjectItemRename);
       IProjectManager service3 = ProjectItem.GetServiceSafe<IProjectManager>();
       if (service3 == null)
         return;
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     {
       // Any mutex held from before is released first, so this instance does not find its own mutex
       // and refuse to open the project.
-      if (this.rcf != null)
+      if (this.buildMutex != null)
         this.ReleaseProjectMutex();
       this.CreateProjectMutex();
     }
@@ -249,10 +249,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         // handle is closed here and opening is refused. Only when OpenExisting throws
         // WaitHandleCannotBeOpenedException is this instance the first, and it then creates and
         // holds the mutex.
-        this.rcf = Mutex.OpenExisting(abql);
-        if (this.rcf != null)
+        this.buildMutex = Mutex.OpenExisting(abql);
+        if (this.buildMutex != null)
         {
-          this.rcf.Close();
+          this.buildMutex.Close();
           throw new ApplicationException(string.Format((IFormatProvider) CultureInfo.InvariantCulture, TextsIde.ThisProjectIsAlreadyOpenedInAnotherInstance, new object[1]
           {
             (object) ((IBrandService) this.BrandService).ProductName
@@ -261,27 +261,27 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       }
       catch (WaitHandleCannotBeOpenedException)
       {
-        this.rcf = new Mutex(false, abql);
+        this.buildMutex = new Mutex(false, abql);
       }
     }
 
     private void ReleaseProjectMutex()
     {
-      if (this.rcf == null)
+      if (this.buildMutex == null)
         return;
       // Closing the handle lets another instance open the project once no other handle to the
       // named mutex is left.
-      this.rcf.Close();
-      this.rcf = (Mutex) null;
+      this.buildMutex.Close();
+      this.buildMutex = (Mutex) null;
     }
 
     private void UpdateProjectVersion()
     {
       // The project is saved only when the stored version differs from abqi. A project that
       // already has that version causes no write.
-      if (!(this.rbz != abqi))
+      if (!(this.compilerVersion != Build))
         return;
-      this.Version = abqi.ToString();
+      this.Version = Build.ToString();
       this.ProjectManager.SaveProject((FrameworkElement) null);
     }
 
@@ -300,7 +300,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         FeatureName = feature.FeatureName,
         FeatureDeliveryType = feature.DeliveryType
       })));
-      this.rfr((IList<FeatureDependency>) featureDependencyList);
+      CheckFeatureDependenciesForHashConflicts((IList<FeatureDependency>) featureDependencyList);
       // The union matches entries by FeatureName only. On a name clash the entry from the
       // active-feature list wins, because it comes first, so stored dependencies stay only for
       // features that are no longer active.

@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 objectNotificationService.ObjectChanged -= OnProjectChanged;
             }
 
-            rcw.Value.BuildCompleted -= this.OnBuildCompleted;
+            buildService.Value.BuildCompleted -= this.OnBuildCompleted;
 
             var targetService = GetServiceSafe<ITargetService>();
             if (targetService != null)
@@ -67,13 +67,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
 
             // The list fields are checked for null because they may never have been assigned.
-            if (rcl != null)
+            if (systemPriorities != null)
             {
-                this.rcl.ListChanged -= this.VirtualResourcesListChanged;
+                this.systemPriorities.ListChanged -= this.OnCommandsListChanged;
             }
-            if (rcm != null)
+            if (productionPriorities != null)
             {
-                this.rcm.ListChanged -= this.VirtualResourcesListChanged;
+                this.productionPriorities.ListChanged -= this.OnCommandsListChanged;
             }
         }
 
@@ -147,7 +147,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected override void OnClose()
         {
-            var encryptionStrategyFactory = this.rct.Value;
+            var encryptionStrategyFactory = this.encryptionStrategyFactory.Value;
             if (encryptionStrategyFactory != null)
             {
                 encryptionStrategyFactory.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>().
@@ -252,6 +252,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         }
 
         /// <summary>
+        /// Every edit of the pre or post transfer command lists marks the project changed.
+        /// </summary>
+        private void OnCommandsListChanged(object sender, ListChangedEventArgs e)
+        {
+            FireItemChanged();
+        }
+
+        /// <summary>
         /// Any object change marks the active designer dirty and clears the build error flag until
         /// the next build reports again.
         /// </summary>
@@ -279,7 +287,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         private void OnBuildCompleted(object sender, EventArgs e)
         {
-            CompilerResults result = rcw.Value.BuildResult;
+            CompilerResults result = buildService.Value.BuildResult;
             SetBuildError(result.Errors.HasErrors);
         }
 

@@ -419,18 +419,18 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         public virtual VNextOverwriteFiles VNextOverwriteFilesOnTarget
         {
-            get => this.rcn;
+            get => this.overwriteFiles;
 
             // Assigning the current value returns early without calling FireItemChanged, so the
             // project is only flagged for saving on a real change.
             set
             {
-                if (rcn == value)
+                if (overwriteFiles == value)
                 {
                     return;
                 }
 
-                rcn = value;
+                overwriteFiles = value;
                 FireItemChanged();
             }
         }
@@ -568,7 +568,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Sources whose IsActiveTest rejects this project are left out. OfType then also drops
             // any active source that is not an IPropertyPageInfoSource, with no error.
-            var pages = this.dynamicPropertyPageInfoSources.Where(IsDynamicPageActive).OfType<IPropertyPageInfoSource>();
+            var pages = ProjectInfoSources.Where(IsDynamicPageActive).OfType<IPropertyPageInfoSource>();
             // This materializes a new list, so callers can change it without touching the
             // registered sources.
             return pages.ToList();
@@ -589,8 +589,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // This removes any registered source that equals the page before adding it, so
             // registering the same source twice leaves one entry, moved to the end. When nothing
             // matches, FirstOrDefault yields null and Remove of null does nothing.
-            this.dynamicPropertyPageInfoSources.Remove(this.dynamicPropertyPageInfoSources.FirstOrDefault(source => source.Equals(page)));
-            this.dynamicPropertyPageInfoSources.Add(page);
+            ProjectInfoSources.Remove(ProjectInfoSources.FirstOrDefault(source => source.Equals(page)));
+            ProjectInfoSources.Add(page);
         }
         #endregion IDynamicPropertyPageSource Members
     }

@@ -193,6 +193,24 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private string applicationBundleId;
 
         private bool useActivationCode;
+
+        // Backing fields the partials read under these names (no declared field of Project.cs fits).
+        private string rbp; // StartupObject
+        private bool rbq; // BuildError
+        private Guid rci; // TemplateProjectGuid
+        private string rcj; // AlarmButtonShowScreenTarget
+        private string rck; // BeShellMenuPassword
+        private bool rdc, rde, rdf, rdh, rdi, rdy, rdz, rea, red, rei, rel, rem, req, ret;
+        private int rdg, reb, rec, reo, rep;
+        private double rej; // BacklightTimeout
+        private string ree; // CoreApiVersion
+        private List<string> visibleLanguageColumns;
+        private int generationNumber;
+        private int inputDelay;
+        private bool isConvertedFrom2x, isGcServerMode, isMultiLanguageTextIdsEnabled, isOnScreenKeyboardEnabled,
+            isPasswordEnabledOnTarget, isRememberZipPasswordEnable, screenCacheDefault, showErrorUnsupportedAlarmDistributionSettings;
+        private string passwordForZip, targetPasswordForTransfer;
+        private event EventHandler multiLanguageTextIDsEnabledChanged;
         /// <summary>
         /// Static, so all Project instances share this one list. Anything added to it affects every
         /// project in the process.

@@ -31,15 +31,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         public virtual string MainScreenTitle
         {
-            get { return this.rbw; }
+            get { return this.captionBarText; }
             set
             {
-                if (this.rbw == value)
+                if (this.captionBarText == value)
                 {
                     return;
                 }
 
-                this.rbw = value;
+                this.captionBarText = value;
                 this.FireItemChanged();
             }
         }
@@ -66,22 +66,22 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         public virtual Point StartupLocation
         {
-            get { return this.rbx; }
+            get { return this.windowPosition; }
             set
             {
-                if (this.rbx == value)
+                if (this.windowPosition == value)
                 {
                     return;
                 }
 
-                this.rbx = value;
+                this.windowPosition = value;
                 this.FireItemChanged();
             }
         }
 
         public string Version
         {
-            get { return this.rbz.ToString(); }
+            get { return this.compilerVersion.ToString(); }
 
             // The text must be a version string that System.Version accepts. A null, empty or
             // malformed value throws before any state changes.
@@ -89,12 +89,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 var version = new Version(value);
 
-                if (this.rbz == version)
+                if (this.compilerVersion == version)
                 {
                     return;
                 }
 
-                this.rbz = version;
+                this.compilerVersion = version;
                 this.FireItemChanged();
             }
         }
@@ -109,7 +109,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private static List<IDynamicPropertyPageInfoSource<IProject>> ProjectInfoSources
         {
-            get { return rew; }
+            get { return projectComponentsPropertyPageInfoSources; }
         }
 
         protected bool IsLoaded { get; private set; }
@@ -138,17 +138,17 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                if (this.rce != null)
+                if (this.terminal != null)
                 {
-                    return this.rce;
+                    return this.terminal;
                 }
 
                 if (this.IsEditorLoaded())
                 {
-                    this.rce = this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>();
+                    this.terminal = this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>();
                 }
 
-                return this.rce;
+                return this.terminal;
             }
 
             // The setter does nothing while the editor is not loaded. The value must implement
@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // notification.
             set
             {
-                if (ReferenceEquals(this.rce, value))
+                if (ReferenceEquals(this.terminal, value))
                 {
                     return;
                 }
@@ -168,7 +168,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
                 this.TargetService.CurrentTargetInfo.TerminalDescription = (ITerminalDescription)value;
 
-                this.rce = value;
+                this.terminal = value;
             }
         }
 
@@ -268,10 +268,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // The default layout is taken from the factory on first read and kept afterwards. The
             // setter raises a change even when the value is unchanged.
-            get { return this.rbu ?? (this.rbu = KeyboardHelperFactory.DefaultLayout); }
+            get { return this.onScreenKeyboardLayout ?? (this.onScreenKeyboardLayout = KeyboardHelperFactory.DefaultLayout); }
             set
             {
-                this.rbu = value;
+                this.onScreenKeyboardLayout = value;
                 this.FireItemChanged();
             }
         }
@@ -290,8 +290,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         public virtual IDictionary<ComPort, PortMode> ComPortModes
         {
-            get { return this.rek; }
-            set { this.rek = value; }
+            get { return this.portModes; }
+            set { this.portModes = value; }
         }
 
         /// <summary>
@@ -320,10 +320,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public virtual string TimeZoneDisplayName
         {
-            get { return this.ren; }
+            get { return this.projectTimeZone; }
             set
             {
-                this.ren = value;
+                this.projectTimeZone = value;
             }
         }
 
@@ -364,17 +364,17 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // Guid.Empty therefore leads to a new Guid at the next read.
             get
             {
-                if (this.rca == Guid.Empty)
+                if (this.id == Guid.Empty)
                 {
-                    this.rca = Guid.NewGuid();
+                    this.id = Guid.NewGuid();
                 }
 
-                return this.rca;
+                return this.id;
             }
 
             set
             {
-                this.rca = value;
+                this.id = value;
             }
         }
 
@@ -411,17 +411,17 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                return this.rcr;
+                return this.templateScreen;
             }
 
             set
             {
-                if (ReferenceEquals(this.rcr, value))
+                if (ReferenceEquals(this.templateScreen, value))
                 {
                     return;
                 }
 
-                this.rcr = value;
+                this.templateScreen = value;
                 this.FireItemChanged();
             }
         }
@@ -433,17 +433,17 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                return this.rcs;
+                return this.templateProjectSettings;
             }
 
             set
             {
-                if (ReferenceEquals(this.rcs, value))
+                if (ReferenceEquals(this.templateProjectSettings, value))
                 {
                     return;
                 }
 
-                this.rcs = value;
+                this.templateProjectSettings = value;
                 this.FireItemChanged();
             }
         }
@@ -484,7 +484,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                return this.rby ?? (this.rby = new FtpServerSettings());
+                return this.ftpServerSettings ?? (this.ftpServerSettings = new FtpServerSettings());
             }
             // The old settings object is unsubscribed before it is replaced, so only the current
             // object notifies this project. Reads within the setter go through the getter, so a
@@ -492,12 +492,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // subscription.
             set
             {
-                if (this.rby != null)
+                if (this.ftpServerSettings != null)
                 {
                     this.FtpServerSettings.PropertyChanged -= this.UpdateTargetBasedOnComponentCollectionChangedEvent;
                 }
 
-                this.rby = value;
+                this.ftpServerSettings = value;
                 this.FtpServerSettings.PropertyChanged += this.UpdateTargetBasedOnComponentCollectionChangedEvent;
             }
         }
@@ -571,15 +571,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         public WarningsBehavior ScriptWarningsBehavior
         {
-            get { return this.rdj; }
+            get { return this.warningsBehavior; }
             set
             {
-                if (value == this.rdj)
+                if (value == this.warningsBehavior)
                 {
                     return;
                 }
 
-                this.rdj = value;
+                this.warningsBehavior = value;
                 this.FireItemChanged();
             }
         }
@@ -587,15 +587,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         public NuGetPackageSources NuGetPackageSources
         {
-            get { return this.rdo; }
+            get { return this.packageSources; }
             set
             {
-                if (value == this.rdo)
+                if (value == this.packageSources)
                 {
                     return;
                 }
 
-                this.rdo = value;
+                this.packageSources = value;
                 this.FireItemChanged();
             }
         }
@@ -608,13 +608,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                if (this.rdp == null)
+                if (this.packageReferences == null)
                 {
-                    this.rdp = new ObservableCollection<IPackageReference>();
-                    this.rdp.CollectionChanged += this.OnInstalledPackagesCollectionChanged;
+                    this.packageReferences = new ObservableCollection<IPackageReference>();
+                    this.packageReferences.CollectionChanged += this.OnInstalledPackagesCollectionChanged;
                 }
 
-                return this.rdp;
+                return this.packageReferences;
             }
         }
 
@@ -623,18 +623,18 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                return this.rcg ?? (this.rcg = new Tools.VncServer.VncServerSettings());
+                return this.vncServerSettings ?? (this.vncServerSettings = new Tools.VncServer.VncServerSettings());
             }
             // Follows the same subscription pattern as FtpServerSettings. A null assignment ends
             // up as a fresh VncServerSettings that is subscribed.
             set
             {
-                if (this.rcg != null)
+                if (this.vncServerSettings != null)
                 {
                     this.VncServerSettings.PropertyChanged -= this.UpdateTargetBasedOnComponentCollectionChangedEvent;
                 }
 
-                this.rcg = value;
+                this.vncServerSettings = value;
                 this.VncServerSettings.PropertyChanged += this.UpdateTargetBasedOnComponentCollectionChangedEvent;
             }
         }
@@ -691,7 +691,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 }
 
                 this.FireItemChanged();
-                this.FireStartupObjectChanged(oldValue, this.rbp);
+                this.OnProjectPropertyChanging(oldValue, this.rbp);
             }
         }
 
@@ -737,7 +737,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private IDateTimeEditService DateTimeEditService
         {
-            get { return this.rch ?? (this.rch = ServiceContainerCF.GetServiceSafe<IDateTimeEditService>()); }
+            get { return this.dateTimeEditService ?? (this.dateTimeEditService = ServiceContainerCF.GetServiceSafe<IDateTimeEditService>()); }
         }
 
         private string ProjectFolderFilePath
@@ -823,7 +823,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected virtual bool RequiresBuild
         {
-            get { return this.rcw.Value.RequiresBuild(); }
+            get { return this.buildService.Value.RequiresBuild(); }
         }
 
         /// <summary>
@@ -851,25 +851,25 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         protected virtual event EventHandler<Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs> StartupObjectChanged
         {
             [DebuggerStepThrough]
-            add { this.startupObjectChanged += value; }
+            add { this.PropertyChanging += value; }
             [DebuggerStepThrough]
-            remove { this.startupObjectChanged -= value; }
+            remove { this.PropertyChanging -= value; }
         }
 
         protected virtual event EventHandler<ReferencedAssemblyEventArg> ReferencedAssemblyAdded
         {
             [DebuggerStepThrough]
-            add { this.referencedAssemblyAdded += value; }
+            add { this.ReferenceAdded += value; }
             [DebuggerStepThrough]
-            remove { this.referencedAssemblyAdded -= value; }
+            remove { this.ReferenceAdded -= value; }
         }
 
         protected virtual event EventHandler<ReferencedAssemblyEventArg> ReferencedAssemblyRemoved
         {
             [DebuggerStepThrough]
-            add { this.referencedAssemblyRemoved += value; }
+            add { this.ReferenceRemoved += value; }
             [DebuggerStepThrough]
-            remove { this.referencedAssemblyRemoved -= value; }
+            remove { this.ReferenceRemoved -= value; }
         }
 
         protected virtual event EventHandler MultiLanguageTextIDsEnabledChanged
@@ -890,13 +890,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         public void AddVisibleLanguageColumn(string name)
         {
-            this.rcp.Add(name);
+            this.visibleLanguageColumns.Add(name);
             this.FireItemChanged();
         }
 
         public void RemoveVisibleLanguageColumn(string name)
         {
-            this.rcp.Remove(name);
+            this.visibleLanguageColumns.Remove(name);
             this.FireItemChanged();
         }
 
