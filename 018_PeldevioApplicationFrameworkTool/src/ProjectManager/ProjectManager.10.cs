@@ -81,7 +81,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
                 return true;
             }
 
-            if (m_FeatureSecurityService.Value.IsActivated<ShowScreenFeature>())
+            if (featureSecurityServiceIde.Value.IsActivated<ShowScreenFeature>())
             {
                 return true;
             }
@@ -151,7 +151,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
 
             m_ProjectInfo = null;
 
-            m_ProjectManagerUI.ResetExportFilename();
+            projectManagerUI.ResetExportFilename();
 
             this.IsProjectClosing = false;
             WindowService.SuspendLayout = false;
@@ -186,7 +186,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
 
             if (Project.IsDirty)
             {
-                DialogResult result = m_ProjectManagerUI.ShowSaveProjectQuestion();
+                DialogResult result = projectManagerUI.ShowSaveProjectQuestion();
 
                 if (result == DialogResult.Cancel)
                 {
@@ -358,11 +358,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_BuildFailed += value;
+                buildFailed += value;
             }
             remove
             {
-                m_BuildFailed -= value;
+                buildFailed -= value;
             }
         }
 
@@ -370,11 +370,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_ProjectItemAdded += value;
+                projectItemAdd += value;
             }
             remove
             {
-                m_ProjectItemAdded -= value;
+                projectItemAdd -= value;
             }
         }
 
@@ -382,11 +382,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_ProjectItemRemoved += value;
+                projectItemDelete += value;
             }
             remove
             {
-                m_ProjectItemRemoved -= value;
+                projectItemDelete -= value;
             }
         }
 
@@ -442,11 +442,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_ProjectOpened += value;
+                projectOpened += value;
             }
             remove
             {
-                m_ProjectOpened -= value;
+                projectOpened -= value;
             }
         }
 
@@ -490,11 +490,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_ProjectClosing += value;
+                projectClosing += value;
             }
             remove
             {
-                m_ProjectClosing -= value;
+                projectClosing -= value;
             }
         }
 
@@ -502,11 +502,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_ProjectStarted += value;
+                projectRunStarted += value;
             }
             remove
             {
-                m_ProjectStarted -= value;
+                projectRunStarted -= value;
             }
         }
 
@@ -514,11 +514,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_ProjectStopped += value;
+                projectRunFinished += value;
             }
             remove
             {
-                m_ProjectStopped -= value;
+                projectRunFinished -= value;
             }
         }
 
@@ -574,11 +574,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             add
             {
-                m_RecentProjectsListChanged += value;
+                projectRecentsChanged += value;
             }
             remove
             {
-                m_RecentProjectsListChanged -= value;
+                projectRecentsChanged -= value;
             }
         }
 
@@ -633,11 +633,11 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         {
             get
             {
-                if (m_RecentProjectsList == null)
+                if (recentProjectsList == null)
                 {
                     return null;
                 }
-                return m_RecentProjectsList.FileNames;
+                return recentProjectsList.FileNames;
             }
         }
 
@@ -733,7 +733,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
             [DebuggerStepThrough]
             get
             {
-                return m_ProjectManagerUI;
+                return projectManagerUI;
             }
         }
 

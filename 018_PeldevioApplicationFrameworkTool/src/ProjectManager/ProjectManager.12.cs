@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return true;
 
             // A null message falls back to the standard save prompt; Yes is the default button.
-            var result = this.rrq.Value.Show(
+            var result = this.messageBoxService.Value.Show(
                 message ?? TextsIde.ToCompleteThisActionProjectNeedsToBeSavedDoYouWishToProceed, TextsIde.SaveProject, PeldevioMessageBoxButtons.YesNoCancel, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.Yes);
             // Only Cancel stops the action here; both Yes and No go on to save the project.
             if (result == PeldevioDialogResult.Cancel)
@@ -160,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (await this.dotNetSdkService.Value.IsCorrectNetSDKInstalledAsync()) return true;
             // The moniker is shown without its ".NET " prefix, so the message names only the
             // version part.
-            this.rrq.Value.Show(
+            this.messageBoxService.Value.Show(
                     string.Format(Resources.Texts.TextsIde.NetSDKMissing, Constants.DotNetConfig.DotNetMoniker.Replace(".NET ", string.Empty)),
                     Resources.Texts.TextsIde.ProjectCantRun,
                     PeldevioMessageBoxButtons.OK,
@@ -175,9 +175,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
         {
             [DebuggerStepThrough]
-            add { this.rqq += value; }
+            add { this.propertyChanged += value; }
             [DebuggerStepThrough]
-            remove { this.rqq -= value; }
+            remove { this.propertyChanged -= value; }
         }
 
         #endregion

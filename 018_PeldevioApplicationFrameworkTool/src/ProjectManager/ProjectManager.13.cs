@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     if (progressTask != null) ((IDisposable)progressTask).Dispose();
                 }
 
-                if (this.featureSecurityService.Value.IsActivated<AutoTransferUploadFeature>() == true)
+                if (this.featureSecurityServiceIde.Value.IsActivated<AutoTransferUploadFeature>() == true)
                 {
                     // Cancel only skips the upload; the archive is already written.
                     if (this.messageBoxService.Value.Show(dgk.aair(34560), dgk.aair(37097), PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Ok) == PeldevioMessageBoxResult.Cancel) return;

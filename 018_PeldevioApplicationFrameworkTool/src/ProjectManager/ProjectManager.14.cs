@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (!string.IsNullOrEmpty(result))
             {
                 this.FireProjectExportFailed(ErrorCodes.ExportingProjectFailed, rstpPath, string.Join(Environment.NewLine, TextsIde.ExportingProjectFailed, result), null);
-                this.m_messageBoxService.Value.Show(result, TextsIde.ExportingProjectFailed);
+                this.messageBoxService.Value.Show(result, TextsIde.ExportingProjectFailed);
             }
         }
     }

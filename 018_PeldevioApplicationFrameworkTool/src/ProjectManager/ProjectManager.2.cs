@@ -83,6 +83,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		private EventHandler? projectElementsChanged;
 		private EventHandler? projectRecentsChanged;
 		private PropertyChangedEventHandler? propertyChanged;
+		// Backing delegates the event accessors and Fire methods use (no declared field above fits).
+		private EventHandler? m_BuildStarted, m_BuildCompleted, m_ProjectCreated, m_ProjectLoaded, m_ProjectSaved,
+			m_ProjectImported, m_ProjectSavingAs, m_ProjectSavedAs, m_TargetInfoSet;
+		private EventHandler<ActivityFailedEventArgs>? m_ProjectExportFailed, m_ProjectOpenFailed;
+		private EventHandler<ProjectEventArgs>? m_ProjectOpening, m_ProjectClosed;
+		private EventHandler<ProjectOpenedEventArgs>? m_ProjectOpenedOnCommandLine;
+		private EventHandler<ProjectItemFactoryEventArgs>? rpw; // ProjectItemLoaded
 
 		private IRecentProjectsListService recentProjectsList = null!;
 
@@ -106,6 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 		private IAutoUpdateService? autoUpdateService;
 		readonly ILazy<ITargetService> targetService;
+		readonly ILazy<IOpcClientServiceIde> opcClientServiceIde;
 		readonly ILazy<IStorageService> storageService = ServiceContainerCF.GetServiceLazy<IStorageService>();
 		readonly ILazy<ITerminalTargetChangeService> terminalTargetChangeService;
 		readonly ILazy<IIDEOptionsService> ideOptionsService;
@@ -165,6 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		private bool isProjectRunning;
 
 		private bool isProjectStarting;
+		private bool rsg; // ReadOnlyNeededForAutoTransfer
 
 		private ProjectActivities projectActivity;
 

@@ -57,15 +57,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.RegisterService<IExpandCompressedProjectDialogSettingsService>(new ExpandCompressedProjectDialogSettingsService());
             this.RegisterService<IProjectDefaultSettingsService>(new ProjectDefaultSettingsService());
             this.RegisterService<IProjectLocationService>(new ProjectLocationService());
-            this.RegisterService<INameService>(this.rpq);
+            this.RegisterService<INameService>(this.nameService);
             this.RegisterService<ILoadOnDemandService>(new LoadOnDemandService());
-            this.RegisterService<INameCreationService>(this.rpr);
+            this.RegisterService<INameCreationService>(this.nameCreationService);
             this.RegisterService<IProjectManager>(this);
             this.RegisterService<IMessageRecorderService>(new MessageRecorderService(new MessageRecorderViewFactory()));
             // Registers the same rpr object a second time under the
             // System.ComponentModel.Design.Serialization contract; the "as" cast gives null when
             // rpr does not implement that interface, and null is then what gets registered.
-            this.RegisterService<System.ComponentModel.Design.Serialization.INameCreationService>(this.rpr as System.ComponentModel.Design.Serialization.INameCreationService);
+            this.RegisterService<System.ComponentModel.Design.Serialization.INameCreationService>(this.nameCreationService as System.ComponentModel.Design.Serialization.INameCreationService);
             // Takes INameCreationService lazily, so it is only resolved when the project name
             // service first asks for it.
             this.RegisterService<IProjectNameCreationServiceIde>(new ProjectNameCreationService(GetServiceLazy<INameCreationService>()));
@@ -90,8 +90,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // The auto-update service is also kept in rrc, so this class can reach the same
             // instance it registers.
-            this.rrc = new AutoUpdateService();
-            this.RegisterService<IAutoUpdateService>(this.rrc);
+            this.autoUpdateService = new AutoUpdateService();
+            this.RegisterService<IAutoUpdateService>(this.autoUpdateService);
             this.RegisterService<ITransferClientCopier>(new TransferClientCopier());
         }
 
@@ -114,13 +114,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // The UI is created before recent projects are loaded and before it is wrapped in a
             // WindowsFormsHost; the direct casts to System.Windows.Forms.Control throw if rpp is
             // not a Windows Forms control.
-            this.rpp = new ProjectManagerUI();
+            this.projectManagerUI = new ProjectManagerUI();
             this.FillRecentProjectsListService();
 
             var host = new WindowsFormsHost();
-            host.Child = this.rpp as System.Windows.Forms.Control;
+            host.Child = this.projectManagerUI as System.Windows.Forms.Control;
 
-            ((System.Windows.Forms.Control)this.rpp).Site = new ToolViewSite();
+            ((System.Windows.Forms.Control)this.projectManagerUI).Site = new ToolViewSite();
 
             var windowService = (IWindowService)this.GetServiceProvider().GetService(typeof(IWindowService));
             // Without a window service, the closing and loaded handlers are simply not attached.
@@ -131,14 +131,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
 
             // The factory has to exist before its events can be subscribed.
-            this.rpo = new ProjectFactory();
+            this.projectFactory = new ProjectFactory();
             this.SubscribeProjectFactoryEvents();
 
             // Reading rrs.Value here resolves the build service during Init.
-            this.rrs.Value.BuildStarted += this.OnBuildStarted;
-            this.rrs.Value.BuildCompleted += this.OnBuildCompleted;
-            this.rrs.Value.BuildFailed += this.OnBuildFailed;
-            this.rrs.Value.BuildCanceled += this.OnBuildCanceled;
+            this.buildService.Value.BuildStarted += this.OnBuildStarted;
+            this.buildService.Value.BuildCompleted += this.OnBuildCompleted;
+            this.buildService.Value.BuildFailed += this.OnBuildFailed;
+            this.buildService.Value.BuildCanceled += this.OnBuildCanceled;
 
             var eventBrokerService = ServiceContainerCF.GetService<IEventBrokerService>();
             if (eventBrokerService != null)
@@ -148,7 +148,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // rpq, registered as INameService, is initialised only after all the other
             // subscriptions are in place.
-            this.rpq.Init();
+            this.nameService.Init();
         }
 
         private void OnTargetChanged(TargetChangedEventArgs e)
@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // Passes on the terminal of the new current target and then raises the rqp event for
             // listeners.
             this.OnTerminalChanged(this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>());
-            this.rqp.Fire(this, EventArgs.Empty);
+            this.terminalChanged.Fire(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -181,12 +181,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                if (this.rqz == null)
+                if (this.messageRecorderService == null)
                 {
-                    this.rqz = GetServiceSafe<IMessageRecorderService>();
+                    this.messageRecorderService = GetServiceSafe<IMessageRecorderService>();
                 }
 
-                return this.rqz;
+                return this.messageRecorderService;
             }
         }
 
@@ -194,10 +194,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                var service = this.rra;
+                var service = this.terminalManagerService;
                 if (service == null)
                 {
-                    service = this.rra = GetService<ITerminalManagerService>();
+                    service = this.terminalManagerService = GetService<ITerminalManagerService>();
                 }
 
                 return service;
@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Clears the tree root when the main window finishes loading with no project open.
             if (this.Project == null)
-                ((ProjectManagerUI)this.rpp).ProjectRootTreeItem = null;
+                ((ProjectManagerUI)this.projectManagerUI).ProjectRootTreeItem = null;
         }
 
         private void OnBuildStarted(object sender, EventArgs e)
@@ -253,7 +253,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Acts on the item selected at the time of the double-click; there is no null check,
             // so a null selection throws at the DoubleClickAction access.
-            var item = rrt.Value.SelectedItem;
+            var item = errorListService.Value.SelectedItem;
 
             // first, look to see if the errorlist item has a doublick action defined
             if (item.DoubleClickAction != null)
@@ -311,7 +311,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Subscribes to ItemRemoved on rpn as the project tree item, not on the item the event
             // reports; each call adds one more subscription.
-            var projectTreeItem = this.rpn as IProjectTreeItem;
+            var projectTreeItem = this.project as IProjectTreeItem;
             if (projectTreeItem == null)
                 return;
 
@@ -320,9 +320,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void OnPropertyChanged(string propertyName)
         {
-            if (this.rqq == null)
+            if (this.propertyChanged == null)
                 return;
-            this.rqq((object)this, new PropertyChangedEventArgs(propertyName));
+            this.propertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
         }
 
         /// <inheritdoc cref="ToolBase.Stop" />
@@ -331,9 +331,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             base.Stop();
 
             // The list is only saved when the recent-projects service was found during Init.
-            if (this.rqr != null)
+            if (this.recentProjectsList != null)
             {
-                this.rqr.SaveList();
+                this.recentProjectsList.SaveList();
             }
         }
 
@@ -349,17 +349,17 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void FillRecentProjectsListService()
         {
-            this.rqr = ServiceContainerCF.GetServiceSafe<IRecentProjectsListService>();
+            this.recentProjectsList = ServiceContainerCF.GetServiceSafe<IRecentProjectsListService>();
 
-            if (this.rqr != null)
+            if (this.recentProjectsList != null)
             {
-                ((INotifyPropertyChanged)this.rqr).PropertyChanged += this.OnRecentProjectsListServicePropertyChanged;
+                ((INotifyPropertyChanged)this.recentProjectsList).PropertyChanged += this.OnRecentProjectsListServicePropertyChanged;
             }
         }
 
         private void SubscribeProjectFactoryEvents()
         {
-            this.rpo.ProjectOpenFailed += this.OnProjectFactoryOpenFailed;
+            this.projectFactory.ProjectOpenFailed += this.OnProjectFactoryOpenFailed;
         }
 
         private void OnProjectFactoryOpenFailed(object sender, ActivityFailedEventArgs eventArgs)
@@ -371,14 +371,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // A missing or blank file name is reported as UnknownError, using FilenameActual and
             // not Filename.
-            if (string.IsNullOrWhiteSpace(this.rrz.Value.Filename))
+            if (string.IsNullOrWhiteSpace(this.commandLineService.Value.Filename))
             {
                 FireProjectOpenFailed(Interfaces.ErrorCodes.UnknownError,
-                    rrz.Value.FilenameActual, "Unknown reason", null);
+                    commandLineService.Value.FilenameActual, "Unknown reason", null);
                 return;
             }
 
-            if (this.rps.OpenProject(this.rrz.Value.Filename))
+            if (this.projectMgr.OpenProject(this.commandLineService.Value.Filename))
             {
                 // The opened event is raised with false.
                 this.FireProjectOpenedOnCommandLine(false);
@@ -386,7 +386,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             else
             {
                 // Any failed open from rps is reported as FileInUse, whatever the actual cause.
-                this.FireProjectOpenFailed(Interfaces.ErrorCodes.FileInUse, this.rrz.Value.Filename, null, null);
+                this.FireProjectOpenFailed(Interfaces.ErrorCodes.FileInUse, this.commandLineService.Value.Filename, null, null);
             }
         }
 

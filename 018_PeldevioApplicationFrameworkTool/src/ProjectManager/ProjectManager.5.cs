@@ -47,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // steps can rely on a non-null Terminal whenever settings are given.
             if (projectSettings != null && (projectSettings.Terminal == null || projectSettings.Terminal.PanelTypeGroup == PanelTypeGroup.ControlPanel))
             {
-                rrq.Value.Show(
+                messageBoxService.Value.Show(
                     TextsIde.ProjectManager_UnsupportedProject,
                     Resources.Texts.TextsIde.Error,
                     PeldevioMessageBoxButtons.OK,
@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 IsProjectLoading = true;
                 // Project must be assigned first, because OpenProjectCore and InitializeProject
                 // write name, folder and target values onto it.
-                Project = rpo.CreateProject();
+                Project = projectFactory.CreateProject();
                 ServiceContainerCF.GetService<ITypeListService>().SetupTypeDescriptionProviders();
                 OpenProjectCore(projectSettings);
                 InitializeProject(projectSettings, false);
@@ -115,7 +115,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             if (abrf)
             {
-                return rps.SaveProjectAs(null);
+                return projectMgr.SaveProjectAs(null);
             }
 
             // The folder is created before saving so the save has a place to write.
@@ -161,11 +161,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         {
 
-            if (abrc.CurrentTargetInfo != null)
+            if (TargetService.CurrentTargetInfo != null)
 
             {
 
-                SetTargetInfoValues(abrc.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>());
+                SetTargetInfoValues(TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>());
 
             }
 
@@ -230,7 +230,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // CurrentTargetInfo must already exist here, or this assignment throws a
             // NullReferenceException.
-            abrc.CurrentTargetInfo.TerminalDescription = (ITerminalDescription)settings.Terminal;
+            TargetService.CurrentTargetInfo.TerminalDescription = (ITerminalDescription)settings.Terminal;
         }
 
         private bool InitializeProject(IProjectSettings projectSettings, bool isUndoRedo)
@@ -265,7 +265,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void SetTimeSyncSettings()
         {
-            var clockSyncOption = this.rrp.Value.GetOption<TimeSynchronizationOption>();
+            var clockSyncOption = this.ideOptionsService.Value.GetOption<TimeSynchronizationOption>();
             // A missing option is treated the same as a disabled one.
             if (clockSyncOption is null || !clockSyncOption.EnableTimeSync)
             {

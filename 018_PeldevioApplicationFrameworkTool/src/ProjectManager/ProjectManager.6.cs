@@ -120,7 +120,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // SingleOrDefault throws if more than one ScreensProjectItem exists. If none exists,
             // rootItem is null and the Add below throws.
-            var rootItem = rpn.ProjectItems.SingleOrDefault(p => p is ScreensProjectItem) as IProjectTreeItem;
+            var rootItem = project.ProjectItems.SingleOrDefault(p => p is ScreensProjectItem) as IProjectTreeItem;
 
             var item = ProjectItemFactory.CreateGroup<ScreenGroupProjectItem>(name) as IScreenGroupProjectItem;
 
@@ -214,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void OnProjectOpened(object sender, ProjectOpenedEventArgs e)
         {
-            rqr.SaveList();            
+            recentProjectsList.SaveList();            
         }
         /// <summary>
         /// Attaches the project tree item events.
@@ -236,7 +236,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         private void AttachProjectTreeItemEvents()
         {
-            var treeItem = rpn as IProjectTreeItem;
+            var treeItem = project as IProjectTreeItem;
             if (treeItem != null)
             {
                 // The root's ItemRemoved handler is attached here and then again by the recursive
@@ -267,7 +267,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         private void DetachProjectItemFactoryEvents()
         {
-            var treeItem = rpn as IProjectTreeItem;
+            var treeItem = project as IProjectTreeItem;
             if (treeItem != null)
             {
                 // This detaches the handler only once per item, so the root keeps one of the two
@@ -316,13 +316,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
                 // Reaching here means only one copy is allowed and one already exists, so the
                 // refusal is logged as information rather than as an error.
-                rpk.InfoFormat(TextsIde.DesignerDoesNotAllowMultipleFormat, designerType.Name);
+                log.InfoFormat(TextsIde.DesignerDoesNotAllowMultipleFormat, designerType.Name);
             }
             else
             {
                 // No designer info is registered for the type, so nothing is added and the caller
                 // gets null from AddNewDesigner.
-                rpk.ErrorFormat(TextsIde.FailedToGetDesignerInfoFormat, designerType.FullName);
+                log.ErrorFormat(TextsIde.FailedToGetDesignerInfoFormat, designerType.FullName);
             }
             return false;
         }
@@ -367,7 +367,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // The container is created hidden, with no group. If AddNewDesigner refuses it, for
             // example because only one copy is allowed, the result is null.
             DesignerProjectItem dataSourceProjectItem = (AddNewDesigner(Type.GetType(TagConstants.DataSourceContainerTypeName), false, true, name, null) as DesignerProjectItem);
-            if (rrb.Value.IsActivated<ControllersPublicColumnFeature>())
+            if (featureSecurityServiceIde.Value.IsActivated<ControllersPublicColumnFeature>())
             {
                 // The first entry in _DataSourceContainers is assumed to exist here. An empty
                 // array would throw IndexOutOfRangeException.
@@ -393,7 +393,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     // that already has a folder.
                     if (_forceSaveAs)
                     {
-                        return rps.SaveProjectAs();
+                        return projectMgr.SaveProjectAs();
                     }
                     // A project with a folder but no file name is saved to
                     // <FolderPath>\<Name>.<FileExtension>. For example, folder C:\P with name
@@ -401,7 +401,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     if (!string.IsNullOrEmpty(Project.FolderPath) && string.IsNullOrEmpty(Project.Filename))
                     {
                         string projectFilePath = Path.Combine(Project.FolderPath, Path.ChangeExtension(Project.Name, Project.FileExtension));
-                        return rps.SaveProjectAs(projectFilePath, null);
+                        return projectMgr.SaveProjectAs(projectFilePath, null);
                     }
                     using (new Stopwatch("Saving Project"))
                     {
@@ -429,7 +429,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             string _backupFilePath; 
             string _projectName;
             // If the dialog is cancelled, nothing is compressed and no error is shown.
-            if (this.rpp.ShowBackupProjectDialog(defaultFilePath, out _backupFilePath, out _projectName) == false)
+            if (this.projectManagerUI.ShowBackupProjectDialog(defaultFilePath, out _backupFilePath, out _projectName) == false)
                 return;
     
             try
@@ -438,14 +438,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             catch (IOException ex)
             {
-                rpk.Error(string.Format(CultureInfo.CurrentCulture, "Failed to backup project file to '{0}'", _backupFilePath), ex);
+                log.Error(string.Format(CultureInfo.CurrentCulture, "Failed to backup project file to '{0}'", _backupFilePath), ex);
                 MessageBox.Show(string.Format(TextsIde.FailedToBackupProject, ex.Message), TextsIde.FailedToBackupProjectTitle);
             }
         }
 
         protected virtual void ShowUpgradeAssistant()
         {
-            rry.Value.ShowUpgradeAssistant();
+            upgradeAssistantService.Value.ShowUpgradeAssistant();
         }
     }
 }

@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             catch (Exception)
             {
-                rrq.Value.Show(
+                messageBoxService.Value.Show(
                     TextsIde.CouldNotCreateDestinationDirectory,
                     errorDialogCaption,
                     PeldevioMessageBoxButtons.OK,
@@ -79,7 +79,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (!SaveProject())
                     return;
             }
-            rpo.CompressProject(targetService.CurrentTargetInfo, filePath, password);
+            projectFactory.CompressProject(targetService.CurrentTargetInfo, filePath, password);
         }
 
         private void DestroyProjectItems(bool keepFiles)
@@ -250,13 +250,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <returns><c>true</c> if read-only files were found; otherwise <c>false</c>.</returns>
         private bool HasReadOnlyFiles(string folder)
         {
-            IEnumerable<FileInfo> readOnlyFiles = rqw.GetReadOnlyFiles(folder);
+            IEnumerable<FileInfo> readOnlyFiles = directoryHelper.GetReadOnlyFiles(folder);
             if (readOnlyFiles != null && readOnlyFiles.Any())
             {
                 string fileNames = string.Join(dgk.aair(74483) + Environment.NewLine, readOnlyFiles.Select(file => file.Name));
                 string message = TextsIde.SaveAsFailedDetails + Environment.NewLine + Environment.NewLine + fileNames;
 
-                rrq.Value.Show(message, TextsIde.SaveAsFailed,
+                messageBoxService.Value.Show(message, TextsIde.SaveAsFailed,
                     PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
 
                 return true;
@@ -268,7 +268,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             string message = string.Format(TextsIde.AProjectAlreadyExistsDoYouWantASubdirectoryCreated, Path.GetFileNameWithoutExtension(path), newFolder, projectName);
 
-            var result = rrq.Value.Show(
+            var result = messageBoxService.Value.Show(
                     message,
                     TextsIde.ConfirmCreateSubdirectoryForProject,
                     PeldevioMessageBoxButtons.YesNo,
@@ -345,13 +345,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (string.IsNullOrEmpty(newFolder))
                 newFolder = Project.FolderPath;
 
-            if (rpp.ShowSaveAsDialog(newFilename, newFolder) == PeldevioDialogResult.Cancel)
+            if (projectManagerUI.ShowSaveAsDialog(newFilename, newFolder) == PeldevioDialogResult.Cancel)
             {
                 // Null signals that the user cancelled the dialog.
                 return null;
             }
 
-            return rpp.SaveAsFilename;
+            return projectManagerUI.SaveAsFilename;
         }
 
         private void PushTopLevelProjectItemsForClosing()
@@ -373,7 +373,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 // The reason filled in by the validation overload is shown to the user and also
                 // passed on with the open-failed event.
-                rrq.Value.Show(reason, TextsIde.InvalidProjectPathColon, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
+                messageBoxService.Value.Show(reason, TextsIde.InvalidProjectPathColon, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
 
                 FireProjectOpenFailed(ErrorCodes.COMMON_PROJECT_INVALID_PATH, path, TextsIde.InvalidProjectPathColon + dgk.aair(74448) + reason);
                 return false;
@@ -386,7 +386,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             string reason = string.Empty;
             if (!IsValidProjectName(projectName, ref reason))
             {
-                rrq.Value.Show(reason, TextsIde.InvalidProjectName, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
+                messageBoxService.Value.Show(reason, TextsIde.InvalidProjectName, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
                 return false;
             }
             return true;

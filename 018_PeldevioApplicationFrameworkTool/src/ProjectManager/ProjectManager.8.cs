@@ -187,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             message = string.Format(TextsIde.AProjectAlreadyExistsInDoYouWantToReplaceItWith, oldProjectName, projectName, oldDirectory, deleteWarning);
 
             // Any answer other than Yes, including closing the dialog, counts as a refusal.
-            if(_messageBoxService.Value.Show(message, TextsIde.ConfirmReplace, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Warning, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Yes) != PeldevioDialogResult.Yes)
+            if(messageBoxService.Value.Show(message, TextsIde.ConfirmReplace, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Warning, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Yes) != PeldevioDialogResult.Yes)
             {
                 return false;
             }

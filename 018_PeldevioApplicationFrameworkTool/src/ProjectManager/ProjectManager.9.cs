@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
    {  
       private bool DoOpenProject(string fileName)
       {
-         if (!rpo.CheckProjectExists(fileName))
+         if (!projectFactory.CheckProjectExists(fileName))
          {
             FireProjectOpenFailed(ErrorCodes.CantLoadFile, fileName, "DoOpenProject", null);
             return false;
@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                PrepareForProject(filename);
 
                bool fileExtensionIsReadOnly;
-               IProject project = rpo.OpenProject(filename, out fileExtensionIsReadOnly);
+               IProject project = projectFactory.OpenProject(filename, out fileExtensionIsReadOnly);
                if (project == null)
                {
                   FireProjectOpenFailed(ErrorCodes.NoProjectFileFound, filename, null, null);
@@ -108,12 +108,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                FireProjectLoaded();
 
                // The recent-projects list is optional; when it is absent the project still opens.
-               if (rqr != null)
+               if (recentProjectsList != null)
                {
-                  rqr.AddFile(filename);
+                  recentProjectsList.AddFile(filename);
                   // Adding first and trimming after keeps the list at its limit even when the new
                   // file was not already in it.
-                  rqr.RemoveOldestFileIfListIsTooLong();
+                  recentProjectsList.RemoveOldestFileIfListIsTooLong();
                }
 
                FireProjectOpened(false);
@@ -154,7 +154,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       {
          // The switch is looked up under the name "High"; its parameter selects the mode, and any
          // value other than High or Low gives null so the stored mode is kept.
-         string argumentValue = rrz.Value.GetSwitchArgumentParameter(GraphicsQualityMode.High.ToString());
+         string argumentValue = commandLineService.Value.GetSwitchArgumentParameter(GraphicsQualityMode.High.ToString());
          if (argumentValue == GraphicsQualityMode.High.ToString())
             return GraphicsQualityMode.High;
          if (argumentValue == GraphicsQualityMode.Low.ToString())
@@ -240,10 +240,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          if (IsProjectOpen)
          {
             // special case. If the filename is the same and the user agrees to reload then load the project
-            if (filename.Equals(Project.Filename) && rpp.ShowReloadProjectQuestion() == PeldevioDialogResult.Cancel)
+            if (filename.Equals(Project.Filename) && projectManagerUI.ShowReloadProjectQuestion() == PeldevioDialogResult.Cancel)
                return false;
 
-            if (!rps.CloseProject(false)) // returns false if user has cancelled close operation
+            if (!projectMgr.CloseProject(false)) // returns false if user has cancelled close operation
                return false;              // i.e. still open, a consequence of a save (minor bug fix)
          }
 
@@ -251,13 +251,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          // reported as CantLoadFile instead of as an unsupported project.
          try
          {
-            if (!rps.IsProjectSupported(filename))
+            if (!projectMgr.IsProjectSupported(filename))
             {
                string message = GetMessageUnsupportedProject();
 
                FireProjectOpenFailed(ErrorCodes.UnkonwnProjectType, filename, message, null);
 
-               rrq.Value.Show(message, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
+               messageBoxService.Value.Show(message, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
 
                return false;
             }
@@ -284,7 +284,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             return projectWasLoaded;
          }
 
-         if (rrz.Value.CheckSwitch("ProjectFile"))
+         if (commandLineService.Value.CheckSwitch("ProjectFile"))
          {
             bool projectWasLoaded = DoOpenProject(filename);
             if (!projectWasLoaded)
@@ -296,7 +296,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          // ProjectFile switch.
          FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedUnsupported, filename, TextsIde.ProjectManager_UnsupportedProject, null);
 
-         rrq.Value.Show(TextsIde.ProjectManager_UnsupportedProject, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
+         messageBoxService.Value.Show(TextsIde.ProjectManager_UnsupportedProject, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
 
          return false;
 
@@ -332,7 +332,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          }
          catch (XmlException ex)
          {
-            rpk.Error("XmlException when trying to serialize file:", ex);
+            log.Error("XmlException when trying to serialize file:", ex);
             return false;
          }
 
@@ -367,10 +367,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
       protected bool OpenProject()
       {
-         if (rpp.ShowOpenProjectDialog() == PeldevioDialogResult.Cancel)
+         if (projectManagerUI.ShowOpenProjectDialog() == PeldevioDialogResult.Cancel)
             return false;
 
-         string fileName = rpp.OpenFilename;
+         string fileName = projectManagerUI.OpenFilename;
          if (IsCompressedProjectPath(fileName))
          {
             fileName = TryToReadCompressedProject(fileName);
@@ -383,7 +383,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          if (!IsProjectLicenseValid(fileName))
             return false;
 
-         return rps.OpenProject(fileName);
+         return projectMgr.OpenProject(fileName);
       }
 
       private string TryToReadCompressedProject(string filename)
@@ -394,18 +394,18 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          string passwordAttempt = string.Empty;
          // Loops until extraction succeeds, the dialog is cancelled or an IOException occurs; a
          // wrong password shows the dialog again with an error message.
-         while (rpp.ShowExpandCompressedProjectDialog(projectFilename, ref exceptionMessage, ref passwordAttempt, errorMessage))
+         while (projectManagerUI.ShowExpandCompressedProjectDialog(projectFilename, ref exceptionMessage, ref passwordAttempt, errorMessage))
          {
             try
             {
                string openWithSuffixIfNeeded;
                using (ServiceContainerCF.GetService<IInformationProgressService>().BeginTask(TextsIde.ExpandingCompressedProject))
-                  openWithSuffixIfNeeded = rpo.ExpandCompressedProject(projectFilename, passwordAttempt, exceptionMessage, false);
+                  openWithSuffixIfNeeded = projectFactory.ExpandCompressedProject(projectFilename, passwordAttempt, exceptionMessage, false);
                return openWithSuffixIfNeeded;
             }
             catch (SecurityException ex)
             {
-               rpk.Info($"Attempted password for unrar of '{exceptionMessage}' to '{projectFilename}'", ex);
+               log.Info($"Attempted password for unrar of '{exceptionMessage}' to '{projectFilename}'", ex);
 
                errorMessage = TextsIde.InvalidOrMissingPassword;
                // delete an empty project, so we can safely try to reload later and it doesn't complain about file already exists
@@ -414,9 +414,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             catch (IOException ex)
             {
-               rpk.Error($"Unable to extract '{exceptionMessage}' to '{projectFilename}'", ex);
+               log.Error($"Unable to extract '{exceptionMessage}' to '{projectFilename}'", ex);
 
-               rrq.Value.Show(
+               messageBoxService.Value.Show(
                   string.Format(TextsIde.CouldNotExpandProject, filename, exceptionMessage, ex.Message), TextsIde.ExpandCompressedProjectDialogWindow_Title,
                   PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
 

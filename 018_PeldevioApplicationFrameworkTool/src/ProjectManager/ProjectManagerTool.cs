@@ -44,22 +44,22 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             var items = ProjectItemFinder.GetProjectItems().OfType<IDesignerProjectItem>().Where(x => !x.IsInvalid);
             foreach (var item in items)
             {
-                rrs.Value.GenerateCode(item, true);
+                buildService.Value.GenerateCode(item, true);
             }
         }
 
         private bool OncePerProjectLoadActions()
         {
             // With no tag service loaded there is nothing to clean, which counts as success.
-            if (rrl.Value == null)
+            if (opcClientServiceIde.Value == null)
             {
                 return true;
             }
 
             // Removes the unused tags after the tag manager service has loaded them in.
-            if (rrl.Value.RemoveUnusedTags(true, true))
+            if (opcClientServiceIde.Value.RemoveUnusedTags(true, true))
             {
-                return rps.SaveProject(null);
+                return projectMgr.SaveProject(null);
             }
 
             return false;
@@ -90,34 +90,34 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private bool IsTerminalHeadless()
         {
-            return (rrm.Value.CurrentTargetInfo.TerminalDescription as Interfaces.ITerminal)?.IsHeadless ?? false;
+            return (targetService.Value.CurrentTargetInfo.TerminalDescription as Interfaces.ITerminal)?.IsHeadless ?? false;
         }
 
         protected virtual void StopProject()
         {
             // Nothing is running when the process is null, so there is nothing to stop.
-            if (rqs == null)
+            if (openPeldevioHydroCloud == null)
             {
                 return;
             }
 
             // Try closing application gracefully by sending message to window.
-            if (!rqs.HasExited)
+            if (!openPeldevioHydroCloud.HasExited)
             {
                 // The main window is asked to close first, and the process gets up to one second
                 // to exit on its own.
-                rqs.CloseMainWindow();
-                rqs.WaitForExit(1000);
+                openPeldevioHydroCloud.CloseMainWindow();
+                openPeldevioHydroCloud.WaitForExit(1000);
             }
 
             // If still running, kill to terminate the applications main thread.
-            if (!rqs.HasExited)
+            if (!openPeldevioHydroCloud.HasExited)
             {
-                rqs.Kill();
+                openPeldevioHydroCloud.Kill();
             }
 
             // The reference is cleared on both paths so a later stop is a no-op.
-            rqs = null;
+            openPeldevioHydroCloud = null;
         }
 
         private void HandleExecutableProjectSettings()
@@ -149,20 +149,20 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             var projectFilesPath = Path.Combine(projectPath, "UNREADABLE_PROJECT_FILES_FOLDER");
 
             // Listeners are notified before the new paths are written to the current target info.
-            EventHandlerExtensions.Fire(rqp, this, EventArgs.Empty);
+            EventHandlerExtensions.Fire(terminalChanged, this, EventArgs.Empty);
 
-            abrc.CurrentTargetInfo.ProjectPath = projectPath;
-            abrc.CurrentTargetInfo.GeneratedPath = buildPath;
-            abrc.CurrentTargetInfo.BuildFilesPath = buildFilesPath;
-            abrc.CurrentTargetInfo.SymbolsPath = symbolsPath;
-            abrc.CurrentTargetInfo.TempPath = tempPath;
-            abrc.CurrentTargetInfo.ProjectFilesPath = projectFilesPath;
+            TargetService.CurrentTargetInfo.ProjectPath = projectPath;
+            TargetService.CurrentTargetInfo.GeneratedPath = buildPath;
+            TargetService.CurrentTargetInfo.BuildFilesPath = buildFilesPath;
+            TargetService.CurrentTargetInfo.SymbolsPath = symbolsPath;
+            TargetService.CurrentTargetInfo.TempPath = tempPath;
+            TargetService.CurrentTargetInfo.ProjectFilesPath = projectFilesPath;
         }
 
         private void OnIDEClosing(object sender, System.ComponentModel.CancelEventArgs args)
         {
             // Closing the IDE is cancelled when the project refuses to close.
-            if (!rps.CloseProject(false))
+            if (!projectMgr.CloseProject(false))
             {
                 args.Cancel = true;
             }
@@ -184,14 +184,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 var projectFilePath = System.IO.Path.Combine(Project.FolderPath, Project.Filename);
                 // The flag is combined with the save result so any failure reported there leaves
                 // the method returning false.
-                isSaved &= rpo.SaveProject(Project, projectFilePath);
+                isSaved &= projectFactory.SaveProject(Project, projectFilePath);
 
                 // The project file is added to the recent files list only when that list exists,
                 // and the list is then trimmed to its limit.
-                if (rqr != null)
+                if (recentProjectsList != null)
                 {
-                    rqr.AddFile(projectFilePath);
-                    rqr.RemoveOldestFileIfListIsTooLong();
+                    recentProjectsList.AddFile(projectFilePath);
+                    recentProjectsList.RemoveOldestFileIfListIsTooLong();
                 }
                 ProjectActivity = ProjectActivities.None;
 
@@ -224,7 +224,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <returns>False IDE must abort closing; true if IDE can close.</returns>
         public bool OnIDEClose()
         {
-            return rps.CloseProject(false);
+            return projectMgr.CloseProject(false);
         }
 
         #endregion
@@ -236,9 +236,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireBuildStarted()
         {
-            if (rpt != null)
+            if (m_BuildStarted != null)
             {
-                rpt(this, EventArgs.Empty);
+                m_BuildStarted(this, EventArgs.Empty);
             }
         }
 
@@ -247,9 +247,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireBuildCompleted()
         {
-            if (rpu != null)
+            if (m_BuildCompleted != null)
             {
-                rpu(this, EventArgs.Empty);
+                m_BuildCompleted(this, EventArgs.Empty);
             }
         }
 
@@ -259,33 +259,33 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <param name="eventArgs"> The <see cref="BuildFailedEventArgs">BuildFailedEventArgs</see> that describes the failure. </param>
         protected void FireBuildFailed(BuildFailedEventArgs eventArgs)
         {
-            if (rpv != null)
+            if (buildFailed != null)
             {
-                rpv(this, eventArgs);
+                buildFailed(this, eventArgs);
             }
         }
 
         protected void FireProjectItemAdded(IProjectItem projectItem)
         {
-            if (rpx != null)
+            if (projectItemAdd != null)
             {
-                rpx(this, new ProjectItemFactoryEventArgs(projectItem));
+                projectItemAdd(this, new ProjectItemFactoryEventArgs(projectItem));
             }
         }
 
         protected void FireProjectItemRemoved(IProjectItem projectItem)
         {
-            if (rpy != null)
+            if (projectItemDelete != null)
             {
-                rpy(this, new ProjectItemFactoryEventArgs(projectItem));
+                projectItemDelete(this, new ProjectItemFactoryEventArgs(projectItem));
             }
         }
 
         protected void FireProjectCreated()
         {
-            if (rpz != null)
+            if (m_ProjectCreated != null)
             {
-                rpz(this, EventArgs.Empty);
+                m_ProjectCreated(this, EventArgs.Empty);
             }
         }
 
@@ -294,9 +294,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectExportFailed(ErrorCodes errorCode, string fileName, string message = null, System.Exception ex = null)
         {
-            if (rqa != null)
+            if (m_ProjectExportFailed != null)
             {
-                rqa(this, new ActivityFailedEventArgs(errorCode, fileName, message, ex));
+                m_ProjectExportFailed(this, new ActivityFailedEventArgs(errorCode, fileName, message, ex));
             }
         }
 
@@ -307,7 +307,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Loaded listeners are fired with breaks, and afterwards the tag service reports
             // loaded tag types and creates the minimum tag file if it is absent.
-            EventHandlerExtensions.FireWithBreaks(rqb, this, EventArgs.Empty, 325, () =>
+            EventHandlerExtensions.FireWithBreaks(m_ProjectLoaded, this, EventArgs.Empty, 325, () =>
             {
                 loadTimeStat.LoadedNotify();
 
@@ -323,9 +323,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectOpening(IProject project)
         {
-            if (rqc != null)
+            if (m_ProjectOpening != null)
             {
-                rqc(this, new ProjectEventArgs(project));
+                m_ProjectOpening(this, new ProjectEventArgs(project));
             }
         }
 
@@ -334,9 +334,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectOpenFailed(ActivityFailedEventArgs eventArgs)
         {
-            if (rqf != null)
+            if (m_ProjectOpenFailed != null)
             {
-                rqf(this, eventArgs);
+                m_ProjectOpenFailed(this, eventArgs);
             }
         }
 
@@ -355,12 +355,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <param name="newProject"> True if it is a new project; false if it is a opened project. </param>
         protected void FireProjectOpened(bool newProject)
         {
-            if (rqd != null)
+            if (projectOpened != null)
             {
                 // The flag only picks the origin reported to listeners: New for a new project,
                 // Loaded otherwise.
                 var eventArgs = new ProjectOpenedEventArgs(newProject ? ProjectOrigin.New : ProjectOrigin.Loaded);
-                rqd(this, eventArgs);
+                projectOpened(this, eventArgs);
             }
         }
 
@@ -370,10 +370,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <param name="newProject"> True if it is a new project; false if it is a opened project. </param>
         protected void FireProjectOpenedOnCommandLine(bool newProject)
         {
-            if (rqe != null)
+            if (m_ProjectOpenedOnCommandLine != null)
             {
                 var eventArgs = new ProjectOpenedEventArgs(newProject ? ProjectOrigin.New : ProjectOrigin.Loaded);
-                rqe(this, eventArgs);
+                m_ProjectOpenedOnCommandLine(this, eventArgs);
             }
         }
 
@@ -382,9 +382,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectClosing()
         {
-            if (rqg != null)
+            if (projectClosing != null)
             {
-                rqg(this, EventArgs.Empty);
+                projectClosing(this, EventArgs.Empty);
             }
         }
 
@@ -393,9 +393,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectClosed(IProject project)
         {
-            if (rqh != null)
+            if (m_ProjectClosed != null)
             {
-                rqh(this, new ProjectEventArgs(project));
+                m_ProjectClosed(this, new ProjectEventArgs(project));
             }
         }
 
@@ -404,9 +404,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectStarted()
         {
-            if (rqi != null)
+            if (projectRunStarted != null)
             {
-                rqi(this, EventArgs.Empty);
+                projectRunStarted(this, EventArgs.Empty);
             }
         }
 
@@ -415,9 +415,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectStopped()
         {
-            if (rqj != null)
+            if (projectRunFinished != null)
             {
-                rqj(this, EventArgs.Empty);
+                projectRunFinished(this, EventArgs.Empty);
             }
         }
 
@@ -426,9 +426,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectSavingAs()
         {
-            if (rqm != null)
+            if (m_ProjectSavingAs != null)
             {
-                rqm(this, EventArgs.Empty);
+                m_ProjectSavingAs(this, EventArgs.Empty);
             }
         }
 
@@ -437,9 +437,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectSavedAs()
         {
-            if (rqn != null)
+            if (m_ProjectSavedAs != null)
             {
-                rqn(this, EventArgs.Empty);
+                m_ProjectSavedAs(this, EventArgs.Empty);
             }
         }
 
@@ -448,9 +448,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectSaved()
         {
-            if (rqk != null)
+            if (m_ProjectSaved != null)
             {
-                rqk(this, EventArgs.Empty);
+                m_ProjectSaved(this, EventArgs.Empty);
             }
         }
 
@@ -459,9 +459,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected void FireProjectImported()
         {
-            if (rql != null)
+            if (m_ProjectImported != null)
             {
-                rql(this, EventArgs.Empty);
+                m_ProjectImported(this, EventArgs.Empty);
             }
         }
 
@@ -481,7 +481,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Any open project is closed first; if that close is refused, no wizard is shown and
             // nothing is created.
-            if (!rps.CloseProject(false))
+            if (!projectMgr.CloseProject(false))
             {
                 return false;
             }
@@ -493,7 +493,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 if (showUI)
                 {
-                    projectSettings = rpp.ShowNewProjectWizardInfoDialog(import);
+                    projectSettings = projectManagerUI.ShowNewProjectWizardInfoDialog(import);
                     // A null result from the wizard ends creation with false instead of passing
                     // null settings on.
                     if (projectSettings == null)
