@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.optionsService = ideOptionsService;
             // Subscribes once the service fields are assigned, so handlers that run later can rely
             // on them.
-            this.SubscribeToServiceEvents();
+            this.SubscribeToEvents();
 
             // Default Automatic Screen Off Settings
             AutomaticallyTurnOfBacklight = projectDefaultSettingsService.AutomaticallyTurnOfBacklight;

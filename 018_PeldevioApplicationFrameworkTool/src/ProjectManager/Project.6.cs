@@ -211,7 +211,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         void IProject.SetCurrentTargetPlatform(TargetPlatform targetPlatform, TargetPlatformVersion targetPlatformVersion)
         {
-            this.SetCurrentTargetPlatform(targetPlatform, targetPlatformVersion);
+            this.SetTarget(targetPlatform, targetPlatformVersion);
         }
 
         void IProject.AddVisibleLanguageColumn(string column)

@@ -196,7 +196,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
                 {
                     // Passing null to SaveProject saves to the project's existing location. A
                     // failed save aborts the close so unsaved work is not discarded.
-                    if (!m_ProjectSaver.SaveProject(null))
+                    if (!projectMgr.SaveProject(null))
                         return false;
                 }
             }

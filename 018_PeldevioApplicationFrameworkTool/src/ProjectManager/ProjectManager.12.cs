@@ -157,7 +157,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <returns>True if the required version is installed; otherwise, False.</returns>
         private async Task<bool> CanBuildProjectAsync()
         {
-            if (await this.dotNetSdkService.Value.IsCorrectNetSDKInstalledAsync()) return true;
+            if (await this.dotNetRunnerService.Value.IsCorrectNetSDKInstalledAsync()) return true;
             // The moniker is shown without its ".NET " prefix, so the message names only the
             // version part.
             this.messageBoxService.Value.Show(

@@ -88,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 };
                 var processOptions = !this.IsElementalRun() ? new CliProcessOptions(workingDirectory, environmentVariables: environmentVariables) as CliProcessOptions : new ConsoleWindowCliProcessOptions(workingDirectory, environmentVariables: environmentVariables);
                 var engineArguments = GetEngineArguments(rebuild);
-                Task<int> runTask = this.m_cliProcessRunner.RunAsync(cliToolPath, engineArguments, processOptions);
+                Task<int> runTask = this.cliProcessWrapper.RunAsync(cliToolPath, engineArguments, processOptions);
 
                 // Running is set and ProjectStarted raised right after the process is launched,
                 // before it exits; ProjectStopped follows only when runTask completes.
@@ -108,7 +108,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private async Task ExportProjectAsync(string rstpPath, string targetPath)
         {
-            var result = await this.m_projectExporter.Value.ExportProjectAsync(rstpPath, targetPath, Project.Name, ((IProjectManager)this).GetProjectExecutableName(), Project.SystemRequirements);
+            var result = await this.projectExporter.Value.ExportProjectAsync(rstpPath, targetPath, Project.Name, ((IProjectManager)this).GetProjectExecutableName(), Project.SystemRequirements);
             // A null or empty result means the export succeeded; any text is the failure detail.
             if (!string.IsNullOrEmpty(result))
             {

@@ -174,6 +174,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 		private bool isProjectStarting;
 		private bool rsg; // ReadOnlyNeededForAutoTransfer
+		private bool _forceSaveAs;
 
 		private ProjectActivities projectActivity;
 

@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return true;
             }
 
-            if (abrf)
+            if (_forceSaveAs)
             {
                 return projectMgr.SaveProjectAs(null);
             }
@@ -490,14 +490,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // calls receive the OPC server message. Other sources are initialized directly.
                 if (IsExternalDataSource(dataSourceCnt.DataSourceType))
                 {
-                    rva(Resources.Texts.TextsIde.CreatingOPCServer);
+                    BeginTask(Resources.Texts.TextsIde.CreatingOPCServer);
                 }
 
                 dataSourceCnt.Init();
 
                 if (IsExternalDataSource(dataSourceCnt.DataSourceType))
                 {
-                    rvb();
+                    EndTask();
                 }
             }
         }
@@ -513,7 +513,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             else if (projectSettings.DataSourceType == DataSourceType.OPC)
             {
-                ruy(projectSettings);
+                SetDataSourceContainer(projectSettings);
             }
             else if (projectSettings.DataSourceType == DataSourceType.Modbus)
             {

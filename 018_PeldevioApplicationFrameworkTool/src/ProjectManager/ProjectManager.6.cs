@@ -65,12 +65,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Only one progress task is tracked at a time, so any running task is ended before a
             // new one replaces it.
-            if (rrk != null)
+            if (progressTask != null)
             {
-                rrk.End();
+                progressTask.End();
             }
             var infoProgressProvider = ServiceContainerCF.GetService<IInformationProgressService>();
-            rrk = infoProgressProvider.BeginTask(titleText, false);
+            progressTask = infoProgressProvider.BeginTask(titleText, false);
         }
 
         /// <summary>
@@ -79,9 +79,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private void EndTask()
         {
             // EndTask does not clear rrk, so a later BeginTask calls End on the same task again.
-            if (rrk != null)
+            if (progressTask != null)
             {
-                rrk.End();
+                progressTask.End();
             }
         }
 

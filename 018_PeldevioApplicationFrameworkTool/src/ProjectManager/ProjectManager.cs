@@ -494,11 +494,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 if (this.ftpServerSettings != null)
                 {
-                    this.FtpServerSettings.PropertyChanged -= this.UpdateTargetBasedOnComponentCollectionChangedEvent;
+                    this.FtpServerSettings.PropertyChanged -= this.HandleFtpChange;
                 }
 
                 this.ftpServerSettings = value;
-                this.FtpServerSettings.PropertyChanged += this.UpdateTargetBasedOnComponentCollectionChangedEvent;
+                this.FtpServerSettings.PropertyChanged += this.HandleFtpChange;
             }
         }
 
@@ -611,7 +611,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (this.packageReferences == null)
                 {
                     this.packageReferences = new ObservableCollection<IPackageReference>();
-                    this.packageReferences.CollectionChanged += this.OnInstalledPackagesCollectionChanged;
+                    this.packageReferences.CollectionChanged += this.OnPropertyChanged;
                 }
 
                 return this.packageReferences;
@@ -631,11 +631,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 if (this.vncServerSettings != null)
                 {
-                    this.VncServerSettings.PropertyChanged -= this.UpdateTargetBasedOnComponentCollectionChangedEvent;
+                    this.VncServerSettings.PropertyChanged -= this.HandleFtpChange;
                 }
 
                 this.vncServerSettings = value;
-                this.VncServerSettings.PropertyChanged += this.UpdateTargetBasedOnComponentCollectionChangedEvent;
+                this.VncServerSettings.PropertyChanged += this.HandleFtpChange;
             }
         }
 

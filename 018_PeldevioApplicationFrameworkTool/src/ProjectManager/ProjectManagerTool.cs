@@ -204,7 +204,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // Any exception counts as a failed save and is reported instead of thrown; the
                 // activity is not set back to None on this path.
                 isSaved = false;
-                rtq(ex, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.ProjectSaveAsFAILED);
+                HandleException(ex, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.ProjectSaveAsFAILED);
             }
 
             return isSaved;
