@@ -122,7 +122,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
 
             FireProjectClosing();
 
-            UnsubscribeProjectEvents();
+            DetachProjectItemFactoryEvents();
 
             // Project is set to null before Close and DisposeDisposable. From this point
             // IsProjectOpen and the finder methods treat the manager as having no project, even

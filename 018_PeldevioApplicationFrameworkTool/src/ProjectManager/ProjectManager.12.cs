@@ -186,7 +186,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void HandleErrorListServiceChanged(IErrorListService newService)
         {
-            newService.ErrorSelected += this.OnErrorSelected;
+            newService.ErrorSelected += this.OnDoubleClickErrorListItem;
         }
 
         private bool IsDesignerProjectItem(IProjectItem obj)

@@ -138,7 +138,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			set
 			{
 				terminalMemorySize = value;
-				RaisePropertyChanged(nameof(TerminalMemorySize));
+				OnPropertyChanged(nameof(TerminalMemorySize));
 			}
 		}
 		private const string InternalVariables = "InternalVariables";

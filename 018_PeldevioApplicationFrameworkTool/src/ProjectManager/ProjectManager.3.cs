@@ -83,7 +83,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.RegisterService<ITargetSupportChecker>(new TargetSupportChecker());
             // Hooks the error list only once that lazy service is actually created, so the error
             // list is not built just to attach a handler.
-            InterceptLazyServiceCreated<IErrorListService>(this.OnErrorListServiceCreated);
+            InterceptLazyServiceCreated<IErrorListService>(this.HandleErrorListServiceChanged);
 
             this.RegisterService<ITransferClientCliCopier>(new TransferClientCliCopier());
             this.RegisterService<IFeatureDependencyValidator>(new FeatureDependencyValidator());
@@ -126,7 +126,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // Without a window service, the closing and loaded handlers are simply not attached.
             if (windowService != null)
             {
-                windowService.MainWindow.Closing += this.OnMainWindowClosing;
+                windowService.MainWindow.Closing += this.OnIDEClosing;
                 windowService.MainWindow.Loaded += this.OnMainWindowLoaded;
             }
 

@@ -243,7 +243,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // call, so the root ends up with two subscriptions.
                 treeItem.ItemRemoved += OnProjectItemRemoved;
                 AttachProjectTreeItemEvents(treeItem);
-                ProjectItemFactory.GroupCreated += new EventHandler<ProjectItemFactoryEventArgs>(ProjectItemFactory_GroupCreated);
+                ProjectItemFactory.GroupCreated += new EventHandler<ProjectItemFactoryEventArgs>(OnCreateProjectItem);
                 ProjectOpened += new EventHandler<ProjectOpenedEventArgs>(OnProjectOpened);
             }
         }
@@ -273,7 +273,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // This detaches the handler only once per item, so the root keeps one of the two
                 // subscriptions it was given.
                 DetachProjectTreeItemEvents(treeItem);
-                ProjectItemFactory.GroupCreated -= new EventHandler<ProjectItemFactoryEventArgs>(ProjectItemFactory_GroupCreated);
+                ProjectItemFactory.GroupCreated -= new EventHandler<ProjectItemFactoryEventArgs>(OnCreateProjectItem);
                 ProjectOpened -= new EventHandler<ProjectOpenedEventArgs>(OnProjectOpened);
             }
         }

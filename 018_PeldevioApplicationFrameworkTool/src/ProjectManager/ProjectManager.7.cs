@@ -79,7 +79,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (!SaveProject())
                     return;
             }
-            projectFactory.CompressProject(targetService.CurrentTargetInfo, filePath, password);
+            projectFactory.CompressProject(TargetService.CurrentTargetInfo, filePath, password);
         }
 
         private void DestroyProjectItems(bool keepFiles)
