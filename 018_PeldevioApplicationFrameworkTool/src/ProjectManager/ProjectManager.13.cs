@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 var progressTask = default(IProgressTask);
                 // The task is also kept in a field so other members can reach the running export's
                 // progress.
-                this.exportProgressTask = progressTask = progressService.BeginTask(dgk.aair(34444), true, null, true);
+                this.publishTask = progressTask = progressService.BeginTask(dgk.aair(34444), true, null, true);
                 try
                 {
                     ProjectOutputZipper.CreateZip(exportPath, tempFolder, null);

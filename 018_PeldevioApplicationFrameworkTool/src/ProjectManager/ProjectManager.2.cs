@@ -188,6 +188,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		private IProgressTask? progressTask;
 
 		private CultureInfo terminalCulture;
+		private CultureInfo originalCulture;
+		private bool isIntegratorConnectRequired;
+		private string lastExportFolder;
+		private readonly List<IProjectItem> _itemsToDelete = new List<IProjectItem>();
 
 		private IProgressTask? publishTask;
 		

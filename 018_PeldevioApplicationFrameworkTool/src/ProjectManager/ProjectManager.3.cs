@@ -241,9 +241,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         private void OnBuildFinished()
         {
-            // Puts back the UI culture kept in autoTransferUiCulture, so texts shown after the
+            // Puts back the UI culture kept in originalCulture, so texts shown after the
             // build use that culture and not whatever the build left on this thread.
-            Thread.CurrentThread.CurrentUICulture = this.autoTransferUiCulture;
+            Thread.CurrentThread.CurrentUICulture = this.originalCulture;
 
             ServiceContainerCF.GetService<IInformationProgressService>().EndTask(TextsIde.PreparingBuild);
             this.ProjectActivity = ProjectActivities.Idle;

@@ -110,12 +110,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // The list is created on first use of a name. Later calls append to it, so importing
             // the same name again adds entries again.
-            if (!settingsPerFile.ContainsKey(key))
+            if (!MDFolderProcessedCache.ContainsKey(key))
             {
-                settingsPerFile[key] = new List<string>();
+                MDFolderProcessedCache[key] = new List<string>();
             }
 
-            settingsPerFile[key].AddRange(GetPathsFromDirs(key, paths));
+            MDFolderProcessedCache[key].AddRange(GetPathsFromDirs(key, paths));
         }
 
         private IEnumerable<string> GetPathsFromDirs(string filePath, params string[] dirPaths)
@@ -230,16 +230,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 log.Error("Error importing screen", ex);
                 ServiceContainerCF.GetService<IErrorReporterService>().ReportAndShow(string.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.ProjectManager_ItWasImpossibleToImportFile, filename));
 
-                // A failed file clears the entire settingsPerFile map. This also drops entries
+                // A failed file clears the entire MDFolderProcessedCache map. This also drops entries
                 // recorded for files imported earlier in the same batch.
-                settingsPerFile.Clear();
+                MDFolderProcessedCache.Clear();
             }
             catch (Exception ex)
             {
                 log.Error("Error while importing file " + filename, ex);
                 ServiceContainerCF.GetService<IErrorReporterService>().ReportAndShow(string.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.ProjectManager_ItWasImpossibleToImportFile, filename));
 
-                settingsPerFile.Clear();
+                MDFolderProcessedCache.Clear();
             }
             finally
             {

@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             rty();
             if (!this.Project.Terminal.IsPC)
             {
-                rtx();
+                HandleExecutableProjectSettings();
             }
 
             if (projectSettings != null)

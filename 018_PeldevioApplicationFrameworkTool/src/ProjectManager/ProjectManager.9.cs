@@ -190,10 +190,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
       private bool CheckIfTagsHaveBeenImportedFromCommandLine()
       {
-         if (projectService.Value == null)
+         if (opcClientServiceIde.Value == null)
             return false;
 
-         return projectService.Value.TagsHaveBeenImportedFromCommandLine;
+         return opcClientServiceIde.Value.TagsHaveBeenImportedFromCommandLine;
       }
 
       private static void ConvertOldDesigntimeDatabaseFiles(string filename, ref bool fileExtensionIsReadOnly)
