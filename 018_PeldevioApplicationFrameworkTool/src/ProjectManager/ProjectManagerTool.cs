@@ -178,7 +178,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // The project is marked as having a build error before saving, and the error list
                 // is cleared.
                 Project.SetBuildError(true);
-                rrg.Clear();
+                errorListService.Value.Clear();
 
                 ProjectActivity = ProjectActivities.Saving;
                 var projectFilePath = System.IO.Path.Combine(Project.FolderPath, Project.Filename);
