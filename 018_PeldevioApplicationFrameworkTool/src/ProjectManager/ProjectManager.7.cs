@@ -326,7 +326,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 // Replacing a different project removes its whole directory, so false here aborts
                 // the save-as before any files are moved.
-                return RemoveExistingProjectDirectory(newFolder);
+                return DeleteOldProjectFilesFromDirectory(newFolder);
             }
             return true;
         }

@@ -70,7 +70,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	        }
 
             // A path on a missing drive is rejected here before any directory call can fail on it.
-            if (!DriveExists(fullPath))
+            if (!IsValidRootedDirectory(fullPath))
             {   
                 errorText = string.Format(TextsIde.ProjectPathDriveDoesNotExist, Path.GetPathRoot(fullPath));
                 return false;
