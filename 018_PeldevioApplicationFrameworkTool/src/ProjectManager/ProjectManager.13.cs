@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 var progressTask = default(IProgressTask);
                 // The task is also kept in a field so other members can reach the running export's
                 // progress.
-                this.exportProgressTask = progressTask = progressService.BeginTask(dgk.aair(34444), true, null, true);
+                this.publishTask = progressTask = progressService.BeginTask(dgk.aair(34444), true, null, true);
                 try
                 {
                     ProjectOutputZipper.CreateZip(exportPath, tempFolder, null);
@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     if (progressTask != null) ((IDisposable)progressTask).Dispose();
                 }
 
-                if (this.featureSecurityService.Value.IsActivated<AutoTransferUploadFeature>() == true)
+                if (this.featureSecurityServiceIde.Value.IsActivated<AutoTransferUploadFeature>() == true)
                 {
                     // Cancel only skips the upload; the archive is already written.
                     if (this.messageBoxService.Value.Show(dgk.aair(34560), dgk.aair(37097), PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Ok) == PeldevioMessageBoxResult.Cancel) return;
