@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Controls
             // With no security service, or when the element is not in visible mode, access is
             // never checked and only the bound value counts.
             var securityService = ServiceContainerCF.GetServiceSafe<ISecurityServiceCF>();
-            if (securityService != null && securityService.GetVisibilityMode(control) == VisibilityMode.Visible)
+            if (securityService != null && securityService.GetVisibilityMode(control) == VisibilityModes.Visible)
             {
                 DependencyObject parent = control.Parent;
                 bool isAccessGranted = securityService.IsAccessGranted(control, parent, false);

@@ -34,6 +34,8 @@ using Point = System.Windows.Point;
 
 namespace Peldevio.ApplicationFramework.Controls.Trend
 {
+    using Grid = System.Windows.Controls.Grid;
+
     [HelpID("objects.html#trend-viewer-object")]
     [ControlMetadata(typeof(TrendViewer), DefaultWidth = 600d, DefaultHeight = 300d,
                      DisplayName = "TrendViewerObject", GroupName = "ObjectsGalleryGroupNameHmiControls",
@@ -140,7 +142,7 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
             ValueScaleMinorTickCountProperty = DependencyProperty.Register("ValueScaleMinorTickCount", typeof(int), typeof(TrendViewer), valueScaleMinorTickCount,
                 ValidateMinorTickCountValue);
 
-            var timeScaleMajorTickCount = new FrameworkPropertyMetadata(TrendViewerLogic.DefaultTickCount);
+            var timeScaleMajorTickCount = new FrameworkPropertyMetadata(TrendViewerLogic.DefaultTimeScaleMajorTickCount);
             TimeScaleMajorTickCountProperty = DependencyProperty.Register("TimeScaleMajorTickCount", typeof(int), typeof(TrendViewer), timeScaleMajorTickCount,
                 ValidateTickValue);
 
