@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <summary>
         /// The texts property.
         /// </summary>
-        public static readonly DependencyProperty TextsProperty = Label.TextsProperty.AddOwner(typeof(ComboBox), new FrameworkPropertyMetadata(null, OnTextsPropertyChanged));
+        public static readonly DependencyProperty TextsProperty = Peldevio.ApplicationFramework.Controls.Label.TextsProperty.AddOwner(typeof(ComboBox), new FrameworkPropertyMetadata(null, OnTextsPropertyChanged));
 
         // This group name ties Texts, IntervalMapper and Value together in the designer.
         private const string TextIntervalsGroupName = "TextIntervalsGroup";

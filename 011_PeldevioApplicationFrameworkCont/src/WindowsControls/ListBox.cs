@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 
 			FrameworkPropertyMetadata textsPropertyMetadata = new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Journal, OnTextsChanged);
 			// This shares the Label texts property and adds its own change callback for this type.
-			TextsProperty = Label.TextsProperty.AddOwner(typeof(ListBox), textsPropertyMetadata);
+			TextsProperty = Peldevio.ApplicationFramework.Controls.Label.TextsProperty.AddOwner(typeof(ListBox), textsPropertyMetadata);
 
 			Control.BorderBrushProperty.OverrideMetadata(typeof(ListBox), new FrameworkPropertyMetadata(System.Windows.Media.Brushes.Black));
 

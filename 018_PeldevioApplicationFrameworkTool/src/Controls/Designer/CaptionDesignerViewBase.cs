@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
     /// </summary>
     public class CaptionDesignerViewBase : DesignerViewBase
     {
-        private readonly Label caption = new Label { Dock = DockStyle.Top, AutoSize = false, Height = 24 };
+        private readonly System.Windows.Forms.Label caption = new System.Windows.Forms.Label { Dock = DockStyle.Top, AutoSize = false, Height = 24 };
 
         public CaptionDesignerViewBase()
         {

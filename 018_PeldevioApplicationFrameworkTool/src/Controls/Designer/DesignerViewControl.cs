@@ -63,8 +63,8 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             DeselectAllButton = NewButton<SimpleButton>("Deselect All", (s, e) => DeselectAllButtonClick?.Invoke(this, e));
             FdaRadioButton = new RadioButton { Text = "FDA", AutoSize = true };
             CircularLoggingRadioButton = new RadioButton { Text = "Circular logging", AutoSize = true };
-            MaxSizeTextBox = new TextBox { Width = 60 };
-            FilterTextBox = new TextBox { Width = 150 };
+            MaxSizeTextBox = new System.Windows.Forms.TextBox { Width = 60 };
+            FilterTextBox = new System.Windows.Forms.TextBox { Width = 150 };
             FilterTextBox.TextChanged += (s, e) => ApplyFilter();
             homeTab.Controls.AddRange(new Control[] { FdaRadioButton, CircularLoggingRadioButton, MaxSizeTextBox, SelectAllButton, DeselectAllButton, FilterTextBox });
 
@@ -166,9 +166,9 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
 
         public RadioButton CircularLoggingRadioButton { get; }
 
-        public TextBox MaxSizeTextBox { get; }
+        public System.Windows.Forms.TextBox MaxSizeTextBox { get; }
 
-        public TextBox FilterTextBox { get; }
+        public System.Windows.Forms.TextBox FilterTextBox { get; }
 
         public BarManager AddButtonBarManager { get; }
 
