@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
 
                 // This is true only for a terminal whose IsPC is set. With no service or no
                 // terminal description, it is false and the CE rule above applies.
-                return System.ObjectExtensions.CastTo<Interfaces.ITerminal>(service.CurrentTargetInfo.TerminalDescription).IsPC;
+                return service.CurrentTargetInfo.TerminalDescription.CastTo<Interfaces.ITerminal>().IsPC;
             }
         }
 

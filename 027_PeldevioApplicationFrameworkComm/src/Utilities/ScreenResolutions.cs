@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         {
            
             var assembly = Assembly.GetExecutingAssembly();
-            string path = ConfigurationUtility.FetchConfigurationFilePath();
+            string path = ConfigurationUtility.GetStandardNamespace();
             // The path from configuration is used as a manifest resource name in this assembly; if
             // it names no resource the stream is null and XmlDocument.Load fails.
             var resolutionStream = assembly.GetManifestResourceStream(path);
