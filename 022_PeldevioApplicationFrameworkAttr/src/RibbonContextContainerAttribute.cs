@@ -62,5 +62,10 @@ namespace Peldevio.ApplicationFramework.Attributes
         /// Gets or sets the resource dictionary which contains a style for the ribbon context categorie
         /// </summary>
         public string ResourceDictionaryUri { get; set; }
+
+        /// <summary>
+        /// Adds the container to the ribbon even when not every selected object names it.
+        /// </summary>
+        public bool AddAsGeneral { get; set; }
     }
 }

@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Common.Ribbon
                     {
                         // Types already held by the base list are skipped, so a container comes
                         // only from one source.
-                        if (currentAttr.InstanceType != null && !m_RibbonContextContainerTypes.Contains(currentAttr.InstanceType))
+                        if (currentAttr.Type != null && !m_RibbonContextContainerTypes.Contains(currentAttr.Type))
                         {
                             // If AddAsGeneral is true, add the container to the Ribbon even if at last one other object doesn't specify it.
                             // Container will be added to Ribbon before its NOT added on DeactivateContextGeneral. Therefor general Container should have a
@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Common.Ribbon
                                 // The dictionary is loaded before the container type is returned,
                                 // so its resources exist when the container is created.
                                 LoadUnknownUriResourceDictionaries(currentAttr.ResourceDictionaryUri);
-                                containerTypeList.Add(currentAttr.InstanceType);
+                                containerTypeList.Add(currentAttr.Type);
                             }
                         }
                     }
@@ -177,9 +177,9 @@ namespace Peldevio.ApplicationFramework.Common.Ribbon
                 // A non-container attribute to match never matches anything.
                 if (contextAttribute == null)
                     continue;
-                // Matching is by InstanceType only; SortOrder and AddAsGeneral may differ between
+                // Matching is by Type only; SortOrder and AddAsGeneral may differ between
                 // types.
-                if (attr.InstanceType == contextAttribute.InstanceType)
+                if (attr.Type == contextAttribute.Type)
                     return true;
             }
 
