@@ -82,5 +82,9 @@ namespace Peldevio.ApplicationFramework.Common.Brand
         public const string ReferenceManualVersion = "iX-252-Reference";
         public const string UserGuideVersion = "iX-User";
         public const string ScriptHelpVersion = "iX-Script";
+
+        public const string AlwaysShow = "1";
+        public const string Hide = "Hide";
+        public const string RegistrationCodeSeedDefaultValue = RegistrationCodeSeed;
     }
 }

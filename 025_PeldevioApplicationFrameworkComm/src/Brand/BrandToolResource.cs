@@ -162,5 +162,23 @@ namespace Peldevio.ApplicationFramework.Common.Brand
                 return ResourceManager.GetString("StartupVersionInfoText_Title", resourceCulture);
             }
         }
+        
+        public static string RegistryPathFormatWithRuntimeSuffix {
+            get {
+                return ResourceManager.GetString("RegistryPathFormatWithRuntimeSuffix", resourceCulture);
+            }
+        }
+        
+        public static string StartupVersionInfoText_Summary1 {
+            get {
+                return ResourceManager.GetString("StartupVersionInfoText_Summary1", resourceCulture);
+            }
+        }
+        
+        public static string StartupVersionInfoText_Summary2 {
+            get {
+                return ResourceManager.GetString("StartupVersionInfoText_Summary2", resourceCulture);
+            }
+        }
     }
 }

@@ -19,6 +19,27 @@ namespace Peldevio.ApplicationFramework.Common.Brand
             get { return BrandToolResource.StartupVersionInfoText_Summary + Environment.NewLine; }
         }
 
+        public static string StartupVersionInfoSummary1
+        {
+            get { return BrandToolResource.StartupVersionInfoText_Summary1 + Environment.NewLine; }
+        }
+
+        public static string StartupVersionInfoSummary2
+        {
+            get { return BrandToolResource.StartupVersionInfoText_Summary2 + Environment.NewLine; }
+        }
+
+        public const string ShowReferenceManualLink = BrandConstants.ShowUsersGuideLink;
+        public const string ShowThirdPartyLicense = BrandConstants.ShowThirdPartyLicensesText;
+        public const string ShowEulaDocumentation = BrandConstants.ShowEulaDocumentation;
+        public const string ShowTransitionGuideLink = "ShowTransitionGuideLink";
+        public const string ShowImportModuleLicense = "ShowImportModuleLicense";
+        public const string TrialDays = "TrialDays";
+        public const string HelpBaseUrl = BrandConstants.HelpBaseUrl;
+        public const string ReferenceManualVersion = BrandConstants.ReferenceManualVersion;
+        public const string UserGuideVersion = BrandConstants.UserGuideVersion;
+        public const string TransitionGuideVersion = "TransitionGuideVersion";
+
         public static string StartupVersionInfoText
         {
             get
