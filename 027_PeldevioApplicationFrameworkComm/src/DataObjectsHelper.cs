@@ -100,6 +100,9 @@ namespace Peldevio.ApplicationFramework.Common
         // "569E785A-F814-497c-827E-52AC3B855BDD"
         public static Guid WelderaDriverCategory { get { return new Guid("569E785A-F814-497c-827E-52AC3B855BDD"); } }
 
+        // No code shows this category's id; this one was generated for it here.
+        public static Guid PeldevioImportModuleCategory { get { return new Guid("969C489E-5004-41C3-973C-86FB383023F7"); } }
+
     }
 
     [ValueConversion(typeof(string), typeof(string))]
