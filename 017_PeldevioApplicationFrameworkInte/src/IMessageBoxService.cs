@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Show a messagebox
         /// </summary>
         /// <param name="content">to show</param>
-        DialogResult ShowContent(object content, string caption, MessageBoxButtons buttons, MessageBoxIcon icon);
+        PeldevioDialogResult ShowContent(object content, string caption, PeldevioMessageBoxButtons buttons, PeldevioMessageBoxIcon icon);
 
         /// <summary>
         /// Returns text formatted in the default message style, for use as content.
