@@ -7,7 +7,7 @@ namespace System
     /// <summary>
     /// Easy utilities for dealing with the reflection namespace.
     /// </summary>
-    public static class ObjectExtensions
+    public static partial class ObjectExtensions
     {
         /// <summary>
         /// Casts a value to the given type.
