@@ -63,6 +63,34 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The action's reference object is the object a template action is merged into.
         /// </summary>
-        CombinedProvider
+        CombinedProvider,
+        /// <summary>
+        /// The action's data item is a local property of the object that holds the action.
+        /// </summary>
+        Value,
+        /// <summary>
+        /// The action's data item is a tag, named by its full name.
+        /// </summary>
+        Tag,
+        /// <summary>
+        /// The action's reference object is named by its absolute path.
+        /// </summary>
+        Absolute,
+        /// <summary>
+        /// The action's reference object is a data item.
+        /// </summary>
+        DataItem,
+        /// <summary>
+        /// The action's reference object is a data item type.
+        /// </summary>
+        DataItemType,
+        /// <summary>
+        /// The action's reference object is a data connection type.
+        /// </summary>
+        DataConnectionType,
+        /// <summary>
+        /// The action's reference object is named by an alias.
+        /// </summary>
+        AliasName
     }
 }

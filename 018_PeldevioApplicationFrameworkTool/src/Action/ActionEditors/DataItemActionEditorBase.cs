@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Design;
-using Core.Api.Actions.Enums;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
 using Core.Api.Utilities;

@@ -1,7 +1,7 @@
 using System;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Core.Api.Actions.Interfaces;
-using Core.Api.Actions.Enums;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.FunctionKey;
 using Peldevio.ApplicationFramework.Controls.Commands;
 using System.Windows.Controls;

@@ -95,17 +95,17 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
 
             // Actions that point at data items, data-item types or data-connection types, or that
             // have no reference type set, are left to other finders.
-            if (actionMethodInfo.ReferenceType == Core.Api.Actions.Enums.ReferenceType.DataItem || actionMethodInfo.ReferenceType == default(Core.Api.Actions.Enums.ReferenceType))
+            if (actionMethodInfo.ReferenceType == ReferenceType.DataItem || actionMethodInfo.ReferenceType == default(ReferenceType))
             {
                 return;
             }
 
-            if (actionMethodInfo.ReferenceType == Core.Api.Actions.Enums.ReferenceType.DataItemType)
+            if (actionMethodInfo.ReferenceType == ReferenceType.DataItemType)
             {
                 return;
             }
 
-            if (actionMethodInfo.ReferenceType == Core.Api.Actions.Enums.ReferenceType.DataConnectionType)
+            if (actionMethodInfo.ReferenceType == ReferenceType.DataConnectionType)
             {
                 return;
             }

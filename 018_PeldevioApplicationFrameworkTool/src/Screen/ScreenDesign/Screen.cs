@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using Core.Api.Actions.Attributes;
-using Core.Api.Actions.Enums;
 using Core.Api.Tools;
 using Core.Api.Utilities;
 using Core.Component.Api.Component;
