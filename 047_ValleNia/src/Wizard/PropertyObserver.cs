@@ -40,6 +40,15 @@ namespace ValleNia.Wizard
             return this;
         }
 
+        /// <summary>
+        /// Stops calling the handler registered for the property that <paramref name="expression"/> names.
+        /// </summary>
+        public PropertyObserver<TSource> UnregisterHandler(Expression<Func<TSource, object>> expression)
+        {
+            this.handlers.Remove(GetPropertyName(expression));
+            return this;
+        }
+
         private static string GetPropertyName(Expression<Func<TSource, object>> expression)
         {
             Expression body = expression.Body;

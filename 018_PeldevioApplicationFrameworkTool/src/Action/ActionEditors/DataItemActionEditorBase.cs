@@ -15,6 +15,7 @@ using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Data;
+using ValleNia.Wizard;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 {

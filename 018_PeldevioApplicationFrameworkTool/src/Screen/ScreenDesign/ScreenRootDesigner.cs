@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 	/// The Designer for <see cref="Screen"/>.
 	/// </summary>
 	[HelpID("screens.html")]
-	public class ScreenRootDesigner : Controls.Designer.DesignerBase, IToolboxUser, IScreenRootDesigner, IThumbnailSupport
+	public class ScreenRootDesigner : ApplicationFramework.Controls.Designer.DesignerBase, IToolboxUser, IScreenRootDesigner, IThumbnailSupport
 	{
 		private readonly ILazy<IScreenCacheSetupService> screenCacheSetupService;
 		private IDisposable eventSubscription;
@@ -895,7 +895,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			return CreateBackgroundThumbnail(width, height);
 		}
 
-		string IScreenRootDesigner.TerminalChanged(ITerminal previousTarget, ITerminal newTarget)
+		string IDesignerBase.TerminalChanged(ITerminal previousTarget, ITerminal newTarget)
 		{
 			return TerminalChanged(previousTarget, newTarget);
 		}
