@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using Core.Api.Actions.Attributes;
 using Core.Api.Tools;
 using Core.Api.Utilities;
-using Core.Component.Api.Component;
 using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Instantiation;
 using Peldevio.ApplicationFramework.Common.Designer;
@@ -17,7 +15,6 @@ using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.MessageLibrary;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage;
 using Peldevio.ApplicationFramework.Tools.Security;
-using Peldevio.ApplicationFramework.Tools.Screen.CodeGen;
 using Core.CodeGenerationUtilities;
 using Peldevio.ApplicationFramework.Attributes;
 
