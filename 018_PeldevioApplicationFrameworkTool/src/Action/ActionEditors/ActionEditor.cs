@@ -34,6 +34,14 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
             get { return Action?.ActionMethodInfo?.ObjectName; }
         }
 
+        /// <summary>
+        /// True once an action is set on the editor.
+        /// </summary>
+        protected bool HasAction
+        {
+            get { return Action != null; }
+        }
+
         public abstract object Control { get; }
 
         /// <summary>

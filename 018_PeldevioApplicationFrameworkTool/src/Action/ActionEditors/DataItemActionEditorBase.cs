@@ -21,6 +21,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 {
     public partial class DataItemActionEditorBase : ActionEditor
     {
+        readonly ILazy<IGlobalSelectionService> _selection;
         readonly ILazy<IPropertyBinderFactory> _propertyBinderFactory;
 
         readonly StackPanel _rootControl;

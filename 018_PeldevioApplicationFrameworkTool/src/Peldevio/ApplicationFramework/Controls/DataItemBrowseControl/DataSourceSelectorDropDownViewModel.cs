@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Controls.DataItemBrowseControl
 {
@@ -9,6 +10,7 @@ namespace Peldevio.ApplicationFramework.Controls.DataItemBrowseControl
     public class DataSourceSelectorDropDownViewModel : INotifyPropertyChanged
     {
         bool isUsingConnectedTag;
+        Visibility isUsingConnectedTagVisibility;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -21,6 +23,21 @@ namespace Peldevio.ApplicationFramework.Controls.DataItemBrowseControl
                     return;
                 isUsingConnectedTag = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsUsingConnectedTag)));
+            }
+        }
+
+        /// <summary>
+        /// Whether the "use the connected tag" choice is shown.
+        /// </summary>
+        public Visibility IsUsingConnectedTagVisibility
+        {
+            get => isUsingConnectedTagVisibility;
+            set
+            {
+                if (isUsingConnectedTagVisibility == value)
+                    return;
+                isUsingConnectedTagVisibility = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsUsingConnectedTagVisibility)));
             }
         }
     }

@@ -24,6 +24,7 @@ namespace Peldevio.ApplicationFramework.Controls.DataItemBrowseControl
         string primaryTargetPropertyName;
         string expressionName;
         bool isDropDownOpen;
+        string text;
         BindingSourceDescriptionViewModel selectedBindingSourceDescription;
 
         protected DataSourceSelectorViewModelBase(DataSourcesObserverBase dataSourcesObserver, Func<string> getPrimaryTargetPropertyName)
@@ -52,6 +53,15 @@ namespace Peldevio.ApplicationFramework.Controls.DataItemBrowseControl
         {
             get => expressionName;
             set { expressionName = value; OnPropertyChanged(nameof(ExpressionName)); }
+        }
+
+        /// <summary>
+        /// The text the selector shows (the chosen data item's display name).
+        /// </summary>
+        public string Text
+        {
+            get => text;
+            set { text = value; OnPropertyChanged(nameof(Text)); }
         }
 
         public bool IsDropDownOpen
