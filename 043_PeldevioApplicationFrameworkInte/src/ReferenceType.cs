@@ -91,6 +91,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The action's reference object is named by an alias.
         /// </summary>
-        AliasName
+        AliasName,
+        /// <summary>
+        /// The action's value is a variable, which takes its value at runtime.
+        /// </summary>
+        Variable
     }
 }

@@ -1084,5 +1084,17 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ZoomControl_ZoomSliderToolTip", resourceCulture);
             }
         }
+        
+        public static string DataItemActionEditorMaxValueError {
+            get {
+                return ResourceManager.GetString("DataItemActionEditorMaxValueError", resourceCulture);
+            }
+        }
+        
+        public static string DataItemActionEditorMinValueError {
+            get {
+                return ResourceManager.GetString("DataItemActionEditorMinValueError", resourceCulture);
+            }
+        }
     }
 }

@@ -39,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action
             return globalReferenceService.GetObject<IGlobalDataItemBase>(name);
         }
 
-        public static bool TryGetDataType(BindingSourceDescription description, out BEDATATYPE dataType)
+        public static bool TryGetBedatatype(BindingSourceDescription description, out BEDATATYPE dataType)
         {
             IGlobalDataItemBase globalDataItemBase;
             AliasDefinition aliasDefinition;

@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         private bool IsValueInRange(BindingSourceDescription description, double value)
         {
             // Variable references take their value at runtime, so any entered value is accepted.
-            if (this.Action.ActionMethodInfo.ReferenceType == Peldevio.ApplicationFramework.Tools.Action.ActionParameterReferenceType.Variable)
+            if (this.Action.ActionMethodInfo.ReferenceType == ReferenceType.Variable)
             {// don't cange value when reference type is variable
                 return true;
             }
