@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Design;
-using Core.Api.Actions.Enums;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
 using Core.Api.Utilities;
@@ -16,11 +15,13 @@ using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Data;
+using ValleNia.Wizard;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 {
     public partial class DataItemActionEditorBase : ActionEditor
     {
+        readonly ILazy<IGlobalSelectionService> _selection;
         readonly ILazy<IPropertyBinderFactory> _propertyBinderFactory;
 
         readonly StackPanel _rootControl;
