@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Controls.Action.ActionEditors.Dialogs
             foreach (IActionParameterInfo parameterInfo in parameterInfos.ToList())
             {
                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                var label = new Label { Content = parameterInfo.ParameterName };
+                var label = new System.Windows.Controls.Label { Content = parameterInfo.ParameterName };
                 var textBox = new TextBox { Text = parameterInfo.Value?.ToString() ?? string.Empty, Margin = new Thickness(2) };
                 Grid.SetRow(label, grid.RowDefinitions.Count - 1);
                 Grid.SetRow(textBox, grid.RowDefinitions.Count - 1);
