@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Common.Dynamics;
+using Peldevio.ApplicationFramework.Controls.Dynamics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls;

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Shapes;
 using Peldevio.ApplicationFramework.Common.Dynamics;
+using Peldevio.ApplicationFramework.Controls.Dynamics;
 using Peldevio.ApplicationFramework.Common.Graphics.Logic;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
 using System.Drawing;
