@@ -27,7 +27,9 @@ namespace Peldevio.ApplicationFramework.Common.Dialogs
             Auto,
             Delegate,
             // A dialog with only its confirm button; its commands are made as Auto's.
-            OkOnly
+            OkOnly,
+            // Not the default (Auto) commands: made as Delegate's, whose CanExecute the dialog raises itself.
+            NoDefaultCommand
         }
 
         /// <summary>
@@ -41,6 +43,7 @@ namespace Peldevio.ApplicationFramework.Common.Dialogs
                 case CommandType.OkOnly:
                     return new AutoDelegateCommand(action, canExecuteAction);
                 case CommandType.Delegate:
+                case CommandType.NoDefaultCommand:
                     return new DelegateCommand(action, canExecuteAction);
                 default:
                     throw new ArgumentException();

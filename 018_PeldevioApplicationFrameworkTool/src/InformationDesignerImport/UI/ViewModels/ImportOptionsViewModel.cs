@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
 		{
 			m_InformationDesignerImportSettingsService = informationDesignerImportSettingsService;
 			m_InformationDesignerImportService = informationDesignerImportService;
-			m_BrowseRecipeFolderCommand = new RelayCommand(() => BrowseRecipeFolder(), null);
+			m_BrowseRecipeFolderCommand = new Tools.Utilities.RelayCommand(() => BrowseRecipeFolder(), null);
 			// Fixed at construction, so the denominator follows the target type at that moment; on
 			// a PC target this also clears the non-PC options.
 			m_TotalOptionCount = GetCurrentOptionValues().Count();
@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
 			{
 				Description = TextsIde.InformationDesignerSelectRecipeFolderToImport
 			};
-			if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
+			if (folderBrowserDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
 			{
 				return;
 			}
