@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // The engine gets DOTNET_ROOT from the located SDK path.
                 var environmentVariables = new Dictionary<string, string>
                 {
-                    {"DOTNET_ROOT", m_dotNetSdkLocator.Value.GetDotNetSdkPath() }
+                    {"DOTNET_ROOT", ixEnvironmentService.Value.GetDotNetSdkPath() }
                 };
                 var processOptions = !this.IsElementalRun() ? new CliProcessOptions(workingDirectory, environmentVariables: environmentVariables) as CliProcessOptions : new ConsoleWindowCliProcessOptions(workingDirectory, environmentVariables: environmentVariables);
                 var engineArguments = GetEngineArguments(rebuild);

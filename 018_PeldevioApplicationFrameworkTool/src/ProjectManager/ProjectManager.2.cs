@@ -192,6 +192,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		private bool isIntegratorConnectRequired;
 		private string lastExportFolder;
 		private readonly List<IProjectItem> _itemsToDelete = new List<IProjectItem>();
+		private readonly Dictionary<string, List<string>> m_createdFileNamesPerProject = new Dictionary<string, List<string>>();
 
 		private IProgressTask? publishTask;
 		

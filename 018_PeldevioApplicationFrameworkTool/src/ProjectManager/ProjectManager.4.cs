@@ -90,9 +90,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void project_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (projectItemsChangedHandler != null)
+            if (projectElementsChanged != null)
             {
-                projectItemsChangedHandler(this, EventArgs.Empty);
+                projectElementsChanged(this, EventArgs.Empty);
             }
         }
 

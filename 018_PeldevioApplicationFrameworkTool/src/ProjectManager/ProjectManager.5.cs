@@ -77,8 +77,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // These run only after the loading flag is cleared, so the change notification and the
             // created event are raised outside the loading state.
             Project.FireItemChanged();
-            rws();
-            rvd();
+            GenerateCodeForDesignerProjectItems();
+            InitializeProjectExplorerAfterProjectOpen();
             FireProjectCreated();
             // If this save fails, the new project is discarded and the opened event never fires,
             // although the created event has already been raised.
@@ -124,7 +124,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 Directory.CreateDirectory(Project.FolderPath);
             }
 
-            rty();
+            UpdateTargetInfo();
 
             // The progress task is disposed whether DoSaveProject returns normally or throws.
             using (IProgressTask progress = ServiceContainerCF.GetService<IInformationProgressService>()
@@ -141,7 +141,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             SetProjectName(projectSettings);
             SetProjectFolderPath(projectSettings);
             SetCurrentTarget(projectSettings);
-            rty();
+            UpdateTargetInfo();
             if (!this.Project.Terminal.IsPC)
             {
                 HandleExecutableProjectSettings();
@@ -445,13 +445,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // item per driver, and adds none during undo or redo.
             if (IsExternalDataSource(projectSettings.DataSourceType))
             {
-                fontDesignerTypes.Add(rvk());
+                fontDesignerTypes.Add(AddNewDataSourceContainerDesigner());
             }
             else if (!isUndoRedo)
             {
                 for (var i = 0; i < projectSettings.Drivers.Count; i++)
                 {
-                    fontDesignerTypes.Add(rvk());
+                    fontDesignerTypes.Add(AddNewDataSourceContainerDesigner());
                 }
             }
 
@@ -517,7 +517,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             else if (projectSettings.DataSourceType == DataSourceType.Modbus)
             {
-                ruz(projectSettings);
+                SetOPCUADataSourceContainer(projectSettings);
             }
         }
 

@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     {
         private void SetDataSourceContainer(IProjectSettings projectSettings)
         {
-            IDataSourceContainer[] dataSourceContainers = this._DataSourceContainers;
+            IDataSourceContainer[] dataSourceContainers = this.AllDataSourceContainers;
 
             // An empty OPC server name leaves every container untouched, including its
             // DataSourceType.
@@ -44,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         }
         private void SetOPCUADataSourceContainer(IProjectSettings projectSettings)
         {
-            IDataSourceContainer[] dataSourceContainers = this._DataSourceContainers;
+            IDataSourceContainer[] dataSourceContainers = this.AllDataSourceContainers;
 
             // An empty OPC UA URL leaves every container untouched, including its DataSourceType.
             if (string.IsNullOrEmpty(projectSettings.OpcUaUrl))
@@ -369,9 +369,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             DesignerProjectItem dataSourceProjectItem = (AddNewDesigner(Type.GetType(TagConstants.DataSourceContainerTypeName), false, true, name, null) as DesignerProjectItem);
             if (featureSecurityServiceIde.Value.IsActivated<ControllersPublicColumnFeature>())
             {
-                // The first entry in _DataSourceContainers is assumed to exist here. An empty
+                // The first entry in AllDataSourceContainers is assumed to exist here. An empty
                 // array would throw IndexOutOfRangeException.
-                _DataSourceContainers[0].IsPublic = false;
+                AllDataSourceContainers[0].IsPublic = false;
             }
 
             return dataSourceProjectItem;

@@ -87,11 +87,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // The loop repeats because disposing or deleting an item may add items back to the
             // collection; each pass takes a snapshot and clears the collection before acting on
             // it.
-            while (projectItems.Count > 0)
+            while (_itemsToDelete.Count > 0)
             {
-                IProjectItem[] items = new IProjectItem[projectItems.Count];
-                projectItems.CopyTo(items);
-                projectItems.Clear();
+                IProjectItem[] items = new IProjectItem[_itemsToDelete.Count];
+                _itemsToDelete.CopyTo(items);
+                _itemsToDelete.Clear();
 
                 foreach (IProjectItem item in items)
                 {
@@ -115,7 +115,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (screenDesignerProjectItem == null)
                 return;
 
-            projectItems.Remove(screenDesignerProjectItem);
+            _itemsToDelete.Remove(screenDesignerProjectItem);
 
             // The item leaves the collection before its files are deleted and it is disposed.
             screenDesignerProjectItem.Delete();
@@ -127,7 +127,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             IScreenDesignerProjectItem findItem = null;
 
-            foreach (IProjectItem projectItem in projectItems)
+            foreach (IProjectItem projectItem in _itemsToDelete)
             {
                 //Projectitem must be a screen designer project item.
                 if (!(projectItem is IScreenDesignerProjectItem screenDesignerProjectItem))
@@ -201,16 +201,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 string tempFolder = Path.Combine(Directory.GetParent(oldFolder).FullName, Guid.NewGuid().ToString());
 
                 //Create temp location of project
-                MoveContents(oldFolder, tempFolder, true);
+                CopyContents(oldFolder, tempFolder, true);
 
                 // The project folder is prepared while its contents sit in the temporary folder
                 // and is then refilled, so the order of these three moves must be kept.
                 PrepareProjectFolderForSaveAs();
 
-                MoveContents(tempFolder, oldFolder, true);
+                CopyContents(tempFolder, oldFolder, true);
 
                 //Move from original location to new location.
-                MoveContents(oldFolder, newFolder, true);
+                CopyContents(oldFolder, newFolder, true);
 
                 //Remove temporary copy of project...
                 if (Directory.Exists(tempFolder))

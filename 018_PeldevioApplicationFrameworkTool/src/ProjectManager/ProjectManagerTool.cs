@@ -173,7 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             bool isSaved = true;
             try
             {
-                rvn(false);
+                DestroyProjectItems(false);
 
                 // The project is marked as having a build error before saving, and the error list
                 // is cleared.
