@@ -177,7 +177,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         void IProjectManager.DeleteGeneratedFolders()
         {
-            DeleteGeneratedFolders();
+            DeleteOldExeAndXml();
         }
 
         #endregion Project

@@ -26,12 +26,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // export there and this call ends at once.
             if (!this.WindowService.MainWindow.CheckAccess()) { await this.WindowService.MainWindow.Dispatcher.InvokeAsync(this.ExportProjectAsync); return; }
             if (this.Project == null) return;
-            if (this.exportProjectDialog.ShowExportProjectDialog(this.lastExportFolder) == PeldevioDialogResult.Cancel) return;
-            var exportPath = this.exportProjectDialog.ExportProjectFolderPath;
+            if (this.projectManagerUI.ShowExportProjectDialog(this.lastExportFolder) == PeldevioDialogResult.Cancel) return;
+            var exportPath = this.projectManagerUI.ExportProjectFolderPath;
             if (string.IsNullOrEmpty(exportPath)) return;
             if (Path.GetExtension(exportPath) == ".zip")
             {
-                var exportDirectory = Path.GetDirectoryName(this.exportProjectDialog.ExportProjectFolderPath);
+                var exportDirectory = Path.GetDirectoryName(this.projectManagerUI.ExportProjectFolderPath);
                 // A zip path with no directory part is an error here, while the folder branch just
                 // returns.
                 if (string.IsNullOrEmpty(exportDirectory)) throw new InvalidOperationException(dgk.aair(34478));

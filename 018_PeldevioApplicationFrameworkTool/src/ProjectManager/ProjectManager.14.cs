@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // behind.
                 CleanProvisioningFiles();
                 
-                await m_projectBuilder.BuildProjectAsync(true);
+                await BuildProjectAsync(true);
             }
             catch (IOException ex)
             {
@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.IsProjectStarting = true;
             try
             {
-                var cliToolPath = m_runtimeEngineLocator.Value.GetExecutablePath();
+                var cliToolPath = buildService.Value.GetExecutablePath();
                 var workingDirectory = System.IO.Path.GetDirectoryName(cliToolPath);
                 // The message shows the full path that was checked.
                 if (!File.Exists(cliToolPath))

@@ -29,6 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Tools.Build.BuildManager.Abstractions;
 	using Tools.CliProcess;
 	using AutoUpdateServer;
+	using global::Core.Utilities.Assertion;
 	using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 	/// <summary>
