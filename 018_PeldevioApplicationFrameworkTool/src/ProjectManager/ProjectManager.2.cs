@@ -287,7 +287,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 			featureSecurityServiceIde = GetServiceLazy<IFeatureSecurityServiceIde>();
 			// The activity starts as None on every construction path.
-			ProjectActivity = ProjectActivities.None;
+			ProjectActivity = ProjectActivities.Inactive;
 		}
 
 		public ProjectManager(
@@ -333,7 +333,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			// This overwrites the name creation service built by the chained constructor with the
 			// one passed in.
 			this.nameCreationService = nameCreationService;
-			ProjectActivity = ProjectActivities.None;
+			ProjectActivity = ProjectActivities.Inactive;
 		}
 
 		#region Properties

@@ -213,7 +213,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private void OnBuildStarted(object sender, EventArgs e)
         {
-            this.ProjectActivity = ProjectActivities.Building;
+            this.ProjectActivity = ProjectActivities.Build;
             this.FireBuildStarted();
         }
 
@@ -246,7 +246,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             Thread.CurrentThread.CurrentUICulture = this.originalCulture;
 
             ServiceContainerCF.GetService<IInformationProgressService>().EndTask(TextsIde.PreparingBuild);
-            this.ProjectActivity = ProjectActivities.Idle;
+            this.ProjectActivity = ProjectActivities.Inactive;
         }
 
         private void OnDoubleClickErrorListItem(object sender, EventArgs args)

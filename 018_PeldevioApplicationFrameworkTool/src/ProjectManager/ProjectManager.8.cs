@@ -306,7 +306,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 // Abort is checked before each folder and each file so a cancel stops the copy
                 // between items; items already copied stay.
-                if (_createProjectProgressTask.IsAborting)
+                if (progressTask.IsAborting)
                 {
                     return;
                 }
@@ -331,7 +331,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             foreach(var file in Directory.GetFiles(sourceDirectory))
             {
-                if(_createProjectProgressTask.IsAborting)
+                if(progressTask.IsAborting)
                 {
                     return;
                 }

@@ -180,7 +180,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 Project.SetBuildError(true);
                 errorListService.Value.Clear();
 
-                ProjectActivity = ProjectActivities.Saving;
+                ProjectActivity = ProjectActivities.Save;
                 var projectFilePath = System.IO.Path.Combine(Project.FolderPath, Project.Filename);
                 // The flag is combined with the save result so any failure reported there leaves
                 // the method returning false.
@@ -193,7 +193,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     recentProjectsList.AddFile(projectFilePath);
                     recentProjectsList.RemoveOldestFileIfListIsTooLong();
                 }
-                ProjectActivity = ProjectActivities.None;
+                ProjectActivity = ProjectActivities.Inactive;
 
                 // Listeners hear of the save even when the save call returned false; only an
                 // exception skips this.
