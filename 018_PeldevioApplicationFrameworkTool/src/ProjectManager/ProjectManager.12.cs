@@ -131,7 +131,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
                     // Running processes are stopped before the build, after all preparation steps
                     // have succeeded.
-                    this.KillAllRunningProcess();
+                    this.StopProject();
 
                     // An abort requested through the progress task returns (false, true), which
                     // differs from the other failure paths by its second value.

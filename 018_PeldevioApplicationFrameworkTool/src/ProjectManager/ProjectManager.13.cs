@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // The failure is raised as an event and also reported to the user. The exception
                 // is not rethrown, so callers see a completed task.
                 this.FireProjectExportFailed(ErrorCodes.ExportProject, exportPath, TextsIde.ExportingProjectFailed, ex);
-                this.ReportExportError(ex, TextsIde.ExportingProjectFailed);
+                this.HandleException(ex, TextsIde.ExportingProjectFailed);
             }
         }
 

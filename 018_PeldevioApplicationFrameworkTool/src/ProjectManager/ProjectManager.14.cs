@@ -52,12 +52,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             catch (IOException ex)
             {
-                OnBuildFail(ex, TextsIde.RebuildFailedHeader);
+                HandleException(ex, TextsIde.RebuildFailedHeader);
                 return;
             }
             catch (UnauthorizedAccessException ex)
             {
-                OnBuildFail(ex, TextsIde.RebuildFailedHeader);
+                HandleException(ex, TextsIde.RebuildFailedHeader);
                 return;
             }
         }

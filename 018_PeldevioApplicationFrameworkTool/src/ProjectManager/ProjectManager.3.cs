@@ -155,7 +155,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Passes on the terminal of the new current target and then raises the rqp event for
             // listeners.
-            this.OnTerminalChanged(this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>());
+            this.SetTargetInfoValues(this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>());
             this.terminalChanged.Fire(this, EventArgs.Empty);
         }
 

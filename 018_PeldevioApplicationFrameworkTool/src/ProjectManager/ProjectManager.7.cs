@@ -293,7 +293,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (!string.IsNullOrWhiteSpace(parentFolder)
                 && DirectoryHelper.Exists(parentFolder))
             {
-                if (TryFindProjectFile(parentFolder, ref existingProjectFile))
+                if (TryGetExisting(parentFolder, ref existingProjectFile))
                 {
                     if (!AskForDestinationSubDirectoryCreation(existingProjectFile, parentFolder, projectName))
                     {
@@ -311,7 +311,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return true;
             }
 
-            if (!TryFindProjectFile(newFolder, ref existingProjectFile))
+            if (!TryGetExisting(newFolder, ref existingProjectFile))
                 return true;
 
             // Saving into the project's own folder needs no confirmation and must not remove the

@@ -247,12 +247,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             catch (IOException e)
             {
-                LogFailure(e, TextsIde.ProjectSaveAsFAILED);
+                HandleException(e, TextsIde.ProjectSaveAsFAILED);
                 return false;
             }
             catch (Exception e)
             {
-                LogFailure(e, TextsIde.ProjectSaveAsFAILED);
+                HandleException(e, TextsIde.ProjectSaveAsFAILED);
                 return false;
             }
 
