@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         bool IProjectManager.IsProjectNameOccupied(string projectName)
         {
-            return IsProjectNameOccupied(projectName);
+            return NameExistsInProject(projectName);
         }
 
         bool IProjectManager.IsProjectSupported(string projFileAndPath)
@@ -389,7 +389,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         void IProjectManager.ConfigureDefaultTimeSyncSettings()
         {
-            ConfigureDefaultTimeSyncSettings();
+            SetTimeSyncSettings();
         }
 
         #endregion IProjectManager Members
