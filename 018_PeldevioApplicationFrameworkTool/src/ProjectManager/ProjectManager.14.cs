@@ -48,16 +48,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // behind.
                 CleanProvisioningFiles();
                 
-                await m_projectBuilder.BuildProjectAsync(true);
+                await BuildProjectAsync(true);
             }
             catch (IOException ex)
             {
-                OnBuildFail(ex, TextsIde.RebuildFailedHeader);
+                HandleException(ex, TextsIde.RebuildFailedHeader);
                 return;
             }
             catch (UnauthorizedAccessException ex)
             {
-                OnBuildFail(ex, TextsIde.RebuildFailedHeader);
+                HandleException(ex, TextsIde.RebuildFailedHeader);
                 return;
             }
         }
@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.IsProjectStarting = true;
             try
             {
-                var cliToolPath = m_runtimeEngineLocator.Value.GetExecutablePath();
+                var cliToolPath = buildService.Value.GetExecutablePath();
                 var workingDirectory = System.IO.Path.GetDirectoryName(cliToolPath);
                 // The message shows the full path that was checked.
                 if (!File.Exists(cliToolPath))
@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // The engine gets DOTNET_ROOT from the located SDK path.
                 var environmentVariables = new Dictionary<string, string>
                 {
-                    {"DOTNET_ROOT", m_dotNetSdkLocator.Value.GetDotNetSdkPath() }
+                    {"DOTNET_ROOT", ixEnvironmentService.Value.GetDotNetSdkPath() }
                 };
                 var processOptions = !this.IsElementalRun() ? new CliProcessOptions(workingDirectory, environmentVariables: environmentVariables) as CliProcessOptions : new ConsoleWindowCliProcessOptions(workingDirectory, environmentVariables: environmentVariables);
                 var engineArguments = GetEngineArguments(rebuild);

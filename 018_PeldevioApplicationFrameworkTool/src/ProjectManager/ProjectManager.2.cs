@@ -29,6 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Tools.Build.BuildManager.Abstractions;
 	using Tools.CliProcess;
 	using AutoUpdateServer;
+	using global::Core.Utilities.Assertion;
 	using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 	/// <summary>
@@ -192,6 +193,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		private bool isIntegratorConnectRequired;
 		private string lastExportFolder;
 		private readonly List<IProjectItem> _itemsToDelete = new List<IProjectItem>();
+		private readonly Dictionary<string, List<string>> m_createdFileNamesPerProject = new Dictionary<string, List<string>>();
 
 		private IProgressTask? publishTask;
 		
@@ -285,7 +287,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 			featureSecurityServiceIde = GetServiceLazy<IFeatureSecurityServiceIde>();
 			// The activity starts as None on every construction path.
-			ProjectActivity = ProjectActivities.None;
+			ProjectActivity = ProjectActivities.Inactive;
 		}
 
 		public ProjectManager(
@@ -331,7 +333,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			// This overwrites the name creation service built by the chained constructor with the
 			// one passed in.
 			this.nameCreationService = nameCreationService;
-			ProjectActivity = ProjectActivities.None;
+			ProjectActivity = ProjectActivities.Inactive;
 		}
 
 		#region Properties
