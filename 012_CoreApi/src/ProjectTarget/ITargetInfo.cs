@@ -20,6 +20,8 @@ namespace Core.Api.ProjectTarget
 
         string ProjectFilesPath { get; set; }
 
+        string GeneratedPath { get; set; }
+
         ITerminalDescription TerminalDescription { get; set; }
 
         event EventHandler<TerminalEventArgs> TerminalChanged;

@@ -19,6 +19,7 @@ namespace Core.Api.ProjectTarget
             m_OutputPath = string.Empty;
             m_BuildFilesPath = string.Empty;
             m_ProjectFilesPath = string.Empty;
+            m_GeneratedPath = string.Empty;
         }
 
         #region ITargetInfo properties
@@ -148,6 +149,12 @@ namespace Core.Api.ProjectTarget
             }
         }
 
+        string ITargetInfo.GeneratedPath
+        {
+            get { return m_GeneratedPath; }
+            set { m_GeneratedPath = value; }
+        }
+
         #endregion ITargetInfo properties
 
         private event EventHandler<TerminalEventArgs> m_TerminalChanged;
@@ -179,5 +186,6 @@ namespace Core.Api.ProjectTarget
         private string m_OutputPath;
         private string m_SymbolsPath;
         private string m_ProjectFilesPath;
+        private string m_GeneratedPath;
     }
 }

@@ -310,7 +310,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // Reads through KeyboardLayout, so it depends on a layout already being set.
             get => this.KeyboardLayout.Name;
             // Stores the layout the provider returns for this name, not the name itself.
-            set => this.KeyboardLayout = KeyboardLayoutProvider.GetKeyboardLayout(value);
+            set => this.KeyboardLayout = KeyboardHelperFactory.KeyboardHelper.GetKeyboardLayout(value);
         }
 
         [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]

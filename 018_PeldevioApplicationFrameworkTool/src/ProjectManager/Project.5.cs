@@ -136,7 +136,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             FirePropertyChanged(() => ComPortModes);
             
-            GetServiceSafe<IObjectNotificationService>().NotifyObjectChanged();
+            GetServiceSafe<IObjectNotificationService>().NotifyObjectChanged(false);
         }
 
         #endregion
@@ -150,7 +150,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             var encryptionStrategyFactory = this.encryptionStrategyFactory.Value;
             if (encryptionStrategyFactory != null)
             {
-                encryptionStrategyFactory.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>().
+                encryptionStrategyFactory.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>(true).
                     DeleteUnencryptedBuildFiles();
             }
 

@@ -244,13 +244,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             SetProjectRootDirty();
         }
 
-        /// <summary>
-        /// The interface method forwards to SetComportMode, which uses a different casing of
-        /// "port".
-        /// </summary>
         void IProject.SetComPortMode(ComPort comPort, PortMode mode)
         {
-            SetComportMode(comPort, mode);
+            SetComPortMode(comPort, mode);
         }
 
         void IProject.CleanOldProjectFiles(string projectDirectory)

@@ -844,6 +844,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
         }
 
+        private bool IsEditorLoaded()
+        {
+            return this.TargetService?.CurrentTargetInfo?.TerminalDescription != null;
+        }
+
         #endregion Properties
 
         #region Events
