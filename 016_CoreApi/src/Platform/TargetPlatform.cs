@@ -22,6 +22,7 @@ namespace Core.Api.Platform
         WPF = Windows,
         CE = WindowsCE,
         WinCE = WindowsCE,
+        WinCe = WindowsCE,
         Wince = WindowsCE,
         CF = WindowsCE,
         NET_CF = WindowsCE,

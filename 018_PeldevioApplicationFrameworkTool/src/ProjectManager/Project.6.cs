@@ -241,7 +241,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         void IProject.SetProjectRootDirty()
         {
-            SetProjectRootDirty();
+            SetAndFireDirtyIfNotAlready();
         }
 
         void IProject.SetComPortMode(ComPort comPort, PortMode mode)
