@@ -237,7 +237,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Created on first read, but this path does not subscribe to its PropertyChanged, so
             // edits to that default instance are not passed on through OnProjectSettingsChanged.
-            get => this.systemRequirements ?? (this.systemRequirements = new SystemRequirements());
+            get => this.systemRequirements ?? (this.systemRequirements = new ProjectConfiguration.PropertyPages.SystemRequirements.SystemRequirements());
             set
             {
                 // Unhooks the old instance so it can no longer report changes to this project.

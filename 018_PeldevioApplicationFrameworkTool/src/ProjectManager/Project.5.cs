@@ -176,6 +176,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             FireItemChanged();
         }
 
+        private void OnProjectSettingsChanged(object sender, PropertyChangedEventArgs e)
+        {
+            FireItemChanged();
+        }
+
         /// <summary>
         /// Clears the alarm button's show-screen target when the screen it names is removed, so it
         /// never points at a missing screen. An empty target or a non-screen item leaves it

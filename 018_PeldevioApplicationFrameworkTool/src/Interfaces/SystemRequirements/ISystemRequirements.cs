@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
 {
     /// <summary>
     /// The contract SystemRequirements implements; the members its callers use.
     /// </summary>
-    public interface ISystemRequirements
+    public interface ISystemRequirements : INotifyPropertyChanged
     {
         bool? SntpTimeSynchronization { get; set; }
         string SntpTimeServer { get; set; }
