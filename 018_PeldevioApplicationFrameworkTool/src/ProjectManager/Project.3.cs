@@ -334,7 +334,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             return GetService<ITypeListService>()
                 .GetVisibleDesigners()
-                .Where(designerInfo => IsIncludedDesigner(designerInfo))
+                .Where(designerInfo => IsUniqueOfType(designerInfo))
                 .ToList();
         }
 

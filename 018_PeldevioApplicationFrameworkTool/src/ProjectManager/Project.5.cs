@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private void AddReferencedAssemblyFilesToList(IList<string> result)
         {
             IEnumerable<string> assemblies =
-                from assembly in ReferencedAssemblies select assembly.Path;
+                from assembly in ReferencedAssemblies select assembly.FilePath;
             result.AddRange(assemblies);
         }
 

@@ -551,7 +551,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return true;
             }
 
-            return !IsOfDesignerType(designerInfo, this);
+            return !FindItemTypeAndOutputFilePath(designerInfo, this);
         }
         #endregion
         #region IDynamicPropertyPageSource Members
