@@ -26,6 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IControlInfo GetControlInfo(string typeName);
         IControlInfo GetThirdPartyControlInfo(Type type);
         List<IDesignerInfo> GetDesigners();
+        IEnumerable<IDesignerInfo> GetVisibleDesigners();
         List<IDesignerInfo> GetDevices();
         List<IControlInfo> GetControls();
         List<IControlInfo> GetThirdPartyControls();
