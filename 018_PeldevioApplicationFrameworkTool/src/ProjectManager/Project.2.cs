@@ -237,7 +237,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Created on first read, but this path does not subscribe to its PropertyChanged, so
             // edits to that default instance are not passed on through OnProjectSettingsChanged.
-            get => this.systemRequirements ?? (this.systemRequirements = new SystemRequirements());
+            get => this.systemRequirements ?? (this.systemRequirements = new ProjectConfiguration.PropertyPages.SystemRequirements.SystemRequirements());
             set
             {
                 // Unhooks the old instance so it can no longer report changes to this project.
@@ -310,7 +310,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // Reads through KeyboardLayout, so it depends on a layout already being set.
             get => this.KeyboardLayout.Name;
             // Stores the layout the provider returns for this name, not the name itself.
-            set => this.KeyboardLayout = KeyboardLayoutProvider.GetKeyboardLayout(value);
+            set => this.KeyboardLayout = KeyboardHelperFactory.KeyboardHelper.GetKeyboardLayout(value);
         }
 
         [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]

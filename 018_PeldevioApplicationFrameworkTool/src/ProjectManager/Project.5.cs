@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private void AddReferencedAssemblyFilesToList(IList<string> result)
         {
             IEnumerable<string> assemblies =
-                from assembly in ReferencedAssemblies select assembly.Path;
+                from assembly in ReferencedAssemblies select assembly.FilePath;
             result.AddRange(assemblies);
         }
 
@@ -136,7 +136,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             FirePropertyChanged(() => ComPortModes);
             
-            GetServiceSafe<IObjectNotificationService>().NotifyObjectChanged();
+            GetServiceSafe<IObjectNotificationService>().NotifyObjectChanged(false);
         }
 
         #endregion
@@ -150,7 +150,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             var encryptionStrategyFactory = this.encryptionStrategyFactory.Value;
             if (encryptionStrategyFactory != null)
             {
-                encryptionStrategyFactory.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>().
+                encryptionStrategyFactory.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>(true).
                     DeleteUnencryptedBuildFiles();
             }
 
@@ -172,6 +172,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         }
 
         private void HandleFtpChange(object sender, PropertyChangedEventArgs e)
+        {
+            FireItemChanged();
+        }
+
+        private void OnProjectSettingsChanged(object sender, PropertyChangedEventArgs e)
         {
             FireItemChanged();
         }

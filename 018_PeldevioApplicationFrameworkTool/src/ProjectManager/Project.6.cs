@@ -241,16 +241,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         void IProject.SetProjectRootDirty()
         {
-            SetProjectRootDirty();
+            SetAndFireDirtyIfNotAlready();
         }
 
-        /// <summary>
-        /// The interface method forwards to SetComportMode, which uses a different casing of
-        /// "port".
-        /// </summary>
         void IProject.SetComPortMode(ComPort comPort, PortMode mode)
         {
-            SetComportMode(comPort, mode);
+            SetComPortMode(comPort, mode);
         }
 
         void IProject.CleanOldProjectFiles(string projectDirectory)
@@ -555,7 +551,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return true;
             }
 
-            return !IsOfDesignerType(designerInfo, this);
+            return !FindItemTypeAndOutputFilePath(designerInfo, this);
         }
         #endregion
         #region IDynamicPropertyPageSource Members
