@@ -11,7 +11,7 @@ using Peldevio.ApplicationFramework.Storage.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IStorageService = Core.Api.Utilities.ILazy<Storage.Common.IStorageService>;
+using IStorageService = Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Storage.Common.IStorageService>;
 
 namespace Peldevio.ApplicationFramework.Tools.Database
 {

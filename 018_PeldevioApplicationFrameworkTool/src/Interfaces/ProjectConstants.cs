@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Interfaces
+{
+    /// <summary>
+    /// Project file constants the project manager reads.
+    /// </summary>
+    public static class ProjectConstants
+    {
+        // The compressed project extension ZipFileExtensionService.CompressedFileExtension gives.
+        public const string COMPRESSED_PROJECT_EXTENSION = ".cofz";
+
+        public const string OLD_PROJECT_EXTENSION = "OLD_PROJECT_EXTENSION";
+    }
+}
