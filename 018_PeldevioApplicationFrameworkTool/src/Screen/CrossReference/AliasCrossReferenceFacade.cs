@@ -4,7 +4,6 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
 
    using Core.Component.Api.Design;
    using Peldevio.ApplicationFramework.Controls.Screen.Alias;
-   using Peldevio.ApplicationFramework.Controls.Screen.CrossReference;
    using Peldevio.ApplicationFramework.Interfaces;
 
    /// <summary>

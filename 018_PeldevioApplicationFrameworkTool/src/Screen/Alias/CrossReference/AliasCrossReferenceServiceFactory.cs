@@ -1,7 +1,7 @@
 using System;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.CrossReference;
-using Peldevio.ApplicationFramework.Controls.Screen.CrossReference;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.CrossReference;
 using Peldevio.ApplicationFramework.Tools.Screen.CrossReference;
 
