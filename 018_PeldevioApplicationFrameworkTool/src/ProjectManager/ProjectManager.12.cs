@@ -161,7 +161,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // The moniker is shown without its ".NET " prefix, so the message names only the
             // version part.
             this.messageBoxService.Value.Show(
-                    string.Format(Resources.Texts.TextsIde.NetSDKMissing, Constants.DotNetConfig.DotNetMoniker.Replace(".NET ", string.Empty)),
+                    string.Format(Resources.Texts.TextsIde.NetSDKMissing, Peldevio.ApplicationFramework.Interfaces.Constants.DotNetSdkConfig.DotNetMoniker.Replace(".NET ", string.Empty)),
                     Resources.Texts.TextsIde.ProjectCantRun,
                     PeldevioMessageBoxButtons.OK,
                     PeldevioMessageBoxIcon.Error,

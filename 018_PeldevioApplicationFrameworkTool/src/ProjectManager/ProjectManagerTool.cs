@@ -86,7 +86,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         }
 
         private string GetShowErrorListInfo(bool showProjectLoadErrors)
-            => showProjectLoadErrors ? Peldevio.ApplicationFramework.EngineeringString.TextsIde.ShowProjectLoadErrorList : Peldevio.ApplicationFramework.EngineeringString.TextsIde.DontShowProjectLoadErrorList;
+            => showProjectLoadErrors ? Peldevio.ApplicationFramework.Resources.Texts.TextsIde.ShowProjectLoadErrorList : Peldevio.ApplicationFramework.Resources.Texts.TextsIde.DontShowProjectLoadErrorList;
 
         private bool IsTerminalHeadless()
         {
