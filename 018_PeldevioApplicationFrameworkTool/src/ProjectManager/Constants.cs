@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     internal static class Constants
     {
         public const string TerminalAssemblyFolderName = "TerminalAssemblyFolderName";
+        public const string ArtifactFolderName = "ArtifactFolderName";
         public const string AxmlFileExtension = "AxmlFileExtension";
         public const string AxdlFileExtension = "AxdlFileExtension";
         public const string ApdbFileExtension = "ApdbFileExtension";
