@@ -50,5 +50,11 @@ namespace Core.Api.Platform
         // Names the IDE's style helper and the controls tool provider compare with.
         Terminal,
         Unknown,
+
+        // No platform: the desktop network service's platform factory usage names it.
+        None,
+
+        // The name the desktop secure mail's platform factory usage gives every platform.
+        AllPlatforms = All,
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using Core.Api.Service;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -53,7 +54,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
 
         public TemplateMergePathProvider (IDirectoryService directoryService)
         {
-            Assertion.Assert.IsNotNull (directoryService, @"Given directory service may not be null."); // I18N-OFF
+            Assert.IsNotNull (directoryService, @"Given directory service may not be null."); // I18N-OFF
             m_DirectoryService = directoryService;
         }
 

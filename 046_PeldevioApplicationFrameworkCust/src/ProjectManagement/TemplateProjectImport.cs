@@ -84,10 +84,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
 
             // Show result
             string resultMessage = string.Format (MergeUiTextsIde.TemplateProjectImport_Success, successes);
-            MessageBoxIcon icon;
+            PeldevioMessageBoxIcon icon;
             // An empty input gives 0 == 0 and so reports success with the information icon.
             if (successes == totalFilesCount)
-                icon = MessageBoxIcon.Information; // Success
+                icon = PeldevioMessageBoxIcon.Information; // Success
             else
             {
                 // Add error info.
@@ -99,10 +99,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
                 builder.Append (resultMessage);
                 resultMessage = builder.ToString();
 
-                icon = MessageBoxIcon.Warning; // Attention
+                icon = PeldevioMessageBoxIcon.Warning; // Attention
             }
 
-            m_MessageBoxService.Show (resultMessage, MergeUiTextsIde.TemplateProjectImport_ImportResult, MessageBoxButtons.OK, icon, DialogResult.OK);
+            m_MessageBoxService.Show (resultMessage, MergeUiTextsIde.TemplateProjectImport_ImportResult, PeldevioMessageBoxButtons.OK, icon, PeldevioDialogResult.OK);
         }
 
         private Dictionary<Guid, ITemplateProjectInformation> GetExistingTemplateProjects()
@@ -264,16 +264,16 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
         private void ShowReplaceDialog (string existingProjectFilePath, string newProjectFilePath, string message, bool autoReplaceFiles)
         {
             // With autoReplaceFiles the dialog is never shown and the answer is always Yes.
-            DialogResult result = autoReplaceFiles 
-                ? DialogResult.Yes 
-                : m_MessageBoxService.Show (message, MergeUiTextsIde.TemplateProjectImport_ImportResult, MessageBoxButtons.YesNo, MessageBoxIcon.Question, DialogResult.Yes);
+            PeldevioDialogResult result = autoReplaceFiles 
+                ? PeldevioDialogResult.Yes 
+                : m_MessageBoxService.Show (message, MergeUiTextsIde.TemplateProjectImport_ImportResult, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.Yes);
             
             // No skips only the current file, and the batch continues with the next one.
-            if (result == DialogResult.No)
+            if (result == PeldevioDialogResult.No)
                 throw new ImportException (string.Format (MergeUiTextsIde.TemplateProjectImport_DeclineReplace, existingProjectFilePath, newProjectFilePath));
 
             // Cancel is the only answer that raises a fatal exception, which ends the whole batch.
-            if (result == DialogResult.Cancel)
+            if (result == PeldevioDialogResult.Cancel)
                 throw new ImportException (MergeUiTextsIde.TemplateProjectImport_ImportCanceled, null, true);
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Peldevio.ApplicationFramework.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectManagement
 {

@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Tools.DebugLogger
         /// The log configuration is reset while files are copied and always read back afterwards,
         /// whether or not the user picked a folder.
         /// </summary>
-        protected override void CopyLogToUsbMemory(bool alwaysShowStorageSelector)
+        protected override void CopyLogToUsbMemory(ExportLocation exportDebugLogAction)
         {
             ILoggerRepository repository = LogManager.GetRepository(Assembly.GetCallingAssembly());
             repository.ResetConfiguration();

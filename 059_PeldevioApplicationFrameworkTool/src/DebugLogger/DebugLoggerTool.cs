@@ -1,9 +1,7 @@
 using System.Windows;
-using Core.Api.Administration;
 using Core.Api.Service;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Interfaces.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 
 

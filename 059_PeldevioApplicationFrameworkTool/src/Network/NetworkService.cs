@@ -4,9 +4,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Platform;
-using Core.ApplicationFramework.Api.Interfaces.ModularWorkstationFramework;
-using InterfacesCF.Interfaces.Services;
-using InterfacesCF.Interfaces.Utility;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Network
@@ -78,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.Network
 		protected void ShowIpSettings()
 		{
 		}
-		void INetworkService.ShowIpSettings()
+		void INetworkService.LegacyShowIpSettings()
 		{
 			ShowIpSettings();
 		}

@@ -2,15 +2,10 @@ using System;
 using System.Diagnostics;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Tools.Screen;
-using Core.Api.Tools.View;
 using System.Net.NetworkInformation;
 using Core.Api.Tools;
-using Core.Api.Component;
-using Core.Api.Screen;
-using ScreenCommon;
 
 using log4net;
-using Common.Tools;
 using Microsoft.Win32;
 
 namespace Peldevio.ApplicationFramework.Tools.SystemInformation
@@ -44,17 +39,17 @@ namespace Peldevio.ApplicationFramework.Tools.SystemInformation
         }
 
         /// <summary>
-        /// Returns 0 when no counter could be created. The cast to short drops the fractional part
+        /// Returns 0 when no counter could be created. The cast to ushort drops the fractional part
         /// of the counter value.
         /// </summary>
-        protected override short CPULoad
+        protected override ushort CPULoad
         {
             get
             {
                 if (performanceCounter == null)
                     return 0;
                 else
-                    return (short)performanceCounter.NextValue();
+                    return (ushort)performanceCounter.NextValue();
             }
         }
 

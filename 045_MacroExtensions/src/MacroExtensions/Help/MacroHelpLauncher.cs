@@ -69,7 +69,7 @@ namespace MacroExtensions.Help
         // The error text shown is the general user guide message, reused here for macro help.
         ServiceContainerCF.GetService<IMessageBoxServiceIde>().Show(
           string.Format(TextsIde.AnErrorOccuredWhileOpeningThePDF, TextsIde.UsersGuide), TextsIde.Error,
-          MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.OK);
+          PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
       }
     }
 
