@@ -6,7 +6,6 @@ using Core.Utilities.Assertion;
 using MacroExtensions.Feature;
 using MacroExtensions.Macro.Screen;
 using MacroExtensions.Tools;
-using Peldevio.ApplicationFramework.Controls.Designer.Editor;
 using Peldevio.ApplicationFramework.Tools;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 

@@ -1,5 +1,5 @@
 using System;
-using Peldevio.ApplicationFramework.Common.Service;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Transfer

@@ -25,6 +25,9 @@ namespace Core.Api.Feature
         Accessible = None,
         VendorOnly = High,
         System = High,
-        CoreIde = High
+        CoreIde = High,
+        LOW = Low,
+        SecurityOfficer = High,
+        Basic = Low
     }
 }

@@ -56,5 +56,8 @@ namespace Core.Api.Platform
 
         // The name the desktop secure mail's platform factory usage gives every platform.
         AllPlatforms = All,
+
+        // The IDE needle appearance tool's name for the Compact Framework platform.
+        Cf = WindowsCE,
     }
 }

@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Controls.CircularMeter
     using Core.Api.RuntimeControl;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using Core.Common.Feature;
     using Peldevio.ApplicationFramework.Common.Tools;
     using Peldevio.ApplicationFramework.Controls.Controls;
     using Peldevio.ApplicationFramework.Interfaces.Controls.CircularMeter;

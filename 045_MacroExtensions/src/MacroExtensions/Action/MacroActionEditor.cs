@@ -1,5 +1,4 @@
 using MacroExtensions.Resources;
-using Peldevio.ApplicationFramework.Interfaces.AddIn;
 using Peldevio.ApplicationFramework.Tools;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ namespace MacroExtensions.Action
 	/// Settings panel for a macro action. Parameter 0 holds the screen name, and for
 	/// button-triggered actions parameter 1 holds the button name.
 	/// </summary>
-	public class MacroActionEditor : Peldevio.ApplicationFramework.Controls.Action.ActionEditor
+	public class MacroActionEditor : Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ActionEditor
 	{
         private Peldevio.ApplicationFramework.Controls.ScreenBrowseControl.ScreenBrowserComboBox? _screenCombobox;
         private Peldevio.ApplicationFramework.Controls.ImageTextComboBox? _buttonCombobox;
@@ -39,7 +38,7 @@ namespace MacroExtensions.Action
             BindProjectManager();
         }
 
-        protected override Peldevio.ApplicationFramework.Interfaces.IAction Action
+        protected override IAction Action
         {
             get => base.Action;
             // Assigning an action rebuilds both combo boxes from its stored parameters, so the

@@ -121,5 +121,15 @@ namespace MacroExtensions.Macro
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.makeMacroEditor_Paint);
 			this.ResumeLayout(false);
 		}
+
+		/// <summary>
+		/// The macro file of the initial macro (no code shows its name: the member's own name stands).
+		/// </summary>
+		public const string InitialMacroName = "InitialMacroName";
+
+		/// <summary>
+		/// The macro file of the background macro (no code shows its name: the member's own name stands).
+		/// </summary>
+		public const string BackgroundMacroName = "BackgroundMacroName";
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using ControlsIde.ImageResources;
 
 namespace MacroExtensions.ModelSupport
 {

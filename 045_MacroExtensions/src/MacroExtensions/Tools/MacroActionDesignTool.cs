@@ -12,7 +12,6 @@ namespace MacroExtensions.Tools
   using Peldevio.ApplicationFramework.Interfaces;
   using Peldevio.ApplicationFramework.Tools;
   using MacroExtensions.Feature;
-  using Peldevio.ApplicationFramework.Interfaces.Tools;
 
   ///<summary>
   ///Macro Action Design Tool

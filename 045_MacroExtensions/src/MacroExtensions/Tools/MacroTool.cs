@@ -5,7 +5,6 @@ using Core.Api.Feature;
 using Core.Api.RuntimeControl;
 using Core.Api.Utilities;
 using Core.Utilities.Assertion;
-using Toolkit.Services;
 
 namespace MacroExtensions.Tools
 {

@@ -8,7 +8,6 @@ namespace Peldevio.ApplicationFramework.Tools.Controls.CircularMeter.Private
     using Core.Api.ProjectTarget;
     using Core.Api.Service;
     using Core.Api.Utilities;
-    using Core.Common.Feature;
     using Peldevio.ApplicationFramework.Controls.Controls;
     using Peldevio.ApplicationFramework.Interfaces.Controls.CircularMeter;
 
@@ -41,8 +40,9 @@ namespace Peldevio.ApplicationFramework.Tools.Controls.CircularMeter.Private
 
             this.needleNames = new Dictionary<TargetPlatform, IList<string>>();
             // Every TargetPlatform value gets an empty list up front, so indexing by platform in
-            // GetList and RegisterNeedleNames never throws for a defined value.
-            Enum.GetValues(typeof(TargetPlatform)).Cast<TargetPlatform>().Each(this.Add);
+            // GetList and RegisterNeedleNames never throws for a defined value; a value with several
+            // names is added once.
+            Enum.GetValues(typeof(TargetPlatform)).Cast<TargetPlatform>().Distinct().Each(this.Add);
         }        
 
         #region Helper Methods
