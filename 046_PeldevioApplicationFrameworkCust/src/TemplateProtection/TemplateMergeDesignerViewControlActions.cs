@@ -3,7 +3,6 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.DataLogger;
-using Peldevio.ApplicationFramework.Tools.DataLogger.Designer;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.TemplateProtection
 {

@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Resources;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectManagement;
@@ -225,7 +224,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ViewModels
 
             // Yes is the default button. Any answer other than Yes leaves the file and the list
             // untouched.
-            if ( messageBox.Show( String.Format( MergeUiTextsIde.InstalledTemplateProjects_ReallyRemoveProject, templateProject.ProjectName ), MergeUiTextsIde.InstalledTemplateProjects_ConfirmDelete, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, DialogResult.Yes ) != DialogResult.Yes )
+            if ( messageBox.Show( String.Format( MergeUiTextsIde.InstalledTemplateProjects_ReallyRemoveProject, templateProject.ProjectName ), MergeUiTextsIde.InstalledTemplateProjects_ConfirmDelete, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.Yes ) != PeldevioDialogResult.Yes )
             {
                 return;
             }
@@ -233,7 +232,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ViewModels
             Action fileUnableToBeRemoved = () =>
             {
                 string messageToDisplay = String.Format(MergeUiTextsIde.InstalledTemplateProjects_RemoveProjectFailed, templateProject.ProjectName, templateProject.ZipFileName);
-                messageBox.Show(messageToDisplay, MergeUiTextsIde.InstalledTemplateProjects_CurrentTemplateProject, MessageBoxButtons.OK, MessageBoxIcon.Question, DialogResult.OK);
+                messageBox.Show(messageToDisplay, MergeUiTextsIde.InstalledTemplateProjects_CurrentTemplateProject, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.OK);
             };
 
             try
