@@ -54,7 +54,7 @@ namespace Tests.Tools
         }
 
         [Fact]
-        public void TheDesktopSecureMailSendsTheMessageToTheServerOfItsSettings()
+        public async Task TheDesktopSecureMailSendsTheMessageToTheServerOfItsSettings()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -69,11 +69,12 @@ namespace Tests.Tools
 
                 mail.SendEmail("Panel", "panel@example.com", "operator@example.com", "Alarm", "Tank level high", new List<string>());
 
-                Assert.True(received.Wait(TimeSpan.FromSeconds(10)));
-                Assert.Contains("From: Panel <panel@example.com>", received.Result);
-                Assert.Contains("To: operator@example.com", received.Result);
-                Assert.Contains("Subject: Alarm", received.Result);
-                Assert.Contains("Tank level high", received.Result);
+                Assert.Same(received, await Task.WhenAny(received, Task.Delay(TimeSpan.FromSeconds(10))));
+                string data = await received;
+                Assert.Contains("From: Panel <panel@example.com>", data);
+                Assert.Contains("To: operator@example.com", data);
+                Assert.Contains("Subject: Alarm", data);
+                Assert.Contains("Tank level high", data);
             }
             finally
             {
