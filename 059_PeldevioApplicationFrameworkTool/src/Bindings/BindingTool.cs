@@ -4,6 +4,7 @@ using Core.Controls.Api.Bindings;
 using Core.Controls.Api.Bindings.BindingProviders;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Bindings;
 using System.Collections.Concurrent;
