@@ -16,5 +16,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool Hidden { get; }
         bool Scriptable { get; }
         bool AllowImport { get; }
+
+        // The keys DesignerMetadataAttribute writes under these names.
+        bool AlwaysHidden { get; }
+        bool SupportsHeadless { get; }
     }
 }

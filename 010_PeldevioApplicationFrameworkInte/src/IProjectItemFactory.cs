@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void CopyDesigner(string sourceFilePath, string destFilePath);
         event EventHandler<ProjectItemFactoryEventArgs> GroupCreated;
 
-        IProjectItem CreateGroup<TGroupType>(string group);
+        IProjectItem CreateGroup<TGroupType>(string group) where TGroupType : IProjectItem;
 
         IProjectItem ImportDesigner(string filePath, string newName, bool convertImportIfNeeded);
     }

@@ -36,5 +36,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// describes.
         /// </summary>
         Type GetCreateType(ToolboxItem toolboxItem);
+
+        /// <summary>
+        /// Whether the project may hold more than one designer of the type.
+        /// </summary>
+        bool IsMultipleInstancesSupported(Type type);
     }
 }

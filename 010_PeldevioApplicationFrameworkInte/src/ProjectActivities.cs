@@ -7,6 +7,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         Inactive,
         Build,
-        Save
+        Save,
+
+        // The project is being read.
+        Loading
     }
 }

@@ -1414,5 +1414,17 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("FileSettings_XmlError", resourceCulture);
             }
         }
+        
+        public static string CouldNotFindFileForProjectTransfer {
+            get {
+                return ResourceManager.GetString("CouldNotFindFileForProjectTransfer", resourceCulture);
+            }
+        }
+        
+        public static string DefaultStorageProviderDisplayName {
+            get {
+                return ResourceManager.GetString("DefaultStorageProviderDisplayName", resourceCulture);
+            }
+        }
     }
 }

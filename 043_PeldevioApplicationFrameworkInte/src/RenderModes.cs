@@ -14,6 +14,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// A template screen's default render mode.
         /// </summary>
-        Rotating
+        Rotating,
+
+        // The screen item's name for the default render mode.
+        Repeat = Rotating
     }
 }

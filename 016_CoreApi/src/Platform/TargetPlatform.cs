@@ -50,5 +50,8 @@ namespace Core.Api.Platform
         // Names the IDE's style helper and the controls tool provider compare with.
         Terminal,
         Unknown,
+
+        // The platform the project reads when no target is chosen.
+        Control,
     }
 }

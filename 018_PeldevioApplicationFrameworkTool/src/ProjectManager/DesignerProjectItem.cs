@@ -27,6 +27,7 @@ using Core.Component.Api.ComponentModel;
 using Core.Component.Api.Design;
 using Core.Component.Api.Instantiation;
 using Core.Component.Engine.Design;
+using IDesignerWindow = Core.Component.Engine.Design.IDesignerWindow;
 using IDesignerDocument = Core.Component.Engine.Design.IDesignerDocument;
 using log4net;
 using Peldevio.ApplicationFramework.Attributes;
@@ -2194,7 +2195,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             if (IsLoaded)
             {
-                Dispatcher.CurrentDispatcher.BeginInvoke(new Action(ShowDesignerWindow), DispatcherPriority.ApplicationIdle);
+                Dispatcher.CurrentDispatcher.BeginInvoke(new System.Action(ShowDesignerWindow), DispatcherPriority.ApplicationIdle);
                 return;
             }
 

@@ -112,7 +112,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             TouchBeep = true;
 
             // Runs after the beep defaults, so anything it sets takes precedence over them.
-            this.InitializeDefaultSettings();
+            this.ResetTimeSettings();
 
             // InputDelay
             this.inputDelay = 100;

@@ -127,8 +127,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             var fileList = base.GetVersionedFiles();
 
-            AddReferencedAssemblyFilesOfSolutionProjects(fileList);  
-            AddExtensionFileNamesOfSolutionProjects(fileList);
+            AddReferencedAssemblyFilesToList(fileList);  
+            AddDirectoryFilesToList(fileList);
 
             // The project file itself is removed from the list after the solution-project files
             // are added, so it never appears in the result even if a helper added it.
@@ -208,9 +208,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     return;
                 
                 var referencedAddemblyInfo = new ReferencedAssemblyInfo(fileName);
-                // Referenced projects are added before the list entry, so ListChanged handlers
-                // raised by Add already see them.
-                AddReferencedProjects(referencedAddemblyInfo);
+                // The reference is announced before the list entry is added.
+                OnReferencedAssemblyAdded(referencedAddemblyInfo);
                 ReferencedAssemblies.Add(referencedAddemblyInfo);
             }
             catch (Exception ex)
@@ -236,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (ReferencedAssemblies.Contains(referencedAddemblyInfo))
                 {
                     ReferencedAssemblies.Remove(referencedAddemblyInfo);
-                    RemoveReferencedProjects(referencedAddemblyInfo);
+                    OnReferencedAssemblyRemoved(referencedAddemblyInfo);
                 }
 
                 if (File.Exists(referencedAddemblyInfo.FilePath))
@@ -390,9 +389,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected override void SetAllDirty()
         {
-            // Solution projects are marked dirty before the base call, so both are dirty when the
+            // The build and publish flags are set before the base call, so both are set when the
             // base logic runs.
-            SetDirtyOfSolutionProjects();
+            ResetBuildRequirementsFlags();
             base.SetAllDirty();
         }
         #endregion

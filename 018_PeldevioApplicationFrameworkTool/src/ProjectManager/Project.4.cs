@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
   {
     private IStorageProviderSettings CreateDefaultStorageProviderSettings()
     {
-      return (IStorageProviderSettings) new LocallyHostedProjectStorageProviderSettings((ILocallyHostedStorageProviderSettings) this.storageService.Value.CreateProviderSettings(Texts.DefaultStorageProviderDisplayName, (int) this.CurrentTargetPlatform, (int) this.CurrentTargetPlatformVersion));
+      return (IStorageProviderSettings) new LocallyHostedProjectStorageProviderSettings((ILocallyHostedStorageProviderSettings) this.storageService.Value.CreateProviderSettings(Texts.DefaultStorageProviderDisplayName, this.CurrentTargetPlatform, this.CurrentTargetPlatformVersion));
     }
 
     private bool IsAssemblyReferenced(string filename)
@@ -63,9 +63,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       // -1 marks that no time zone is chosen.
       this.TimeZoneId = -1;
       this.AdjustForDaylightSaving = true;
-      // The region is taken from the current culture only when a target platform is known and both
-      // abqn and abqm allow it.
-      if (this.CurrentTargetPlatform == TargetPlatform.Unknown || abqn == null || !abqm)
+      // The region is taken from the current culture only when a target platform is known and the
+      // target service has a current target with a terminal description.
+      if (this.CurrentTargetPlatform == TargetPlatform.Unknown || this.TargetService == null || !this.HasTerminalDescription())
         return;
       this.SetRegionFromCurrentCulture();
     }
@@ -249,7 +249,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         // handle is closed here and opening is refused. Only when OpenExisting throws
         // WaitHandleCannotBeOpenedException is this instance the first, and it then creates and
         // holds the mutex.
-        this.buildMutex = Mutex.OpenExisting(abql);
+        this.buildMutex = Mutex.OpenExisting(this.ProjectMutexName);
         if (this.buildMutex != null)
         {
           this.buildMutex.Close();
@@ -261,7 +261,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       }
       catch (WaitHandleCannotBeOpenedException)
       {
-        this.buildMutex = new Mutex(false, abql);
+        this.buildMutex = new Mutex(false, this.ProjectMutexName);
       }
     }
 
@@ -277,7 +277,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     private void UpdateProjectVersion()
     {
-      // The project is saved only when the stored version differs from abqi. A project that
+      // The project is saved only when the stored version differs from Build. A project that
       // already has that version causes no write.
       if (!(this.compilerVersion != Build))
         return;
@@ -293,22 +293,18 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     private void UpdateFeatureDependencies()
     {
       IFeatureSecurityServiceIde service = ServiceContainerCF.GetService<IFeatureSecurityServiceIde>();
-      ISecuredFeature[] array = service.GetAllActiveFeatures().Where<ISecuredFeature>((Func<ISecuredFeature, bool>) (f => !string.IsNullOrEmpty(f.FeatureName))).ToArray<ISecuredFeature>();
+      ISecuredFeature[] array = service.GetAllActiveFeatures().Where<ISecuredFeature>((Func<ISecuredFeature, bool>) (f => !string.IsNullOrEmpty(f.FriendlyName))).ToArray<ISecuredFeature>();
       // Only active features with a non-empty name are recorded as dependencies.
-      List<FeatureDependency> featureDependencyList = new List<FeatureDependency>(((IEnumerable<ISecuredFeature>) array).Select<ISecuredFeature, FeatureDependency>((Func<ISecuredFeature, FeatureDependency>) (feature => new FeatureDependency()
-      {
-        FeatureName = feature.FeatureName,
-        FeatureDeliveryType = feature.DeliveryType
-      })));
+      List<FeatureDependency> featureDependencyList = new List<FeatureDependency>(((IEnumerable<ISecuredFeature>) array).Select<ISecuredFeature, FeatureDependency>((Func<ISecuredFeature, FeatureDependency>) (feature => new FeatureDependency(feature.GetType(), feature.FriendlyName, feature.InternalId, feature.IsEssential))));
       CheckFeatureDependenciesForHashConflicts((IList<FeatureDependency>) featureDependencyList);
-      // The union matches entries by FeatureName only. On a name clash the entry from the
+      // The union matches entries by FriendlyName only. On a name clash the entry from the
       // active-feature list wins, because it comes first, so stored dependencies stay only for
       // features that are no longer active.
-      List<FeatureDependency> list = ((IEnumerable<FeatureDependency>) featureDependencyList).Union<FeatureDependency>((IEnumerable<FeatureDependency>) this.FeatureDependencies, (first, second) => first.FeatureName == second.FeatureName, dependency => dependency.FeatureName.GetHashCode()).ToList<FeatureDependency>();
-      var unnamedFeatureTypes = service.GetAllFeatures().OfType<ISecuredFeature>().Where<ISecuredFeature>(feature => string.IsNullOrEmpty(feature.FeatureName)).Select<ISecuredFeature, Type>(feature => feature.GetType()).ToSet<Type>();
+      List<FeatureDependency> list = ((IEnumerable<FeatureDependency>) featureDependencyList).Union<FeatureDependency>((IEnumerable<FeatureDependency>) this.FeatureDependencies, (first, second) => first.FriendlyName == second.FriendlyName, dependency => dependency.FriendlyName.GetHashCode()).ToList<FeatureDependency>();
+      var unnamedFeatureTypes = service.GetAllFeatures().OfType<ISecuredFeature>().Where<ISecuredFeature>(feature => string.IsNullOrEmpty(feature.FriendlyName)).Select<ISecuredFeature, Type>(feature => feature.GetType()).ToSet<Type>();
       // Features without a name are tracked by their type name. Any stored dependency whose name
       // equals such a type name is dropped.
-      list.RemoveAll(dependency => unnamedFeatureTypes.Any<Type>(type => type.Name == dependency.FeatureName));
+      list.RemoveAll(dependency => unnamedFeatureTypes.Any<Type>(type => type.Name == dependency.FriendlyName));
       // The list is cleared and refilled in place instead of being replaced, so holders of the
       // same list instance see the result.
       this.FeatureDependencies.Clear();

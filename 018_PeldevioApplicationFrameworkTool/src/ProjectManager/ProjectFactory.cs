@@ -153,7 +153,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         protected virtual IProject OpenProject(string filePath, out bool isProjectDirtyByConversion)
         {
-            Assert.IsNotNull(filePath, Strings.ArgumentNull_Str);
+            Assert.IsNotNull(filePath, Common.Interface.LoggingConstants.ArgumentNull);
 
             ProjectDocument document;
 
@@ -172,8 +172,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (!VerifyProjectVersion(document))
                     return null;
 
-                var targetInfo = targetSupportChecker.Value.CheckTargetForGuid(filePath);
-                if (!targetInfo.IsSupportedByProject)
+                var targetInfo = targetSupportChecker.Value.GetTargetTypeSupport(filePath);
+                if (!targetInfo.IsCompiledTarget)
                 {
                     // Listeners are notified before the blocking message box is shown.
                     FireProjectOpenFailed(Interfaces.ErrorCodes.ProjectContainsUnsupportedTarget, filePath, TextsIde.ProjectContainsUnsupportedTargetDesc);
@@ -514,7 +514,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             serializer.SerializeToFile(project, fileName);
 
             // True only when no designer item is still marked unsaved after serializing.
-            return project.GetDesignerProjectItems().OfType<DesignerProjectItem>().Any(item => item.IsUnsaved) == false;
+            return project.GetDesignerProjectItems().OfType<DesignerProjectItem>().Any(item => ((IProjectItem)item).IsDirty) == false;
         }
 
         /// <summary>
@@ -628,7 +628,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             #region Build displayed error message
             // The message uses the brand constant for the minimum version, while the comparison
             // uses the brand service value.
-            errorDescription = string.Format(TextsIde.ProjectToOldFor3xUpgrade, Constants.MinimumVersionRequiredToUpgradeToNextMajorVersion);
+            errorDescription = string.Format(TextsIde.ProjectToOldFor3xUpgrade, Common.Brand.BrandConstants.MinimumVersionRequiredToUpgradeToNextMajorVersion);
             #endregion
             #region Report error
             FireProjectOpenFailed(Interfaces.ErrorCodes.ProjectCanNotBeOpenedError_ProjectVersionTooLow

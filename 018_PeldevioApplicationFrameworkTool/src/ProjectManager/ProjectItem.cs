@@ -2,6 +2,7 @@ using Core.Api.Utilities;
 using Core.Api.Service;
 using Core.Component.Api.Design;
 using Core.Component.Api.ComponentModel;
+using Peldevio.ApplicationFramework.Common.Brand;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Extensions;
@@ -444,7 +445,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         protected virtual void SetAndFireDirtyIfNotAlready()
         {
             // Nothing is dirtied while the project is loading.
-            if (ProjectManager.ProjectActivity == ProjectActivity.Loading)
+            if (ProjectManager.ProjectActivity == ProjectActivities.Loading)
             {
                 return;
             }

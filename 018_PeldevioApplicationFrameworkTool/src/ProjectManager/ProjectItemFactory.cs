@@ -224,7 +224,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 if (!IsValidName(newName, ref message))
                 {
-                    if (ProjectManager.ProjectManagerUI.ShowGetInvalidNameDialog(oldName, string.Empty, message, out newName) != MessageBoxResult.OK)
+                    if (ProjectManager.ProjectManagerUI.ShowGetInvalidNameDialog(oldName, string.Empty, message, out newName) != System.Windows.Forms.DialogResult.OK)
                     {
                         return null;
                     }
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     // still change it.
                     newName = project.GetNextFreeName(newName);
 
-                    if (ProjectManager.ProjectManagerUI.ShowGetNewNameDialog(oldName, newName, out newName) != MessageBoxResult.OK)
+                    if (ProjectManager.ProjectManagerUI.ShowGetNewNameDialog(oldName, newName, out newName) != System.Windows.Forms.DialogResult.OK)
                     {
                         return null;
                     }
@@ -362,7 +362,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             LoadHdrFile(importPath);
 
             DesignerProjectItem designer = CreateDesigner(designerType);
-            designer.Load(importPath);
+            ((IProjectItem)designer).Load(importPath);
 
             // The source path is passed here, not the temporary one. The temporary folder is
             // deleted straight afterwards.
@@ -609,7 +609,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // The group is derived from the type, so items of the same type land in the same
             // group.
-            designerProjectItem.Group = DesignerProjectItem.GetGroupNameFromType(designerType);
+            ((IProjectItem)designerProjectItem).Group = DesignerProjectItem.GetGroupNameFromType(designerType);
 
             return designerProjectItem;
         }

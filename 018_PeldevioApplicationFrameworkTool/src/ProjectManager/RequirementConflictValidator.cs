@@ -14,7 +14,6 @@ using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation;
 
-using static Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements.SerialPortSystemRequirement;
 using ApplicationSerialPortType = Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
@@ -241,7 +240,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 						&& (int)ignoredSerialPort.Value != (int)serialPortCollision.Key.SerialPortType
 						&& ignoredSerialPort.Value != 0
 						&& serialPortCollision.Key.SerialPortType != 0)
-					.Select(ignoredSerialPort => new SerialPortRequirement(ignoredSerialPort.Key, ignoredSerialPort.Value)))
+					.Select(ignoredSerialPort => new SerialPortRequirement(ignoredSerialPort.Key, (Core.Api.RuntimeRequirement.SerialPortType)ignoredSerialPort.Value)))
 				.GroupBy(serialPortRequirement => serialPortRequirement, serialPortRequirement => $"{serialPortRequirement.PortNumber}")
 				.ToList()
 				.AsReadOnly();

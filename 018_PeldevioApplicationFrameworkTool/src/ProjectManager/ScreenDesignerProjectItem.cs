@@ -11,6 +11,7 @@ using log4net;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 using Core.Utilities.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
@@ -1356,7 +1357,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 m_DesignerHost.RootComponent.Dispose();
             }
 
-            m_DesignerHost.Dispose();
+            ((IDisposable)m_DesignerHost).Dispose();
             m_DesignerHost = null;
         }
 

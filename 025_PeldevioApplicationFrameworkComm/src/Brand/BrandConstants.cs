@@ -86,5 +86,8 @@ namespace Peldevio.ApplicationFramework.Common.Brand
         public const string AlwaysShow = "1";
         public const string Hide = "Hide";
         public const string RegistrationCodeSeedDefaultValue = RegistrationCodeSeed;
+
+        // The base name of the application's own designer (no code shows it; the member's name).
+        public const string ApplicationName = "ApplicationName";
     }
 }

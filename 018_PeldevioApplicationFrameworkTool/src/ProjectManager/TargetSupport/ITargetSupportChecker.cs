@@ -11,6 +11,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.TargetSupport
         /// </summary>
         /// <param name="peldevioProjectFile"></param>
         /// <returns></returns>
-        TargetTypeSupport GetTargetSupport(string peldevioProjectFile);
+        TargetTypeSupport GetTargetTypeSupport(string peldevioProjectFile);
     }
 }
