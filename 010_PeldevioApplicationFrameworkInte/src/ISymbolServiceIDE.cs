@@ -23,6 +23,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         string AddSymbol(string symbolPath);
         string AddSymbol(string fileName, Stream stream);
+        void AddSymbols(IEnumerable<string> symbolPaths);
         void RemoveSymbol(string symbolName);
         ISymbolInfo GetSymbolInfo(string symbolName);
         IList<ISymbolInfo> GetSymbolList();

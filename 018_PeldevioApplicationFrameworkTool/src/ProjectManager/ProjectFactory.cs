@@ -193,7 +193,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // The upgrade assistant step needs the original value.
                 var preConversionVersion = PreConversionParsing.GetProductVersionOfXmlDocument(document.Document);
 
-                var featuresToCheck = PreConversionParsing.GetProductFeatures(document.Document);
+                var featuresToCheck = PreConversionParsing.RetrieveFeatureDependencies(document.Document);
                 if (!featureDependencyValidator.Value.CheckFeatureState(featuresToCheck))
                     return null;
                 // This runs only after the feature check passes, so a project that fails the
