@@ -19,7 +19,7 @@ namespace Core.Component.Engine.Design
     /// change and transaction events, and loads, saves and creates the document through its
     /// CodeDOM designer loader.
     /// </summary>
-    internal sealed class DesignerHost : IPeldevioDesignerHost, IDesignerLoaderHost, IContainer, IServiceContainer,
+    internal sealed class DesignerHost : ProxiedObjectBase, IPeldevioDesignerHost, IDesignerLoaderHost, IContainer, IServiceContainer,
         IComponentChangeService, IExtenderProviderService, IExtenderListService, IDesignerHostTransaction, IDisposable
     {
         private readonly ServiceContainer m_ServiceContainer;

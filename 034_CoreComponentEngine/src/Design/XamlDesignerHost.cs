@@ -9,7 +9,7 @@ namespace Core.Component.Engine.Design
     /// <summary>
     /// Class definition <see cref="XamlDesignerHost"/>
     /// </summary>
-    internal sealed class XamlDesignerHost : IPeldevioDesignerHost, IExtenderProviderService, IDesignerHostTransaction, IContainer, IDisposable
+    internal sealed class XamlDesignerHost : ProxiedObjectBase, IPeldevioDesignerHost, IExtenderProviderService, IDesignerHostTransaction, IContainer, IDisposable
     {
         private readonly Container m_Container;
         private readonly ServiceContainer m_ServiceContainer = new ServiceContainer();

@@ -21,5 +21,9 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         /// A ForceIO driver; a Gen2 driver of the same protocol name replaces it.
         /// </summary>
         ForceIO = 3,
+
+        // The names the project factory's driver check uses: a Gen2 driver, and the older (MPD) one.
+        Gen2Format = GEN2,
+        LegacyFormat = MPD,
     }
 }
