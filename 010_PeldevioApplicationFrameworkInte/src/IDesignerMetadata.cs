@@ -13,12 +13,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool Deletable { get; }
         bool LoadOnStartup { get; }
         bool AllowMultiple { get; }
-        bool Hidden { get; }
+        bool AlwaysHidden { get; }
         bool Scriptable { get; }
         bool AllowImport { get; }
-
-        // The keys DesignerMetadataAttribute writes under these names.
-        bool AlwaysHidden { get; }
         bool SupportsHeadless { get; }
     }
 }

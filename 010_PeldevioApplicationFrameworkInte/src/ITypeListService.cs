@@ -36,10 +36,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// describes.
         /// </summary>
         Type GetCreateType(ToolboxItem toolboxItem);
-
-        /// <summary>
-        /// Whether the project may hold more than one designer of the type.
-        /// </summary>
+        bool IsDesignerTypeAddable(Type registeredDesignerType);
         bool IsMultipleInstancesSupported(Type type);
+        void SetupTypeDescriptionProviders();
     }
 }
