@@ -12,15 +12,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     {
         private const string ApplicationIconFileName = "App.ico";
 
+        // The dependencies a new project is given; no code reads them.
         private readonly List<Dotnet> projectDependencies = new List<Dotnet>();
 
         /// <summary>
-        /// Days before a licence expires from which a warning is shown; a new project takes 90.
+        /// A new project sets it to 90; no code reads it.
         /// </summary>
         internal int ExpirationWarningDays { get; set; }
 
         /// <summary>
-        /// The version given to the project's assembly; a new project has none.
+        /// A new project sets it to an empty string; no code reads it.
         /// </summary>
         internal string AssemblyVersion { get; set; }
 
