@@ -59,5 +59,8 @@ namespace Core.Api.Platform
 
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
+
+        // The platform the project reads when no target is chosen.
+        Control,
     }
 }
