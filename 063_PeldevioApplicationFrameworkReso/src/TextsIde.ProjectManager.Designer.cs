@@ -167,5 +167,35 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ShowProjectLoadErrorList", resourceCulture);
             }
         }
+        
+        public static string ProjectSizeToolStripLabel_3xTargetSize {
+            get {
+                return ResourceManager.GetString("ProjectSizeToolStripLabel_3xTargetSize", resourceCulture);
+            }
+        }
+        
+        public static string ProjectSizeToolStripLabel_3xTargetSizeSDCardSize {
+            get {
+                return ResourceManager.GetString("ProjectSizeToolStripLabel_3xTargetSizeSDCardSize", resourceCulture);
+            }
+        }
+        
+        public static string ProjectSizeToolStripLabel_3xTerminalMemorySizeWithAdditionSize {
+            get {
+                return ResourceManager.GetString("ProjectSizeToolStripLabel_3xTerminalMemorySizeWithAdditionSize", resourceCulture);
+            }
+        }
+        
+        public static string ProjectSizeToolStripLabel_3xTerminalMemorySizeWithAdditionSizeAndSDCardStorage {
+            get {
+                return ResourceManager.GetString("ProjectSizeToolStripLabel_3xTerminalMemorySizeWithAdditionSizeAndSDCardStorage", resourceCulture);
+            }
+        }
+        
+        public static string SystemSettingsNoLongerSupported_Sensitive_Removed {
+            get {
+                return ResourceManager.GetString("SystemSettingsNoLongerSupported_Sensitive_Removed", resourceCulture);
+            }
+        }
     }
 }

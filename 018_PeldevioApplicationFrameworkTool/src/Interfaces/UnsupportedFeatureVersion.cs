@@ -47,5 +47,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         V8_10 = OpcUaCertificates,
         V9_50 = ProjectTransferPassword,
         V10_50 = OpcUaNonSecureConnections,
+
+        // Versions the upgrade assistant's dialog sets apart (system settings, information
+        // messages); no detector feature names them yet, so they follow the last step.
+        V4_0 = MaximumVersion + 1,
+        V4_2_SP3 = MaximumVersion + 2,
     }
 }

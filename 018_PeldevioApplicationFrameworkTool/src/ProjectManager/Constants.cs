@@ -7,7 +7,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     internal static class Constants
     {
         public const string TerminalAssemblyFolderName = "TerminalAssemblyFolderName";
-        public const string ArtifactFolderName = "ArtifactFolderName";
+        // The artifacts folder CompressedProjectGenerator's remarks name.
+        public const string ArtifactFolderName = ".artifacts";
         public const string AxmlFileExtension = "AxmlFileExtension";
         public const string AxdlFileExtension = "AxdlFileExtension";
         public const string ApdbFileExtension = "ApdbFileExtension";

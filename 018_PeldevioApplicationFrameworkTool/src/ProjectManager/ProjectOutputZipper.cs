@@ -2,6 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
     using System.IO;
     using Peldevio.ApplicationFramework.Common.Utilities;
+    using Peldevio.Compression;
 
     /// <summary>
     /// Zips the contents of a project output directory.  This is 
@@ -42,7 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // The output directory is deleted only after the archive is closed by the using block,
             // so the zip is complete first.
-            fileHelper.DeleteDirectory(path, recursive: true);
+            fileHelper.DeleteDirectory(path, false);
 
             if (!string.IsNullOrEmpty(clonedFilePath))
             {

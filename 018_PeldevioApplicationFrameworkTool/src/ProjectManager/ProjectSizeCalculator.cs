@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text.Json.Nodes;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
@@ -27,6 +28,7 @@ internal partial class ProjectSizeCalculator
 
 	private readonly ILazy<IProjectManager> projectManager;
 	private readonly ILazy<IStorageService> storageService;
+	private readonly ILazy<IOpcClientServiceIde> opcClientService;
 	private readonly ILazy<ITargetService> targetService;
 	private readonly ILazy<IProjectExportSettingsService> projectExportSettingsService;
 	private readonly ILazy<IFileBlacklistService> fileBlacklistService;
@@ -51,7 +53,7 @@ internal partial class ProjectSizeCalculator
 	{
 		this.projectManager = projectManager;
 		this.storageService = storageService;
-		this.qpf = opcClientService;
+		this.opcClientService = opcClientService;
 		this.targetService = targetService;
 		this.projectExportSettingsService = projectExportSettingsService;
 		this.fileBlacklistService = fileBlacklistService;
@@ -63,6 +65,17 @@ internal partial class ProjectSizeCalculator
 	public long GetRuntimeBinariesSize()
 	{
 		return this.CalculateRuntimeBinariesSize();
+	}
+
+	/// <summary>
+	/// Estimates the size of the application package built from the published binaries. The
+	/// package holds the same binaries; no compression is assumed, so it takes the project size.
+	/// </summary>
+	/// <param name="projectSize">The estimated project size in bytes.</param>
+	/// <returns>Size of the package in bytes</returns>
+	public double GetPackageSize(double projectSize)
+	{
+		return projectSize;
 	}
 
 	/// <summary>Calculates the size of a runtime binaries</summary>
@@ -148,7 +161,7 @@ internal partial class ProjectSizeCalculator
 		// twice along with the .NET moniker. It therefore finds only binaries published for the
 		// architecture of the machine running this tool.
 		var runtimeBinaries = Path.Combine(projectPath,
-			$"{SettingsManager.RuntimeBinariesLocalPath}{RuntimeInformation.OSArchitecture.ToString().ToLower()}{SettingsManager.DotnetPlatformFolderSeparator}{DotNetConfig.DotNetMoniker}{SettingsManager.DotnetPlatformFolderSeparator}{RuntimeInformation.OSArchitecture.ToString().ToLower()}");
+			$"{SettingsManager.RuntimeBinariesLocalPath}{RuntimeInformation.OSArchitecture.ToString().ToLower()}{SettingsManager.DotnetPlatformFolderSeparator}{DotNetSdkConfig.DotNetMoniker}{SettingsManager.DotnetPlatformFolderSeparator}{RuntimeInformation.OSArchitecture.ToString().ToLower()}");
 
 		// No published runtime folder means nothing has been published yet, so the binaries size
 		// is 0 instead of an error.
@@ -369,10 +382,10 @@ internal partial class ProjectSizeCalculator
 
 		// No client service or no global controller means no non-volatile tags can be counted, so
 		// 0 is returned.
-		if (qpf.Value == null || ((IOpcClientServiceCF)qpf.Value).GlobalController == null)
+		if (opcClientService.Value == null || ((IOpcClientServiceCF)opcClientService.Value).GlobalController == null)
 			return nonVolatileTableSize;
 
-		var nonVolatileDataItemsList = ((IOpcClientServiceCF)qpf.Value).GlobalController.NonVolatileDataItems.ToList();
+		var nonVolatileDataItemsList = ((IOpcClientServiceCF)opcClientService.Value).GlobalController.NonVolatileDataItems.ToList();
 
 		if (nonVolatileDataItemsList.Any())
 		{

@@ -282,7 +282,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		/// </summary>
 		protected override void RegisterServices()
 		{
-			base.RegisterService<Peldevio.ApplicationFramework.Interfaces.IProjectSizeServiceIde>();
+			base.RegisterService<IProjectSizeServiceIde>();
 		}
 
 		private void OnProjectChanged(object sender, System.EventArgs e)
@@ -307,21 +307,21 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		{
 			// The project size has to be set before the package size, which is computed from it a
 			// few lines below.
-			ProjectSizeMemorySize = projectSizeCalculator.GetProjectSize();
+			ProjectSizeMemorySize = projectSizeCalculator.GetRuntimeBinariesSize();
 
-			AlarmServerDatabaseMemorySize = projectSizeCalculator.GetAlarmServerDatabaseSize();
+			AlarmServerDatabaseMemorySize = projectSizeCalculator.GetAlarmDatabaseSize();
 
-			NonVolatileMemorySize = projectSizeCalculator.GetNonVolatileMemorySize();
+			NonVolatileMemorySize = projectSizeCalculator.GetNonVolatileTagsSize();
 
 			AuditTrailMemorySize = projectSizeCalculator.GetAuditTrailSize();
 
-			DataLoggerDatabaseMemorySize = projectSizeCalculator.GetDataLoggerDatabaseSize();
+			DataLoggerDatabaseMemorySize = projectSizeCalculator.GetVolatileDataLoggerSize();
 
-			RecipeDatabaseMemorySize = projectSizeCalculator.GetRecipeDatabaseSize();
+			RecipeDatabaseMemorySize = projectSizeCalculator.GetVolatileRecipeSize();
 
-			DatabaseAdditionalMemorySize = projectSizeCalculator.GetDatabaseAdditionalSize();
+			DatabaseAdditionalMemorySize = projectSizeCalculator.GetDatabaseIncrementSize();
 
-			DatabaseMemorySize = projectSizeCalculator.GetDatabaseSize();
+			DatabaseMemorySize = projectSizeCalculator.GetProjectDatabaseSize();
 
 			// Uses the backing field that ProjectSizeMemorySize just set, so this step must stay
 			// after the project size step.

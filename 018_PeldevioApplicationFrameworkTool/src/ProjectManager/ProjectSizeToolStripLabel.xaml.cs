@@ -5,6 +5,7 @@ using Core.Api.Service;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.Utilities;
+using Peldevio.ApplicationFramework.Tools.Storage;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
@@ -101,6 +102,18 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private void ReoSizeChanged(object sender, EventArgs e)
         {
             UpdateSize();
+        }
+
+        /// <summary>
+        /// Shows the current sizes; a project whose database lies on the SD card counts as having
+        /// a package. Nothing to show empties the label.
+        /// </summary>
+        private void UpdateSize()
+        {
+            var storageSettings = projectManager.Value?.Project?.StorageProviderSettings as LocallyHostedProjectStorageProviderSettings;
+            ProjectSizeModel model = GetSizeModel(storageSettings != null && storageSettings.StorageLocationIsSdCard);
+            Text = model?.Text ?? string.Empty;
+            ToolTip = model?.SizeToolTip;
         }
 
         private ProjectSizeModel GetSizeModel(bool hasPackage)

@@ -35,5 +35,8 @@ namespace Peldevio.Compression.Interfaces
 
         /// <summary>Extracts every entry below the folder, overwriting files there.</summary>
         void ExtractAll(string path);
+
+        /// <summary>Adds the files below the folder that match the pattern, under their paths relative to it, and writes the archive.</summary>
+        void AddDirectory(string path, string searchPattern, SearchOption searchOption);
     }
 }

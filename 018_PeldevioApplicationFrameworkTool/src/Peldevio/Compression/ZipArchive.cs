@@ -89,6 +89,18 @@ namespace Peldevio.Compression
                 m_ZipFile.ExtractAll(path, ExtractExistingFileAction.OverwriteSilently);
             }
 
+            public void AddDirectory(string path, string searchPattern, SearchOption searchOption)
+            {
+                string root = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                foreach (string file in Directory.GetFiles(root, searchPattern, searchOption))
+                {
+                    string folderInArchive = Path.GetDirectoryName(file).Substring(root.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                    m_ZipFile.UpdateFile(file, folderInArchive);
+                }
+
+                m_ZipFile.Save();
+            }
+
             public void Dispose()
             {
                 m_ZipFile.Dispose();

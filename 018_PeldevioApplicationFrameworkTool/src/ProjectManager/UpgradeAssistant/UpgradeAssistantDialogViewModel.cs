@@ -18,6 +18,7 @@ using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported.Detector;
 using Core.Api.Utilities;
+using SoftwareVersionDefinition = Peldevio.ApplicationFramework.Interfaces.UnsupportedFeatureVersion;
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.UpgradeAssistant
 {
     internal sealed class UpgradeAssistantDialogViewModel : DialogBaseViewModel
@@ -195,8 +196,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.UpgradeAssistant
             // Reads the project file again from disk rather than using the loaded project, so the
             // detector sees the file as saved. A failure here is not caught and propagates out of
             // the constructor.
-            IProjectDocument document = new ProjectDocument(documentIoHelper.LoadFile(_projectManager.Value.Project.FilePath), _projectManager.Value.Project.FilePath);
-            var unsupportedResult = _detector.Value.DetectUnsupported(document);
+            IProjectDocument document = new ProjectDocument(documentIoHelper.LoadDocument(_projectManager.Value.Project.FilePath), _projectManager.Value.Project.FilePath);
+            var unsupportedResult = _detector.Value.Detect(document);
 
             // Features tagged V4_0 or V4_2_SP3 are kept out of this list because they are shown
             // elsewhere: V4_0 only switches on the system-settings section, and V4_2_SP3 becomes

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Dat
     /// A named group of view items kept in natural order by Text, re-sorting whenever an item's
     /// Text changes.
     /// </summary>
-    public class ProjectGroupItem : NotifyPropertyChanged, IProjectGroupItem
+    public class ProjectGroupItem : NotifyPropertyChanged, IProjectGroupItem, IDisposable
     {
         private bool isVisible;
         private bool disposed;

@@ -81,6 +81,9 @@ namespace Core.Utilities.Assertion
         {
             throw new AssertException(message, null);
         }
+
+        /// <summary>The message of a check of a method's argument.</summary>
+        public const string Argument = "The argument cannot be null";
     }
 
     /// <summary>
