@@ -13,8 +13,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool Deletable { get; }
         bool LoadOnStartup { get; }
         bool AllowMultiple { get; }
-        bool Hidden { get; }
+        bool AlwaysHidden { get; }
         bool Scriptable { get; }
         bool AllowImport { get; }
+        bool SupportsHeadless { get; }
     }
 }

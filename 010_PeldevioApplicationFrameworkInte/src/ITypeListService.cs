@@ -36,5 +36,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// describes.
         /// </summary>
         Type GetCreateType(ToolboxItem toolboxItem);
+        bool IsDesignerTypeAddable(Type registeredDesignerType);
+        bool IsMultipleInstancesSupported(Type type);
+        void SetupTypeDescriptionProviders();
     }
 }

@@ -37,5 +37,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Ethernet = DataSourceOpcClassicExternal,
         OpcUaClient = DataSourceOpcUaExternal,
         OpcUa = DataSourceOpcUaExternal,
+
+        OPC = DataSourceOpcClassicInprocess,
+        // A Modbus controller as the project's data source (its own value, after the others).
+        Modbus = Simulator + 1,
     }
 }

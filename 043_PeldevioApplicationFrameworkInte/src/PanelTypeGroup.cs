@@ -23,6 +23,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         BoX2,
         ACP2,
         // A PC target in this group gets 1 data item from the PC runtime's licence service (059), others 40; no terminal names it here.
-        Hidden
+        Hidden,
+        // The group of control panels, which the project manager does not open projects for.
+        ControlPanel
     }
 }

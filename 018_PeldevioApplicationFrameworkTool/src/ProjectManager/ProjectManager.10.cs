@@ -810,7 +810,7 @@ public partial class ProjectManager : ToolBaseIde, IProjectManager, INotifyPrope
         [DebuggerStepThrough]
         IDesignerProjectItem IProjectManager.AddNewDesigner(Type designerType, bool showDesigner, bool addToProject, string designerName)
         {
-            return AddNewDesignerInternal(designerType, showDesigner, addToProject, designerName, null);
+            return AddNewDesigner(designerType, showDesigner, addToProject, designerName, null);
         }
 
         [DebuggerStepThrough]

@@ -74,7 +74,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         void IProjectManager.NewProject(IProjectSettings projectSettings)
         {
-            NewProject(projectSettings);
+            NewProject(false, false, projectSettings);
         }
 
         bool IProjectManager.NewProjectUI()

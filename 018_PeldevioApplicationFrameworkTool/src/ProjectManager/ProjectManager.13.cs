@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // export there and this call ends at once.
             if (!this.WindowService.MainWindow.CheckAccess()) { await this.WindowService.MainWindow.Dispatcher.InvokeAsync(this.ExportProjectAsync); return; }
             if (this.Project == null) return;
-            if (this.projectManagerUI.ShowExportProjectDialog(this.lastExportFolder) == PeldevioDialogResult.Cancel) return;
+            if (this.projectManagerUI.ShowExportProjectDialog(this.lastExportFolder) == System.Windows.Forms.DialogResult.Cancel) return;
             var exportPath = this.projectManagerUI.ExportProjectFolderPath;
             if (string.IsNullOrEmpty(exportPath)) return;
             if (Path.GetExtension(exportPath) == ".zip")
@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 this.publishTask = progressTask = progressService.BeginTask(dgk.aair(34444), true, null, true);
                 try
                 {
-                    ProjectOutputZipper.CreateZip(exportPath, tempFolder, null);
+                    ProjectOutputZipper.CompressExcludeDataProxyLockedFile(exportPath, tempFolder, null);
                 }
                 finally
                 {
@@ -60,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (this.featureSecurityServiceIde.Value.IsActivated<AutoTransferUploadFeature>() == true)
                 {
                     // Cancel only skips the upload; the archive is already written.
-                    if (this.messageBoxService.Value.Show(dgk.aair(34560), dgk.aair(37097), PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Ok) == PeldevioMessageBoxResult.Cancel) return;
+                    if (this.messageBoxService.Value.Show(dgk.aair(34560), dgk.aair(37097), PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Ok) == PeldevioDialogResult.Cancel) return;
                     this.autoTransferUploadService.FirstAutoTransferUploadFeatureInAppServerWindow(exportPath);
                 }
             }

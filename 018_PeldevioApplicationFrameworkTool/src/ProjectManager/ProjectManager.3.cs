@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Clears the tree root when the main window finishes loading with no project open.
             if (this.Project == null)
-                ((ProjectManagerUI)this.projectManagerUI).ProjectRootTreeItem = null;
+                this.projectManagerUI.ProjectRootTreeItem = null;
         }
 
         private void OnBuildStarted(object sender, EventArgs e)

@@ -393,7 +393,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     // that already has a folder.
                     if (_forceSaveAs)
                     {
-                        return projectMgr.SaveProjectAs();
+                        return projectMgr.SaveProjectAs(null);
                     }
                     // A project with a folder but no file name is saved to
                     // <FolderPath>\<Name>.<FileExtension>. For example, folder C:\P with name
@@ -439,7 +439,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             catch (IOException ex)
             {
                 log.Error(string.Format(CultureInfo.CurrentCulture, "Failed to backup project file to '{0}'", _backupFilePath), ex);
-                MessageBox.Show(string.Format(TextsIde.FailedToBackupProject, ex.Message), TextsIde.FailedToBackupProjectTitle);
+                System.Windows.MessageBox.Show(string.Format(TextsIde.FailedToBackupProject, ex.Message), TextsIde.FailedToBackupProjectTitle);
             }
         }
 

@@ -319,7 +319,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             bool confirmation = Project.FolderPath != newFolder; //not confirmation for the same folder
 
             string existingProjectPath = Path.Combine(newFolder, existingProjectFile);
-            if (!ConfirmFileReplace(existingProjectPath, projectName, confirmation))
+            if (!AskForOverwrite(existingProjectPath, projectName, confirmation))
                 return false;
 
             if (confirmation)
@@ -345,7 +345,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (string.IsNullOrEmpty(newFolder))
                 newFolder = Project.FolderPath;
 
-            if (projectManagerUI.ShowSaveAsDialog(newFilename, newFolder) == PeldevioDialogResult.Cancel)
+            if (projectManagerUI.ShowSaveAsDialog(newFilename, newFolder) == System.Windows.Forms.DialogResult.Cancel)
             {
                 // Null signals that the user cancelled the dialog.
                 return null;

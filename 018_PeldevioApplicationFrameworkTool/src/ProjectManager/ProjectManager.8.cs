@@ -274,7 +274,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return false;
             }
 
-            var path = SaveAsDialog();
+            var path = GetNewProjectFolderPath();
             // A cancelled dialog gives an empty path and ends the save-as.
             if (string.IsNullOrWhiteSpace(path))
             {

@@ -75,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // need to do it before loading the project so we indicate the things we are loading while loading this project.
             // also if the loading fails, may aswell show that we failed loading items
             using (IProgressTask loadingProgress = ServiceContainerCF.GetService<IInformationProgressService>()
-               .BeginTask(TextsIde.OpeningProject, divLogRow: false))
+               .BeginTask(TextsIde.OpeningProject, canAbort: false))
             {
                // Done before rpo.OpenProject so the progress task covers item loading and shows
                // failures there too.
@@ -240,7 +240,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          if (IsProjectOpen)
          {
             // special case. If the filename is the same and the user agrees to reload then load the project
-            if (filename.Equals(Project.Filename) && projectManagerUI.ShowReloadProjectQuestion() == PeldevioDialogResult.Cancel)
+            if (filename.Equals(Project.Filename) && projectManagerUI.ShowReloadProjectQuestion() == System.Windows.Forms.DialogResult.Cancel)
                return false;
 
             if (!projectMgr.CloseProject(false)) // returns false if user has cancelled close operation
@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          catch (ArgumentException ex)
          {
             FireProjectOpenFailed(ErrorCodes.CantLoadFile, filename, null, ex);
-            ShowSerializerException(ex, TextsIde.Error);
+            HandleException(ex, TextsIde.Error);
             return false;
          }
 
@@ -367,7 +367,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
       protected bool OpenProject()
       {
-         if (projectManagerUI.ShowOpenProjectDialog() == PeldevioDialogResult.Cancel)
+         if (projectManagerUI.ShowOpenProjectDialog() == System.Windows.Forms.DialogResult.Cancel)
             return false;
 
          string fileName = projectManagerUI.OpenFilename;

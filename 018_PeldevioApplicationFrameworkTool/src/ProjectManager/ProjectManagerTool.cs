@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             // Items flagged invalid are skipped so code is only generated for usable designer
             // items.
-            var items = ProjectItemFinder.GetProjectItems().OfType<IDesignerProjectItem>().Where(x => !x.IsInvalid);
+            var items = ProjectItemFinder.GetProjectItems<IProjectItem>().OfType<IDesignerProjectItem>().Where(x => !x.IsInvalid);
             foreach (var item in items)
             {
                 buildService.Value.GenerateCode(item, true);

@@ -142,7 +142,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
 
         private void SaveProjectAs()
         {
-            ProjectManager.SaveProjectAs();
+            ProjectManager.SaveProjectAs(null);
         }
 
         private void SaveProject()
