@@ -109,7 +109,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
 
         private void OnProjectItemAdditionalDataChanged(object sender, EventArgs e)
         {
-            _delayedViewUpdateQueue.DelayUpdate((IProjectTreeItem)sender);
+            _delayedViewUpdateQueue.Enqueue((IProjectTreeItem)sender);
         }
 
         private void OnProjectItemRemoved(object sender, ProjectItemFactoryEventArgs e)
@@ -126,7 +126,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
 
         private void OnUserIdle(object sender, EventArgs e)
         {
-            _delayedViewUpdateQueue.UpdateNow();
+            _delayedViewUpdateQueue.InvokeNext();
         }
 
         private void OnProjectLoaded(object sender, ProjectOpenedEventArgs e)
@@ -287,7 +287,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
 
         void OnTemplateChanged(object sender, EventArgs e)
         {
-            _delayedViewUpdateQueue.DelayUpdate((IProjectTreeItem)sender);
+            _delayedViewUpdateQueue.Enqueue((IProjectTreeItem)sender);
         }
 
         /// <summary>
