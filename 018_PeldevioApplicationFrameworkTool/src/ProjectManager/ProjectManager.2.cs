@@ -321,7 +321,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			this.projectManagerUI = projectManagerUI;
 			this.featureSecurityServiceIde = featureSecurityServiceIde;
 			// The factory and UI fields must be assigned before these initializers are called.
-			InitializeProjectFactory();
+			SubscribeProjectFactoryEvents();
 			InitializeProjectManagerUI();
 
 			// A null projectMgr falls back to this instance, so projectMgr is never null after

@@ -79,7 +79,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                // Done before rpo.OpenProject so the progress task covers item loading and shows
                // failures there too.
-               PrepareForProject(filename);
+               SetBuildDirectory(filename);
 
                bool fileExtensionIsReadOnly;
                IProject project = projectFactory.OpenProject(filename, out fileExtensionIsReadOnly);
@@ -93,7 +93,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
                FireProjectOpening(Project);
                OnProjectAssigned();
-               // Calls PrepareForProject a second time, now that Project is assigned, and then
+               // Calls SetBuildDirectory a second time, now that Project is assigned, and then
                // turns off watchdog settings for every opened project.
                ResetWatchDogSettings(filename);
                OnProjectItemsLoaded();
@@ -164,7 +164,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
       private void ResetWatchDogSettings(string filename)
       {
-         PrepareForProject(filename);
+         SetBuildDirectory(filename);
          Project.EnableWatchDogSettings = false;
       }
 

@@ -50,4 +50,7 @@ internal static class XmlSerializationConstants
     public const string NullStringKey = nameof(NullStringKey);
     public const string DefaultTagNamePattern = nameof(DefaultTagNamePattern);
     public const string ReplaceWithUnderscore = nameof(ReplaceWithUnderscore);
+    // The attributes the project manager reads a project file's types from; no code writes them, so their own names stand.
+    public const string TypeOpenTag = nameof(TypeOpenTag);
+    public const string ObjectTypeInfoOpenTag = nameof(ObjectTypeInfoOpenTag);
 }
