@@ -96,7 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                // Calls SetBuildDirectory a second time, now that Project is assigned, and then
                // turns off watchdog settings for every opened project.
                ResetWatchDogSettings(filename);
-               OnProjectItemsLoaded();
+               OncePerProjectLoadActions();
 
                // Must run before FireProjectLoaded so listeners see the project with its final
                // dirty state already decided.
