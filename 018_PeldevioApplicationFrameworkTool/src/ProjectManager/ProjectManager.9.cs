@@ -75,11 +75,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // need to do it before loading the project so we indicate the things we are loading while loading this project.
             // also if the loading fails, may aswell show that we failed loading items
             using (IProgressTask loadingProgress = ServiceContainerCF.GetService<IInformationProgressService>()
-               .BeginTask(TextsIde.OpeningProject, divLogRow: false))
+               .BeginTask(TextsIde.OpeningProject, canAbort: false))
             {
                // Done before rpo.OpenProject so the progress task covers item loading and shows
                // failures there too.
-               PrepareForProject(filename);
+               SetBuildDirectory(filename);
 
                bool fileExtensionIsReadOnly;
                IProject project = projectFactory.OpenProject(filename, out fileExtensionIsReadOnly);
@@ -93,10 +93,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
                FireProjectOpening(Project);
                OnProjectAssigned();
-               // Calls PrepareForProject a second time, now that Project is assigned, and then
+               // Calls SetBuildDirectory a second time, now that Project is assigned, and then
                // turns off watchdog settings for every opened project.
                ResetWatchDogSettings(filename);
-               OnProjectItemsLoaded();
+               OncePerProjectLoadActions();
 
                // Must run before FireProjectLoaded so listeners see the project with its final
                // dirty state already decided.
@@ -164,7 +164,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
       private void ResetWatchDogSettings(string filename)
       {
-         PrepareForProject(filename);
+         SetBuildDirectory(filename);
          Project.EnableWatchDogSettings = false;
       }
 
@@ -240,7 +240,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          if (IsProjectOpen)
          {
             // special case. If the filename is the same and the user agrees to reload then load the project
-            if (filename.Equals(Project.Filename) && projectManagerUI.ShowReloadProjectQuestion() == PeldevioDialogResult.Cancel)
+            if (filename.Equals(Project.Filename) && projectManagerUI.ShowReloadProjectQuestion() == System.Windows.Forms.DialogResult.Cancel)
                return false;
 
             if (!projectMgr.CloseProject(false)) // returns false if user has cancelled close operation
@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          catch (ArgumentException ex)
          {
             FireProjectOpenFailed(ErrorCodes.CantLoadFile, filename, null, ex);
-            ShowSerializerException(ex, TextsIde.Error);
+            HandleException(ex, TextsIde.Error);
             return false;
          }
 
@@ -367,7 +367,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
       protected bool OpenProject()
       {
-         if (projectManagerUI.ShowOpenProjectDialog() == PeldevioDialogResult.Cancel)
+         if (projectManagerUI.ShowOpenProjectDialog() == System.Windows.Forms.DialogResult.Cancel)
             return false;
 
          string fileName = projectManagerUI.OpenFilename;
