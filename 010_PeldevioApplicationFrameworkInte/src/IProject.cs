@@ -240,5 +240,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The settings the extensions keep in the project.
         /// </summary>
         List<Core.Api.Extensions.IExtensionSettings> ExtensionSettings { get; }
+
+        /// <summary>
+        /// Whether the panel's FTP server shows its folders under friendly names.
+        /// </summary>
+        bool FtpServerFriendlyNamesEnabled { get; set; }
+
+        /// <summary>
+        /// The watchdog's time-out, used when EnableWatchDogSettings is set.
+        /// </summary>
+        int WatchDogTimeOut { get; set; }
     }
 }

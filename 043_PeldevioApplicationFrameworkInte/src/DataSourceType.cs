@@ -37,5 +37,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Ethernet = DataSourceOpcClassicExternal,
         OpcUaClient = DataSourceOpcUaExternal,
         OpcUa = DataSourceOpcUaExternal,
+
+        // The data source whose controller drivers take the project path (the build hands it to them).
+        COBALT = 4
     }
 }

@@ -47,5 +47,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// notifier window shows.
         /// </summary>
         bool KeepDisplayOnWhileNotifierWindowIsVisible { get; set; }
+
+        /// <summary>
+        /// Whether a touch gives a beep.
+        /// </summary>
+        bool TouchBeep { get; set; }
     }
 }

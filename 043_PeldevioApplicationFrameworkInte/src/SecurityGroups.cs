@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         NoneSelected = None,
         Undefined = None,
         UnKnown = None,
-        Administrators = 1
+        Administrators = 1,
+        NoAccess = None
     }
 }

@@ -26,6 +26,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IfUserHasAccess = Hide,
 
         /// <summary>Returned for a control the current user may use.</summary>
-        SecurityAccessGranted = 4
+        SecurityAccessGranted = 4,
+        Enable = Unspecified
     }
 }

@@ -234,5 +234,83 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("WarnWhenEnableDynamicAndEventOnControl", resourceCulture);
             }
         }
+        
+        public static string BuildCompleteWithWarnings {
+            get {
+                return ResourceManager.GetString("BuildCompleteWithWarnings", resourceCulture);
+            }
+        }
+        
+        public static string BuildFailed {
+            get {
+                return ResourceManager.GetString("BuildFailed", resourceCulture);
+            }
+        }
+        
+        public static string DuplicateScreenIDFound {
+            get {
+                return ResourceManager.GetString("DuplicateScreenIDFound", resourceCulture);
+            }
+        }
+        
+        public static string EnteredBuildAsync {
+            get {
+                return ResourceManager.GetString("EnteredBuildAsync", resourceCulture);
+            }
+        }
+        
+        public static string LastWordSeparator {
+            get {
+                return ResourceManager.GetString("LastWordSeparator", resourceCulture);
+            }
+        }
+        
+        public static string ReadMore {
+            get {
+                return ResourceManager.GetString("ReadMore", resourceCulture);
+            }
+        }
+        
+        public static string SaveToInternalStorage {
+            get {
+                return ResourceManager.GetString("SaveToInternalStorage", resourceCulture);
+            }
+        }
+        
+        public static string SaveToSdCard {
+            get {
+                return ResourceManager.GetString("SaveToSdCard", resourceCulture);
+            }
+        }
+        
+        public static string SelectDatabaseLocationCaption {
+            get {
+                return ResourceManager.GetString("SelectDatabaseLocationCaption", resourceCulture);
+            }
+        }
+        
+        public static string SelectDatabaseLocationTextInternal {
+            get {
+                return ResourceManager.GetString("SelectDatabaseLocationTextInternal", resourceCulture);
+            }
+        }
+        
+        public static string SelectDatabaseLocationTextSd {
+            get {
+                return ResourceManager.GetString("SelectDatabaseLocationTextSd", resourceCulture);
+            }
+        }
+        
+        public static string TheTextLibraryUsedByCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("TheTextLibraryUsedByCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        public static string UserAbortedPublish {
+            get {
+                return ResourceManager.GetString("UserAbortedPublish", resourceCulture);
+            }
+        }
     }
 }

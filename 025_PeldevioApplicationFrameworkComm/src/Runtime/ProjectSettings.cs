@@ -29,6 +29,8 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         private string timeZoneOSId;
         private bool adjustForDaylightSaving;
         private bool keepDisplayOnWhileNotifierWindowIsVisible;
+
+        private bool touchBeep;
         #endregion
 
         #region Constructors
@@ -304,6 +306,12 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         {
             get { return this.keepDisplayOnWhileNotifierWindowIsVisible; }
             set { this.keepDisplayOnWhileNotifierWindowIsVisible = value; }
+        }
+
+        bool IProjectRunTimeSettings.TouchBeep
+        {
+            get { return this.touchBeep; }
+            set { this.touchBeep = value; }
         }
 
         #endregion

@@ -183,7 +183,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
             var currentTargetInfo = targetServiceLazy.Value.CurrentTargetInfo;
             var currentTarget = targetServiceLazy.Value.CurrentTarget;
             var codeGenerator = new RenderableControlResourcesGenerator(currentTargetInfo, currentTarget);
-            codeGenerator.GenerateResources(projectItem, overwriteResources: true);
+            codeGenerator.GenerateResources(projectItem, overwrite: true);
         }
 
         protected virtual void GenerateCode(IProjectItem projectItem, bool force = false)
@@ -654,7 +654,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 #pragma warning disable SA1130 // Use lambda syntax
             // The extender provider type is added whenever the extender service is first created
             // lazily, rather than forcing its creation here.
-            ToolBase.InterceptLazyServiceCreated<IExtenderProviderTypeService>(
+            ToolBase.InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>(
                 service =>
                 {
                     service.AddExtenderProviderType(typeof(CodeModifiersExtenderProvider));

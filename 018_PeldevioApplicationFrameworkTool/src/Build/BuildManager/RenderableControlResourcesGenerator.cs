@@ -17,13 +17,15 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.IO;
 using Stopwatch = Peldevio.ApplicationFramework.Measurement.Stopwatch;
+using TargetId = Core.Api.Platform.TargetPlatform;
+using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 {
     /// <summary>
     /// Generates the custom resources for serializable controls at designtime.
     /// </summary>
-    public sealed class RenderableControlResourcesGenerator
+    public sealed class RenderableControlResourcesGenerator : IResourceGenerator
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(RenderableControlResourcesGenerator));
 
@@ -259,7 +261,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
         {
             // The helper's result is cast straight to Bitmap, so any other image type throws
             // InvalidCastException here.
-            var drawing = (Bitmap)renderableControlResourcesHelper.RenderBitmap(control);
+            var drawing = (Bitmap)renderableControlResourcesHelper.GetScreenBitmapImage(control);
             return BitmapHelper.ConvertBitmapToBitmapSource(drawing);
         }
 
@@ -336,5 +338,14 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 
             return source.GetReferences<ICrossReferenceItem>(CrossReferenceTypes.ExtractRender.ToString());
         }
+
+        // The composers' resource generator contract, in this generator's own terms: the project's
+        // renderable resources are refreshed, and an item's resources are generated (overwritten on a
+        // final build).
+        void IResourceGenerator.GenerateIdeProjectResources() => RefreshZip();
+
+        void IResourceGenerator.AddResourceToIdeProjectResourceFile(IProjectItem projectItem, bool isFinalBuild) => GenerateResources(projectItem, isFinalBuild);
+
+        void IResourceGenerator.AddResourceToIdeProjectResourceFile(IProjectItem projectItem, bool isFinalBuild, RenderableControlResourcesHelper renderableControlResources) => GenerateResources(projectItem, isFinalBuild, renderableControlResources);
     }
 }

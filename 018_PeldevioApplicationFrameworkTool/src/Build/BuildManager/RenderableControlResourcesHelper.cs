@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
     /// <summary>
     /// Helper functions to generate the resources for a renderable control
     /// </summary>
-    internal partial class RenderableControlResourcesHelper
+    public partial class RenderableControlResourcesHelper
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(RenderableControlResourcesHelper));
         private readonly IDesignerProjectItem screenDPItem;
@@ -483,6 +483,26 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                 new Size((int)Math.Ceiling(virtualScreenBounds.Width), (int)Math.Ceiling(virtualScreenBounds.Height)),
                 Math.Abs(xOffset), Math.Abs(yOffset));
         }
+        /// <summary>
+        /// Renders the elements on the virtual screen, each at its place on the main screen shifted by
+        /// the offsets, and gives the part of it within the bounds.
+        /// </summary>
+        private System.Drawing.Image ToBitmap(IEnumerable<FrameworkElement> elements, Rectangle bounds, VirtualScreenInfo screenInfo)
+        {
+            var size = screenInfo.VirtualScreenSize;
+            var renderTargetBitmap = new RenderTargetBitmap(size.Width, size.Height, defaultDpi, defaultDpi, PixelFormats.Pbgra32);
+            foreach (var element in elements)
+            {
+                var slot = GetMainScreenBoundRect(element);
+                var target = new Rect(slot.Left + screenInfo.XOffset, slot.Top + screenInfo.YOffset, slot.Width, slot.Height);
+                RenderBitmap(renderTargetBitmap, target, new Rect(0, 0, slot.Width, slot.Height), element);
+            }
+
+            bounds.Intersect(new Rectangle(0, 0, size.Width, size.Height));
+            var cropped = new CroppedBitmap(renderTargetBitmap, new Int32Rect(bounds.X, bounds.Y, bounds.Width, bounds.Height));
+            return new Peldevio.ApplicationFramework.Common.Graphics.BitmapHelper().ConvertBitmapSourceToBitmap(cropped);
+        }
+
         private struct VirtualScreenInfo
         {
             public readonly Size VirtualScreenSize;

@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
         }
 
         [DebuggerStepThrough]
-        string IFileLocationService.GetFilePath(string filePath, TargetPlatform target, TargetPlatformVersion platformVersion, PlatformFactory.CpuArchitecture cpuArchitecture)
+        string IFileLocationService.GetFilePath(string filePath, TargetPlatform target, TargetPlatformVersion platformVersion, Core.Api.DI.PlatformFactory.CpuArchitecture cpuArchitecture)
         {
             return GetFilePath(filePath, target, platformVersion, cpuArchitecture);
         }
@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
         {
             // get file path for current target
             TargetPlatform target = targetService.Value.CurrentTarget.Id;
-            PlatformFactory.CpuArchitecture cpuArchitecture =
+            Core.Api.DI.PlatformFactory.CpuArchitecture cpuArchitecture =
                 targetService.Value.CurrentTargetInfo.TerminalDescription
                     .CpuArchitecture;
             TargetPlatformVersion platformVersion =
@@ -152,7 +152,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
         /// 5) The generated folder.
         /// Otherwise an empty string is returned.
         /// </returns>
-        private string GetFilePath(string filePath, TargetPlatform target, TargetPlatformVersion platformVersion, PlatformFactory.CpuArchitecture cpuArchitecture)
+        private string GetFilePath(string filePath, TargetPlatform target, TargetPlatformVersion platformVersion, Core.Api.DI.PlatformFactory.CpuArchitecture cpuArchitecture)
         {
             string startupPath = coreApplication.Value.StartupPath;
 
@@ -236,7 +236,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
         private string GetDriverFilePath(string filePath)
         {
             TargetPlatform target = targetService.Value.CurrentTarget.Id;
-            PlatformFactory.CpuArchitecture cpuArchitecture = targetService.Value.CurrentTargetInfo.TerminalDescription.CpuArchitecture;
+            Core.Api.DI.PlatformFactory.CpuArchitecture cpuArchitecture = targetService.Value.CurrentTargetInfo.TerminalDescription.CpuArchitecture;
             TargetPlatformVersion platformVersion = targetService.Value.CurrentTargetInfo.TerminalDescription.PlatformVersion;
 
             // Any version other than CE8 is given the CE6 folder name.

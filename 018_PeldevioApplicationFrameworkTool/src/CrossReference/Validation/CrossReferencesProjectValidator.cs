@@ -412,9 +412,9 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Validation
 
                 var references2 = subItemsService.Value.GetSubItems(projectItem.DesignerHost.RootComponent, component => true).Cast<IComponent>();
 
-                foreach (var referencedPathProvider in SubItemProviderFactory.CreateProviders(references2))
+                foreach (var referencedPathProvider in SubItemProviderFactory.GetSubItemPathProviders(references2))
                 {
-                    foreach (var path in referencedPathProvider.GetCrossReferencedPaths())
+                    foreach (var path in referencedPathProvider.GetPath())
                     {
                         brokenItems.Add(string.Format("{0}{1}{2}", separatedNames[0], Peldevio.ApplicationFramework.Interfaces.StringConstants.ObjectNameSeparator, path));
                     }

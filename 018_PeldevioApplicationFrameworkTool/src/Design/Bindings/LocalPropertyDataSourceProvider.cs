@@ -6,6 +6,7 @@ using Core.Component.Api.Design;
 using Core.Controls.Api.Bindings.DataSources;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
 namespace Peldevio.ApplicationFramework.Tools.Design.Bindings
 {

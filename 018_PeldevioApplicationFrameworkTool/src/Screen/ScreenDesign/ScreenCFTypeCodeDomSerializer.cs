@@ -11,12 +11,10 @@ using Core.Api.Service;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.Design;
 using Core.CodeGenerationUtilities;
-using Core.Controls.Api.Script;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Build.Screen.Alias;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Design.CodeGeneration;
-using Peldevio.ApplicationFramework.Tools.ScreenDisplay;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 {

@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenId
 				var screenIds = GetScreenIDInformation();
 				var worker = new global::System.Xml.Serialization.XmlSerializer( typeof(global::System.Collections.Generic.List<ScreenIDInformation>));
 				// The list is written to the handler's TempFilePath, not to filePath itself.
-				using (var output = global::Peldevio.ApplicationFramework.Tools.Build.OutputGeneration.WriteOnDiffHandler.yas(filePath))
+				using (var output = global::Peldevio.ApplicationFramework.Tools.Build.OutputGeneration.WriteOnDiffHandler.Create(filePath))
 				using (global::System.IO.TextWriter writer = new global::System.IO.StreamWriter(output.TempFilePath))
 				{
 					worker.Serialize(writer, screenIds);

@@ -11,7 +11,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Core.Api.Service;
 using Core.CodeGenerationUtilities;
 using Core.Component.Api.ComponentModel;
-using Core.Controls.Api.Script;
 
 namespace Peldevio.ApplicationFramework.Tools.Script.Editor
 {
@@ -109,7 +108,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
                 return null;
             }
 
-            Core.Controls.Api.Script.IObjectCFAdapter adapter;
+            IObjectCFAdapter adapter;
             if (adapterService.TryCreateAdapter(eventObject, out adapter))
             {
                 return adapter;
@@ -165,7 +164,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             // The adapter path is taken when the object already is an adapter or the adapter
             // service says one is required; the check uses the caller's object, not the resolved
             // script object, so the decision is made on what was passed in.
-            if (!(eventObject is Core.Controls.Api.Script.IObjectCFAdapter) && (adapterService == null || !adapterService.IsAdapterRequired(eventObject)))
+            if (!(eventObject is IObjectCFAdapter) && (adapterService == null || !adapterService.IsAdapterRequired(eventObject)))
             {
                 return GetEventsNormal(target);
             }
@@ -190,9 +189,9 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
         private EventDescriptorCollection GetEventsAdapter(object target)
         {
             object instance = target;
-            if (target is Core.Controls.Api.Script.IObjectCFAdapter)
+            if (target is IObjectCFAdapter)
             {
-                instance = (((Core.Controls.Api.Script.IObjectCFAdapter)target).AdaptedObject);
+                instance = (((IObjectCFAdapter)target).AdaptedObject);
             }
 
             // Events are read from the adapted object, then each is translated through the mapper

@@ -27,5 +27,25 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions
         /// Verify all files.
         /// </summary>
         void VerifyFiles();
+
+        /// <summary>
+        /// Writes the plain copies of the project's encrypted script files under the given paths, for the compiler.
+        /// </summary>
+        void ProcessOutputAssemblies(string[] paths);
+
+        /// <summary>
+        /// Decrypts the project's XML files under the project path, for the build.
+        /// </summary>
+        void ProcessBuildFiles(string projectPath);
+
+        /// <summary>
+        /// After a build: deletes the plain script copies and encrypts the project's XML files again.
+        /// </summary>
+        void DecryptProject();
+
+        /// <summary>
+        /// Deletes the deploy folder of the build under the given path.
+        /// </summary>
+        void DeleteDeployDirectory(string name);
     }
 }

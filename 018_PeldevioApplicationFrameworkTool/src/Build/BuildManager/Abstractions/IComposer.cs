@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions
     /// <summary>
     /// Writes the runtime project: its folders, its project file and the code of each project item.
     /// </summary>
-    public interface IComposer
+    public interface IComposer : System.IDisposable
     {
         bool PrepareDirectories();
 

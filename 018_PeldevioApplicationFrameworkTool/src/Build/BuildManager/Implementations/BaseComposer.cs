@@ -29,9 +29,19 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 
         private readonly ILazy<IControllerManagerService> ControllerManagerService;
 
+        protected readonly ILazy<IOpcClientServiceIde> DataSource;
+
         protected bool disposedValue;
 
-        protected abstract void AddAdditionalFiles();
+        /// <summary>
+        /// The platform of the target the composer works for.
+        /// </summary>
+        protected Core.Api.Platform.TargetPlatform BaseId => m_Target.Id;
+
+        protected virtual void AddAdditionalFiles()
+        {
+        }
+
         protected abstract void AddFilesAsGroup(System.Action addAction);
         protected abstract void GenerateAndAddToProject(IProjectItem file);
         protected abstract string GetCsprojPath();
@@ -113,7 +123,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
             }
             // Only controllers of the COBALT data-source type receive the project path. All others
             // are skipped.
-            foreach (var controller in DataSource.Value.Controllers.Where(con => con.DataSourceType == DataSourceTypes.COBALT))
+            foreach (var controller in DataSource.Value.Controllers.Where(con => con.DataSourceType == DataSourceType.COBALT))
             {
                 controller.PutProjectPathToDriver(CurrentTargetInfo.ProjectPath);
             }

@@ -182,7 +182,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 		{
 			// The cabinet folder is removed recursively together with all its contents, and
 			// skipped when it does not exist.
-			string cabinetPath = CabinetHandler.CabinetFilePath;
+			string cabinetPath = CabinetHandler.TemporaryCabinetUnpackingSubdirectory;
 			if (Directory.Exists(cabinetPath))
 			{
 				Directory.Delete(cabinetPath, true);
@@ -209,8 +209,6 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 
 				using (var progressTask = this.informationProgressService.Value.BeginTask(
 					string.Format(TextsIde.GeneratingProjectItems, projectItem.Name, counter, projectItems.Count),
-					showProgressBar: true,
-					parent: null,
 					canAbort: true))
 				{
 					progressTask.Aborted += this.OnTaskAborted;

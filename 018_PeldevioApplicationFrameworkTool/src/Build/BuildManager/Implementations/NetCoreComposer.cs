@@ -12,11 +12,14 @@ using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
+using ApplicationFrameworkBaseId = Core.Api.Platform.TargetPlatform;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations;
 
 internal class NetCoreComposer : BaseComposer
 {
+    private const string CsprojExtension = ".csproj";
+
     private readonly NetCoreProjectContainer _netProjectContainer;
 
     /// <summary>
@@ -60,23 +63,23 @@ internal class NetCoreComposer : BaseComposer
     {
         // The project DLL resource is copied into the build files before drivers are included and
         // DLLs deleted, because those later steps act on what is copied here.
-        await _netProjectContainer.CopyProjectDllResourceToBuildFiles(m_Project.BuildFilesPath);
+        await _netProjectContainer.UnpackCabinetFilesAsync(CurrentTargetInfo.BuildFilesPath);
         // Driver names are read once and the same list goes to both IncludeDrivers and
         // DeleteProjectDll, so the two calls always act on the same drivers.
-        var driverNames = GetDriverNames();
+        var driverNames = GetControllerFileNames();
         _netProjectContainer.IncludeDrivers(driverNames);
         _netProjectContainer.DeleteProjectDll(driverNames);
         // Simulation files are added only for the simulation base.
         if (BaseId == ApplicationFrameworkBaseId.Simulation)
         {
-            m_Lazy_LocalizationService.Value.AddSimulationFilesFromTools(m_Project, m_Target);
+            BuildFilesHandler.Value.AddSimulationFilesFromTools(CurrentTargetInfo, m_Target);
         }
 
-        m_Lazy_LocalizationService.Value.DeleteProjectTempFiles(m_Lazy_TargetService.Value.CurrentTargetInfo.BuildFilesPath);
+        BuildFilesHandler.Value.DeleteProjectTempFiles(TargetService.Value.CurrentTargetInfo.BuildFilesPath);
         // The project file is saved only after drivers, simulation files and temp-file removal
         // have changed the project.
         _netProjectContainer.SaveProject(projectFileName);
-        m_Lazy_StorageTableVersionsService.Value.SerializeStorageTableVersionsFile(m_Lazy_TargetService.Value.CurrentTargetInfo.GeneratedPath);
+        StorageTableVersionsService.Value.SerializeStorageTableVersionsFile(TargetService.Value.CurrentTargetInfo.GeneratedPath);
         // The base finalization runs last, after this project is saved and the storage table
         // versions file is written.
         await base.FinalizeAsync(projectFileName);
@@ -84,13 +87,13 @@ internal class NetCoreComposer : BaseComposer
 
     protected override void GenerateAndAddToProject(IProjectItem projectItem)
     {
-        m_CodeFileGenerator.GenerateCodeFile(projectItem);
-        _netProjectContainer.AddToProject(projectItem, m_CodeFileGenerator);
+        CodeFileGenerator.GenerateCodeFile(projectItem);
+        _netProjectContainer.AddToProject(projectItem, CodeFileGenerator);
     }
 
     protected override string GetCsprojPath()
     {
-        return m_Project.GeneratedPath;
+        return CurrentTargetInfo.GeneratedPath;
     }
 
     protected override bool PrepareDirectories()
@@ -100,23 +103,23 @@ internal class NetCoreComposer : BaseComposer
 
     protected override string PrepareProject(string projectName, WarningsBehavior warningsBehavior, NuGetPackageSources packageSource, IReadOnlyCollection<IPackageReference> packageReferences)
     {
-        _netProjectContainer.CreateNewProject(m_Target.ProjectFileName, m_Project, m_Target);
-        _netProjectContainer.AddPackageReferences(packageReferences);
+        _netProjectContainer.CreateNewProject(m_Target.ProjectFileName, CurrentTargetInfo, m_Target);
+        _netProjectContainer.AddPackageReferencesToAssembly(packageReferences);
         _netProjectContainer.ConfigureProject(warningsBehavior, packageSource);
         // The returned path joins the generated path and projectName plus CsprojExtension, for
         // example "Panel" becomes "Panel" plus that extension in the generated folder.
-        return Path.Combine(m_Lazy_TargetService.Value.CurrentTargetInfo.GeneratedPath, projectName + CsprojExtension);
+        return Path.Combine(TargetService.Value.CurrentTargetInfo.GeneratedPath, projectName + CsprojExtension);
     }
 
     protected override void Dispose(bool disposing)
     {
-        if (!m_IsDisposed)
+        if (!disposedValue)
         {
             if (disposing)
             {
                 _netProjectContainer.Dispose();
             }
-            m_IsDisposed = true;
+            disposedValue = true;
         }
     }
 }

@@ -12,6 +12,7 @@ using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
+using DotNetConfig = Peldevio.ApplicationFramework.Interfaces.Constants.DotNetSdkConfig;
 using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Peldevio.ApplicationFramework.Tools.Build.DotNetRunner;
@@ -22,6 +23,7 @@ using Peldevio.ApplicationFramework.Tools.OpcClient.Utilities;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Api.ProjectTarget;
+using Core.Api.Platform;
 using Peldevio.ApplicationFramework.Controls.Controls;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
@@ -107,12 +109,12 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
         public override void AddToProject(IProjectItem item, ICodeFileGenerator generator)
         {
             // Items that do not use the internal index contribute no extra files.
-            if (!CheckIfItUsesInternalIndex(item))
+            if (!SupportsAdditionalStorage(item))
             {
                 return;
             }
 
-            IReadOnlyList<IAdditionalStorage> tools = GetAdditionalStorages(item);
+            IReadOnlyList<IAdditionalStorage> tools = ToAdditionalStorage(item);
             // Files collected here are written only later by AddContentToGroup. Both kinds pass
             // the same project-wide duplicate-name check.
             m_AdditionalFiles.AddRange(AddOpcClientFilesToProject(item, tools));
@@ -130,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
 
             m_ProjectFile = m_TemplateHandlerService.Value.CreateProjectFromTemplate();
             m_BuildFile = m_TemplateHandlerService.Value.CreateDriverTargetsFromTemplate();
-            ExtensionDeepDebugHelper.AddAllElements(
+            ExtensionDeepDebugHelper.DeepDebugHook(
                 ToolManager.Value.Tools.OfType<IExtensionSupportsDeepDebugging>(),
                 m_ProjectFile);
             // Must run after the project template is loaded, because it reads the template's
@@ -401,7 +403,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
                     foreach (IFontSettings font in projectFonts)
                     {
                         IFontManagerInfo fontManger = new FontManagerInfo(font.FamilyName, TextMeasurementHelper.FontSizeToPoints(font.SizePixels), font.Bold, font.Italic, font.Underline);
-                        buildItems.Add(new BuildFileInfo(m_FontService.Value.GetFontFile(fontManger), Globals.FileEmbedding));
+                        buildItems.Add(new BuildFileInfo(fontService.Value.GetFontFile(fontManger), Globals.FileEmbedding));
                     }
 
                     // The list always holds two entries here, so First() cannot fail. If both
@@ -676,10 +678,39 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
             List<string> additiionalFileItems = new List<string>();
             foreach (IAdditionalStorage tool in additionalStorages)
             {
-                additiionalFileItems.AddRange(GetFilePaths(tool, item.Filename));
+                additiionalFileItems.AddRange(GetAdditionalBuildFiles(tool, item.Filename));
             }
 
             return CollectImagePaths(additiionalFileItems.ToArray());
+        }
+
+        /// <summary>
+        /// Deletes from the build files the library that a driver's cabinet gave, for each driver
+        /// that the update drivers folder holds (IncludeDrivers takes that driver's files from there).
+        /// </summary>
+        /// <param name="driverNames">The driver names, as IncludeDrivers gets them.</param>
+        public void DeleteProjectDll(string[] driverNames)
+        {
+            string sourceFolder = m_IxLauncherHelper.Value.GetUpdateDriversDir();
+            if (!Directory.Exists(sourceFolder))
+            {
+                return;
+            }
+
+            string buildFilesPath = TargetService.Value.CurrentTargetInfo.BuildFilesPath;
+            foreach (string driverName in driverNames.Where(x => !string.IsNullOrEmpty(x)))
+            {
+                if (!Directory.Exists(Path.Combine(sourceFolder, driverName)))
+                {
+                    continue;
+                }
+
+                string library = Path.Combine(buildFilesPath, Path.GetFileName(Path.ChangeExtension(driverName, ".dll")));
+                if (File.Exists(library))
+                {
+                    File.Delete(library);
+                }
+            }
         }
     }
 }

@@ -29,6 +29,10 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
         private readonly ILazy<ICabinetHandler> cabinetHandler;
         private bool disposed;
 
+        protected ILazy<ITargetService> TargetService => this.targed;
+
+        protected ILazy<IToolManagerIde> ToolManager => this.toolManager;
+
         protected ProjectContainer(
             ILazy<IFontService> fontService,
             ILazy<IToolManagerIde> toolManager,
@@ -212,7 +216,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
                 // folder dropped, e.g. "Drivers\ModbusTcp.cab" gives "ModbusTcp.dll".
                 var assemblyName = Path.GetFileName(Path.ChangeExtension(driverInitializationString, ".dll"));
 
-                string source = Path.Combine(CabinetHandler.UnpackFolderPath, assemblyName);
+                string source = Path.Combine(CabinetHandler.TemporaryCabinetUnpackingSubdirectory, assemblyName);
                 string dest = Path.Combine(outputPath, assemblyName);
 
                 // An existing library of the same name in the output folder is overwritten.
@@ -221,7 +225,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
                 // The unpack folder is shared by every driver, so it is removed after each copy;
                 // the next package then unpacks into an empty folder and a leftover library cannot
                 // be copied by mistake.
-                Directory.Delete(CabinetHandler.UnpackFolderPath, true);
+                Directory.Delete(CabinetHandler.TemporaryCabinetUnpackingSubdirectory, true);
 
                 // The copy keeps the packaged file's write time, so the time is set to now and the
                 // library counts as newer than earlier build output.

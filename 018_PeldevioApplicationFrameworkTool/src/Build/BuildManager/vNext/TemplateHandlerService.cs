@@ -11,6 +11,7 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.IO;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
+using DotNetConfig = Peldevio.ApplicationFramework.Interfaces.Constants.DotNetSdkConfig;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.vNext
@@ -173,7 +174,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.vNext
         {
             var extensions = toolManagerService.Value.Tools.OfType<IExtensionSupportsDeepDebugging>();
             var solution = XDocument.Parse(content, LoadOptions.PreserveWhitespace);
-            var changesMade = ExtensionDeepDebugHelper.ApplyVersionInformation(extensions, solution);
+            var changesMade = ExtensionDeepDebugHelper.DeepDebugHook(extensions, solution);
 
             if (changesMade)
             {
