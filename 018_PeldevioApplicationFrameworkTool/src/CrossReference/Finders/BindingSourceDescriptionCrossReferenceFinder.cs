@@ -176,7 +176,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
             }
 
             var globalDataItem = (GlobalDataItem)component;
-            IGlobalController controller = globalDataItem.Controller;
+            IGlobalController controller = ((ITag)globalDataItem).Controller;
 
             foreach (var globalSubItem in globalDataItem.GlobalDataSubItems)
             {
