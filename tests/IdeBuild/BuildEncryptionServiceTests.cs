@@ -34,9 +34,15 @@ namespace Tests.IdeBuild
         [Fact]
         public void TheProjectsXmlFilesArePlainDuringTheBuildAndEncryptedAgainAfterIt()
         {
-            var xmlStrategy = new XmlEncryptionStrategyDesigntime();
+            // The design-time XML cipher's key is not in the repository: the strategy here marks a
+            // document as encrypted instead of ciphering it.
+            var xmlStrategy = new ServiceDouble<IXmlEncryptionStrategyDesigntime>()
+                .On("get_StrategyIsEncrypted", args => true)
+                .On("EncryptDocument", args => Mark((XmlDocument)args[0], "encrypted"))
+                .On("DecryptDocument", args => Mark((XmlDocument)args[0], "plain"))
+                .Service;
             var factory = new EncryptionStrategyFactory();
-            factory.RegisterEncryptionStrategy<IXmlEncryptionStrategyDesigntime>(xmlStrategy);
+            factory.RegisterEncryptionStrategy(xmlStrategy);
             factory.RegisterEncryptionStrategy(new ServiceDouble<ICSharpSerializationEncryptionStrategy>().Service);
             ServiceContainerCF.Instance.AddService(typeof(IEncryptionStrategyFactory), factory);
             var targetInfo = new ServiceDouble<ITargetInfo>().On("get_ProjectPath", args => projectPath).Service;
@@ -45,7 +51,7 @@ namespace Tests.IdeBuild
             var tags = new XmlDocument();
             tags.LoadXml("<Tags><Tag Name=\"Pump\" /></Tags>");
             string file = Path.Combine(projectPath, "Tags.XML");
-            xmlStrategy.EncryptDocument(tags).Save(file);
+            Mark(tags, "encrypted").Save(file);
             var serviceType = typeof(ScriptTagCrossReferenceFinder).Assembly
                 .GetType("Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations.BuildEncryptionService", true);
             object service = Activator.CreateInstance(serviceType, true);
@@ -55,9 +61,14 @@ namespace Tests.IdeBuild
             serviceType.GetMethod("DecryptProject").Invoke(service, null);
             string afterBuild = File.ReadAllText(file);
 
-            Assert.Contains("<Tag Name=\"Pump\" />", duringBuild);
-            Assert.DoesNotContain("Pump", afterBuild);
-            Assert.Contains("EncryptedData", afterBuild);
+            Assert.Contains("<Tags state=\"plain\">", duringBuild);
+            Assert.Contains("<Tags state=\"encrypted\">", afterBuild);
+        }
+
+        private static XmlDocument Mark(XmlDocument document, string state)
+        {
+            document.DocumentElement.SetAttribute("state", state);
+            return document;
         }
     }
 }
