@@ -41,5 +41,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         OPC = DataSourceOpcClassicInprocess,
         // A Modbus controller as the project's data source (its own value, after the others).
         Modbus = Simulator + 1,
+        // The data source whose controller drivers take the project path (the build hands it to them).
+        COBALT = Modbus + 1
     }
 }

@@ -17,6 +17,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Rotating,
 
         // The screen item's name for the default render mode.
-        Repeat = Rotating
+        Repeat = Rotating,
+        // A screen drawn below its template (the template in front), and one drawn between its template and the screen above.
+        Bottom = Foreground,
+        Middle = Background
     }
 }

@@ -53,6 +53,8 @@ namespace Core.Api.Platform
 
         // No platform: the desktop network service's platform factory usage names it.
         None,
+        // The platform the project reads when no target is chosen.
+        Control,
 
         // The name the desktop secure mail's platform factory usage gives every platform.
         AllPlatforms = All,
@@ -60,7 +62,8 @@ namespace Core.Api.Platform
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
 
-        // The platform the project reads when no target is chosen.
-        Control,
+        // The PC platform the runtime (and the simulation of a panel project) runs on, as the build names it.
+        Runtime = Windows,
+        Simulation = Windows
     }
 }
