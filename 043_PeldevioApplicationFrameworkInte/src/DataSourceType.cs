@@ -37,5 +37,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Ethernet = DataSourceOpcClassicExternal,
         OpcUaClient = DataSourceOpcUaExternal,
         OpcUa = DataSourceOpcUaExternal,
+
+        /// <summary>
+        /// Names older project files store for a container's data source type; the converters
+        /// compare the stored text with them.
+        /// </summary>
+        RealTime = 4,
+        OpcDa = 5,
     }
 }

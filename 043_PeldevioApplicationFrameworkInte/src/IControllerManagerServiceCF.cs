@@ -20,5 +20,30 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Returns the ProgID of the installed driver that replaces the given 2.x ProgID, or null.
         /// </summary>
         string GetProgIdFromCorresponding2xProgId(string oldProgId);
+
+        /// <summary>
+        /// Returns the installed Gen2 driver whose initialization string is given, or null.
+        /// </summary>
+        IControllerProtocol GetGEN2Controller(string driverInitializationString);
+
+        /// <summary>
+        /// Returns the ProgID of the installed driver that replaces the given native ProgID, or null.
+        /// </summary>
+        string GetProgIdFromNativePredecessorProgId(string nativeProgId);
+
+        /// <summary>
+        /// Returns the initialization string of the driver that replaces the given native ProgID, or null.
+        /// </summary>
+        string GetInitStringFromProgId(string progId);
+
+        /// <summary>
+        /// Returns the driver that matches an older product name, or null.
+        /// </summary>
+        IControllerProtocol GetControllerFromCorrespondingProductName(string productName);
+
+        /// <summary>
+        /// Returns the ProgID of the Gen2 driver with the given initialization string, or an empty string.
+        /// </summary>
+        string GetCompatibleGde(string initializationString);
     }
 }

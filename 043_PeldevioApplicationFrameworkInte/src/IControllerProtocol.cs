@@ -59,5 +59,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Gets or sets whether the driver has passed quality assurance.
         /// </summary>
         bool IsQualityAssured { get; set; }
+
+        /// <summary>
+        /// The initialization string (driver file) a Gen2 driver is found by.
+        /// </summary>
+        string DriverInitializationString { get; set; }
     }
 }

@@ -21,5 +21,15 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         /// A ForceIO driver; a Gen2 driver of the same protocol name replaces it.
         /// </summary>
         ForceIO = 3,
+
+        /// <summary>
+        /// Formats older driver files store; the driver converters compare the stored text with
+        /// them.
+        /// </summary>
+        Relational = 4,
+
+        Localized = 5,
+
+        FBWS = 6,
     }
 }

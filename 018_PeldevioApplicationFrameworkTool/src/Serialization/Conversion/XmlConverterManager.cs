@@ -41,6 +41,17 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
         /// </summary>
         public static readonly string SiteNameAttributeName = "SiteName";
 
+        /// <summary>
+        /// The namespace the type attribute stands in (the serializer's namespace).
+        /// </summary>
+        public const string TypeAttributeNamespace = Peldevio.ApplicationFramework.Common.Constants.SerializerConstants.SerializerNamespace;
+
+        /// <summary>
+        /// The CLR namespaces older XAML files declared their controls in.
+        /// </summary>
+        public const string Xmlns2006 = nameof(Xmlns2006);
+        public const string Xmlns2010 = nameof(Xmlns2010);
+
         #endregion
 
         #region Fields

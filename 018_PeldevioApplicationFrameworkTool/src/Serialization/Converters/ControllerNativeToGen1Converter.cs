@@ -24,7 +24,7 @@ public class ControllerNativeToGen1Converter : ControllerNativeToGenericConverte
             var text = m_ControllerService.Value.GetProgIdFromNativePredecessorProgId(attributeValue);
             if (!IsNullOrEmpty(text))
             {
-                IEnumerable<XElement> elements = XmlTraverserHelper.wqu(doc, dgk.aair(75414), dgk.aair(75375), dgk.aair(75367));
+                IEnumerable<XElement> elements = XmlTraverserHelper.GetElements(doc, dgk.aair(75414), dgk.aair(75375), dgk.aair(75367));
                 SetAttributeValue(elements, dgk.aair(75416), text);
                 doc.Save(current);
             }

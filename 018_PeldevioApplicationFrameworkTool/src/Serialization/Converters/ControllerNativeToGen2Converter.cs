@@ -48,7 +48,7 @@ public class ControllerNativeToGen2Converter : ControllerNativeToGenericConverte
         var gEN2Controller = m_ControllerService.Value.GetGEN2Controller(driverId);
         if (gEN2Controller != null)
         {
-            var elements = XmlTraverserHelper.wqu(doc, dgk.aair(75675), dgk.aair(81638), dgk.aair(81618));
+            var elements = XmlTraverserHelper.GetElements(doc, dgk.aair(75675), dgk.aair(81638), dgk.aair(81618));
             SetAttributeValue(elements, dgk.aair(81606), gEN2Controller.ProgId);
             var driverFormat = gEN2Controller.DriverFormat;
             SetAttributeValue(elements, dgk.aair(81597),

@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         private static bool IsReferencedAssemblyItem(XElement element)
         {
-            XNamespace xNamespace = UriConstants.XmlSchemaInstanceNamespace;
+            XNamespace xNamespace = UriConstants.XmlSchemaNamespace;
 
             // Keeps only items whose schema-instance type starts with the full name of the
             // ReferencedAssemblyInfo type.

@@ -324,5 +324,34 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 			propertyToRemove.Remove();
 			return true;
 		}
+
+		/// <summary>
+		/// The XAML namespace the "x" prefix stands for, as the converters declare it.
+		/// </summary>
+		public const string PrefixedXamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
+
+		/// <summary>
+		/// The attribute holding an action element's system type, and the value that marks an action.
+		/// </summary>
+		public const string SystemTypeAttribute = nameof(SystemTypeAttribute);
+		public const string Action = nameof(Action);
+
+		/// <summary>
+		/// A designer file's serialized objects (the Object elements the converters read), and the
+		/// attributes holding a designer object's identifier and name.
+		/// </summary>
+		protected const string DesignerObject = Conversion.XmlConverterManager.ObjectNodeName;
+		protected const string DesignerId = nameof(DesignerId);
+		protected const string DesignerName = nameof(DesignerName);
+
+		/// <summary>
+		/// The prefix of the screen type's namespace declaration.
+		/// </summary>
+		protected const string NamespacePrefix = nameof(NamespacePrefix);
+
+		/// <summary>
+		/// The screen's type, as the alarm viewer converter names it.
+		/// </summary>
+		protected const string ScreenTypeName = "Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen";
 	}
 }

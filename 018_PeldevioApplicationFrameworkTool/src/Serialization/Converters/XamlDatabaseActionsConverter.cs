@@ -36,6 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         private const string TargetSecondActionName = "Peldevio.ApplicationFramework.Tools.Action.Delegates.DatabaseExport";
         private const string ThirdActionName = "Database";
         private const string FourthActionName = "ParameterName";
+        private const string TypeFullNameAttribute = UriConstants.TypeAttributeName;
         #endregion // Private Fields
 
         #region Public Methods

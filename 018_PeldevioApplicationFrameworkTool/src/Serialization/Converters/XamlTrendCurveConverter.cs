@@ -117,6 +117,13 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         private const string VariantValueConverterTypeName = "VariantValueConverter";
 
+        private const string VariantValueConverterFullName = VariantValueConverterNameSpace + "." + VariantValueConverterTypeName;
+
+        /// <summary>
+        /// The trend curve's type (the trend's Curve).
+        /// </summary>
+        private const string CommonTrendCurveTypeName = "Curve";
+
         #endregion
     }
 

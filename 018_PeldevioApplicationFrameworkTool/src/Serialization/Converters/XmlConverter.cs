@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 	/// Base for format converters; each stage defaults to reporting no change, so subclasses
 	/// override only the stages they handle.
 	/// </summary>
-	public abstract class XmlConverter : IXmlConverter
+	public abstract class XmlConverter : ConverterBase, IXmlConverter
 	{
 		private FileHelper _fileHelper;
 

@@ -12,6 +12,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
     [XmlConverterVersion("2.10.1")]
     internal class XmlRenameOnCopyRemoval : XamlConverter
     {
+        private const string OnCopyXmlProperty = nameof(OnCopyXmlProperty);
+
         protected override bool ConvertDesigner(string folderPath, XDocument document)
         {
             var actionCalls = document.Descendants(System.Xml.Linq.XName.Get("ActionCall"));

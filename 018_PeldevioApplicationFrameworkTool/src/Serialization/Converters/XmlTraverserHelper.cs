@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {
@@ -48,6 +49,68 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// The serialized objects (Object elements) of the given type in the given namespace; the
+        /// type attribute reads "&lt;namespace&gt;:TypeName", as the converters' FindElements reads it,
+        /// so the assembly is not compared.
+        /// </summary>
+        public static IEnumerable<XElement> GetElements(XContainer source, string assemblyName, string namespaceName, string typeName)
+        {
+            return ObjectsOfType(source, namespaceName, typeName);
+        }
+
+        /// <summary>
+        /// <see cref="GetElements"/> with the type name first.
+        /// </summary>
+        public static IEnumerable<XElement> GetElementsOfComponentType(XContainer source, string typeName, string assemblyName, string namespaceName)
+        {
+            return ObjectsOfType(source, namespaceName, typeName);
+        }
+
+        /// <summary>
+        /// The serialized objects of the given type that carry the given attribute.
+        /// </summary>
+        public static IEnumerable<XElement> GetElementsByAttributes(XContainer source, string namespaceName, string typeName, string attributeName)
+        {
+            return ObjectsOfType(source, namespaceName, typeName)
+                .Where(x => x.Attributes().Any(a => a.Name.LocalName.Equals(attributeName, System.StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
+        /// The serialized objects of the given type name, in any namespace.
+        /// </summary>
+        public static IEnumerable<XElement> ApplyForAllDescendant(XContainer source, string typeName)
+        {
+            return ObjectsOfType(source, null, typeName);
+        }
+
+        private static IEnumerable<XElement> ObjectsOfType(XContainer source, string namespaceName, string typeName)
+        {
+            return source.Descendants(XmlSerializationConstants.OBJECT_TAG)
+                .Where(x => IsOfType(x.Attribute(XmlConverterManager.TypeAttributeName), namespaceName, typeName));
+        }
+
+        private static bool IsOfType(XAttribute typeAttribute, string namespaceName, string typeName)
+        {
+            if (typeAttribute == null)
+            {
+                return false;
+            }
+
+            var typeInfo = typeAttribute.Value.Split(':');
+            if (typeInfo.Length < 2)
+            {
+                return false;
+            }
+
+            if (namespaceName != null && typeInfo[0].Trim() != string.Format("<{0}>", namespaceName))
+            {
+                return false;
+            }
+
+            return typeInfo[1].Trim() == typeName;
         }
     }
 }

@@ -74,5 +74,32 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.ProjectTi
                 return ResourceManager.GetString("IANAUTC12", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up the time zone table resource aawa.
+        /// </summary>
+        internal static string aawa {
+            get {
+                return ResourceManager.GetString("aawa", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the time zone table resource aawb.
+        /// </summary>
+        internal static string aawb {
+            get {
+                return ResourceManager.GetString("aawb", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the time zone table resource aawc.
+        /// </summary>
+        internal static string aawc {
+            get {
+                return ResourceManager.GetString("aawc", resourceCulture);
+            }
+        }
     }
 }
