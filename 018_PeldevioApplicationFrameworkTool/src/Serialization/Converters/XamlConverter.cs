@@ -328,7 +328,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 		/// <summary>
 		/// The XAML namespace the "x" prefix stands for, as the converters declare it.
 		/// </summary>
-		public const string PrefixedXamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
+		public const string PrefixedXamlNamespace = XamlNamespaces.X;
 
 		/// <summary>
 		/// The attribute holding an action element's system type, and the value that marks an action.
