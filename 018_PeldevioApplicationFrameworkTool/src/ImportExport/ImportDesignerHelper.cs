@@ -150,7 +150,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             ITag[] projectTags = controller.GetAllTags<ITag>(TagsPredicate.AllTags).ToArray();
             ITagTraverserIde traverser = ServiceContainerCF.GetService<ITagTraverserIde>();
 
-            IEnumerable<string> projectTagNames = traverser.FlattenHierarchy(projectTags,
+            IEnumerable<string> projectTagNames = traverser.FlattenHierarchy<string>(projectTags,
                 (tag, reference, child, parent) =>
                 {
                     // Structured children are named by their reference, others by their own name;
