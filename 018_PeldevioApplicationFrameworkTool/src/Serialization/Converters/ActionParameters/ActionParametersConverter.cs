@@ -11,6 +11,13 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.ActionPar
     /// </summary>
     public class ActionParametersConverter : XamlConverter
     {
+        /// <summary>
+        /// The namespace of the action elements' attributes, and the attribute holding an action's
+        /// name, as the other action converters read them.
+        /// </summary>
+        internal const string ActionNamespace = "Peldevio.ApplicationFramework.Tools.Action";
+        private const string ActionAttributeName = "Name";
+
         readonly List<AddParameterInfo> parametersToAdd = new List<AddParameterInfo>();
 
         public void AddParameter(AddParameterInfo paramInfo)
@@ -42,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.ActionPar
             // The document is searched again for each registered parameter. Several parameters for
             // the same action are applied in registration order.
             foreach (var addParameterInfo in parametersToAdd)
-                foreach (XElement parameterInfoList in ormConverter.FindParameterInfos(jsonContents))
+                foreach (XElement parameterInfoList in ormConverter.GetActionParameterNodes(jsonContents))
                 {
                     var parameterActionName = parameterInfoList.Attribute(ActionAttributeName);
                     // Lists with no action attribute cannot be matched and are skipped.
@@ -50,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.ActionPar
                         continue;
                     if (parameterActionName.Value != addParameterInfo.ActionName)
                         continue;
-                    ormConverter.AddActionParameter(parameterInfoList, addParameterInfo);
+                    ormConverter.TransformToSaveAsCurrentVersion(parameterInfoList, addParameterInfo);
                     // Reports a change for every match, even if the transformer leaves the element
                     // unchanged.
                     contentChanged = true;
