@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 			//Recorder related 
 			this.SetErrorCode(projectDocument);
 			this.CleanupProjectSettings(projectDocument);
-			ConvertProjectSettings(projectDocument);
+			ProjectSettingsConverter.ConvertRuntimeSettings(null, projectDocument);
 		}
 
 		private void RemoveProjectNodeAttributes(XDocument projectFile, string scriptName, params string[] attributeNames)

@@ -13,6 +13,17 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
     public class RemoveUnusedDataItemsConverter : XmlConverter
     {
         /// <summary>
+        /// The designer's type attribute and its namespace (the serializer's), the controller
+        /// namespace, as the other converters and the driver file reader name them, and the
+        /// controller's and its data item list's elements.
+        /// </summary>
+        private const string TypeAttributeName = UriConstants.TypeAttributeName;
+        private const string DesignerNamespace = Peldevio.ApplicationFramework.Common.Constants.SerializerConstants.SerializerNamespace;
+        private const string OpcClientNamespace = "Peldevio.ApplicationFramework.Tools.OpcClient";
+        private const string DataProvidersBaseFriendlyName = nameof(DataProvidersBaseFriendlyName);
+        private const string DataItemListFriendlyName = nameof(DataItemListFriendlyName);
+
+        /// <summary>
         /// Set per call before ShouldProcess reads it; the property throws if read before the first
         /// conversion.
         /// </summary>

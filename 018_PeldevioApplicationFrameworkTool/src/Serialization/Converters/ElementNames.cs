@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
+{
+    /// <summary>
+    /// Element names of the serialized project files the converters read.
+    /// </summary>
+    internal static class ElementNames
+    {
+        /// <summary>
+        /// A serialized object, as the conversion manager names it.
+        /// </summary>
+        public const string ObjectElementNameString = Conversion.XmlConverterManager.ObjectNodeName;
+    }
+}

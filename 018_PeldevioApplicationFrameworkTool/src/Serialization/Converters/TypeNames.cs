@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
+{
+    /// <summary>
+    /// Attribute names of the serialized objects' types the converters read.
+    /// </summary>
+    internal static class TypeNames
+    {
+        /// <summary>
+        /// The attribute holding an object's type symbol string.
+        /// </summary>
+        public const string TypeNameAlternateXName = nameof(TypeNameAlternateXName);
+    }
+}
