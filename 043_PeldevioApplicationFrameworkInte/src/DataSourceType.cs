@@ -44,5 +44,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         RealTime = 4,
         OpcDa = 5,
+        Native = 6,
     }
 }

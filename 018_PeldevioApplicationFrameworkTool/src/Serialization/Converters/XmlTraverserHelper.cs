@@ -86,6 +86,17 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             return ObjectsOfType(source, null, typeName);
         }
 
+        /// <summary>
+        /// The serialized objects of the given type name that carry the given attribute or the
+        /// data source type attribute (the controllers' data source containers).
+        /// </summary>
+        public static IEnumerable<XElement> GetConvertedElements(XContainer source, string typeName, string attributeName, string dataSourceTypeAttributeName)
+        {
+            return ObjectsOfType(source, null, typeName)
+                .Where(x => x.Attributes().Any(a => a.Name.LocalName.Equals(attributeName, System.StringComparison.OrdinalIgnoreCase)
+                    || a.Name.LocalName.Equals(dataSourceTypeAttributeName, System.StringComparison.OrdinalIgnoreCase)));
+        }
+
         private static IEnumerable<XElement> ObjectsOfType(XContainer source, string namespaceName, string typeName)
         {
             return source.Descendants(XmlSerializationConstants.OBJECT_TAG)
