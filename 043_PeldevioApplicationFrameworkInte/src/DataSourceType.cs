@@ -40,8 +40,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         OPC = DataSourceOpcClassicInprocess,
         // A Modbus controller as the project's data source (its own value, after the others).
-        Modbus = Simulator + 1,
+        Modbus = Native + 1,
         // The data source whose controller drivers take the project path (the build hands it to them).
-        COBALT = Modbus + 1
+        COBALT = Modbus + 1,
+        /// <summary>
+        /// Names older project files store for a container's data source type; the converters
+        /// compare the stored text with them.
+        /// </summary>
+        RealTime = 4,
+        OpcDa = 5,
+        Native = 6,
     }
 }

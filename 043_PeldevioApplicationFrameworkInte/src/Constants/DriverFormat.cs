@@ -25,5 +25,14 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         // The names the project factory's driver check uses: a Gen2 driver, and the older (MPD) one.
         Gen2Format = GEN2,
         LegacyFormat = MPD,
+        /// <summary>
+        /// Formats older driver files store; the driver converters compare the stored text with
+        /// them.
+        /// </summary>
+        Relational = 4,
+
+        Localized = 5,
+
+        FBWS = 6,
     }
 }
