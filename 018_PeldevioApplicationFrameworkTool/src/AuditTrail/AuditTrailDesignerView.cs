@@ -77,7 +77,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
 
             // Empty menus replace the default edit menu of the text box, so the value can only be
             // typed.
-            m_DesignerViewControl.MaxSizeTextBox.ContextMenu = new ContextMenu();
+            m_DesignerViewControl.MaxSizeTextBox.ContextMenu = new System.Windows.Forms.ContextMenu();
             m_DesignerViewControl.MaxSizeTextBox.ContextMenuStrip = new ContextMenuStrip();
             // The text is bound to MaxSize, but the model is only written through ApplyMaxSize on
             // Enter or on Validating.
