@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             NodeMouseDoubleClick += EventTreeView_NodeMouseDoubleClick;
             // The selection stays visible while focus is in the script editor.
             HideSelection = false;
-            ContextMenu = new ContextMenu();
+            ContextMenu = new System.Windows.Forms.ContextMenu();
             ContextMenu.Popup += ContextMenu_Popup;
             NodeMouseClick += EventTreeView_NodeMouseClick;
         }

@@ -1,0 +1,27 @@
+namespace Peldevio.ApplicationFramework.Resources.Texts {
+    
+    
+    /// <summary>
+    ///   The texts the screen, action, script and designer UI tools name that the other TextsIde files do not hold; looked up like theirs.
+    /// </summary>
+    public partial class TextsIde {
+        
+        public static string DefaultTextInLabel {
+            get {
+                return ResourceManager.GetString("DefaultTextInLabel", resourceCulture);
+            }
+        }
+        
+        public static string PropertyPage_Name_Action {
+            get {
+                return ResourceManager.GetString("PropertyPage_Name_Action", resourceCulture);
+            }
+        }
+        
+        public static string ProjectSettingsSaveFailed {
+            get {
+                return ResourceManager.GetString("ProjectSettingsSaveFailed", resourceCulture);
+            }
+        }
+    }
+}
