@@ -23,5 +23,23 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ProjectSettingsSaveFailed", resourceCulture);
             }
         }
+        
+        public static string ReportFormatPdf {
+            get {
+                return ResourceManager.GetString("ReportFormatPdf", resourceCulture);
+            }
+        }
+        
+        public static string ReportFormatBoth {
+            get {
+                return ResourceManager.GetString("ReportFormatBoth", resourceCulture);
+            }
+        }
+        
+        public static string ReportFormatExcel {
+            get {
+                return ResourceManager.GetString("ReportFormatExcel", resourceCulture);
+            }
+        }
     }
 }
