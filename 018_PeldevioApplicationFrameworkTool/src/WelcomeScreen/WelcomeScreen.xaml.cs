@@ -405,11 +405,11 @@ namespace Peldevio.ApplicationFramework.Tools.WelcomeScreen
                     // The common application data folder from the settings service is preferred;
                     // the application common documents folder is used only when that service is
                     // not available.
-                    this.sampleProjectPath = System.IO.Path.Combine(fileSettingService.CommonApplicationDataFolder, DirectoryNameFW.SampleProjects);
+                    this.sampleProjectPath = System.IO.Path.Combine(fileSettingService.CommonApplicationDataFolder, DirectoryConstants.SampleProjectsRootPath);
                 }
                 else
                 {
-                    this.sampleProjectPath = System.IO.Path.Combine(PeldevioApplicationDT.PeldevioApplicationCommonDocuments, DirectoryNameFW.SampleProjects);
+                    this.sampleProjectPath = System.IO.Path.Combine(PeldevioApplicationDT.PeldevioApplicationCommonDocuments, DirectoryConstants.SampleProjectsRootPath);
                 }
                 return this.sampleProjectPath;
             }
