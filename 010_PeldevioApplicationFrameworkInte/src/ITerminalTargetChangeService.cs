@@ -7,11 +7,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// </summary>
     public interface ITerminalTargetChangeService
     {
-        void TransformProject(IProject currentProject, ITerminal newTerminal, Size newTerminalSize, bool translateContent);
+        bool TransformProject(IProject currentProject, ITerminal newTerminal, Size newTerminalSize, bool translateContent = false, bool forceDriverChange = false, bool allowClosingSolutionLoadingViewBySetup = false, FrameworkElement uiElement = null, bool saveProjectAfterTransform = false);
+        bool QueryTransformProject(IProject currentProject, ITerminal newTerminal, Size newTerminalSize, string messageHeader, bool limitAspectRatio, System.Action onBeforeTransformElements, FrameworkElement uiElement, bool saveProjectAfterTransform, bool showTransformNoUndoMessage);
+        void TransformUnsupportedAppearancePropertiesInCE(FrameworkElement designerSite);
         /// <summary>
         /// Scale factors are new size over old size. For example 800 to 1024 gives 1.28. The
-        /// offsets move content after scaling and default to 0.
+        /// offset moves content after scaling.
         /// </summary>
-        void TranslateScaleRotateAndRemoveObjectsInScreen(IScreenRootDesigner screenRootDesigner, double scaleFactorX, double scaleFactorY, bool translateContent, double topOffset = 0, double leftOffset = 0);
+        void TranslateScaleRotateAndRemoveObjectsInScreen(IScreenRootDesigner screenRootDesigner, double scaleFactorX, double scaleFactorY, bool translateContent, Point offset);
     }
 }

@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             return opcClientManager.EditItem(dataItem, dataItem.Name, itemID);
 		}
 
-		internal override IDataItemBase __n56b1b445ab45c1c1c7dfb72f<T0>()
+		internal override IDataItemBase CreateDataItem<T0>()
 		{
 			IDataItemBase dataitembase = CreateNewDataItem<T0>();
 			GetDesignerHost();

@@ -70,6 +70,13 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
                 designerHost.LoadComplete += OnLoadComplete;
                 designerHost.LoadViewComplete += OnLoadViewComplete;
                 designerHost.DesignerSaved += DesignerSaved;
+                designerHost.SavingDesigner += SavingDesigner;
+            }
+
+            var componentChangeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            if (componentChangeService != null)
+            {
+                componentChangeService.ComponentRemoving += ComponentRemoving;
             }
 
             selectionService = GetService(typeof(ISelectionService)) as ISelectionService;
@@ -186,6 +193,20 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
         {
         }
 
+        /// <summary>
+        /// Called before the document is saved.
+        /// </summary>
+        protected virtual void SavingDesigner(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Called before a component is removed from the document.
+        /// </summary>
+        protected virtual void ComponentRemoving(object sender, ComponentEventArgs e)
+        {
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -195,6 +216,13 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
                     designerHost.LoadComplete -= OnLoadComplete;
                     designerHost.LoadViewComplete -= OnLoadViewComplete;
                     designerHost.DesignerSaved -= DesignerSaved;
+                    designerHost.SavingDesigner -= SavingDesigner;
+                }
+
+                var componentChangeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+                if (componentChangeService != null)
+                {
+                    componentChangeService.ComponentRemoving -= ComponentRemoving;
                 }
 
                 if (selectionService != null)

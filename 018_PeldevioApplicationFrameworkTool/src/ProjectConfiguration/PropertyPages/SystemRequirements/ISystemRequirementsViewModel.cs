@@ -9,8 +9,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     /// </summary>
     internal interface ISystemRequirementsViewModel : INotifyDataErrorInfo
     {
-        IReadOnlyList<string> GetTerminalValidationErrors();
-        void AddSystemRequirement();
-        void RemoveSelectedSystemRequirement();
+        IReadOnlyList<string> GetErrors();
+        void NotifySaveCompleted();
+        void NotifyPowerSavingChange();
     }
 }

@@ -381,7 +381,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         #endregion
 
         #region ISystemRequirementsValidation
-        IReadOnlyList<string> ISystemRequirementsViewModel.RetrieveErrorMessages()
+        IReadOnlyList<string> ISystemRequirementsViewModel.GetErrors()
         {
             // The order of this list sets the order of the messages the caller gets.
             var messages = new List<string>
@@ -397,12 +397,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             return messages.Where(error => !string.IsNullOrEmpty(error)).ToList();
         }
 
-        void ISystemRequirementsViewModel.Validate()
+        void ISystemRequirementsViewModel.NotifySaveCompleted()
         {
             Validate();
         }
 
-        void ISystemRequirementsViewModel.UpdateInitialSectionIncludedState()
+        void ISystemRequirementsViewModel.NotifyPowerSavingChange()
         {
             // The field is set directly, bypassing the setter, so loading the state never adds a
             // DHCP entry or deletes existing ones.

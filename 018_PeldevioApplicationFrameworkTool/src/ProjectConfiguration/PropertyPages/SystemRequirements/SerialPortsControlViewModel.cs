@@ -458,7 +458,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
         #region ISystemRequirementsViewModel explicit implementation
 
-        IReadOnlyList<string> ISystemRequirementsViewModel.CheckValidation()
+        IReadOnlyList<string> ISystemRequirementsViewModel.GetErrors()
         {
             var errorMessages = new List<string>
             {
@@ -471,7 +471,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             return errorMessages.Where(error => !string.IsNullOrEmpty(error)).ToList();
         }
 
-        void ISystemRequirementsViewModel.SyncWithModel()
+        void ISystemRequirementsViewModel.NotifyPowerSavingChange()
         {
             // This returns early if the value is unchanged. Passing false only clears ports when
             // the section was previously included.
@@ -504,7 +504,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             FirePropertyChanged(nameof(Com3SelectedType));
         }
 
-        void ISystemRequirementsViewModel.CheckForChangesInModel()
+        void ISystemRequirementsViewModel.NotifySaveCompleted()
         {
             // Only the three fixed ports are validated. Each error message is refreshed right
             // after its own check.

@@ -96,7 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// <inheritdoc/>
         public System.Collections.IEnumerable GetErrors(string propertyName) => null;
 
-        void ISystemRequirementsViewModel.RaiseErrorsChanged()
+        void ISystemRequirementsViewModel.NotifyPowerSavingChange()
         {
             // Errors are reported through the general change events here rather than
             // ErrorsChanged.
@@ -107,11 +107,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// A null property name in the event args signals that errors for the whole object may have
         /// changed.
         /// </summary>
-        public void RaiseErrorsChangedIfNecessary()
+        public void NotifySaveCompleted()
             => ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(null));
 
         /// <inheritdoc/>
-        public IReadOnlyList<string> GetAllErrorMessages()
+        public IReadOnlyList<string> GetErrors()
             => Ports.OfType<INotifyDataErrorInfo>().Where(x => x.HasErrors).SelectMany(x => (x.GetErrors(nameof(SystemRequirement.Value)) ?? Array.Empty<string>()).Cast<string>()).ToList();
 
         internal void RaiseChangeEvents()

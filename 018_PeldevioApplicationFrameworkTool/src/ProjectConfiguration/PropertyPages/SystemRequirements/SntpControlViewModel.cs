@@ -346,7 +346,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 			}.Where(error => !string.IsNullOrEmpty(error)).ToList();
 		}
 
-		void ISystemRequirementsViewModel.InitializeValidation()
+		void ISystemRequirementsViewModel.NotifyPowerSavingChange()
 		{
 			// The backing field is set directly, bypassing the setter, so that loading a project
 			// never adds or removes requirements.
@@ -359,7 +359,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 			this.FirePropertyChanged("SntpUpdateInterval");
 		}
 
-		void ISystemRequirementsViewModel.ValidateAll()
+		void ISystemRequirementsViewModel.NotifySaveCompleted()
 		{
 			this.ValidateAll();
 		}
