@@ -1,4 +1,5 @@
 using Core.Api.Actions.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference
