@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools
         /// <param name="name">The name of the setup.</param>
         /// <param name="deprecatedThrows">If true, deprecated warning will be considered as errors.</param>
         /// <param name="ignoreSystem">If true, system files will not be generated.</param>
-        void Setup(string name, bool deprecatedThrows, bool ignoreSystem);
+        void SetGapForType(string assemblyQualifiedTypeName, bool isWpfGap, bool isWinFormsGap);
 
         /// <summary>
         /// Gets the branding provider.
