@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Core.Api.DataSource;
 
 namespace Peldevio.ApplicationFramework.Interfaces
@@ -11,6 +10,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         AccessRights AccessRight { get; }
 
-        IEnumerable<IGlobalDataSubItem> GlobalDataSubItems { get; }
+        IExtendedBindingList<IGlobalDataSubItem> GlobalDataSubItems { get; }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Converters;
+using Peldevio.ApplicationFramework.Tools.PropertySheet;
 
 namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Model.TypeConverters
 {
