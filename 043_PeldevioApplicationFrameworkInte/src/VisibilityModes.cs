@@ -27,6 +27,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         /// <summary>Returned for a control the current user may use.</summary>
         SecurityAccessGranted = 4,
-        Enable = Unspecified
+        Enable = Unspecified,
+
+        // The web browser security validator's names: an element left as it is when access is denied,
+        // and one that follows the security manager's project-wide mode.
+        Normal = DoNotChangeWhenAccessDenied,
+        None = Unspecified
     }
 }

@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// A cross reference to a screen by its ID (ScreenIDCrossReferenceItem implements it).
     /// </summary>
-    public interface IScreenIDCrossReferenceItem
+    public interface IScreenIDCrossReferenceItem : Core.Api.CrossReference.ICrossReferenceItem
     {
         ushort? ScreenID { get; }
         string ScreenName { get; }

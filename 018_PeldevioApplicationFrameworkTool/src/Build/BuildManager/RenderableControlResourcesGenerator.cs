@@ -112,7 +112,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
             if (!(projectItem is IDesignerProjectItem designerProjectItem))
                 return;
 
-            GenerateResources(projectItem, overwrite, new RenderableControlResourcesHelper(designerProjectItem, projectItemFinder));
+            GenerateResources(projectItem, overwrite, new RenderableControlResourcesHelper(designerProjectItem, projectItemFinder, ServiceContainerCF.GetService<IProjectManager>().Project.GraphicsQualityMode));
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                 // on the control's dispatcher at ApplicationIdle and waits for it to finish.
                 // Pending layout and render work has run by then, and the return keeps the calling
                 // thread from rendering a second time.
-                control.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new Action(() => GenerateControlResource(renderableControlResourcesHelper, control, destination)));
+                control.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new System.Action(() => GenerateControlResource(renderableControlResourcesHelper, control, destination)));
                 return;
             }
 

@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenId.Validation
                 this.WriteMessageToOutputWindow(message);
                 // The same message goes to both the output window and the error list so the build
                 // reports it as an error.
-                this.ErrorListService.AddNewCompilerError(message);
+                this.ErrorListService.AddNewCompilerError(message, false);
 
                 return false;
             }

@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenId.Validation
             
             message = string.Format(TextsIde.DuplicateScreenIDFound, screenId, screenNames);
 
-            this.ErrorListService.AddNewCompilerError(message);
+            this.ErrorListService.AddNewCompilerError(message, false);
             return;
         }
     }

@@ -1,0 +1,13 @@
+namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation
+{
+    /// <summary>
+    /// Global reference names of the project's engine objects.
+    /// </summary>
+    internal static class ConstTagEngine
+    {
+        /// <summary>
+        /// The security manager, under the name a generated project gives it (001's Security).
+        /// </summary>
+        public const string SecurityManagerTagName = "Security";
+    }
+}
