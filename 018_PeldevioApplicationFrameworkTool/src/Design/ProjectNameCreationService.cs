@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Design
         {
             // The container's own display name joins the taken names, so a new child never gets
             // the same name as its parent.
-            var names = subItems.Items.Cast<object>().Select(GetName).Concat(new[] { subItems.DisplayName });
+            var names = subItems.Items.Cast<object>().Select(GetName).Concat(new[] { Peldevio.ApplicationFramework.Common.Utilities.ElementHelper.GetDisplayName(subItems) });
             return m_NameCreationService.Value.CreateUniqueName(name, names, StringComparison.CurrentCultureIgnoreCase);
         }
 
