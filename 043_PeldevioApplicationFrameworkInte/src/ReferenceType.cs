@@ -95,11 +95,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The action's value is a variable, which takes its value at runtime.
         /// </summary>
-        Variable,
-
-        /// <summary>
-        /// The action alias finder's name for an action's reference object named by an alias.
-        /// </summary>
-        ActionAlias = AliasName
+        Variable
     }
 }

@@ -14,10 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// A template screen's default render mode.
         /// </summary>
-        Rotating,
-
-        // A screen drawn below its template (the template in front), and one drawn between its template and the screen above.
-        Bottom = Foreground,
-        Middle = Background
+        Rotating
     }
 }

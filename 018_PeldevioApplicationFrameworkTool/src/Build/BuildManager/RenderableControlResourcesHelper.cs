@@ -428,7 +428,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                 {
                     // A Bottom-mode screen is added before its parent's chain, so it comes first
                     // and its parent's screens follow.
-                    case RenderModes.Bottom:
+                    case RenderModes.Foreground:
                         currentHierarchy.Add(dpItem);
                         currentHierarchy = GetParentHierarchy(parentDPItem, currentHierarchy);
                         break;
@@ -437,7 +437,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                     // chain, so it lands after its parent. Any other render mode, or a parent that
                     // cannot be found by name, leaves this screen and its ancestors out of the
                     // hierarchy.
-                    case RenderModes.Middle:
+                    case RenderModes.Background:
                         currentHierarchy = GetParentHierarchy(parentDPItem, currentHierarchy);
 
                         currentHierarchy.Add(dpItem);

@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
 
             var method = action.ActionMethodInfo;
             if (method == null) return;
-            if (method.ReferenceType != ReferenceType.ActionAlias) return;
+            if (method.ReferenceType != ReferenceType.AliasName) return;
 
             // A null full name becomes empty, so the reference still gets added with a bare screen
             // prefix or nothing.
