@@ -14,7 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         NoneSelected = None,
         Undefined = None,
         UnKnown = None,
-        Administrators = 1,
-        NoAccess = None
+        Administrators = 1
     }
 }

@@ -26,12 +26,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IfUserHasAccess = Hide,
 
         /// <summary>Returned for a control the current user may use.</summary>
-        SecurityAccessGranted = 4,
-        Enable = Unspecified,
-
-        // The web browser security validator's names: an element left as it is when access is denied,
-        // and one that follows the security manager's project-wide mode.
-        Normal = DoNotChangeWhenAccessDenied,
-        None = Unspecified
+        SecurityAccessGranted = 4
     }
 }

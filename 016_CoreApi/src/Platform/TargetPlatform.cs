@@ -50,9 +50,5 @@ namespace Core.Api.Platform
         // Names the IDE's style helper and the controls tool provider compare with.
         Terminal,
         Unknown,
-
-        // The PC platform the runtime (and the simulation of a panel project) runs on, as the build names it.
-        Runtime = Windows,
-        Simulation = Windows
     }
 }

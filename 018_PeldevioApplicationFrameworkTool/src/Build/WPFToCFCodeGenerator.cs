@@ -1494,7 +1494,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 		{
 			// A screen whose groups are NoAccess gets no security assignment in the generated
 			// code, as do buttons through AddSecurityCodeToButton.
-			if(groups == SecurityGroups.NoAccess)
+			if(groups == SecurityGroups.None)
 				return;
 
 			CodeSnippetExpression securityGroupRequired = new CodeSnippetExpression(GetSecurityGroupsList(groups));
@@ -1538,7 +1538,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 
 		public static void AddSecurityCodeToButton(ICodeGenerationHelper codeGenerationHelper, IComponent component, SecurityGroups securityGroupRequired)
 		{
-			if(securityGroupRequired == SecurityGroups.NoAccess)
+			if(securityGroupRequired == SecurityGroups.None)
 				return;
 
 			var thisReference = new CodeThisReferenceExpression();
@@ -1592,7 +1592,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 		private static void AddVisibilityCodeToButton(ICodeGenerationHelper codeGenerationHelper, IComponent component, VisibilityModes visibility)
 		{
 			// Enable is the default visibility mode and produces no generated call.
-			if(visibility == VisibilityModes.Enable)
+			if(visibility == VisibilityModes.Default)
 				return;
 
 			var thisReference = new CodeThisReferenceExpression();

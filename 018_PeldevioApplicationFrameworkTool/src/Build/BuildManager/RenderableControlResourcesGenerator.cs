@@ -17,7 +17,6 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Utilities.IO;
 using Stopwatch = Peldevio.ApplicationFramework.Measurement.Stopwatch;
-using TargetId = Core.Api.Platform.TargetPlatform;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
@@ -77,7 +76,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
         {
             // Renderables are only produced and packaged for the Runtime target. Other targets
             // leave the bundle untouched.
-            if (Target.Id != TargetId.Runtime)
+            if (Target.Id != Core.Api.Platform.TargetPlatform.Windows)
                 return;
 
             var sourceFiles =
@@ -124,7 +123,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
             // because this overload can be called directly.
             if (!(projectItem is ICompileUnit))
                 return;
-            if (Target.Id != TargetId.Runtime)
+            if (Target.Id != Core.Api.Platform.TargetPlatform.Windows)
                 return;
 
             // The temp folder must exist before any bitmap is saved into it.

@@ -12,7 +12,6 @@ using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using ApplicationFrameworkBaseId = Core.Api.Platform.TargetPlatform;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations;
 
@@ -70,7 +69,7 @@ internal class NetCoreComposer : BaseComposer
         _netProjectContainer.IncludeDrivers(driverNames);
         _netProjectContainer.DeleteProjectDll(driverNames);
         // Simulation files are added only for the simulation base.
-        if (BaseId == ApplicationFrameworkBaseId.Simulation)
+        if (BaseId == Core.Api.Platform.TargetPlatform.Windows)
         {
             BuildFilesHandler.Value.AddSimulationFilesFromTools(CurrentTargetInfo, m_Target);
         }

@@ -52,11 +52,11 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
             {
                 // An explicit Normal mode on the item wins; None means the item defers to the
                 // security manager's project-wide setting, checked next.
-                if (item.VisibilityModeOnAccessDenied == VisibilityModes.Normal)
+                if (item.VisibilityModeOnAccessDenied == VisibilityModes.DoNotChangeWhenAccessDenied)
                 {
                     ShowExplicitUsageWarning(item.TargetFullName);
                 }
-                else if (item.VisibilityModeOnAccessDenied == VisibilityModes.None && SecurityManager.VisibilityOnAccessDenied == VisibilityModes.Normal)
+                else if (item.VisibilityModeOnAccessDenied == VisibilityModes.Default && SecurityManager.VisibilityOnAccessDenied == VisibilityModes.DoNotChangeWhenAccessDenied)
                 {
                     ShowImplicitUsageWarning(item.TargetFullName);
                 }
