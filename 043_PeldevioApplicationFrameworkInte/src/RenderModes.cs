@@ -14,12 +14,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// A template screen's default render mode.
         /// </summary>
-        Rotating,
-
-        // The screen item's name for the default render mode.
-        Repeat = Rotating,
-        // A screen drawn below its template (the template in front), and one drawn between its template and the screen above.
-        Bottom = Foreground,
-        Middle = Background
+        Rotating
     }
 }

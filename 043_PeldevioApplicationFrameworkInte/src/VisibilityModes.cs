@@ -26,7 +26,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IfUserHasAccess = Hide,
 
         /// <summary>Returned for a control the current user may use.</summary>
-        SecurityAccessGranted = 4,
-        Enable = Unspecified
+        SecurityAccessGranted = 4
     }
 }

@@ -61,9 +61,5 @@ namespace Core.Api.Platform
 
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
-
-        // The PC platform the runtime (and the simulation of a panel project) runs on, as the build names it.
-        Runtime = Windows,
-        Simulation = Windows
     }
 }

@@ -1982,7 +1982,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // The render mode is kept across the rename; Repeat is used when no template was set.
             TemplateScreen = new Peldevio.ApplicationFramework.Controls.Screen.TemplateScreen(templateScreenItem.Name,
-                                                                                         TemplateScreen != null ? TemplateScreen.RenderMode : RenderModes.Repeat);
+                                                                                         TemplateScreen != null ? TemplateScreen.RenderMode : RenderModes.Rotating);
 
             ApplyTemplateScreen(templateScreenItem.Name);
         }
