@@ -521,7 +521,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
                 }
                 catch (Exception exception)
                 {
-                    MessageBox.Show(exception.Message);
+                    System.Windows.Forms.MessageBox.Show(exception.Message);
                     transaction.Cancel();
                     return;
                 }
@@ -594,7 +594,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
                 }
                 catch (Exception exception)
                 {
-                    MessageBox.Show(exception.Message);
+                    System.Windows.Forms.MessageBox.Show(exception.Message);
                     transaction.Cancel();
                     return null;
                 }
