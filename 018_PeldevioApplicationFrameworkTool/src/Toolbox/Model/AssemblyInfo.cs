@@ -34,7 +34,8 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.Model
         PublicKeyToken = 0x4,
         ProcessorArchitecture = 0x20,
         RetargetableFramework = 0x80,
-        Full = Version + Locale + PublicKeyToken + ProcessorArchitecture + RetargetableFramework       // B00000000000000000000000010100111 = 2**7 + 2**5 + 2**2 + 2**1 + 2**0
+        Full = Version + Locale + PublicKeyToken + ProcessorArchitecture + RetargetableFramework,       // B00000000000000000000000010100111 = 2**7 + 2**5 + 2**2 + 2**1 + 2**0
+        ALL = Full
     }
 
     internal enum AssemblyNameParts

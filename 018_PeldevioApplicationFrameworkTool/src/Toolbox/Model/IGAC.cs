@@ -95,6 +95,11 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.Model
         /// <summary>
         /// All known processor architectures.
         /// </summary>
-        ALL = MSIL | X86 | IA64 | Amd64
+        ALL = MSIL | X86 | IA64 | Amd64,
+
+        /// <summary>
+        /// Another name of <see cref="ALL"/>.
+        /// </summary>
+        All = ALL
     }
 }
