@@ -1,7 +1,6 @@
 using Core.Api;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Resources;
 using Peldevio.ApplicationFramework.PropertyChangeHelpers;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Controls.Controls;

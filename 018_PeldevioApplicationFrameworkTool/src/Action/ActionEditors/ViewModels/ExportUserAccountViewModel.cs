@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using Peldevio.ApplicationFramework.Common;
-using Peldevio.ApplicationFramework.Common.Validation;
 using Peldevio.ApplicationFramework.Common.Converters;
 using Peldevio.ApplicationFramework.Common.ViewModels;
 using Peldevio.ApplicationFramework.Interfaces;
