@@ -37,5 +37,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Ethernet = DataSourceOpcClassicExternal,
         OpcUaClient = DataSourceOpcUaExternal,
         OpcUa = DataSourceOpcUaExternal,
+
+        /// <summary>
+        /// A controller reached through its driver in the runtime (the build and driver checks' name).
+        /// </summary>
+        Controller = DataSourceOpcClassicInprocess,
+        CONTROLLER = DataSourceOpcClassicInprocess,
     }
 }

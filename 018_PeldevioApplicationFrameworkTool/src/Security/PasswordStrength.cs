@@ -13,6 +13,11 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         Medium,
         Strong,
         VeryStrong,
-        Max = VeryStrong
+        Max = VeryStrong,
+
+        /// <summary>
+        /// The strength shown for an empty password.
+        /// </summary>
+        Empty = None
     }
 }

@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.Validation
             // Only OPC UA controllers are checked.
             foreach (var container in this._opcClientServiceIde.Value.Controllers.Where(container => container.DataSourceType == DataSourceType.OpcUa))
             {
-                if (container.OpcUaAllowNonSecureConnections)
+                if (container.OpcUaMessageSecurityMode == Interfaces.OpcUaCommon.OpcUaMessageSecurityMode.None)
                 {
                     ErrorListService.AddNewCompilerError(
                         TextsIde.NonSecureConnectionsAllowed, true);

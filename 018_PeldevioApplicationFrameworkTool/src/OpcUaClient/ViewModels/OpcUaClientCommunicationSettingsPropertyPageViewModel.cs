@@ -1,6 +1,7 @@
 namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.ViewModels
 {
     using Core.Api.Service;
+    using Peldevio.ApplicationFramework.Common.Constants;
     using Peldevio.ApplicationFramework.Common.Data;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;
@@ -94,18 +95,18 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.ViewModels
         {
             string text;
 
-            // Both bounds show the same message with the range 1 to OpcUaClient.MaxSubscriptions,
+            // Both bounds show the same message with the range 1 to the runtime's largest subscription count,
             // so zero and too-large values read identically to the user.
             if (this.MaxSubscriptions.Value < 1)
             {
-                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, OpcUaClient.MaxSubscriptions);
+                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue);
                 this.MessageBoxService.Show(text, TextsIde.Error);
                 return false;
             }
 
-            if (this.MaxSubscriptions.Value > OpcUaClient.MaxSubscriptions)
+            if (this.MaxSubscriptions.Value > ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue)
             {
-                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, OpcUaClient.MaxSubscriptions);
+                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue);
                 this.MessageBoxService.Show(text, TextsIde.Error);
                 return false;
             }

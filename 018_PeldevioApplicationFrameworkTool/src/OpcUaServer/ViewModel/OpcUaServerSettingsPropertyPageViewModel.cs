@@ -319,7 +319,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaServer.ViewModel
             // The token project is created on demand the first time an enabled server is saved.
             if (HasAccessTokenProject() == false)
             {
-                this.projectManager.Value.AddNewDesigner(typeof(OpcUaServerTokenProject), false, true);
+                this.projectManager.Value.AddNewDesigner(typeof(OpcUaServerRootComponent), false, true);
             }
 
             var opcUaServerRootComponent = GetOpcUaServerRootComponent();
@@ -365,7 +365,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaServer.ViewModel
 		/// </summary>
 		private IProjectItem GetOpcUaServerProjectComponent()
 		{
-			var projectItems = projectItemFinder.GetProjectItems(typeof(OpcUaServerTokenProject));
+			var projectItems = projectItemFinder.GetProjectItems(typeof(OpcUaServerRootComponent));
 			var projectItem = projectItems.Count != 1 ? null : projectItems[0];
 
 			return projectItem;

@@ -63,7 +63,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Misc
 				currentInstanceName = "/" + instance.Name;
 			}
 
-			if (!structuredTagService.Value.IsValidNewName(newName))
+			if (!structuredTagService.Value.IsValidNewName(newName, Tools.Utilities.NamingContextFactory.NoNamingContext, true))
 			{
 				messageBoxService.Value.Show(
 					string.Format(TextsIde.ReservedNameErrorMessage, newName),
@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Misc
 
 		private bool ShouldUpdate(IStructuredTagInstance instance, string oldName)
 		{
-			return renamerByCrossReferenceService.Value.NameShouldBeUpdated(
+			return renamerByCrossReferenceService.Value.NameShouldBeUpdated<ICrossReferenceItem>(
 				oldName,
 				readName => RetrieveCrossReferences().Where(EqualsSourceFullName(instance, readName)),
 				CrossReferenceTypes.StructuredTag.ToString());
@@ -150,7 +150,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Misc
 				}
 
 				var newPath = newPathForAddressDescriptor.Path;
-				renamerByCrossReferenceService.Value.UpdateNameByCrossReferences(oldPath, newPath,
+				renamerByCrossReferenceService.Value.UpdateNameByCrossReferences<ICrossReferenceItem>(oldPath, newPath,
 					findCrossReferenceMatchingOldName, CrossReferenceTypes.StructuredTag.ToString(),
 					CrossReferenceTypes.StructuredTagRoot.ToString());
 			}
