@@ -50,5 +50,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         RealTime = 4,
         OpcDa = 5,
         Native = 6,
+        /// <summary>
+        /// A controller reached through its driver in the runtime (the build and driver checks' name).
+        /// </summary>
+        Controller = DataSourceOpcClassicInprocess,
+        CONTROLLER = DataSourceOpcClassicInprocess,
     }
 }
