@@ -33,6 +33,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         [EnumDisplayName("BothAlarmServerMode")]
         Both = 0x03,
-        Off = Disabled
+        Off = Disabled,
+        // The modes the IDE's alarm server pages name; no code gives their values.
+        Server = 0x04,
+        Mirror = 0x08
     }
 }

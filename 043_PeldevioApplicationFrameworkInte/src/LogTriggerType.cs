@@ -21,5 +21,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Triggered = LogDataOnObjectEvent,
         Timed = LogDataOnTimerEvent,
         Interval = LogDataOnTimerEvent,
+        LogWithInterval = LogDataOnTimerEvent,
+        LogOnEvent = LogDataOnObjectEvent,
     }
 }

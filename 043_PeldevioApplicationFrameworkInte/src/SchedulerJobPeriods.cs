@@ -29,6 +29,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Never = 7,
         EveryDay = Daily,
         EveryWeek = Weekly,
-        EveryYear = Yearly
+        EveryYear = Yearly,
+        // The alarm distributor's periodic route job; no code gives its value.
+        Periodically = 8
     }
 }

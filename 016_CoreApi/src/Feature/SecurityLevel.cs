@@ -25,6 +25,7 @@ namespace Core.Api.Feature
         Accessible = None,
         VendorOnly = High,
         System = High,
-        CoreIde = High
+        CoreIde = High,
+        Full = High
     }
 }

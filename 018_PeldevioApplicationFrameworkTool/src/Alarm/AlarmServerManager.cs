@@ -185,7 +185,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                 {
                     // Any failure cancels the transaction and returns null. Callers must handle a
                     // null group.
-                    MessageBox.Show(e.Message);
+                    System.Windows.Forms.MessageBox.Show(e.Message);
                     trans.Cancel();
                     return null;
                 }
@@ -323,7 +323,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
                 trans.Cancel();
             }
             finally

@@ -45,11 +45,11 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 
         public override bool Validate()
         {
-            // Target id and platform version are passed as ints, and providers are matched by
+            // Target id and platform version are passed as the target holds them, and providers are matched by
             // display name.
             var supportedProviders = this.storageServiceLazy.Value.ProvidersSupportedByTarget(
-                (int)this.targetService.Value.CurrentTarget.Id,
-                (int)this.targetService.Value.CurrentTarget.PlatformVersion);
+                this.targetService.Value.CurrentTarget.Id,
+                this.targetService.Value.CurrentTarget.PlatformVersion);
 
             if (!supportedProviders.Contains(this.projectManager.Value.Project.StorageProviderSettings.DisplayName))
             {

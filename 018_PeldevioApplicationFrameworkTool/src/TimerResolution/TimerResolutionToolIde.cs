@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.TimerResolution
         protected override string[] GetBuildFiles(string sourcePath, string fileName, TargetPlatform buildTarget)
         {
             string outputFile = Path.Combine(sourcePath, "TimerResolutionSettings.xml");
-            using (var writeOnDiffHandler = OutputGeneration.WriteOnDiffHandler.Construct(outputFile))
+            using (var writeOnDiffHandler = Build.OutputGeneration.WriteOnDiffHandler.Create(outputFile))
             {
                 // The writer must be closed before the handler is disposed, so the temporary file
                 // is complete when it is compared with the existing output.

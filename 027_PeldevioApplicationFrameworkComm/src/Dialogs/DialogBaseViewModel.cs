@@ -29,7 +29,9 @@ namespace Peldevio.ApplicationFramework.Common.Dialogs
             // A dialog with only its confirm button; its commands are made as Auto's.
             OkOnly,
             // Not the default (Auto) commands: made as Delegate's, whose CanExecute the dialog raises itself.
-            NoDefaultCommand
+            NoDefaultCommand,
+            // The default command type the dialogs name.
+            Default = Auto
         }
 
         /// <summary>

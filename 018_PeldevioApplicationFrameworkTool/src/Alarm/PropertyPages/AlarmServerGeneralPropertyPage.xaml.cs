@@ -12,7 +12,6 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Tools.Alarm;
 using Core.Api.Service;
 using Core.Api.Utilities;
-using IServiceProvider = Peldevio.ApplicationFramework.Interfaces.IServiceProvider;
 
 #endregion
 

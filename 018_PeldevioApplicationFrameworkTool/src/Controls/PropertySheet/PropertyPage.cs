@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Controls;
 
 namespace Peldevio.ApplicationFramework.Controls.PropertySheet
@@ -19,6 +20,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertySheet
         /// </summary>
         public virtual void Show(object propertyObject)
         {
+            PropertyObject = propertyObject;
         }
 
         /// <summary>
@@ -59,6 +61,35 @@ namespace Peldevio.ApplicationFramework.Controls.PropertySheet
 
         protected virtual void Dispose(bool disposing)
         {
+        }
+
+        /// <summary>
+        /// The object the page was shown for (set by <see cref="Show(object)"/>).
+        /// </summary>
+        protected object PropertyObject { get; private set; }
+
+        /// <summary>
+        /// True when the text converts to a value of type T.
+        /// </summary>
+        protected static bool CanConvertString<T>(string text)
+        {
+            try
+            {
+                TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(text);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Selects the whole text of the text box that sent the event.
+        /// </summary>
+        protected static void SelectAllText(object sender)
+        {
+            (sender as TextBox)?.SelectAll();
         }
     }
 }

@@ -2,6 +2,7 @@ using JetBrains.Annotations;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Data;
+using Peldevio.ApplicationFramework.Common.Interface;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SecureMail;
@@ -59,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Tools.Email.ViewModel
 		{
 			// The device is fetched right after this check, so a missing device manager fails here
 			// before any field is loaded.
-			Assert.IsNotNull(deviceManagerService, KnownLocalizedStrings.ArgumentNull);
+			Assert.IsNotNull(deviceManagerService, LoggingConstants.ArgumentNull);
 
 			vDeviceManagerService = deviceManagerService;
 
@@ -74,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.Email.ViewModel
 			UserName = vEmailDevice.UserName;
 			vMessageBoxService = messageBoxService;
 			FromName = vEmailDevice.FromName;
-			Assert.IsNotNull(messageBoxService, KnownLocalizedStrings.ArgumentNull);
+			Assert.IsNotNull(messageBoxService, LoggingConstants.ArgumentNull);
 			RetrySendingText = vEmailDevice.RetrySending.ToString();
 			Subject = vEmailDevice.Subject;
 			// Setting the auth mode also sets IsPasswordEnabled, which clears user name and
