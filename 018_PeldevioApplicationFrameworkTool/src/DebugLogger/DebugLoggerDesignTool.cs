@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.DebugLogger
     /// This is the DebugLoggerDesignTool which registers the debug logger action types.
     /// </summary>
     [PeldevioTool]
-   public class DebugLoggerDesignTool : ToolBaseIde
+   public class DebugLoggerDesignTool : Peldevio.ApplicationFramework.Tools.ToolBaseIde
    {
       /// <summary>
       /// Constructor.

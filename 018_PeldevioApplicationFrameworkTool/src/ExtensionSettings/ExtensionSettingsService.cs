@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Core.Api.Service;
+using Core.Api.Extensions;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
-using PropertyGrid = System.Windows.Controls.WpfPropertyGrid.PropertyGrid;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {
