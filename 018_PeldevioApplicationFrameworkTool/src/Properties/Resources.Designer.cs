@@ -270,5 +270,17 @@ namespace Peldevio.ApplicationFramework.Tools.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static string REFERENCE_SAMPLE_SERVICE_DESCRIPTION {
+            get {
+                return ResourceManager.GetString("REFERENCE_SAMPLE_SERVICE_DESCRIPTION", resourceCulture);
+            }
+        }
+        
+        internal static string REFERENCE_SAMPLE_SERVICE_NAME {
+            get {
+                return ResourceManager.GetString("REFERENCE_SAMPLE_SERVICE_NAME", resourceCulture);
+            }
+        }
     }
 }

@@ -3,6 +3,7 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.ReferenceSample.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
+using ProjectOrigin = Peldevio.ApplicationFramework.Interfaces.Events.ProjectOriginEnum;
 
 namespace Peldevio.ApplicationFramework.Tools.ReferenceSample.Service
 {
