@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
         {
             // Lazy query: each enumeration creates new FunctionKey objects from the selected flags
             // as they stand at that moment.
-            get { return FunctionKeyViewModels.Where(x => x.IsSelected).Select(x => new Controls.FunctionKey.FunctionKey(x.Key)); }
+            get { return FunctionKeyViewModels.Where(x => x.IsSelected).Select(x => new Peldevio.ApplicationFramework.Controls.FunctionKey.FunctionKey(x.Key)); }
         }
 
         public static FunctionKeySelectorViewModel Create(FunctionKeyManager functionKeyManager, IEnumerable<IFunctionKey> keysInUse)
