@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions.Validation
         private IDictionary<string, IList<string>> _uniqueReference;
         private IDictionary<string, IList<string>> _cyclicReferenceCheck;
         private ITagsInScriptExtractor _trimmingExtractor;
+        private readonly ILazy<IOpcClientServiceIde> _opcClient;
 
         /// <summary>
         /// Resolves the OPC client lazily from the service container, so the service is looked up
