@@ -31,7 +31,9 @@ namespace Peldevio.ApplicationFramework.Common.Dialogs
             // Not the default (Auto) commands: made as Delegate's, whose CanExecute the dialog raises itself.
             NoDefaultCommand,
             // Every button with the default commands: Auto's.
-            All = Auto
+            All = Auto,
+            // The default command type the dialogs name.
+            Default = Auto
         }
 
         /// <summary>
