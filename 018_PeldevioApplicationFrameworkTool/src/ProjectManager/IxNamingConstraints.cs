@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Peldevio.ApplicationFramework.Interfaces;
     using System.Collections.Generic;
+    using Assertion = Core.Utilities.Assertion;
 
     /// <summary>
     /// Implements the naming constraint rules for IX.
