@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 {
                     // Cancel only skips the upload; the archive is already written.
                     if (this.messageBoxService.Value.Show(dgk.aair(34560), dgk.aair(37097), PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Ok) == PeldevioDialogResult.Cancel) return;
-                    this.autoTransferUploadService.FirstAutoTransferUploadFeatureInAppServerWindow(exportPath);
+                    this.autoUpdateService.Install(exportPath);
                 }
             }
             else
