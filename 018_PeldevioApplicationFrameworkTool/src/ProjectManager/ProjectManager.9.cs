@@ -435,5 +435,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
          return false;
       }
+
+      // The licence check of a project (too big for the licence) stands in no file and its
+      // contract nowhere: this stand-in refuses, so the project is reported as not licensed.
+      private bool IsProjectLicenseValid(string filename)
+      {
+         return false;
+      }
    }
 }
