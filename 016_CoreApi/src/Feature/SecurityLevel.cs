@@ -29,6 +29,7 @@ namespace Core.Api.Feature
         LOW = Low,
         SecurityOfficer = High,
         Basic = Low,
-        Full = High
+        Full = High,
+        ApplicationServer = High
     }
 }
