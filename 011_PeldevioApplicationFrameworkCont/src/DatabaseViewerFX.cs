@@ -349,7 +349,7 @@ namespace Peldevio.ApplicationFramework.Controls
                 // This produces, for example, the translated failure text followed by a space and
                 // the table name, as in "<text> Alarms".
                 var caption = string.Format("{0} {1}", TextsCF.FailedToLoadTable.GetTranslation(), tableName);
-                messageBoxService.Show(ex.Message, caption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.DialogResult.OK);
+                messageBoxService.Show(ex.Message, caption, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
             }
 
             if (dataTable == null)
@@ -547,7 +547,7 @@ namespace Peldevio.ApplicationFramework.Controls
                 return;
             }
 
-            var alarmServer = this.globalReferenceService.Value.GetObject<IAlarmServer>(AlarmServerCF.ModuleName);
+            var alarmServer = this.globalReferenceService.Value.GetObject<IAlarmServer>("AlarmServer");
 
             // ReSharper disable once MergeIntoPattern
             if (alarmServer is null || tableName != alarmServer.DataBaseTableName)

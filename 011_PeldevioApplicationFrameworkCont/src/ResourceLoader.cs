@@ -23,6 +23,13 @@ internal class ResourceLoader
         return ArrayCache.Instance.Doubles[index];
     }
 
+    /// <summary>
+    /// The name endings of the action menu's tab pictures ("Tabs control.{name}.png"), untouched and
+    /// touched (own names: the pictures are not in the repository).
+    /// </summary>
+    public const string IconNotTouchedName = "IconNotTouched";
+    public const string IconTouchedName = "IconTouched";
+
     private class ArrayCache
     {
         private static readonly ResourceNameGetter nameGetter;

@@ -121,7 +121,7 @@ namespace Peldevio.ApplicationFramework.Controls
             {
                 var targetService = ServiceContainerCF.GetServiceSafe<ITargetService>();
                 if (targetService != null &&
-                    targetService.CurrentTarget.Id == TargetId.Test)
+                    targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.Test)
                     return true;
                 return false;
             }

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    public class Texts {
+    public partial class Texts {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

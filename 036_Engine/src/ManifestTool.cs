@@ -74,7 +74,7 @@ internal sealed class ManifestTool : Core.Engine.Utilities.ToolIde, Core.Api.Pro
         // Only this brand writes into the target's generated folder; all others use the temp
         // folder. Both cases use the fixed name Tools.xml, so each build overwrites the previous
         // file.
-        bool useGeneratedPath = application.Value.BrandName == "Jalvelix";
+        bool useGeneratedPath = Core.Api.Service.ServiceContainerCF.GetService<Peldevio.ApplicationFramework.Interfaces.IBrandService>().BrandName == "Jalvelix";
         string path = Path.Combine(useGeneratedPath ? targetService.Value.CurrentTargetInfo.GeneratedPath : Path.GetTempPath(), "Tools.xml");
         ToolManifestWriter writer = new ToolManifestWriter();
         writer.WriteManifest(path, toolTypes);

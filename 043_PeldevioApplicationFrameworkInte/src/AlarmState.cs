@@ -47,6 +47,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// An active alarm that was triggered again.
         /// </summary>
-        Changed = 5
+        Changed = 5,
+
+        /// <summary>
+        /// An alarm that has gone back to normal (the alarm viewer's name for it).
+        /// </summary>
+        Closed = Normal
     }
 }

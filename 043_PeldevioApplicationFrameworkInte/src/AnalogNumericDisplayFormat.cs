@@ -36,6 +36,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Convert the value to an <c>Int</c> and draw its binary representation
         /// </summary>
         [EnumDisplayName("BinaryAnalogNumericDisplayFormat", "BinaryAnalogNumericDisplayFormatDescription")]
-        Binary
+        Binary,
+
+        // Other names the IDE's text boxes and tag monitor use: text shown as it is (no numeric
+        // format), and the hexadecimal format.
+        Ascii = String,
+        Off = String,
+        HexValue = Hex
     };
 }

@@ -41,6 +41,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         WNDPROC = -4,
         GWL_EXSTYLE = EXSTYLE,
         GWL_HWNDPARENT = HWNDPARENT,
-        WS_STYLE = STYLE
+        WS_STYLE = STYLE,
+        GWL_STYLE = STYLE
     }
 }

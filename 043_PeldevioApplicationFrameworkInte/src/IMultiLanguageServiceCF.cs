@@ -147,5 +147,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Whether the project uses text IDs.
         /// </summary>
         bool IsTextIDEnabled();
+
+        /// <summary>
+        /// When the current language was last set (UTC); screens translate again when it is later
+        /// than their last translation.
+        /// </summary>
+        DateTime CurrentLanguageSetTime { get; }
+
+        /// <summary>
+        /// Marks the current language as set now.
+        /// </summary>
+        void UpdateCurrentLanguageSetTime();
     }
 }

@@ -14,6 +14,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// A template screen's default render mode.
         /// </summary>
-        Rotating
+        Rotating,
+
+        /// <summary>
+        /// A template laid out in the screen's flow (the screen window puts it at another z-index).
+        /// </summary>
+        FlowMode
     }
 }

@@ -25,6 +25,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         SizableByHideWindowOutside = 10,
         Style1 = 11,
         Thin = 12,
-        ThinOutSet = 13
+        ThinOutSet = 13,
+
+        // Other names the IDE's main window uses.
+        NoBorder = None,
+        SimpleBorder = SingleBorder,
+        PopupBorder = Tool
     }
 }

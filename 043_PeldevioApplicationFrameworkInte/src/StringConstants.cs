@@ -41,6 +41,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public const string ScreenIsInitializedFieldName = "m_Initialized_{0}";
         public const string NodeIdAddressingToken = "*";
 
+        /// <summary>
+        /// The style name an HMI control has when no style of its own was chosen.
+        /// </summary>
+        public const string DefaultStyleNameOfHmiControl = "DefaultStyle";
+
         static StringConstants()
         {
             ObjectNameSeparatorChar = '.';

@@ -186,6 +186,8 @@ namespace Resco.Controls.AdvancedComboBox
         public PropertyMapping Mapping { get; }
     }
 
+    public delegate void ItemAddingEventHandler(object sender, ItemAddingEventArgs e);
+
     public class ItemAddingEventArgs : CancelEventArgs
     {
         public ItemAddingEventArgs(int index)
@@ -241,7 +243,7 @@ namespace Resco.Controls.AdvancedComboBox
 
         public event EventHandler SelectedValueChanged;
 
-        public event EventHandler<ItemAddingEventArgs> ItemAdding;
+        public event ItemAddingEventHandler ItemAdding;
 
         public Collection<ItemTemplate> Templates { get; } = new Collection<ItemTemplate>();
 

@@ -28,14 +28,22 @@ namespace Resco.Controls.AdvancedList
         MiddleRight,
         BottomLeft,
         BottomCenter,
-        BottomRight
+        BottomRight,
+
+        // Another name the controls use.
+        Left = MiddleLeft
     }
 
     public enum SelectionMode
     {
         NoSelect,
         SelectDeselect,
-        Multiple
+        Multiple,
+
+        // Other names the controls use for the same modes.
+        None = NoSelect,
+        SingleRow = SelectDeselect,
+        ClickSelect = SelectDeselect
     }
 
     public enum BorderType

@@ -68,6 +68,12 @@ namespace Resco.UIElements
 
         public bool EnableLoopScroll { get; set; }
 
+        public System.Drawing.Color BorderColor { get; set; }
+
+        public System.Drawing.Color ForeColor { get; set; }
+
+        public int BorderThickness { get; set; }
+
         public object DataSource
         {
             get { return dataSource; }

@@ -814,7 +814,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
             this.mTabTempl8pxSpace.CellTemplates.Add( this.mTabDescription_content );
             this.mTabTempl8pxSpace.Height = this.ItemHeight;
             Resco.Controls.AdvancedList.GradientColor gradientColor;
-            RescoGradientColorExtensions.ToGradientColor( this.Background, out gradientColor );
+            RescoGradientColorExtensions.DoGradient( this.Background, out gradientColor );
             this.mTabTempl8pxSpace.GradientBackColor = gradientColor;
             this.mTabTempl8pxSpace.ForeColor = this.Foreground;
 
@@ -833,7 +833,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
             this.mTabTempl.CellTemplates.Add( this.mTabHeader );
             this.mTabTempl.Height = this.ItemHeight;
             Resco.Controls.AdvancedList.GradientColor selectedGradientColor;
-            RescoGradientColorExtensions.ToGradientColor( this.SelectedBackground, out selectedGradientColor );
+            RescoGradientColorExtensions.DoGradient( this.SelectedBackground, out selectedGradientColor );
             this.mTabTempl.GradientBackColor = selectedGradientColor;
             this.mTabTempl.ForeColor = this.SelectedForeground;
 
@@ -1275,7 +1275,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 
             var advancedList = new Resco.Controls.AdvancedList.AdvancedList();
             Resco.Controls.AdvancedList.GradientColor bkColor;
-            RescoGradientColorExtensions.ToGradientColor( this.Background, out bkColor );
+            RescoGradientColorExtensions.DoGradient( this.Background, out bkColor );
             advancedList.GradientBackColor = bkColor;
             advancedList.GridColor = this.SeparatorColor;
             advancedList.Border = true;
@@ -1563,7 +1563,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
                     Resco.Controls.OutlookControls.Group outlookGroup = new Resco.Controls.OutlookControls.Group();
                     outlookGroup.Text = actionGroup.DisplayName;
                     Resco.Controls.OutlookControls.GradientColor gradientColor;
-                    RescoGradientColorExtensions.ToGradientColor( this.Background, out gradientColor );
+                    RescoGradientColorExtensions.DoGradient( this.Background, out gradientColor );
                     outlookGroup.GradientBackColor = gradientColor;
                     outlookGroup.UseGradient = true;
                     outlookGroup.ShortcutsImageList = this.mShortcutBarShortcutImageList;
@@ -2226,7 +2226,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
                     RecalculateArrowImages();
                     break;
                 case ViewType.ActionPage:
-                    RescoGradientColorExtensions.ToGradientColor( this.Background, out gradientColor);
+                    RescoGradientColorExtensions.DoGradient( this.Background, out gradientColor);
 
                     foreach (Resco.Controls.OutlookControls.Group outlookGroup in this.mShortcutBar.Groups)
                     {
@@ -2237,7 +2237,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 
                     break;
                 case ViewType.Tabs:
-                    RescoGradientColorExtensions.ToGradientColor( this.Background, out bkColor);
+                    RescoGradientColorExtensions.DoGradient( this.Background, out bkColor);
 
                     this.mTabTempl8pxSpace.GradientBackColor = bkColor;
                     this.mTabControl.BackColor = this.BackColor;
@@ -2277,7 +2277,7 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
                     break;
                 case ViewType.Tabs:
                     Resco.Controls.AdvancedList.GradientColor bkColor;
-                    RescoGradientColorExtensions.ToGradientColor( this.SelectedBackground, out bkColor );
+                    RescoGradientColorExtensions.DoGradient( this.SelectedBackground, out bkColor );
                     this.mTabTempl.GradientBackColor = bkColor;
                     break;
             }

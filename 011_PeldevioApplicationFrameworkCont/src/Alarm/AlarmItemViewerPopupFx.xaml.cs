@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 
         private void m_FilterTextBox_GotFocus(object sender, RoutedEventArgs e)
         {
-            ShowOnScreenKeyboard(keyboard => keyboard.Show(Core.Api.Keyboard.Enums.KeyboardType.Alphanumeric, KeyboardScreenPosition, false));
+            ShowOnScreenKeyboard(keyboard => keyboard.ShowFullKeyboard(KeyboardScreenPosition, false));
         }
 
         private Rectangle KeyboardScreenPosition
@@ -138,7 +138,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 
         private void m_FilterTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            ShowOnScreenKeyboard(keyboard => keyboard.Hide());
+            ShowOnScreenKeyboard(keyboard => keyboard.HideKeyboard());
         }
 
         /// <summary>

@@ -764,7 +764,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
          // been acknowledged.
          if (PeldevioApplication.InvokeRequired)
          {
-            PeldevioApplication.InvokeAsynchronous(new Action(AcknowledgeAll));
+            PeldevioApplication.InvokeAsynchronous(new System.Action(AcknowledgeAll));
             return;
          }
 
@@ -786,7 +786,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
       {
          if (PeldevioApplication.InvokeRequired)
          {
-            PeldevioApplication.InvokeAsynchronous(new Action(AcknowledgeVisible));
+            PeldevioApplication.InvokeAsynchronous(new System.Action(AcknowledgeVisible));
             return;
          }
 
@@ -938,7 +938,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
       {
          // The dialog is opened later, through the dispatcher queue, rather than inside the
          // caller's stack.
-         BeginInvokeMethod(new Action(OpenManageAlarmsDialog));
+         BeginInvokeMethod(new System.Action(OpenManageAlarmsDialog));
       }
 
       public void OnDeactivated()
@@ -1024,7 +1024,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
           return;
 
         // Monochrome targets always get a white background.
-        if (m_TargetService.CurrentTarget.Id == TargetTemplateId.ColorMono)
+        if (m_TargetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.ColorMono)
           this.Background = new SolidColorBrush(Colors.White);
       }
 
@@ -1167,7 +1167,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
           ITerminal currentTerminal = m_TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>();
           // Show date and time on tall touch terminals or on key panels with wide screens
           var showDateTime = (currentTerminal.ItemHeightScaleFactor >= ControlsDefinitions.AlarmViewerFXShowDateTimeHeightScaleThreshold &&
-                              currentTerminal.TerminalGroup == TerminalGroup.TouchTerminals || (currentTerminal.TerminalGroup == TerminalGroup.KeyPanels && currentTerminal.PixelWidth > ControlsDefinitions.AlarmViewerFXShowDateTimeWidthThreshold))
+                              currentTerminal.TerminalGroup == TerminalGroup.TouchTerminals || (currentTerminal.TerminalGroup == TerminalGroup.KeyPanels && currentTerminal.ScreenSize.Width > ControlsDefinitions.AlarmViewerFXShowDateTimeWidthThreshold))
                                 ? true
                                 : false;
 
@@ -1247,8 +1247,8 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
         // With item-based scrolling in a VirtualizingStackPanel, VerticalOffset and ViewportHeight
         // count items, not pixels. For example, an offset of 12 and a viewport of 8 ask for the 8
         // rows starting at row 12.
-        var itemsHost = m_ListView.FindVisualChild<VirtualizingStackPanel>();
-        var scrollViewer = m_ListView.FindVisualChild<ScrollViewer>();
+        var itemsHost = ElementHelper.FindVisual<VirtualizingStackPanel>(m_ListView);
+        var scrollViewer = ElementHelper.FindVisual<ScrollViewer>(m_ListView);
 
         // Convert.ToInt32 rounds to the nearest even integer, so a fractional offset of 12.5
         // becomes 12 and 13.5 becomes 14.

@@ -31,12 +31,12 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
         {
             get
             {
-                return this.BackgroundGradient.ToBackground();
+                return this.BackgroundGradient.ToBrushCF();
             }
             set
             {
                 Resco.Drawing.GradientColor rescoBackground;
-                value.ToGradientColor(out rescoBackground);
+                value.DoGradient(out rescoBackground);
                 this.BackgroundGradient = rescoBackground;
             }
         }
@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
                     // The retry is queued on the control's message loop rather than run inline,
                     // letting pending work finish first; it repeats for as long as the start keeps
                     // failing.
-                    base.BeginInvoke(new Action(() => ((IAnimatedLabel) this).StartAnimation()));
+                    base.BeginInvoke(new System.Action(() => ((IAnimatedLabel) this).StartAnimation()));
             }
         }
 
@@ -120,8 +120,8 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
 
         AnimationDirection IAnimatedLabel.AnimationDirection
         {
-            get { return this.AnimationType; }
-            set { this.AnimationType = value; }
+            get { return (AnimationDirection)this.AnimationType; }
+            set { this.AnimationType = (Resco.UIElements.Controls.AnimationType)value; }
         }
 
         void IAnimatedLabel.ResetTextPosition()

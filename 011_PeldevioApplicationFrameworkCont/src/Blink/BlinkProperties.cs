@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Controls.Blink
 
             //property for blink interval (in milliseconds)
             BlinkIntervalProperty = DependencyProperty.RegisterAttached("BlinkInterval", typeof(int), typeof(BlinkProperties),
-                                            new UIPropertyMetadata(BlinkHelper.DefaultBlinkInterval, BlinkIntervalChanged, CoerceBlinkInterval));
+                                            new UIPropertyMetadata(Peldevio.ApplicationFramework.Common.Constants.ApplicationConstantsCF.DefaultBlinkInterval, BlinkIntervalChanged, CoerceBlinkInterval));
 
             //property for the visibility of the actual element
             VisibleDynamicsValueProperty = DependencyProperty.RegisterAttached("VisibleDynamicsValue",
@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Controls.Blink
                 // Preview mode means the current target is the simulation target; without a target
                 // service this reports false.
                 var tgtSvc = ServiceContainerCF.GetServiceSafe<Core.Api.ProjectTarget.ITargetService>();
-                if (tgtSvc != null && tgtSvc.CurrentTarget.Id == PeldevioTargetId.Simulation)
+                if (tgtSvc != null && tgtSvc.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.Simulation)
                 {
                     return true;
                 }
@@ -219,7 +219,7 @@ namespace Peldevio.ApplicationFramework.Controls.Blink
             {
                 switch (svc.GetVisibilityMode(element))
                 {
-                    case VisibilityMode.UserReferenced:
+                    case VisibilityModes.IfUserHasAccess:
                         if (svc.IsAccessGranted(element, element.Parent, true) )
                         {
                             return true;

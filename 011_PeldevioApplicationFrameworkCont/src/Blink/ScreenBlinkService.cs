@@ -169,7 +169,7 @@ namespace Peldevio.ApplicationFramework.Controls.Blink
 			{
 				// UserReferenced elements are kept at zero opacity while blinking instead of
 				// toggling.
-				if (this.SecurityServiceCF.GetVisibilityMode(currentObject) == VisibilityMode.UserReferenced)
+				if (this.SecurityServiceCF.GetVisibilityMode(currentObject) == VisibilityModes.IfUserHasAccess)
 				    SetVisibility(currentObject, false);
                 else
 			        SetVisibility(currentObject, visible);

@@ -209,6 +209,15 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         }
 
         /// <summary>
+        /// Closes the dialog as cancelled (the Cancel button of the dialog style). Like OK, this
+        /// sets DialogResult, which closes the window.
+        /// </summary>
+        internal void CloseWithCancel()
+        {
+            DialogResult = false;
+        }
+
+        /// <summary>
         /// This is the eventhandler for the Validation.Error event.
         /// </summary>
         /// <param name="sender">The sender of the event.</param>

@@ -425,7 +425,7 @@ public class MainWindow : Window, IMainScreen
 			System.Windows.Point origin = PointToScreen(new System.Windows.Point(0.0, 0.0));
 			// Uses the bounds of the monitor that holds the window's top-left corner, so on a
 			// multi-monitor setup the check is made against the monitor the window is on.
-			Rectangle screenRect = System.Windows.Forms.Screen.FromPoint(new Point((int)origin.X, (int)origin.Y)).Bounds;
+			System.Drawing.Rectangle screenRect = System.Windows.Forms.Screen.FromPoint(new Point((int)origin.X, (int)origin.Y)).Bounds;
 			Size size = screenRect.Size;
 			if (scrollViewerContent.ActualWidth > (double)size.Width)
 			{

@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             {
                 // A missing target service counts as "not PC", so design-time snapshots stay
                 // enabled in that case.
-                return TargetService != null && TargetService.CurrentTarget.Id == TargetConstants.IdPC;
+                return TargetService != null && TargetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.PC;
             }
         }
         #endregion // Public Properties

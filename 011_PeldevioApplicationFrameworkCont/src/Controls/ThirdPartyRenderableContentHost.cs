@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         {
             get
             {
-                Size size = m_HostedControl.Size;
+                Size size = new Size(m_HostedControl.Width, m_HostedControl.Height);
                 return new System.Windows.Size(size.Width, size.Height);
             }
             set

@@ -288,6 +288,21 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
             }
         }
 
+        /// <summary>
+        /// A rectangle in the element's own coordinates, in the coordinates of the canvas the
+        /// element stands on (its visual parent); as it is while the element has no parent.
+        /// </summary>
+        protected Rect TransformToCanvas(Rect bounds)
+        {
+            var parent = VisualTreeHelper.GetParent(element) as Visual;
+            if (parent == null)
+            {
+                return bounds;
+            }
+
+            return element.TransformToAncestor(parent).TransformBounds(bounds);
+        }
+
         #endregion
 
         #region Moving and resizing

@@ -198,12 +198,12 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 
         BrushCF IRescoControl.Background
         {
-            get => BackgroundGradient.GetAsGradientBrush();
+            get => BackgroundGradient.ToBrushCF();
             set
             {
                 // The brush is turned into a gradient colour because the background is stored as a
                 // gradient.
-                value.CreateGradientColor(out GradientColor gradientColor);
+                value.DoGradient(out GradientColor gradientColor);
                 BackgroundGradient = gradientColor;
             }
         }

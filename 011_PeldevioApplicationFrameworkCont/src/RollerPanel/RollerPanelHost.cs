@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 
             // The control's height is recomputed whenever the Texts collection is replaced, so the
             // fixed height stays in step with the hosted panel.
-            PropertyChanged += (sender, e) =>
+            ((INotifyPropertyChanged)this).PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(Texts))
                 {

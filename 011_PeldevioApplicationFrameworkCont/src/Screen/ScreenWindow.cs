@@ -604,7 +604,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
                         var activeScreenManager = ServiceContainerCF.GetService<IScreenManager>();
                         if (activeScreenManager.ActiveScreen == this)
                         {
-                            return ((DependencyObject)activeScreenManager.MainScreen).FindChild<Canvas>();
+                            return ElementHelper.FindVisual<Canvas>((DependencyObject)activeScreenManager.MainScreen);
                         }
                     }
                 }
@@ -1991,7 +1991,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
                 Canvas.SetTop(screenCanvasPanel, 0);
 
                 // The z-index comes from resources and depends on the template's render mode.
-                var zIndex = TemplateScreen.RenderMode == TemplateRenderMode.FlowMode
+                var zIndex = TemplateScreen.RenderMode == RenderModes.FlowMode
                                  ? ResourceLoader.GetInt(69)
                                  : ResourceLoader.GetInt(68);
 

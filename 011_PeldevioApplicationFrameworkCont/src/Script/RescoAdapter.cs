@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Controls.Script
                 var rescoHost = value as RescoHostCFContentHost;
                 if (rescoHost == null)
                 {
-                    throw new ArgumentException(string.Format(Resources.InvalidAdaptedObject, value));
+                    throw new ArgumentException(string.Format(Properties.Resources.InvalidAdaptedObject, value));
                 }
 
                 // The base value is stored before the handlers are attached, so an event raised

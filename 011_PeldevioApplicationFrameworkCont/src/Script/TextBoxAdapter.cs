@@ -15,11 +15,11 @@ namespace Peldevio.ApplicationFramework.Controls.Script
 
         #region Properties
 
-        private Controls.TextBox TextBox
+        private Peldevio.ApplicationFramework.Controls.TextBox TextBox
         {
             get
             {
-                return AdaptedObject as Controls.TextBox;
+                return AdaptedObject as Peldevio.ApplicationFramework.Controls.TextBox;
             }
         }
 
@@ -33,9 +33,9 @@ namespace Peldevio.ApplicationFramework.Controls.Script
             {
                 this.ThrowIfAdaptedObjectInitialized();
 
-                var textBox = value as Controls.TextBox;
+                var textBox = value as Peldevio.ApplicationFramework.Controls.TextBox;
                 if (textBox == null)
-                    throw new ArgumentException(string.Format("Expected value of type '{0}', got '{1}'", typeof(Controls.TextBox).Name, value));
+                    throw new ArgumentException(string.Format("Expected value of type '{0}', got '{1}'", typeof(Peldevio.ApplicationFramework.Controls.TextBox).Name, value));
 
                 base.AdaptedObject = textBox;
 

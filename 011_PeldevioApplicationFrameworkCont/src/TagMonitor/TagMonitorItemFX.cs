@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 
         public TagMonitorItemFX(IBasicTag tag)
         {
-            Assert.IsNotNull(tag, Resources.ArgumentNotNull);
+            Assert.IsNotNull(tag, Properties.Resources.ArgumentNotNull);
             this.tag = tag;
             // The handler is attached before Value is first assigned, so a ValueChanged raised by
             // that assignment already reaches Text.

@@ -86,7 +86,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchComboBox
                 return;
             }
             GradientColor gradientColor;
-            color.ConvertToRescoGradientColorType(out gradientColor);
+            color.DoGradient(out gradientColor);
             template.GradientBackColor = gradientColor;
         }
         private void SetTemplates()

@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
 			if (background != null)
 			{
 				Resco.Controls.AdvancedList.GradientColor aBackgraourndColor;
-				background.ToAdvancedListGradientColor(out aBackgraourndColor);
+				background.DoGradient(out aBackgraourndColor);
                 recipe.GradientBackColor = aBackgraourndColor;
 			}
 		}
@@ -136,7 +136,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
                 //the ImageCell is placed on the left
                 _textCell.Bounds = new Rectangle(ItemHeight, 0, -1, ItemHeight);
                 //By default, it's unable to select any row. If KeyPanel is true then we can select one row.
-                SelectionMode = IsKeyPanel ? SelectionMode.SingleRow : SelectionMode.None;
+                SelectionMode = IsKeyPanel ? Resco.Controls.AdvancedList.SelectionMode.SingleRow : Resco.Controls.AdvancedList.SelectionMode.None;
                 _row.CellTemplates.Add(_imageCell as ImageCell);
                 _selectedRow.CellTemplates.Add(_selectedImageCell as ImageCell);
                 _alternateRow.CellTemplates.Add(_altImageCell as ImageCell);
@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
             else
             {
                 _textCell.Bounds = new Rectangle(0, 0, -1, ItemHeight);
-                SelectionMode = SelectionMode.SingleRow;
+                SelectionMode = Resco.Controls.AdvancedList.SelectionMode.SingleRow;
             }
 
             _altTextCell = _textCell.Clone() as TextCell;
@@ -395,7 +395,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
                 _background = value;
 
                 Resco.Controls.AdvancedList.GradientColor aBackgraourndColor;
-                _background.ToAdvancedListGradientColor(out aBackgraourndColor);
+                _background.DoGradient(out aBackgraourndColor);
                 GradientBackColor = aBackgraourndColor;
                     
                 SetGradientColor(_row, _background);

@@ -122,12 +122,12 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 			// The project-files and CF-card flags are shared with MediaPlayer through AddOwner.
 			// The CF-card flag keeps MediaPlayer's coercion, so the value read back can differ
 			// from the value assigned.
-			WebBrowserControl.UseProjectFilesAsSourceProperty = MediaPlayer.UseProjectFilesAsSourceProperty.AddOwner(typeof(WebBrowserControl), metaData7);
+			WebBrowserControl.UseProjectFilesAsSourceProperty = Media.MediaPlayer.UseProjectFilesAsSourceProperty.AddOwner(typeof(WebBrowserControl), metaData7);
 
 			// Only the coercion callback is supplied here. No change callback exists, so toggling
 			// a source flag does not re-normalize Address or HomeAddress that were already set.
-			FrameworkPropertyMetadata metaData8 = new FrameworkPropertyMetadata(false, null, new CoerceValueCallback(MediaPlayer.OnCoerceUseExternalCFcardAsSource));
-			WebBrowserControl.UseExternalCFcardAsSourceProperty = MediaPlayer.UseExternalCFcardAsSourceProperty.AddOwner(typeof(WebBrowserControl), metaData8);
+			FrameworkPropertyMetadata metaData8 = new FrameworkPropertyMetadata(false, null, new CoerceValueCallback(Media.MediaPlayer.OnCoerceUseExternalCFcardAsSource));
+			WebBrowserControl.UseExternalCFcardAsSourceProperty = Media.MediaPlayer.UseExternalCFcardAsSourceProperty.AddOwner(typeof(WebBrowserControl), metaData8);
 
 			FrameworkPropertyMetadata metaData9 = new FrameworkPropertyMetadata(true);
 			WebBrowserControl.UseBorderProperty = DependencyProperty.Register("UseBorder", typeof(bool), typeof(WebBrowserControl), metaData9);
@@ -259,7 +259,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 				// stored, so the result depends on whether UseProjectFilesAsSource and
 				// UseExternalCFcardAsSource were set first. DisplayAddress is refreshed even when
 				// the stored address ends up unchanged.
-				string displayAddress = UrlValidator.CheckAndCorrectUrl(value, new bool?(this.UseProjectFilesAsSource), new bool?(this.UseExternalCFcardAsSource));
+				string displayAddress = UrlValidator.CheckAndCorrectUrl(value, this.UseProjectFilesAsSource, this.UseExternalCFcardAsSource);
 				this.DisplayAddress = displayAddress;
 				int num;
 				// The comparison is against the normalized value, not the raw input. Setting a
@@ -329,7 +329,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 				// This uses the same normalization as Address, so the home address also depends on
 				// the source flags at the moment it is set. The field initializer default is
 				// stored as written, without passing through this correction.
-				string text = UrlValidator.CheckAndCorrectUrl(value, new bool?(this.UseProjectFilesAsSource), new bool?(this.UseExternalCFcardAsSource));
+				string text = UrlValidator.CheckAndCorrectUrl(value, this.UseProjectFilesAsSource, this.UseExternalCFcardAsSource);
 				int num;
 				if (!(this.m_HomeAddress != text))
 				{

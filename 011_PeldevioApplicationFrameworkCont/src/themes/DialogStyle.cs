@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Controls.themes
         
         private void OnCancelClick(object sender, RoutedEventArgs e)
         {
-            ((Button)sender).FindVisualAncestor<Dialog>().CloseWithCancel();
+            ((System.Windows.Controls.Button)sender).FindVisualAncestor<Dialog>().CloseWithCancel();
         }
         
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

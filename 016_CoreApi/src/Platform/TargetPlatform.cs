@@ -50,5 +50,12 @@ namespace Core.Api.Platform
         // Names the IDE's style helper and the controls tool provider compare with.
         Terminal,
         Unknown,
+
+        // The monochrome panels' target (the alarm viewer gives it a white background).
+        ColorMono,
+
+        // The IDE's own targets: the designer's test target and the simulation (preview) target.
+        Test,
+        Simulation,
     }
 }

@@ -239,5 +239,20 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         {
             return IsUriValid(uriString) ? new Uri(uriString) : null;
         }
+    
+
+        /// <summary>
+        /// The form of an address shown to the user: a local file (file://...) as its file name,
+        /// any other address as it is.
+        /// </summary>
+        public static string GetLocalFileShortPath(string url)
+        {
+            if (string.IsNullOrEmpty(url) || !IsFileUri(url) || !IsUriValid(url))
+            {
+                return url;
+            }
+
+            return Path.GetFileName(new Uri(url).LocalPath);
+        }
     }
 }

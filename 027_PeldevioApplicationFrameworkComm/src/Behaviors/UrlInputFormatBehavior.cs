@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
                 return;
             }
 
-            Value = UrlValidator.CheckAndCorrectUrl(AssociatedObject.Text);
+            Value = UrlValidator.CheckAndCorrectUrl(AssociatedObject.Text, false, false);
         }
 
         private void SetTextBoxTextToValue()

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Common.FrameworkDialogs
             var messageBoxService = ServiceContainerCF.GetServiceSafe<IMessageBoxServiceIde>();
             // With no message box service registered nothing is shown and None is returned;
             // callers must treat None as neither OK nor Cancel.
-            return (messageBoxService != null) ? messageBoxService.Show(text, caption, buttons, icon, defaultButton, DialogResult.OK) : DialogResult.None;
+            return (messageBoxService != null) ? (DialogResult)messageBoxService.Show(text, caption, (PeldevioMessageBoxButtons)buttons, (PeldevioMessageBoxIcon)icon, (PeldevioMessageBoxDefaultButton)defaultButton, PeldevioDialogResult.OK) : DialogResult.None;
         }
 
         #endregion

@@ -20,10 +20,10 @@ namespace Peldevio.ApplicationFramework.Common.TypeConverters
             {
                 if (currentInstance.TrueValue == 0)
                 {
-                    FieldInfo emptyConstructor = typeof(BoolDynamicsConverterCF).GetField(nameof(BoolDynamicsConverterCF.Default));
+                    FieldInfo emptyConstructor = typeof(BoolDynamicsConverterCF).GetField(nameof(BoolDynamicsConverterCF.TrueValueZero));
                     if (emptyConstructor == null)
                     {
-                        throw new MissingFieldException(typeof(BoolDynamicsConverterCF).FullName, nameof(BoolDynamicsConverterCF.Default));
+                        throw new MissingFieldException(typeof(BoolDynamicsConverterCF).FullName, nameof(BoolDynamicsConverterCF.TrueValueZero));
                     }
                     // A FieldInfo with no arguments makes the serializer emit a reference to the
                     // static field instead of a new instance.
@@ -32,10 +32,10 @@ namespace Peldevio.ApplicationFramework.Common.TypeConverters
 
                 if (currentInstance.TrueValue == 1)
                 {
-                    FieldInfo emptyConstructor = typeof(BoolDynamicsConverterCF).GetField(nameof(BoolDynamicsConverterCF.Default1));
+                    FieldInfo emptyConstructor = typeof(BoolDynamicsConverterCF).GetField(nameof(BoolDynamicsConverterCF.TrueValueOne));
                     if (emptyConstructor == null)
                     {
-                        throw new MissingFieldException(typeof(BoolDynamicsConverterCF).FullName, nameof(BoolDynamicsConverterCF.Default1));
+                        throw new MissingFieldException(typeof(BoolDynamicsConverterCF).FullName, nameof(BoolDynamicsConverterCF.TrueValueOne));
                     }
                     return new InstanceDescriptor(emptyConstructor, null, true);
                 }

@@ -62,5 +62,20 @@ namespace Peldevio.ApplicationFramework.Common.TypeConverters
 
             return new InstanceDescriptor(newExpression.Constructor, arguments, isComplete);
         }
+
+        /// <summary>
+        /// A descriptor that makes the serializer refer to T's shared instance, its public static
+        /// Default field, instead of creating a new one.
+        /// </summary>
+        protected InstanceDescriptor CreateStaticInstanceDesciptor()
+        {
+            FieldInfo defaultField = typeof(T).GetField("Default", BindingFlags.Public | BindingFlags.Static);
+            if (defaultField == null)
+            {
+                throw new MissingFieldException(typeof(T).FullName, "Default");
+            }
+
+            return new InstanceDescriptor(defaultField, null, true);
+        }
     }
 }

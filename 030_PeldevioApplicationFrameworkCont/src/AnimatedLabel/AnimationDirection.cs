@@ -34,5 +34,8 @@ namespace Peldevio.ApplicationFramework.Controls.AnimatedLabel
 
 		[EnumDisplayName("AnimatedDirectionFromUpToDownToUp", "AnimatedDirectionFromUpToDownToUpDescription")]
 		FromUpToDownToUp = 0x80,
+
+		// Another name the IDE's animated label uses.
+		LeftToRight = FromLeftToRight,
 	}
 }

@@ -7,6 +7,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     {
         Full,
         Half,
-        Quarter
+        Quarter,
+
+        // The name the IDE's circular meter gives its default appearance.
+        Style0 = Full
     }
 }

@@ -6,6 +6,11 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
     public enum WebBrowserPopUpLinkBehavior
     {
         Block,
-        Navigate
+        Navigate,
+
+        /// <summary>
+        /// The browser's own handling of pop-up links (what a new web browser control starts with).
+        /// </summary>
+        Default
     }
 }

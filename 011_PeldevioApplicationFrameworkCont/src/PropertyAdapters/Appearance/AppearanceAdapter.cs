@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
         /// Logger used to log information for this class.
         /// </summary>
         [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Used in Partial UserControlAppearanceAdapter.cs")]
-        private static readonly ILog log = LogHelper.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType?.ToString());
+        private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType?.ToString());
 
         /// <summary>
         /// Must stay sorted in ascending order: the increase and decrease lookups and
@@ -218,7 +218,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
                 // Evaluated on every access with a fresh service lookup; it is false when the
                 // target service or its current target is absent.
                 var targetService = ServiceContainerCF.GetServiceSafe<ITargetService>();
-                if (targetService?.CurrentTarget != null && targetService.CurrentTarget.Id == Core.Api.ProjectTarget.Base.TargetInformation.TargetKind.ControlFactoryTarget)
+                if (targetService?.CurrentTarget != null && targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.CF)
                 {
                     return true;
                 }

@@ -15,6 +15,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
     {
         #region instance fields
         private bool disposed;
+        private readonly Dictionary<int, IAppearanceAdapter> appearanceAdapters;
         #endregion
 
         public AppearanceAdapterService()

@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Design
         /// </summary>
         public static readonly DependencyProperty IsLockedProperty =
             DependencyProperty.RegisterAttached(
-                nameof(WidgetProperties.IsLocked),
+                nameof(Peldevio.ApplicationFramework.Interfaces.IObject.IsLocked),
                 typeof(bool),
                 typeof(EditorProperties),
                 new UIPropertyMetadata(false));
@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Design
         /// </summary>
         public static readonly RoutedEvent IsHiddenChangedEvent =
             EventManager.RegisterRoutedEvent(
-                nameof(WidgetProperties.IsHidden),
+                nameof(Peldevio.ApplicationFramework.Interfaces.IObject.IsHidden),
                 RoutingStrategy.Bubble,
                 typeof(RoutedEventHandler),
                 typeof(EditorProperties));
@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Design
         /// </summary>
         public static readonly DependencyProperty IsHiddenProperty =
             DependencyProperty.RegisterAttached(
-                nameof(WidgetProperties.IsHidden),
+                nameof(Peldevio.ApplicationFramework.Interfaces.IObject.IsHidden),
                 typeof(bool),
                 typeof(EditorProperties),
                 new UIPropertyMetadata(false, OnIsHiddenChangedCallback));

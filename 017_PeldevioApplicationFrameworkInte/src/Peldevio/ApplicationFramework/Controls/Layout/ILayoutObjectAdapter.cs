@@ -93,6 +93,20 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         BottomLeft,
         BottomRight,
         // The name the picture uses for the same corner.
-        LeftTop = TopLeft
+        LeftTop = TopLeft,
+
+        // The names the line, polyline and picture adapters use for the same corners and sides.
+        TopLeftCorner = TopLeft,
+        TopRightCorner = TopRight,
+        BottomLeftCorner = BottomLeft,
+        BottomRightCorner = BottomRight,
+        MiddleLeftSide = Left,
+        MiddleRightSide = Right,
+        TopMiddleSide = Top,
+        BottomMiddleSide = Bottom,
+
+        // Fixed points that stand nowhere else: the element's centre, and any corner.
+        Center = BottomRight + 1,
+        Corner = BottomRight + 2
     }
 }

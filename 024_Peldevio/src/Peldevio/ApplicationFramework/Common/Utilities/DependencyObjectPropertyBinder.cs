@@ -23,6 +23,15 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 {
 	public class DependencyObjectPropertyBinder : IPropertyBinderWpf, IPropertyBinder
 	{
+		/// <summary>
+		/// A binder that finds the event broker and the binding service in the service container
+		/// when it first needs them.
+		/// </summary>
+		public DependencyObjectPropertyBinder(IDataItemProxyProvider dataItemProxyProvider)
+			: this(Core.Api.Service.ServiceContainerCF.GetServiceLazy<IEventBrokerService>(), Core.Api.Service.ServiceContainerCF.GetServiceLazy<IBindingService>(), dataItemProxyProvider)
+		{
+		}
+
 		protected DependencyObjectPropertyBinder(ILazy<IEventBrokerService> eventBrokerService, ILazy<IBindingService> bindingService, IDataItemProxyProvider dataItemProxyProvider)
 		{
 			Assert.IsNotNull(eventBrokerService);

@@ -551,5 +551,36 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             // attribute on a base class is ignored.
             return c.GetType().GetCustomAttributes(typeof(ElementHelperExcludeGroupsFromFullNameAttribute), inherit: false).Any();
         }
+
+        /// <summary>
+        /// The first transform of type T in a render transform: the transform itself, or the first
+        /// one found in a transform group (searched in order, groups within groups included); null
+        /// if there is none.
+        /// </summary>
+        public static T FindTransform<T>(Transform transform) where T : Transform
+        {
+            T match = transform as T;
+            if (match != null)
+            {
+                return match;
+            }
+
+            TransformGroup transformGroup = transform as TransformGroup;
+            if (transformGroup == null)
+            {
+                return null;
+            }
+
+            foreach (Transform child in transformGroup.Children)
+            {
+                match = FindTransform<T>(child);
+                if (match != null)
+                {
+                    return match;
+                }
+            }
+
+            return null;
+        }
     }
 }

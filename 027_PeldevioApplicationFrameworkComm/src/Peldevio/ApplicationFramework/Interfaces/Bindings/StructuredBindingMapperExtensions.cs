@@ -4,6 +4,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Bindings
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
+    using System;
     using System.ComponentModel;
 
     /// <summary>

@@ -26,9 +26,9 @@ namespace Peldevio.ApplicationFramework.Controls.ControllerManager.OpcUa
             itemStyle.Setters.Add(new Setter(TreeViewItem.IsSelectedProperty, new Binding(nameof(ISimpleTreeViewItemsViewModel.IsSelected)) { Mode = BindingMode.TwoWay }));
             treeView.ItemContainerStyle = itemStyle;
 
-            var okButton = new Button { Content = TextsIde.OK, IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };
+            var okButton = new System.Windows.Controls.Button { Content = TextsIde.OK, IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };
             okButton.Click += (sender, e) => DialogResult = true;
-            var cancelButton = new Button { Content = TextsIde.Cancel, IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
+            var cancelButton = new System.Windows.Controls.Button { Content = TextsIde.Cancel, IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
 
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             buttons.Children.Add(okButton);

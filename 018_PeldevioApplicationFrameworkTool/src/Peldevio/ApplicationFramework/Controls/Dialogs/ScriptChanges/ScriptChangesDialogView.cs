@@ -30,9 +30,9 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.ScriptChanges
             top.Children.Add(new TextBlock { Text = viewModel.InformationDescription, TextWrapping = TextWrapping.Wrap });
             var question = new TextBlock { Text = viewModel.Question, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(8, 0, 8, 0) };
 
-            var okButton = new Button { Content = TextsIde.OK, IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };
+            var okButton = new System.Windows.Controls.Button { Content = TextsIde.OK, IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };
             okButton.Click += (sender, e) => DialogResult = true;
-            var cancelButton = new Button { Content = TextsIde.Cancel, IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
+            var cancelButton = new System.Windows.Controls.Button { Content = TextsIde.Cancel, IsCancel = true, MinWidth = 75, Margin = new Thickness(4) };
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             buttons.Children.Add(okButton);
             buttons.Children.Add(cancelButton);

@@ -41,9 +41,9 @@ namespace Peldevio.ApplicationFramework.Controls.Action.ActionEditors.Dialogs
                 m_Rows.Add(new KeyValuePair<IActionParameterInfo, TextBox>(parameterInfo, textBox));
             }
 
-            var okButton = new Button { Content = "OK", IsDefault = true, MinWidth = 75, Margin = new Thickness(2) };
+            var okButton = new System.Windows.Controls.Button { Content = "OK", IsDefault = true, MinWidth = 75, Margin = new Thickness(2) };
             okButton.Click += (sender, e) => OnOk();
-            var cancelButton = new Button { Content = "Cancel", IsCancel = true, MinWidth = 75, Margin = new Thickness(2) };
+            var cancelButton = new System.Windows.Controls.Button { Content = "Cancel", IsCancel = true, MinWidth = 75, Margin = new Thickness(2) };
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
             buttons.Children.Add(okButton);
             buttons.Children.Add(cancelButton);
