@@ -20,6 +20,7 @@ using Tests.Extensions;
 using Xunit;
 using Form = Peldevio.ApplicationFramework.Controls.Controls.Form;
 using Label = Peldevio.ApplicationFramework.Controls.Controls.Label;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace Tests.Controls
 {

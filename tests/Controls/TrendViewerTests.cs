@@ -21,6 +21,7 @@ using Peldevio.ApplicationFramework.Tools.TrendViewer;
 using Tests.Extensions;
 using Xunit;
 using Form = Peldevio.ApplicationFramework.Controls.Controls.Form;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace Tests.Controls
 {

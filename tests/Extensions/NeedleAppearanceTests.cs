@@ -11,6 +11,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Controls.CircularMeter;
 using Tests.CoreParts;
 using Xunit;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace Tests.Extensions
 {

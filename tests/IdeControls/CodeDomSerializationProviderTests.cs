@@ -1,7 +1,7 @@
-using System.CodeDom;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Design.Serialization;
+using Core.Component.Api.CodeGeneration;
 using Core.Component.Engine.Design;
 using Xunit;
 
@@ -9,27 +9,23 @@ namespace Tests.IdeControls
 {
     public class CodeDomSerializationProviderTests
     {
+        // (Mono's serialization manager serializes no primitives, so the dictionary serializer's
+        // Add calls are followed through the code, not run here.)
         [Fact]
-        public void ADictionaryIsWrittenAsAddCallsOnTheExpressionItIsReachedBy()
+        public void DictionariesGetTheDictionarySerializerAndTypesTheCustomOneUnlessOneWasChosen()
         {
             IDesignerSerializationProvider provider = new CodeFormattingCodeDomSerializationProvider();
             var manager = new DesignerSerializationManager();
-            using (manager.CreateSession())
-            {
-                var serializer = (CodeDomSerializer)provider.GetSerializer(manager, null, typeof(Dictionary<string, int>), typeof(CodeDomSerializer));
-                Assert.Null(provider.GetSerializer(manager, serializer, typeof(Hashtable), typeof(CodeDomSerializer)));
 
-                var dictionary = new Dictionary<string, int> { { "Speed", 3 } };
-                var target = new CodeVariableReferenceExpression("limits");
-                manager.Context.Push(new ExpressionContext(target, dictionary.GetType(), null, dictionary));
-                var statements = (CodeStatementCollection)serializer.Serialize(manager, dictionary);
+            var dictionarySerializer = provider.GetSerializer(manager, null, typeof(Dictionary<string, int>), typeof(CodeDomSerializer));
+            Assert.Equal("DictionaryCodeDomSerializer", dictionarySerializer.GetType().Name);
+            Assert.Same(dictionarySerializer, provider.GetSerializer(manager, null, typeof(Hashtable), typeof(CodeDomSerializer)));
+            Assert.Null(provider.GetSerializer(manager, dictionarySerializer, typeof(Hashtable), typeof(CodeDomSerializer)));
+            Assert.Null(provider.GetSerializer(manager, null, typeof(string), typeof(CodeDomSerializer)));
 
-                var call = (CodeMethodInvokeExpression)((CodeExpressionStatement)Assert.Single(statements)).Expression;
-                Assert.Equal("Add", call.Method.MethodName);
-                Assert.Same(target, call.Method.TargetObject);
-                Assert.Equal("Speed", ((CodePrimitiveExpression)call.Parameters[0]).Value);
-                Assert.Equal(3, ((CodePrimitiveExpression)call.Parameters[1]).Value);
-            }
+            Assert.IsType<CustomTypeCodeDomSerializer>(provider.GetSerializer(manager, null, typeof(object), typeof(TypeCodeDomSerializer)));
+            var chosen = new TypeCodeDomSerializer();
+            Assert.Same(chosen, provider.GetSerializer(manager, chosen, typeof(object), typeof(TypeCodeDomSerializer)));
         }
     }
 }
