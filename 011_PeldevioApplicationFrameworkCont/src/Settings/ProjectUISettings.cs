@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Controls.Settings
                 // In design mode the lookup is skipped entirely and config stays null, so the
                 // designer always receives the defaults and never caches project settings.
                 IProjectConfiguration config = !Core.Controls.Api.Designer.PeldevioDesignerProperties.IsInDesignMode
-                                                              ? commonComponent.GetObject<IProjectConfiguration>(ProjectReferences.ProjectConfigurationComponentId)
+                                                              ? commonComponent.GetObject<IProjectConfiguration>(Peldevio.ApplicationFramework.Common.Constants.ApplicationConstantsCF.ProjectConfigurationReferenceName)
                                                               : null;
 
                 // With no configuration, nothing is cached and the default is returned; the next

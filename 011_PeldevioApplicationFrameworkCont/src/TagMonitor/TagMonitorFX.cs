@@ -418,7 +418,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
             if (targetService == null || targetService.CurrentTarget == null) return;
 
             // The tool target gets a white button background in place of the default dark grey.
-            if (targetService.CurrentTarget.Id == TargetId.Peldevio_Tool)
+            if (targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.Peldevio_Tool)
             {
                 ButtonBackground = new SolidColorBrush(Colors.White);
             }

@@ -232,7 +232,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
         {
             get
             {
-                var variant = this.tag.Value.Value as VariantValue;
+                var variant = this.tag.Value as VariantValue;
                 return variant.Value.GetType();
             }
         }
@@ -252,8 +252,14 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
 
             // A hex display format gets the hexadecimal panel; every other format gets the analog
             // panel.
-            Core.Api.Keyboard.Enums.KeyboardType panelType = displayType == AnalogNumericDisplayFormattEnum.HexValue ? Core.Api.Keyboard.Enums.KeyboardType.HexadecimalCenterKeyboardPanel : Core.Api.Keyboard.Enums.KeyboardType.AnalogCenterKeyboardPanel;
-            keyboardHelper.Show(panelType, panelRectangle, true);
+            if (displayType == AnalogNumericDisplayFormattEnum.HexValue)
+            {
+                keyboardHelper.ShowNumericHexKeyboard(panelRectangle);
+            }
+            else
+            {
+                keyboardHelper.ShowNumericKeyboard(panelRectangle);
+            }
         }
 
         private static void HideKeyboard()
@@ -265,7 +271,7 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
                 return;
             }
 
-            keyboardHelper.Hide();
+            keyboardHelper.HideKeyboard();
         }
 
         #endregion

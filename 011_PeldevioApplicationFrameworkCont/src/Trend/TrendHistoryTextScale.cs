@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
 
         static TrendHistoryTextScale() {
             FrameworkPropertyMetadata metadata = new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.AffectsRender);
-            ValueProperty = DependencyProperty.Register(Strings.ValuePropertyName, typeof(bool), typeof(TrendHistoryTextScale), metadata);
+            ValueProperty = DependencyProperty.Register(Peldevio.ApplicationFramework.Controls.Controls.UiPropertyNames.ValuePropertyName, typeof(bool), typeof(TrendHistoryTextScale), metadata);
         }
 
         /// <summary>

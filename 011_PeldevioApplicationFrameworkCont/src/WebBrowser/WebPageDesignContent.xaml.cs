@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
             {
                 // The localized text is a format string with the brand product name in slot {0}.
                 // It is built on each read, so it always uses the current resources.
-                return String.Format(Texts.WebBrowser_TheWebBrowserForBrand, ControlsBrand.Product);
+                return String.Format(Texts.WebBrowser_TheWebBrowserForBrand, Core.Api.Service.ServiceContainerCF.GetService<Peldevio.ApplicationFramework.Interfaces.IBrandService>().ProductName);
             }
         }
     }

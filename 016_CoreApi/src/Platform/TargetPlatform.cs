@@ -57,5 +57,8 @@ namespace Core.Api.Platform
         // The IDE's own targets: the designer's test target and the simulation (preview) target.
         Test,
         Simulation,
+
+        // The tool target (the tag monitor gives its buttons a white background there).
+        Peldevio_Tool,
     }
 }

@@ -93,5 +93,11 @@ namespace Peldevio.ApplicationFramework.Common.Constants
 			/// </summary>
 			public const string ApplicationInstallFolder = @"Runtime\dotnet\Applications";
 		}
+
+		/// <summary>
+		/// The database viewers' shared column settings file; {0} is the folder it is kept in (the
+		/// file name the other database viewer reads and writes).
+		/// </summary>
+		public const string DatabaseViewerUserSettingsFileName = @"{0}\DatabaseViewerColumns.xml";
 	}
 }
