@@ -78,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Controls.PeldevioWindowsFormsHost
             {
                 // The new Name is used as the format string with the control's type name as
                 // argument; a "{0}" inside the name is replaced by that type name.
-                windowsFormHost.Control.Name = string.Format(Common.StringLiterals.DefaultCultureInfo, e.NewValue, windowsFormHost.Control.GetType().Name);
+                windowsFormHost.Control.Name = string.Format(Common.StringLiterals.DefaultCultureInfo, (string)e.NewValue, windowsFormHost.Control.GetType().Name);
 
                 if (windowsFormHost.Control.Site is not null)
                 {
