@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Script;
-using Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Controls.WindowsControls

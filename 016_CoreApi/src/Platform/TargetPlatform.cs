@@ -60,5 +60,8 @@ namespace Core.Api.Platform
 
         // The tool target (the tag monitor gives its buttons a white background there).
         Peldevio_Tool,
+
+        // The VxWorks panels' platform (controls that raise no mouse enter/leave events there name it).
+        VxWorks,
     }
 }
