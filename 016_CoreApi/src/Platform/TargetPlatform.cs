@@ -56,6 +56,19 @@ namespace Core.Api.Platform
         // The platform the project reads when no target is chosen.
         Control,
 
+        // The monochrome panels' target (the alarm viewer gives it a white background).
+        ColorMono,
+
+        // The IDE's own targets: the designer's test target and the simulation (preview) target.
+        Test,
+        Simulation,
+
+        // The tool target (the tag monitor gives its buttons a white background there).
+        Peldevio_Tool,
+
+        // The VxWorks panels' platform (controls that raise no mouse enter/leave events there name it).
+        VxWorks,
+
         // The name the desktop secure mail's platform factory usage gives every platform.
         AllPlatforms = All,
 
