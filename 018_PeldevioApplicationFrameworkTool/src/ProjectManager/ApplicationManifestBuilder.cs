@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 		protected ProjectEnvironmentRequirements GetProjectRuntimeRequirements()
 		{
-			return _projectRuntimeRequirementsService.Value.GetProjectRuntimeRequirements();
+			return _projectRuntimeRequirementsService.Value.GetProjectEnvironmentRequirements();
 		}
 
 		/// <summary>

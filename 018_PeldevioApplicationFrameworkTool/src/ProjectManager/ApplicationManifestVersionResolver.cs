@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			_opcService = opcService;
 		}
 
-		public ApplicationManifestVersion GetRequiredApplicationManifestVersion()
+		public ApplicationManifestVersion Resolve()
 		{
 			IOpcClientServiceIde value = _opcService.Value;
 			// A missing service or controller list falls through to version 1 rather than

@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // Runs only after a successful publish, because it checks the files the publish step
             // placed in the publish folder.
-            if (!_lazyLongFilePathValidator.Value.ValidateApplicationFiles(publishFolderPath, out string errorMessage))
+            if (!_lazyLongFilePathValidator.Value.Validate(publishFolderPath, out string errorMessage))
             {
                 return errorMessage;
             }

@@ -9,6 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Peldevio.ApplicationFramework.Common.Utilities;
 	using Peldevio.ApplicationFramework.Interfaces;
 	using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
+	using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
 	using Core.Api.GlobalReference;
 	using Core.Api.Service;

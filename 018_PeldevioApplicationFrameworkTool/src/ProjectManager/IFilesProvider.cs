@@ -7,6 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// </summary>
     internal interface IFilesProvider
     {
-        IEnumerable<string> Files(string targetPath);
+        IEnumerable<string> GetFileSystemEntries(string targetPath);
     }
 }

@@ -7,6 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// </summary>
     internal interface IProjectRuntimeRequirementsService
     {
-        ProjectEnvironmentRequirements GetProjectEnvReqs();
+        ProjectEnvironmentRequirements GetProjectEnvironmentRequirements();
     }
 }

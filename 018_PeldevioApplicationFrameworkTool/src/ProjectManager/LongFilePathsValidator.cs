@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		/// Returns true when all paths fit. On failure the error always holds the too-deep text,
 		/// and adds the shortening hint only when a length was measured.
 		/// </summary>
-		public bool ContainsLongFilePaths(string projectPath, out string error)
+		public bool Validate(string projectPath, out string error)
 		{
 			int decreaseLength;
 			bool flag = ContainsLongFilePaths(projectPath, out decreaseLength);

@@ -23,9 +23,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             var vm = new ExportGapViewModel(PublishReadyToRun, PublishSingleFile, PublishSelfContained, PublishTrimmed);
             var window = new ExportGapWindow(vm);
-            window
-                .MakeMainWindowOwner()
-                .WithCenteredWindowStartupLocation();
+            window.MakeMainWindowOwner();
+            window.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
 
             var result = window.ShowDialog();
 

@@ -5,6 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Core.Api.Utilities;
     using Peldevio.ApplicationFramework.Common.Utilities;
     using Peldevio.ApplicationFramework.Interfaces;
+    using Assertion = global::Core.Utilities.Assertion;
 
     /// <summary>
     /// This class adds support for Protectable Items IDE functionality.  For example,

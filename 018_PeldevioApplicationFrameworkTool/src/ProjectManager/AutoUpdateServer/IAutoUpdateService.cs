@@ -1,10 +1,10 @@
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.AutoUpdateServer
 {
     /// <summary>
-    /// Installs the named item through the auto update server.
+    /// Uploads the runtime file at filePath to the auto update server.
     /// </summary>
     internal interface IAutoUpdateService
     {
-        void Install(string name);
+        void UploadRuntimes(string filePath);
     }
 }

@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             this.fileUtility = fileUtility;
         }
 
-        public AssemblyFileInformation __n5c328662f5e153059e07f17f(string path)
+        public AssemblyFileInformation Get(string path)
         {
             return GetOrInsertData(path).Version;
         }
@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             
             data = new FileInfoData()
             {
-                Version = fileUtility.__n5c328662f5e153059e07f17f(path),
+                Version = fileUtility.Get(path),
                 LastWriteTimeTicks = GetLastWriteTimeTicks(path),
             };
             // Add cannot collide: a stale entry was removed during validation, and a missing one

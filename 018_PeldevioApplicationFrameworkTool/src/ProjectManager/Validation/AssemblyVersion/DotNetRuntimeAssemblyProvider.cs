@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
         /// <returns>
         /// All assemblies in the installed .NET Runtimes.
         /// </returns>
-        public IReadOnlyCollection<AssemblyFileInformation> Collect()
+        public IReadOnlyCollection<AssemblyFileInformation> GetDotNetRuntimeAssemblyFileInformation()
         {
             // Each runtime contributes files from at most one version folder; a runtime that is
             // not installed in the required major version gives an empty list.

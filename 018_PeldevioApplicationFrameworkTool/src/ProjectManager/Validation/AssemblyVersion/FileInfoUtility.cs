@@ -4,6 +4,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
     using System.Diagnostics;
     using System.IO;
     using System.Reflection;
+    using System.Reflection.Metadata;
+    using System.Reflection.PortableExecutable;
     using System.Text;
 
     using global::Core.Utilities.Assertion;
@@ -29,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
                 // The file version comes from the Win32 version resource, independent of the
                 // metadata assembly version, so both are recorded.
                 if (this.TryGetAssemblyName(filePath, out var an))
-                    return new AssemblyFileInformation(filePath, an.FullName, an.CultureName, FileVersionInfo.GetVersionInfo(filePath).FileVersion);
+                    return new AssemblyFileInformation(filePath, an.FullName, an.Version.ToString(), FileVersionInfo.GetVersionInfo(filePath).FileVersion);
 
                 // Null also means the file is a PE image without metadata or a module without an
                 // assembly manifest, e.g. a native DLL.
