@@ -50,5 +50,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         RealTime = 4,
         OpcDa = 5,
         Native = 6,
+        // Names the driver file info compares a driver file's data source type attribute with (after the others).
+        Driver = COBALT + 1,
+        LoggingOnly = Driver + 1,
     }
 }

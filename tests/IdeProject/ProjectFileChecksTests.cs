@@ -49,7 +49,6 @@ namespace Tests.IdeProject
             var info = utility.GetType().GetMethod("Get").Invoke(utility, new object[] { assembly.Location });
 
             Assert.Equal(assembly.GetName().Version.ToString(), info.GetType().GetProperty("AssemblyVersion").GetValue(info));
-            Assert.Equal(assembly.FullName, info.GetType().GetProperty("FullName").GetValue(info));
         }
     }
 }

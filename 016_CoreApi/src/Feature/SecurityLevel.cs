@@ -28,6 +28,7 @@ namespace Core.Api.Feature
         CoreIde = High,
         LOW = Low,
         SecurityOfficer = High,
-        Basic = Low
+        Basic = Low,
+        ApplicationServer = High
     }
 }

@@ -34,5 +34,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         Localized = 5,
 
         FBWS = 6,
+
+        // Names the driver file info reads from a driver file's format attribute.
+        ExternalDriver = 7,
+
+        DevNet = 8,
     }
 }
