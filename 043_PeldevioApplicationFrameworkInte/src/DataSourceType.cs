@@ -55,5 +55,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Controller = DataSourceOpcClassicInprocess,
         CONTROLLER = DataSourceOpcClassicInprocess,
+        // Names the driver file info compares a driver file's data source type attribute with (after the others).
+        Driver = COBALT + 1,
+        LoggingOnly = Driver + 1,
     }
 }
