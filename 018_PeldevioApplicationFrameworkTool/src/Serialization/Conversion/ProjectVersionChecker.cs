@@ -65,5 +65,16 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
 
       return versionToCheck == null || toolVersion.Major > versionToCheck.Major || (toolVersion.Major == versionToCheck.Major && toolVersion.Minor > versionToCheck.Minor);
     }
+
+    /// <summary>
+    /// Determines if a project saved by the given product version needs the SlaveXP update: no code
+    /// shows a version the update came with, so it is due for any project older than the tool.
+    /// </summary>
+    /// <param name="projectVersion">the product version of the project</param>
+    /// <returns>true if the version is missing or older than the tool</returns>
+    public bool IsSlaveXpUpdateRequired(Version projectVersion)
+    {
+      return IsProjectVersionOlderThanTool(projectVersion);
+    }
   }
 }

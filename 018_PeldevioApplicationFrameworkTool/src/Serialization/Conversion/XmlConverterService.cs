@@ -314,7 +314,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
                 brandAndProjectNameConverter.Convert();
             }
 
-            driverModelConverter.SetProjectPath(projectDoc.FilePath);
+            driverModelConverter.GetControllersToConvert(projectDoc.FilePath);
             if (driverModelConverter.IsConversionNeeded)
             {
                 driverModelConverter.Convert();

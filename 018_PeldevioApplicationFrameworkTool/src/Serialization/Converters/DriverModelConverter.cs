@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             foreach (string controller in ControllersToConvert)
             {
                 var xDocument = XDocument.Load(controller, LoadOptions.SetLineInfo);
-                var selectEmbeddedControllerElements = XmlTraverserHelper.SelectEndNodesElementChild(xDocument,
+                var selectEmbeddedControllerElements = XmlTraverserHelper.GetElements(xDocument,
                     BackwardsConvertionConstants.nameSpaceOfControllerServices,
                     BackwardsConvertionConstants.elementOfControllerServices,
                     BackwardsConvertionConstants.elementOfEmbeddedControllers);
@@ -148,7 +148,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             var embeddedControllers = new Dictionary<string, IReadOnlyList<XElement>>();
             foreach (var file in files)
             {
-                var embeddedController = XmlTraverserHelper.SelectEndNodesElementChild(XDocument.Load(file, LoadOptions.SetLineInfo),
+                var embeddedController = XmlTraverserHelper.GetElements(XDocument.Load(file, LoadOptions.SetLineInfo),
                 BackwardsConvertionConstants.nameSpaceOfControllerServices,
                 BackwardsConvertionConstants.elementOfControllerServices,
                 BackwardsConvertionConstants.elementOfEmbeddedControllers).ToList().AsReadOnly();

@@ -9,5 +9,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// The attribute holding an object's type symbol string.
         /// </summary>
         public const string TypeNameAlternateXName = nameof(TypeNameAlternateXName);
+
+        /// <summary>
+        /// The type attribute of a serialized object, as the conversion manager reads it.
+        /// </summary>
+        public static readonly string TypeNameAttributeXName = Conversion.XmlConverterManager.TypeAttributeName;
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
