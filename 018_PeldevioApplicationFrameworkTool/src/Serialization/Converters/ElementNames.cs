@@ -14,5 +14,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// A named instance element; no code shows the name, so it holds its own.
         /// </summary>
         public const string NameString = nameof(NameString);
+
+        /// <summary>
+        /// The XAML x:Name attribute, which the web server converter finds the root component by and writes back.
+        /// </summary>
+        public const string Name = "{http://schemas.microsoft.com/winfx/2006/xaml}Name";
     }
 }
