@@ -50,5 +50,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         RealTime = 4,
         OpcDa = 5,
         Native = 6,
+        // The driver data sources the driver file reader and the CAN detector tell apart (their own values, after the others).
+        Driver = COBALT + 1,
+        LoggingOnly = Driver + 1,
+        GenericDriver = LoggingOnly + 1,
+        CanOpenGenericDriver = GenericDriver + 1,
     }
 }

@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// <summary>
     /// Read information from driver manifest file
     /// </summary>
-    internal class DriverFileInfo
+    internal partial class DriverFileInfo
     {
         #region consts
 
@@ -93,7 +93,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // ToArray takes a snapshot, so elements added to the document later are not seen
                 // by the getters or setters.
                 driverElements =
-                XmlTraverserHelper.wqu(document
+                XmlTraverserHelper.GetElements(document
                 , dgk.aair(38006)
                 , dgk.aair(37937)
                 , dgk.aair(37926)

@@ -34,5 +34,9 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         Localized = 5,
 
         FBWS = 6,
+
+        // The formats the driver file reader tells apart (their own values, after the others).
+        ExternalDriver = 7,
+        DevNet = 8,
     }
 }

@@ -19,6 +19,7 @@ using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Inte
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported.Detector;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
+using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Blueprints;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
