@@ -17,6 +17,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Point = System.Windows.Point;
 using Size = System.Drawing.Size;
+using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
 namespace Peldevio.ApplicationFramework.Tools.ImportExport
 {
