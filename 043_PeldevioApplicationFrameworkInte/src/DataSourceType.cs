@@ -58,5 +58,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // Names the driver file info compares a driver file's data source type attribute with (after the others).
         Driver = COBALT + 1,
         LoggingOnly = Driver + 1,
+        GenericDriver = LoggingOnly + 1,
+        CanOpenGenericDriver = GenericDriver + 1,
     }
 }

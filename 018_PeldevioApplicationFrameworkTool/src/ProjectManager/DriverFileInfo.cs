@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// <summary>
     /// Read information from driver manifest file
     /// </summary>
-    internal class DriverFileInfo
+    internal partial class DriverFileInfo
     {
         #region consts
 

@@ -19,6 +19,7 @@ using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Inte
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported.Detector;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters;
+using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Blueprints;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -314,7 +315,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
                 brandAndProjectNameConverter.Convert();
             }
 
-            driverModelConverter.SetProjectPath(projectDoc.FilePath);
+            driverModelConverter.GetControllersToConvert(projectDoc.FilePath);
             if (driverModelConverter.IsConversionNeeded)
             {
                 driverModelConverter.Convert();
