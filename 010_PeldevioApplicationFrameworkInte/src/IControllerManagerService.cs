@@ -55,5 +55,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Browses for the controllers on the calling thread and returns when the lists are ready.
         /// </summary>
         void Initialize();
+
+        /// <summary>
+        /// The driver compatible with the controller's initialization string, or null when none is.
+        /// </summary>
+        string GetCompatibleGde(string initializationString);
     }
 }

@@ -23,5 +23,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// download.
         /// </summary>
         event CancelEventHandler DownloadingNewerVersion;
+
+        /// <summary>
+        /// True when a version newer than the installed one is available.
+        /// </summary>
+        bool NewerVersionExists { get; }
     }
 }

@@ -10,5 +10,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
          /// Only the upload returns a bool; the other two views return nothing.
          /// </summary>
          bool ShowUploadFromTarget();
+
+         void ShowFetchFiles();
     }
 }

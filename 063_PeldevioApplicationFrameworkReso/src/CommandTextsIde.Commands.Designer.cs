@@ -833,5 +833,17 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("UploadProjectFromTargetTooltip", resourceCulture);
             }
         }
+        
+        public static string FetchFiles {
+            get {
+                return ResourceManager.GetString("FetchFiles", resourceCulture);
+            }
+        }
+        
+        public static string UpgradeAssistant {
+            get {
+                return ResourceManager.GetString("UpgradeAssistant", resourceCulture);
+            }
+        }
     }
 }

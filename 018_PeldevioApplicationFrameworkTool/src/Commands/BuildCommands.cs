@@ -21,6 +21,7 @@ using Peldevio.ApplicationFramework.Tools.Storage;
 using Core.Api.ProjectTarget;
 using System.Windows.Forms;
 using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
+using Assertion = Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.Commands
 {
@@ -293,8 +294,8 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
             {
                 text = TextsIde.SelectDatabaseLocationTextInternal;
             }
-            content.Inlines.Add(new Run(text + "<LineBreak/>"));
-            Hyperlink link = new Hyperlink(new Run(TextsIde.ReadMore));
+            content.Inlines.Add(new System.Windows.Documents.Run(text + "<LineBreak/>"));
+            Hyperlink link = new Hyperlink(new System.Windows.Documents.Run(TextsIde.ReadMore));
             link.NavigateUri = new Uri("https://docs.example/app/build-aps/aps-hmi-backup-transfer/");
             link.TextDecorations = null;
             link.RequestNavigate += delegate (object sendeer, RequestNavigateEventArgs arg) { new HelpLauncher().LaunchHelp("docs.example"); };
@@ -399,7 +400,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
 
         private async Task ShowDownloadToTargetAsync()
         {
-            await transferClientViewService.Value.ShowDownloadToTargetAsync();
+            transferClientViewService.Value.ShowDowloadToTarget();
         }
 
         private async Task ShowUploadFromTargetAsync()

@@ -22,6 +22,11 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         private IdeCommands _ideCommands;
         private readonly PropertyFacade _propertyFacade = new PropertyFacade();
 
+        public GlobalCommandService()
+            : base(ServiceContainerCF.Instance)
+        {
+        }
+
         /// <summary>
         /// Created on first use and then reused for the lifetime of this service.
         /// </summary>
@@ -148,12 +153,12 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
             // null. ActiveScreen lets the screen being edited take part in the check.
             if (command == ApplicationCommands.DeleteScreen)
             {
-                return _projectCommands.CanDeleteScreen(parameter as string, ActiveScreen);
+                return _projectCommands.ShouldKeep(parameter as string, ActiveScreen);
             }
 
             if (command == ApplicationCommands.DeleteDesigner)
             {
-                return _projectCommands.CanDeleteSource(parameter as string, GetActiveDesignerHost());
+                return _projectCommands.ShouldKeep(parameter as string, GetActiveDesignerHost());
             }
 
             // ImportSettings and UpdateSoftware count as available only while their extra
@@ -188,7 +193,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
                 command == ApplicationCommands.About ||
                 command == ApplicationCommands.Save ||
                 command == ApplicationCommands.SaveAs ||
-                command == ApplicationCommands.ImportSettings && _projectCommands.IsProjectOpen ||
+                command == ApplicationCommands.ImportSettings && _projectCommands.ImportProductSettingsEnabled ||
                 command == ApplicationCommands.UpdateSoftware && UpdateService.NewerVersionExists ||
                 command == ApplicationCommands.UpdateDriversFromFile ||
                 command == ApplicationCommands.UpdateDriversFromInternet ||
@@ -227,32 +232,32 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
 
             // Each line sets isHandled and returns on the first match, so the order only matters
             // if a command appears twice.
-            if (Execute(command, ApplicationCommands.New, _projectCommands.New, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.New, _projectCommands.NewProject, out isHandled)) return;
             if (Execute(command, ApplicationCommands.Open, () => _projectCommands.Open(parameter as string), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.Save, _projectCommands.Save, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.SaveAs, _projectCommands.SaveAs, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.ImportSettings, _projectCommands.ImportSettings, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.Close, _projectCommands.Close, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.Save, _projectCommands.SaveProject, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.SaveAs, _projectCommands.SaveProjectAs, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.ImportSettings, _projectCommands.ImportProductSettings, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.Close, _projectCommands.CloseProject, out isHandled)) return;
             if (Execute(command, ApplicationCommands.Exit, _projectCommands.Exit, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.Help, _projectCommands.Help, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.UpdateSoftware, _projectCommands.UpdateSoftware, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.UpdateDriversFromInternet, _projectCommands.UpdateDriversFromInternet, out isHandled)) return;
-            if (Execute(command, ApplicationCommands.UpdateDriversFromFile, _projectCommands.UpdateDriversFromFile, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.Help, _projectCommands.Help_Info, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.UpdateSoftware, _projectCommands.UpdateApplication, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.UpdateDriversFromInternet, _projectCommands.OnlineDriversUpdate, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.UpdateDriversFromFile, _projectCommands.OfflineDriversUpdate, out isHandled)) return;
             if (Execute(command, ApplicationCommands.UploadDatabase, () => BuildCommands.UploadDatabase(), out isHandled)) return;
             if (Execute(command, ApplicationCommands.FetchFiles, () => BuildCommands.FetchFiles(), out isHandled)) return;
             if (Execute(command, ApplicationCommands.BackupProject, _projectCommands.ShowBackupProject, out isHandled)) return;
             // The screen type is resolved by name at run time. Type.GetType returns null when that
             // type cannot be loaded, and AddSource then receives null.
-            if (Execute(command, ApplicationCommands.AddScreen, () => _projectCommands.AddSource(Type.GetType("Peldevio.ApplicationFramework.Screens.GraphicalGlobal.GlobalTemplate")), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.DeleteScreen, () => _projectCommands.RemoveSource(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.ModifyScreenSizePosition, () => _projectCommands.ShowScreenSizePosition(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.StopModifyScreenSizePosition, () => _projectCommands.HideScreenSizePosition(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.AddScreen, () => _projectCommands.AddNewDesigner(Type.GetType("Peldevio.ApplicationFramework.Screens.GraphicalGlobal.GlobalTemplate")), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.DeleteScreen, () => _projectCommands.DeleteDesigner(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.ModifyScreenSizePosition, () => _projectCommands.ModifyScreenName(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.StopModifyScreenSizePosition, () => _projectCommands.OnScreenLoaded(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
             // The parameter is expected to be a Type. Anything else reaches AddSource as null.
-            if (Execute(command, ApplicationCommands.AddDesigner, () => _projectCommands.AddSource(parameter as Type), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.DeleteDesigner, () => _projectCommands.RemoveSource(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.About, () => IdeCommands.ShowAboutDialog(), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.Options, () => IdeCommands.ShowOptionsDialog(), out isHandled)) return;
-            if (Execute(command, ApplicationCommands.UpgradeAssistant, _projectCommands.ShowUpgradeAssistantReport, out isHandled)) return;
+            if (Execute(command, ApplicationCommands.AddDesigner, () => _projectCommands.AddNewDesigner(parameter as Type), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.DeleteDesigner, () => _projectCommands.DeleteDesigner(parameter as string, GetActiveDesignerHost()), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.About, () => IdeCommands.CmdAbout(), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.Options, () => IdeCommands.CmdIdeOptions(), out isHandled)) return;
+            if (Execute(command, ApplicationCommands.UpgradeAssistant, _projectCommands.UpgradeProjectBackup, out isHandled)) return;
 
             // Commands that nothing matched are still marked as handled here, unlike CanExecute,
             // which reports unknown commands as not handled.

@@ -12,5 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         Task TestBuildAsync();
 
         Task ProductionBuildAsync();
+
+        bool PublishPackage { get; set; }
     }
 }

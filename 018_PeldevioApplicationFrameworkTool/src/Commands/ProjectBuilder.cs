@@ -4,6 +4,7 @@ using Core.Api.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Transfer.Feature;
+using Peldevio.ApplicationFramework.Tools.Transfer.Feature.vNext;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.Threading.Tasks;
 
@@ -131,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
             // Transfer waits for the target download view; every other mode exports the project.
             if (TransferOrExportMode == "Transfer")
             {
-                await _transferClientViewServiceReference.Value.ShowDownloadToTargetAsync();
+                _transferClientViewServiceReference.Value.ShowDowloadToTarget();
             }
             else
             {

@@ -38,6 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         private readonly ILazy<ITargetService> targetService;
         private readonly ILazy<IControllerManagerService> controllerManagerService;
         private readonly ILazy<IUpdateDriverService> updateDriverService;
+        private readonly ILazy<IOpcClientServiceIde> opcClient;
 
         /// <summary>
         /// Create a default <see cref="ProjectCommands"/> instance.
@@ -189,7 +190,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         /// </summary>
         internal void SaveProjectAs()
         {
-            Project.SaveProjectAs();
+            Project.SaveProjectAs(null);
         }
 
         /// <summary>
@@ -727,7 +728,7 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
             // opcClient is resolved lazily here, on first use after a driver update.
             foreach (var controller in opcClient.Value.Controllers)
             {
-                if (controller.DriverFormat != DriverFileType.Natural32bit)
+                if (controller.DriverFormat != Interfaces.Constants.DriverFormat.Natural32bit)
                 {
                     continue;
                 }

@@ -8,5 +8,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void MoveChildToParent(IProjectItem child);
         void MoveChildFromParentGroup(IProjectItem child);
         void AddContextualCommands(IMenuCommand[] menuCommands);
+
+        string Name { get; }
     }
 }

@@ -734,5 +734,15 @@ namespace Peldevio.ApplicationFramework.Common.Commands
             ToolTipDescription = CommandTextsIde.PictureVerticalAlignStretchTooltip,
 
         };
+
+        public static readonly GlobalCommand FetchFiles = new GlobalCommand(true)
+        {
+            Text = CommandTextsIde.FetchFiles,
+        };
+
+        public static readonly GlobalCommand UpgradeAssistant = new GlobalCommand(true)
+        {
+            Text = CommandTextsIde.UpgradeAssistant,
+        };
     }
 }

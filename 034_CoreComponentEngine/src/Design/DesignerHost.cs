@@ -311,7 +311,7 @@ namespace Core.Component.Engine.Design
 
             if (Sites.ContainsKey(name))
             {
-                throw new ArgumentException("A component named '" + name + "' is already in the designer.", nameof(name));
+                throw new NameAlreadyExistsException(name, nameof(name));
             }
 
             ComponentAdding?.Invoke(this, new ComponentEventArgs(component));
@@ -367,7 +367,7 @@ namespace Core.Component.Engine.Design
         {
             if (Sites.ContainsKey(newName))
             {
-                throw new ArgumentException("A component named '" + newName + "' is already in the designer.", nameof(newName));
+                throw new NameAlreadyExistsException(newName, nameof(newName));
             }
 
             Sites.Remove(oldName);

@@ -21,5 +21,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         /// A ForceIO driver; a Gen2 driver of the same protocol name replaces it.
         /// </summary>
         ForceIO = 3,
+
+        Natural32bit,
     }
 }

@@ -87,7 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
             catch (NotSupportedException e)
             {
                 //2. Mixed3D/2D 씬...
-                logger.Warn(string.Format(Resources.HitTestError, topMostElement.Name), e);
+                logger.Warn(string.Format(Properties.Resources.HitTestError, topMostElement.Name), e);
                 // Fallback for scenes that geometry hit testing rejects; only the rectangle's
                 // top-left point is tested, so the selection shrinks to one point.
                 VisualTreeHelper.HitTest(topMostElement, null, HitTestCallback, new PointHitTestParameters(selectionRect.TopLeft));

@@ -11,7 +11,6 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
     using System.Windows.Media.Imaging;
     using Peldevio.ApplicationFramework.Common;
     using Peldevio.ApplicationFramework.Interfaces;
-    using Peldevio.ApplicationFramework.Tools.Common;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap;
 
     /// <summary>
@@ -244,7 +243,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
             var screneRootDesigner = DesignerHost.RootDesigner as IScreenRootDesigner;
             if (screneRootDesigner == null)
             {
-                return this.AdornedElement;
+                return (FrameworkElement)this.AdornedElement;
             }
             // The probe rectangle starts 5 units up and left of the press point and spans 24, so a
             // press at (100, 100) tests the area from (95, 95) to (119, 119).
@@ -260,7 +259,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
                 return results[0];
             }
 
-            return this.AdornedElement;
+            return (FrameworkElement)this.AdornedElement;
         }
 
         /// <summary>

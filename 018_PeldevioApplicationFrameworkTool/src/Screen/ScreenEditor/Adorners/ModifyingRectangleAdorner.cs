@@ -15,8 +15,6 @@ using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Controls;
-using Peldevio.ApplicationFramework.Interfaces.Screen.ScreenEditor;
-using Peldevio.ApplicationFramework.Tools.Layout;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners {
 	public class ModifyingRectangleAdorner : ModifyingAdorner, IDisposable {
@@ -500,7 +498,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners {
 				m_CornerThumbHelper.ThumbDragStarted -= new DragStartedEventHandler(OnThumbDragStarted);
 				m_CornerThumbHelper.ThumbDragDelta -= new DragDeltaEventHandler(OnThumbDragDelta);
 				m_CornerThumbHelper.ThumbDragCompleted -= new DragCompletedEventHandler(OnThumbDragCompleted);
-				m_CornerThumbHelper.Dispose();
+				((IDisposable)m_CornerThumbHelper).Dispose();
 			}
 			
 		}

@@ -86,5 +86,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static string HitTestError {
+            get {
+                return ResourceManager.GetString("HitTestError", resourceCulture);
+            }
+        }
     }
 }

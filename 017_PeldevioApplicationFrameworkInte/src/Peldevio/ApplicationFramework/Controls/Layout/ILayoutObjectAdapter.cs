@@ -93,6 +93,14 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         BottomLeft,
         BottomRight,
         // The name the picture uses for the same corner.
-        LeftTop = TopLeft
+        LeftTop = TopLeft,
+        // The screen editor's handles name the corners and side middles these ways too.
+        RightTop = TopRight,
+        LeftBottom = BottomLeft,
+        RightBottom = BottomRight,
+        CenterLeft = Left,
+        CenterRight = Right,
+        TopCenter = Top,
+        BottomCenter = Bottom
     }
 }
