@@ -28,5 +28,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// True when a version newer than the installed one is available.
         /// </summary>
         bool NewerVersionExists { get; }
+
+        /// <summary>
+        /// The store entry of the latest version, or null when it is not known.
+        /// </summary>
+        StoreSoftwareManagerLibrary.StoreSoftwareInfo LatestVersionInformation { get; }
     }
 }
