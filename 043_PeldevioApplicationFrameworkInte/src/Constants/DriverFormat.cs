@@ -39,5 +39,6 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         ExternalDriver = 7,
 
         DevNet = 8,
+        Natural32bit,
     }
 }

@@ -107,6 +107,14 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
 
         // Fixed points that stand nowhere else: the element's centre, and any corner.
         Center = BottomRight + 1,
-        Corner = BottomRight + 2
+        Corner = BottomRight + 2,
+        // The screen editor's handles name the corners and side middles these ways too.
+        RightTop = TopRight,
+        LeftBottom = BottomLeft,
+        RightBottom = BottomRight,
+        CenterLeft = Left,
+        CenterRight = Right,
+        TopCenter = Top,
+        BottomCenter = Bottom
     }
 }
