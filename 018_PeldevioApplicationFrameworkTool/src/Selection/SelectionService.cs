@@ -225,7 +225,7 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
         {
             // A held left button counts as multi-select, so dragging across items toggles them
             // instead of replacing the selection.
-            return (_modifierKeysInfo.CtrlKeyDown || _modifierKeysInfo.ShiftKeyDown) || _mouseInfo.LeftButton == MouseButtonMoment.Down;
+            return (_modifierKeysInfo.CtrlKeyDown || _modifierKeysInfo.ShiftKeyDown) || _mouseInfo.LeftButton == System.Windows.Input.MouseButtonState.Pressed;
         }
 
         /// <summary>

@@ -497,7 +497,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 			m_ThirdPartyOPCServerRadiobutton.IsEnabled = true;
 		}
 
-		[VNextGap(MjVersion.Next3_1, MjVersion.NextMajor)]
+		[VNextGap(true, true)]
 		public bool SupportsOpcClassic
 		{
 			get

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using Core.Api.Service;
 
-using Peldevio.ApplicationFramework.Interfaces.Resources;
-using Peldevio.ApplicationFramework.Resources.Wpf;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Tools.ControllerManager;
