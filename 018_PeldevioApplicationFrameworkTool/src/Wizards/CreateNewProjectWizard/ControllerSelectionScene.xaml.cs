@@ -119,11 +119,11 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 			if (IsUaOpcServerSelected)
 			{
 				projectSettings.OpcUaUrl = OpcUaUrl;
-				projectSettings.DataSourceType = DataSourceType.OpcUaServer;
+				projectSettings.DataSourceType = DataSourceType.DataSourceOpcUaExternal;
 			}
 			else
 			{
-				projectSettings.DataSourceType = DataSourceType.OpcDaServer;
+				projectSettings.DataSourceType = DataSourceType.DataSourceOpcClassicExternal;
 
 				var supportedProtocol = SelectedOPCServer;
 				if (supportedProtocol != null)
@@ -195,11 +195,11 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 						SetDriversToGui((driver.DriverFormat == DriverConfigurationFormat.EmbeddedResourceXmlFile) ? driver.DriverInitializationString : driver.ProgId );
 					}
 					break;
-				case DataSourceType.OpcDaServer:
+				case DataSourceType.DataSourceOpcClassicExternal:
 					m_ThirdPartyOPCServerRadiobutton.IsChecked = true;
 					SetThirdPartyOPCServerSettings(projectSettings);
 					break;
-				case DataSourceType.OpcUaServer:
+				case DataSourceType.DataSourceOpcUaExternal:
 					m_OpcUaServerRadiobutton.IsChecked = true;
 					SetOpcUaSettings(projectSettings);
 					break;

@@ -504,7 +504,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
             {
                 if (!string.IsNullOrEmpty(m_PanelSearchText.FilterText))
                 {
-                    m_PanelSearchText.Clear();
+                    m_PanelSearchText.ClearTextBoxText();
                     m_PanelSearchText.FilterText = string.Empty;
                 }
             }
@@ -518,7 +518,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
                 return false;
             }
 
-            return ((ITerminalDescription)terminal).Name.ContainsOrdinalIgnoreCase(filterString);
+            return ((ITerminalDescription)terminal).Name.ContainsIgnoreCase(filterString);
         }
 
         //obtain lists of terminals

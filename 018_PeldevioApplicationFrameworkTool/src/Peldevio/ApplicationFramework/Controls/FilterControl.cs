@@ -28,6 +28,7 @@ namespace Peldevio.ApplicationFramework.Controls
         public string FilterText
         {
             get { return textBox.Text; }
+            set { textBox.Text = value; }
         }
 
         /// <summary>The list whose items are filtered; none means only the events are raised.</summary>
