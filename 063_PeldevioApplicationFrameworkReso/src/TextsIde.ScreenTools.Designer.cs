@@ -41,5 +41,17 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ReportFormatExcel", resourceCulture);
             }
         }
+        
+        public static string ClipboardAccessError {
+            get {
+                return ResourceManager.GetString("ClipboardAccessError", resourceCulture);
+            }
+        }
+        
+        public static string DecreaseFontSizeUndoText {
+            get {
+                return ResourceManager.GetString("DecreaseFontSizeUndoText", resourceCulture);
+            }
+        }
     }
 }

@@ -5,6 +5,7 @@ using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
+using Peldevio.ApplicationFramework.Tools.Screen.Utilities;
 using Core.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Tools.Action

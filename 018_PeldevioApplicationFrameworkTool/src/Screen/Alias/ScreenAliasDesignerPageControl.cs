@@ -38,6 +38,8 @@ using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
 {
+    using Font = System.Drawing.Font;
+
     /// <summary>
     /// Designer page for a screen's aliases. The definitions tab edits each alias's name, default
     /// value and data type; the instances tab shows one row per instance and one column per

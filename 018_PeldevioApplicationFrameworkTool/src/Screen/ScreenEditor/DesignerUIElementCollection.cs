@@ -121,7 +121,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
             }
             catch (InvalidOperationException e)
             {
-                logger.Error(string.Format(Resources.NameDuplicateError, element.GetType().FullName), e);
+                logger.Error(string.Format(Properties.Resources.NameDuplicateError, element.GetType().FullName), e);
                 // The failure is logged with the element's type name and swallowed, so the screen
                 // still opens with the remaining elements.
                 return addedElementIndex;

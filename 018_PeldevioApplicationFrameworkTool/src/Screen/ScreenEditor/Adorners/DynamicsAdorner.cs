@@ -6,7 +6,6 @@ using System.Windows.Shapes;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Selection;
 using Core.Component.Api.Design;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners

@@ -9,7 +9,6 @@ using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.ExtensionMethods;
 using log4net;
 using Core.Api.Service;
 

@@ -303,7 +303,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands
             {
                 return;
             }
-            if (Execute(command, ApplicationCommands.AlignCenter, () => _commands.LayoutCommand(LayoutCommands.AlignCenter), out isHandled))
+            if (Execute(command, ApplicationCommands.AlignCenter, () => _commands.LayoutCommand(LayoutCommands.AligntHorizontalCenter), out isHandled))
             {
                 return;
             }
@@ -315,7 +315,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands
             {
                 return;
             }
-            if (Execute(command, ApplicationCommands.AlignMiddle, () => _commands.LayoutCommand(LayoutCommands.AlignMiddle), out isHandled))
+            if (Execute(command, ApplicationCommands.AlignMiddle, () => _commands.LayoutCommand(LayoutCommands.AlignVerticalCenter), out isHandled))
             {
                 return;
             }

@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.HotSpot
 			currentHotSpotList.Add(adornedElement, hotSpotAdorner);
 			if (startWithEditing)
 			{
-				hotSpotAdorner.BeginEditing(allowTyping: true);
+				hotSpotAdorner.BeginEditing(true);
 			}
 			// Only the layer of the most recently shown element is kept, and HideHotSpot removes
 			// from that layer, not from the layer of the element being hidden.
@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.HotSpot
 			// The entry is removed first, so it is gone from the list even if Dispose or the layer
 			// removal throws.
 			currentHotSpotList.Remove(adornedElement);
-			value.Dispose();
+			((IDisposable)value).Dispose();
 			adornerLayer.Remove(value);
 		}
 		/// <summary>

@@ -67,7 +67,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
                     }
                     return false;
                 case Key.Tab:
-                    return screenEditorCommands.SelectNextElementInTabOrder(TabDirection.Forward);
+                    return screenEditorCommands.SelectNextElementInTabOrder(TabDirection.Up);
 
                 case Key.Left:
                     return screenEditorCommands.MoveLeft();
@@ -174,7 +174,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
             else
             {
                 return screenEditorCommands.SelectNextElementInTabOrder(
-                    TabDirection.Backward);
+                    TabDirection.Down);
             }
 
             return false;

@@ -959,7 +959,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
          var deltaX = 0.0;
          var deltaY = 0.0;
 
-         UndoUnitBase undoResize = new UndoResize(ProcessingDescription(moveElements, direction), moveElements, Corner.LowerRight, DesignerHost);
+         UndoUnitBase undoResize = new UndoResize(ProcessingDescription(moveElements, direction), moveElements, Corner.BottomRight, DesignerHost);
          undoResize.Register();
 
          // With snapping, the delta comes from the primary element's snapped size and is applied
@@ -993,7 +993,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
          foreach (var element in moveElements)
          {
             var layoutObjectAdapter = LayoutObjectAdapterFactory.Instance.GetLayoutObjectAdapter(element);
-            layoutObjectAdapter.Resize(layoutObjectAdapter.Width + deltaX, layoutObjectAdapter.Height + deltaY, Corner.LowerRight);
+            layoutObjectAdapter.Resize(layoutObjectAdapter.Width + deltaX, layoutObjectAdapter.Height + deltaY, Corner.BottomRight);
          }
 
          return true;

@@ -113,17 +113,17 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
 
             // Any point other than P1 or P2 only updates ResizedPosition and leaves the line
             // untouched.
-            if (pointInLine != PointInLine.P1 && pointInLine != PointInLine.P2)
+            if (pointInLine != PointInLine.Start && pointInLine != PointInLine.End)
             {
                 return;
             }
 
-            if (pointInLine == PointInLine.P1)
+            if (pointInLine == PointInLine.Start)
             {
                 layoutObjectAdapterLine.X1 = newPosition.X;
                 layoutObjectAdapterLine.Y1 = newPosition.Y;
             }
-            else if (pointInLine == PointInLine.P2)
+            else if (pointInLine == PointInLine.End)
             {
                 layoutObjectAdapterLine.X2 = newPosition.X;
                 layoutObjectAdapterLine.Y2 = newPosition.Y;

@@ -151,17 +151,17 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
             if (undoServ != null)
             {
                 IUndoUnit unit;
-                // Relies on the enum order: the Position values come first, then the Size values
-                // up to SizeBoth. Commands past SizeBoth register a null unit.
-                if (command <= LayoutCommands.PositionBottom)
+                // Relies on the enum order: the Align values come first, then the MakeSame values
+                // up to MakeSameSize. Commands past MakeSameSize register a null unit.
+                if (command <= LayoutCommands.AlignBottom)
                 {
                     // The undo unit is created before any target moves, so it captures the
                     // positions from before the change.
                     unit = new UndoMove(TextsIde.LayoutManager_Undo + command.ToString(), TargetFrameworkElements, Host);
                 }
-                else if (command <= LayoutCommands.SizeBoth)
+                else if (command <= LayoutCommands.MakeSameSize)
                 {
-                    unit = new UndoResize(TextsIde.LayoutManager_Undo + command.ToString(), TargetFrameworkElements, Corner.UpperLeft, Host);
+                    unit = new UndoResize(TextsIde.LayoutManager_Undo + command.ToString(), TargetFrameworkElements, Corner.TopLeft, Host);
                 }
                 else
                 {
@@ -176,40 +176,40 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
             {
                 switch (command)
                 {
-                    case LayoutCommands.PositionLeft:
+                    case LayoutCommands.AlignLeft:
                         target.Left = SourceLayoutObjectAdapter.Left;
                         break;
 
-                    case LayoutCommands.PositionCenterHorizontal:
+                    case LayoutCommands.AligntHorizontalCenter:
                         target.HorizontalCenter = SourceLayoutObjectAdapter.HorizontalCenter;
                         break;
 
-                    case LayoutCommands.PositionRight:
+                    case LayoutCommands.AlignRight:
                         target.Right = SourceLayoutObjectAdapter.Right;
                         break;
 
-                    case LayoutCommands.PositionTop:
+                    case LayoutCommands.AlignTop:
                         target.Top = SourceLayoutObjectAdapter.Top;
                         break;
 
-                    case LayoutCommands.PositionCenterVertical:
+                    case LayoutCommands.AlignVerticalCenter:
                         target.VerticalCenter = SourceLayoutObjectAdapter.VerticalCenter;
                         break;
 
-                    case LayoutCommands.PositionBottom:
+                    case LayoutCommands.AlignBottom:
                         target.Bottom = SourceLayoutObjectAdapter.Bottom;
                         break;
 
-                    case LayoutCommands.SizeWidth:
+                    case LayoutCommands.MakeSameWidth:
                         target.BoundingWidth = SourceLayoutObjectAdapter.BoundingWidth;
                         break;
 
-                    case LayoutCommands.SizeHeight:
+                    case LayoutCommands.MakeSameHeight:
                         target.BoundingHeight = SourceLayoutObjectAdapter.BoundingHeight;
                         break;
 
                     // Both bounding sizes are copied from the source, with height first.
-                    case LayoutCommands.SizeBoth:
+                    case LayoutCommands.MakeSameSize:
                         target.BoundingHeight = SourceLayoutObjectAdapter.BoundingHeight;
                         target.BoundingWidth = SourceLayoutObjectAdapter.BoundingWidth;
                         break;

@@ -57,11 +57,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 			}
             else if (m_SnapToObjectsRadioButton.IsChecked == true)
 		    {
-                screenEditorCommands.SnapStyle = SnapStyle.ToObjects;
+                screenEditorCommands.SnapStyle = SnapStyle.Line;
 		    }
             else if (m_SnapToGridRadioButton.IsChecked == true)
 		    {
-                screenEditorCommands.SnapStyle = SnapStyle.ToGrid;
+                screenEditorCommands.SnapStyle = SnapStyle.Grid;
 		    }
             // A null check state (indeterminate) leaves GridStyle unchanged.
             if (m_ShowGridCheckBox.IsChecked == true)
@@ -99,10 +99,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 				case SnapStyle.None:
 					m_NoSnapRadioButton.IsChecked = true;
 					break;
-				case SnapStyle.ToObjects:
+				case SnapStyle.Line:
 					m_SnapToObjectsRadioButton.IsChecked = true;
 					break;
-				case SnapStyle.ToGrid:
+				case SnapStyle.Grid:
 					m_SnapToGridRadioButton.IsChecked = true;
 					break;
 			}

@@ -92,5 +92,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Properties {
                 return ResourceManager.GetString("HitTestError", resourceCulture);
             }
         }
+        
+        internal static string NameDuplicateError {
+            get {
+                return ResourceManager.GetString("NameDuplicateError", resourceCulture);
+            }
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
     public class BottomPaddingSnapLine : VerticalPaddingSnapLine
     {
         public BottomPaddingSnapLine()
-            : base(SnapLineStyles.VerticalPadding)
+            : base(SnapLineStyles.PaddingBottom)
         {
         }
 

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
 {
     public class LeftPaddingSnapLine : HorizontalPaddingSnapLine
     {
-        public LeftPaddingSnapLine() : base(SnapLineStyles.HorizontalPadding)
+        public LeftPaddingSnapLine() : base(SnapLineStyles.PaddingLeft)
         {
         }
 

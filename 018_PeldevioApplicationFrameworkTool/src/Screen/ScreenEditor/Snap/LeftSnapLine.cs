@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
     /// </summary>
     public class LeftSnapLine : SnapLine
     {
-        public LeftSnapLine() : base(SnapLineStyles.SnapsLeft, SnapDirection.Horizontal)
+        public LeftSnapLine() : base(SnapLineStyles.Left, SnapDirection.Horizontal)
         {
             
         }

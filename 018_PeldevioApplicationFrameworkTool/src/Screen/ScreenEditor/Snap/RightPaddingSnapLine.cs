@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
     /// </summary>
     public class RightPaddingSnapLine : HorizontalPaddingSnapLine
     {
-        public RightPaddingSnapLine() : base(SnapLineStyles.SnapsRightPadding)
+        public RightPaddingSnapLine() : base(SnapLineStyles.PaddingRight)
         {
             
         }

@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
     /// </summary>
     public class RightSnapLine : SnapLine
     {
-        public RightSnapLine() : base(SnapLineStyles.SnapsRight, SnapDirection.Horizontal)
+        public RightSnapLine() : base(SnapLineStyles.Right, SnapDirection.Horizontal)
         {
             
         }

@@ -74,10 +74,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
         {
             switch (style)
             {
-                case GridStyle.GridStyle1:
+                case GridStyle.Lines:
                     DrawStyle1(size, drawingContext);
                     break;
-                case GridStyle.GridStyle2:
+                case GridStyle.Dots:
                     DrawStyle2(size, drawingContext);
                     break;
                 // An unknown style draws nothing.

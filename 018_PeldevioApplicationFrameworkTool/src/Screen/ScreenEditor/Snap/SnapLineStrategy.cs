@@ -149,21 +149,21 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
 
         /// <summary>
         /// Maps the fixed corner to the opposite one, the corner being dragged. Unknown values fall
-        /// back to TOP_LEFT.
+        /// back to TopLeft.
         /// </summary>
         public Corner GetSizingCorner(Corner fixtCorner)
         {
             switch (fixtCorner)
             {
-                case Corner.TOP_LEFT: return Corner.BOTTOM_RIGHT;
-                case Corner.TOP: return Corner.BOTTOM;
-                case Corner.TOP_RIGHT: return Corner.BOTTOM_LEFT;
-                case Corner.RIGHT: return Corner.LEFT;
-                case Corner.BOTTOM_RIGHT: return Corner.TOP_LEFT;
-                case Corner.BOTTOM: return Corner.TOP;
-                case Corner.BOTTOM_LEFT: return Corner.TOP_RIGHT;
-                case Corner.LEFT: return Corner.RIGHT;
-                default: return Corner.TOP_LEFT;
+                case Corner.TopLeft: return Corner.BottomRight;
+                case Corner.Top: return Corner.Bottom;
+                case Corner.TopRight: return Corner.BottomLeft;
+                case Corner.Right: return Corner.Left;
+                case Corner.BottomRight: return Corner.TopLeft;
+                case Corner.Bottom: return Corner.Top;
+                case Corner.BottomLeft: return Corner.TopRight;
+                case Corner.Left: return Corner.Right;
+                default: return Corner.TopLeft;
             }
         }
 
@@ -196,52 +196,52 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
                 {
                     case Direction.Right:
                         display.Width = display.Width + 5;
-                        size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                        size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                         display.Size = size;
 
                         // Width did not grow, so a guide held the edge in place; jump past it.
                         if (display.Width <= boundingRectangle.Width)
                         {
                             display.Width = display.Width + (sl.SnappingDistance + 5);
-                            size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                            size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                             display.Size = size;
                         }
 
                         break;
                     case Direction.Left:
                         display.Width = MaintainSizeGreaterThan(display.Width - 5);
-                        size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                        size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                         display.Size = size;
 
                         if (display.Width >= boundingRectangle.Width)
                         {
                             display.Width = MaintainSizeGreaterThan(display.Width - (sl.SnappingDistance + 5));
-                            size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                            size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                             display.Size = size;
                         }
 
                         break;
                     case Direction.Up:
                         display.Height = MaintainSizeGreaterThan(display.Height - 5);
-                        size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                        size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                         display.Size = size;
 
                         if (display.Height >= boundingRectangle.Height)
                         {
                             display.Height = MaintainSizeGreaterThan(display.Height - (sl.SnappingDistance + 5));
-                            size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                            size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                             display.Size = size;
                         }
                         break;
                     case Direction.Down:
                         display.Height = display.Height + 5;
-                        size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                        size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                         display.Size = size;
 
                         if (display.Height <= boundingRectangle.Height)
                         {
                             display.Height = display.Height + (sl.SnappingDistance + 5);
-                            size = GetNewSize(Corner.TOP_LEFT, display.Size, boundingRectangle, boundingRectangles);
+                            size = GetNewSize(Corner.TopLeft, display.Size, boundingRectangle, boundingRectangles);
                             display.Size = size;
                         }
                         break;
@@ -264,15 +264,15 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
             var width = size.Width - boundingRectangle.Width;
             var height = size.Height - boundingRectangle.Height;
 
-            if (fixedPosition == Corner.LEFT)
+            if (fixedPosition == Corner.Left)
                 return new Rect(MaintainSizeGreaterThan(boundingRectangle.Left - width), boundingRectangle.Top, size.Width, size.Height);
-            else if (fixedPosition == Corner.TOP)
+            else if (fixedPosition == Corner.Top)
                 return new Rect(boundingRectangle.Left, MaintainSizeGreaterThan(boundingRectangle.Top - height), size.Width, size.Height);
-            else if (fixedPosition == Corner.TOP_LEFT)
+            else if (fixedPosition == Corner.TopLeft)
                 return new Rect(MaintainSizeGreaterThan(boundingRectangle.Left - width), MaintainSizeGreaterThan(boundingRectangle.Top - height), size.Width, size.Height);
-            else if (fixedPosition == Corner.TOP_RIGHT)
+            else if (fixedPosition == Corner.TopRight)
                 return new Rect(boundingRectangle.Left, MaintainSizeGreaterThan(boundingRectangle.Top - height), size.Width, size.Height);
-            else if (fixedPosition == Corner.BOTTOM_LEFT)
+            else if (fixedPosition == Corner.BottomLeft)
                 return new Rect(MaintainSizeGreaterThan(boundingRectangle.Left - width), boundingRectangle.Top, size.Width, size.Height);
             else
                 return new Rect(boundingRectangle.Left, boundingRectangle.Top, size.Width, size.Height);

@@ -102,10 +102,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
             {
                 switch (value)
                 {
-                    case SnapStyle.Free:
+                    case SnapStyle.None:
                         m_snapStrategy = noGridStrategy;
                         break;
-                    case SnapStyle.Lines:
+                    case SnapStyle.Line:
                         m_snapStrategy = snapLineStrategy;
                         break;
                     case SnapStyle.Grid:

@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
 	public class TopPaddingSnapLine : VerticalPaddingSnapLine
 	{
 		#region Constructors
-		public TopPaddingSnapLine():base(SnapLineStyles.TopPadding)
+		public TopPaddingSnapLine():base(SnapLineStyles.PaddingTop)
 		{
 		}
 		#endregion

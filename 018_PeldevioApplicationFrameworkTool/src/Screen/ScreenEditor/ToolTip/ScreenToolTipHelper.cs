@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.DrawObjects;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.ToolTip
 {

@@ -115,6 +115,8 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         CenterLeft = Left,
         CenterRight = Right,
         TopCenter = Top,
-        BottomCenter = Bottom
+        BottomCenter = Bottom,
+        // A handle bound to no corner (the line and polyline point thumbs).
+        None = BottomRight + 3
     }
 }
