@@ -10,7 +10,6 @@ using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners;
 using HotSpotServiceInterface = Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.HotSpot.IHotSpotService;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Helper;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Extensions;

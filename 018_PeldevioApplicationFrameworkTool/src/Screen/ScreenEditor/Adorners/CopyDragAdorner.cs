@@ -132,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 			// Offset is start position minus current ghost position, so dragging the ghost 30
 			// right from Left 100 to 130 gives X = -30.
 			Point offset = new Point(base.m_GhostElementStartPosition.X - base.GhostElementLeft, base.m_GhostElementStartPosition.Y - base.GhostElementTop);
-			base.ScreenDesignerView.AddContent(_event.Data, SetElementPosition.Offset, offset, true, TextsIde.CopyDragAdorner_DropObject);
+			base.ScreenDesignerView.AddContent(_event.Data, SetElementPositionEnum.UseDeltaOffset, offset, true, TextsIde.CopyDragAdorner_DropObject);
 			// Set after the copy is added so that RestoreSelection leaves the dropped copy's
 			// selection alone instead of reselecting the originals.
 			isDropped = true;

@@ -7,7 +7,6 @@ using System.Windows.Shapes;
 using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.Undo;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners.IDE;
 using Path = System.Windows.Shapes.Path;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners

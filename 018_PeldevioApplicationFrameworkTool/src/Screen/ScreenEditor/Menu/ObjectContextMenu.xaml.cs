@@ -4,6 +4,8 @@ using System.Windows.Input;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
+
     public partial class ObjectContextMenu : ContextMenu
     {
         private readonly IScreenEditorCommands _screenEditorCommands;
@@ -207,7 +209,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 
         private void OnAlignCenter(object sender, ExecutedRoutedEventArgs e)
         {
-            _screenEditorCommands.LayoutCommand(LayoutCommands.AlignCenter);
+            _screenEditorCommands.LayoutCommand(LayoutCommands.AligntHorizontalCenter);
             e.Handled = true;
         }
 
@@ -225,7 +227,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 
         private void OnAlignMiddle(object sender, ExecutedRoutedEventArgs e)
         {
-            _screenEditorCommands.LayoutCommand(LayoutCommands.AlignMiddle);
+            _screenEditorCommands.LayoutCommand(LayoutCommands.AlignVerticalCenter);
             e.Handled = true;
         }
 

@@ -5,15 +5,15 @@ using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 using Peldevio.ApplicationFramework.Tools.PropertySheet;
-using Peldevio.ApplicationFramework.Tools.ScreenEditorResource;
 using Peldevio.ApplicationFramework.Controls.Features;
 using Core.Api.Service;
 using Core.Api.Feature;
-using Peldevio.ApplicationFramework.Tools.Resource;
 
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
+
     /// <summary>
     /// Interaction logic for ScreenContextMenu.xaml
     /// </summary>
