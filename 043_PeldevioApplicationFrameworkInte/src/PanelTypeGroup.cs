@@ -25,6 +25,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // A PC target in this group gets 1 data item from the PC runtime's licence service (059), others 40; no terminal names it here.
         Hidden,
         // The group of control panels, which the project manager does not open projects for.
-        ControlPanel
+        ControlPanel,
+        // The headless panel groups (059's Terminal counts BuP and KP as headless); values of their own.
+        BuP = 101,
+        KP = 102,
+        // The group the terminal limitation validator (018) names beside the TxA/TxB groups; a value of its own.
+        X3 = 103
     }
 }

@@ -74,5 +74,8 @@ namespace Core.Api.Platform
 
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
+
+        // A terminal's platform until its description says otherwise (059's Terminal); a value of its own.
+        HW = 101,
     }
 }

@@ -8,5 +8,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public string Yes { get; set; }
 
         public string No { get; set; }
+
+        public string Cancel { get; set; }
+
+        public string Ok { get; set; }
+
+        public string Abort { get; set; }
+
+        public string Ignore { get; set; }
+
+        public string Retry { get; set; }
     }
 }

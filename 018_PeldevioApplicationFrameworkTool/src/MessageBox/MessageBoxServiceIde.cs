@@ -155,7 +155,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBox
 			// call do not carry over.
 			this.SetButtonTexts(buttonTexts);
 
-			var result = MessageBoxIde.Show(this.OwnerWindowHandle, content, caption, buttons, icon, defaultButton);
+			var result = (PeldevioDialogResult)MessageBoxIde.Show(this.OwnerWindowHandle, content, caption, (MessageBoxButtons)buttons, (MessageBoxIcon)icon, (MessageBoxDefaultButton)defaultButton);
 
 			this.FireClosed();
 			return result;
@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBox
 			this.FireShown();
 			this.SetButtonTexts();
 
-			var result = MessageBoxIde.Show(this.OwnerWindowHandle, text);
+			var result = (PeldevioDialogResult)MessageBoxIde.Show(this.OwnerWindowHandle, text);
 
 			this.FireClosed();
 			return result;
@@ -232,7 +232,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBox
 			this.FireShown();
 			this.SetButtonTexts();
 
-			var result = MessageBoxIde.Show(
+			var result = (PeldevioDialogResult)MessageBoxIde.ShowSystemMessageBox(
 				this.OwnerWindowHandle,
 				text,
 				caption,

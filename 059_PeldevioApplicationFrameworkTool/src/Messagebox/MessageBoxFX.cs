@@ -19,13 +19,13 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 {
     public partial class MessageBoxFX : Window, IClosableDialogCF
     {
-        public static readonly DependencyProperty MessageBoxContentProperty = DependencyProperty.Register(SimpleText.px(27865), typeof(object), typeof(MessageBoxFX));
+        public static readonly DependencyProperty MessageBoxContentProperty = DependencyProperty.Register(ag.px(27865), typeof(object), typeof(MessageBoxFX));
 
-        public static readonly DependencyProperty MessageBoxButtonsProperty = DependencyProperty.Register(SimpleText.px(27851), typeof(MessageBoxButtons), typeof(MessageBoxFX), new PropertyMetadata(MessageBoxButtons.OK));
+        public static readonly DependencyProperty MessageBoxButtonsProperty = DependencyProperty.Register(ag.px(27851), typeof(MessageBoxButtons), typeof(MessageBoxFX), new PropertyMetadata(MessageBoxButtons.OK));
 
-        public static readonly DependencyProperty MessageBoxIconProperty = DependencyProperty.Register(SimpleText.px(29477), typeof(MessageBoxIcon), typeof(MessageBoxFX), new PropertyMetadata(MessageBoxIcon.None));
+        public static readonly DependencyProperty MessageBoxIconProperty = DependencyProperty.Register(ag.px(29477), typeof(MessageBoxIcon), typeof(MessageBoxFX), new PropertyMetadata(MessageBoxIcon.None));
 
-        public static readonly DependencyProperty MessageBoxDefaultButtonProperty = DependencyProperty.Register(SimpleText.px(29501), typeof(MessageBoxDefaultButton), typeof(MessageBoxFX));
+        public static readonly DependencyProperty MessageBoxDefaultButtonProperty = DependencyProperty.Register(ag.px(29501), typeof(MessageBoxDefaultButton), typeof(MessageBoxFX));
 
         public static MessageBoxFXTexts MessageBoxFXTexts;
 
@@ -284,10 +284,10 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
             // Starts at double.MaxValue so the first screen always wins; with no screens the
             // result stays huge and times 0.9 imposes no real limit.
             Size result = new Size(double.MaxValue, double.MaxValue);
-            Screen[] allScreens = Screen.AllScreens;
+            System.Windows.Forms.Screen[] allScreens = System.Windows.Forms.Screen.AllScreens;
             for (int i = 0; i < allScreens.Length; i++)
             {
-                Screen screen = allScreens[i];
+                System.Windows.Forms.Screen screen = allScreens[i];
                 if (screen.Bounds.Width < result.Width)
                 {
                     result.Width = screen.Bounds.Width;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
-using Peldevio.ApplicationFramework.Common.StatusCodes;
 using Peldevio.ApplicationFramework.Controls.Settings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -37,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
     /// Prefers the main screen window as owner and falls back to the main window when that handle
     /// is zero.
     /// </summary>
-    private IntPtr ParentOrMainHandle
+    protected IntPtr OwnerWindowHandle
     {
       get
       {
@@ -62,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
     /// <param name="icon">The icon.</param>
     /// <param name="defaultButton">The default button.</param>
     /// <returns></returns>
-    protected System.Windows.Forms.DialogResult ShowContent(Object content, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon, System.Windows.Forms.MessageBoxDefaultButton defaultButton)
+    protected virtual PeldevioDialogResult ShowContent(Object content, string caption, PeldevioMessageBoxButtons buttons, PeldevioMessageBoxIcon icon, PeldevioMessageBoxDefaultButton defaultButton)
     {
       // Under the unit test process the texts are set instead of raising Shown.
       if (Environment.CommandLine.Contains(TestConstants.UnitTestProccessName))
@@ -74,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
         FireShown();
       }
 
-      var result = MessageBoxFX.Show(ParentOrMainHandle, content, caption, buttons, icon, defaultButton);
+      var result = (PeldevioDialogResult)MessageBoxFX.Show(OwnerWindowHandle, content, caption, (System.Windows.Forms.MessageBoxButtons)buttons, (System.Windows.Forms.MessageBoxIcon)icon, (System.Windows.Forms.MessageBoxDefaultButton)defaultButton);
       // Closed is raised after Show returns, so handlers see the dialog's lifetime around the
       // blocking call.
       FireClosed();
@@ -97,7 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
     }
 
 
-    protected override System.Windows.Forms.DialogResult InternalShow(string text)
+    protected override PeldevioDialogResult InternalShow(string text)
     {
       if (Environment.CommandLine.Contains(TestConstants.UnitTestProccessName))
       {
@@ -108,14 +107,14 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
         FireShown();
       }
 
-      var result = MessageBoxFX.Show(ParentOrMainHandle, text);
+      var result = (PeldevioDialogResult)MessageBoxFX.Show(OwnerWindowHandle, text);
       FireClosed();
 
       return result;
     }
 
 
-    protected override System.Windows.Forms.DialogResult InternalShow(string text, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon, System.Windows.Forms.MessageBoxDefaultButton defaultButton)
+    protected override PeldevioDialogResult InternalShow(string text, string caption, PeldevioMessageBoxButtons buttons, PeldevioMessageBoxIcon icon, PeldevioMessageBoxDefaultButton defaultButton)
     {
       var start = DateTime.Now;
 
@@ -131,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
           // returned.
           var logger = ServiceContainerCF.GetService<IErrorReporterService>();
           logger.Report(text);
-          return System.Windows.Forms.DialogResult.None;
+          return PeldevioDialogResult.None;
         }
       }
 
@@ -140,17 +139,17 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
       this.SetButtonTexts();
 
       var dispatcher = Dispatcher.CurrentDispatcher;
-      object[] parameters = { ParentOrMainHandle, text, caption, buttons, icon, defaultButton };
+      object[] parameters = { OwnerWindowHandle, text, caption, (System.Windows.Forms.MessageBoxButtons)buttons, (System.Windows.Forms.MessageBoxIcon)icon, (System.Windows.Forms.MessageBoxDefaultButton)defaultButton };
       // Invoke runs synchronously on the current thread's dispatcher, so the result can be cast
       // directly.
-      var result = (System.Windows.Forms.DialogResult)dispatcher.Invoke(new ShowWithOwnerDelegate(MessageBoxFX.Show), parameters);
+      var result = (PeldevioDialogResult)(System.Windows.Forms.DialogResult)dispatcher.Invoke(new ShowWithOwnerDelegate(MessageBoxFX.Show), parameters);
       FireClosed();
 
       return result;
     }
 
 
-    protected override System.Windows.Forms.DialogResult InternalShow(string text, string caption, bool useTimeout, bool modal, Action messageBoxClosedAction = null)
+    protected override PeldevioDialogResult InternalShow(string text, string caption, bool useTimeout, bool modal, System.Action messageBoxClosedAction = null)
     {
       // A period of 0 means no timeout; otherwise the project's message box delay in milliseconds
       // is used.
@@ -165,7 +164,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
         FireShown();
       }
 
-      var result = MessageBoxFX.Show(ParentOrMainHandle, text, caption, period, modal, messageBoxClosedAction);
+      var result = (PeldevioDialogResult)MessageBoxFX.ShowWithCloseTimeout(OwnerWindowHandle, text, caption, period, modal, messageBoxClosedAction);
       FireClosed();
 
       return result;
@@ -188,9 +187,9 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 
     #region IMessageBoxService Members
 
-    System.Windows.Forms.DialogResult IMessageBoxService.ShowContent(object content, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon)
+    PeldevioDialogResult IMessageBoxService.ShowContent(object content, string caption, PeldevioMessageBoxButtons buttons, PeldevioMessageBoxIcon icon)
     {
-      return ShowContent(content, caption, buttons, icon, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+      return ShowContent(content, caption, buttons, icon, PeldevioMessageBoxDefaultButton.Button1);
     }
 
     TextBlock IMessageBoxService.GetDefaultFormattedText(string content)

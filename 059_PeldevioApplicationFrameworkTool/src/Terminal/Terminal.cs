@@ -341,8 +341,8 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal
             this.itemWidthScaleFactor = 1.0;
             this.itemHeightScaleFactor = 1.0;
             this.platform = TargetPlatform.HW;
-            this.platformVersion = TargetPlatformVersion.Win;
-            this.cpuArchitecture = CpuArchitecture.Ix86;
+            this.platformVersion = TargetPlatformVersion.Desktop;
+            this.cpuArchitecture = CpuArchitecture.x86;
             this.isKeyPanel = false;
             this.internalMemorySize = 0;
             this.externalMemorySize = 0;
@@ -365,7 +365,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal
             this.predecessors = new List<string>();
             this.isDeprecated = false;
             this.terminalGroup = TerminalGroup.Null;
-            this.panelTypeGroup = PanelTypeGroup.Null;
+            this.panelTypeGroup = PanelTypeGroup.Unknown;
             this.oemId = 0;
             // This is the same default as the transfer timeout. ReadSortingPriority replaces it
             // only when the XML has a valid value.
@@ -712,7 +712,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal
         {
             get
             {
-                // Only the BuP and KP panel groups count as headless. panelTypeGroup is Null
+                // Only the BuP and KP panel groups count as headless. panelTypeGroup is Unknown
                 // unless it is set elsewhere, so this returns false after a plain load.
                 switch (this.panelTypeGroup)
                 {
