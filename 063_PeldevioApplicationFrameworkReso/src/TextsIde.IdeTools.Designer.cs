@@ -101,5 +101,17 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ThereMustBeAtLeastOneAlarmGroup", resourceCulture);
             }
         }
+        
+        public static string DataLogger_NotUniqueMessage {
+            get {
+                return ResourceManager.GetString("DataLogger_NotUniqueMessage", resourceCulture);
+            }
+        }
+        
+        public static string ValidationErrorTooManyRecipeItems {
+            get {
+                return ResourceManager.GetString("ValidationErrorTooManyRecipeItems", resourceCulture);
+            }
+        }
     }
 }

@@ -379,6 +379,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 				MasterRowCollapsed?.Invoke( this, new CustomMasterRowEventArgs( rowHandle, relation ) );
 		}
 		public void CollapseAllDetails() { foreach( var handle in expandedRelation.Keys.ToList() ) CollapseMasterRow( handle ); }
+
+		/// <summary>Whether the handle is the auto filter row's.</summary>
+		public bool IsFilterRow( int rowHandle ) { return rowHandle == GridControl.AutoFilterRowHandle; }
 	}
 
 	public class GridCell

@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.AddressBook
 				return;
 			}
 
-			e.NewObject = this.RootAddressBookDesigner.AddNewContact();
+			e.NewObject = this.RootAddressBookDesigner.CreateContact();
 		}
 
 		private void peldevioDesignerViewControl1_ExportButtonClick(object sender, EventArgs e)
@@ -107,7 +107,7 @@ namespace Peldevio.ApplicationFramework.Tools.AddressBook
 			string fileName = sfd.FileName;
 			// Forces a .csv extension whatever the user typed, e.g. "book.txt" becomes "book.csv"
 			// and "book" becomes "book.csv".
-			this.RootAddressBookDesigner.ExportFile(Path.ChangeExtension(fileName, ".csv"));
+			this.RootAddressBookDesigner.ExportToCsv(Path.ChangeExtension(fileName, ".csv"));
 		}
 
 		private void peldevioDesignerViewControl1_ImportButtonClick(object sender, EventArgs e)
@@ -126,7 +126,7 @@ namespace Peldevio.ApplicationFramework.Tools.AddressBook
 			{
 				return;
 			}
-			this.RootAddressBookDesigner.ImportFile(fileName);
+			this.RootAddressBookDesigner.ImportFromCsv(fileName);
 
 		}
 

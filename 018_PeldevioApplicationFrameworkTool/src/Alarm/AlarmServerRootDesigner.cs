@@ -97,7 +97,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 				}
 				catch (Exception ex)
 				{
-					MessageBox.Show(ex.Message);
+					System.Windows.Forms.MessageBox.Show(ex.Message);
 					designerTransaction.Cancel();
 					return;
 				}
@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 				}
 				catch (Exception ex)
 				{
-					MessageBox.Show(ex.Message);
+					System.Windows.Forms.MessageBox.Show(ex.Message);
 					designerTransaction.Cancel();
 					return;
 				}

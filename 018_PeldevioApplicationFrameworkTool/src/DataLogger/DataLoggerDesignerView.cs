@@ -154,7 +154,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
             // A new row is created as a child of the last existing item, or as a fresh item when
             // the list is empty, and then gets a field name no other row uses.
             var last = GetLastItem(DesignerBindingSource) as LogItem;
-            LogItem newItem = last == null ? RootDesigner.CreateItem() : RootDesigner.CreateChildItem(last);
+            LogItem newItem = last == null ? RootDesigner.CreateLogItem() : RootDesigner.CreateLogItemFrom(last);
             e.NewObject = newItem;
 
             // The prefix is the runtime type name of the new item, so a derived item type gives

@@ -74,6 +74,15 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
             return newLogItem;
         }
 
+        /// <summary>
+        /// A log item's new name must be valid and unused in the designer's container; when it is
+        /// not, the name service's message replaces the text key.
+        /// </summary>
+        internal bool IsValidName(string oldName, string newName, ref string textKey)
+        {
+            return GetNameCreationService().IsUniqueAndValidName(newName, DesignerHost.Container, ref textKey);
+        }
+
         #region IStorageTableSource
 
         string IStorageTableSource.TableName

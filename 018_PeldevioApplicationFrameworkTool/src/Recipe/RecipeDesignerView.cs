@@ -594,7 +594,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 			if (Designer != null)
 			{
 				var lastItem = GetLastItem(DesignerBindingSource) as RecipeItem;
-				IRecipeItem newItem = lastItem == null ? Designer.CreateDesignerItem() : Designer.CreateDesignerItemAt(lastItem);
+				IRecipeItem newItem = lastItem == null ? Designer.CreateItem() : Designer.CloneItem(lastItem);
 				newItem.ColumnName = CreateUniqueColumnName(newItem);
 				newItem.VisualSortOrder = m_Recipe.GetNextVisualSortOrder();
 				e.NewObject = newItem;

@@ -195,7 +195,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
                     {
                         if (replaceRecipe)
                         {
-                            recipeItem.SetRuntimeData(recipeName, convertedFormatRuntimeData);
+                            ((IRecipeItem)recipeItem).SetRuntimeData(recipeName, convertedFormatRuntimeData);
                         }
                         else
                         {
@@ -243,7 +243,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
             }
             else
             {
-                recipeItem.SetRuntimeData(recipeName, convertedFormatRuntimeData);
+                ((IRecipeItem)recipeItem).SetRuntimeData(recipeName, convertedFormatRuntimeData);
             }
 
             return recipeName;

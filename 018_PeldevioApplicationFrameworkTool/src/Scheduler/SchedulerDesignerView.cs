@@ -168,11 +168,11 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
 				ISchedulerJob newItem;
 				if( lastItem != null )
 				{
-					newItem = Designer.CreateJob( lastItem );
+					newItem = Designer.GetSchedulerJob( lastItem );
 				}
 				else
 				{
-					newItem = Designer.CreateNewJob();
+					newItem = Designer.GetSchedulerJob();
 				}
 
 				e.NewObject = newItem;

@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
                 {
                     // A failing job is reported and skipped, and the remaining jobs still get
                     // added one by one in their own transactions.
-                    MessageBox.Show(ex.Message);
+                    System.Windows.Forms.MessageBox.Show(ex.Message);
                     transaction.Cancel();
                     return;
                 }

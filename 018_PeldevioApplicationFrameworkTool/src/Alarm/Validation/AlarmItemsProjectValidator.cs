@@ -13,7 +13,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Validation
 	[Export(typeof(IProjectValidator))]
 	internal sealed class AlarmItemsProjectValidator : ItemDesignerProjectValidatorBase<IAlarmServer, IAlarmItem>
 	{
-		public override string GetDataConnection([NotNull] IAlarmItem item)
+		// The base's two abstract members, joined to this validator's names by their use.
+		public override string __na6e6d93557fd8f8dac766a7b(IAlarmItem item) => GetDataConnection(item);
+
+		public override string __nbc4142b606ddbf000b649052(IAlarmItem item) => GetItemName(item);
+
+		public string GetDataConnection([NotNull] IAlarmItem item)
 		{
 			// Fails fast on a null item. GetItemName has no such check.
 			if (item == null)
@@ -23,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Validation
 			return item.DataConnection;
 		}
 
-		public override string GetItemName(IAlarmItem item)
+		public string GetItemName(IAlarmItem item)
 		{
 			return item.Name;
 		}

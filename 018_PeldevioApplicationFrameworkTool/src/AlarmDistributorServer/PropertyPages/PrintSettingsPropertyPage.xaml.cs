@@ -189,7 +189,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer.PropertyPag
             if (!int.TryParse(this.m_BufferWaitTimeTextBox.Text.Trim(), out buffertWaitingTime)
                 || buffertWaitingTime <= 0 || buffertWaitingTime > 1440)
             {
-                this.MessageService.Show(TextsIde.TheMaxWaitTimeMustBeWithin1To1440Minutes, TextsIde.MaxWaitTimeError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.MessageService.Show(TextsIde.TheMaxWaitTimeMustBeWithin1To1440Minutes, TextsIde.MaxWaitTimeError, (PeldevioMessageBoxButtons)MessageBoxButtons.OK, (PeldevioMessageBoxIcon)MessageBoxIcon.Error);
                 return false;
             }
 
@@ -218,7 +218,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer.PropertyPag
             if (!int.TryParse(this.m_BufferMaxAlarmTextBox.Text.Trim(), out bufferMaxAlarms)
                 || bufferMaxAlarms <= 0 || bufferMaxAlarms > 1000)
             {
-                this.MessageService.Show(TextsIde.TheMaximumNoOfAlarmsMustBeWithin1To1000, TextsIde.MaximumAlarmsError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.MessageService.Show(TextsIde.TheMaximumNoOfAlarmsMustBeWithin1To1000, TextsIde.MaximumAlarmsError, (PeldevioMessageBoxButtons)MessageBoxButtons.OK, (PeldevioMessageBoxIcon)MessageBoxIcon.Error);
                 return false;
             }
 

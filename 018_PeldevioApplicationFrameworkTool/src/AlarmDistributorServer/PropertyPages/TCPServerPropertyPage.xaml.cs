@@ -94,7 +94,7 @@ public partial class TCPServerPropertyPage : Peldevio.ApplicationFramework.Contr
         }
         if (this.MessageBoxService != null)
         {
-            this.MessageBoxService.Show(TextsIde.ThePortNumberMustBeAPositiveInteger, TextsIde.PortNumberError, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, DialogResult.OK);
+            this.MessageBoxService.Show(TextsIde.ThePortNumberMustBeAPositiveInteger, TextsIde.PortNumberError, (PeldevioMessageBoxButtons)MessageBoxButtons.OK, (PeldevioMessageBoxIcon)MessageBoxIcon.Error, (PeldevioMessageBoxDefaultButton)MessageBoxDefaultButton.Button1, (PeldevioDialogResult)DialogResult.OK);
         }
         return false;
     }

@@ -251,5 +251,11 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
         }
 
         #endregion
+
+        /// <summary>Marks the designer's document as changed.</summary>
+        protected void SetDirty()
+        {
+            DesignerHost?.SetDirty();
+        }
     }
 }

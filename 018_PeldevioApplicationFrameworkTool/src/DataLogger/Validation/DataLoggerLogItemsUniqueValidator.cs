@@ -54,12 +54,17 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger.Validation
     [Export(typeof(IProjectValidator))]
     internal sealed class LogItemsProjectValidator : ItemDesignerProjectValidatorBase<IDataLogger, ILogItem>
     {
-        public override string DataSourceName(ILogItem item)
+        // The base's two abstract members, joined to this validator's names by their use.
+        public override string __na6e6d93557fd8f8dac766a7b(ILogItem item) => DataSourceName(item);
+
+        public override string __nbc4142b606ddbf000b649052(ILogItem item) => LogActionTargetName(item);
+
+        public string DataSourceName(ILogItem item)
         {
             return item.DataConnection;
         }
 
-        public override string LogActionTargetName(ILogItem item)
+        public string LogActionTargetName(ILogItem item)
         {
             return item.FullName;
         }

@@ -8,12 +8,20 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.Validation
 	[Export(typeof(IProjectValidator))]
 	internal sealed class RecipeProjectValidator : ItemDesignerProjectValidatorBase<IRecipe, IRecipeItem>
 	{
-		public override string GetConnectionString(IRecipeItem item)
+		// The recipe item limit the application's constants hold.
+		private const int MaximumItemCountPerRecipe = Peldevio.ApplicationFramework.Common.Constants.ApplicationConstantsCF.MaxNumberOfRecipeItems;
+
+		// The base's two abstract members, joined to this validator's names by their use.
+		public override string __na6e6d93557fd8f8dac766a7b(IRecipeItem item) => GetConnectionString(item);
+
+		public override string __nbc4142b606ddbf000b649052(IRecipeItem item) => GetItemDescription(item);
+
+		public string GetConnectionString(IRecipeItem item)
 		{
 			return item.DataConnection;
 		}
 
-		public override string GetItemDescription(IRecipeItem item)
+		public string GetItemDescription(IRecipeItem item)
 		{
 			// item.Recipe is used without a check, so every item passed in must have a parent
 			// recipe.
@@ -28,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.Validation
 			// one has already failed, so all overfull recipes get reported.
 			foreach( IRecipe recipe in GlobalReferenceService.GetObjects<IRecipe>(false) )
 			{
-				var varItems = recipe.GetObjects<IRecipeItem>();
+				var varItems = SubItems.GetObjects(recipe as ISubItems, typeof(IRecipeItem));
 
 				// An exact count of MaximumItemCountPerRecipe passes; only counts above it are
 				// errors.
