@@ -418,6 +418,9 @@ namespace DevExpress.XtraEditors
 		protected override Repository.RepositoryItem PropertiesBase => Properties;
 	}
 
+	/// <summary>A text editor with buttons; the callers read its text.</summary>
+	public class ButtonEdit : TextEdit { }
+
 	public class SimpleButton : Button { }
 
 	public class LabelControl : Label

@@ -720,6 +720,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 			finally { EndUpdate(); }
 		}
+
+		/// <summary>Shows this (detail) view alone in its grid: there is one view shown per grid here, so it already is.</summary>
+		public void ZoomView() { }
 	}
 }
 

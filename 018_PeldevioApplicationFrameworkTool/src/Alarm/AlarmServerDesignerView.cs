@@ -194,7 +194,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
                 IAlarmItem alarmItem = this.GetLastItem(alarmGroup.AlarmItems) as IAlarmItem;
                 if (alarmItem == null) return;
-                this.alarmServerRootDesigner.CopyAlarmItemSettings(e.AlarmItem, alarmItem);
+                this.alarmServerRootDesigner.CopyAlarmItemProperties(e.AlarmItem, alarmItem);
             }
         }
 
@@ -206,8 +206,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                 // default group is created.
                 IAlarmGroup alarmGroup = this.GetLastItem(this.DesignerBindingSource) as IAlarmGroup;
                 e.NewObject = (alarmGroup != null)
-                    ? alarmServerRootDesigner.CreateAlarmGroup(alarmGroup)
-                    : this.alarmServerRootDesigner.CreateAlarmGroup();
+                    ? alarmServerRootDesigner.CreateDefaultAlarmItem(alarmGroup)
+                    : this.alarmServerRootDesigner.CreateNewCategory();
             }
         }
 

@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			{
 				CreateAlarmViewer();
 			}
-			AlarmServer.EndInit();
+			((System.ComponentModel.ISupportInitialize)AlarmServer).EndInit();
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
 		internal void CopyAlarmItemProperties(IAlarmItem target, IAlarmItem source)
 		{
-			AlarmServerManager.CopyAlarmItemProperties(target, source);
+			AlarmServerManager.CopyAlarmItem(target, source);
 			// The connection strings come from GetNextDataConnectionString rather than being
 			// copied, so the copy does not keep the source's tag binding.
 			target.DataConnection = GetNextDataConnectionString(source.DataConnection);
@@ -163,7 +163,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
 		private void CreateAlarmViewer(string viewerName)
 		{
-			AlarmServerManager.CreateDefaultAlarmGroup(viewerName);
+			AlarmServerManager.CreateGroup(viewerName);
 		}
 
 		private IAlarmGroup GetSelectedAlarmGroup()
@@ -208,12 +208,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
 		internal IAlarmGroup CreateNewCategory()
 		{
-			return AlarmServerManager.AddNewCategoryAlarmGroup();
+			return AlarmServerManager.AddNewGroup();
 		}
 
 		internal IAlarmGroup CreateDefaultAlarmItem(IAlarmGroup group)
 		{
-			return AlarmServerManager.CreateDefaultCategoryAlarmGroup(group);
+			return AlarmServerManager.CopyGroup(group);
 		}
 
 		internal void Cut()
@@ -224,6 +224,18 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 		internal void Paste()
 		{
 			AlarmServerManager.Paste();
+		}
+
+		/// <summary>Imports alarm items through the alarm server manager's import.</summary>
+		internal void ImportMessages()
+		{
+			AlarmServerManager.Import();
+		}
+
+		/// <summary>Exports the alarm items through the alarm server manager's export.</summary>
+		internal void ExportMessages()
+		{
+			AlarmServerManager.Export();
 		}
 
 		string IStorageTableSource.TableName => DisplayName;

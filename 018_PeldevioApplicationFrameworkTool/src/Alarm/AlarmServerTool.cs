@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			base.RegisterServices();
 			// The code provider extender is added only once the lazy extender service is actually
 			// created.
-			InterceptLazyServiceCreated<IExtenderProviderTypeService>(delegate(IExtenderProviderTypeService valueService)
+			InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>(delegate(Core.Component.Engine.Design.IExtenderProviderTypeService valueService)
 			{
 				valueService.AddExtenderProviderType(typeof(CodeProviderExtender));
 			});

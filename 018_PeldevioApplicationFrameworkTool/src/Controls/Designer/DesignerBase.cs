@@ -271,5 +271,12 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
         }
 
         #endregion
+
+        /// <summary>Tells the component change service that a member of the component is about to change.</summary>
+        protected void FireComponentChanging(object component, string memberName)
+        {
+            var componentChangeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            componentChangeService?.OnComponentChanging(component, TypeDescriptor.GetProperties(component)[memberName]);
+        }
     }
 }

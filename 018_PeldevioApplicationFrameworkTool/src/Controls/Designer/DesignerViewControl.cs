@@ -368,5 +368,12 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             homeTab.Controls.Add(button);
             return button;
         }
+
+        /// <summary>The focused row's object of the grid's main view, or null.</summary>
+        public object GetSelectedItem()
+        {
+            var view = gridControl?.MainView as DevExpress.XtraGrid.Views.Base.ColumnView;
+            return view?.GetRow(view.FocusedRowHandle);
+        }
     }
 }
