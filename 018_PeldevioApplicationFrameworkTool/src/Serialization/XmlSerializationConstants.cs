@@ -53,4 +53,32 @@ internal static class XmlSerializationConstants
     // The attributes the project manager reads a project file's types from; no code writes them, so their own names stand.
     public const string TypeOpenTag = nameof(TypeOpenTag);
     public const string ObjectTypeInfoOpenTag = nameof(ObjectTypeInfoOpenTag);
+    // The CAN controller converters' names. The XML Schema instance namespace is the one the
+    // backup action converters read; xsi:type's local name is "type"; no code shows the others,
+    // so each holds its own name.
+    public const string XsiSchemaInstanceNS = "http://www.w3.org/2001/XMLSchema-instance";
+    public const string XSI_TYPE = "type";
+    public const string Xmlns = nameof(Xmlns);
+    public const string UserAction = nameof(UserAction);
+    public const string UserActionType = nameof(UserActionType);
+    public const string ControllerName = nameof(ControllerName);
+    public const string USER_ACTION_FILE_NAME = nameof(USER_ACTION_FILE_NAME);
+    public const string IO_ACTION = nameof(IO_ACTION);
+    public const string CONTROLLER = nameof(CONTROLLER);
+    public const string CONTROLLER_FILE_NAME = nameof(CONTROLLER_FILE_NAME);
+    public const string CONTROLLER_TIME_FORMAT = nameof(CONTROLLER_TIME_FORMAT);
+    public const string FILE_TIME_STAMP = nameof(FILE_TIME_STAMP);
+    public const string FILE_LENGTH = nameof(FILE_LENGTH);
+    public const string TYPE = nameof(TYPE);
+    public const string BrowseName = nameof(BrowseName);
+    public const string Arguments = nameof(Arguments);
+    public const string TableType = nameof(TableType);
+    public const string ExpectedHandlerId = nameof(ExpectedHandlerId);
+    public const string ExpectedHandlerType = nameof(ExpectedHandlerType);
+    // The project file's reference names the conversion reference helper reads; no code shows
+    // them, so each holds its own name.
+    public const string TypeAttributeName = nameof(TypeAttributeName);
+    public const string PathAttributeName = nameof(PathAttributeName);
+    public const string DesignerFileExtension = nameof(DesignerFileExtension);
+    public const string ScreenFileExtension = nameof(ScreenFileExtension);
 }

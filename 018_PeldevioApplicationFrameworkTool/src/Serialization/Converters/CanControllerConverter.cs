@@ -8,6 +8,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
+using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Contexts;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Pipeline.Interfaces;
@@ -68,8 +69,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             // The cast succeeds because expectedHandlers is always a List, which implements
             // IReadOnlyList.
-            canControllerSplitter.ExpectedHandlers = (IReadOnlyList<CanControllerHandler>)expectedHandlers;
-            canControllerSplitter.Context = parameter;
+            canControllerSplitter.CanControllerInformation = (IReadOnlyList<CanControllerHandler>)expectedHandlers;
+            canControllerSplitter.ProjectConversionContext = parameter;
 
             canControllerSplitter.Split(driverFiles);
         }

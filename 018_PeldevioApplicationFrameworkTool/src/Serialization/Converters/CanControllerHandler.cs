@@ -229,4 +229,67 @@ internal class CanControllerHandler
 
         return num.ToString();
     }
+
+    // The members the CAN controller converters read and write: the handler expected for a
+    // screen template's event table entry, and the port it belongs to.
+
+    private const char ArgumentSeparator = ',';
+
+    public string XmlPath { get; set; }
+
+    public string ActionName { get; set; }
+
+    public string EventExpression { get; set; }
+
+    public Peldevio.ApplicationFramework.Interop.DataSource.BEDATATYPE ExpectedHandlerDataType { get; set; }
+
+    public string[] Arguments { get; set; }
+
+    /// <summary>The rule script file (the template root's BrowseName) the handler belongs to.</summary>
+    public string FileName { get; set; }
+
+    /// <summary>The driver file's name, without extension.</summary>
+    public string DriverFileName { get; set; }
+
+    public string TableKey { get; set; }
+
+    public string PortNumber { get; set; }
+
+    public string ProtocolName { get; set; }
+
+    /// <summary>
+    /// The arguments as the template root's Arguments attribute holds them: comma separated.
+    /// </summary>
+    public string SerializedArguments
+    {
+        get { return Arguments == null ? string.Empty : string.Join(ArgumentSeparator.ToString(), Arguments); }
+    }
+
+    /// <summary>
+    /// The event table row's argument fields, trimmed.
+    /// </summary>
+    public static string[] CreateArguments(string[] values)
+    {
+        return values.Select(value => value?.Trim()).ToArray();
+    }
+
+    /// <summary>
+    /// Merges a template root's serialized arguments into the handler's: an argument the handler
+    /// holds stays, an empty or missing one is taken from the serialized arguments.
+    /// </summary>
+    public void MergeArguments(string serializedArguments)
+    {
+        var existing = string.IsNullOrEmpty(serializedArguments)
+            ? new string[0]
+            : serializedArguments.Split(ArgumentSeparator);
+        var own = Arguments ?? new string[0];
+        var merged = new string[Math.Max(existing.Length, own.Length)];
+        for (var i = 0; i < merged.Length; i++)
+        {
+            var ownValue = i < own.Length ? own[i] : null;
+            merged[i] = string.IsNullOrEmpty(ownValue) && i < existing.Length ? existing[i] : ownValue;
+        }
+
+        Arguments = merged;
+    }
 }

@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 return;
 
             var outputDeviceItems = GetDeviceManagerProjectItemTags(deviceManagerProjectItem, OutputDeviceProjectItemTag)
-                .Where(item => ShouldRemoveOutputDeviceItem(context.DocumentPath, item))
+                .Where(item => ShouldRemoveOutputDeviceItem(context.FilePath, item))
                 .ToList();
 
             if (outputDeviceItems.Count == 0)
@@ -82,10 +82,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // Both settings files are loaded before anything is removed, so if either is missing
             // or unreadable the converter returns with the project document untouched and no
             // device files deleted.
-            if (!TryLoadProjectFileForProjectItem(context.DocumentPath, filename, out var deviceFilePath, out var deviceSettingsDocument))
+            if (!TryLoadProjectFileForProjectItem(context.FilePath, filename, out var deviceFilePath, out var deviceSettingsDocument))
                 return;
 
-            if (!TryLoadProjectFileForProjectItem(context.DocumentPath, ProjectXmlFileName, out var projectSettingsPath, out var projectSettingsDocument))
+            if (!TryLoadProjectFileForProjectItem(context.FilePath, ProjectXmlFileName, out var projectSettingsPath, out var projectSettingsDocument))
                 return;
 
             // Removal from the project document happens only after both settings files loaded; the
@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             foreach (var deviceName in removedDeviceNames)
             {
-                DeleteDeviceXmlFiles(context.DocumentPath, deviceName);
+                DeleteDeviceXmlFiles(context.FilePath, deviceName);
             }
 
             // Devices.xml lists output devices by element text, while Project.xml names state

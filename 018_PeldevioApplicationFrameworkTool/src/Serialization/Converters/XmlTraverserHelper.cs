@@ -123,5 +123,53 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             return typeInfo[1].Trim() == typeName;
         }
+
+        /// <summary>
+        /// The elements of the given local name (any XML namespace) below the source; the project
+        /// file's containers (the broker and item element names) they lie in are not compared.
+        /// </summary>
+        public static IEnumerable<XElement> GetElementsByLocalName(XContainer source, string brokerName, string itemName, string localName)
+        {
+            return source.Descendants().Where(x => x.Name.LocalName == localName);
+        }
+
+        /// <summary>
+        /// The serialized objects of the given type in the given namespace (the assembly is not
+        /// compared), as <see cref="GetElements"/>.
+        /// </summary>
+        public static IEnumerable<XElement> Descendants(XContainer source, string typeName, string namespaceName, string assemblyName)
+        {
+            return ObjectsOfType(source, namespaceName, typeName);
+        }
+
+        /// <summary>
+        /// Follows a path of element names: the elements of the first name anywhere below the
+        /// source, then their children of each further name in turn.
+        /// </summary>
+        public static IEnumerable<XElement> Traverse(this XContainer source, params string[] names)
+        {
+            if (names.Length == 0)
+            {
+                return Enumerable.Empty<XElement>();
+            }
+
+            IEnumerable<XElement> elements = source.Descendants(names[0]);
+            for (var i = 1; i < names.Length; i++)
+            {
+                elements = elements.Elements(names[i]);
+            }
+
+            return elements;
+        }
+
+        /// <summary>
+        /// The elements of the given name, in depth-first (document) order, whose attribute of the
+        /// given name holds the given value.
+        /// </summary>
+        public static IEnumerable<XElement> DepthFirstTraverse(XContainer source, string elementName, string attributeName, string attributeValue)
+        {
+            return source.Descendants(elementName)
+                .Where(x => (string)x.Attribute(attributeName) == attributeValue);
+        }
     }
 }

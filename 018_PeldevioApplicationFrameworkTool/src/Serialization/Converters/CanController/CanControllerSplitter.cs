@@ -91,10 +91,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
             IList<string> ccControllerConfigFiles;
             SplitConfigFiles(files, out controllerConfigFiles, out ccControllerConfigFiles);
 
-            string settingIndexFile = Path.Combine(this.ProjectConversionContext.TempDir, "Settings.dat");
-            string protocolTableIndexFile = Path.Combine(this.ProjectConversionContext.TempDir, "stbl");
-            string controlTableIndexFile = Path.Combine(this.ProjectConversionContext.TempDir, "dtbl");
-            string ioTableIndexFile = Path.Combine(this.ProjectConversionContext.TempDir, "ActionTable");
+            string settingIndexFile = Path.Combine(this.ProjectConversionContext.ProjectPath, "Settings.dat");
+            string protocolTableIndexFile = Path.Combine(this.ProjectConversionContext.ProjectPath, "stbl");
+            string controlTableIndexFile = Path.Combine(this.ProjectConversionContext.ProjectPath, "dtbl");
+            string ioTableIndexFile = Path.Combine(this.ProjectConversionContext.ProjectPath, "ActionTable");
 
             foreach (string controllerConfigFile in controllerConfigFiles)
             {
@@ -416,7 +416,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
                 string actionName = controllerNames[index];
                 string setting = settingIndex[index];
                 string nameIndex = controllerNameIndex[index];
-                string actionFile = Path.Combine(this.ProjectConversionContext.TempDir, actionName + this.brandService.Value.FileExtension);
+                string actionFile = Path.Combine(this.ProjectConversionContext.ProjectPath, actionName + this.brandService.Value.FileExtension);
                 // The original document is saved under the new name and then reloaded, so that
                 // each port starts from an unmodified copy.
                 dom.Save(actionFile);
@@ -514,7 +514,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
         {
             // The output is written to TempDir under the new name with a .cfg extension, whatever
             // folder the source came from.
-            string settingFile = Path.Combine(this.ProjectConversionContext.TempDir, actionName + ".cfg");
+            string settingFile = Path.Combine(this.ProjectConversionContext.ProjectPath, actionName + ".cfg");
             List<string> settingLines = new List<string>();
             foreach (string line in lines)
             {
