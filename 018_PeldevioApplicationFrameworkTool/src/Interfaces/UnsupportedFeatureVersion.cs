@@ -49,8 +49,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         V10_50 = OpcUaNonSecureConnections,
 
         // Versions the upgrade assistant's dialog sets apart (system settings, information
-        // messages); no detector feature names them yet, so they follow the last step.
-        V4_0 = MaximumVersion + 1,
-        V4_2_SP3 = MaximumVersion + 2,
+        // messages); no detector feature names them yet, so they name the two steps the detector
+        // skips (a value of its own would reach the detector's switch and throw).
+        V4_0 = RegionalSettings,
+        V4_2_SP3 = RemoveDiagnosticsIn30,
     }
 }
