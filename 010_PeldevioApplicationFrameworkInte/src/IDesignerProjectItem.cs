@@ -42,5 +42,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string FontIcon { get; }
 
         bool ForceSaveUponRename { get; }
+
+        /// <summary>
+        /// True when the item has no designer type to build it with.
+        /// </summary>
+        bool IsInvalid { get; }
     }
 }

@@ -13,5 +13,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Marks project item as 'need to be saved'.
         /// </summary>
         void SetDirty();
+        /// <summary>
+        /// Gets a value indicating whether this instance was already marked as 'need to be saved'.
+        /// </summary>
+        bool IsDirty { get; }
     }
 }

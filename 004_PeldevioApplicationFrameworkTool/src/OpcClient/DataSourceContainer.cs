@@ -1421,7 +1421,16 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
         void IDesignerProjectItemRepair.SetDirty()
         {
+            markedDirty = true;
             SetDirty();
+        }
+
+        // Set once the container has been marked as needing a save through the repair interface.
+        private bool markedDirty;
+
+        bool IDesignerProjectItemRepair.IsDirty
+        {
+            get { return markedDirty; }
         }
 
         #endregion

@@ -15,5 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         public const string XboProjectFileExtension = "XboProjectFileExtension";
         public const string XbtProjectFileExtension = "XbtProjectFileExtension";
         public const string XbdProjectFileExtension = "XbdProjectFileExtension";
+        // No code shows how long the minimum tag file may take; chosen here.
+        public static readonly System.TimeSpan MinimumTagFileGenerationTimeout = System.TimeSpan.FromSeconds(30);
     }
 }

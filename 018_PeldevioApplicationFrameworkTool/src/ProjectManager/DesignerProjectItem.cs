@@ -2810,6 +2810,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
         }
 
+        // An item whose designer type could not be had cannot be built.
+        bool IDesignerProjectItem.IsInvalid
+        {
+            get { return DesignerType == null; }
+        }
+
         [DebuggerStepThrough]
         void IDesignerProjectItem.UpdateDuringImport(string filePath)
         {

@@ -133,5 +133,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             this.multiLanguageTextIDsEnabledChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// Called before a loaded project takes a new name. The project keeps no alias of its own
+        /// name (aliases belong to screens and are renamed through their cross references), so
+        /// there is nothing to replace.
+        /// </summary>
+        private void ReplaceAliasIfRenamed()
+        {
+        }
     }
 }

@@ -263,7 +263,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             foreach (var driver in drivers)
             {
                 // A null entry adds a bullet with no name. An empty list produces an empty string.
-                retVal += " * " + (driver == null ? null : driver.ProgIDConverted) + Environment.NewLine;
+                retVal += " * " + (driver == null ? null : driver.DriverName) + Environment.NewLine;
             }
             return retVal;
         }
@@ -324,7 +324,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private bool IsDriverMissing(int generation, DriverFileInfo driverInfo)
         {
-            string originalProgID = driverInfo.ProgID;
+            string originalProgID = driverInfo.ProductName;
             string correspondingOtherProgID =
                 generation == 3
                 ? driverInfo.corresponding2xProgId

@@ -30,6 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Tools.CliProcess;
 	using AutoUpdateServer;
 	using global::Core.Utilities.Assertion;
+	using OPCDriverManager;
 	using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 
 	/// <summary>

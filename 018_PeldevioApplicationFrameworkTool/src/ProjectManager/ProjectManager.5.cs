@@ -272,7 +272,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 return;
             }
 
-            var sntpDesignerItem = this.ProjectItemFinder.GetProjectItems(SNTPRootComponent.TypeToken).FirstOrDefault() as IDesignerProjectItem;
+            var sntpDesignerItem = this.ProjectItemFinder.GetProjectItems(typeof(Peldevio.ApplicationFramework.Tools.SNTP.SntpClientRootComponent)).FirstOrDefault() as IDesignerProjectItem;
             // If there is no SNTP item, or it does not hold a client component, the project is
             // left unchanged.
             if (sntpDesignerItem?.ContainedObject is not ISntpClientRootComponent sntpClient)

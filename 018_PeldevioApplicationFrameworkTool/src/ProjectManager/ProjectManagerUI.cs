@@ -402,7 +402,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
 
             // On cancel the out path keeps the derived folder and the password stays empty.
-            if (!this.MessageBoxService.ShowWpfDialog(backupProjectDialog, dialogButtonsEnabled: true, focusOkButton: true))
+            if (!this.MessageBoxService.ShowWpfDialog(backupProjectDialog))
             {
                 return false;
             }
