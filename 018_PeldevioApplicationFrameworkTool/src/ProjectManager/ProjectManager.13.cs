@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using System.ComponentModel;
     using System.ComponentModel.Composition;
     using Peldevio.ApplicationFramework.Tools.ProjectManager.AutoUpdateServer;
+    using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 
     #endregion
 
@@ -61,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 {
                     // Cancel only skips the upload; the archive is already written.
                     if (this.messageBoxService.Value.Show(dgk.aair(34560), dgk.aair(37097), PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Ok) == PeldevioDialogResult.Cancel) return;
-                    this.autoUpdateService.Install(exportPath);
+                    this.autoUpdateService.UploadRuntimes(exportPath);
                 }
             }
             else
