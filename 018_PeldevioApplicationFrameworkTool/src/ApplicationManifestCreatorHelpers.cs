@@ -1,3 +1,4 @@
+using Userland.Packaging.Metadata;
 using Core.Api.RuntimeRequirement;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
@@ -232,10 +233,10 @@ internal static class ApplicationManifestCreatorHelpers
     {
         switch (serialPortType)
         {
-            case Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType.Rs232:
+            case Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType.RS232:
                 return Types.SerialPortType.Rs232;
 
-            case Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType.Rs422:
+            case Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType.RS422:
                 return Types.SerialPortType.Rs422;
 
             case Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType.SmartCard:
@@ -246,6 +247,25 @@ internal static class ApplicationManifestCreatorHelpers
 
             case Peldevio.ApplicationFramework.Interfaces.SystemRequirements.SerialPortType.Rs232Right:
                 return Types.SerialPortType.Rs232Right;
+
+            default:
+                throw new ArgumentException($"There is no SerialPortType with value = {serialPortType}", nameof(serialPortType));
+        }
+    }
+
+    /// <summary>
+    /// The same mapping for the port type a runtime requirement names (a driver's port mode);
+    /// a mode the manifest has no type for throws ArgumentException.
+    /// </summary>
+    public static Types.SerialPortType CreateSerialPortType(Core.Api.RuntimeRequirement.SerialPortType serialPortType)
+    {
+        switch (serialPortType)
+        {
+            case Core.Api.RuntimeRequirement.SerialPortType.Rs232:
+                return Types.SerialPortType.Rs232;
+
+            case Core.Api.RuntimeRequirement.SerialPortType.Rs422:
+                return Types.SerialPortType.Rs422;
 
             default:
                 throw new ArgumentException($"There is no SerialPortType with value = {serialPortType}", nameof(serialPortType));

@@ -35,5 +35,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ReferenceIsNotConnectedToTag", resourceCulture);
             }
         }
+        
+        public static string ValidationErrorOutputFolderMissing {
+            get {
+                return ResourceManager.GetString("ValidationErrorOutputFolderMissing", resourceCulture);
+            }
+        }
+        
+        public static string ValidationErrorWrongDebugLevel {
+            get {
+                return ResourceManager.GetString("ValidationErrorWrongDebugLevel", resourceCulture);
+            }
+        }
+        
+        public static string ValidationErrorAssembliesFullNamesNotMatching {
+            get {
+                return ResourceManager.GetString("ValidationErrorAssembliesFullNamesNotMatching", resourceCulture);
+            }
+        }
+        
+        public static string ValidationErrorAssembliesFileVersionsNotMatching {
+            get {
+                return ResourceManager.GetString("ValidationErrorAssembliesFileVersionsNotMatching", resourceCulture);
+            }
+        }
     }
 }

@@ -50,5 +50,24 @@ namespace Tests.IdeProject
 
             Assert.Equal(assembly.GetName().Version.ToString(), info.GetType().GetProperty("AssemblyVersion").GetValue(info));
         }
+
+        [Fact]
+        public void AssemblyValidationReportsABuiltAssemblyWhoseFileVersionDiffersFromTheRuntimes()
+        {
+            const string ns = "Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.AssemblyVersion.";
+            var infoType = Ide.GetType(ns + "AssemblyFileInformation", true);
+            var built = Create(ns + "AssemblyFileInformation", @"out/Lib.dll", "Lib, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", "1.0.0.0", "1.0.0.5");
+            var runtime = Create(ns + "AssemblyFileInformation", @"runtime/lib.DLL", "Lib, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", "1.0.0.0", "1.0.0.7");
+            var validation = Create(ns + "ProjectAssemblyValidation", Create(ns + "FileInfoUtility"));
+            var list = typeof(System.Collections.Generic.List<>).MakeGenericType(infoType);
+            var builtList = Activator.CreateInstance(list); list.GetMethod("Add").Invoke(builtList, new[] { built });
+            var runtimeList = Activator.CreateInstance(list); list.GetMethod("Add").Invoke(runtimeList, new[] { runtime });
+
+            var valid = (System.Collections.ICollection)validation.GetType().GetMethod("GetValidAssemblies").Invoke(validation, new[] { builtList, runtimeList, true });
+            var errors = (System.Collections.IDictionary)validation.GetType().GetProperty("ValidationErrors").GetValue(validation);
+
+            Assert.Equal(0, valid.Count);
+            Assert.True(errors.Contains(@"out/Lib.dll"));
+        }
     }
 }

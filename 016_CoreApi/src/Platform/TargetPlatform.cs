@@ -74,5 +74,8 @@ namespace Core.Api.Platform
 
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
+
+        // The 32-bit x86 target (the assembly validator picks the win-x86 runtime folder for it); explicit value after the alias lines.
+        X86 = 14,
     }
 }

@@ -1,3 +1,4 @@
+using Userland.Packaging.Metadata;
 using System;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 

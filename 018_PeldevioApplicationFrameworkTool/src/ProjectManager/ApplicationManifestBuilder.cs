@@ -1,3 +1,4 @@
+using Userland.Packaging.Metadata;
 using Core.Api.RuntimeRequirement;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
@@ -33,9 +34,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		/// Version this builder emits, letting callers match a builder to the version the resolver
 		/// requires.
 		/// </summary>
-		public abstract ApplicationManifestVersion AppManifestVersion { get; }
+		public abstract ApplicationManifestVersion ApplicationManifestVersion { get; }
 
-		public abstract ManifestBase Build(Guid projectUid, string projectName, string startupFileName, ISystemRequirements systemRequirements);
+		public abstract ManifestBase CreateApplicationManifest(Guid projectUid, string projectName, string startupFileName, ISystemRequirements systemRequirements);
 
 		/// <summary>
 		/// Collects one requirements object per registered provider, in provider order; with no
@@ -75,15 +76,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		/// </summary>
 		protected Userland.Packaging.Metadata.v1.AppRequirements CreateAppRequirementsV1(ISystemRequirements systemRequirements, ProjectEnvironmentRequirements projectEnvironmentRequirements, IReadOnlyCollection<RuntimeRequirements> runtimeRequirementsCollection, bool? allowReservationOfAllSerialPorts)
 		{
-			Userland.Packaging.Metadata.v1.AppRequirements appRequirements = ApplicationManifestCreator.CreateV1AppRequirements();
-			appRequirements.Software.OS3Version = projectEnvironmentRequirements.RequiredSystemFirmware.Os3Version;
-			appRequirements.Software.MsvcVersion = projectEnvironmentRequirements.RequiredSystemFirmware.MsVc;
-			appRequirements.Software.X3ImageVersion = projectEnvironmentRequirements.RequiredSystemFirmware.X3ImageVersion;
-			appRequirements.Software.WebView2RuntimeVersion = projectEnvironmentRequirements.RequiredSystemFirmware.WebView2VersionString;
-			appRequirements.Software.DotnetRuntimeVersion = projectEnvironmentRequirements.RequiredSystemFirmware.Dotnet;
+			Userland.Packaging.Metadata.v1.AppRequirements appRequirements = ApplicationManifestCreator.GetAppRequirementsFromProject();
+			appRequirements.Software.OS3Version = projectEnvironmentRequirements.ExternalSoftwareConfig.Os3Version;
+			appRequirements.Software.MsvcVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.MsVc;
+			appRequirements.Software.X3ImageVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.X3ImageVersion;
+			appRequirements.Software.WebView2RuntimeVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.WebView2VersionString;
+			appRequirements.Software.DotnetRuntimeVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.SelfContainedDotNetFrameworkMinimalVersion;
 			// Each entry is copied into a new object, so the manifest never shares instances with
 			// the project requirements.
-			foreach (Userland.Packaging.Metadata.OperatingSystemRequirement item in projectEnvironmentRequirements.RequiredSystemFirmware.OsVersions)
+			foreach (Userland.Packaging.Metadata.OperatingSystemRequirement item in projectEnvironmentRequirements.ExternalSoftwareConfig.OperatingSystemRequirements)
 			{
 				appRequirements.Software.OperatingSystems.Add(new Userland.Packaging.Metadata.OperatingSystemRequirement
 				{
@@ -93,8 +94,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			}
 			// Hardware, network and time sections are filled in place on the objects the
 			// requirements already hold.
-			ApplicationManifestCreator.CreateHardwareTimeAndNetworkRequirements(appRequirements.Hardware, appRequirements.Network, appRequirements.Time, projectEnvironmentRequirements, systemRequirements, runtimeRequirementsCollection, allowReservationOfAllSerialPorts);
-			appRequirements.Software.Certificates = ApplicationManifestCreatorHelpers.CreateV1CertificateRequirements(runtimeRequirementsCollection);
+			ApplicationManifestCreator.SetupAppRequirements(appRequirements.Hardware, appRequirements.Network, appRequirements.Time, projectEnvironmentRequirements, systemRequirements, runtimeRequirementsCollection, allowReservationOfAllSerialPorts);
+			appRequirements.Software.Certificates = ApplicationManifestCreatorHelpers.CreateCertificateSettingsForNetProtocol(runtimeRequirementsCollection);
 			return appRequirements;
 		}
 
@@ -104,13 +105,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		/// </summary>
 		protected Userland.Packaging.Metadata.v2.AppRequirements CreateAppRequirementsV2(ISystemRequirements systemRequirements, ProjectEnvironmentRequirements projectEnvironmentRequirements, IReadOnlyCollection<RuntimeRequirements> runtimeRequirementsCollection, bool? allowReservationOfAllSerialPorts)
 		{
-			Userland.Packaging.Metadata.v2.AppRequirements appRequirements = ApplicationManifestCreator.CreateV2AppRequirements();
-			appRequirements.Software.MsvcVersion = projectEnvironmentRequirements.RequiredSystemFirmware.MsVc;
-			appRequirements.Software.X3ImageVersion = projectEnvironmentRequirements.RequiredSystemFirmware.X3ImageVersion;
-			appRequirements.Software.WebView2RuntimeVersion = projectEnvironmentRequirements.RequiredSystemFirmware.WebView2VersionString;
-			appRequirements.Software.OS3Version = projectEnvironmentRequirements.RequiredSystemFirmware.Os3Version;
-			appRequirements.Software.DotnetRuntimeVersion = projectEnvironmentRequirements.RequiredSystemFirmware.Dotnet;
-			foreach (Userland.Packaging.Metadata.OperatingSystemRequirement item in projectEnvironmentRequirements.RequiredSystemFirmware.OsVersions)
+			Userland.Packaging.Metadata.v2.AppRequirements appRequirements = ApplicationManifestCreator.GetAppRequirementsV2FromProject();
+			appRequirements.Software.MsvcVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.MsVc;
+			appRequirements.Software.X3ImageVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.X3ImageVersion;
+			appRequirements.Software.WebView2RuntimeVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.WebView2VersionString;
+			appRequirements.Software.OS3Version = projectEnvironmentRequirements.ExternalSoftwareConfig.Os3Version;
+			appRequirements.Software.DotnetRuntimeVersion = projectEnvironmentRequirements.ExternalSoftwareConfig.SelfContainedDotNetFrameworkMinimalVersion;
+			foreach (Userland.Packaging.Metadata.OperatingSystemRequirement item in projectEnvironmentRequirements.ExternalSoftwareConfig.OperatingSystemRequirements)
 			{
 				appRequirements.Software.OperatingSystems.Add(new Userland.Packaging.Metadata.OperatingSystemRequirement
 				{
@@ -118,10 +119,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 					Version = item.Version
 				});
 			}
-			ApplicationManifestCreator.CreateHardwareTimeAndNetworkRequirements(appRequirements.Hardware, appRequirements.Network, appRequirements.Time, projectEnvironmentRequirements, systemRequirements, runtimeRequirementsCollection, allowReservationOfAllSerialPorts);
+			ApplicationManifestCreator.SetupAppRequirements(appRequirements.Hardware, appRequirements.Network, appRequirements.Time, projectEnvironmentRequirements, systemRequirements, runtimeRequirementsCollection, allowReservationOfAllSerialPorts);
 			// Certificates use the version 2 conversion; the version 1 helper targets the version
 			// 1 types.
-			appRequirements.Software.Certificates = ApplicationManifestCreatorHelpers.CreateV2CertificateRequirements(runtimeRequirementsCollection);
+			appRequirements.Software.Certificates = ApplicationManifestCreatorHelpers.CreateCertificateSettingsForOpcUAProtocol(runtimeRequirementsCollection);
 			return appRequirements;
 		}
 	}
@@ -137,9 +138,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		{
 		}
 
-		public override ApplicationManifestVersion AppManifestVersion => ApplicationManifestVersion.V1;
+		public override ApplicationManifestVersion ApplicationManifestVersion => ApplicationManifestVersion.V2018_08;
 
-		public override ManifestBase Build(Guid projectUid, string projectName, string startupFileName, ISystemRequirements systemRequirements)
+		public override ManifestBase CreateApplicationManifest(Guid projectUid, string projectName, string startupFileName, ISystemRequirements systemRequirements)
 		{
 			// Requirements are gathered fresh on every build, so changes to providers or serial
 			// port reservation show up without rebuilding the builder.
@@ -165,9 +166,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		{
 		}
 
-		public override ApplicationManifestVersion AppManifestVersion => ApplicationManifestVersion.V2;
+		public override ApplicationManifestVersion ApplicationManifestVersion => ApplicationManifestVersion.V2022_05;
 
-		public override ManifestBase Build(Guid projectUid, string projectName, string startupFileName, ISystemRequirements systemRequirements)
+		public override ManifestBase CreateApplicationManifest(Guid projectUid, string projectName, string startupFileName, ISystemRequirements systemRequirements)
 		{
 			Userland.Packaging.Metadata.v2.AppRequirements requirements = CreateAppRequirementsV2(systemRequirements, GetProjectRuntimeRequirements(), GetRuntimeRequirementsElements(), GetAllSerialPortsNeededReservationFlag());
 			return new Userland.Packaging.Metadata.v2.ManifestV2

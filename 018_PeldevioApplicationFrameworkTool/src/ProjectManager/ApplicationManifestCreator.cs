@@ -1,3 +1,4 @@
+using Userland.Packaging.Metadata;
 using Core.Api.RuntimeRequirement;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
@@ -53,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// </summary>
         public ManifestBase Create(Guid applicationId, string applicationName, string applicationVersion, ISystemRequirements systemRequirements)
         {
-            return Create(ApplicationManifestVersion.V2, applicationId, applicationName, applicationVersion, systemRequirements);
+            return Create(ApplicationManifestVersion.V2022_05, applicationId, applicationName, applicationVersion, systemRequirements);
         }
 
         public ManifestBase Create(ApplicationManifestVersion manifestVersion, Guid applicationId, string applicationName, string applicationVersion, ISystemRequirements systemRequirements)
@@ -63,11 +64,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // falling back to a default builder.
             IApplicationManifestBuilder builder = manifestVersion switch
             {
-                ApplicationManifestVersion.V1 => manifestBuilder,
-                ApplicationManifestVersion.V2 => manifestBuilderV2,
+                ApplicationManifestVersion.V2018_08 => manifestBuilder,
+                ApplicationManifestVersion.V2022_05 => manifestBuilderV2,
                 _ => throw new ArgumentOutOfRangeException(nameof(manifestVersion), manifestVersion, null)
             };
-            return builder.Create(applicationId, applicationName, applicationVersion, systemRequirements);
+            return builder.CreateApplicationManifest(applicationId, applicationName, applicationVersion, systemRequirements);
         }
 
         /// <summary>
@@ -125,10 +126,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         internal static void SetupAppRequirements(HardwareRequirements hardware, NetworkRequirements network, TimeRequirements time, ProjectEnvironmentRequirements setup, ISystemRequirements systemReq, IReadOnlyCollection<RuntimeRequirements> runtimeRequirements, bool? reserveAll)
         {
             // set the hardware requirements
-            hardware.CpuArchitecture = setup.ArchitectType.ArchitectClass;
-            hardware.Display.Rotation = setup.ArchitectType.Rotation;
-            hardware.Display.Resolution = setup.ArchitectType.Resolution;
-            hardware.SdCard = setup.ArchitectType.SdCard;
+            hardware.CpuArchitecture = setup.HardwareEnvironmentConstraints.Architecture;
+            hardware.Display.Rotation = setup.HardwareEnvironmentConstraints.DisplayRotation;
+            hardware.Display.Resolution = setup.HardwareEnvironmentConstraints.DisplayResolution;
+            hardware.SdCard = setup.HardwareEnvironmentConstraints.SdCard;
 
             hardware.PowerSaving.Display.TimeoutSeconds = systemReq.PowerSavingDisplayTimeout;
 
@@ -138,22 +139,22 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             time.Synchronization.UpdateInterval = systemReq.SntpTimeUpdateInterval;
 
             // reverse proxy settings
-            network.ReverseProxy = ApplicationManifestCreatorHelpers.CreateReverseProxySettings(runtimeRequirements);
+            network.ReverseProxy = ApplicationManifestCreatorHelpers.CreateReverseProxySettingsCollection(runtimeRequirements);
 
             // required ports and serial port reservations
-            network.Ports = ApplicationManifestCreatorHelpers.CreateRequiredPorts(systemReq, runtimeRequirements);
+            network.Ports = ApplicationManifestCreatorHelpers.CreateNetworkPortRequirement(systemReq, runtimeRequirements);
             // Null is passed through unchanged, so the manifest can carry "no preference" as well
             // as an explicit true or false.
             hardware.SerialPorts.ReserveAll = reserveAll;
-            hardware.SerialPorts.PortTypes = ApplicationManifestCreatorHelpers.CreateSerialPortRequirements(systemReq, runtimeRequirements);
+            hardware.SerialPorts.PortTypes = ApplicationManifestCreatorHelpers.CreateSerialPortTypeCollection(systemReq, runtimeRequirements);
 
-            hardware.BrandId = setup.ArchitectType.BrandId;
+            hardware.BrandId = setup.HardwareEnvironmentConstraints.BrandId;
             hardware.PowerSaving.Display.Enabled = systemReq.PowerSavingDisplay;
 
             // A null requirements collection leaves Interfaces null instead of an empty
             // dictionary. ToDictionary throws on duplicate keys, so each interface key must be
             // unique.
-            network.Interfaces = systemReq.NetworkInterfaceRequirements?.ToDictionary(i => i.Key, i => i.Value.ToUserlandNetworkInterface());
+            network.Interfaces = systemReq.NetworkInterfaceRequirements?.ToDictionary(i => i.Key, i => ApplicationManifestCreatorHelpers.CreateNetworkInterfaceRequirement(i.Value));
         }
     }
 }

@@ -28,9 +28,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			// ignored.
 			if (extendedBindingList != null && extendedBindingList.Any((IDataSourceContainer container) => container.DataSourceType == DataSourceType.OpcDa && container.IsActive))
 			{
-				return ApplicationManifestVersion.V2;
+				return ApplicationManifestVersion.V2022_05;
 			}
-			return ApplicationManifestVersion.V1;
+			return ApplicationManifestVersion.V2018_08;
 		}
 	}
 }

@@ -1,3 +1,6 @@
+using Userland.Packaging.Metadata;
+using Userland.Packaging.Metadata.v1;
+using Userland.Packaging.Metadata.v2;
 using Core.Api.RuntimeRequirement;
 using Peldevio.ApplicationFramework.Common.Constants;
 using EncryptionLibrary;
@@ -80,7 +83,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // reflect project state at the time of the call, not anything the publish step
             // changes.
             var applicationManifestVersion = _applicationManifestVersionResolver.Resolve();
-            var manifest = _applicationManifestCreator.CreateManifest(applicationManifestVersion, _lazyProjectManager.Value.Project.Guid, packageName, resultsDirectory, systemRequirements);
+            var manifest = _applicationManifestCreator.Create(applicationManifestVersion, _lazyProjectManager.Value.Project.Guid, packageName, resultsDirectory, systemRequirements);
 
             var publishResult = await _lazyBuildService.Value.PublishAsync(publishFolderPath);
             if (!publishResult)

@@ -22,5 +22,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         public DisplayRotation DisplayRotation { get; set; }
         public bool RelayOutput { get; set; }
+
+        /// <summary>
+        /// Whether the project needs an SD card on the panel; copied into the manifest.
+        /// </summary>
+        public bool SdCard { get; set; }
+
+        /// <summary>
+        /// The panel brand the project is made for; copied into the manifest.
+        /// </summary>
+        public string BrandId { get; set; }
     }
 }

@@ -68,7 +68,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             requirements.ExternalSoftwareConfig.SelfContainedDotNetFrameworkMinimalVersion =
                 _projectExportSettingsService.Value.PublishSelfContained
                     ? null
-                    : "<runtime prefix>" + DotNetConfig.RequiredNetRuntimeVersion;
+                    : "<runtime prefix>" + DotNetSdkConfig.RequiredNetRuntimeVersion;
         }
     }
 

@@ -1,3 +1,4 @@
+using Userland.Packaging.Metadata;
 using System.Collections.Generic;
 using OperatingSystem = Userland.Packaging.Metadata.Types.OperatingSystem;
 
@@ -13,6 +14,24 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         public string MinWindowsPackageVersion { get; } = "10.0.10240.16384"; // Equivalent to Windows 10.0 Version 1507 (OS Build 10240.16384)
         public string MinWindowsCeVersion { get; } = "6.2";
         public string MinWes7Version { get; } = "6.1";
+
+        /// <summary>
+        /// The .NET runtime the panel must already have; null when the project is published
+        /// self-contained.
+        /// </summary>
+        public string SelfContainedDotNetFrameworkMinimalVersion { get; set; }
+
+        /// <summary>
+        /// Firmware versions the manifest can name; the project requires none of them, so they
+        /// stay null.
+        /// </summary>
+        public string Os3Version { get; set; }
+
+        public string MsVc { get; set; }
+
+        public string X3ImageVersion { get; set; }
+
+        public string WebView2VersionString { get; set; }
 
         /// <summary>
         /// Versions repeat MinWindowsPackageVersion and MinWindowsCeVersion; change them together

@@ -17,5 +17,11 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         /// The current required .Net SDK which is used by Application Studio.
         /// </summary>
         public static readonly string RequiredNetSdkVersion = "8.0.0";
+
+        /// <summary>
+        /// The .NET runtime a project needs on the panel when it is not published self-contained
+        /// (the runtime of the <see cref="DotNetMoniker"/> framework).
+        /// </summary>
+        public static readonly string RequiredNetRuntimeVersion = "8.0.0";
     }
 }

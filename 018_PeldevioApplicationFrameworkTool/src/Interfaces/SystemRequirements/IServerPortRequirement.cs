@@ -8,5 +8,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
         int Number { get; set; }
 
         int? EndOfRange { get; set; }
+
+        /// <summary>
+        /// The protocol the port is opened for (the manifest's port requirement names it).
+        /// </summary>
+        Userland.Packaging.Metadata.NetworkPortProtocol NetworkProtocol { get; }
     }
 }

@@ -11,5 +11,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
         RS422,
         RS422MP,
         RS485,
+
+        // Port types of the manifest that the system requirements name; explicit values.
+        SmartCard = 5,
+        Rs232Left = 6,
+        Rs232Right = 7,
     }
 }

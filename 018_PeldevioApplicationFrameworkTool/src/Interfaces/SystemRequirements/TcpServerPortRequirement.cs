@@ -8,5 +8,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
         public int Number { get; set; }
 
         public int? EndOfRange { get; set; }
+
+        public Userland.Packaging.Metadata.NetworkPortProtocol NetworkProtocol
+        {
+            get { return Userland.Packaging.Metadata.NetworkPortProtocol.Tcp; }
+        }
     }
 }

@@ -25,5 +25,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
         public string AssemblyVersion { get; }
 
         public string AssemblyFileVersion { get; }
+
+        /// <summary>
+        /// The culture named in the full name; empty for a neutral assembly (a satellite resource
+        /// assembly names its culture), null without a full name.
+        /// </summary>
+        public string AssemblyCulture
+        {
+            get { return FullName == null ? null : new System.Reflection.AssemblyName(FullName).CultureName; }
+        }
     }
 }

@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             // target framework folder that sit in a different next-level folder are dropped.
             var fileInformation = m_DirectoryWrapper.GetFiles(assemblyDirectory, "*" + ProjectConst.File.AssemblyExtension, SearchOption.AllDirectories)
                 .Where(filePathFromRoot => !IsFileInOtherSubFolder(filePathFromRoot, assemblySubFolder))
-                .Select(m_FileInfoUtility.GetAssemblyFileInformation);
+                .Select(m_FileInfoUtility.Get);
 
             // Keeps only entries with an empty culture, which leaves out satellite resource
             // assemblies. Null entries are dropped too.

@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
 
         private IReadOnlyList<string> ValidateOutputFolder()
         {
-            var outputFolder = m_DirectoryProvider.GetOutputFolder();
+            var outputFolder = m_DirectoryProvider.GetBuildOutputDirectory();
 
             // Check if the output folder exists
             if (!m_DirectoryWrapper.Exists(outputFolder))
@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
 
             s_Log.Info(string.Format(ValidationText.OwnAssembliesCount, outputFolder, ownAssemblies.Count));
 
-            var runtimeFolder = m_DirectoryProvider.GetRuntimeFolder();
+            var runtimeFolder = m_DirectoryProvider.GetRuntimeDirectory();
 
             var referencedRuntimeAssemblies = GetReferencedRuntimeAssemblies(runtimeFolder);
 
@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             // The first pass checks the own assemblies against the runtime files for this
             // architecture. It returns the ones that are runtime assemblies, and those are left
             // out of the second pass.
-            var runtimeAssemblies = validation.CreateMissingVersionErrors(ownAssemblies, referencedRuntimeAssemblies, true);
+            var runtimeAssemblies = validation.GetValidAssemblies(ownAssemblies, referencedRuntimeAssemblies, true);
 
             // Except uses the default equality of AssemblyFileInformation, not
             // AssemblyFilesAreEqual.
@@ -122,9 +122,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             // The second pass checks the remaining assemblies against the runtime files that are
             // not in the architecture folder. Errors from both passes build up on the same
             // validation object, so a new one is created on every run.
-            validation.CreateMissingVersionErrors(unusualAssemblies, m_RuntimeDetection.GetMissingRuntimeFilesFromFolder(), false);
+            validation.GetValidAssemblies(unusualAssemblies, m_RuntimeDetection.GetDotNetRuntimeAssemblyFileInformation(), false);
 
-            var runtimeVersionErrors = FormatRuntimeInformationErrorMessages(validation.MissingVersionErrors);
+            var runtimeVersionErrors = FormatRuntimeInformationErrorMessages(validation.ValidationErrors);
 
             return runtimeVersionErrors;
         }

@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             // Core runtime files whose assembly identity also appears under WindowsDesktop.App are
             // dropped here, so a shared assembly is always taken in its WindowsDesktop.App
             // version.
-            var assembliesFromCoreRuntime = coreAssemblyFilePaths.Except(windowsDesktopRuntimeAssemblyFilePaths, this.assemblyUtility.Equals, AssemblyUtility.GetHashCode).ToList();
+            var assembliesFromCoreRuntime = coreAssemblyFilePaths.Except(windowsDesktopRuntimeAssemblyFilePaths, this.assemblyUtility.AssemblyFilesAreEqual, AssemblyUtility.GetAssemblyHashCode).ToList();
 
             // NOTE: Here is a priority of matching assemblies used. The versions resolved from Microsoft.WindowsDesktop.App
             // are taken first, and Microsoft.NETCore.App is used only for the assemblies being not part of it.
@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
 
             // Distinct keeps the first match, so duplicates within one runtime collapse to
             // whichever file came first, and WindowsDesktop.App entries still win over Core ones.
-            return allAssemblies.Distinct(this.assemblyUtility.Equals, AssemblyUtility.GetHashCode).ToArray();
+            return allAssemblies.Distinct(this.assemblyUtility.AssemblyFilesAreEqual, AssemblyUtility.GetAssemblyHashCode).ToArray();
         }
 
         private IReadOnlyCollection<AssemblyFileInformation> CollectAssembliesFromMicrosoftRuntime(string runtimeName)
@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             var runtimePath = Path.Combine(this.ixEnvironmentService.Value.GetDotNetSdkPath(), DotNet.RuntimeFolder, runtimeName);
             var runtimeVersionDirectories = this.directory.GetDirectories(runtimePath);
             
-            var requiredVersion = DotNetConfig.RequiredNetSdkVersion.ToVersion();
+            var requiredVersion = DotNetSdkConfig.RequiredNetSdkVersion.ToVersion();
             // Version folder names are parsed and only those with the same major version as the
             // required SDK are kept; the highest wins, e.g. 8.0.2 and 8.0.11 give 8.0.11, while
             // 7.0.20 is ignored.
@@ -99,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
             // like the folder name on disk to point at an existing directory.
             var filteredRuntimeVersionsDir = Path.Combine(runtimePath, filteredRuntimeVersionsDirs.ToString());
 
-            return this.assemblyUtility.CollectFilesOfDirectory(filteredRuntimeVersionsDir, null);
+            return this.assemblyUtility.GetAssemblies(filteredRuntimeVersionsDir, null);
         }
         #endregion
     }

@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation.Assembly
                 if (depentedAssembly.FullName == null)
                     continue;
 
-                var matches = buildingAssemblies.Where(x => AssemblyUtility.IsSameFile(x.FilePath, depentedAssembly.FilePath));
+                var matches = buildingAssemblies.Where(x => AssemblyUtility.AssemblyNamesAreEqual(x.FilePath, depentedAssembly.FilePath));
 
                 foreach (var match in matches)
                     if (IsAssemblyValid(depentedAssembly, match, shouldValidateVersion))
