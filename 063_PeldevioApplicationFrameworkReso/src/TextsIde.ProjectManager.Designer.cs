@@ -197,5 +197,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("SystemSettingsNoLongerSupported_Sensitive_Removed", resourceCulture);
             }
         }
+        
+        public static string TransferProject {
+            get {
+                return ResourceManager.GetString("TransferProject", resourceCulture);
+            }
+        }
+        
+        public static string FailedPublishProject {
+            get {
+                return ResourceManager.GetString("FailedPublishProject", resourceCulture);
+            }
+        }
+        
+        public static string TargetDirectoryTooDeep {
+            get {
+                return ResourceManager.GetString("TargetDirectoryTooDeep", resourceCulture);
+            }
+        }
+        
+        public static string ExportingProjectToFolderReplacingFiles {
+            get {
+                return ResourceManager.GetString("ExportingProjectToFolderReplacingFiles", resourceCulture);
+            }
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			{
 				list.Add(item);
 			}
-			return new ListDerivedReadOnlyCollection<RuntimeRequirements>(list);
+			return new System.Collections.ObjectModel.ReadOnlyCollection<RuntimeRequirements>(list);
 		}
 
 		protected ProjectEnvironmentRequirements GetProjectRuntimeRequirements()

@@ -1,3 +1,4 @@
+using Assertion = Core.Utilities.Assertion;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;

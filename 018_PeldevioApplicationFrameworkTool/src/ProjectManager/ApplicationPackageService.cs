@@ -1,3 +1,4 @@
+using Assertion = Core.Utilities.Assertion;
 using Userland.Packaging.Metadata;
 using Userland.Packaging.Metadata.v1;
 using Userland.Packaging.Metadata.v2;

@@ -8,7 +8,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// Packs a published project into an installable package, and adds the project source to the
     /// publish folder when the project includes it.
     /// </summary>
-    internal interface IApplicationPackageService
+    public interface IApplicationPackageService
     {
         /// <summary>
         /// Returns null on success, else the message for the user.

@@ -1,3 +1,4 @@
+using Assertion = Core.Utilities.Assertion;
 using System;
 using System.ComponentModel.Design;
 using System.IO;
@@ -99,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     return error;
                 }
 
-                logger.InfoFormat(Texts.ExportingProjectToFolderReplacingFiles, toFolder);
+                logger.InfoFormat(TextsIde.ExportingProjectToFolderReplacingFiles, toFolder);
                 // Clearing the folder before the package is built keeps files from an earlier
                 // export from mixing with the new one.
                 directoryHelper.DeleteIfExists(toFolder);
@@ -129,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <returns></returns>
         private async Task<string> PackAndCopyAsync(string targetPath, string toFolder, string applicationName, string executableName, ISystemRequirements systemRequirements)
         {
-            logger.InfoFormat(Texts.ExportingProjectToFolder, ApplicationConstants.Binaries.GetUserlandPackageFile(applicationName));
+            logger.InfoFormat(TextsIde.ExportingProjectToFolder, ApplicationConstants.Binaries.GetUserlandPackageFile(applicationName));
 
             string error = await applicationPackageService.Value.CreatePackageAsync(targetPath, toFolder, applicationName, executableName, systemRequirements, CompressionLevel.Optimal);
 

@@ -76,5 +76,10 @@ namespace Peldevio.ApplicationFramework.Common.IO
         {
             return Directory.GetParent(path);
         }
+
+        public string[] GetDirectories(string path)
+        {
+            return Directory.GetDirectories(path);
+        }
     }
 }

@@ -13,5 +13,6 @@ namespace Peldevio.ApplicationFramework.Common.IO
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
         void Delete(string path, bool recursive = false);
         DirectoryInfo GetParent(string path);
+        string[] GetDirectories(string path);
     }
 }

@@ -80,6 +80,19 @@ namespace Peldevio.ApplicationFramework.Common.Constants
 			/// commas, and a name must not contain a comma.
 			/// </summary>
 			public const string X3TransferClientBinaries = "X3TransferGUI.dll,X3Transfer.dll,Microsoft.Xaml.Behaviors.dll,Newtonsoft.Json.dll,ReduiX.dll,X3TransferClient.exe.config";
+
+			/// <summary>
+			/// The folder an export leaves under the target path; no code shows its value.
+			/// </summary>
+			public const string ExecutionDirectoryName = "ExecutionDirectoryName";
+
+			/// <summary>
+			/// The package file of an application: its name with the ending of <see cref="UserlandPackageFile"/>.
+			/// </summary>
+			public static string GetUserlandPackageFile(string applicationName)
+			{
+				return applicationName + System.IO.Path.GetExtension(UserlandPackageFile);
+			}
 		}
 
 		/// <summary>
@@ -99,5 +112,16 @@ namespace Peldevio.ApplicationFramework.Common.Constants
 		/// file name the other database viewer reads and writes).
 		/// </summary>
 		public const string DatabaseViewerUserSettingsFileName = @"{0}\DatabaseViewerColumns.xml";
+
+		/// <summary>
+		/// Files an export adds to the publish folder.
+		/// </summary>
+		public struct Resources
+		{
+			/// <summary>
+			/// The archive of the project source; no code shows its value.
+			/// </summary>
+			public const string SOURCE_CODE_FILE = "SOURCE_CODE_FILE";
+		}
 	}
 }
