@@ -221,5 +221,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ExportingProjectToFolderReplacingFiles", resourceCulture);
             }
         }
+        
+        public static string Controller {
+            get {
+                return ResourceManager.GetString("Controller", resourceCulture);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using Core.Api.RuntimeRequirement;
+using CommunicationPortUsage;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
