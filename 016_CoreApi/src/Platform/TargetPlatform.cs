@@ -77,5 +77,7 @@ namespace Core.Api.Platform
 
         // A terminal's platform until its description says otherwise (059's Terminal); a value of its own.
         HW = 101,
+        // The 32-bit x86 target (the assembly validator picks the win-x86 runtime folder for it); explicit value after the alias lines.
+        X86 = 14,
     }
 }

@@ -1,3 +1,4 @@
+using Assertion = Core.Utilities.Assertion;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -28,9 +29,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 			// ignored.
 			if (extendedBindingList != null && extendedBindingList.Any((IDataSourceContainer container) => container.DataSourceType == DataSourceType.OpcDa && container.IsActive))
 			{
-				return ApplicationManifestVersion.V2;
+				return ApplicationManifestVersion.V2022_05;
 			}
-			return ApplicationManifestVersion.V1;
+			return ApplicationManifestVersion.V2018_08;
 		}
 	}
 }
