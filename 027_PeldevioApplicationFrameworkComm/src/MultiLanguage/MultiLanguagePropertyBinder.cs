@@ -292,7 +292,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             {
                 // The old design-time binding is disposed and removed before a new one is added. A
                 // collection of bindings rejects a second binding for the same property.
-                currentValue.Dispose();
+                ((IDisposable)currentValue).Dispose();
             }
 
             //delete the old bindings from collection with all properties
@@ -358,7 +358,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
 
             if (currentValue != null)
             {
-                currentValue.Dispose();
+                ((IDisposable)currentValue).Dispose();
             }
 
             //delete the old bindings from collection with all properties
@@ -1347,7 +1347,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             string indexer = null;
             string indexText = null;
             value = null;
-            if (!PropertyNameHelper.GetPropertyName(propertyPath, ref propertyPath, ref indexer, ref indexText))
+            if (!PropertyNameHelper.GetPropertyName(propertyPath, out propertyPath, out indexer, out indexText))
             {
                 return false;
             }

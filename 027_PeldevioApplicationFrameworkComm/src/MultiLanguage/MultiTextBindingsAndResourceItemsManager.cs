@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
 
             string propertyName = m_dependencyProperty.Name;
             IDesignerResourceItem designerResourceItem =
-                       m_multiLanguagePropertyBinder.CreateResourceItem(m_target, propertyName, index, text, null);
+                       m_multiLanguagePropertyBinder.GetOrAddResourceItem(m_target, propertyName, index, text, null);
             Binding binding = m_multiLanguagePropertyBinder.CreateBinding(designerResourceItem, null);
             newMultiBinding.Bindings.Add(binding);
 
@@ -269,7 +269,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             BindingOperations.ClearBinding(m_target, m_dependencyProperty);
             // Rebuilds the binding from the list as it is now, which may already hold items again
             // after the reset.
-            m_multiLanguagePropertyBinder.InitializeBinding(m_target, m_dependencyProperty, Texts);
+            m_multiLanguagePropertyBinder.BindIndexProperties(m_target, m_dependencyProperty, Texts);
         }
 
         #endregion

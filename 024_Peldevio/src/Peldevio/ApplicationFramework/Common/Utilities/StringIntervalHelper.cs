@@ -118,7 +118,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// </summary>
         /// <param name="owner">The target object (must be <see cref ="DependencyObject"/>)</param>
         /// <returns>The StringIntervalMapper</returns>
-        public static StringIntervalMapper GetStringIntervalMapper(DependencyObject owner)
+        public static StringIntervalMapper GetStringIntervalMapper(this DependencyObject owner)
         {
             return StringIntervalFactory.GetStringIntervalMapper(owner);
         }
@@ -129,7 +129,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// <param name="bindingTarget">The DependencyObject for which the index should be searched for</param>
         /// <param name="parentObject">The parent DependencyObject containing a StringIntervalMapper-DependencyProperty</param>
         /// <returns>The index within the StringIntervalMapper</returns>
-        public static int GetIndexOfCurrentStringInterval(DependencyObject bindingTarget, DependencyObject parentObject)
+        public static int GetIndexOfCurrentStringInterval(this DependencyObject bindingTarget, DependencyObject parentObject)
         {
             // find the correct property (is a StringIntervalMapper-Property)
             var stringIntervalDependencyProperty =
