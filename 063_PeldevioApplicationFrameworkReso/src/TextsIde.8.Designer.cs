@@ -1096,5 +1096,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("DataItemActionEditorMinValueError", resourceCulture);
             }
         }
+    
+        public static string MultipleObjectsWithTheSameKeyFound {
+            get {
+                return ResourceManager.GetString("MultipleObjectsWithTheSameKeyFound", resourceCulture);
+            }
+        }
     }
 }

@@ -457,5 +457,16 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
         #endregion
 
+        /// <summary>
+        /// Initializes a new instance of the <see cref="LanguageInfo"/> class for the language <paramref name="name"/>
+        /// named by the user (e.g. a column of an imported file).
+        /// </summary>
+        /// <param name="name">the name of the language</param>
+        /// <param name="isUserDefined">whether the user named the language</param>
+        public LanguageInfo(string name, bool isUserDefined)
+            : this()
+        {
+            Name = name;
+        }
     }
 }

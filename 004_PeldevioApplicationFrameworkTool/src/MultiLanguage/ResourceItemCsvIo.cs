@@ -30,5 +30,9 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 		/// All does not include DefaultLanguage; that flag must be added separately.
 		/// </summary>
 		All = Key | ReferenceValue | Languages,
+		/// <summary>
+		/// The reference-text import: reads key, reference text and languages (as All), with its own bit.
+		/// </summary>
+		SkipReferenceTextFromSource = All | 16,
 	}
 }

@@ -11,5 +11,7 @@ namespace Core.Api.ProjectTarget
         /// The Windows CE (Pocket PC) panel target.
         /// </summary>
         public const TargetPlatform PocketCE = TargetPlatform.WindowsCE;
+
+        public const TargetPlatform WPForms = TargetPlatform.WPF;
     }
 }

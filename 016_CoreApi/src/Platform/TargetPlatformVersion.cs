@@ -20,5 +20,8 @@ namespace Core.Api.Platform
         /// No version given (the name ITargetService's callers use for NotApplicable).
         /// </summary>
         None = NotApplicable,
+
+        PlatformVersion20012 = 7,
+        PlatformVersion20013 = 8,
     }
 }

@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 				// The non-short-circuit | evaluates both attribute checks; the plain attribute
 				// counts only for targets other than WPForms.
 				returnValue = (assembly.GetCustomAttributes(typeof(AssemblyContainsSystemTextsCFAttribute), false).Length > 0) |
-				              ((target.Id != TargetId.WPForms) &&
+				              ((target.Id != Core.Api.ProjectTarget.TargetIdConst.WPForms) &&
 				               (assembly.GetCustomAttributes(typeof(AssemblyContainsSystemTextsAttribute), false).Length > 0));
 			}
 			catch (FileNotFoundException ex)

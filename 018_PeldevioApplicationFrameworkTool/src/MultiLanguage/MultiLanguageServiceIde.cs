@@ -730,7 +730,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
             uint textId = 0;
             // Only values in text ID format are wrapped. The parsed ID replaces the initial 0.
-            if (!TextIdSerializationHelperCF.TryGetTextIdFromTextIdFormattedString(value.ToString(), ref textId))
+            if (!TextIdSerializationHelperCF.TryGetTextIdFromTextIdFormattedString(value.ToString(), out textId))
             {
                 return designerResourceItem;
             }
@@ -1401,9 +1401,9 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
             switch (cpuArchitecture)
             {
-                case PlatformFactory.CpuArchitecture.Sh4:
+                case Core.Api.DI.PlatformFactory.CpuArchitecture.Sh4:
                     return KeyboardImagesFolders.SH4;
-                case PlatformFactory.CpuArchitecture.Mips:
+                case Core.Api.DI.PlatformFactory.CpuArchitecture.Mips:
                     return KeyboardImagesFolders.MIPSII_FP;
                 // Any CPU architecture other than SH4 or MIPS uses the ARM folder.
                 default:

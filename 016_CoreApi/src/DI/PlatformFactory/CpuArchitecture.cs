@@ -56,6 +56,16 @@ namespace Core.Api.DI.PlatformFactory {
     X86 = x86,
     Armv4i = ArmV4I,
     All32Bit = x86 | ArmV4I | ArmV7 | Armv4,
-    All64Bit = x64
+    All64Bit = x64,
+
+    /// <summary>
+    /// The SH4 architecture.
+    /// </summary>
+    Sh4 = 32,
+
+    /// <summary>
+    /// The MIPS architecture.
+    /// </summary>
+    Mips = 64
   }
 }
