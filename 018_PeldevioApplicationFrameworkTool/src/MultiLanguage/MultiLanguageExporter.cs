@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
@@ -14,6 +13,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
     {
         public void Export(IExportModule exportModule, IEnumerable<IResourceItem> resourceItemList, IList<string> languageNames, char delimiter)
         {
+            var columns = new List<string> { ResourceItemCsvStorage<T>.KeyHeaderText, ResourceItemCsvStorage<T>.ReferenceHeaderText };
+            columns.AddRange(languageNames);
             var rows = new List<Dictionary<string, string>>();
             foreach (var resourceItem in resourceItemList)
             {
@@ -30,7 +31,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             }
 
             exportModule.Separator = delimiter.ToString();
-            exportModule.Export(rows, ImportExportHeaderTypes.FirstRow);
+            exportModule.Properties = columns.ToArray();
+            exportModule.Export(rows, ImportExportHeaderTypes.HeaderWithStandardNames);
         }
     }
 }
