@@ -74,5 +74,8 @@ namespace Core.Api.Platform
 
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
+
+        // The 64-bit desktop platform (the .NET Core project container sets its Is64Bit flag from it).
+        X64 = 14,
     }
 }

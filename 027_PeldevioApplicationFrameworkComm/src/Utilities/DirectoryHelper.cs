@@ -199,5 +199,9 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
             return numberOfFiles;
         }
+
+        // The project folders the OPC manifest is written into; no code shows their names, so each is its own name.
+        public const string UserlandFolderName = "UserlandFolderName";
+        public const string RuntimeDataFolderName = "RuntimeDataFolderName";
     }
 }

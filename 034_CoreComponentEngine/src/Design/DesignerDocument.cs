@@ -70,7 +70,7 @@ namespace Core.Component.Engine.Design
         {
         }
 
-        private IPeldevioDesignerHost DesignerHost
+        internal IPeldevioDesignerHost DesignerHost
         {
             get
             {
