@@ -48,5 +48,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void AddActionParameter(IActionParameterInfo parameterInfo);
 
         #endregion
+
+        /// <summary>
+        /// Whether the action method is reached through the async code prefix in the generated code.
+        /// </summary>
+        bool IsAsync { get; }
     }
 }

@@ -11,6 +11,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
 		// The names the recipe uses for the same dialogs.
 		LoadRecipe = Load,
 		SaveRecipe = Save,
-		DeleteRecipe = Delete
+		DeleteRecipe = Delete,
+		// The field dialogs of the recipe actions (recipe, dynamic value, value list).
+		Recipe = 3,
+		Dynamic = 4,
+		List = 5
 	}
 }

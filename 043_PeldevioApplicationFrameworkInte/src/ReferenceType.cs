@@ -95,6 +95,31 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The action's value is a variable, which takes its value at runtime.
         /// </summary>
-        Variable
+        Variable,
+        // The generated code's action reference kinds (CodeGenerationHelperExtensions builds the sender from them).
+        /// <summary>
+        /// A custom action object; the owner and a class name are passed along.
+        /// </summary>
+        Custom = 22,
+        /// <summary>
+        /// An MDI container, reached through the data item it is bound to.
+        /// </summary>
+        MdiContainer = 23,
+        /// <summary>
+        /// The generated application class itself.
+        /// </summary>
+        Application = 24,
+        /// <summary>
+        /// A screen, reached statically by its name.
+        /// </summary>
+        Screen = 25,
+        /// <summary>
+        /// A service of the CF core, reached through ServiceContainerCF.
+        /// </summary>
+        CoreCF = 26,
+        /// <summary>
+        /// A function key.
+        /// </summary>
+        FunctionKey = 27
     }
 }

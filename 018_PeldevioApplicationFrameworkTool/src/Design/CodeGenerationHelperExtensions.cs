@@ -31,6 +31,9 @@ namespace Peldevio.ApplicationFramework.Tools.Design
         private const string eventArgsName = "e";
         private const string senderName = "sender";
         private const string senderAdapterName = "senderAdapter";
+        // No code shows these two values, so each stands as its own name.
+        private const string StaticScreenCodeAccessPostfix = "StaticScreenCodeAccessPostfix";
+        private const string CodePrefix = "CodePrefix";
 
         private static IEventMapperService EventMapperService
         {
@@ -716,6 +719,43 @@ namespace Peldevio.ApplicationFramework.Tools.Design
                 new CodePropertyReferenceExpression(
                     new CodeTypeReferenceExpression(string.Format("{0}.{1}", "Globals", "Tags")), "Instance"),
                 dataItemName);
+        }
+
+        /// <summary>
+        /// Hooks the handler method up to the event of the named field (or of the object at the property path
+        /// below it) in InitializeComponent.
+        /// </summary>
+        public static void AddEventDeclaration(this ICodeGenerationHelper codeGenerationHelper, string objectName, Type objectType, string eventName, string eventHandlerMethodName, string propertyPath = null)
+        {
+            CodeExpression eventOwner = new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), objectName);
+            if (!string.IsNullOrEmpty(propertyPath))
+            {
+                foreach (var propertyName in propertyPath.Split('.'))
+                {
+                    eventOwner = new CodePropertyReferenceExpression(eventOwner, propertyName);
+                }
+            }
+
+            EventInfo eventInfo = objectType.GetEvent(eventName);
+            var handlerType = new CodeTypeReference(eventInfo != null ? eventInfo.EventHandlerType : typeof(EventHandler));
+            codeGenerationHelper.AddCodeToInitializeComponent(new CodeAttachEventStatement(eventOwner, eventName,
+                new CodeDelegateCreateExpression(handlerType, new CodeThisReferenceExpression(), eventHandlerMethodName)));
+        }
+
+        /// <summary>
+        /// Creates the empty handler method (sender, e) that the action code is written into.
+        /// </summary>
+        private static CodeMemberMethod CreateEventDelegateMethod(string objectName, Core.Api.Actions.Interfaces.IAction action, string propertyPath = null)
+        {
+            var method = new CodeMemberMethod
+            {
+                Name = CreateEventDelegateMethodName(objectName, action, propertyPath),
+                Attributes = MemberAttributes.Private | MemberAttributes.Final,
+                ReturnType = new CodeTypeReference(typeof(void))
+            };
+            method.Parameters.Add(new CodeParameterDeclarationExpression(typeof(object), senderName));
+            method.Parameters.Add(new CodeParameterDeclarationExpression(typeof(EventArgs), eventArgsName));
+            return method;
         }
 
         private static string CreateEventDelegateMethodName(string objectName, Core.Api.Actions.Interfaces.IAction action, string propertyPath = null)

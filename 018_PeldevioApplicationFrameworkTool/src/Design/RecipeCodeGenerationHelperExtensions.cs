@@ -7,7 +7,7 @@ using System.Linq;
 
 using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces;
-using static Peldevio.ApplicationFramework.Interfaces.Constants;
+using Peldevio.ApplicationFramework.Interfaces.Constants;
 
 /// <summary>
 /// Helper methods for generating recipe-related action arguments in generated code.

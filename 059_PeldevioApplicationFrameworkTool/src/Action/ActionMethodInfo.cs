@@ -302,6 +302,17 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 				this.FirePropertyChanged("ExplicitAuditTrail");
 			}
 		}
+
+		/// <summary>
+		/// No method info of this version is marked async, so the generated code never takes the async prefix.
+		/// </summary>
+		public bool IsAsync
+		{
+			get
+			{
+				return false;
+			}
+		}
         #endregion
 
         #region methods
