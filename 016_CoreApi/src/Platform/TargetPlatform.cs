@@ -79,5 +79,7 @@ namespace Core.Api.Platform
         HW = 101,
         // The 32-bit x86 target (the assembly validator picks the win-x86 runtime folder for it); explicit value after the alias lines.
         X86 = 14,
+        // The 64-bit desktop platform (the .NET Core project container sets its Is64Bit flag from it).
+        X64 = 15,
     }
 }
