@@ -52,5 +52,14 @@ namespace Tests.IdeControls
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void AFileWithoutTheReferenceColumnIsRefusedNamingTheRow()
+        {
+            // The read error's text names the row and its content ({0} {1}); with one argument it threw a FormatException instead.
+            var storage = new ResourceItemCsvStorage<ResourceItem>(ResourceItemCsvOptions.All, new List<ILanguageInfo>(), ';');
+            var error = Assert.Throws<InvalidDataException>(() => storage.Load(new StringReader("Key\nScreen1.Text\n")).ToList());
+            Assert.Contains("Screen1.Text", error.Message);
+        }
     }
 }

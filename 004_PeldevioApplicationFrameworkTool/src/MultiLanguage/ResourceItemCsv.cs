@@ -192,7 +192,7 @@ internal class ResourceItemCsvReader<T> where T : ResourceItem, new()
                 throw new InvalidDataException(e.Message + "\n" +
                                                "\n" + string.Format(
                                                    Peldevio.ApplicationFramework.Resources.Texts.TextsCF.ReadFileFailedAtRow,
-                                                   csv.Parser.RawRow), e);
+                                                   csv.Parser.RawRow, csv.Parser.RawRecord), e);
             }
         }
     }
