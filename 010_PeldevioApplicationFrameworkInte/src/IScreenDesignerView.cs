@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         IList<FrameworkElement> RootElements { get; }
         void AddElement(FrameworkElement newElement);
-        void AddElements(IList<FrameworkElement> newElements);
+        IList<FrameworkElement> AddElements(IList<FrameworkElement> newElements);
         void RemoveElement(FrameworkElement element);
         void RemoveElements(IList<FrameworkElement> elements);
 
@@ -68,5 +68,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Reapplies adorners only to the listed elements.
         /// </summary>
         void ApplyAdorners(IList<FrameworkElement> affectedElements);
+
+        /// <summary>
+        /// Pastes copied properties onto the selected elements; false when nothing was pasted.
+        /// </summary>
+        bool PasteProperties(IDataObject dataObject);
+
+        /// <summary>
+        /// Reapplies the resize adorners to all selected elements.
+        /// </summary>
+        void ApplyAdornersOnSelectedElements();
     }
 }

@@ -35,5 +35,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         event EventHandler Closed;
 
         event System.Windows.Input.KeyEventHandler KeyUp;
+
+        /// <summary>
+        /// The screen's adapter, under the name the generated screen code uses for it.
+        /// </summary>
+        IScreenAdapter ScreenAdapter { get; }
     }
 }

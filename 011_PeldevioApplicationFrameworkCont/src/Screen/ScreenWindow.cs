@@ -721,6 +721,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
         }
 
         IScreenAdapter IScreen.Adapter => Adapter;
+        IScreenAdapter IScreenWindow.ScreenAdapter => Adapter;
 
         string IScreen.ProxyCookie => proxyCookie;
 

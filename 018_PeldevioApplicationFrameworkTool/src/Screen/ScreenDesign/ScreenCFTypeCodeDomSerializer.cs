@@ -7,6 +7,7 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 using Core.Api.Service;
 using Core.Component.Api.CodeGeneration;
 using Core.Component.Api.Design;
@@ -59,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             }
 
             var compileUnitGenerator = new CompileUnitGenerator(Ioc.ThisClassInstanceName, declaration, designerHost.RootComponent);
-            var codeGenerationHelper = CodeGenerationHelperFactory.Create(compileUnitGenerator);
+            ICodeGenerationHelper codeGenerationHelper = CodeGenerationHelperFactory.Create(compileUnitGenerator);
 
             codeGenerationHelper.AddCustomAttribute(declaration, typeof(EditorBrowsableAttribute), typeof(EditorBrowsableState), EDITOR_BROWSABLE);
 
@@ -299,8 +300,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             // With RenderAccordingToTemplateSize the base on-screen-ready call runs before the
             // screen's own statements and the base on-template call runs after them; every other
             // render mode swaps both orders.
-            AddNotificationMethod(codeGenerationHelper, RAISE_ON_SCREEN_READY_METHOD_NAME, onScreenReadyStatements, onScreenReadyInitializeStatements, renderMode == RenderModes.RenderAccordingToTemplateSize);
-            AddNotificationMethod(codeGenerationHelper, RAISE_ON_TEMPLATE_METHOD_NAME, onTemplateStatements, onTemplateInitializeStatements, renderMode != RenderModes.RenderAccordingToTemplateSize);
+            AddNotificationMethod(codeGenerationHelper, RAISE_ON_SCREEN_READY_METHOD_NAME, onScreenReadyStatements, onScreenReadyInitializeStatements, renderMode == RenderModes.FlowMode);
+            AddNotificationMethod(codeGenerationHelper, RAISE_ON_TEMPLATE_METHOD_NAME, onTemplateStatements, onTemplateInitializeStatements, renderMode != RenderModes.FlowMode);
         }
 
         /// <summary>
@@ -403,7 +404,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         private static void AddAliasInstance(ICompileUnitGenerator compileUnitGenerator, DesignerSerializationManager serializationManager, IServiceProvider provider)
         {
             var generator = new ScreenAliasInstanceCodeGeneratorCF();
-            generator.Generate(compileUnitGenerator, serializationManager, provider);
+            generator.GenerateCode(compileUnitGenerator, serializationManager, provider);
         }
 
         protected virtual void AddDisposeMethod(ICodeGenerationHelper codeGenerationHelper)
@@ -494,7 +495,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             }
             else
             {
-                codeGenerationHelper.AddProperty(type, propertyName, getReturnStatement);
+                codeGenerationHelper.AddProperty(type, propertyName, getReturnStatement, default(CodeAssignStatement));
             }
         }
 

@@ -4,7 +4,6 @@ using Core.Api.DI;
 using Core.Api.Feature;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Controls.Designer.Editor;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Features;
 

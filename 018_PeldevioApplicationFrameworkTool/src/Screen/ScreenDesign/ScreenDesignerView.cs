@@ -26,11 +26,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
     using Peldevio.ApplicationFramework.Controls.Commands;
     using Peldevio.ApplicationFramework.Controls.Layout;
     using Peldevio.ApplicationFramework.Controls.PeldevioWindowsFormsHost;
-    using Peldevio.ApplicationFramework.Controls.Ribbon.Providers;
     using Peldevio.ApplicationFramework.Controls.Screen;
     using Peldevio.ApplicationFramework.Controls.Undo;
     using Peldevio.ApplicationFramework.Controls.Utilities;
-    using Peldevio.ApplicationFramework.Interfaces.Tools;
     using Peldevio.ApplicationFramework.Resources.Texts;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.HotSpot;
@@ -1169,7 +1167,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         /// <param name="startPosition">Position the content is aligned with.</param>
         /// <param name="ignoreSizeCheck">Flag that indicates if the content is analyzed for a minimum size (required for controls).</param>
         /// <param name="undoText">The undo text.</param>
-        protected virtual void AddContent(IDataObject dataObject, SetElementPosition rePosition, Point startPosition, bool ignoreSizeCheck, string undoText)
+        protected virtual void AddContent(IDataObject dataObject, SetElementPositionEnum rePosition, Point startPosition, bool ignoreSizeCheck, string undoText)
         {
             var oldTool = ToolController.ActiveTool;
 
@@ -1195,7 +1193,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
                     ControlTool controller;
                     // Only the None mode passes the start position to the tool. The other modes
                     // position the elements afterwards in HandleImplicitDrop.
-                    if (rePosition == SetElementPosition.None)
+                    if (rePosition == SetElementPositionEnum.None)
                         controller = new ControlTool(DesignerHost, dataObject, startPosition);
                     else
                         controller = new ControlTool(DesignerHost, dataObject);
@@ -1207,9 +1205,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
                 var isScreenDataObject = dataObject.GetFormats().Contains(ScreenDataObject.ClipboardFormat);
 
                 controlTool.BeginCreateElements(controlTool, ignoreSizeCheck, isScreenDataObject);
-                if (controlTool.Elements.Count > 0 && rePosition != default(SetElementPosition))
+                if (controlTool.Elements.Count > 0 && rePosition != default(SetElementPositionEnum))
                 {
-                    if (rePosition == SetElementPosition.Move)
+                    if (rePosition == SetElementPositionEnum.PasteWithOffset)
                     {
                         var obj2 = dataObject.GetData(ScreenDataObject.ClipboardFormat) as IScreenDataObject;
                         AdjustMechanismForUnchangedScreenSize(obj2);
@@ -1258,7 +1256,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
                 _contextMenuPoint.Offset(10, 10);
         }
 
-        private void HandleImplicitDrop(IEnumerable<FrameworkElement> elements, SetElementPosition rePosition, Point startPosition)
+        private void HandleImplicitDrop(IEnumerable<FrameworkElement> elements, SetElementPositionEnum rePosition, Point startPosition)
         {
             var boundingBox = GetElementsBoundingBox(elements);                        
             // Counted before the loop. The Move branch below clears it after the first element.
@@ -1269,18 +1267,18 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
                 var adapter = LayoutObjectAdapterFactory.Instance.GetLayoutObjectAdapter(element);
                 var targetPosition = new Point();
 
-                if (rePosition == SetElementPosition.None)
+                if (rePosition == SetElementPositionEnum.None)
                 {
                     var gap = boundingBox.Left - adapter.Left;
                     var gap2 = boundingBox.Top - adapter.Top;
                     targetPosition = new Point(startPosition.X + gap, startPosition.Y + gap2);
                 }
-                else if (rePosition == SetElementPosition.Align)
+                else if (rePosition == SetElementPositionEnum.UseDeltaOffset)
                 {
                     targetPosition = new Point(adapter.Left - startPosition.X, adapter.Top - startPosition.Y);
                 }
 
-                if (rePosition == SetElementPosition.Move)
+                if (rePosition == SetElementPositionEnum.PasteWithOffset)
                 {
                     // A Move shifts each element by the paste offset and then pulls it back onto
                     // the canvas if too little of it is visible.
@@ -1290,7 +1288,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
                     // with it cleared. This also skips TargetAdjustOffsetPosition for them.
                     isSingle = false;
                 }
-                else if (rePosition == SetElementPosition.None || rePosition == SetElementPosition.Align)
+                else if (rePosition == SetElementPositionEnum.None || rePosition == SetElementPositionEnum.UseDeltaOffset)
                 {
                     adapter.Move(targetPosition.X, targetPosition.Y, isSingle);
                 }
@@ -1667,7 +1665,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         /// <param name="startPosition">Position the content is aligned with.</param>
         /// <param name="ignoreSizeCheck">Flag that indicates if the content is analyzed for a minimum size (required for controls).</param>
         /// <param name="undoText">The undo text.</param>
-        void IScreenDesignerView.AddContent(IDataObject dataObject, SetElementPosition rePosition, Point startPosition, bool ignoreSizeCheck, string undoText)
+        void IScreenDesignerView.AddContent(IDataObject dataObject, SetElementPositionEnum rePosition, Point startPosition, bool ignoreSizeCheck, string undoText)
         {
             AddContent(dataObject, rePosition, startPosition, ignoreSizeCheck, undoText);
         }

@@ -7,7 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 	using Peldevio.ApplicationFramework.Controls.Screen;
 	using Peldevio.ApplicationFramework.Tools.Build.Screen.Alias;
 	using Peldevio.ApplicationFramework.Tools.Design.CodeGeneration;
-	using Peldevio.ApplicationFramework.Tools.Screen.Toolbox;
 	using Peldevio.ApplicationFramework.Interfaces;
 	using System;
 	using System.CodeDom;
@@ -74,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 		private static void CreateAliasDeclarations(ICompileUnitGenerator compileUnitGenerator, IDesignerSerializationManager manager, IServiceProvider serviceProvider)
 		{
 			var screenAliasCodeGenerator = new ScreenAliasInstanceCodeGenerator();
-			screenAliasCodeGenerator.CreatePerAssetTypeAliasDeclarations(compileUnitGenerator, manager, serviceProvider);
+			screenAliasCodeGenerator.GenerateCode(compileUnitGenerator, manager, serviceProvider);
 		}
 
 		public override object Deserialize(IDesignerSerializationManager manager, CodeTypeDeclaration declaration)

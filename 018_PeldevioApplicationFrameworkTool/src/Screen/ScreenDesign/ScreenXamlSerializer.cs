@@ -17,7 +17,6 @@ using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Screen;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.ScreenDesigner;
 using Peldevio.ApplicationFramework.Tools.Serialization.Converters.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor;
 
