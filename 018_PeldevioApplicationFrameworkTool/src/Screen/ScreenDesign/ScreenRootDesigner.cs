@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// The view service is registered through a callback, so the view is loaded only when
 			// something first asks for IScreenDesignerView.
 			DesignerHost.AddService(typeof(IScreenDesignerView), CreateScreenDesignerView);
-			DesignerHost.AddService(typeof(IAppearanceAdapterService), new Controls.PropertyAdapters.Appearance.AppearanceAdapterService());
+			DesignerHost.AddService(typeof(IAppearanceAdapterService), new global::Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance.AppearanceAdapterService());
 			SubscribeToEvent();
 		}
 
@@ -194,7 +194,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// For backwards compatibility.
 			if (ScreenSource.AliasConfiguration == null)
 			{
-				var aliasConfig = new Controls.Screen.Alias.AliasConfiguration(ScreenSource);
+				var aliasConfig = new global::Peldevio.ApplicationFramework.Controls.Screen.Alias.AliasConfiguration(ScreenSource);
 				ScreenSource.AliasConfiguration = aliasConfig;
 				((Component)ScreenSource).Container.Add(aliasConfig);
 			}
@@ -255,7 +255,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 
 			AdjustScreenSizeIfNeeded(screen);
 
-			Controls.Screen.ElementCanvas panel = screen.Canvas as Controls.Screen.ElementCanvas;
+			global::Peldevio.ApplicationFramework.Controls.Screen.ElementCanvas panel = screen.Canvas as global::Peldevio.ApplicationFramework.Controls.Screen.ElementCanvas;
 
 			SubscribeForNotification(screen as DependencyObject);
 
@@ -273,7 +273,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// are valid.
 			if (DesignerHost.IsViewLoaded)
 				LoadScreen();
-			else if (screen is Controls.Screen.ScreenWindow && panel != null)
+			else if (screen is global::Peldevio.ApplicationFramework.Controls.Screen.ScreenWindow && panel != null)
 			{
 				ApplyScreenDisplayOptions();
 				panel.ForceLayout();

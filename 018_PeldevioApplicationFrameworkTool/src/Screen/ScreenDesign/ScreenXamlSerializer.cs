@@ -217,7 +217,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 
         private static XmlDocument LoadDocument(XmlReader reader)
         {
-            IEncryptionStrategy strategy = ServiceContainerCF.GetService<IEncryptionStrategyFactory>().GetEncryptionStrategy<IXmlEncryptionStrategyDesigntime>(true);
+            IXmlEncryptionStrategyDesigntime strategy = ServiceContainerCF.GetService<IEncryptionStrategyFactory>().GetEncryptionStrategy<IXmlEncryptionStrategyDesigntime>(true);
 
             var doc = new XmlDocument();
             doc.Load(reader);
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 
         private static void Save(string filename, XmlDocument doc)
         {
-            IEncryptionStrategy encryptionStrategy = ServiceContainerCF.GetService<IEncryptionStrategyFactory>()
+            IXmlEncryptionStrategyDesigntime encryptionStrategy = ServiceContainerCF.GetService<IEncryptionStrategyFactory>()
                 .GetEncryptionStrategy<IXmlEncryptionStrategyDesigntime>(true);
 
             // Saving always goes through the encryption strategy.
