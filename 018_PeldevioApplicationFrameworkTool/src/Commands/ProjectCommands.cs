@@ -740,10 +740,8 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
 
                 // Fix drivers with outdated driver file names
                 controller.Driver = compatibleDriverFileInfoFilePath;
-                DriverFileInfo driverInfo = new DriverFileInfo(driverFileInfoDefault)
-                {
-                    DriverName = compatibleDriverFileInfoFilePath
-                };
+                DriverFileInfo driverInfo = new DriverFileInfo(driverFileInfoDefault);
+                driverInfo.SetAttribute(DriverFileInfo.DriverAttributeName, compatibleDriverFileInfoFilePath);
                 driverInfo.Save();
 
                 // With no compatible driver there is no file name to write, so the extended info

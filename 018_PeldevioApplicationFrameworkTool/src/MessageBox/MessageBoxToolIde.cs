@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageBox
 	using Peldevio.ApplicationFramework.Tools.ProjectManager;
 
 	[PeldevioTool]
-	[DependentUpon(typeof(MessageBoxTool), typeof(ProjectManager.ProjectManager))]
+	[DependentUpon(typeof(MessageBoxTool), typeof(ProjectManager))]
 	public class MessageBoxToolIde : ToolBaseIde
 	{
 		protected override void Init()

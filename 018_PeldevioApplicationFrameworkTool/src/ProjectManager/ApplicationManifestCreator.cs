@@ -17,15 +17,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     /// </summary>
     internal class WrongFileExtensionException : ApplicationException
     {
-        public WrongFileExtensionException(string expected, string actual)
+        public WrongFileExtensionException(string fileName, string foundExtension)
         {
-            this.Expected = expected;
-            this.Actual = actual;
+            this.FileName = fileName;
+            this.FoundExtension = foundExtension;
         }
 
-        public string Expected { get; }
+        public string FileName { get; }
 
-        public string Actual { get; }
+        public string FoundExtension { get; }
     }
 
     internal class ApplicationManifestCreator

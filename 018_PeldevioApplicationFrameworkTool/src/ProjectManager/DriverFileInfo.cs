@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// <summary>
         /// <see cref="DriverFormat"/> value of driver (if it's present) 
         /// </summary>
-        const string DriverFormatAttributeName = "DriverFormat"
+        internal const string DriverFormatAttributeName = "DriverFormat"
 
         /// <summary>
         /// the name of attribute, where the driver initialization string is located
@@ -244,7 +244,7 @@ Log
         /// </summary>
         /// <param name="attribute">name of attribute in manifest file</param>
         /// <param name="value">new value</param>
-        private
+        internal
         void SetAttribute(string attribute, string value)
         {
             // Writes the value onto every driver element, keeping all entries consistent; a null

@@ -10,6 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	using Peldevio.ApplicationFramework.Interfaces;
 	using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 	using Peldevio.ApplicationFramework.Controls.Screen.Alias;
+	using Screen = Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen;
 
 	using Core.Api.GlobalReference;
 	using Core.Api.Service;

@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     {
                         // IsPopUp is copied from the screen before the item is added or shown,
                         // because it must be known before the item first appears.
-                        screenDesignerPI.IsPopUp = screen.Screen_.PopupScreen;
+                        screenDesignerPI.IsPopUp = screen.ScreenWindow.PopupScreen;
                     }
                 }
 

@@ -317,7 +317,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
                 newDesigner = AddNewDesigner(((ITypeInfo)designerInfo).Type, false, designerInfo.Metadata.AlwaysHidden);
                 // The startup screen is set to the name of the Screen designer just added.
-                if (((ITypeInfo)designerInfo).Type == typeof(Screen))
+                if (((ITypeInfo)designerInfo).Type == typeof(Screen.ScreenDesign.Screen))
                 {
                     this.Project.StartupScreen = newDesigner.Name;
                 }

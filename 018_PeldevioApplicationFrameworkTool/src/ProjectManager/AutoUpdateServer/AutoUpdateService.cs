@@ -21,8 +21,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.AutoUpdateServer
             _informationProgressService = informationProgressService;
         }
 
-        // The contract's name for the upload below; the project manager calls it after an export.
-        void IAutoUpdateService.Install(string name) => UploadRuntimes(name);
 
         /// <summary>
         /// Asks the user for a server address, then posts the file at filePath to it as multipart
