@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action
                 if (screenDesignerProjectItem != null)
                 {
                     // Gives null when the designer root is not a screen root component.
-                    return ((IDesignerHost)screenDesignerProjectItem.DesignerHost).RootComponent as IScreenRootComponent;
+                    return ((IDesignerHost)((IDesignerProjectItem)screenDesignerProjectItem).DesignerHost).RootComponent as IScreenRootComponent;
                 }
             }
 

@@ -630,7 +630,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             ((IScreen)ScreenRootDesigner.ScreenWindow).TemplateScreen = null;
 
-            ImportScreenHelper importScreenHelper = new ImportScreenHelper(ScreenRootDesigner);
+            ImportScreenHelper importScreenHelper = new ImportScreenHelper(ScreenRootDesigner, new Lazy<IXDocumentLoader>(() => new Peldevio.ApplicationFramework.Common.Serialization.XDocumentLoaderFactory().GetXDocumentLoader()));
             importScreenHelper.SetCorrectScreenSizeAndScaleObjects(filePath);
         }
 
@@ -638,7 +638,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             base.UpdateAfterImport();
 
-            ImportScreenHelper importScreenHelper = new ImportScreenHelper(ScreenRootDesigner);
+            ImportScreenHelper importScreenHelper = new ImportScreenHelper(ScreenRootDesigner, new Lazy<IXDocumentLoader>(() => new Peldevio.ApplicationFramework.Common.Serialization.XDocumentLoaderFactory().GetXDocumentLoader()));
             importScreenHelper.ImportDataBindingsInImportedScreenAndAddToProject();
 
             SubscribeToForcedParentScreen();
@@ -722,7 +722,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private IEnumerable<ICrossReferenceItem> GetInvalidUnpersistedCrossReferences()
         {
             var validator = new CrossReferencesProjectValidator();
-            return validator.Validate(s => s.TargetDesignerName == Name, provider => provider.SupportsUnpersistedValidation, false, false);
+            return validator.GetReferences(s => s.TargetDesignerName == Name, provider => provider.SupportsUnpersistedValidation, false, false);
         }
 
         private void SubscribeToForcedParentScreen()
