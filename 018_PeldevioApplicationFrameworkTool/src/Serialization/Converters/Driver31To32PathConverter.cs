@@ -112,7 +112,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // Init-string attributes only help pick the elements.
             var attributes = elements.SelectMany(element => element.Attributes())
                                       .Where(attribute => attribute.Name.LocalName.Equals(DataSourceContainerAttributeName, StringComparison.OrdinalIgnoreCase))
-                                      .Where(attribute => !string.IsNullOrEmpty(attribute.Value) && attribute.Value.ContainsOrdinalIgnoreCase(AppDataRoamingPath)).ToList();
+                                      .Where(attribute => !string.IsNullOrEmpty(attribute.Value) && attribute.Value.ContainsIgnoreCase(AppDataRoamingPath)).ToList();
             if (!attributes.Any())
             {
                 return 0;
