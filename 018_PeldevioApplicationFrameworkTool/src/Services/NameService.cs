@@ -298,7 +298,7 @@ namespace Peldevio.ApplicationFramework.Tools.Services
 
             try
             {
-                if (_crossReferenceRenameService.Value.NameShouldBeUpdated(fullCrossRefName, name => GetDataItemCrossReferencesOnly(fullCrossRefName), CrossReferenceTypes.ActionExecutable.ToString()) == false)
+                if (_crossReferenceRenameService.Value.NameShouldBeUpdated<ICrossReferenceItem>(fullCrossRefName, name => GetDataItemCrossReferencesOnly(fullCrossRefName), CrossReferenceTypes.ActionExecutable.ToString()) == false)
                 {
                     return true;
                 }
@@ -312,7 +312,7 @@ namespace Peldevio.ApplicationFramework.Tools.Services
                 // name. The project is saved only when that rewrite reports success.
                 report.Name = newName;
 
-                result = _crossReferenceRenameService.Value.UpdateNameByCrossReferences(oldName, newName, name => GetDataItemCrossReferencesOnly(fullCrossRefName), CrossReferenceTypes.ActionExecutable.ToString());
+                result = _crossReferenceRenameService.Value.UpdateNameByCrossReferences<ICrossReferenceItem>(oldName, newName, name => GetDataItemCrossReferencesOnly(fullCrossRefName), CrossReferenceTypes.ActionExecutable.ToString());
             }
             catch (Exception ex)
             {
@@ -435,7 +435,7 @@ namespace Peldevio.ApplicationFramework.Tools.Services
                 return;
             }
 
-            if (_crossReferenceRenameService.Value.NameShouldBeUpdated(oldCrossRefName, GetCrossReferences) == false)
+            if (_crossReferenceRenameService.Value.NameShouldBeUpdated<ICrossReferenceItem>(oldCrossRefName, GetCrossReferences) == false)
             {
                 return;
             }
@@ -664,7 +664,7 @@ namespace Peldevio.ApplicationFramework.Tools.Services
             // Controls of type RenderableControl also need a valid file name, since the file name
             // check runs only for them. This check comes after the uniqueness check, so a name can
             // pass that check and still be rejected here.
-            if (element is RenderableControl && IsFileNameValid(newName) == false)
+            if (element is Peldevio.ApplicationFramework.Controls.Controls.RenderableControl && IsFileNameValid(newName) == false)
             {
                 return true;
             }
