@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Design;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Controls.Screen.CrossReference;

@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
                 m_bindingServiceLocator.Value.ProvideBindingSourceDescription(b).Name == aliasName);
 
             // The generic search walks the controls and keeps each binding this predicate accepts.
-            return m_findWpfBindings.FindWpfBindings(controls, nameCheck);
+            return m_findWpfBindings.FindBindings(controls, nameCheck);
         }
     }
 }

@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.FindCrossReference;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
         /// <summary>
         /// The results are produced lazily, so each enumeration walks the elements again.
         /// </summary>
-        public IEnumerable<WpfBindingInfo> FindAllBindings(IEnumerable<FrameworkElement> elements, Func<Binding, bool> isRequiredBinding)
+        public IEnumerable<WpfBindingInfo> FindBindings(IEnumerable<FrameworkElement> elements, Func<Binding, bool> isRequiredBinding)
         {
             foreach (FrameworkElement element in elements)
             {
