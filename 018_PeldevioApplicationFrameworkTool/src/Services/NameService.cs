@@ -9,6 +9,7 @@ using Peldevio.ApplicationFramework.Common.Designer;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Screen.Alias;
+using Peldevio.ApplicationFramework.Controls.Screen.CrossReference;
 using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.CrossReference;
