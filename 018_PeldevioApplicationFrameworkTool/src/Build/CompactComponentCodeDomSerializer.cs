@@ -1,37 +1,19 @@
-using System;
-using System.ComponentModel.Design.Serialization;
-
 namespace Peldevio.ApplicationFramework.Tools.Build
 {
     /// <summary>
     /// The component serializer <see cref="CompactCodeDomSerializationProvider"/> hands out in place of the
-    /// framework's ComponentCodeDomSerializer. It serializes through the framework's serializer, which emits a
-    /// component as a local variable where the GenerateMember extender property of
-    /// <see cref="CodeModifiersExtenderProvider"/> is false.
+    /// framework's ComponentCodeDomSerializer.
     /// </summary>
-    public sealed class CompactComponentCodeDomSerializer : CodeDomSerializer
+    public sealed class CompactComponentCodeDomSerializer : CompactFrameworkCodeDomSerializer
     {
         /// <summary>
         /// The shared instance.
         /// </summary>
         public static readonly CompactComponentCodeDomSerializer abyr = new CompactComponentCodeDomSerializer();
 
-        private readonly CodeDomSerializer m_Serializer;
-
         private CompactComponentCodeDomSerializer()
+            : base("System.ComponentModel.Design.Serialization.ComponentCodeDomSerializer")
         {
-            Type serializerType = typeof(CodeDomSerializer).Assembly.GetType("System.ComponentModel.Design.Serialization.ComponentCodeDomSerializer", true);
-            m_Serializer = (CodeDomSerializer)Activator.CreateInstance(serializerType, true);
-        }
-
-        public override object Serialize(IDesignerSerializationManager manager, object value)
-        {
-            return m_Serializer.Serialize(manager, value);
-        }
-
-        public override object Deserialize(IDesignerSerializationManager manager, object codeObject)
-        {
-            return m_Serializer.Deserialize(manager, codeObject);
         }
     }
 }
