@@ -22,7 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters {
                                   { Element = e, TypeAttribute = e.Attribute(XmlConverterManager.TypeAttributeName) })
                      .Where(x =>
                                ( x.TypeAttribute != null ) &&
-                               this.IsMatchingType(
+                               IsMatchingType(
                                   x.TypeAttribute.Value, oldNamespaceName, oldAssemblyName,
                                   oldTypeName)).Select(x => x.Element);
       }
@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters {
       /// Expects "&lt;namespace&gt;:TypeName..." split on ':'; oldAssemblyName is accepted but
       /// never compared, so the assembly part never affects the match.
       /// </summary>
-      private bool IsMatchingType(string typeString, string oldNamespaceName, string oldAssemblyName,
+      internal static bool IsMatchingType(string typeString, string oldNamespaceName, string oldAssemblyName,
                                   string oldTypeName) {
          string[] arrInfo = typeString.Split(':');
 

@@ -110,18 +110,14 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 return false;
             }
 
+            if (namespaceName != null)
+            {
+                return ConverterBase.IsMatchingType(typeAttribute.Value, namespaceName, null, typeName);
+            }
+
+            // Any namespace: only the type name after the ':' is compared.
             var typeInfo = typeAttribute.Value.Split(':');
-            if (typeInfo.Length < 2)
-            {
-                return false;
-            }
-
-            if (namespaceName != null && typeInfo[0].Trim() != string.Format("<{0}>", namespaceName))
-            {
-                return false;
-            }
-
-            return typeInfo[1].Trim() == typeName;
+            return typeInfo.Length >= 2 && typeInfo[1].Trim() == typeName;
         }
 
         /// <summary>
