@@ -81,5 +81,7 @@ namespace Core.Api.Platform
         X86 = 14,
         // The 64-bit desktop platform (the .NET Core project container sets its Is64Bit flag from it).
         X64 = 15,
+        // The target the renderable-image cross reference provider is bound to; no code shows which platform it is (own value).
+        Standard = 102,
     }
 }

@@ -1069,5 +1069,13 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
             base.EndInit();
         }
         #endregion
+
+        /// <summary>
+        /// The name of a button's renderable state image when no symbol interval applies, as
+        /// GetRenderableStateName builds it: hash, underscore, state, for example "123_Pressed".
+        /// </summary>
+        public static string GetDefaultSymbolName(int visualPropertiesHashCode, string state) {
+            return string.Format("{0}_{1}", visualPropertiesHashCode, state);
+        }
     }
 }

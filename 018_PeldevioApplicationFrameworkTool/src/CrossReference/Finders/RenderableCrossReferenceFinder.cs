@@ -71,7 +71,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
 		{
 			// The member name follows the project's current graphics quality mode, so stored
 			// strings change when that mode changes.
-			return projectManager.Value.Project.GraphicsQualityMode == GraphicsQualityMode.HighGraphicsQuality ? "__m_GraphicsHQ" : "__m_GraphicsQuality";
+			return projectManager.Value.Project.GraphicsQualityMode == GraphicsQualityMode.High ? "__m_GraphicsHQ" : "__m_GraphicsQuality";
 		}
 
 		private string GetReferenceString(FrameworkElement element, string propertyName)

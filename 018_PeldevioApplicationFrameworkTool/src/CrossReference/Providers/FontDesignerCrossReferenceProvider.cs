@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Providers
     [Export(typeof(ICrossReferenceProvider))]
     internal sealed class FontDesignerCrossReferenceProvider : TargetDepenedentScreenDesignerCrossReferenceProvider<FontCrossReferenceFinder>
     {
-        public FontDesignerCrossReferenceProvider() : base(ServiceContainerCF.GetServiceLazy<ITargetService>(), TargetPlatform.Runtime) { }
+        public FontDesignerCrossReferenceProvider() : base(ServiceContainerCF.GetServiceLazy<ITargetService>(), TargetPlatform.Windows) { }
 
 #if IS_FONT_CROSS_REFERENCE_ENABLED
         protected override string CategoryName

@@ -3,6 +3,7 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 using JetBrains.Annotations;
+using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder
 {

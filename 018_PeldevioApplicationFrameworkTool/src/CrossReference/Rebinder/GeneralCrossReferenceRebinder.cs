@@ -7,6 +7,8 @@ using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using System.ComponentModel.Composition;
 using Core.Utilities.Assertion;
+using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
+using Peldevio.ApplicationFramework.Interfaces.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder
 {

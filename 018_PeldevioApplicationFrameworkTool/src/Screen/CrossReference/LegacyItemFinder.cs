@@ -16,6 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
     using Peldevio.ApplicationFramework.Interfaces.CrossReference;
     using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
+    using Screen = Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen;
 
     /// <summary>
     /// Defines a class to find the legacy comm items being used by all screen objects.
@@ -136,7 +137,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
                 return screenObjects;
             }
 
-            screenObjects = ((Screen)designerHost.RootComponent).ElementCanvas.Elements.Where(
+            screenObjects = ((Screen)designerHost.RootComponent).ScreenWindow.Canvas.Children.OfType<FrameworkElement>().Where(
                 element => element is not IGroup)?.ToList();
 
             return screenObjects;

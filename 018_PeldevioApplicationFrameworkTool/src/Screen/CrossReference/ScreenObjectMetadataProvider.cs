@@ -2,6 +2,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
 {
     using System.ComponentModel.Composition;
 
+    using Core.Api.CrossReference;
     using Peldevio.ApplicationFramework.Interfaces.CrossReference;
     using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;

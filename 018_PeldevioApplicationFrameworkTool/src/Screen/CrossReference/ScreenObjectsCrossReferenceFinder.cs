@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
    using Peldevio.ApplicationFramework.Controls.Screen;
    using Peldevio.ApplicationFramework.Interfaces;
    using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
+   using Screen = Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen;
 
    /// <summary>
    /// The screen-objects cross reference finder.
@@ -132,7 +133,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
          // Groups are left out of the count, but only top-level canvas elements are looked at;
          // children inside a group are not counted either. Example: two rectangles plus one group
          // of three buttons gives 2.
-         resultList = screen.ElementCanvas.Elements.Where(a => !(a is IGroup)).ToList();
+         resultList = screen.ScreenWindow.Canvas.Children.OfType<FrameworkElement>().Where(a => !(a is IGroup)).ToList();
 
          return resultList;
       }

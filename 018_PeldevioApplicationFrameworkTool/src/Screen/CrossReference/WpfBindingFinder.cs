@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
 
                 Binding binding = BindingOperations.GetBinding(element, dependencyPropertyDescriptor.DependencyProperty);
                 if (binding != null)
-                    yield return new WpfBindingInfo(element, dependencyPropertyDescriptor.Name, binding);
+                    yield return new WpfBindingInfo(element, dependencyPropertyDescriptor.DependencyProperty, binding);
             }
         }
 
@@ -67,8 +67,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
                 // Builds a new Binding that is never attached to the element, so each interval
                 // entry can be reported like a property binding. For interval "Low" the path is
                 // "[Low]", an indexer lookup on the element.
+                // Such an entry has no dependency property (the binding is attached to none).
                 Binding binding =  new Binding { Source = element, Path = new PropertyPath( string.Concat("[", interval, "]")) };
-                yield return new WpfBindingInfo(element, interval, binding);
+                yield return new WpfBindingInfo(element as DependencyObject, null, binding);
             }
         }
     }

@@ -17,6 +17,7 @@ using Core.Api.Service;
 using Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported;
 using Core.Api.ProjectValidation;
+using IUpgradeAssistantService = Peldevio.ApplicationFramework.Interfaces.IUpgradeAssistantService;
 
 namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidation
 {

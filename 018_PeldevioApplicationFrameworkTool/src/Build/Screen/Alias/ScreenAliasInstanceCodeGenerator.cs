@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
     using Peldevio.ApplicationFramework.Interfaces;
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
+    using Screen = Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen;
     using Peldevio.ApplicationFramework.Controls.Screen.Alias;
 
     internal sealed class ScreenAliasInstanceCodeGenerator : ScreenAliasInstanceCodeGeneratorBase
