@@ -312,5 +312,23 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("UserAbortedPublish", resourceCulture);
             }
         }
+        
+        public static string DoubleClickToReadMoreAndTakeAction {
+            get {
+                return ResourceManager.GetString("DoubleClickToReadMoreAndTakeAction", resourceCulture);
+            }
+        }
+        
+        public static string CrossReference {
+            get {
+                return ResourceManager.GetString("CrossReference", resourceCulture);
+            }
+        }
+        
+        public static string CrossReferenceOutOfSync {
+            get {
+                return ResourceManager.GetString("CrossReferenceOutOfSync", resourceCulture);
+            }
+        }
     }
 }

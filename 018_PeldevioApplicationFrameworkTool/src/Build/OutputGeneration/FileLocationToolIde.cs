@@ -250,7 +250,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
 
             // x64 always receives the "ce6" suffix whatever the platform version: "dir\drv.dll"
             // becomes "dir\drvce6.dll".
-            if (cpuArchitecture == PlatformFactory.CpuArchitecture.x64)
+            if (cpuArchitecture == Core.Api.DI.PlatformFactory.CpuArchitecture.x64)
             {
                 return Path.Combine(
                            Path.GetDirectoryName(filePath),

@@ -12,6 +12,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using Peldevio.ApplicationFramework.Resources;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 using System.Collections.Generic;
 using System.Linq;
 

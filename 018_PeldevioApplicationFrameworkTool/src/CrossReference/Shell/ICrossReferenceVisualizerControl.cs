@@ -3,12 +3,10 @@ using System.Windows;
 namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
 {
     /// <summary>
-    /// Hosts a cross reference view; Initialize must run before GetElement returns the element.
+    /// Hosts the cross reference view: shows an item's references and creates the window's element.
     /// </summary>
     internal interface ICrossReferenceVisualizerControl
     {
-        void Initialize(object structuredReferenceItem);
-
         void ShowCrossReference(object parameter);
 
         FrameworkElement CreateUIElement();

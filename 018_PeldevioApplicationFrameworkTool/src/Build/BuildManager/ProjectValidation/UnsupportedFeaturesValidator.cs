@@ -57,9 +57,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
 
             // The project file is reloaded from disk, so detection sees the saved state rather
             // than unsaved edits held in memory.
-            var projectDocument = new ProjectDocument(m_documentIoHelperService.Value.Load(ProjectManagerService.Project.FilePath), ProjectManagerService.Project.FilePath);
+            var projectDocument = new ProjectDocument(m_documentIoHelperService.Value.LoadDocument(ProjectManagerService.Project.FilePath), ProjectManagerService.Project.FilePath);
             var result = m_unsupportedFeaturesDetector.Value.Detect(projectDocument);
-            IReadOnlyList<string> messages = GetDetectMessages(result.UnsupportedMainWindows);
+            IReadOnlyList<string> messages = GetDetectMessages(result.UnsupportedFeatures);
 
             // Main-window messages and control messages both block the build; an empty result from
             // both returns true.

@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
 
         private static IEnumerable<string> GetChartValuesFromDetails(IDesignerProjectItemMetadata item, string pieName, string donutName)
         {
-            var keyValuePairs = item.Details.Where(detail => detail.Key.EqualsAny(pieName, donutName)).Select(detail => (detail.Key, detail.Value)).ToList();
+            var keyValuePairs = item.Details.Where(detail => detail.Key.EqualsAny(new[] { pieName, donutName })).Select(detail => (detail.Key, detail.Value)).ToList();
             return keyValuePairs.Select(keyValuePair => keyValuePair.Item2).ToList();
         }
 
