@@ -126,6 +126,11 @@ namespace DevExpress.Utils
 		public void SetSuperTip( Control control, SuperToolTip superTip ) => toolTip.SetToolTip( control, superTip == null ? null : string.Join( Environment.NewLine, superTip.Items ) );
 
 		protected override void Dispose( bool disposing ) { if( disposing ) toolTip.Dispose(); base.Dispose( disposing ); }
+
+		public ToolTipController() { }
+		public ToolTipController( IContainer container ) { container?.Add( this ); }
+		/// <summary>The colours the tips are asked to take.</summary>
+		public AppearanceObject Appearance { get; } = new AppearanceObject();
 	}
 
 	public class SuperToolTip

@@ -190,7 +190,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
     {
       bool isValid = true;
 
-      if (m_NameCreationService.Value.IsValidName(aliasInstanceName, out var invalidSymbol) == false)
+      var invalidSymbol = "";
+      if (m_NameCreationService.Value.IsValidName(aliasInstanceName, ref invalidSymbol) == false)
       {
         errorMessage = errorMessage + TextsIde.AliasInstance + " " + aliasInstanceName +
                        TextsIde.AliasInvalidChars + " " + invalidSymbol + Environment.NewLine;
@@ -218,7 +219,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
         return true;
       }
       var invalidSymbol = "";
-      if (m_NameCreationService.Value.IsValidName(newOrExistingAliasInstanceName, out invalidSymbol) == false)
+      if (m_NameCreationService.Value.IsValidName(newOrExistingAliasInstanceName, ref invalidSymbol) == false)
       {
         errorMessage = errorMessage + string.Format(TextsIde.InvalidAliasInstanceValue, newOrExistingAliasInstanceName,
                        currentImportedInstanceName, aliasInstanceName, invalidSymbol) + Environment.NewLine;
@@ -239,7 +240,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
           continue;
 
         structVarsAllowedLikeTags.Add(nonConfiguredAliasCurrentEntry);
-        if (m_NameCreationService.Value.IsValidName(nonConfiguredAliasCurrentEntry, out var invalidSymbol) == false)
+        var invalidSymbol = "";
+        if (m_NameCreationService.Value.IsValidName(nonConfiguredAliasCurrentEntry, ref invalidSymbol) == false)
         {
           errorMessage = errorMessage + TextsIde.Alias + " " + nonConfiguredAliasCurrentEntry +
                          TextsIde.AliasInvalidChars + " " + invalidSymbol + Environment.NewLine;
@@ -364,7 +366,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
     {
       // An empty cell leaves the default empty instead of a bare root prefix.
       string tag = string.IsNullOrEmpty(tagName) ? "" : DataItemNameHelper.GetTagNameWithRootPrefix(tagName);
-      var dataType = AliasHelper.GetUserDefinedGlobalDataItemTypeForTagName(tag);
+      var dataType = AliasHelper.GetGlobalDataType(tag);
 
       var existingAliasDefinition = aliasConfiguration.Definitions.FirstOrDefault(x => IsTagOrInstance(x.Name, aliasName));
       if (existingAliasDefinition == null)

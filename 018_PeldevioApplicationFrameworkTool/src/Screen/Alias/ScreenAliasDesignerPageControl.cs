@@ -295,9 +295,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             // Several selected rows are removed one by one. The count of selected rows is taken
             // only at the start of the batch, so the question about bindings is asked once for the
             // whole selection.
-            if (_deletingAliasState.IsDeletingAliasDefinition == false)
+            if (_deletingAliasState.IsAnyItemSelected == false)
             {
-                _deletingAliasState.RemainingUsedAliasDefinitions = _gccAliasDefinition.PeldevioGridView.SelectedRowsCount;
+                _deletingAliasState.SelectedItemsCount = _gccAliasDefinition.PeldevioGridView.SelectedRowsCount;
             }
 
             try
@@ -324,7 +324,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
                     AskUserWantToDeleteAliasBindings();
                 }
 
-                if (_deletingAliasState.DeletingAction == DeletingAction.Cancel)
+                if (_deletingAliasState.DeletingAction == DeletingAction.CancelOnAll)
                 {
                     e.Cancel = true;
                     return;
@@ -338,7 +338,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             {
                 // Runs on every path, including cancel and early return, so the remaining count of
                 // the batch always goes down by one per removed row.
-                _deletingAliasState.RemainingUsedAliasDefinitions--;
+                _deletingAliasState.SelectedItemsCount--;
             }
         }
 
@@ -368,7 +368,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
         private void AskUserWantToDeleteAliasBindings()
         {
             var messageResult = MessageBox.Show(TextsIde.WantToDisconnectAllAliases, TextsIde.Delete, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.Yes);
-            _deletingAliasState.DeletingAction = messageResult == PeldevioDialogResult.Yes ? DeletingAction.RemoveAliasBinding : DeletingAction.Cancel;
+            _deletingAliasState.DeletingAction = messageResult == PeldevioDialogResult.Yes ? DeletingAction.Proceed : DeletingAction.CancelOnAll;
         }
 
         public IMessageBoxServiceIde MessageBox
@@ -544,7 +544,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             {
                 BlinkCell(e);
             }
-            if (AliasHelper.TagExists(aliasValue.Value) == false)
+            if (AliasHelper.IsPeldevioAlias(aliasValue.Value) == false)
             {
                 ColumnCellErrorMessage(e);
             }
@@ -621,7 +621,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             {
                 BlinkCell( e );
             }
-            if (AliasHelper.TagExists(aliasDefinition.DefaultValue) == false)
+            if (AliasHelper.IsPeldevioAlias(aliasDefinition.DefaultValue) == false)
             {
                 ColumnCellErrorMessage(e);
             }
@@ -689,7 +689,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
                 errorMessage += string.Format(TextsIde.IsNotDefaultTypeFor, aliasValue.Value, aliasValue.Name);
                 hasError = true;
             }
-            if (AliasHelper.TagExists(aliasValue.Value) == false)
+            if (AliasHelper.IsPeldevioAlias(aliasValue.Value) == false)
             {
                 if (hasError)
                 {
@@ -731,7 +731,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
                 errorMessage = string.Format(TextsIde.DeviatesFromDefaultTypeFor, aliasDefinition.DataType, aliasDefinition.DefaultValue);
                 hasError = true;
             }
-            if (AliasHelper.TagExists(aliasDefinition.DefaultValue) == false)
+            if (AliasHelper.IsPeldevioAlias(aliasDefinition.DefaultValue) == false)
             {
                 if (hasError)
                 {
@@ -754,7 +754,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
                 return false;
             }
             // A value whose type cannot be determined is not reported as deviating.
-            var newAliasDataType = AliasHelper.GetDataTypeName(aliasValue.Value);
+            var newAliasDataType = AliasHelper.GetGlobalDataType(aliasValue.Value);
             if (string.IsNullOrEmpty(newAliasDataType))
             {
                 return false;
@@ -941,13 +941,13 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
 
             var importManager = new ImportManagerImpl(typeof(AliasItemImportExportInfo));
             // Clears the cancel state left by a previous import before starting.
-            GetAliasImportExportHelper.IsImportCancelled = false;
-            GetAliasImportExportHelper.CancelOperation.Clear();
+            GetAliasImportExportHelper.isDefaultInstance = false;
+            GetAliasImportExportHelper.structVarsAllowedLikeTags.Clear();
             // The current aliases are passed in so the import can compare incoming items with
             // existing ones.
-            IList<AliasItemImportExportInfo> aliasItems = AliasImportExportHelper.ExportAliasItem(AliasConfiguration);
+            IList<AliasItemImportExportInfo> aliasItems = AliasImportExportHelper.ConvertToAliasItemImportExportInfoList(AliasConfiguration);
 
-            var (list, importedCount, skippedCount, _, _, _) = importService.Import<AliasItemImportExportInfo>(aliasItems, new string[0], importManager, null, CheckAliasExists, null, ScreenAliasImportOptions, AliasImportExportHelper.GetName, AliasImportExportHelper.GetName, AliasImportExportHelper.SetName);
+            var (list, importedCount, skippedCount, _, _, _) = importService.Import<AliasItemImportExportInfo>(aliasItems, new string[0], importManager, null, CheckAliasExists, null, ScreenAliasImportOptions, AliasImportExportHelper.GetInstanceNameFromDict, AliasImportExportHelper.GetInstanceNameFromDict, AliasImportExportHelper.SetInstanceNameInDict);
 
             // Import modules are cleared and the options are saved whatever the import returned.
             RemoveImportModules();
@@ -959,8 +959,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
                 return;
             }
 
-            importService.ShowImportResults(importedCount, skippedCount, GetAliasImportExportHelper.IsImportCancelled);
-            if (GetAliasImportExportHelper.IsImportCancelled)
+            importService.ShowImportResults(importedCount, skippedCount, GetAliasImportExportHelper.isDefaultInstance);
+            if (GetAliasImportExportHelper.isDefaultInstance)
             {
                 return;
             }
@@ -968,7 +968,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             var task = _informationProgressService.Value.BeginTask(TextsIde.UpdatingAliasesAndInstances, false, null, true);
             try
             {
-                AliasImportExportHelper.ImportRemainingAliases(list, AliasConfiguration);
+                AliasImportExportHelper.ImportConfiguration(list, AliasConfiguration);
             }
             finally
             {
@@ -981,14 +981,14 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
 
             // Instances are updated after the remaining aliases are imported, and the grid is
             // refreshed last.
-            GetAliasImportExportHelper.UpdateAliasInstances(AliasConfiguration.Instances);
+            GetAliasImportExportHelper.AddUnknownTagNamesToProjectAfterUserConfirmation(AliasConfiguration.Instances);
 
             RefreshAliasInstancesDataSource();
         }
 
         private bool CheckAliasExists(ref Dictionary<string, string> dataInfo, ref string errorMessage, string importName)
         {
-            return GetAliasImportExportHelper.CheckAliasItemsExists(ref dataInfo, ref errorMessage, importName, AliasConfiguration);
+            return GetAliasImportExportHelper.ValidateImportDependencies(ref dataInfo, ref errorMessage, importName, AliasConfiguration);
         }
 
         private void OnExportAliasesButtonClick(object sender, EventArgs eventArgs)
@@ -999,7 +999,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
                 return;
             }
 
-            var aliasItems = AliasImportExportHelper.ExportAliasItem(AliasConfiguration);
+            var aliasItems = AliasImportExportHelper.ConvertToAliasItemImportExportInfoList(AliasConfiguration);
 
             // The export columns are taken from the keys of the first item. With no aliases, no
             // column names are passed.

@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
       var control = new ScreenAliasDesignerPageControl();
       var host = this.ServiceProvider.GetService<IPeldevioDesignerHost>();
       // The view is bound to the host's root designer and component at creation time.
-      control.InitializeView(host.RootDesigner, host.RootComponent);
+      control.InitializeView((IDesignerBase)host.RootDesigner, host.RootComponent);
       return control;
     }
 

@@ -1,0 +1,28 @@
+using System.IO;
+using Core.Api.DI;
+using Core.Api.ProjectTarget;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.Tools;
+
+namespace Peldevio.ApplicationFramework.Tools.Screen
+{
+    /// <summary>
+    /// The designer-side screen manager tool other tools depend upon; it knows where the screen ID
+    /// file of the current project lies.
+    /// </summary>
+    [PeldevioTool]
+    public class ScreenManagerIdeTool : ToolBaseIde
+    {
+        /// <summary>
+        /// The screen ID file that ScreenIDsXmlFileWriter writes under the current target's project path.
+        /// </summary>
+        public static string PathToScreenIDsXmlFile
+        {
+            get
+            {
+                var targetService = ServiceContainerCF.GetService<ITargetService>();
+                return Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs\ScreenID.xml");
+            }
+        }
+    }
+}
