@@ -8,5 +8,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
 		void ShowHelp(string topic);
 		void ShowUserGuide();
 		void ShowProjectUpgradeGuide();
+		void ShowDnvSecurityRecommendations();
 	}
 }

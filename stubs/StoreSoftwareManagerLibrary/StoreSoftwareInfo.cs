@@ -1,4 +1,4 @@
-// Stand-in for StoreSoftwareManagerLibrary's StoreSoftwareInfo (a software store entry: its name and store page); called members only.
+// Stand-in for StoreSoftwareManagerLibrary's StoreSoftwareInfo (a software store entry: its name, version, store page and download); called members only.
 using System;
 
 namespace StoreSoftwareManagerLibrary
@@ -8,10 +8,16 @@ namespace StoreSoftwareManagerLibrary
         public StoreSoftwareInfo(string name, Version version, string itemUrl, Uri contentDownloadUri)
         {
             Name = name;
+            Version = version;
             ItemUrl = itemUrl;
+            ContentDownloadUri = contentDownloadUri;
         }
 
         public string Name { get; }
+
+        public Version Version { get; }
+
+        public Uri ContentDownloadUri { get; }
 
         public string ItemUrl { get; }
     }

@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 	[TemplatePart(Name = "PART_GotoPageTextBox", Type = typeof(Controls.TextBox))]
 	[TemplatePart(Name = "PART_SearchTextBox", Type = typeof(Controls.TextBox))]
 	[VNextGap(true, true)]
-	[CopyToOutput("pdfium.dll", false, true, CpuArchitecture.All)]
+	[CopyToOutput("pdfium.dll", false, true, Core.Api.DI.PlatformFactory.CpuArchitecture.All)]
 	[RibbonDefaultContext("General")]
 	[RibbonContextContainer("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.Media.PdfViewerSettingsViewModel, ControlsIde", SortOrder = 2)]
 	[RibbonContextContainer("Peldevio.ApplicationFramework.Controls.Ribbon.Context.ViewModels.Media.BrowseFoldersViewModel, ControlsIde", SortOrder = 1)]
@@ -60,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 	[MappedCFEvent("MouseUp", "MouseUp")]
 	[MappedCFEvent("MouseDown", "MouseDown")]
 	[NonRotatable]
-	[ScriptAdapter(typeof(PdfViewerControlAdapter))]
+	[ScriptAdapter(typeof(Script.PdfViewerControlAdapter))]
 	public class PdfViewerControl : System.Windows.Controls.Control, INotifyPropertyChanged, IPdfViewer, IDisposable
 	{
 		/// <summary>
@@ -148,7 +148,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 		/// <summary>
 		/// Helper
 		/// </summary>
-		private readonly Common.Utilities.PropertyChangeHelpers.NotifyPropertyChangedHelperCF propertyChangedHelper;
+		private readonly PropertyChangeHelpers.NotifyPropertyChangedHelperCF propertyChangedHelper;
 
 		#endregion
 

@@ -6,16 +6,9 @@ using Core.Api.DI.PlatformFactory;
 using Peldevio.ApplicationFramework.Common.IO;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Attributes;
-using Peldevio.ApplicationFramework.Interfaces.Collada;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Interfaces.Controls;
-using Peldevio.ApplicationFramework.Interfaces.Logger;
-using Peldevio.ApplicationFramework.Interfaces.Serialization;
-using Peldevio.ApplicationFramework.Interfaces.Services;
-using Peldevio.ApplicationFramework.Tools.I2goUniversalProtocol;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
-using Peldevio.ApplicationFramework.Tools.Zip;
 
 namespace Peldevio.ApplicationFramework.Tools.BitmapGeneration
 {
@@ -49,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Tools.BitmapGeneration
 
             return new Rgb565BmpFileEncoder
             {
-                UnderlyingBitmapImage = bitmapSource
+                BitmapSource = bitmapSource
             };
         }
 
@@ -80,6 +73,8 @@ namespace Peldevio.ApplicationFramework.Tools.BitmapGeneration
         /// Writes out a image file from <see cref="UnderlyingBitmapImage"/>
         /// </summary>
         /// <param name="imagePath"></param>
+        void IBitmapFileEncoder.Save(string fileName) => WriteToFile(fileName);
+
         public void WriteToFile(string imagePath)
         {
             BitmapEncoder encoder = new PngBitmapEncoder();

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Media.Imaging;
 using FreeImageAPI;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.BitmapGeneration
 {
@@ -11,6 +12,8 @@ namespace Peldevio.ApplicationFramework.Tools.BitmapGeneration
     internal sealed class Rgb565BmpFileEncoder : IBitmapFileEncoder
     {
         #region Public Methods
+
+        void IBitmapFileEncoder.Save(string fileName) => Encode(fileName);
 
         /// <summary>
         ///     Saves a BitmapSource image to a 16 bit BMP.

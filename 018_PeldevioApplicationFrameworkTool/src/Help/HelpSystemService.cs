@@ -43,6 +43,16 @@ namespace Peldevio.ApplicationFramework.Tools.Help
             _helpLauncher.LaunchHelp(GetManualUrl(_brandService.Value.TransitionGuideVersion));
         }
 
+        /// <summary>
+        /// Opens the security recommendations document under the brand's help address.
+        /// </summary>
+        public void ShowDnvSecurityRecommendations()
+        {
+            _helpLauncher.LaunchHelp(GetManualUrl(DnvSecurityRecommendations));
+        }
+
+        private const string DnvSecurityRecommendations = "DnvSecurityRecommendations";
+
         private string GetManualUrl(string manualVersion)
         {
             return _brandService.Value.HelpBaseUrl + manualVersion;

@@ -6,5 +6,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public static class CommandLineSwitches
     {
         public const string SuppressUpgradeAssistant = "SuppressUpgradeAssistant";
+        public const string CommandLineSilent = "StudioUnattended";
     }
 }

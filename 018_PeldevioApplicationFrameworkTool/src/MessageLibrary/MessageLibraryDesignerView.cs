@@ -6,7 +6,6 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
     using System.ComponentModel.Design.Serialization;
     using System.Linq;
     using System.Windows.Forms;
-    using Common.Enumerations;
     using Core.Api.CrossReference;
     using Core.Api.Feature;
     using Core.Api.Service;
@@ -21,7 +20,6 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
     using DevExpress.XtraGrid.Views.Grid.ViewInfo;
     using global::Core.Utilities.Assertion;
     using Peldevio.ApplicationFramework.Controls.Designer;
-    using Peldevio.ApplicationFramework.Controls.Feature;
     using Peldevio.ApplicationFramework.Controls.Grid;
     using Peldevio.ApplicationFramework.Controls.Grid.ProtectableSelectView;
     using Peldevio.ApplicationFramework.Controls.TextIdBrowser;

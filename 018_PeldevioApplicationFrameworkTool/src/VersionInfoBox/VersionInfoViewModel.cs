@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.VersionInfoBox
             // This lambda uses the constructor parameter, not the field; both hold the same lazy
             // reference.
             this.showDnvSecurityRecommendationsCommand = new AutoDelegateCommand ( ( ) => helpSystemService.Value.ShowDnvSecurityRecommendations ( ), ( ) => true );
-            this.showTransitionGuideCommand = new AutoDelegateCommand ( ( ) => this.helpSystemService_.Value.ShowTransitionGuide ( ), ( ) => true );
+            this.showTransitionGuideCommand = new AutoDelegateCommand ( ( ) => this.helpSystemService_.Value.ShowProjectUpgradeGuide ( ), ( ) => true );
             this.showUsersGuideCommand = new AutoDelegateCommand ( ( ) => this.helpSystemService_.Value.ShowUserGuide ( ), ( ) => true );
             this.showThirdPartyLicensesCommand = new AutoDelegateCommand ( ( ) => this.fileLaunchService_.Value.ShowThirdPartyLicenses ( ), ( ) => true );
             this.showImportModuleLicensesCommand = new AutoDelegateCommand ( ( ) => this.importModuleLicenseService_.Value.CreateAndDisplayImportModuleLicensesFile ( ), ( ) => true );

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Core.Api.Feature;
 using Core.Api.Platform;
-using Core.Api.Project;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Features.Ribbon;
