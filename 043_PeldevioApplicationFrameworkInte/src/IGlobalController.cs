@@ -37,9 +37,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     ISystemDataItem[] GetSystemTags(ISystemTagInfo systemTagInfo);
 
     /// <summary>
-    /// The predicate filters which tags are returned.
+    /// The predicate filters which tags are returned; without one, every tag a value can be read from or written to.
     /// </summary>
-    IEnumerable<T> GetAllTags<T>(TagsPredicate tagsPredicate) where T : ITag;
+    IEnumerable<T> GetAllTags<T>(TagsPredicate tagsPredicate = TagsPredicate.All) where T : ITag;
 
     IOwnedList<ITag> GlobalStructuredTags { get; }
 

@@ -33,7 +33,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
         {
             if (!TimeSynchronizationHelper.IsRecommendedTimeSyncConfigurationForCloud(_projectItemFinder.Value))
             {
-                ErrorListService.AddNewCompilerError(TextsIde.RecommendedToUseSntpTimeSynchForCloud, shouldDisplayErrorListTab: false);
+                ErrorListService.AddNewCompilerError(TextsIde.RecommendedToUseSntpTimeSynchForCloud, isWarning: true);
             }
 
             return true;

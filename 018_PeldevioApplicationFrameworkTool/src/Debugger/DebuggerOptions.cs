@@ -147,5 +147,11 @@ namespace Peldevio.ApplicationFramework.Tools.Debugger
             // object the same way for every type.
             return TextsIde.DebuggerOptions;
         }
+
+        /// <summary>
+        /// Which project file the debugger opens.
+        /// </summary>
+        [Browsable(false)]
+        public RunMethodPerspective RunningMethod { get; set; }
     }
 }

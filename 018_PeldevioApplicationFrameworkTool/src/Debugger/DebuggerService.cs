@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;
+using Assertion = Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.Extensions;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;

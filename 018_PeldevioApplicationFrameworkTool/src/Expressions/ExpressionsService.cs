@@ -7,6 +7,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Controls.Expressions;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -333,7 +334,7 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions
 			// creation service; each pass asks the user for a new name. IsValidName runs only when
 			// the name is unused, so message stays empty on a clash and is filled only for an
 			// invalid name, which picks the dialog text below.
-			while (ValidateExpressionName(expression.Name, forInstalledExpressions) == false || this.nameCreationServiceIde.IsValidName(expression.Name, out message) == false)
+			while (ValidateExpressionName(expression.Name, forInstalledExpressions) == false || this.nameCreationServiceIde.IsValidName(expression.Name, ref message) == false)
 			{
 				RenameDialogViewModel viewModel = new RenameDialogViewModel();
 				viewModel.OldName = expression.Name;

@@ -216,7 +216,7 @@ namespace Peldevio.ApplicationFramework.Tools.FileBlacklist
             }
 
             // The CE 6 list adds to the shared list and does not replace it.
-            if (this.TargetService.CurrentTarget.PlatformVersion == PlatformVersion.Version6)
+            if (this.TargetService.CurrentTarget.PlatformVersion == TargetPlatformVersion.CE6)
             {
                 if (this.Ce6ListReader.IgnoreFiles.Contains(fileName))
                 {

@@ -39,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer
 			// is validated. Validate always returns true, so the result of ValidatePassword never
 			// fails validation here.
 			string password = (rootComponent.UseBasicAuthentication ? rootComponent.Password : string.Empty);
-			ValidatePassword(CommandTextsIde.WebServer, TextsIde.WebServerSettingsPropertyPage_PasswordLabel, password, isPackage: false);
+			ValidatePassword(CommandTextsIde.WebServer, TextsIde.WebServerSettingsPropertyPage_PasswordLabel, password, false);
 			return true;
 		}
 	}
