@@ -124,14 +124,14 @@ internal sealed class FeatureSecurityManager : ToolIde, IAdditionalStorage, IRun
             {
                 // Access is checked before anything changes, so a denied secured feature is never
                 // modified. Unsecured features skip the check.
-                throw new SecurityException(string.Format(CultureInfo.CurrentCulture, Resources.FEATURESECURITYTOOLCF_EXCPETION_ACCESSDENIED, feature.GetType()));
+                throw new SecurityException(string.Format(CultureInfo.CurrentCulture, Resources.FeatureSecurityManagerResources.FEATURESECURITYTOOLCF_EXCPETION_ACCESSDENIED, feature.GetType()));
             }
         }
 
         // The enabled state is set by reflection through a public instance property whose name
         // comes from resources. A feature without that property is left unchanged, but the mutual
         // exclusion check below still runs.
-        var hasCapacityProperty = feature.GetType().GetProperty(Resources.FEATURESECURITYTOOLCF_CAPACITY_PROPERYNAME, (BindingFlags.Instance | BindingFlags.Public));
+        var hasCapacityProperty = feature.GetType().GetProperty(Resources.FeatureSecurityManagerResources.FEATURESECURITYTOOLCF_CAPACITY_PROPERYNAME, (BindingFlags.Instance | BindingFlags.Public));
 
         if (hasCapacityProperty != null)
         {
@@ -222,7 +222,7 @@ internal sealed class FeatureSecurityManager : ToolIde, IAdditionalStorage, IRun
     private bool IsActivated(Type type)
     {
         var typeIsFeature = typeof(IFeature).IsAssignableFrom(type);
-        Assert.IsTrue(typeIsFeature, Resources.FEATURESECURITYTOOLCF_ERROR_TYPEISFEATURE);
+        Assert.IsTrue(typeIsFeature, Resources.FeatureSecurityManagerResources.FEATURESECURITYTOOLCF_ERROR_TYPEISFEATURE);
 
         // Secured types are answered only after an access check, so a feature that is enabled but
         // not licensed reports as not activated.
@@ -252,7 +252,7 @@ internal sealed class FeatureSecurityManager : ToolIde, IAdditionalStorage, IRun
     {
         // Checks if the capacity has changed
         // which could indicate a feature got activated/deactivated
-        if (args.PropertyName.Equals(Resources.FEATURESECURITYTOOLCF_CAPACITY_PROPERYNAME) == false)
+        if (args.PropertyName.Equals(Resources.FeatureSecurityManagerResources.FEATURESECURITYTOOLCF_CAPACITY_PROPERYNAME) == false)
         {
             return;
         }
@@ -488,7 +488,7 @@ internal sealed class FeatureSecurityManager : ToolIde, IAdditionalStorage, IRun
 
             // At least one access resolver is required. Without one, every HasAccess call would
             // return false.
-            Assert.IsTrue(securedFeatureAccessResolverArray.Any(), Resources.DEFAULTSECUREDFEATUREMANAGEMENT_ERROR_MISSING_SECUREDFEATUREACCESSRESOLVER);
+            Assert.IsTrue(securedFeatureAccessResolverArray.Any(), Resources.FeatureSecurityManagerResources.DEFAULTSECUREDFEATUREMANAGEMENT_ERROR_MISSING_SECUREDFEATUREACCESSRESOLVER);
 
             this.securedFeatureAccessResolverArray = securedFeatureAccessResolverArray;
         }
@@ -601,7 +601,7 @@ internal sealed class FeatureSecurityManager : ToolIde, IAdditionalStorage, IRun
     {
         // Runtime-activated secured features are included only when the current target is the
         // hardware target.
-        var includeRuntimeFeatures = targetService.Value.CurrentTarget.Id == TargetIds.HardwareTarget;
+        var includeRuntimeFeatures = targetService.Value.CurrentTarget.Id == TargetIdConst.PocketCE;
 
         var buildFeatures = features
             .Select(feature => new Pair<IFeature, ISecuredFeature>(feature, feature as ISecuredFeature))

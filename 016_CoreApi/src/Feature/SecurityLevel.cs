@@ -30,6 +30,9 @@ namespace Core.Api.Feature
         SecurityOfficer = High,
         Basic = Low,
         Full = High,
-        ApplicationServer = High
+        ApplicationServer = High,
+
+        // The level the engine's aggregate access resolver reports for itself; no feature requires it.
+        Software = 4
     }
 }
