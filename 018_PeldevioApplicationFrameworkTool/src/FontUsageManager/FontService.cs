@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
    using Interfaces;
    using Peldevio.ApplicationFramework.Tools.Font;
    using Common.Font;
+   using Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance;
    using IFontManager = Peldevio.ApplicationFramework.Tools.Font.IFontManager;
    using System.Diagnostics;
 
