@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter.NativeWrappers
     /// <summary>
     /// The native LOGFONT up to its face name, which the caller copies in after it (at byte 28).
     /// </summary>
-    [StructLayout(LayoutKind.Sequential)]
+    [StructLayout(LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
     public class LogFont
     {
         /// <summary>
@@ -38,6 +38,9 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter.NativeWrappers
         public byte Quality;
 
         public byte PitchAndFamily;
+
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = FaceNameSize)]
+        public string FaceName;
     }
 
     /// <summary>

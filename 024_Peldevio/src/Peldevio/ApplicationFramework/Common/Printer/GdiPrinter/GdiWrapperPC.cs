@@ -488,11 +488,11 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter
         {
             // Fields tells the driver which DEVMODE members to honour. A member set below without
             // its flag here would be ignored.
-            devModeInput.Fields = (int)(DeviceModeFields.DM_COPIES | DeviceModeFields.DM_ORIENTATION | DeviceModeFields.DM_COLOR | DeviceModeFields.DM_PAPERSIZE | DeviceModeFields.DM_PRINTQUALITY);
+            devModeInput.Fields = (int)(DeviceModeFieldsFlags.DM_COPIES | DeviceModeFieldsFlags.DM_ORIENTATION | DeviceModeFieldsFlags.DM_COLOR | DeviceModeFieldsFlags.DM_PAPERSIZE | DeviceModeFieldsFlags.DM_PRINTQUALITY);
             
             devModeInput.PaperSize = (short)printer.PaperSize;
             // Print quality and copies are fixed here and do not come from the printer settings.
-            devModeInput.PrintQuality = (short)PrintQuality.Medium;
+            devModeInput.PrintQuality = (short)PrintQualityFlag.DMRES_MEDIUM;
             
             devModeInput.Copies = 1;
             // Orientation always comes from the override argument, never from IPrinterDevice.
