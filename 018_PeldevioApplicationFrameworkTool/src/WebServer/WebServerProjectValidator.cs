@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Core.Api.Feature;
 using Core.Api.Platform;
-using Core.Api.Project;
 using Core.Api.ProjectValidation;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Features.Ribbon;
@@ -40,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer
 			// is validated. Validate always returns true, so the result of ValidatePassword never
 			// fails validation here.
 			string password = (rootComponent.UseBasicAuthentication ? rootComponent.Password : string.Empty);
-			ValidatePassword(CommandTextsIde.WebServer, TextsIde.WebServerSettingsPropertyPage_PasswordLabel, password, isPackage: false);
+			ValidatePassword(CommandTextsIde.WebServer, TextsIde.WebServerSettingsPropertyPage_PasswordLabel, password, false);
 			return true;
 		}
 	}
