@@ -139,6 +139,11 @@ namespace Peldevio.ApplicationFramework.Common
             get { return m_OriginatingScreenName; }
         }
         #endregion
+
+        /// <summary>
+        /// The clipboard format the screen designer view also accepts as screen content.
+        /// </summary>
+        public static readonly string ClipboardFormatCloneInfo = "ClipboardFormatCloneInfo";
     }
 
 }

@@ -62,7 +62,7 @@ public static class ReflectionOnlyHelper
 
 	public static Assembly GetAssemblyFromFile(string assemblyFilePath)
 	{
-		return GetAssemblyInfo(assemblyFilePath)?.Assembly;
+		return GetAssemblyInfo(assemblyFilePath)?.FieldAssembly;
 	}
 
 	public static Assembly GetAssemblyFromQualifiedName(string fullyQualifiedAssemblyName)
@@ -97,7 +97,7 @@ public static class ReflectionOnlyHelper
 			}
 			return result;
 		}
-		return value.Assembly;
+		return value.FieldAssembly;
 	}
 
 	private static ReflectionTypeInfo GetTypeInfo(string fullTypeName, string assemblyLocation)
@@ -107,7 +107,7 @@ public static class ReflectionOnlyHelper
 		{
 			return null;
 		}
-		if (reflectionAssemblyInfo.Types.TryGetValue(fullTypeName, out var value))
+		if (reflectionAssemblyInfo.TypeCache.TryGetValue(fullTypeName, out var value))
 		{
 			return value;
 		}
@@ -116,8 +116,8 @@ public static class ReflectionOnlyHelper
 		{
 			// throwOnError makes a missing type raise TypeLoadException, which is logged. Nothing
 			// is cached and null is returned, so the lookup is retried on the next call.
-			value = new ReflectionTypeInfo(reflectionAssemblyInfo.Assembly.GetType(fullTypeName, throwOnError: true, ignoreCase: false));
-			reflectionAssemblyInfo.Types[fullTypeName] = value;
+			value = new ReflectionTypeInfo(reflectionAssemblyInfo.FieldAssembly.GetType(fullTypeName, throwOnError: true, ignoreCase: false));
+			reflectionAssemblyInfo.TypeCache[fullTypeName] = value;
 		}
 		catch (FileNotFoundException ex)
 		{
@@ -148,7 +148,7 @@ public static class ReflectionOnlyHelper
 
 	public static Type GetType(string fullTypeName, string assemblyFilePath)
 	{
-		return GetTypeInfo(fullTypeName, assemblyFilePath)?.Type;
+		return GetTypeInfo(fullTypeName, assemblyFilePath)?.FieldType;
 	}
 
 	public static Type[] GetExportedTypes(Assembly reflectionOnlyAssembly)
@@ -188,7 +188,7 @@ public static class ReflectionOnlyHelper
 		{
 			return null;
 		}
-		if (reflectionTypeInfo.Properties.TryGetValue(propertyName, out var value))
+		if (reflectionTypeInfo.PropertyCache.TryGetValue(propertyName, out var value))
 		{
 			return value;
 		}
@@ -198,10 +198,10 @@ public static class ReflectionOnlyHelper
 			// The instance or static public lookup comes first. The explicit static lookup runs
 			// only when it finds nothing, which includes the case where GetPublicProperty
 			// swallowed an ambiguous match.
-			value = GetPublicProperty(reflectionTypeInfo.Type, propertyName);
+			value = GetPublicProperty(reflectionTypeInfo.FieldType, propertyName);
 			if (value == null)
 			{
-				value = GetStaticProperty(reflectionTypeInfo.Type, propertyName);
+				value = GetStaticProperty(reflectionTypeInfo.FieldType, propertyName);
 			}
 			if (value != null)
 			{
@@ -218,7 +218,7 @@ public static class ReflectionOnlyHelper
 			// Runs on every exit path after the type was found, including a failed lookup, so a
 			// missing property is cached as null. A later call then finds the key and returns null
 			// without searching again.
-			reflectionTypeInfo.Properties[propertyName] = value;
+			reflectionTypeInfo.PropertyCache[propertyName] = value;
 			AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= OnReflectionOnlyAssemblyResolve;
 		}
 		return null;

@@ -75,11 +75,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// The designer is set on the screen before base initialization so code that runs
 			// during base.Initialize can reach it.
 			Screen rootSource = (Screen)component;
-			rootSource.ScreenDesigner = this;
+			rootSource.ScreenRootDesigner = this;
 			base.Initialize(component);
 			// Required property values are set before the size is adjusted, since
 			// AdjustScreenSizeIfNeeded reads PopupScreen and the canvas size.
-			rootSource.SetRequiredPropertyValues();
+			rootSource.CreateScreen();
 			AdjustScreenSizeIfNeeded(rootSource.ScreenWindow);
 			
 			// The view service is registered through a callback, so the view is loaded only when
@@ -724,7 +724,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 				FrameworkElement firstElement = elementsToBeRendered.FirstOrDefault();
 				BitmapHelper.ForceControlRender(firstElement?.Parent as FrameworkElement);
 			}
-			return bitmapHelper.CreateBitmapSourceUsingVisualBrush(elementsToBeRendered, screenSize, new Size(width, height), true, null);
+			return bitmapHelper.CreateBitmapSourceUsingVisualBrush(elementsToBeRendered, screenSize, new Size(width, height), true);
 		}
 		
 		/// <summary>
@@ -749,7 +749,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			{
 				BitmapHelper bitmapHelper = new BitmapHelper();
 				Size desiredSize = new Size(this.ScreenWindow.ScreenSize.Width, this.ScreenWindow.ScreenSize.Height);
-				var bitmapBG = bitmapHelper.CreateBitmapSourceUsingBrush(this.ScreenWindow.Background, desiredSize, new Size(width, height), true);
+				var bitmapBG = bitmapHelper.CreateBitmapSourceUsingBrush(this.ScreenWindow.Background, desiredSize, new Size(width, height));
 				return bitmapHelper.ConvertBitmapSourceToBitmap(bitmapBG);
 			}
 		}

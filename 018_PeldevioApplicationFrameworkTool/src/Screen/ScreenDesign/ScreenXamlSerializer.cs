@@ -99,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             {
                 screenDesigner.Save(screen);
 
-                var xamlSerializer = new XamlSerializer(designerHost);
+                IXamlSerializer xamlSerializer = new XamlSerializer(designerHost);
                 xamlSerializer.UseNamespaces = true;
                 var wrapper = new List<FrameworkElement> { screen };
                 var xaml = xamlSerializer.Serialize(wrapper);
@@ -201,7 +201,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         {
             XmlDocument document = LoadDocument(reader);
 
-            var deserializer = new XamlSerializer(designerHost);
+            IXamlSerializer deserializer = new XamlSerializer(designerHost);
             deserializer.UseNamespaces = true;
 
             // Only the first deserialized element is used. If it is not a ScreenWindow, the result

@@ -4,7 +4,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// A group of screen objects: its bounds, the bounds it was designed with and the group that
     /// contains it.
     /// </summary>
-    public interface IGroup
+    public interface IGroup : ISubItemsBase
     {
         double Left { get; set; }
 
