@@ -38,5 +38,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// Controls complex-script text shaping for the layout.
     /// </summary>
     UniscribeModes UniscribeMode { get; }
+    /// <summary>
+    /// The layout runs on a 64-bit operating system.
+    /// </summary>
+    bool Supports64BitOs { get; }
   }
 }

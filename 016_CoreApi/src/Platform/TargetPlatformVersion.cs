@@ -23,5 +23,10 @@ namespace Core.Api.Platform
 
         PlatformVersion20012 = 7,
         PlatformVersion20013 = 8,
+
+        /// <summary>
+        /// A PC client device (64-bit operating system).
+        /// </summary>
+        ClientDevice = 9,
     }
 }

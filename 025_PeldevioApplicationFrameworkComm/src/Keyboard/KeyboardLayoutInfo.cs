@@ -26,10 +26,11 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
         private readonly IList<string> fontLinks;
         private readonly bool hasPasswordApi;
         private readonly UniscribeModes uniscribeMode;
+        private readonly bool supports64BitOs;
 
         internal KeyboardLayoutInfo(string filePath, Guid sipClassId, KeyboardHostType type, bool isNumeric, bool hasIME, bool ce6Only,
             bool ce6CabOnly, string hkl, bool isSystemDefault, IList<string> dependentFontFiles, IList<string> dependentFiles, IList<string> fontLinks,
-            bool hasPasswordApi, UniscribeModes uniscribeMode)
+            bool hasPasswordApi, UniscribeModes uniscribeMode, bool supports64BitOs)
         {
             this.filePath = filePath;
             this.name = Path.GetFileNameWithoutExtension(filePath);
@@ -46,6 +47,7 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
             this.keyboardHostType = type;
             this.hkl = hkl;
             this.uniscribeMode = uniscribeMode;
+            this.supports64BitOs = supports64BitOs;
         }
 
         #region IKeyboardLayoutInfo Members
@@ -124,6 +126,11 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
         UniscribeModes IKeyboardLayoutInfo.UniscribeMode
         {
             get { return UniscribeMode; }
+        }
+
+        bool IKeyboardLayoutInfo.Supports64BitOs
+        {
+            get { return supports64BitOs; }
         }
 
         #endregion
@@ -263,11 +270,21 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
                 }
             }
 
+            bool supports64BitOs = false;
+            var attribute10 = keyboardElement.Attribute("Supports64BitOs");
+            if (attribute10 != null)
+            {
+                if (!string.IsNullOrEmpty(attribute10.Value))
+                {
+                    supports64BitOs = bool.Parse(attribute10.Value);
+                }
+            }
+
             IList<string> dependentFontFiles = FindOtherFileDependenciesInElement(keyboardElement, "DependentFontFiles", "File");
             IList<string> dependentFiles = FindOtherFileDependenciesInElement(keyboardElement, "DependentFiles", "File");
             IList<string> fontLinks = FindOtherFileDependenciesInElement(keyboardElement, "FontLinks", "FontLink");
 
-            return new KeyboardLayoutInfo(filePath, sipClassId, keyboardHost, isNumeric, hasIme, ce6Only, ce6CabOnly, hkl, isSystemDefault, dependentFontFiles, dependentFiles, fontLinks, hasPasswordApi, uniscribeMode);
+            return new KeyboardLayoutInfo(filePath, sipClassId, keyboardHost, isNumeric, hasIme, ce6Only, ce6CabOnly, hkl, isSystemDefault, dependentFontFiles, dependentFiles, fontLinks, hasPasswordApi, uniscribeMode, supports64BitOs);
         }
 
         //  Finds the values of the named sub elements inside the named child elements of a given element.
