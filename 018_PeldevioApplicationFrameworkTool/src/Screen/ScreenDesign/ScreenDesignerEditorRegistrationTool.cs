@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             // Calls the base registration first so this tool only adds the XAML editor holder
             // feature on top of whatever access the base class already registers.
             base.RegisterFeatureAccess();
-            RegisterFeatureAccess(new XamlEditorHolderFeature());
+            RegisterFeatureAccess(new XamlEditorHolderFeature(false));
         }
 
         /// <summary>

@@ -6,6 +6,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 	/// </summary>
 	public class XamlEditor : global::System.Windows.Forms.UserControl
 	{
+		/// <summary>
+		/// The sort position of the XAML editor among the screen designer's editor tabs.
+		/// </summary>
+		internal const int EditorPosition = 1;
+
 		private readonly global::Core.Component.Api.Design.IPeldevioDesignerHost designerHost;
 		private readonly global::System.ComponentModel.Design.IComponentChangeService componentChangeService;
 		private readonly global::Peldevio.ApplicationFramework.Interfaces.ICommandManagerService commandManagerService;

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         /// </summary>
         /// <param name="serviceProvider">The service provider.</param>
         public XamlEditorHolder(IServiceProvider serviceProvider)
-            : base(typeof(XamlEditor), serviceProvider, XamlEditor.EditorPosition, TextsIde.XamlEditorDisplayName)
+            : base(typeof(XamlEditor), serviceProvider, nameof(XamlEditor), TextsIde.XamlEditorDisplayName)
         {
         }
 
@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             // stays active while the XAML text is being edited.
             ServiceProvider.GetService<ISelectionService>().SetSelectedComponents(null);
             // Input is acquired only after the selection has been cleared.
-            XamlEditor.AcquireUserInput();
+            XamlEditor.Activate();
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         {
             // Input is released first, and only then is multi-language turned back on when leaving
             // the XAML editor.
-            XamlEditor.RelinquishUserInput();
+            XamlEditor.Deactivate();
             ServiceProvider.GetService<IMultiLanguageDesignerService>().ActivateMultiLanguage();
         }
     }
