@@ -250,5 +250,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// The watchdog's time-out, used when EnableWatchDogSettings is set.
         /// </summary>
         int WatchDogTimeOut { get; set; }
+
+        /// <summary>
+        /// Whether the build reports the system settings this version no longer supports (set by
+        /// the project conversion, cleared when the user accepts the change).
+        /// </summary>
+        bool DoShowErrorUnsupportedSystemSettings { get; set; }
     }
 }

@@ -40,5 +40,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void CreateTemplateScreen();
 
         void CreateProjectTemplateScreen();
+
+        /// <summary>
+        /// Whether the screen is public (offered outside the project); the explorer's menu toggles it.
+        /// </summary>
+        bool IsPublic { get; set; }
     }
 }

@@ -227,5 +227,47 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("Controller", resourceCulture);
             }
         }
+        
+        public static string ProjectScreenTemplateAlreadyExists {
+            get {
+                return ResourceManager.GetString("ProjectScreenTemplateAlreadyExists", resourceCulture);
+            }
+        }
+        
+        public static string UnsupportedSystemSettings {
+            get {
+                return ResourceManager.GetString("UnsupportedSystemSettings", resourceCulture);
+            }
+        }
+        
+        public static string SystemSettingsNoLongerSupportedInThisVersion {
+            get {
+                return ResourceManager.GetString("SystemSettingsNoLongerSupportedInThisVersion", resourceCulture);
+            }
+        }
+        
+        public static string ForMoreInformationPleaseClickInTheLinkBelow {
+            get {
+                return ResourceManager.GetString("ForMoreInformationPleaseClickInTheLinkBelow", resourceCulture);
+            }
+        }
+        
+        public static string SystemSettings {
+            get {
+                return ResourceManager.GetString("SystemSettings", resourceCulture);
+            }
+        }
+        
+        public static string TopicB9C46624ADF8F5B8 {
+            get {
+                return ResourceManager.GetString("TopicB9C46624ADF8F5B8", resourceCulture);
+            }
+        }
+        
+        public static string ShowBuildErrorAboutUnsupportedSystemSettings {
+            get {
+                return ResourceManager.GetString("ShowBuildErrorAboutUnsupportedSystemSettings", resourceCulture);
+            }
+        }
     }
 }

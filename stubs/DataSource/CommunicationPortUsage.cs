@@ -11,6 +11,8 @@ namespace CommunicationPortUsage
         int[] AssignedTcpServerPorts { get; }
 
         int[] AssignedUdpServerPorts { get; }
+
+        bool SupportsDynamicSerialPortAssignment { get; }
     }
 
     /// <summary>

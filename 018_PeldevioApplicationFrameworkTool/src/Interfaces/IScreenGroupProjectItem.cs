@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         void MoveChildToParent(IProjectItem child);
         void MoveChildFromParentGroup(IProjectItem child);
-        void AddContextualCommands(IMenuCommand[] menuCommands);
+        void AddContextualCommands(params IMenuCommand[] menuCommands);
 
         string Name { get; }
     }

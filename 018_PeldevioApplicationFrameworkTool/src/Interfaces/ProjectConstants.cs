@@ -9,5 +9,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public const string COMPRESSED_PROJECT_EXTENSION = ".cofz";
 
         public const string OLD_PROJECT_EXTENSION = "OLD_PROJECT_EXTENSION";
+
+        // The transfer copier's client executable; no code shows its name.
+        public const string X3ClientExeName = "X3ClientExeName";
     }
 }

@@ -142,5 +142,26 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         private void ReplaceAliasIfRenamed()
         {
         }
+
+        private bool doShowErrorUnsupportedSystemSettings;
+
+        /// <summary>
+        /// Gets or sets whether the build reports the unsupported system settings; stored under
+        /// this name, which the system-settings conversion sets.
+        /// </summary>
+        public bool DoShowErrorUnsupportedSystemSettings
+        {
+            get => this.doShowErrorUnsupportedSystemSettings;
+            set
+            {
+                if (this.doShowErrorUnsupportedSystemSettings == value)
+                {
+                    return;
+                }
+
+                this.doShowErrorUnsupportedSystemSettings = value;
+                this.FireItemChanged();
+            }
+        }
     }
 }

@@ -23,6 +23,7 @@ using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.LoadOnDemand;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.TargetSupport;
 using Peldevio.ApplicationFramework.Tools.Transfer;
+using Peldevio.ApplicationFramework.Tools.TransferClient;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {

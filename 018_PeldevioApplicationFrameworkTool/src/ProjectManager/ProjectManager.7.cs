@@ -360,7 +360,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             // Items are closed in reverse dependency order, so an item is closed before the items
             // it references.
-            foreach (IProjectItem projectItem in projectItems.OrderByDependency(item => item.GetReferencedProjectItems(), item => item.Name, StringComparer.CurrentCultureIgnoreCase).Reverse().ToList())
+            foreach (IProjectItem projectItem in projectItems.OrderByDependency(item => item.Name, item => item.DependentUpon, StringComparer.CurrentCultureIgnoreCase).Reverse().ToList())
             {
                 projectItem.Close();
             }

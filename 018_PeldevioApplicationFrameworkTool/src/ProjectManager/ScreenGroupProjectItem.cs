@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         /// Adds the commands to the contetual menu.
         /// </summary>
         /// <param name="menuCommands">The set of commands to add to the ContextMenu</param>
-        public virtual void AddContextualCommands(IMenuCommand[] menuCommands)
+        public virtual void AddContextualCommands(params IMenuCommand[] menuCommands)
         {
             m_ContextualMenuCommands.AddRange(menuCommands);
         }

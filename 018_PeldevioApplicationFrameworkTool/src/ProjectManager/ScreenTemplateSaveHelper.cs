@@ -3,6 +3,7 @@ using Core.Api.Utilities;
 using Core.Component.Api.Design;
 using Core.Controls.Api.Attributes;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.ScreenTemplateBrowseControl;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Screen;

@@ -10,6 +10,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using Interfaces;
     using log4net;
     using Newtonsoft.Json;
+    using Peldevio.ApplicationFramework.Tools.TransferClient;
+    using TargetInfo = vNext.TransferCLI.Target;
 
     /// <summary>
     /// Base for copiers that hand a project to the separate transfer program by writing its

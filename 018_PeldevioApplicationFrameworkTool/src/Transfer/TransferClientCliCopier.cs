@@ -6,6 +6,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Transfer;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Tools.ProjectManager;
 
 namespace Peldevio.ApplicationFramework.Tools.Transfer
 {

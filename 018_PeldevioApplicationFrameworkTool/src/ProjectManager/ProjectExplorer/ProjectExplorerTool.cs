@@ -135,7 +135,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
                 return;
             }
 
-            projectCommands.AddScreenGroup(SelectedScreenGroup);
+            projectCommands.AddNewScreen(SelectedScreenGroup);
         }
 
 
@@ -145,7 +145,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
         // ReSharper disable once MemberCanBeProtected.Global
         protected virtual void AddScreenGroup(IScreenGroupProjectItem screenGroup)
         {
-            InvokeIfNameIsUnique(() => projectCommands.CreateScreenGroup(screenGroup), screenGroup.Name);
+            InvokeIfNameIsUnique(() => projectCommands.AddNewScreenGroup(screenGroup), screenGroup.Name);
         }
 
         private void InvokeIfNameIsUnique(System.Action action, string name)
@@ -172,7 +172,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
         /// </summary>
         protected virtual void AddScreenInGroup(IScreenGroupProjectItem screenGroup)
 		{
-			projectCommands.AddScreenGroup(screenGroup);
+			projectCommands.AddNewScreen(screenGroup);
         }
 
         /// <summary>

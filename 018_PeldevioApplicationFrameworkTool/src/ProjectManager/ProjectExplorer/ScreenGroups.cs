@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Collections;
@@ -60,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
             Remove(removed);
             // Unsubscribing stops a removed group from keeping this collection alive and
             // triggering sorts.
-            removed.ItemRenamed -= ScreenGroupRenamed;
+            ((IProjectTreeItem)removed).ItemRenamed -= ScreenGroupRenamed;
         }
 
         /// <summary>

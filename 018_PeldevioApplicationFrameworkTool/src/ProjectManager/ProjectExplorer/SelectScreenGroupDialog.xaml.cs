@@ -1,5 +1,6 @@
 using Peldevio.ApplicationFramework.Common.Dialogs;
 using Peldevio.ApplicationFramework.Interfaces;
+using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
 {

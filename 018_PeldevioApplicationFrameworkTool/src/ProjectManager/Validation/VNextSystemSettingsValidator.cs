@@ -70,9 +70,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation
         /// </summary>
         private static void ExtractDialogResultBasedOnButtonClicked(PropertyChangedEventArgs e, SettingNoLongerSupportedDialogViewModel settingNoLongerSupportedDialogViewModel, SettingNoLongerSupportedDialog settingNoLongerSupportedDialog)
         {
-            if (string.Equals(e.PropertyName, nameof(SettingNoLongerSupportedDialogViewModel.DialogResult)))
+            if (string.Equals(e.PropertyName, nameof(SettingNoLongerSupportedDialogViewModel.ResultState)))
             {
-                settingNoLongerSupportedDialog.DialogResult = settingNoLongerSupportedDialogViewModel.DialogResult;
+                settingNoLongerSupportedDialog.DialogResult = settingNoLongerSupportedDialogViewModel.ResultState;
             }
         }
 
@@ -90,14 +90,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.Validation
 
             // The handler must be attached before ShowWpfDialog, because the dialog blocks and the
             // result is set while it is open.
-            settingNoLongerSupportedDialogViewModel.PropertyChanged
+            ((INotifyPropertyChanged)settingNoLongerSupportedDialogViewModel).PropertyChanged
                 += (s, e)
                     => ExtractDialogResultBasedOnButtonClicked(e, settingNoLongerSupportedDialogViewModel, settingNoLongerSupportedDialog);
             messageBoxServiceIdeLazy.Value.ShowWpfDialog(settingNoLongerSupportedDialog);
 
             // When the user keeps the build error active, a compiler error is added and the
             // project flag stays as it was, so the dialog can appear again.
-            if (settingNoLongerSupportedDialogViewModel.IsBuildErrorActive)
+            if (!settingNoLongerSupportedDialogViewModel.IsBuildErrorSuppressed)
             {
 
                 errorListServiceLazy.Value.AddNewCompilerError(TextsIde.SystemSettingsNoLongerSupported, false);

@@ -12,6 +12,7 @@ using Core.Api.Service;
 using Core.Api.Feature;
 
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ContextMenu;
 

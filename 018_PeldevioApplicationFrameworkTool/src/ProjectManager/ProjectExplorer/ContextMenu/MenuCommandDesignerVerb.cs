@@ -36,6 +36,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
 		/// Type.GetType needs a name it can resolve, such as an assembly-qualified name; otherwise
 		/// it returns null.
 		/// </summary>
-		private void CmdExec() => projectCommands.OpenDesigner(Type.GetType(CommandName));
+		private void CmdExec() => projectCommands.AddNewDesigner(Type.GetType(CommandName));
 	}
 }

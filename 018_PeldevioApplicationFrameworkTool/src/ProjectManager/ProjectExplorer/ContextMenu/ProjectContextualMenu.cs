@@ -12,6 +12,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
 
 #endregion
 
@@ -56,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
 
             foreach (var verb in GetDesignersVerbs(project))
             {
-                menu.CreateMenuItem(verb.ResourceMenuDisplayValue, verb.Command);
+                menu.CreateMenuItem(verb.DesignerCommand, verb.Command);
             }
 
             menu.CreateSeparator();
@@ -100,13 +101,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
 
             // Sorted by display text, so the order follows the localized names rather than the
             // designer list.
-            return result.OrderBy(a => a.ResourceMenuDisplayValue).ToArray();
+            return result.OrderBy(a => a.DesignerCommand).ToArray();
         }
         internal void HandleMenuCommand(MenuCommandDesignerVerb verb)
         {
             // The verb carries only the assembly-qualified name, so the type is resolved again
             // here; AddNewDesigner may return null, in which case nothing is shown.
-            var newProjectItem = ProjectManager.AddNewDesigner(Type.GetType(verb.AssemblyQualifiedName), true);
+            var newProjectItem = ProjectManager.AddNewDesigner(Type.GetType(verb.CommandName), true);
             newProjectItem?.Show();
         }
 

@@ -109,7 +109,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
 		/// screen.
 		/// </summary>
 		private bool CanSaveAsProjectTemplateExecute(IProjectItem a) =>
-			a != null && featureSecurityServiceIde.Value.IsActivated<AdminProjectScreenTemplateFeature>();
+			a != null && featureSecurityServiceIde.Value.IsActivated<ProjectScreenTemplateFeature>();
 
 		private void AddScreenPublicMenu(MenuCommandBuilder builder, IScreenDesignerProjectItem projectItem)
 		{
@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
 
 		private void AddSaveAsProjectScreenTemplateMenu(MenuCommandBuilder builder)
 		{
-			if (!featureSecurityServiceIde.Value.IsActivated<AdminProjectScreenTemplateFeature>())
+			if (!featureSecurityServiceIde.Value.IsActivated<ProjectScreenTemplateFeature>())
 				return;
 
 			builder.CreateMenuItem(TextsIde.ScreenDesignerProjectItem_SaveScreenAsProjectScreenTemplate, SaveAsProjectScreenTemplateCommand);

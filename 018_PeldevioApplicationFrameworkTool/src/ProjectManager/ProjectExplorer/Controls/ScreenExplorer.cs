@@ -426,8 +426,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
             }
 
             // DoDragDrop blocks until the drop finishes, so the drop handlers run before
-            // DragEnded. The data is put under the cAllScreensText format, while the group
-            // selector handlers read DragDropTypeNames.ScreenViewText.
+            // DragEnded. The data is put under the cAllScreensText format, the one the group
+            // selector handlers read as DragDropTypeNames.ScreenViewText.
             DragDrop.DoDragDrop(
                 this.listBox, new DataObject(cAllScreensText, e.DraggedItem), DragDropEffects.Copy);
         }
