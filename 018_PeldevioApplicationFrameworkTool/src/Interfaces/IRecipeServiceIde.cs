@@ -6,5 +6,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IRecipeServiceIde
     {
         void CopyRecipe(IRecipe recipe);
+
+        void ShowImportRecipeDialogWindow(string recipeName);
+
+        void ShowExportRecipeDialogWindow();
     }
 }

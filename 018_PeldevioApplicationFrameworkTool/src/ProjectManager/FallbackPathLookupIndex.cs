@@ -171,7 +171,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 						Screen screen;
 						screen = ((IDesignerHost)((IScreenDesignerProjectItem)designerProjectItem).DesignerHost).RootComponent as Screen;
 						if (screen != null) {
-							return screen.abbr as T;
+							return screen.AliasConfiguration as T;
 						}
 					} else {
 						return designerProjectItem.ContainedObject as T;

@@ -472,7 +472,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             m_DesignerHost.AddService<IElementChangeService>(elementChangeService);
             m_DesignerHost.AddService<IElementChangeNotificationService>(elementChangeService);
-            Peldevio.ApplicationFramework.Tools.Screen.Alias.AliasServiceRegistrator.RegisterServices(m_DesignerHost);
+            Peldevio.ApplicationFramework.Tools.Screen.Alias.AliasServiceRegistrator.Register(m_DesignerHost);
         }
 
         protected override void OnProjectLoadedAndProjectItemLoaded()

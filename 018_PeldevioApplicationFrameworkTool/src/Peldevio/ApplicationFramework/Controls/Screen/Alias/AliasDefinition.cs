@@ -88,5 +88,20 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Alias
             : base(owner, typeof(AliasDefinition))
         {
         }
+
+        /// <summary>
+        /// The instance a screen uses when none of its own is named: one value per definition, each
+        /// following the definition's default. No code shows its name, so it stands as named.
+        /// </summary>
+        public AliasInstance CreateDefaultInstance()
+        {
+            var instance = new AliasInstance { Name = "DefaultInstance" };
+            foreach (AliasDefinition definition in this)
+            {
+                instance.Values.Add(new AliasValue { Name = definition.Name, Value = definition.DefaultValue, DefaultValue = definition.DefaultValue, IsDefault = true });
+            }
+
+            return instance;
+        }
     }
 }
