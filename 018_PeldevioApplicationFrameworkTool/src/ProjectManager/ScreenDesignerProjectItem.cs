@@ -1764,7 +1764,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         protected virtual void Save(string destinationPath, string fileName)
         {
-            m_RenderableControlResourcesHelper.Value.GenerateResources();
+            m_RenderableControlResourcesHelper.Value.CalculateTransparency();
 
             SaveScreenXaml(destinationPath, fileName);
         }

@@ -14,6 +14,7 @@ using static Peldevio.ApplicationFramework.Constants.CommandLineConstants;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Transfer;
+using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Texts = Peldevio.ApplicationFramework.Resources.Texts.CommandTextsIde;
 
 namespace Peldevio.ApplicationFramework.Tools.TransferClient
