@@ -6,6 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     using System.Xml.Linq;
     using global::Core.Utilities.Assertion;
     using Interfaces;
+    using Peldevio.ApplicationFramework.Tools.Extensions.Project;
 
     internal static class PreConversionParsing
     {
@@ -71,6 +72,54 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
 
             return featureDependencies;
+        }
+
+        /// <summary>
+        /// The upgrade assistant step that belongs to the product version the project XML was last
+        /// saved with: the step of the newest UnsupportedFeatureVersion version name (V3_5_1 is
+        /// 3.5.1, Sp3 counts as revision 3) not newer than that product version; 0 when the
+        /// document holds no product version or it is older than every named version.
+        /// </summary>
+        public static int GetProductVersionOfXmlDocument(XDocument projectXml)
+        {
+            Version productVersion = projectXml?.GetProductVersion();
+            if (productVersion is null)
+            {
+                return 0;
+            }
+
+            Version bestVersion = null;
+            int result = 0;
+            foreach (string name in Enum.GetNames(typeof(UnsupportedFeatureVersion)).Where(n => n.StartsWith("V", StringComparison.Ordinal)))
+            {
+                Version version = ParseVersionName(name);
+                if (version != null && version <= productVersion && (bestVersion == null || version > bestVersion))
+                {
+                    bestVersion = version;
+                    result = (int)Enum.Parse(typeof(UnsupportedFeatureVersion), name);
+                }
+            }
+
+            return result;
+        }
+
+        private static Version ParseVersionName(string name)
+        {
+            var numbers = new List<int> { 0, 0, 0, 0 };
+            string[] parts = name.Substring(1).Split('_');
+            for (int i = 0; i < parts.Length && i < 3; i++)
+            {
+                string part = parts[i];
+                bool isServicePack = part.StartsWith("Sp", StringComparison.OrdinalIgnoreCase);
+                if (!int.TryParse(isServicePack ? part.Substring(2) : part, out int number))
+                {
+                    return null;
+                }
+
+                numbers[isServicePack ? 3 : i] = number;
+            }
+
+            return new Version(numbers[0], numbers[1], numbers[2], numbers[3]);
         }
 
         private class PreConversion253ForwardFeatureDependency : IFeatureDependency

@@ -199,7 +199,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // This runs only after the feature check passes, so a project that fails the
                 // feature check is never converted. A false result stops the open without raising
                 // the failure event here.
-                if (!XmlConverterService.ConvertProjectIfNeeded(document, ref isProjectDirtyByConversion, targetInfo.IsBareMetalApp))
+                if (!XmlConverterService.ConvertProjectIfNeeded(document, ref isProjectDirtyByConversion, targetInfo.IsTargetDeprecated))
                     return null;
 
                 var isUpgradeAssistantVersionUpdated = XmlConverterService.UpgradeAssistantVersionIfNeeded(document, preConversionVersion);

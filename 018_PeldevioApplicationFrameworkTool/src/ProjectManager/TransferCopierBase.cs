@@ -194,5 +194,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             return uiConfig;
         }
+
+        // The target subfolder the transfer client CLI is copied to; no code shows its name.
+        protected const string TransferFolder = "TransferFolder";
     }
 }

@@ -7,6 +7,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Transfer;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
+using Peldevio.ApplicationFramework.Tools.TransferClient;
 
 namespace Peldevio.ApplicationFramework.Tools.Transfer
 {
@@ -54,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.Transfer
 			m_DirectoryHelper.CreateDirectory(transferClientCliTargetpath);
             CopyTransferClientCliExecutables(transferClientCliTargetpath, sourcePath);
 			//Generate transferargs file
-			CreateTransferArgsFile(transferClientCliTargetpath, includesX3Runtime: false, createChangeProject: false);
+			CreateTransferArgsFile(transferClientCliTargetpath, false, false);
 		}
 
         private void CopyTransferClientCliExecutables(string targetPath, string sourcePath)
