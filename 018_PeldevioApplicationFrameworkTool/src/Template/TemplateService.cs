@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.Template
     using Interfaces;
     using System.IO;
     using System.Windows;
+    using Peldevio.ApplicationFramework.Controls.Template;
     using System;
 
     #endregion

@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Tools.Template
     #region Using Directives
 
     using Brand;
+    using ScreenObjectDecorator;
     using Core.Api;
     using Core.Api.DI;
     using Core.Api.Tools;
