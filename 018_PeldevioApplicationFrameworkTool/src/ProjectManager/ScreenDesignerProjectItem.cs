@@ -472,7 +472,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             m_DesignerHost.AddService<IElementChangeService>(elementChangeService);
             m_DesignerHost.AddService<IElementChangeNotificationService>(elementChangeService);
-            Peldevio.ApplicationFramework.Tools.Screen.Alias.AliasServiceRegistrator.RegisterServices(m_DesignerHost);
+            Peldevio.ApplicationFramework.Tools.Screen.Alias.AliasServiceRegistrator.Register(m_DesignerHost);
         }
 
         protected override void OnProjectLoadedAndProjectItemLoaded()
@@ -1764,7 +1764,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         protected virtual void Save(string destinationPath, string fileName)
         {
-            m_RenderableControlResourcesHelper.Value.GenerateResources();
+            m_RenderableControlResourcesHelper.Value.CalculateTransparency();
 
             SaveScreenXaml(destinationPath, fileName);
         }
