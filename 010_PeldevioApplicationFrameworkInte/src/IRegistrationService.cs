@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Registers a product by writing the key to the registry.
         /// </summary>
         /// <param name="key"></param>
-        void RegisterProduct(string key);
+        LicenseResult RegisterProduct(string key);
 
         /// <summary>
         /// Returns true if the product is a demo
@@ -46,5 +46,20 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Returns true if Build is enabled otherwise false.
         /// </summary>
         bool IsBuildEnabled { get; }
+
+        /// <summary>
+        /// Returns true if the feature with the given id is registered.
+        /// </summary>
+        bool IsRegistered(int featureId);
+
+        /// <summary>
+        /// The product's licence status.
+        /// </summary>
+        LicenseResult ProductLicenseStatus { get; }
+
+        /// <summary>
+        /// The licence state as text (licensed, trial days left, trial expired).
+        /// </summary>
+        string LicenseInformation { get; }
     }
 }

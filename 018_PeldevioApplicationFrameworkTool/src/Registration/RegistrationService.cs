@@ -10,6 +10,7 @@ using System.Windows;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Tools.MessageBox;
 
+using Peldevio.ApplicationFramework.License.Api;
 using LicenseResult = Peldevio.ApplicationFramework.Interfaces.LicenseResult;
 using LicenseResultCommon = Peldevio.ApplicationFramework.License.Api.LicenseResult;
 
