@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Media;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -20,5 +21,16 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         // Translate multiple sentences / phrase in a single query as this could be faster for a few implementations.
         List<string> Translate(List<string> texts, string from, string to);
+
+        // What the translation dialog shows and stores of the chosen provider.
+        string UserKeyCaption { get; }
+
+        bool SecretIsUsed { get; }
+
+        string Url { get; }
+
+        ImageSource GetTranslationProviderImage();
+
+        void SaveKeyToRegistry();
     }
 }

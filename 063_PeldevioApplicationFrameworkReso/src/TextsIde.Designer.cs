@@ -1138,5 +1138,23 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("BuildingReferences", resourceCulture);
             }
         }
+        
+        public static string TranslationDialog_GoogleUserKey {
+            get {
+                return ResourceManager.GetString("TranslationDialog_GoogleUserKey", resourceCulture);
+            }
+        }
+        
+        public static string TranslationDialog_MicrosoftAzureKey {
+            get {
+                return ResourceManager.GetString("TranslationDialog_MicrosoftAzureKey", resourceCulture);
+            }
+        }
+        
+        public static string QuotaExceed {
+            get {
+                return ResourceManager.GetString("QuotaExceed", resourceCulture);
+            }
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
             RegestryKeyName = "GoogleTranslationKey";
             // The user key is read once at construction under RegestryKeyName. Later changes to
             // storage are not seen by this instance.
-            UserKey = UserKeyStorage.load(RegestryKeyName);
+            UserKey = UserKeyStorage.GetKey(RegestryKeyName);
             SecretIsUsed = false;
         }
 

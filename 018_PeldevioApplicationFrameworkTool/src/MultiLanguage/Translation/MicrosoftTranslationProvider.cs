@@ -33,7 +33,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
         public string AccessToken
         {
-            get { return "Bearer " + this.MicrosoftAccessToken.access_token; }
+            get { return "Bearer " + this.MicrosoftAccessToken.GetAccessToken().access_token; }
         }
 
         private AdmAuthentication MicrosoftAccessToken
@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
         private void LoadUserKeyFromFile()
         {
-            this.UserKey = UserKeyStorage.Load(this.RegestryKeyName);
+            this.UserKey = UserKeyStorage.GetKey(this.RegestryKeyName);
         }
 
         protected override string Translate(string text, string fromCulture, string toCulture)

@@ -264,12 +264,12 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
         {
             // The user key is always written; the secret is written only when the provider uses
             // one and names a value for it.
-            UserKeyStorage.WriteValue(RegestryKeyName, UserKey);
+            UserKeyStorage.SetKey(RegestryKeyName, UserKey);
             if (SecretIsUsed)
             {
                 if (!RegestrySecretName.IsNullOrEmpty())
                 {
-                    UserKeyStorage.WriteValue(RegestrySecretName, Secret);
+                    UserKeyStorage.SetKey(RegestrySecretName, Secret);
                 }
             }
         }
