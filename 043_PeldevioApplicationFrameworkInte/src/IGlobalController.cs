@@ -39,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// The predicate filters which tags are returned.
     /// </summary>
-    IEnumerable<T> GetAllTags<T>(TagsPredicate tagsPredicate) where T : ITag;
+    IEnumerable<T> GetAllTags<T>(TagsPredicate tagsPredicate = TagsPredicate.All) where T : ITag;
 
     IOwnedList<ITag> GlobalStructuredTags { get; }
 

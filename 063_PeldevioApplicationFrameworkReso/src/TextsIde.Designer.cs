@@ -1156,5 +1156,47 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("QuotaExceed", resourceCulture);
             }
         }
+        
+        public static string SynchIdValidation_ProblemText {
+            get {
+                return ResourceManager.GetString("SynchIdValidation_ProblemText", resourceCulture);
+            }
+        }
+        
+        public static string SynchIdValidation_ContactSupportText {
+            get {
+                return ResourceManager.GetString("SynchIdValidation_ContactSupportText", resourceCulture);
+            }
+        }
+        
+        public static string SynchIdValidation_HealProjectText {
+            get {
+                return ResourceManager.GetString("SynchIdValidation_HealProjectText", resourceCulture);
+            }
+        }
+        
+        public static string SynchIdValidation_DisclaimerText {
+            get {
+                return ResourceManager.GetString("SynchIdValidation_DisclaimerText", resourceCulture);
+            }
+        }
+        
+        public static string SynchIdValidation_PresenterText {
+            get {
+                return ResourceManager.GetString("SynchIdValidation_PresenterText", resourceCulture);
+            }
+        }
+        
+        public static string OnlyOtherTagsAlteredValidation_firstSentence {
+            get {
+                return ResourceManager.GetString("OnlyOtherTagsAlteredValidation_firstSentence", resourceCulture);
+            }
+        }
+        
+        public static string OnlyOtherTagsAlteredValidation_secondSentence {
+            get {
+                return ResourceManager.GetString("OnlyOtherTagsAlteredValidation_secondSentence", resourceCulture);
+            }
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Validation
             var tags = string.Join(", ", tagNames);
             var disclaimerText = Texts.TextsIde.SynchIdValidation_DisclaimerText;
             var presenterText = Texts.TextsIde.SynchIdValidation_PresenterText;
-            ErrorListService.AddNewCompilerError($"{problemText}. {contactSupportText}. {healProjectText}: {tags}. {disclaimerText}. {presenterText}.", isImportant: false);
+            ErrorListService.AddNewCompilerError($"{problemText}. {contactSupportText}. {healProjectText}: {tags}. {disclaimerText}. {presenterText}.", isWarning: false);
         }
     }
 }
