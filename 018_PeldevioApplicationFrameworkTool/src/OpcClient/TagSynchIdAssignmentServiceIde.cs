@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
@@ -28,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                                               IOpcUaServerServiceIde opcUaServerService)
         {
             // Asserts that the service is only constructed while in design mode.
-            Assertion.Assert.IsFalse(PeldevioDesignerProperties.IsInDesignMode is false, string.Empty);
+            Assert.IsFalse(PeldevioDesignerProperties.IsInDesignMode is false, string.Empty);
 
             // Created and loaded projects take the same path, so tags get ids in both cases.
             projectManager.ProjectCreated += this.HandleProjectCreated;
