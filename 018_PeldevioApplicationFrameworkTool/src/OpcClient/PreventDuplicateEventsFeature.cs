@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     public class PreventDuplicateEventsFeature : SecuredFeature
     {
         public PreventDuplicateEventsFeature()
-            : base(isEssential: false, isFeatureLicensed: true) { }
+            : base(false, true) { }
 
         /// <summary>
         /// Internal constant feature ID

@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaServer
         {
             if (!enabled)
                 return true;
-            var rootComponent = this.GetRootComponent(nameof(OpcUaServerProjectValidator)) as Peldevio.ApplicationFramework.Interfaces.OpcUaServer.IOpcUaServerRootComponent;
+            var rootComponent = this.GetRootComponent(typeof(OpcUaServerRootComponent).AssemblyQualifiedName) as Peldevio.ApplicationFramework.Interfaces.OpcUaServer.IOpcUaServerRootComponent;
             if (rootComponent == null)
                 return true;
             // With anonymous login allowed, an empty password is validated instead of the stored

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Features
 	/// </summary>
 	public class MultiLanguageTextIdEnableCheckboxFeature : Common.Features.Feature
 	{
-		public MultiLanguageTextIdEnableCheckboxFeature(bool isEnabled) : base(isVisible: true, isEnabled: isEnabled)
+		public MultiLanguageTextIdEnableCheckboxFeature(bool isEnabled) : base(false, isEnabled)
 		{ }
 	}
 
@@ -17,7 +17,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Features
 	public class MultiLanguageLanguageFeature : Common.Features.Feature
 	{
 		public MultiLanguageLanguageFeature(bool isEnabled)
-			: base(isVisible: true, isEnabled: isEnabled)
+			: base(false, isEnabled)
 		{
 		}
 	}
@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Features
 	public class MultiLanguageSystemTextsFeature : Common.Features.Feature
 	{
 		public MultiLanguageSystemTextsFeature(bool isEnabled)
-			: base(isVisible: true, isEnabled: isEnabled)
+			: base(false, isEnabled)
 		{
 		}
 	}
