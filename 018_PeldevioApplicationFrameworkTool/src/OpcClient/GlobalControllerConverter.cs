@@ -105,11 +105,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			{
 				using (IProgressTask progressTask = ServiceContainerCF.GetService<IInformationProgressService>().BeginTask(TextsIde.ConvertingProject, true, null, true))
 				{
-					// Tags must be converted first: UpdateReferences with External resolves every
+					// Tags must be converted first: UpdateReferences with GlobalDataItemIntroduced resolves every
 					// binding through the mapping filled here.
 					this.ConvertTags();
 					this.HideControllers();
-					this.UpdateReferences(BindingUpdateType.External);
+					this.UpdateReferences(BindingUpdateType.GlobalDataItemIntroduced);
 				}
 			}
 			catch (Exception exception)
@@ -142,10 +142,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			}
 			using (IProgressTask progressTask = ServiceContainerCF.GetService<IInformationProgressService>().BeginTask(TextsIde.UpdatingProject, true, null, true))
 			{
-				// The rename must happen before the update, because Internal lookups match tags by
+				// The rename must happen before the update, because GlobalDataItemFullNameChanged lookups match tags by
 				// their full name under the global controller.
 				designerProjectItem.Name = "Controller";
-				this.UpdateReferences(BindingUpdateType.Internal);
+				this.UpdateReferences(BindingUpdateType.GlobalDataItemFullNameChanged);
 			}
 		}
 
@@ -222,7 +222,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 							{
 								// Records which controller and local tag the global tag still
 								// reads through, keyed by controller name.
-								globalDataItem.DataItemNames[0].DataItemNames.Add(dataSourceContainer.Name, dataItem.Name);
+								globalDataItem.GlobalDataSubItems[0].DataItemNames.Add(dataSourceContainer.Name, dataItem.Name);
 							}
 							// Keyed by the local tag's FullName, which is what
 							// FindConvertedGlobalDataItem looks up. A repeated FullName makes Add
@@ -405,12 +405,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 		private IGlobalDataItem FindGlobalDataItem(string dataItemName)
 		{
 			BindingUpdateType bindingUpdateType = this._bindingUpdateType;
-			if (bindingUpdateType == BindingUpdateType.External)
+			if (bindingUpdateType == BindingUpdateType.GlobalDataItemIntroduced)
 			{
 				return this.FindConvertedGlobalDataItem(dataItemName);
 			}
 			// Any other update type finds nothing, so no reference is rewritten.
-			if (bindingUpdateType != BindingUpdateType.Internal)
+			if (bindingUpdateType != BindingUpdateType.GlobalDataItemFullNameChanged)
 			{
 				return null;
 			}

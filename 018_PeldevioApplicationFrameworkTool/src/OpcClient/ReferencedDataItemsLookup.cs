@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         {
             // Array elements are excluded so each array tag is counted once, through its own
             // sub-items.
-            var allGlobalDataItems = controller.GetAllTags<IGlobalDataItem>(PredicateImplementation.ExcludeArrayElements);
+            var allGlobalDataItems = controller.GetAllTags<IGlobalDataItem>(TagsPredicate.Base);
 
             IEnumerable<IGlobalDataSubItem> fromGlobalDataItems = allGlobalDataItems.SelectMany(globalDataItem => globalDataItem.GlobalDataSubItems);
             IEnumerable<IGlobalDataSubItem> fromStructuredTagInstances = FindDataItemReferences(controller);
