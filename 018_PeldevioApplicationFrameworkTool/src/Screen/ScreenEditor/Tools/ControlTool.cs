@@ -20,8 +20,6 @@ using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.PeldevioWindowsFormsHost;
 using Peldevio.ApplicationFramework.Controls.Symbol;
-using Peldevio.ApplicationFramework.Controls.Template;
-using Peldevio.ApplicationFramework.Controls.Template.Transformer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout;

@@ -11,8 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
     using Peldevio.ApplicationFramework.Controls.Layout;
     using Peldevio.ApplicationFramework.Tools.Screen;
     using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners;
-    using Peldevio.ComponentModel;
-    using Peldevio.Core.Controls.Api;
+    using Core.Controls.Api;
 
     [ControlMetadata(typeof(SelectTool),
                      DisplayName = "SelectTool",
