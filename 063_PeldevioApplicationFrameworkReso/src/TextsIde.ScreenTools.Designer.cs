@@ -53,5 +53,54 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("DecreaseFontSizeUndoText", resourceCulture);
             }
         }
+    
+        
+        public static string ScreenEditorCommands_Group {
+            get {
+                return ResourceManager.GetString("ScreenEditorCommands_Group", resourceCulture);
+            }
+        }
+        
+        public static string ScreenEditorCommands_Ungroup {
+            get {
+                return ResourceManager.GetString("ScreenEditorCommands_Ungroup", resourceCulture);
+            }
+        }
+        
+        public static string ScreenEditor_Distirbute {
+            get {
+                return ResourceManager.GetString("ScreenEditor_Distirbute", resourceCulture);
+            }
+        }
+        
+        public static string Common_Objects {
+            get {
+                return ResourceManager.GetString("Common_Objects", resourceCulture);
+            }
+        }
+        
+        public static string SaveVariation_SupportInfoText {
+            get {
+                return ResourceManager.GetString("SaveVariation_SupportInfoText", resourceCulture);
+            }
+        }
+        
+        public static string SaveVariation_Title {
+            get {
+                return ResourceManager.GetString("SaveVariation_Title", resourceCulture);
+            }
+        }
+        
+        public static string FailedObjectUnsupportedXaml {
+            get {
+                return ResourceManager.GetString("FailedObjectUnsupportedXaml", resourceCulture);
+            }
+        }
+        
+        public static string FailedToCreateControl {
+            get {
+                return ResourceManager.GetString("FailedToCreateControl", resourceCulture);
+            }
+        }
     }
 }

@@ -1084,5 +1084,10 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
 
             _ = componentCreator.DesignerHost.GetService(typeof(IEventBindingService)) as IEventBindingService;
         }
+        /// <summary>
+        /// Key of the initialization value that hands the additional files of pasted XAML to the
+        /// deserialization.
+        /// </summary>
+        public const string AdditionalFilesHintPath = "AdditionalFilesHintPath";
     }
 }

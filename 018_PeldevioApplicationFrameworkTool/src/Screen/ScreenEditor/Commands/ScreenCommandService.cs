@@ -216,7 +216,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands
             // The format painter is a tool, not an immediate edit. Running it switches the
             // designer to the formatting tool, which then applies the format to the next item the
             // user picks.
-            if (Execute(command, ApplicationCommands.FormatPainter, () => ActivateTool(typeof(Peldevio.ApplicationFramework.Interfaces.FormattingTool)), out isHandled))
+            if (Execute(command, ApplicationCommands.FormatPainter, () => ActivateTool(typeof(Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools.FormatPainterTool)), out isHandled))
             {
                 return;
             }
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands
             // throws InvalidCastException.
             if (Execute(command, ApplicationCommands.ToggleBold, () =>
             {
-                ChangeFontInfo(f => ((IFontManagerInfo)f).Bold = !((IFontManagerInfo)f).Bold, ApplicationCommands.ToggleBold.Resource);
+                ChangeFontInfo(f => ((IFontManagerInfo)f).Bold = !((IFontManagerInfo)f).Bold, ApplicationCommands.ToggleBold.Text);
             }, out isHandled))
             {
                 return;
@@ -243,7 +243,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands
 
             if (Execute(command, ApplicationCommands.ToggleItalic, () =>
             {
-                ChangeFontInfo(f => ((IFontManagerInfo)f).Italic = !((IFontManagerInfo)f).Italic, ApplicationCommands.ToggleItalic.Resource);
+                ChangeFontInfo(f => ((IFontManagerInfo)f).Italic = !((IFontManagerInfo)f).Italic, ApplicationCommands.ToggleItalic.Text);
             }, out isHandled))
             {
                 return;
@@ -251,7 +251,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Commands
 
             if (Execute(command, ApplicationCommands.ToggleUnderline, () =>
             {
-                ChangeFontInfo(f => ((IFontManagerInfo)f).Underline = !((IFontManagerInfo)f).Underline, ApplicationCommands.ToggleUnderline.Resource);
+                ChangeFontInfo(f => ((IFontManagerInfo)f).Underline = !((IFontManagerInfo)f).Underline, ApplicationCommands.ToggleUnderline.Text);
             }, out isHandled))
             {
                 return;

@@ -24,6 +24,7 @@ using Peldevio.ApplicationFramework.Controls.Bindings;
 using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.Screen.Design;
+using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Bindings;

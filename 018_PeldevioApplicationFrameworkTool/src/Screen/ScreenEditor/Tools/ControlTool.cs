@@ -16,6 +16,7 @@ using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Graphics.Controls;
 using Peldevio.ApplicationFramework.Common.Toolbox;
 using Peldevio.ApplicationFramework.Common.Xaml.Serializer;
+using Peldevio.ApplicationFramework.Common.Serialization;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.PeldevioWindowsFormsHost;
