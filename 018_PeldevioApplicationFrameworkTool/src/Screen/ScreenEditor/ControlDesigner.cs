@@ -452,7 +452,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
             get
             {
                 // The CF target does not support rotation, whatever the element type.
-                if(TargetService != null && TargetService.CurrentTarget.Id == TargetId.Cf)
+                if(TargetService != null && TargetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.CF)
                 {
                     return false;
                 }

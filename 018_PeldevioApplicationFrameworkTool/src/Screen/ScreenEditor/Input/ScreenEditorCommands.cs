@@ -493,7 +493,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
       {
          // The informational message appears only when the current target is NONE. The variation
          // is saved in either case.
-         if (TargetService.CurrentTarget.Id != TargetPlatform.NONE)
+         if (TargetService.CurrentTarget.Id != TargetPlatform.None)
          {
             return;
          }
@@ -765,7 +765,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
          // at an offset, since (-1, -1) gives no position.
          if (!screenDesignerView.PasteProperties(dataObject))
          {
-            screenDesignerView.AddContent(dataObject, SetElementPosition.Offset, new Point(-1.0, -1.0), true, string.Empty);
+            screenDesignerView.AddContent(dataObject, SetElementPositionEnum.PasteWithOffset, new Point(-1.0, -1.0), true, string.Empty);
          }
 
          return true;
@@ -779,7 +779,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
             return false;
          }
 
-         screenDesignerView.AddContent(dataObject, SetElementPosition.ByGivenPosition, newPosition, true, string.Empty);
+         screenDesignerView.AddContent(dataObject, SetElementPositionEnum.UseNewPosition, newPosition, true, string.Empty);
 
          return true;
       }

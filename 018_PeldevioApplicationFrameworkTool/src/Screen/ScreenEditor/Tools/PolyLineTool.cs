@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
             get
             {
                 ITargetService serviceSafe = ServiceContainerCF.GetServiceSafe<ITargetService>();
-                if (serviceSafe != null && serviceSafe.CurrentTarget.Id == TargetID.CE)
+                if (serviceSafe != null && serviceSafe.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.CE)
                     return true;
                 return false;
             }

@@ -742,7 +742,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
             {
                 // Symbol drops are added to the screen directly at the snapped drop point. Other
                 // data only records the start point.
-                ScreenDesignerView.AddContent(e.Data, SetElementPosition.DropPosition, m_StartPoint, true, TextsIde.Tool_AddControls);
+                ScreenDesignerView.AddContent(e.Data, SetElementPositionEnum.None, m_StartPoint, true, TextsIde.Tool_AddControls);
             }
             else
             {
