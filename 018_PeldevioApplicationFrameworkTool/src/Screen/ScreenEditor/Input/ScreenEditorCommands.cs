@@ -779,7 +779,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
             return false;
          }
 
-         screenDesignerView.AddContent(dataObject, SetElementPositionEnum.UseNewPosition, newPosition, true, string.Empty);
+         screenDesignerView.AddContent(dataObject, SetElementPositionEnum.None, newPosition, true, string.Empty);
 
          return true;
       }
