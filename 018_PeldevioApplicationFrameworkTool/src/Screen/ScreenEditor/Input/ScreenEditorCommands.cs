@@ -1639,12 +1639,12 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
 
       protected virtual void TextHorizontalAlignCommand(HorizontalAlignment horizontalAlignment, string undoDescription)
       {
-         GlobalCommandService.SetProperty(nameof(TextElementWrapper.HorizontalContentAlignment), horizontalAlignment, undoDescription);
+         GlobalCommandService.SetProperty(nameof(System.Windows.Controls.Control.HorizontalContentAlignment), horizontalAlignment, undoDescription);
       }
 
       protected virtual void TextVerticalAlignCommand(VerticalAlignment verticalAlignment, string undoDescription)
       {
-         GlobalCommandService.SetProperty(nameof(TextElementWrapper.VerticalContentAlignment), verticalAlignment, undoDescription);
+         GlobalCommandService.SetProperty(nameof(System.Windows.Controls.Control.VerticalContentAlignment), verticalAlignment, undoDescription);
       }
 
       protected virtual void PictureHorizontalAlignCommand(HorizontalAlignment horizontalAlignment, string undoDescription)

@@ -171,7 +171,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
 
         /// <summary>
         /// Same rule as the plain template item, gated instead on
-        /// AdminProjectScreenTemplateFeature.
+        /// ProjectScreenTemplateFeature.
         /// </summary>
         private static Visibility GetAdminProjectScreenTemplateVisibility()
         {
@@ -181,7 +181,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Menu
                 return Visibility.Collapsed;
             }
 
-            if(securityService.IsActivated<AdminProjectScreenTemplateFeature>())
+            if(securityService.IsActivated<ProjectScreenTemplateFeature>())
             {
                 return Visibility.Visible;
             }
