@@ -14,56 +14,80 @@ using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners;
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
 {
     /// <summary>
-    /// The screen editor control of a screen designer view: a scrollable, zoomable
-    /// <see cref="EditorControl"/> holding the element canvas (named parts PART_Client and
-    /// PART_Canvas), with a <see cref="GeneralAdorner"/> over it that takes the tools' mouse input.
-    /// Registers itself as the <see cref="IScreenEditor"/> service of its designer host.
+    /// The screen editor: the screen's element canvas inside an editor frame, scaled by the zoom
+    /// control below it and scrolled in a scroll viewer. An adorner over the frame takes the mouse
+    /// for the screen tools. The editor registers itself as the designer host's IScreenEditor.
     /// </summary>
     public class ScreenEditor : UserControl, IScreenEditor
     {
-        private const double ZoomStep = 1.25;
-        private const double MinZoom = 0.05;
-        private const double MaxZoom = 6.0;
+        /// <summary>
+        /// The zoom value that stands for 100 % (the zoom control shows a value times 20 as percent).
+        /// </summary>
+        private const double ZoomPerScale = 5;
 
-        private readonly IDesignerHost designerHost;
-        private readonly ScrollViewer scrollViewer;
-        private readonly Border terminalFrame;
-        private readonly EditorControl editorControl;
-        private readonly Canvas clientContainer;
-        private readonly ScaleTransform scaleTransform;
-        private readonly GeneralAdorner editorAdorner;
-        private Canvas canvas;
-        private ScreenWindow screenWindow;
+        /// <summary>
+        /// Thickness of the terminal frame drawn around the screen while the terminal is shown.
+        /// </summary>
+        private const double TerminalFrameThickness = 20;
+
+        private readonly IDesignerHost m_DesignerHost;
+        private readonly ScrollViewer m_ScrollViewer;
+        private readonly ZoomControl m_ZoomControl;
+        private readonly ScaleTransform m_ScaleTransform;
+        private readonly Border m_TerminalBorder;
+        private readonly EditorControl m_EditorControl;
+        private readonly Canvas m_ClientContainer;
+        private readonly AdornerDecorator m_AdornerDecorator;
+        private readonly GeneralAdorner m_EditorAdorner;
+        private ScreenWindow m_ScreenWindow;
 
         public ScreenEditor(IDesignerHost designerHost)
         {
-            this.designerHost = designerHost;
-            Focusable = true;
+            m_DesignerHost = designerHost;
 
-            canvas = new PeldevioElementCanvas();
-            clientContainer = new Canvas();
-            clientContainer.Children.Add(canvas);
-            // EditorControl finds its parts by name in its content.
-            var nameScope = new NameScope();
-            NameScope.SetNameScope(clientContainer, nameScope);
-            nameScope.RegisterName("PART_Client", clientContainer);
-            nameScope.RegisterName("PART_Canvas", canvas);
+            var canvas = new PeldevioElementCanvas();
+            m_ClientContainer = new Canvas();
+            m_ClientContainer.Children.Add(canvas);
 
-            editorControl = new EditorControl { Content = clientContainer, Template = CreateEditorTemplate() };
-            scaleTransform = new ScaleTransform(1.0, 1.0);
-            editorControl.LayoutTransform = scaleTransform;
+            // The editor frame finds its client container and canvas by these part names.
+            var clientRoot = new Grid();
+            NameScope.SetNameScope(clientRoot, new NameScope());
+            clientRoot.Children.Add(m_ClientContainer);
+            clientRoot.RegisterName("PART_Client", m_ClientContainer);
+            clientRoot.RegisterName("PART_Canvas", canvas);
 
-            terminalFrame = new Border { Child = editorControl, Margin = new Thickness(10), BorderBrush = Brushes.DimGray };
-            scrollViewer = new ScrollViewer
+            m_EditorControl = new EditorControl { Content = clientRoot };
+            m_AdornerDecorator = new AdornerDecorator { Child = m_EditorControl };
+            m_TerminalBorder = new Border
+            {
+                Child = m_AdornerDecorator,
+                BorderBrush = Brushes.DimGray,
+                BorderThickness = new Thickness(0),
+                HorizontalAlignment = HorizontalAlignment.Center,
+                VerticalAlignment = VerticalAlignment.Center
+            };
+
+            m_ScaleTransform = new ScaleTransform(1, 1);
+            m_TerminalBorder.LayoutTransform = m_ScaleTransform;
+
+            m_ScrollViewer = new ScrollViewer
             {
                 HorizontalScrollBarVisibility = ScrollBarVisibility.Auto,
                 VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
-                Content = terminalFrame
+                Content = m_TerminalBorder
             };
-            Content = scrollViewer;
 
-            editorAdorner = new GeneralAdorner(editorControl, designerHost);
-            editorControl.Loaded += OnEditorControlLoaded;
+            m_ZoomControl = new ZoomControl { ServiceProvider = designerHost, HorizontalAlignment = HorizontalAlignment.Right };
+            m_ZoomControl.ZoomChanged += OnZoomChanged;
+
+            var dockPanel = new DockPanel();
+            DockPanel.SetDock(m_ZoomControl, Dock.Bottom);
+            dockPanel.Children.Add(m_ZoomControl);
+            dockPanel.Children.Add(m_ScrollViewer);
+            Content = dockPanel;
+
+            m_EditorAdorner = new GeneralAdorner(m_EditorControl, designerHost);
+            m_AdornerDecorator.AdornerLayer.Add(m_EditorAdorner);
 
             var serviceContainer = designerHost as IServiceContainer;
             if (serviceContainer != null)
@@ -71,142 +95,114 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
                 serviceContainer.RemoveService(typeof(IScreenEditor));
                 serviceContainer.AddService(typeof(IScreenEditor), this);
             }
+
+            Focusable = true;
+            ApplyZoom(m_ZoomControl.Zoom);
         }
 
         /// <summary>
-        /// The screen shown in the editor; its size and title set the editor frame.
+        /// Gets or sets the screen being edited; its size becomes the size of the editor canvas.
         /// </summary>
         public ScreenWindow ScreenWindow
         {
-            get { return screenWindow; }
+            get { return m_ScreenWindow; }
             set
             {
-                screenWindow = value;
-                if (screenWindow == null)
+                m_ScreenWindow = value;
+                if (m_ScreenWindow == null)
                     return;
 
-                editorControl.Header = screenWindow.Title;
-                editorControl.Width = ScreenWidth;
-                editorControl.ClientHeight = ScreenHeight;
-                canvas.Width = ScreenWidth;
-                canvas.Height = ScreenHeight;
+                EditorCanvas.Width = m_ScreenWindow.Width;
+                EditorCanvas.Height = m_ScreenWindow.Height;
+                m_ClientContainer.Width = m_ScreenWindow.Width;
+                m_ClientContainer.Height = m_ScreenWindow.Height;
+                m_EditorControl.Width = m_ScreenWindow.Width;
+                m_EditorControl.ClientHeight = m_ScreenWindow.Height;
             }
         }
 
-        private static ControlTemplate CreateEditorTemplate()
-        {
-            var panel = new FrameworkElementFactory(typeof(DockPanel));
-            var header = new FrameworkElementFactory(typeof(ContentPresenter));
-            header.SetValue(ContentPresenter.ContentSourceProperty, "Header");
-            header.SetValue(DockPanel.DockProperty, Dock.Top);
-            panel.AppendChild(header);
-            panel.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
-            return new ControlTemplate(typeof(EditorControl)) { VisualTree = panel };
-        }
-
-        private void OnEditorControlLoaded(object sender, RoutedEventArgs e)
-        {
-            var layer = AdornerLayer.GetAdornerLayer(editorControl);
-            if (layer == null)
-                return;
-
-            var adorners = layer.GetAdorners(editorControl);
-            if (adorners == null || !adorners.Contains(editorAdorner))
-                layer.Add(editorAdorner);
-        }
-
-        #region IScreenEditor
+        #region IScreenEditor Members
 
         public void ZoomIn(Point point)
         {
-            SetZoom(GetActualZoom() * ZoomStep, point);
+            ZoomAround(point, m_ZoomControl.ZoomIn);
         }
 
         public void ZoomOut(Point point)
         {
-            SetZoom(GetActualZoom() / ZoomStep, point);
+            ZoomAround(point, m_ZoomControl.ZoomOut);
         }
 
         public double GetActualZoom()
         {
-            return scaleTransform.ScaleX;
-        }
-
-        private void SetZoom(double zoom, Point point)
-        {
-            zoom = Math.Max(MinZoom, Math.Min(MaxZoom, zoom));
-            double oldZoom = GetActualZoom();
-            scaleTransform.ScaleX = zoom;
-            scaleTransform.ScaleY = zoom;
-            scrollViewer.UpdateLayout();
-
-            // Keeps the canvas point under the given position where it was.
-            double ratio = zoom / oldZoom;
-            scrollViewer.ScrollToHorizontalOffset((scrollViewer.HorizontalOffset + point.X) * ratio - point.X);
-            scrollViewer.ScrollToVerticalOffset((scrollViewer.VerticalOffset + point.Y) * ratio - point.Y);
+            return m_ScaleTransform.ScaleX;
         }
 
         public void PanToPosition(Point startPosition, Point position)
         {
-            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - (position.X - startPosition.X));
-            scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset - (position.Y - startPosition.Y));
+            var offset = startPosition - position;
+            m_ScrollViewer.ScrollToHorizontalOffset(m_ScrollViewer.HorizontalOffset + offset.X);
+            m_ScrollViewer.ScrollToVerticalOffset(m_ScrollViewer.VerticalOffset + offset.Y);
         }
 
         public double GetZoomFactorFitToSceen()
         {
-            if (ScreenWidth <= 0 || ScreenHeight <= 0)
-                return 1.0;
+            double width = m_TerminalBorder.ActualWidth;
+            double height = m_TerminalBorder.ActualHeight;
+            if (width <= 0 || height <= 0 || m_ScrollViewer.ViewportWidth <= 0 || m_ScrollViewer.ViewportHeight <= 0)
+                return ZoomPerScale;
 
-            return Math.Min(scrollViewer.ViewportWidth / ScreenWidth, scrollViewer.ViewportHeight / ScreenHeight);
+            double scale = Math.Min(m_ScrollViewer.ViewportWidth / width, m_ScrollViewer.ViewportHeight / height);
+            return scale * ZoomPerScale;
         }
 
         public void ShowTerminal()
         {
-            terminalFrame.BorderThickness = new Thickness(20);
+            m_TerminalBorder.BorderThickness = new Thickness(TerminalFrameThickness);
         }
 
         public void HideTerminal()
         {
-            terminalFrame.BorderThickness = new Thickness(0);
+            m_TerminalBorder.BorderThickness = new Thickness(0);
         }
 
         public bool IsTerminalVisible
         {
-            get { return terminalFrame.BorderThickness.Left > 0; }
+            get { return m_TerminalBorder.BorderThickness.Left > 0; }
         }
 
         public double ScreenWidth
         {
-            get { return screenWindow != null ? screenWindow.ScreenSize.Width : canvas.Width; }
+            get { return EditorCanvas.Width; }
         }
 
         public double ScreenHeight
         {
-            get { return screenWindow != null ? screenWindow.ScreenSize.Height : canvas.Height; }
+            get { return EditorCanvas.Height; }
         }
 
         public string Xaml
         {
             get
             {
-                IXamlSerializer serializer = new XamlSerializer(designerHost);
-                return serializer.Serialize(AllCanvasChildren.ToList());
+                IXamlSerializer serializer = new XamlSerializer(m_DesignerHost);
+                return serializer.Serialize(new List<FrameworkElement> { EditorCanvas });
             }
         }
 
         public Adorner EditorAdorner
         {
-            get { return editorAdorner; }
+            get { return m_EditorAdorner; }
         }
 
         public Canvas EditorCanvas
         {
-            get { return canvas; }
+            get { return m_EditorControl.Canvas; }
         }
 
         public IEnumerable<FrameworkElement> AllCanvasChildren
         {
-            get { return canvas.Children.OfType<FrameworkElement>().ToList(); }
+            get { return EditorCanvas.Children.OfType<FrameworkElement>().ToList(); }
         }
 
         public void ClearElements()
@@ -214,12 +210,13 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
             RemoveElements(AllCanvasChildren.ToList());
         }
 
+        // Adding and removing tell the element change service, which creates and drops the elements' designers.
         public void AddElements(IList<FrameworkElement> elements)
         {
-            var notificationService = designerHost.GetService(typeof(IElementChangeNotificationService)) as IElementChangeNotificationService;
+            var notificationService = m_DesignerHost.GetService(typeof(IElementChangeNotificationService)) as IElementChangeNotificationService;
             foreach (var element in elements)
             {
-                canvas.Children.Add(element);
+                EditorCanvas.Children.Add(element);
                 if (notificationService != null)
                     notificationService.NotifyElementAdded(element);
             }
@@ -227,10 +224,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
 
         public void RemoveElements(IList<FrameworkElement> elements)
         {
-            var notificationService = designerHost.GetService(typeof(IElementChangeNotificationService)) as IElementChangeNotificationService;
+            var notificationService = m_DesignerHost.GetService(typeof(IElementChangeNotificationService)) as IElementChangeNotificationService;
             foreach (var element in elements)
             {
-                canvas.Children.Remove(element);
+                EditorCanvas.Children.Remove(element);
                 if (notificationService != null)
                     notificationService.NotifyElementRemoved(element);
             }
@@ -238,17 +235,38 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
 
         public Canvas DetachCanvas()
         {
-            clientContainer.Children.Remove(canvas);
-            return canvas;
+            return m_EditorControl.DetachCanvas();
         }
 
         public void ReattachCanvas(Canvas reattachableCanvas)
         {
-            canvas = reattachableCanvas;
-            if (!clientContainer.Children.Contains(canvas))
-                clientContainer.Children.Add(canvas);
+            // The frame re-adds its own canvas, which is the one DetachCanvas handed out.
+            m_EditorControl.AttachCanvas();
         }
 
         #endregion
+
+        private void ZoomAround(Point point, System.Action zoom)
+        {
+            // The point under the mouse keeps its place in the view while the scale changes.
+            Point inView = EditorCanvas.TranslatePoint(point, m_ScrollViewer);
+            zoom();
+            m_ScrollViewer.UpdateLayout();
+            Point afterZoom = EditorCanvas.TranslatePoint(point, m_ScrollViewer);
+            m_ScrollViewer.ScrollToHorizontalOffset(m_ScrollViewer.HorizontalOffset + afterZoom.X - inView.X);
+            m_ScrollViewer.ScrollToVerticalOffset(m_ScrollViewer.VerticalOffset + afterZoom.Y - inView.Y);
+        }
+
+        private void OnZoomChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            ApplyZoom(e.NewValue);
+        }
+
+        private void ApplyZoom(double zoom)
+        {
+            double scale = zoom / ZoomPerScale;
+            m_ScaleTransform.ScaleX = scale;
+            m_ScaleTransform.ScaleY = scale;
+        }
     }
 }

@@ -24,6 +24,7 @@ using Peldevio.ApplicationFramework.Controls.Bindings;
 using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.Screen.Design;
+using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Controls.Undo;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Bindings;
@@ -492,7 +493,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
       {
          // The informational message appears only when the current target is NONE. The variation
          // is saved in either case.
-         if (TargetService.CurrentTarget.Id != TargetPlatform.NONE)
+         if (TargetService.CurrentTarget.Id != TargetPlatform.None)
          {
             return;
          }
@@ -764,7 +765,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
          // at an offset, since (-1, -1) gives no position.
          if (!screenDesignerView.PasteProperties(dataObject))
          {
-            screenDesignerView.AddContent(dataObject, SetElementPosition.Offset, new Point(-1.0, -1.0), true, string.Empty);
+            screenDesignerView.AddContent(dataObject, SetElementPositionEnum.PasteWithOffset, new Point(-1.0, -1.0), true, string.Empty);
          }
 
          return true;
@@ -778,7 +779,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
             return false;
          }
 
-         screenDesignerView.AddContent(dataObject, SetElementPosition.ByGivenPosition, newPosition, true, string.Empty);
+         screenDesignerView.AddContent(dataObject, SetElementPositionEnum.None, newPosition, true, string.Empty);
 
          return true;
       }
@@ -1638,12 +1639,12 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Input
 
       protected virtual void TextHorizontalAlignCommand(HorizontalAlignment horizontalAlignment, string undoDescription)
       {
-         GlobalCommandService.SetProperty(nameof(TextElementWrapper.HorizontalContentAlignment), horizontalAlignment, undoDescription);
+         GlobalCommandService.SetProperty(nameof(System.Windows.Controls.Control.HorizontalContentAlignment), horizontalAlignment, undoDescription);
       }
 
       protected virtual void TextVerticalAlignCommand(VerticalAlignment verticalAlignment, string undoDescription)
       {
-         GlobalCommandService.SetProperty(nameof(TextElementWrapper.VerticalContentAlignment), verticalAlignment, undoDescription);
+         GlobalCommandService.SetProperty(nameof(System.Windows.Controls.Control.VerticalContentAlignment), verticalAlignment, undoDescription);
       }
 
       protected virtual void PictureHorizontalAlignCommand(HorizontalAlignment horizontalAlignment, string undoDescription)

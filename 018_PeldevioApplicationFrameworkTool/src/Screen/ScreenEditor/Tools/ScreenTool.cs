@@ -11,29 +11,19 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Controls.WpfPropertyGrid.Controls;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Component.Api.Design;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Core.Common.Controls.WpfPropertyGrid.EditorHandling;
-using Peldevio.ApplicationFramework.Controls.Adorners;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.CFPropertyGrid.TypeEditors;
 using Peldevio.ApplicationFramework.Tools.Properties;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap;
 using Peldevio.ApplicationFramework.Tools.Symbol;
-using Peldevio.ApplicationFramework.Tools.ToolboxItems;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Controls;
-using Peldevio.ApplicationFramework.Controls.Template;
-using Peldevio.ApplicationFramework.Controls.UIEditor;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Undo;
-using Peldevio.ApplicationFramework.Tools.Undo.Factories;
-using Core.Common.Controls.WpfPropertyGrid.TypeEditors;
 using System.ComponentModel;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
@@ -752,7 +742,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
             {
                 // Symbol drops are added to the screen directly at the snapped drop point. Other
                 // data only records the start point.
-                ScreenDesignerView.AddContent(e.Data, SetElementPosition.DropPosition, m_StartPoint, true, TextsIde.Tool_AddControls);
+                ScreenDesignerView.AddContent(e.Data, SetElementPositionEnum.None, m_StartPoint, true, TextsIde.Tool_AddControls);
             }
             else
             {
