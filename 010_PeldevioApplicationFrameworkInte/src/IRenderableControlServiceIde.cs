@@ -21,5 +21,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// unspecified.
         /// </summary>
         bool TryGetLastModifiedDate(string filePath, out DateTime lastModifiedDate);
+
+        /// <summary>
+        /// The archive the files are kept in.
+        /// </summary>
+        string ZipFilePath { get; }
+
+        /// <summary>
+        /// The last-modified date of every entry, keyed by file name.
+        /// </summary>
+        Dictionary<string, DateTime> GetLastModified();
     }
 }

@@ -175,5 +175,8 @@ namespace Peldevio.ApplicationFramework.Tools.RenderableControl
         void IRenderableControlServiceIde.RemoveUnusedFilesInZip(IList<string> usedFilePaths) => RemoveUnusedFilesInZip(usedFilePaths);
 
         Dictionary<string, DateTime> IRenderableControlServiceIde.GetLastModified() => GetLastModified();
+
+        // Entries are dated by file name alone, as they are stored.
+        bool IRenderableControlServiceIde.TryGetLastModifiedDate(string filePath, out DateTime lastModifiedDate) => GetLastModified().TryGetValue(Path.GetFileName(filePath), out lastModifiedDate);
     }
 }

@@ -20,6 +20,14 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             get { return MergeUiTextsIde.ImportLocationScene_TemplateProjectItemName; }
         }
 
+        /// <summary>
+        /// A template project stands for no terminal.
+        /// </summary>
+        public ITerminal Terminal
+        {
+            get { return null; }
+        }
+
         #endregion
     }
 }
