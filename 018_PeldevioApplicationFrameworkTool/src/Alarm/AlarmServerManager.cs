@@ -535,5 +535,37 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         private IImportExportOptions AlarmVisualization => _alarmVisualization ?? (_alarmVisualization = _fileSettingsService.Value.LoadUserSettings<AlarmExportOptions>());
 
         private IImportExportOptions AlarmBrowser => _alarmBrowser ?? (_alarmBrowser = _fileSettingsService.Value.LoadUserSettings<AlarmImportOptions>());
+
+        /// <summary>
+        /// Cuts the selected alarm objects through the designer's own cut command.
+        /// </summary>
+        internal void Cut()
+        {
+            InvokeDesignerCommand(StandardCommands.Cut);
+        }
+
+        /// <summary>
+        /// Pastes the clipboard's alarm objects through the designer's own paste command.
+        /// </summary>
+        internal void Paste()
+        {
+            InvokeDesignerCommand(StandardCommands.Paste);
+        }
+
+        private void InvokeDesignerCommand(CommandID command)
+        {
+            var menuCommandService = (IMenuCommandService)DesignerHost.GetService(typeof(IMenuCommandService));
+            menuCommandService?.GlobalInvoke(command);
+        }
+
+        /// <summary>
+        /// A new alarm item of the group, named as the group's items are, that starts disabled.
+        /// </summary>
+        internal object AddDisabledAlarmPrefix(IAlarmGroup group)
+        {
+            var alarmItem = CreateAlarmItem(group);
+            ((IAlarmItem)alarmItem).IsEnabledItem = false;
+            return alarmItem;
+        }
     }
 }
