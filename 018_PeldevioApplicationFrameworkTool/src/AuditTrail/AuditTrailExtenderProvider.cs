@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             // The class name is built from the tag name, so two tags with the same name would
             // produce clashing class declarations.
             var codeTypeDeclaration
-                = new CodeTypeDeclaration($"{CodeGenerationConstants.AuditTrailDescriptionsClass}{dataItemName}");
+                = new CodeTypeDeclaration($"{StringConstants.AuditTrailDescriptionsClassNamePrefix}{dataItemName}");
             codeTypeDeclaration.BaseTypes.Add(typeof(IAuditTrailDescriptions));
 
             var codeAttributeArgument =
@@ -117,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             codeTypeDeclaration.CustomAttributes.Add(editorBrowsableAttribute);
 
             var codeMemberMethod = new CodeMemberMethod();
-            codeMemberMethod.Name = CodeGenerationConstants.GetDescriptionMethodName;
+            codeMemberMethod.Name = nameof(IAuditTrailDescriptions.GetDescription);
             codeMemberMethod.ReturnType = new CodeTypeReference(typeof(string));
             codeMemberMethod.Attributes = MemberAttributes.Public | MemberAttributes.Final;
             codeMemberMethod.Parameters.Add(new CodeParameterDeclarationExpression(typeof(double), "value"));
@@ -127,7 +127,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             var ifStatementCondition = new CodeVariableReferenceExpression("value");
             var returnStatement = new CodeMethodReturnStatement();
 
-            // A single interval whose start and end are both "..." means one fixed text for every
+            // A single interval from 0 to 1, as the description page stores static text, means one fixed text for every
             // value, so no range checks are emitted.
             if (!ContainsOnlyStaticDescription(stringIntervals))
             {
@@ -156,24 +156,23 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             CodeBinaryOperatorExpression ifCondition = null;
             var startPrimitive = new CodePrimitiveExpression(stringInterval.Start);
 
-            // A zero-width interval returns its text for every value below Start; its upper bound
-            // is not checked.
+            // A zero-width interval returns its text for its one value.
             if (stringInterval.Start == stringInterval.End)
             {
                 ifCondition = new CodeBinaryOperatorExpression(variableReferenceExpression,
-                    CodeBinaryOperatorType.LessThan, startPrimitive);
+                    CodeBinaryOperatorType.ValueEquality, startPrimitive);
             }
             else
             {
                 var endPrimitive = new CodePrimitiveExpression(stringInterval.End);
                 var startIfCondition = new CodeBinaryOperatorExpression(variableReferenceExpression,
-                    CodeBinaryOperatorType.LessThan, startPrimitive);
+                    CodeBinaryOperatorType.GreaterThanOrEqual, startPrimitive);
                 var endIfCondition = new CodeBinaryOperatorExpression(variableReferenceExpression,
-                    CodeBinaryOperatorType.GreaterThan, endPrimitive);
+                    CodeBinaryOperatorType.LessThanOrEqual, endPrimitive);
 
-                // The condition matches values outside [Start, End], e.g. Start 10 and End 20
-                // returns for 5 or 25 but not for 15.
-                ifCondition = new CodeBinaryOperatorExpression(startIfCondition, CodeBinaryOperatorType.BooleanOr, endIfCondition);
+                // The condition matches values inside [Start, End], as the runtime's interval
+                // mapper finds an interval: Start 10 and End 20 returns for 15 but not for 5 or 25.
+                ifCondition = new CodeBinaryOperatorExpression(startIfCondition, CodeBinaryOperatorType.BooleanAnd, endIfCondition);
             }
 
             var codeConditionStatement = new CodeConditionStatement(ifCondition);
@@ -196,8 +195,8 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
         public static bool ContainsOnlyStaticDescription(List<StringInterval> stringIntervals)
         {
             if (stringIntervals.Count == 1
-                && stringIntervals[0].Start == "..."
-                && stringIntervals[0].End == "...")
+                && stringIntervals[0].Start == 0
+                && stringIntervals[0].End == 1)
             {
                 return true;
             }
