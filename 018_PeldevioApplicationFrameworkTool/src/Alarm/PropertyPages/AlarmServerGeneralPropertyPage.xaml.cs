@@ -129,11 +129,11 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages
             AlarmServerAlarmEventsState summaryAlarmComponentMode = _alarmServer.SummaryAlarmComponentMode;
             // A flag counts as set only when all of its bits are present in the mode, which is the
             // reverse of how UpdateSummaryAlarmComponentMode writes them.
-            m_ChkActive.IsChecked = ((int)AlarmServerAlarmEventsState.ActiveAlarm == ((int)summaryAlarmComponentMode & (int)AlarmServerAlarmEventsState.ActiveAlarm));
-            m_ChkInactive.IsChecked = ((int)AlarmServerAlarmEventsState.InactiveAlarm == ((int)summaryAlarmComponentMode & (int)AlarmServerAlarmEventsState.InactiveAlarm));
-            m_ChkAcknowledged.IsChecked = ((int)AlarmServerAlarmEventsState.AcknowledgeAlarm == ((int)summaryAlarmComponentMode & (int)AlarmServerAlarmEventsState.AcknowledgeAlarm));
-            m_RadioButtonShowFirst.IsChecked = (_alarmServer.StoreType == StoreTypes.First);
-            m_RadioButtonShowLast.IsChecked = (_alarmServer.StoreType == StoreTypes.Last);
+            m_ChkActive.IsChecked = ((int)AlarmServerAlarmEventsState.Active == ((int)summaryAlarmComponentMode & (int)AlarmServerAlarmEventsState.Active));
+            m_ChkInactive.IsChecked = ((int)AlarmServerAlarmEventsState.Inactive == ((int)summaryAlarmComponentMode & (int)AlarmServerAlarmEventsState.Inactive));
+            m_ChkAcknowledged.IsChecked = ((int)AlarmServerAlarmEventsState.Acknowledged == ((int)summaryAlarmComponentMode & (int)AlarmServerAlarmEventsState.Acknowledged));
+            m_RadioButtonShowFirst.IsChecked = (_alarmServer.StoreType == StoreTypes.StoreFirst);
+            m_RadioButtonShowLast.IsChecked = (_alarmServer.StoreType == StoreTypes.StoreLast);
         }
 
         public override void Apply()
@@ -165,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages
 
                 // Any state other than Last being checked, including neither radio button, is
                 // stored as First.
-                _alarmServer.StoreType = m_RadioButtonShowLast.IsChecked == true ? StoreTypes.Last : StoreTypes.First;
+                _alarmServer.StoreType = m_RadioButtonShowLast.IsChecked == true ? StoreTypes.StoreLast : StoreTypes.StoreFirst;
             }
 
             UpdateSummaryAlarmComponentMode();
@@ -228,9 +228,9 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages
             // SummaryAlarmComponentMode are preserved. For example, if the mode holds ActiveAlarm
             // plus an unrelated bit and only Inactive is checked, the result is InactiveAlarm plus
             // that same unrelated bit.
-            mode = m_ChkActive.IsChecked.Value ? (mode | AlarmServerAlarmEventsState.ActiveAlarm) : mode & (~AlarmServerAlarmEventsState.ActiveAlarm);
-            mode = m_ChkInactive.IsChecked.Value ? (mode | AlarmServerAlarmEventsState.InactiveAlarm) : mode & (~AlarmServerAlarmEventsState.InactiveAlarm);
-            mode = m_ChkAcknowledged.IsChecked.Value ? (mode | AlarmServerAlarmEventsState.AcknowledgeAlarm) : mode & (~AlarmServerAlarmEventsState.AcknowledgeAlarm);
+            mode = m_ChkActive.IsChecked.Value ? (mode | AlarmServerAlarmEventsState.Active) : mode & (~AlarmServerAlarmEventsState.Active);
+            mode = m_ChkInactive.IsChecked.Value ? (mode | AlarmServerAlarmEventsState.Inactive) : mode & (~AlarmServerAlarmEventsState.Inactive);
+            mode = m_ChkAcknowledged.IsChecked.Value ? (mode | AlarmServerAlarmEventsState.Acknowledged) : mode & (~AlarmServerAlarmEventsState.Acknowledged);
 
             _alarmServer.SummaryAlarmComponentMode = mode;
         }
