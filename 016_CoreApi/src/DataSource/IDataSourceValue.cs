@@ -132,7 +132,11 @@ namespace Core.Api.DataSource {
     /// <summary>
     /// Changes of the value are watched (with Read).
     /// </summary>
-    Monitored = 0x200
+    Monitored = 0x200,
+    /// <summary>
+    /// The access level the OPC server browser gives the tags it imports (its own value: no code shows it as another).
+    /// </summary>
+    ScMonitor = 0x400
   }
 
   /// <summary>

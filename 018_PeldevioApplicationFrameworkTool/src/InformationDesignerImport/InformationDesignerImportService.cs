@@ -223,7 +223,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
                 if (showMessageOnErrors)
                 {
                     messageBozServiceCf.Value.Show(string.Format(TextsIde.FailedToImportFileNoSupportForPanel, inputFileName, ex.PanelName), TextsIde.ErrorImportingFile,
-                        MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.OK);
+                        PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
                 }                    
                 // CleanUp is only reached if the ConverterBase was already created; failures
                 // during parsing leave screensConverter null and skip it.
@@ -236,7 +236,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
                 if (showMessageOnErrors)
                 {
                     messageBozServiceCf.Value.Show(string.Format(TextsIde.FailedToImportFile, inputFileName), TextsIde.ErrorImportingFile, 
-                        MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.OK);
+                        PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
                 }                    
                 screensConverter?.CleanUp();
             }
@@ -346,7 +346,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
             // leaves the previous options and stops the import.
             if (importOptionsViewModel.DialogResult == true)
             {
-                importOptionsViewModel.SaveOptions();
+                importOptionsViewModel.Save();
 
                 // Continue with import
                 return true;
@@ -365,7 +365,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
                 AllOptions = true
             };
 
-            importOptionsViewModel.SaveOptions();
+            importOptionsViewModel.Save();
         }
 
         private IDictionary<int, int> GetColorMap(string projectFileName)

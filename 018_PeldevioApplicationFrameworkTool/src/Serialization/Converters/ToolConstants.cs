@@ -14,5 +14,20 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// The project element's attribute that holds the project name.
         /// </summary>
         public const string ProjectAttributeName = nameof(ProjectAttributeName);
+
+        /// <summary>
+        /// The namespace of the screen type (the full name XamlConverter.ScreenTypeName holds).
+        /// </summary>
+        public const string ScreenNamespace = "Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign";
+
+        /// <summary>
+        /// The assembly of the screen type, the tools assembly the element canvas converter names.
+        /// </summary>
+        public const string ScreenAssemblyName = "ToolsIde";
+
+        /// <summary>
+        /// The screen type's name.
+        /// </summary>
+        public const string ScreenTypeName = "Screen";
     }
 }

@@ -14,6 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         private const string ScreenNamespace = "Peldevio.ApplicationFramework.Controls.Screen";
         private const string ControlsPrefix = "Controls";
         private const string Background = "Background";
+        private static readonly XNamespace control = XamlNamespaces.X;
 
         protected override bool ConvertXaml(XDocument document)
         {

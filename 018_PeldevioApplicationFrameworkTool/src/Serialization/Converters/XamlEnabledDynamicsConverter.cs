@@ -19,10 +19,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // when the file is loaded.
             var namespacePrefix = CreateNamespace(document, typeof(Peldevio.ApplicationFramework.Controls.EnabledProperties).Namespace, typeof(Peldevio.ApplicationFramework.Controls.EnabledProperties).Assembly.GetName().Name, "basic");
 
-            var standardPropertyName = $"{nameof(Peldevio.ApplicationFramework.Controls.EnabledProperties)}.{Peldevio.ApplicationFramework.Controls.EnabledProperties.PerformEnableEvaluationProperty.Name}";
+            var standardPropertyName = $"{nameof(Peldevio.ApplicationFramework.Controls.EnabledProperties)}.{Peldevio.ApplicationFramework.Controls.EnabledProperties.EnabledDynamicsValueProperty.Name}";
 
             // The property element is renamed to the attached property "EnabledProperties." plus
-            // the registered name of PerformEnableEvaluationProperty. Its contents, including the
+            // the registered name of EnabledDynamicsValueProperty. Its contents, including the
             // binding, are kept.
             convertedElement.PropertyWithDynamics.Name = namespacePrefix + standardPropertyName;
         }

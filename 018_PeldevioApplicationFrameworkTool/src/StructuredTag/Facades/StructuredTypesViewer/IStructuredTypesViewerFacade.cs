@@ -32,5 +32,30 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTy
         /// Occurs when applying the filter.
         /// </summary>
         event EventHandler ApplyFilter;
+
+        /// <summary>
+        /// Gets every type as an entity.
+        /// </summary>
+        IEnumerable<ITypeEntity> GetAllTypes();
+
+        /// <summary>
+        /// Gets the type the reference names.
+        /// </summary>
+        ITypeEntity GetTypeByTypeName(ITypeReference type);
+
+        /// <summary>
+        /// Checks that no tag uses the type.
+        /// </summary>
+        bool IsTypeNotUsed(string typeName);
+
+        /// <summary>
+        /// Removes the type.
+        /// </summary>
+        void Remove(string typeName);
+
+        /// <summary>
+        /// Occurs when the type list changes.
+        /// </summary>
+        event EventHandler TypeListChanged;
     }
 }

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTypesViewer.Private
 {
-    class StructuredTypesViewerFacade : IStructuredTypesViewerFacade
+    partial class StructuredTypesViewerFacade : IStructuredTypesViewerFacade
     {
         private readonly IStructuredTypeService typeService;
         private readonly IStructuredTagService tagService;
