@@ -3,6 +3,7 @@ using System.Xml.Linq;
 using Core.Api.Utilities;
 using Core.Api.Service;
 using Core.Api.Feature;
+using Peldevio.ApplicationFramework.Tools.Storage.Features;
 
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {

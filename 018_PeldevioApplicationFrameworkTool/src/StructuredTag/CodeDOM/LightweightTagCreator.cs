@@ -4,7 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Core.Api.CrossReference;
 using Core.Api.DataSource;
-using Core.Utilities;
+using Assertion = Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Common.Extensions.Generics;
 using Peldevio.ApplicationFramework.Common.Utilities;

@@ -3,6 +3,8 @@ using System.Xml;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using Controls = Peldevio.ApplicationFramework.Controls;
+
     /// <summary>
     /// Maps legacy ASCII text fields to numeric text boxes fixed to a character limit and a string
     /// tag connection.
@@ -76,10 +78,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
 #region Connect new datatagItem
 
-            // An empty or null result leaves the control without a binding.
+            // An empty or null result leaves the control without a binding. The tag was renamed or
+            // copied above, so the binding makes no further copy.
             if (!string.IsNullOrEmpty(newDataItem))
             {
-                ConversionHelper.SetDataItemBinding(newDataItem, this.ConvertedObject);
+                ConversionHelper.SetDataItemBinding(newDataItem, this.ConvertedObject, false);
             }
 
 #endregion

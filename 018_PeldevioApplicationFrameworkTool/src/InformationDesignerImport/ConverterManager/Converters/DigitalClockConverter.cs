@@ -3,6 +3,8 @@ using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using Controls = Peldevio.ApplicationFramework.Controls;
+
     /// <summary>
     /// Maps legacy digital clocks to clock controls that always show seconds.
     /// </summary>

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views
 			{
 				if (e.NewValue is DialogBaseViewModel viewModel)
 				{
-					viewModel.PropertyChanged += (s, args) => CloseWhenClosed(window, viewModel, args);
+					((INotifyPropertyChanged)viewModel).PropertyChanged += (s, args) => CloseWhenClosed(window, viewModel, args);
 				}
 			};
 			return buttons;
