@@ -53,6 +53,16 @@ namespace OpcCom
             }
             return result;
         }
+
+        /// <summary>The server's items lie flat under its root: browsing the root lists them all, any other branch nothing.</summary>
+        public BrowseElement[] Browse(ItemIdentifier itemID, BrowseFilters filters, out BrowsePosition position)
+        {
+            position = null;
+            if (itemID != null && !string.IsNullOrEmpty(itemID.ItemName))
+                return new BrowseElement[0];
+            lock (items)
+                return items.Keys.OrderBy(n => n, StringComparer.Ordinal).Select(n => new BrowseElement { Name = n, ItemName = n, IsItem = true }).ToArray();
+        }
     }
 
     /// <summary>Creates servers: hands out the in-process server registered under the URL's host and ProgId.</summary>

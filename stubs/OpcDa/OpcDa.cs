@@ -1,4 +1,4 @@
-// Stand-in for the OPC classic .NET API's namespace Opc.Da (IServer, Server, PropertyID, ItemProperty, ItemPropertyCollection).
+// Stand-in for the OPC classic .NET API's namespace Opc.Da (IServer, Server, PropertyID, ItemProperty, ItemPropertyCollection, BrowseElement, BrowseFilters, BrowsePosition).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,6 +57,27 @@ namespace Opc.Da
     public interface IServer : Opc.IServer
     {
         ItemPropertyCollection[] GetProperties(ItemIdentifier[] itemIds, PropertyID[] propertyIDs, bool returnValues);
+
+        BrowseElement[] Browse(ItemIdentifier itemID, BrowseFilters filters, out BrowsePosition position);
+    }
+
+    /// <summary>One element a browse finds: a branch or an item.</summary>
+    public class BrowseElement
+    {
+        public string Name { get; set; }
+        public string ItemName { get; set; }
+        public bool IsItem { get; set; }
+        public bool HasChildren { get; set; }
+    }
+
+    /// <summary>The browse's filters; this stand-in filters nothing.</summary>
+    public class BrowseFilters
+    {
+    }
+
+    /// <summary>Where a browse left off; this stand-in hands back every element at once, so it is always null.</summary>
+    public class BrowsePosition
+    {
     }
 
     /// <summary>A DA server a client connects to; the calls go to the server the factory created.</summary>
@@ -71,6 +92,13 @@ namespace Opc.Da
             var server = ConnectedServer as IServer;
             if (server == null) throw new InvalidOperationException("The server is not connected.");
             return server.GetProperties(itemIds, propertyIDs, returnValues);
+        }
+
+        public BrowseElement[] Browse(ItemIdentifier itemID, BrowseFilters filters, out BrowsePosition position)
+        {
+            var server = ConnectedServer as IServer;
+            if (server == null) throw new InvalidOperationException("The server is not connected.");
+            return server.Browse(itemID, filters, out position);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportThirdPartyControls
 		private ITypeListService typeListService;
 		private IReflectionOnlyService reflectionOnlyService;
 
-		private ImportThirdPartyControlsService(Lazy<IWelcomeScreenService> welcomeScreenService, Lazy<IGlobalCommandService> globalCommandService, Lazy<IMessageBoxServiceIde> messageBoxService, Lazy<IProjectManager> projectManager)
+		internal ImportThirdPartyControlsService(Lazy<IWelcomeScreenService> welcomeScreenService, Lazy<IGlobalCommandService> globalCommandService, Lazy<IMessageBoxServiceIde> messageBoxService, Lazy<IProjectManager> projectManager)
 		{
 			this.welcomeScreenService = welcomeScreenService;
 			this.globalCommandService = globalCommandService;
@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportThirdPartyControls
 		{
 			// The restart prompt only offers OK; any other result, such as closing the box, skips
 			// reopening the project.
-			if (messageBoxService.Value.ShowContent(TextsIde.EditThirdPartyControlsRestartNeededDialogMessage, TextsIde.EditThirdPartyControlsRestartNeededDialogCaption, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Information) != PeldevioMessageBoxResult.OK)
+			if (messageBoxService.Value.ShowContent(TextsIde.EditThirdPartyControlsRestartNeededDialogMessage, TextsIde.EditThirdPartyControlsRestartNeededDialogCaption, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Information) != PeldevioDialogResult.OK)
 			{
 				return;
 			}

@@ -1,3 +1,4 @@
+using System;
 using Core.Api.DI;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Tools;
@@ -13,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportThirdPartyControls
 		{
 			// Registered lazily, so the service and its retry of pending copies are only created
 			// on first request.
-			base.RegisterServiceLazy<IImportThirdPartyControlsService>(() => new ImportThirdPartyControlsService());
+			base.RegisterServiceLazy<IImportThirdPartyControlsService>(() => new ImportThirdPartyControlsService(new Lazy<IWelcomeScreenService>(ServiceContainerCF.GetService<IWelcomeScreenService>), new Lazy<IGlobalCommandService>(ServiceContainerCF.GetService<IGlobalCommandService>), new Lazy<IMessageBoxServiceIde>(ServiceContainerCF.GetService<IMessageBoxServiceIde>), new Lazy<IProjectManager>(ServiceContainerCF.GetService<IProjectManager>)));
 		}
 
 		protected override void Init()

@@ -4,6 +4,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Tools.AddressBook;
     using Peldevio.ApplicationFramework.Tools.ProjectManager;
+    using System.Collections.Generic;
     using System.Linq;
     using System;
 

@@ -1,6 +1,7 @@
 namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
 
