@@ -31,9 +31,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             if (dataTypeSuffix != null)
             {
-                // Case is ignored here, unlike in GetDataType. The D and L families give Float
+                // Case is ignored here, unlike in GetDataType. The D and L families give Decimal
                 // only when decimals are set, and otherwise give Integer. The IF and IL families
-                // fall back to BinaryBits.
+                // fall back to Binary.
                 switch (dataTypeSuffix.ToUpperInvariant())
                 {
                     case "I8":
@@ -43,19 +43,19 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                     case "D":
                     case "D33":
                     case "DM33":
-                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Float : AnalogNumericDisplayFormat.Integer;
+                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Decimal : AnalogNumericDisplayFormat.Integer;
                     case "IF":
                     case "IF33":
                     case "IFM33":
-                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Float : AnalogNumericDisplayFormat.BinaryBits;
+                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Decimal : AnalogNumericDisplayFormat.Binary;
                     case "L":
                     case "L65":
                     case "LM65":
-                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Float : AnalogNumericDisplayFormat.Integer;
+                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Decimal : AnalogNumericDisplayFormat.Integer;
                     case "IL":
                     case "IL65":
                     case "ILM65":
-                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Float : AnalogNumericDisplayFormat.BinaryBits;
+                        return numberOfDecimals > 0 ? AnalogNumericDisplayFormat.Decimal : AnalogNumericDisplayFormat.Binary;
                     default:
                         break;
                 }
@@ -66,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // offset.
             if (hasDecimalGainOffset || numberOfDecimals > 0)
             {
-                return AnalogNumericDisplayFormat.Float;
+                return AnalogNumericDisplayFormat.Decimal;
             }
 
             return AnalogNumericDisplayFormat.Integer;
