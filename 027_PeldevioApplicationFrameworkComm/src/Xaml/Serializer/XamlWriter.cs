@@ -626,12 +626,12 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
             string markupExtensionValue;
             if (IsWPFDefaultNamespace(style.TargetType))
             {
-                markupExtensionValue = string.Format(CultureInfo.InvariantCulture, "{1}{2}{0}{2}", style.TargetType.Name, XamlWriterConstants.OpeningBracket, XamlWriterConstants.TypeExtensionName);
+                markupExtensionValue = string.Format(CultureInfo.InvariantCulture, "{1}{2} {0}{3}", style.TargetType.Name, XamlWriterConstants.OpeningBracket, XamlWriterConstants.TypeExtensionName, XamlWriterConstants.ClosingBracket);
             }
             else
             {
                 var namespacePrefix = GetNamespacePrefix(style.TargetType);
-                markupExtensionValue = string.Format(CultureInfo.InvariantCulture, "{1}{2} {0}:{3}{2}", namespacePrefix, XamlWriterConstants.OpeningBracket, XamlWriterConstants.TypeExtensionName, style.TargetType.Name);
+                markupExtensionValue = string.Format(CultureInfo.InvariantCulture, "{1}{2} {0}:{3}{4}", namespacePrefix, XamlWriterConstants.OpeningBracket, XamlWriterConstants.TypeExtensionName, style.TargetType.Name, XamlWriterConstants.ClosingBracket);
             }
 
             xmlElement.SetAttribute(markupProperty.Name, markupExtensionValue);
