@@ -28,6 +28,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
     using Core.Api.Service;
     using Core.Api.Utilities;
     using Core.Api.Extensions;
+    using DotNetConfig = Peldevio.ApplicationFramework.Interfaces.Constants.DotNetSdkConfig;
+    using Assertion = Core.Utilities.Assertion;
 
     internal sealed class DotNetRunnerService : IDotNetRunnerService
     {
@@ -123,7 +125,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
             }
 
             var buildOutput = new List<string>();
-            var options = new CliProcessOptions(onOutput: (outputLine) => buildOutput.Add(outputLine));
+            var options = new CliProcessOptions(receiveOutput: (outputLine) => buildOutput.Add(outputLine));
 
             await this.processWrapper.RunAsync(this.dotNetRunnerFilePath, $"--list-sdks {CLIConfig.DisableBuildServers}", options);
 
@@ -225,7 +227,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
             var loggerArgument = $"-flp:logfile={resultsFilePath}";
             // Console output is decoded with the OEM code page of the installed UI culture so that
             // non-ASCII text shows correctly in the output window.
-            var options = new CliProcessOptions(outputFolder, onOutput: this.StandardOutputHandler, encoding: OemEncoding, environmentVariables: dotNetLocalBuildSettingsDictionary);
+            var options = new CliProcessOptions(outputFolder, receiveOutput: this.StandardOutputHandler, textEncoding: OemEncoding, environmentVariables: dotNetLocalBuildSettingsDictionary);
             var arguments = $"{command} \"{dotNetRunnerPaths.CsprojFilePath}\" {dotNetBuildArgument} \"{loggerArgument}\"";
 
             await this.processWrapper.RunAsync(this.dotNetRunnerFilePath, arguments, options, token);
