@@ -83,5 +83,7 @@ namespace Core.Api.Platform
         X64 = 15,
         // The target the renderable-image cross reference provider is bound to; no code shows which platform it is (own value).
         Standard = 102,
+        // The target the screen editor's control tool gives new elements the plain style on; no code shows which platform it is (own value).
+        Tsty = 103,
     }
 }

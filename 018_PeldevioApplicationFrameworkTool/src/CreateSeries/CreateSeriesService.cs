@@ -13,6 +13,9 @@ namespace Peldevio.ApplicationFramework.Tools.CreateSeries
     using Interfaces;
     using Common.Utilities;
     using Core.Controls.Api.Bindings.DataSources;
+    using Peldevio.ApplicationFramework.Controls.Commands;
+    using Peldevio.ApplicationFramework.Controls.Layout;
+    using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
 
     /// <summary>
     /// The CreateSeriesService is responsible for creating 

@@ -48,5 +48,28 @@ namespace Peldevio.ApplicationFramework.Controls.Template
                 }
             }
         }
+
+        /// <summary>
+        /// Scales the element's font to the current terminal, with the rule the terminal change
+        /// uses: the smaller of the two item scale factors, floored and kept at 1 or more.
+        /// Without a terminal or a font the element is left as it is.
+        /// </summary>
+        public static void ScaleElementFontSize(FrameworkElement element)
+        {
+            var targetService = Core.Api.Service.ServiceContainerCF.GetServiceSafe<Core.Api.ProjectTarget.ITargetService>();
+            var terminal = targetService?.CurrentTargetInfo?.TerminalDescription as Peldevio.ApplicationFramework.Interfaces.ITerminal;
+            if (terminal == null)
+                return;
+
+            var appearanceAdapterService = element.GetServiceSafe<Peldevio.ApplicationFramework.Interfaces.IAppearanceAdapterService>();
+            var appearanceAdapter = appearanceAdapterService?.GetAppearanceAdapter(element);
+            var fontInfo = appearanceAdapter?.GetFontInfo();
+            if (fontInfo == null)
+                return;
+
+            double factor = System.Math.Min(terminal.ItemHeightScaleFactor, terminal.ItemWidthScaleFactor);
+            fontInfo.FontSize = System.Math.Max(System.Math.Floor(fontInfo.FontSize * factor), 1);
+            appearanceAdapter.ApplyFontInfo(fontInfo);
+        }
     }
 }

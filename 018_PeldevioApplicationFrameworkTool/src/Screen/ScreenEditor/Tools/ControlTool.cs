@@ -21,6 +21,7 @@ using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Layout;
 using Peldevio.ApplicationFramework.Controls.PeldevioWindowsFormsHost;
 using Peldevio.ApplicationFramework.Controls.Symbol;
+using Peldevio.ApplicationFramework.Controls.Template;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout;
@@ -340,7 +341,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
 
                 // Converting first lets XAML in an older layout be upgraded before the serializer
                 // sees it. Without the converter service the text is parsed unchanged.
-                IList<FrameworkElement> controlsFromXaml = new XamlSerializer(DesignerHost).Deserialize(xaml);
+                IList<FrameworkElement> controlsFromXaml = ((IXamlSerializer)new XamlSerializer(DesignerHost)).Deserialize(xaml);
 
                 foreach (FrameworkElement fe in controlsFromXaml)
                 {

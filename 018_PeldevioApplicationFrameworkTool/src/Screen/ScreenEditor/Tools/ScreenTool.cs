@@ -23,6 +23,7 @@ using Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap;
 using Peldevio.ApplicationFramework.Tools.Symbol;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.Template;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System.ComponentModel;
 
