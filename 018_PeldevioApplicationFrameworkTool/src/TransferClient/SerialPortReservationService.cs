@@ -2,7 +2,7 @@ using System.Linq;
 using ControllerLibrary;
 using Core.Api.CrossReference;
 using Core.Api.Utilities;
-using DataSourceLibrary;
+using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Interfaces;
 using static ControllerLibrary.Constants;
 

@@ -4,6 +4,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.ProjectManager;
 
 namespace Peldevio.ApplicationFramework.Tools.TransferClient
 {
