@@ -256,5 +256,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// the project conversion, cleared when the user accepts the change).
         /// </summary>
         bool DoShowErrorUnsupportedSystemSettings { get; set; }
+
+        /// <summary>
+        /// Whether the project's structured tags are enabled (the project configuration's setting).
+        /// </summary>
+        bool StructuredTagsEnabled { get; set; }
+
+        /// <summary>
+        /// Whether the project's structured tags are shown as such.
+        /// </summary>
+        bool StructuredTagsVisualizationEnabled { get; set; }
     }
 }

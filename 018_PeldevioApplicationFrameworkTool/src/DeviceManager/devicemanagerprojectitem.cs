@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager {
             }
             // The document is written to a temp path and the handler decides on dispose whether to
             // replace the target, so the save must finish inside the using block.
-            using(var writeOnDiffHandler = WriteOnDiffHandler.Instance(devicemanagerPath)) {
+            using(var writeOnDiffHandler = WriteOnDiffHandler.Create(devicemanagerPath)) {
                 xmlDocument.Save(writeOnDiffHandler.TempFilePath);
             }
             return devicemanagerPath;

@@ -140,7 +140,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
          var creator = new LightweightTagCreator();
          // ToDictionary throws if two data items produce lightweight tags with the same name.
          // Items for which the creator returns null remain ordinary tags.
-         return globalController.GlobalDataItems.Select(creator.GetLightweightTag).Where(tag => tag != null).ToDictionary(tag => tag.Name, tag => tag);
+         return globalController.GlobalDataItems.Select(creator.CreateFrom).Where(tag => tag != null).ToDictionary(tag => tag.Name, tag => tag);
       }
 
       private static void FixTagFieldDeclarations(CodeTypeDeclaration classDef, IDictionary<string, LightweightTag> lightweightTags)
@@ -641,7 +641,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
 
          RemoveStructuredTagValueAssignments(classDef);
 
-         StructuredTagCodeGenerationHelper.ReplaceMethodLocalVariableAssignmentsAndAllReferencesForTypeObjectCreation(classDef, typeToLook, this, GetInitializeTreeMethods(classDef), controller.GlobalStructuredTags);
+         StructuredTagCodeGenerationHelper.ModiftyCodeGenerationForStructuredTag(classDef, typeToLook, this, GetInitializeTreeMethods(classDef), controller.GlobalStructuredTags);
 
          CodeGenerationHelper.ChangeVariableTargetType(typeof (GlobalDataItemMapping), typeof (GlobalDataItemMappingCF), GetInitializeTagsMethods(classDef));
       }

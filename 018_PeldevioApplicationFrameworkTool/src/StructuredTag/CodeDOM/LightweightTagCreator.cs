@@ -16,6 +16,14 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
 {
     internal class LightweightTagCreator
     {
+        /// <summary>
+        /// The cross-reference query service is resolved from the service container on first use.
+        /// </summary>
+        public LightweightTagCreator()
+            : this(new Lazy<ICrossReferenceQueryService>(Core.Api.Service.ServiceContainerCF.GetService<ICrossReferenceQueryService>))
+        {
+        }
+
         public  LightweightTagCreator(Lazy<ICrossReferenceQueryService> crossReferenceQueryService)
         {
             _crossReferenceQueryService = crossReferenceQueryService;

@@ -121,7 +121,7 @@ public sealed class StructuredTypeCodeDomSerializer : TypeCodeDomSerializer
 
 	private static void AddConstructorCode(CodeTypeDeclaration subtype, StructuredTypeRootComponent structuredType)
 	{
-		StructuredTagCodeGenerationHelper.AddConstructorCode(subtype, typeof(StructuredTypeReference), GetStructuredTypeService(), CreateObjectCreation(subtype), structuredType.Members);
+		StructuredTagCodeGenerationHelper.ModiftyCodeGenerationForStructuredTag(subtype, typeof(StructuredTypeReference), GetStructuredTypeService(), CreateObjectCreation(subtype), structuredType.Members);
 	}
 
 	/// <summary>
@@ -182,6 +182,28 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.TagsInitialization
 			OpcWriteCompletionMethod = 0;
 			DefaultValue = null;
 		}
+
+		// The values below are passed as the constructors' size, offset, gain, index register,
+		// trigger name and array size (GlobalDataItem, DataItem) and as the initial value and
+		// array index (GlobalDataSubItem); each holds the value those members take by default.
+
+		public static readonly double SetToZero = 0.0;
+
+		public static readonly double FixedValue = 1.0;
+
+		public static readonly short DisplayFormat = 0;
+
+		public static readonly string Engineering = string.Empty;
+
+		public static readonly short Raw = 1;
+
+		public static readonly VariantValue VariantValue = null;
+
+		public static readonly int MaxLineCount = 0;
+
+		public static readonly double Quality = 0.0;
+
+		public static readonly double TimeStamp = 1.0;
 	}
 }
 
@@ -193,6 +215,13 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.TagsInitialization
 		/// This differs from the general default of 0 and applies to OPC UA tags.
 		/// </summary>
 		public static readonly short OpcWriteCompletionMethod = 1;
+
+		/// <summary>
+		/// The size a new data item and global data item take (one element).
+		/// </summary>
+		public static readonly short AccessRights = 1;
+
+		public static readonly short UpdateRateMs = 1;
 	}
 }
 

@@ -63,7 +63,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Misc
 				currentInstanceName = "/" + instance.Name;
 			}
 
-			if (!structuredTagService.Value.IsValidNewName(newName, Tools.Utilities.NamingContextFactory.NoNamingContext, true))
+			if (!structuredTagService.Value.IsValidNewName(newName, global::Peldevio.ApplicationFramework.Tools.Utilities.NamingContextFactory.NoNamingContext, true))
 			{
 				messageBoxService.Value.Show(
 					string.Format(TextsIde.ReservedNameErrorMessage, newName),

@@ -130,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services
                                                  AddressBindingDescription = x,
                                                  BindingSourceDescription = lookupByFullName[x.AddressBindingSourceDescription.FullName]
                                                })
-                                       .Select(x => new BindingDescription(x.AddressBindingDescription, x.BindingSourceDescription.Target));
+                                       .Select(x => new BindingDescription(x.BindingSourceDescription, x.AddressBindingDescription.Target));
     }
 
     public IEnumerable<IAddressBindingSourceDescription> ConvertToAddressBindingSourceDescriptions(IEnumerable<BindingSourceDescription> bindingSourceDescriptions)

@@ -217,6 +217,14 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services
       // ignores case.
       return container.Components.OfType<IComponent>().Any(c => string.Equals(name, c.Site.Name, StringComparison.CurrentCultureIgnoreCase));
     }
+
+    /// <summary>
+    /// A name is valid in a naming context while the context has not yet given it out.
+    /// </summary>
+    protected static bool IsValidInNamingContext(string nameCandidate, INamingContext namingContext)
+    {
+      return !namingContext.HasName(nameCandidate);
+    }
     #endregion
 
     #region Explicit Interface Implementations

@@ -20,6 +20,8 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services {
 	using Peldevio.ApplicationFramework.Resources.Texts;
 	using Peldevio.ApplicationFramework.Tools.StructuredType.Misc;
 	using Peldevio.ApplicationFramework.Tools.Utilities;
+	using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
+	using Assertion = global::Core.Utilities.Assertion;
 
 	public partial class StructuredTagService: StructuredServiceBase, IStructuredTagService, IStructuredService
 	{
@@ -257,7 +259,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services {
 		{
 			foreach(IStructuredTagInstance structuredTagInstance in structuredTagInstanceToDelete)
 			{
-				m_opcClientServiceIde.GlobalController.GlobalStructuredTags.Remove(structuredTagInstance);
+				m_opcClientServiceIde.GlobalController.GlobalStructuredTags.Remove((ITag)structuredTagInstance);
 			}
 		}
 
@@ -344,7 +346,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services {
 		{
 			return
 				m_structuredTypeService.FlattenHierarchy(structuredTagInstance,
-					(root, parentType, self, parentPathName) => self.IsStructured ? self.Name : null, isSelfIncluded: false);
+					(root, parentType, self, parentPathName) => self.IsStructured ? self.Name : null, false, (string)null);
 		}
 
 		private bool IsTypeUsedByAnyTag(string typeName)

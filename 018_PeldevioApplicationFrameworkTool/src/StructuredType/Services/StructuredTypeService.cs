@@ -26,6 +26,9 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredType.Services
     using Peldevio.ApplicationFramework.Tools.StructuredTag.TagsInitialization;
     using Peldevio.ApplicationFramework.Tools.StructuredType.LightweightRepresentation.Implementation;
     using Peldevio.ApplicationFramework.Tools.Utilities;
+    using Peldevio.ApplicationFramework.SignatureInterfaces.Bindings;
+    using Assertion = global::Core.Utilities.Assertion;
+    using Resources = Peldevio.ApplicationFramework.Resources;
 
     public class StructuredTypeService : StructuredServiceBase, IStructuredTypeService
     {

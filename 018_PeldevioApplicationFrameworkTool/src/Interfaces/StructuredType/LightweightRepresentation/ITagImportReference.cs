@@ -3,11 +3,11 @@ using Peldevio.ApplicationFramework.SignatureInterfaces.Data;
 namespace Peldevio.ApplicationFramework.Interfaces.StructuredType.LightweightRepresentation
 {
     /// <summary>
-    /// A tag to be imported: a primitive (IPrimitiveReference) or a structured one (IStructuredReference).
+    /// A tag to be imported: a primitive (IPrimitiveReference) or a structured one (IStructuredReference),
+    /// known by its name (the tag service checks a batch of them for unique names).
     /// </summary>
-    public interface ITagImportReference
+    public interface ITagImportReference : IName
     {
-        string Name { get; set; }
         IAddressDescriptor AddressDescriptor { get; set; }
     }
 }

@@ -69,12 +69,12 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTa
 		{
 			List<TagEntity>	result						=	new List<TagEntity>();
 			
-			// Only tags accepted by StructuredTagInstance.IsStructuredTag are listed. Each one
+			// Only the structured tags (TagsPredicate.TagsOfTypeStructured) are listed. Each one
 			// becomes a root node whose children come from its structured type.
-			foreach(StructuredTagInstance tag in this.opcClientServiceIde.GlobalController.GetAllTags<ITag>(StructuredTagInstance.IsStructuredTag))
+			foreach(StructuredTagInstance tag in this.opcClientServiceIde.GlobalController.GetAllTags<ITag>(TagsPredicate.TagsOfTypeStructured))
 			{
 				TagEntity	node			=	new TagEntity { Name = tag.Name };
-				node.AddRange(this.CreateChildrenNode(tag.StructuredTypeReference));
+				node.AddRange(this.CreateChildrenNode(tag));
 				result.Add(node);
 			}
 			return result;

@@ -1,0 +1,15 @@
+namespace Peldevio.ApplicationFramework.Resources.Texts {
+    
+    
+    /// <summary>
+    ///   The texts the IDE's structured tag services (018) name; looked up like the others.
+    /// </summary>
+    public partial class TextsIde {
+        
+        public static string TypesToDeleteErrorOnSynchronization {
+            get {
+                return ResourceManager.GetString("TypesToDeleteErrorOnSynchronization", resourceCulture);
+            }
+        }
+    }
+}
