@@ -32,5 +32,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string ReferenceManualVersion { get; }
         string TransitionGuideVersion { get; }
         string UserGuideVersion { get; }
+        /// <summary>
+        /// The brand's id in the software store, which the about box asks for the installed version.
+        /// </summary>
+        string BrandId { get; }
     }
 }

@@ -39,5 +39,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool IsDesignerTypeAddable(Type registeredDesignerType);
         bool IsMultipleInstancesSupported(Type type);
         void SetupTypeDescriptionProviders();
+        bool IsControlTypeSupported(string fullTypeNameString);
     }
 }

@@ -7988,5 +7988,50 @@ namespace Peldevio.ApplicationFramework.Resources.Texts
                 return ResourceManager.GetString("CannotConnect_Server_DestinationId_", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The WebView2 runtime could not be found.
+        /// </summary>
+        public static string WebView2RuntimeCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("WebView2RuntimeCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The {0} control shows web content through the WebView2 runtime.
+        /// </summary>
+        public static string WebView2RuntimeUse {
+            get {
+                return ResourceManager.GetString("WebView2RuntimeUse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Install the WebView2 runtime from the link below. 
+        /// </summary>
+        public static string WebView2RuntimeSuggestion {
+            get {
+                return ResourceManager.GetString("WebView2RuntimeSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select the {0} version.
+        /// </summary>
+        public static string WebView2RuntimeSelectArchitecture {
+            get {
+                return ResourceManager.GetString("WebView2RuntimeSelectArchitecture", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restart the application after the installation.
+        /// </summary>
+        public static string WebView2RuntimeRestart {
+            get {
+                return ResourceManager.GetString("WebView2RuntimeRestart", resourceCulture);
+            }
+        }
     }
 }

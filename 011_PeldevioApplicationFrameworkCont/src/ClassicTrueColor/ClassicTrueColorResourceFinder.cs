@@ -4,10 +4,12 @@ using System;
 using System.Windows;
 using System.Windows.Markup;
 using Peldevio.ApplicationFramework.Interfaces;
-using Resources = ResourcesCF.Resource;
 
 namespace Peldevio.ApplicationFramework.Controls.ClassicTrueColor
 {
+    // Inside the namespace, so the alias is found before the Controls.Resources namespace.
+    using Resources = ResourcesCF.Resource;
+
     /// <summary>
     /// This class return the resource dictionary for the transformation from false to true color painting.
     /// </summary>

@@ -35,15 +35,15 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
             // The architecture shown is the running process's own, since the runtime must match
             // it; the text is built once, so controlName is fixed for this instance.
             _runtimeInstallDescription =
-                $"{string.Format(Resources.Texts.TextsCF.WebView2RuntimeUse, controlName)}" +
+                $"{string.Format(ApplicationFramework.Resources.Texts.TextsCF.WebView2RuntimeUse, controlName)}" +
                 $"{Environment.NewLine}{Environment.NewLine}" +
-                $"{Resources.Texts.TextsCF.WebView2RuntimeSuggestion}" +
-                $"{string.Format(Resources.Texts.TextsCF.WebView2RuntimeSelectArchitecture, RuntimeInformation.ProcessArchitecture)}" +
+                $"{ApplicationFramework.Resources.Texts.TextsCF.WebView2RuntimeSuggestion}" +
+                $"{string.Format(ApplicationFramework.Resources.Texts.TextsCF.WebView2RuntimeSelectArchitecture, RuntimeInformation.ProcessArchitecture)}" +
                 $"{Environment.NewLine}{Environment.NewLine}" +
-                $"{Resources.Texts.TextsCF.WebView2RuntimeRestart}";
+                $"{ApplicationFramework.Resources.Texts.TextsCF.WebView2RuntimeRestart}";
         }
 
-        public string RuntimeCouldNotBeFound => Resources.Texts.TextsCF.WebView2RuntimeCouldNotBeFound;
+        public string RuntimeCouldNotBeFound => ApplicationFramework.Resources.Texts.TextsCF.WebView2RuntimeCouldNotBeFound;
 
         public string RuntimeInstallDescription
         {

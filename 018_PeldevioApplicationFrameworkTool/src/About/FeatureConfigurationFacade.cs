@@ -105,7 +105,7 @@ namespace Peldevio.ApplicationFramework.Tools.About
         private bool IsActivatedWithRegistry(ISecuredFeature arg)
         {
             return this.featureSecurityServiceIde.IsActivated(arg.GetType())
-                   && arg.RequiredSecurityLevel == SecurityLevelIde.Registry;
+                   && arg.RequiredSecurityLevel == SecurityLevel.High; // SecurityLevelIde.Registry: a feature the registry (licence) activates needs High
         }
     }
 }

@@ -353,5 +353,10 @@ namespace Peldevio.ApplicationFramework.Tools.Brand
         string IBrandServiceIde.TransitionGuideVersion => BrandVariables.TransitionGuideVersion;
 
         string IBrandServiceIde.UserGuideVersion => BrandVariables.UserGuideVersion;
+
+        /// <summary>
+        /// The brand's id in the software store; no brand variable holds one, so it stands as its own name.
+        /// </summary>
+        string IBrandServiceIde.BrandId => "BrandId";
     }
 }

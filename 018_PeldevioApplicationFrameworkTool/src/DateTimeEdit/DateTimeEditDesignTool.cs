@@ -46,7 +46,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
         {
             base.RegisterServices();
             // The service must exist before Init registers its action type.
-            RegisterService<IDateTimeEditService>(new DateTimeEditService());
+            RegisterService<IDateTimeEditService>(new DateTimeServiceCF());
         }
 
         protected override void RegisterFeatureAccess()

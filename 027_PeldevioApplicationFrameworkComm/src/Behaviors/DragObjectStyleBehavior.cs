@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
 	///<summary>
 	/// This behavior extends DragSourceBehavior to support ObjectStyles
 	///</summary>
+    using System;
     using System.Windows;
     using System.Windows.Controls;
     using Peldevio.ApplicationFramework.Common.Toolbox;
@@ -50,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
                 return false;
             }
 
-            return ToolboxItem.TypeName != typeof(ObjectStyleCategory).TypeNameFromAssemblyFullName();
+            return ToolboxItem.TypeName != typeof(ObjectStyleCategory).AssemblyQualifiedName.TypeNameFromAssemblyFullName();
         }
 
         protected override void ActivateTool(System.Drawing.Design.ToolboxItem toolboxItem)

@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
 	///<summary>
 	/// This behavior extends DragSourceBehavior to support ToolboxItemCommands
 	///</summary>
+    using System;
     using System.Windows;
     using System.Drawing.Design;
     using System.Windows.Controls;
@@ -65,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
             // The item is selected in the toolbox before the category check, so even a category
             // entry becomes the selection although it is rejected as a drag.
             toolboxService.Value.SetSelectedToolboxItem(ToolboxItem);
-            return ToolboxItem.TypeName != typeof(ToolboxCommandCategory).TypeNameFromAssemblyFullName();
+            return ToolboxItem.TypeName != typeof(ToolboxCommandCategory).AssemblyQualifiedName.TypeNameFromAssemblyFullName();
         }
     }
 }

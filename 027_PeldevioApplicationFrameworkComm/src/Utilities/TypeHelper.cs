@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     /// <summary>
     /// Class to manipulate types.
     /// </summary>
-    public class TypeHelper
+    public partial class TypeHelper
     {
         private const string LegacyLibraryName = "Controls";
         private const string NewLibraryName = "ControlsCF";

@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
 		public DateTimeEditTool()
 		{
 			base.Name = ag.px(26372);
-			this.dateTimeEditService = new DateTimeEditService();
+			this.dateTimeEditService = new DateTimeServiceCF();
 		}
 
 		protected override void RegisterServices()
