@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
         {
             using (Peldevio.ApplicationFramework.Common.Utilities.Stopwatch stopwatch = new Peldevio.ApplicationFramework.Common.Utilities.Stopwatch("Scan"))
             {
-                _fontService.Scan();
+                _fontService.PreloadFontManager();
                 
                 // Reading the property only forces SystemFontInfo to load its font list during the
                 // scan, so later callers do not pay for it.
