@@ -14,5 +14,11 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
         /// </summary>
         [DllImport("KERNEL32.DLL", EntryPoint = "GetShortPathName", SetLastError = true, CharSet = CharSet.Auto)]
         internal static extern uint GetShortPathName([MarshalAs(UnmanagedType.LPTStr)] string sPath, [MarshalAs(UnmanagedType.LPTStr)] StringBuilder sb, uint length);
+
+        /// <summary>
+        /// Expands a path to its long form; returns the length written, or zero when the call fails.
+        /// </summary>
+        [DllImport("KERNEL32.DLL", EntryPoint = "GetLongPathName", SetLastError = true, CharSet = CharSet.Auto)]
+        internal static extern uint GetLongPathName([MarshalAs(UnmanagedType.LPTStr)] string sPath, [MarshalAs(UnmanagedType.LPTStr)] StringBuilder sb, uint length);
     }
 }

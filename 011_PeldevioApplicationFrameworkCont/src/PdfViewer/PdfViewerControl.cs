@@ -344,7 +344,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 		/// </summary>
 		public PdfViewerControl()
 		{
-			propertyChangedHelper = new Common.Utilities.PropertyChangeHelpers.NotifyPropertyChangedHelperCF(this);
+			propertyChangedHelper = new PropertyChangeHelpers.NotifyPropertyChangedHelperCF(this);
 
 			// Search and print availability start from the target support check and not from true.
 			// The same check is applied again inside their setters.
@@ -812,7 +812,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 				// file path
 				if (fileName.IndexOf(@"\", StringComparison.OrdinalIgnoreCase) == -1)
 					// otherwise the document will be searched in the project files dir
-					nonRootFilename = Path.Combine(PeldevioApplication.StartupPath, Constants.Output, fileName);
+					nonRootFilename = Path.Combine(PeldevioApplication.StartupPath, Common.Constants.DirectoryConstants.OutputFolderName, fileName);
 				else
 					nonRootFilename = Path.Combine(PeldevioApplication.StartupPath, fileName);
 			else
@@ -1030,8 +1030,8 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 		private void Open()
 		{
 			System.Windows.Forms.OpenFileDialog ofd = new System.Windows.Forms.OpenFileDialog();
-			ofd.Filter = Constants.FileDialogFilters.PdfFiles.Value;
-			ofd.InitialDirectory = Path.Combine(PeldevioApplication.StartupPath, Constants.Output);
+			ofd.Filter = Common.Constants.FileDialogFilters.PdfFiles.Value;
+			ofd.InitialDirectory = Path.Combine(PeldevioApplication.StartupPath, Common.Constants.DirectoryConstants.OutputFolderName);
 
 			if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{

@@ -94,10 +94,12 @@ namespace PdfiumViewer
     public enum PdfPrintMode
     {
         ShrinkToMargin,
+        AdjustForMargin,
     }
     public enum PdfRenderFlags
     {
         Transparent,
+        CorrectFromDpi,
     }
     public enum PdfViewerZoomMode
     {
