@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
         protected override void RegisterServices()
         {
             base.RegisterServices();
-            InterceptLazyServiceCreated<IExtenderProviderTypeService>((a) => a.AddExtenderProviderType(typeof(FunctionKeyExtenderProvider)));
+            InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>((a) => a.AddExtenderProviderType(typeof(FunctionKeyExtenderProvider)));
         }
 
         protected override void Init()
@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
 
             // The namespace of the security group type is imported so the generated code can name
             // the groups of each key.
-            var securityTypeNamespace = SecurityGroups.All.GetType().Namespace;
+            var securityTypeNamespace = typeof(SecurityGroups).Namespace;
 
             compileUnit.AddImports(securityTypeNamespace);
 

@@ -7,6 +7,7 @@ using log4net;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Build;
+using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.Compression;
 using Peldevio.Compression.Entities;
 using Peldevio.Compression.Interfaces;
@@ -43,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.RenderableControl
         {
             try
             {
-                return PeldevioZipFile.CreateOrOpenZipFile(ZipFilePath);
+                return ZipArchive.Open(ZipFilePath, null);
             }
             catch (Exception ex)
             {

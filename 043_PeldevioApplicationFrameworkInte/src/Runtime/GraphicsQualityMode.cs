@@ -12,6 +12,8 @@ namespace Peldevio.ApplicationFramework.Interfaces.Runtime
         /// <summary>Low quality, fast</summary>
         LowQuality = Low,
         /// <summary>High quality</summary>
-        High
+        High,
+        /// <summary>Entries of the renderable images' archive are stored uncompressed</summary>
+        Compatibility = 3
     }
 }

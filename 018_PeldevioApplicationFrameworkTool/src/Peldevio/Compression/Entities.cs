@@ -39,6 +39,9 @@ namespace Peldevio.Compression.Entities
         public string Comment { get; set; }
 
         public CompressionMethod CompressionMethod { get; set; }
+
+        /// <summary>The entry's date; unset, the archive dates it when it is written.</summary>
+        public DateTime? LastModified { get; set; }
     }
 
     /// <summary>Removes the entry of the given name, if the archive has it.</summary>

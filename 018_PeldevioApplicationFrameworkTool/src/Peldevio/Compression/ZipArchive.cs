@@ -56,6 +56,8 @@ namespace Peldevio.Compression
                             entry.CompressionMethod = insert.CompressionMethod == Entities.CompressionMethod.Store
                                 ? Ionic.Zip.CompressionMethod.None
                                 : Ionic.Zip.CompressionMethod.Deflate;
+                            if (insert.LastModified.HasValue)
+                                entry.LastModified = insert.LastModified.Value;
                         }
                         else if (m_ZipFile.ContainsEntry(operation.EntryName))
                         {
