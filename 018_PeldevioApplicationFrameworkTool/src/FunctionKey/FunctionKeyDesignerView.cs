@@ -4,6 +4,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
     using Peldevio.ApplicationFramework.Controls.Grid;
     using Peldevio.ApplicationFramework.Controls.Grid.Editors;
     using Peldevio.ApplicationFramework.Controls.FunctionKey;
+    using Peldevio.ApplicationFramework.Controls.ScreenBrowseControl;
     using Peldevio.ApplicationFramework.Interfaces;
     using Peldevio.ApplicationFramework.Resources.Texts;
     using System;

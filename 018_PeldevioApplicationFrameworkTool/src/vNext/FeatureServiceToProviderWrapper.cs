@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Core.Api.Feature;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext;
 
@@ -10,4 +12,9 @@ internal sealed class FeatureServiceToProviderWrapper : IFeatureProvider
     private readonly Lazy<bool> isDisableGapsFilteringFeatureActivated;
 
     public bool IsDisableGapsFilteringFeatureActivated => this.isDisableGapsFilteringFeatureActivated.Value;
+
+    public FeatureServiceToProviderWrapper(IFeatureSecurityServiceIde featureSecurityService)
+    {
+        this.isDisableGapsFilteringFeatureActivated = new Lazy<bool>(() => featureSecurityService.GetAllActiveFeatures().OfType<DisableGapsFilteringFeature>().Any());
+    }
 }

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Core.Api.Feature;
+using Core.Api.Platform;
 using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Constants;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext
 {

@@ -8,6 +8,7 @@ using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Constants;
 
 namespace Peldevio.ApplicationFramework.Tools.vNext
 {

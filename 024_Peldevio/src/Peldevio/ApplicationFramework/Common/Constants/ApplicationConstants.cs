@@ -123,5 +123,23 @@ namespace Peldevio.ApplicationFramework.Common.Constants
 			/// </summary>
 			public const string SOURCE_CODE_FILE = "SOURCE_CODE_FILE";
 		}
+
+		/// <summary>
+		/// The brand whose system generation hides the vNext gaps; no code shows its value.
+		/// </summary>
+		public const string PUBLIC_BRAND_NAME = "PUBLIC_BRAND_NAME";
+
+		/// <summary>
+		/// The brand whose C# conversion uses the .NET Core SDK; no code shows its value.
+		/// </summary>
+		public const string CEPRO_BRAND_NAME = "CEPRO_BRAND_NAME";
+
+		/// <summary>
+		/// Names of the framework's branded assemblies, as type names quote them; no code shows their values.
+		/// </summary>
+		public struct BrandedFwAssemblies
+		{
+			public const string COM = "COM";
+		}
 	}
 }
