@@ -1,4 +1,6 @@
+using System;
 using System.CodeDom;
+using System.Linq;
 using System.Text;
 using Peldevio.ApplicationFramework.Interfaces;
 
@@ -30,17 +32,19 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
         }
 
         /// <summary>
-        /// "A, B" (a flags value's text) becomes "SecurityGroups.A|SecurityGroups.B", as the CF code generator
-        /// writes the groups of a button.
+        /// Each named group the value holds, as "SecurityGroups.A|SecurityGroups.B" (the form the CF code
+        /// generator writes for a button's groups); the names are read from the enum, one per value.
         /// </summary>
         private static string GetSecurityGroupsList(SecurityGroups securityGroups)
         {
             var expression = new StringBuilder();
-            foreach (var group in securityGroups.ToString().Split(','))
+            foreach (var group in Enum.GetValues(typeof(SecurityGroups)).Cast<SecurityGroups>().Distinct())
             {
+                if (group == SecurityGroups.None || (securityGroups & group) != group)
+                    continue;
                 if (expression.Length > 0)
                     expression.Append('|');
-                expression.AppendFormat("{0}.{1}", typeof(SecurityGroups).Name, group.Trim());
+                expression.AppendFormat("{0}.{1}", typeof(SecurityGroups).Name, Enum.GetName(typeof(SecurityGroups), group));
             }
 
             return expression.ToString();
