@@ -887,5 +887,293 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("Error_SystemTag_CannotCreateNotRegitsteredSystemTag", resourceCulture);
             }
         }
+        
+        public static string Attribute {
+            get {
+                return ResourceManager.GetString("Attribute", resourceCulture);
+            }
+        }
+        
+        public static string ChangeCacheAllScreensConfirmationMessage {
+            get {
+                return ResourceManager.GetString("ChangeCacheAllScreensConfirmationMessage", resourceCulture);
+            }
+        }
+        
+        public static string DisableStructuredTags {
+            get {
+                return ResourceManager.GetString("DisableStructuredTags", resourceCulture);
+            }
+        }
+        
+        public static string DisablingCacheOnAllScreens {
+            get {
+                return ResourceManager.GetString("DisablingCacheOnAllScreens", resourceCulture);
+            }
+        }
+        
+        public static string EnableStructuredTags {
+            get {
+                return ResourceManager.GetString("EnableStructuredTags", resourceCulture);
+            }
+        }
+        
+        public static string EnablingCacheOnAllScreens {
+            get {
+                return ResourceManager.GetString("EnablingCacheOnAllScreens", resourceCulture);
+            }
+        }
+        
+        public static string LanguageChangeNeedsReferenceUpdate {
+            get {
+                return ResourceManager.GetString("LanguageChangeNeedsReferenceUpdate", resourceCulture);
+            }
+        }
+        
+        public static string LimitedFunctionalityConfirmation {
+            get {
+                return ResourceManager.GetString("LimitedFunctionalityConfirmation", resourceCulture);
+            }
+        }
+        
+        public static string RegistrationFailedCaption {
+            get {
+                return ResourceManager.GetString("RegistrationFailedCaption", resourceCulture);
+            }
+        }
+        
+        public static string RegistrationJumpLink {
+            get {
+                return ResourceManager.GetString("RegistrationJumpLink", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ActivatingProduct {
+            get {
+                return ResourceManager.GetString("Registration_ActivatingProduct", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ErrorDueToHardwareMismatch {
+            get {
+                return ResourceManager.GetString("Registration_ErrorDueToHardwareMismatch", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ErrorDueToInvalidKey {
+            get {
+                return ResourceManager.GetString("Registration_ErrorDueToInvalidKey", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ErrorDueToRemoteConnection {
+            get {
+                return ResourceManager.GetString("Registration_ErrorDueToRemoteConnection", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ErrorDueToTamperedSystemTime {
+            get {
+                return ResourceManager.GetString("Registration_ErrorDueToTamperedSystemTime", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ErrorDueToValidKeyForUnknownProduct {
+            get {
+                return ResourceManager.GetString("Registration_ErrorDueToValidKeyForUnknownProduct", resourceCulture);
+            }
+        }
+        
+        public static string Registration_FingerprintFailed {
+            get {
+                return ResourceManager.GetString("Registration_FingerprintFailed", resourceCulture);
+            }
+        }
+        
+        public static string Registration_InvalidLicenseCaption {
+            get {
+                return ResourceManager.GetString("Registration_InvalidLicenseCaption", resourceCulture);
+            }
+        }
+        
+        public static string Registration_LicenseServerError {
+            get {
+                return ResourceManager.GetString("Registration_LicenseServerError", resourceCulture);
+            }
+        }
+        
+        public static string Registration_LicenseValidationError {
+            get {
+                return ResourceManager.GetString("Registration_LicenseValidationError", resourceCulture);
+            }
+        }
+        
+        public static string Registration_ProductKeyActivationError {
+            get {
+                return ResourceManager.GetString("Registration_ProductKeyActivationError", resourceCulture);
+            }
+        }
+        
+        public static string Registration_TrialText {
+            get {
+                return ResourceManager.GetString("Registration_TrialText", resourceCulture);
+            }
+        }
+        
+        public static string RemoveTextIdBindingQuestion {
+            get {
+                return ResourceManager.GetString("RemoveTextIdBindingQuestion", resourceCulture);
+            }
+        }
+        
+        public static string RemovingTextIds {
+            get {
+                return ResourceManager.GetString("RemovingTextIds", resourceCulture);
+            }
+        }
+        
+        public static string ScriptWarningsBehavior_Error {
+            get {
+                return ResourceManager.GetString("ScriptWarningsBehavior_Error", resourceCulture);
+            }
+        }
+        
+        public static string ScriptWarningsBehavior_Ignore {
+            get {
+                return ResourceManager.GetString("ScriptWarningsBehavior_Ignore", resourceCulture);
+            }
+        }
+        
+        public static string ScriptWarningsBehavior_Show {
+            get {
+                return ResourceManager.GetString("ScriptWarningsBehavior_Show", resourceCulture);
+            }
+        }
+        
+        public static string SecurityGroupRemovalInfo {
+            get {
+                return ResourceManager.GetString("SecurityGroupRemovalInfo", resourceCulture);
+            }
+        }
+        
+        public static string SecurityGroupRemovalInfoTitle {
+            get {
+                return ResourceManager.GetString("SecurityGroupRemovalInfoTitle", resourceCulture);
+            }
+        }
+        
+        public static string StructuredTagsRemoval {
+            get {
+                return ResourceManager.GetString("StructuredTagsRemoval", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirement_PowerSavingDisplayTimeout_Text {
+            get {
+                return ResourceManager.GetString("SystemRequirement_PowerSavingDisplayTimeout_Text", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_FieldRequired {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_FieldRequired", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_InvalidServerAddress {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_InvalidServerAddress", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_InvalidUpdateInterval {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_InvalidUpdateInterval", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_LanA {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_LanA", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_LanB {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_LanB", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_NoTcpPortConfigured {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_NoTcpPortConfigured", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_NoUdpPortConfigured {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_NoUdpPortConfigured", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_TcpServerPort {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_TcpServerPort", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_UdpServerPort {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_UdpServerPort", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_ValidationErrorMessage {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_ValidationErrorMessage", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirementsPage_ValidationErrorTitle {
+            get {
+                return ResourceManager.GetString("SystemRequirementsPage_ValidationErrorTitle", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirements_ImportOldSystemSettings {
+            get {
+                return ResourceManager.GetString("SystemRequirements_ImportOldSystemSettings", resourceCulture);
+            }
+        }
+        
+        public static string SystemRequirements_ImportOldSystemSettingsOverwrite {
+            get {
+                return ResourceManager.GetString("SystemRequirements_ImportOldSystemSettingsOverwrite", resourceCulture);
+            }
+        }
+        
+        public static string Tags {
+            get {
+                return ResourceManager.GetString("Tags", resourceCulture);
+            }
+        }
+        
+        public static string UnableConnectController {
+            get {
+                return ResourceManager.GetString("UnableConnectController", resourceCulture);
+            }
+        }
+        
+        public static string UnableToRead {
+            get {
+                return ResourceManager.GetString("UnableToRead", resourceCulture);
+            }
+        }
+        
+        public static string ZeroOrNonNegativeNumber {
+            get {
+                return ResourceManager.GetString("ZeroOrNonNegativeNumber", resourceCulture);
+            }
+        }
     }
 }

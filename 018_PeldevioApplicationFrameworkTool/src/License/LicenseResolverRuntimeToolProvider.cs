@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Core.Api.Platform;
-using Core.Api.Project;
 using Core.Api.ProjectTarget;
 using Core.Api.RuntimeControl;
 using Core.Api.Service;

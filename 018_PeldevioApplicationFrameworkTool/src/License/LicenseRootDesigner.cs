@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.Api.Project;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Utilities;

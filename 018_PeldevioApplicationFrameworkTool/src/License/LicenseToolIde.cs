@@ -1,6 +1,5 @@
 using Core.Api.DI;
 using Core.Api.Platform;
-using Core.Api.Project;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Tools;

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using Core.Api.Project;
 using Core.Api.RuntimeControl;
 using Peldevio.ApplicationFramework.RuntimeControl;
 

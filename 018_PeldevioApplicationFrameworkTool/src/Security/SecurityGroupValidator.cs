@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         if (securityGroupNames.Where(name => groupNames.Contains(name) == false).ToList().Count > 0)
         {
           isValid = false;
-          AddErrorMessage(crossReference, c => string.Format(Resources.Texts.TextsIde.TheReferenceCouldNotBeFound, c.SummaryText));
+          AddErrorMessage(crossReference, c => string.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.TheReferenceCouldNotBeFound, c.SummaryText));
         }
       }
 

@@ -12,6 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
     using Core.Api.Service;
     using Interfaces;
     using Tools.Screen.ScreenDesign;
+    using Peldevio.ApplicationFramework.Controls.Screen;
 
     /// <summary>
     /// Lists each screen, and each non-group element on it, that requires security groups,
