@@ -92,12 +92,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Converters
 
             constructorParameters[0] = value.Name;
             constructorParameters[1] = value.DataItemFullName;
-            constructorParameters[2] = value.UpdateRate;
+            constructorParameters[2] = ((IBasicTag)value).UpdateRate;
             // Passes the global data type, or the tag's own type when it uses the default, so the
             // generated code keeps the resolved type.
-            constructorParameters[3] = value.GlobalDataTypeOrDataTypeIfDefault;
-            constructorParameters[4] = value.AlwaysActive;
-            constructorParameters[5] = value.Description;
+            constructorParameters[3] = ((IDataItemProxySource)value).GlobalDataTypeOrDataTypeIfDefault;
+            constructorParameters[4] = ((IBasicTag)value).AlwaysActive;
+            constructorParameters[5] = ((IBasicTag)value).Description;
             constructorParameters[6] = value.InitialValue;
 
             return constructorParameters;
