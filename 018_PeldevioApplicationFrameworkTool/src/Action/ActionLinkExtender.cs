@@ -4,13 +4,12 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Text;
 using System.Windows.Forms;
-using Peldevio.ApplicationFramework.Controls.PropertyGrid.Editors;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Design.CodeGeneration;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
-using Core.Component.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Core.Component.Api.CodeGeneration;
 
 namespace Peldevio.ApplicationFramework.Tools.Action {

@@ -3,7 +3,6 @@ using Peldevio.ApplicationFramework.Interfaces;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using Peldevio.ApplicationFramework.Controls.Base;
 using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.ScriptModule

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.CodeHelpers;
 using Peldevio.ApplicationFramework.Common.Data;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors;

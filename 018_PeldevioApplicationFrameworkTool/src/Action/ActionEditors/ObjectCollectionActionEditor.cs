@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 
         private void ComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var itemInfo = _comboBox.SelectedValue as Controls.ImageTextItemInfo;
+            var itemInfo = _comboBox.SelectedValue as Peldevio.ApplicationFramework.Controls.ImageTextItemInfo;
             // Ignores selection changes that leave no ImageTextItemInfo selected, so a cleared
             // combo box keeps the stored name.
             if (itemInfo == null)

@@ -9,7 +9,6 @@ using log4net;
 using Peldevio.ApplicationFramework.Common;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Action;
-using Peldevio.ApplicationFramework.Controls.Common;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources;
 using Peldevio.ApplicationFramework.Resources.Texts;

@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
     /// Editor for an action that opens a screen: the target screen, one of its instances and an
     /// optional position stored as the action's first parameter, a nullable Point.
     /// </summary>
-    public class ScreenActionEditor : Controls.Action.ActionEditor
+    public class ScreenActionEditor : ActionEditor
     {
         private ScreenBrowserComboBox comboBoxScreensList;
         private ScreenInstanceBrowserComboBox comboBoxScreenInstances;

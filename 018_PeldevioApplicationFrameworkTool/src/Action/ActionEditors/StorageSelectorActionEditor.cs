@@ -1,7 +1,6 @@
 using Core.Api.Actions.Interfaces;
 
 using Peldevio.ApplicationFramework.Controls.Action;
-using Peldevio.ApplicationFramework.Controls.Window;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using System;

@@ -3,9 +3,7 @@ using System.Windows.Controls;
 using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Action;
-using Peldevio.ApplicationFramework.Controls.CodeSnippets;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Action.CallMethod;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors;
 

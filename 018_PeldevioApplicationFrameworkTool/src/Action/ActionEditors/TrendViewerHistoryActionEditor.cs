@@ -4,7 +4,6 @@ using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Action;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.Extension;
 
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 {

@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             }
 
             using (var form = new Form())
-            using (var propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = root })
+            using (var propertyGrid = new System.Windows.Forms.PropertyGrid { Dock = DockStyle.Fill, SelectedObject = root })
             {
                 form.Text = title ?? (root.Site != null ? root.Site.Name : string.Empty);
                 form.StartPosition = FormStartPosition.CenterParent;
