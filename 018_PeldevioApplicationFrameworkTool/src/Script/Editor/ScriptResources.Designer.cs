@@ -74,5 +74,38 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
                 return ResourceManager.GetString("ScriptEditorCaption", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string for the warning logged when a member's binding markers cannot be read ({0} type, {1} member, {2} error).
+        /// </summary>
+        internal static string BindingMarkersFailed
+        {
+            get
+            {
+                return ResourceManager.GetString("BindingMarkersFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up the namespaces offered to scripts on targets other than the PC, separated by semicolons or line breaks.
+        /// </summary>
+        internal static string NamespacesNonLaptopAssemblies
+        {
+            get
+            {
+                return ResourceManager.GetString("NamespacesNonLaptopAssemblies", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up the namespaces offered to scripts on every target, separated by semicolons or line breaks.
+        /// </summary>
+        internal static string NamespacesBaseAssemblies
+        {
+            get
+            {
+                return ResourceManager.GetString("NamespacesBaseAssemblies", resourceCulture);
+            }
+        }
     }
 }
