@@ -163,7 +163,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 var controller = _opcClientService.Controllers[e.NewIndex];
                 // Simulated controllers keep their index registers when the server name changes.
-                if (controller.DataSourceType == DataSourceType.Simulated)
+                if (controller.DataSourceType == DataSourceType.Simulator)
                     return;
 
                 RemoveInvalidDataItems(controller);

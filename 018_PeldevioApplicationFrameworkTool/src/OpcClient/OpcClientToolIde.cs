@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 	/// Represents an IDE time instance of the OPC client tool.
 	/// </summary>
 	[Export(typeof(ITool))]
-	[DependentUpon(typeof(BindingToolIde), typeof(ProjectManager.ProjectManager), typeof(SystemGenerationToolIde))]
+	[DependentUpon(typeof(BindingToolIde), typeof(ProjectManager.ProjectManager), typeof(vNext.SystemGenerationToolIde))]
 	public sealed partial class OpcClientToolIde : ToolBaseIde, IDataItemCountingService
 	{
 		int IDataItemCountingService.MaxConnectedItems => MaximumConnectedDataItems;

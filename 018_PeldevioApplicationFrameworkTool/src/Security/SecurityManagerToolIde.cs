@@ -4,6 +4,7 @@ using Core.Api.CrossReference;
 using Core.Api.Feature;
 using Core.Api.Service;
 using Core.Api.Tools;
+using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Security.Feature;
