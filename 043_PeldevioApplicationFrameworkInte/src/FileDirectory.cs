@@ -135,6 +135,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         [EditorBrowsable(EditorBrowsableState.Never)]
         RecipeUsb = 36,
         [EditorBrowsable(EditorBrowsableState.Never)]
-        ScreenShotShare = 37
+        ScreenShotShare = 37,
+        /// <summary>
+        /// The user picks the folder or file in a dialog
+        /// </summary>
+        User = 38,
+        /// <summary>
+        /// A folder given by the caller, made if missing
+        /// </summary>
+        External = 39
     }
 }

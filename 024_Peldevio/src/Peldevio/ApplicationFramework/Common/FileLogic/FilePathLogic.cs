@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
                     targetPath = AddFileNameToFolder(path, fileName, fileExtension, overWrite);
                     break;
                 case FileDirectory.Other:
-                    targetPath = GetTargetPathForFile(fileDirectory, fileName, fileExtension, overWrite, addSubfolder, subFolder, isFtpFriendly);
+                    targetPath = ((IFilePathLogic)this).GetTargetPathForFile(fileDirectory, fileName, fileExtension, overWrite, addSubfolder, subFolder, isFtpFriendly);
                     break;
             }
 
@@ -135,7 +135,7 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
                     if (IsDirectoryFound(path) == false)
                     {
                         // The error is reported with the resolved path, not the path as passed in.
-                        HandleErrorMessage(string.Format(Texts.PathNotFound, path), Texts.ErrorCaption);
+                        HandleErrorMessage(string.Format(Texts.PathNotFound, path), Texts.ErrorCaption, null, string.Empty);
                         return string.Empty;
                     }
                     sourcePath = path;
