@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script
             base.Init();
             // Parsers are registered in Init, after all services exist, rather than at
             // construction.
-            scriptEditorParserService.RegisterParsers();
+            scriptEditorParserService.SubscribeForEvents();
             Name = @"Script";
         }
     }

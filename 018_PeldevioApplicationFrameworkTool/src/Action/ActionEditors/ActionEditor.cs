@@ -35,6 +35,14 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         }
 
         /// <summary>
+        /// The path of the object instance the edited action works on; null while no action is set.
+        /// </summary>
+        protected string ActionObjectPath
+        {
+            get { return Action?.ActionMethodInfo?.ObjectPath; }
+        }
+
+        /// <summary>
         /// True once an action is set on the editor.
         /// </summary>
         protected bool HasAction

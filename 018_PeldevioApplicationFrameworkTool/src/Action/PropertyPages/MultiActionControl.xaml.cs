@@ -197,7 +197,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.PropertyPages
                         var newConditionAction = new ConditionAction();
                         newConditionAction.ConditionValue = string.Empty;
                         ((IMultiAction)newConditionAction).Actions.Add(action);
-                        newConditionAction.Always = true;
+                        ((IConditionAction)newConditionAction).Always = true;
                         multiAction.Actions.Add(newConditionAction);
                     }
                     else
