@@ -12,5 +12,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
 
         // The transfer copier's client executable; no code shows its name.
         public const string X3ClientExeName = "X3ClientExeName";
+
+        // The project folder the screen template merge takes screen groups from; no code shows its name.
+        public const string DefaultFolder = "DefaultFolder";
     }
 }

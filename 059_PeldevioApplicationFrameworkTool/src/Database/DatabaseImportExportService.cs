@@ -122,36 +122,23 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         /// <param name="overwriteOlderFiles">if set to <c>true</c> [overwrite older files].</param>
         /// <param name="groupByDate">if set to <c>true</c> [group by date].</param>
         /// <param name="encodingCodepage">encoding codepage</param>
-        protected override void Export(
-            string databaseName,
-            string tableName,
-            FileDirectory csvFileDirectory,
-            string groupName,
-            string fileName,
-            string csvPath,
-            bool overwrite,
-            bool delimitedWithComma,
-            bool showMilliseconds,
-            IList<string> sortedColumns,
-            bool overwriteOlderFiles,
-            bool groupByDate,
-            int encodingCodepage)
+        protected override void Export(IDatabaseExportParams databaseData)
         {
             IDatabaseExportParams csvExport = new DatabaseExportParams
             {
-                DatabaseName = databaseName,
-                TableName = tableName,
-                CSVFileDirectory = csvFileDirectory,
-                GroupName = groupName,
-                FileName = fileName,
-                Path = csvPath,
-                Overwrite = overwrite,
-                DelimitedWithComma = delimitedWithComma,
-                ShowMilliseconds = showMilliseconds,
-                SortedColumns = sortedColumns,
+                DatabaseName = databaseData.DatabaseName,
+                TableName = databaseData.TableName,
+                CSVFileDirectory = databaseData.CSVFileDirectory,
+                GroupName = databaseData.GroupName,
+                FileName = databaseData.FileName,
+                Path = databaseData.Path,
+                Overwrite = databaseData.Overwrite,
+                DelimitedWithComma = databaseData.DelimitedWithComma,
+                ShowMilliseconds = databaseData.ShowMilliseconds,
+                SortedColumns = databaseData.SortedColumns,
                 OverwriteOlderFiles = false,
                 GroupByDate = false,
-                EncodingCodePage = encodingCodepage
+                EncodingCodePage = databaseData.EncodingCodePage
             };
 
             // Runs asynchronously on the application's invoker so Export returns at once; checking

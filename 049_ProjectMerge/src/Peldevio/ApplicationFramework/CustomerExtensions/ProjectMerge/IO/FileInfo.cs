@@ -126,5 +126,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO
         };
       }
     }
+
+    /// <summary>
+    /// Put before an extension, it makes a search pattern matching every file of that extension.
+    /// </summary>
+    public const string SearcPatternAllFilesWithExtension = "*";
   }
 }
