@@ -112,9 +112,9 @@ internal class ProjectComponentsMergeCommand : IProjectFileCommand
     /// </summary>
     private void CopyRootComponentDesigner<T>(MergeResult result)
     {
-        string designerFile;
+        string designerFile = null;
 
-        if (!modifier.CopyDesigner<T>(out designerFile, settings.ExtensionProjectFile, settings.TemplateProjectFile))
+        if (!modifier.CopyDesigner<T>(ref designerFile, settings.ExtensionProjectFile, settings.TemplateProjectFile))
         {
             result.AddMergeResultStatus(
                 MergeResultStatusSeverity.Warning,
@@ -134,9 +134,9 @@ internal class ProjectComponentsMergeCommand : IProjectFileCommand
     /// </summary>
     private void CopyDeviceManager(MergeResult result)
     {
-        string deviceManagerFile;
+        string deviceManagerFile = null;
 
-        if (!modifier.CopyDeviceManagerProjectItem(out deviceManagerFile, settings.ExtensionProjectFile, settings.TemplateProjectFile))
+        if (!modifier.CopyDeviceManagerProjectItem(ref deviceManagerFile, settings.ExtensionProjectFile, settings.TemplateProjectFile))
         {
             result.AddMergeResultStatus(
                 MergeResultStatusSeverity.Warning,

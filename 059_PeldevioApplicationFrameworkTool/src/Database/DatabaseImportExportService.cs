@@ -109,19 +109,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         /// <summary>
         /// This method is called to synchronously perform a database export.
         /// </summary>
-        /// <param name="databaseName">Name of the database.</param>
-        /// <param name="tableName">Name of the table.</param>
-        /// <param name="csvFileDirectory">The directory where the csv Files are to be exported.</param>
-        /// <param name="groupName">The destination subdirectory of the csv file.</param>
-        /// <param name="fileName">Name of the CSV file.</param>
-        /// <param name="csvPath">CSV- path.</param>
-        /// <param name="overwrite">if set to <c>true</c> we overwrite existing CSV file.</param>
-        /// <param name="delimitedWithComma">if set to <c>true </c>fields will be delimited with comma, otherwise, with tabulator.</param>
-        /// <param name="showMilliseconds">if set to <c>true </c> we display the seconds on 3 decimal precision.</param>
-        /// <param name="sortedColumns">sorted columns</param>
-        /// <param name="overwriteOlderFiles">if set to <c>true</c> [overwrite older files].</param>
-        /// <param name="groupByDate">if set to <c>true</c> [group by date].</param>
-        /// <param name="encodingCodepage">encoding codepage</param>
+        /// <param name="databaseData">The export parameters.</param>
         protected override void Export(IDatabaseExportParams databaseData)
         {
             IDatabaseExportParams csvExport = new DatabaseExportParams
