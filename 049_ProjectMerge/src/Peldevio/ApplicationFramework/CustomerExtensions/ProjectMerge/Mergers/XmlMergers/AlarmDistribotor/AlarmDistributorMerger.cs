@@ -16,6 +16,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
     {
         private readonly IAlarmDistributorSettings alarmDistributorSettings;
 
+        // The components' files carry the names the components register under ("AlarmDistributor",
+        // "AddressBook"); the printer distributor file is the one DistributorFactory writes.
+        private const string AlarmDistributorFileName = "AlarmDistributor";
+        private const string AddressBookFileName = "AddressBook";
+        private const string PrinterDistributorFileName = Peldevio.ApplicationFramework.Common.AlarmDistributorServer.DistributorFactory.PrinterDistributorFileName;
+
         [ImportingConstructor]
         public AlarmDistributorMerger(IDirectoryService directoryService,
                                       IFileInfoFactory fileInfoFactory,
