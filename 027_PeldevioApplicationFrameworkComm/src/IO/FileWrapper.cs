@@ -79,5 +79,10 @@ namespace Peldevio.ApplicationFramework.Common.IO
         {
             System.IO.File.WriteAllBytes(path, bytes);
         }
+
+        Stream IFileWrapper.Create(string file)
+        {
+            return File.Create(file);
+        }
     }
 }

@@ -24,5 +24,7 @@ namespace Peldevio.ApplicationFramework.Common.IO
         string ReadAllText(string file);
 
         void WriteAllText(string path, string contents);
+
+        Stream Create(string file);
     }
 }

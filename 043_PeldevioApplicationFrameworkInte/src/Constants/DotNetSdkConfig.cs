@@ -23,5 +23,15 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
         /// (the runtime of the <see cref="DotNetMoniker"/> framework).
         /// </summary>
         public static readonly string RequiredNetRuntimeVersion = "8.0.0";
+
+        /// <summary>
+        /// The .Net version the runner builds for (the required SDK), shown after the moniker.
+        /// </summary>
+        public static readonly string TargetNetVersion = RequiredNetSdkVersion;
+
+        /// <summary>
+        /// The target framework the runner builds for.
+        /// </summary>
+        public static readonly string TargetNetFramework = DotNetMoniker;
     }
 }
