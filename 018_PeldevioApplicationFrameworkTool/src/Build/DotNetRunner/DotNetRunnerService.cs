@@ -89,7 +89,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
             this.directoryWrapper = directoryWrapper;
             var dotNetSdkPath = ixEnvironmentService.GetDotNetSdkPath();
             this.dotNetRunnerFilePath = Path.Combine(dotNetSdkPath, "dotnet.exe");
-            this.cliConfig = new CLIConfig(RuntimeInformation.OSArchitecture, $"{DotNetConfig.DotNetMoniker} ({DotNetConfig.TargetNetVersion})", DotNetConfig.TargetNetFramework);
+            this.cliConfig = new CLIConfig(RuntimeInformation.OSArchitecture, DotNetConfig.TargetNetFramework, "Release");
         }
 
         public string dotNetRunnerFilePath { get; }
