@@ -11,10 +11,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
     {
         void AddThirdPartyControls(IEnumerable<IRemoteType> types);
         void RemoveThirdPartyControls(IEnumerable<IRemoteType> types);
-        /// <summary>
-        /// Takes an assembly-qualified name so the type need not be loaded to check it.
-        /// </summary>
-        bool IsTypeSupportedByCurrentTerminal(string assemblyQualifiedName);
 
         /// <summary>
         /// Folder where third-party control assemblies are held.
@@ -25,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IControlInfo GetControlInfo(Type type);
         IControlInfo GetControlInfo(string typeName);
         IControlInfo GetThirdPartyControlInfo(Type type);
-        List<IDesignerInfo> GetDesigners();
+        IEnumerable<IDesignerInfo> GetDesigners();
         IEnumerable<IDesignerInfo> GetVisibleDesigners();
         List<IDesignerInfo> GetDevices();
         List<IControlInfo> GetControls();
@@ -40,5 +36,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool IsMultipleInstancesSupported(Type type);
         void SetupTypeDescriptionProviders();
         bool IsControlTypeSupported(string fullTypeNameString);
+        void UpdateThirdPartyToolboxItems();
+        void RegisterInvisibleDesignerTypes(Type registeredDesignerType);
+        void ClearInvisibleDesignerTypes();
+        void RegisterNonAddableDesignerType(Type registeredDesignerType);
+        void ClearNonAddableDesignerTypes();
+        void RegisterNonAddableControlType(Type registeredControlType);
+        void ClearNonAddableControlTypes();
     }
 }
