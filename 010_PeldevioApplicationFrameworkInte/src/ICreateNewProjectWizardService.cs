@@ -11,5 +11,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         System.Collections.Generic.IList<ITargetItem> GetTargets(bool filterMasterTerminal);
 
         string[] ShowImportBrowseDialog(ITargetItem targetItem, System.Func<string> showInformationDesignerBrowseDialog);
+
+        void UpdateProjectSettings(System.Action createProjectFunc);
+
+        object GetCreateProjectStartupScene();
+
+        ICreateProjectStartupViewModel GetCreateProjectStartupViewModelFromView(object view);
     }
 }

@@ -28,5 +28,7 @@ namespace Core.Api.Platform
         /// A PC client device (64-bit operating system).
         /// </summary>
         ClientDevice = 9,
+
+        Linux = 10,
     }
 }

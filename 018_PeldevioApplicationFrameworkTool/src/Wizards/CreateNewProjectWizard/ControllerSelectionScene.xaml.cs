@@ -28,11 +28,11 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 		private bool m_IsValid;
 		private string m_ErrorMessage;
 
-		public ControllerSelectionScene() : this(ServiceContainerCF.GetServiceLazy<ISystemGenerationServiceSetup>())
+		public ControllerSelectionScene() : this(ServiceContainerCF.GetServiceLazy<vNext.ISystemGenerationServiceSetup>())
 		{
 		}
 
-		internal ControllerSelectionScene(ILazy<ISystemGenerationServiceSetup> systemGenerationService)
+		internal ControllerSelectionScene(ILazy<vNext.ISystemGenerationServiceSetup> systemGenerationService)
 		{
 			InitializeComponent();
 			InitializeComponent_EventHandlers();
@@ -42,9 +42,9 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 			m_SystemGeneration = new LazyWrapper<ISystemGenerationService>(() => CreateSystemGeneration(systemGenerationService));
 		}
 
-		private ISystemGenerationService CreateSystemGeneration(ILazy<ISystemGenerationServiceSetup> systemGenerationService)
+		private ISystemGenerationService CreateSystemGeneration(ILazy<vNext.ISystemGenerationServiceSetup> systemGenerationService)
 		{
-			return new SystemGenerationService(systemGenerationService.Value.TargetSystemService, systemGenerationService.Value.VirtualMachineProvider, new WizardTargetProvider(ControllerData));
+			return new vNext.SystemGenerationService(systemGenerationService.Value.GetBrandProvider(), systemGenerationService.Value.GetFeatureProvider(), new WizardTargetProvider(ControllerData));
 		}
 
 		public ControllerDataObject ControllerData
@@ -576,7 +576,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 		#endregion RadioBox Events
 		#endregion Event Handling
 
-		private sealed class WizardTargetProvider : ITargetProvider
+		private sealed class WizardTargetProvider : vNext.ITargetProvider
 		{
 			private readonly ControllerDataObject m_ControllerData;
 
@@ -585,7 +585,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 				m_ControllerData = controllerData;
 			}
 
-			TargetPlatform ITargetProvider.PlatformID
+			TargetPlatform vNext.ITargetProvider.PlatformID
 			{
 				// With no terminal or platform available, this falls back to Windows.
 				get { return m_ControllerData?.Terminal?.Platform ?? TargetPlatform.Windows; }

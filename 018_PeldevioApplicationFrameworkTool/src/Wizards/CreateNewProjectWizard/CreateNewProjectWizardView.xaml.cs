@@ -304,7 +304,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
             projectSettings.TemplateProjectGuid = m_CreateProjectStartupViewModel.TemplateProjectGuid;
             // Every new project is created with high-performance graphics, whatever was saved
             // before.
-            projectSettings.GraphicsQualityMode = GraphicsQualityMode.HighPerformance;
+            projectSettings.GraphicsQualityMode = GraphicsQualityMode.High;
         }
 
         /// <summary>
@@ -372,11 +372,11 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 
             if (projSettings.Terminal.IsPC)
             {
-                targetSrv.SetCurrentTarget(Core.Api.Platform.TargetPlatform.TargetPC, Core.Api.Platform.TargetPlatformVersion.PCVersion);
+                targetSrv.SetCurrentTarget(Core.Api.Platform.TargetPlatform.Windows, Core.Api.Platform.TargetPlatformVersion.NotApplicable);
             }
             else
             {
-                targetSrv.SetCurrentTarget(Core.Api.Platform.TargetPlatform.TargetCE,
+                targetSrv.SetCurrentTarget(Core.Api.Platform.TargetPlatform.WindowsCE,
                                            projSettings.Terminal.PlatformVersion);
             }
         }
