@@ -262,7 +262,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             IControllerProtocol controllerProtocol;
             // GEN2 controllers are resolved from their initialization string; all others from the
             // driver name.
-            if (controller.DriverFormat == DriverFormat.GEN2Controller)
+            if (controller.DriverFormat == DriverFormat.GEN2)
             {
                 controllerProtocol = serviceSafe.GetGEN2Controller(controller.DriverInitializationString);
             }
@@ -281,7 +281,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 projectSettings.OPCServerName = controller.ServerName;
                 projectSettings.Node = controller.Node;
             }
-            else if (controller.DataSourceType == DataSourceType.OPCUA)
+            else if (controller.DataSourceType == DataSourceType.DataSourceOpcUaExternal)
             {
                 projectSettings.OpcUaUrl = controller.Url;
             }
@@ -313,7 +313,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // from the previous data source never survive a switch. If the new settings fail their
             // branch condition (no driver, empty server name or URL), the container is left with
             // these cleared values and the list of invalid tags stays empty.
-            dataSourceContainer.DriverFormat = DriverFormat.Default;
+            dataSourceContainer.DriverFormat = DriverFormat.NONE;
             // Compare against the type captured before it is overwritten below, so the flag
             // reflects a real change of source kind.
             dataSourceContainer.IsDataSourceTypeChanged = dataSourceType != newProject.DataSourceType;
@@ -358,7 +358,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                     }
                 }
             }
-            else if (newProject.DataSourceType == DataSourceType.OPCUA && !string.IsNullOrEmpty(newProject.OpcUaUrl))
+            else if (newProject.DataSourceType == DataSourceType.DataSourceOpcUaExternal && !string.IsNullOrEmpty(newProject.OpcUaUrl))
             {
                 using (InformationProgressService.BeginTask(TextsIde.CreatingOPCServer, true, null, true))
                 {
@@ -408,7 +408,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 IControllerProtocol controllerProtocol2 = projectBefore.Drivers[0];
                 // Legacy drivers are identified by ProgId alone; other formats by their
                 // initialization string, compared case-sensitively under the current culture.
-                if (projectAfter.Drivers[0].DriverFormat == DriverFormat.Legacy)
+                if (projectAfter.Drivers[0].DriverFormat == DriverFormat.MPD)
                 {
                     isSameDriver = controllerProtocol.ProgId == controllerProtocol2.ProgId;
                 }
