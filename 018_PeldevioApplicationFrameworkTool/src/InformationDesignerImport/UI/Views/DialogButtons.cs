@@ -14,6 +14,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views
 	/// </summary>
 	internal static class DialogButtons
 	{
+		/// <summary>
+		/// A wrapping text bound one way to the view model's property of the given name.
+		/// </summary>
+		public static TextBlock BoundText(string path)
+		{
+			var text = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 2, 0, 2) };
+			text.SetBinding(TextBlock.TextProperty, new Binding(path) { Mode = BindingMode.OneWay });
+			return text;
+		}
+
 		public static Panel Create(Window window)
 		{
 			var confirm = new System.Windows.Controls.Button { IsDefault = true, MinWidth = 75, Margin = new Thickness(4) };

@@ -24,29 +24,22 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views
 			icon.SetBinding(Image.SourceProperty, new Binding(nameof(ImportFinishedViewModel.ConversionResultIcon)));
 			var result = new StackPanel { Orientation = Orientation.Horizontal };
 			result.Children.Add(icon);
-			result.Children.Add(BoundText(nameof(ImportFinishedViewModel.ConversionResultMessage)));
+			result.Children.Add(DialogButtons.BoundText(nameof(ImportFinishedViewModel.ConversionResultMessage)));
 			panel.Children.Add(result);
-			panel.Children.Add(BoundText(nameof(ImportFinishedViewModel.NumberOfErrors)));
-			panel.Children.Add(BoundText(nameof(ImportFinishedViewModel.NumberOfWarnings)));
-			panel.Children.Add(BoundText(nameof(ImportFinishedViewModel.NumberOfInformations)));
+			panel.Children.Add(DialogButtons.BoundText(nameof(ImportFinishedViewModel.NumberOfErrors)));
+			panel.Children.Add(DialogButtons.BoundText(nameof(ImportFinishedViewModel.NumberOfWarnings)));
+			panel.Children.Add(DialogButtons.BoundText(nameof(ImportFinishedViewModel.NumberOfInformations)));
 
 			var openFolder = new System.Windows.Controls.Button { Content = "...", MinWidth = 30, Margin = new Thickness(2) };
 			openFolder.SetBinding(System.Windows.Controls.Button.CommandProperty, new Binding(nameof(ImportFinishedViewModel.OpenLogFolderCommand)));
 			var logRow = new DockPanel();
 			DockPanel.SetDock(openFolder, Dock.Right);
 			logRow.Children.Add(openFolder);
-			logRow.Children.Add(BoundText(nameof(ImportFinishedViewModel.LogFile)));
+			logRow.Children.Add(DialogButtons.BoundText(nameof(ImportFinishedViewModel.LogFile)));
 			panel.Children.Add(logRow);
 
 			panel.Children.Add(DialogButtons.Create(this));
 			Content = panel;
-		}
-
-		private static TextBlock BoundText(string path)
-		{
-			var text = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 2, 0, 2) };
-			text.SetBinding(TextBlock.TextProperty, new Binding(path) { Mode = BindingMode.OneWay });
-			return text;
 		}
 	}
 }

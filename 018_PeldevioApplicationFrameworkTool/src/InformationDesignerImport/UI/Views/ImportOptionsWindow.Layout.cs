@@ -22,11 +22,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views
 			ShowInTaskbar = false;
 
 			var panel = new StackPanel { Margin = new Thickness(8) };
-			panel.Children.Add(BoundText(nameof(ImportOptionsViewModel.SubTitle)));
-			panel.Children.Add(BoundText(nameof(ImportOptionsViewModel.SubSubTitle)));
+			panel.Children.Add(DialogButtons.BoundText(nameof(ImportOptionsViewModel.SubTitle)));
+			panel.Children.Add(DialogButtons.BoundText(nameof(ImportOptionsViewModel.SubSubTitle)));
 
 			var allOptions = OptionBox(nameof(ImportOptionsViewModel.AllOptions), null);
-			var partOfTotal = BoundText(nameof(ImportOptionsViewModel.PartOfTotal));
+			var partOfTotal = DialogButtons.BoundText(nameof(ImportOptionsViewModel.PartOfTotal));
 			var allOptionsRow = new StackPanel { Orientation = Orientation.Horizontal };
 			allOptionsRow.Children.Add(allOptions);
 			allOptionsRow.Children.Add(partOfTotal);
@@ -51,13 +51,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views
 
 			panel.Children.Add(DialogButtons.Create(this));
 			Content = panel;
-		}
-
-		private static TextBlock BoundText(string path)
-		{
-			var text = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 2, 0, 2) };
-			text.SetBinding(TextBlock.TextProperty, new Binding(path) { Mode = BindingMode.OneWay });
-			return text;
 		}
 
 		private static CheckBox OptionBox(string optionPath, string enabledPath)
