@@ -1175,5 +1175,46 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ZeroOrNonNegativeNumber", resourceCulture);
             }
         }
+            public static string RemovedUnusedTagsConfirmationText {
+            get {
+                return ResourceManager.GetString("RemovedUnusedTagsConfirmationText", resourceCulture);
+            }
+        }
+        
+        public static string UnusedTagsDialog_Title {
+            get {
+                return ResourceManager.GetString("UnusedTagsDialog_Title", resourceCulture);
+            }
+        }
+        
+        public static string CheckingProject {
+            get {
+                return ResourceManager.GetString("CheckingProject", resourceCulture);
+            }
+        }
+        
+        public static string ErrorMessageOnImportOfTagsWithUnsupportedDataTypes {
+            get {
+                return ResourceManager.GetString("ErrorMessageOnImportOfTagsWithUnsupportedDataTypes", resourceCulture);
+            }
+        }
+        
+        public static string InvalidTagImportItemIgnored {
+            get {
+                return ResourceManager.GetString("InvalidTagImportItemIgnored", resourceCulture);
+            }
+        }
+        
+        public static string OpcClassicExportControllerNotSupported {
+            get {
+                return ResourceManager.GetString("OpcClassicExportControllerNotSupported", resourceCulture);
+            }
+        }
+        
+        public static string TerminalChangeOpcClassicExportTags {
+            get {
+                return ResourceManager.GetString("TerminalChangeOpcClassicExportTags", resourceCulture);
+            }
+        }
     }
 }

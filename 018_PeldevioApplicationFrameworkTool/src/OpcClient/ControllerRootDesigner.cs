@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
 using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Build;
+using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Features;
 using Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard;
 
@@ -139,7 +140,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
         protected virtual bool AddDataItem(OpcClientManager opcClientManager, IDataItemBase dataItem, string name, string itemID)
         {
-            return opcClientManager.SafeAddDataItem(dataItem, name, itemID);
+            return opcClientManager.AddDataItem(dataItem, name, itemID);
         }
 
         /// <summary>
@@ -241,7 +242,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 return null;
             }
-            ProjectSettings projectSettings = new ProjectSettings();
+            IProjectSettings projectSettings = new ProjectSettings();
             if (terminal != null)
             {
                 projectSettings.Terminal = terminal;
@@ -432,7 +433,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         {
             // Connections are refreshed from the new configuration before looking for tags that
             // failed to connect.
-            controller.UpdateDataItemsConnection(refreshConfiguration: true);
+            controller.UpdateDataItemsConnection(force: true);
             return new BindingList<IDataItem>(controller.FindUnconnectedDataItems());
         }
 
@@ -451,7 +452,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 try
                 {
                     string lpUnitsBuffer = string.Empty;
-                    if (!dataSourceContainer.DataSource.ValidateIO(dataItem.ItemID, ref lpUnitsBuffer))
+                    if (!dataSourceContainer.DataSource.ValidateIO(dataItem.ItemID, out lpUnitsBuffer))
                     {
                         bindingList.Add(dataItem);
                     }

@@ -88,6 +88,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             return false;
         }
 
+        /// <summary>
+        /// OK stays off while a brand is chosen without one of its protocols.
+        /// </summary>
+        private void UpdateOkButtonState()
+        {
+            m_OkButton.IsEnabled = m_ControllerSelectionScene.m_BrandListBox.SelectedItem == null || m_ControllerSelectionScene.m_ProtocolListBox.SelectedItem != null;
+        }
+
         private void OnWindowMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // The window has no title bar, so dragging anywhere with the left button is the only
@@ -178,7 +186,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // entries for one controller. Only sub item 0 is checked for names.
             if (globalDataItem.AccessRights.ContainsKey(newControllerName) || globalDataItem[0].DataItemNames.ContainsKey(newControllerName))
             {
-                throw new System.ArgumentException(string.Format(Texts.TextsIde.ControllerNameAlreadyExists, newControllerName));
+                throw new System.ArgumentException(string.Format(TextsIde.ControllerNameAlreadyExists, newControllerName));
             }
 
             // Remove then Add is needed because a dictionary key cannot be renamed in place; a

@@ -482,7 +482,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         private List<DataItemImportInfo> GetExistingTagInfos()
         {
             var tagInfos = new List<DataItemImportInfo>();
-            foreach (IGlobalDataItem globalDataItem in _globalController.DataItemBases.ToList())
+            foreach (IGlobalDataItem globalDataItem in ((IControllerBase)_globalController).DataItemBases.ToList())
             {
                 var dataItems = GetDataItemsPerController(globalDataItem);
                 tagInfos.Add(DataItemImportExportHelper.CreateDataItemImportInfo(globalDataItem, dataItems));
@@ -518,7 +518,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         private Dictionary<string, IList<IDataItemBase>> GetDataItemsByTagName()
         {
             var dataItemsByTagName = new Dictionary<string, IList<IDataItemBase>>();
-            foreach (IGlobalDataItem globalDataItem in _globalController.DataItemBases)
+            foreach (IGlobalDataItem globalDataItem in ((IControllerBase)_globalController).DataItemBases)
             {
                 foreach (var subItem in globalDataItem.GlobalDataSubItems)
                 {
@@ -603,7 +603,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // passed controller only when it is also a data source container.
             if (dataItemBase is IGlobalDataItem)
             {
-                _globalController.RemoveDataItem(dataItemBase);
+                ((IControllerBase)_globalController).RemoveDataItem(dataItemBase);
                 return;
             }
 
@@ -746,7 +746,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
         private IList<string> UpdateExistingGlobalDataItems(IList<DataItemImportInfo> importedTags, Dictionary<string, IList<IDataItemBase>> dataItemsByTagName)
         {
-            var dataItemBases = _globalController.DataItemBases.ToList();
+            var dataItemBases = ((IControllerBase)_globalController).DataItemBases.ToList();
             IList<string> errors = new List<string>();
 
             // The cast assumes every item of the global controller is a GlobalDataItem. Only the
@@ -762,7 +762,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                     // per-controller properties are applied, then the loop exits. If that throws,
                     // the error is recorded and control falls through, so the plain property
                     // update below is still tried.
-                    if (tagInfo.MergeAction == MergeAction.Add || tagInfo.MergeAction == MergeAction.Update)
+                    if (((IImportMergeInfo)tagInfo).MergeAction == MergeAction.Add || ((IImportMergeInfo)tagInfo).MergeAction == MergeAction.Update)
                     {
                         try
                         {
@@ -894,7 +894,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 return true;
 
             string valid = null;
-            if (!deviceBase.DataSource.ValidateIO(address, ref valid))
+            if (!deviceBase.DataSource.ValidateIO(address, out valid))
             {
                 var deviceType = string.Empty;
                 info.TryGetValue(TextsCommon.DriverModulename, out deviceType);
@@ -974,7 +974,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // Structured tag import always uses Replace, so matching existing items are replaced
             // instead of merged.
             var importManager = new ImportManagerImpl(typeof(DataItem));
-            var mergeAction = MergeAction.Replace;
+            var mergeAction = MergeAction.Overwrite;
             var mergeInfo = importService.Import(dataItemBases, tagInfo, importManager, mergeAction);
             if (mergeInfo == null)
                 return;
@@ -1056,7 +1056,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
         private void AddDataItemToGlobalDataItem(IGlobalDataItem globalDataItem, IControllerBase controller, string name, string itemId, BEDATATYPE dataType)
         {
-            var dataItem = _opcClientService.AddNewDataItem(name, itemId, _controller, DefaultOPCTagPropertyValues.LogToAuditTrail, DefaultOPCTagPropertyValues.DefaultLogToAuditTrailArchivingNumber, DefaultOPCTagPropertyValues.DefaultLogToAuditTrailTimeRateSecond, dataType, HardCodedOPCUAPropertyValuesToBeReplaced.TagGroup) as IDataItem;
+            var dataItem = _opcClientService.AddNewDataItem(name, itemId, _controller, DefaultOPCTagPropertyValues.LogToAuditTrail, DefaultOPCTagPropertyValues.SetToZero, DefaultOPCTagPropertyValues.FixedValue, dataType, HardCodedOPCUAPropertyValuesToBeReplaced.AccessRights) as IDataItem;
             if (dataItem == null)
             {
                 // A null result is treated as an invalid address. The exception propagates out of
@@ -1158,7 +1158,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message);
+                    System.Windows.MessageBox.Show(ex.Message);
                     transaction.Cancel();
                     return false;
                 }

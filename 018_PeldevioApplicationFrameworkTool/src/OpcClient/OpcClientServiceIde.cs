@@ -26,6 +26,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
     using Peldevio.ApplicationFramework.Tools.Build;
     using Peldevio.ApplicationFramework.Tools.ImportExport;
     using Peldevio.ApplicationFramework.Tools.OpcClient.Views;
+    using Peldevio.ApplicationFramework.Tools.ProjectManager;
+    using StringConstants = Peldevio.ApplicationFramework.Interfaces.StringConstants;
 
     using Core.Api.CrossReference;
     using Core.Api.GlobalReference;
@@ -196,7 +198,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 return null;
             }
 
-            return controllerDesigner.ShowControllerSelectionWindowAndSetController(controller);
+            return controllerDesigner.SelectController(controller);
         }
         protected virtual string CreateUniqueTagName()
         {
@@ -216,15 +218,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
             if (itemType == typeof(SystemDataItem))
             {
-                return designer.CreateComponent<SystemDataItem>();
+                return designer.CreateDataItem<SystemDataItem>();
             }
 
             if (controller is IGlobalController)
             {
-                return designer.CreateComponent<GlobalDataItem>();
+                return designer.CreateDataItem<GlobalDataItem>();
             }
 
-            return designer.CreateComponent<DataItem>();
+            return designer.CreateDataItem<DataItem>();
         }
 
         protected virtual IDataItemBase CreateDataItem(IControllerBase controller)
@@ -237,10 +239,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
             if (controller is IGlobalController)
             {
-                return rootDesigner.CreateComponent<GlobalDataItem>();
+                return rootDesigner.CreateDataItem<GlobalDataItem>();
             }
 
-            return rootDesigner.CreateComponent<DataItem>();
+            return rootDesigner.CreateDataItem<DataItem>();
         }
 
         protected virtual IDataItemBase CreateDataItem<T>(IControllerBase controller)
@@ -252,7 +254,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 return null;
             }
 
-            return designer.CreateComponent<T>();
+            return designer.CreateDataItem<T>();
         }
 
         protected override IDataItemBase AddNewDataItem(IGlobalDataItem globalDataItem, string id, string controllerName)
@@ -338,7 +340,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // returned null here.
             var dataItem = this.CreateDataItem(controller);
 
-            if (rootDesigner.PlaceDataItemInDesignerHost(dataItem, name, id))
+            if (rootDesigner.AddNewDataItem(dataItem, name, id))
             {
                 return dataItem;
             }
@@ -354,9 +356,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 return null;
             }
 
-            var dataItem = rootDesigner.CreateComponent<T>(name);
+            var dataItem = rootDesigner.CreateDataItem<T>(name);
 
-            if (rootDesigner.PlaceDataItemInDesignerHost(dataItem, dataItem.Name, id))
+            if (rootDesigner.AddNewDataItem(dataItem, dataItem.Name, id))
             {
                 return dataItem;
             }
@@ -374,7 +376,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
             var dataItem = this.CreateDataItem(itemType, controller);
 
-            if (rootDesigner.PlaceDataItemInDesignerHost(dataItem, name, id))
+            if (rootDesigner.AddNewDataItem(dataItem, name, id))
             {
                 return dataItem;
             }
@@ -397,7 +399,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             dataItem.DataType = beDataType;
             dataItem.LogToAuditTrail = logToAuditTrail;
 
-            if (rootDesigner.PlaceDataItemInDesignerHost(dataItem, name, id))
+            if (rootDesigner.AddNewDataItem(dataItem, name, id))
             {
                 return dataItem;
             }
@@ -415,7 +417,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // The first path segment names the controller; the rest, after the separator, is
             // passed to that controller's designer. A name with no separator makes Substring
             // throw.
-            var path = fullName.Split(ObjectNameAndTypeNameMarkers.ObjectNameSeparatorChar);
+            var path = fullName.Split(StringConstants.ObjectNameSeparatorChar);
 
             if (path.Length > 0)
             {
@@ -463,7 +465,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
             // Only the last segment of a dotted connection is used, both as the item name and as
             // its address.
-            var lastPartOfAddress = dataConnection.Split(ObjectNameAndTypeNameMarkers.ObjectNameSeparatorChar).LastOrDefault();
+            var lastPartOfAddress = dataConnection.Split(StringConstants.ObjectNameSeparatorChar).LastOrDefault();
             if (string.IsNullOrEmpty(lastPartOfAddress) == false && string.IsNullOrWhiteSpace(lastPartOfAddress) == false)
             {
                 dataItem = controller.DataItemBases
@@ -613,7 +615,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // Cross-reference names carry the global controller prefix plus a dot; it is stripped
             // so they can be compared with bare tag names. Replace strips every copy of the
             // prefix, not just the leading one.
-            var globalItemsName = string.Format("{0}.", GlobalController.GlobalControllerName);
+            var globalItemsName = string.Format("{0}.", GlobalController.Name);
 
             var sourceItems = crossReferenceQueryService
                 .GetReferences<ICrossReferenceItem>()
@@ -909,7 +911,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 foreach (IDataItem dataItem in ((IControllerBase)controller).DataItemBases)
                 {
-                    if (!referencedDataItemsLookup.IsReferenced(controller.Name, dataItem.Name))
+                    if (!referencedDataItemsLookup.IsUsed(controller.Name, dataItem.Name))
                     {
                         changed = true;
                         Log.WarnFormat("Data item '{0}' is not used by any tag and is removed.", dataItem.FullName);
@@ -1001,11 +1003,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             // changing either one.
             if (this.CommandLineService.CheckSwitch("/removenonimported"))
             {
-                importTagsSettings.DefaultMergeAction = MergeAction.AddNew;
+                importTagsSettings.DefaultMergeAction = MergeAction.Add;
             }
             else
             {
-                importTagsSettings.DefaultMergeAction = MergeAction.ReplaceExisting;
+                importTagsSettings.DefaultMergeAction = MergeAction.Overwrite;
             }
 
             importTagsSettings.RemoveAllUnusedTags = this.CommandLineService.CheckSwitch("/removeunused");
@@ -1018,7 +1020,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 // The begin/end update handlers are attached only while the import runs, so
                 // listeners see one begin/end pair for it. They are not detached if the import
                 // throws, unlike the element import below, which uses finally.
-                this.tagsHaveBeenImportedFromCommandLine = opcClientManager.ImportTagsWithUI(path, importTagsSettings);
+                this.tagsHaveBeenImportedFromCommandLine = opcClientManager.Import(path, importTagsSettings);
 
                 opcClientManager.BeginDataUpdate -= this.ProjectManager_OnBeginDataUpdate;
                 opcClientManager.EndDataUpdate -= this.ProjectManager_OnEndDataUpdate;
@@ -1209,11 +1211,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
             // The import dialog fills these settings; they are then copied onto the controller so
             // a later refresh import reuses them.
-            OPCManager.ImportTagsWithUI(null, importSettings);
+            OPCManager.Import(null, importSettings);
 
             var controllerIndex = this.GetIndexOfController(controllerBase.Name);
             importSettings.ControllerIndex = controllerIndex;
-            importSettings.DefaultMergeAction = MergeAction.AddNew;
+            importSettings.DefaultMergeAction = MergeAction.Add;
             // The device label uses a one-based number, so index 0 becomes "Controller 1".
             importSettings.ImportDeviceProperty = string.Format("Controller {0}", controllerIndex + 1);
 
@@ -1239,7 +1241,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 OPCManager.BeginDataUpdate += this.ProjectManager_OnBeginDataUpdate;
                 OPCManager.EndDataUpdate += this.ProjectManager_OnEndDataUpdate;
-                OPCManager.ImportTagsFromElements(tags, this.GlobalController, controllerBase.OpcUaNamespaceNameBrowseNameSeparator, deleteInControllerNotInImportSource);
+                OPCManager.ImportStructuredTags(tags, this.GlobalController, controllerBase.OpcUaNamespaceNameBrowseNameSeparator, deleteInControllerNotInImportSource);
             }
             finally
             {
@@ -1253,7 +1255,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             var OPCManager = this.GetOpcClientManager(dataSourceContainer);
             if (OPCManager != null)
             {
-                OPCManager.ExportTagsWithUI(minimalUi);
+                OPCManager.Export(!minimalUi);
             }
         }
 

@@ -47,6 +47,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
 		private readonly NotifyPropertyChangedHelperCF propertyChangedHelper;
 
+		private IOpcClientServiceIde opcClientService;
+
 		private ISystemTagServiceIde SystemTagService => GetService<ISystemTagServiceIde>();
 
 		#endregion
@@ -85,7 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			// The poll group service is only created on first request.
 			RegisterServiceLazy<IPollGroupServiceIde>(() => new PollGroupServiceIde());
 
-			InterceptLazyServiceCreated<IExtenderProviderTypeService>(a =>
+			InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>(a =>
 				a.AddExtenderProviderType(typeof(ExposureExtenderProvider)));
 		}
 
@@ -117,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			// between.
 			SystemTagService.Register(CommErrorInfoLogic.CommErrorNbrOfActiveTagInfo);
 
-			BindingPlugins.RegisterStandardOpcClientPlugins();
+			BindingPlugins.RegisterBindings();
 
 			SystemTagService.Register(CommErrorInfoLogic.CommErrorMessageTagInfo);
 
@@ -225,7 +227,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			// The matches are copied with ToList because the loop removes controllers from the
 			// same collection.
 			var closeControllers = opcClientServiceIde.Controllers
-				.Where(s => s.DataSourceType == DataSourceControllerType.OpcClassicControl).ToList();
+				.Where(s => s.DataSourceType == DataSourceType.DataSourceOpcClassicExternal).ToList();
 
 			foreach (var controller in closeControllers)
 			{

@@ -278,5 +278,18 @@ namespace Peldevio.ApplicationFramework.Controls.Designer
             var componentChangeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
             componentChangeService?.OnComponentChanging(component, TypeDescriptor.GetProperties(component)[memberName]);
         }
+
+        /// <summary>Tells the component change service that a member of the component has changed.</summary>
+        protected void FireComponentChanged(object component, string memberName, object oldValue, object newValue)
+        {
+            var componentChangeService = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            componentChangeService?.OnComponentChanged(component, TypeDescriptor.GetProperties(component)[memberName], oldValue, newValue);
+        }
+
+        /// <summary>Whether no component of the document's container has the name yet.</summary>
+        protected bool IsUniqueName(string name)
+        {
+            return GetNameCreationService().IsUniqueName(GetDesignerHost().Container, name);
+        }
     }
 }
