@@ -22,6 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Bindings
         readonly ILazy<IProtectableItemServiceIde> protectionService;
         readonly ITagChangedNotificationServiceCF tagChangedNotificationService;
         readonly EventThrottler throttler;
+        readonly IOpcClientServiceIde opcClientService;
         
         /// <summary>
         /// Set between BeginDataUpdate and EndDataUpdate so a bulk update raises one change
