@@ -22,5 +22,15 @@ namespace Peldevio.ApplicationFramework.Resources
         public const string StructuredTypeService_HasSameTypeDefinitionErrorCode009 = "StructuredTypeService_HasSameTypeDefinitionErrorCode009";
 
         public const string StructuredTypeService_HasSameTypeDefinitionErrorCode011 = "StructuredTypeService_HasSameTypeDefinitionErrorCode011";
+
+        /// <summary>
+        /// The OPC server browser's local host node: its text and image key (not in the sources: each stands as its own name).
+        /// </summary>
+        public static class StringsFileIde
+        {
+            public const string LocalHost = "LocalHost";
+
+            public const string LocalIcon = "LocalIcon";
+        }
     }
 }

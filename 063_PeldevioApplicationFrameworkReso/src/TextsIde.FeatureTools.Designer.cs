@@ -1216,5 +1216,59 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("TerminalChangeOpcClassicExportTags", resourceCulture);
             }
         }
+        
+        public static string PollGroups {
+            get {
+                return ResourceManager.GetString("PollGroups", resourceCulture);
+            }
+        }
+        
+        public static string PollGroups_Group1Interval {
+            get {
+                return ResourceManager.GetString("PollGroups_Group1Interval", resourceCulture);
+            }
+        }
+        
+        public static string PollGroups_Group2Interval {
+            get {
+                return ResourceManager.GetString("PollGroups_Group2Interval", resourceCulture);
+            }
+        }
+        
+        public static string PollGroups_Group8Interval {
+            get {
+                return ResourceManager.GetString("PollGroups_Group8Interval", resourceCulture);
+            }
+        }
+        
+        public static string PollGroups_Group64Interval {
+            get {
+                return ResourceManager.GetString("PollGroups_Group64Interval", resourceCulture);
+            }
+        }
+        
+        public static string PollGroups_Group65Interval {
+            get {
+                return ResourceManager.GetString("PollGroups_Group65Interval", resourceCulture);
+            }
+        }
+        
+        public static string AssetBrowser {
+            get {
+                return ResourceManager.GetString("AssetBrowser", resourceCulture);
+            }
+        }
+        
+        public static string AssetBrowserCachedReads {
+            get {
+                return ResourceManager.GetString("AssetBrowserCachedReads", resourceCulture);
+            }
+        }
+        
+        public static string Title_DataOptimization {
+            get {
+                return ResourceManager.GetString("Title_DataOptimization", resourceCulture);
+            }
+        }
     }
 }

@@ -947,6 +947,28 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
         #region Methods (structured tags)
 
+        internal void ImportTagsFromElements(IPrimitiveReference[] references, IGlobalController globalController, char separator, bool deleteInControllerNotInImportSource)
+        {
+            ImportStructuredTags(references, globalController, separator, true);
+            if (!deleteInControllerNotInImportSource)
+                return;
+
+            // Data items of this controller whose tag is not among the imported references are
+            // detached from their tag and removed from the controller; the tags themselves stay.
+            var importedNames = new HashSet<string>(references.Select(x => x.Name));
+            foreach (var globalDataItem in globalController.DataItemBases.OfType<IGlobalDataItem>().Where(x => !importedNames.Contains(x.Name)).ToList())
+            {
+                foreach (var subItem in globalDataItem.GlobalDataSubItems)
+                {
+                    foreach (var dataItem in subItem.DataItems.Where(IsOnCurrentController).ToList())
+                    {
+                        subItem.DataItems.Remove(dataItem);
+                        _controller.RemoveDataItem(dataItem);
+                    }
+                }
+            }
+        }
+
         internal void ImportStructuredTags(IPrimitiveReference[] references, IGlobalController globalController, char separator, bool includeDataType)
         {
             // ToDictionary throws if two references share a name. Later lookups by name assume

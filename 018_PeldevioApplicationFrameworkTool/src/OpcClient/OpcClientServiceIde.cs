@@ -1241,7 +1241,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 OPCManager.BeginDataUpdate += this.ProjectManager_OnBeginDataUpdate;
                 OPCManager.EndDataUpdate += this.ProjectManager_OnEndDataUpdate;
-                OPCManager.ImportStructuredTags(tags, this.GlobalController, controllerBase.OpcUaNamespaceNameBrowseNameSeparator, deleteInControllerNotInImportSource);
+                OPCManager.ImportTagsFromElements(tags, this.GlobalController, controllerBase.OpcUaNamespaceNameBrowseNameSeparator, deleteInControllerNotInImportSource);
             }
             finally
             {

@@ -12,6 +12,7 @@ using Core.Api.Feature;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Tools.Event;
 using PropertyChangingEventArgs = Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs;
+using TypeResources = Peldevio.ApplicationFramework.Controls.Properties.Resources;
 
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls

@@ -4,10 +4,11 @@ using System.Linq;
 using Core.Api.CrossReference;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.CrossReference;
-using Resources = Peldevio.ApplicationFramework.Resources.Texts.TextsIde;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.CrossReference
 {
+    // Inside the namespace, so the namespace Peldevio.ApplicationFramework.Resources does not hide the alias.
+    using Resources = Peldevio.ApplicationFramework.Resources.Texts.TextsIde;
     internal class DataItemMetadataFinder : DesignerProjectItemMetadataFinder
     {
         /// <summary>
