@@ -43,7 +43,7 @@ internal class DriversMetadataFinder : DesignerProjectItemMetadataFinder
 		var dotIndex = dataSourceContainer.Driver.IndexOf('.');
 		var driverFormat = dataSourceContainer.DriverFormat;
 		var driverName =
-				(driverFormat.Equals(Constants.DriverFormat.COBOFeature) ?
+				(driverFormat.Equals(Interfaces.Constants.DriverFormat.GEN2) ?
 				Path.GetFileNameWithoutExtension(dataSourceContainer.DriverInitializationString) :
 				dataSourceContainer.Driver.Substring(0, dotIndex))
 			.Replace(" ", string.Empty);
