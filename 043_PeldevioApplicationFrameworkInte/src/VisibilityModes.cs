@@ -26,6 +26,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IfUserHasAccess = Hide,
 
         /// <summary>Returned for a control the current user may use.</summary>
-        SecurityAccessGranted = 4
+        SecurityAccessGranted = 4,
+
+        /// <summary>The control is collapsed (takes no room) when access is denied.</summary>
+        Collapsed = 5
     }
 }

@@ -172,7 +172,7 @@ namespace Peldevio.ApplicationFramework.Tools.DelayInput
 
                 // Both ids are cast to int because the target id and the family enum are compared
                 // numerically.
-                return (int)runtimeTarget.CurrentTarget.Id == (int)TargetFamilyId.Ce;
+                return (int)runtimeTarget.CurrentTarget.Id == (int)Core.Api.Platform.TargetPlatform.CE;
             }
         }
 
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.DelayInput
 
             // Registration waits until the extender-provider type service is created, so this tool
             // needs no control over the order in which services start.
-            ToolBase.InterceptLazyServiceCreated<IExtenderProviderTypeService>(
+            ToolBase.InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>(
                 (a1) =>
                 {
                     a1.AddExtenderProviderType(typeof(DelayInputCodeProviderExtender));

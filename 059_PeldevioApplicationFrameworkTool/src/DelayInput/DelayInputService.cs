@@ -112,12 +112,12 @@ namespace Peldevio.ApplicationFramework.Tools.DelayInput
                 return;
             
 
-            if (!Controls.Logic.DelayInputEvents.GetDelayMouseInput(sourceElement))
+            if (!Peldevio.ApplicationFramework.Controls.Logic.DelayInputEvents.GetDelayMouseInput(sourceElement))
                 return;
 
 
             // Use the element's own delay period, otherwise the project's input delay
-            int mouseDelayPeriod = Controls.Logic.DelayInputEvents.GetDelayMouseInputPeriod(sourceElement);
+            int mouseDelayPeriod = Peldevio.ApplicationFramework.Controls.Logic.DelayInputEvents.GetDelayMouseInputPeriod(sourceElement);
             // A period of 0 or 1 falls back to the project InputDelay, e.g. 0 with InputDelay 500
             // gives 500 ms.
             mDelayMouseInputLogic.DelayTime = TimeSpan.FromMilliseconds((mouseDelayPeriod > 1 ? mouseDelayPeriod : ((ISettings)GlobalsBase.Instance).ProjectSettings.InputDelay));

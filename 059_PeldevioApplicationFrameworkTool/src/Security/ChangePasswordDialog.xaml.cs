@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         {
             // The OK button lives in the base dialog template, so it can only be found once the
             // template is applied; if it is absent, Enter does nothing special.
-            Button okButton = Template.FindName("m_OkButton", this) as Button;
+            System.Windows.Controls.Button okButton = Template.FindName("m_OkButton", this) as System.Windows.Controls.Button;
 
             if (okButton != null)
             {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Keyboard;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Core.Api.Service;
 
@@ -107,7 +108,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
         private void ShowErrorMessageBox(Exception exception, string title)
         {
-            MessageBox.Show(exception.Message, title, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.DialogResult.None);
+            MessageBox.Show(exception.Message, title, (PeldevioMessageBoxButtons)System.Windows.Forms.MessageBoxButtons.OK, (PeldevioMessageBoxIcon)System.Windows.Forms.MessageBoxIcon.Error, (PeldevioDialogResult)System.Windows.Forms.DialogResult.None);
         }
 
         /// <summary>
@@ -122,7 +123,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                 // Matching the new and retyped passwords is left to the security service, which
                 // reports a mismatch as InvalidConfirmingPasswordException.
                 SecurityService.ChangePassword(dialog.UserName, dialog.OldPassword, dialog.NewPassword, dialog.RetypedNewPassword);
-                MessageBox.Show(Texts.PasswordChanged.GetTranslation(), Texts.ChangePassword.GetTranslation(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information, System.Windows.Forms.DialogResult.None);
+                MessageBox.Show(Texts.PasswordChanged.GetTranslation(), Texts.ChangePassword.GetTranslation(), (PeldevioMessageBoxButtons)System.Windows.Forms.MessageBoxButtons.OK, (PeldevioMessageBoxIcon)System.Windows.Forms.MessageBoxIcon.Information, (PeldevioDialogResult)System.Windows.Forms.DialogResult.None);
                 // The password is already changed at this point, so a failed login only keeps the
                 // dialog open and leaves the new password in place.
                 if (!SecurityService.LoginUser(dialog.UserName, dialog.NewPassword, ShowLoginSucceededDialog))

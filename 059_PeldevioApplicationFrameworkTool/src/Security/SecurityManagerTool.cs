@@ -12,6 +12,7 @@ using Peldevio.ApplicationFramework.Controls.Blink;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Screen;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Keyboard;
 
 namespace Peldevio.ApplicationFramework.Tools.Security
 {
@@ -186,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 				VisibilityModes visibilityModes = SecurityProperties.GetVisibilityOnAccessDenied(frameworkElement);
 				// An element's own setting wins; Undefined falls back to the manager-wide default
 				// so that every secured element ends up with a concrete mode.
-				if (visibilityModes == VisibilityModes.Undefined)
+				if (visibilityModes == VisibilityModes.Unspecified)
 				{
 					// can occur if the visibility on access denied is undefined in the element itself - in that case default will be taken
 					visibilityModes = SecurityManager.VisibilityOnAccessDenied;
@@ -211,7 +212,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 						BlinkProperties.ReevaluateVisibility(frameworkElement);
 						EnabledProperties.ReevaluateEnabled(frameworkElement);
 						break;
-					case VisibilityModes.Disabled:
+					case VisibilityModes.Disable:
 						BlinkProperties.ReevaluateVisibility(frameworkElement);
 						EnabledProperties.ReevaluateEnabled(frameworkElement);
 						// Focusable is restored to true when access is granted again, so a later
@@ -240,7 +241,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 			FrameworkElement frameworkElement = currentObject as FrameworkElement;
 			if (frameworkElement == null)
 			{
-				return VisibilityModes.Undefined;
+				return VisibilityModes.Unspecified;
 			}
 
 			GetVisibilityModeWithCheck(frameworkElement, out var mode);
@@ -255,14 +256,14 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 			// restriction applies".
 			if (securityGroupsRequired == SecurityGroups.None)
 			{
-				mode = VisibilityModes.Undefined;
+				mode = VisibilityModes.Unspecified;
 				return false;
 			}
 
 			if (!IsAccessGranted(securityGroupsRequired))
 			{
 				mode = SecurityProperties.GetVisibilityOnAccessDenied(element);
-				if (mode == VisibilityModes.Undefined)
+				if (mode == VisibilityModes.Unspecified)
 				{
 					// can occur if the visibility on access denied is undefined in the element itself - in that case default will be taken
 					mode = SecurityManager.VisibilityOnAccessDenied;
@@ -270,7 +271,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 				return true;
 			}
 
-			mode = VisibilityModes.Undefined;
+			mode = VisibilityModes.Unspecified;
 			return false;
 		}
 
