@@ -189,5 +189,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         void SetPositionOnWindowsOnScreenKeyboard(RECT rect);
 
         #endregion
+
+        /// <summary>
+        /// Sends a mouse input (e.g. a left button press) at the screen point x, y.
+        /// </summary>
+        void SendMouseInput(INPUT_FLAGS flags, int x, int y);
     }
 }

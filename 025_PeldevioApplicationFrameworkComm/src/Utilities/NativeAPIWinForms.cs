@@ -824,6 +824,21 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
         #endregion
 
+        public void SendMouseInput(INPUT_FLAGS flags, int x, int y)
+        {
+            // The input goes where the cursor is, so the cursor is moved to the point first.
+            Cursor.Position = new Point(x, y);
+            if (!IsWindows)
+            {
+                // Synthesised mouse input needs the native input queue, which only Windows gives.
+                return;
+            }
+
+            var input = new INPUT { type = 0 };
+            input.U.mi.dwFlags = (uint)flags;
+            NativeMethods.SendInput(1, new[] { input }, INPUT.Size);
+        }
+
         private static class NativeMethods
         {
             [DllImport("kernel32", CharSet = CharSet.Unicode, SetLastError = true)]
@@ -837,6 +852,9 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
             [DllImport("kernel32", SetLastError = true)]
             public static extern void SetLastError(int errorCode);
+
+            [DllImport("user32", SetLastError = true)]
+            public static extern uint SendInput(uint count, INPUT[] inputs, int size);
 
             [DllImport("libc.so.6")]
             public static extern IntPtr __errno_location();

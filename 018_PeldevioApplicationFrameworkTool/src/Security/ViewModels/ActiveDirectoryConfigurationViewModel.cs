@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.ViewModels
                 }
                 finally
                 {
-                    ValidateProperty(nameof(Domain));
+                    OnErrorChanged(nameof(Domain));
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.ViewModels
         {
             // The service fills ValidationResults itself, tagged with the federation login type;
             // both this and the cloud identity model share one validation service.
-            await this.m_ActiveDirectoryConfigurationValidationService.Value.GetValidationResultsAsync(DomainLoginType.Adfs, this.m_OidcProviderConfiguration, this.ValidationResults);
+            await this.ValidationService.Value.Validate(DomainLoginType.Adfs, this.m_Configuration, this.ValidationResults);
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.ViewModels
         {
             // The command's CanExecute is bound to CanExecuteTest, so Test stays disabled while
             // any property has a validation error.
-            m_TestConfigurationCommand = new DelegateCommandAsync(TestConfigurationAsync, CanExecuteTest, false);
+            m_TestConfigurationCommand = new DelegateCommandAsync(TestConfigurationAsync, CanExecuteTest);
         }
 
         /// <summary>
