@@ -14,6 +14,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         NoneSelected = None,
         Undefined = None,
         UnKnown = None,
-        Administrators = 1
+        Administrators = 1,
+
+        /// <summary>Every group: the mask the security manager refuses as a group of its own.</summary>
+        All = int.MaxValue
     }
 }

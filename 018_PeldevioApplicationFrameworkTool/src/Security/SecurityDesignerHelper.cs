@@ -26,9 +26,9 @@ namespace Peldevio.ApplicationFramework.Tools.Security
     /// <returns></returns>
     public SecurityGroups GetNextSecurityGroupsEnum()
     {
-      // Walks single-bit flags upward from Operator by doubling; the lower-bound check ends the
+      // Walks single-bit flags upward from the first one (1) by doubling; the lower-bound check ends the
       // loop if the shift runs into the sign bit or wraps.
-      for (SecurityGroups gr = SecurityGroups.Operator; gr <= SecurityGroups.All && gr >= SecurityGroups.Operator; gr = (SecurityGroups)((int)gr << 1))
+      for (SecurityGroups gr = SecurityGroups.Administrators; gr <= SecurityGroups.All && gr >= SecurityGroups.Administrators; gr = (SecurityGroups)((int)gr << 1))
       {
         if (GroupExists(gr) == false)
         {
@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         }
       }
       // Returned when every flag up to All is already used by a loaded group.
-      return SecurityGroups.Unspecified; // get out
+      return SecurityGroups.None; // get out
     }
 
     /// <summary>

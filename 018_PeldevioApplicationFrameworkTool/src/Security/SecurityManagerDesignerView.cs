@@ -353,9 +353,9 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             // A rename reaches project references only when the service agrees; otherwise the grid
             // edit is reverted to the cached old name, so references never point at a name that no
             // longer exists.
-            if (crossReferenceRenameService.Value.NameShouldBeUpdated(oldGroupName, GetCrossReferencesOf, new[] { SecurityGroup }))
+            if (crossReferenceRenameService.Value.NameShouldBeUpdated<ICrossReferenceItem>(oldGroupName, GetCrossReferencesOf, new[] { SecurityGroup }))
             {
-                crossReferenceRenameService.Value.UpdateNameByCrossReferences(oldGroupName, newGroupName, GetCrossReferencesOf, new[] { SecurityGroup });
+                crossReferenceRenameService.Value.UpdateNameByCrossReferences<ICrossReferenceItem>(oldGroupName, newGroupName, GetCrossReferencesOf, new[] { SecurityGroup });
                 projectManager.Value.EnsureProjectSaved(null);
                 return;
             }
@@ -394,12 +394,12 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             {
                 string removedGroupName = e.Object.GroupName;
 
-                if (crossReferenceRenameService.Value.NameShouldBeUpdated(removedGroupName, GetCrossReferencesOf, new[] { SecurityGroup }))
+                if (crossReferenceRenameService.Value.NameShouldBeUpdated<ICrossReferenceItem>(removedGroupName, GetCrossReferencesOf, new[] { SecurityGroup }))
                 {
                     cancel = false;
                     // An empty new name clears the removed group's name from every reference that
                     // still points to it.
-                    crossReferenceRenameService.Value.UpdateNameByCrossReferences(removedGroupName, string.Empty, GetCrossReferencesOf, new[] { SecurityGroup });
+                    crossReferenceRenameService.Value.UpdateNameByCrossReferences<ICrossReferenceItem>(removedGroupName, string.Empty, GetCrossReferencesOf, new[] { SecurityGroup });
                 } 
             }
 

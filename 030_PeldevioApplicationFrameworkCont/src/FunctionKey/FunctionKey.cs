@@ -465,5 +465,10 @@ namespace Peldevio.ApplicationFramework.Controls.FunctionKey
         {
             this.components = new Container();
         }
+
+        /// <summary>
+        /// The first part of a function key's security cross reference target ("SecurityProperties.…").
+        /// </summary>
+        public const string SecurityPropertiesElementName = "SecurityProperties";
     }
 }

@@ -33,16 +33,16 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
             // instead of renamed.
             if (string.IsNullOrEmpty(changedPropertyValue))
             {
-                securityGroups.RemoveSecurityGroup(oldSourceName);
+                securityGroups.RemoveGroup(oldSourceName);
             }
             else
             {
-                securityGroups.RenameSecurityGroup(oldSourceName, changedPropertyValue);
+                securityGroups.RenameGroup(oldSourceName, changedPropertyValue);
             }
 
             // The updated list is written back to the key; returning true reports that the rebind
             // was applied.
-            functionKey.SecurityProperties.SecurityGroupsRequired = securityGroups.Value;
+            functionKey.SecurityProperties.SecurityGroupsRequired = securityGroups.GetGroupList();
             return true;
         }
     }
