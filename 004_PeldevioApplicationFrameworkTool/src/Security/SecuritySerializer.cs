@@ -204,7 +204,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                     group => new SecurityGroup
                                  {
                                      Group =
-                                         (SecurityGroups)Enum.Parse(typeof(SecurityGroups), group.Attribute(NameAttribute).Value, true),
+                                         (SecurityGroups)Enum.Parse(typeof(SecurityGroups), group.Attribute("Group").Value, true),
                                      GroupName = group.Attribute(NameAttribute).Value,
                                      UsersInvisibleInRuntime = AttributeOrDefault<bool>(group),
                                      ProjectGuid = AttributeOrProjectGuid(group),
