@@ -243,7 +243,7 @@ namespace MacroExtensions.Action
 
         private void RefreshButtonComboboxItemsSource()
         {
-            Peldevio.ApplicationFramework.Interfaces.IAction action = this.Action;
+            IAction action = this.Action;
 
             if (action == null)
             {
