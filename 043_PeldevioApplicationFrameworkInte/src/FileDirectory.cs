@@ -143,6 +143,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// A folder given by the caller, made if missing
         /// </summary>
-        External = 39
+        External = 39,
+        /// <summary>
+        /// Drive E (the print screen service waits before checking its free space)
+        /// </summary>
+        DriveE = 40
     }
 }

@@ -17,6 +17,12 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Administrators = 1,
 
         /// <summary>Every group: the mask the security manager refuses as a group of its own.</summary>
-        All = int.MaxValue
+        All = int.MaxValue,
+
+        /// <summary>
+        /// The second flag: the default engineer group the security designer seeds after the
+        /// first one; the seeded administrator account belongs to it.
+        /// </summary>
+        Engineer = 2
     }
 }

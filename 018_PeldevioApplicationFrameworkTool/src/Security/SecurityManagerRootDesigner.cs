@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             if (GetDesignerHost().Container.Components.Count <= 1)
             {
                 // must be the first one (to get available security group)
-                ISecurityGroup operator1 = new SecurityGroup(Resources.StringResources.SecurityManager_Operator_1, SecurityGroups.Operator1);
+                ISecurityGroup operator1 = new SecurityGroup(Resources.StringResources.SecurityManager_Operator_1, SecurityGroups.Administrators);
                 // Operator1 is added before Engineer so that it takes the first available security
                 // group.
                 SecurityManager.AddGroup(operator1);
@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
         protected override void SelectionChanged()
         {
-            this.SelectObject(SecurityManager, SelectionTypes.MouseDown);
+            this.SelectObject(SecurityManager);
         }
         #endregion
 

@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         {
             // An empty path only counts as missing when the directory mode is Absolute; other
             // modes can build their own path.
-            return parameters.CSVFileDirectory == FileDirectory.Absolute && string.IsNullOrEmpty(parameters.Path);
+            return parameters.CSVFileDirectory == FileDirectory.AbsolutePath && string.IsNullOrEmpty(parameters.Path);
         }
 
         private delegate IDatabaseExportParams VerifyDataDelegate(IDatabaseExportParams parameters, bool _import);
@@ -82,14 +82,14 @@ namespace Peldevio.ApplicationFramework.Tools.Database
             bool isGroupFolder = false;
             // The group subfolder is worked out first because the export path check needs both the
             // folder and the flag.
-            var groupFolder = SetSubfolder(parameters, ref isGroupFolder, false);
+            var groupFolder = SetSubfolder(parameters, out isGroupFolder, false);
 
             if(!import)
             {
-                IList<string> extensions = FileDialogFilters.CSVFiles.Value;
+                string extensions = FileDialogFilters.CSVFiles.Value;
                 // For export, the target path is checked and corrected against CSV extensions, the
                 // dialog title and the overwrite flag before anything is written.
-                parameters.Path = FilePathLogic.CheckAndCorrectTargetPath(parameters.FileName, parameters.CSVFileDirectory, parameters.Path, groupFolder, StringResources.DatabaseExportDialogTitle, extensions, isGroupFolder, parameters.Overwrite, false);
+                parameters.Path = FilePathLogic.CheckAndCorrectTargetPath(parameters.FileName, parameters.CSVFileDirectory, parameters.Path, groupFolder, "csv", extensions, isGroupFolder, parameters.Overwrite, false);
             }
             else
             {
@@ -97,7 +97,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
                 var extensions = FileDialogFilters.CSVFiles.Value;
                 // For import, the source path lookup may change the file name; it is copied back
                 // only when a non-empty name comes out.
-                parameters.Path = FilePathLogic.CheckAndCorrectSourcePath(ref fileName, parameters.CSVFileDirectory, parameters.Path, extensions);
+                parameters.Path = FilePathLogic.CheckAndCorrectSourcePath(out fileName, parameters.CSVFileDirectory, parameters.Path, extensions);
                 if(!string.IsNullOrEmpty(fileName))
                 {
                     parameters.FileName = fileName;

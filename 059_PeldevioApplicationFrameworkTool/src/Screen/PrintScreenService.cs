@@ -130,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
         {
             // This uses the cached handle and state, so it must run after PrintCurrentScreen has
             // set them.
-            return new BitmapImage(bitmapHelper.GetScreenshotAsBmp(windowHandle, IsWindowMaximized()), PicturePosition.Left);
+            return new BitmapImage(bitmapHelper.GetScreenshotAsBmp(windowHandle, IsWindowMaximized()), PicturePosition.Top);
         }
 
         protected override void ReleaseScreenshot(PrintImage screenshot)

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
 
         protected override void RegisterServices()
         {
-            RegisterService<IPrintScreenService>(new PrintScreenService());
+            RegisterService<IPrintScreenService>(new PrintScreenService(new Peldevio.ApplicationFramework.Common.Graphics.BitmapHelper(), new System.Lazy<ISystemSettings>(() => Peldevio.ApplicationFramework.Common.Runtime.GlobalsBase.Instance.SystemSettings)));
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
                 // The source is the security property name joined with the key name by a dot, e.g.
                 // "SecurityProperties.F1" when the property name is "SecurityProperties" and the
                 // key is "F1".
-                string source = SecurityProperties.SecurityPropertiesProperty.Name + '.' + functionKey.Name;
+                string source = FunctionKey.SecurityPropertiesElementName + '.' + functionKey.Name;
                 string target1 = "SecurityProperties." + SecurityProperties.SecurityGroupsRequiredProperty.Name;
 
                 var crossReferenceItem = new CrossReferenceItem(source, target1, functionKey.SecurityProperties.SecurityGroupsRequired);

@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
         /// Initializes a new instance of the <see cref="FunctionKeySecurityGroupCrossReferenceProvider" /> class.
         /// </summary>
         public FunctionKeySecurityGroupCrossReferenceProvider()
-            : base(CrossReferenceFinder.Name)
+            : base(CommonTexts.CommentFinderSecurityGroup)
         {
         }
 

@@ -13,6 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
     using Interfaces;
     using Tools.Screen.ScreenDesign;
     using Peldevio.ApplicationFramework.Controls.Screen;
+    using Screen = Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen;
 
     /// <summary>
     /// Lists each screen, and each non-group element on it, that requires security groups,
@@ -87,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.CrossReferences
                 var list = new List<FrameworkElement>();
                 // Group containers are excluded here; only the individual elements inside them are
                 // inspected.
-                var screenObjects = rootScreen.DesignSurface.Elements.Where(e => e is not IGroup);
+                var screenObjects = rootScreen.ScreenRootDesigner.Elements.Where(e => e is not IGroup);
 
                 list.AddRange(screenObjects);
 
