@@ -24,9 +24,15 @@ namespace Steema.TeeChart.Styles
         Both
     }
 
+#if TEECHART_WPF
+    public class StringList : List<string>
+    {
+    }
+#else
     public class StringList : System.Collections.ArrayList
     {
     }
+#endif
 
     public class ValueList : List<double>
     {

@@ -822,7 +822,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 		{
 			var newValue = (double)dependencyPropertyChangedEventArgs.NewValue;
 			var chartControl = (ChartControl)dependencyObject;
-			var size = OffscreenGraphics.FontSizeToPoints(newValue);
+			var size = TextMeasurementHelper.FontSizeToPoints(newValue);
 			chartControl.VisitChartFonts(it => it.Size = size);
 		}
 
@@ -908,7 +908,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 				var uiSeries = CreateChartSeries(series);
 				_chart.Series.Add(uiSeries);
 				series.UISeries = uiSeries;
-				series.UpdateData();
+				series.UpdateUISeriesValues();
 			}
 
 			UpdateScales();
@@ -931,14 +931,14 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 					return new FastLine(_chart.Chart);
 				case ChartType.Histogram:
 					return new Histogram(_chart.Chart);
-				case ChartType.HorizArea:
+				case ChartType.HorizontalArea:
 					return new HorizArea(_chart.Chart);
-				case ChartType.HorizLine:
+				case ChartType.HorizontalLine:
 					return new HorizLine(_chart.Chart);
 				case ChartType.Kagi:
 					return new Kagi(_chart.Chart);
 				case ChartType.Line:
-					return new Line(_chart.Chart);
+					return new Steema.TeeChart.WPF.Styles.Line(_chart.Chart);
 				case ChartType.LinePoint:
 					return new LinePoint(_chart.Chart);
 				case ChartType.Pie:
@@ -1056,7 +1056,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 
 		private void SetChartFontSize(ChartFont font)
 		{
-			font.Size = OffscreenGraphics.FontSizeToPoints(FontSize);
+			font.Size = TextMeasurementHelper.FontSizeToPoints(FontSize);
 		}
 		#endregion
 

@@ -671,7 +671,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
         // On ItemAdded, NewIndex is the index of the new item. Only concrete Series objects get
         // their Parent set; any other ISeries implementation is left as it is.
         if (this.Series[e.NewIndex] is Series series)
-          series.Parent = (IParentContainer) this;
+          series.Parent = this;
       }
       // The list instance does not change, so listeners of Series are told explicitly that its
       // contents did.

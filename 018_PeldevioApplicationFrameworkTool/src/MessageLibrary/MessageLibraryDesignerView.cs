@@ -294,7 +294,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
                 return;
             }
 
-            this.LibraryRootDesigner.InitializeNewMessageItem(e.Component as MessageItem, newMsgItem);
+            this.LibraryRootDesigner.SetValues(e.Component as MessageItem, newMsgItem);
         }
 
         private void InitializeDataGridView()
@@ -496,7 +496,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
                 return;
             }
 
-            this.LibraryRootDesigner.Import();
+            this.LibraryRootDesigner.ImportGroups();
         }
 
         private void OnExportButtonClick(object sender, EventArgs e)
@@ -506,7 +506,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
                 return;
             }
 
-            this.LibraryRootDesigner.Export();
+            this.LibraryRootDesigner.ExportGroups();
         }
 
         private void GetSelectedGroup(out IMessageGroup messageGroup, out int groupIndex)
@@ -625,7 +625,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
             // property is named FileName.
             if (e.ListChangedType == ListChangedType.ItemAdded
                 || e.ListChangedType == ListChangedType.ItemDeleted
-                || (e.ListChangedType == ListChangedType.ItemChanged && e.PropertyDescriptor.Name == nameof(MessageLibrary.FileName)))
+                || (e.ListChangedType == ListChangedType.ItemChanged && e.PropertyDescriptor.Name == "FileName"))
             {
                 // A change at index 0 re-arms the zoom on the next paint. Invalidate then forces
                 // that paint.

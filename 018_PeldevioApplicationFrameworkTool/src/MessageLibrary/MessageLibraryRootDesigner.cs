@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
     /// Root designer for the message library; the component it designs is always cast to
     /// MessageLibrary, so it must only be attached to one.
     /// </summary>
-    public class MessageLibraryRootDesigner : DesignerBase
+    public partial class MessageLibraryRootDesigner : DesignerBase
     {
         #region Private Constants
         private const string NewGroupName = @"Group";
@@ -177,12 +177,12 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
 
         internal void ExportGroups()
         {
-            ImportExportManager.ExportGroups();
+            ImportExportManager.ExportMessages();
         }
 
         internal void ImportGroups()
         {
-            ImportExportManager.ImportGroups();
+            ImportExportManager.ImportMessages();
         }
         #endregion Event Handlers
     }

@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary.CrossReference
         #region Constructors
 
         public TextLibraryMetadataProvider()
-            : base(CrossReferenceProjectItemNames.TextLibraryCrossReferenceName)
+            : base(TextLibraryConstants.TextLibraryNameString)
         {
         }
 

@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary.MessageFilters
     using System.Windows.Forms;
     using Core.Api.DI.PlatformFactory;
     using Core.Api.Platform;
+    using WM = Peldevio.ApplicationFramework.Interfaces.WindowMessages;
     using Peldevio.ApplicationFramework.Common.MessageFilter;
 
     /// <summary>
@@ -11,9 +12,9 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary.MessageFilters
     [PlatformFactory(
         typeof(KeyUpDownMessageFilter),
         typeof(KeyUpDownMessageFilterBase),
-        optimization: 0)]
+        exportTypePriorityOrder: 0)]
     [PlatformFactoryUsage(
-        targetPlatform: TargetPlatform.Windows)]
+        platform: TargetPlatform.Windows)]
     public sealed class KeyUpDownMessageFilter : KeyUpDownMessageFilterBase, System.Windows.Forms.IMessageFilter
     {
         /// <summary>

@@ -3,6 +3,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary.MessageFilters
     using System.Windows.Forms;
     using Core.Api.DI.PlatformFactory;
     using Core.Api.Platform;
+    using WM = Peldevio.ApplicationFramework.Interfaces.WindowMessages;
 
     /// <summary>
     /// A mouseup mousedown message filter
@@ -10,9 +11,9 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary.MessageFilters
     [PlatformFactory(
         typeof(MouseUpDownMessageFilter),
         typeof(MouseUpDownMessageFilterBase),
-        optimization: 0)]
+        exportTypePriorityOrder: 0)]
     [PlatformFactoryUsage(
-        targetPlatform: TargetPlatform.Windows)]
+        platform: TargetPlatform.Windows)]
     public sealed class MouseUpDownMessageFilter : MouseUpDownMessageFilterBase, IMessageFilter
     {
         /// <summary>

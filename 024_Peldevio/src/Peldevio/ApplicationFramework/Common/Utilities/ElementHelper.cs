@@ -279,7 +279,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// </summary>
         /// <param name="namedObject">具備命名能力的物件。</param>
         /// <returns>具備命名能力的物件的全名。</returns>
-        public static string GetFullName(object namedObject)
+        public static string GetFullName(this object namedObject)
         {
             FrameworkElement frameworkElement = namedObject as FrameworkElement;
             if (frameworkElement != null)
