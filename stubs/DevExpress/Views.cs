@@ -295,6 +295,17 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		public object DataSource => GridControl?.DataSource;
 
+		/// <summary>Removes the error texts left on the rows and cells.</summary>
+		public void ClearColumnErrors()
+		{
+			if( Grid == null ) return;
+			foreach( DataGridViewRow row in Grid.Rows )
+			{
+				row.ErrorText = string.Empty;
+				foreach( DataGridViewCell cell in row.Cells ) cell.ErrorText = string.Empty;
+			}
+		}
+
 		internal override void Attach( GridControl grid )
 		{
 			base.Attach( grid );

@@ -297,14 +297,14 @@ namespace Peldevio.ApplicationFramework.Tools.Report
             // The result is an empty string when there is no designer or the dialog returns false.
             // That empty string is still passed to NewReport.
             var result = this.ShowNewExcelFileDialog();
-            this.Designer.NewReport(result);
+            this.Designer.AddReport(result);
         }
 
         void DbstatementsGrid_AddingNew(object sender, CancelEventArgs e)
         {
             // This add is not cancelled, so the grid's own add proceeds after the designer has
             // created the statement.
-            this.Designer.NewStatement();
+            this.Designer.AddQuery();
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace Peldevio.ApplicationFramework.Tools.Report
                 {
                     // The designer removes the report before it leaves the report list. The
                     // designer call therefore still sees the report as present.
-                    this.Designer.RemoveReport(modelView.Model);
+                    this.Designer.FlagReportForDeletion(modelView.Model);
                     this.Designer.AvailableReports.ReportItems.Remove(modelView.Model);
                 });
         }
@@ -392,7 +392,7 @@ namespace Peldevio.ApplicationFramework.Tools.Report
             } // If.
 
             IReport report = modelView.Model;
-            this.Designer.RenameReportFile(report, filename);
+            this.Designer.UpdateReport(report, filename);
             // The row is refreshed so the new file name shows without waiting for the data source
             // to be refreshed.
             this._reportViewsGridView.UpdateCurrentRow();
@@ -889,6 +889,9 @@ namespace Peldevio.ApplicationFramework.Tools.Report
 
         /// <summary> Database used for query.</summary>
         public static readonly string DatabaseAliasName = "我的设备";
+
+        /// <summary> The fixed first choice of the query database list.</summary>
+        public static readonly string DatabaseAliasNameReadonly = "Default";
 
         #endregion
     }

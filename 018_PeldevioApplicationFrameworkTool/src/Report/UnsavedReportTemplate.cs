@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Report
     /// A template file chosen from elsewhere that is copied into the target folder under its own
     /// file name.
     /// </summary>
-    internal sealed class UnsavedReportTemplate
+    internal sealed partial class UnsavedReportTemplate
     {
         #region Contructor
 

@@ -7,7 +7,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Reporting
     /// A report of the project: an Excel template that is filled with tag and database values and saved
     /// in the report format chosen for it.
     /// </summary>
-    public interface IReport : IComponent
+    public interface IReport : IComponent, IProtectableItem
     {
         /// <summary>
         /// Gets or sets the file name of the template.
