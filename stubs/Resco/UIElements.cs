@@ -43,7 +43,23 @@ namespace Resco.UIElements
     /// One column of a roller panel: a list of values of which one is selected; the panel draws it
     /// and turns it on clicks or drags.
     /// </summary>
-    public class UIRoller
+    /// <summary>
+    /// A scrollable element: how far a touch drag moves it.
+    /// </summary>
+    public class UIScrollView
+    {
+        public int TouchScrollSensitivity { get; set; } = 8;
+    }
+
+    /// <summary>
+    /// The roller panel element: the rollers' shared scroll friction (here the base of the panel control).
+    /// </summary>
+    public class UIRollerPanel : Control
+    {
+        public int TouchScrollFriction { get; set; } = 10;
+    }
+
+    public class UIRoller : UIScrollView
     {
         private object dataSource;
         private readonly List<object> items = new List<object>();
@@ -56,8 +72,6 @@ namespace Resco.UIElements
         public string Title { get; set; } = string.Empty;
 
         public UITemplate TitleTemplate { get; set; } = new UITemplate();
-
-        public int TouchScrollSensitivity { get; set; } = 8;
 
         public int TouchScrollFriction { get; set; } = 10;
 
@@ -201,7 +215,7 @@ namespace Resco.UIElements.Controls
     /// Rollers side by side, each showing its selected value between its neighbours; clicking the
     /// upper or lower part of a roller, or dragging it, turns it.
     /// </summary>
-    public class UIRollerPanelControl : Control
+    public class UIRollerPanelControl : Resco.UIElements.UIRollerPanel
     {
         private Point? dragStart;
         private int dragRoller = -1;
@@ -231,11 +245,9 @@ namespace Resco.UIElements.Controls
 
         public Color SelectedForeColor { get; set; } = SystemColors.HighlightText;
 
-        public int TouchScrollFriction { get; set; } = 10;
-
         public override bool AutoSize { get; set; }
 
-        public class RollerCollection : Collection<UIRoller>
+        public class RollerCollection : CollectionBase
         {
             private readonly UIRollerPanelControl owner;
 
@@ -244,28 +256,38 @@ namespace Resco.UIElements.Controls
                 this.owner = owner;
             }
 
-            protected override void InsertItem(int index, UIRoller item)
+            public UIRoller this[int index]
             {
-                base.InsertItem(index, item);
-                item.Changed += owner.OnRollerChanged;
+                get { return (UIRoller)List[index]; }
+            }
+
+            public int Add(UIRoller roller)
+            {
+                return List.Add(roller);
+            }
+
+            protected override void OnInsertComplete(int index, object value)
+            {
+                ((UIRoller)value).Changed += owner.OnRollerChanged;
                 owner.Invalidate();
             }
 
-            protected override void RemoveItem(int index)
+            protected override void OnRemoveComplete(int index, object value)
             {
-                this[index].Changed -= owner.OnRollerChanged;
-                base.RemoveItem(index);
+                ((UIRoller)value).Changed -= owner.OnRollerChanged;
                 owner.Invalidate();
             }
 
-            protected override void ClearItems()
+            protected override void OnClear()
             {
-                foreach (UIRoller roller in this)
+                foreach (UIRoller roller in InnerList)
                 {
                     roller.Changed -= owner.OnRollerChanged;
                 }
+            }
 
-                base.ClearItems();
+            protected override void OnClearComplete()
+            {
                 owner.Invalidate();
             }
         }

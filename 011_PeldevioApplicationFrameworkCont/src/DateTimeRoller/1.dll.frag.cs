@@ -54,16 +54,16 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimeRoller {
 		}
 
 		/// <summary>
-		/// The conversion between BrushCF and GradientColor goes through brq and brr, in both
+		/// The conversion between BrushCF and GradientColor goes through ToBrushCF and DoGradient, in both
 		/// directions.
 		/// </summary>
 		Peldevio.ApplicationFramework.Common.Graphics.Logic.BrushCF Peldevio.ApplicationFramework.Controls.IRescoControl.Background {
 			get {
-				return Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.brq(base.BackgroundGradient);
+				return Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.ToBrushCF(base.BackgroundGradient);
 			}
 			set {
 				Resco.Drawing.GradientColor gradient;
-				Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.brr(value, out gradient);
+				Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.DoGradient(value, out gradient);
 				base.BackgroundGradient = gradient;
 			}
 		}
@@ -261,7 +261,7 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimeRoller {
 			// The default is a gray brush. Every later change goes through
 			// OnDefaultValueColorChanged to reach the hosted control.
 			metadata = new System.Windows.FrameworkPropertyMetadata((object)global::System.Windows.Media.Brushes.Gray, new System.Windows.PropertyChangedCallback(OnDefaultValueColorChanged));
-			DefaultValueColorProperty = System.Windows.DependencyProperty.Register(global::StringConstants.bry(39318), typeof(System.Windows.Media.Brush), typeof(DateTimeRollerHost), (System.Windows.PropertyMetadata)metadata);
+			DefaultValueColorProperty = System.Windows.DependencyProperty.Register(global::adf.bry(39318), typeof(System.Windows.Media.Brush), typeof(DateTimeRollerHost), (System.Windows.PropertyMetadata)metadata);
 		}
 
 		/// <summary>
@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimeRoller {
 		/// will throw.
 		/// </summary>
 		public DateTimeRollerHost() {
-			base.HostedControl = (Core.Controls.Api.IControl)new DateTimeRollerHostCF();
+			base.HostedControl = new DateTimeRollerHostCF();
 		}
 
 		[Peldevio.ApplicationFramework.Attributes.IsBindable(Peldevio.ApplicationFramework.Attributes.BindableTargets.Display | Peldevio.ApplicationFramework.Attributes.BindableTargets.In)]
@@ -398,11 +398,11 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimePicker {
 
 		Peldevio.ApplicationFramework.Common.Graphics.Logic.BrushCF Peldevio.ApplicationFramework.Controls.IRescoControl.Background {
 			get {
-				return Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.brq(base.BackgroundGradient);
+				return Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.ToBrushCF(base.BackgroundGradient);
 			}
 			set {
 				Resco.Drawing.GradientColor gradient;
-				Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.brr(value, out gradient);
+				Peldevio.ApplicationFramework.Controls.Extensions.RescoGradientColorExtensions.DoGradient(value, out gradient);
 				base.BackgroundGradient = gradient;
 			}
 		}
@@ -644,9 +644,9 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimePicker {
 		/// </summary>
 		protected virtual IncDecDateTimePickerControlInfo CreateIncDecDateTimePickerControlInfo() {
 			return new IncDecDateTimePickerControlInfo {
-				IncrementButtonBounds = GetBounds(global::StringConstants.bry(39168)),
-				DecrementButtonBounds = GetBounds(global::StringConstants.bry(39282)),
-				DateTimeControlBounds = GetBounds(global::StringConstants.bry(39270))
+				IncrementButtonBounds = GetBounds(global::adf.bry(39168)),
+				DecrementButtonBounds = GetBounds(global::adf.bry(39282)),
+				DateTimeControlBounds = GetBounds(global::adf.bry(39270))
 			};
 		}
 	}
@@ -666,7 +666,7 @@ namespace Peldevio.ApplicationFramework.Controls.DateTimePicker {
 		public DateTimePickerHost() {
 			// This runs after the base constructor, so the DateTimeRollerHostCF created there is
 			// replaced by this picker control.
-			base.HostedControl = (Core.Controls.Api.IControl)new DateTimePickerHostCF();
+			base.HostedControl = new DateTimePickerHostCF();
 		}
 
 		public int ArrowBoxWidth {
