@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE tool windows and dialogs (about box, version info, welcome screen, debugger, reports, text library) look up that the other TextsIde files do not hold; looked up like theirs.
+    ///   The texts the IDE tool windows and dialogs (about box, version info, welcome screen, debugger, reports, text library, symbol library) look up that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {
         
@@ -213,6 +213,48 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string WelcomeScreen_UploadFromTargetText {
             get {
                 return ResourceManager.GetString("WelcomeScreen_UploadFromTargetText", resourceCulture);
+            }
+        }
+        
+        public static string AnimationTooLargePleaseReduce {
+            get {
+                return ResourceManager.GetString("AnimationTooLargePleaseReduce", resourceCulture);
+            }
+        }
+        
+        public static string FailedConvertToXaml {
+            get {
+                return ResourceManager.GetString("FailedConvertToXaml", resourceCulture);
+            }
+        }
+        
+        public static string FailedToCreateZipArchive {
+            get {
+                return ResourceManager.GetString("FailedToCreateZipArchive", resourceCulture);
+            }
+        }
+        
+        public static string FailedToCreateZipArchiveCouldNotFindSymbol {
+            get {
+                return ResourceManager.GetString("FailedToCreateZipArchiveCouldNotFindSymbol", resourceCulture);
+            }
+        }
+        
+        public static string FailedToRefreshSymbol {
+            get {
+                return ResourceManager.GetString("FailedToRefreshSymbol", resourceCulture);
+            }
+        }
+        
+        public static string FileNotAddedToComponentLibrary {
+            get {
+                return ResourceManager.GetString("FileNotAddedToComponentLibrary", resourceCulture);
+            }
+        }
+        
+        public static string ImportError {
+            get {
+                return ResourceManager.GetString("ImportError", resourceCulture);
             }
         }
     }

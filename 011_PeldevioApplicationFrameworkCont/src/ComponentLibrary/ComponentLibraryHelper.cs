@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Controls.ComponentLibrary
         /// <summary>
         /// Extensions are compared without the dot and in lower case, matching IsFileType.
         /// </summary>
-        static readonly string[] _libraryFileType = new string[] { ".zip" };
+        static readonly string[] _libraryFileType = new string[] { "zip" };
 
         public static bool IsFileType(string fileName, string[] fileExtensions)
         {

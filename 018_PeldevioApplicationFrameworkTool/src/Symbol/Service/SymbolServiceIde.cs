@@ -474,7 +474,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         protected override string GetZipArchive(string symbolsFolderPath, TargetPlatform buildTarget)
         {
             SymbolZipGenerator archiveProducer = new SymbolZipGenerator(this, symbolsFolderPath, buildTarget);
-            archiveProducer.ProduceArchive();
+            archiveProducer.CreateZipArchive();
             return archiveProducer.ZipFilePath;
         }
 
@@ -552,7 +552,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                     {
                         // Every interval of a multi-symbol names a further symbol. Each one is
                         // sized against the multi-symbol's own container.
-                        symbolSizeInfo = GetSymbolSizeInfo(multiSymbol, interval.Value.SymbolName);
+                        symbolSizeInfo = GetSymbolSizeInfo(symbol, interval.Value.SymbolName);
                         if (symbolSizeInfo != null)
                         {
                             symbolSizes.Add(symbolSizeInfo);
@@ -1022,7 +1022,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         [DebuggerStepThrough]
         IList<ISymbolSizeInfo> ISymbolServiceIde.FindSymbolsUsed(IList<FrameworkElement> elements) { return FindSymbolsUsed(elements); }
         [DebuggerStepThrough]
-        IList<ISymbolSizeInfo> ISymbolServiceIde.FindSymbolsUsed(DependencyObject dependencyObject) { return FindSymbolsUsed(dependencyObject); }
+        IList<ISymbolSizeInfo> ISymbolServiceIde.FindSymbolsUsed(FrameworkElement element) { return FindSymbolsUsed(element); }
         [DebuggerStepThrough]
         ISymbolInfo ISymbolServiceIde.GetSymbolInfo(string symbolName) { return GetSymbolInfo(symbolName); }
         [DebuggerStepThrough]
@@ -1041,17 +1041,26 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         [DebuggerStepThrough]
         string ISymbolServiceIde.SelectNewSymbol() { return SelectNewSymbol(); }
         [DebuggerStepThrough]
-        string ISymbolServiceIde.SelectNewSymbolFromFile() { return SelectNewSymbolFromFile(); }
-        [DebuggerStepThrough]
-        string ISymbolServiceIde.SelectNewSymbolFromFile(string filter) { return SelectNewSymbolFromFile(filter); }
-        [DebuggerStepThrough]
-        IEnumerable<string> ISymbolServiceIde.SelectNewSymbolsFromFile() { return SelectNewSymbolsFromFile(); }
+        string ISymbolServiceIde.SelectNewSymbol(string filter) { return SelectNewSymbolFromFile(filter); }
         [DebuggerStepThrough]
         void ISymbolServiceIde.RemoveUnusedSymbols() { RemoveUnusedSymbols(); }
         [DebuggerStepThrough]
         void ISymbolServiceIde.FindAndRemoveUnusedSymbols() { FindAndRemoveUnusedSymbols(); }
         [DebuggerStepThrough]
         string ISymbolServiceIde.GetFileName(string symbolName) { return GetFileName(symbolName); }
+        IList<string> ISymbolServiceIde.GalleryFolders { [DebuggerStepThrough] get { return m_SymbolFolders; } }
+        void ISymbolServiceIde.RemoveSymbol(string symbolName) { RemoveSymbol(symbolName, true); }
+        void ISymbolServiceIde.AddSymbolFolder() { BrowseSymbolFolder(); SaveSymbolFolders(); }
+        void ISymbolServiceIde.RemoveSymbolFolder(string folder) { m_SymbolFolders.Remove(folder); SaveSymbolFolders(); }
+        bool ISymbolServiceIde.TryRemoveSymbolFolder(string folderPath)
+        {
+            if (!m_SymbolFolders.Remove(folderPath))
+            {
+                return false;
+            }
+            SaveSymbolFolders();
+            return true;
+        }
         #endregion ISymbolServiceIde 
 
         #region InternalSymbolInfo

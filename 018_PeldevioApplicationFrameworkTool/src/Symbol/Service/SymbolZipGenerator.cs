@@ -14,7 +14,6 @@ using Peldevio.ApplicationFramework.Common.CrossReference;
 using Peldevio.ApplicationFramework.Common.Graphics;
 using Peldevio.ApplicationFramework.Common.Properties;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Peldevio.ApplicationFramework.Generated;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Runtime;
 using Peldevio.ApplicationFramework.Resources.Texts;
@@ -235,8 +234,8 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 .Select(s => new LargestSymbol
                 {
                     SymbolName = s.Key.SourceFullName,
-                    SymbolSize = new Size(s.Max(i => i.Width), s.Max(i => i.Height)),
-                    VectorSymbol = symbolService.GetSymbolInfo(s.Key.SourceFullName),
+                    MaxSize = new Size(s.Max(i => i.Width), s.Max(i => i.Height)),
+                    Symbol = symbolService.GetSymbolInfo(s.Key.SourceFullName),
                     IsAnimated = s.Key.IsAnimated
                 });
         }
@@ -245,12 +244,12 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         {
             foreach (var symbol in GetUsedSymbols())
             {
-                if (symbol.VectorSymbol == null)
+                if (symbol.Symbol == null)
                 {
                     // This throws outside the try below, so it reaches CreateZipArchive unwrapped.
                     // There the symbol name, carried as ActualValue, goes into the "could not find
                     // symbol" message.
-                    throw new ArgumentOutOfRangeException("symbol.VectorSymbol", symbol.SymbolName, "could not find symbol");
+                    throw new ArgumentOutOfRangeException("symbol.Symbol", symbol.SymbolName, "could not find symbol");
                 }
                 try
                 {
@@ -312,11 +311,11 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 return false;
             }
 
-            var symbolFileName = Path.GetFileName(symbol.VectorSymbol.FileName);
-            var lastWriteTime = FileHelperInstance.GetLastWriteTime(symbol.VectorSymbol.FileName);
+            var symbolFileName = Path.GetFileName(symbol.Symbol.FileName);
+            var lastWriteTime = FileHelperInstance.GetLastWriteTime(symbol.Symbol.FileName);
             // An entry counts as current only if its comment matches the hash of the source file
             // name, its last write time and the used size.
-            return symbolZipEntry.Comment == CalculateSymbolComment(symbolFileName, lastWriteTime, symbol.SymbolSize);
+            return symbolZipEntry.Comment == CalculateSymbolComment(symbolFileName, lastWriteTime, symbol.MaxSize);
         }
 
         private XDocument GetSymbolsMetadataXml(IZipArchive zipArchive)
@@ -404,8 +403,8 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
 
             if (targetPlatform == TargetPlatform.Classic)
             {
-                symbolPathOnDisk = symbol.VectorSymbol.FileName;
-                bitmapSource = symbol.VectorSymbol.Symbol;
+                symbolPathOnDisk = symbol.Symbol.FileName;
+                bitmapSource = symbol.Symbol.Symbol;
             }
             else if (targetPlatform == TargetPlatform.DataPlus)
             {
@@ -432,7 +431,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 symbolIsChangedInClassic = SaveBitmap(symbolPathOnDisk, bitmapSource);
             }
 
-            UpdateMetadataXmlAndTempFilesList(symbolsToAdd, symbolPathOnDisk, symbol.VectorSymbol.FileName, symbol.SymbolSize, symbol.VectorSymbol.FileName);
+            UpdateMetadataXmlAndTempFilesList(symbolsToAdd, symbolPathOnDisk, symbol.Symbol.FileName, symbol.MaxSize, symbol.Symbol.FileName);
 
             UpdateSymbolXml(symbolsManifestXml, symbol, symbolPathOnDisk, symbolIsChangedInClassic, bitmapSource);
         }
@@ -440,19 +439,19 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         private BitmapSource RenderSymbolBitmap(LargestSymbol symbol)
         {
             BitmapSource bitmapSource = null;
-            using (var sw = new Peldevio.ApplicationFramework.Common.Utilities.Stopwatch("Rendering image for symbol input " + symbol.VectorSymbol.FileName))
+            using (var sw = new Peldevio.ApplicationFramework.Common.Utilities.Stopwatch("Rendering image for symbol input " + symbol.Symbol.FileName))
             {
                 if (symbol.IsAnimated)
                 {
-                    Stream symbolStream = symbol.VectorSymbol.SymbolStream;
+                    Stream symbolStream = symbol.Symbol.SymbolStream;
                     if (AnimatedGifHelper.IsSupported(symbolStream))
                     {
-                        bitmapSource = AnimatedGifHelperInstance.GetComposedBitmap(symbolStream, symbol.SymbolName, symbol.SymbolSize);
+                        bitmapSource = AnimatedGifHelperInstance.GetComposedBitmap(symbolStream, symbol.SymbolName, symbol.MaxSize);
                     }
                 }
-                else if (symbol.VectorSymbol.IsVectorSymbol)
+                else if (symbol.Symbol.IsVectorSymbol)
                 {
-                    var element = symbol.VectorSymbol.VectorSymbol as FrameworkElement;
+                    var element = symbol.Symbol.VectorSymbol as FrameworkElement;
                     if (element != null)
                     {
                         // trigger measure
@@ -461,7 +460,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                         element.UpdateLayout();
                         element.Arrange(new Rect(element.DesiredSize));
 
-                        var defaultSize = new System.Windows.Size(symbol.VectorSymbol.Width, symbol.VectorSymbol.Height);
+                        var defaultSize = new System.Windows.Size(symbol.Symbol.Width, symbol.Symbol.Height);
                         var symbolSize = GetSymbolSize(symbol, element);
                         bitmapSource = BitmapHelperInstance.CreateBitmapSourceUsingVisualBrushAdjustSize(element,
                             defaultSize.Width, defaultSize.Height, symbolSize, false);
@@ -473,7 +472,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 // size.
                 if (bitmapSource == null)
                 {
-                    bitmapSource = BitmapHelper.CreateResizedBitmapSource(symbol.VectorSymbol.FileName, symbol.SymbolSize);
+                    bitmapSource = BitmapHelper.CreateResizedBitmapSource(symbol.Symbol.FileName, symbol.MaxSize);
                 }
             }
             return bitmapSource;
@@ -481,8 +480,8 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
 
         private static System.Windows.Size GetSymbolSize(LargestSymbol symbol, FrameworkElement element)
         {
-            var width = symbol.SymbolSize.Width;
-            var height = symbol.SymbolSize.Height;
+            var width = symbol.MaxSize.Width;
+            var height = symbol.MaxSize.Height;
 
             //don't allow a size < 2
             if (width < 2) width = (int)element.ActualWidth;
@@ -494,8 +493,8 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         private void UpdateSymbolXml(XDocument symbolsManifestXml, LargestSymbol symbol, string symbolPathOnDisk, bool symbolIsChangedInClassic, BitmapSource bitmapSource)
         {
             //Add the symbol height and width to the symbols xml
-            int symbolHeight = symbol.SymbolSize.Height;
-            int symbolWidth = symbol.SymbolSize.Width;
+            int symbolHeight = symbol.MaxSize.Height;
+            int symbolWidth = symbol.MaxSize.Width;
 
             // Without a bitmap, the manifest keeps the used size from the cross references.
             if (bitmapSource != null)
@@ -503,7 +502,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 symbolHeight = bitmapSource.PixelHeight;
 
                 if (targetPlatform == TargetPlatform.DataPlus && symbol.IsAnimated)
-                    symbolWidth = bitmapSource.PixelWidth / Math.Max(1, symbol.VectorSymbol.Frames.Count);
+                    symbolWidth = bitmapSource.PixelWidth / Math.Max(1, symbol.Symbol.Frames.Count);
                 else
                     symbolWidth = bitmapSource.PixelWidth;
             }
@@ -515,7 +514,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
             symbolElement.SetAttributeValue(Constants.SYMBOL_WIDTH_XML_ATTRIBUTE, symbolWidth);
             // Old frame children are cleared so that re-packaging never duplicates frames.
             symbolElement.RemoveNodes();
-            foreach (var frame in symbol.VectorSymbol.Frames)
+            foreach (var frame in symbol.Symbol.Frames)
             {
                 var frameElement = new XElement(Constants.FRAME_XML_NODE);
                 // Invariant formatting keeps delays readable regardless of the build machine's
@@ -544,12 +543,12 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
             if (targetPlatform == TargetPlatform.DataPlus)
             {
                 if (symbol.IsAnimated)
-                    return Path.GetFileNameWithoutExtension(symbol.VectorSymbol.FileName) + BmpExension;
+                    return Path.GetFileNameWithoutExtension(symbol.Symbol.FileName) + BmpExension;
 
-                return Path.GetFileNameWithoutExtension(symbol.VectorSymbol.FileName) + "_Animated" + symbolService.GetBitmapExtension();
+                return Path.GetFileNameWithoutExtension(symbol.Symbol.FileName) + "_Animated" + symbolService.GetBitmapExtension();
             }
 
-            return Path.GetFileName(symbol.VectorSymbol.FileName);
+            return Path.GetFileName(symbol.Symbol.FileName);
         }
 
         /// <summary>
