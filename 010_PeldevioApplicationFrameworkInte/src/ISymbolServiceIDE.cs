@@ -52,5 +52,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         IList<ISymbolSizeInfo> FindSymbolsUsed(FrameworkElement element);
         IList<ISymbolSizeInfo> FindSymbolsUsed(IList<FrameworkElement> elements);
+
+        /// <summary>
+        /// Extension a new bitmap symbol file gets for the project's graphics quality mode.
+        /// </summary>
+        string GetBitmapExtension();
     }
 }
