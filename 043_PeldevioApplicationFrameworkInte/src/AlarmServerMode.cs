@@ -36,6 +36,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Off = Disabled,
         // The modes the IDE's alarm server pages name; no code gives their values.
         Server = 0x04,
-        Mirror = 0x08
+        Mirror = 0x08,
+        // The mode the alarm server's cross-reference finder names; no code gives its value.
+        GeneratorTester = 0x10
     }
 }

@@ -105,6 +105,23 @@ namespace FreeImageAPI
             return true;
         }
 
+        public static FIBITMAP LoadFromStream(Stream stream)
+        {
+            using (var image = new Bitmap(stream))
+            {
+                return new FIBITMAP { Bitmap = new Bitmap(image) };
+            }
+        }
+
+        public static bool FlipVertical(FIBITMAP dib)
+        {
+            if (dib.IsNull)
+                return false;
+
+            dib.Bitmap.RotateFlip(RotateFlipType.RotateNoneFlipY);
+            return true;
+        }
+
         public static void UnloadEx(ref FIBITMAP dib)
         {
             dib.Bitmap?.Dispose();

@@ -545,7 +545,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
         private void HelpLinkLabel_Click(object sender, EventArgs e)
         {
-            var item = AlarmDistributorServerProjectItem.Instance;
+            var item = AlarmDistributorServerProjectItem.AlarmDistributorRootProjectItem;
             if (item == null)
             {
                 return;

@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
          this.RegisterService<IAuditTrailService>(new AuditTrailServiceIde());
 
          // Initiate all type providers.
-         ToolBase.InterceptLazyServiceCreated<IExtenderProviderTypeService>(a => a.AddExtenderProviderType(typeof(AuditTrailExtenderProvider)));
+         ToolBase.InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>(a => a.AddExtenderProviderType(typeof(AuditTrailExtenderProvider)));
       }
 
       public IEnumerable<Type> RuntimeTools

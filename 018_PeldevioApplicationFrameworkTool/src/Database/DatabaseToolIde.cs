@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
             RegisterService<IStorageSourceServiceIde>(new StorageSourceServiceIde(GetService<IProjectManager>()));
             RegisterService<IStorageTableVersionsServiceIde>(new StorageTableVersionsServiceIde());
 
-            GetService<IDatabaseBackupService>().RegisterActionValidator(DatabaseBackupActionValidator.Validate);
+            GetService<IDatabaseBackupService>().RegisterActionValidator(DatabaseBackupActionValidator.CanEnableBrowseButton);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.CrossReference
 				}
 			});
 			// GeneratorTester mode gets only the count entry.
-			if (alarmServer.ServerMode != AlarmServerType.GeneratorTester)
+			if (alarmServer.ServerMode != AlarmServerMode.GeneratorTester)
 			{
 				referenceContainer.AddReference(new DesignerProjectItemMetadata
 				{

@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer.CrossRefere
 
 		private static void AddServerDetails(AlarmDistributorServer server, List<DesignerProjectItemMetadataDetail> serverDetails) {
 			var num = 0;
-			var routeManager = server.RouteManager;
+			var routeManager = ((IAlarmDistributorServer)server).RouteManager;
 			// A missing route manager or no routes leaves the count at zero.
 			var array = ((routeManager == null) ? null : routeManager.Routes.ToArray());
 			if (array != null && array.Length != 0) {

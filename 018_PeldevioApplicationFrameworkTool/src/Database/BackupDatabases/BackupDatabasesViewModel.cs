@@ -1,4 +1,4 @@
-using DatabaseBackupService;
+using static Peldevio.ApplicationFramework.Tools.Database.DatabaseBackupService;
 using Peldevio.ApplicationFramework.Common.HarrisStyleDialog;
 using System.Collections.Generic;
 
@@ -30,9 +30,9 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             new System.Collections.Generic.Dictionary<Targets, string>()
         {
             { Targets.Internal, null },
-            { Targets.Usb, "USBDevicePath" },
-            { Targets.SDCard, "SdCardPath" },
-            { Targets.SDCardRecovery, "SdCardRecoveryPath" },
+            { Targets.UsbOrBrowse, "USBDevicePath" },
+            { Targets.SdCard, "SdCardPath" },
+            { Targets.SdCardRecovery, "SdCardRecoveryPath" },
             { Targets.AppData, null },
             { Targets.SelectAtRuntime, "SelectAtRuntimePath" }
         };
@@ -124,30 +124,30 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
         /// Despite the name, this reflects only the Usb target.
         /// </summary>
         public bool TargetsUsbOrBrowse {
-            get { return myTarget == Targets.Usb; }
+            get { return myTarget == Targets.UsbOrBrowse; }
             set
             {
                 if (!value) { return; }
-                SetTarget(Targets.Usb);
+                SetTarget(Targets.UsbOrBrowse);
 
             }
         }
         public bool TargetsSdCard
         {
-            get { return myTarget == Targets.SDCard; }
+            get { return myTarget == Targets.SdCard; }
             set
             {
                 if (!value) { return; }
-                SetTarget(Targets.SDCard);
+                SetTarget(Targets.SdCard);
             }
         }
         public bool TargetsSdCardRecovery
         {
-            get { return myTarget == Targets.SDCardRecovery; }
+            get { return myTarget == Targets.SdCardRecovery; }
             set
             {
                 if (!value) { return; }
-                SetTarget(Targets.SDCardRecovery);
+                SetTarget(Targets.SdCardRecovery);
 
             }
         }

@@ -1,5 +1,5 @@
 using Core.Api.Actions.Interfaces;
-using DatabaseBackupService;
+using static Peldevio.ApplicationFramework.Tools.Database.DatabaseBackupService;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
@@ -22,14 +22,14 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
 
             // Reads the parameter at the index equal to the SDCardRecovery enum value; the stored
             // value must be a string or the cast throws.
-            var mySelectTarget = (string)databaseBackupAction.ActionMethodInfo.ActionParameterInfo[(int)Targets.SDCardRecovery].Value;
-            if (mySelectTarget == Targets.SDCardRecovery.ToString())
+            var mySelectTarget = (string)databaseBackupAction.ActionMethodInfo.ActionParameterInfo[(int)Targets.SdCardRecovery].Value;
+            if (mySelectTarget == Targets.SdCardRecovery.ToString())
             {
                 return false;
             }
             // Memory card and recovery card targets disable browsing on PC; any other value,
             // including null, enables it.
-            return mySelectTarget != Targets.SDCard.ToString();
+            return mySelectTarget != Targets.SdCard.ToString();
         }
     }
 }

@@ -1,0 +1,21 @@
+namespace Peldevio.ApplicationFramework.Resources.Texts {
+    
+    
+    /// <summary>
+    ///   The texts the IDE's action editors look up that the other TextsIde files do not hold; looked up like theirs.
+    /// </summary>
+    public partial class TextsIde {
+        
+        public static string AlarmViewerSelect {
+            get {
+                return ResourceManager.GetString("AlarmViewerSelect", resourceCulture);
+            }
+        }
+        
+        public static string DataLogger_ClearNotification {
+            get {
+                return ResourceManager.GetString("DataLogger_ClearNotification", resourceCulture);
+            }
+        }
+    }
+}
