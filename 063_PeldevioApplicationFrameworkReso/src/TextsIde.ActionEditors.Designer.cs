@@ -17,5 +17,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("DataLogger_ClearNotification", resourceCulture);
             }
         }
+        
+        public static string SelectCategory {
+            get {
+                return ResourceManager.GetString("SelectCategory", resourceCulture);
+            }
+        }
+        
+        public static string SystemSettingsDisplay {
+            get {
+                return ResourceManager.GetString("SystemSettingsDisplay", resourceCulture);
+            }
+        }
+        
+        public static string SystemSettingsNetwork {
+            get {
+                return ResourceManager.GetString("SystemSettingsNetwork", resourceCulture);
+            }
+        }
+        
+        public static string SystemSettingsDateTime {
+            get {
+                return ResourceManager.GetString("SystemSettingsDateTime", resourceCulture);
+            }
+        }
     }
 }

@@ -228,6 +228,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		protected virtual void OnGridMouseUp( object sender, MouseEventArgs e ) => MouseUp?.Invoke( this, e );
 
+		/// <summary>Gives the grid the view lies over the input focus.</summary>
+		public bool Focus() => GridControl != null && GridControl.Focus();
 		public virtual void BeginInit() => IsInitialized = false;
 		public virtual void EndInit() { IsInitialized = true; GridControl?.RefreshDataSource(); }
 		public virtual void BeginUpdate() => updateCount++;

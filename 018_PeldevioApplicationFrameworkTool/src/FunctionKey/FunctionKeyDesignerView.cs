@@ -92,7 +92,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
 
         private void RemoveFunctionKeyButtonOnClick(object sender, EventArgs e)
         {
-            this.gridControlDesigner.DeleteSelectedRows();
+            this.gridControlDesigner.GridView.DeleteSelectedRows();
         }
 
         private void AddSelectedKeysFromScreens(object sender, EventArgs e)

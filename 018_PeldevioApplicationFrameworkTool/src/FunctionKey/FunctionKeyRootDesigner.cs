@@ -187,7 +187,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
         {
             for (int i = startIndex; i < count + startIndex; i++)
             {
-                IFunctionKey functionKey = new Controls.FunctionKey.FunctionKey((Keys)(InitialKeyCode + i));
+                IFunctionKey functionKey = new global::Peldevio.ApplicationFramework.Controls.FunctionKey.FunctionKey((Keys)(InitialKeyCode + i));
                 target.Add(functionKey);
             }
         }

@@ -79,10 +79,10 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 
             if (CommandFacade.Instance.ActiveDesignerHost.RootDesigner is FunctionKeyRootDesigner functionkeyRootDesigner)
             {
-                if (functionkeyRootDesigner.RootObjectCollection != null)
+                if (functionkeyRootDesigner.SelectedScreenRootComponent != null)
                 {
-                    _comboBox.Source = functionkeyRootDesigner.RootObjectCollection;
-                    _rootObjectName = functionkeyRootDesigner.RootObjectName;
+                    _comboBox.Source = functionkeyRootDesigner.SelectedScreenRootComponent;
+                    _rootObjectName = functionkeyRootDesigner.SelectedScreenName;
                     return;
                 }
             }

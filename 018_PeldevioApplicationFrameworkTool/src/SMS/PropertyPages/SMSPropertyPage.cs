@@ -119,9 +119,9 @@ namespace Peldevio.ApplicationFramework.Tools.SMS.PropertyPages
             ((IMessageBoxServiceCF)this.MessageBoxService).Show(
                 string.Format(TextsIde.TheInputValueMustBeAPositiveInteger, textBoxName),
                 string.Format(TextsIde.ValueError, textBoxName),
-                System.Windows.Forms.MessageBoxButtons.OK,
-                System.Windows.Forms.MessageBoxIcon.Error,
-                System.Windows.Forms.DialogResult.OK);
+                (PeldevioMessageBoxButtons)System.Windows.Forms.MessageBoxButtons.OK,
+                (PeldevioMessageBoxIcon)System.Windows.Forms.MessageBoxIcon.Error,
+                (PeldevioDialogResult)System.Windows.Forms.DialogResult.OK);
             return false;
         }
 

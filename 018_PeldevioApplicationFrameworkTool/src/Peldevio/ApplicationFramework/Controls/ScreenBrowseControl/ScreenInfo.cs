@@ -41,5 +41,11 @@ namespace Peldevio.ApplicationFramework.Controls.ScreenBrowseControl
         }
 
         public override string ToString() => DisplayName;
+
+        /// <summary>
+        /// The screen's root component, once its designer is loaded; else null.
+        /// </summary>
+        public virtual Peldevio.ApplicationFramework.Controls.Screen.Alias.IScreenRootComponent ScreenRootComponent
+            => (ProjectItem?.DesignerHost as System.ComponentModel.Design.IDesignerHost)?.RootComponent as Peldevio.ApplicationFramework.Controls.Screen.Alias.IScreenRootComponent;
     }
 }
