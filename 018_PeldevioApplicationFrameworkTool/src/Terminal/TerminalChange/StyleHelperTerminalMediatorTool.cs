@@ -1,5 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 {
+    using System;
     using Core.Api.DI;
     using Core.Api.ProjectTarget;
     using Core.Api.Utilities;

@@ -1,5 +1,6 @@
 namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels
 {
+	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.ComponentModel;
 	using System.Linq;
