@@ -60,5 +60,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         LoggingOnly = Driver + 1,
         GenericDriver = LoggingOnly + 1,
         CanOpenGenericDriver = GenericDriver + 1,
+        // The data source whose drivers carry third-party licences the driver licence service keeps (own value, after the others).
+        IndustrialXD = CanOpenGenericDriver + 1,
     }
 }

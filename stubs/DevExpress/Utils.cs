@@ -205,6 +205,24 @@ namespace DevExpress.Utils.Extensions
 		/// <summary>Runs the action on each item.</summary>
 		public static void ForEach<T>( this IEnumerable<T> items, Action<T> action ) { foreach( var item in items ) action( item ); }
 	}
+
+	public static class DictionaryExtensions
+	{
+		/// <summary>The value stored under the key; else the factory's value, stored under it.</summary>
+		public static TValue GetOrAdd<TKey, TValue>( this IDictionary<TKey, TValue> dictionary, TKey key, Func<TKey, TValue> factory )
+		{
+			TValue value;
+			if( !dictionary.TryGetValue( key, out value ) ) { value = factory( key ); dictionary.Add( key, value ); }
+			return value;
+		}
+
+		/// <summary>The value stored under the key, else the given default.</summary>
+		public static TValue GetValueOrDefault<TKey, TValue>( this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue )
+		{
+			TValue value;
+			return dictionary.TryGetValue( key, out value ) ? value : defaultValue;
+		}
+	}
 }
 
 namespace DevExpress.Data

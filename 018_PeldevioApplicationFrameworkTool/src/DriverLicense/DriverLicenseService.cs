@@ -1,4 +1,5 @@
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
 using Core.Utilities.Assertion;
 using Core.Api.Utilities;
@@ -230,7 +231,7 @@ namespace Peldevio.ApplicationFramework.Tools.DriverLicense
          // The generated licence file name is used as a search pattern, and only the first match
          // in the unpack directory is copied. No match leaves the stored version untouched, so the
          // next check tries again.
-         string[] driverLicensesFiles = Directory.GetFiles(CabinetHandler.UnpackDirectoryPath, licenseFilePath);
+         string[] driverLicensesFiles = Directory.GetFiles(CabinetHandler.TemporaryCabinetUnpackingSubdirectory, licenseFilePath);
          if (driverLicensesFiles.Length == 0)
          {
             DriverLicenseService.s_logger.Error(Texts.DriverLicense_LicenseModificationError + licenseFilePath);

@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
     public class ChangeActiveControllersActionCrossReferenceFinder : ActionCrossReferenceFinder<IDesignerProjectItem>
     {
         public ChangeActiveControllersActionCrossReferenceFinder()
-            : base(ActiveControllerActionCrossReferenceProvider.CrossReferenceProviderName)
+            : base(ChangeActiveControllersActionCrossReferenceProvider.CrossReferenceProviderName)
         {
         }
 
@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
             }
 
             // The reference stores the triggering event name, with no event-name mapping applied.
-            var item = CreateActionCrossReferenceItem(target, null, action.Name, actionMethodInfo.EventName);
+            var item = CreateActionCrossReferenceItem(target, null, action.Name, actionMethodInfo.EventName, null, null);
             storageContainer.AddReference(item);
 
         }
@@ -60,6 +60,8 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
     [Export(typeof(ICrossReferenceProvider))]
     internal sealed class ChangeActiveControllersActionCrossReferenceProvider : DesignerCrossReferenceProvider<ChangeActiveControllersActionCrossReferenceFinder>
     {
-        protected override string CategoryName => Core.Api.Resources.Texts.TextsCF.ActiveControllersCrossReferenceName;
+        internal static string CrossReferenceProviderName => Properties.Resources.ActiveControllersCrossReferenceName;
+
+        protected override string CategoryName => Properties.Resources.ActiveControllersCrossReferenceName;
     }
 }

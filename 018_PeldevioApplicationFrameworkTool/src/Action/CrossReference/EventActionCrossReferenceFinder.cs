@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
             var mappedEventName = eventNameMapping.GetValueOrDefault(actionMethodInfo.EventName, actionMethodInfo.EventName);
             if (mappedEventName != null)
             {
-                var item = CreateActionCrossReferenceItem(target, null, action.Name, mappedEventName);
+                var item = CreateActionCrossReferenceItem(target, null, action.Name, mappedEventName, null, null);
                 storageContainer.AddReference(item);
             }
         }
@@ -62,6 +62,8 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
     [Export(typeof(ICrossReferenceProvider))]
     internal sealed class EventActionCrossReferenceProvider : DesignerCrossReferenceProvider<EventActionCrossReferenceFinder>
     {
-        protected override string CategoryName => Core.Api.Resources.Texts.TextsCF.EventActionCrossReferenceName;
+        internal static string CrossReferenceProviderName => Properties.Resources.EventActionCrossReferenceName;
+
+        protected override string CategoryName => Properties.Resources.EventActionCrossReferenceName;
     }
 }

@@ -1,5 +1,4 @@
 using Peldevio.ApplicationFramework.Common.Actions;
-using Peldevio.ApplicationFramework.Common.Actions.ActionEvents.Model;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Screen;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -42,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
 
             var screen = (Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign.Screen)designerHost.RootComponent;
 
-            foreach (var frameworkElement in screen.ScreenWindowDesigner.Elements)
+            foreach (var frameworkElement in screen.ScreenRootDesigner.Elements)
             {
                 FindReferences(storageContainer, frameworkElement);
             }
@@ -59,7 +58,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
 
             // Event names are read without a null check on the method info, so each action is
             // expected to have one.
-            foreach (var action in actions.Where(a => !frameworkElement.IsValidActionEvent(a.ActionMethodInfo.EventName)))
+            foreach (var action in actions.Where(a => !ActionEventsHelper.IsValidActionEvent(frameworkElement, a.ActionMethodInfo.EventName)))
             {
                 AddReference(storageContainer, action, frameworkElement);
                 // Returning inside the loop means at most one invalid action is reported per

@@ -5,7 +5,6 @@ using Peldevio.ApplicationFramework.Common.Actions;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls;
-using Peldevio.ApplicationFramework.Controls.Window;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Providers;

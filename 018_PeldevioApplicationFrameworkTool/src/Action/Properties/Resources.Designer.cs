@@ -48,5 +48,29 @@ namespace Peldevio.ApplicationFramework.Tools.Action.Properties {
                 resourceCulture = value;
             }
         }
+            
+        internal static string CrossReferenceCategory_Action {
+            get {
+                return ResourceManager.GetString("CrossReferenceCategory_Action", resourceCulture);
+            }
+        }
+        
+        internal static string LanguageIssuesCrossReferenceCategoryDisplayName {
+            get {
+                return ResourceManager.GetString("LanguageIssuesCrossReferenceCategoryDisplayName", resourceCulture);
+            }
+        }
+        
+        internal static string ActiveControllersCrossReferenceName {
+            get {
+                return ResourceManager.GetString("ActiveControllersCrossReferenceName", resourceCulture);
+            }
+        }
+        
+        internal static string EventActionCrossReferenceName {
+            get {
+                return ResourceManager.GetString("EventActionCrossReferenceName", resourceCulture);
+            }
+        }
     }
 }
