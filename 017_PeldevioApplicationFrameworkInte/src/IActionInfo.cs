@@ -34,5 +34,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         ITargetService TargetService { set; }
         bool KeyPanelIsSupported { get; set; }
         bool HeadlessIsSupported { get; set; }
+        /// <summary>
+        /// Whether a user's event triggers the action (IActionService.GetAllSupportedUserTriggeredActions).
+        /// </summary>
+        bool IsUserTriggered { get; }
     }
 }

@@ -201,5 +201,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         public bool IsAsync { get; set; }
 
         public string VNextMemberName { get; set; }
+
+        /// <summary>Assembly and base name of the resources the action's texts are looked up in (else the IDE's texts).</summary>
+        public string TextResourceAssembly { get; set; }
+
+        public string TextResourceName { get; set; }
     }
 }

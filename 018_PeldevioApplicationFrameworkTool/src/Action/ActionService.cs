@@ -634,7 +634,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action
                 return null;
             }
 
-            object activeObjectToAssignToOtherInstance = globalReferenceService.GetObjects(typeContainingObject).FirstOrDefault();
+            object activeObjectToAssignToOtherInstance = ((object[])typeof(IGlobalReferenceService).GetMethod(nameof(IGlobalReferenceService.GetObjects), new[] { typeof(bool) }).MakeGenericMethod(typeContainingObject).Invoke(globalReferenceService, new object[] { true })).FirstOrDefault();
 
             if (activeObjectToAssignToOtherInstance == null)
             {

@@ -251,5 +251,8 @@ namespace Peldevio.ApplicationFramework.Tools.Action
         }
 
         #endregion
+    
+        /// <summary>The action service's handler for changed actions (set by the service).</summary>
+        public static System.Action<object> ActionChangedCallback { get; set; }
     }
 }

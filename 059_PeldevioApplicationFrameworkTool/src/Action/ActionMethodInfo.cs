@@ -304,15 +304,10 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 		}
 
 		/// <summary>
-		/// No method info of this version is marked async, so the generated code never takes the async prefix.
+		/// Whether the action's method is awaited: the action service sets it from the action's
+		/// attribute (ActionAttribute.IsAsync), and the generated code then takes the async prefix.
 		/// </summary>
-		public bool IsAsync
-		{
-			get
-			{
-				return false;
-			}
-		}
+		public bool IsAsync { get; set; }
         #endregion
 
         #region methods
@@ -339,6 +334,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 				 ObjectParentName		= this.ObjectParentName
 				,ObjectName				= this.ObjectName
                 ,ExplicitAuditTrail     = this.ExplicitAuditTrail
+                ,IsAsync                = this.IsAsync
 				,ObjectPath				= this.ObjectPath
                 ,ObjectPathProvider     = this.ObjectPathProvider
 				,EventName				= this.EventName
@@ -414,5 +410,11 @@ namespace Peldevio.ApplicationFramework.Tools.Action
             return this.Clone();
         }
         #endregion
+    
+        /// <summary>Name of the "None" action (NoAction's action name).</summary>
+        public const string NoActionName = "None";
+
+        /// <summary>Name of the screen's Show Screen action.</summary>
+        public const string ScreenSwitchActionName = Peldevio.ApplicationFramework.Interfaces.Constants.ActionConstants.ShowScreenActionResourceKey;
     }
 }
