@@ -47,5 +47,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("RecentActionsGroupName", resourceCulture);
             }
         }
+            
+        public static string StorageSelector_CheckboxCaption {
+            get {
+                return ResourceManager.GetString("StorageSelector_CheckboxCaption", resourceCulture);
+            }
+        }
     }
 }

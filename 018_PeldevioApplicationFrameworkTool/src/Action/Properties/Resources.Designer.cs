@@ -72,5 +72,15 @@ namespace Peldevio.ApplicationFramework.Tools.Action.Properties {
                 return ResourceManager.GetString("EventActionCrossReferenceName", resourceCulture);
             }
         }
+            
+        /// <summary>
+        ///   Name of the storage selector actions' bool parameter: the name the project converters
+        ///   give it (XamlUpdateFilesRelatedActionConverter's alwaysShowStorageSelector), so it is no text to translate.
+        /// </summary>
+        internal static string StorageSelectorActionEditorBit {
+            get {
+                return "alwaysShowStorageSelector";
+            }
+        }
     }
 }
