@@ -124,7 +124,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
             recipeComboBox.SuppressSelectionChangedEvent = true;
 
             this.structureInfos.Clear();
-            IProtectableItemsReferenceServiceIde protectableItemsReferenceService = ServiceContainerCF.GetService(typeof(IProtectableItemsReferenceServiceIde)) as IProtectableItemsReferenceServiceIde;
+            IProtectableItemsReferenceServiceIde protectableItemsReferenceService = ServiceContainerCF.GetService<IProtectableItemsReferenceServiceIde>();
             if (protectableItemsReferenceService != null)
             {
                 IList<IRecipe> recipes = protectableItemsReferenceService.GetEnabledObjects<IRecipe>(false);
