@@ -15,6 +15,8 @@ namespace Tests.IdeSerial
             public IScreenDesignerView CurrentScreenDesignerView => null;
             public bool CurrentScreenConversionFinished { get; set; }
             public IScreenEditorCommands CurrentScreenEditorCommands => null;
+            public IScreenRootDesigner CurrentScreenRootDesigner => null;
+            public IScreenEditor CurrentScreenEditor => null;
             public void Dispose() { }
             public void CleanUp() { }
             public Peldevio.ApplicationFramework.InformationDesignerImport.API.IImportDataItemLight CreateDataItemFromIoAddress(string ioAddress) => null;

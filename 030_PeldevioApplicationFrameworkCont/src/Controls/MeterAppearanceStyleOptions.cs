@@ -10,6 +10,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         Quarter,
 
         // The name the IDE's circular meter gives its default appearance.
-        Style0 = Full
+        Style0 = Full,
+
+        // A 270 degree arc, as the VU meter of the older designer shows.
+        Circular270Degree = 3
     }
 }

@@ -21,6 +21,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         IScreenEditorCommands CurrentScreenEditorCommands { get; }
 
         /// <summary>
+        /// The root designer of the screen being converted.
+        /// </summary>
+        IScreenRootDesigner CurrentScreenRootDesigner { get; }
+
+        /// <summary>
+        /// The editor of the screen being converted.
+        /// </summary>
+        IScreenEditor CurrentScreenEditor { get; }
+
+        /// <summary>
         /// Ends the work on the current screen: the designer host is let go and the flag cleared.
         /// </summary>
         void CleanUp();

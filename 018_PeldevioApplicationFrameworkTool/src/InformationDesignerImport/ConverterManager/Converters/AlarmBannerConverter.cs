@@ -15,7 +15,6 @@ using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Alarm;
-using Peldevio.ApplicationFramework.Tools.Attributes;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
 using BevelStyle = Peldevio.ApplicationFramework.Interfaces.BevelStyle;
 using FontStyle = System.Windows.FontStyle;

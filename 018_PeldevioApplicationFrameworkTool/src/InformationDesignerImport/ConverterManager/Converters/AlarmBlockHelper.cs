@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         public void HandleAlarmScreen(string screenName)
         {
             // remove resources.
-            foreach (var element in ConverterApiService.ElementsInScreen.ToList())
+            foreach (var element in ConverterApiService.CurrentScreenDesignerView.Elements.ToList())
             {
                 // Only elements carrying an "ActionOnTable" action survive. Every other element
                 // loses its text resources before it leaves the screen, so no orphaned language
@@ -99,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 {
                     MultiLanguageService.RemoveAllResourceItems(screenName, element.Name);
 
-                    ConverterApiService.RemoveFromScreen(element);
+                    ConverterApiService.CurrentScreenDesignerView.RemoveElement(element);
                 }
             }
 
@@ -127,7 +127,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             var buttonWidth = buttonSize.Width * 0.35;
 
             // the element left on the screen
-            var button = ConverterApiService.ElementsInScreen.ToList().FirstOrDefault();
+            var button = ConverterApiService.CurrentScreenDesignerView.Elements.ToList().FirstOrDefault();
 
             // control
             var newControl = new AlarmViewerFX();

@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 		/// </summary>
 		protected override void SetAppearance()
 		{
-			CircularMeter.MeterAppearance = MeterAppearanceStyleOptions.Circular360Degree;
+			CircularMeter.MeterAppearance = MeterAppearanceStyleOptions.Full;
 
 			int directionRight = GetValueAsInt("Rightwards");
 

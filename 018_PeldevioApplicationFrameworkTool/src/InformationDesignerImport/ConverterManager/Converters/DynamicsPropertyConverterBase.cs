@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Xml;
-using CoreIde.Api.Actions.Taps;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls;
 using Peldevio.ApplicationFramework.Controls.Bindings;

@@ -147,9 +147,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 			// A monochrome source panel passes the alpha-removal flag to all three colour reads.
 			var removeAlpha = m_InformationDesignerImportService.Value.SourcePanelIsMonochrome == true;
 			return ConversionHelper.CreateBrush(
-				value: GetValueAsInt(Base3DColor, removeAlpha),
-				implicitAlpha: GetValueAsInt("Alpha", removeAlpha),
-				forceMonochrome: GetValue("MutedColor", removeAlpha));
+				GetValueAsInt(Base3DColor, removeAlpha),
+				GetValueAsInt("Alpha", removeAlpha),
+				GetValue("MutedColor", removeAlpha));
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 using Peldevio.ApplicationFramework.Controls.WindowsControls;
+using ComboBox = Peldevio.ApplicationFramework.Controls.Controls.ComboBox;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 using System.Windows;
 

@@ -18,13 +18,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     using Common;
     using Common.Utilities;
 
-    using Translation;
 
     using Interfaces;
 
     using Resources.Texts;
 
-    using Controls.Controls;
+    using Peldevio.ApplicationFramework.Controls.Controls;
 
     using ImportExport;
 
@@ -32,7 +31,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     using Tools.ProjectManager;
     using Tools.ProjectManager.ProjectExplorer;
 
-    using ToolsIde.ProjectTarget.Terminals;
 
     [ElementConverter("Project")]
     public class ProjectConverter : ConverterBase

@@ -92,6 +92,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         protected virtual string StrokeColorConstant => "LineColor";
 
         /// <summary>
+        /// The stroke colour key of the ADP shapes, beside their StrokeWidth and StrokeType.
+        /// </summary>
+        protected const string StrokeColor = "StrokeColor";
+
+        /// <summary>
         /// Sets the appearance of the stroke.
         /// </summary>
         protected virtual void SetStrokeAppearance()

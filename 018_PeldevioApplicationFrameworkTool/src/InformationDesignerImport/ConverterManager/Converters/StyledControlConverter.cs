@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Interfaces.Controls.Controls;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 
 using System.Windows;

@@ -15,6 +15,8 @@ using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using Symbol = Peldevio.ApplicationFramework.Controls.Symbol.Symbol;
+
     /// <summary>
     /// Fills text onto the button grouped with the template screen's "templateLED&lt;Index&gt;"
     /// symbol. Does nothing when no template screen is set or no such button exists.

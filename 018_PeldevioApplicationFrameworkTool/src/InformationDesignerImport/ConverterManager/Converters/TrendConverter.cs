@@ -1,4 +1,3 @@
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Resources;
 using System;
@@ -7,6 +6,7 @@ using PeldevioResources = Peldevio.ApplicationFramework.Resources;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using TrendViewer = Peldevio.ApplicationFramework.Controls.Trend.TrendViewer;
     [ElementConverter(@"GrTrend")]
     public class TrendConverter : StyledControlConverter
     {

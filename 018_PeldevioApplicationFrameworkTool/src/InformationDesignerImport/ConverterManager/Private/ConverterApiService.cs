@@ -50,6 +50,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// </summary>
         public IScreenEditorCommands CurrentScreenEditorCommands => CurrentDesignerHost.GetService<IScreenEditorCommands>();
 
+        public IScreenRootDesigner CurrentScreenRootDesigner => CurrentScreenDesignerView.RootDesigner;
+
+        public IScreenEditor CurrentScreenEditor => CurrentScreenDesignerView.ScreenEditor;
+
         /// <summary>
         /// Lets the designer host go and clears the conversion-finished flag for the next screen.
         /// </summary>

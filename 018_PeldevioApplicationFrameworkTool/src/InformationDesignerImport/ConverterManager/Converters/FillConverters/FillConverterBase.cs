@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
 		protected override void SetStrokeAppearance()
 		{
-			ConversionHelper.SetStrokeAppearance(ConvertedControl, 0.0, StrokeColorKey);
+			ConversionHelper.SetStrokeAppearance(ConvertedControl, 0, StrokeColorKey);
 		}
 
 		/// <summary>

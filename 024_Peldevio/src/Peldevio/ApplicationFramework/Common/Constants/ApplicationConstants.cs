@@ -141,5 +141,10 @@ namespace Peldevio.ApplicationFramework.Common.Constants
 		{
 			public const string COM = "COM";
 		}
+
+		/// <summary>
+		/// The older designer's key of the tag an animated picture is bound to; no code shows its value.
+		/// </summary>
+		public const string TagProperty = "TagProperty";
 	}
 }
