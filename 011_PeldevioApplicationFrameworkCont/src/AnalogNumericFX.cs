@@ -1912,5 +1912,10 @@ namespace Peldevio.ApplicationFramework.Controls
             }
         }
         #endregion // IAlphaNumericGUI Implementation
+
+        /// <summary>
+        /// The template name the older designer gives a numeric field drawn in its view designer; no code shows its value.
+        /// </summary>
+        public const string VIEW_DESIGNER_TEMPLATE_TAG = "VIEW_DESIGNER_TEMPLATE_TAG";
     }
 }

@@ -20,6 +20,18 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// </summary>
         Center = 7,
         HorizCenter = 8,
-        VertCenter = 9
+        VertCenter = 9,
+        /// <summary>
+        /// The names the designer import compares the older designer's gradient text with.
+        /// </summary>
+        Direction45UpperRight = 10,
+        Direction45UpperLeft = 11,
+        Direction135LowerLeft = 12,
+        Direction135LowerRight = 13,
+        Vertically = 14,
+        Horizontally = 15,
+        Legacy = 16,
+        Radial = 17,
+        Direction45LegacyDirection = 18
     }
 }

@@ -201,6 +201,15 @@ namespace Peldevio.ApplicationFramework.Interfaces
         TopToBottomWithMiddle = VerticalWithMiddleStop,
         BottomToTopWithMiddle = VerticalWithMiddleStopInverse,
         LeftToRightWithMiddle = HorizontalWithMiddleStop,
-        RightToLeftWithMiddle = HorizontalWithMiddleStopInverse
+        RightToLeftWithMiddle = HorizontalWithMiddleStopInverse,
+
+        // The older designer's gradient modes that the designer import maps its own names to
+        // (no other fill shares their points or colour stops).
+        Legacy = 25,
+        Direction45LegacyDirection = 26,
+        Direction45UpperRight = 27,
+        Direction45UpperLeft = 28,
+        Direction135LowerLeft = 29,
+        Direction135LowerRight = 30
     }
 }

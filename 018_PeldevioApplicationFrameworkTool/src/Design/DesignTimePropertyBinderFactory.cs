@@ -45,6 +45,16 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 
                 return m_PropertyBinder.GetBindingSourceDescription(dependencyObject, descriptor.DependencyProperty);
             }
+
+            /// <summary>
+            /// The WPF binder takes no converter parameter; the import passes none.
+            /// </summary>
+            public void Bind(BindingDescription bindingDescription, System.Windows.Data.IValueConverter converter, object converterParameter)
+            {
+                var target = bindingDescription.Target.Target;
+                var descriptor = DependencyPropertyDescriptor.FromName(bindingDescription.Target.PropertyName, target.GetType(), target.GetType());
+                m_PropertyBinder.BindToDataItem((DependencyObject)target, descriptor.DependencyProperty, bindingDescription.Source.Name, converter);
+            }
         }
     }
 }

@@ -8,5 +8,11 @@ namespace Peldevio.ApplicationFramework.Tools.Design
     public interface IDesignTimePropertyBinder
     {
         BindingSourceDescription GetBindingSourceDescription(object bindable, string propertyName);
+
+        /// <summary>
+        /// Binds the described target property to the data item the source names, through the
+        /// converter (the designer import's tag bindings).
+        /// </summary>
+        void Bind(BindingDescription bindingDescription, System.Windows.Data.IValueConverter converter, object converterParameter);
     }
 }

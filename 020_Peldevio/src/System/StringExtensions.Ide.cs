@@ -1,4 +1,4 @@
-// The members of 024's repeat of System.StringExtensions (left out of Ide) that 020's and 025's parts do not hold, as 024 writes them (OrDefaultPropertyIfNull needs IDE types and stays in 024's copy).
+// The members of 024's repeat of System.StringExtensions (left out of Ide) that 020's and 025's parts do not hold, as 024 writes them (OrDefaultPropertyIfNull's assertion is Core.Utilities.Assertion's).
 using System.IO;
 using System.Text.RegularExpressions;
 
@@ -161,6 +161,15 @@ namespace System
     public static bool IsNullOrEmpty(this string value)
     {
       return String.IsNullOrEmpty(value);
+    }
+
+    public static string OrDefaultPropertyIfNull(this string propertyName, Object target)
+    {
+      Core.Utilities.Assertion.Assert.IsNotNull(target, "target.SetupFaultsAndEventsControl() Setting properties.");
+      // Only null falls back to the target's default property; an empty name is kept.
+      if (propertyName ==  null)
+        propertyName = target.GetDefaultProperty();     
+      return propertyName;
     }
   }
 }

@@ -1,9 +1,11 @@
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using System;
     using System.Diagnostics.CodeAnalysis;
     using Peldevio.ApplicationFramework.InformationDesignerImport.API;
     using Common.Extensions.System;
     using Controls;
+    using Peldevio.ApplicationFramework.Controls;
     using Helpers;
     using System.Windows;
 

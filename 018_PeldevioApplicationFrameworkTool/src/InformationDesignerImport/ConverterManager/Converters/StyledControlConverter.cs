@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             // On touchscreen terminals the touchscreen suffix is appended to the base style name.
             // Otherwise the base name is used alone.
-            if (StyleHelper.CurrentTerminalGroup == StyleHelper.TerminalGroup.Touchscreen)
+            if (StyleHelper.CurrentTerminalGroup == Peldevio.ApplicationFramework.Interfaces.TerminalGroup.Touchscreen)
                 styleName = styleName + StyleHelper.PeldevioTouchscreenPartOfName;
 
             control.StyleName = styleName;

@@ -3,6 +3,7 @@ using Peldevio.ApplicationFramework.Resources;
 using System;
 using System.Windows;
 using PeldevioResources = Peldevio.ApplicationFramework.Resources;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

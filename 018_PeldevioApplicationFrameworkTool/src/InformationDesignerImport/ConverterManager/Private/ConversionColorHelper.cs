@@ -110,11 +110,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
 			// Unlike the other helpers, this does not check for a missing adapter, so a control
 			// without one fails on the assignment below.
-			IEffectsInfo effectsInfo = new EffectsInfo(control, PeldevioShape.BevelEffectInfoProperty)
-			{
-				BevelStyle = GetBevelStyle(borderStyle), 
-				BevelWidth = borderWidth
-			};
+			IEffectsInfo effectsInfo = new EffectsInfo(control, PeldevioShape.BevelEffectInfoProperty);
+			effectsInfo.BevelStyle = GetBevelStyle(borderStyle);
+			effectsInfo.BevelWidth = borderWidth;
 			appearanceAdapter.DefaultEffectsInfo = effectsInfo;
 		}
 
@@ -144,11 +142,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 			if (borderStyle.Equals(EffectTypes.Raised) || borderStyle.Equals(EffectTypes.Bump) ||
 			    borderStyle.Equals(EffectTypes.Etched))
 			{
-				return BevelStyle.Outset;
+				return BevelStyle.Raised;
 			}
 
 			return borderStyle.Equals(EffectTypes.Sunken) || borderStyle.Equals(EffectTypes.Emboss)
-				? BevelStyle.Inset
+				? BevelStyle.Sunken
 				: BevelStyle.None;
 		}
 
@@ -180,12 +178,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
 			if (gradMode == InformationDesignerGradientMode.Vertically.ToString())
 			{
-				return FillDirection.Vertically;
+				return FillDirection.VerticalTopToBottom;
 			}
 
 			if (gradMode == InformationDesignerGradientMode.Horizontally.ToString())
 			{
-				return FillDirection.Horizontally;
+				return FillDirection.HorizontalLeftToRight;
 			}
 
 			if (gradMode == InformationDesignerGradientMode.Legacy.ToString())
@@ -213,27 +211,27 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 		{
 			switch (brushType)
 			{
-				case FillDirection.ToLowerRight:
+				case FillDirection.ToRightBottom:
 					startPoint = new Point(0.0, 0.0);
 					endPoint = new Point(1.0, 1.0);
 					break;
 
-				case FillDirection.ToLowerLeft:
+				case FillDirection.ToLeftBottom:
 					startPoint = new Point(1.0, 0.0);
 					endPoint = new Point(0.0, 1.0);
 					break;
 
-				case FillDirection.ToUpperRight:
+				case FillDirection.ToRightTop:
 					startPoint = new Point(0.0, 1.0);
 					endPoint = new Point(1.0, 0.0);
 					break;
 
-				case FillDirection.ToUpperLeft:
+				case FillDirection.ToLeftTop:
 					startPoint = new Point(1.0, 1.0);
 					endPoint = new Point(0.0, 0.0);
 					break;
 
-				case FillDirection.Vertically:
+				case FillDirection.VerticalTopToBottom:
 					startPoint = new Point(0.5, 0.0);
 					endPoint = new Point(0.5, 1.0);
 					break;
@@ -250,7 +248,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 					endPoint = new Point(0.5, 0.0);
 					break;
 
-				case FillDirection.Horizontally:
+				case FillDirection.HorizontalLeftToRight:
 					startPoint = new Point(0.0, 0.5);
 					endPoint = new Point(1.0, 0.5);
 					break;

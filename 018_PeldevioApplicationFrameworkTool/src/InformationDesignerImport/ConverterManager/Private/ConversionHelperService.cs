@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Tools.Report;
+using Peldevio.ApplicationFramework.Tools.Design;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private
 {
@@ -536,7 +537,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return originalTagName;
             }
 
-            var existingOffsetGainTag = GetTagWithSameOffsetAndGain(existingTag.OriginalName, Tools.Common.ConversionHelperConstants.DefaultOffsetValue, Tools.Common.ConversionHelperConstants.DefaultGainValue);
+            var existingOffsetGainTag = GetTagWithSameOffsetAndGain(existingTag.OriginalName, Tools.OpcClient.DataItemBase.DefaultOffset, Tools.OpcClient.DataItemBase.DefaultGain);
             var existingOffsetGainTagName = existingOffsetGainTag?.Name;
 
             // When no plain default-scaling tag exists for the original name, a copy of the tag is
@@ -655,8 +656,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// </summary>
         private bool IsCopiedTag(IImportDataItemLight dataItem)
         {
-            return dataItem.Offset != Tools.Common.ConversionHelperConstants.DefaultOffsetValue ||
-                dataItem.Gain != Tools.Common.ConversionHelperConstants.DefaultGainValue ||
+            return dataItem.Offset != Tools.OpcClient.DataItemBase.DefaultOffset ||
+                dataItem.Gain != Tools.OpcClient.DataItemBase.DefaultGain ||
                 dataItem.ReadExpression != null ||
                 dataItem.WriteExpression != null;
         }
@@ -688,28 +689,28 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         public void SetStrokeAppearance(UIElement control, int color, string appearance)
         {
-            ConversionColorHelper.SetStrokeAppearance(control, color, appearance);
+            ConversionColorHelper.ApplyFillStyle(control, color, appearance);
         }
 
         public void SetStrokeAppearance(UIElement control, Brush strokeBrush, double strokeThickness)
         {
-            ConversionColorHelper.SetStrokeAppearance(control, strokeBrush, strokeThickness);
+            ConversionColorHelper.ApplyTransparency(control, strokeBrush, strokeThickness);
         }
 
         public Brush CreateBrush(int borderColor, int color, string appearance)
         {
             // Colours depend on whether the source panel is monochrome.
-            return ConversionColorHelper.CreateBrush(borderColor, color, appearance, informationDesignerImportService.Value.SourcePanelIsMonochrome);
+            return ConversionColorHelper.GetBrushFromColors(borderColor, color, appearance, informationDesignerImportService.Value.SourcePanelIsMonochrome);
         }
 
         public void SetFillColors(UIElement control, string appearance, int color, int foreground)
         {
-            ConversionColorHelper.SetFillColors(control, appearance, color, foreground, informationDesignerImportService.Value.SourcePanelIsMonochrome);
+            ConversionColorHelper.CreateFill(control, appearance, color, foreground, informationDesignerImportService.Value.SourcePanelIsMonochrome);
         }
 
         public void SetBevelStyle(UIElement control, string appearance, double strokeThickness)
         {
-            ConversionColorHelper.SetBevelStyle(control, appearance, strokeThickness);
+            ConversionColorHelper.CreateBorder(control, appearance, strokeThickness);
         }
 
         public BevelStyle GetBevelStyle(string appearance)
@@ -720,12 +721,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 appearance.Equals(ConversionValueInputData.ColorModeFlatMono) ||
                 appearance.Equals(ConversionValueInputData.ColorModeTransparent))
             {
-                return BevelStyle.Flat;
+                return BevelStyle.None;
             }
             if (appearance.Equals(ConversionValueInputData.ColorModeLowered) ||
                 appearance.Equals(ConversionValueInputData.ColorModeLoweredIdBorder))
             {
-                return BevelStyle.Lowered;
+                return BevelStyle.Sunken;
             }
             return BevelStyle.Raised;
         }
@@ -737,12 +738,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         public Color ConvertToColorFX(int color)
         {
-            return ConversionColorHelper.ConvertToColorFX(color);
+            return ConversionColorHelper.GetMediaColor(color);
         }
 
         public System.Drawing.Color ConvertToColor(int color)
         {
-            return ConversionColorHelper.ConvertToColor(color);
+            return ConversionColorHelper.GetDrawingColor(color);
         }
         #endregion Methods
     }

@@ -487,5 +487,13 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
             get { return currentTerminalGroup; }
             set { currentTerminalGroup = value; }
         }
+
+        /// <summary>
+        /// The style name the designer import gives its converted styled controls, and the part a
+        /// touchscreen terminal appends to it; no code shows their values.
+        /// </summary>
+        public const string PeldevioStyleNameBase = "PeldevioStyleNameBase";
+
+        public const string PeldevioTouchscreenPartOfName = "PeldevioTouchscreenPartOfName";
     }
 }
