@@ -289,5 +289,17 @@ namespace Peldevio.ApplicationFramework.Tools.Properties {
                 return ResourceManager.GetString("REFERENCE_SAMPLE_SERVICE_NAME", resourceCulture);
             }
         }
+        
+        internal static string ConvertingPcPanelsIsNotSupportedError {
+            get {
+                return ResourceManager.GetString("ConvertingPcPanelsIsNotSupportedError", resourceCulture);
+            }
+        }
+        
+        internal static string ConvertingMixedPanelsIsNotSupportedError {
+            get {
+                return ResourceManager.GetString("ConvertingMixedPanelsIsNotSupportedError", resourceCulture);
+            }
+        }
     }
 }

@@ -62,5 +62,26 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// As <see cref="CreateAndAddAction"/>, with the action run only under the given condition.
         /// </summary>
         void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo);
+
+        /// <summary>
+        /// Switches the IDE's target to the CE platform the older designer's panel runs on.
+        /// </summary>
+        void SetToCETarget();
+
+        /// <summary>
+        /// Adds the project's global controller when the project has none yet.
+        /// </summary>
+        void CreateGlobalControllerIfMissing();
+
+        /// <summary>
+        /// A new controller on the demo driver, taking the older designer's controller slot of the given order.
+        /// </summary>
+        IDataSourceContainer CreateDemoController(int controllerOrder);
+
+        /// <summary>
+        /// Lets the user choose the controller for the given slot (a new one when none is given);
+        /// null when the choice is cancelled.
+        /// </summary>
+        IDataSourceContainer SetupControllerSelection(IDataSourceContainer controller, int controllerOrder);
     }
 }

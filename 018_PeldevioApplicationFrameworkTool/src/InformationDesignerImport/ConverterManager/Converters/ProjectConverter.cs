@@ -129,7 +129,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 {
                     // CE terminal supports conversion
                     ConverterApiService.SetToCETarget();
-                    this.ProjectManager.Project.SetCurrentTargetPlatform(TargetPlatform.WindowsCE5, importTerminal.PlatformVersion);
+                    this.ProjectManager.Project.SetCurrentTargetPlatform(TargetPlatform.WindowsCE, importTerminal.PlatformVersion);
                 }
             }
 
@@ -142,8 +142,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             this.InformationDesignerImportService.SourcePanelScreenSize = terminalScreenSize;
 
             if (this.InformationDesignerImportService.IsKeyPanelTemplateConversionInProgress &&
-                (DialogResult)this.messageBoxService.Value.Show(TextsIde.KeyPanelFoundQuery, TextsIde.KeyPanelFoundHeader, MessageBoxButtons.YesNo,
-                    MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, System.Windows.Forms.DialogResult.Yes) == DialogResult.No)
+                (DialogResult)this.messageBoxService.Value.Show(TextsIde.KeyPanelFoundQuery, TextsIde.KeyPanelFoundHeader, PeldevioMessageBoxButtons.YesNo,
+                    PeldevioMessageBoxIcon.Question, PeldevioMessageBoxDefaultButton.Button1, PeldevioDialogResult.Yes) == DialogResult.No)
             {
                 this.InformationDesignerImportService.IsKeyPanelTemplateConversionInProgress = false;
             }
@@ -187,13 +187,13 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return false;
 
             var tempFolder = Path.Combine(Path.GetTempPath(), String.Format("InformationDesignerImport_{0}", Guid.NewGuid()));
-            using (var file = new PeldevioZipFile(zipFile))
+            using (IZipFileArchive file = new PeldevioZipFile(zipFile))
                 file.ExpandTo(tempFolder);
 
             var keyPanelScreen = ProjectItemFactory.Instance.ImportDesigner(tempFolder + TemplateXamlFile, String.Empty, true);
             this.InformationDesignerImportService.KeyPanelImportProjectItem = keyPanelScreen;
             this.InformationDesignerImportService.TemplateScreenName = TemplateXamlFile.Substring(1).Split('.')[0];
-            var keyPanelScreenSize = new ImportScreenHelper(((IDesignerProjectItem)keyPanelScreen).DesignerHost.GetService<IScreenDesignerView>().RootDesigner).GetScreenSize(tempFolder + TemplateXamlFile);
+            var keyPanelScreenSize = new ImportScreenHelper(((IDesignerProjectItem)keyPanelScreen).DesignerHost.GetService<IScreenDesignerView>().RootDesigner, new Lazy<IXDocumentLoader>(() => new global::Peldevio.ApplicationFramework.Common.Serialization.XDocumentLoaderFactory().GetXDocumentLoader())).GetScreenSize(tempFolder + TemplateXamlFile);
 
             this.ProjectManager.Project.Add(keyPanelScreen);
             this.InformationDesignerImportService.KeyPanelTemplateScreenSize = new Size(keyPanelScreenSize.Width, keyPanelScreenSize.Height);

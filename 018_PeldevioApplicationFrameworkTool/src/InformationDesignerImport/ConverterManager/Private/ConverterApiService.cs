@@ -4,6 +4,7 @@ using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.InformationDesignerImport;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 using System;
 using System.Windows;
 
@@ -152,5 +153,72 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         }
 
         #endregion
+
+        /// <summary>
+        /// The IDE's target service is set to the CE platform; the project records the platform version itself.
+        /// </summary>
+        public void SetToCETarget()
+        {
+            ServiceContainerCF.GetService<Core.Api.ProjectTarget.ITargetService>().SetCurrentTarget(Core.Api.Platform.TargetPlatform.WindowsCE);
+        }
+
+        /// <summary>
+        /// Looks for the global controller's designer item as the OPC client's own check does.
+        /// </summary>
+        public void CreateGlobalControllerIfMissing()
+        {
+            var globalControllerItem = ServiceContainerCF.GetService<IProjectItemFinder>().GetProjectItem(item => item is IDesignerProjectItem
+                && typeof(IGlobalController).IsAssignableFrom(((IDesignerProjectItem)item).DesignerType));
+            if (globalControllerItem == null)
+            {
+                ProjectManager.AddNewDesigner(typeof(GlobalController), false);
+            }
+        }
+
+        public IDataSourceContainer CreateDemoController(int controllerOrder)
+        {
+            var controller = AddController();
+            controller.Driver = ControllerConverterManager.NewDemoDriverProgID;
+            return UseController(controller, controllerOrder);
+        }
+
+        /// <summary>
+        /// A controller made here for the choice is taken out of the project again when the choice is cancelled.
+        /// </summary>
+        public IDataSourceContainer SetupControllerSelection(IDataSourceContainer controller, int controllerOrder)
+        {
+            var newController = controller == null ? AddController() : null;
+            var selected = ServiceContainerCF.GetService<IOpcClientServiceIde>().ShowControllerSelectionWindowAndSetController(controller ?? newController);
+            if (selected == null)
+            {
+                if (newController != null)
+                {
+                    var item = ServiceContainerCF.GetService<IProjectItemFinder>().GetProjectItem((object)newController);
+                    ((IProjectItem)ProjectManager.Project).DeleteChildItem(item);
+                }
+
+                return null;
+            }
+
+            return UseController(selected, controllerOrder);
+        }
+
+        private static IProjectManager ProjectManager => ServiceContainerCF.GetService<IProjectManager>();
+
+        private static IDataSourceContainer AddController()
+        {
+            return (IDataSourceContainer)((IProjectItem)ProjectManager.AddNewDesigner(typeof(DataSourceContainer), false, false)).ContainedObject;
+        }
+
+        /// <summary>
+        /// The controller takes the older designer's slot: the converted tags of that controller number
+        /// are put on it, and its addresses are read through its driver.
+        /// </summary>
+        private IDataSourceContainer UseController(IDataSourceContainer controller, int controllerOrder)
+        {
+            ServiceContainerCF.GetService<IConverterManager>().ConverterRepository.ControllerIndexToControllers[controllerOrder] = controller;
+            ImportManager.CreateDriver(controller.Driver, controllerOrder);
+            return controller;
+        }
     }
 }
