@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using Peldevio.ApplicationFramework.Common.Dynamics;
 
 namespace Peldevio.ApplicationFramework.Controls
 {
@@ -19,6 +20,79 @@ namespace Peldevio.ApplicationFramework.Controls
         {
             get { return (BindingList<string>)GetValue(TextsProperty); }
             set { SetValue(TextsProperty, value); }
+        }
+
+        /// <summary>
+        /// Sizing to the text, shared with the check box's (on by default, as there).
+        /// </summary>
+        public static readonly DependencyProperty AutoSizeProperty =
+            WindowsControls.CheckBox.AutoSizeProperty.AddOwner(typeof(Label), new FrameworkPropertyMetadata(true));
+
+        /// <summary>
+        /// Fitting the font to the label's size, shared with the check box's (off by default, as there).
+        /// </summary>
+        public static readonly DependencyProperty AutoStretchFontProperty =
+            WindowsControls.CheckBox.AutoStretchFontProperty.AddOwner(typeof(Label), new FrameworkPropertyMetadata(false));
+
+        /// <summary>
+        /// The text's alignment across the label, shared with the button's; it aligns the lines as the
+        /// text block's own TextAlignment.
+        /// </summary>
+        public static readonly DependencyProperty TextHorizontalAlignmentProperty =
+            Button.TextHorizontalAlignmentProperty.AddOwner(typeof(Label), new FrameworkPropertyMetadata(HorizontalAlignment.Left, OnTextHorizontalAlignmentChanged));
+
+        /// <summary>
+        /// The text's alignment down the label, shared with the button's.
+        /// </summary>
+        public static readonly DependencyProperty TextVerticalAlignmentProperty =
+            Button.TextVerticalAlignmentProperty.AddOwner(typeof(Label), new FrameworkPropertyMetadata(VerticalAlignment.Top));
+
+        /// <summary>
+        /// The texts by value, shared with the button's.
+        /// </summary>
+        public static readonly DependencyProperty TextIntervalMapperProperty =
+            Button.TextIntervalMapperProperty.AddOwner(typeof(Label), new FrameworkPropertyMetadata(null));
+
+        public bool AutoSize
+        {
+            get { return (bool)GetValue(AutoSizeProperty); }
+            set { SetValue(AutoSizeProperty, value); }
+        }
+
+        public bool AutoStretchFont
+        {
+            get { return (bool)GetValue(AutoStretchFontProperty); }
+            set { SetValue(AutoStretchFontProperty, value); }
+        }
+
+        public HorizontalAlignment TextHorizontalAlignment
+        {
+            get { return (HorizontalAlignment)GetValue(TextHorizontalAlignmentProperty); }
+            set { SetValue(TextHorizontalAlignmentProperty, value); }
+        }
+
+        public VerticalAlignment TextVerticalAlignment
+        {
+            get { return (VerticalAlignment)GetValue(TextVerticalAlignmentProperty); }
+            set { SetValue(TextVerticalAlignmentProperty, value); }
+        }
+
+        public StringIntervalMapper TextIntervalMapper
+        {
+            get { return (StringIntervalMapper)GetValue(TextIntervalMapperProperty); }
+            set { SetValue(TextIntervalMapperProperty, value); }
+        }
+
+        /// <summary>
+        /// Left, center and right align the lines so; stretch justifies them.
+        /// </summary>
+        private static void OnTextHorizontalAlignmentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var alignment = (HorizontalAlignment)e.NewValue;
+            ((Label)d).TextAlignment = alignment == HorizontalAlignment.Center ? TextAlignment.Center
+                : alignment == HorizontalAlignment.Right ? TextAlignment.Right
+                : alignment == HorizontalAlignment.Stretch ? TextAlignment.Justify
+                : TextAlignment.Left;
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// An object that shows one of several symbols, chosen by value intervals.
     /// </summary>
-    public interface IMultiSymbol
+    public interface IMultiSymbol : ISymbol
     {
         bool LockAspectRatio { get; set; }
 

@@ -5,7 +5,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// The image placement of a button that shows symbols.
     /// </summary>
-    public interface IMultiSymbolButton
+    public interface IMultiSymbolButton : ISymbol
     {
         double ImageWidth { get; set; }
 

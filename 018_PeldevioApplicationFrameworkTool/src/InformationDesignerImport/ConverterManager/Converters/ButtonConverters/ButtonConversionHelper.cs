@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// </summary>
         private bool ShouldUseStretch(ISymbol symbol, InformationDesignerElementPosition textAlignment, Point originalSize)
         {
-            if (textAlignment != InformationDesignerElementPosition.TopLeft && settings.Value.ResizeContentToNewTerminal && !originalSize.Equals(new Point(1, 1)) && !double.IsNaN(symbol.SymbolWidth) && !double.IsNaN(symbol.SymbolHeight) && symbol.SymbolWidth >= 1)
+            if (textAlignment != InformationDesignerElementPosition.UpperLeft && settings.Value.ResizeContentToNewTerminal && !originalSize.Equals(new Point(1, 1)) && !double.IsNaN(symbol.SymbolWidth) && !double.IsNaN(symbol.SymbolHeight) && symbol.SymbolWidth >= 1)
             {
                 return symbol.SymbolHeight >= 1;
             }

@@ -33,7 +33,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// <returns></returns>
         protected override UIElement CreateControl()
         {
-            Symbol symbol = new Symbol();
+            var symbol = new global::Peldevio.ApplicationFramework.Controls.Symbol.Symbol();
 
             symbol.Stretch = false;
 
@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 symbol.SymbolName = symbol.SymbolIntervals[0].Value.SymbolName;
             }
 
-            symbol.ResetSize();
+            ((ISymbol)symbol).ResetSize();
 
             return symbol;
         }
