@@ -24,6 +24,10 @@ namespace Tests.IdeSerial
             public void LayoutControlOnScreen(object control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true) { }
             public void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues) { }
             public void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo) { }
+            public void SetToCETarget() { }
+            public void CreateGlobalControllerIfMissing() { }
+            public IDataSourceContainer CreateDemoController(int controllerOrder) => null;
+            public IDataSourceContainer SetupControllerSelection(IDataSourceContainer controller, int controllerOrder) => null;
         }
 
         [Fact]
