@@ -1,12 +1,13 @@
-using Peldevio.ApplicationFramework.Common.Logging;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Resources;
 using System;
 using System.Windows;
 using PeldevioResources = Peldevio.ApplicationFramework.Resources;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using TrendViewer = Peldevio.ApplicationFramework.Controls.Trend.TrendViewer;
     [ElementConverter(@"GrTrend")]
     public class TrendConverter : StyledControlConverter
     {
