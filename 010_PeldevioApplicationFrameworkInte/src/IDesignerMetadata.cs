@@ -17,5 +17,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool Scriptable { get; }
         bool AllowImport { get; }
         bool SupportsHeadless { get; }
+        /// <summary>
+        /// The terminal parameters the designer needs; a designer that names none gets null.
+        /// </summary>
+        [System.ComponentModel.DefaultValue(null)]
+        string[] RequiresTerminalSupport { get; }
     }
 }

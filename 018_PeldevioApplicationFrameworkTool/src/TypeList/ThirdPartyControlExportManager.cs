@@ -7,8 +7,6 @@ using System.Xml;
 using System.Xml.Linq;
 using log4net;
 using Peldevio.ApplicationFramework.Common.Ide;
-using Peldevio.ApplicationFramework.Controls.Ide;
-using Peldevio.ApplicationFramework.Controls.Ide.GalleryItemTypes;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Core.Api.Service;

@@ -4,11 +4,7 @@ using System.ComponentModel.Composition.Primitives;
 using System.Linq;
 using System.Reflection;
 using log4net;
-using Peldevio.ApplicationFramework.Common.Ide.CustomControl;
-using Peldevio.ApplicationFramework.Controls.Ide;
-using Peldevio.ApplicationFramework.Controls.Ide.GalleryItemTypes;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.Gallery;
 
 namespace Peldevio.ApplicationFramework.Tools.TypeList
 {
@@ -19,6 +15,12 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 	{
 		private static readonly ILog s_logger = LogManager.GetLogger(typeof(ThirdPartyControlExportProvider));
 		private readonly string[] m_MetaDataTagsToMatch = { "Gallery_Category" };
+
+		/// <summary>
+		/// The gallery contract the exports are offered under; no importer of it is in this build,
+		/// so it stands as its own name.
+		/// </summary>
+		public const string ContractName = "ContractName";
 
 		public ThirdPartyControlExportProvider()
 		{

@@ -69,7 +69,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 		private const string RootNodeName = "Types";
 
 		public TypeListService()
-			: this(ImportProductSettings.Instance)
+			: this(ServiceContainerCF.GetServiceLazy<IFeatureSecurityServiceIde>(), ServiceContainerCF.GetServiceLazy<IMefCatalogService>(), ServiceContainerCF.GetServiceLazy<ISystemGenerationService>(), ServiceContainerCF.GetServiceLazy<IProjectManager>(), ImportProductSettings.Instance)
 		{
 		}
 

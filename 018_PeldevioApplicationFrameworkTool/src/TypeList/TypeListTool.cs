@@ -68,7 +68,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 
             // Relies on RegisterServices having run first, since typeListService is assigned
             // there.
-            typeListService.Init();
+            typeListService.Initialize();
 
             base.Init();
         }

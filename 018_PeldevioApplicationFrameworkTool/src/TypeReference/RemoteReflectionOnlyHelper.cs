@@ -7,6 +7,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using Core.Api.Platform;
+using Core.Controls.Api.AsmMeta;
+using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders;
 
 namespace Peldevio.ApplicationFramework.Tools.TypeReference
 {
@@ -171,7 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeReference
             var isSupportedInCF = IsControlTypeSupported(fullTypeName, assemblyFilePath, target, isKeyPanel);
             // The flag only changes the feature provider given to the service, so it affects the
             // gap check and not the target check.
-            ISystemGenerationService service = new SystemGenerationService(new BrandProvider(), new FeatureProvider(isDisableGapsFilteringFeatureEnabled), new TargetProvider(target));
+            ISystemGenerationService service = new vNext.SystemGenerationService(new vNext.BrandProvider(), new vNext.FeatureProvider(isDisableGapsFilteringFeatureEnabled), new vNext.TargetProvider(target));
 
             if (isSupportedInCF)
             {

@@ -128,5 +128,24 @@ namespace Peldevio.ApplicationFramework.Common.Toolbox
             GroupName = controlInfo.GroupName;
         }
         #endregion
+
+        /// <summary>
+        /// The display name in the metadata is a key of <paramref name="resourceManager"/>; a key it
+        /// does not hold stands as it is.
+        /// </summary>
+        public ControlToolboxItem(IControlInfo controlInfo, System.Resources.ResourceManager resourceManager)
+            : this(controlInfo)
+        {
+            if (resourceManager == null || string.IsNullOrEmpty(controlInfo.Metadata.DisplayName))
+            {
+                return;
+            }
+
+            string displayName = resourceManager.GetString(controlInfo.Metadata.DisplayName);
+            if (!string.IsNullOrEmpty(displayName))
+            {
+                this.DisplayName = displayName;
+            }
+        }
     }
 }
