@@ -85,5 +85,7 @@ namespace Core.Api.Platform
         Standard = 102,
         // The target the screen editor's control tool gives new elements the plain style on; no code shows which platform it is (own value).
         Tsty = 103,
+        // The .NET Core desktop target the toolbox's control browser compares against; no code shows which platform it is (own value).
+        NetCore = 104,
     }
 }

@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.Model
       {
          // The empty name asks for every assembly in the cache, keeping only the newest version of
          // each.
-         foreach (var assemblyName in _gac.GetNewestAssemblyNames(string.Empty, ProcessorArchitectures.NotSpecified))
+         foreach (var assemblyName in _gac.GetNewestAssemblyNames(string.Empty, ProcessorArchitectures.All))
          {
             // Cancellation is checked once per assembly, so an assembly already being scanned
             // finishes and only the next one is skipped. Cancelling ends the sequence quietly
@@ -110,7 +110,7 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.Model
          var result = new List<IRemoteType>();
          // A short name can match several cache entries (for example different cultures or public
          // keys); the controls of all of them are merged into one list.
-         foreach (var name in _gac.GetNewestAssemblyNames(assemblyName, ProcessorArchitectures.NotSpecified))
+         foreach (var name in _gac.GetNewestAssemblyNames(assemblyName, ProcessorArchitectures.All))
          {
             var exportedControlTypes = GetControlsInAssembly(name);
 
@@ -176,7 +176,7 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.Model
 
          var targetService = TargetService;
          if (targetService != null &&
-             targetService.CurrentTarget.Id == TargetDevice.CompactFramework &&
+             targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.CompactFramework &&
              !type.IsSupportedInCF)
          {
             return false;

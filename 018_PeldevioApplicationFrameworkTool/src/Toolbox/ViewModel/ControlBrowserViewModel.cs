@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.ViewModel
         {
             // The child keeps a reference to this list, not a copy, so assigning a new list to
             // PreSelectedControlTypes afterwards does not reach the child.
-            yield return new DefaultControlsViewModel(TextsIde.DefaultControlsViewModel_Title, PreSelectedControlTypes, m_ControlBrowser, m_TargetService, m_SystemGenerationService);
+            yield return new DefaultControlsViewModel(TextsIde.DefaultControlsViewModel_Title, PreSelectedControlTypes, m_ControlBrowser, m_TargetService, m_SystemGenerationService, m_SystemGenerationService.Value.UseNetCoreSdk());
         }
 
         #region PreSelectedControlTypes

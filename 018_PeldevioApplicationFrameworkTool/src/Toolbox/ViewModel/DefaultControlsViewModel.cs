@@ -136,7 +136,7 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.ViewModel
 		{
 			// A NetCore target skips only "x64"; otherwise "ar" and "cs" are skipped too. A null
 			// service falls into the second list.
-			if (targetService != null && targetService.CurrentTarget.Id == TargetId.NetCore)
+			if (targetService != null && targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.NetCore)
 			{
 				excludedDirectories = new List<string>() { "x64" };
 			}
