@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
         }
 
         public RibbonOptions() => _ribbonStrategy = RibbonStrategyType.SimpleRibbonStrategy;
-        public override string ToString() => Resources.Texts.TextsIde.RibbonOptions_RibbonOptions;
+        public override string ToString() => Peldevio.ApplicationFramework.Resources.Texts.TextsIde.RibbonOptions_RibbonOptions;
 
         private RibbonStrategyType _ribbonStrategy;
         [System.ComponentModel.Description("Select ribbon strategy")]

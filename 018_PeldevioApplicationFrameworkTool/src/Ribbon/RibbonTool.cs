@@ -63,19 +63,19 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
     {
       base.RegisterFeatureAccess();
 
-      RegisterFeatureAccess(new NewProjectFeature(isProtected: false));
-      RegisterFeatureAccess(new OpenProjectFeature(isProtected: false));
-      RegisterFeatureAccess(new CloseProjectFeature(isProtected: false));
-      RegisterFeatureAccess(new ShowRecentProjectsFeature(isProtected: false));
-      RegisterFeatureAccess(new DebugProjectFeature(isProtected: false));
+      RegisterFeatureAccess(new NewProjectFeature(isEnabled: true));
+      RegisterFeatureAccess(new OpenProjectFeature(isEnabled: true));
+      RegisterFeatureAccess(new CloseProjectFeature(isEnabled: true));
+      RegisterFeatureAccess(new ShowRecentProjectsFeature(isEnabled: true));
+      RegisterFeatureAccess(new DebugProjectFeature(isEnabled: true));
 
-      RegisterFeatureAccess(new UploadFromTargetFeature(isProtected: false));
+      RegisterFeatureAccess(new UploadFromTargetFeature(isEnabled: true));
 
-      RegisterFeatureAccess(new WebServerFeature(isProtected: false));
+      RegisterFeatureAccess(new WebServerFeature(isEnabled: true));
 
-      RegisterFeatureAccess(new OpcUaFeature(isProtected: false));
+      RegisterFeatureAccess(new OpcUaFeature(isEnabled: true));
 
-      RegisterFeatureAccess(new UpdateSoftwareFeature(isProtected: false));
+      RegisterFeatureAccess(new UpdateSoftwareFeature(isEnabled: true));
 
     }
     
