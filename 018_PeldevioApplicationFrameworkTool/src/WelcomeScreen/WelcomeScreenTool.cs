@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.Tools.WelcomeScreen
             // window's dispatcher and this method returns right away.
             _welcomeScreen.Dispatcher.BeginInvoke(
                 System.Windows.Threading.DispatcherPriority.Render,
-                (Action)WelcomeScreenShowDialog);
+                (System.Action)WelcomeScreenShowDialog);
         }
 
 		/// <summary>
