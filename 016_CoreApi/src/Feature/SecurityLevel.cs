@@ -33,6 +33,10 @@ namespace Core.Api.Feature
         ApplicationServer = High,
 
         // The level the engine's aggregate access resolver reports for itself; no feature requires it.
-        Software = 4
+        Software = 4,
+
+        // The product feature's level (the registration window's ProductFeature): above every
+        // resolver's level, so no resolver grants it; own value.
+        False = 5
     }
 }
