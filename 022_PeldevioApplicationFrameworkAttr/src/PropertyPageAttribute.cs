@@ -65,5 +65,10 @@ namespace Peldevio.ApplicationFramework.Attributes
         /// Gets or sets whether the page is shown for a headless (screenless) project.
         /// </summary>
         public bool SupportsHeadless { get; set; }
+
+        /// <summary>
+        /// Gets or sets the feature whose activation enables the page; when set, it decides instead of IsEnabled.
+        /// </summary>
+        public Type EnabledByFeature { get; set; }
     }
 }

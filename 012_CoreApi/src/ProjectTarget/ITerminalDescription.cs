@@ -24,5 +24,10 @@ namespace Core.Api.ProjectTarget
         /// expected type.
         /// </summary>
         object GetParameter(string parameterName);
+
+        /// <summary>
+        /// True for a model that runs without screens (headless).
+        /// </summary>
+        bool IsHeadless { get; }
     }
 }

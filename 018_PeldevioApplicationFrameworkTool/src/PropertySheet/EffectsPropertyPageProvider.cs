@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;
+using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.RibbonContent.PropertyPages;
 using Core.Controls.Api.Attributes;
 using System.ComponentModel;

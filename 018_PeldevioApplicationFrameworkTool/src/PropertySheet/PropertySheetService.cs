@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Linq;
+using System.Windows;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 
@@ -102,7 +103,7 @@ namespace Peldevio.ApplicationFramework.Tools.PropertySheet
 
       protected virtual Type GetTypeForProjectSettingsDefaultPropertyPage(IProject project)
       {
-         return typeof(Controls.PropertySheet.Views.DisplayPanelPropertyPageView);
+         return typeof(ApplicationFramework.Controls.PropertySheet.Views.DisplayPanelPropertyPageView);
       }
 
       private System.Windows.Forms.DialogResult InternalShow(object propertyObject, string selectedPropertyPageTypeName, System.Windows.Window ownerWindow, string title)

@@ -1,0 +1,11 @@
+using Peldevio.ApplicationFramework.Controls.PropertySheet;
+
+namespace Peldevio.ApplicationFramework.Controls.RibbonContent.PropertyPages
+{
+    /// <summary>
+    /// The property sheet's shadow page (EffectsPropertyPageProvider offers it); the sheet creates it by its type.
+    /// </summary>
+    public class ShadowPropertyPage : PropertyPage
+    {
+    }
+}
