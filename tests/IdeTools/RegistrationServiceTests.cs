@@ -1,0 +1,39 @@
+using System;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Registration;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+
+namespace Tests.IdeTools
+{
+    /// <summary>
+    /// The IDE's registration service as the program builds it (its registry key handler, the licence
+    /// system): with no registration key in the registry and no licence server, the product stays
+    /// unregistered and a key the validator refuses is neither accepted nor saved.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class RegistrationServiceTests : IDisposable
+    {
+        public void Dispose()
+        {
+            ServiceContainerCF.Instance.Clear();
+        }
+
+        [Fact]
+        public void WithoutKeyOrLicenceServerTheProductStaysUnregistered()
+        {
+            ServiceContainerCF.Instance.Clear();
+            ServiceContainerCF.Instance.AddService(typeof(IBrandServiceIde), new ServiceDouble<IBrandServiceIde>()
+                .On("get_RegistrationCodeSeed", a => "seed").On("get_ProductFeatureId", a => 7).Service);
+            IRegistrationService service = new RegistrationService();
+
+            Assert.False(service.IsProductRegistered);
+            Assert.Equal(LicenseResult.LicenseServerNotFound, service.ProductLicenseStatus);
+            Assert.Equal(LicenseResult.LicenseServerNotFound, service.RegisterProduct("0000-0000-0000-0001"));
+            Assert.Equal(string.Empty, service.RegistrationKey);
+            Assert.False(service.IsProductRegistered);
+        }
+    }
+}
