@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Common.Font;
-using Peldevio.ApplicationFramework.Controls.Commands.CommandHandling;
 using Peldevio.ApplicationFramework.Controls.RibbonContent;
 using Core.Api.Service;
 using Core.Component.Api.Design;

@@ -14,6 +14,7 @@ using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Resources.Texts;
+using ValleNia.Wizard;
 using DragEventHandler = System.Windows.Forms.DragEventHandler;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
