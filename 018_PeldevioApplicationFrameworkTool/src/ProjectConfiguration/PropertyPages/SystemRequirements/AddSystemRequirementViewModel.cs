@@ -158,9 +158,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             {
                 var visibility = Visibility.Collapsed;
                 var selectedSetting = SelectedSetting;
-                // Relies on enum order: every SystemSetting value up to AddressSubnetMask is
+                // Relies on enum order: every SystemSetting value up to SubnetMask is
                 // treated as interface-bound and shows the interface selector.
-                if (selectedSetting <= SystemSetting.AddressSubnetMask)
+                if (selectedSetting <= SystemSetting.SubnetMask)
                 {
                     visibility = Visibility.Visible;
                 }
@@ -285,31 +285,31 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             SystemRequirementsViewModel returnObject;
             switch (SelectedSetting)
             {
-                case SystemSetting.NetworkTimeProtocol:
+                case SystemSetting.SntpTimeSynchronization:
                     returnObject = new BoolRequiredSystemSettingViewModel(SelectedSetting)
                     {
                         BoolValue = true
                     };
                     break;
-                case SystemSetting.TimeNtpServer:
+                case SystemSetting.SntpTimeServer:
                     returnObject = new TimeSntpServerSystemRequirementViewModel(SelectedSetting)
                     {
                         Value = "pool.ntp.org"
                     };
                     break;
-                case SystemSetting.TimeUpdateInterval:
+                case SystemSetting.SntpTimeUpdateInterval:
                     returnObject = new UpdateIntervalSystemRequirementViewModel(SelectedSetting)
                     {
                         UpdateIntervalValueSeconds = 86400
                     };
                     break;
-                case SystemSetting.PowerSavingDisplayOff:
+                case SystemSetting.PowerSavingActive:
                     returnObject = new BoolRequiredSystemSettingViewModel(SelectedSetting)
                     {
                         BoolValue = true
                     };
                     break;
-                case SystemSetting.PowerSavingDisplayTimeout:
+                case SystemSetting.DisplayTimeout:
                     returnObject = new PowerSavingDisplayTimeoutSystemRequirementViewModel()
                     {
                         Value = (DisplayTimeoutOption)(int)defaultPowerSavingDisplayValue.TotalSeconds
@@ -324,25 +324,25 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                         SelectedSystemSettingValue = SerialPortType.RS232
                     };
                     break;
-                case SystemSetting.AddressDynamicHostConfiguration:
+                case SystemSetting.Dhcp:
                     returnObject = new DhcpSystemRequirementViewModel(SelectedInterface)
                     {
                         BoolValue = true
                     };
                     break;
-                case SystemSetting.AddressIp:
+                case SystemSetting.IpAddress:
                     returnObject = new IPAddressSystemRequirementViewModel(SelectedInterface);
                     break;
-                case SystemSetting.AddressSubnetMask:
+                case SystemSetting.SubnetMask:
                     returnObject = new SubnetMaskSystemRequirementViewModel(SelectedInterface);
                     break;
                 case SystemSetting.DefaultGateway:
                     returnObject = new DefaultGatewayRequiredSystemSettingViewModel(SelectedInterface);
                     break;
-                case SystemSetting.AddressPrimaryDnsServer:
+                case SystemSetting.PrimaryDnsServer:
                     returnObject = new PrimaryDnsServerRequiredSystemSettingViewModel(SelectedInterface);
                     break;
-                case SystemSetting.AddressSecondaryDnsServer:
+                case SystemSetting.SecondaryDnsServer:
                     returnObject = new SecondaryDnsServerRequiredSystemSettingViewModel(SelectedInterface);
                     break;
                 case SystemSetting.TcpServerPort:
@@ -483,7 +483,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             var boolRequiredSystemSettings = x_ExistingRequirements.OfType<BoolRequiredSystemSettingViewModel>();
             // True only when an existing NetworkTimeProtocol requirement is switched on; a
             // requirement present with false does not count.
-            return boolRequiredSystemSettings.Where(x => x.Setting == SystemSetting.NetworkTimeProtocol)
+            return boolRequiredSystemSettings.Where(x => x.Setting == SystemSetting.SntpTimeSynchronization)
                 .Any(x => x.BoolValue);
         }
 
@@ -538,15 +538,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
             switch (systemSetting)
             {
-                case SystemSetting.AddressDynamicHostConfiguration:
+                case SystemSetting.Dhcp:
                     selectedInterfaces = x_ExistingRequirements.OfType<DhcpSystemRequirementViewModel>()
                         .Select(x => x.Interface);
                     break;
-                case SystemSetting.AddressIp:
-                case SystemSetting.AddressSubnetMask:
+                case SystemSetting.IpAddress:
+                case SystemSetting.SubnetMask:
                 case SystemSetting.DefaultGateway:
-                case SystemSetting.AddressPrimaryDnsServer:
-                case SystemSetting.AddressSecondaryDnsServer:
+                case SystemSetting.PrimaryDnsServer:
+                case SystemSetting.SecondaryDnsServer:
                 {
                     selectedInterfaces = x_ExistingRequirements.OfType<NetworkInterfaceTextSystemRequirementViewModel>()
                         .Where(x => x.Setting == systemSetting)

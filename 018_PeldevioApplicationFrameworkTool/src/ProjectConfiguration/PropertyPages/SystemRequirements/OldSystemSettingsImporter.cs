@@ -45,19 +45,19 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     {
       // SNTP
       var sntpSystemConfiguration = m_ProjectItemFinder.Value.GetProjectItems(typeof(ISntpClientRootComponent)).First()?.ContainedObject as ISntpClientRootComponent;
-      AddSystemRequirementIfNotPresent(SystemSetting.NTP);
+      AddSystemRequirementIfNotPresent(SystemSetting.SntpTimeSynchronization);
       m_SettingsViewModelAppender.AppendNtpEnabled(sntpSystemConfiguration.IsEnabled);
       if (sntpSystemConfiguration.IsEnabled)
       {
         // System Requirements - SNTP Server Name and Update Interval
-        AddSystemRequirementIfNotPresent(SystemSetting.SNTPServerName);
+        AddSystemRequirementIfNotPresent(SystemSetting.SntpTimeServer);
         // The server name is appended only when it differs from the default, compared without
         // regard to case, so a default name adds no explicit setting.
         if (!string.Equals(sntpSystemConfiguration.ServerName, SntpSystemRequirementInitializer.DefaultServerName, StringComparison.OrdinalIgnoreCase))
         {
           m_SettingsViewModelAppender.AppendNtpHost(sntpSystemConfiguration.ServerName);
         }
-        AddSystemRequirementIfNotPresent(SystemSetting.SNTPUpdateInterval);
+        AddSystemRequirementIfNotPresent(SystemSetting.SntpTimeUpdateInterval);
         // The interval is appended only when it differs from the default number of minutes.
         if (sntpSystemConfiguration.UpdateInterval != SntpSystemRequirementInitializer.DefaultIntervalInMinutes)
         {
@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
       // The cast assumes every SerialPortPort requirement is a SerialPortSystemRequirement; any
       // other type throws here.
-      var systemRequirementToRemove = m_SystemRequirements.FirstOrDefault(r => r.Setting == SystemSetting.SerialPortPort && ((SerialPortSystemRequirement)r).Port == port);
+      var systemRequirementToRemove = m_SystemRequirements.FirstOrDefault(r => r.Setting == SystemSetting.SerialPort && ((SerialPortSystemRequirement)r).Port == port);
       if (systemRequirementToRemove != null)
       {
         m_SystemRequirements.Remove(systemRequirementToRemove);

@@ -40,16 +40,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // the class expected for its Setting. A Setting with no case here is ignored.
             switch (requirement.Setting)
             {
-                case SystemSetting.SntpTimSync:
+                case SystemSetting.SntpTimeSynchronization:
                     systemRequirements.SntpTimeSynchronization = ((BoolSystemRequirement)requirement).BoolValue;
                     break;
                 case SystemSetting.SntpTimeServer:
                     systemRequirements.SntpTimeServer = requirement.Value;
                     break;
-                case SystemSetting.SntpTimUpd:
+                case SystemSetting.SntpTimeUpdateInterval:
                     systemRequirements.SntpTimeUpdateInterval = ((IntegerSystemRequirement)requirement).IntegerValue;
                     break;
-                case SystemSetting.PowerSavingDisplay:
+                case SystemSetting.PowerSavingActive:
                     systemRequirements.PowerSavingDisplay = ((BoolSystemRequirement)requirement).BoolValue;
                     break;
                 case SystemSetting.DisplayTimeout:
@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                     // instead of being skipped.
                     systemRequirements.PowerSavingDisplayTimeout = int.Parse(requirement.Value);
                     break;
-                case SystemSetting.SerialPortType:
+                case SystemSetting.SerialPort:
                     var serialPortSystemRequirement = (SerialPortSystemRequirement)requirement;
                     // Indexer assignment, so a second requirement for the same IdForSystem
                     // replaces the first one instead of failing.

@@ -69,7 +69,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         {
             if (powerSavingDisplay != null)
             {
-                var boolSystemRequirement = new BoolSystemRequirement(SystemSetting.PowerSavingDisplay)
+                var boolSystemRequirement = new BoolSystemRequirement(SystemSetting.PowerSavingActive)
                                                 {
                                                     BoolValue = powerSavingDisplay.Value
                                                 };

@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 					var boolSr = this.GetBoolSr();
 					if (boolSr != null)
 						this._systemRequirements.Remove(boolSr);
-					this.ClearSntpValues((SystemSetting.ServerAddress), (SystemSetting.UpdateInterval));
+					this.ClearSntpValues((SystemSetting.SntpTimeServer), (SystemSetting.SntpTimeUpdateInterval));
 					this.ClearSntpErrors();
 				}
 
@@ -87,7 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 				// Switching off discards the address and interval instead of keeping them hidden.
 				if (!value)
 				{
-					this.ClearSntpValues((SystemSetting.ServerAddress), (SystemSetting.UpdateInterval));
+					this.ClearSntpValues((SystemSetting.SntpTimeServer), (SystemSetting.SntpTimeUpdateInterval));
 					this.ClearSntpErrors();
 				}
 
@@ -107,7 +107,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 			get
 			{
 				var sr = this._systemRequirements
-					.FirstOrDefault(s => s.Setting == (SystemSetting.ServerAddress));
+					.FirstOrDefault(s => s.Setting == (SystemSetting.SntpTimeServer));
 				return sr != null ? sr.Value : null;
 			}
 			set
@@ -115,12 +115,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 				// A null or empty entry removes the requirement instead of storing an empty value.
 				if (string.IsNullOrEmpty(value))
 				{
-					var sr = this._systemRequirements.FirstOrDefault(s => s.Setting == (SystemSetting.ServerAddress));
+					var sr = this._systemRequirements.FirstOrDefault(s => s.Setting == (SystemSetting.SntpTimeServer));
 					if (sr != null) 
 						this._systemRequirements.Remove(sr);
 				}
 				else
-					this.FindOrCreateSr((SystemSetting.ServerAddress), () => new SystemRequirement((SystemSetting.ServerAddress))).Value = value;
+					this.FindOrCreateSr((SystemSetting.SntpTimeServer), () => new SystemRequirement((SystemSetting.SntpTimeServer))).Value = value;
 
 				this.FirePropertyChanged("SntpServerAddress");
 				this.ValidateAll();
@@ -138,19 +138,19 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 				// Only an IntegerSystemRequirement counts here. A plain SystemRequirement for the
 				// same setting reads as null.
 				var sr = this._systemRequirements.OfType<IntegerSystemRequirement>()
-					.FirstOrDefault(s => s.Setting == (SystemSetting.UpdateInterval));
+					.FirstOrDefault(s => s.Setting == (SystemSetting.SntpTimeUpdateInterval));
 				return sr != null ? sr.Value : null;
 			}
 			set
 			{
 				if (string.IsNullOrEmpty(value))
 				{
-					var sr = this._systemRequirements.FirstOrDefault(s => s.Setting == (SystemSetting.UpdateInterval));
+					var sr = this._systemRequirements.FirstOrDefault(s => s.Setting == (SystemSetting.SntpTimeUpdateInterval));
 					if (sr != null) 
 						this._systemRequirements.Remove(sr);
 				}
 				else
-					this.FindOrCreateSr((SystemSetting.UpdateInterval), () => new IntegerSystemRequirement((SystemSetting.UpdateInterval))).Value = value;
+					this.FindOrCreateSr((SystemSetting.SntpTimeUpdateInterval), () => new IntegerSystemRequirement((SystemSetting.SntpTimeUpdateInterval))).Value = value;
 
 				this.FirePropertyChanged("SntpUpdateInterval");
 				this.ValidateAll();
@@ -197,7 +197,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 		private BoolSystemRequirement GetBoolSr()
 		{
 			return this._systemRequirements.OfType<BoolSystemRequirement>()
-				.FirstOrDefault(s => s.Setting == (SystemSetting.Active));
+				.FirstOrDefault(s => s.Setting == (SystemSetting.SntpTimeSynchronization));
 		}
 
 		private BoolSystemRequirement EnsureBoolSr()
@@ -205,7 +205,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 			var boolSr = this.GetBoolSr();
 			if (boolSr == null)
 			{
-				boolSr = new BoolSystemRequirement((SystemSetting.Active)) { BoolValue = false };
+				boolSr = new BoolSystemRequirement((SystemSetting.SntpTimeSynchronization)) { BoolValue = false };
 				this._systemRequirements.Add(boolSr);
 			}
 			return boolSr;
@@ -351,7 +351,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 			// The backing field is set directly, bypassing the setter, so that loading a project
 			// never adds or removes requirements.
 			this._sectionIncluded = this._systemRequirements.OfType<BoolSystemRequirement>()
-				.Any(s => s.Setting == (SystemSetting.Active));
+				.Any(s => s.Setting == (SystemSetting.SntpTimeSynchronization));
 
 			this.FirePropertyChanged("SectionIncluded");
 			this.FirePropertyChanged("SntpActivate");

@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
     internal class SecondaryDnsServerSystemRequirement : NetworkSystemRequirement
     {
-        public SecondaryDnsServerSystemRequirement(int adapterNumber) : base(SystemSetting.SecondaryDnsAddress,
+        public SecondaryDnsServerSystemRequirement(int adapterNumber) : base(SystemSetting.SecondaryDnsServer,
             adapterNumber)
         {
         }
