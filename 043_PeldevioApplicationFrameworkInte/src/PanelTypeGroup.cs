@@ -30,6 +30,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         BuP = 101,
         KP = 102,
         // The group the terminal limitation validator (018) names beside the TxA/TxB groups; a value of its own.
-        X3 = 103
+        X3 = 103,
+        // The group the system information tool (018) gives no per-core load tags; no code ties it to another group, a value of its own.
+        Panelless = 104
     }
 }

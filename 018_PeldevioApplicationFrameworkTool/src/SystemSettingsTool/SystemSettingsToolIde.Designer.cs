@@ -9,7 +9,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemSettingsTool
     {
         public SystemSettingsToolIde()
         {
-            Name = dgcl.LoggingConstants.SystemSettingsService;
+            Name = Common.Interface.LoggingConstants.SystemSettingsService;
         }
 
         protected override void Init()

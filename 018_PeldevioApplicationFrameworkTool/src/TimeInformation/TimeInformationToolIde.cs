@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.SystemTag;
-using Peldevio.ApplicationFramework.Tools.SystemTag.SystemTagInfo;
 
 
 namespace Peldevio.ApplicationFramework.Tools.TimeInformation

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Peldevio.ApplicationFramework.Common.Commands;
 using Peldevio.ApplicationFramework.Common.Data;
 using Peldevio.ApplicationFramework.Common.Utilities;
-using Core.Utilities.Assertion;
+using Peldevio.ApplicationFramework.Common.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Core.Api.Feature;
@@ -158,9 +158,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             {
                 var visibility = Visibility.Collapsed;
                 var selectedSetting = SelectedSetting;
-                // Relies on enum order: every SystemSetting value up to SubnetMask is
+                // Relies on enum order: every SystemSetting value up to AddressSubnetMask is
                 // treated as interface-bound and shows the interface selector.
-                if (selectedSetting <= SystemSetting.SubnetMask)
+                if (selectedSetting <= SystemSetting.AddressSubnetMask)
                 {
                     visibility = Visibility.Visible;
                 }
@@ -285,31 +285,31 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             SystemRequirementsViewModel returnObject;
             switch (SelectedSetting)
             {
-                case SystemSetting.SntpTimeSynchronization:
+                case SystemSetting.NetworkTimeProtocol:
                     returnObject = new BoolRequiredSystemSettingViewModel(SelectedSetting)
                     {
                         BoolValue = true
                     };
                     break;
-                case SystemSetting.SntpTimeServer:
+                case SystemSetting.TimeNtpServer:
                     returnObject = new TimeSntpServerSystemRequirementViewModel(SelectedSetting)
                     {
                         Value = "pool.ntp.org"
                     };
                     break;
-                case SystemSetting.SntpTimeUpdateInterval:
+                case SystemSetting.TimeUpdateInterval:
                     returnObject = new UpdateIntervalSystemRequirementViewModel(SelectedSetting)
                     {
                         UpdateIntervalValueSeconds = 86400
                     };
                     break;
-                case SystemSetting.PowerSavingActive:
+                case SystemSetting.PowerSavingDisplayOff:
                     returnObject = new BoolRequiredSystemSettingViewModel(SelectedSetting)
                     {
                         BoolValue = true
                     };
                     break;
-                case SystemSetting.DisplayTimeout:
+                case SystemSetting.PowerSavingDisplayTimeout:
                     returnObject = new PowerSavingDisplayTimeoutSystemRequirementViewModel()
                     {
                         Value = (DisplayTimeoutOption)(int)defaultPowerSavingDisplayValue.TotalSeconds
@@ -324,25 +324,25 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                         SelectedSystemSettingValue = SerialPortType.RS232
                     };
                     break;
-                case SystemSetting.Dhcp:
+                case SystemSetting.AddressDynamicHostConfiguration:
                     returnObject = new DhcpSystemRequirementViewModel(SelectedInterface)
                     {
                         BoolValue = true
                     };
                     break;
-                case SystemSetting.IpAddress:
+                case SystemSetting.AddressIp:
                     returnObject = new IPAddressSystemRequirementViewModel(SelectedInterface);
                     break;
-                case SystemSetting.SubnetMask:
+                case SystemSetting.AddressSubnetMask:
                     returnObject = new SubnetMaskSystemRequirementViewModel(SelectedInterface);
                     break;
                 case SystemSetting.DefaultGateway:
                     returnObject = new DefaultGatewayRequiredSystemSettingViewModel(SelectedInterface);
                     break;
-                case SystemSetting.PrimaryDnsServer:
+                case SystemSetting.AddressPrimaryDnsServer:
                     returnObject = new PrimaryDnsServerRequiredSystemSettingViewModel(SelectedInterface);
                     break;
-                case SystemSetting.SecondaryDnsServer:
+                case SystemSetting.AddressSecondaryDnsServer:
                     returnObject = new SecondaryDnsServerRequiredSystemSettingViewModel(SelectedInterface);
                     break;
                 case SystemSetting.TcpServerPort:
@@ -483,7 +483,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             var boolRequiredSystemSettings = x_ExistingRequirements.OfType<BoolRequiredSystemSettingViewModel>();
             // True only when an existing NetworkTimeProtocol requirement is switched on; a
             // requirement present with false does not count.
-            return boolRequiredSystemSettings.Where(x => x.Setting == SystemSetting.SntpTimeSynchronization)
+            return boolRequiredSystemSettings.Where(x => x.Setting == SystemSetting.NetworkTimeProtocol)
                 .Any(x => x.BoolValue);
         }
 
@@ -538,15 +538,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
             switch (systemSetting)
             {
-                case SystemSetting.Dhcp:
+                case SystemSetting.AddressDynamicHostConfiguration:
                     selectedInterfaces = x_ExistingRequirements.OfType<DhcpSystemRequirementViewModel>()
                         .Select(x => x.Interface);
                     break;
-                case SystemSetting.IpAddress:
-                case SystemSetting.SubnetMask:
+                case SystemSetting.AddressIp:
+                case SystemSetting.AddressSubnetMask:
                 case SystemSetting.DefaultGateway:
-                case SystemSetting.PrimaryDnsServer:
-                case SystemSetting.SecondaryDnsServer:
+                case SystemSetting.AddressPrimaryDnsServer:
+                case SystemSetting.AddressSecondaryDnsServer:
                 {
                     selectedInterfaces = x_ExistingRequirements.OfType<NetworkInterfaceTextSystemRequirementViewModel>()
                         .Where(x => x.Setting == systemSetting)

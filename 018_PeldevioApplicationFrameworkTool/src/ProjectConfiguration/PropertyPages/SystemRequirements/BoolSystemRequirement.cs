@@ -8,6 +8,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     /// </summary>
     internal class BoolSystemRequirement : EnumSystemRequirement
     {
+        public BoolSystemRequirement(SystemSetting setting)
+            : base(setting, new[] { Texts.TextsIde.SystemRequirements_Yes, Texts.TextsIde.SystemRequirements_No })
+        {
+        }
+
         #region BoolValue
 
         public bool BoolValue

@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 }
 
                 // Format arguments are the gateway address as {0} and the interface name as {1}.
-                return string.Format(Texts.TextsIde.SystemRequirement_DefaultGatewayRequirementText, Value, NetworkInterfaceName);
+                return string.Format(Texts.TextsIde.SystemRequirement_DefaultGatewayRequirementText, Value, networkInterfaceTextWithNumber);
             }
         }
 

@@ -8,6 +8,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     /// </summary>
     internal class DhcpSystemRequirement : BoolSystemRequirement
     {
+        public DhcpSystemRequirement(int nicNumber)
+            : base(SystemSetting.Dhcp)
+        {
+            NicNumber = nicNumber;
+        }
+
         #region NicNumber
 
         /// <summary>

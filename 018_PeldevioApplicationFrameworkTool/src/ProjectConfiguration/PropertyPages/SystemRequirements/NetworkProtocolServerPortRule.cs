@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return Invalid();
             }
 
-            var match = TcpServerPortUtility.HostTcpServerPortAndRange.Match(textValue);
+            var match = TcpServerPortUtility.PortsRegex.Match(textValue);
             if (!match.Success)
             {
                 return Invalid();

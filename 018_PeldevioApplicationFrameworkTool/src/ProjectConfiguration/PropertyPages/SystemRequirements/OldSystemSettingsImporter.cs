@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
       // The cast assumes every SerialPortPort requirement is a SerialPortSystemRequirement; any
       // other type throws here.
-      var systemRequirementToRemove = m_SystemRequirements.FirstOrDefault(r => r.Setting == SystemSetting.SerialPort && ((SerialPortSystemRequirement)r).Port == port);
+      var systemRequirementToRemove = m_SystemRequirements.FirstOrDefault(r => r.Setting == SystemSetting.SerialPort && ((SerialPortSystemRequirement)r).SerialPortNumber == port);
       if (systemRequirementToRemove != null)
       {
         m_SystemRequirements.Remove(systemRequirementToRemove);

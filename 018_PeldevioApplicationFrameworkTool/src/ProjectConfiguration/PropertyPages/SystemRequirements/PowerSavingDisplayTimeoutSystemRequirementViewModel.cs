@@ -10,7 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     {
         private DisplayTimeout _selectedTimeout;
 
-        public PowerSavingDisplayTimeoutSystemRequirementViewModel() : base(SystemSetting.DisplayTimeout)
+        public PowerSavingDisplayTimeoutSystemRequirementViewModel() : base(SystemSetting.PowerSavingDisplayTimeout)
         {
         }
 

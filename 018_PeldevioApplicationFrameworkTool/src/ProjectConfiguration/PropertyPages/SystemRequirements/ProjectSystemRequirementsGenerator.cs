@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                     var serialPortSystemRequirement = (SerialPortSystemRequirement)requirement;
                     // Indexer assignment, so a second requirement for the same IdForSystem
                     // replaces the first one instead of failing.
-                    systemRequirements.SerialPortTypes[serialPortSystemRequirement.IdForSystem] = serialPortSystemRequirement.SerialPortType;
+                    systemRequirements.SerialPortTypes[serialPortSystemRequirement.SerialPortNumber] = serialPortSystemRequirement.SerialPortTypeValue;
                     break;
                 case SystemSetting.Dhcp:
                 {
@@ -121,9 +121,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // The interface entry is created on first use, so the settings of one interface can
             // come in any order and end up in one shared entry.
             systemRequirements.NetworkInterfaceRequirements.AddInitializedForKey(
-                systemRequirement.InterfaceNumber,
+                systemRequirement.NicNumber,
                 () => new NetworkInterfaceRequirements());
-            systemRequirements.NetworkInterfaceRequirements[systemRequirement.InterfaceNumber].Dhcp =
+            systemRequirements.NetworkInterfaceRequirements[systemRequirement.NicNumber].Dhcp =
                 systemRequirement.BoolValue;
         }
 

@@ -11,6 +11,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         private readonly int _serialPortNumber;
 
+        public SerialPortSystemRequirement(int serialPortNumber)
+            : base(SystemSetting.SerialPort, GetTextForSelections())
+        {
+            _serialPortNumber = serialPortNumber;
+        }
+
         public int SerialPortNumber
         {
             get { return _serialPortNumber; }
@@ -24,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         {
             get
             {
-                return Value.ToSerialPortType();
+                return SerialPortTypeExtensions.FromText(Value);
             }
             set
             {

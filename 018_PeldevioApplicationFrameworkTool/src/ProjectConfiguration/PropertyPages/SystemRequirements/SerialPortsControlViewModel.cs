@@ -272,7 +272,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
         private SerialPortSystemRequirement FindComPort(int comIdentifier)
         {
-            return SystemRequirements.OfType<SerialPortSystemRequirement>().FirstOrDefault(com => com.SerialPortId == comIdentifier);
+            return SystemRequirements.OfType<SerialPortSystemRequirement>().FirstOrDefault(com => com.SerialPortNumber == comIdentifier);
         }
 
         private void UpdateComType(int comIdentifier, string comValue, string propertyName)
@@ -292,11 +292,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             {
                 if (FindComPort(comIdentifier) == null)
                 {
-                    // A new port starts with SerialPortType RS232. Its Value is not assigned here,
-                    // so validation reports it as required until a type is chosen.
+                    // A new port starts with SerialPortType RS232 (kept in its Value).
                     var com = new SerialPortSystemRequirement(comIdentifier)
                     {
-                        SerialPortType = SerialPortType.RS232
+                        SerialPortTypeValue = SerialPortType.RS232
                     };
                     SystemRequirements.Add(com);
                 }
@@ -318,7 +317,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // Taken ids come from both the requirements and the dynamic rows. A row that is
             // switched off has no requirement but still holds its number, so the dialog must not
             // offer it again.
-            var addComPort = new AddComPortDialog(new HashSet<int>(SystemRequirements.OfType<SerialPortSystemRequirement>().Select(systemRequirement => systemRequirement.SerialPortId).Concat(DynamicComPorts.Select(comPort => comPort.ComIdentifier)))) {
+            var addComPort = new AddComPortDialog(new HashSet<int>(SystemRequirements.OfType<SerialPortSystemRequirement>().Select(systemRequirement => systemRequirement.SerialPortNumber).Concat(DynamicComPorts.Select(comPort => comPort.ComIdentifier)))) {
                 Owner = Application.Current.MainWindow
             };
             var ret = addComPort.ShowDialog();
@@ -330,7 +329,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             }
 
             var comId = ((AddComPortDialogViewModel)addComPort.DataContext).SelectedComPortNo;
-            var systemReq = new SerialPortSystemRequirement(comId) { SerialPortType = SerialPortType.RS232 };
+            var systemReq = new SerialPortSystemRequirement(comId) { SerialPortTypeValue = SerialPortType.RS232 };
             SystemRequirements.Add(systemReq);
 
             // IsActivated is set before the handler is attached. Otherwise the handler would try
@@ -375,7 +374,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                     {
                         var systemReq = new SerialPortSystemRequirement(comPort.ComIdentifier)
                         {
-                            SerialPortType = SerialPortType.RS232
+                            SerialPortTypeValue = SerialPortType.RS232
                         };
                         SystemRequirements.Add(systemReq);
                     }
@@ -481,13 +480,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // and 34 need no row object, because their properties read the requirement collection
             // directly.
             var dynamicComPorts = SystemRequirements.OfType<SerialPortSystemRequirement>()
-                .Where(systemReq => systemReq.SerialPortId > Com3Identifier).ToArray();
+                .Where(systemReq => systemReq.SerialPortNumber > Com3Identifier).ToArray();
             for (var i = 0; i < dynamicComPorts.Length; ++i)
             {
                 var systemReq = dynamicComPorts[i];
                 // Both values are set in the initializer, before OnDynamicComPortChanged is
                 // subscribed. This way, loading a row never writes back to or adds a requirement.
-                var comPort = new DynamicComPortViewModel(systemReq.SerialPortId)
+                var comPort = new DynamicComPortViewModel(systemReq.SerialPortNumber)
                 {
                     IsActivated = true,
                     SelectedType = systemReq.Value

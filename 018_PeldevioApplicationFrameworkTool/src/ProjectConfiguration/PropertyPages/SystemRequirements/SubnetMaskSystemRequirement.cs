@@ -21,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return string.Format(
                     Resources.Texts.TextsIde.SystemRequirement_SubnetMask_Text,
                     Value,
-                    NetworkInterfaceId);
+                    InterfaceNumber);
             }
         }
     }

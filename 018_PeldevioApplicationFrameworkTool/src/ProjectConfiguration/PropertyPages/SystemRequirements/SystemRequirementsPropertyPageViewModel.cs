@@ -152,7 +152,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             TcpPorts.ClearForSave();
             UdpPorts.ClearForSave();
             // Replaces the project's requirements as a whole rather than merging into them.
-            projectManager.Value.Project.SystemRequirements = (ISystemRequirements) ProjectSystemRequirementsGenerator.ToProjectFileModel(SystemRequirements);
+            projectManager.Value.Project.SystemRequirements = (ISystemRequirements) ProjectSystemRequirementsGenerator.Create(SystemRequirements);
         }
 
         internal void NotifySaveCompleted()

@@ -73,6 +73,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             string.IsNullOrEmpty(Value)
                 ? TextsIde.NoRequirementInput
                 : string.Format(TextsIde.SystemRequirement_SecondaryDnsServer_Text, Value,
-                    AdapterName);
+                    networkInterfaceTextWithNumber);
     }
 }

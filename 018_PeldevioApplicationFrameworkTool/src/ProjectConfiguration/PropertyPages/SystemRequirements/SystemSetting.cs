@@ -34,7 +34,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         SerialPort = 25,
         TcpServerPort = 26,
         UdpServerPort = 27,
-        NvdDevice = 28,
         BacklightOption = 29,
         BacklightBrightness = 30,
     }
