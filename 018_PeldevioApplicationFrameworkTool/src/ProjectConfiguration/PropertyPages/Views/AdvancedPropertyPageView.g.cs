@@ -44,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         
         public override void Show(object propertyObject) {
             base.Show(propertyObject);
-            m_DefaultScreenCache.IsChecked = new System.Nullable<bool>(m_ViewModel.axg());
+            m_DefaultScreenCache.IsChecked = new System.Nullable<bool>(m_ViewModel.IsScreenCacheEnabledByDefault());
         }
         
         protected override void Dispose(bool disposing) {
