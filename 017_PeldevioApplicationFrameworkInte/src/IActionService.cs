@@ -72,6 +72,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// otherwise creates a multi action and add the action
         /// </summary>
         void MergeAction(object actionObject, IAction action, ActionList existingActions);
+        /// <summary>
+        /// Rewrites action parameter values equal to oldName with newName (ActionService's own member, called by the language rebinder).
+        /// </summary>
+        bool UpdateParamValueInActions(object actionObject, string oldName, string newName);
     }
     
 }

@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 		/// Off by default, but listed in the tool options so it can be switched on.
 		/// </summary>
 		public WordWrapAdjustFeature()
-			: base(isEnabled: false, isVisibleInToolOptions: true)
+			: base(isRuntimeFeature: false, isEnabled: false)
 		{
 		}
 
@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 		/// <summary>
 		/// Only users at developer level may use this feature.
 		/// </summary>
-		protected override SecurityLevel RequiredSecurityLevel => SecurityLevel.Developer;
+		protected override SecurityLevel RequiredSecurityLevel => SecurityLevel.DeveloperOnly;
 
 		protected override string FriendlyName => TextsIde.WordWrapAdjustFeature_FriendlyName;
 

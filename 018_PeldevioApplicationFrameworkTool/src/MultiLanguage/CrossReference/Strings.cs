@@ -11,5 +11,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference
         public const string ProjectItemMetadataTotalLanguagesName = "ProjectItemMetadataTotalLanguagesName";
 
         public const string KeyboardLayoutMetaData = "KeyboardLayoutMetaData";
+
+        // The multi-language metadata provider's category (its XML storage namespace); no code shows another.
+        public const string MultiLanguageMetadataProviderXmlNameSpace = "MultiLanguageMetadataProviderXmlNameSpace";
     }
 }

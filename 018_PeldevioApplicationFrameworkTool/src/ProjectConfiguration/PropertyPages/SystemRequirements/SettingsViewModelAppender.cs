@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 // undefined number becomes an undefined enum value.
                 _systemRequirements.Add(new DisplayTimeoutSystemRequirement
                                             {
-                                                DisplayTimeoutValue =
+                                                PowerSavingTimeout =
                                                     (DisplayTimeoutOption)powerSavingDisplayTimeout.Value
                                             });
             }

@@ -103,7 +103,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
             // Loads the saved project requirements only after all child view models are built, so
             // each sees the initial values through the shared collection.
-            settingsAppender.Append(projectManager.Value.Project.SystemRequirements);
+            settingsAppender.AppendSystemRequrements(projectManager.Value.Project.SystemRequirements);
             // Power saving state depends on the loaded values, so the children and the power
             // saving section are refreshed once after loading.
             NotifyPowerSavingChange();
@@ -149,8 +149,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         {
             // Port lists are cleared for save before the collection is converted, so the project
             // file model is built from the cleared state.
-            TcpPorts.ClearForSave();
-            UdpPorts.ClearForSave();
+            TcpPorts.RemovePorts();
+            UdpPorts.RemovePorts();
             // Replaces the project's requirements as a whole rather than merging into them.
             projectManager.Value.Project.SystemRequirements = (ISystemRequirements) ProjectSystemRequirementsGenerator.Create(SystemRequirements);
         }
@@ -206,7 +206,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             
             // Runs after the sections are notified, so the power saving view reflects their
             // updated state.
-            PowerSaving.Refresh();
+            PowerSaving.RefreshProperties();
         }
     }
 }
