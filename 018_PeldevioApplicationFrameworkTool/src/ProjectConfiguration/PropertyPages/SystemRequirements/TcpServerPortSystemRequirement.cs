@@ -86,7 +86,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
         private string ValidateValueText()
         {
-            return PortRangeValidator.ValidatePortText(Value, MaxPortNumber);
+            return PortRangeValidator.Validate(Value, MaxPortNumber);
         }
 
         private string BuildRequirementsText()
