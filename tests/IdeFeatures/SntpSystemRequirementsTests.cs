@@ -7,7 +7,8 @@ using Xunit;
 namespace Tests.IdeFeatures
 {
     /// <summary>
-    /// The system requirements page's SNTP section and the page's save share one requirement list:
+    /// The system requirements page loads the project's requirements into one list (SettingsViewModelAppender)
+    /// and saves that list back (ProjectSystemRequirementsGenerator). The page's SNTP section and the page's save share one requirement list:
     /// what the section edits (switched on, server, interval) is what the generator writes into the
     /// project's system requirements.
     /// </summary>
@@ -34,6 +35,25 @@ namespace Tests.IdeFeatures
             Assert.Equal(true, saved.SntpTimeSynchronization);
             Assert.Equal("time.test", saved.SntpTimeServer);
             Assert.Equal(30, saved.SntpTimeUpdateInterval);
+        }
+
+        [Fact]
+        public void PageSavesBackWhatItLoaded()
+        {
+            var ide = typeof(ISystemRequirements).Assembly;
+            var loaded = (ISystemRequirements)Activator.CreateInstance(ide.GetType(Ns + "SystemRequirements", true));
+            loaded.SntpTimeSynchronization = false;
+            loaded.PowerSavingDisplay = true;
+            loaded.SerialPortTypes[2] = SerialPortType.RS485;
+            var requirements = (IList)Activator.CreateInstance(typeof(ObservableCollection<>).MakeGenericType(ide.GetType(Ns + "SystemRequirement", true)));
+            var loader = Activator.CreateInstance(ide.GetType(Ns + "SettingsViewModelAppender", true), null, requirements);
+
+            loader.GetType().GetMethod("AppendSystemRequrements").Invoke(loader, new object[] { loaded });
+            var saved = (ISystemRequirements)ide.GetType(Ns + "ProjectSystemRequirementsGenerator", true).GetMethod("Create").Invoke(null, new object[] { requirements });
+
+            Assert.Equal(false, saved.SntpTimeSynchronization);
+            Assert.Equal(true, saved.PowerSavingDisplay);
+            Assert.Equal(SerialPortType.RS485, saved.SerialPortTypes[2]);
         }
 
         private static void Set(object target, string property, object value)
