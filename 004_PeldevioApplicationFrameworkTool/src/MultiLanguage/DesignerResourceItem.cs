@@ -196,5 +196,15 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 		}
 
 		#endregion
+
+		/// <summary>
+		/// An indexed property's name is "Name[index]" (the binder's format): it ends with
+		/// PropertyPostfix and its index starts after the last PropertyIndexPostfix.
+		/// </summary>
+		public const string PropertyPostfix = "]";
+
+		public const char PropertyIndexPostfix = '[';
+
+		public const char PropertyIndexUsePostfix = '[';
 	}
 }

@@ -20,6 +20,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         /// <summary>
         /// The tab delimiter.
         /// </summary>
-        Tab
+        Tab,
+        /// <summary>
+        /// The "|" delimiter.
+        /// </summary>
+        Pipe = 4
     }
 }

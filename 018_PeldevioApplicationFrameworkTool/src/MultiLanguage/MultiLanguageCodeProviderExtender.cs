@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 {
                     throw new InvalidOperationException(TextsIde.UnknownTarget);
                 }
-                return (targetService.CurrentTarget.Id == TargetIds.CoreCF);
+                return (targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.CF);
             }
         }
 
@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                     return true;
                 }
 
-                if (targetService.CurrentTarget.Id == TargetIds.CoreCF)
+                if (targetService.CurrentTarget.Id == Core.Api.Platform.TargetPlatform.CF)
                 {
                     return true;
                 }
@@ -361,7 +361,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 AddResourceDeclarationOnWindowStatement(codeMethod);
             }
 
-            var codeGenerationHelper = CodeGenerationHelperFactory.CreateHelper(compileUnitGenerator);
+            ICodeGenerationHelper codeGenerationHelper = CodeGenerationHelperFactory.CreateHelper(compileUnitGenerator);
 
             codeGenerationHelper.AddCustomAttribute(codeMethod, typeof(EditorBrowsableAttribute),
                 typeof(EditorBrowsableState), EditorBrowsableState.Never.ToString());
@@ -806,6 +806,35 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
         #endregion
 
+
+        /// <summary>
+        /// Writes the designed type's multi language code: the texts of its designer (the type's
+        /// name) applied in ApplyResourcesOnForm, the ApplyLanguage method calling them, the
+        /// binding refresh its settings ask for, and the call from the constructor.
+        /// </summary>
+        private void AddCode(ICompileUnitGenerator compileUnitGenerator, IServiceProvider serviceProvider)
+        {
+            _serviceProvider = serviceProvider;
+
+            ICodeGenerationHelper codeGenerationHelper = CodeGenerationHelperFactory.CreateHelper(compileUnitGenerator);
+            var codeProviderSettings = compileUnitGenerator.CodeObject as IMultiLanguageCodeProviderSettings;
+            bool isApplyTextsCalledInConstructor = codeProviderSettings != null && codeProviderSettings.IsRefreshBindingsRequired;
+
+            AddApplyTextsOnFormMethod(compileUnitGenerator, compileUnitGenerator.CodeTypeDeclaration.Name);
+            AddApplyTextsMethodToForm(compileUnitGenerator, isApplyTextsCalledInConstructor);
+
+            if (isApplyTextsCalledInConstructor)
+            {
+                AddMultiLanguageExtenderMethods(codeGenerationHelper, codeProviderSettings);
+            }
+
+            if (HasMultiLanguageManagerField(compileUnitGenerator))
+            {
+                AddApplyTextsMethodInternal(codeGenerationHelper);
+            }
+
+            AddApplyTextsMethod(codeGenerationHelper, isApplyTextsCalledInConstructor);
+        }
 
         #region ICodeGeneration Member
 

@@ -834,7 +834,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                     return ',';
                 case Delimiters.Pipe:
                     return '|';
-                case Delimiters.Semicolon:
+                case Delimiters.SemiColon:
                     return ';';
                 default:
                     // Any delimiter not listed here is mapped to a space.

@@ -538,5 +538,19 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             var service = serviceProvider.GetService(typeof(IScriptEventService)) as IScriptEventService;
             return service;
         }
+
+        /// <summary>
+        /// The field holding the language the multi language manager last applied, named like
+        /// the states field: the type name prefixed with "MultiLanguageManager".
+        /// </summary>
+        internal static string GetMultiLanguageManagerFieldName(ICompileUnitGenerator compileUnitGenerator)
+        {
+            return $"MultiLanguageManager{compileUnitGenerator.CodeTypeDeclaration.Name}";
+        }
+
+        internal static string GetMultiLanguageManagerFieldReference(ICodeGenerationHelper codeGenerationHelper)
+        {
+            return $"this.MultiLanguageManager{codeGenerationHelper.CodeTypeDeclaration.Name}";
+        }
     }
 }
