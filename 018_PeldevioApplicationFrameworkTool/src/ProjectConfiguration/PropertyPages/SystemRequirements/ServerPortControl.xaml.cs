@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             _systemRequirements = systemRequirements;
             _headerText = headerText;
             _noPortsConfiguredText = noPortsConfiguredText;
-            _addPortCommand = new RelayCommand(AddPort, () => true);
+            _addPortCommand = new Peldevio.ApplicationFramework.Tools.Utilities.RelayCommand(AddPort, () => true);
             _removePortCommand = new AutoDelegateCommand<T>(RemoveSystemRequirement, null);
         }
 
