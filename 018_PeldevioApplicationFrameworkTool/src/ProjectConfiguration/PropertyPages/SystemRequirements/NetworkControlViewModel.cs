@@ -455,24 +455,24 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // if it is a NetworkSystemRequirement for this server.
             if (!(requirement is DhcpSystemRequirement dhcp))
             {
-                return requirement is NetworkSystemRequirement network && network.IndexedServer == IndexedServer;
+                return requirement is NetworkSystemRequirement network && network.InterfaceNumber == IndexedServer;
             }
-            return dhcp.IndexedServer == IndexedServer;
+            return dhcp.NicNumber == IndexedServer;
         }
 
         private bool IsForIndexedServerDhcp(DhcpSystemRequirement requirement)
         {
-            return requirement.IndexedServer == IndexedServer;
+            return requirement.NicNumber == IndexedServer;
         }
 
         private bool IsForIndexedServer<T>(T requirement) where T : NetworkSystemRequirement
         {
-            return requirement.IndexedServer == IndexedServer;
+            return requirement.InterfaceNumber == IndexedServer;
         }
 
         private bool HasMatchingServerId<T>(T requirement) where T : NetworkSystemRequirement
         {
-            return requirement.IndexedServer == IndexedServer;
+            return requirement.InterfaceNumber == IndexedServer;
         }
         /// <summary>
         /// Uses the same matching rule as SectionSpecified, so removal deletes exactly the entries
@@ -482,9 +482,35 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         {
             if (!(requirement is DhcpSystemRequirement dhcp))
             {
-                return requirement is NetworkSystemRequirement network && network.IndexedServer == IndexedServer;
+                return requirement is NetworkSystemRequirement network && network.InterfaceNumber == IndexedServer;
             }
-            return dhcp.IndexedServer == IndexedServer;
+            return dhcp.NicNumber == IndexedServer;
+        }
+
+        /// <summary>
+        /// A section without DHCP needs a well-formed IP address and subnet mask; a default
+        /// gateway, when given, must be well-formed too.
+        /// </summary>
+        private void Validate()
+        {
+            ClearErrorMessages();
+            if (!SectionIncluded || Dhcp)
+            {
+                return;
+            }
+
+            if (!IsValidIpAddress(IpAddress))
+            {
+                SetError("IpAddress", Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InvalidIPAddress);
+            }
+            if (!IsValidIpAddress(SubnetMask))
+            {
+                SetError("SubnetMask", Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InvalidIPAddress);
+            }
+            if (!string.IsNullOrEmpty(DefaultGateway) && !IsValidIpAddress(DefaultGateway))
+            {
+                SetError("DefaultGateway", Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InvalidIPAddress);
+            }
         }
     }
 }
