@@ -56,6 +56,33 @@ namespace Tests.IdeFeatures
             Assert.Equal(SerialPortType.RS485, saved.SerialPortTypes[2]);
         }
 
+        /// <summary>
+        /// The network section of one interface edits what the generator saves for that
+        /// interface; an address that is not four plain numbers 0-255 is an error there.
+        /// </summary>
+        [Fact]
+        public void NetworkSectionEditsAreWhatThePageSavesForItsInterface()
+        {
+            var ide = typeof(ISystemRequirements).Assembly;
+            var requirements = (IList)Activator.CreateInstance(typeof(ObservableCollection<>).MakeGenericType(ide.GetType(Ns + "SystemRequirement", true)));
+            var section = Activator.CreateInstance(ide.GetType(Ns + "NetworkControlViewModel", true), 1, requirements, "LAN B");
+
+            Set(section, "SectionIncluded", true);
+            Set(section, "Dhcp", false);
+            Set(section, "IpAddress", "192.168.1.010");
+            Assert.True(((System.ComponentModel.INotifyDataErrorInfo)section).HasErrors);
+            Set(section, "IpAddress", "192.168.1.10");
+            Set(section, "SubnetMask", "255.255.255.0");
+            Assert.False(((System.ComponentModel.INotifyDataErrorInfo)section).HasErrors);
+
+            var saved = (ISystemRequirements)ide.GetType(Ns + "ProjectSystemRequirementsGenerator", true).GetMethod("Create").Invoke(null, new object[] { requirements });
+
+            Assert.False(saved.NetworkInterfaceRequirements.ContainsKey(0));
+            Assert.Equal("192.168.1.10", saved.NetworkInterfaceRequirements[1].IPAddress);
+            Assert.Equal("255.255.255.0", saved.NetworkInterfaceRequirements[1].SubnetMask);
+            Assert.Equal(false, saved.NetworkInterfaceRequirements[1].Dhcp);
+        }
+
         private static void Set(object target, string property, object value)
             => target.GetType().GetProperty(property).SetValue(target, value);
     }
