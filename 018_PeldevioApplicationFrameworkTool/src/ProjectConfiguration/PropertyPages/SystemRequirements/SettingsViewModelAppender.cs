@@ -69,7 +69,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         {
             if (powerSavingDisplay != null)
             {
-                var boolSystemRequirement = new BoolSystemRequirement(SystemSetting.PowerSavingDisplay)
+                var boolSystemRequirement = new BoolSystemRequirement(SystemSetting.PowerSavingActive)
                                                 {
                                                     BoolValue = powerSavingDisplay.Value
                                                 };
@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 // undefined number becomes an undefined enum value.
                 _systemRequirements.Add(new DisplayTimeoutSystemRequirement
                                             {
-                                                DisplayTimeoutValue =
+                                                PowerSavingTimeout =
                                                     (DisplayTimeoutOption)powerSavingDisplayTimeout.Value
                                             });
             }

@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 
     internal class SecondaryDnsServerSystemRequirement : NetworkSystemRequirement
     {
-        public SecondaryDnsServerSystemRequirement(int adapterNumber) : base(SystemSetting.SecondaryDnsAddress,
+        public SecondaryDnsServerSystemRequirement(int adapterNumber) : base(SystemSetting.SecondaryDnsServer,
             adapterNumber)
         {
         }
@@ -73,6 +73,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             string.IsNullOrEmpty(Value)
                 ? TextsIde.NoRequirementInput
                 : string.Format(TextsIde.SystemRequirement_SecondaryDnsServer_Text, Value,
-                    AdapterName);
+                    networkInterfaceTextWithNumber);
     }
 }
