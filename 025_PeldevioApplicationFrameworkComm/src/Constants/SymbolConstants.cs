@@ -74,7 +74,7 @@ namespace Peldevio.ApplicationFramework.Common.Constants
             var uppercaseExtension = extension.TrimStart('.');
             foreach (var supEx in supportedExtensions)
             {
-                supportedExtension = supEx;
+                supportedExtension = supEx.TrimStart('*', '.');
                 if (String.Equals(supportedExtension, uppercaseExtension, StringComparison.CurrentCultureIgnoreCase))
                 {
                     return true;
