@@ -17,5 +17,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         object GetCreateProjectStartupScene();
 
         ICreateProjectStartupViewModel GetCreateProjectStartupViewModelFromView(object view);
+
+        bool IsCreatingNewProject { get; }
     }
 }

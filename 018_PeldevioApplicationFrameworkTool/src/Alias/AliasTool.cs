@@ -2,6 +2,7 @@ using System.ComponentModel.Composition;
 using Core.Api.CrossReference;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder;
 using Peldevio.ApplicationFramework.Tools.Screen.Alias.CrossReference;
 
@@ -27,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alias
 			InterceptLazyServiceCreated<ICrossReferenceRebinderService>(p => p.AddRebinder(new AliasCrossReferenceRebinder()));
 			// The alias cross-reference service is built by the factory on first request, not at
 			// registration.
-			RegisterServiceLazy<IAliasCrossReferenceService>(AliasCrossReferenceServiceFactory.Create);
+			RegisterServiceLazy<IAliasCrossReferenceService>(AliasCrossReferenceServiceFactory.CreateAliasInstanceReferenceService);
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 		{
 			// Alarm viewers are searched only inside ScreenWindow elements. A document with no
 			// screen returns false immediately.
-			var controls = document.Descendants(GetFullXamlTypeName(ScreenWindowTypeName)).ToList();
+			var controls = document.Descendants(GetFullXamlTypeName(SecurityGroupsInScreenWindowConverter.ScreenWindowNameSpace, SecurityGroupsInScreenWindowConverter.ScreenWindowAssembly, SecurityGroupsInScreenWindowConverter.ScreenWindowTypeName)).ToList();
 
 			if (controls.Count == 0) return false;
 
@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 			foreach (var control in controls)
 			{
 				var alarmViewers = control.Descendants(
-					GetFullXamlTypeName(AlarmViewerTypeName, AlarmViewerNamespace, AlarmViewerAssembly));
+					GetFullXamlTypeName(AlarmViewerNamespace, AlarmViewerAssembly, AlarmViewerTypeName));
 
 				foreach (var alarmViewer in alarmViewers)
 				{

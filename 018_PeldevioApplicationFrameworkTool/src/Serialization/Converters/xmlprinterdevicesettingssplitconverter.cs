@@ -87,7 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
          XElement devicesListObject;
          XElement devicesObject;
 
-         newXType = XName.Get("Type", XmlNamespace);
+         newXType = XName.Get("Type", Common.Constants.SerializerConstants.SerializerNamespace);
          newObjectElement.SetAttributeValue(newXType, typeof(OutputDeviceProjectItem).AssemblyQualifiedName);
          newObjectElement.SetAttributeValue(XName.Get("Name"), "Printer1");
          newObjectElement.SetAttributeValue(XName.Get("IsUserDefined"), true);

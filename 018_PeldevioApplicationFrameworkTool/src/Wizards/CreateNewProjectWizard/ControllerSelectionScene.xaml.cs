@@ -192,7 +192,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 						SelectBrand(driver.BrandName);
 						// Embedded XML drivers are matched by their initialization string, and all
 						// other formats by ProgId.
-						SetDriversToGui((driver.DriverFormat == DriverConfigurationFormat.EmbeddedResourceXmlFile) ? driver.DriverInitializationString : driver.ProgId );
+						SetDriversToGui((driver.DriverFormat == Peldevio.ApplicationFramework.Interfaces.Constants.DriverFormat.GEN2) ? driver.DriverInitializationString : driver.ProgId );
 					}
 					break;
 				case DataSourceType.DataSourceOpcClassicExternal:

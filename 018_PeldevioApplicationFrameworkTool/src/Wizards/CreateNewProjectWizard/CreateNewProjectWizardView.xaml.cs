@@ -338,7 +338,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
         private void SetButtonStates()
         {
             UpdateNavigationButtons();
-            Refresh();
+            this.Refresh();
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 
         void m_ControllerSelectionScene_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            Refresh();
+            this.Refresh();
         }
 
         void locationScene_OnProtocolChanged(object sender, RoutedEventArgs e)
