@@ -107,5 +107,8 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager {
         }
 
         #endregion
+
+        /// <summary>The attribute of the device manager item's file, as the printer SMS converter reads it.</summary>
+        public const string DeviceXmlFileElementName = "Filename";
     }
 }

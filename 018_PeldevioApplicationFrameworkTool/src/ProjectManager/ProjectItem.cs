@@ -1654,5 +1654,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             return GetVersionedFiles();
         }
+
+        /// <summary>The project file's element of a group's project items, as the converters read it.</summary>
+        public const string ProjectItemsElementName = "ProjectItems";
+
+        /// <summary>The attribute of a designer item's file, as the project merge's extractor reads it.</summary>
+        public const string DesignerFileElementName = "FileName";
     }
 }

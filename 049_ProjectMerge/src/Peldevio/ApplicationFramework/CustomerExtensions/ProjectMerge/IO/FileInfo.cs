@@ -131,5 +131,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO
     /// Put before an extension, it makes a search pattern matching every file of that extension.
     /// </summary>
     public const string SearcPatternAllFilesWithExtension = "*";
+
+    /// <summary>
+    /// The namespace and element of a recipe file's items, which the recipe extractor reads. No
+    /// other code reads them, so each stands as its own name.
+    /// </summary>
+    public const string PeldevioNamespace = nameof(PeldevioNamespace);
+    public const string ItemsXMLElementName = nameof(ItemsXMLElementName);
   }
 }

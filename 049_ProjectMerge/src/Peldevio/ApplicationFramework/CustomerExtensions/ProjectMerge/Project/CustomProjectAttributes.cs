@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
     /// </summary>
     internal static class CustomProjectAttributes
     {
-        public const string Name = Common.Constants.SerializerConstants.NameAttributeName;
+        public const string Name = global::Peldevio.ApplicationFramework.Common.Constants.SerializerConstants.NameAttributeName;
         /// <summary>As the extractor's own file name field reads it.</summary>
         public const string FileName = "FileName";
         /// <summary>As the project converters read the project's guid.</summary>

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
     /// </summary>
     internal static class CustomProjectElementTags
     {
-        public const string ObjectElementName = Common.Constants.SerializerConstants.ObjectElementName;
+        public const string ObjectElementName = global::Peldevio.ApplicationFramework.Common.Constants.SerializerConstants.ObjectElementName;
         /// <summary>As the printer settings converter reads the project items.</summary>
         public const string ProjectItemsElementName = "ProjectItems";
         /// <summary>As the feature requirement converters read the feature dependencies.</summary>

@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
     /// </summary>
     internal static class OemAttributeKeys
     {
-        public const string Name = Common.Constants.SerializerConstants.NameAttributeName;
+        public const string Name = global::Peldevio.ApplicationFramework.Common.Constants.SerializerConstants.NameAttributeName;
         public const string Key = nameof(Key);
         public const string RenderType = nameof(RenderType);
         public const string InstanceName = nameof(InstanceName);

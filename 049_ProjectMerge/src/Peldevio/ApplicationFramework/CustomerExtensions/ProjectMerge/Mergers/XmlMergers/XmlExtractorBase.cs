@@ -65,5 +65,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
             return true;
         }
         #endregion
+
+        /// <summary>
+        /// The XML Schema instance namespace and its type attribute (xsi:type), by which an item
+        /// names its type.
+        /// </summary>
+        protected static readonly XNamespace XmlNamespaceXsi = "http://www.w3.org/2001/XMLSchema-instance";
+        protected const string XmlAttributeType = "type";
     }
 }
