@@ -688,5 +688,9 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 		{
 			this.components = new System.ComponentModel.Container();
 		}
+
+		// The attribute the project merge names a language item by; no code shows it, so it stands
+		// as its own name.
+		public const string LanguageCollectionPropertyName = nameof(LanguageCollectionPropertyName);
 	}
 }

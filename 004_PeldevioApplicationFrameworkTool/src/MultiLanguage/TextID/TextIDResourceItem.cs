@@ -102,5 +102,11 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID
 		}
 
 		#endregion
+
+		// The attributes the project merge reads a text item by: its id is the TextID property (as
+		// the text id validator names it); no code shows the other two, so they stand as their own names.
+		public const string IdPropertyName = TextIDValidator.TextIdPropertyName;
+		public const string LanguageCultureNamePropertyName = nameof(LanguageCultureNamePropertyName);
+		public const string DescriptionPropertyName = nameof(DescriptionPropertyName);
 	}
 }
