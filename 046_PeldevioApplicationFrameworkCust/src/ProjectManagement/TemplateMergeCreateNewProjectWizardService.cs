@@ -11,10 +11,7 @@ using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ViewModels;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
-using Peldevio.ApplicationFramework.Tools.CreateNewProject.Features;
-using Peldevio.ApplicationFramework.Tools.Feature;
 using Peldevio.ApplicationFramework.Tools.ProjectManager.Features;
-using Peldevio.ApplicationFramework.Tools.Utility.Features;
 using Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectManagement
@@ -125,7 +122,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
         /// <param name="targetItem"> The current target of the project. </param>
         /// <param name="sourceFiles"> List of source files to be included in the new project. </param>
         /// <param name="createProjectFunc"> Action used to create the project. </param>
-        public override void UpdateProjectSettings(
+        public void UpdateProjectSettings(
             bool isImport,
             ITargetItem targetItem,
             IEnumerable<string> sourceFiles,
@@ -151,6 +148,14 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             createProjectFunc();
         }
 
+        /// <summary>
+        /// The host's wizard hands over only the creation callback (it has no import location
+        /// files), so it runs as a creation.
+        /// </summary>
+        public override void UpdateProjectSettings(Action createProjectFunc)
+        {
+            UpdateProjectSettings(false, null, new string[0], createProjectFunc);
+        }
 
         /// <summary>
         /// Returns the first step in the external generator. This method is only used when not importing a project.
@@ -197,7 +202,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
                 projectManager.Project.Filename);
 
             projectManager.SaveProject();
-            projectManager.CloseProject();
+            projectManager.CloseProject(false);
 
             // The reopen happens in ProjectManagerOnProjectClosed, which also unsubscribes itself.
             projectManager.ProjectClosed += ProjectManagerOnProjectClosed;
