@@ -3,6 +3,7 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Features;
+using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Properties;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
@@ -215,13 +216,13 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
                     return MergeOutcome.Proceed;
                 }
 
-                return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.Critical),
+                return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.CriticalError),
                     MergeUiTextsIde.MergeExecute_DecompressFailed);
             }
             catch (Exception exception)
             {
                 Logger.Error("GetAndTransformTemplateProjectFile", exception);
-                return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.Critical),
+                return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.CriticalError),
                     exception.Message);
             }
         }
@@ -238,7 +239,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             {
                 if (!moveTickAndUpdateProject())
                 {
-                    return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.Critical),
+                    return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.CriticalError),
                         MergeUiTextsIde.MergeExecute_TemplateTickFailed);
                 }
 
@@ -255,7 +256,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             catch (Exception exception)
             {
                 Logger.Error("MoveAndUpdateTemplateTicks", exception);
-                result = CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.Critical),
+                result = CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.CriticalError),
                     exception.Message);
             }
 
@@ -361,7 +362,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             catch (Exception exception)
             {
                 Logger.Error("MergeTemplateProject", exception);
-                return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.Critical),
+                return CreateResultAndFinish(new MergeResultStatus(MergeResultStatusSeverity.CriticalError),
                     exception.Message);
             }
         }
@@ -377,7 +378,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
         {
             // A single message is always tagged Critical, whatever the severity of the status it
             // accompanies.
-            var mergeMessages = new[] {new MergeMessage(MergeResultStatusSeverity.Critical, mergeResultMessage)};
+            var mergeMessages = new[] {new MergeMessage(MergeResultStatusSeverity.CriticalError, mergeResultMessage)};
             return CreateResultAndFinish(mergeResultStatus, mergeMessages);
         }
 
@@ -393,12 +394,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             DialogResult result;
             // A Critical validation flag turns the default outcome into Retry; any other status
             // defaults to Proceed, and the dialog answer below can still override it.
-            var outcome = mergeResultStatus.ValidationStatus.HasFlag(MergeResultStatusSeverity.Critical)
+            var outcome = mergeResultStatus.ValidationStatus.HasFlag(MergeResultStatusSeverity.CriticalError)
                 ? MergeOutcome.Retry
                 : MergeOutcome.Proceed;
             // With no severity at all nothing is reported: no dialog, no error list entries, no
             // handler on project open.
-            if (mergeResultStatus.StatusSeverity == MergeResultStatusSeverity.None)
+            if (mergeResultStatus.StatusSeverity == MergeResultStatusSeverity.Null)
             {
                 return outcome;
             }
@@ -427,8 +428,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
 
             var resultMessage = resultPrefix + messageDetails + resultMessageSuffix;
 
-            result = ServiceContainerCF.GetService<IMessageBoxServiceIde>().Show(resultMessage, dialogTitle,
-                    messageBoxButton, icon, DialogResult.None);
+            result = (DialogResult)ServiceContainerCF.GetService<IMessageBoxServiceIde>().Show(resultMessage, dialogTitle,
+                    (PeldevioMessageBoxButtons)messageBoxButton, (PeldevioMessageBoxIcon)icon, PeldevioDialogResult.None);
 
             // OK only comes from the Critical dialog, which has a single button; it maps to Retry,
             // which performTemplateMergeOperation treats as a handled stop and reports as true.
@@ -517,7 +518,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
         {
             // Critical takes precedence over Warning; a status holding both is shown as an error
             // with a single OK button.
-            var condition = mergeResultStatus.HasStatusSeverity(MergeResultStatusSeverity.Critical);
+            var condition = mergeResultStatus.HasStatusSeverity(MergeResultStatusSeverity.CriticalError);
 
             if (!condition)
             {
@@ -782,7 +783,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             // The handler unsubscribes before checking the origin, so a project opened by any
             // other route cancels the follow-up save and reopen instead of waiting for a later
             // open.
-            if (eventArgs.ProjectOrigin != ProjectOrigin.CreateOrCloneProject)
+            if (eventArgs.ProjectOrigin != ProjectOriginEnum.CreateOrCloneProject)
             {
                 return;
             }

@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources 
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    public class MergeUiTextsIde {
+    public partial class MergeUiTextsIde {
         
         private static global::System.Resources.ResourceManager s_resourceManager;
         
