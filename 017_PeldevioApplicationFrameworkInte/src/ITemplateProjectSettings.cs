@@ -4,7 +4,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// What a template project lets the extension projects built on it do, and how its sources and
     /// backups are handled.
     /// </summary>
-    public interface ITemplateProjectSettings
+    public interface ITemplateProjectSettings : System.ICloneable
     {
         bool PermitExtensionProjectDataLoggers { get; set; }
 

@@ -21,5 +21,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IProject ReferenceProject { get; set; }
         bool IsValidProjectVersion { get; }
         bool HasProjectVersion { get; }
+        bool IsHeadless { get; }
     }
 }

@@ -331,6 +331,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
         public int ScreenRotationAngle { get { return screenRotationAngle; } set { screenRotationAngle = value; } }
         public ITerminal Terminal { get { return terminal; } private set { terminal = value; } }
         public bool IsValidProject { get { return isValidProject; } private set { isValidProject = value; } }
+        /// <summary> True when the template's panel is headless. </summary>
+        public bool IsHeadless { get { return terminal != null && terminal.IsHeadless; } }
         public bool TargetHardwareMatchesReferenceProject
         {
             // With no reference project, every template counts as a hardware match. Otherwise the

@@ -26,9 +26,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
         {
             InitializeComponent();
 
-            ShowBorderRectangle = true;
-
             m_ViewModel = new InstalledTemplateProjectsViewModel();
+            m_ViewModel.ShowBorderRectangle = true;
 
             m_TemplateProjectSelection.DataContext = m_ViewModel;
         }
@@ -94,9 +93,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
                 {
                     if (ServiceContainerCF.GetService<IMessageBoxServiceIde>().Show(message,
                         title,
-						MessageBoxButtons.YesNo,
-						MessageBoxIcon.Question,
-						DialogResult.Yes) == DialogResult.Yes)
+						PeldevioMessageBoxButtons.YesNo,
+						PeldevioMessageBoxIcon.Question,
+						PeldevioDialogResult.Yes) == PeldevioDialogResult.Yes)
                     {
                         if (!ServiceContainerCF.GetService<ITerminalTargetChangeService>().QueryTransformProject(
                             m_Project,

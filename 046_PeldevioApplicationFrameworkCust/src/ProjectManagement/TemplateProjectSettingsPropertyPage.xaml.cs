@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             m_Project = propertyObject as IProject;
 
             m_ViewModel.IsHeadless = m_Project.IsHeadless;
-            m_ViewModel.h = m_Project;
+            m_ViewModel.Project = m_Project;
 
             DataContext = m_ViewModel;
             ((INotifyPropertyChanged) m_ViewModel).PropertyChanged += OnViewModelPropertyChanged;
@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
             // The page edits the value returned by Clone, or new default settings when the project
             // has none. The project only receives it in Apply, so the edits reach the project only
             // if Apply runs.
-            m_ViewModel.i = m_Project.TemplateProjectSettings == null ?
+            m_ViewModel.TemplateProjectSettings = m_Project.TemplateProjectSettings == null ?
                 new TemplateProjectSettings() : (ITemplateProjectSettings)m_Project.TemplateProjectSettings.Clone();
         }
 
@@ -76,7 +76,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
 
             // Apply writes the view model's copies back to the project. Settings and forced parent
             // screen are replaced as whole objects, not merged.
-            m_Project.TemplateProjectSettings = m_ViewModel.i;
+            m_Project.TemplateProjectSettings = m_ViewModel.TemplateProjectSettings;
             m_Project.TemplateProjectForcedParentScreen = m_ViewModel.TemplateScreen;
         }
 
