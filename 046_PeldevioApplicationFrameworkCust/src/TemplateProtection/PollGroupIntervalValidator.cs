@@ -6,6 +6,7 @@ using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Resources;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.OpcClient;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.TemplateProtection
 {
@@ -45,7 +46,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.TemplatePr
         {
             opcGlobalController = opcClientService.Value.GlobalController;
             Assert.IsNotNull(opcGlobalController, nameof(opcGlobalController));
-            opcGlobalController.PollGroups.PollGroupIntervalChanging += OnPollGroupIntervalChanging;
+            ((PollGroups)opcGlobalController.PollGroups).PollGroupIntervalChanging += OnPollGroupIntervalChanging;
         }
 
         /// <summary>
@@ -56,7 +57,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.TemplatePr
         {
             if (opcGlobalController != null)
             {
-                opcGlobalController.PollGroups.PollGroupIntervalChanging -= OnPollGroupIntervalChanging;
+                ((PollGroups)opcGlobalController.PollGroups).PollGroupIntervalChanging -= OnPollGroupIntervalChanging;
             }
         }
 
@@ -92,7 +93,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.TemplatePr
         
         private bool IsProtectedPollGroup(IPollGroup pollGroup)
         {
-            return protectableItemService.Value.IsCreatedByCurrentProject(pollGroup) == false;
+            return protectableItemService.Value.IsCreatedByCurrentProject(pollGroup as IProjectGuid) == false;
         }
 
         /// <summary>
