@@ -12,7 +12,6 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Keyboard
 
     using Peldevio.ApplicationFramework.Common.Keyboard;
     using global::Core.Utilities.Assertion;
-    using Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Extensions.Interfaces;
     using Peldevio.ApplicationFramework.Interfaces;
 
     /// <summary>
@@ -132,7 +131,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BraroTix.Keyboard
 
         private void ExtractKeyboardFiles(string xmlFilePath)
         {
-            var keyboardLayoutInfo = KeyboardLayoutInfo.ParseFile(xmlFilePath);
+            IKeyboardLayoutInfo keyboardLayoutInfo = KeyboardLayoutInfo.ParseFile(xmlFilePath);
             // A file that fails to parse, or any non-numeric layout, is written to disk but not
             // added to the list.
             if (keyboardLayoutInfo == null || !keyboardLayoutInfo.IsNumeric)
