@@ -87,5 +87,9 @@ namespace Core.Api.Platform
         Tsty = 103,
         // The .NET Core desktop target the toolbox's control browser compares against; no code shows which platform it is (own value).
         NetCore = 104,
+        // The targets the IDE's symbol archive packages symbols for (Classic: the source files as they are;
+        // DataPlus: rendered at their used size); no code shows which platforms they are (own values).
+        Classic = 105,
+        DataPlus = 106,
     }
 }

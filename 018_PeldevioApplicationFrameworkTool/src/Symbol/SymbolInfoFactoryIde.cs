@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol
             // have been copied into the symbol.
             using (var imageInfo = new ImageInfo(imageStream))
             {
-                var symbol = new SymbolInfo(symbolName, fileName, imageInfo.Width, imageInfo.Height, imageInfo.SupportsTansparency);
+                ISymbolInfo symbol = new SymbolInfo(symbolName, fileName, imageInfo.Width, imageInfo.Height, imageInfo.SupportsTansparency);
 
                 if (imageInfo.IsAnimated)
                 {

@@ -14,6 +14,12 @@ namespace Peldevio.ApplicationFramework.Interfaces.Runtime
         /// <summary>High quality</summary>
         High,
         /// <summary>Entries of the renderable images' archive are stored uncompressed</summary>
-        Compatibility = 3
+        Compatibility = 3,
+        /// <summary>Symbols are stored as PNG (the IDE's symbol service); no code shows another name for it (own value)</summary>
+        RGB = 4,
+        /// <summary>The symbol archive's entries are stored uncompressed (the IDE's symbol archive); own value</summary>
+        Performance = 5,
+        /// <summary>Symbols get the classic transparency format (the IDE's symbol archive); own value</summary>
+        Classic = 6
     }
 }

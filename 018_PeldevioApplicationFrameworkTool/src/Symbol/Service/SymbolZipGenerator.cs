@@ -353,7 +353,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
 
         private IZipArchive CreateOrOpenZipFile(string zipFilePath)
         {
-            return PeldevioZipFile.CreateOrOpenZipFile(zipFilePath);
+            return Peldevio.Compression.ZipArchive.Open(zipFilePath, null);
         }
 
         private void UpdateMetadataXmlAndTempFilesList(List<SymbolZipData> symbolsToAdd, string symbolFilePath, string symbolInputFilePath, Size symbolSize, string originalFilePath)

@@ -173,6 +173,19 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
         }
 
         /// <summary>
+        /// Converts a symbol for the classic panels: the CE transparency format (transparent pixels
+        /// carry the Fuchsia key colour). The flag is set when the conversion changed the symbol, that is
+        /// when it had transparency; the symbol archive writes it as the symbol's transparency.
+        /// </summary>
+        public static BitmapSource ConvertToClassicTransparencyFormat(BitmapSource original, ref bool changed)
+        {
+            bool hadTransparency;
+            BitmapSource result = ConvertToCETransparencyFormat(original, out hadTransparency);
+            changed = hadTransparency;
+            return result;
+        }
+
+        /// <summary>
         /// Creates an 8x8 black and white BitmapSource for use as a transparent image placeholder.
         /// </summary>
         /// <returns>The empty BitmapSource.</returns>
