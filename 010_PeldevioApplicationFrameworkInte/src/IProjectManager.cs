@@ -220,5 +220,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool SaveProject(FrameworkElement help);
 
         bool EnsureProjectSaved(string message);
+
+        /// <summary>
+        /// True when the open project runs on the PC runtime (not on a panel).
+        /// </summary>
+        bool IsRunTimeProject { get; }
     }
 }

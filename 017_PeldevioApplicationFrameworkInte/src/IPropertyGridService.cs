@@ -6,5 +6,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     public interface IPropertyGridService
     {
         void ShowPropertyGrid();
+
+        void RefreshSelectedObject();
     }
 }

@@ -113,5 +113,29 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ValidationErrorTooManyRecipeItems", resourceCulture);
             }
         }
+        
+        public static string FavoritesPropertiesFileLoadExceptionMessage {
+            get {
+                return ResourceManager.GetString("FavoritesPropertiesFileLoadExceptionMessage", resourceCulture);
+            }
+        }
+        
+        public static string FavoritesPropertiesFileSaveExceptionMessage {
+            get {
+                return ResourceManager.GetString("FavoritesPropertiesFileSaveExceptionMessage", resourceCulture);
+            }
+        }
+        
+        public static string DeletingMultipleItemsIsNotSupported {
+            get {
+                return ResourceManager.GetString("DeletingMultipleItemsIsNotSupported", resourceCulture);
+            }
+        }
+        
+        public static string DeletingSymbolName {
+            get {
+                return ResourceManager.GetString("DeletingSymbolName", resourceCulture);
+            }
+        }
     }
 }

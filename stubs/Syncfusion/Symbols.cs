@@ -108,6 +108,28 @@ namespace Syncfusion.Windows.Forms.Diagram
 
         public Port CenterPort { get; }
 
+        /// <summary>Moving the symbol moves its child nodes along.</summary>
+        public override RectangleF Bounds
+        {
+            get { return base.Bounds; }
+            set
+            {
+                var old = base.Bounds;
+                base.Bounds = value;
+                var dx = value.X - old.X;
+                var dy = value.Y - old.Y;
+                if (old.IsEmpty || (dx == 0 && dy == 0))
+                {
+                    return;
+                }
+
+                foreach (var node in Nodes.OfType<Node>().Where(n => !(n is Port)))
+                {
+                    node.Location = new PointF(node.Location.X + dx, node.Location.Y + dy);
+                }
+            }
+        }
+
         public IList<Connection> Connections
         {
             get { return connections; }

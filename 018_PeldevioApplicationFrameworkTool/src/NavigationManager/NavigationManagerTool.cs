@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
     /// Plugin for the NavigationManager.
     /// </summary>
     [Export(typeof (ITool))]
-    public class NavigationManagerTool : ToolBaseIde
+    public partial class NavigationManagerTool : ToolBaseIde
     {
         private readonly ILazy<IFeatureSecurityServiceIde> m_featureSecurityServiceIde;
 
@@ -106,10 +106,10 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
                 InitializeNavigationOverview();
 
                 // Initialize the tool buttons.
-                m_uiButtonSelectTool = new ToolStripButton(TextsIde.NavigationManagerToolSelectTool, Resources.data, UiButtonSelectToolClick);
-                m_uiButtonShowLinkTool = new ToolStripButton(TextsIde.NavigationManagerToolLinkTool, Resources.data_1, UiButtonShowLinkToolClick);
-                m_uiButtonShowNavigationOverview = new ToolStripButton(TextsIde.NavigationManagerToolNavigationOverview, Resources.data_2, UiButtonOpenNavigationOverviewWindow);
-                m_uiButtonToggleAutoLayout = new ToolStripButton(TextsIde.NavigationManagerToolAutoLayout, Resources.data_3, UiButtonToggleAutoLayout);
+                m_uiButtonSelectTool = new ToolStripButton(TextsIde.NavigationManagerToolSelectTool, Properties.Resources.data, UiButtonSelectToolClick);
+                m_uiButtonShowLinkTool = new ToolStripButton(TextsIde.NavigationManagerToolLinkTool, Properties.Resources.data_1, UiButtonShowLinkToolClick);
+                m_uiButtonShowNavigationOverview = new ToolStripButton(TextsIde.NavigationManagerToolNavigationOverview, Properties.Resources.data_2, UiButtonOpenNavigationOverviewWindow);
+                m_uiButtonToggleAutoLayout = new ToolStripButton(TextsIde.NavigationManagerToolAutoLayout, Properties.Resources.data_3, UiButtonToggleAutoLayout);
 
                 // The select tool is the starting mode, so its button starts checked and the link
                 // button unchecked.
@@ -207,7 +207,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
                     navigationPartState, 
                     "NavigationOverviewToolWindow",
                     TextsIde.NavigationOverview, 
-                    new System.Uri("pack://application:,,,/ApplicationFramework;component/Resources/Images/Note32.png"), 
+                    new System.Uri("pack://application:,,,/ApplicationFramework;component/Resources/Images/Note32.png").ToString(), 
                     false);
         }
 
@@ -241,7 +241,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
                     navigationManagerState, 
                     "NavigationManagerToolWindow",
                     TextsIde.NavigationManager, 
-                    new System.Uri("pack://application:,,,/ApplicationFramework;component/Resources/Images/InternalLink32.png"),
+                    new System.Uri("pack://application:,,,/ApplicationFramework;component/Resources/Images/InternalLink32.png").ToString(),
                     false);
 
             ((IWindow) m_navigationManagerWindow).Opened += OnOpened;

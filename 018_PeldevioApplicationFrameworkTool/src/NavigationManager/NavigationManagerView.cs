@@ -281,7 +281,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
 			var symbol = e.Node as IScreenSymbol;
 			if (symbol != null)
 			{
-				if (Mbs.Show(TextsIde.AreYouSureYouWantToDeleteThisScreen, string.Format(TextsIde.DeletingSymbolName, symbol.Name), MessageBoxButtons.YesNo, MessageBoxIcon.Warning, DialogResult.No) == DialogResult.No)
+				if (Mbs.Show(TextsIde.AreYouSureYouWantToDeleteThisScreen, string.Format(TextsIde.DeletingSymbolName, symbol.Name), PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.No) == PeldevioDialogResult.No)
 				{
 					e.Cancel = true;
 					return;
@@ -309,8 +309,8 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
 			{
 				if (
 					Mbs.Show(TextsIde.SureYouWantToDeleteTheLinkBetweenTheTwoScreens,
-						string.Format(TextsIde.DeletingSymbolName, linkSymbol.Name), MessageBoxButtons.YesNo,
-						MessageBoxIcon.Warning, DialogResult.No) == DialogResult.No)
+						string.Format(TextsIde.DeletingSymbolName, linkSymbol.Name), PeldevioMessageBoxButtons.YesNo,
+						PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.No) == PeldevioDialogResult.No)
 				{
 					e.Cancel = true;
 					return;

@@ -578,7 +578,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
             string message = string.Format(TextsIde.NavigationManagerCrossReferenceOutOfSync, TextsIde.NavigationManager);
 
             if (ServiceContainerCF.GetService<IMessageBoxServiceIde>().Show(message,
-                   TextsIde.SaveProject, System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Exclamation, System.Windows.Forms.DialogResult.Cancel) == System.Windows.Forms.DialogResult.Cancel)
+                   TextsIde.SaveProject, PeldevioMessageBoxButtons.OKCancel, PeldevioMessageBoxIcon.Exclamation, PeldevioDialogResult.Cancel) == PeldevioDialogResult.Cancel)
             {
                 return;
             }

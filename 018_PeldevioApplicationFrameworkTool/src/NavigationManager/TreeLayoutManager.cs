@@ -130,9 +130,9 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
         // are added to the Queue.
         private void LayoutScreenSymbol(LayoutInfo layout, Queue<LayoutInfo> queue, Dictionary<ScreenSymbol, ScreenSymbol> visitedScreenSymbols, Dictionary<ScreenSymbol, int> symbolLabelWidths)
         {
-            float x = layout.Width;
-            float y = layout.Height;
-            ScreenSymbol screenSymbol = layout.Symbol;
+            float x = layout.snap_X1;
+            float y = layout.snap_Y1;
+            ScreenSymbol screenSymbol = layout.snap_symbol1;
             int symbolDepth = screenSymbol.Depth;
             float width = screenSymbol.Width;
 
@@ -193,9 +193,9 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
         }
 
         // Checks whether the symbol is a tree symbol or not.
-        private void IsTreeSymbol(ScreenSymbol symbol, List<ScreenSymbol> treeList, List<ScreenSymbol> attachedSymbols)
+        private void IsTreeSymbol(ScreenSymbol symbol, List<ScreenSymbol> treeList, List<ScreenSymbol> visitedSymbols, List<ScreenSymbol> attachedSymbols)
         {
-            List<ScreenSymbol> visitedSymbols = new List<ScreenSymbol>();
+            treeList.Add(symbol);
             GetTreeSymbols(symbol, treeList, visitedSymbols, attachedSymbols);
         }
 

@@ -6,6 +6,7 @@ using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Component.Api.ComponentModel;
 using Core.Controls.Api.Attributes;
+using Peldevio.ApplicationFramework.Attributes;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Events;
@@ -115,11 +116,11 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
             // Compact Framework versions other than CF1 and CF8 get only the general list.
             if (target.Id == TargetPlatform.CompactFramework)
             {
-                if (target.PlatformVersion == TargetPlatformVersion.CF1)
+                if (target.PlatformVersion == TargetPlatformVersion.CE6)
                 {
                     ImportPropertyBlacklist(m_blacklistCF);
                 }
-                else if (target.PlatformVersion == TargetPlatformVersion.CF8)
+                else if (target.PlatformVersion == TargetPlatformVersion.CE8)
                 {
                     ImportPropertyBlacklist(m_blacklistCF8);
                 }
@@ -267,17 +268,17 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
         /// </summary>
         private Boolean ImplIsBindable(IsBindableAttribute a)
         {
-            if (a.BindableTargets == Bindings.BindableTargetAttribute.All)
+            if (a.BindableTargets == BindableTargets.All)
             {
                 return true;
             }
 
-            if ((m_targetService.Value.CurrentTarget.Id == TargetPlatform.Pc) && ((a.BindableTargets & Bindings.BindableTargetAttribute.PC40) == Bindings.BindableTargetAttribute.PC40))
+            if ((m_targetService.Value.CurrentTarget.Id == TargetPlatform.Pc) && ((a.BindableTargets & BindableTargets.PC) == BindableTargets.PC))
             {
                 return true;
             }
 
-            if ((m_targetService.Value.CurrentTarget.Id != TargetPlatform.CompactFramework) || ((a.BindableTargets & Bindings.BindableTargetAttribute.WinCE60) != Bindings.BindableTargetAttribute.WinCE60))
+            if ((m_targetService.Value.CurrentTarget.Id != TargetPlatform.CompactFramework) || ((a.BindableTargets & BindableTargets.CE) != BindableTargets.CE))
             {
                 return false;
             }

@@ -99,6 +99,34 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        internal static System.Drawing.Bitmap data {
+            get {
+                object obj = ResourceManager.GetObject("data", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap data_1 {
+            get {
+                object obj = ResourceManager.GetObject("data_1", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap data_2 {
+            get {
+                object obj = ResourceManager.GetObject("data_2", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap data_3 {
+            get {
+                object obj = ResourceManager.GetObject("data_3", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }
 #pragma warning restore 1591
