@@ -135,7 +135,8 @@ namespace System.Windows.Controls.WpfPropertyGrid
             var favorites = new HashSet<string>();
             if (FavoritePropertiesStore != null && _selectedObjects.Length > 0)
             {
-                favorites.UnionWith(FavoritePropertiesStore.Load(TypeDescriptor.GetClassName(_selectedObjects[0]) ?? _selectedObjects[0].GetType().Name) ?? new string[0]);
+                var className = TypeDescriptor.GetClassName(_selectedObjects[0]) ?? _selectedObjects[0].GetType().FullName;
+                favorites.UnionWith(FavoritePropertiesStore.Load(className.Substring(className.LastIndexOf('.') + 1)) ?? new string[0]);
             }
             var properties = CommonProperties()
                 .OrderBy(p => favorites.Contains(p.Name) ? 0 : 1)
