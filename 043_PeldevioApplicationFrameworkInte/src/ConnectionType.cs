@@ -20,6 +20,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Network = ETHERNET,
         LAN = ETHERNET,
         /// <summary>A printer on the panel's local (USB) port.</summary>
-        Port = USB
+        Port = USB,
+        /// <summary>No printer connected.</summary>
+        None = 3
     }
 }

@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
     /// <summary>
     /// Abstraction on top of things like printing or saving reports.
     /// </summary>
-    public abstract class ReportHandlingBase : IReportHandling
+    public abstract partial class ReportHandlingBase : IReportHandling
     {
         /// <summary>
         /// Event for report printing

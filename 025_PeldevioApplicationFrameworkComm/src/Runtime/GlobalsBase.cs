@@ -1526,5 +1526,10 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
         }
         #endregion
 
+        /// <summary>Connection name under which report templates read the primary (SQL) database, as the panel report provider names it.</summary>
+        public const string PrimaryConnectionName = "datasource";
+
+        /// <summary>Connection name under which report templates read the secondary (CSV) database, as the panel report provider names it.</summary>
+        public const string SecondaryConnectionName = "csvdatasource";
     }
 }

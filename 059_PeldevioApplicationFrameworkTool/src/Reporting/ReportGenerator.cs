@@ -14,7 +14,8 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
     /// <summary>
     /// Service implementation of the <see cref="IReportGenerator"/>.
     /// </summary>
-    [PlatformFactory(typeof(IReportGenerator), platforms: CommonPlatform.Any)]
+    [PlatformFactory(typeof(ReportGenerator), typeof(IReportGenerator))]
+    [PlatformFactoryUsage(global::Core.Api.Platform.TargetPlatform.Any)]
     public class ReportGenerator : ReportGeneratorBase
     {
         /// <summary>

@@ -12,7 +12,8 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
     /// <summary>
     /// Service implementation of the <see cref="IReportHandling"/>.
     /// </summary>
-    [PlatformFactory(typeof(IReportHandling), platforms: CommonPlatform.Any)]
+    [PlatformFactory(typeof(ReportHandling), typeof(IReportHandling))]
+    [PlatformFactoryUsage(global::Core.Api.Platform.TargetPlatform.Any)]
     public partial class ReportHandling : ReportHandlingBase
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(ReportHandling));
