@@ -2,14 +2,13 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The product's short name the registration key handler names its registry entry by. No resources of this
-    ///   class are in the build (a lookup would throw), so the name no code shows stands as its own name.
+    ///   The product's short name the registration key handler looks up (in the same resources as the rest of the class).
     /// </summary>
     public partial class Texts {
         
         public static string ProductShortName {
             get {
-                return "ProductShortName";
+                return ResourceManager.GetString("ProductShortName", resourceCulture);
             }
         }
     }
