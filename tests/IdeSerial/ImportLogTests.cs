@@ -24,6 +24,7 @@ namespace Tests.IdeSerial
             public void LayoutControlOnScreen(object control, double left, double top, double width, double height, bool targetAdjustOffsetPosition = true) { }
             public void CreateAndAddAction(object actionObject, string actionName, string eventName, params object[] parameterValues) { }
             public void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo) { }
+            public void CreateAndAddAction(object actionObject, string eventName, Peldevio.ApplicationFramework.Tools.Action.ActionMethodInfo actionMethodInfo) { }
             public void SetToCETarget() { }
             public void CreateGlobalControllerIfMissing() { }
             public IDataSourceContainer CreateDemoController(int controllerOrder) => null;

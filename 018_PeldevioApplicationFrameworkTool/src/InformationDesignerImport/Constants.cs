@@ -35,5 +35,14 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         public const string LogFooterMessage = "LogFooterMessage";
         public const string ConversionTitleImage = "ConversionTitleImage";
         public const string UnknownLogEntryLevel = "UnknownLogEntryLevel";
+
+        /// <summary>
+        /// The expression a bool dynamic is inverted with (1 where the value is 0, 0 otherwise, in the
+        /// form of the dynamics converter's other expressions); no code shows its name or description,
+        /// so each stands as its own member name.
+        /// </summary>
+        public const string InvertExpressionName = "InvertExpressionName";
+        public const string InvertExpressionDescription = "InvertExpressionDescription";
+        public const string InvertExpressionScript = "(value == 0) ? 1 : 0";
     }
 }

@@ -64,6 +64,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         void CreateAndAddConditionAction(object actionObject, string actionName, string eventName, string parameterValue, ActionConditionInfo conditionInfo);
 
         /// <summary>
+        /// Adds to the object's actions, on the given event, an action that calls the method the
+        /// method info names (e.g. a script module's method).
+        /// </summary>
+        void CreateAndAddAction(object actionObject, string eventName, Peldevio.ApplicationFramework.Tools.Action.ActionMethodInfo actionMethodInfo);
+
+        /// <summary>
         /// Switches the IDE's target to the CE platform the older designer's panel runs on.
         /// </summary>
         void SetToCETarget();

@@ -275,7 +275,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             var textDynamicsRectangle = (Shapes.Rectangle)XamlReader.Parse(XamlWriter.Save(convertedRectangle));
 
             var bevelStyle = GetRectangleBevelStyle(GetValue("ShadowType", true, null));
-            var strokeThickness = Convert.ToInt32(convertedRectangle.StrokeThickness);
+            var strokeThickness = System.Convert.ToInt32(convertedRectangle.StrokeThickness);
 
             ConversionHelper.SetBevelStyle(textDynamicsRectangle, bevelStyle, strokeThickness);
 

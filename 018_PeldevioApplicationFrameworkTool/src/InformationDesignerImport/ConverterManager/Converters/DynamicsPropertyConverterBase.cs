@@ -14,10 +14,13 @@ using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConversionLogger;
+using CoreIde.Api.Actions.Taps;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
 
-public class DynamicsPropertyConverterBase : ConverterBase
+using TrendViewer = Peldevio.ApplicationFramework.Controls.Trend.TrendViewer;
+
+public partial class DynamicsPropertyConverterBase : ConverterBase
 {
     public const string BlockSignalsScriptModuleName = "ScriptModule_BlockSignals";
 
@@ -64,7 +67,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
         }
         else
         {
-            LogConversionSkipped(GetValue(XmlProperties.PropertyName, true, xmlNode));
+            LogConversionSkipped(GetValue(ConverterTagConstants.PropertyName, true, xmlNode));
         }
     }
 
@@ -72,9 +75,9 @@ public class DynamicsPropertyConverterBase : ConverterBase
     {
         base.SetAdditionalProperties(control);
 
-        if (IsValueAvailable(XmlProperties.PropertyName))
+        if (IsValueAvailable(ConverterTagConstants.PropertyName))
         {
-            PropertyName = GetValue(XmlProperties.PropertyName, true);
+            PropertyName = GetValue(ConverterTagConstants.PropertyName, true);
         }
     }
 
@@ -84,7 +87,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
     protected void LogConversionSkipped(string propertyName)
     {
         var parentAttribute = (ElementConverterAttribute)ParentConverter.ParentConverter.GetType().GetCustomAttributes(typeof(ElementConverterAttribute), false).First();
-        ConverterManager.ImportLogger.LogWarning(String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InformationDesignerImportDidNotImportDynamic, UnconvertedDynamicTranslator.GetTranslation(propertyName, parentAttribute.ConvertedElementName), ElementHelper.GetDesignerName(ConvertedObject)));
+        ConverterManager.ImportLogger.LogWarning(String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InformationDesignerImportDidNotImportDynamic, UnconvertedDynamicTranslator.GetTranslation(propertyName, parentAttribute.FilterString), ElementHelper.GetDesignerName(ConvertedObject)));
     }
 
     /// <summary>
@@ -94,7 +97,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
     protected void LogConversionSkippedDueToConflict(string propertyName, string conflictingReason)
     {
         var parentAttribute = (ElementConverterAttribute)ParentConverter.ParentConverter.GetType().GetCustomAttributes(typeof(ElementConverterAttribute), false).First();
-        ConverterManager.ImportLogger.LogWarning(String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InformationDesignerImportDidNotImportDynamicDueToConflicting, UnconvertedDynamicTranslator.GetTranslation(propertyName, parentAttribute.ConvertedElementName), ElementHelper.GetDisplayName(ConvertedObject), conflictingReason));
+        ConverterManager.ImportLogger.LogWarning(String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.InformationDesignerImportDidNotImportDynamicDueToConflicting, UnconvertedDynamicTranslator.GetTranslation(propertyName, parentAttribute.FilterString), ElementHelper.GetDisplayName(ConvertedObject), conflictingReason));
     }
 
     protected void SetupBoolDynamicWithExpression(DependencyProperty dependencyProperty, int trueValue = 1)
@@ -137,7 +140,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
 
     protected void ApplyDynamics<T>(T binder) where T : DynamicsBinder
     {
-        binder.Source = DataItemBindingSourceDescription.Create(GetDataConnectionString(XmlProperties.PropertyName));
+        binder.Source = DataItemBindingSourceDescription.Create(GetDataConnectionString(ConverterTagConstants.PropertyName));
         DynamicsBinder.Apply(new List<T> { binder });
     }
 
@@ -189,7 +192,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
 
         if (control is AnalogNumericFX)
         {
-            if (propertyName == XmlProperties.MaximumValue)
+            if (propertyName == ConverterTagConstants.MaxValueProperty)
             {
                 return AnalogNumericFX.MinValueProperty.Name;
             }
@@ -199,7 +202,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
 
         if (control is TrendViewer)
         {
-            if (propertyName == XmlProperties.MaximumValue)
+            if (propertyName == ConverterTagConstants.MaxValueProperty)
             {
                 return TrendViewer.ValueScaleMinimumProperty.Name;
             }
@@ -208,12 +211,12 @@ public class DynamicsPropertyConverterBase : ConverterBase
         }
 
         // bar graph
-        if (propertyName == XmlProperties.MaximumValue)
+        if (propertyName == ConverterTagConstants.MaxValueProperty)
         {
-            return LinearMeter.MinValueProperty.Name;
+            return LinearMeter.MinimumProperty.Name;
         }
 
-        return LinearMeter.MaxValueProperty.Name;
+        return LinearMeter.MaximumProperty.Name;
     }
 
     protected override ConverterManagerDecorator ConstructManagerDecorator(ConverterManagerDecorator decorator)
@@ -227,7 +230,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
 
     private static IExpressionConverter GetExpressionConverter(DependencyObject dependencyObject, DependencyProperty dependencyProperty)
     {
-        var binder = DesignTimePropertyBinderFactory.GetPropertyBinder(dependencyObject) as IPropertyBinderWpf;
+        var binder = Core.Api.Service.ServiceContainerCF.GetServiceSafe<IPropertyBinderFactory>()?.GetPropertyBinder(dependencyObject) as IPropertyBinderWpf;
         var bindingExpression = binder?.GetBinding(dependencyObject, dependencyProperty) as BindingExpression;
         var binding = bindingExpression?.ParentBinding;
         return binding?.Converter as IExpressionConverter;
@@ -259,7 +262,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
     private string LogMessageEnrichHandler(string importedElementName)
     {
         var parentAttribute = (ElementConverterAttribute)ParentConverter.ParentConverter.GetType().GetCustomAttributes(typeof(ElementConverterAttribute), false).First();
-        var translatedPropertyName = UnconvertedDynamicTranslator.GetTranslation(PropertyName, parentAttribute.ConvertedElementName);
+        var translatedPropertyName = UnconvertedDynamicTranslator.GetTranslation(PropertyName, parentAttribute.FilterString);
 
         return String.Format("{0}{1}{2}", importedElementName, ConversionLogMessageConstants.Delimiter, String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.DynamicProperty, translatedPropertyName));
     }
@@ -303,7 +306,7 @@ public class DynamicsPropertyConverterBase : ConverterBase
             return null;
         }
 
-        var tag = GetDataConnectionString(XmlProperties.PropertyName);
+        var tag = GetDataConnectionString(ConverterTagConstants.PropertyName);
         screenModuleAsIScriptOwner.ScriptText = GenerateBlockSignalsScript(screenModule, screenModuleAsIScriptOwner, tag, out var methodName);
 
         var global = ConversionHelper.GetTagWithGlobalDataItemProperties(tag.Substring(11));

@@ -112,6 +112,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             AddAction(actionObject, conditionAction);
         }
 
+        public void CreateAndAddAction(object actionObject, string eventName, Peldevio.ApplicationFramework.Tools.Action.ActionMethodInfo actionMethodInfo)
+        {
+            actionMethodInfo.EventName = eventName;
+            AddAction(actionObject, new Peldevio.ApplicationFramework.Tools.Action.Action(actionMethodInfo));
+        }
+
         private static IActionService ActionService => ServiceContainerCF.GetService<IActionService>();
 
         /// <summary>

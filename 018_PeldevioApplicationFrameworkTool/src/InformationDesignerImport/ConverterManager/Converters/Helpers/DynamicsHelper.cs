@@ -10,6 +10,8 @@ using System.Windows;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers
 {
+    using TrendViewer = Peldevio.ApplicationFramework.Controls.Trend.TrendViewer;
+
     public static class DynamicsHelper
     {
         private const string _defaultQuote = "#-*";
@@ -124,7 +126,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // Visibility="{Binding [Tag1].[Signals].[Value], Converter={DynamicBlockStatusSignalsConverter}, ConverterParameter={[ConverterMeta FromSignal=all,ConverterType=FromSignal,ConverterNegation=False;
             // [CWStatus].[Screen1],ConverterType=Screen,ConverterNegation=False;
             // [CWStatus].[Screen2],ConverterType=Screen,ConverterNegation=False]}, ConverterCulture={x:Static Globalization:Translatable.DefaultCulture}, Mode=OneWay}"
-            return "<Binding Path=\"[" + tag + "].[" + Texts.SIGNALS + "]." + DataActionTypes.Value + "\" Converter=\"{DynamicBlockStatusSignalsConverter}\" ConverterParameter=\"{[ConverterMeta " +
+            return "<Binding Path=\"[" + tag + "].[" + BlockSignalPathNames.SIGNALS + "]." + DataActionTypes.Value + "\" Converter=\"{DynamicBlockStatusSignalsConverter}\" ConverterParameter=\"{[ConverterMeta " +
                 $"{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_FromSignal}=all,{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_ConverterType}=FromSignal,{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_ConverterNegation}=False; " +
                 $"[CWStatus].[{onScreen}],{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_ConverterType}=Screen,{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_ConverterNegation}=False;" +
                 $"[CWStatus].[{offScreen}],{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_ConverterType}=Screen,{IGTMigrationConstants.DynamicBlockStatusSignalsConverter_ConverterNegation}=False]}}\" " +
@@ -137,7 +139,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// </summary>
         public static string GenerateAnalogBlockSignalsScript(string tag, string helperMethodName)
         {
-            return string.Format(IGTMigrationConstants.ComplexFormularHelperPlaceholder_A, helperMethodName) + "[" + tag +  "].[" + Texts.SIGNALS + "]." + DataActionTypes.Value + IGTMigrationConstants.ComplexFormularHelperPlaceholderB;
+            return string.Format(IGTMigrationConstants.ComplexFormularHelperPlaceholder_A, helperMethodName) + "[" + tag +  "].[" + BlockSignalPathNames.SIGNALS + "]." + DataActionTypes.Value + IGTMigrationConstants.ComplexFormularHelperPlaceholderB;
         }
 
         /// <summary>

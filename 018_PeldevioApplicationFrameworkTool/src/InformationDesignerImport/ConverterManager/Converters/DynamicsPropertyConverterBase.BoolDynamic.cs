@@ -1,0 +1,42 @@
+using System.Windows;
+using System.Windows.Data;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.Converters;
+using Peldevio.ApplicationFramework.Common.Dynamics;
+using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
+using Peldevio.ApplicationFramework.Interfaces;
+
+namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters;
+
+public partial class DynamicsPropertyConverterBase
+{
+    /// <summary>
+    /// Binds a bool property of the control to the dynamic's tag through a bool converter that reads
+    /// <paramref name="trueValue"/> as true (so 0 shows one of two alternating elements and 1 the other).
+    /// </summary>
+    protected void SetupBoolDynamic(DependencyObject control, DependencyProperty dependencyProperty, int trueValue)
+    {
+        BindToDynamicTag(control, dependencyProperty, new BoolDynamicsConverter { TrueValue = trueValue });
+    }
+
+    /// <summary>
+    /// Binds the property to the dynamic's tag through the expression (added once per expression
+    /// string): the tag value goes through the expression into the property, which holds
+    /// <paramref name="defaultValue"/> until the tag gives one.
+    /// </summary>
+    protected void SetupDynamicWithExpression<T>(FrameworkElement control, DependencyProperty dependencyProperty, string guid, string expressionString, string description, T defaultValue)
+    {
+        var expression = AddExpressionWithUniqueExpressionString(guid, expressionString, description);
+
+        control.SetValue(dependencyProperty, defaultValue);
+        BindToDynamicTag(control, dependencyProperty, new VariantValueConverter());
+        BindExpression(control, dependencyProperty, expression.Name);
+    }
+
+    private void BindToDynamicTag(DependencyObject control, DependencyProperty dependencyProperty, IValueConverter converter)
+    {
+        var source = DataItemBindingSourceDescription.Create(GetDataConnectionString(ConverterTagConstants.PropertyName));
+        var binder = ServiceContainerCF.GetServiceSafe<IPropertyBinderFactory>()?.GetPropertyBinder(control) as IPropertyBinderWpf;
+        binder?.BindToDataItem(control, dependencyProperty, source.Name, converter);
+    }
+}
