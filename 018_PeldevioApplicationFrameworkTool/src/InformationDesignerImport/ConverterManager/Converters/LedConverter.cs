@@ -4,11 +4,14 @@ using System.Windows;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Controls.Blink;
+using Peldevio.ApplicationFramework.Controls.Dynamics;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {
+    using Symbol = Peldevio.ApplicationFramework.Controls.Symbol.Symbol;
+
     [ElementConverter("LED")]
     public class LedConverter : DynamicsPropertyConverterBase
     {

@@ -4,6 +4,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     using System.Windows;
     using Common.Dynamics;
     using Controls;
+    using Peldevio.ApplicationFramework.Controls.Dynamics;
+    using Peldevio.ApplicationFramework.Controls.OpcClient.Bindings;
+    using Label = Peldevio.ApplicationFramework.Controls.Label;
 
     [ElementConverter("GrLibText")]
     public class LibTextConverter : StaticTextConverter
