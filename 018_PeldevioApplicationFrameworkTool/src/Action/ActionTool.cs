@@ -9,7 +9,6 @@ using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Localization;
 using Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference;
-using Peldevio.ApplicationFramework.Tools.Project;
 using Peldevio.ApplicationFramework.Tools.Report.CrossReference;
 using Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign;
 using Peldevio.ApplicationFramework.Tools.TypeList;
@@ -41,12 +40,12 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 
 			// Each rebinder is added only when the rebinder service is first created, so
 			// registering here does not force that service into existence.
-			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new CrossReference.Rebinder.ActionCrossReferenceRebinder()));
-			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new CrossReference.Rebinder.ScreenAliasInstanceCrossReferenceRebinder()));
-			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new CrossReference.Rebinder.DatabaseServiceCrossReferenceRebinder()));
+			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new Tools.CrossReference.Rebinder.ActionCrossReferenceRebinder()));
+			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new Tools.CrossReference.Rebinder.ScreenAliasInstanceCrossReferenceRebinder()));
+			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new Tools.CrossReference.Rebinder.DatabaseServiceCrossReferenceRebinder()));
 			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new LanguageActionCrossReferenceRebinder()));
 			InterceptLazyServiceCreated<ICrossReferenceRebinderService>((ICrossReferenceRebinderService service) => service.AddRebinder(new ReportCrossReferenceRebinder()));
-			InterceptLazyServiceCreated<IExtenderProviderTypeService>((IExtenderProviderTypeService service) => service.AddExtenderProviderType(typeof(ActionLinkExtender)));
+			InterceptLazyServiceCreated<Core.Component.Engine.Design.IExtenderProviderTypeService>((Core.Component.Engine.Design.IExtenderProviderTypeService service) => service.AddExtenderProviderType(typeof(ActionLinkExtender)));
 		}
 
         protected override void Init()
