@@ -64,8 +64,9 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         {
             // The provider is looked up by the project settings' display name, so that name must
             // match a registered provider name.
-            var currentProviderName = ProjectManager.Value.Project.StorageProviderSettings.DisplayName;
-            return m_StorageService.Value.CreateProviderSettings(currentProviderName) as ILocallyHostedStorageProviderSettings;
+            var project = ProjectManager.Value.Project;
+            var currentProviderName = project.StorageProviderSettings.DisplayName;
+            return m_StorageService.Value.CreateProviderSettings(currentProviderName, project.CurrentTargetPlatform, project.CurrentTargetPlatformVersion) as ILocallyHostedStorageProviderSettings;
         }
 
         public override IEnumerable<string> GetTableNames3xDT(string databasePath)

@@ -1,5 +1,6 @@
 using log4net;
 using Peldevio.ApplicationFramework.Common.Extensions;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -12,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IStorageService = Core.Api.Utilities.ILazy<Peldevio.ApplicationFramework.Storage.Common.IStorageService>;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.Database
 {
@@ -60,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
                 return false;
             }
 
-            var providerSettings = (ILocallyHostedStorageProviderSettings)StorageService.Value.CreateProviderSettings("MSSQL");
+            var providerSettings = (ILocallyHostedStorageProviderSettings)StorageService.Value.CreateProviderSettings("MSSQL", RunTimeTargetHelper.Platform, RunTimeTargetHelper.Version);
             providerSettings.RootDirectory = System.IO.Path.GetDirectoryName(databasePath);
             // The storage name is the file name without extension, with the containing folder as
             // root directory.

@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
         private void btnBrowse_Click(object sender, RoutedEventArgs e)
         {
             // The data source name doubles as the project item name of its controller.
-            var projectSettings = new ChangeDriversHelper().GetControllerRootDesigner(DataSourceContainer.Name).GetProjectSettings(DataSourceContainer, Terminal);
+            var projectSettings = new ChangeDriversHelper().GetControllerRootDesigner(DataSourceContainer.Name).ShowControllerSelection(DataSourceContainer, Terminal);
             // A null or driver-less result returns early, so an earlier choice and its settings
             // stay in place.
             if (projectSettings == null || projectSettings.Drivers.Count == 0) return;

@@ -89,11 +89,11 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
                 // The root designer is looked up by container name for each row, so names must
                 // match the registered controllers.
                 var controllerRootDesigner = controllerRootDesignerContainer.GetControllerRootDesigner(dcItem.DataSourceContainer.Name);
-                var oldProjectSettings = controllerRootDesigner.GetControllerSettings(dcItem.DataSourceContainer);
+                var oldProjectSettings = controllerRootDesigner.GetControllerSettings(dcItem.DataSourceContainer, null);
 
                 // Drivers are replaced one container at a time; an exception here leaves earlier
                 // containers already changed.
-                controllerRootDesigner.SubstituteDriverByOtherDriver(oldProjectSettings, dcItem.NewProjectSettings, dcItem.DataSourceContainer);
+                controllerRootDesigner.ApplyControllerSettings(oldProjectSettings, dcItem.NewProjectSettings, dcItem.DataSourceContainer);
             }
 
             // base.OnOK runs only after all substitutions, so its result reflects a completed

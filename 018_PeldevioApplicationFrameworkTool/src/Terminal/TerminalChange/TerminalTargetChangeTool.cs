@@ -1,5 +1,7 @@
 using System.ComponentModel.Composition;
 using Core.Api.Tools;
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Controls.Dynamics;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Tools.Event;
@@ -16,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
     {        
         protected override void Init()
         {
-            Name = dgcl.LoggingConstants.LoggingService;
+            Name = Common.Interface.LoggingConstants.LoggingService;
             base.Init();
         }
 
@@ -24,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
         {
             // The terminal target change service is created and registered here, once per tool
             // instance.
-            RegisterService<ITerminalTargetChangeService>(new TerminalTargetChangeService());
+            RegisterService<ITerminalTargetChangeService>(new TerminalTargetChangeService(ServiceContainerCF.GetServiceLazy<IPropertyBinderFactory>(), ServiceContainerCF.GetServiceLazy<IEventMapperService>(), new System.Lazy<IDynamicsSupportHelperIde>(() => new DynamicsSupportHelperIde()), new System.Lazy<IDynamicsBinderFactory>(() => new DynamicsBinderFactory()), ServiceContainerCF.GetServiceLazy<global::Peldevio.ApplicationFramework.Storage.Common.IStorageService>(), ServiceContainerCF.GetServiceLazy<IProjectManager>(), ServiceContainerCF.GetServiceLazy<IMessageBoxServiceIde>(), ServiceContainerCF.GetServiceLazy<IProjectItemFinder>(), ServiceContainerCF.GetServiceLazy<IFastLoggingFeatureLogicService>(), ServiceContainerCF.GetServiceLazy<ISystemGenerationService>(), ServiceContainerCF.GetServiceLazy<ILegacyActionService>()));
         }
     }
 }

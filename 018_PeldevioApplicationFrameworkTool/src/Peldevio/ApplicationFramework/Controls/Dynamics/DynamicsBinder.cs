@@ -66,6 +66,26 @@ namespace Peldevio.ApplicationFramework.Controls.Dynamics
             binder.BindToDataItem(FrameworkElement, DependencyProperty, Source.Name, Converter);
         }
 
+        public bool HasDynamics { get { return BindingOperations.IsDataBound(FrameworkElement, DependencyProperty); } }
+
+        /// <summary>
+        /// Removes the tag binding. Without clearValue the value shown at that moment stays as the
+        /// property's own value.
+        /// </summary>
+        public void Clear(bool clearValue)
+        {
+            var value = FrameworkElement.GetValue(DependencyProperty);
+            BindingOperations.ClearBinding(FrameworkElement, DependencyProperty);
+            if (clearValue)
+            {
+                FrameworkElement.ClearValue(DependencyProperty);
+            }
+            else
+            {
+                FrameworkElement.SetValue(DependencyProperty, value);
+            }
+        }
+
         public static void Apply<T>(IEnumerable<T> binders) where T : DynamicsBinder
         {
             foreach (var binder in binders)

@@ -8,5 +8,16 @@ namespace Peldevio.ApplicationFramework.Controls.Dynamics
     public interface IDynamicsBinder
     {
         IValueConverter Converter { get; set; }
+
+        /// <summary>
+        /// True while the property is bound to a tag.
+        /// </summary>
+        bool HasDynamics { get; }
+
+        /// <summary>
+        /// Removes the tag binding; with clearValue the property goes back to its default, else it
+        /// keeps the value it shows.
+        /// </summary>
+        void Clear(bool clearValue);
     }
 }

@@ -9,5 +9,7 @@ namespace Peldevio.ApplicationFramework.Common.Interface
         public const string ArgumentEmptyString = "The value cannot be null or an empty string";
         // The system settings tool's name (018 SystemSettingsToolIde); no code shows a value, so the member's own name.
         public const string SystemSettingsService = "SystemSettingsService";
+        // The terminal target change tool's name (018 TerminalTargetChangeTool); no code shows a value, so the member's own name.
+        public const string LoggingService = "LoggingService";
     }
 }
