@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the pre-2.20 design-time database conversion names; looked up like the other TextsIde files.
+    ///   The texts the pre-2.20 design-time database conversion and the chart action editor name; looked up like the other TextsIde files.
     /// </summary>
     public partial class TextsIde {
         
@@ -39,6 +39,12 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
         public static string DatabaseNeedsToBeRenamed {
             get {
                 return ResourceManager.GetString("DatabaseNeedsToBeRenamed", resourceCulture);
+            }
+        }
+        
+        public static string SelectChartText {
+            get {
+                return ResourceManager.GetString("SelectChartText", resourceCulture);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         {
             get
             {
-                return typeof(Controls.NavigationControls.Carousel.ScreenCarousel);
+                return typeof(global::Peldevio.ApplicationFramework.Controls.NavigationControls.Carousel.ScreenCarousel);
             }
         }
 

@@ -125,7 +125,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         {
             get
             {
-                return typeof(Controls.Trend.TrendViewer);
+                return typeof(global::Peldevio.ApplicationFramework.Controls.Trend.TrendViewer);
             }
         }
 
