@@ -25,6 +25,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The port is used for digital input and output; its mode is not set.
         /// </summary>
-        PortInOut = 7
+        PortInOut = 7,
+
+        // Modes the older project's port settings name (OldSystemSettingsImporter); values chosen here.
+        /// <summary>
+        /// The port's mode is the first one the target terminal lists for it.
+        /// </summary>
+        InterfaceType = 8,
+        RS485RtsControl = 9,
+        RS485FullDuplex = 10
     }
 }

@@ -26,5 +26,11 @@ namespace Peldevio.ApplicationFramework.Tools
             public const string Name = nameof(Name);
             public const string ModifiedName = nameof(ModifiedName);
         }
+
+        /// <summary>
+        /// The highest serial (COM) port number a system requirement may name, the bound the
+        /// system requirement dialog checks serial port numbers against (1 to 256).
+        /// </summary>
+        public const int MaxNumberOfPorts = 256;
     }
 }

@@ -9,5 +9,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.SNTP
         bool IsEnabled { get; set; }
 
         string ServerName { get; set; }
+
+        /// <summary>
+        /// Minutes between two synchronizations.
+        /// </summary>
+        int UpdateInterval { get; set; }
     }
 }

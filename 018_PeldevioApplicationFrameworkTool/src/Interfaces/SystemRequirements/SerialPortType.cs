@@ -16,5 +16,10 @@ namespace Peldevio.ApplicationFramework.Interfaces.SystemRequirements
         SmartCard = 5,
         Rs232Left = 6,
         Rs232Right = 7,
+
+        // RS-485 with RTS control and full duplex, which the old project settings import maps
+        // to; explicit values chosen here.
+        Rs485Rts = 8,
+        Rs485Fd = 9,
     }
 }

@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // Copied into a set so the duplicate check is a lookup, and later changes to the
             // caller's sequence do not affect it.
             this.existingPorts = new HashSet<int>(existingPorts);
-            addCommand = new RelayCommand(OnAddCommand, IsAddEnabled);
+            addCommand = new Peldevio.ApplicationFramework.Tools.Utilities.RelayCommand(OnAddCommand, IsAddEnabled);
         }
 
         public string PortNumberText

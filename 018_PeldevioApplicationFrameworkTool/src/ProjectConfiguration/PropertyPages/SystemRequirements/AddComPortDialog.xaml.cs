@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     {
       var viewModel = new AddComPortDialogViewModel(usedPorts);
 
-      viewModel.RequestClose += OnRequestClose;
+      viewModel.AddSucceeded += OnRequestClose;
 
       // Yes this is distasteful.
       // Assign the data context from the code behind to allow DI in the ViewModel.

@@ -11,6 +11,7 @@ using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
 using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.ComPorts;
+using CommunicationPortUsage;
 
 namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages.SystemRequirements
 {
@@ -46,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
       // SNTP
       var sntpSystemConfiguration = m_ProjectItemFinder.Value.GetProjectItems(typeof(ISntpClientRootComponent)).First()?.ContainedObject as ISntpClientRootComponent;
       AddSystemRequirementIfNotPresent(SystemSetting.SntpTimeSynchronization);
-      m_SettingsViewModelAppender.AppendNtpEnabled(sntpSystemConfiguration.IsEnabled);
+      m_SettingsViewModelAppender.AppendBoolSystemRequirement(sntpSystemConfiguration.IsEnabled);
       if (sntpSystemConfiguration.IsEnabled)
       {
         // System Requirements - SNTP Server Name and Update Interval
@@ -55,13 +56,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         // regard to case, so a default name adds no explicit setting.
         if (!string.Equals(sntpSystemConfiguration.ServerName, SntpSystemRequirementInitializer.DefaultServerName, StringComparison.OrdinalIgnoreCase))
         {
-          m_SettingsViewModelAppender.AppendNtpHost(sntpSystemConfiguration.ServerName);
+          m_SettingsViewModelAppender.AppendStringSystemRequirement(sntpSystemConfiguration.ServerName);
         }
         AddSystemRequirementIfNotPresent(SystemSetting.SntpTimeUpdateInterval);
         // The interval is appended only when it differs from the default number of minutes.
         if (sntpSystemConfiguration.UpdateInterval != SntpSystemRequirementInitializer.DefaultIntervalInMinutes)
         {
-          m_SettingsViewModelAppender.AppendNtpUpdateInterval(sntpSystemConfiguration.UpdateInterval);
+          m_SettingsViewModelAppender.AppendIntegerSystemRequirement(sntpSystemConfiguration.UpdateInterval);
         }
       }
     }
@@ -104,7 +105,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         m_SystemRequirements.Remove(systemRequirementToRemove);
       }
 
-      m_SettingsViewModelAppender.AppendSerialPort(port, ConvertPortMode(portMode.Value));
+      m_SettingsViewModelAppender.AppendSerialPortSystemRequirements(port, ConvertPortMode(portMode.Value));
     }
 
     /// <summary>
@@ -130,7 +131,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         {
           return null;
         }
-        portMode = ComPortHelper.ConvertPortModeStringToPortModeEnum(interfaceType);
+        portMode = new ComPortHelper().ConvertPortModeStringToPortModeEnum(interfaceType);
       }
       // The converted string may itself yield InterfaceType, which ConvertPortMode cannot map, so
       // it is treated as unresolved.
@@ -180,9 +181,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
       switch (portMode)
       {
         case PortMode.RS232:
-          return SerialPortType.Rs232;
-        case PortMode.RS485:
-          return SerialPortType.Rs485;
+          return SerialPortType.RS232;
+        case PortMode.Rs485:
+          return SerialPortType.RS485;
         case PortMode.RS485RtsControl:
           return SerialPortType.Rs485Rts;
         case PortMode.RS485FullDuplex:
@@ -190,6 +191,42 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         default:
           throw new AssertException($"Unsupported com port mode: {portMode}");
       }
+    }
+
+    /// <summary>
+    /// The settings besides SNTP: the backlight, then every serial port the project sets a mode
+    /// for that a controller uses (or all of them, where all serial ports must be reserved).
+    /// </summary>
+    public void ImportAdditionalSettings()
+    {
+      ImportBacklight();
+
+      var comPortModes = m_ProjectManager.Value.Project.ComPortModes;
+      if (comPortModes == null)
+      {
+        return;
+      }
+
+      var usedPorts = GetUsedPortsOnController();
+      var reserveAllPorts = m_SerialPortReservationService.Value.RequiresAllSerialPortsReservation();
+      var comPortHelper = new ComPortHelper();
+      foreach (var serialPort in comPortModes.Keys.ToArray())
+      {
+        var port = comPortHelper.ConvertFromComPortEnumToComPortIndex(serialPort);
+        if (reserveAllPorts || usedPorts.Contains(port))
+        {
+          ImportSerialPort(port, serialPort);
+        }
+      }
+    }
+
+    /// <summary>
+    /// The old settings now stand in the system requirements, so the project no longer counts as
+    /// converted, which is what shows the page's import.
+    /// </summary>
+    public void FinishImport()
+    {
+      m_ProjectManager.Value.Project.IsConvertedFrom2x = false;
     }
   }
 }

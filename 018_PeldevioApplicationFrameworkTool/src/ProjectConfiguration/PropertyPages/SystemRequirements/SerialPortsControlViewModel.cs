@@ -47,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // and store as Value.
             _availableSerialPortTypes = Enum.GetValues(typeof(SerialPortType)).Cast<SerialPortType>().Select(t => t.ToText()).ToArray();
             _dynamicComPorts = new ObservableCollection<DynamicComPortViewModel>();
-            _addComPortCommand = new RelayCommand(CreateAddComPortDialog, () => true);
+            _addComPortCommand = new Peldevio.ApplicationFramework.Tools.Utilities.RelayCommand(CreateAddComPortDialog, () => true);
             // No can-execute delegate is supplied.
             _removeComPortCommand = new AutoDelegateCommand<DynamicComPortViewModel>(RemoveDynamicComPort, null);
         }
@@ -317,7 +317,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // Taken ids come from both the requirements and the dynamic rows. A row that is
             // switched off has no requirement but still holds its number, so the dialog must not
             // offer it again.
-            var addComPort = new AddComPortDialog(new HashSet<int>(SystemRequirements.OfType<SerialPortSystemRequirement>().Select(systemRequirement => systemRequirement.SerialPortNumber).Concat(DynamicComPorts.Select(comPort => comPort.ComIdentifier)))) {
+            var addComPort = new AddComPortDialog(new HashSet<int>(SystemRequirements.OfType<SerialPortSystemRequirement>().Select(systemRequirement => systemRequirement.SerialPortNumber).Concat(DynamicComPorts.Select(comPort => comPort.PortNumber)))) {
                 Owner = Application.Current.MainWindow
             };
             var ret = addComPort.ShowDialog();
@@ -328,7 +328,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return;
             }
 
-            var comId = ((AddComPortDialogViewModel)addComPort.DataContext).SelectedComPortNo;
+            var comId = ((AddComPortDialogViewModel)addComPort.DataContext).PortNumber;
             var systemReq = new SerialPortSystemRequirement(comId) { SerialPortTypeValue = SerialPortType.RS232 };
             SystemRequirements.Add(systemReq);
 
@@ -336,7 +336,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // to add a requirement for comId, which was already added above.
             var comPort = new DynamicComPortViewModel(comId) { IsActivated = true };
             DynamicComPorts.Add(comPort);
-            comPort.PropertyChanged += OnDynamicComPortChanged;
+            ((INotifyPropertyChanged)comPort).PropertyChanged += OnDynamicComPortChanged;
         }
 
         private void RemoveDynamicComPort(DynamicComPortViewModel comPort)
@@ -346,11 +346,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return;
             }
             // Unsubscribe first, so the removed row can no longer add or remove requirements.
-            comPort.PropertyChanged -= OnDynamicComPortChanged;
+            ((INotifyPropertyChanged)comPort).PropertyChanged -= OnDynamicComPortChanged;
             DynamicComPorts.Remove(comPort);
 
             // A switched-off row has no requirement, so none may be found here.
-            var systemReq = FindComPort(comPort.ComIdentifier);
+            var systemReq = FindComPort(comPort.PortNumber);
             if (systemReq != null)
             {
                 SystemRequirements.Remove(systemReq);
@@ -370,9 +370,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             {
                 if (comPort.IsActivated)
                 {
-                    if (FindComPort(comPort.ComIdentifier) == null)
+                    if (FindComPort(comPort.PortNumber) == null)
                     {
-                        var systemReq = new SerialPortSystemRequirement(comPort.ComIdentifier)
+                        var systemReq = new SerialPortSystemRequirement(comPort.PortNumber)
                         {
                             SerialPortTypeValue = SerialPortType.RS232
                         };
@@ -381,7 +381,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 }
                 else
                 {
-                    var systemReq = FindComPort(comPort.ComIdentifier);
+                    var systemReq = FindComPort(comPort.PortNumber);
                     if (systemReq != null)
                     {
                         SystemRequirements.Remove(systemReq);
@@ -390,7 +390,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             }
             else if (e.PropertyName == nameof(DynamicComPortViewModel.SelectedType))
             {
-                var systemReq = FindComPort(comPort.ComIdentifier);
+                var systemReq = FindComPort(comPort.PortNumber);
                 if (systemReq != null)
                 {
                     systemReq.Value = comPort.SelectedType;
@@ -492,7 +492,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                     SelectedType = systemReq.Value
                 };
                 DynamicComPorts.Add(comPort);
-                comPort.PropertyChanged += OnDynamicComPortChanged;
+                ((INotifyPropertyChanged)comPort).PropertyChanged += OnDynamicComPortChanged;
             }
 
             FirePropertyChanged(nameof(Com1Activate));

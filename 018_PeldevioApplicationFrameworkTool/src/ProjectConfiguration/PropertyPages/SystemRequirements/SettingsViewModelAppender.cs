@@ -243,5 +243,24 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             AppendDisplayTimeoutSystemRequirement(systemRequirements.PowerSavingDisplayTimeout);
             AppendPowerSavingDisplaySystemRequirement(systemRequirements.PowerSavingDisplay);
         }
+
+        /// <summary>
+        /// Whether the backlight is kept on (the old project's setting), as its own requirement.
+        /// </summary>
+        public void AppendBacklightOption(bool value)
+        {
+            _systemRequirements.Add(new BoolSystemRequirement(SystemSetting.BacklightOption)
+                                        {
+                                            BoolValue = value
+                                        });
+        }
+
+        public void AppendBacklightBrightness(int value)
+        {
+            _systemRequirements.Add(new IntegerSystemRequirement(SystemSetting.BacklightBrightness)
+                                        {
+                                            IntegerValue = value
+                                        });
+        }
     }
 }

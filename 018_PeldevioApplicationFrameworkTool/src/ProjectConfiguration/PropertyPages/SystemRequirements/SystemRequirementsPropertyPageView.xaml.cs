@@ -28,13 +28,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             {
                 // The error messages are refreshed before HasErrors is read, so the check sees the
                 // current input.
-                model.UpdateErrorMessage();
+                model.NotifySaveCompleted();
 
                 if (!model.HasErrors)
                 {
                     // Values are written to the model only when there are no errors, so invalid
                     // input never reaches it.
-                    model.SetTagProperties();
+                    model.OnSave();
                     return true;
                 }
             }
@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             if (this.DataContext is SystemRequirementsPropertyPageViewModel viewModel)
             {
                 // Applies the view model before the base Apply.
-                viewModel.DoApply();
+                viewModel.NotifySaveCompleted();
             }
 
             base.Apply();
