@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.Tag
             // Only controllers with the TestTags data source are checked. One item with an invalid
             // browse name is enough to make validation fail.
             var testTags = _opcClientService.Value.Controllers
-                .Where(x => x.DataSourceType == DataSourceType.TestTags)
+                .Where(x => x.DataSourceType == DataSourceType.Simulator)
                 .SelectMany(x => ((IControllerBase)x).DataItemBases)
                 .OfType<IDataItem>()
                 .Select(x => HasInvalidBrowseName(x))

@@ -5,6 +5,7 @@ using System.Windows;
 
 using Core.Component.Api.Design;
 
+using Peldevio.ApplicationFramework.Controls.Commands;
 using Peldevio.ApplicationFramework.Controls.Screen.Bindings;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Screen.Bindings;

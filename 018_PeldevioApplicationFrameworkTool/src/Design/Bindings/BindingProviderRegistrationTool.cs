@@ -8,6 +8,7 @@ using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Tools.Screen.Bindings;
+using Peldevio.ApplicationFramework.Tools.Bindings;
 
 namespace Peldevio.ApplicationFramework.Tools.Design.Bindings
 {

@@ -191,7 +191,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 var text = (string)e.DataObject.GetData(typeof(string));
                 // Only text that TimeSpan can parse may be pasted; anything that is not a string
                 // is rejected below.
-                if (!TimeSpan.TryParse(text, out _))
+                if (!TimeSpan.TryParse(text, out TimeSpan _))
                 {
                     // cancel if can't parse timespan
                     e.CancelCommand();
