@@ -62,5 +62,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         CanOpenGenericDriver = GenericDriver + 1,
         // The data source whose drivers carry third-party licences the driver licence service keeps (own value, after the others).
         IndustrialXD = CanOpenGenericDriver + 1,
+        // Names the tag and controller grids compare a controller's type with; no code shows which
+        // connection they are, so each has a value of its own (after the others).
+        Module = IndustrialXD + 1,
+        Unit = Module + 1,
+        LocalController = Unit + 1,
     }
 }

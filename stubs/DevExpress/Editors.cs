@@ -88,6 +88,8 @@ namespace DevExpress.XtraEditors.Controls
 		public LookUpColumnInfo( string fieldName, int width ) : this( fieldName ) { Width = width; }
 		public LookUpColumnInfo( string fieldName, string caption, int width, FormatType formatType, string formatString, bool visible, HorzAlignment alignment )
 			: this( fieldName, caption, width ) { Visible = visible; }
+		public LookUpColumnInfo( string fieldName, string caption, int width, FormatType formatType, string formatString, bool visible, HorzAlignment alignment, DevExpress.Data.ColumnSortOrder sortOrder )
+			: this( fieldName, caption, width, formatType, formatString, visible, alignment ) { }
 		public string FieldName { get; set; }
 		public string Caption { get; set; }
 		public int Width { get; set; }
@@ -374,6 +376,14 @@ namespace DevExpress.XtraEditors.Repository
 		public int DropDownRows { get; set; } = 7;
 	}
 
+	public class RepositoryItemGridLookUpEdit : RepositoryItemLookUpEditBase
+	{
+	}
+
+	public class RepositoryItemSearchLookUpEdit : RepositoryItemGridLookUpEdit
+	{
+	}
+
 	public class RepositoryItemMemoEdit : RepositoryItemTextEdit
 	{
 		public bool WordWrap { get; set; } = true;
@@ -421,7 +431,10 @@ namespace DevExpress.XtraEditors
 	/// <summary>A text editor with buttons; the callers read its text.</summary>
 	public class ButtonEdit : TextEdit { }
 
-	public class SimpleButton : Button { }
+	public class SimpleButton : Button
+	{
+		public string ToolTip { get; set; }
+	}
 
 	public class LabelControl : Label
 	{

@@ -155,17 +155,36 @@ namespace DevExpress.XtraBars
 		protected override void Dispose( bool disposing ) { if( disposing ) Menu.Dispose(); base.Dispose( disposing ); }
 	}
 
-	public class PopupMenu : Component
+	/// <summary>A link of a bar item placed in a popup menu.</summary>
+	public class BarItemLink
+	{
+		public BarItemLink( BarItem item ) { Item = item; }
+		public BarItem Item { get; }
+	}
+
+	public class BarItemLinkCollection : List<BarItemLink>
+	{
+		public BarItemLink Add( BarItem item ) { var link = new BarItemLink( item ); Add( link ); return link; }
+		public BarItemLink Insert( int index, BarItem item ) { var link = new BarItemLink( item ); Insert( index, link ); return link; }
+	}
+
+	public class PopupMenuBase : Component
+	{
+		public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
+		public BarItemLink AddItem( BarItem item ) => ItemLinks.Add( item );
+		public void BeginUpdate() { }
+		public void EndUpdate() { }
+	}
+
+	public class PopupMenu : PopupMenuBase
 	{
 		public PopupMenu() { }
 		public PopupMenu( BarManager manager ) { Manager = manager; }
 		public BarManager Manager { get; set; }
-		public List<BarItem> ItemLinks { get; } = new List<BarItem>();
-		public void AddItem( BarItem item ) => ItemLinks.Add( item );
 		public void ShowPopup( Point screenPoint )
 		{
 			var strip = new ContextMenuStrip();
-			foreach( var item in ItemLinks ) strip.Items.Add( new ToolStripMenuItem( item.Caption, item.Glyph, ( s, e ) => item.PerformClick() ) { Enabled = item.Enabled } );
+			foreach( var item in ItemLinks.Select( l => l.Item ) ) strip.Items.Add( new ToolStripMenuItem( item.Caption, item.Glyph, ( s, e ) => item.PerformClick() ) { Enabled = item.Enabled } );
 			strip.Show( screenPoint );
 		}
 	}

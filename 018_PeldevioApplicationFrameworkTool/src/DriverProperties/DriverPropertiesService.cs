@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Brand;
 using Peldevio.ApplicationFramework.Tools.Help;
+using Peldevio.ApplicationFramework.Interop.DataSource;
 
 /// <summary>
 /// Serves the driver properties tool; holds the last shown container so the help and licence
@@ -48,13 +49,13 @@ public class DriverPropertiesService : IDriverPropertiesService, IDisposable
 			return;
 		}
 
-		if (dataSourceContainerObject1.DataSourceType == DataSourceType.RegularOpcClient)
+		if (dataSourceContainerObject1.DataSourceType == DataSourceType.DataSourceOpcClassicInprocess)
 		{
 			this.ShowOpcClientPropertySheet(dataSourceContainerObject1, timeoutInMilliseconds);
 			return;
 		}
 
-		if (dataSourceContainerObject1.DataSourceType == DataSourceType.OpcServerBrowser)
+		if (dataSourceContainerObject1.DataSourceType == DataSourceType.DataSourceOpcUaExternal)
 		{
 			this.ShowSimpleOpcPropertySheet(dataSourceContainerObject1);
 		}
@@ -110,7 +111,7 @@ public class DriverPropertiesService : IDriverPropertiesService, IDisposable
 	{
 		var driverHelpService = ServiceContainerCF.GetService<IDriverHelpService>();
 		// When no driver help service is registered, the help request is ignored.
-		driverHelpService?.ShowDriverHelp(this.dataSourceContainer);
+		driverHelpService?.GetDriverHelp(this.dataSourceContainer);
 	}
 
 	/// <summary>
@@ -125,7 +126,7 @@ public class DriverPropertiesService : IDriverPropertiesService, IDisposable
 	private void ShowSimpleOpcPropertySheet(IDataSourceContainer dataSourceContainer)
 	{
 		// The result of the property sheet service is discarded.
-		var _ = ServiceContainerCF.GetService<IPropertySheetService>().Show(dataSourceContainer);
+		ServiceContainerCF.GetService<IPropertySheetService>().Show(dataSourceContainer);
 	}
 
 	#endregion

@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 		/// OPC Classic and OPC Unified sources always count as loaded; other types rely on the
 		/// container's own IsDriverLoaded flag.
 		/// </summary>
-		public bool IsDriverLoaded => (DataSourceContainer.DataSourceType == DataSourceType.OpcClassic) || (DataSourceContainer.DataSourceType == DataSourceType.OpcUnified) || DataSourceContainer.IsDriverLoaded;
+		public bool IsDriverLoaded => (DataSourceContainer.DataSourceType == DataSourceType.DataSourceOpcClassicExternal) || (DataSourceContainer.DataSourceType == DataSourceType.DataSourceOpcUaExternal) || DataSourceContainer.IsDriverLoaded;
 
 		public void LoadDriverSettings()
 		{
@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         protected override bool AddDataItem(OpcClientManager opcClientManager, IDataItemBase dataItem, string name, string itemID)
         {
             // The item keeps its own Name; the name argument is not passed on.
-            return opcClientManager.EditItem(dataItem, dataItem.Name, itemID);
+            return opcClientManager.AddDataItem(dataItem, dataItem.Name, itemID);
 		}
 
 		internal override IDataItemBase CreateDataItem<T0>()

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // then sorted by name.
             m_children = new System.Lazy<ObservableCollection<StructuredTypeViewModelBase>>(
                 () => new ObservableCollection<StructuredTypeViewModelBase>(types
-                        .Select(x => new StructuredTypeViewModel(x, facade.GetParentChain(x), facade))
+                        .Select(x => new StructuredTypeViewModel(x, facade.GetTypeEntityBasedOnReference(x), facade))
                         .OrderBy(vm => vm.Name)));
         }
 

@@ -25,6 +25,7 @@ using Peldevio.ApplicationFramework.Interfaces.StructuredType;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Resources;
 using Peldevio.ApplicationFramework.Interfaces.StructuredType.Services;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 {
@@ -498,7 +499,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 // Both checks report an invalid name by throwing, and the catch below ends
                 // validation without asking the user anything.
                 DesignerProjectItem.CheckIfNameIsSameAsProjectName(textEdit.Text);
-                ServiceContainerCF.GetService<INameCreationService>().ValidateName(textEdit.Text);
+                ServiceContainerCF.GetService<Peldevio.ApplicationFramework.Interfaces.INameCreationService>().ValidateName(textEdit.Text);
             }
             catch (Exception)
             {

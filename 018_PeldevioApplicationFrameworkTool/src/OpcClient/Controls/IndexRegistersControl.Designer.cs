@@ -177,7 +177,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             if (propertyDescriptor.Name == "DataSourceType")
             {
-                if (controller.DataSourceType == DataSourceType.Internal)
+                if (controller.DataSourceType == DataSourceType.DataSourceOpcClassicInprocess)
                 {
                     AddControllerColumn(controller);
                 }
@@ -195,7 +195,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <param name="controller">the controller const to be added</param>
         protected override void AddControllerColumn(IDataSourceContainer controller)
         {
-            if (controller.DataSourceType != DataSourceType.Internal)
+            if (controller.DataSourceType != DataSourceType.DataSourceOpcClassicInprocess)
             {
                 return;
             }

@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 var children = typeEntity.StructuredChildren
                     .Select(child =>
                     {
-                        var typeReference = m_StructuredTypesViewerFacade.GetTypeReference(child);
+                        var typeReference = m_StructuredTypesViewerFacade.GetTypeEntityBasedOnReference(child);
 
                         return new StructuredTypeViewModel(child,
                             typeReference, structuredTypesViewerFacade);
@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             {
                 result = new[]
                 {
-                    new BaseTypeViewModel(facade, typeEntity.BaseType)
+                    new BaseTypeViewModel(facade, new[] { typeEntity.BaseType })
                 };
             }
 

@@ -44,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // Must run before the event is hooked so the collection exists when the first update
             // arrives.
             InitializeStructuredTypes();
-            this.facade.TypeListUpdated += OnTypesListUpdated;
+            this.facade.TypeListChanged += OnTypesListUpdated;
         }
 
         public ICommand RemoveCommand => this.removeCommand;
@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             // Reads Name here while deletability checks TypeName.
             var typeName = this.SelectedStructuredType.Name;
-            this.facade.RemoveType(typeName);
+            this.facade.Remove(typeName);
         }
 
         public bool CanRemove()
@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 }
 
                 // Whether a type can be removed is decided by the facade, asked anew on each read.
-                return this.facade.CanRemoveType(structuredType.TypeName);
+                return this.facade.IsTypeNotUsed(structuredType.TypeName);
             }
         }
 
@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             if (disposing)
             {
-                this.facade.TypeListUpdated -= OnTypesListUpdated;
+                this.facade.TypeListChanged -= OnTypesListUpdated;
             }
         }
     }

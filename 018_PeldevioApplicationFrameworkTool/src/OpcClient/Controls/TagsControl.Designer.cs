@@ -631,5 +631,59 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         }
         
         #endregion
+
+        private DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit actionRepositoryItemButtonEdit;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn activeColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn arrayScopeColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn arraySizeColumn;
+        private DevExpress.XtraGrid.Views.BandedGrid.GridBand bandArrayOption;
+        private DevExpress.XtraGrid.Views.BandedGrid.GridBand bandDataExchange;
+        private DevExpress.XtraGrid.Views.BandedGrid.GridBand bandDatatypeOption;
+        private DevExpress.XtraGrid.Views.BandedGrid.GridBand bandGeneral;
+        private DevExpress.XtraGrid.Views.BandedGrid.GridBand bandVariableOption;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridCellSelectionView bandedGridView;
+        private System.Windows.Forms.BindingSource bindingSource;
+        private DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit componentRemovedRepositoryItemButtonEdit;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn dataTypeColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn descriptionColumn;
+        private DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit descriptionRepositoryItemLookUpEdit;
+        private Peldevio.ApplicationFramework.Controls.Designer.DesignerViewControl designerViewControl;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn deviceNameColumn;
+        private DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox deviceNameRepositoryItemImageComboBox;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn directionColumn;
+        private DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit enableRetentiveRepositoryItemCheckEdit;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridControl gridControl1;
+        private System.Windows.Forms.GroupBox groupBoxStartupValueActions;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn initialValueColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn intervalColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn localPathColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn nameColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn numberFormatColumn;
+        private System.Windows.Forms.CheckBox onConnectionCheckBox;
+        private System.Windows.Forms.CheckBox onlyConnectedCheckBox;
+        private System.Windows.Forms.CheckBox onlyWhenConnectedCheckBox;
+        private Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress.OpcAliasGridCombobox opcAliasGridCombobox;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn opcItemBrowsePathColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn opcItemEnabledColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn opcItemIdColumn;
+        private DevExpress.XtraEditors.Repository.RepositoryItemTextEdit opcItemIdRepositoryItemTextEdit;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn opcItemIdleDataItemOptionsColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn optionColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn pathColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn remotePathColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn removedComponentColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.Editors.RepositoryItemActionButtonEdit repositoryItemActionButtonEditOpcItemBrowsePath;
+        private Peldevio.ApplicationFramework.Controls.Grid.Editors.RepositoryItemDataExchangeDirectionButtonEdit repositoryItemDataExchangeDirectionButtonEdit;
+        private Peldevio.ApplicationFramework.Controls.Grid.Editors.DataTypePopupEdit repositoryItemDataTypePopupEdit;
+        private DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox repositoryItemDirectionImageComboBox;
+        private Peldevio.ApplicationFramework.Controls.Grid.Editors.RepositoryItemExpressionButtonEdit repositoryItemExpressionButtonEditInterval;
+        private Peldevio.ApplicationFramework.Controls.Grid.Editors.RepositoryItemExpressionButtonEdit repositoryItemExpressionButtonEditLocalPath;
+        private DevExpress.XtraEditors.Repository.RepositoryItemTextEdit repositoryItemTextEditForPathes;
+        private DevExpress.XtraEditors.Repository.RepositoryItemTextEdit repositoryItemTextEditRemotePath;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn retentiveColumn;
+        private DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit retentiveRepositoryItemRetentiveEdit;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn variableDataTypeColumn;
+        private Peldevio.ApplicationFramework.Controls.Grid.PeldevioGridColumn xmlConversionColumn;
+        private DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit xmlConversionRepositoryItemLookUpEdit;
     }
 }

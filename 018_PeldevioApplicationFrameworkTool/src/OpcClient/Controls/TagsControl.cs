@@ -219,7 +219,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             // Only external data sources get their addresses checked. A missing container or any
             // other source type accepts any value.
-            if (dataSource != null && dataSource.DataSourceType == DataSourceType.External)
+            if (dataSource != null && dataSource.DataSourceType == DataSourceType.DataSourceOpcClassicExternal)
             {
                 if (!IsValidAddress(strValue))
                 {
