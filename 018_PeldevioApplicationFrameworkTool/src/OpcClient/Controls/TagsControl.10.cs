@@ -77,7 +77,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
 				// One connection per container, disposed after its browse, so servers are
 				// contacted one after another rather than in parallel.
-				using (OpcUaServerConnection connection = new OpcUaServerConnection(container.UserName, container.Password, securityOptions, nob))
+				using (OpcUaServerConnection connection = new OpcUaServerConnection(container.UserName, container.Password, securityOptions, _messageBoxService))
 				{
 					IOpcUaNodeExtractor extractor = new OpcFoundationUaNodeExtractor(connection, container.Name, container.ID, false);
 					// ConnectAsync stays outside the try, so DisconnectAsync runs only after a
@@ -88,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 						// ConfigureAwait(true) resumes on the UI context, which the designer
 						// control needs afterwards.
 						NodeExtractionResult<LazyBrowseOpcUaNode> extraction = await extractor.CreateOpcUaNodeFromObjectsAsync().ConfigureAwait(true);
-						IDictionary<string, string> resolved = nny.Value.Resolve(extraction.ExtractionSource, nodeIds, separator, extraction.NamespaceArray, container.OpcUaNamespaceInfos);
+						IDictionary<string, string> resolved = _opcUaBrowseNameResolver.Value.Resolve(extraction.ExtractionSource, nodeIds, separator, extraction.NamespaceArray, container.OpcUaNamespaceInfos);
 						nuu(dataItems, resolved, resolvedNames);
 					}
 					finally

@@ -14,9 +14,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
         private void RequestSelectionDataSourceImport(IDataSourceContainer item)
         {
-            noc = CreateButton(item, noo.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
+            noc = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
 
-            noo.ImportButtonPopupMenu.AddItem(noc);
+            designerViewControl.ImportButtonPopupMenu.AddItem(noc);
             noc.ItemClick += ImportTagsItemClick;
         }
         
@@ -24,9 +24,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // The export entry is placed in the same popup and uses the same bar manager as the
             // import entries.
-            nod = CreateButton(item, noo.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
+            nod = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
 
-            noo.ImportButtonPopupMenu.AddItem(nod);
+            designerViewControl.ImportButtonPopupMenu.AddItem(nod);
             nod.ItemClick += ExportTemplatesItemClick;
         }
 
@@ -36,11 +36,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// </summary>
         private void SetExportButtons()
         {
-            noo.AddButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
+            designerViewControl.AddButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
 
-            noo.ImportButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
+            designerViewControl.ImportButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
             // Clearing first keeps repeated calls from stacking duplicate menu entries.
-            noo.ImportButtonPopupMenu.ItemLinks.Clear();
+            designerViewControl.ImportButtonPopupMenu.ItemLinks.Clear();
 
             var opcClientService = ServiceContainerCF.GetService<IOpcClientServiceIde>();
 
@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             foreach (IDataSourceContainer item in opcClientService.Controllers)
             {
-                if (nnu.Value.IsVisible(item))
+                if (_protectableItemService.Value.IsVisible(item))
                 {
                     RequestSelectionDataSourceImport(item);
                     RequestSelectionDataSourceExport(item);
@@ -59,15 +59,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void CreateCompleteTaglistExportButton()
         {
-            noe = CreateButton(null, noo.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
-            noo.ImportButtonPopupMenu.AddItem(noe);
+            noe = CreateButton(null, designerViewControl.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
+            designerViewControl.ImportButtonPopupMenu.AddItem(noe);
             noe.ItemClick += ExportCompleteOpcTagListClick;
         }
 
         private void CreateCompleteTaglistImportButton()
         {
-            nof = CreateButton(null, noo.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
-            noo.ImportButtonPopupMenu.AddItem(nof);
+            nof = CreateButton(null, designerViewControl.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
+            designerViewControl.ImportButtonPopupMenu.AddItem(nof);
             nof.ItemClick += ImportCompleteOpcTagListClick;
         }
 
@@ -96,12 +96,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void OpcClientService_EndDataUpdate(object sender, EventArgs e)
         {
-            noz.EndDataUpdate();
+            bandedGridView.EndDataUpdate();
         }
 
         private void OpcClientService_BeginDataUpdate(object sender, EventArgs e)
         {
-            noz.BeginDataUpdate();
+            bandedGridView.BeginDataUpdate();
         }
 
         private void ExportCompleteOpcTagListClick(object sender, EventArgs e)

@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
                 // The list-source index is mapped to a row handle first, because sorting or
                 // filtering can make the two differ.
-                IGlobalDataItem editedItem = nop.GetObject(noz.GetRowHandle(e.ListSourceRowIndex)) as IGlobalDataItem;
+                IGlobalDataItem editedItem = gridControl1.GetObject(bandedGridView.GetRowHandle(e.ListSourceRowIndex)) as IGlobalDataItem;
                 if (editedItem == null)
                     return;
 
@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 ExposureExtenderProvider.SetExtendedPropertyValue(editedItem, OpcServerNode.PROPERTY_NAME_IN_EXPLORER, e.Value);
                 return;
             }
-            IGlobalDataItem dataItem = nop.GetObject(noz.GetRowHandle(e.ListSourceRowIndex)) as IGlobalDataItem;
+            IGlobalDataItem dataItem = gridControl1.GetObject(bandedGridView.GetRowHandle(e.ListSourceRowIndex)) as IGlobalDataItem;
 
             if (dataItem == null)
                 return;
@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            if (e.Column == npd)
+            if (e.Column == variableDataTypeColumn)
             {
                 e.Value = GetTypeFriendlyName(dataItem);
                 return;
@@ -232,14 +232,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // Only system tags are checked; for them the data type column and the nph column do
             // not open the sidebar.
-            SystemDataItem rowDataItem = noz.CurrentRow as SystemDataItem;
+            SystemDataItem rowDataItem = bandedGridView.CurrentRow as SystemDataItem;
 
             if (rowDataItem == null)
             {
                 return;
             }
 
-            if (noz.FocusedColumn == npd || noz.FocusedColumn == nph)
+            if (bandedGridView.FocusedColumn == variableDataTypeColumn || bandedGridView.FocusedColumn == nph)
             {
                 e.Cancel = true;
             }
@@ -315,7 +315,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            IGlobalDataItem opcctagSettings = nop.GetSelectedObject() as IGlobalDataItem;
+            IGlobalDataItem opcctagSettings = gridControl1.GetSelectedObject() as IGlobalDataItem;
 
             if (opcctagSettings == null)
             {
@@ -330,11 +330,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         #region Preparing the Lists in the projectitems
         private void PrepareAccessRights()
         {
-            nov.Items.AddEnum(typeof(AccessRights));
+            repositoryItemDirectionImageComboBox.Items.AddEnum(typeof(AccessRights));
 
             // None is removed from the list of choices; First throws if the enum ever lacks a None
             // member.
-            nov.Items.Remove(nov.Items.ToList().First(item => ((AccessRights)item.Value) == AccessRights.None));
+            repositoryItemDirectionImageComboBox.Items.Remove(repositoryItemDirectionImageComboBox.Items.ToList().First(item => ((AccessRights)item.Value) == AccessRights.None));
         }
 
         private void PrepareDataTypes()

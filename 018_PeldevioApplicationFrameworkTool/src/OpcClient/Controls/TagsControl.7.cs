@@ -47,28 +47,28 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 						gc.GlobalDataItems.ItemDeleting -= OnGlobalDataItems_ItemDeleting;
 					}
 
-					noo.FilterTextBox.HelpRequested -= OnSearchHelpRequested;
+					designerViewControl.FilterTextBox.HelpRequested -= OnSearchHelpRequested;
 					UninstallToolBarShowingHandlers();
 					UninstallLoadSaveHandlers();
 					UninstallModelHandlers();
 					UninstallPropertyHandlers();
 					UninstallSelectionHandlers();
 
-					noz.CustomColumnSort -= GridView_CustomColumnSort;
-					noz.ShowingEditor -= OnShowingEditor;
-					noz.ValidatingEditor -= OnValidatingEditor;
-					noz.DragObjectDrop -= View_DragObjectDrop;
-					noz.DataPasted -= View_DataPasted;
-					noz.CustomUnboundColumnData -= GridView_CustomUnboundColumnData;
-					noz.RowCellStyle -= OnGridView_RowCellStyle;
-					noz.CustomDrawCell -= _tagCellSelectionView_CustomDrawCell;
+					bandedGridView.CustomColumnSort -= GridView_CustomColumnSort;
+					bandedGridView.ShowingEditor -= OnShowingEditor;
+					bandedGridView.ValidatingEditor -= OnValidatingEditor;
+					bandedGridView.DragObjectDrop -= View_DragObjectDrop;
+					bandedGridView.DataPasted -= View_DataPasted;
+					bandedGridView.CustomUnboundColumnData -= GridView_CustomUnboundColumnData;
+					bandedGridView.RowCellStyle -= OnGridView_RowCellStyle;
+					bandedGridView.CustomDrawCell -= _tagCellSelectionView_CustomDrawCell;
 					ProjectManager.ProjectLoaded -= ProjectManager_ProjectLoaded;
 					npv.CheckedChanged -= OpenCorrespondingReference_CheckedChanged;
-					non.ListChanged -= OnListChanged;
-					non.AddingNew -= OnAddingNew;
+					bindingSource.ListChanged -= OnListChanged;
+					bindingSource.AddingNew -= OnAddingNew;
 					npt.CheckedChanged -= SyncWriteAccessCheckBox_CheckedChanged;
 					npu.CheckedChanged -= NavigateCheckBox_CheckedChanged;
-					noo.SyncButtonClick -= OnSyncButtonClick;
+					designerViewControl.SyncButtonClick -= OnSyncButtonClick;
 				}
 			}
 
@@ -125,7 +125,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		{
 			// RenameSelectedObject does nothing unless a data item is selected and a name service
 			// is registered.
-			if(!(nop.GetSelectedObject() is IGlobalDataItem selectedItem) )
+			if(!(gridControl1.GetSelectedObject() is IGlobalDataItem selectedItem) )
 			{
 				return;
 			}
@@ -159,7 +159,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			// Handled must be set, or the grid ignores Result and falls back to its default
 			// ordering.
 			e.Handled = true;
-			e.Result = nnt.Compare(v1, v2);
+			e.Result = _naturalSortComparer.Compare(v1, v2);
 		}
 
 		/// <summary>
@@ -186,12 +186,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		/// </summary>
 		private void OnGridView_RowCellStyle(object sender, RowCellStyleEventArgs e)
 		{
-			if (nol.Count == 0)
+			if (m_dataItemNames.Count == 0)
 			{
 				return;
 			}
 
-			if ((GridView.GetRow(e.RowHandle) is IGlobalDataItem dataItem) && nol.Contains((dataItem, e.Column.FieldName)))
+			if ((GridView.GetRow(e.RowHandle) is IGlobalDataItem dataItem) && m_dataItemNames.Contains((dataItem, e.Column.FieldName)))
 			{
 				e.Appearance.BackColor = Color.Red;
 				e.Appearance.Options.UseBackColor = true;
@@ -204,7 +204,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		/// </summary>
 		private void UpdateTags(string[] dependencies)
 		{
-			nol.Clear();
+			m_dataItemNames.Clear();
 			HashSet<string> variableNames = new HashSet<string>(dependencies);
 
 			// Each column maps to the data source of its lookup or combo editor. Columns without
@@ -221,13 +221,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			// not marked.
 			for (int row = 0; row < GridView.RowCount; ++row)
 			{
-				if (nop.GetObject(GridView.GetRowHandle(row)) is IGlobalDataItem dataItem)
+				if (gridControl1.GetObject(GridView.GetRowHandle(row)) is IGlobalDataItem dataItem)
 				{
 					foreach (GridColumn column in nnp)
 					{
 						if (CellDependsOnSyncRequiredTags(dataItem, column.FieldName, fieldNameToDataSourceContainer, variableNames))
 						{
-							nol.Add((dataItem, column.FieldName));
+							m_dataItemNames.Add((dataItem, column.FieldName));
 						}
 					}
 				}

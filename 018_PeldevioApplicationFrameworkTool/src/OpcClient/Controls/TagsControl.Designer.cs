@@ -192,7 +192,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             this.bandVariableOption,
             this.bandArrayOption});
             this.bandedGridView.CustomizationFormBounds = new System.Drawing.Rectangle(994, 197, 211, 285);
-            this.bandedGridView.CustomColumnSort += new DevExpress.XtraGrid.Views.Base.CustomColumnSortEventHandler(this.bandedGridView_CustomColumnSort);
+            this.bandedGridView.CustomColumnSort += new DevExpress.XtraGrid.Views.Base.CustomColumnSortEventHandler(this.GridView_CustomColumnSort);
             this.bandedGridView.FireSelectionDoneOnDoubleClick = false;
             this.bandedGridView.Columns.AddRange(new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn[] {
             this.activeColumn,

@@ -384,8 +384,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         #region Members
 
         private BindingSource m_bindingSource;
-        private DesignerViewControl m_designerViewControl;
-        private PeldevioGridControl m_gridControl;
+        private DesignerViewControl m_designerViewControl => designerViewControl;
+        private PeldevioGridControl m_gridControl => gridControl1;
         private PeldevioGridColumn m_column1;
         private PeldevioGridColumn m_column2;
         private PeldevioGridColumn m_column3;
@@ -399,11 +399,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private PeldevioGridColumn m_column11;
         private PeldevioGridColumn m_column12;
         private PeldevioGridColumn m_column13;
-        private GroupBox m_optionsGroupBox;
-        private CheckBox m_checkBox1;
-        private CheckBox m_checkBox2;
-        private CheckBox m_checkBox3;
-        private PeldevioGridCellSelectionView NoOpcGridView;
+        private GroupBox m_optionsGroupBox => groupBoxStartupValueActions;
+        private CheckBox m_checkBox1 => onlyConnectedCheckBox;
+        private CheckBox m_checkBox2 => onlyWhenConnectedCheckBox;
+        private CheckBox m_checkBox3 => onConnectionCheckBox;
+        private PeldevioGridCellSelectionView NoOpcGridView => bandedGridView;
         private DataTypePopupEdit m_dataTypePopupEdit;
         private RepositoryItemTextEdit m_textEdit1;
         private RepositoryItemTextEdit m_textEdit2;
@@ -411,7 +411,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private RepositoryItemLookUpEdit m_lookUpEdit1;
         private RepositoryItemImageComboBox m_imageComboBox1;
         private RepositoryItemCheckEdit m_checkEdit;
-        private Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress.OpcAliasGridCombobox m_aliasComboBox;
+        private Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress.OpcAliasGridCombobox m_aliasComboBox => opcAliasGridCombobox;
         private RepositoryItemLookUpEdit m_lookUpEdit2;
 
         private GridBand m_gridBand1;
@@ -442,7 +442,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private PeldevioGridColumn m_column18;
 
-        private RepositoryItemButtonEdit m_buttonEdit2;
+        private RepositoryItemButtonEdit m_buttonEdit2 => componentRemovedRepositoryItemButtonEdit;
 
         private PeldevioGridColumn m_column19;
 
