@@ -21,10 +21,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         /// </summary>
         protected override bool InitNewDesigner()
         {
-            var project = rootDesigner.GetProjectSettings(container, null);
+            var project = rootDesigner.GetControllerSettings(container, null);
             if (project == null)
                 return false;
-            rootDesigner.UpdateProjectSettings(null, project, container);
+            rootDesigner.ApplyControllerSettings(null, project, container);
             return true;
         }
 

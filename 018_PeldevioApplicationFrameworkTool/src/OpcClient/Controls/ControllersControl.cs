@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         public override bool ShowSettings()
         {
-            return gridViewControllers.CurrentRow is IDataSourceContainer item && Designer.ShowGhostedSettings(item);
+            return gridViewControllers.CurrentRow is IDataSourceContainer item && Designer.ChangeController(item);
         }
 
         private void BindOpcClientService()
@@ -256,7 +256,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            IDataSourceContainer? driverRootComponent = this.Designer.OpenDesigner((IDataSourceContainer)((IProjectItem)designerProjectItem).ContainedObject);
+            IDataSourceContainer? driverRootComponent = this.Designer.SelectController((IDataSourceContainer)((IProjectItem)designerProjectItem).ContainedObject);
             if (driverRootComponent == null)
             {
                 ((IProjectItem)this.ProjectManager.Project).DeleteChildItem(designerProjectItem);

@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <summary>
         /// Grid view
         /// </summary>
-        protected override GridView GridView { get { return peldevioGridView; } }
+        protected override GridView GridView { get { return bandedGridView; } }
         /// <summary>
         /// Initialize
         /// </summary>
@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             RefreshPollGroupDataSource();
             RefreshIndexDataSource();
 
-            peldevioBindingSource.ListChanged += SelectGlobalController;
+            bindingSource.ListChanged += SelectGlobalController;
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 // The initialized flag is shared with SelectGlobalController, so whichever of the
                 // two first sees a non-empty binding source does the sync check and the other one
                 // skips it.
-                if (!initialized && peldevioBindingSource.Count > 0)
+                if (!initialized && bindingSource.Count > 0)
                 {
                     initialized = true;
                     // The sync button is shown and enabled only when at least one tag/column pair
@@ -97,13 +97,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             }
 
-            if (peldevioBindingSource.Count == 0)
+            if (bindingSource.Count == 0)
             {
                 return;
             }
             initialized = true;
 
-            peldevioBindingSource.ListChanged -= SelectGlobalController;
+            bindingSource.ListChanged -= SelectGlobalController;
             designerViewControl.ShowSyncButton = IsUnsynChangedValuesInGlobalContrller();
         }
 
@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private IEnumerable<IGlobalDataItem> GetStructedTagItem()
         {
-            return peldevioBindingSource.OfType<IGlobalDataItem>();
+            return bindingSource.OfType<IGlobalDataItem>();
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             }
             // Refreshing the grid after the set is rebuilt lets the cell display pick up the new
             // warnings.
-            peldevioGridView.RefreshData();
+            bandedGridView.RefreshData();
             designerViewControl.ShowSyncButton = IsUnsynChangedValuesInGlobalContrller();
         }
 
@@ -200,7 +200,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             {
                 scalingColumnsMenuItem.Checked = gridBand.Visible;
             }
-            else if (gridBand == dataExchangeColumnsBand)
+            else if (gridBand == bandDataExchange)
             {
                 dataExchangeColumnsMenuItem.Checked = gridBand.Visible;
             }
@@ -213,9 +213,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             AddGridBand(scalingColumnsBand);
 
-            AddGridBand(dataExchangeColumnsBand);
+            AddGridBand(bandDataExchange);
 
-            AddGridBand(generalColumnsBand);
+            AddGridBand(bandGeneral);
 
             AddGridBand(othersColumnsBand);
         }
@@ -224,9 +224,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // The Contains check keeps the same band from being added twice when this runs more
             // than once.
-            if (!peldevioGridView.Bands.Contains(band))
+            if (!bandedGridView.Bands.Contains(band))
             {
-                peldevioGridView.Bands.Add(band);
+                bandedGridView.Bands.Add(band);
             }
         }
         #endregion
@@ -239,20 +239,20 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // The bindings update on each property change, so the menu check marks follow band
             // visibility in both directions.
             scalingColumnsMenuItem.DataBindings.Add("Checked", scalingColumnsBand, "Visible", false, DataSourceUpdateMode.OnPropertyChanged);
-            dataExchangeColumnsMenuItem.DataBindings.Add("Checked", dataExchangeColumnsBand, "Visible", false, DataSourceUpdateMode.OnPropertyChanged);
+            dataExchangeColumnsMenuItem.DataBindings.Add("Checked", bandDataExchange, "Visible", false, DataSourceUpdateMode.OnPropertyChanged);
             othersColumnsMenuItem.DataBindings.Add("Checked", othersColumnsBand, "Visible", false, DataSourceUpdateMode.OnPropertyChanged);
 
             // Band visibility is set after the bindings are added, so the saved settings also flow
             // to the menu check marks.
             scalingColumnsBand.Visible = ApplicationFrameworkSettingsCF.ShowScalingColumns;
 
-            dataExchangeColumnsBand.Visible = ApplicationFrameworkSettingsCF.ShowDataExchangeColumns;
+            bandDataExchange.Visible = ApplicationFrameworkSettingsCF.ShowDataExchangeColumns;
 
             othersColumnsBand.Visible = ApplicationFrameworkSettingsCF.ShowOthersColumns;
 
             // A band dragged back into the grid changes visibility without going through the menu,
             // so the check mark is set again here.
-            peldevioGridView.DragObjectDrop += DragToShowGridBand;
+            bandedGridView.DragObjectDrop += DragToShowGridBand;
         }
 
         private void RefreshTriggerDataSource()
@@ -269,7 +269,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // Only enabled filters apply; WhereAll is given the filter functions of all of them
             // together.
-            var funcs = lazyPollGroupService.Value.PollGroupFilter.Filters.Where(filter => filter.Enabled).Select(filter => filter.Func);
+            var funcs = _pollGroupServiceIde.Value.PollGroupFilter.Filters.Where(filter => filter.Enabled).Select(filter => filter.Func);
             // The result is materialized so the lookup list does not re-run the filters on each
             // enumeration.
             return pollGroups.WhereAll(funcs).ToArray();

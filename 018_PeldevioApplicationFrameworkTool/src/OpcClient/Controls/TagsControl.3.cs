@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             var data = Designer.CreateDataItem<GlobalDataItem>() as GlobalDataItem;
             // Only poll group filters marked active take part; with none active, every poll group
             // stays a candidate.
-            var getFilters = pollGroupService.Value.PollGroupFilter.Filters.Where(item => item.IsActive == true);
+            var getFilters = _pollGroupServiceIde.Value.PollGroupFilter.Filters.Where(item => item.IsActive == true);
             if (data != null)
             {
                 // With the feature activated the last matching poll group becomes the default for
@@ -116,7 +116,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // The focused column's caption is taken as the controller name, so the position combo
             // box edits values for the server column under the cursor.
-            positionComboBox.ControllerName = gridView.FocusedColumn.Caption;
+            positionComboBox.ControllerName = bandedGridView.FocusedColumn.Caption;
         }
 
         private void OnGlobalControllerListChanged(object sender, ListChangedEventArgs e)

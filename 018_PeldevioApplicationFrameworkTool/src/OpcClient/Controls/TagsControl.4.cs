@@ -14,20 +14,20 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
         private void RequestSelectionDataSourceImport(IDataSourceContainer item)
         {
-            noc = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
+            m_barButtonItem1 = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
 
-            designerViewControl.ImportButtonPopupMenu.AddItem(noc);
-            noc.ItemClick += ImportTagsItemClick;
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem1);
+            m_barButtonItem1.ItemClick += ImportTagsItemClick;
         }
         
         private void RequestSelectionDataSourceExport(IDataSourceContainer item)
         {
             // The export entry is placed in the same popup and uses the same bar manager as the
             // import entries.
-            nod = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
+            m_barButtonItem2 = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
 
-            designerViewControl.ImportButtonPopupMenu.AddItem(nod);
-            nod.ItemClick += ExportTemplatesItemClick;
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem2);
+            m_barButtonItem2.ItemClick += ExportTemplatesItemClick;
         }
 
         /// <summary>
@@ -59,16 +59,16 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void CreateCompleteTaglistExportButton()
         {
-            noe = CreateButton(null, designerViewControl.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
-            designerViewControl.ImportButtonPopupMenu.AddItem(noe);
-            noe.ItemClick += ExportCompleteOpcTagListClick;
+            m_barButtonItem3 = CreateButton(null, designerViewControl.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem3);
+            m_barButtonItem3.ItemClick += ExportCompleteOpcTagListClick;
         }
 
         private void CreateCompleteTaglistImportButton()
         {
-            nof = CreateButton(null, designerViewControl.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
-            designerViewControl.ImportButtonPopupMenu.AddItem(nof);
-            nof.ItemClick += ImportCompleteOpcTagListClick;
+            m_barButtonItem4 = CreateButton(null, designerViewControl.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem4);
+            m_barButtonItem4.ItemClick += ImportCompleteOpcTagListClick;
         }
 
         /// <summary>

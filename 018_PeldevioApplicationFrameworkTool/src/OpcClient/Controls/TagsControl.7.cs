@@ -100,24 +100,24 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
 		private void UninstallToolBarShowingHandlers()
 		{
-			if (noc != null)
+			if (m_barButtonItem1 != null)
 			{
-				noc.ItemClick -= InsertDataItemButtonClicked;
+				m_barButtonItem1.ItemClick -= InsertDataItemButtonClicked;
 			}
 
-			if (nod != null)
+			if (m_barButtonItem2 != null)
 			{
-				nod.ItemClick -= CreateDataItemButtonClicked;
+				m_barButtonItem2.ItemClick -= CreateDataItemButtonClicked;
 			}
 
-			if (noe != null)
+			if (m_barButtonItem3 != null)
 			{
-				noe.ItemClick -= DeleteDataItemButtonClicked;
+				m_barButtonItem3.ItemClick -= DeleteDataItemButtonClicked;
 			}
 
-			if (nof != null)
+			if (m_barButtonItem4 != null)
 			{
-				nof.ItemClick -= OnDuplicateDataItemButtonClicked;
+				m_barButtonItem4.ItemClick -= OnDuplicateDataItemButtonClicked;
 			}
 		}
 

@@ -45,10 +45,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 // The grid is frozen while the import runs so that each imported tag does not
                 // trigger a redraw. The finally block always ends the update, even when browsing
                 // throws.
-                m_GridView.BeginDataUpdate();
+                bandedGridView.BeginDataUpdate();
                 try
                 {
-                    await BrowseAndImport(currentServer, m_ProjectManager.Value.Project.StructuredTagsEnabled);
+                    await BrowseAndImport(currentServer, _projectManager.Value.Project.StructuredTagsEnabled);
                 }
                 catch (System.Net.Sockets.SocketException socketException)
                 {
@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 }
                 finally
                 {
-                    m_GridView.EndDataUpdate();
+                    bandedGridView.EndDataUpdate();
                 }
             }
         }

@@ -1,0 +1,27 @@
+namespace Peldevio.ApplicationFramework.Resources.Texts {
+    
+    
+    /// <summary>
+    ///   The texts the global controller designer's pages name; looked up like the other TextsIde files.
+    /// </summary>
+    public partial class TextsIde {
+        
+        public static string DeleteController {
+            get {
+                return ResourceManager.GetString("DeleteController", resourceCulture);
+            }
+        }
+        
+        public static string SaveProjectWhenRenamingMsg {
+            get {
+                return ResourceManager.GetString("SaveProjectWhenRenamingMsg", resourceCulture);
+            }
+        }
+        
+        public static string Exception_Socket_Message {
+            get {
+                return ResourceManager.GetString("Exception_Socket_Message", resourceCulture);
+            }
+        }
+    }
+}
