@@ -23,5 +23,17 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("Exception_Socket_Message", resourceCulture);
             }
         }
+        
+        public static string StructuredTagsControlViewModel_Title {
+            get {
+                return ResourceManager.GetString("StructuredTagsControlViewModel_Title", resourceCulture);
+            }
+        }
+        
+        public static string StructuredTagsControlViewModel_Message {
+            get {
+                return ResourceManager.GetString("StructuredTagsControlViewModel_Message", resourceCulture);
+            }
+        }
     }
 }

@@ -119,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             // Both the old and the new name must be read before any reload, because reloading
             // replaces the selected tag's list.
-            var renamed = structuredTagsViewerFacade.TryRenameTag(SelectedStructuredTag.Name, newName);
+            var renamed = structuredTagsViewerFacade.RenameTag(SelectedStructuredTag.Name, newName);
 
             if (renamed)
             {
@@ -143,7 +143,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             {
                 // The list is not reloaded here; it refreshes only when the facade raises
                 // TagsChanged.
-                structuredTagsViewerFacade.RemoveRootTag(SelectedStructuredTag.Name);
+                structuredTagsViewerFacade.DeleteStructuredTag(SelectedStructuredTag.Name);
             }
         }
 

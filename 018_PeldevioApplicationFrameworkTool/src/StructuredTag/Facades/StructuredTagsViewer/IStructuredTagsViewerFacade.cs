@@ -28,5 +28,20 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Facades.StructuredTa
         /// Checks if the tag name should be filtered.
         /// </summary>
         bool IsFiltered(string tagName, string filter);
+
+        /// <summary>
+        /// Occurs when the structured tags change.
+        /// </summary>
+        event EventHandler TagsChanged;
+
+        /// <summary>
+        /// Deletes the structured tag of the given name.
+        /// </summary>
+        void DeleteStructuredTag(string name);
+
+        /// <summary>
+        /// Renames a structured tag; false when the new name is refused.
+        /// </summary>
+        bool RenameTag(string oldName, string newName);
     }
 }
