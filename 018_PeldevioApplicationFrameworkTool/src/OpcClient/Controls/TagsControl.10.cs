@@ -15,7 +15,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		{
 			New,
 			Sync,
-			Delete
+			Delete,
+			StructuredTag
 		}
 
 		/// <summary>

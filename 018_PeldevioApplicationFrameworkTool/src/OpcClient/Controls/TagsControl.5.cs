@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       // this data source container.
       if (!flag)
         return;
-      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.SynchronizeButtonClick), TagsControl.ButtonType.Synchronization)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
+      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.SynchronizeButtonClick), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
     }
 
     private void AddStructuredTagSoicButton(IDataSourceContainer dataSourceContainer)
@@ -78,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     /// The caption follows the same rule as the name: Synchronization gets the synchronize text and
     /// every other type gets the add-tags text.
     /// </summary>
-    private static string CreateCaptionForDataSourceContainer(string dataSourceName, TagsControl.ButtonType type) => type != TagsControl.ButtonType.Synchronization ? string.Format(TextsIde.TagControlAddTagsFromOPCServer, (object) dataSourceName) : string.Format(TextsIde.TagsControlSynchronize, (object) dataSourceName);
+    private static string CreateCaptionForDataSourceContainer(string dataSourceName, TagsControl.ButtonType type) => type != TagsControl.ButtonType.Sync ? string.Format(TextsIde.TagControlAddTagsFromOPCServer, (object) dataSourceName) : string.Format(TextsIde.TagsControlSynchronize, (object) dataSourceName);
 
     private static string CreateNameForDataSourceContainer(
       string dataSourceName,
@@ -86,13 +86,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // Names are a fixed prefix plus the data source name, for example "SYNCHRONIZE_BUTTON_NAME_"
       // + "Src1". Every button type except Synchronization uses the structured tag prefix.
-      return type != TagsControl.ButtonType.Synchronization ? "STRUCTURED_TAG_SOIC_BUTTON_NAME_" + dataSourceName : "SYNCHRONIZE_BUTTON_NAME_" + dataSourceName;
+      return type != TagsControl.ButtonType.Sync ? "STRUCTURED_TAG_SOIC_BUTTON_NAME_" + dataSourceName : "SYNCHRONIZE_BUTTON_NAME_" + dataSourceName;
     }
 
     private void RemoveButtonFromDataSourceContainerIfItGetsDeleted(
       IDataSourceContainer dataSourceContainer)
     {
-      IEnumerable<BarButtonItem> ret = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.DataSourceContainerName == dataSourceContainer.Name));
+      IEnumerable<BarButtonItem> ret = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.ControllerName == dataSourceContainer.Name));
       ((PopupMenuBase) this.designerViewControl.AddButtonPopupMenu).BeginUpdate();
       try
       {
@@ -121,18 +121,18 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // Buttons are matched by the old data source name. Each one's name and caption are rebuilt
       // from the new name, keeping its button type.
-      using (IEnumerator<BarButtonItem> enumerator = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.DataSourceContainerName == oldName)).GetEnumerator())
+      using (IEnumerator<BarButtonItem> enumerator = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.ControllerName == oldName)).GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
           BarButtonItem current = enumerator.Current;
           if (!(((BarItem) current).Tag is TagsControl.ButtonTag tag))
             break;
-          ((BarItem) current).Name = TagsControl.CreateNameForDataSourceContainer(newName, tag.Type);
-          ((BarItem) current).Caption = TagsControl.CreateCaptionForDataSourceContainer(newName, tag.Type);
+          ((BarItem) current).Name = TagsControl.CreateNameForDataSourceContainer(newName, tag.ButtonType);
+          ((BarItem) current).Caption = TagsControl.CreateCaptionForDataSourceContainer(newName, tag.ButtonType);
           // The tag is updated in place so that later FindButtons calls using the new name still
           // find this button.
-          tag.DataSourceContainerName = newName;
+          tag.ControllerName = newName;
         }
       }
     }

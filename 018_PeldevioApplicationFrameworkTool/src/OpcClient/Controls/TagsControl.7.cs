@@ -44,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 						// This cast assumes the controller is the concrete GlobalController. Any
 						// other implementation makes gc null and throws here.
 						GlobalController gc = GlobalController as GlobalController;
-						gc.GlobalDataItems.ItemDeleting -= OnGlobalDataItems_ItemDeleting;
+						gc.GlobalDataItems.ItemDeleting -= OnGlobalDataItemsItemDeleting;
 					}
 
 					designerViewControl.FilterTextBox.HelpRequested -= OnSearchHelpRequested;
@@ -55,17 +55,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 					UninstallSelectionHandlers();
 
 					bandedGridView.CustomColumnSort -= GridView_CustomColumnSort;
-					bandedGridView.ShowingEditor -= OnShowingEditor;
-					bandedGridView.ValidatingEditor -= OnValidatingEditor;
-					bandedGridView.DragObjectDrop -= View_DragObjectDrop;
+					bandedGridView.ShowingEditor -= SelectedGridRowBeforeSidebarCheck;
+					bandedGridView.ValidatingEditor -= OnOpcGridViewNameValidatingEditor;
+					bandedGridView.DragObjectDrop -= DragToShowGridBand;
 					bandedGridView.DataPasted -= View_DataPasted;
-					bandedGridView.CustomUnboundColumnData -= GridView_CustomUnboundColumnData;
+					bandedGridView.CustomUnboundColumnData -= OnCustomDataSource;
 					bandedGridView.RowCellStyle -= OnGridView_RowCellStyle;
-					bandedGridView.CustomDrawCell -= _tagCellSelectionView_CustomDrawCell;
+					bandedGridView.CustomDrawCell -= OnOpcGridViewCustomDrawCell;
 					ProjectManager.ProjectLoaded -= ProjectManager_ProjectLoaded;
 					npv.CheckedChanged -= OpenCorrespondingReference_CheckedChanged;
-					bindingSource.ListChanged -= OnListChanged;
-					bindingSource.AddingNew -= OnAddingNew;
+					bindingSource.ListChanged -= SelectGlobalController;
+					bindingSource.AddingNew -= OnDevExpressGridBindingSourceAddingNew;
 					npt.CheckedChanged -= SyncWriteAccessCheckBox_CheckedChanged;
 					npu.CheckedChanged -= NavigateCheckBox_CheckedChanged;
 					designerViewControl.SyncButtonClick -= OnSyncButtonClick;

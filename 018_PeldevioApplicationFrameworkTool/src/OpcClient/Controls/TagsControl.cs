@@ -84,13 +84,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             
             NoOpcGridView.ValidatingEditor += OnOpcGridViewNameValidatingEditor;
 
-            NoOpcGridView.RowCellStyle += OpcTagsGridViewOnRowCellStyle;
+            NoOpcGridView.RowCellStyle += OnGridView_RowCellStyle;
 
             NoOpcGridView.CustomDrawCell += OnOpcGridViewCustomDrawCell;
             
-            NoOpcGridView.ShowingEditor += NoOpcGridView_OnShowingEditor;
+            NoOpcGridView.ShowingEditor += SelectedGridRowBeforeSidebarCheck;
 
-            NoOpcGridView.CustomUnboundColumnData += NoOpcGridView_CustomUnboundColumnData;
+            NoOpcGridView.CustomUnboundColumnData += OnCustomDataSource;
 
             #region DESIGNER
 
@@ -115,7 +115,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             InitializeFilter();
             InitializeEventHandlers();
 
-            m_designerViewControl.FilterTextBox.HelpRequested += OnFilterTextBoxHelpRequested;
+            m_designerViewControl.FilterTextBox.HelpRequested += OnSearchHelpRequested;
 
             #region HOME_MENU
            
@@ -133,14 +133,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             m_btnRemoveUnusedTags = new BarButtonItem(m_designerViewControl.DeleteButtonBarManager, TextsIde.RemoveUnusedTagsButtonCaption);
             m_btnRemoveUnusedTags.Name = "RemoveUnusedTagsBarButtonItem";
-            m_btnRemoveUnusedTags.ItemClick += OnRemoveUnusedTagsClick;
+            m_btnRemoveUnusedTags.ItemClick += RemoveUnusedTagsItemMenu_Click;
             m_designerViewControl.DeleteButtonPopupMenu.AddItem(m_btnRemoveUnusedTags);
 
             m_btnAddTag.Name = "btnAddTag";
-            m_btnAddTag.ItemClick += OnAddTagClick;
+            m_btnAddTag.ItemClick += AddRowButton_Click;
 
             m_btnAddSystemTag.Name = "btnAddSystemTag";
-            m_btnAddSystemTag.ItemClick += OnAddSystemTagClick;
+            m_btnAddSystemTag.ItemClick += AddSystemTagsButton_Click;
 
             #region Restriction of availability of system tags
 
@@ -151,19 +151,19 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             #endregion
 
             m_btnRemoveTag.Name = "btnDeleteTag";
-            m_btnRemoveTag.ItemClick += OnRemoveTagClick;
+            m_btnRemoveTag.ItemClick += DeleteRowButton_Click;
 
             m_designerViewControl.InjectToHomeTab(m_optionsGroupBox);
 
             #endregion
 
-            m_designerViewControl.ImportButtonClick += OnOpcGridViewImportButtonClick;
-            m_designerViewControl.ExportButtonClick += OnOpcGridViewExportButtonClick;
+            m_designerViewControl.ImportButtonClick += ImportCompleteOpcTagListClick;
+            m_designerViewControl.ExportButtonClick += ExportCompleteOpcTagListClick;
             m_designerViewControl.ShowSyncButton = true;
             m_designerViewControl.SyncButtonClick += OnOpcGridViewSyncButtonClick;
-            m_designerViewControl.CrossReferenceButtonClick += OnOpcGridViewCrossReferenceButtonClick;
-            m_designerViewControl.RemoveUnusedTagsClick += OnOpcGridViewRemoveUnusedTagsClick;
-            m_designerViewControl.CreateSeriesButtonClick += OnOpcGridViewCreateSeriesButtonClick;
+            m_designerViewControl.CrossReferenceButtonClick += GotoCrossRefItemMenu_Click;
+            m_designerViewControl.RemoveUnusedTagsClick += RemoveUnusedTagsItemMenu_Click;
+            m_designerViewControl.CreateSeriesButtonClick += CreateSeriesMenu_Click;
             m_designerViewControl.ShowRemoveUnusedTagsInContextMenu = true;
             m_designerViewControl.ShowCreateSeriesInContextMenu = true;
             m_designerViewControl.ShowCrossReferenceButton = true;
