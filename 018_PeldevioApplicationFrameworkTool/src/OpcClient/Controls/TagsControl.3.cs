@@ -25,6 +25,7 @@ using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Layout;
 using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress;
 using DevExpress.XtraGrid.Views.Base;
+using Peldevio.ApplicationFramework.Tools.OpcClient.Features;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 {
@@ -77,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             {
                 // With the feature activated the last matching poll group becomes the default for
                 // a new tag, otherwise the first; if none match, the tag gets a null poll group.
-                var poll = featureSecurityService.Value.IsActivated<LastPollGroupDefaultFeature>() == true ?
+                var poll = _featureSecurityServiceIde.Value.IsActivated<LastPollGroupDefaultFeature>() == true ?
                     GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Condition)).LastOrDefault() :
                     GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Condition)).FirstOrDefault();
                 data.PollGroup = poll;

@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       bool flag;
       // A synchronize button is added only when the project has structured tags enabled and the
       // container is an OPC UA client.
-      if (this.projectManager.Value.Project.StructuredTagsEnabled)
+      if (this._projectManager.Value.Project.StructuredTagsEnabled)
         flag = dataSourceContainer.DataSourceType == DataSourceType.OpcUaClient;
       else
         flag = false;
@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       if (nullable1.GetValueOrDefault())
         return;
       foreach (ISystemTagInfo systemTag in (IEnumerable<ISystemTagInfo>) systemTagsDialog.SelectedSystemTags)
-        this.projectManager.Value.CreateSystemDataItem(systemTag);
+        this._projectManager.Value.CreateSystemDataItem(systemTag);
     }
 
     private void DeleteRowButton_Click(object sender, EventArgs e) => this.designerViewControl.DeleteSelectedRows();
@@ -167,7 +167,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // The data source may be null, in which case the name is logged as null. The exception is
       // logged before any message box is shown.
-      TagsControl.log.Error((object) string.Format("User got an error message when trying to add tags from data source \"{0}\". Exception type: {1}", ds != null ? (object) ds.Name : (object) (string) null, (object) exception.GetType()), exception);
+      TagsControl.Log.Error((object) string.Format("User got an error message when trying to add tags from data source \"{0}\". Exception type: {1}", ds != null ? (object) ds.Name : (object) (string) null, (object) exception.GetType()), exception);
       IMessageBoxServiceIde service = ServiceContainerCF.GetServiceSafe<IMessageBoxServiceIde>();
       // Without a message box service the error is only logged.
       if (service == null)
@@ -196,10 +196,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // A missing lazy holder and a missing service value are treated the same, and no listener is
       // attached.
-      if (this.opcUaServerServiceIde?.Value == null)
+      if (this._opcUaServerServiceIde?.Value == null)
         return;
-      this.opcUaServerServiceIde.Value.ServerActivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
-      this.opcUaServerServiceIde.Value.ServerDeactivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerActivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerDeactivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
     }
 
     private void ServerActivatedOrDeactivatedHandler(object? sender, EventArgs e)
@@ -210,10 +210,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
     private void RemoveOpcUaServerListener()
     {
-      if (this.opcUaServerServiceIde?.Value == null)
+      if (this._opcUaServerServiceIde?.Value == null)
         return;
-      this.opcUaServerServiceIde.Value.ServerActivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
-      this.opcUaServerServiceIde.Value.ServerDeactivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerActivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerDeactivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
     }
 
     private void AddProjectListener()
@@ -258,10 +258,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // The column is added to both the view and the historian band only when the feature is
       // activated. Otherwise the grid never shows it.
-      int num = this.featureSecurityServiceIde.Value.IsActivated<PreventDuplicateEventsFeature>() ? 1 : 0;
+      int num = this._featureSecurityServiceIde.Value.IsActivated<PreventDuplicateEventsFeature>() ? 1 : 0;
       if (num != 0)
       {
-        ((BandedGridView) this.cellSelectionView).Columns.Add((GridColumn) this.preventDuplicateEventsColumn);
+        ((BandedGridView) this.bandedGridView).Columns.Add((GridColumn) this.preventDuplicateEventsColumn);
         this.bandHistorian.Columns.Add(this.preventDuplicateEventsColumn);
       }
     }
