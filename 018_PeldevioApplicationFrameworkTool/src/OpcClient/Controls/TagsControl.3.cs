@@ -25,6 +25,7 @@ using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Layout;
 using Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress;
 using DevExpress.XtraGrid.Views.Base;
+using Peldevio.ApplicationFramework.Tools.OpcClient.Features;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 {
@@ -72,12 +73,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             var data = Designer.CreateDataItem<GlobalDataItem>() as GlobalDataItem;
             // Only poll group filters marked active take part; with none active, every poll group
             // stays a candidate.
-            var getFilters = pollGroupService.Value.PollGroupFilter.Filters.Where(item => item.IsActive == true);
+            var getFilters = _pollGroupServiceIde.Value.PollGroupFilter.Filters.Where(item => item.IsActive == true);
             if (data != null)
             {
                 // With the feature activated the last matching poll group becomes the default for
                 // a new tag, otherwise the first; if none match, the tag gets a null poll group.
-                var poll = featureSecurityService.Value.IsActivated<LastPollGroupDefaultFeature>() == true ?
+                var poll = _featureSecurityServiceIde.Value.IsActivated<LastPollGroupDefaultFeature>() == true ?
                     GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Condition)).LastOrDefault() :
                     GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Condition)).FirstOrDefault();
                 data.PollGroup = poll;
@@ -116,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // The focused column's caption is taken as the controller name, so the position combo
             // box edits values for the server column under the cursor.
-            positionComboBox.ControllerName = gridView.FocusedColumn.Caption;
+            positionComboBox.ControllerName = bandedGridView.FocusedColumn.Caption;
         }
 
         private void OnGlobalControllerListChanged(object sender, ListChangedEventArgs e)

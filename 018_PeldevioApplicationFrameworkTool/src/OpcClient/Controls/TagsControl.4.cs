@@ -14,20 +14,20 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
         private void RequestSelectionDataSourceImport(IDataSourceContainer item)
         {
-            noc = CreateButton(item, noo.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
+            m_barButtonItem1 = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
 
-            noo.ImportButtonPopupMenu.AddItem(noc);
-            noc.ItemClick += ImportTagsItemClick;
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem1);
+            m_barButtonItem1.ItemClick += ImportTagsItemClick;
         }
         
         private void RequestSelectionDataSourceExport(IDataSourceContainer item)
         {
             // The export entry is placed in the same popup and uses the same bar manager as the
             // import entries.
-            nod = CreateButton(item, noo.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
+            m_barButtonItem2 = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
 
-            noo.ImportButtonPopupMenu.AddItem(nod);
-            nod.ItemClick += ExportTemplatesItemClick;
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem2);
+            m_barButtonItem2.ItemClick += ExportTemplatesItemClick;
         }
 
         /// <summary>
@@ -36,11 +36,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// </summary>
         private void SetExportButtons()
         {
-            noo.AddButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
+            designerViewControl.AddButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
 
-            noo.ImportButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
+            designerViewControl.ImportButton.DropDownArrowStyle = DropDownArrowStyle.Hide;
             // Clearing first keeps repeated calls from stacking duplicate menu entries.
-            noo.ImportButtonPopupMenu.ItemLinks.Clear();
+            designerViewControl.ImportButtonPopupMenu.ItemLinks.Clear();
 
             var opcClientService = ServiceContainerCF.GetService<IOpcClientServiceIde>();
 
@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             foreach (IDataSourceContainer item in opcClientService.Controllers)
             {
-                if (nnu.Value.IsVisible(item))
+                if (_protectableItemService.Value.IsVisible(item))
                 {
                     RequestSelectionDataSourceImport(item);
                     RequestSelectionDataSourceExport(item);
@@ -59,16 +59,16 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void CreateCompleteTaglistExportButton()
         {
-            noe = CreateButton(null, noo.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
-            noo.ImportButtonPopupMenu.AddItem(noe);
-            noe.ItemClick += ExportCompleteOpcTagListClick;
+            m_barButtonItem3 = CreateButton(null, designerViewControl.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem3);
+            m_barButtonItem3.ItemClick += ExportCompleteOpcTagListClick;
         }
 
         private void CreateCompleteTaglistImportButton()
         {
-            nof = CreateButton(null, noo.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
-            noo.ImportButtonPopupMenu.AddItem(nof);
-            nof.ItemClick += ImportCompleteOpcTagListClick;
+            m_barButtonItem4 = CreateButton(null, designerViewControl.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
+            designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem4);
+            m_barButtonItem4.ItemClick += ImportCompleteOpcTagListClick;
         }
 
         /// <summary>
@@ -96,12 +96,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void OpcClientService_EndDataUpdate(object sender, EventArgs e)
         {
-            noz.EndDataUpdate();
+            bandedGridView.EndDataUpdate();
         }
 
         private void OpcClientService_BeginDataUpdate(object sender, EventArgs e)
         {
-            noz.BeginDataUpdate();
+            bandedGridView.BeginDataUpdate();
         }
 
         private void ExportCompleteOpcTagListClick(object sender, EventArgs e)

@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       bool flag;
       // A synchronize button is added only when the project has structured tags enabled and the
       // container is an OPC UA client.
-      if (this.projectManager.Value.Project.StructuredTagsEnabled)
+      if (this._projectManager.Value.Project.StructuredTagsEnabled)
         flag = dataSourceContainer.DataSourceType == DataSourceType.OpcUaClient;
       else
         flag = false;
@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       // this data source container.
       if (!flag)
         return;
-      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.SynchronizeButtonClick), TagsControl.ButtonType.Synchronization)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
+      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.SynchronizeButtonClick), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
     }
 
     private void AddStructuredTagSoicButton(IDataSourceContainer dataSourceContainer)
@@ -78,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     /// The caption follows the same rule as the name: Synchronization gets the synchronize text and
     /// every other type gets the add-tags text.
     /// </summary>
-    private static string CreateCaptionForDataSourceContainer(string dataSourceName, TagsControl.ButtonType type) => type != TagsControl.ButtonType.Synchronization ? string.Format(TextsIde.TagControlAddTagsFromOPCServer, (object) dataSourceName) : string.Format(TextsIde.TagsControlSynchronize, (object) dataSourceName);
+    private static string CreateCaptionForDataSourceContainer(string dataSourceName, TagsControl.ButtonType type) => type != TagsControl.ButtonType.Sync ? string.Format(TextsIde.TagControlAddTagsFromOPCServer, (object) dataSourceName) : string.Format(TextsIde.TagsControlSynchronize, (object) dataSourceName);
 
     private static string CreateNameForDataSourceContainer(
       string dataSourceName,
@@ -86,13 +86,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // Names are a fixed prefix plus the data source name, for example "SYNCHRONIZE_BUTTON_NAME_"
       // + "Src1". Every button type except Synchronization uses the structured tag prefix.
-      return type != TagsControl.ButtonType.Synchronization ? "STRUCTURED_TAG_SOIC_BUTTON_NAME_" + dataSourceName : "SYNCHRONIZE_BUTTON_NAME_" + dataSourceName;
+      return type != TagsControl.ButtonType.Sync ? "STRUCTURED_TAG_SOIC_BUTTON_NAME_" + dataSourceName : "SYNCHRONIZE_BUTTON_NAME_" + dataSourceName;
     }
 
     private void RemoveButtonFromDataSourceContainerIfItGetsDeleted(
       IDataSourceContainer dataSourceContainer)
     {
-      IEnumerable<BarButtonItem> ret = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.DataSourceContainerName == dataSourceContainer.Name));
+      IEnumerable<BarButtonItem> ret = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.ControllerName == dataSourceContainer.Name));
       ((PopupMenuBase) this.designerViewControl.AddButtonPopupMenu).BeginUpdate();
       try
       {
@@ -121,18 +121,18 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // Buttons are matched by the old data source name. Each one's name and caption are rebuilt
       // from the new name, keeping its button type.
-      using (IEnumerator<BarButtonItem> enumerator = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.DataSourceContainerName == oldName)).GetEnumerator())
+      using (IEnumerator<BarButtonItem> enumerator = this.FindButtons((Func<TagsControl.ButtonTag, bool>) (t => t.ControllerName == oldName)).GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
           BarButtonItem current = enumerator.Current;
           if (!(((BarItem) current).Tag is TagsControl.ButtonTag tag))
             break;
-          ((BarItem) current).Name = TagsControl.CreateNameForDataSourceContainer(newName, tag.Type);
-          ((BarItem) current).Caption = TagsControl.CreateCaptionForDataSourceContainer(newName, tag.Type);
+          ((BarItem) current).Name = TagsControl.CreateNameForDataSourceContainer(newName, tag.ButtonType);
+          ((BarItem) current).Caption = TagsControl.CreateCaptionForDataSourceContainer(newName, tag.ButtonType);
           // The tag is updated in place so that later FindButtons calls using the new name still
           // find this button.
-          tag.DataSourceContainerName = newName;
+          tag.ControllerName = newName;
         }
       }
     }
@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       if (nullable1.GetValueOrDefault())
         return;
       foreach (ISystemTagInfo systemTag in (IEnumerable<ISystemTagInfo>) systemTagsDialog.SelectedSystemTags)
-        this.projectManager.Value.CreateSystemDataItem(systemTag);
+        this._projectManager.Value.CreateSystemDataItem(systemTag);
     }
 
     private void DeleteRowButton_Click(object sender, EventArgs e) => this.designerViewControl.DeleteSelectedRows();
@@ -167,7 +167,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // The data source may be null, in which case the name is logged as null. The exception is
       // logged before any message box is shown.
-      TagsControl.log.Error((object) string.Format("User got an error message when trying to add tags from data source \"{0}\". Exception type: {1}", ds != null ? (object) ds.Name : (object) (string) null, (object) exception.GetType()), exception);
+      TagsControl.Log.Error((object) string.Format("User got an error message when trying to add tags from data source \"{0}\". Exception type: {1}", ds != null ? (object) ds.Name : (object) (string) null, (object) exception.GetType()), exception);
       IMessageBoxServiceIde service = ServiceContainerCF.GetServiceSafe<IMessageBoxServiceIde>();
       // Without a message box service the error is only logged.
       if (service == null)
@@ -196,10 +196,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // A missing lazy holder and a missing service value are treated the same, and no listener is
       // attached.
-      if (this.opcUaServerServiceIde?.Value == null)
+      if (this._opcUaServerServiceIde?.Value == null)
         return;
-      this.opcUaServerServiceIde.Value.ServerActivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
-      this.opcUaServerServiceIde.Value.ServerDeactivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerActivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerDeactivated += new EventHandler(this.ServerActivatedOrDeactivatedHandler);
     }
 
     private void ServerActivatedOrDeactivatedHandler(object? sender, EventArgs e)
@@ -210,10 +210,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
     private void RemoveOpcUaServerListener()
     {
-      if (this.opcUaServerServiceIde?.Value == null)
+      if (this._opcUaServerServiceIde?.Value == null)
         return;
-      this.opcUaServerServiceIde.Value.ServerActivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
-      this.opcUaServerServiceIde.Value.ServerDeactivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerActivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
+      this._opcUaServerServiceIde.Value.ServerDeactivated -= new EventHandler(this.ServerActivatedOrDeactivatedHandler);
     }
 
     private void AddProjectListener()
@@ -258,10 +258,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // The column is added to both the view and the historian band only when the feature is
       // activated. Otherwise the grid never shows it.
-      int num = this.featureSecurityServiceIde.Value.IsActivated<PreventDuplicateEventsFeature>() ? 1 : 0;
+      int num = this._featureSecurityServiceIde.Value.IsActivated<PreventDuplicateEventsFeature>() ? 1 : 0;
       if (num != 0)
       {
-        ((BandedGridView) this.cellSelectionView).Columns.Add((GridColumn) this.preventDuplicateEventsColumn);
+        ((BandedGridView) this.bandedGridView).Columns.Add((GridColumn) this.preventDuplicateEventsColumn);
         this.bandHistorian.Columns.Add(this.preventDuplicateEventsColumn);
       }
     }

@@ -84,13 +84,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             
             NoOpcGridView.ValidatingEditor += OnOpcGridViewNameValidatingEditor;
 
-            NoOpcGridView.RowCellStyle += OpcTagsGridViewOnRowCellStyle;
+            NoOpcGridView.RowCellStyle += OnGridView_RowCellStyle;
 
             NoOpcGridView.CustomDrawCell += OnOpcGridViewCustomDrawCell;
             
-            NoOpcGridView.ShowingEditor += NoOpcGridView_OnShowingEditor;
+            NoOpcGridView.ShowingEditor += SelectedGridRowBeforeSidebarCheck;
 
-            NoOpcGridView.CustomUnboundColumnData += NoOpcGridView_CustomUnboundColumnData;
+            NoOpcGridView.CustomUnboundColumnData += OnCustomDataSource;
 
             #region DESIGNER
 
@@ -115,7 +115,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             InitializeFilter();
             InitializeEventHandlers();
 
-            m_designerViewControl.FilterTextBox.HelpRequested += OnFilterTextBoxHelpRequested;
+            m_designerViewControl.FilterTextBox.HelpRequested += OnSearchHelpRequested;
 
             #region HOME_MENU
            
@@ -133,14 +133,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             m_btnRemoveUnusedTags = new BarButtonItem(m_designerViewControl.DeleteButtonBarManager, TextsIde.RemoveUnusedTagsButtonCaption);
             m_btnRemoveUnusedTags.Name = "RemoveUnusedTagsBarButtonItem";
-            m_btnRemoveUnusedTags.ItemClick += OnRemoveUnusedTagsClick;
+            m_btnRemoveUnusedTags.ItemClick += RemoveUnusedTagsItemMenu_Click;
             m_designerViewControl.DeleteButtonPopupMenu.AddItem(m_btnRemoveUnusedTags);
 
             m_btnAddTag.Name = "btnAddTag";
-            m_btnAddTag.ItemClick += OnAddTagClick;
+            m_btnAddTag.ItemClick += AddRowButton_Click;
 
             m_btnAddSystemTag.Name = "btnAddSystemTag";
-            m_btnAddSystemTag.ItemClick += OnAddSystemTagClick;
+            m_btnAddSystemTag.ItemClick += AddSystemTagsButton_Click;
 
             #region Restriction of availability of system tags
 
@@ -151,19 +151,19 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             #endregion
 
             m_btnRemoveTag.Name = "btnDeleteTag";
-            m_btnRemoveTag.ItemClick += OnRemoveTagClick;
+            m_btnRemoveTag.ItemClick += DeleteRowButton_Click;
 
             m_designerViewControl.InjectToHomeTab(m_optionsGroupBox);
 
             #endregion
 
-            m_designerViewControl.ImportButtonClick += OnOpcGridViewImportButtonClick;
-            m_designerViewControl.ExportButtonClick += OnOpcGridViewExportButtonClick;
+            m_designerViewControl.ImportButtonClick += ImportCompleteOpcTagListClick;
+            m_designerViewControl.ExportButtonClick += ExportCompleteOpcTagListClick;
             m_designerViewControl.ShowSyncButton = true;
             m_designerViewControl.SyncButtonClick += OnOpcGridViewSyncButtonClick;
-            m_designerViewControl.CrossReferenceButtonClick += OnOpcGridViewCrossReferenceButtonClick;
-            m_designerViewControl.RemoveUnusedTagsClick += OnOpcGridViewRemoveUnusedTagsClick;
-            m_designerViewControl.CreateSeriesButtonClick += OnOpcGridViewCreateSeriesButtonClick;
+            m_designerViewControl.CrossReferenceButtonClick += GotoCrossRefItemMenu_Click;
+            m_designerViewControl.RemoveUnusedTagsClick += RemoveUnusedTagsItemMenu_Click;
+            m_designerViewControl.CreateSeriesButtonClick += CreateSeriesMenu_Click;
             m_designerViewControl.ShowRemoveUnusedTagsInContextMenu = true;
             m_designerViewControl.ShowCreateSeriesInContextMenu = true;
             m_designerViewControl.ShowCrossReferenceButton = true;
@@ -219,7 +219,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             // Only external data sources get their addresses checked. A missing container or any
             // other source type accepts any value.
-            if (dataSource != null && dataSource.DataSourceType == DataSourceType.External)
+            if (dataSource != null && dataSource.DataSourceType == DataSourceType.DataSourceOpcClassicExternal)
             {
                 if (!IsValidAddress(strValue))
                 {
@@ -384,8 +384,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         #region Members
 
         private BindingSource m_bindingSource;
-        private DesignerViewControl m_designerViewControl;
-        private PeldevioGridControl m_gridControl;
+        private DesignerViewControl m_designerViewControl => designerViewControl;
+        private PeldevioGridControl m_gridControl => gridControl1;
         private PeldevioGridColumn m_column1;
         private PeldevioGridColumn m_column2;
         private PeldevioGridColumn m_column3;
@@ -399,11 +399,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private PeldevioGridColumn m_column11;
         private PeldevioGridColumn m_column12;
         private PeldevioGridColumn m_column13;
-        private GroupBox m_optionsGroupBox;
-        private CheckBox m_checkBox1;
-        private CheckBox m_checkBox2;
-        private CheckBox m_checkBox3;
-        private PeldevioGridCellSelectionView NoOpcGridView;
+        private GroupBox m_optionsGroupBox => groupBoxStartupValueActions;
+        private CheckBox m_checkBox1 => onlyConnectedCheckBox;
+        private CheckBox m_checkBox2 => onlyWhenConnectedCheckBox;
+        private CheckBox m_checkBox3 => onConnectionCheckBox;
+        private PeldevioGridCellSelectionView NoOpcGridView => bandedGridView;
         private DataTypePopupEdit m_dataTypePopupEdit;
         private RepositoryItemTextEdit m_textEdit1;
         private RepositoryItemTextEdit m_textEdit2;
@@ -411,7 +411,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private RepositoryItemLookUpEdit m_lookUpEdit1;
         private RepositoryItemImageComboBox m_imageComboBox1;
         private RepositoryItemCheckEdit m_checkEdit;
-        private Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress.OpcAliasGridCombobox m_aliasComboBox;
+        private Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpress.OpcAliasGridCombobox m_aliasComboBox => opcAliasGridCombobox;
         private RepositoryItemLookUpEdit m_lookUpEdit2;
 
         private GridBand m_gridBand1;
@@ -442,7 +442,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private PeldevioGridColumn m_column18;
 
-        private RepositoryItemButtonEdit m_buttonEdit2;
+        private RepositoryItemButtonEdit m_buttonEdit2 => componentRemovedRepositoryItemButtonEdit;
 
         private PeldevioGridColumn m_column19;
 
