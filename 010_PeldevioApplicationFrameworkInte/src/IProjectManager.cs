@@ -220,5 +220,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         bool SaveProject(FrameworkElement help);
 
         bool EnsureProjectSaved(string message);
+
+        bool ImportProjectUI();
     }
 }

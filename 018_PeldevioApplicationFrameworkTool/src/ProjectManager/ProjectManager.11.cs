@@ -87,6 +87,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             ImportProject(projectSettings);
         }
 
+        bool IProjectManager.ImportProjectUI()
+        {
+            return NewProject(true, true, null);
+        }
+
         bool IProjectManager.SaveProject(FrameworkElement help)
         {
             return SaveProject(help);

@@ -509,6 +509,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             while (success == null);
 
+            // An import fills the new project from the chosen file (the wizard's import location).
+            if (import && success.Value)
+            {
+                return Core.Api.Service.ServiceContainerCF.GetService<IInformationDesignerImportService>().ImportProject(projectSettings.ImportFileName, projectSettings.Terminal, true);
+            }
             return success.Value;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
@@ -144,7 +145,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 
         void InitializeLocationScene()
         {
-            m_SelectLocationTabItem.Content = m_ProjectLocationScene;
+            m_SelectLocationTabItem.Content = IsImport ? new ImportLocationScene() : (ProjectLocationSceneBase)m_ProjectLocationScene;
         }
         
         public bool IsImport
@@ -410,6 +411,7 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
         {
             projectSettings.Name = ProjectName;
             projectSettings.Location = Location;
+            projectSettings.ImportFileName = (LocationScene as ImportLocationScene)?.ImportLocationFiles.FirstOrDefault();
         }
 
         /// <summary>
