@@ -1,0 +1,15 @@
+namespace Peldevio.ApplicationFramework.Resources.Texts {
+    
+    
+    /// <summary>
+    ///   The command text 040's keyboard ribbon group names that the other CommandTextsIde files do not hold; looked up like their own.
+    /// </summary>
+    public partial class CommandTextsIde {
+        
+        public static string KeyboardGroupTitle {
+            get {
+                return ResourceManager.GetString("KeyboardGroupTitle", resourceCulture);
+            }
+        }
+    }
+}
