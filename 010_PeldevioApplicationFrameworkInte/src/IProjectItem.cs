@@ -140,5 +140,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         IEnumerable<IMenuCommand> ContextualCommands { get; }
 
         string GetGeneratedFileExtension();
+
+        global::Transfer.Project.ProjectItemType ItemType { get; }
     }
 }

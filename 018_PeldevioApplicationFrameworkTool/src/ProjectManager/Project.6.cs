@@ -589,5 +589,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             ProjectInfoSources.Add(page);
         }
         #endregion IDynamicPropertyPageSource Members
+
+        protected override global::Transfer.Project.ProjectItemType ItemType => global::Transfer.Project.ProjectItemType.Project;
     }
 }

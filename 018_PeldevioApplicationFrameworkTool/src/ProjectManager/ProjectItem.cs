@@ -1660,5 +1660,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         /// <summary>The attribute of a designer item's file, as the project merge's extractor reads it.</summary>
         public const string DesignerFileElementName = "FileName";
+
+        /// <summary>An item of the project tree is a file; the project itself overrides this.</summary>
+        protected virtual global::Transfer.Project.ProjectItemType ItemType => global::Transfer.Project.ProjectItemType.File;
+
+        global::Transfer.Project.ProjectItemType IProjectItem.ItemType => ItemType;
     }
 }
