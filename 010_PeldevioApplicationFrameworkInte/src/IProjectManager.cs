@@ -225,5 +225,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// True when the open project runs on the PC runtime (not on a panel).
         /// </summary>
         bool IsRunTimeProject { get; }
+
+        bool ImportProjectUI();
     }
 }
