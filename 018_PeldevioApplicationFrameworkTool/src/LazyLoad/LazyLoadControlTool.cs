@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.LazyLoad
         /// </summary>
         static LazyLoadControlTool()
         {
-            var serviceContainer = ServiceContainerCF.Instance;
+            IServiceContainerSetup serviceContainer = ServiceContainerCF.Instance;
             
             EnsureContainerLazyServices(serviceContainer);
 
@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.LazyLoad
         private void WelcomeScreenFirstGreeting(object sender, EventArgs e)
         {
             // Lifts the lock for the whole container; nothing here sets it back to false.
-            ServiceContainerCF.Instance.AllowResolvingLazyRegisteredServices = true;
+            ((IServiceContainerSetup)ServiceContainerCF.Instance).AllowResolvingLazyRegisteredServices = true;
         }
     }
 }

@@ -194,7 +194,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.ViewModels
             if (IsRecipeRuntimeDataEnable)
             {
                 // Comma wins when both flags are set; when neither is set, semicolon is used.
-                var detectedDelimiter = IsCommaDelimiterSelected ? DelimiterConstants.Comma : DelimiterConstants.Semicolon;
+                var detectedDelimiter = IsCommaDelimiterSelected ? StringConstCF.Comma : StringConstCF.Semicolon;
                 // recipeImport is created by the RecipeNameList read in the constructor, so it is
                 // non-null here.
                 importResults = recipeImport.ImportRecipeFromFile(SelectedFilePath, SelectedRecipeName, detectedDelimiter, IsReplaceStrategySelected);
@@ -288,7 +288,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.ViewModels
         {
             // A culture whose list separator is a semicolon, as in many European locales, defaults
             // to semicolon; every other culture gets comma.
-            if (CultureInfo.CurrentCulture.TextInfo.ListSeparator == DelimiterConstants.Semicolon)
+            if (CultureInfo.CurrentCulture.TextInfo.ListSeparator == StringConstCF.Semicolon)
             {
                 isSemicolonDelimiterSelected = true;
             }

@@ -66,8 +66,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         }
         
         private void OnLoaded(object sender, System.Windows.RoutedEventArgs e) {
-            m_FontComboBox.ItemsSource = Peldevio.ApplicationFramework.Controls.Font.SystemFontInfo.Fonts;
-            m_FontSizeComboBox.ItemsSource = Peldevio.ApplicationFramework.Controls.Font.SystemFontInfo.FontSizes;
+            m_FontComboBox.ItemsSource = Peldevio.ApplicationFramework.Common.Utilities.SystemFontInfo.Fonts;
+            m_FontSizeComboBox.ItemsSource = Peldevio.ApplicationFramework.Common.Utilities.SystemFontInfo.FontSizes;
             UpdateSelectedFontSize();
             UpdateSelectedFont();
         }
@@ -117,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return;
             }
             string familyName = this.SelectedFamilyName;
-            System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IFontFamilyListItem> fonts = Peldevio.ApplicationFramework.Controls.Font.SystemFontInfo.Fonts;
+            System.Collections.Generic.List<Peldevio.ApplicationFramework.Interfaces.IFontFamilyListItem> fonts = Peldevio.ApplicationFramework.Common.Utilities.SystemFontInfo.Fonts;
             Peldevio.ApplicationFramework.Interfaces.IFontFamilyListItem fontItem = fonts == null
                 ? null
                 : fonts.FirstOrDefault(item => item.DisplayName == familyName);
@@ -132,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             }
             double size = this.SelectedSize;
             string sizeText = size.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            System.Collections.ObjectModel.ObservableCollection<double> fontSizes = Peldevio.ApplicationFramework.Controls.Font.SystemFontInfo.FontSizes;
+            System.Collections.ObjectModel.ObservableCollection<double> fontSizes = Peldevio.ApplicationFramework.Common.Utilities.SystemFontInfo.FontSizes;
             object sizeItem = fontSizes == null
                 ? null
                 : fontSizes.Cast<object>().FirstOrDefault(item => Convert.ToString(item, System.Globalization.CultureInfo.InvariantCulture) == sizeText);
