@@ -298,7 +298,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         /// </summary>
         private PropertyPageInfo CreateTestOwner(FrameworkElement sampleRectangle)
         {
-            var effectsPageProvider = new EffectsPropertyPageProvider();
+            IPropertyPageProvider effectsPageProvider = new EffectsPropertyPageProvider();
             var effectsBrushPropertyPageInfo = effectsPageProvider.GetTypesOfPropertyPages(sampleRectangle)
                 .FirstOrDefault(x => x.ControlType == typeof(Peldevio.ApplicationFramework.Controls.RibbonContent.PropertyPages.GradientFillPropertyPage));
 
@@ -374,7 +374,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
         private void OpenColorDialog(Action<Brush> action)
         {
             var colorDialog = new MoreColorsDialog();
-            var win32Window = new Win32WindowWrapper(WindowUtilityCF.MainWindowHandle);
+            var win32Window = new Win32WindowWrapper(WindowExtensions.MainWindowHandle);
             colorDialog.FullOpen = true;
 
             var result = colorDialog.ShowDialog(win32Window);

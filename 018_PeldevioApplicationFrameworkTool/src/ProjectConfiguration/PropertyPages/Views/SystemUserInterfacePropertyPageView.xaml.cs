@@ -29,10 +29,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
 		{
 			// Errors are shown and false returned before the base check, so nothing is applied
 			// while the view model has errors.
-			m_ViewModel.ValidateProperties();
+			m_ViewModel.ValidateAllProperties();
 			if (m_ViewModel.HasErrors)
 			{
-				m_ViewModel.ShowErrors();
+				m_ViewModel.ShowErrorMessage();
 				return false;
 			}
 			return base.Validate();
