@@ -47,5 +47,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("SelectChartText", resourceCulture);
             }
         }
+        
+        public static string DatabaseExportSelectDatabaseUnselectedText {
+            get {
+                return ResourceManager.GetString("DatabaseExportSelectDatabaseUnselectedText", resourceCulture);
+            }
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 	/// <summary>
 	/// This is the root designer of recipes.
 	/// </summary>
-	public class RecipeRootDesigner : DesignerBase, IExportableStorageTableSource
+	public class RecipeRootDesigner : DesignerBase, IExportableStorageTableSource, IImportableStorageTableSource
 	{
 
 		#region Construction

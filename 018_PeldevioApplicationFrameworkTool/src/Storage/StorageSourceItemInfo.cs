@@ -15,6 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
             DatabaseName = designer.DatabaseName;
             FolderName = designer.FolderName;
             CsvFileInRoot = designer.CsvFileInRoot;
+            DesignerType = designerType;
         }
 
         public string Name { get; set; }
@@ -26,6 +27,8 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
         public string FolderName { get; }
 
         public bool CsvFileInRoot { get; }
+
+        public Type DesignerType { get; }
 
         public object Clone()
         {

@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 	/// Editor for database-related actions
 	/// Provides UI controls and methods for initializing, configuring and selecting table names of a database for the action
 	/// </summary>
-	public abstract class DatabaseActionEditorBase : ActionEditorViewModelBase
+	public abstract partial class DatabaseActionEditorBase : ActionEditorViewModelBase
 	{
 		#region constants
         private const string FileName = "databaseName";
@@ -169,7 +169,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 
 		private List<EnumDisplayEntry> GetExportLocations()
 		{
-			var exportLocationsConverter = new EnumDisplayNameConverter(typeof(ExportLocation));
+			var exportLocationsConverter = new EnumDisplayNameConverter { Type = typeof(ExportLocation) };
 			return exportLocationsConverter.DisplayEntries.ToList();
 		}
 

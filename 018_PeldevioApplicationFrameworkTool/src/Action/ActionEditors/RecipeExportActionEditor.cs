@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 
         protected override void SetGroupStyleAndSort()
         {
-            this.DatabaseCombobox.ItemStyle = Controls.ItemStyles.Default;
+            this.DatabaseCombobox.ItemStyle = ApplicationFramework.Controls.ItemStyles.Default;
         }
 
         protected override void UpdateActionComboBox()

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 
             IEnumerable<IStorageSourceItemInfo> itemInfos = storageSourceService.GetStorageSourceItemInfos<IImportableStorageTableSource>();
             // Unlike the storage lookup above, this result is used without a null check.
-            IProtectableItemsReferenceServiceIde protectableItemsReferenceService = ServiceContainerCF.GetService(typeof(IProtectableItemsReferenceServiceIde)) as IProtectableItemsReferenceServiceIde;
+            IProtectableItemsReferenceServiceIde protectableItemsReferenceService = ServiceContainerCF.Instance.GetService(typeof(IProtectableItemsReferenceServiceIde)) as IProtectableItemsReferenceServiceIde;
 
             IRecipe[] enabledObjects = protectableItemsReferenceService.GetEnabledObjects<IRecipe>(false);
             return itemInfos.Where(a =>

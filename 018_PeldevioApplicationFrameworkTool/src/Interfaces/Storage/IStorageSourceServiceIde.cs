@@ -22,6 +22,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Storage
         string DatabaseName { get; }
         string FolderName { get; }
         bool CsvFileInRoot { get; }
+        Type DesignerType { get; }
     }
 
     public enum TableChange
