@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Peldevio.ApplicationFramework.Tools.Database
 {
-    internal class DesignTimeDatabaseAccess
+    internal partial class DesignTimeDatabaseAccess
     {
         /// <summary>
         /// At design time there are never query variables, whatever the signature.
