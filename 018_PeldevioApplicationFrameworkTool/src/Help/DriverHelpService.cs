@@ -7,16 +7,13 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.MVVM.ViewModel.Commands;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Peldevio.ApplicationFramework.Tools.DataSources;
 using Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common;
 using log4net;
-using Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common.ExtensionMethods;
 
 namespace Peldevio.ApplicationFramework.Tools.Help
 {
@@ -142,7 +139,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help
         {
             switch (driverConfig.DriverFormat)
             {
-                case DriverFormat.GEN1:
+                case DriverFormat.MPD:
                     return driverConfig.FileName;
                 case DriverFormat.GEN2:
                     return driverConfig.Name;
@@ -340,7 +337,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help
         /// <summary>
         /// Generate driver help task
         /// </summary>
-        async Task IDriverHelpService.GenerateDriverHelpAsync(IDataSourceContainer dataSourceContainer)
+        async Task IDriverHelpService.GetDriverHelp(IDataSourceContainer dataSourceContainer)
         {
             Assert.IsNotNull(dataSourceContainer, nameof(dataSourceContainer));
             await Task.Run(() => GenerateControllerHelp(dataSourceContainer));

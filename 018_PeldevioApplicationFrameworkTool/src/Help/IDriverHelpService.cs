@@ -22,5 +22,10 @@ namespace Peldevio.ApplicationFramework.Tools.Help
         /// <param name="backupLocaleID"></param>
         /// <returns>True if the locale is valid, otherwise false.</returns>
         bool IsValidHelpLocale(string localeID, string backupLocaleID);
+
+        /// <summary>
+        /// Checks the driver user guide's version file against the driver's version.
+        /// </summary>
+        bool IsNewDriverHelpVersion(string driverUserGuidePath, string driverVersion);
     }
 }

@@ -40,5 +40,7 @@ namespace Peldevio.ApplicationFramework.Interfaces.Constants
 
         DevNet = 8,
         Natural32bit,
+
+        Mobile = 10,
     }
 }
