@@ -35,5 +35,35 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("StructuredTagsControlViewModel_Message", resourceCulture);
             }
         }
+        
+        public static string AnOpcTagIsNotOrSometimesNotUsedAsIndexRegister {
+            get {
+                return ResourceManager.GetString("AnOpcTagIsNotOrSometimesNotUsedAsIndexRegister", resourceCulture);
+            }
+        }
+        
+        public static string TagsControlDeleteTag {
+            get {
+                return ResourceManager.GetString("TagsControlDeleteTag", resourceCulture);
+            }
+        }
+        
+        public static string RemoveUnusedTagsButtonCaption {
+            get {
+                return ResourceManager.GetString("RemoveUnusedTagsButtonCaption", resourceCulture);
+            }
+        }
+        
+        public static string TagsControlSynchronize {
+            get {
+                return ResourceManager.GetString("TagsControlSynchronize", resourceCulture);
+            }
+        }
+        
+        public static string CrossReferenceOutOfSyncForRemoveUnusedTags {
+            get {
+                return ResourceManager.GetString("CrossReferenceOutOfSyncForRemoveUnusedTags", resourceCulture);
+            }
+        }
     }
 }

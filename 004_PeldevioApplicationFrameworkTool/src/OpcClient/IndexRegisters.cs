@@ -45,5 +45,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         }
 
         private readonly IRootComponentService rootComponentService;
+
+        // Index register numbers are 1-based (IndexRegister.NoneIndexNumber is 0, the import maps index i to register i + 1).
+        public const short D0 = 1;
+        public const short D1 = 2;
+        public const short D2 = 3;
+        public const short D3 = 4;
+        public const short D4 = 5;
+        public const short D5 = 6;
+        public const short D6 = 7;
+        public const short D7 = 8;
     }
 }

@@ -16,7 +16,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			New,
 			Sync,
 			Delete,
-			StructuredTag
+			StructuredTag,
+			NAME_CAPTION
 		}
 
 		/// <summary>
@@ -25,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		/// </summary>
 		private async Task<string[]> ResolveOpcUaTagNamesAsync()
 		{
-			List<GridColumn> columns = nnp;
+			List<GridColumn> columns = gridColumns;
 			// ToDictionary throws if two columns share a FieldName; columns whose Tag is not an
 			// IDataSourceContainer map to null.
 			Dictionary<string, IDataSourceContainer> containersByName = columns.ToDictionary((GridColumn a) => a.FieldName, (GridColumn a) => a.Tag as IDataSourceContainer);

@@ -143,7 +143,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// </summary>
         private void UpdateToolStripBottomUnderTagFilter()
         {
-            warningSet.Clear();
+            m_dataItemNames.Clear();
 
             foreach (var item in GetStructedTagItem())
             {
@@ -151,7 +151,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 {
                     if (SetWarningVisibility(item, col.FieldName))
                     {
-                        warningSet.Add((item, col.FieldName));
+                        m_dataItemNames.Add((item, col.FieldName));
                     }
                 }
             }

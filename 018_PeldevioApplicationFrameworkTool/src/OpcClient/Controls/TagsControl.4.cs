@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
         private void RequestSelectionDataSourceImport(IDataSourceContainer item)
         {
-            m_barButtonItem1 = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
+            m_barButtonItem1 = CreateButtonItem(item, designerViewControl.ImportButtonBarManager, "importTagsToSystem", string.Format(TextsIde.TagsControlImportTagsTo, item.Name));
 
             designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem1);
             m_barButtonItem1.ItemClick += ImportTagsItemClick;
@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // The export entry is placed in the same popup and uses the same bar manager as the
             // import entries.
-            m_barButtonItem2 = CreateButton(item, designerViewControl.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
+            m_barButtonItem2 = CreateButtonItem(item, designerViewControl.ImportButtonBarManager, "importTemplateAndTags", string.Format(TextsIde.TagsControlExportTagsFrom, item.Name));
 
             designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem2);
             m_barButtonItem2.ItemClick += ExportTemplatesItemClick;
@@ -59,14 +59,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void CreateCompleteTaglistExportButton()
         {
-            m_barButtonItem3 = CreateButton(null, designerViewControl.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
+            m_barButtonItem3 = CreateButtonItem(null, designerViewControl.ImportButtonBarManager, "exportCompleteOpcTaglist", TextsIde.TagsControlExportCompleteTaglist);
             designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem3);
             m_barButtonItem3.ItemClick += ExportCompleteOpcTagListClick;
         }
 
         private void CreateCompleteTaglistImportButton()
         {
-            m_barButtonItem4 = CreateButton(null, designerViewControl.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
+            m_barButtonItem4 = CreateButtonItem(null, designerViewControl.ImportButtonBarManager, "importCompleteOpcTaglist", TextsIde.TagsControlImportCompleteTaglist);
             designerViewControl.ImportButtonPopupMenu.AddItem(m_barButtonItem4);
             m_barButtonItem4.ItemClick += ImportCompleteOpcTagListClick;
         }
@@ -243,7 +243,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             if (button == null)
                 return null;
 
-            var cfgFilename = (button.Tag as ButtonTag).Data;
+            var cfgFilename = (button.Tag as ButtonTag).ControllerName;
 
             return GetControllerFromString(cfgFilename);
         }
@@ -252,7 +252,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // Returns null when no controller uses this config file; the first match wins if
             // several do.
-            return OpcClientService.Controllers.FirstOrDefault(c => c.DataSourceConfigFile == cfgFilename);
+            return OpcClientService.Controllers.FirstOrDefault(c => c.Name == cfgFilename);
         }
 
         private void ExportTemplatesItemClick(object sender, ItemClickEventArgs e)

@@ -38,8 +38,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
 					if (GlobalController != null)
 					{
-						GlobalController.Triggers.ListChanged -= OnTriggerListChanged;
-						GlobalController.GlobalStructuredTags.ListChanged -= OnGlobalStructuredTagsListChanged;
+						GlobalController.Triggers.ListChanged -= OnTriggersListChanged;
+						((System.ComponentModel.IBindingList)GlobalController.GlobalStructuredTags).ListChanged -= OnGlobalStructuredTagsListChanged;
 
 						// This cast assumes the controller is the concrete GlobalController. Any
 						// other implementation makes gc null and throws here.
@@ -58,17 +58,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 					bandedGridView.ShowingEditor -= SelectedGridRowBeforeSidebarCheck;
 					bandedGridView.ValidatingEditor -= OnOpcGridViewNameValidatingEditor;
 					bandedGridView.DragObjectDrop -= DragToShowGridBand;
-					bandedGridView.DataPasted -= View_DataPasted;
+					bandedGridView.DataPasted -= NoOpcGridView_DataPasted;
 					bandedGridView.CustomUnboundColumnData -= OnCustomDataSource;
 					bandedGridView.RowCellStyle -= OnGridView_RowCellStyle;
 					bandedGridView.CustomDrawCell -= OnOpcGridViewCustomDrawCell;
-					ProjectManager.ProjectLoaded -= ProjectManager_ProjectLoaded;
-					npv.CheckedChanged -= OpenCorrespondingReference_CheckedChanged;
+					ProjectManager.ProjectLoaded -= OnProjectLoaded;
+					m_checkBox1.CheckedChanged -= OnCheckBox1CheckedChanged;
 					bindingSource.ListChanged -= SelectGlobalController;
 					bindingSource.AddingNew -= OnDevExpressGridBindingSourceAddingNew;
-					npt.CheckedChanged -= SyncWriteAccessCheckBox_CheckedChanged;
-					npu.CheckedChanged -= NavigateCheckBox_CheckedChanged;
-					designerViewControl.SyncButtonClick -= OnSyncButtonClick;
+					m_checkBox2.CheckedChanged -= OnCheckBox2CheckedChanged;
+					m_checkBox3.CheckedChanged -= OnCheckBox3CheckedChanged;
+					designerViewControl.SyncButtonClick -= OnOpcGridViewSyncButtonClick;
 				}
 			}
 
@@ -102,22 +102,22 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 		{
 			if (m_barButtonItem1 != null)
 			{
-				m_barButtonItem1.ItemClick -= InsertDataItemButtonClicked;
+				m_barButtonItem1.ItemClick -= ImportTagsItemClick;
 			}
 
 			if (m_barButtonItem2 != null)
 			{
-				m_barButtonItem2.ItemClick -= CreateDataItemButtonClicked;
+				m_barButtonItem2.ItemClick -= ExportTemplatesItemClick;
 			}
 
 			if (m_barButtonItem3 != null)
 			{
-				m_barButtonItem3.ItemClick -= DeleteDataItemButtonClicked;
+				m_barButtonItem3.ItemClick -= ExportCompleteOpcTagListClick;
 			}
 
 			if (m_barButtonItem4 != null)
 			{
-				m_barButtonItem4.ItemClick -= OnDuplicateDataItemButtonClicked;
+				m_barButtonItem4.ItemClick -= ImportCompleteOpcTagListClick;
 			}
 		}
 
@@ -208,9 +208,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			HashSet<string> variableNames = new HashSet<string>(dependencies);
 
 			// Each column maps to the data source of its lookup or combo editor. Columns without
-			// one fall back to BaseSource. ToDictionary throws if two columns in nnp share a
+			// one fall back to BaseSource. ToDictionary throws if two columns in gridColumns share a
 			// FieldName.
-			IDictionary<string, IDataSourceContainer> fieldNameToDataSourceContainer = nnp.ToDictionary(
+			IDictionary<string, IDataSourceContainer> fieldNameToDataSourceContainer = gridColumns.ToDictionary(
 				keySelector: column => column.FieldName,
 				elementSelector: column => ((column.ColumnEdit as RepositoryItemSearchLookUpEdit)?.DataSource as IDataSourceContainer)
 										?? ((column.ColumnEdit as RepositoryItemGridLookUpEdit)?.DataSource as IDataSourceContainer)
@@ -223,7 +223,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			{
 				if (gridControl1.GetObject(GridView.GetRowHandle(row)) is IGlobalDataItem dataItem)
 				{
-					foreach (GridColumn column in nnp)
+					foreach (GridColumn column in gridColumns)
 					{
 						if (CellDependsOnSyncRequiredTags(dataItem, column.FieldName, fieldNameToDataSourceContainer, variableNames))
 						{

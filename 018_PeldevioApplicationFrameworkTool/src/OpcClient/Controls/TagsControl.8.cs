@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private IEnumerable<GridColumn> GetDataNamesColumns(IGlobalDataItem globalDataItem)
         {
-            return nnp;
+            return gridColumns;
         }
 
         /// <summary>

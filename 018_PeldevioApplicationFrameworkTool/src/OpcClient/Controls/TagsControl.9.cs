@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // The sync button is disabled while unused tags are collected and removed, which
             // blocks a sync from starting in the middle. The finally block always enables it
             // again.
-            m_ButtonPanel.SyncButton.Enabled = false;
+            m_designerViewControl.SyncButton.Enabled = false;
             try
             {
                 string[] tags = await GetTagItemsToBeDeletedAsync();
@@ -119,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             }
             finally
             {
-                m_ButtonPanel.SyncButton.Enabled = true;
+                m_designerViewControl.SyncButton.Enabled = true;
             }
         }
 
