@@ -156,6 +156,7 @@ namespace DevExpress.XtraEditors.Repository
 		public event EventHandler EditValueChanged;
 		public event ChangingEventHandler EditValueChanging;
 		public event CancelEventHandler Validating;
+		public event EventHandler Enter;
 
 		public virtual void BeginInit() { }
 		public virtual void EndInit() { }

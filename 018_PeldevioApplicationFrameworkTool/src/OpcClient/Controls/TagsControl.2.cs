@@ -169,7 +169,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <returns></returns>
         private bool SetWarningVisibility(IGlobalDataItem globalDataItem, string properyName)
         {
-            IDataSourceContainer dataSourceContainer = GetDataSourceContainer(properyName);
+            IDataSourceContainer dataSourceContainer = GetControllerFromString(properyName);
             // Only columns whose data source container is OPC UA can carry a warning; a column
             // without a container never does.
             if (dataSourceContainer == null || dataSourceContainer.DataSourceType != DataSourceType.OpcUa)
@@ -269,7 +269,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // Only enabled filters apply; WhereAll is given the filter functions of all of them
             // together.
-            var funcs = _pollGroupServiceIde.Value.PollGroupFilter.Filters.Where(filter => filter.Enabled).Select(filter => filter.Func);
+            var funcs = _pollGroupServiceIde.Value.PollGroupFilter.Filters.Where(filter => filter.IsActive).Select(filter => filter.Filter);
             // The result is materialized so the lookup list does not re-run the filters on each
             // enumeration.
             return pollGroups.WhereAll(funcs).ToArray();

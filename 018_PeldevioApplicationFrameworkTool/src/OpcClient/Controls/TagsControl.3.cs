@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <param name="e">이벤트 인수.</param>
         private void OnRefreshTagsControl(object sender, EventArgs e)
         {
-            RefreshTagsControlWhenTagAddedOrRemoved();
+            RefreshDevExpressGridBindingSource();
         }
 
         /// <summary>
@@ -79,14 +79,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 // With the feature activated the last matching poll group becomes the default for
                 // a new tag, otherwise the first; if none match, the tag gets a null poll group.
                 var poll = _featureSecurityServiceIde.Value.IsActivated<LastPollGroupDefaultFeature>() == true ?
-                    GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Condition)).LastOrDefault() :
-                    GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Condition)).FirstOrDefault();
+                    GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Filter)).LastOrDefault() :
+                    GlobalController.PollGroups.WhereAll(getFilters.Select(item => item.Filter)).FirstOrDefault();
                 data.PollGroup = poll;
             }
             // NewObject is set even when Designer.CreateDataItem returned something that isn't a
             // GlobalDataItem, in which case the binding source receives null.
             e.NewObject = data;
-            designerViewControl.ShowSyncButton = IsEnabled();
+            designerViewControl.ShowSyncButton = IsUnsynChangedValuesInGlobalContrller();
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // The focused column's caption is taken as the controller name, so the position combo
             // box edits values for the server column under the cursor.
-            positionComboBox.ControllerName = bandedGridView.FocusedColumn.Caption;
+            m_aliasComboBox.ControllerName = bandedGridView.FocusedColumn.Caption;
         }
 
         private void OnGlobalControllerListChanged(object sender, ListChangedEventArgs e)
@@ -129,7 +129,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            RefreshTagsControlWhenTagAddedOrRemoved();
+            RefreshDevExpressGridBindingSource();
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                     // Modules get a classic server column bound to the position combo box, units
                     // get a UA server column tied to the controller, and any other type gets a
                     // plain controller column.
-                    return new OpcClassicServerColumn(tagsBand, positionComboBox);
+                    return new OpcClassicServerColumn(tagsBand, m_aliasComboBox);
                 case DataSourceType.Unit:
                     return new OpcUaServerColumn(tagsBand, null, controller);
                 default:

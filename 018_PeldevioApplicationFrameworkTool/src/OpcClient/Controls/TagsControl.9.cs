@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private async void CreateEntriesFromServerBrowseWindow(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             // The cast yields null when the clicked item is not a BarButtonItem, and
-            // GetDataSourceContainer then receives that null, because only sender is checked
+            // GetControllerFromButton then receives that null, because only sender is checked
             // below.
             DevExpress.XtraBars.BarButtonItem button = e.Item as DevExpress.XtraBars.BarButtonItem;
             if (sender == null)
@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            IDataSourceContainer currentServer = GetDataSourceContainer(button);
+            IDataSourceContainer currentServer = GetControllerFromButton(button);
             IInformationProgressService infoProgress = ServiceContainerCF.GetService<IInformationProgressService>();
 
             // The progress task is disposed when the method leaves the using block, including
@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             if (e.Item is DevExpress.XtraBars.BarButtonItem button)
             {
-                var dataSourceContainer = GetDataSourceContainer(button);
+                var dataSourceContainer = GetControllerFromButton(button);
                 StructuredTagSynchronizer tagSynchronizer = new StructuredTagSynchronizer(dataSourceContainer);
                 try
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 
@@ -24,6 +25,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         // Set once the grid has shown the first global controller's tags.
         private bool initialized;
 
+        // The choices of the trigger, poll group and index register cells.
+        private RepositoryItemLookUpEdit repositoryItemLookUpEditDataTrigger;
+        private RepositoryItemLookUpEdit repositoryItemLookUpEditReadGroup;
+        private RepositoryItemLookUpEdit repositoryItemLookUpEditSignalItemIndex;
+
         /// <summary>
         /// Creates the bands that the designer file does not create; AddGridBands puts them in the view.
         /// </summary>
@@ -33,15 +39,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             scalingColumnsBand = new GridBand { Name = nameof(scalingColumnsBand), Caption = nameof(scalingColumnsBand) };
             othersColumnsBand = new GridBand { Name = nameof(othersColumnsBand), Caption = nameof(othersColumnsBand) };
             bandHistorian = new GridBand { Name = nameof(bandHistorian), Caption = nameof(bandHistorian) };
-        }
-
-        /// <summary>
-        /// The name cell's button ends the edit and writes the name to the tag.
-        /// </summary>
-        private void repositoryItemButtonEdit_ButtonClick(object sender, ButtonPressedEventArgs e)
-        {
-            bandedGridView.CloseEditor();
-            bandedGridView.UpdateCurrentRow();
         }
 
         /// <summary>
@@ -82,6 +79,28 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             RefreshTriggerDataSource();
             RefreshPollGroupDataSource();
+        }
+
+        /// <summary>
+        /// Creates the trigger, poll group and index register editors; their lists are set by the
+        /// Refresh*DataSource methods. Triggers and poll groups are chosen as objects, index
+        /// registers by number.
+        /// </summary>
+        private void InitializeLookUpEdits()
+        {
+            repositoryItemLookUpEditDataTrigger = new RepositoryItemLookUpEdit { Name = nameof(repositoryItemLookUpEditDataTrigger), DisplayMember = "Name" };
+            repositoryItemLookUpEditReadGroup = new RepositoryItemLookUpEdit { Name = nameof(repositoryItemLookUpEditReadGroup), DisplayMember = "Name" };
+            repositoryItemLookUpEditSignalItemIndex = new RepositoryItemLookUpEdit { Name = nameof(repositoryItemLookUpEditSignalItemIndex), DisplayMember = nameof(IndexRegisterInfo.Name), ValueMember = nameof(IndexRegisterInfo.Index) };
+            repositoryItemLookUpEditDataTrigger.CustomDisplayText += OnDataTriggerCustomDisplayText;
+            repositoryItemLookUpEditReadGroup.CustomDisplayText += OnUserPollGroupCustomDisplayText;
+        }
+
+        /// <summary>
+        /// Pasted rows are new or changed tags, so the grid shows its list again.
+        /// </summary>
+        private void NoOpcGridView_DataPasted(object sender, EventArgs e)
+        {
+            RefreshDevExpressGridBindingSource();
         }
     }
 }

@@ -249,7 +249,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             this.actionRepositoryItemButtonEdit.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Close, "...")});
             this.actionRepositoryItemButtonEdit.Name = "actionRepositoryItemButtonEdit";
-            this.actionRepositoryItemButtonEdit.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.repositoryItemButtonEdit_ButtonClick);
+            this.actionRepositoryItemButtonEdit.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.OnButtonPressed);
             // 
             // directionColumn
             // 

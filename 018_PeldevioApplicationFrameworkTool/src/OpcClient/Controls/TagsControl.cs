@@ -97,7 +97,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             m_checkBox1.CheckedChanged += OnCheckBox1CheckedChanged;
             m_checkBox2.CheckedChanged += OnCheckBox2CheckedChanged;
             m_checkBox3.CheckedChanged += OnCheckBox3CheckedChanged;
-            m_aliasComboBox.Enter += OnAliasComboBoxEnter;
+            m_aliasComboBox.Enter += OnDevExpressPositionCombobox;
             m_buttonEdit2.ButtonClick += OnButtonEditButtonClick;
 
             #endregion
@@ -215,7 +215,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             m_gridControl.GetSelectedObject();
             // The data source is looked up by the caption of the focused column, so each
             // controller column's caption must match its data source container.
-            var dataSource = GetDataSourceContainer(gridView.FocusedColumn.Caption);
+            var dataSource = GetControllerFromString(gridView.FocusedColumn.Caption);
 
             // Only external data sources get their addresses checked. A missing container or any
             // other source type accepts any value.

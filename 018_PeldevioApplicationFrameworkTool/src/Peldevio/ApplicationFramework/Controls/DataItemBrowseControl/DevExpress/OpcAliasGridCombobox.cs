@@ -7,5 +7,7 @@ namespace Peldevio.ApplicationFramework.Controls.DataItemBrowseControl.DevExpres
     /// </summary>
     public class OpcAliasGridCombobox : RepositoryItemPopupContainerEdit
     {
+        /// <summary>The controller whose aliases the editor offers; the tags grid sets it to the focused column's controller.</summary>
+        public string ControllerName { get; set; }
     }
 }
