@@ -24,7 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private async void CreateEntriesFromServerBrowseWindow(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             // The cast yields null when the clicked item is not a BarButtonItem, and
-            // GetDataSourceContainer then receives that null, because only sender is checked
+            // GetControllerFromButton then receives that null, because only sender is checked
             // below.
             DevExpress.XtraBars.BarButtonItem button = e.Item as DevExpress.XtraBars.BarButtonItem;
             if (sender == null)
@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            IDataSourceContainer currentServer = GetDataSourceContainer(button);
+            IDataSourceContainer currentServer = GetControllerFromButton(button);
             IInformationProgressService infoProgress = ServiceContainerCF.GetService<IInformationProgressService>();
 
             // The progress task is disposed when the method leaves the using block, including
@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             if (e.Item is DevExpress.XtraBars.BarButtonItem button)
             {
-                var dataSourceContainer = GetDataSourceContainer(button);
+                var dataSourceContainer = GetControllerFromButton(button);
                 StructuredTagSynchronizer tagSynchronizer = new StructuredTagSynchronizer(dataSourceContainer);
                 try
                 {
@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // The sync button is disabled while unused tags are collected and removed, which
             // blocks a sync from starting in the middle. The finally block always enables it
             // again.
-            m_ButtonPanel.SyncButton.Enabled = false;
+            m_designerViewControl.SyncButton.Enabled = false;
             try
             {
                 string[] tags = await GetTagItemsToBeDeletedAsync();
@@ -119,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             }
             finally
             {
-                m_ButtonPanel.SyncButton.Enabled = true;
+                m_designerViewControl.SyncButton.Enabled = true;
             }
         }
 
