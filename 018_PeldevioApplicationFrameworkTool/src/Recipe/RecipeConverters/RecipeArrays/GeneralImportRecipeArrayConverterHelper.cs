@@ -1,6 +1,7 @@
 using Core.Utilities.Assertion;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources;
+using Texts = Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArrays;
 using Peldevio.ApplicationFramework.InformationDesignerImport.API;
 using System.Collections.Generic;
