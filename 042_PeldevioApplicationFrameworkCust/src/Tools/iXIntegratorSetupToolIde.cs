@@ -143,9 +143,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSetup.Tools
                         IntegratorCommon.Resources.IntegratorCommonTextsIde.CATCustomerFeature_FriendlyName,
                         IntegratorCommon.Resources.IntegratorCommonTextsIde.CATDeveloperFeature_FriendlyName),
                     IntegratorSetupTextsIde.FeatureLockedMessageCaption,
-                    MessageBoxButtons.OK,
-                    MessageBoxIcon.Error,
-                    DialogResult.OK);
+                    (PeldevioMessageBoxButtons)MessageBoxButtons.OK,
+                    (PeldevioMessageBoxIcon)MessageBoxIcon.Error,
+                    (PeldevioDialogResult)DialogResult.OK);
                 Environment.Exit(-1);
             }
 
