@@ -63,7 +63,6 @@ using Peldevio.ApplicationFramework.Tools.SystemTag;
 using Peldevio.ApplicationFramework.Tools.SystemTag.Features;
 using Peldevio.ApplicationFramework.Tools.TypeList;
 using Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard;
-using Peldevio.ApplicationFramework.CustomerExtensions.XmlEncryptionCF;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -39,7 +39,6 @@ using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Tools;
 using Peldevio.ApplicationFramework.WindowManagement;
-using Peldevio.ApplicationFramework.CustomerExtensions.XmlEncryptionCF;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSetup.Tools
 {
