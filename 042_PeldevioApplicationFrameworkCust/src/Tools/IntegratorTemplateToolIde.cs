@@ -15,7 +15,7 @@ using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.Features;
 using Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectManagement;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Themes;
-using Peldevio.ApplicationFramework.SignatureInterfaces.RibbonView;
+using Core.Api.RibbonView;
 using Peldevio.ApplicationFramework.Tools.Brand;
 using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.Expressions;
@@ -38,7 +38,7 @@ using Core.Api.Tools;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Tools;
-using Peldevio.ApplicationFramework.WindowManagement;
+using Peldevio.ApplicationFramework.Common.WindowManagement;
 
 namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSetup.Tools
 {
