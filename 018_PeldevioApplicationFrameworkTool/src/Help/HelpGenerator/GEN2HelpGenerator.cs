@@ -18,6 +18,12 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
 
         private ICabinetHandler m_cabhandle;
 
+        // The driver file's extension (a comment below shows "a.ddf"), the help file's extension
+        // and the pattern picking the unpacked file (no code shows it: any file).
+        private const string DDFExtension = ".ddf";
+        private const string ChmExtension = ".chm";
+        private const string SearchPattern = "*";
+
         // Constructor
 
         /// <summary>
@@ -56,9 +62,9 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
                 {
                     // Only the first file matching the search pattern in the temporary folder is
                     // used; an empty folder throws here and the default help page is returned.
-                    this.m_Settings[SettingsDictionary.DDFPath] = Directory.GetFiles(Cabinet.CabinetHandler.TempDriverPath, SearchPattern)[0];
+                    this.m_Settings[SettingsDictionary.DDFPath] = Directory.GetFiles(Cabinet.CabinetHandler.TemporaryCabinetUnpackingSubdirectory, SearchPattern)[0];
                     
-                    this.m_FilePathCache.Initialize();
+                    this.m_FilePathCache.Clear();
                     // The help folder is extracted only when the unpacked file has the help
                     // extension; otherwise the temporary folder is still deleted.
                     if (this.m_Settings[SettingsDictionary.DDFPath].EndsWith(ChmExtension))
@@ -67,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
                     }
                     // The temporary folder is removed only after a successful unpack; if a step
                     // fails, it is left behind.
-                    Directory.Delete(Cabinet.CabinetHandler.TempDriverPath, true);
+                    Directory.Delete(Cabinet.CabinetHandler.TemporaryCabinetUnpackingSubdirectory, true);
                 }
                 else
                 {

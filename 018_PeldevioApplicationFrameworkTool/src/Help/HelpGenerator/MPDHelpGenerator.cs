@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
             try
             {
                 /** Initialize cached files */
-                this.m_FilePathCache.Initialize();
+                this.m_FilePathCache.Clear();
 
                 // Only compressed driver help is extracted to a new folder; other driver files go
                 // straight to the parser and writer.
@@ -52,8 +52,8 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
                     
                 // The parser and writer must run after extraction, because extraction replaces the
                 // help folder setting they read.
-                this.m_htmlParser.Initialize(this.m_Settings);
-                this.m_htmlWriter.Initialize(this.m_Settings);
+                this.m_htmlParser.Process(this.m_Settings);
+                this.m_htmlWriter.Write(this.m_Settings);
             }
             catch (Exception ex)
             {
@@ -66,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
             // reported.
             if (this.m_Settings.ContainsKey(SettingsDictionary.DeleteTempFiles))
             {
-                FileHandler.DeleteFolder(this.m_Settings[SettingsDictionary.DDFPath]);
+                FileHandler.Delete(this.m_Settings[SettingsDictionary.DDFPath]);
             }
 
             if (exception != null)
@@ -95,7 +95,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
             this.UnzipRTFPages(path);
 
             // The folder setting is replaced so later steps read help from the new folder.
-            this.m_Settings.AddOrReplace(SettingsDictionary.HelpFilesFolderPath, path);
+            this.m_Settings.Update(SettingsDictionary.HelpFilesFolderPath, path);
         }
     }
 }

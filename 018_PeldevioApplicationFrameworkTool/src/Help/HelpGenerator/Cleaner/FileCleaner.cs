@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common;
 
 namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Cleaner
 {

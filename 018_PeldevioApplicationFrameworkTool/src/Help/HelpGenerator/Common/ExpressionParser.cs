@@ -86,17 +86,17 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 		private void BufferFile(string fileName)
 		{
 			// A file the cache cannot resolve is skipped silently, not treated as an error.
-			if (!this.cache.Contains(fileName, this.settings, true))
+			if (!this.cache.ContainsFile(fileName, this.settings, true))
 			{
 				return;
 			}
 
 			string path = this.cache.GetPath(fileName, this.settings, true);
-			Encoding encoding = FileHelper.GetEncoding(path);
+			Encoding encoding = FileHelper.GetFileEncoding(path);
 
 			string[] contents = File.ReadAllLines(path, encoding);
 
-			contents = this.cleaner.RemoveComments(contents).ToArray();
+			contents = this.cleaner.CleanUpFile(contents).ToArray();
 
 			_ = this.ExpandFile(contents, fileName, 0, true);
 		}
@@ -226,7 +226,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 			// the line.
 			content = content.Replace(LiteralStrings.Spaces, string.Empty);
 
-			MatchCollection matches = new Regex(RegularExpressions.Heading, RegexOptions.IgnoreCase).Matches(content);
+			MatchCollection matches = new Regex(HeadingPattern, RegexOptions.IgnoreCase).Matches(content);
 
 			if (matches.Count == 0)
 			{
@@ -273,7 +273,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 				}
 			}
 
-			return this.settings.Equals(args[1], args[2]);
+			return this.settings.IsValueSetting(args[1], args[2]);
 		}
 
 		private void AddCodeblock()
@@ -293,7 +293,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 			// child.
 			if (!ReferenceEquals(this.CurrentSection, this.CurrentCodeSection))
 			{
-				this.CurrentSection.Add(this.CurrentCodeSection);
+				_ = this.CurrentSection.Merge(this.CurrentCodeSection);
 			}
 		}
 
@@ -303,15 +303,15 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 			{
 				// Only the first value registered for a key is kept when code is true; later
 				// duplicates are ignored.
-				if (this.settings.ContainsKey(this.replace.ReplaceString(value, this.settings).Replace(LiteralStrings.SpecialStart, string.Empty)))
+				if (this.settings.ContainsKey(this.replace.ReplaceWithContent(value, this.settings).Replace(LiteralStrings.SpecialStart, string.Empty)))
 				{
 					return;
 				}
 			}
 
-			value = this.replace.ReplaceString(value, this.settings).Replace(LiteralStrings.SpecialStart, string.Empty);
+			value = this.replace.ReplaceWithContent(value, this.settings).Replace(LiteralStrings.SpecialStart, string.Empty);
 
-			tag = this.replace.ReplaceString(tag, this.settings);
+			tag = this.replace.ReplaceWithContent(tag, this.settings);
 
 			this.settings.Add(value, tag);
 		}

@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 
 		private const string SourcePattern = "(src\\s*=\\s*\"(\\S+)\")";
 
-		private static readonly Regex sourceFinder = new Regex(RegularExpressions.SourceFinder, RegexOptions.IgnoreCase);
+		private static readonly Regex sourceFinder = new Regex(SourcePattern, RegexOptions.IgnoreCase);
 
 		private readonly SettingsDictionary settings;
 
@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 
 		private void CopyFile(string fileName, string path, string copyName)
 		{
-			if (!this.cache.Contains(fileName, this.settings, false))
+			if (!this.cache.ContainsFile(fileName, this.settings, false))
 			{
 				return;
 			}

@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
             var fileHelp = new FileHelper(settingsDictionary,_htmlReplace);
             try
             {
-                string path = fileHelp.GetFilePath(fileKey, shouldBranded);
+                string path = fileHelp.DoFileCheck(fileKey, shouldBranded);
                 // Adds under the key as given, so different casings are cached separately.
                 _fileKeyValue.Add(fileKey, path);
                 return true;

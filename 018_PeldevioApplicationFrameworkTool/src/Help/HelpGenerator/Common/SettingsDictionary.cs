@@ -75,5 +75,12 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
             return this.ContainsKey(key)
                    && this[key].Equals(value, StringComparison.InvariantCultureIgnoreCase);
         }
+
+        // Keys the help generators read; no code shows their values, so they stand as named.
+        public const string DDFPath = nameof(DDFPath);
+        public const string DefaultHelpFilePath = nameof(DefaultHelpFilePath);
+        public const string HelpFilesFolderPath = nameof(HelpFilesFolderPath);
+        public const string SettingsDefaultFilePath = nameof(SettingsDefaultFilePath);
+        public const string DeleteTempFiles = nameof(DeleteTempFiles);
     }
 }

@@ -31,8 +31,8 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
         {
             // Both the layout and the section list must resolve before anything is read or
             // written.
-            if (!_pathCache.TryGetPath(SharedResource.LayoutFile, settings) ||
-                !_pathCache.TryGetPath(SharedResource.GettingStartedModule, settings))
+            if (!_pathCache.ContainsFile(SharedResource.LayoutFile, settings) ||
+                !_pathCache.ContainsFile(SharedResource.GettingStartedModule, settings))
             {
                 throw new FileNotFoundException("Missing source file!");
             }
@@ -43,21 +43,21 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             var fileHandler = new FileHandler(settings, _pathCache);
             // Cross references must be written before Tree and Sum are read, since building the
             // tree assigns the unique link titles both outputs use.
-            sectionTree.WriteCrossReferences();
+            sectionTree.Process();
             string layout = File.ReadAllText(_pathCache.GetPath(SharedResource.LayoutFile, settings));
-            var sourceList = _replace.ReplaceWithSettings(sectionTree.Sum, _brandParser.GetTable(SharedResource.BrandHelpPathKey, settings));
-            sourceList = fileHandler.HandleStrings(sourceList);
-            layout = layout.Replace(Constants.Layout.Sum, sectionTree.Tree);
+            var sourceList = _replace.ReplaceWithSettings(sectionTree.FullText, _brandParser.Process(SharedResource.BrandHelpPathKey, settings));
+            sourceList = fileHandler.TrackImages(sourceList);
+            layout = layout.Replace(Constants.Layout.Sum, sectionTree.Html);
             layout = layout.Replace(Constants.Layout.AdvancedList, sourceList);
             layout = _replace.ReplaceWithContent(layout, settings);
             // Branding values are applied last, so they also replace text brought in by the
             // section tree and settings placeholders.
-            layout = _replace.ReplaceWithSettings(layout, _brandParser.GetTable(SharedResource.BrandingPropertiesFile, settings));
+            layout = _replace.ReplaceWithSettings(layout, _brandParser.Process(SharedResource.BrandingPropertiesFile, settings));
 
             // The page is written before the file handler saves, so a failure in CheckAndSave
             // still leaves the HTML on disk.
             File.WriteAllText(Path.Combine(settings[Constants.TargetDir], DefaultOutputfile), layout);
-            fileHandler.CheckAndSave();
+            fileHandler.CopyDefaultfiles();
         }
 
         private Dictionary<string, int> GetAdvancedSections(string filename, SettingsDictionary settings)

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             int maxLevel = int.MaxValue;
             foreach (string unprocessedKey in metaKeyWordMap.Keys)
             {
-                string currentKey = htmlReplace.ReplaceKeyParameters(unprocessedKey, _settingsDictionary);
+                string currentKey = htmlReplace.ReplaceWithSettings(unprocessedKey, _settingsDictionary);
                 // The level is looked up with the replaced key, so the replaced key must also
                 // exist in the map or this throws KeyNotFoundException.
                 int currentLevel = metaKeyWordMap[currentKey];
@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
                 string key = currentKey.Replace("buildingblock", String.Empty);
                 // A section whose setting exists but is empty is dropped along with its children,
                 // e.g. levels 1,2,2,1 with the first 1 empty keep only the last 1.
-                if (settingsDictionary.ContainsKey(key) && settingsDictionary.EmptyValueExistsForKey(key)) 
+                if (settingsDictionary.ContainsKey(key) && settingsDictionary.IsValueSetting(key, String.Empty)) 
                 {
                     maxLevel = currentLevel;
                     continue;
@@ -93,8 +93,8 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             var fullText = new System.Text.StringBuilder();
             foreach (Section section in _sections)
             {
-                html.Append(section.GetHtml(metaKeyWordMap));
-                fullText.Append(section.GetFullText());
+                html.Append(section.GetTree(metaKeyWordMap));
+                fullText.Append(section.GetSum());
             }
 
             Html = html.ToString();
@@ -106,8 +106,8 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             Section currentSection = new Section(key, String.Empty);
 
             string valueKey = key.Replace("meta|", String.Empty);
-            string value = _settingsDictionary.GetValueForKey(valueKey);
-            currentSection = _expressionParser.ParseStringFormat(value, currentSection);
+            string value = _settingsDictionary.GetValue(valueKey);
+            currentSection = _expressionParser.Parse(value, currentSection);
             return currentSection;
         }
 
@@ -119,12 +119,12 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             if (currentLevel == previousLevel)
             {
                 // A sibling goes under the same parent as the previous section.
-                return previousSection.Parent.AddChildSection(currentSection);
+                return previousSection.Parent.Merge(currentSection);
             }
             if (currentLevel > previousLevel)
             {
                 // Any deeper level becomes a direct child, even when it jumps more than one level.
-                return previousSection.AddChildSection(currentSection);
+                return previousSection.Merge(currentSection);
             }
             if (currentLevel < previousLevel)
             {

@@ -20,8 +20,8 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
         public void Process(SettingsDictionary parsedXmlStrings)
         {
             var expressionParser = new ExpressionParser(parsedXmlStrings, _cache,_htmlReplace);
-            expressionParser.ParseStringFormat("uniqueAttributes", new Section("", ""));
-            expressionParser.ParseStringFormat("tags", new Section("", ""));
+            expressionParser.Parse("uniqueAttributes", new Section("", ""));
+            expressionParser.Parse("tags", new Section("", ""));
         }
     }
 }
