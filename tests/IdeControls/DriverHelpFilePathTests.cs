@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Peldevio.ApplicationFramework.Tools.Help;
+using Xunit;
+
+namespace Tests.IdeControls
+{
+    public class DriverHelpFilePathTests
+    {
+        private static Type HelpType(string name)
+        {
+            return typeof(HelpTool).Assembly.GetType("Peldevio.ApplicationFramework.Tools.Help.HelpGenerator." + name, true);
+        }
+
+        [Fact]
+        public void HelpFilesAreFoundInTheDriverFolderFirstThenInTheCommonFolderAndAMissingOneIsNotContained()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "DriverHelpFilePathTests_" + Guid.NewGuid().ToString("N"));
+            string driver = Path.Combine(root, "driver", "sub");
+            string common = Path.Combine(root, "common");
+            Directory.CreateDirectory(driver);
+            Directory.CreateDirectory(common);
+            try
+            {
+                File.WriteAllText(Path.Combine(driver, "Page.html"), "d");
+                File.WriteAllText(Path.Combine(common, "Page.html"), "c");
+                File.WriteAllText(Path.Combine(common, "Other.htm"), "c");
+
+                var settings = (IDictionary<string, string>)Activator.CreateInstance(HelpType("Common.SettingsDictionary"));
+                settings.Add("DRIVERFOLDER", Path.Combine(root, "driver"));
+                settings.Add("COMMONFOLDER", common);
+                settings.Add("BRANDNAME", "Acme");
+                var cache = Activator.CreateInstance(HelpType("Common.FilePathCache"), Activator.CreateInstance(HelpType("Html.HtmlReplace")));
+                var getPath = cache.GetType().GetMethod("GetPath");
+                var contains = cache.GetType().GetMethod("ContainsFile");
+
+                // The anchor and the "Content/" prefix are dropped; the driver copy shadows the common one.
+                Assert.Equal(Path.Combine(driver, "Page.html"), getPath.Invoke(cache, new object[] { "Content/page.html#top", settings, true }));
+                Assert.Equal(Path.Combine(common, "Other.htm"), getPath.Invoke(cache, new object[] { "other.htm", settings, true }));
+                Assert.False((bool)contains.Invoke(cache, new object[] { "Missing.htm", settings, true }));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}
