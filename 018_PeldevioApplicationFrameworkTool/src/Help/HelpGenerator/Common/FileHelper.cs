@@ -207,7 +207,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
             }
 
             // Replacement runs after the anchor is removed, so it never sees the fragment.
-            fileName = mHtmlReplacement.ReplaceWithSettings(fileName, mSettings);
+            fileName = mHtmlReplacement.ReplaceWithContent(fileName, mSettings);
 
             return fileName;
         }

@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             int maxLevel = int.MaxValue;
             foreach (string unprocessedKey in metaKeyWordMap.Keys)
             {
-                string currentKey = htmlReplace.ReplaceWithSettings(unprocessedKey, _settingsDictionary);
+                string currentKey = htmlReplace.ReplaceWithContent(unprocessedKey, _settingsDictionary);
                 // The level is looked up with the replaced key, so the replaced key must also
                 // exist in the map or this throws KeyNotFoundException.
                 int currentLevel = metaKeyWordMap[currentKey];
