@@ -293,7 +293,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 			// child.
 			if (!ReferenceEquals(this.CurrentSection, this.CurrentCodeSection))
 			{
-				_ = this.CurrentSection.Merge(this.CurrentCodeSection);
+				this.CurrentSection.Subsections.Add(this.CurrentCodeSection);
 			}
 		}
 
