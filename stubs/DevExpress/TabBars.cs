@@ -129,6 +129,23 @@ namespace DevExpress.XtraBars
 		public ArrowStyle DropDownArrowStyle { get; set; }
 	}
 
+	/// <summary>A check item; clicking its menu item flips Checked. Checked can be data-bound (CheckedChanged tells the binding).</summary>
+	public class BarCheckItem : BarItem, IBindableComponent
+	{
+		bool isChecked;
+		ControlBindingsCollection dataBindings;
+		BindingContext bindingContext;
+
+		public BarCheckItem() { MenuItem.Click += ( s, e ) => { Checked = !Checked; PerformClick(); }; }
+		public BarCheckItem( BarManager manager, string caption ) : base( manager, caption ) { MenuItem.Click += ( s, e ) => { Checked = !Checked; PerformClick(); }; }
+
+		public bool Checked { get => isChecked; set { if( isChecked == value ) return; isChecked = value; MenuItem.Checked = value; CheckedChanged?.Invoke( this, EventArgs.Empty ); } }
+		public event EventHandler CheckedChanged;
+
+		public ControlBindingsCollection DataBindings => dataBindings ?? ( dataBindings = new ControlBindingsCollection( this ) );
+		public BindingContext BindingContext { get => bindingContext ?? ( bindingContext = new BindingContext() ); set => bindingContext = value; }
+	}
+
 	public enum BarButtonStyle { Default, Check, DropDown, CheckDropDown }
 
 	public class BarItems : List<BarItem>

@@ -50,19 +50,19 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 				IDataSourceContainer container = target.Container;
 				if (!dataItemsByContainer.ContainsKey(container))
 				{
-					// Items sharing a NodeID collapse to the first one, so later duplicates are
+					// Items sharing an ItemID collapse to the first one, so later duplicates are
 					// never resolved and ToDictionary cannot throw on duplicate keys.
-					dataItemsByContainer[container] = container.DataItemBases.OfType<IDataItem>().GroupBy((IDataItem a) => a.NodeID)
+					dataItemsByContainer[container] = container.DataItemBases.OfType<IDataItem>().GroupBy((IDataItem a) => a.ItemID)
 						.ToDictionary((IGrouping<string, IDataItem> a) => a.Key, (IGrouping<string, IDataItem> a) => a.First());
 				}
 			}
 
-			IEnumerable<IGlobalDataItem> globalTags = nqy();
+			IEnumerable<IGlobalDataItem> globalTags = GetStructedTagItem();
 			// Every global tag is paired with every target, so a sub-item matching in several
 			// containers is resolved once per container it appears in.
 			Dictionary<IDataSourceContainer, List<IDataItem>> dataItemsToResolve = globalTags
 				.SelectMany((IGlobalDataItem a) => targets, (IGlobalDataItem a, (string Name, IDataSourceContainer Container) dsc) => (GlobalDataItem: a, Name: dsc.Name, Container: dsc.Container))
-				.SelectMany(x => x.GlobalDataItem.SubItems, (x, IGlobalDataSubItem ses) => (Container: x.Container, Name: x.Name, SubItem: ses))
+				.SelectMany(x => x.GlobalDataItem.GlobalDataSubItems, (x, ses) => (Container: x.Container, Name: x.Name, SubItem: ses))
 				.Select(x => (Container: x.Container, DataItem: dataItemsByContainer[x.Container].TryGetValue(x.SubItem.IdOrSourceName, out IDataItem dataItem) ? dataItem : null))
 				.Where(x => x.DataItem != null)
 				.GroupBy(x => x.Container)
@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			{
 				IDataSourceContainer container = entry.Key;
 				List<IDataItem> dataItems = entry.Value;
-				HashSet<string> nodeIds = new HashSet<string>(dataItems.Select((IDataItem a) => a.NodeID));
+				HashSet<string> nodeIds = new HashSet<string>(dataItems.Select((IDataItem a) => a.ItemID));
 				OpcUaConnectionSecurityOptions securityOptions = new OpcUaConnectionSecurityOptions(container.OpcUaMessageSecurityMode, container.OpcUaSecurityPolicy);
 				char separator = container.OpcUaNamespaceNameBrowseNameSeparator;
 
@@ -91,7 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 						// control needs afterwards.
 						NodeExtractionResult<LazyBrowseOpcUaNode> extraction = await extractor.CreateOpcUaNodeFromObjectsAsync().ConfigureAwait(true);
 						IDictionary<string, string> resolved = _opcUaBrowseNameResolver.Value.Resolve(extraction.ExtractionSource, nodeIds, separator, extraction.NamespaceArray, container.OpcUaNamespaceInfos);
-						nuu(dataItems, resolved, resolvedNames);
+						ChangeReference(dataItems, resolved, resolvedNames);
 					}
 					finally
 					{

@@ -88,9 +88,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // attached only around this call.
             OpcClientService.ImportTags(dialog);
             OpcClientService.EndDataUpdate -= OpcClientService_EndDataUpdate;
-            nqz();
-            // EndDataUpdate is detached before nqz runs and BeginDataUpdate only after, so events
-            // raised by nqz can pause the grid but cannot resume it.
+            RefreshDevExpressGridBindingSource();
+            // EndDataUpdate is detached before RefreshDevExpressGridBindingSource runs and BeginDataUpdate only after, so events
+            // raised by it can pause the grid but cannot resume it.
             OpcClientService.BeginDataUpdate -= OpcClientService_BeginDataUpdate;
         }
 
@@ -129,7 +129,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // unchanged.
             opcClientService.ImportTags(GetControllerFromButton(e.Item as BarButtonItem));
             opcClientService.EndDataUpdate -= OpcClientService_EndDataUpdate;
-            nqz();
+            RefreshDevExpressGridBindingSource();
             opcClientService.BeginDataUpdate -= OpcClientService_BeginDataUpdate;
         }
 

@@ -450,7 +450,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private PeldevioGridColumn m_column20;
 
-        private PeldevioGridColumn NoPublicColumn;
+        private PeldevioGridColumn NoPublicColumn = new PeldevioGridColumn { Name = nameof(NoPublicColumn), FieldName = nameof(IGlobalDataItem.IsPublic) };
 
         private PeldevioGridColumn m_column21;
 
