@@ -142,7 +142,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             if (dataItem == null)
                 return;
 
-            crossRef.NavigateToItem(dataItem);
+            crossRef.ShowCrossReference(dataItem);
         }
 
         private void CreateSeriesMenu_Click(object sender, EventArgs e)
