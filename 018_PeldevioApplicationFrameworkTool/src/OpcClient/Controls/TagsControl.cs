@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             m_checkBox2.CheckedChanged += OnCheckBox2CheckedChanged;
             m_checkBox3.CheckedChanged += OnCheckBox3CheckedChanged;
             m_aliasComboBox.Enter += OnDevExpressPositionCombobox;
-            m_buttonEdit2.ButtonClick += OnButtonEditButtonClick;
+            m_buttonEdit2.ButtonClick += RemoveButton_ButtonClick;
 
             #endregion
 
