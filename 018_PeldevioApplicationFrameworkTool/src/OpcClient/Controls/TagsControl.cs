@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             m_checkBox2.CheckedChanged += OnCheckBox2CheckedChanged;
             m_checkBox3.CheckedChanged += OnCheckBox3CheckedChanged;
             m_aliasComboBox.Enter += OnDevExpressPositionCombobox;
-            m_buttonEdit2.ButtonClick += OnButtonEditButtonClick;
+            m_buttonEdit2.ButtonClick += RemoveButton_ButtonClick;
 
             #endregion
 
@@ -450,7 +450,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private PeldevioGridColumn m_column20;
 
-        private PeldevioGridColumn NoPublicColumn;
+        private PeldevioGridColumn NoPublicColumn = new PeldevioGridColumn { Name = nameof(NoPublicColumn), FieldName = nameof(IGlobalDataItem.IsPublic) };
 
         private PeldevioGridColumn m_column21;
 
