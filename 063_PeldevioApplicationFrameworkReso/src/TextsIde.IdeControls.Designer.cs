@@ -257,5 +257,11 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
                 return ResourceManager.GetString("ImportError", resourceCulture);
             }
         }
+        
+        public static string AnimatedGifValidatorText {
+            get {
+                return ResourceManager.GetString("AnimatedGifValidatorText", resourceCulture);
+            }
+        }
     }
 }
