@@ -37,6 +37,9 @@ namespace Core.Api.Feature
 
         // The product feature's level (the registration window's ProductFeature): above every
         // resolver's level, so no resolver grants it; own value.
-        False = 5
+        False = 5,
+
+        // The level the EMS registration resolver (018 EmsSecuredFeatureAccessResolver) reports for itself; own value.
+        Ems = 6
     }
 }

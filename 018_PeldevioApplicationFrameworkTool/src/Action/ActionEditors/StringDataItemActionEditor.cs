@@ -112,7 +112,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
                 return;
             }
 
-            var globalItem = ScreenBindingSourceDescriptionHelper.TryGetGlobalItemBase(bindingSourceDescription.FullName);
+            var globalItem = ScreenBindingSourceDescriptionHelper.GetAlias(bindingSourceDescription.FullName);
             if (globalItem == null)
             {
                 return;

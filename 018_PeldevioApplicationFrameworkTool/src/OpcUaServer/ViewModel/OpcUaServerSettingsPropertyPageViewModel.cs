@@ -448,6 +448,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaServer.ViewModel
         private bool isPasswordSet;
         private bool isPasswordDirty;
         private bool isPasswordValid;
+        /// <summary>
+        /// Called when the user starts typing over a stored password: the placeholder no longer
+        /// stands for it, so the password counts as changed (readable and rated from now on).
+        /// </summary>
+        public void OnResetPasswordIsDirty()
+        {
+            IsPasswordDirty = true;
+        }
+
         private PasswordStrength passwordStrength;
 
         #endregion
