@@ -38,5 +38,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Whether a user's event triggers the action (IActionService.GetAllSupportedUserTriggeredActions).
         /// </summary>
         bool IsUserTriggered { get; }
+        /// <summary>Whether the action, as configured, can stay on the given terminal (the target change service asks before removing it).</summary>
+        bool CanActionExistAsConfiguredOnTerminal(Core.Api.Actions.Interfaces.IAction action, ITerminal terminal);
     }
 }

@@ -88,6 +88,17 @@ namespace Peldevio.ApplicationFramework.Tools.Action
             return SupportedTargets.Contains(targetService.GetCurrentTargetPlatform());
         }
 
+        /// <summary>
+        /// An action stays on a key panel or a headless terminal only where it says it supports one;
+        /// on any other terminal it stays.
+        /// </summary>
+        public bool CanActionExistAsConfiguredOnTerminal(Core.Api.Actions.Interfaces.IAction action, ITerminal terminal)
+        {
+            if (terminal.IsKeyPanel && !KeyPanelIsSupported)
+                return false;
+            return !terminal.IsHeadless || HeadlessIsSupported;
+        }
+
         public object Clone()
         {
             return MemberwiseClone();

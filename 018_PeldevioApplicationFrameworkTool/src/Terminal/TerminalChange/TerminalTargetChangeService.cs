@@ -17,6 +17,7 @@ using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Common.Graphics.Controls;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Blink;
+using Peldevio.ApplicationFramework.Controls.Dialogs.BackupProject;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.Controls.Dynamics;
@@ -281,7 +282,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 
 		private void UpdateFtpServerSdCardAccess(ITerminal terminal)
 		{
-			if (currentProject.FtpServerSettings.FtpServerSdCardAccess && !terminal.ExternalMemCardSupport)
+			if (currentProject.FtpServerSettings.FtpServerSdCardAccess && terminal.ExternalMemCardSupport == 0)
 				currentProject.FtpServerSettings.FtpServerSdCardAccess = false;
 		}
 
@@ -305,7 +306,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 			// SD card storage stays only when fast logging is available, or when the target is CE8
 			// with external memory card support.
 			if (!fastLoggingFeatureLogicService.Value.IsFeatureAvailable(terminal.Name, true) &&
-			    (!terminal.PlatformVersion.Equals(Core.Api.Platform.TargetPlatformVersion.CE8) || !terminal.ExternalMemCardSupport))
+			    (!terminal.PlatformVersion.Equals(Core.Api.Platform.TargetPlatformVersion.CE8) || terminal.ExternalMemCardSupport == 0))
 			{
 				storageProviderSettings.StorageLocationIsSdCard = false;
 			}
@@ -458,7 +459,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 		{
 			if (templateTerminal.IsPC)
 			{
-				currentProject.SetCurrentTargetPlatform(Core.Api.Platform.TargetPlatform.PC, Core.Api.Platform.TargetPlatformVersion.Undefined);
+				currentProject.SetCurrentTargetPlatform(Core.Api.Platform.TargetPlatform.PC, Core.Api.Platform.TargetPlatformVersion.NotApplicable);
 				return;
 			}
 
@@ -474,7 +475,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 		private void ChangeStorageProvider(Core.Api.ProjectTarget.ITarget target)
 		{
 			string message;
-			string[] supportedProviders = storageService.Value.ProvidersSupportedByTarget((int) target.Id, (int) target.PlatformVersion);
+			string[] supportedProviders = storageService.Value.ProvidersSupportedByTarget(target.Id, target.PlatformVersion);
 			var isStorageProviderSupported = supportedProviders.Contains(currentProject.StorageProviderSettings.DisplayName);
 
 			if (!isStorageProviderSupported)
@@ -490,7 +491,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 				// The first supported provider is used as the default replacement.
 				string defaultStorageProvider = supportedProviders.First();
 				message = string.Format(TextsIde.TerminalChangeStorageChanged, currentProject.StorageProviderSettings.DisplayName, defaultStorageProvider);
-				currentProject.StorageProviderSettings = storageService.Value.CreateProviderSettings(defaultStorageProvider, (int) target.Id, (int)target.PlatformVersion);
+				currentProject.StorageProviderSettings = storageService.Value.CreateProviderSettings(defaultStorageProvider, target.Id, target.PlatformVersion);
 				importLogger.LogInformation(message);
 				messageBoxService.Value.Show(message, TextsIde.StorageProviderChange, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Warning, PeldevioDialogResult.OK);
 			}
@@ -507,7 +508,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 				IOpcClientServiceIde opcClientService = ServiceContainerCF.GetService<IOpcClientServiceIde>();
 				foreach (IDataSourceContainer container in opcClientService.Controllers)
 				{
-					if (container.DataSourceType != DataSourceType.OpcClassic)
+					if (container.DataSourceType != DataSourceType.DataSourceOpcClassicExternal)
 						continue;
 
 					// Tags are exported before the controller is deleted, so they are not lost.
@@ -575,11 +576,11 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 			var extender = provider as IActionLinkExtender;
 			if (extender == null) return;
 			var designer = (FunctionKeyRootDesigner) root;
-			foreach (IFunctionKey component in designer.FunctionKeyManager.GlobalFunctionKeys)
+			foreach (IFunctionKey component in designer.FunctionKeyConfiguration.GlobalFunctionKeys)
 			{
 				UpdateActionParameterBySearch(component, component.Name, TextsCF.FunctionKeyManagerFunctionDisplayName, extender);
 			}
-			foreach (FunctionKeyContext context in designer.FunctionKeyManager.LocalFunctionKeys)
+			foreach (FunctionKeyContext context in designer.FunctionKeyConfiguration.LocalFunctionKeys)
 			{
 				foreach (IFunctionKey component in context.FunctionKeys)
 				{
@@ -762,7 +763,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 
 		private void ChangeTerminalGroupDependencies()
 		{
-			if (templateTerminal.PanelTypeGroup != Core.Api.ProjectTarget.TerminalGroup.Others)
+			if (templateTerminal.TerminalGroup != TerminalGroup.Others)
 				currentProject.UseWideScrollbars = false;
 		}
 
@@ -796,7 +797,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 		{
 			// For HMI_Basic targets, the OPC UA server item is deleted and FTP and VNC are
 			// disabled.
-			if (templateTerminal.PanelTypeGroup != Core.Api.ProjectTarget.TerminalGroup.HMI_Basic)
+			if (templateTerminal.TerminalGroup != TerminalGroup.HMI_Basic)
 				return;
 
 			IProjectItem projectItemOpcUaServer =
@@ -1251,7 +1252,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
 			// and height bindings also reset their value.
 			ClearUnsupportedDynamicsBinding(TextsIde.Property_BlinkDynamics, window, screenName, dynamicsBinderFactory.Value.GetDynamicsBinder<BlinkDynamicsBinder>(window, BlinkProperties.IsBlinkEnabledProperty), BlinkProperties.IsBlinkEnabledPropertyFullName);
 			ClearUnsupportedDynamicsBinding(TextsIde.Property_BlinkInterval, window, screenName, dynamicsBinderFactory.Value.GetDynamicsBinder<BlinkDynamicsBinder>(window, BlinkProperties.BlinkIntervalProperty), BlinkProperties.BlinkIntervalPropertyFullName);
-			ClearUnsupportedDynamicsBinding(TextsIde.Property_ScaleColor, window, screenName, dynamicsBinderFactory.Value.GetDynamicsBinder<BrushDynamicsBinder>(window, RenderableControl.ScaleColorProperty), RenderableControl.ScaleColorProperty.Name);
+			ClearUnsupportedDynamicsBinding(TextsIde.Property_ScaleColor, window, screenName, dynamicsBinderFactory.Value.GetDynamicsBinder<BrushDynamicsBinder>(window, global::Peldevio.ApplicationFramework.Controls.Controls.RenderableControl.ScaleColorProperty), global::Peldevio.ApplicationFramework.Controls.Controls.RenderableControl.ScaleColorProperty.Name);
 		}
 
 		private void ClearFillPropertyDynamicsBinding<T>(string propertyDescription, FrameworkElement uIElement, string screenName, IAppearanceAdapter appearanceAdapter) where T : IAppearanceInfo
