@@ -37,9 +37,10 @@ namespace Core.Api.Feature
 
         // The product feature's level (the registration window's ProductFeature): above every
         // resolver's level, so no resolver grants it; own value.
-        False = 5,
+        False = 6,
 
-        // The level the EMS registration resolver (018 EmsSecuredFeatureAccessResolver) reports for itself; own value.
-        Ems = 6
+        // The level the EMS registration resolver (018 EmsSecuredFeatureAccessResolver) reports for itself;
+        // own value, below False.
+        Ems = 5
     }
 }
