@@ -4,11 +4,9 @@ using System.Net;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
-using System.Windows.Transfer.Resources;
 using Core.Api.DI;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Data;
-using Peldevio.ApplicationFramework.Common.Services;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -220,7 +218,7 @@ namespace Peldevio.ApplicationFramework.Transfer
                 return true;
             }
 
-            MessageBox.Show(string.Format(TextsIde.InvalidIPAddress, field), TextsIde.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(string.Format(TextsIde.InvalidIPAddress, field), TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error);
             return false;
         }
 

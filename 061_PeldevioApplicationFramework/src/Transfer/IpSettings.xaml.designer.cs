@@ -11,7 +11,6 @@ namespace Peldevio.ApplicationFramework.Transfer
     using System.Windows.Media.Animation;
     using System.Windows.Media.Media3D;
     using System.Windows.Media.TextFormatting;
-    using System.Windows.Transfer.Ide.Converters;
     
     
     /// <summary>

@@ -35,7 +35,7 @@ namespace TransferGUI.Views.Controls
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/TransferGUI;component/views/controls/buttonbarview.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Ide;component/062_transfergui/transfergui/views/controls/buttonbarview.xaml", System.UriKind.Relative);
 
             #line 1 "..\..\..\..\Views\Controls\ButtonBarView.xaml"
             Application.LoadComponent(this, resourceLocater);

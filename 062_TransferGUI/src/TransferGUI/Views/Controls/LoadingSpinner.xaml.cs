@@ -33,7 +33,7 @@ namespace TransferGUI.Views.Controls
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/TransferGUI;component/views/controls/loadingspinner.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Ide;component/062_transfergui/transfergui/views/controls/loadingspinner.xaml", System.UriKind.Relative);
 
             #line 1 "..\..\..\..\Views\Controls\LoadingSpinner.xaml"
             Application.LoadComponent(this, resourceLocater);
