@@ -1,19 +1,20 @@
 using System;
-using System.IO;
 using System.Threading;
 using System.Windows;
 using Core.Api.Service;
 using Core.Engine.Application;
+using Core.Engine.DI.Configuration;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.IdeStart
 {
     /// <summary>
-    /// The IDE's start, in the runtime's way (Globals.Main): the tool manager is built from the
-    /// tools list beside the program, the tools are loaded and started, and the window manager
-    /// tool creates the main window (Init) and shows it (Run); the WPF message loop then runs
-    /// until the main window is closed.
+    /// The IDE's start, the engine's way: ApplicationEngine builds the MEF tool manager over the
+    /// assemblies beside the program ($(SharedDirectory)); BeginStart composes the exported tools,
+    /// sorts them by DependentUpon and registers, initializes and runs them; the window manager tool
+    /// creates the main window (Init) and shows it (Run). The WPF message loop then runs until the
+    /// main window is closed, when the window manager stops the tool manager.
     /// </summary>
     public static class Start
     {
@@ -24,22 +25,16 @@ namespace Peldevio.ApplicationFramework.IdeStart
 
             var application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
             var coreApplication = new CoreApplication(false);
-            var toolManager = new ApplicationEngineCe().CreateToolManager(true, coreApplication, Path.Combine(coreApplication.StartupPath, "Modules.cfgtool"));
+            var moduleConfigurations = new ModuleConfigurations();
+            moduleConfigurations.Configurations.Add(new ModuleConfiguration { Path = MacroPathSupport.SharedDirectoryMacro });
+            var toolManager = new ApplicationEngine().CreateToolManager(coreApplication, moduleConfigurations);
 
             // The window manager reads ShowMainWindow when it runs; the integrator tool replaces
             // this service with its own.
             ServiceContainerCF.Instance.AddService(typeof(IUiBootstrapperService), new UiBootstrapperService());
 
-            toolManager.LoadTools();
-            toolManager.Start();
-            try
-            {
-                application.Run();
-            }
-            finally
-            {
-                toolManager.StopStoppable();
-            }
+            toolManager.BeginStart();
+            application.Run();
         }
     }
 }

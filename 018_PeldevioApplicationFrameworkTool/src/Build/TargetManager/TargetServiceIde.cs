@@ -11,8 +11,11 @@ namespace Peldevio.ApplicationFramework.Tools.Build.TargetManager
     /// project's platform and platform version, or by the new project wizard from the chosen
     /// terminal) and the folder paths of the current project. A target is made the first time a
     /// platform/version pair is asked for and kept, so the same pair always gives the same target.
-    /// The tool registers itself as <see cref="ITargetService"/>.
+    /// The tool registers itself as <see cref="ITargetService"/> and is the engine's ITargetService export
+    /// (the feature security manager imports it).
     /// </summary>
+    [Core.Api.DI.PeldevioTool]
+    [System.ComponentModel.Composition.Export(typeof(ITargetService))]
     public sealed class TargetServiceIde : ToolBaseIde, ITargetService
     {
         private const string CurrentTargetPropertyName = "CurrentTarget";
