@@ -45,5 +45,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// Whether the screen is public (offered outside the project); the explorer's menu toggles it.
         /// </summary>
         bool IsPublic { get; set; }
+
+        /// <summary>
+        /// The template screen this screen is drawn on (null for none).
+        /// </summary>
+        ITemplateScreen TemplateScreen { get; set; }
     }
 }

@@ -44,5 +44,28 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         public const string InvertExpressionName = "InvertExpressionName";
         public const string InvertExpressionDescription = "InvertExpressionDescription";
         public const string InvertExpressionScript = "(value == 0) ? 1 : 0";
+
+        /// <summary>
+        /// The alarm block's viewer sizes. The margins are the viewer's own button margin (5); a cell's
+        /// padding is a WPF grid view cell's (6 on each side); a key panel reserves no button column,
+        /// so its viewer's buttons get no width; the shrunk buttons are split over the whole height
+        /// and lose their margin of 1 above and below. No code shows the font sizes: the standard one
+        /// is WPF's default (12), the key panel's the smaller 10 (chosen).
+        /// </summary>
+        public const double AlarmViewerButtonMargin = 5;
+        public const double AlarmbuttonMargin = 5;
+        public const double AdditionalPadding = 12;
+        public const double AlarmViewerColumnPadding = 12;
+        public const double AlarmViewerButtonWidthAdjustment = 0;
+        public const int AlarmViewerButtonIndexOffset = 0;
+        public const double AlarmViewerButtonHeightOffset = 2;
+        public const double StandardAlarmViewerControlFontSize = 12;
+        public const double KeyPanelAlarmViewerControlFontSize = 10;
+
+        /// <summary>
+        /// The name of a key panel template's rectangle reserved for the alarm viewer; no code shows
+        /// it, so it stands as its own member name.
+        /// </summary>
+        public const string StandardAlarmStringMessageID = "StandardAlarmStringMessageID";
     }
 }

@@ -80,6 +80,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         private XmlNode xmlNode;
         private readonly ILazy<IConverterApiService> converterApiService;
         protected const string XmlTagNamePrefix = "_Name";
+
+        /// <summary>
+        /// The name the older designer gave the element being converted (its "name" value; empty when it has none).
+        /// </summary>
+        protected string ConvertedObjectName => GetValue("name", false);
         private IConversionHelperService conversionHelperService;
         private readonly ILazy<IInformationDesignerImportService> informationDesignerImportService;
         private readonly UnconvertedDynamicTranslator unconvertedDynamicTranslator = new UnconvertedDynamicTranslator();

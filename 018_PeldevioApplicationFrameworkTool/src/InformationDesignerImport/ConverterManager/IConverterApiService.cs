@@ -89,5 +89,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// null when the choice is cancelled.
         /// </summary>
         IDataSourceContainer SetupControllerSelection(IDataSourceContainer controller, int controllerOrder);
+
+        /// <summary>
+        /// Adds a new screen under the given name (the next free one when it is taken), makes it the
+        /// screen being converted and returns its name.
+        /// </summary>
+        string CreateScreen(string screenName);
+
+        /// <summary>
+        /// The older designer's lines gathered for joining into a polyline.
+        /// </summary>
+        System.Collections.Generic.List<System.Windows.Shapes.Line> Lines { get; }
     }
 }

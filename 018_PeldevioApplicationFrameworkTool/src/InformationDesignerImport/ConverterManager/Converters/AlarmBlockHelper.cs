@@ -112,7 +112,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             if (InformationDesignerImportService.IsKeyPanelTemplateConversionInProgress)
             {
                 // if key panel get the size of its alarm reserved area.
-                var rectangle = InformationDesignerImportService.KeyPanelImportProjectItem.DesignerHost
+                var rectangle = ((IDesignerProjectItem)InformationDesignerImportService.KeyPanelImportProjectItem).DesignerHost
                     .GetService<IScreenDesignerView>().Elements.OfType<Rectangle>()
                     .SingleOrDefault(a => a.Name == Constants.StandardAlarmStringMessageID);
                 if (rectangle != null)
@@ -137,7 +137,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             var buttonActive = button as Control;
 
             // Changing the font size for the key panel.
-            if (StyleHelper.CurrentTerminalGroup == Group.KeyPanel)
+            if (StyleHelper.CurrentTerminalGroup == TerminalGroup.KeyPanels)
             {
                 // Key panels use a fixed viewer button width and the smaller font. The column
                 // adjustment below also reserves no button column for key panels.
@@ -189,7 +189,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             {
                 // Adjust the horizontal columns width
                 {
-                    var buttonColumnWidth = StyleHelper.CurrentTerminalGroup == Group.KeyPanel
+                    var buttonColumnWidth = StyleHelper.CurrentTerminalGroup == TerminalGroup.KeyPanels
                         ? 0
                         : control.ButtonWidth + Constants.AlarmViewerButtonMargin;
 
@@ -248,11 +248,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 // Sums the heights of the viewer's own buttons; when they would not fit in the
                 // available height, each button is shrunk so the stack fits without a scroll bar.
                 // If they already fit, height and margin stay as they are.
-                control.ButtonStackPanel.Children.OfType<Button>().Each(a => buttonTotalHeight += a.Height);
+                control.ButtonStackPanel.Children.OfType<System.Windows.Controls.Button>().Each(a => buttonTotalHeight += a.Height);
 
                 if (buttonTotalHeight > totalHeight)
                 {
-                    var totalButton = control.ButtonStackPanel.Children.OfType<Button>().Count();
+                    var totalButton = control.ButtonStackPanel.Children.OfType<System.Windows.Controls.Button>().Count();
 
                     // Adjusting the button height
                     var buttonSize = totalHeight / (totalButton - Constants.AlarmViewerButtonIndexOffset);

@@ -5,6 +5,7 @@ using System.Resources;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Peldevio.ApplicationFramework.Common.Bevel;
 using Peldevio.ApplicationFramework.Common.Constants;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance;
@@ -18,6 +19,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     [ElementConverter("GrKeyBox")]
     public class KeyBoxConverter : GraphicsControlConverter
     {
+        /// <summary>
+        /// The unit the keys' stroke, bevel and border offset are parts of: a tenth of it makes the
+        /// key's 1-pixel stroke.
+        /// </summary>
+        private const float WidthDivider = 10f;
+
         /// <summary>
         /// The list of grouping controls.
         /// </summary>
@@ -128,10 +135,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         private void CreateKeyboardKeys(string name, double positionX, double positionY, double width, double height)
         {
             // the key
-            var key = new Rectangle { Name = name, Width = width, Height = height, StrokeThickness = (0.1f * WidthDivider), Stroke = new SolidColorBrush(ConversionHelper.ConvertToColorFX(this.GetValueAsInt(m_BackgroundStartGradientColorTag))), BevelEffectInfo = new BevelEffectInfo { Width = (0.25f * WidthDivider), Style = BevelStyle.LowerBox } };
+            var key = new Rectangle { Name = name, Width = width, Height = height, StrokeThickness = (0.1f * WidthDivider), Stroke = new SolidColorBrush(ConversionHelper.ConvertToColorFX(this.GetValueAsInt(m_BackgroundStartGradientColorTag))), BevelEffectInfo = new BevelEffectInfo { Width = (0.25f * WidthDivider), Style = BevelStyle.Sunken } };
 
             // umfassung
-            var umfassung = new Rectangle { Name = name + "_BORDER", Width = width - (0.1f * WidthDivider), Height = height - (0.1f * WidthDivider), StrokeThickness = (0.25f * WidthDivider), Stroke = new SolidColorBrush(ConversionHelper.ConvertToColorFX(this.GetValueAsInt(m_BackgroundStartGradientColorTag))), BevelEffectInfo = new BevelEffectInfo { Width = (0.25f * WidthDivider), Style = BevelStyle.PushIn } };
+            var umfassung = new Rectangle { Name = name + "_BORDER", Width = width - (0.1f * WidthDivider), Height = height - (0.1f * WidthDivider), StrokeThickness = (0.25f * WidthDivider), Stroke = new SolidColorBrush(ConversionHelper.ConvertToColorFX(this.GetValueAsInt(m_BackgroundStartGradientColorTag))), BevelEffectInfo = new BevelEffectInfo { Width = (0.25f * WidthDivider), Style = BevelStyle.Sunken } };
 
             // add to screen
             this.ConverterApiService.AddControlToScreen(key);

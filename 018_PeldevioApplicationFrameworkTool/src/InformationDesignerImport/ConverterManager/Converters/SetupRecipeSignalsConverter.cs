@@ -3,6 +3,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 using Peldevio.ApplicationFramework.Tools.ImportExport;
 using Peldevio.ApplicationFramework.Tools.Recipe;
 using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters;
+using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
 {

@@ -209,6 +209,25 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             return UseController(selected, controllerOrder);
         }
 
+        /// <summary>
+        /// The new screen takes the given name unless another item holds it (then the project's next
+        /// free one); its designer becomes the one the converters work on.
+        /// </summary>
+        public string CreateScreen(string screenName)
+        {
+            IScreenDesignerProjectItem screen = ProjectManager.AddNewScreen(null);
+            if (screen.Name != screenName && ProjectManager.Project.NameExists(ProjectManager.Project, screenName))
+            {
+                screenName = ProjectManager.Project.GetNextFreeName(screenName);
+            }
+
+            screen.Name = screenName;
+            CurrentDesignerHost = screen.DesignerHost;
+            return screen.Name;
+        }
+
+        public System.Collections.Generic.List<System.Windows.Shapes.Line> Lines { get; } = new System.Collections.Generic.List<System.Windows.Shapes.Line>();
+
         private static IProjectManager ProjectManager => ServiceContainerCF.GetService<IProjectManager>();
 
         private static IDataSourceContainer AddController()

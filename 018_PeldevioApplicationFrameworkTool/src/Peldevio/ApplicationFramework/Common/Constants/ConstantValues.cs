@@ -9,5 +9,10 @@ namespace Peldevio.ApplicationFramework.Common.Constants
         public const string GlobalDataItemNo = "GlobalDataItemNo";
         public const string ControllerAndTagAddressIncludeSyntax = "ControllerAndTagAddressIncludeSyntax";
         public const string ControllerAndTagAddressIgnoreSyntax = "ControllerAndTagAddressIgnoreSyntax";
+
+        /// <summary>
+        /// The thumbnail size of a converted screen: the screen item's own (master thumbnail width).
+        /// </summary>
+        public static readonly int ThumbnailSize = ProjectItemConstants.MASTER_THUMBNAIL_SIZE.Width;
     }
 }

@@ -1,0 +1,17 @@
+namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters
+{
+    /// <summary>
+    /// Names of the older designer's screen (graphic block) elements the block container reads.
+    /// The block number is read under the name the graphic block converter reads it by; no code
+    /// shows the others, so each stands as its own member name.
+    /// </summary>
+    internal static class ConverterType
+    {
+        public const string ScreenNumber = "blockNumber";
+        public const string SubstituteRtfToStaticText = "SubstituteRtfToStaticText";
+        public const string SkipConvert = "SkipConvert";
+        public const string DataLibarayUsed = "DataLibarayUsed";
+        public const string ScriptSheetsUsed = "ScriptSheetsUsed";
+        public const string MainScreen = "MainScreen";
+    }
+}
