@@ -29,6 +29,7 @@ namespace Tests.IdeSerial
             public void CreateGlobalControllerIfMissing() { }
             public IDataSourceContainer CreateDemoController(int controllerOrder) => null;
             public IDataSourceContainer SetupControllerSelection(IDataSourceContainer controller, int controllerOrder) => null;
+            public string CreateScreen(string screenName) => screenName;
         }
 
         [Fact]

@@ -67,5 +67,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         /// it, so it stands as its own member name.
         /// </summary>
         public const string StandardAlarmStringMessageID = "StandardAlarmStringMessageID";
+
+        /// <summary>
+        /// The property an alarm item's text is translated under (its localizable StaticText).
+        /// </summary>
+        public const string Content = "StaticText";
     }
 }

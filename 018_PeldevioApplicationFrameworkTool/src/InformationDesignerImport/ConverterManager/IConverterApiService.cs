@@ -95,10 +95,5 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// screen being converted and returns its name.
         /// </summary>
         string CreateScreen(string screenName);
-
-        /// <summary>
-        /// The older designer's lines gathered for joining into a polyline.
-        /// </summary>
-        System.Collections.Generic.List<System.Windows.Shapes.Line> Lines { get; }
     }
 }

@@ -15,7 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     /// Converts a Alarm element from the IDE xml to a MIVENIX Alarm
     /// </summary>
     [ElementConverter("Alarm")]
-    public class AlarmConverter : AlarmConverterBase
+    public partial class AlarmConverter : AlarmConverterBase
     {
 
         private readonly Core.Api.Utilities.ILazy<INameCreationService> _nameCreationService;
@@ -206,16 +206,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             switch (compareValueString)
             {
                 case "eq":
-                    return ComparerTypes.Equal;
+                    return ComparerTypes.EqualTo;
                 case "ne":
-                    return ComparerTypes.NotEqual;
+                    return ComparerTypes.NotEqualTo;
                 case "gt":
                     return ComparerTypes.GreaterThan;
                 case "lt":
                     return ComparerTypes.LessThan;
                 // An unknown comparison string falls back to Equal.
                 default:
-                    return ComparerTypes.Equal;
+                    return ComparerTypes.EqualTo;
             }
         }
     }

@@ -226,8 +226,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             return screen.Name;
         }
 
-        public System.Collections.Generic.List<System.Windows.Shapes.Line> Lines { get; } = new System.Collections.Generic.List<System.Windows.Shapes.Line>();
-
         private static IProjectManager ProjectManager => ServiceContainerCF.GetService<IProjectManager>();
 
         private static IDataSourceContainer AddController()
