@@ -118,9 +118,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 if (xmlFontNode != null)
                 {
                     // The saved value is expected to hold a font part and a size part split by
-                    // FontDelimiter, with width and height split by PropertyDelimiter. A missing
+                    // FontDelimiter, with width and height split by FontColorDelimiter. A missing
                     // part or a bad number throws and falls into the default size below.
-                    var settings = xmlFontNode.LastChild.Value.Split(FontDelimiter)[1].Split(PropertyDelimiter);
+                    var settings = xmlFontNode.LastChild.Value.Split(FontDelimiter)[1].Split(FontColorDelimiter);
                     // Row height is fixed here because the banner gets a stored size; SizeChanged
                     // later sets RowHeight from the rendered height.
                     this.AlarmViewer.RowHeightAutosize = false;
@@ -197,7 +197,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 // screen. The handler is written into that document's script text.
                 var screenGroup =
                     this.projectItemFinder.Value.GetProjectItems(
-                        typeof (ScreenGroup)).First(
+                        Type.GetType(Peldevio.ApplicationFramework.Common.TagConstants.ScreenDesignerTypeName)).First(
                         screengroup => screengroup.DesignerDocument !=
                                        null &&
                                        screengroup.DesignerDocument.Name ==
@@ -417,9 +417,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             this.AlarmViewer.AlarmEventFilter.SetAlarmFilter(
                 showActiveAlarms: true,
                 showAcknowledgedAlarms: showAcknowledgedAlarms,
-                showClearedAlarms: showAcknowledgedAlarms,
-                showInhibitedAlarms: true,
-                alarmCategories: this.GroupNames.ToList());
+                showInctiveAlarms: showAcknowledgedAlarms,
+                showNormalAlarms: true,
+                alarmGroupsToShow: this.GroupNames.ToList());
         }
 
         private void SetSorting()

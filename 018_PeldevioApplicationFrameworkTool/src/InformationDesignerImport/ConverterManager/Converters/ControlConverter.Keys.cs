@@ -47,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// mapped for the new terminal. Null when the font id is not in the library or the
         /// control has no font appearance.
         /// </summary>
-        private IFontInfo FindFont(UIElement control)
+        protected IFontInfo FindFont(UIElement control)
         {
             var fontId = GetValue(FontKey, false).Split(FontDelimiter)[0];
             if (!ConverterManager.ConverterRepository.FontLibrary.TryGetValue(fontId, out var fontHolder))
