@@ -848,7 +848,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
 		protected override void Delete(string path, string fileName)
 		{
-			driver.SaveDriverSettings(path, fileName);
+			driver.DeleteDriverSettings(path, fileName);
 		}
 
 		protected override string[] GetBuildFiles(string sourcePath, string fileName, TargetPlatform buildTarget)
