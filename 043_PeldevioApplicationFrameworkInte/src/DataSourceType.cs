@@ -67,5 +67,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Module = IndustrialXD + 1,
         Unit = Module + 1,
         LocalController = Unit + 1,
+        // The LabVIEW OPC data source the tag grid counts as an OPC client (own value, after the others).
+        NI_OPCLabVIEWDataSource = LocalController + 1,
     }
 }

@@ -267,6 +267,7 @@ namespace DevExpress.XtraEditors.Repository
 	public class RepositoryItemComboBox : RepositoryItemPopupBase
 	{
 		public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
+		public object DataSource { get; set; }
 		public int DropDownRows { get; set; } = 7;
 		public bool Sorted { get; set; }
 		public event EventHandler SelectedIndexChanged;

@@ -215,7 +215,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <param name="e">이벤트 인수.</param>
         private void OnCheckScalingColumns(object sender, EventArgs e)
         {
-            GridOptionTool.ShowScalingColumns = checkScaling.Checked;
+            ApplicationFrameworkSettingsCF.ShowScalingColumns = m_checkBox1.Checked;
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <param name="e">이벤트 인수.</param>
         private void OnCheckDataExchangeColumns(object sender, EventArgs e)
         {
-            GridOptionTool.ShowDataExchangeColumns = checkDataExchange.Checked;
+            ApplicationFrameworkSettingsCF.ShowDataExchangeColumns = m_checkBox2.Checked;
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// <param name="e">이벤트 인수.</param>
         private void OnCheckOthersColumns(object sender, EventArgs e)
         {
-            GridOptionTool.ShowOthersColumns = checkOthers.Checked;
+            ApplicationFrameworkSettingsCF.ShowOthersColumns = m_checkBox3.Checked;
         }
 
         /// <summary>
@@ -248,9 +248,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // Pushes the stored option values back into the check boxes so the two sides stay
             // equal whichever one changed.
-            checkScaling.Checked = GridOptionTool.ShowScalingColumns;
-            checkDataExchange.Checked = GridOptionTool.ShowDataExchangeColumns;
-            checkOthers.Checked = GridOptionTool.ShowOthersColumns;
+            m_checkBox1.Checked = ApplicationFrameworkSettingsCF.ShowScalingColumns;
+            m_checkBox2.Checked = ApplicationFrameworkSettingsCF.ShowDataExchangeColumns;
+            m_checkBox3.Checked = ApplicationFrameworkSettingsCF.ShowOthersColumns;
         }
 
         /// <summary>

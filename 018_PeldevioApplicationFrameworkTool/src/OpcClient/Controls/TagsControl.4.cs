@@ -264,7 +264,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             // Both the OPC client and the LabVIEW OPC data source types count as OPC client
             // sources.
-            if (ds.DataSourceType == DataSourceTypeIde.OpcClientDataSouce || ds.DataSourceType == DataSourceTypeIde.NI_OPCLabVIEWDataSource)
+            if (ds.DataSourceType == DataSourceType.OpcClient || ds.DataSourceType == DataSourceType.NI_OPCLabVIEWDataSource)
                 return true;
 
             return false;

@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       // this data source container.
       if (!flag)
         return;
-      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.SynchronizeButtonClick), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
+      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.DeleteUnusedTagsForContextDynamicRoutedEvent), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
     }
 
     private void AddStructuredTagSoicButton(IDataSourceContainer dataSourceContainer)

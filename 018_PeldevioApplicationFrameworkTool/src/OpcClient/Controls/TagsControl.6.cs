@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
                 // The display name is stored as an extended property on the tag, so an edit in the
                 // grid changes the tag itself and not a grid-only copy.
-                ExposureExtenderProvider.SetExtendedPropertyValue(editedItem, OpcServerNode.PROPERTY_NAME_IN_EXPLORER, e.Value);
+                ExposureExtenderProvider.SetExtendedPropertyValue(editedItem, ExposureExtenderProvider.IsExposedPropertyName, e.Value);
                 return;
             }
             IGlobalDataItem dataItem = gridControl1.GetObject(bandedGridView.GetRowHandle(e.ListSourceRowIndex)) as IGlobalDataItem;
@@ -71,7 +71,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             if (e.Column == npb)
             {
-                e.Value = ExposureExtenderProvider.GetExtendedPropertyValue(dataItem, OpcServerNode.PROPERTY_NAME_IN_EXPLORER);
+                e.Value = ExposureExtenderProvider.GetExtendedPropertyValue(dataItem, ExposureExtenderProvider.IsExposedPropertyName);
                 return;
             }
             
@@ -214,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                     // notice, so the pasted tag loses that link.
                     if (controller != null)
                     {
-                        dataItem = controller.DataItemBases.Where(ddi => ddi.ItemID == UniqueDataItemName.Key).FirstOrDefault() as IDataItem;
+                        dataItem = controller.DataItemBases.OfType<IDataItem>().Where(ddi => ddi.ItemID == UniqueDataItemName.Key).FirstOrDefault() as IDataItem;
                         if (dataItem != null)
                         {
                             var newItem = OpcClientService.AddNewDataItem(String.Empty, dataItem.ItemID, controller, dataItem.LogToAuditTrail, dataItem.Offset,
@@ -239,7 +239,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 return;
             }
 
-            if (bandedGridView.FocusedColumn == variableDataTypeColumn || bandedGridView.FocusedColumn == nph)
+            if (bandedGridView.FocusedColumn == variableDataTypeColumn || bandedGridView.FocusedColumn == dataTypeColumn)
             {
                 e.Cancel = true;
             }
@@ -339,7 +339,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private void PrepareDataTypes()
         {
-            nqi.Items.AddEnum(typeof(BEDATATYPE));
+            m_imageComboBox1.Items.AddEnum(typeof(BEDATATYPE));
         }
         #endregion
 

@@ -32,9 +32,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 				// The designer part's components are disposed here too (its own Dispose merged in).
 				components?.Dispose();
 
-				if (nom != null)
+				if (bindingSource != null)
 				{
-					nom.Dispose();
+					bindingSource.Dispose();
 
 					if (GlobalController != null)
 					{
@@ -63,11 +63,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 					bandedGridView.RowCellStyle -= OnGridView_RowCellStyle;
 					bandedGridView.CustomDrawCell -= OnOpcGridViewCustomDrawCell;
 					ProjectManager.ProjectLoaded -= OnProjectLoaded;
-					m_checkBox1.CheckedChanged -= OnCheckBox1CheckedChanged;
+					m_checkBox1.CheckedChanged -= OnCheckScalingColumns;
 					bindingSource.ListChanged -= SelectGlobalController;
 					bindingSource.AddingNew -= OnDevExpressGridBindingSourceAddingNew;
-					m_checkBox2.CheckedChanged -= OnCheckBox2CheckedChanged;
-					m_checkBox3.CheckedChanged -= OnCheckBox3CheckedChanged;
+					m_checkBox2.CheckedChanged -= OnCheckDataExchangeColumns;
+					m_checkBox3.CheckedChanged -= OnCheckOthersColumns;
 					designerViewControl.SyncButtonClick -= OnOpcGridViewSyncButtonClick;
 				}
 			}

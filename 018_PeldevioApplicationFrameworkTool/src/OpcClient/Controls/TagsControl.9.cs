@@ -54,11 +54,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
                 {
                     // Socket failures get their own message that carries both the socket error
                     // text and the exception type. Any other exception shows its bare message.
-                    DisplayBrowsingErrorMessage(currentServer, socketException, string.Format(CultureInfo.CurrentCulture, TextsIde.Exception_Socket_Message, socketException.Message, socketException.GetType()));
+                    ShowError(currentServer, socketException, string.Format(CultureInfo.CurrentCulture, TextsIde.Exception_Socket_Message, socketException.Message, socketException.GetType()));
                 }
                 catch (Exception exception)
                 {
-                    DisplayBrowsingErrorMessage(currentServer, exception, exception.Message);
+                    ShowError(currentServer, exception, exception.Message);
                 }
                 finally
                 {
@@ -103,8 +103,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             m_designerViewControl.SyncButton.Enabled = false;
             try
             {
-                string[] tags = await GetTagItemsToBeDeletedAsync();
-                MoveContainerButton12Click(tags);
+                string[] tags = await ResolveOpcUaTagNamesAsync();
+                UpdateTags(tags);
             }
             catch (Exception exception)
             {

@@ -94,9 +94,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             #region DESIGNER
 
-            m_checkBox1.CheckedChanged += OnCheckBox1CheckedChanged;
-            m_checkBox2.CheckedChanged += OnCheckBox2CheckedChanged;
-            m_checkBox3.CheckedChanged += OnCheckBox3CheckedChanged;
+            m_checkBox1.CheckedChanged += OnCheckScalingColumns;
+            m_checkBox2.CheckedChanged += OnCheckDataExchangeColumns;
+            m_checkBox3.CheckedChanged += OnCheckOthersColumns;
             m_aliasComboBox.Enter += OnDevExpressPositionCombobox;
             m_buttonEdit2.ButtonClick += RemoveButton_ButtonClick;
 

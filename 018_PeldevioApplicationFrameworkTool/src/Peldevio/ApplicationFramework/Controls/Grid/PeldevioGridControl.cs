@@ -174,5 +174,11 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             Grid.ClearSelection();
             Grid.CurrentCell = null;
         }
+    
+        /// <summary>The row object of a row handle of the main view.</summary>
+        public object GetObject(int rowHandle)
+        {
+            return GridView?.GetRow(rowHandle);
+        }
     }
 }
