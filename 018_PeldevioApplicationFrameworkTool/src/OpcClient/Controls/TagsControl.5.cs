@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       if (nullable1.GetValueOrDefault())
         return;
       foreach (ISystemTagInfo systemTag in (IEnumerable<ISystemTagInfo>) systemTagsDialog.SelectedSystemTags)
-        this._projectManager.Value.CreateSystemDataItem(systemTag);
+        this.SystemTagService.CreateSystemDataItem(systemTag);
     }
 
     private void DeleteRowButton_Click(object sender, EventArgs e) => this.designerViewControl.DeleteSelectedRows();

@@ -1,6 +1,9 @@
 using System;
 using System.ComponentModel;
 using DevExpress.XtraBars;
+using DevExpress.XtraGrid.Columns;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.StructuredTag.Entities;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 {
@@ -99,5 +102,54 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         /// The current project, whose property changes the page listens to.
         /// </summary>
         private INotifyPropertyChanged Project => _projectManager.Value.Project as INotifyPropertyChanged;
+
+        /// <summary>
+        /// A controller added to the project shows its column in the grid.
+        /// </summary>
+        private void ShowControllerColumn(IDataSourceContainer controller)
+        {
+            GridColumn column = FindControllerColumn(controller.Name);
+            if (column != null)
+            {
+                column.Visible = true;
+            }
+        }
+
+        /// <summary>
+        /// The removed-component cell's button removes the selected tags.
+        /// </summary>
+        private void RemoveTags()
+        {
+            designerViewControl.DeleteSelectedRows();
+        }
+
+        /// <summary>
+        /// Every controller gets its structured tag and synchronize buttons as when its structure changes.
+        /// </summary>
+        private void InitializeStructuredTagButtons()
+        {
+            foreach (IDataSourceContainer controller in OpcClientService.Controllers)
+            {
+                AddStructuredTagSoicButton(controller);
+                DataConfigurationService_OpcClientDataSourceStructureChanged(controller);
+            }
+        }
+
+        /// <summary>
+        /// A structured tag instance's tags belong to the controller it names.
+        /// </summary>
+        private bool TagsInStructuredTagInstanceBelongsToDataSourceContainer(IStructuredTagInstance instance, IDataSourceContainer dataSourceContainer)
+        {
+            return instance.ControllerName == dataSourceContainer.Name;
+        }
+
+        /// <summary>
+        /// Structured tags are imported from OPC UA clients of a project with structured tags enabled
+        /// (the synchronize button's rule).
+        /// </summary>
+        private bool DoesDataSourceContainerMatchStructuredTagFilters(IDataSourceContainer dataSourceContainer)
+        {
+            return _projectManager.Value.Project.StructuredTagsEnabled && dataSourceContainer.DataSourceType == DataSourceType.OpcUaClient;
+        }
     }
 }

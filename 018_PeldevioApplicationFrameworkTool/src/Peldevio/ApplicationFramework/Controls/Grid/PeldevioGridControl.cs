@@ -111,6 +111,12 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             return GridView?.GetSelectedObjects() ?? Enumerable.Empty<object>();
         }
 
+        /// <summary>The row object of a row handle of the main view.</summary>
+        public object GetObject(int rowHandle)
+        {
+            return GridView?.GetRow(rowHandle);
+        }
+
         /// <summary>The view shown at a point of the grid (a detail view is shown in its master's place).</summary>
         public DevExpress.XtraGrid.Views.Base.BaseView GetViewAt(System.Drawing.Point point)
         {
@@ -173,12 +179,6 @@ namespace Peldevio.ApplicationFramework.Controls.Grid
             base.RefreshDataSource();
             Grid.ClearSelection();
             Grid.CurrentCell = null;
-        }
-    
-        /// <summary>The row object of a row handle of the main view.</summary>
-        public object GetObject(int rowHandle)
-        {
-            return GridView?.GetRow(rowHandle);
         }
     }
 }
