@@ -7,6 +7,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
+using Assertion = global::Core.Utilities.Assertion;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcClient
 {
@@ -125,7 +126,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             Array.Copy(bindingConstructor, propsStart, propTypes, 0, propTypes.Length);
             ConstructorInfo ctor = typeof(DynamicBinding).GetConstructor(propTypes);
             // Fails when no DynamicBinding constructor matches the chosen prefix of types.
-            Assertion.Assert.IsNotNull(ctor, StringExtensions.CurrentCultureFormat("No constructor for {0} found with args.", typeof(DynamicBinding).Name));
+            Assertion.Assert.IsNotNull(ctor, "No constructor for {0} found with args.".CurrentCultureFormat(typeof(DynamicBinding).Name));
 
             // build up the args for the constructor call
             object[] values = new object[propTypes.Length];

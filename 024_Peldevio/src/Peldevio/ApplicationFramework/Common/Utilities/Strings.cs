@@ -17,5 +17,8 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         public const string Standby = "Standby";
 
         public const string StandbyDescription = "StandbyDescription";
+
+        // The binding converter's message for a property value of the wrong type (its own name).
+        public const string InvalidPropertyValueObject = "InvalidPropertyValueObject";
     }
 }
