@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             // binds the new server column.
             ShowControllerColumn(controller);
             RefreshDevExpressGridBindingSource();
-            UpdateContextMenuItems();
+            SetExportButtons();
             CreateConvertToOpcUaServerItem(controller);
         }
 
@@ -157,7 +157,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             base.OnControllerDeleting(controller);
             // The controller's tags are removed while the controller still exists, before base
             // deletion finishes in OnControllerDeleted.
-            DeleteTagsWhenModuleDeleted(controller);
+            RemoveButtonFromDataSourceContainerIfItGetsDeleted(controller);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             base.OnControllerDeleted();
 
             RefreshDevExpressGridBindingSource();
-            UpdateContextMenuItems();
+            SetExportButtons();
         }
 
         /// <summary>
@@ -184,8 +184,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             // The caption item is reselected under the new name before the menus and bindings are
             // rebuilt.
-            ReselectModuleNameCaptionItem(oldName, newName);
-            UpdateContextMenuItems();
+            UpdateButtonNameAndTagIfDataSourceNameChanges(oldName, newName);
+            SetExportButtons();
             RefreshDevExpressGridBindingSource();
         }
 
