@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       // this data source container.
       if (!flag)
         return;
-      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.SynchronizeButtonClick), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
+      ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.DeleteUnusedTagsForContextDynamicRoutedEvent), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
     }
 
     private void AddStructuredTagSoicButton(IDataSourceContainer dataSourceContainer)
@@ -156,7 +156,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       if (nullable1.GetValueOrDefault())
         return;
       foreach (ISystemTagInfo systemTag in (IEnumerable<ISystemTagInfo>) systemTagsDialog.SelectedSystemTags)
-        this._projectManager.Value.CreateSystemDataItem(systemTag);
+        this.SystemTagService.CreateSystemDataItem(systemTag);
     }
 
     private void DeleteRowButton_Click(object sender, EventArgs e) => this.designerViewControl.DeleteSelectedRows();
