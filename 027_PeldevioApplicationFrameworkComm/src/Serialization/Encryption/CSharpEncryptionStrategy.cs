@@ -33,6 +33,12 @@ namespace Peldevio.ApplicationFramework.Common.Serialization.Encryption
 			return csFilename + ".enc";
 		}
 
+		// The integrator tools create the strategy without arguments: the plain file and directory helpers and file streams.
+		public CSharpEncryptionStrategy()
+			: this(new FileHelper(), new DirectoryHelper(), (path, mode, access) => new FileStream(path, mode, access))
+		{
+		}
+
 		public CSharpEncryptionStrategy(FileHelper file, DirectoryHelper directory, Func<string, FileMode, FileAccess, System.IO.Stream> fileStreamProvider)
 		{
 			_fileHelper = file;
