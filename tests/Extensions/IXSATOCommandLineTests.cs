@@ -42,6 +42,18 @@ namespace Tests.Extensions
             Assert.False(settings.IsSelectLocationAvailable);
         }
 
+        // The welcome screen opens ProjectPath in its NewProject case (its project manager's
+        // contract names WPF types, so the parser's answers are checked here).
+        [Fact]
+        public void TheOpenProjectSwitchGivesTheProjectTheWelcomeScreenOpens()
+        {
+            var project = Path.Combine(Path.GetTempPath(), "Work", "Demo", "Demo.peldevio");
+            var parser = Parser("/OpenProject=" + project);
+
+            Assert.Equal("NewProject", Call(parser, "StartMode").ToString());
+            Assert.Equal(project, Call(parser, "ProjectPath"));
+        }
+
         [Fact]
         public void TheMultiportSwitchAloneStartsNoMultiportProject()
         {

@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO
 		/// </summary>
 		protected override void RegisterFeatureAccess()
 		{
-			RegisterFeatureAccess(new IXSATOBrandFeature((AssemblyUtilities.Instance.IsDevelopment())));
+			RegisterFeatureAccess(new IXSATOBrandFeature((CustomerExtensingCompilationSymbols.IsDevelopment())));
 			// The feature must be registered before IsActivated is asked, or the check cannot see
 			// it.
 			base.RegisterFeatureAccess();
@@ -131,10 +131,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO
 			// Wizard settings are replaced for a new project and when no start mode was given, but
 			// not when opening an existing project.
 			if (ixsatoCommandLineParser.ProjectStartMode == ProjectStartModes.CreateNewProject
-				|| ixsatoCommandLineParser.ProjectStartMode == ProjectStartModes.Undefined)
+				|| ixsatoCommandLineParser.ProjectStartMode == ProjectStartModes.Off)
 			{
 				ServiceContainerCF.Instance.RemoveService(typeof(ICreateNewProjectWizardSettingsService));
-				RegisterService<ICreateNewProjectWizardSettingsService>(ixsatoCommandLineParser.GetCreateNewProjectWizardSettings());
+				RegisterService<ICreateNewProjectWizardSettingsService>(ixsatoCommandLineParser.GetCreateNewProjectWizardSettingsService());
 			}
 		}
 

@@ -101,6 +101,66 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.CommandLine
       get { return GetParentFolderName(m_CommandLineService.GetSwitchArgumentParameter(IXSATOCommandLineSwitches.MultiportFolder)); }
     }
 
+    /// <summary>
+    /// The start the welcome screen acts on, from the brand's start switches: the first one given
+    /// wins (open, new, load from target, import); none gives Off, which the welcome screen reports
+    /// as no arguments.
+    /// </summary>
+    internal ProjectStartModes StartMode
+    {
+      get
+      {
+        // The welcome screen opens ProjectPath in its NewProject case and runs the new project
+        // wizard for NewProjectName in its ExistingProject case, so each switch leads to the case
+        // that does what the switch names.
+        if (m_CommandLineService.CheckSwitch(IXSATOCommandLineSwitches.OPEN_PROJECT))
+          return ProjectStartModes.NewProject;
+        if (m_CommandLineService.CheckSwitch(IXSATOCommandLineSwitches.CREATE_NEW_PROJECT))
+          return ProjectStartModes.ExistingProject;
+        if (m_CommandLineService.CheckSwitch(IXSATOCommandLineSwitches.LOAD_FROM_TARGET))
+          return ProjectStartModes.UploadToTarget;
+        if (m_CommandLineService.CheckSwitch(IXSATOCommandLineSwitches.IMPORT))
+          return ProjectStartModes.ImportedProject;
+        return ProjectStartModes.Off;
+      }
+    }
+
+    internal string ProjectPath
+    {
+      get { return m_CommandLineService.GetSwitchArgumentParameter(IXSATOCommandLineSwitches.OPEN_PROJECT); }
+    }
+
+    internal string NewProjectFilePath
+    {
+      get { return m_CommandLineService.GetSwitchArgumentParameter(IXSATOCommandLineSwitches.CREATE_NEW_PROJECT); }
+    }
+
+    internal string NewProjectName
+    {
+      // Like ProjectName: the project's folder, "C:\Work\Demo\Demo.peldevio" gives "Demo".
+      get { return GetParentFolderName(NewProjectFilePath); }
+    }
+
+    internal string ProjectWorkspace
+    {
+      get { return GetProjectWorkspacePath(NewProjectFilePath); }
+    }
+
+    internal string ImportProjectFilePath
+    {
+      get { return m_CommandLineService.GetSwitchArgumentParameter(IXSATOCommandLineSwitches.IMPORT); }
+    }
+
+    internal string ImportProjectName
+    {
+      get { return GetParentFolderName(m_CommandLineService.GetSwitchArgumentParameter(IXSATOCommandLineSwitches.DESTINATION)); }
+    }
+
+    internal string ImportProjectWorkspace
+    {
+      get { return GetProjectWorkspacePath(m_CommandLineService.GetSwitchArgumentParameter(IXSATOCommandLineSwitches.DESTINATION)); }
+    }
+
     private ITerminal Terminal
     {
       get

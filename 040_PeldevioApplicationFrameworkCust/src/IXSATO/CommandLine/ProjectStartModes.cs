@@ -10,6 +10,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.CommandLine
     Standard,
     SmartController,
     Multiport,
-    Compact
+    Compact,
+    // The starts the brand tool and the welcome screen read (own names and values: no code shows them).
+    CreateNewProject = 5,
+    NewProject = 6,
+    ExistingProject = 7,
+    ImportedProject = 8,
+    UploadToTarget = 9
   }
 }

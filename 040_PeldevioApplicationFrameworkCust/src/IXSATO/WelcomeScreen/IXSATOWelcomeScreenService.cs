@@ -191,7 +191,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.WelcomeScreen
             // for the dialog.
             errorMessageText = string.Format(Texts.CommandLineErrorTemplateForPath, errorText, Environment.NewLine, activeArguments);
             _log.Error(errorMessageText);
-            this._messageBoxService.Show(string.Format(Texts.CommandLineErrorTemplateForPath, errorMessageText, Environment.NewLine, TextsIde.ProgramWillExit), TextsIde.CommandLineInvalidArguments, MessageBoxButtons.OK, MessageBoxIcon.Error, DialogResult.OK);
+            this._messageBoxService.Show(string.Format(Texts.CommandLineErrorTemplateForPath, errorMessageText, Environment.NewLine, TextsIde.ProgramWillExit), TextsIde.CommandLineInvalidArguments, (PeldevioMessageBoxButtons)MessageBoxButtons.OK, (PeldevioMessageBoxIcon)MessageBoxIcon.Error, (PeldevioDialogResult)DialogResult.OK);
 
             this.ExitProgram();
 
@@ -239,7 +239,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.WelcomeScreen
 
             var errorMessage = string.Empty;
 
-            var isProjectNameInvalid = !this._projectManager.IsValidProjectName(projectName, out errorMessage);
+            var isProjectNameInvalid = !this._projectManager.IsValidProjectName(projectName, ref errorMessage);
             if (isProjectNameInvalid)
             {
                 throw new CommandLineParameterException(string.Format(TextsIde.CommandLineInvalidProjectName, projectName, errorMessage));
@@ -258,7 +258,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.WelcomeScreen
             var importProjectPath = Path.Combine(projectWorkspace, importProjectName);
             var errorMessage = string.Empty;
 
-            var isProjectPathInvalid = !this._projectManager.IsValidProjectPath(importProjectPath, out errorMessage);
+            var isProjectPathInvalid = !this._projectManager.IsValidProjectPath(importProjectPath, ref errorMessage);
             if (isProjectPathInvalid)
             {
                 // An invalid target folder is deleted if it exists before the error is thrown.
