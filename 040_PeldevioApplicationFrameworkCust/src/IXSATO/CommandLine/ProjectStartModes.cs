@@ -1,7 +1,8 @@
 namespace Peldevio.ApplicationFramework.CustomerExtensions.IXSATO.CommandLine
 {
   /// <summary>
-  /// How the IDE was asked to start a project, as IXSATOCommandLineParser.ProjectStartMode reads it
+  /// How the IDE was asked to start a project, as IXSATOCommandLineParser.ProjectStartMode (and, for the
+  /// welcome screen, StartMode) reads it
   /// from the command line switches.
   /// </summary>
   internal enum ProjectStartModes
