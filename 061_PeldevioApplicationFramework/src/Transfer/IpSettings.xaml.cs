@@ -20,10 +20,10 @@ namespace Peldevio.ApplicationFramework.Transfer
         #region Private fields
 
         /// <summary>
-        /// Set only by the view model constructor. A window built with the parameterless
-        /// constructor has no view model, so OK would fail there.
+        /// Set by the view model constructor, or by TerminalInfo. A window built with the
+        /// parameterless constructor and given no terminal has no view model, so OK would fail there.
         /// </summary>
-        private readonly IpSettingsViewModel m_ViewModel;
+        private IpSettingsViewModel m_ViewModel;
 
         #endregion
 

@@ -20,8 +20,9 @@ using log4net;
 
 using Microsoft.Win32;
 
-using Peldevio.ApplicationFramework.Common.Service;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Transfer.Interfaces;
 using Peldevio.ApplicationFramework.Transfer.Resources.Texts;
 
@@ -233,7 +234,7 @@ namespace Peldevio.ApplicationFramework.Transfer.Wizards.ProjectTransfer
       // Null event data means the terminal has no database to send back.
       if (e == null)
       {
-        ServiceContainer.GetService<global::Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceCF>().Show("There is no database on the terminal.");
+        ServiceContainerCF.GetService<global::Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceCF>().Show("There is no database on the terminal.");
         return;
       }
       var received = e.transferObject as ITransferMemoryStreamFile;
@@ -247,7 +248,7 @@ namespace Peldevio.ApplicationFramework.Transfer.Wizards.ProjectTransfer
     {
       if (transferMemoryStreamFile == null || transferMemoryStreamFile.FileInMemory == null)
       {
-        ServiceContainer.GetService<global::Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceCF>().Show("Did not recieve database file from terminal");
+        ServiceContainerCF.GetService<global::Peldevio.ApplicationFramework.Interfaces.IMessageBoxServiceCF>().Show("Did not recieve database file from terminal");
         return;
       }
       // The received-file event may arrive off the UI thread, and the save dialog must run on the

@@ -14,6 +14,8 @@ namespace Peldevio.ApplicationFramework.Transfer.Interfaces
         Disconnected,
         Rebooting,
         CheckingUnicodeSupport,
-        PrePostTransfer
+        PrePostTransfer,
+        Idle,
+        Finished
     }
 }
