@@ -243,9 +243,17 @@ namespace Peldevio.ApplicationFramework.Transfer.Transfer
             };
             Task.Run(async () =>
             {
-                var client = new DeviceClient(targetAddress, m_Progress, AwaitResponseTimeout, string.Empty);
-                TransferResult result = await client.SendIpSettingsAsync(changed).ConfigureAwait(false);
-                Report(result);
+                try
+                {
+                    var client = new DeviceClient(targetAddress, m_Progress, AwaitResponseTimeout, string.Empty);
+                    TransferResult result = await client.SendIpSettingsAsync(changed).ConfigureAwait(false);
+                    Report(result);
+                }
+                catch (Exception ex)
+                {
+                    m_Log.Error("Sending the IP settings failed", ex);
+                    Status = ex.Message;
+                }
             });
         }
 
