@@ -1,9 +1,10 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using log4net;
-using Peldevio.ApplicationFramework.Common.Service;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Transfer.Interfaces;
 using CommunicationServer.Interfaces.Events;
@@ -143,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Transfer
             {
                 try
                 {
-                    return ServiceContainer.GetServiceSafe <IMessageBoxServiceCF>();
+                    return ServiceContainerCF.GetServiceSafe <IMessageBoxServiceCF>();
                 }
                 catch (Exception)
                 {

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using log4net;
 using CommunicationServer.Interfaces.Events;
+using Peldevio.ApplicationFramework.Interfaces.Events;
 using Peldevio.ApplicationFramework.Transfer.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Transfer

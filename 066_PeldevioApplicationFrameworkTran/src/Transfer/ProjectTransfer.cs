@@ -308,7 +308,7 @@ namespace Peldevio.ApplicationFramework.Transfer.Transfer
                     ITerminalResponse response = await files.GetFileAsync(fileName, AwaitResponseTimeout).ConfigureAwait(false);
                     if (response != null && response.ResponseMessageType == MessageType.TransferMemoryStreamFile && response.FileInMemory != null)
                     {
-                        OnFileReceived(new MessageEventArgs(new ReceivedFile(fileName, response.FileInMemory)));
+                        OnFileReceived(new MessageEventArgs(new TransferMemoryStreamFile(fileName, response.FileInMemory)));
                     }
                     else
                     {
@@ -467,22 +467,6 @@ namespace Peldevio.ApplicationFramework.Transfer.Transfer
             {
                 m_Report(value);
             }
-        }
-
-        /// <summary>
-        /// A file the terminal sent, held in memory.
-        /// </summary>
-        private sealed class ReceivedFile : ITransferMemoryStreamFile
-        {
-            public ReceivedFile(string name, MemoryStream fileInMemory)
-            {
-                Name = name;
-                FileInMemory = fileInMemory;
-            }
-
-            public string Name { get; }
-
-            public MemoryStream FileInMemory { get; }
         }
     }
 }
