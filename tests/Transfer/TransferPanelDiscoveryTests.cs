@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Tests.Transfer
 {
+    // The panel stand-in listens on the terminal port: its tests run one at a time.
+    [Collection("TransferPanel")]
     public class TransferPanelDiscoveryTests
     {
         [Fact]
