@@ -1,12 +1,12 @@
 namespace Peldevio.ApplicationFramework.Common.Constants
 {
     /// <summary>
-    /// Folder and file names of the transfer client beside the application; no code shows their
-    /// values, so they stand as named.
+    /// Folder and file names of the transfer client beside the application: 065's program
+    /// (namespace TransferClient), built as TransferClient.exe into the IDE's TransferClient folder.
     /// </summary>
     public static class ApplicationPathConstants
     {
-        public const string TransferClientDirectoryName = "TransferClientDirectoryName";
-        public const string TransferClientExecutableFileName = "TransferClientExecutableFileName";
+        public const string TransferClientDirectoryName = "TransferClient";
+        public const string TransferClientExecutableFileName = "TransferClient.exe";
     }
 }
