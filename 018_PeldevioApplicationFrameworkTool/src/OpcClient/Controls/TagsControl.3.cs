@@ -155,7 +155,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         protected override void OnControllerDeleting(IDataSourceContainer controller)
         {
             base.OnControllerDeleting(controller);
-            // The controller's tags are removed while the controller still exists, before base
+            // The controller's buttons are removed while the controller still exists, before base
             // deletion finishes in OnControllerDeleted.
             RemoveButtonFromDataSourceContainerIfItGetsDeleted(controller);
         }
@@ -182,7 +182,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             base.OnControllerRenamed(controller, oldName, newName);
 
-            // The caption item is reselected under the new name before the menus and bindings are
+            // The controller's buttons take the new name and caption before the menus and bindings are
             // rebuilt.
             UpdateButtonNameAndTagIfDataSourceNameChanges(oldName, newName);
             SetExportButtons();
