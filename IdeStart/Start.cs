@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Windows;
 using Core.Api.Service;
+using Core.Controls.Api.Designer;
 using Core.Engine.Application;
 using Core.Engine.DI.Configuration;
 using Peldevio.ApplicationFramework.Common.Runtime;
@@ -24,14 +25,17 @@ namespace Peldevio.ApplicationFramework.IdeStart
             Thread.CurrentThread.Name = "PeldevioMainThread";
 
             var application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
+            // The IDE hosts the designer (PeldevioDesignerProperties: whoever hosts it sets the flag).
+            PeldevioDesignerProperties.IsInDesignMode = true;
             var coreApplication = new CoreApplication(false);
             var moduleConfigurations = new ModuleConfigurations();
             moduleConfigurations.Configurations.Add(new ModuleConfiguration { Path = MacroPathSupport.SharedDirectoryMacro });
             var toolManager = new ApplicationEngine().CreateToolManager(coreApplication, moduleConfigurations);
 
             // The window manager reads ShowMainWindow when it runs; the integrator tool replaces
-            // this service with its own.
-            ServiceContainerCF.Instance.AddService(typeof(IUiBootstrapperService), new UiBootstrapperService());
+            // this service with its own. It is added once the tools are composed: while they are
+            // created the container holds only the engine's services (LazyLoadControlTool checks that).
+            toolManager.OnToolAdded += (sender, e) => ServiceContainerCF.Instance.AddService(typeof(IUiBootstrapperService), new UiBootstrapperService());
 
             toolManager.BeginStart();
             application.Run();

@@ -5,6 +5,11 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using Core.Api.Service;
+using Core.Api.Service.Setup;
+using Core.Engine.Application;
+using Core.Engine.DI.Configuration;
 using Core.Api.ProjectTarget;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Tools.Brand;
@@ -50,6 +55,26 @@ namespace Tests.IdeStart
             var sorter = Ide.GetType("ToolDependencySorter", true).GetMethod("SortByDependencies", new[] { typeof(IEnumerable<Type>) });
             var sorted = ((IEnumerable<Type>)sorter.Invoke(null, new object[] { new[] { typeof(RegistryToolIde), typeof(FileSettingsDTTool), typeof(CommandLineTool), typeof(BrandToolIde) } })).ToList();
             Assert.Equal(3, sorted.IndexOf(typeof(RegistryToolIde)));
+        }
+
+        [Fact]
+        public void LazyLoadControlToolAcceptsTheServicesTheEngineRegistersBeforeComposition()
+        {
+            // While the tools are composed the container holds what ApplicationEngine and the tool
+            // manager registered; LazyLoadControlTool's type initializer checks exactly that list.
+            ServiceContainerCF.Instance.Clear();
+            new ApplicationEngine().CreateToolManager(new Tests.CoreParts.TestApplication(), new ModuleConfigurations());
+            var tool = Ide.GetType("Peldevio.ApplicationFramework.Tools.LazyLoad.LazyLoadControlTool", true);
+            try
+            {
+                RuntimeHelpers.RunClassConstructor(tool.TypeHandle);
+            }
+            finally
+            {
+                ((IServiceContainerSetup)ServiceContainerCF.Instance).UnallowedLazyServiceResolving -= (EventHandler<ServiceEventArgs>)Delegate.CreateDelegate(
+                    typeof(EventHandler<ServiceEventArgs>), tool.GetMethod("LazyLock", BindingFlags.NonPublic | BindingFlags.Static));
+                ServiceContainerCF.Instance.Clear();
+            }
         }
     }
 }

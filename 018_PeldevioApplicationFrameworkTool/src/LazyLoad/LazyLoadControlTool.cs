@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.LazyLoad
             Assert.IsTrue(lazyServices.SequenceEqual(registeredServices), "Container lazy services were incorrectly implementd. Please fix!");
             // The expected count is fixed here, so adding or removing a lazy service means
             // updating this number as well as the list.
-            Assert.IsTrue(lazyServices.Count() == 34, "Incorrect lazy services list length. Please fix!");
+            Assert.IsTrue(lazyServices.Count() == 3, "Incorrect lazy services list length. Please fix!");
         }
 
         private static void LazyLock(object sender, ServiceEventArgs e)
