@@ -18,7 +18,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
     #endregion
 
-    [Export(typeof(ITool))]
     public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
     {
         public async Task ExportProjectAsync()

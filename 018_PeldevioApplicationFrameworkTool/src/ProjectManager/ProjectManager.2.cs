@@ -36,7 +36,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 	/// <summary>
 	/// This class is the ProjectManager Tool.
 	/// </summary>
-	[Export(typeof(ITool))]
 	public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
 	{
 		#region Constants
