@@ -247,20 +247,20 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSetup.Tools
 			{
 				// Translation resource items are limited to those created by the current project,
 				// which keeps items from the template out of the translation views.
-				it.ResourceItemFilter.AddFilter(new ItemFilter<IResourceItem>(item => this.protectableItemProtector.Value.IsCreatedByCurrentProject(item), true));
+				((ItemFilterProvider<IResourceItem>)it.ResourceItemFilter).AddFilter(new ItemFilter<IResourceItem>(item => this.protectableItemProtector.Value.IsCreatedByCurrentProject(item), true));
 			});
 
 			InterceptLazyServiceCreated<IPollGroupServiceIde>(service =>
 			{
-				service.PollGroupFilter.AddFilter(new ItemFilter<IPollGroup>(item => this.protectableItemProtector.Value.IsEnabled(item), true));
+				((ItemFilterProvider<IPollGroup>)service.PollGroupFilter).AddFilter(new ItemFilter<IPollGroup>(item => this.protectableItemProtector.Value.IsEnabled((IProtectableItem)item), true));
 			});
 
 			InterceptLazyServiceCreated<ISecurityFilteringServiceIde>(service =>
 			{
-				service.SecurityGroupFilter.AddFilter(new ItemFilter<ISecurityGroup>(item => this.protectableItemProtector.Value.IsEnabled(item), true));
+				((ItemFilterProvider<ISecurityGroup>)service.SecurityGroupFilter).AddFilter(new ItemFilter<ISecurityGroup>(item => this.protectableItemProtector.Value.IsEnabled(item), true));
 				// Security users are filtered by IsVisible, while groups and poll groups are
 				// filtered by IsEnabled.
-				service.SecurityUserFilter.AddFilter(new ItemFilter<ISecurityUser>(item => this.protectableItemProtector.Value.IsVisible(item), true));
+				((ItemFilterProvider<ISecurityUser>)service.SecurityUserFilter).AddFilter(new ItemFilter<ISecurityUser>(item => this.protectableItemProtector.Value.IsVisible(item), true));
 			});
 
 			// ProjectClosing releases the validator that ProjectLoaded creates, so the two
@@ -466,7 +466,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSetup.Tools
 					yield break;
 				}
 
-				yield return typeof(SerializationTool);
+				yield return typeof(ObjectSerializationToolCF);
 			}
 		}
 

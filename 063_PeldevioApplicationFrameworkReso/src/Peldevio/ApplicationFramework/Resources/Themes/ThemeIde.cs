@@ -32,9 +32,9 @@ namespace Peldevio.ApplicationFramework.Resources.Themes
 
         /// <summary>
         /// The setters are private so the keys cannot be swapped after the static constructor has
-        /// run.
+        /// run; only the ribbon background's is public, for the integrator tools set their own.
         /// </summary>
-        public static ComponentResourceKey RibbonBackgroundKey { get; private set; }
+        public static ComponentResourceKey RibbonBackgroundKey { get; set; }
 
         public static ComponentResourceKey RibbonBorderBrushKey { get; private set; }
 

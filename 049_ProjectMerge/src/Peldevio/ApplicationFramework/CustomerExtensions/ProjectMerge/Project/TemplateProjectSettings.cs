@@ -136,5 +136,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
             // string.
             return this.MemberwiseClone();
         }
+
+        /// <summary>
+        /// The identifier of the template settings' designer view: the type's full name.
+        /// </summary>
+        public static string TypeName => typeof(TemplateProjectSettings).FullName;
     }
 }
