@@ -32,6 +32,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // The group the terminal limitation validator (018) names beside the TxA/TxB groups; a value of its own.
         X3 = 103,
         // The group the system information tool (018) gives no per-core load tags; no code ties it to another group, a value of its own.
-        Panelless = 104
+        Panelless = 104,
+        // The group the terminal limitation validator (018) checks beside X3 (its Spark wizard group as TxA, else TxB); no code ties it to another group, a value of its own.
+        S7 = 105
     }
 }

@@ -20,6 +20,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         PC,
         StandardPanels,
         WidePanels,
-        NoGroup = Unknown
+        NoGroup = Unknown,
+        // The wizard group whose X3/S7 terminals the limitation validator (018) checks as TxA; no code ties it to another group, a value of its own.
+        Spark = 15
     }
 }

@@ -117,6 +117,15 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference
             get { return TimeRangeBoundDataItem; }
         }
 
+        /// <summary>
+        /// The trend viewer holds no initial buffer (XamlTrendViewerInitialBufferSizeConverter
+        /// removes it from saved screens), so no history is preloaded.
+        /// </summary>
+        TimeSpan ITrendViewerCrossReferenceItem.InitialBufferSize
+        {
+            get { return TimeSpan.Zero; }
+        }
+
         #endregion
 
         #region IMultipleSourcesCrossReferenceItem Members

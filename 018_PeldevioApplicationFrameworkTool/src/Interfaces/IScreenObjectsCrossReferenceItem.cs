@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
     /// <summary>
     /// A cross reference to the objects of a screen (ScreenObjectsCrossReferenceItem implements it).
     /// </summary>
-    public interface IScreenObjectsCrossReferenceItem
+    public interface IScreenObjectsCrossReferenceItem : Core.Api.CrossReference.ICrossReferenceItem
     {
         int ObjectsCount { get; }
         string ScreenName { get; }

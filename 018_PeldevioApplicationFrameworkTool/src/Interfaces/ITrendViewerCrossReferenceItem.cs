@@ -10,5 +10,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         int TrendWidth { get; }
         TimeSpan TimeRange { get; }
         string TimeRangeBoundDataItem { get; }
+        TimeSpan InitialBufferSize { get; }
     }
 }

@@ -72,7 +72,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages
 
         // Provider view models are keyed by display name, not by the provider name from the loop,
         // so two providers that share a display name make Add throw and stop construction.
-        var storageProviderSettings = m_StorageService.CreateProviderSettings(providerName, (int)Target.Id, (int)Target.PlatformVersion);
+        var storageProviderSettings = m_StorageService.CreateProviderSettings(providerName, Target.Id, Target.PlatformVersion);
         m_ProviderSettingsViewModels.Add(storageProviderSettings.DisplayName, new StorageProviderSettingsViewModel(storageProviderSettings));
       }
 
@@ -114,7 +114,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages
 
     private void SetSelectableStorageProviders()
     {
-      var compatibleStorageProviderNames = m_StorageService.ProvidersSupportedByTarget((int)Target.Id, (int)Target.PlatformVersion).ToList();
+      var compatibleStorageProviderNames = m_StorageService.ProvidersSupportedByTarget(Target.Id, Target.PlatformVersion).ToList();
 
       FilteredStorageProviderNames = new ObservableCollection<string>(from providerName in compatibleStorageProviderNames
                                                                        orderby providerName
