@@ -9,11 +9,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Top = 1,
         Right = 2,
         Bottom = 3,
-        Fill = 4,
-        // Fixed alignments the action menu and navigation items report (after 043's Middle and BottomCenter).
-        TopLeft = 7,
-        CenterCenter = 8,
-        BottomRight = 9
+        Fill = 4
     }
 
     /// <summary>

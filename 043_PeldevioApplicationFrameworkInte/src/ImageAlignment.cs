@@ -32,5 +32,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         // Zusammenfassung:
         //     Specifies the image be bottom aligned and centered horizontally.
         BottomCenter = 6,
+        // Fixed alignments the IDE's action menu and navigation items report.
+        TopLeft = 7,
+        CenterCenter = 8,
+        BottomRight = 9,
     }
 }

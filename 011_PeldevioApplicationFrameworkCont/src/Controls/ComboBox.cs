@@ -1,3 +1,5 @@
+// the mapped CF combo box is Runtime's WinForms ComboBox of the same full name (030), named through the Runtime reference's alias
+extern alias RuntimeCF;
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {
     using System;
@@ -33,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
     /// </summary>
     [HelpID("objects.html#combo-box-object")]
     [ControlMetadata(typeof(ComboBox), DefaultWidth = 100, DefaultHeight = 30, DisplayName = "ComboBoxObject", GroupName = "ObjectsGalleryGroupNameWindowsControls", FontIconUniCodeCharacter = "\uDB81\uDFBE", IsKeyPanelType = true)]
-    [MappedCFType(typeof(Peldevio.ApplicationFramework.Controls.Controls.ComboBox))]
+    [MappedCFType(typeof(RuntimeCF::Peldevio.ApplicationFramework.Controls.Controls.ComboBox))]
     [MappedCFProperty("Visibility", "Visible"), MappedCFProperty("IsEnabled", "Enabled"), MappedCFProperty("Foreground", "ForeColor"), MappedCFProperty("Background", "BackColor"), MappedCFProperty("FontSize", "FontSizePixels"), MappedCFProperty("FontWeight", "Bold"), MappedCFProperty("FontStyle", "Italic")]
     [MappedCFEvent("MouseEnter", "MouseEnter", new[] { TargetPlatform.Windows }), MappedCFEvent("MouseLeave", "MouseLeave", new[] { TargetPlatform.Windows }), MappedCFEvent("MouseUp", "MouseUp"), MappedCFEvent("MouseDown", "MouseDown"), MappedCFEvent("SelectionChanged", "SelectionChanged")]
     [ScriptAdapter(typeof(ComboBoxAdapter))]
