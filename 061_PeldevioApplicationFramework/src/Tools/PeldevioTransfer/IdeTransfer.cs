@@ -78,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.PeldevioTransfer
             // If Terminal is null, string.Join receives a null array and throws instead of
             // producing an empty id.
             PanelHardwareId = string.Join(";", Terminal?.HardwareIds);
-            IsTargetWindowsCE = Terminal?.Platform == Core.Api.Platform.TargetPlatform.WindowsCe;
+            IsTargetWindowsCE = Terminal?.Platform == Core.Api.Platform.TargetPlatform.WindowsCE;
             // Depends on TargetPath, so it falls back to the default folder when none is set.
             ProjectExecutableName = GetProjectExecutableNameAndPath();
             DownloadProjectSourcesFunc = new ProjectFilesArchiver().ZipProjectFilesAsync;
@@ -205,8 +205,8 @@ namespace Peldevio.ApplicationFramework.Tools.PeldevioTransfer
         {
             return await Task.Run(() =>
             {
-                var result = m_MessageBoxService.Value.Show(TextsIde.DownloadToTargetTransferView_PossiblyChangedTables, TextsIde.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, DialogResult.No);
-                return result == DialogResult.Yes;
+                var result = m_MessageBoxService.Value.Show(TextsIde.DownloadToTargetTransferView_PossiblyChangedTables, TextsIde.Warning, (PeldevioMessageBoxButtons)MessageBoxButtons.YesNo, (PeldevioMessageBoxIcon)MessageBoxIcon.Warning, (PeldevioDialogResult)DialogResult.No);
+                return result == (PeldevioDialogResult)DialogResult.Yes;
             });
         };
 
