@@ -1,8 +1,12 @@
 using System.Linq;
+using System.Collections.Generic;
+using Core.Api.Feature;
 using Core.Api.Platform;
+using Core.Api.Tools;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.CustomerExtensions.NeedleAppearance.Syvivex;
 using Peldevio.ApplicationFramework.CustomerExtensions.NeedleAppearance.ThrusterNeedle;
 using Peldevio.ApplicationFramework.Interfaces.Controls.CircularMeter;
 using Peldevio.ApplicationFramework.Tools.Controls.CircularMeter;
@@ -43,6 +47,30 @@ namespace Tests.Extensions
             var needles = ServiceContainerCF.GetService<INeedleAppearanceServiceIde>().GetAllNeedles();
 
             Assert.Equal(DefaultNeedleRendererCF.SupportedNeedleNames.Concat(ThrusterNeedleRendererCF.SupportedNeedleNames), needles);
+        }
+
+        /// <summary>
+        /// The IDE's feature phase registers the Syvivex needle feature; while no licence grants it,
+        /// a Compact Framework target is offered the default needles only and no runtime tool ships.
+        /// </summary>
+        [Fact]
+        public void TheSyvivexNeedlesAreNotOfferedWhileTheirFeatureIsNotGranted()
+        {
+            var toolList = Start.WriteToolList(
+                Start.TestTool(typeof(CompactFrameworkTargetDoubleTool)),
+                Start.TestTool(typeof(NeedleAppearanceToolIde)));
+            Start.CreateToolManager(toolList).LoadTools();
+            var registered = new List<object>();
+            var security = new ServiceDouble<IFeatureSecurityServiceIde>().On("Register", a => { registered.Add(a[0]); return null; }).Service;
+            ServiceContainerCF.Instance.AddService(typeof(IFeatureSecurityServiceIde), security);
+            ServiceContainerCF.Instance.AddService(typeof(IFeatureSecurityService), security);
+
+            var tool = new SyvivexNeedleAppearanceToolIde();
+            ((IToolIde)tool).RegisterFeatureAccess();
+
+            Assert.IsType<SyvivexNeedleAppearanceFeature>(registered.Single());
+            Assert.Equal(DefaultNeedleRendererCF.SupportedNeedleNames, ServiceContainerCF.GetService<INeedleAppearanceServiceIde>().GetAllNeedles());
+            Assert.Empty(tool.RuntimeTools);
         }
     }
 }

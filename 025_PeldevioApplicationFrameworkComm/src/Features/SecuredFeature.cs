@@ -61,5 +61,15 @@ namespace Peldevio.ApplicationFramework.Common.Features
         }
 
         // ****************************************************************************
+
+        /// <summary>
+        /// A design-time feature, enabled as far as its licence allows, as the IDE's other secured features are built.
+        /// The flags keep the feature out of the feature lists of the project settings and of the wizard; no such
+        /// list stands in this repository, so there is nothing they keep it out of.
+        /// </summary>
+        protected SecuredFeature(bool hideFeatureInProjectSettings, bool hideFeatureInWizard, bool isRuntimeFeature = false, bool isEnabled = true)
+            : this(isRuntimeFeature, isEnabled)
+        {
+        }
     }
 }
