@@ -102,7 +102,7 @@ public class DataItemActionValueControl
 
     _contentLoaded = true;
     Uri resourceLocater =
-      new Uri("/ToolsIde;component/controls/action/actioneditors/dataitemactionvaluecontrol.xaml", UriKind.Relative);
+      new Uri("/Ide;component/018_peldevioapplicationframeworktool/action/actioneditors/dataitemactionvaluecontrol.xaml", UriKind.Relative);
 
     Application.LoadComponent(this, resourceLocater);
   }

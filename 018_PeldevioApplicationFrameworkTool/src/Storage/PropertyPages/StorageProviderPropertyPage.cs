@@ -86,7 +86,7 @@ public class StorageProviderPropertyPage : PropertyPage, IComponentConnector
 
         this._contentLoaded = true;
         Uri resourceLocater = new Uri(
-            "/Common;component/tools/storage/propertypages/storageproviderpropertypage.xaml",
+            "/Ide;component/018_peldevioapplicationframeworktool/storage/propertypages/storageproviderpropertypage.xaml",
             UriKind.Relative);
 
         Application.LoadComponent(this, resourceLocater);

@@ -28,8 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/ToolsIde;component/propertypages/systemrequirements/powersavingcontrol.x" +
-                    "aml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Ide;component/018_peldevioapplicationframeworktool/projectconfiguration/propertypages/systemrequirements/powersavingcontrol.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\PropertyPages\SystemRequirements\PowerSavingControl.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);

@@ -28,8 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/ToolsIde;component/propertypages/systemrequirements/serialportscontrol.xaml" +
-                    "", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Ide;component/018_peldevioapplicationframeworktool/projectconfiguration/propertypages/systemrequirements/serialportscontrol.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\PropertyPages\SystemRequirements\SerialPortsControl.xaml"
             System.Windows.Application.LoadComponent(this, resourceLocater);

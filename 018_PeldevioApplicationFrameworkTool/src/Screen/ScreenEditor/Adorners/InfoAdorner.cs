@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 		{
 			ResourceDictionary resourceDictionary = new ResourceDictionary
 			{
-				Source = new Uri("/Peldevio.ApplicationFramework.Tools.Ide;component/Common/Styles/AdornerResources.xaml", UriKind.Relative)
+				Source = new Uri("/Ide;component/018_peldevioapplicationframeworktool/screen/screeneditor/adorners/adornerresources.xaml", UriKind.Relative)
 			};
 			return resourceDictionary[key];
 		}
