@@ -8,5 +8,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         public const string Colon = ":";
 
         public const string WhiteSpace = " ";
+
+        /// <summary>The start of the name of a session the tag import opens.</summary>
+        public const string OpcUaTransportKeyName = "OpcUaTransportKeyName";
     }
 }

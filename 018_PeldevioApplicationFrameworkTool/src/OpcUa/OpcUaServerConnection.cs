@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             this.iMessageBoxService = iMessageBoxService;
         }
 
-        public OpcUaServerConnection() : this(string.Empty, string.Empty, new OpcUaConnectionSecurityOptions(OpcUaMessageSecurityMode.None), ServiceContainerCF.GetServiceLazy<IMessageBoxServiceIde>())
+        public OpcUaServerConnection() : this(string.Empty, string.Empty, new OpcUaConnectionSecurityOptions(OpcUaMessageSecurityMode.None, null), ServiceContainerCF.GetServiceLazy<IMessageBoxServiceIde>())
         {
             
         }
@@ -127,15 +127,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             {
                 if (sre.StatusCode == StatusCodes.BadIdentityTokenRejected || sre.StatusCode == StatusCodes.BadUserAccessDenied)
                 {
-                    throw new ServiceResultException($"{StringExtensions.CurrentCultureFormat(TextsIde.AccessDeniedByServer, url)}{Environment.NewLine}{TextsIde.PleaseVerifyUsernameAndPassword}");
+                    throw new ServiceResultException($"{TextsIde.AccessDeniedByServer.CurrentCultureFormat(url)}{Environment.NewLine}{TextsIde.PleaseVerifyUsernameAndPassword}");
 
                 }
                 if (sre.StatusCode == StatusCodes.BadCertificateUntrusted || sre.StatusCode == StatusCodes.BadSecurityChecksFailed)
                 {
-                    throw new ServiceResultException($"{StringExtensions.CurrentCultureFormat(TextsIde.AccessDeniedByServer, url)}{Environment.NewLine}{TextsIde.PleaseVerifyTheApplicationIsTrustedByTheServer}");
+                    throw new ServiceResultException($"{TextsIde.AccessDeniedByServer.CurrentCultureFormat(url)}{Environment.NewLine}{TextsIde.PleaseVerifyTheApplicationIsTrustedByTheServer}");
 
                 }
-                throw new ServiceResultException(StringExtensions.CurrentCultureFormat(TextsIde.AccessDeniedByServer, url));
+                throw new ServiceResultException(TextsIde.AccessDeniedByServer.CurrentCultureFormat(url));
             }
         }
 
@@ -148,9 +148,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             catch (ServiceResultException ex)
             {
                 var messageBuilder = new StringBuilder();
-                messageBuilder.Append(StringExtensions.CurrentCultureFormat(TextsIde.UnableToConnectTo, url))
+                messageBuilder.Append(TextsIde.UnableToConnectTo.CurrentCultureFormat(url))
                     .AppendLine($"\t{TextsIde.VerifyThat}")
-                    .AppendLine($"\t{StringExtensions.CurrentCultureFormat(TextsIde.UrlIsValid, url)}")
+                    .AppendLine($"\t{TextsIde.UrlIsValid.CurrentCultureFormat(url)}")
                     .AppendLine($"\t{TextsIde.ServerIsConnectedAndRunning}");
                 
                 throw new ServiceResultException(messageBuilder.ToString(), ex);
@@ -224,7 +224,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             {
                 discoveryClient.ContinueWith(task =>
                 {
-                    if (task.Status == TaskStatus.RanToCompletion)
+                    if (task.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
                     {
                         task.Result.Dispose();
                     }
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                 }, TaskContinuationOptions.NotOnCanceled | TaskContinuationOptions.NotOnFaulted);
 
                 
-                throw new ServiceResultException(StatusCodes.BadTimeout, StringExtensions.CurrentCultureFormat(TextsIde.UnableToConnectTo, serverUri));
+                throw new ServiceResultException(StatusCodes.BadTimeout, TextsIde.UnableToConnectTo.CurrentCultureFormat(serverUri));
             }
             
             return await discoveryClient.ConfigureAwait(false);

@@ -74,6 +74,12 @@ namespace Opc.Ua.Client
         {
             return session.CloseAsync(closeChannel, ct);
         }
+
+        /// <summary>Closes the session and its channel.</summary>
+        public static Task<StatusCode> CloseAsync(this ISession session, CancellationToken ct = default)
+        {
+            return session.CloseAsync(true, ct);
+        }
     }
 
     public interface ISessionFactory
@@ -90,6 +96,11 @@ namespace Opc.Ua.Client
         public Task<ISession> CreateAsync(ApplicationConfiguration configuration, ITransportWaitingConnection connection, ConfiguredEndpoint endpoint, bool updateBeforeConnect, bool checkDomain, string sessionName, uint sessionTimeout, IUserIdentity identity, IList<string> preferredLocales, CancellationToken ct = default)
         {
             throw new ServiceResultException(StatusCodes.BadNotConnected, "The OPC UA stack stand-in has no transport: no session can be opened.");
+        }
+
+        public Task<ISession> CreateAsync(ApplicationConfiguration configuration, ConfiguredEndpoint endpoint, bool updateBeforeConnect, bool checkDomain, string sessionName, uint sessionTimeout, IUserIdentity identity, IList<string> preferredLocales, CancellationToken ct = default)
+        {
+            return CreateAsync(configuration, null, endpoint, updateBeforeConnect, checkDomain, sessionName, sessionTimeout, identity, preferredLocales, ct);
         }
     }
 

@@ -17,6 +17,8 @@ namespace Opc.Ua.Configuration
 
         public ApplicationConfiguration ApplicationConfiguration { get; set; }
 
+        public ApplicationType ApplicationType { get; set; }
+
         public bool DisableCertificateAutoCreation { get; set; }
 
         /// <summary>

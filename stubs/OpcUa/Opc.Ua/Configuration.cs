@@ -28,11 +28,27 @@ namespace Opc.Ua
 
         public ClientConfiguration ClientConfiguration { get; set; }
 
+        public TransportQuotas TransportQuotas { get; set; }
+
         public CertificateValidator CertificateValidator { get; set; }
     }
 
     public class ClientConfiguration
     {
+    }
+
+    /// <summary>The limits of the messages a channel sends and takes.</summary>
+    public class TransportQuotas
+    {
+        public int OperationTimeout { get; set; }
+
+        public int MaxMessageSize { get; set; }
+
+        public int MaxArrayLength { get; set; }
+
+        public int MaxStringLength { get; set; }
+
+        public int MaxByteStringLength { get; set; }
     }
 
     public class SecurityConfiguration
@@ -104,7 +120,12 @@ namespace Opc.Ua
             int separator = name.IndexOf('\\');
             if (separator >= 0)
             {
-                location = (StoreLocation)Enum.Parse(typeof(StoreLocation), name.Substring(0, separator), true);
+                // A location that names no store location of the system (such as "CurrentLocalUser") is the current user's.
+                if (!Enum.TryParse(name.Substring(0, separator), true, out location))
+                {
+                    location = StoreLocation.CurrentUser;
+                }
+
                 name = name.Substring(separator + 1);
             }
 
@@ -181,6 +202,9 @@ namespace Opc.Ua
         public string SecurityPolicyUri { get; set; }
 
         public byte SecurityLevel { get; set; }
+
+        /// <summary>The server's certificate as the server sends it (DER, its chain after it).</summary>
+        public byte[] ServerCertificate { get; set; }
     }
 
     public class EndpointDescriptionCollection : List<EndpointDescription>
@@ -189,10 +213,29 @@ namespace Opc.Ua
 
     public class EndpointConfiguration
     {
-        public static EndpointConfiguration Create(ApplicationConfiguration applicationConfiguration)
+        public int OperationTimeout { get; set; }
+
+        public static EndpointConfiguration Create()
         {
             return new EndpointConfiguration();
         }
+
+        public static EndpointConfiguration Create(ApplicationConfiguration applicationConfiguration)
+        {
+            var configuration = new EndpointConfiguration();
+            if (applicationConfiguration?.TransportQuotas != null)
+            {
+                configuration.OperationTimeout = applicationConfiguration.TransportQuotas.OperationTimeout;
+            }
+
+            return configuration;
+        }
+    }
+
+    [Flags]
+    public enum DiagnosticsMasks
+    {
+        None = 0
     }
 
     public class ConfiguredEndpoint
@@ -225,6 +268,11 @@ namespace Opc.Ua
         {
             throw new ServiceResultException(StatusCodes.BadNotConnected,
                 "Cannot reach " + discoveryUrl + ": the OPC UA stack stand-in has no transport.");
+        }
+
+        public static Task<DiscoveryClient> CreateAsync(Uri discoveryUrl, EndpointConfiguration endpointConfiguration, ApplicationConfiguration configuration, DiagnosticsMasks diagnosticsMasks, CancellationToken ct = default)
+        {
+            return CreateAsync(configuration, discoveryUrl, endpointConfiguration);
         }
 
         public Task<EndpointDescriptionCollection> GetEndpointsAsync(IList<string> profileUris, CancellationToken ct = default)

@@ -156,6 +156,21 @@ namespace Opc.Ua
             HResult = unchecked((int)statusCode);
         }
 
+        /// <summary>A failure told only by its message.</summary>
+        public ServiceResultException(string message)
+            : this(StatusCodes.BadUnexpectedError, message)
+        {
+        }
+
+        /// <summary>A failure told by its message, caused by another: it keeps the other's status code when it has one.</summary>
+        public ServiceResultException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+            uint statusCode = (innerException as ServiceResultException)?.StatusCode ?? StatusCodes.BadUnexpectedError;
+            Result = new ServiceResult(statusCode);
+            HResult = unchecked((int)statusCode);
+        }
+
         public uint StatusCode => Result.StatusCode.Code;
 
         public ServiceResult Result { get; }
