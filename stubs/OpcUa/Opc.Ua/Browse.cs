@@ -52,6 +52,53 @@ namespace Opc.Ua
 
         public ushort NamespaceIndex => InnerNodeId == null ? (ushort)0 : InnerNodeId.NamespaceIndex;
 
+        public IdType IdType => InnerNodeId == null ? IdType.Numeric : InnerNodeId.IdType;
+
+        /// <summary>The index of the server the node lives on in the server table; 0 is the server browsed.</summary>
+        public uint ServerIndex { get; set; }
+
+        /// <summary>The node id on the server browsed; an id on another server or given by namespace URI has none (null).</summary>
+        public static implicit operator NodeId(ExpandedNodeId nodeId)
+        {
+            if (nodeId is null || nodeId.ServerIndex != 0 || nodeId.NamespaceUri != null)
+            {
+                return null;
+            }
+
+            return nodeId.InnerNodeId;
+        }
+
+        /// <summary>Equal when the expanded id names the given node of the server browsed.</summary>
+        public static bool operator ==(ExpandedNodeId a, NodeId b)
+        {
+            if (a is null)
+            {
+                return b is null;
+            }
+
+            return b is not null && a.ServerIndex == 0 && a.NamespaceUri == null && a.InnerNodeId == b;
+        }
+
+        public static bool operator !=(ExpandedNodeId a, NodeId b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj is ExpandedNodeId other)
+            {
+                return ServerIndex == other.ServerIndex && NamespaceUri == other.NamespaceUri && InnerNodeId == other.InnerNodeId;
+            }
+
+            return obj is NodeId nodeId && this == nodeId;
+        }
+
+        public override int GetHashCode()
+        {
+            return InnerNodeId == null ? 0 : InnerNodeId.GetHashCode();
+        }
+
         public static implicit operator ExpandedNodeId(NodeId nodeId) => new ExpandedNodeId(nodeId);
 
         public override string ToString() => InnerNodeId == null ? string.Empty : InnerNodeId.ToString();
@@ -161,6 +208,13 @@ namespace Opc.Ua
         public static readonly NodeId HasSubtype = new NodeId(45u);
         public static readonly NodeId HasProperty = new NodeId(46u);
         public static readonly NodeId HasComponent = new NodeId(47u);
+    }
+
+    /// <summary>The reference types by the name the tag import's older browse uses.</summary>
+    public static class ReferenceTypes
+    {
+        public static readonly NodeId References = new NodeId(31u);
+        public static readonly NodeId Organizes = ReferenceTypeIds.Organizes;
     }
 
     public static class ObjectIds

@@ -93,6 +93,13 @@ namespace Opc.Ua
 
     public class ReadValueIdCollection : List<ReadValueId>
     {
+        public ReadValueIdCollection()
+        {
+        }
+
+        public ReadValueIdCollection(int capacity) : base(capacity)
+        {
+        }
     }
 
     public class WriteValue

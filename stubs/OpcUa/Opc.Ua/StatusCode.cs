@@ -156,6 +156,15 @@ namespace Opc.Ua
             HResult = unchecked((int)statusCode);
         }
 
+        /// <summary>A failure caused by another, told with the given status code and the other's message.</summary>
+        public ServiceResultException(Exception innerException, uint defaultCode)
+            : base(innerException?.Message, innerException)
+        {
+            uint statusCode = (innerException as ServiceResultException)?.StatusCode ?? defaultCode;
+            Result = new ServiceResult(statusCode);
+            HResult = unchecked((int)statusCode);
+        }
+
         /// <summary>A failure told only by its message.</summary>
         public ServiceResultException(string message)
             : this(StatusCodes.BadUnexpectedError, message)

@@ -43,11 +43,20 @@ namespace Opc.Ua
     public sealed class TypeInfo
     {
         public TypeInfo(BuiltInType builtInType)
+            : this(builtInType, ValueRanks.Scalar)
+        {
+        }
+
+        public TypeInfo(BuiltInType builtInType, int valueRank)
         {
             BuiltInType = builtInType;
+            ValueRank = valueRank;
         }
 
         public BuiltInType BuiltInType { get; }
+
+        /// <summary>Scalar (-1) for a single value, OneDimension (1) for an array.</summary>
+        public int ValueRank { get; }
 
         /// <summary>The built-in type of a .NET value.</summary>
         public static TypeInfo Construct(object value)
@@ -72,6 +81,7 @@ namespace Opc.Ua
                 case byte[] _: return new TypeInfo(BuiltInType.ByteString);
                 case NodeId _: return new TypeInfo(BuiltInType.NodeId);
                 case StatusCode _: return new TypeInfo(BuiltInType.StatusCode);
+                case Array _: return new TypeInfo(BuiltInType.ExtensionObject, ValueRanks.OneDimension);
                 default: return new TypeInfo(BuiltInType.ExtensionObject);
             }
         }
