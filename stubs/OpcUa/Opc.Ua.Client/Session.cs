@@ -9,6 +9,9 @@ namespace Opc.Ua.Client
     public interface INodeCache
     {
         ITypeTable TypeTree { get; }
+
+        /// <summary>The node with the id, as the cache holds it; null when it holds none.</summary>
+        Node Find(ExpandedNodeId nodeId);
     }
 
     public delegate void KeepAliveEventHandler(ISession session, KeepAliveEventArgs e);
@@ -38,6 +41,12 @@ namespace Opc.Ua.Client
         Subscription DefaultSubscription { get; }
 
         INodeCache NodeCache { get; }
+
+        /// <summary>The session's type hierarchy.</summary>
+        ITypeTable TypeTree { get; }
+
+        /// <summary>The session's reference type hierarchy.</summary>
+        ITypeTable References { get; }
 
         int KeepAliveInterval { get; set; }
 

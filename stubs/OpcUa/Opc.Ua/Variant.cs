@@ -123,6 +123,32 @@ namespace Opc.Ua
         Task<NodeId> FindSuperTypeAsync(NodeId typeId, CancellationToken ct = default);
 
         ITypeTable AsTypeTable();
+
+        /// <summary>The reference type with the id, as the table knows it; null when it knows none.</summary>
+        NodeId FindReferenceType(NodeId referenceTypeId);
+
+        /// <summary>True when the type is the other type or one of its sub types.</summary>
+        bool IsTypeOf(NodeId subTypeId, NodeId superTypeId);
+
+        /// <summary>The data type of a variable type, with its built-in type and enumerated values.</summary>
+        ExpandedDataType GetExpandedDataType(ExpandedNodeId typeDefinitionId);
+    }
+
+    /// <summary>A data type as the type table describes it.</summary>
+    public class ExpandedDataType
+    {
+        public NodeId NodeId { get; set; }
+
+        public BuiltInType BuiltInType { get; set; }
+
+        /// <summary>The values of an enumerated data type; null for any other.</summary>
+        public System.Collections.Generic.IList<EnumValue> EnumValues { get; set; }
+    }
+
+    /// <summary>One value of an enumerated data type, with the type of its value.</summary>
+    public class EnumValue
+    {
+        public TypeInfo Value { get; set; }
     }
 
     public struct Variant : IEquatable<Variant>
