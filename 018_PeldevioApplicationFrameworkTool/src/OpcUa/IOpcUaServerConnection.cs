@@ -19,5 +19,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         /// Disconnect from theOpcUa Server.
         /// </summary>
         Task DisconnectAsync();
+
+        /// <summary>
+        /// The session of the last connect; null before a connect and after a disconnect.
+        /// </summary>
+        ISession Session { get; }
     }
 }

@@ -15,5 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         PropertyType = 4,
         StructuralNode = 5,
         EmptyBrowseName = 6,
+        Loop = 7,
+        BrowseFailed = 8,
     }
 }

@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         {
             if(OpcUaNodeUtility.IsNonPrimitiveTypeLeafNode(node))
             {
-                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedNonPrimitiveType));
+                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.NonPrimitiveLeaf));
                 return true;
             }
             return false;
@@ -66,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         {
             if(node.IsArray)
             {
-                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedArray));
+                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.ArrayType));
                 return true;
             }
             return false;

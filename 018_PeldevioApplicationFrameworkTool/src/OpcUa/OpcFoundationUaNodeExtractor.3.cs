@@ -63,7 +63,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		/// </summary>
 		private string ExtractValueFromDataValue(NodeIdAttributeEntry attributes, uint attributeId)
 		{
-			if (!attributes.abup.TryGetValue(attributeId, out DataValue value) || value.Value == null)
+			if (!attributes.AttributeDataValues.TryGetValue(attributeId, out DataValue value) || value.Value == null)
 			{
 				return string.Empty;
 			}
@@ -93,8 +93,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		private Type ExtractDataTypeFromDataValue(NodeIdAttributeEntry nodeIdData)
 		{
 			BEDATATYPE dataType = default(BEDATATYPE);
-			DataValueCollection dataValues = nodeIdData.abuo;
-			List<ReadValueId> attributesToRead = nodeIdData.abun;
+			DataValueCollection dataValues = nodeIdData.DataValueCollection;
+			List<ReadValueId> attributesToRead = nodeIdData.ReadValueIdCollection;
 			int attributeCount = attributesToRead.Count;
 			Type result = null;
 			for (int i = 0; i < dataValues.Count; i++)

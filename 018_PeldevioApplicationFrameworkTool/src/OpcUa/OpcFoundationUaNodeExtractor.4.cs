@@ -20,6 +20,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
 	public partial class OpcFoundationUaNodeExtractor : IOpcUaNodeExtractor
 	{
+		// The browse's retry limits, as the tree browse (BrowseTreeAsync) spells them out: 50 rounds, 50 ms.
+		private const int MaxBrowseRetries = 50;
+
+		private const int BrowseRetryDelayMilliseconds = 50;
+
 		private partial class NodeIdAttributeEntry
 		{
 			public NodeIdAttributeEntry(ReadValueIdCollection idCollection, DataValueCollection values)
@@ -30,10 +35,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 				// index, so the two collections must line up one to one.
 				Assert.IsTrue(idCollection.Count == values.Count, AssertionMessage.CountMismatch);
 
-				this.tuo = idCollection;
-				this.tup = values;
+				this.attributesToRead = idCollection;
+				this.dataValues = values;
 
-				this.tuq = new Dictionary<UInt32, DataValue>(idCollection.Count);
+				this.nodeAttributes = new Dictionary<UInt32, DataValue>(idCollection.Count);
 				for (int index = 0; index < idCollection.Count; index++)
 				{
 					// Attributes the node does not support are left out, so AttributeDataValues
@@ -48,17 +53,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
 			public ReadValueIdCollection ReadValueIdCollection
 			{
-				get { return this.tuo; }
+				get { return this.attributesToRead; }
 			}
 
 			public DataValueCollection DataValueCollection
 			{
-				get { return this.tup; }
+				get { return this.dataValues; }
 			}
 
 			public Dictionary<UInt32, DataValue> AttributeDataValues
 			{
-				get { return this.tuq; }
+				get { return this.nodeAttributes; }
 			}
 		}
 

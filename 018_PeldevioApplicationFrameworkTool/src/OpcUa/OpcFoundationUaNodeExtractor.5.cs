@@ -98,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
               // After 51 rounds without progress the remaining nodes are given up and the partial
               // result is returned.
               if(retryCounter > 50) {
-                log.Warn(string.Format("{0} nodes were retried to be request after {1} retries.", browseDescriptionCollection.Count, 50));
+                Log.Warn(string.Format("{0} nodes were retried to be request after {1} retries.", browseDescriptionCollection.Count, 50));
                 break;
               }
             } else {

@@ -65,7 +65,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
       IOpcUaNode node = OpcFoundationUaNodeExtractor.ConvertReferenceDescriptionToClientNode(reference);
       if (!OpcUaNodeUtility.IsIdentifierTypeSupported(node))
       {
-        this.AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedIdentifierType));
+        this.AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedType));
         return true;
       }
       if (this.isNavigationOnlyMode)

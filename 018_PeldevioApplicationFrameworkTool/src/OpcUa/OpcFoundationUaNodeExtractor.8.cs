@@ -161,7 +161,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                 Capped = capped,
                 EffectiveBatchSize = batchSize
             };
-            log.Debug($"Probe: NodeCount={result.NodeCount} DepthReached={result.DepthReached} Capped={result.Capped} EffectiveBatchSize={result.EffectiveBatchSize}");
+            Log.Debug($"Probe: NodeCount={result.NodeCount} DepthReached={result.DepthReached} Capped={result.Capped} EffectiveBatchSize={result.EffectiveBatchSize}");
             return result;
         }
     }

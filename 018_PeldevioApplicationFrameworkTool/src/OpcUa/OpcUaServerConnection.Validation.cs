@@ -1,11 +1,14 @@
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Opc.Ua;
+using Opc.Ua.Client;
 
 namespace Peldevio.ApplicationFramework.Tools.OpcUa
 {
     public partial class OpcUaServerConnection
     {
+        public ISession Session => session;
+
         /// <summary>
         /// An endpoint that sends no certificate needs no trust; otherwise the user is asked whether to
         /// trust the server's certificate.
