@@ -46,7 +46,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         {
             if(!OpcUaNodeUtility.IsIdentifierTypeSupported(node))
             {
-                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedType));
+                AddIgnoredNodes(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedType));
                 return true;
             }
             return false;
@@ -56,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         {
             if(OpcUaNodeUtility.IsNonPrimitiveTypeLeafNode(node))
             {
-                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.NonPrimitiveLeaf));
+                AddIgnoredNodes(new IgnoredNodeInfo(node, IgnoredReason.NonPrimitiveLeaf));
                 return true;
             }
             return false;
@@ -66,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         {
             if(node.IsArray)
             {
-                AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.ArrayType));
+                AddIgnoredNodes(new IgnoredNodeInfo(node, IgnoredReason.ArrayType));
                 return true;
             }
             return false;
@@ -83,7 +83,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
         private IList<LazyBrowseOpcUaNode> BrowseChildNodes(NodeId nodeId)
         {
-            return BrowseChildNodesAsync(nodeId, true).GetAwaiter().GetResult();
+            return GetLazyStructureAsync(nodeId, true).GetAwaiter().GetResult();
         }
 
         private List<LazyBrowseOpcUaNode> LoadChildNodesSynchronously(ReferenceDescriptionCollection refs, Dictionary<NodeId, ReferenceDescriptionCollection> references, HashSet<NodeId> excludedIds = null)
@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         }
                         return LoadChildNodesSynchronously(reference, references);
                     };
-                    treeNodeList.Add(new LazyBrowseOpcUaNode(loadNodeSynchronously, CreateOpcUaNode(node))
+                    treeNodeList.Add(new LazyBrowseOpcUaNode(loadNodeSynchronously, CreateOpcUaNodeBrowseInfoFromRefDescr(node))
                     {
                         ChildrenLoaded = false
                     });
@@ -115,7 +115,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                     childReferences = new ReferenceDescriptionCollection();
                 }
                 Func<IList<LazyBrowseOpcUaNode>> loadChildNodeSynchronously = () => LoadChildNodesSynchronously(childReferences, references, excludedIds);
-                treeNodeList.Add(new LazyBrowseOpcUaNode(loadChildNodeSynchronously, CreateOpcUaNode(node))
+                treeNodeList.Add(new LazyBrowseOpcUaNode(loadChildNodeSynchronously, CreateOpcUaNodeBrowseInfoFromRefDescr(node))
                 {
                     ChildrenLoaded = true
                 });

@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 					Type systemType = DataTypes.GetSystemType(nodeId, EncodeableFactory.Create());
 					// A DataType reading only counts if it converts to a BEDATATYPE. Otherwise the
 					// type inferred from the Value reading is used.
-					if (BEDATATYPEConverter.TryConvertFromType(systemType, ref dataType))
+					if (BEDATATYPEConverter.TryConvertFromType(systemType, out dataType))
 					{
 						result = systemType;
 					}
@@ -123,11 +123,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 					TypeInfo typeInfo = TypeInfo.Construct(dataValues[i].Value);
 					if (result == null)
 					{
-						result = tsw(typeInfo);
+						result = GetTypeFromDataTypeTree(typeInfo);
 					}
 					// Only the first requested attribute's node is checked here, so all readings
 					// are assumed to belong to one node.
-					if (ttm(attributesToRead[0].NodeId))
+					if (IsNamespaceArrayNode(attributesToRead[0].NodeId))
 					{
 						ProcessServerIndexValueFromService(dataValues[i].Value);
 					}
@@ -164,13 +164,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 			{
 				throw new ConversionNotSupportedException("The value is not of a supported type.");
 			}
-			tsq = new string[array.Length];
-			array.CopyTo(tsq, 0);
+			attributeNamesCache = new string[array.Length];
+			array.CopyTo(attributeNamesCache, 0);
 		}
 
 		private bool IsNodeIdRootAtService(NodeId nodeId)
 		{
-			return Convert.ToInt32(tsm.ContainsKey(nodeId)) == 0;
+			return Convert.ToInt32(attributeCache.ContainsKey(nodeId)) == 0;
 		}
 	}
 }

@@ -73,18 +73,18 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		/// </summary>
 		private async Task AddIgnoredNodeAsync(NodeId nodeId, bool isLoop)
 		{
-			string displayName = await this.ReadNodeAttributeAsync<string>(nodeId, this.ExtractDisplayName).ConfigureAwait(false);
-			string description = await this.ReadNodeAttributeAsync<string>(nodeId, this.ExtractDescription).ConfigureAwait(false);
+			string displayName = await this.GetCachedNodeAttributeAsync<string>(nodeId, this.ExtractDisplayName).ConfigureAwait(false);
+			string description = await this.GetCachedNodeAttributeAsync<string>(nodeId, this.ExtractDescription).ConfigureAwait(false);
 
 			IOpcUaNode node = OpcUaNodeUtility.CreateOpcUaNode(nodeId, displayName, description, out OpcUaNodeInfo nodeInfo, null);
 
 			if (isLoop)
 			{
-				this.AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.Loop));
+				this.AddIgnoredNodes(new IgnoredNodeInfo(node, IgnoredReason.Loop));
 			}
 			else
 			{
-				this.AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.BrowseFailed));
+				this.AddIgnoredNodes(new IgnoredNodeInfo(node, IgnoredReason.BrowseFailed));
 			}
 		}
 
@@ -135,7 +135,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 						}
 						else if (results[index].References.Count != 0)
 						{
-							this.AddReferencesToCache(browsedReferences, nodesToBrowse[index].ReferenceTypeId, results[index].References);
+							this.AccumulateReferences(browsedReferences, nodesToBrowse[index].ReferenceTypeId, results[index].References);
 
 							if (results[index].ContinuationPoint != null)
 							{
@@ -168,7 +168,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 							}
 							else
 							{
-								this.AddReferencesToCache(browsedReferences, nodesToBrowse[index].ReferenceTypeId, results[index].References);
+								this.AccumulateReferences(browsedReferences, nodesToBrowse[index].ReferenceTypeId, results[index].References);
 
 								if (results[index].ContinuationPoint != null)
 								{

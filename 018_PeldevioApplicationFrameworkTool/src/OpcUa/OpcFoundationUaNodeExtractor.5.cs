@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
             }
             var originalNodeId = browseDescriptionCollection[ii].NodeId;
             if(results[ii].References.Count > 0) {
-              AddOrUpdateResultCollection(result, originalNodeId, results[ii].References);
+              AddReferences(result, originalNodeId, results[ii].References);
             }
             // A non-empty continuation point means the server holds more references for this node.
             // The node ID is kept at the same index so later pages can be merged into the right
@@ -75,7 +75,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
               if(!StatusCode.IsBad(results[ii].StatusCode)) {
                 var originalNodeId = originalNodeIdList[ii];
                 if(results[ii].References.Count > 0) {
-                  AddOrUpdateResultCollection(result, originalNodeId, results[ii].References);
+                  AddReferences(result, originalNodeId, results[ii].References);
                 }
                 if(results[ii].ContinuationPoint != null && results[ii].ContinuationPoint.Length > 0) {
                   revisedContinuationPoints.Add(results[ii].ContinuationPoint);
@@ -123,9 +123,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
     }
 
     private async Task<NodeExtractionResult<LazyBrowseOpcUaNode>> ExtractRootNodes (NodeId objectsFolderNodeId, bool isRootNode) {
-      string rootNodeDisplayName = await this.ExtractAttribute<string>(objectsFolderNodeId, this.ExtractDisplayName).ConfigureAwait(false);
-      string rootNodeBrowseName = await this.ExtractAttribute<string>(objectsFolderNodeId, this.ExtractBrowseName).ConfigureAwait(false);
-      IList<LazyBrowseOpcUaNode> rootChildNodes = await this.ExtractExternalNodes(objectsFolderNodeId, isRootNode).ConfigureAwait(false);
+      string rootNodeDisplayName = await this.GetCachedNodeAttributeAsync<string>(objectsFolderNodeId, this.ExtractDisplayName).ConfigureAwait(false);
+      string rootNodeBrowseName = await this.GetCachedNodeAttributeAsync<string>(objectsFolderNodeId, this.ExtractBrowseName).ConfigureAwait(false);
+      IList<LazyBrowseOpcUaNode> rootChildNodes = await this.GetLazyStructureAsync(objectsFolderNodeId, isRootNode).ConfigureAwait(false);
 
       // The child list is loaded eagerly above, so the root is marked as already loaded and its
       // factory just returns that list.
@@ -139,7 +139,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
         await this.LoadAllSubNodes().ConfigureAwait(false);
       }
 
-      return new NodeExtractionResult<LazyBrowseOpcUaNode>(rootNodeInternal, this.skippedAddressSpaceNamespaceUris, this.CollectIgnoredNodes());
+      return new NodeExtractionResult<LazyBrowseOpcUaNode>(rootNodeInternal, this.skippedAddressSpaceNamespaceUris, this.IgnoredNodesInfoToArray());
     }
   }
 }

@@ -27,9 +27,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
                 // The display name and data type are read one after the other, before the node is
                 // created, because CreateOpcUaNode needs both.
-                var displayName = await GetAttributeAsync<string>(nodeId, ExtractDisplayName).ConfigureAwait(false);
+                var displayName = await GetCachedNodeAttributeAsync<string>(nodeId, ExtractDisplayName).ConfigureAwait(false);
 
-                var dataTypeName = await GetAttributeAsync<string>(nodeId, ExtractDataTypeName).ConfigureAwait(false);
+                var dataTypeName = await GetCachedNodeAttributeAsync<string>(nodeId, ExtractDataTypeName).ConfigureAwait(false);
 
                 var opcUaNode = OpcUaNodeUtility.CreateOpcUaNode(nodeId, displayName, dataTypeName, out var opcUaNodeInfo, parent);
 
@@ -77,9 +77,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
             try
             {
-                var browseDescriptions = CreateBrowseDescriptions(nodeId, new[] { ReferenceTypeIds.Organizes, ReferenceTypeIds.HasProperty, ReferenceTypeIds.HasComponent });
+                var browseDescriptions = InitBrowseDescriptionLinkedToTypes(nodeId, new[] { ReferenceTypeIds.Organizes, ReferenceTypeIds.HasProperty, ReferenceTypeIds.HasComponent });
 
-                var browseResults = await BrowseAsync(browseDescriptions, true).ConfigureAwait(false);
+                var browseResults = await BrowseTreeAsync(browseDescriptions, true).ConfigureAwait(false);
 
                 var referenceDescriptions = new ReferenceDescriptionCollection(
                     browseResults.Values.SelectMany(c => c));
@@ -125,10 +125,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         var lastBrowseDescriptions = new BrowseDescriptionCollection();
                         foreach (var newNodeId in newNodeIds)
                         {
-                            lastBrowseDescriptions.AddRange(CreateBrowseDescriptions(newNodeId, new[] { ReferenceTypeIds.Organizes, ReferenceTypeIds.HasProperty, ReferenceTypeIds.HasComponent }));
+                            lastBrowseDescriptions.AddRange(InitBrowseDescriptionLinkedToTypes(newNodeId, new[] { ReferenceTypeIds.Organizes, ReferenceTypeIds.HasProperty, ReferenceTypeIds.HasComponent }));
                         }
 
-                        var lastBrowseResults = await BrowseNextLevelAsync(lastBrowseDescriptions, true).ConfigureAwait(false);
+                        var lastBrowseResults = await BrowseTreeAsync(lastBrowseDescriptions, true).ConfigureAwait(false);
 
                         foreach (var newNodeId in newNodeIds)
                         {
@@ -144,10 +144,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                     var nextRecursionBrowseDescriptions = new BrowseDescriptionCollection();
                     foreach (var newNodeId in newNodeIds)
                     {
-                        nextRecursionBrowseDescriptions.AddRange(CreateBrowseDescriptions(newNodeId, new[] { ReferenceTypeIds.Organizes, ReferenceTypeIds.HasProperty, ReferenceTypeIds.HasComponent }));
+                        nextRecursionBrowseDescriptions.AddRange(InitBrowseDescriptionLinkedToTypes(newNodeId, new[] { ReferenceTypeIds.Organizes, ReferenceTypeIds.HasProperty, ReferenceTypeIds.HasComponent }));
                     }
 
-                    var browseResultExtension = await BrowseNextLevelAsync(nextRecursionBrowseDescriptions, true).ConfigureAwait(false);
+                    var browseResultExtension = await BrowseTreeAsync(nextRecursionBrowseDescriptions, true).ConfigureAwait(false);
 
                     var nextNewNodeIds = new List<NodeId>();
                     foreach (var browseResult in browseResultExtension)

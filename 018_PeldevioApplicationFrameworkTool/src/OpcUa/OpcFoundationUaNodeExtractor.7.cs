@@ -19,35 +19,35 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
       Func<OpcFoundationUaNodeExtractor.NodeIdAttributeEntry, T> selector)
     {
       OpcFoundationUaNodeExtractor.NodeIdAttributeEntry entry;
-      if (this.nodeAttributeCache.TryGetValue(nodeId, out entry))
+      if (this.attributeCache.TryGetValue(nodeId, out entry))
         return selector(entry);
-      if (!await this.ReadNodeAttributesAsync(new Opc.Ua.NodeId[] { nodeId }).ConfigureAwait(false))
+      if (!await this.ReadAttributes(new Opc.Ua.NodeId[] { nodeId }).ConfigureAwait(false))
         return default (T);
       // The read can report success without caching this node, so the cache is checked again
       // rather than assumed filled.
-      if (!this.nodeAttributeCache.TryGetValue(nodeId, out entry))
+      if (!this.attributeCache.TryGetValue(nodeId, out entry))
         return default (T);
       return selector(entry);
     }
 
     public async Task ConnectToServerAsync(string serverUrl)
     {
-      this.Session = await this.opcSessionCreator.ConnectAsync(serverUrl).ConfigureAwait(false);
+      this.Session = await this.serverConnection.ConnectAsync(serverUrl).ConfigureAwait(false);
     }
 
     public async Task<NodeExtractionResult<IEnumerable<IOpcUaNode>>> ExtractNodesAsync(
       IEnumerable<IOpcUaAddressAndPositionInfo> startingAddresses)
     {
       IOpcUaNode[] result;
-      this.EnsureUaSessionIsAlive();
+      this.EnsureConnected();
       // Start addresses are materialized once and all start points are extracted concurrently;
       // null results are dropped, so the result can be shorter than the input.
-      result = (await Task.WhenAll<IOpcUaNode>(((IEnumerable<IOpcUaAddressAndPositionInfo>) ((IEnumerable<IOpcUaAddressAndPositionInfo>) startingAddresses.ToArray<IOpcUaAddressAndPositionInfo>()).Select<IOpcUaAddressAndPositionInfo, Tuple<NodeId, IOpcUaParentDescriptor>>((Func<IOpcUaAddressAndPositionInfo, Tuple<NodeId, IOpcUaParentDescriptor>>) (sa => sa.ToTuple()))).Select<Tuple<NodeId, IOpcUaParentDescriptor>, Task<IOpcUaNode>>(new Func<Tuple<NodeId, IOpcUaParentDescriptor>, Task<IOpcUaNode>>(this.GetOpcUaNodeAsyncWithReferencedItems))).ConfigureAwait(false)).Where<IOpcUaNode>((Func<IOpcUaNode, bool>) (node => node != null)).ToArray<IOpcUaNode>();
+      result = (await Task.WhenAll<IOpcUaNode>((((IEnumerable<IOpcUaAddressAndPositionInfo>) startingAddresses.ToArray<IOpcUaAddressAndPositionInfo>()).Select<IOpcUaAddressAndPositionInfo, Tuple<NodeId, IOpcUaParentDescriptor>>((Func<IOpcUaAddressAndPositionInfo, Tuple<NodeId, IOpcUaParentDescriptor>>) (sa => sa.ToTuple()))).Select<Tuple<NodeId, IOpcUaParentDescriptor>, Task<IOpcUaNode>>(new Func<Tuple<NodeId, IOpcUaParentDescriptor>, Task<IOpcUaNode>>(this.GetOpcUaNodeAsyncWithReferencedItems))).ConfigureAwait(false)).Where<IOpcUaNode>((Func<IOpcUaNode, bool>) (node => node != null)).ToArray<IOpcUaNode>();
       // Aliases are resolved only while none are known, so later extractions reuse the first
       // resolution.
-      if (!this.knownAliases.Any<string>())
-        await this.ResolveAllAliasesAsync().ConfigureAwait(false);
-      NodeExtractionResult<IEnumerable<IOpcUaNode>> nodeExtractionResult = new NodeExtractionResult<IEnumerable<IOpcUaNode>>((IEnumerable<IOpcUaNode>) result, this.knownAliases, this.GetIgnoredNodes());
+      if (!this.attributeNamesCache.Any<string>())
+        await this.FetchNamespaceTablesAsync().ConfigureAwait(false);
+      NodeExtractionResult<IEnumerable<IOpcUaNode>> nodeExtractionResult = new NodeExtractionResult<IEnumerable<IOpcUaNode>>((IEnumerable<IOpcUaNode>) result, this.attributeNamesCache, this.IgnoredNodesInfoToArray());
       return nodeExtractionResult;
     }
 
@@ -62,10 +62,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
       // handled, even when the type node was only recorded as ignored.
       if (reference.ReferenceTypeId != Opc.Ua.ReferenceTypeIds.HasTypeDefinition)
         return false;
-      IOpcUaNode node = OpcFoundationUaNodeExtractor.ConvertReferenceDescriptionToClientNode(reference);
+      IOpcUaNode node = OpcFoundationUaNodeExtractor.CreateOpcUaNode(reference);
       if (!OpcUaNodeUtility.IsIdentifierTypeSupported(node))
       {
-        this.AddIgnoredNode(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedType));
+        this.AddIgnoredNodes(new IgnoredNodeInfo(node, IgnoredReason.UnsupportedType));
         return true;
       }
       if (this.isNavigationOnlyMode)

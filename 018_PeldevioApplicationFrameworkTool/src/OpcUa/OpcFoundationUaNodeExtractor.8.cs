@@ -31,12 +31,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             // Capped is set once the count passes 100, so either check alone covers that; a capped
             // probe also flags a depth limit with a non-empty frontier.
             var isDeepCrawl = probe.Capped || probe.NodeCount > 100;
-            return await this.RetrieveLazyOpcUaNodeTreeAsync(startingNode, isDeepCrawl).ConfigureAwait(false);
+            return await this.ExtractRootNodes(startingNode, isDeepCrawl).ConfigureAwait(false);
         }
 
         public async Task DisconnectAsync()
         {
-            await this.OpcUaAccess.DisconnectAsync();
+            await this.serverConnection.DisconnectAsync();
             // The session is cleared after the disconnect completes, so a failed disconnect leaves
             // it set.
             this.Session = null;
@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             // Namespace tables are fetched on every call so Endpoints reflects the current
             // session.
             await this.FetchNamespaceTablesAsync().ConfigureAwait(false);
-            return this.Endpoints;
+            return this.attributeNamesCache;
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                     }
                     cursor += size;
 
-                    var browseResult = await this.BrowseNodesAsync(nodesToBrowse, true).ConfigureAwait(false);
+                    var browseResult = await this.BrowseTreeAsync(nodesToBrowse, true).ConfigureAwait(false);
                     foreach (var references in browseResult.Values)
                     {
                         foreach (var reference in references)

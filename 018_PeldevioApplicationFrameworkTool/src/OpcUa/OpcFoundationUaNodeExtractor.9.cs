@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
         foreach (var nodeId in nodeIds.Where(IsNodeToRead))
         {
-            foreach (uint attribute in _attributeIds)
+            foreach (uint attribute in OpcFoundationUaNodeExtractor.attributesToRead)
             {
                 ReadValueId attributeToRead = new ReadValueId()
                 {
@@ -61,7 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         }
         catch (ServiceResultException ex)
         {
-            _logger.Debug(string.Format(TextsIde.UnableToRead, TextsIde.Attribute), ex);
+            Log.Debug(string.Format(TextsIde.UnableToRead, TextsIde.Attribute), ex);
             // Failure is only logged at debug level; the nodes of this batch get no cache entries.
             return false;
         }
@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
                 // TryAdd keeps any entry already queued for this node id; a later run for the same
                 // node is dropped.
-                _cacheJobs.TryAdd(currentNodeId, jobData);
+                attributeCache.TryAdd(currentNodeId, jobData);
 
                 nodeAttributes = new DataValueCollection();
                 start = index;
@@ -123,7 +123,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             }
 
              jobData = new NodeIdAttributeEntry(nodeAttributesToUpdate, nodeAttributes);
-            _cacheJobs.TryAdd(currentNodeId, jobData);
+            attributeCache.TryAdd(currentNodeId, jobData);
         }
 
         return true;
@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         IOpcUaNode opcServerNode)
     {
         // 1000 is the limited amount of nodes we can send to Session Read Async
-        var groups = references.Select(r => r.NodeId).TakeMany(1000).ToArray();
+        var groups = references.Select(r => OpcUaNodeUtility.GetNodeId(r.NodeId)).TakeMany(1000).ToArray();
         for (int i = 0; i < groups.Length; i++)
         {
             var additionalInfo = string.Empty;
@@ -145,14 +145,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             }
 
             // A new progress task is started per batch and disposed when the iteration ends.
-            using var task = _progessTask.BeginTask(
+            using var task = progressService.BeginTask(
                             string.Format(
                                 "Importing tags for {0} {1} {2}",
                                 opcServerNode.Name,
                                 TextsIde.ImportingTags,
                                 additionalInfo),
                             true,
-                            cancellable: true);
+                            isCancelable: true);
 
             await ReadAttributes(groups[i]);
         }
@@ -160,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
     public async Task GetNodesReferences()
     {
-        await GetNodeData(new NodeId(Objects.ObjectsFolder), null).ConfigureAwait(false);
+        await BuildOpcUaNode(new NodeId(Objects.ObjectsFolder), null).ConfigureAwait(false);
     }
     }
 }

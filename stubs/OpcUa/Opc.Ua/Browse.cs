@@ -222,6 +222,12 @@ namespace Opc.Ua
         public static readonly NodeId ObjectsFolder = new NodeId(85u);
     }
 
+    /// <summary>The numbers of the well-known objects.</summary>
+    public static class Objects
+    {
+        public const uint ObjectsFolder = 85;
+    }
+
     public static class ObjectTypeIds
     {
         public static readonly NodeId FileType = new NodeId(11575u);

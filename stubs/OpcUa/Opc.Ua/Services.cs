@@ -27,6 +27,7 @@ namespace Opc.Ua
         public const uint NodeClass = 2;
         public const uint BrowseName = 3;
         public const uint DisplayName = 4;
+        public const uint Description = 5;
         public const uint Value = 13;
         public const uint DataType = 14;
         public const uint ValueRank = 15;
