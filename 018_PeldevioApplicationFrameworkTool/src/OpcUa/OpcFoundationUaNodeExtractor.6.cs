@@ -35,11 +35,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
                 // When the rest of the descriptor cannot be loaded, no node is returned, and the
                 // tooltip step is skipped.
-                if (!await LoadRestNodeDescriptorAsync(nodeId, opcUaNode, dictionary, true, null).ConfigureAwait(false))
+                if (!await BuildOpcUaNodeTree(nodeId, opcUaNode, dictionary, true, null).ConfigureAwait(false))
                     return null;
 
                 if (!opcUaNode.IsSupportedPrimitiveType)
-                    LoadTooltipDescriptor(opcUaNodeInfo, parent, displayName);
+                    SetDisplayName(opcUaNodeInfo, parent, displayName);
 
                 return opcUaNode;
             }
@@ -173,7 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
                 // Only the root's direct references become top-level nodes. Deeper levels are
                 // reached through the cache and the set of nodes known to have children.
-                return CreateLazyBrowseNodes(referenceDescriptions, referenceDescriptionsCache, initialItemsReferenceTypePresent);
+                return LoadChildNodesSynchronously(referenceDescriptions, referenceDescriptionsCache, initialItemsReferenceTypePresent);
             }
             catch (ServiceResultException e)
             {
