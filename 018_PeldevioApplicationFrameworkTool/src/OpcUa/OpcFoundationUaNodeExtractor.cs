@@ -37,13 +37,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         /// </summary>
         private static readonly uint[] attributesToRead =
         {
-            Attributes.NodeId,
-            Attributes.NodeClass,
-            Attributes.BrowseName,
-            Attributes.DisplayName,
-            Attributes.DataType,
-            Attributes.UserAccessLevel,
-            Attributes.ValueRank
+            Opc.Ua.Attributes.NodeId,
+            Opc.Ua.Attributes.NodeClass,
+            Opc.Ua.Attributes.BrowseName,
+            Opc.Ua.Attributes.DisplayName,
+            Opc.Ua.Attributes.DataType,
+            Opc.Ua.Attributes.UserAccessLevel,
+            Opc.Ua.Attributes.ValueRank
         };
 
         private readonly object lockIgnoredNodes = new object();
@@ -446,7 +446,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                             break;
                         }
 
-                        var accessLevelValue = attributes.GetDataValueIndex(Attributes.UserAccessLevel);
+                        var accessLevelValue = attributes.GetDataValueIndex(Opc.Ua.Attributes.UserAccessLevel);
                         // Throws if the access level value is null or not castable, so a read with
                         // a good overall status but a missing attribute ends the browse.
                         var currentAccessLevel = (AccessLevels)accessLevelValue.Value;
@@ -456,7 +456,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         var userWriteValue = accessLevelStr?.Contains(AccessLevels.CurrentWrite.ToString());
                         var hasHistoryRead = accessLevelStr?.Contains(AccessLevels.HistoryRead.ToString());
                         var openType = BuiltInType.String;
-                        var valueRankValue = attributes.GetDataValueIndex(Attributes.ValueRank);
+                        var valueRankValue = attributes.GetDataValueIndex(Opc.Ua.Attributes.ValueRank);
                         var valueRank = valueRankValue.Value == null
                                             ? ValueRanks.Scalar
                                             : (int)valueRankValue.Value;
@@ -553,7 +553,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                                                   NodeInfo = node.NodeInfo
                                               };
 
-                        node.NodeInfo.ArrayDimensions = attributes.GetDataValueIndex(Attributes.ArrayDimensions).Value;
+                        node.NodeInfo.ArrayDimensions = attributes.GetDataValueIndex(Opc.Ua.Attributes.ArrayDimensions).Value;
                         node.NodeInfo.BrowseName = refDescr.BrowseName.Name;
                         node.NodeInfo.BrowseNameNamespaceIndex = refDescr.BrowseName.NamespaceIndex;
                         node.NodeInfo.DisplayName = node.Descriptor.DisplayName;
@@ -570,7 +570,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         node.NodeInfo.UaDataTypeId = dataType.NodeId.Identifier.ToString();
                         node.NodeInfo.UaDataType = dataType.BuiltInType.ToString();
                         node.NodeInfo.UaValueRank = valueRank;
-                        node.NodeInfo.UaArrayDimensions = attributes.GetDataValueIndex(Attributes.ArrayDimensions).Value?.ToString();
+                        node.NodeInfo.UaArrayDimensions = attributes.GetDataValueIndex(Opc.Ua.Attributes.ArrayDimensions).Value?.ToString();
                         node.NodeInfo.UaAccessLevel = currentAccessLevel;
 
                         // Good if the full path does not already exist
@@ -761,13 +761,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                             break;
                         }
 
-                        var accessLevelValue = attributes.GetDataValueIndex(Attributes.UserAccessLevel);
+                        var accessLevelValue = attributes.GetDataValueIndex(Opc.Ua.Attributes.UserAccessLevel);
                         var currentAccessLevel = (AccessLevels)accessLevelValue.Value;
                         var accessLevelStr = currentAccessLevel.ToString();
                         var userWriteValue = accessLevelStr?.Contains(AccessLevels.CurrentWrite.ToString());
                         var hasHistoryRead = accessLevelStr?.Contains(AccessLevels.HistoryRead.ToString());
                         var openType = BuiltInType.String;
-                        var valueRankValue = attributes.GetDataValueIndex(Attributes.ValueRank);
+                        var valueRankValue = attributes.GetDataValueIndex(Opc.Ua.Attributes.ValueRank);
                         var valueRank = valueRankValue.Value != null ? (int)valueRankValue.Value : ValueRanks.Scalar;
 
                         if (dataType.BuiltInType == BuiltInType.ExtensionObject)
@@ -857,7 +857,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                             };
 
                         child.NodeInfo.ArrayDimensions =
-                            attributes.GetDataValueIndex(Attributes.ArrayDimensions).Value;
+                            attributes.GetDataValueIndex(Opc.Ua.Attributes.ArrayDimensions).Value;
                         child.NodeInfo.BrowseName = refDescr.BrowseName.Name;
                         child.NodeInfo.BrowseNameNamespaceIndex =
                             refDescr.BrowseName.NamespaceIndex;
@@ -876,7 +876,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         child.NodeInfo.UaDataType = dataType.BuiltInType.ToString();
                         child.NodeInfo.UaValueRank = valueRank;
                         child.NodeInfo.UaArrayDimensions = attributes
-                            .GetDataValueIndex(Attributes.ArrayDimensions)
+                            .GetDataValueIndex(Opc.Ua.Attributes.ArrayDimensions)
                             .Value?.ToString();
                         child.NodeInfo.UaAccessLevel = currentAccessLevel;
 
