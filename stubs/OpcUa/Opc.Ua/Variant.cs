@@ -43,11 +43,20 @@ namespace Opc.Ua
     public sealed class TypeInfo
     {
         public TypeInfo(BuiltInType builtInType)
+            : this(builtInType, ValueRanks.Scalar)
+        {
+        }
+
+        public TypeInfo(BuiltInType builtInType, int valueRank)
         {
             BuiltInType = builtInType;
+            ValueRank = valueRank;
         }
 
         public BuiltInType BuiltInType { get; }
+
+        /// <summary>Scalar (-1) for a single value, OneDimension (1) for an array.</summary>
+        public int ValueRank { get; }
 
         /// <summary>The built-in type of a .NET value.</summary>
         public static TypeInfo Construct(object value)
@@ -72,6 +81,7 @@ namespace Opc.Ua
                 case byte[] _: return new TypeInfo(BuiltInType.ByteString);
                 case NodeId _: return new TypeInfo(BuiltInType.NodeId);
                 case StatusCode _: return new TypeInfo(BuiltInType.StatusCode);
+                case Array _: return new TypeInfo(BuiltInType.ExtensionObject, ValueRanks.OneDimension);
                 default: return new TypeInfo(BuiltInType.ExtensionObject);
             }
         }
@@ -113,6 +123,32 @@ namespace Opc.Ua
         Task<NodeId> FindSuperTypeAsync(NodeId typeId, CancellationToken ct = default);
 
         ITypeTable AsTypeTable();
+
+        /// <summary>The reference type with the id, as the table knows it; null when it knows none.</summary>
+        NodeId FindReferenceType(NodeId referenceTypeId);
+
+        /// <summary>True when the type is the other type or one of its sub types.</summary>
+        bool IsTypeOf(NodeId subTypeId, NodeId superTypeId);
+
+        /// <summary>The data type of a variable type, with its built-in type and enumerated values.</summary>
+        ExpandedDataType GetExpandedDataType(ExpandedNodeId typeDefinitionId);
+    }
+
+    /// <summary>A data type as the type table describes it.</summary>
+    public class ExpandedDataType
+    {
+        public NodeId NodeId { get; set; }
+
+        public BuiltInType BuiltInType { get; set; }
+
+        /// <summary>The values of an enumerated data type; null for any other.</summary>
+        public System.Collections.Generic.IList<EnumValue> EnumValues { get; set; }
+    }
+
+    /// <summary>One value of an enumerated data type, with the type of its value.</summary>
+    public class EnumValue
+    {
+        public TypeInfo Value { get; set; }
     }
 
     public struct Variant : IEquatable<Variant>
