@@ -19,6 +19,7 @@ using Core.Engine.Feature;
 
 [Export(typeof(ITool))]
 [Export(typeof(IRuntimeToolProvider))]
+[Export(typeof(IFeatureSecurityServiceIde))]
 internal sealed class FeatureSecurityManager : ToolIde, IAdditionalStorage, IRuntimeToolProvider, IFeatureSecurityServiceIde, IFeatureSecurityService
 {
     private static readonly string[] PathsToFilesOrDirectoriesEmpty = new string[0];

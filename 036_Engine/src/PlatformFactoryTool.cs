@@ -25,7 +25,7 @@ using Core.Engine.ToolManager;
 [Export(typeof(ITool))]
 [Export(typeof(IPlatformFactoryService))]
 [Export(typeof(IRuntimeToolProvider))]
-internal sealed class PlatformFactoryTool : PlatformFactoryToolCF, IAdditionalStorage, ICoreTool, IRuntimeToolProvider
+internal sealed partial class PlatformFactoryTool : PlatformFactoryToolCF, IAdditionalStorage, ICoreTool, IRuntimeToolProvider
 {
     private readonly Lazy<ICoreApplication> coreApplication;
     private readonly Lazy<IMefCatalogService> mefCatalogService;

@@ -2,7 +2,7 @@
 /// The look-up of the project merge's hidden strings by number. No decoding is done here: the
 /// number comes back as the string.
 /// </summary>
-internal static class StringResources
+internal static partial class StringResources
 {
     public static string Lookup(int id)
     {

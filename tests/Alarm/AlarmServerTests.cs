@@ -36,6 +36,8 @@ namespace Tests.Alarm
     {
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(ProjectAlarmServer).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

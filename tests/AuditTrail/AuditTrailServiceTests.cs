@@ -39,6 +39,8 @@ namespace Tests.AuditTrail
     {
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(ProjectGlobals).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

@@ -29,6 +29,8 @@ namespace Tests.CoreParts
     /// </summary>
     internal sealed class TestApplication : ICoreApplication
     {
+        public string BrandName => null;
+
         public string StartupPath => Path.GetDirectoryName(typeof(TestApplication).Assembly.Location);
 
         public string HostingApplication => Path.GetFileName(typeof(TestApplication).Assembly.Location);

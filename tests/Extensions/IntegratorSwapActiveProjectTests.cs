@@ -18,6 +18,8 @@ namespace Tests.Extensions
     /// </summary>
     internal sealed class SimulationApplication : ICoreApplication
     {
+        public string BrandName => null;
+
         public SimulationApplication(string startupPath)
         {
             StartupPath = startupPath;

@@ -22,6 +22,8 @@ namespace Tests.Extensions
     /// </summary>
     internal sealed class PanelApplication : ICoreApplication
     {
+        public string BrandName => null;
+
         public string StartupPath => Path.GetDirectoryName(typeof(PanelApplication).Assembly.Location);
 
         public string HostingApplication => Path.GetFileName(typeof(PanelApplication).Assembly.Location);

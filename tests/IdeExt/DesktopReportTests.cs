@@ -34,6 +34,8 @@ namespace Tests.IdeExt
     {
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(ProjectTags).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

@@ -21,6 +21,8 @@ namespace Tests.IdeFeatures
 
         private sealed class Host : ICoreApplication
         {
+            public string BrandName => null;
+
             public string StartupPath { get; set; }
 
             public string HostingApplication => "Runtime.exe";

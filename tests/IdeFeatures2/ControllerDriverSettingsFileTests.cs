@@ -30,6 +30,8 @@ namespace Tests.IdeFeatures2
     {
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(ProjectController).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

@@ -22,6 +22,8 @@ namespace Tests.IdeTools
 
         private sealed class Host : ICoreApplication
         {
+            public string BrandName => null;
+
             public string StartupPath { get; set; }
 
             public string HostingApplication => "Runtime.exe";

@@ -23,6 +23,8 @@ namespace Tests.Panel
     {
         private sealed class Host : ICoreApplication
         {
+            public string BrandName => null;
+
             public string StartupPath => Path.GetDirectoryName(typeof(DateTimeServiceTests).Assembly.Location);
 
             public string HostingApplication => "Tests";

@@ -22,6 +22,8 @@ namespace Tests.Panel
     {
         private sealed class Panel : ICoreApplication
         {
+            public string BrandName => null;
+
             public Panel(string startupPath)
             {
                 StartupPath = startupPath;

@@ -25,6 +25,8 @@ namespace Tests.Panel
     {
         private sealed class Panel : ICoreApplication
         {
+            public string BrandName => null;
+
             public string StartupPath => Path.GetTempPath();
 
             public string HostingApplication => "Tests";

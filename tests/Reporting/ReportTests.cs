@@ -41,6 +41,8 @@ namespace Tests.Reporting
         /// </summary>
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(ProjectTags).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

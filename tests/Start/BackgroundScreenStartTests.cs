@@ -38,6 +38,8 @@ namespace Tests.Startup
     {
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             public string StartupPath => Path.GetDirectoryName(typeof(Globals).Assembly.Location);
 
             public string HostingApplication => Path.GetFileName(typeof(Globals).Assembly.Location);

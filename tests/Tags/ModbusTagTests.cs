@@ -37,6 +37,8 @@ namespace Tests.Tags
         /// </summary>
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(ProjectTags).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

@@ -245,6 +245,8 @@ namespace Tests.WebServer
         /// </summary>
         private sealed class ProjectApplication : ICoreApplication
         {
+            public string BrandName => null;
+
             private static readonly string assembly = typeof(Peldevio.ApplicationFramework.Generated.Tags).Assembly.Location;
 
             public string StartupPath => Path.GetDirectoryName(assembly);

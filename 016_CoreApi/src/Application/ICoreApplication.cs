@@ -17,5 +17,10 @@ namespace Core.Api.Application {
     /// Gets a value indicating whether the core application is running in simulation mode
     /// </summary>
     bool IsInSimulationMode { get; }
+
+    /// <summary>
+    /// Gets the brand name of the application (the IDE's platform factory tool picks its output folders by it)
+    /// </summary>
+    string BrandName { get; }
   }
 } 

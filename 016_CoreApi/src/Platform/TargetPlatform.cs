@@ -91,5 +91,7 @@ namespace Core.Api.Platform
         // DataPlus: rendered at their used size); no code shows which platforms they are (own values).
         Classic = 105,
         DataPlus = 106,
+        // The web (WebAssembly) target whose simulation files the IDE's platform factory tool lists by file name; own value.
+        Wasm = 107,
     }
 }
