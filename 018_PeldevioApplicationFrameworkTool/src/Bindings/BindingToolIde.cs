@@ -1,5 +1,6 @@
 using System.ComponentModel.Composition;
 using Core.Api.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Bindings
 {
@@ -10,5 +11,14 @@ namespace Peldevio.ApplicationFramework.Tools.Bindings
 	[Export(typeof(ITool))]
 	public class BindingToolIde : BindingTool
 	{
+		/// <summary>
+		/// Besides the property binder factory, the designer's data command facade that binds through it
+		/// (the series creation service asks for it when it registers).
+		/// </summary>
+		protected override void RegisterServices()
+		{
+			base.RegisterServices();
+			RegisterService<IDataCommandFacade>(new DataCommandFacade());
+		}
 	}
 }
