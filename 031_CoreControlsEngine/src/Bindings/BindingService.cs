@@ -16,7 +16,7 @@ namespace Core.Controls.Engine.Bindings
     /// Binding service
     /// </summary>
     [ExportCoreService(typeof(IBindingService))]
-    public sealed class BindingService : IBindingService
+    public sealed class BindingService : IBindingService, ICoreService
     {
         /// <summary>
         /// The data source providers

@@ -1,0 +1,73 @@
+using System;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.Reflection;
+using Core.Api.Application;
+using Core.Api.DI.PlatformFactory;
+using Core.Api.Feature;
+using Core.Api.Platform;
+using Core.Api.ProjectTarget;
+using Core.Api.Tools;
+using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
+using Xunit;
+
+namespace Tests.IdeStart
+{
+    /// <summary>
+    /// The IDE's platform factory service is 036's PlatformFactoryTool: it reads its candidates from the
+    /// composition's [PlatformFactory] exports (not from PlatformFactory.xml) and prefers the design-time one.
+    /// </summary>
+    public class PlatformFactoryToolTests
+    {
+        public interface IClock
+        {
+        }
+
+        [PlatformFactory(typeof(PanelClock), typeof(IClock))]
+        [PlatformFactoryUsage(TargetPlatform.Windows)]
+        public sealed class PanelClock : IClock
+        {
+        }
+
+        [PlatformFactory(typeof(DesignClock), typeof(IClock))]
+        [PlatformFactoryDesignTimeUsage]
+        public sealed class DesignClock : IClock
+        {
+        }
+
+        private sealed class Catalog : IMefCatalogService
+        {
+            private readonly ComposablePartCatalog catalog;
+
+            public Catalog(ComposablePartCatalog catalog)
+            {
+                this.catalog = catalog;
+            }
+
+            public event EventHandler<ExceptionEventArgs> OnCompositionException { add { } remove { } }
+
+            public void Compose(object root) => throw new NotSupportedException();
+
+            public void Add<T>(T value) where T : class => throw new NotSupportedException();
+
+            public CompositionContainer CreateContainer(params ExportProvider[] exportProviders) => new CompositionContainer(catalog, exportProviders);
+        }
+
+        [Fact]
+        public void CreatesTheDesignTimeImplementationOfTheComposedExports()
+        {
+            var ide = typeof(TargetServiceIde).Assembly;
+            var catalog = (ComposablePartCatalog)Activator.CreateInstance(ide.GetType("TypeArrayCatalog", true), new object[] { new[] { typeof(PanelClock), typeof(DesignClock) } });
+            var tool = (IPlatformFactoryService)Activator.CreateInstance(ide.GetType("PlatformFactoryTool", true), new object[]
+            {
+                new Lazy<ICoreApplication>(() => new Tests.CoreParts.TestApplication()),
+                new Lazy<IMefCatalogService>(() => new Catalog(catalog)),
+                new Lazy<IFileLocationService>(() => null),
+                new Lazy<IFeatureSecurityServiceIde>(() => null),
+                new Lazy<ITargetService>(() => null),
+            });
+
+            Assert.IsType<DesignClock>(tool.Create<IClock>());
+        }
+    }
+}
