@@ -27,7 +27,10 @@ namespace Peldevio.ApplicationFramework.IdeStart
             var application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
             // The IDE hosts the designer (PeldevioDesignerProperties: whoever hosts it sets the flag).
             PeldevioDesignerProperties.IsInDesignMode = true;
-            var coreApplication = new CoreApplication(false);
+            // The IDE hosts the compact framework tools on the desktop, as the runtime's Globals does there: a
+            // simulated CE application, so the tools that need a panel (the storage device detection's root
+            // component listeners) stay off, as the IDE registers no root component service.
+            var coreApplication = new CoreApplication(true);
             var moduleConfigurations = new ModuleConfigurations();
             moduleConfigurations.Configurations.Add(new ModuleConfiguration { Path = MacroPathSupport.SharedDirectoryMacro });
             var toolManager = new ApplicationEngine().CreateToolManager(coreApplication, moduleConfigurations);
