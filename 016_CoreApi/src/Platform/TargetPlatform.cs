@@ -51,10 +51,12 @@ namespace Core.Api.Platform
         Terminal,
         Unknown,
 
-        // No platform: the desktop network service's platform factory usage names it.
-        None,
-        // The platform the project reads when no target is chosen.
-        Control,
+        // No platform in particular: the engine's platform factory takes an implementation of usage
+        // None for every platform, as an implementation for all of them (the desktop network service
+        // names it).
+        None = All,
+        // The platform the project reads when no target is chosen; explicit value after the alias line.
+        Control = 8,
 
         // The monochrome panels' target (the alarm viewer gives it a white background).
         ColorMono,
