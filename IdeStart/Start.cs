@@ -22,6 +22,7 @@ namespace Peldevio.ApplicationFramework.IdeStart
         [STAThread]
         public static void Main(string[] args)
         {
+            OriginalAssemblies.Register();
             Thread.CurrentThread.Name = "PeldevioMainThread";
 
             var application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
