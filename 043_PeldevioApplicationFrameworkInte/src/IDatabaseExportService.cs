@@ -29,7 +29,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         ///         databaseExportService.Export();
         /// </code>
         /// </example>
-        [Action(true, Name = "DatabaseExport", ActionName = "Database Export", Image = "Resources.Database.png", GroupName = "DatabaseActionGroup", EditorTypeName = "Peldevio.ApplicationFramework.Tools.Database.Export.DatabaseExportActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", ReferenceType = ReferenceType.Service)]
+        [Action(true, Name = "DatabaseExport", ActionName = "Database Export", Image = "Resources.Database.png", GroupName = "DatabaseActionGroup", EditorTypeName = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.DatabaseExportActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", ReferenceType = ReferenceType.Service)]
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Always)]
         void Export(
             string databaseName,
