@@ -7,6 +7,7 @@ using Core.Api.DI.PlatformFactory;
 using Core.Api.Feature;
 using Core.Api.Platform;
 using Core.Api.ProjectTarget;
+using Core.Api.Service;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
 using Xunit;
@@ -35,6 +36,22 @@ namespace Tests.IdeStart
         {
         }
 
+        public interface IPath
+        {
+        }
+
+        [PlatformFactory(typeof(DesktopPath), typeof(IPath))]
+        [PlatformFactoryUsage]
+        public sealed class DesktopPath : IPath
+        {
+        }
+
+        [PlatformFactory(typeof(PanelPath), typeof(IPath))]
+        [PlatformFactoryUsage(TargetPlatform.WindowsCE)]
+        public sealed class PanelPath : IPath
+        {
+        }
+
         private sealed class Catalog : IMefCatalogService
         {
             private readonly ComposablePartCatalog catalog;
@@ -56,9 +73,25 @@ namespace Tests.IdeStart
         [Fact]
         public void CreatesTheDesignTimeImplementationOfTheComposedExports()
         {
+            Assert.IsType<DesignClock>(CreateTool(typeof(PanelClock), typeof(DesignClock)).Create<IClock>());
+        }
+
+        [Fact]
+        public void CreatesTheImplementationForEveryPlatformWhereNoneIsForTheDesigner()
+        {
+            // The base selection asks the container's application whether it simulates (the engine registers it).
+            ServiceContainerCF.Instance.Clear();
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Tests.CoreParts.TestApplication());
+
+            Assert.IsType<DesktopPath>(CreateTool(typeof(PanelPath), typeof(DesktopPath)).Create<IPath>());
+            ServiceContainerCF.Instance.Clear();
+        }
+
+        private static IPlatformFactoryService CreateTool(params Type[] types)
+        {
             var ide = typeof(TargetServiceIde).Assembly;
-            var catalog = (ComposablePartCatalog)Activator.CreateInstance(ide.GetType("TypeArrayCatalog", true), new object[] { new[] { typeof(PanelClock), typeof(DesignClock) } });
-            var tool = (IPlatformFactoryService)Activator.CreateInstance(ide.GetType("PlatformFactoryTool", true), new object[]
+            var catalog = (ComposablePartCatalog)Activator.CreateInstance(ide.GetType("TypeArrayCatalog", true), new object[] { types });
+            return (IPlatformFactoryService)Activator.CreateInstance(ide.GetType("PlatformFactoryTool", true), new object[]
             {
                 new Lazy<ICoreApplication>(() => new Tests.CoreParts.TestApplication()),
                 new Lazy<IMefCatalogService>(() => new Catalog(catalog)),
@@ -66,8 +99,6 @@ namespace Tests.IdeStart
                 new Lazy<IFeatureSecurityServiceIde>(() => null),
                 new Lazy<ITargetService>(() => null),
             });
-
-            Assert.IsType<DesignClock>(tool.Create<IClock>());
         }
     }
 }
