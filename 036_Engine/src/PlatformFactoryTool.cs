@@ -214,7 +214,7 @@ internal sealed partial class PlatformFactoryTool : PlatformFactoryToolCF, IAddi
         var architecture = targetService.Value.CurrentTargetInfo.TerminalDescription.CpuArchitecture;
         // Exports are filtered by feature activation first, then kept if they serve simulation,
         // the requested platform or TargetPlatform.None.
-        IEnumerable<Lazy<object, IPlatformFactoryAttributeMetadataView>> allExports = CompositionContainer.GetExports<object, IPlatformFactoryAttributeMetadataView>("Export");
+        IEnumerable<Lazy<object, IPlatformFactoryAttributeMetadataView>> allExports = CompositionContainer.GetExports<object, IPlatformFactoryAttributeMetadataView>(PlatformFactoryAttribute.PlatformFactoryContractName);
         allExports = GetFilteredExports<object>(allExports);
         allExports = allExports
             .Where(l => l.Metadata.ForSimulation.Any(v => v) || l.Metadata.Platform.Contains(platform) || l.Metadata.Platform.Contains(TargetPlatform.None))

@@ -1,15 +1,18 @@
 using System;
 using System.ComponentModel.Composition.Hosting;
+using System.IO;
 using System.ComponentModel.Composition.Primitives;
 using System.Reflection;
 using Core.Api.Application;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Feature;
 using Core.Api.Platform;
+using Core.Api.ProjectOutput;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Tools.Build.TargetManager;
+using Tests.Extensions;
 using Xunit;
 
 namespace Tests.IdeStart
@@ -52,6 +55,17 @@ namespace Tests.IdeStart
         {
         }
 
+        public interface IDriver
+        {
+        }
+
+        [CopyToOutput("paneldriver.dll")]
+        [PlatformFactory(typeof(PanelDriver), typeof(IDriver))]
+        [PlatformFactoryUsage(TargetPlatform.Windows)]
+        public sealed class PanelDriver : IDriver
+        {
+        }
+
         private sealed class Catalog : IMefCatalogService
         {
             private readonly ComposablePartCatalog catalog;
@@ -87,7 +101,29 @@ namespace Tests.IdeStart
             ServiceContainerCF.Instance.Clear();
         }
 
+        /// <summary>
+        /// A project build for a platform takes the files its platform factory exports name (CopyToOutput).
+        /// </summary>
+        [Fact]
+        public void BuildFilesHoldTheFilesThePlatformsExportsCopyToOutput()
+        {
+            ITargetInfo target = new TargetInfo();
+            target.TempPath = Path.GetTempPath();
+            target.TerminalDescription = new ServiceDouble<ITerminalDescription>().Service;
+            var targets = new ServiceDouble<ITargetService>().On("get_CurrentTargetInfo", a => target).Service;
+            var files = new ServiceDouble<IFileLocationService>().On("GetFilePath", a => Path.Combine("drivers", (string)a[0])).Service;
+
+            var tool = (IAdditionalStorage)CreateTool(files, targets, typeof(PanelDriver));
+
+            Assert.Contains(Path.Combine("drivers", "paneldriver.dll"), tool.GetBuildFiles(string.Empty, string.Empty, TargetPlatform.Windows));
+        }
+
         private static IPlatformFactoryService CreateTool(params Type[] types)
+        {
+            return CreateTool(null, null, types);
+        }
+
+        private static IPlatformFactoryService CreateTool(IFileLocationService files, ITargetService targets, params Type[] types)
         {
             var ide = typeof(TargetServiceIde).Assembly;
             var catalog = (ComposablePartCatalog)Activator.CreateInstance(ide.GetType("TypeArrayCatalog", true), new object[] { types });
@@ -95,9 +131,9 @@ namespace Tests.IdeStart
             {
                 new Lazy<ICoreApplication>(() => new Tests.CoreParts.TestApplication()),
                 new Lazy<IMefCatalogService>(() => new Catalog(catalog)),
-                new Lazy<IFileLocationService>(() => null),
+                new Lazy<IFileLocationService>(() => files),
                 new Lazy<IFeatureSecurityServiceIde>(() => null),
-                new Lazy<ITargetService>(() => null),
+                new Lazy<ITargetService>(() => targets),
             });
         }
     }
