@@ -18,5 +18,9 @@ namespace Peldevio.ApplicationFramework.Interfaces
         string Name { get; }
         IEnumerable<IOpcUaNode> AllProperties { get; }
         bool IsFullyDescribedByBase { get; }
+        IOpcUaParentDescriptor Descriptor { get; }
+        uint ErrorCode { get; set; }
+        bool HasRef { get; set; }
+        bool IsFile { get; set; }
     }
 }

@@ -19,5 +19,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
         AccessLevel UserAccessLevel { get; set; }
         int ValueRank { get; set; }
         string NamespacePrefix { get; set; }
+        object ArrayDimensions { get; set; }
+        bool? HasHistoryRead { get; set; }
+        bool? UserWriteValue { get; set; }
+        string OpenType { get; set; }
+        string UaDataTypeId { get; set; }
+        string UaDataType { get; set; }
+        string UaArrayDimensions { get; set; }
+        Opc.Ua.AccessLevels UaAccessLevel { get; set; }
     }
 }

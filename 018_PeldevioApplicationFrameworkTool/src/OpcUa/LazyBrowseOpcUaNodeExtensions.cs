@@ -13,6 +13,31 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 			return opcUaNode == null ? null : new OpcUaParentDescriptor { Name = opcUaNode.Name, ParentDescriptor = GetParentDescriptor(opcUaNode.Parent) };
 		}
 
+		/// <summary>
+		/// Orders the children of the result's root and of every node below it by <c>Name</c>
+		/// (CompareOrdinal), the order <see cref="LazyBrowseOpcUaNode"/> gives children it loads.
+		/// </summary>
+		public static void SortChildrenRecursively(this NodeExtractionResult<LazyBrowseOpcUaNode> result)
+		{
+			SortChildrenRecursively(result.ExtractionSource);
+		}
+
+		private static void SortChildrenRecursively(LazyBrowseOpcUaNode node)
+		{
+			if (node == null)
+			{
+				return;
+			}
+
+			var children = node.Children as System.Collections.Generic.List<LazyBrowseOpcUaNode>;
+			children?.Sort((a, b) => string.CompareOrdinal(a.Name, b.Name));
+
+			foreach (var child in node.Children)
+			{
+				SortChildrenRecursively(child);
+			}
+		}
+
 		private class OpcUaParentDescriptor : IOpcUaParentDescriptor
 		{
 			private string _name;

@@ -39,5 +39,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 			// Copied into an array once; throws if ignoredNodeInfos is null.
 			IgnoredNodes = ignoredNodeInfos.ToArray();
 		}
+
+		/// <summary>The status code of a browse that failed; 0 when it did not.</summary>
+		public uint ErrorCode { get; set; }
+
+		/// <summary>True when the browsed node was not found on the server.</summary>
+		public bool IsNotFound { get; set; }
 	}
 }

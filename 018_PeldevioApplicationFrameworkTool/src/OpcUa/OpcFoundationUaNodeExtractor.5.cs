@@ -135,11 +135,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
 
       // When any namespace was skipped, all sub-nodes are loaded before the ignored nodes are
       // collected.
-      if(this.skippedAddressSpaceNamespaceUris.Any()) {
+      if(this.attributeNamesCache.Any()) {
         await this.LoadAllSubNodes().ConfigureAwait(false);
       }
 
-      return new NodeExtractionResult<LazyBrowseOpcUaNode>(rootNodeInternal, this.skippedAddressSpaceNamespaceUris, this.IgnoredNodesInfoToArray());
+      return new NodeExtractionResult<LazyBrowseOpcUaNode>(rootNodeInternal, this.attributeNamesCache, this.IgnoredNodesInfoToArray());
     }
   }
 }

@@ -69,7 +69,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         return true;
       }
       if (this.isNavigationOnlyMode)
-        await this.PopulateProductPropertiesOnAllLevelsAsync(parentNodeId, node, foundNodes, false, activeBranch).ConfigureAwait(false);
+        await this.BuildOpcUaNodeTree(parentNodeId, node, foundNodes, false, activeBranch).ConfigureAwait(false);
       node.NodeRepresentation = NodeRepresentation.Folder;
       parentNode.BaseType = node;
       // The type definition node replaces the parent's entry in foundNodes under the parent's id.

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Opc.Ua;
 
@@ -55,6 +57,85 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
         private Task<Interfaces.IOpcUaNode> GetOpcUaNodeAsyncWithReferencedItems(System.Tuple<NodeId, Interfaces.IOpcUaParentDescriptor> startingAddress)
         {
             return ExtractNodeAsync(startingAddress.Item1, startingAddress.Item2);
+        }
+
+        /// <summary>The nodes whose children were loaded on demand or whose subtree was walked.</summary>
+        private readonly HashSet<NodeId> loadedNodeIds = new HashSet<NodeId>();
+
+        /// <summary>Set when only the navigation structure is browsed; nothing sets it in this version.</summary>
+        private bool isNavigationOnlyMode;
+
+        /// <summary>When set, children are not loaded on demand; nothing sets it in this version.</summary>
+        private bool UseMaxDepth { get; set; }
+
+        private bool IsNodeLoaded(NodeId nodeId)
+        {
+            return loadedNodeIds.Contains(nodeId);
+        }
+
+        /// <summary>True when the cache holds references for some node.</summary>
+        private static bool ContainsLoadedReferences(Dictionary<NodeId, ReferenceDescriptionCollection> referenceDescriptionsCache)
+        {
+            return referenceDescriptionsCache != null && referenceDescriptionsCache.Values.Any(references => references.Count > 0);
+        }
+
+        /// <summary>Without a cache nothing is known of the node's children, so it is browsed.</summary>
+        private static bool RequiresBrowse(Dictionary<NodeId, ReferenceDescriptionCollection> referenceDescriptionsCache)
+        {
+            return referenceDescriptionsCache == null;
+        }
+
+        /// <summary>Browses the structure below the node and marks it loaded.</summary>
+        private async Task LoadChildrenAsync(NodeId nodeId, bool containsLoadedReferences)
+        {
+            await GetLazyStructureAsync(nodeId, UseMaxDepth).ConfigureAwait(false);
+            loadedNodeIds.Add(nodeId);
+        }
+
+        /// <summary>Browses the whole structure below the Objects folder, with no depth limit.</summary>
+        private async Task LoadAllSubNodes()
+        {
+            await GetLazyStructureAsync(ObjectIds.ObjectsFolder, false).ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// Walks the subtree of a node just added to <paramref name="nodeElements"/>, once per node,
+        /// and returns the node.
+        /// </summary>
+        private Interfaces.IOpcUaNode RecursiveCracking(Interfaces.IOpcUaNode node, Dictionary<NodeId, Interfaces.IOpcUaNode> nodeElements, string controllerName, string controllerNameOrId)
+        {
+            var nodeId = nodeElements.FirstOrDefault(entry => ReferenceEquals(entry.Value, node)).Key;
+
+            if (nodeId != null && loadedNodeIds.Add(nodeId))
+            {
+                BuildOpcUaNodeTree(nodeId, node, nodeElements).GetAwaiter().GetResult();
+            }
+
+            return node;
+        }
+
+        /// <summary>The history child of a node; none is built, as no code shows what it holds.</summary>
+        private Interfaces.IOpcUaNode RetrieveHistory(Interfaces.IOpcUaNode node)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Turns the references into lazy children of the result's root; with
+        /// <paramref name="includeAttributes"/> their attributes are read first.
+        /// </summary>
+        private async Task BuildBranch(ReferenceDescriptionCollection references, NodeExtractionResult<LazyBrowseOpcUaNode> result, bool includeAttributes)
+        {
+            if (includeAttributes)
+            {
+                await ReadAttributes(references.Select(reference => OpcUaNodeUtility.GetNodeId(reference.NodeId))).ConfigureAwait(false);
+            }
+
+            foreach (var reference in references)
+            {
+                var nodeId = OpcUaNodeUtility.GetNodeId(reference.NodeId);
+                result.ExtractionSource.Children.Add(new LazyBrowseOpcUaNode(() => BrowseChildNodes(nodeId), CreateOpcUaNodeBrowseInfoFromRefDescr(reference)));
+            }
         }
     }
 }

@@ -184,7 +184,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         if (serverConnection?.Session != null)
                         {
                             // Starts at the standard Objects folder with a null parent node.
-                            var root = await BuildOpcUaNodeTree(ObjectIds.ObjectsFolder, null, session.NodeCache);
+                            var root = new Dictionary<NodeId, IOpcUaNode>();
+                            await BuildOpcUaNodeTree(ObjectIds.ObjectsFolder, null, root);
 
                             // Null-conditional because GetInstance may yield null, in which case
                             // the tree is built but not stored.
@@ -366,17 +367,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                     case NodeClass.Object:
                         node.HasChildren = true;
 
-                        var parentPath = this.GetParentPath(desc, IOpcUaParentDescriptor.PathSeparator);
+                        var parentPath = this.GetParentPath(desc, StringConstants.ObjectNameSeparator);
                         // GetParentPath already ends with the separator, so one more is inserted
                         // here whenever the parent path is not empty.
-                        var fullPath = this.GetParentPath(desc, IOpcUaParentDescriptor.PathSeparator) 
-                            + (String.IsNullOrEmpty(parentPath) ? "" : IOpcUaParentDescriptor.PathSeparator) 
+                        var fullPath = this.GetParentPath(desc, StringConstants.ObjectNameSeparator) 
+                            + (String.IsNullOrEmpty(parentPath) ? "" : StringConstants.ObjectNameSeparator) 
                                        + refDescr.DisplayName;
 
                         node.Descriptor = new OpcUaNodeDescriptor
                                               {
                                                   ParentDescriptor = desc,
-                                                  DisplayName = String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + IOpcUaParentDescriptor.PathSeparator + refDescr.DisplayName.Text,
+                                                  DisplayName = String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + StringConstants.ObjectNameSeparator + refDescr.DisplayName.Text,
                                                   NodeInfo = node.NodeInfo
                                               };
 
@@ -424,7 +425,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         // A variable is kept when any one of the three tests fails: it is skipped
                         // only if the type is not an Organizes type, the reference is not a
                         // References subtype, and the data type is not Boolean.
-                        if (!ReferenceType.IsTypeOf(refTypeIrDrType, referenceType) &&
+                        if (!session.TypeTree.IsTypeOf(refTypeIrDrType.NodeId, referenceType) &&
                             !sessionReference.IsTypeOf(refDescr.ReferenceTypeId, Opc.Ua.ReferenceTypes.References) &&
                             dataType.BuiltInType != BuiltInType.Boolean)
                         {
@@ -537,11 +538,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                             node.IsFile = true;
                         }
 
-                        parentPath = this.GetParentPath(desc, IOpcUaParentDescriptor.PathSeparator);
+                        parentPath = this.GetParentPath(desc, StringConstants.ObjectNameSeparator);
                         // don't create paths with blank nodes (unnamed folders)
                         if (string.IsNullOrWhiteSpace(parentPath)) { continue; }
-                        fullPath = this.GetParentPath(desc, IOpcUaParentDescriptor.PathSeparator)
-                            + (String.IsNullOrEmpty(parentPath) ? "" : IOpcUaParentDescriptor.PathSeparator)
+                        fullPath = this.GetParentPath(desc, StringConstants.ObjectNameSeparator)
+                            + (String.IsNullOrEmpty(parentPath) ? "" : StringConstants.ObjectNameSeparator)
                                        + refDescr.DisplayName;
 
                         node.HasChildren = false;
@@ -549,7 +550,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         node.Descriptor = new OpcUaNodeDescriptor
                                               {
                                                   ParentDescriptor = desc,
-                                                  DisplayName = String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + IOpcUaParentDescriptor.PathSeparator + refDescr.DisplayName.Text,
+                                                  DisplayName = String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + StringConstants.ObjectNameSeparator + refDescr.DisplayName.Text,
                                                   NodeInfo = node.NodeInfo
                                               };
 
@@ -563,13 +564,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         node.NodeInfo.NamespaceUri = refDescr.NodeId.NamespaceUri;
                         node.NodeInfo.NamespaceIndex = refDescr.NodeId.NamespaceIndex;
                         node.NodeInfo.ServerIndex = refDescr.NodeId.ServerIndex;
-                        node.NodeInfo.UserAccessLevel = currentAccessLevel;
+                        node.NodeInfo.UserAccessLevel = (AccessLevel)currentAccessLevel;
                         node.NodeInfo.UserWriteValue = userWriteValue;
                         node.NodeInfo.OpenType = openType.ToString();
-                        node.NodeInfo.Type = type.ToString();
+                        node.NodeInfo.Type = GetTypeFromDataTypeTree(new TypeInfo(type));
                         node.NodeInfo.UaDataTypeId = dataType.NodeId.Identifier.ToString();
                         node.NodeInfo.UaDataType = dataType.BuiltInType.ToString();
-                        node.NodeInfo.UaValueRank = valueRank;
+                        node.NodeInfo.ValueRank = valueRank;
                         node.NodeInfo.UaArrayDimensions = attributes.GetDataValueIndex(Opc.Ua.Attributes.ArrayDimensions).Value?.ToString();
                         node.NodeInfo.UaAccessLevel = currentAccessLevel;
 
@@ -605,7 +606,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                 return;
             }
 
-            separator = IOpcUaParentDescriptor.PathSeparator;
+            separator = StringConstants.ObjectNameSeparator;
             // Controller scope: the path is rooted at the controller ID, or at the controller name
             // when the ID is empty, e.g. "C1" + sep + "Folder" + sep + "Tag".
             var displayName = (controllerID.IsNotNullOrEmpty() ? controllerID : controllerName)
@@ -684,12 +685,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         };
                         // The child's display name is its parent's path plus its own display name,
                         // e.g. "Folder/Tag".
-                        var parentPath = this.GetParentPath(node.Descriptor, IOpcUaParentDescriptor.PathSeparator);
+                        var parentPath = this.GetParentPath(node.Descriptor, StringConstants.ObjectNameSeparator);
                         childNode.Descriptor =
                             new OpcUaNodeDescriptor
                             {
                                 ParentDescriptor = node.Descriptor,
-                                DisplayName = (String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + IOpcUaParentDescriptor.PathSeparator + refDescr.DisplayName.Text),
+                                DisplayName = (String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + StringConstants.ObjectNameSeparator + refDescr.DisplayName.Text),
                                 NodeInfo = childNode.NodeInfo
                             };
 
@@ -730,7 +731,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         var dataType = session.TypeTree.GetExpandedDataType(refDescr.TypeDefinition);
 
                         // try to add member and its sub members
-                        if (!ReferenceType.IsTypeOf(refTypeIrDrType, referenceType)
+                        if (!session.TypeTree.IsTypeOf(refTypeIrDrType.NodeId, referenceType)
                             || !sessionReference.IsTypeOf(refDescr.ReferenceTypeId, Opc.Ua.ReferenceTypes.References))
                         {
                             break;
@@ -847,12 +848,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         {
                             NodeInfo = new OpcUaNodeInfo()
                         };
-                        parentPath = this.GetParentPath(node.Descriptor, IOpcUaParentDescriptor.PathSeparator);
+                        parentPath = this.GetParentPath(node.Descriptor, StringConstants.ObjectNameSeparator);
                         child.Descriptor =
                             new OpcUaNodeDescriptor
                             {
                                 ParentDescriptor = node.Descriptor,
-                                DisplayName = (String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + IOpcUaParentDescriptor.PathSeparator + refDescr.DisplayName.Text),
+                                DisplayName = (String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + StringConstants.ObjectNameSeparator + refDescr.DisplayName.Text),
                                 NodeInfo = child.NodeInfo
                             };
 
@@ -868,13 +869,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                         child.NodeInfo.NamespaceUri = refDescr.NodeId.NamespaceUri;
                         child.NodeInfo.NamespaceIndex = refDescr.NodeId.NamespaceIndex;
                         child.NodeInfo.ServerIndex = refDescr.NodeId.ServerIndex;
-                        child.NodeInfo.UserAccessLevel = currentAccessLevel;
+                        child.NodeInfo.UserAccessLevel = (AccessLevel)currentAccessLevel;
                         child.NodeInfo.UserWriteValue = userWriteValue;
                         child.NodeInfo.OpenType = openType.ToString();
-                        child.NodeInfo.Type = type.ToString();
+                        child.NodeInfo.Type = GetTypeFromDataTypeTree(new TypeInfo(type));
                         child.NodeInfo.UaDataTypeId = dataType.NodeId.Identifier.ToString();
                         child.NodeInfo.UaDataType = dataType.BuiltInType.ToString();
-                        child.NodeInfo.UaValueRank = valueRank;
+                        child.NodeInfo.ValueRank = valueRank;
                         child.NodeInfo.UaArrayDimensions = attributes
                             .GetDataValueIndex(Opc.Ua.Attributes.ArrayDimensions)
                             .Value?.ToString();
@@ -897,12 +898,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                             {
                                 NodeInfo = new OpcUaNodeInfo()
                             };
-                            parentPath = this.GetParentPath(node.Descriptor, IOpcUaParentDescriptor.PathSeparator);
+                            parentPath = this.GetParentPath(node.Descriptor, StringConstants.ObjectNameSeparator);
                             childNode2.Descriptor =
                                 new OpcUaNodeDescriptor
                                 {
                                     ParentDescriptor = node.Descriptor,
-                                    DisplayName = (String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + IOpcUaParentDescriptor.PathSeparator + refDescr.DisplayName.Text),
+                                    DisplayName = (String.IsNullOrEmpty(parentPath) ? refDescr.DisplayName.Text : parentPath + StringConstants.ObjectNameSeparator + refDescr.DisplayName.Text),
                                     NodeInfo = childNode2.NodeInfo
                                 };
 
@@ -958,7 +959,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             // refResults is List<NodeExtractJsonObject> in a specific format
             var statusCode = refResults.FirstOrDefault().StatusCode;
 
-            var result = new NodeExtractionResult<LazyBrowseOpcUaNode>();
+            var result = new NodeExtractionResult<LazyBrowseOpcUaNode>(null, Array.Empty<string>());
 
             // Adding node id, status and error code (if extraction
             // was not successful or partly not successful)
@@ -974,11 +975,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                 }
             }
 
-            result.RootNode = new LazyBrowseOpcUaNode
-            {
-                NodeInfo = new OpcUaNodeInfo(),
-                Children = new List<LazyBrowseOpcUaNode>()
-            };
+            result.ExtractionSource = new LazyBrowseOpcUaNode(() => new List<LazyBrowseOpcUaNode>(), new OpcUaNodeInfo());
 
             references.AddRange(refResults.FirstOrDefault().References);
 

@@ -13,6 +13,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		public IOpcUaNode                  BaseType     { get; set; }
 		public NodeRepresentation          NodeRepresentation { get; set; }
 		public IOpcUaNodeInfo              NodeInfo           { get; set; }
+		public OpcUaNodeDescriptor         Descriptor         { get; set; }
+		IOpcUaParentDescriptor IOpcUaNode.Descriptor => Descriptor;
+		public uint                        ErrorCode          { get; set; }
+		public bool                        HasChildren        { get; set; }
+		public bool                        HasRef             { get; set; }
+		public bool                        IsFile             { get; set; }
 
 		public bool IsSupportedPrimitiveType => OpcUaNodeUtility.IsOfSupportedPrimitiveType(NodeInfo);
 

@@ -46,6 +46,22 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
         public string NamespacePrefix { get { return namespacePrefix; } set { namespacePrefix = value; } }
 
+        public object ArrayDimensions { get; set; }
+
+        public bool? HasHistoryRead { get; set; }
+
+        public bool? UserWriteValue { get; set; }
+
+        public string OpenType { get; set; }
+
+        public string UaDataTypeId { get; set; }
+
+        public string UaDataType { get; set; }
+
+        public string UaArrayDimensions { get; set; }
+
+        public Opc.Ua.AccessLevels UaAccessLevel { get; set; }
+
         /// <summary>
         /// Passes the attributes to string.Format in a fixed order. A format string refers to them
         /// by index: 0 is a line break, then 1 browse name, 2 display name, 3 identifier, 4 id

@@ -301,5 +301,11 @@ namespace Peldevio.ApplicationFramework.Tools.Properties {
                 return ResourceManager.GetString("ConvertingMixedPanelsIsNotSupportedError", resourceCulture);
             }
         }
+        
+        internal static string ErrorNoSessionToOpcServer {
+            get {
+                return ResourceManager.GetString("ErrorNoSessionToOpcServer", resourceCulture);
+            }
+        }
     }
 }

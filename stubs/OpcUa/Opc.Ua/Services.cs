@@ -75,6 +75,7 @@ namespace Opc.Ua
 
     public class RequestHeader
     {
+        public uint TimeoutHint { get; set; }
     }
 
     public class DiagnosticInfoCollection : List<object>
