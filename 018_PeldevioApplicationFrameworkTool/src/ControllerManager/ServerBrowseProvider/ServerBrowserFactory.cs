@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
         {
             // Only OPC UA takes the new path; every other data source type falls through to the
             // older OPC client browser.
-            if (controller.DataSourceType == DataSourceTypeId.OpcUa)
+            if (controller.DataSourceType == DataSourceType.OpcUa)
             {
                 // Security mode and policy come from the controller, so the connection uses
                 // whatever the controller was configured with.
