@@ -114,12 +114,12 @@ namespace Peldevio.ApplicationFramework.Tools.About
         /// <summary>
         /// The store client identifies itself with the product id and this assembly's version.
         /// </summary>
-        private static ClientInfo CreateClientInfo()
+        internal static ClientInfo CreateClientInfo()
         {
             return new ClientInfo("25738", GetExecutingAssemblyVersion());
         }
 
-        private static Version GetExecutingAssemblyVersion()
+        internal static Version GetExecutingAssemblyVersion()
         {
             return Assembly.GetExecutingAssembly().GetName().Version;
         }

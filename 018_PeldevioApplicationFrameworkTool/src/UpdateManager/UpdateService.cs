@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
-using System.Reflection;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.About;
 using StoreSoftwareManagerLibrary;
 
 namespace Peldevio.ApplicationFramework.Tools.UpdateManager
@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.UpdateManager
         private bool isLatestVersionRead;
 
         public UpdateService()
-            : this(new StoreSoftwareManager(new ClientInfo("25738", InstalledVersion), false), ServiceContainerCF.GetServiceLazy<IBrandServiceIde>())
+            : this(new StoreSoftwareManager(AboutViewModel.CreateClientInfo(), false), ServiceContainerCF.GetServiceLazy<IBrandServiceIde>())
         {
         }
 
@@ -91,6 +91,6 @@ namespace Peldevio.ApplicationFramework.Tools.UpdateManager
             }
         }
 
-        private static Version InstalledVersion => Assembly.GetExecutingAssembly().GetName().Version;
+        private static Version InstalledVersion => AboutViewModel.GetExecutingAssemblyVersion();
     }
 }
