@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using CommunicationServer.Interfaces;
 using CommunicationServer.Interfaces.Events;
+using Transfer.Communication;
 
 namespace CommunicationServer.Protocols
 {
@@ -14,10 +15,6 @@ namespace CommunicationServer.Protocols
     /// </summary>
     public abstract class MessageReceiverBase
     {
-        private const int XmlMessage = 0;
-        private const int TransferFileMessage = 2;
-        private const int TransferMemoryStreamFileMessage = 3;
-
         public event EventHandler Connected;
 
         /// <summary>
@@ -60,8 +57,8 @@ namespace CommunicationServer.Protocols
                 while (!Abort)
                 {
                     object message;
-                    int messageType = reader.ReadInt32();
-                    if (messageType == XmlMessage)
+                    var messageType = (MessageType)reader.ReadInt32();
+                    if (messageType == MessageType.Xml)
                     {
                         long length = reader.ReadInt64();
                         var document = new XmlDocument { XmlResolver = null };
@@ -71,14 +68,14 @@ namespace CommunicationServer.Protocols
                         }
                         message = document;
                     }
-                    else if (messageType == TransferFileMessage || messageType == TransferMemoryStreamFileMessage)
+                    else if (messageType == MessageType.TransferFile || messageType == MessageType.TransferMemoryStreamFile)
                     {
                         string name = reader.ReadString();
                         long length = reader.ReadInt64();
                         reader.ReadString();
                         reader.ReadInt32();
                         reader.ReadString();
-                        if (messageType == TransferFileMessage)
+                        if (messageType == MessageType.TransferFile)
                         {
                             message = name;
                         }
