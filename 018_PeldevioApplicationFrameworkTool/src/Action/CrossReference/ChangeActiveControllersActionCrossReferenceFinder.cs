@@ -62,6 +62,6 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
     {
         internal static string CrossReferenceProviderName => Properties.Resources.ActiveControllersCrossReferenceName;
 
-        protected override string CategoryName => Properties.Resources.ActiveControllersCrossReferenceName;
+        protected override string CategoryName => CrossReferenceProviderName;
     }
 }

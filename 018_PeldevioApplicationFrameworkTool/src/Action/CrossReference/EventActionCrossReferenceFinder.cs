@@ -64,6 +64,6 @@ namespace Peldevio.ApplicationFramework.Tools.Action.CrossReference
     {
         internal static string CrossReferenceProviderName => Properties.Resources.EventActionCrossReferenceName;
 
-        protected override string CategoryName => Properties.Resources.EventActionCrossReferenceName;
+        protected override string CategoryName => CrossReferenceProviderName;
     }
 }
