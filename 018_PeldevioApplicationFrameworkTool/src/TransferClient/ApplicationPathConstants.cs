@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Common.Constants
     /// </summary>
     public static class ApplicationPathConstants
     {
-        public const string TransferClientDirectoryName = "TransferClient";
-        public const string TransferClientExecutableFileName = "TransferClient.exe";
+        public const string TransferClientDirectoryName = ApplicationConstantsCF.TransferClientFolderName;
+        public const string TransferClientExecutableFileName = ApplicationConstants.Binaries.TransferClient;
     }
 }
