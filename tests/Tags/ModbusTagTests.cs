@@ -35,7 +35,7 @@ namespace Tests.Tags
         /// <summary>
         /// The project assembly is the hosting application the root components are created from.
         /// </summary>
-        private sealed class ProjectApplication : ICoreApplication
+        internal sealed class ProjectApplication : ICoreApplication
         {
             public string BrandName => null;
 
@@ -112,6 +112,14 @@ namespace Tests.Tags
             File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
                 "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
 
+            return StartRuntime(out toolManager).OfType<ProjectTags>().Single();
+        }
+
+        /// <summary>
+        /// Starts the runtime's tools and the project's Tags and Modbus_TCP; hands back the created root components.
+        /// </summary>
+        internal static object[] StartRuntime(out IToolManager toolManager)
+        {
             toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
                 Start.RuntimeTool(typeof(RootComponentTool)),
@@ -126,7 +134,7 @@ namespace Tests.Tags
             var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
             var created = setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" }).ToArray();
             setup.Start();
-            return created.OfType<ProjectTags>().Single();
+            return created;
         }
 
         /// <summary>
