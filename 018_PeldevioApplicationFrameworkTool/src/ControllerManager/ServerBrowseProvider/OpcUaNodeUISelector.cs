@@ -15,6 +15,8 @@ using Peldevio.ApplicationFramework.Tools.Event;
 using Peldevio.ApplicationFramework.Controls.TreeViews;
 using Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels;
 
+using Core.Api.Service;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 using ILog = log4net.ILog;
 
 namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProvider
@@ -23,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
     /// Lets the user browse an OPC UA server in a tree dialog and turns the confirmed selection
     /// into tag descriptors and instance nodes.
     /// </summary>
-    public class OpcUaNodeUISelector : OpcUaNodeSelector
+    public partial class OpcUaNodeUISelector : OpcUaNodeSelector
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(OpcUaNodeUISelector));
 
@@ -41,10 +43,10 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
         /// </summary>
         public override async Task<IList<IOpcUaNode>> NodeSelectionAsync(bool multiSelect)
         {
-            if (TagCreateEventBroker.CompleteTagCreatingObserver == null)
+            if (ServiceContainerCF.GetServiceSafe<ITagImportService>() == null)
                 return null;
 
-            var selectionResult = await IntellisenceHelper.IntellisenceHelper.OpcUaNodeExtractor.NodeExtractionAsync<IEnumerable<IOpcUaNode>>(Controller);
+            var selectionResult = await NodeExtractionAsync<IEnumerable<IOpcUaNode>>(m_Controller);
 
             // When an observer is set and the extractor already produced nodes, those are returned
             // directly and the dialog is never shown.
@@ -61,6 +63,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
 
             if (!extractSelectedItems.IsConfirmed)
             {
+                await m_OpcUaNodeExtractor.DisconnectAsync();
                 return null;
             }
 

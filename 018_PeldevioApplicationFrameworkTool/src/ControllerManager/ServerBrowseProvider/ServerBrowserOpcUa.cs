@@ -86,7 +86,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
             var nodes = await this.opcUaNodeSelector.NodeSelectionAsync(multiSelect);
 
             // Returning before validation means cancelling the node picker shows no messages.
-            if (!nodes.Any())
+            if (nodes == null || !nodes.Any())
             {
                 return result;
             }
