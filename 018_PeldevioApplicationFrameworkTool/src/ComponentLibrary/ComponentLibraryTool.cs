@@ -28,7 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.ComponentLibrary
 
     #region Private
 
-    private string NewUserDocumentsPath => Path.Combine(ImportProductSettings.Instance.CurrentPublicDocumentsPath,
+    internal static string NewUserDocumentsPath => Path.Combine(ImportProductSettings.Instance.CurrentPublicDocumentsPath,
       AppData.ComponentLibraryRepositoryFile);
 
     private string PreviousUserDocumentsPath => Path.Combine(ImportProductSettings.Instance.PreviousPublicDocumentsPath,

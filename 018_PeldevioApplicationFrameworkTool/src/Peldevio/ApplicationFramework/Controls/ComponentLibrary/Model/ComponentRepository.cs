@@ -15,8 +15,7 @@ namespace Peldevio.ApplicationFramework.Controls.ComponentLibrary.Model
     /// </summary>
     public class ComponentRepository : IComponentRepository
     {
-        private string RootPath => Path.Combine(ImportProductSettings.Instance.CurrentPublicDocumentsPath,
-            AppData.ComponentLibraryRepositoryFile);
+        private string RootPath => ComponentLibraryTool.NewUserDocumentsPath;
 
         private string DefaultCategoryPath => Path.Combine(ImportProductSettings.Instance.CurrentPublicDocumentsPath,
             AppData.ComponentLibraryDefaultCategory.Replace('\\', Path.DirectorySeparatorChar));
