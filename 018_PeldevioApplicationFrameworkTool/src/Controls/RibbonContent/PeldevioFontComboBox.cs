@@ -1,7 +1,7 @@
-using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Peldevio.ApplicationFramework.Common.Font;
+using Peldevio.ApplicationFramework.Common.Utilities;
 
 namespace Peldevio.ApplicationFramework.Controls.RibbonContent
 {
@@ -12,14 +12,15 @@ namespace Peldevio.ApplicationFramework.Controls.RibbonContent
     public class PeldevioFontComboBox : ComboBox
     {
         /// <summary>
-        /// Fills the list with the system's font families, by name.
+        /// Fills the list with the font families the font service offers (valid fonts, by name;
+        /// the list the font manager tool loads once).
         /// </summary>
         public void Init()
         {
             Items.Clear();
-            foreach (var fontFamily in Fonts.SystemFontFamilies.OrderBy(f => f.Source))
+            foreach (var fontFamilyListItem in SystemFontInfo.Fonts)
             {
-                Items.Add(new FontFamilyListItem(fontFamily));
+                Items.Add(fontFamilyListItem);
             }
         }
 
