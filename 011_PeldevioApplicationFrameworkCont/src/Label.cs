@@ -1,6 +1,9 @@
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using Peldevio.ApplicationFramework.Common.Converters;
 using Peldevio.ApplicationFramework.Common.Dynamics;
 
 namespace Peldevio.ApplicationFramework.Controls
@@ -84,15 +87,14 @@ namespace Peldevio.ApplicationFramework.Controls
         }
 
         /// <summary>
-        /// Left, center and right align the lines so; stretch justifies them.
+        /// Left, center and right align the lines so; stretch justifies them (the common
+        /// HorizontalAlignmentConverter's mapping).
         /// </summary>
         private static void OnTextHorizontalAlignmentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var alignment = (HorizontalAlignment)e.NewValue;
-            ((Label)d).TextAlignment = alignment == HorizontalAlignment.Center ? TextAlignment.Center
-                : alignment == HorizontalAlignment.Right ? TextAlignment.Right
-                : alignment == HorizontalAlignment.Stretch ? TextAlignment.Justify
-                : TextAlignment.Left;
+            IValueConverter converter = new HorizontalAlignmentConverter();
+            var textAlignment = converter.Convert(e.NewValue, typeof(TextAlignment), null, CultureInfo.InvariantCulture);
+            ((Label)d).TextAlignment = textAlignment is TextAlignment alignment ? alignment : TextAlignment.Left;
         }
     }
 }
