@@ -25,7 +25,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             SizeToContent = SizeToContent.WidthAndHeight;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
-            m_DelimiterComboBox.ItemsSource = Enum.GetValues(typeof(Delimiters));
+            // The delimiters the designer view writes as themselves (it writes Tab as a space).
+            m_DelimiterComboBox.ItemsSource = new[] { Delimiters.Comma, Delimiters.SemiColon, Delimiters.Space, Delimiters.Pipe };
             m_DelimiterComboBox.SelectedItem = Delimiters.Comma;
             m_ModuleComboBox.ItemsSource = new IExportModule[] { new TextExportModule(), new ExcelExportModule() };
             m_ModuleComboBox.DisplayMemberPath = "FileExtension";

@@ -35,7 +35,9 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 m_LanguagesListBox.SelectAll();
             }
 
-            m_DelimiterComboBox.ItemsSource = new[] { ',', ';', '|', ' ', '\t' };
+            // The characters the designer view writes for the export dialog's delimiters, so a file
+            // exported with one imports with the same (the view writes no tab: Tab becomes a space).
+            m_DelimiterComboBox.ItemsSource = new[] { ',', ';', ' ', '|' };
             m_DelimiterComboBox.SelectedIndex = 0;
             m_StrategyComboBox.ItemsSource = new[] { MultiLanguageImportStrategy.ApplyKeys, MultiLanguageImportStrategy.ApplyReferenceText };
             m_StrategyComboBox.SelectedIndex = 0;
