@@ -1051,7 +1051,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         IList<string> ISymbolServiceIde.GalleryFolders { [DebuggerStepThrough] get { return m_SymbolFolders; } }
         void ISymbolServiceIde.RemoveSymbol(string symbolName) { RemoveSymbol(symbolName, true); }
         void ISymbolServiceIde.AddSymbolFolder() { BrowseSymbolFolder(); SaveSymbolFolders(); }
-        void ISymbolServiceIde.RemoveSymbolFolder(string folder) { m_SymbolFolders.Remove(folder); SaveSymbolFolders(); }
+        void ISymbolServiceIde.RemoveSymbolFolder(string folder) { ((ISymbolServiceIde)this).TryRemoveSymbolFolder(folder); }
         bool ISymbolServiceIde.TryRemoveSymbolFolder(string folderPath)
         {
             if (!m_SymbolFolders.Remove(folderPath))
