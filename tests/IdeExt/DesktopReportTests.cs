@@ -1,28 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
-using Core.Api.Application;
 using Core.Api.Service;
-using Core.Component.Engine.Instantiation;
-using Core.Engine.Application;
-using Core.Engine.DI.PlatformFactory;
-using Core.Engine.GlobalReference;
+using Core.Api.Tools;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
-using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
-using Peldevio.ApplicationFramework.Tools.DriverProperties;
-using Peldevio.ApplicationFramework.Tools.Native;
-using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.Reporting;
 using Tests.CoreParts;
 using Tests.Extensions;
+using Tests.Reporting;
 using Tests.Tags;
 using Xunit;
-using ProjectTags = Peldevio.ApplicationFramework.Generated.Tags;
 
 namespace Tests.IdeExt
 {
@@ -32,19 +23,6 @@ namespace Tests.IdeExt
     [Collection(ServiceContainerCollection.Name)]
     public class DesktopReportTests
     {
-        private sealed class ProjectApplication : ICoreApplication
-        {
-            public string BrandName => null;
-
-            private static readonly string assembly = typeof(ProjectTags).Assembly.Location;
-
-            public string StartupPath => Path.GetDirectoryName(assembly);
-
-            public string HostingApplication => Path.GetFileName(assembly);
-
-            public bool IsInSimulationMode => true;
-        }
-
         [Fact]
         public void ATemplateCellNamingATagHoldsTheTagsValue()
         {
@@ -53,38 +31,12 @@ namespace Tests.IdeExt
             string output = Path.GetTempFileName() + ".xlsx";
             using (new ModbusTagTests.Device(port, "1=1234", "3=77"))
             {
-                Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
-                File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
-                    "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
-                var toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
-                    Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
-                    Start.RuntimeTool(typeof(GlobalReferenceTool)),
-                    Start.RuntimeTool(typeof(RootComponentTool)),
-                    Start.RuntimeTool(typeof(NativeToolCF)),
-                    Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
-                    Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
-                    Start.RuntimeTool(typeof(OpcClientToolCF))));
-                toolManager.LoadTools();
-                toolManager.Start();
+                IToolManager toolManager = null;
                 try
                 {
-                    ServiceContainerCF.Instance.AddService(typeof(IBrandService), new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
                     // No database is configured: the storage cache has no legacy manager for either report connection.
-                    ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), new ServiceDouble<IStorageCacheService>().Service);
-                    new Tools1.Generated.Globals(toolManager);
-                    var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
-                    setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
-                    setup.Start();
-                    using (var document = SpreadsheetDocument.Create(template, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
-                    {
-                        var workbookPart = document.AddWorkbookPart();
-                        workbookPart.Workbook = new Workbook();
-                        var sheetPart = workbookPart.AddNewPart<WorksheetPart>();
-                        sheetPart.Worksheet = new Worksheet(new SheetData(
-                            new Row(new Cell { CellReference = "A1", DataType = CellValues.InlineString, InlineString = new InlineString(new Text("<<=PeldevioFormat(\"Tags.D1\")>>")) }) { RowIndex = 1 },
-                            new Row(new Cell { CellReference = "A2", DataType = CellValues.InlineString, InlineString = new InlineString(new Text("Speed <<=PeldevioFormat(\"Tags.A0\")>> rpm")) }) { RowIndex = 2 }));
-                        workbookPart.Workbook.AppendChild(new Sheets(new Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = 1, Name = "Report" }));
-                    }
+                    ReportTests.StartRuntime(port, typeof(IStorageCacheService), new ServiceDouble<IStorageCacheService>().Service, out toolManager);
+                    ReportTests.WriteTemplate(template, "<<=PeldevioFormat(\"Tags.D1\")>>", "Speed <<=PeldevioFormat(\"Tags.A0\")>> rpm");
 
                     ((IReportExcelProvider)new ReportExcelProvider()).GenerateAndSave(template, output);
 
@@ -97,7 +49,7 @@ namespace Tests.IdeExt
                 }
                 finally
                 {
-                    toolManager.Stop();
+                    toolManager?.Stop();
                     File.Delete(template);
                     File.Delete(output);
                 }

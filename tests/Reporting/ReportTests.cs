@@ -5,6 +5,7 @@ using System.Threading;
 using Core.Api.Application;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
+using Core.Api.Tools;
 using Core.Component.Api.Instantiation;
 using Core.Component.Engine.Instantiation;
 using Core.Engine.Application;
@@ -39,7 +40,7 @@ namespace Tests.Reporting
         /// <summary>
         /// The project assembly hosts the run, in simulation as off a panel (the platform factory's candidates).
         /// </summary>
-        private sealed class ProjectApplication : ICoreApplication
+        internal sealed class ProjectApplication : ICoreApplication
         {
             public string BrandName => null;
 
@@ -72,7 +73,35 @@ namespace Tests.Reporting
             public T[] GetObjects<T>(bool includeMembers = true) where T : class => root is T t ? new[] { t } : new T[0];
         }
 
-        private static void WriteTemplate(string path, params string[] cellTexts)
+        /// <summary>
+        /// Points the controller's driver settings at the port, starts the runtime's tools (in simulation, with the
+        /// platform factory's and native tools) and the project's globals, Tags and Modbus_TCP; the service double
+        /// stands for a tool the run lacks.
+        /// </summary>
+        internal static void StartRuntime(int port, Type serviceType, object service, out IToolManager toolManager)
+        {
+            Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
+            File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
+                "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
+            toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+                Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(NativeToolCF)),
+                Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
+                Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
+                Start.RuntimeTool(typeof(OpcClientToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            ServiceContainerCF.Instance.AddService(typeof(IBrandService), new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
+            ServiceContainerCF.Instance.AddService(serviceType, service);
+            new Tools1.Generated.Globals(toolManager);
+            var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+            setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
+            setup.Start();
+        }
+
+        internal static void WriteTemplate(string path, params string[] cellTexts)
         {
             using (var document = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
             {
@@ -103,28 +132,11 @@ namespace Tests.Reporting
             string template = null;
             using (new ModbusTagTests.Device(port, "1=1234", "3=77"))
             {
-                Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
-                File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
-                    "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
-                var toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
-                    Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
-                    Start.RuntimeTool(typeof(GlobalReferenceTool)),
-                    Start.RuntimeTool(typeof(RootComponentTool)),
-                    Start.RuntimeTool(typeof(NativeToolCF)),
-                    Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
-                    Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
-                    Start.RuntimeTool(typeof(OpcClientToolCF))));
-                toolManager.LoadTools();
-                toolManager.Start();
+                IToolManager toolManager = null;
                 try
                 {
-                    ServiceContainerCF.Instance.AddService(typeof(IBrandService), new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
                     // The date/time tool (not in the build yet) gives the panel's local time for the report's file name.
-                    ServiceContainerCF.Instance.AddService(typeof(IDateTimeEditService), new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", a => DateTime.Now).Service);
-                    new Tools1.Generated.Globals(toolManager);
-                    var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
-                    setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
-                    setup.Start();
+                    StartRuntime(port, typeof(IDateTimeEditService), new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", a => DateTime.Now).Service, out toolManager);
                     string templates = Path.Combine(PeldevioApplication.StartupPath, "Project Files", "Reports", "Templates");
                     Directory.CreateDirectory(templates);
                     template = Path.Combine(templates, "Shift.xlsx");
@@ -153,7 +165,7 @@ namespace Tests.Reporting
                 }
                 finally
                 {
-                    toolManager.Stop();
+                    toolManager?.Stop();
                     if (template != null)
                     {
                         File.Delete(template);
