@@ -18,8 +18,8 @@ namespace Peldevio.ApplicationFramework.Transfer.Transfer
 {
     /// <summary>
     /// The transfer client's project transfer: finds the terminals, changes their IP settings, sends
-    /// the project and backs up files, through the transfer library's device, transfer and file
-    /// services. Terminals are found at the library's discovery address; each reply is handed on in the
+    /// the project and backs up files, through the transfer library's device client. Terminals are
+    /// found at the library's discovery address; each reply is handed on in the
     /// "reply=getip;name=value;..." form the transfer window reads. Work runs on the thread pool and
     /// is reported through Status, ProgressPercent and TransferState.
     /// </summary>
@@ -241,12 +241,13 @@ namespace Peldevio.ApplicationFramework.Transfer.Transfer
                 TerminalType = terminal.TerminalType,
                 Project = terminal.Project
             };
-            var service = new TransferService();
             Task.Run(async () =>
             {
                 try
                 {
-                    await service.SetTerminalIpSettings(targetAddress, changed, AwaitResponseTimeout, m_Progress).ConfigureAwait(false);
+                    var client = new DeviceClient(targetAddress, m_Progress, AwaitResponseTimeout, string.Empty);
+                    TransferResult result = await client.SendIpSettingsAsync(changed).ConfigureAwait(false);
+                    Report(result);
                 }
                 catch (Exception ex)
                 {
@@ -407,6 +408,14 @@ namespace Peldevio.ApplicationFramework.Transfer.Transfer
                 return;
             }
             if (!string.IsNullOrEmpty(result.Message))
+            {
+                Status = result.Message;
+            }
+        }
+
+        private void Report(TransferResult result)
+        {
+            if (result.Status == TransferStatus.Failure)
             {
                 Status = result.Message;
             }
