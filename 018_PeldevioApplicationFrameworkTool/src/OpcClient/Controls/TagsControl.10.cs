@@ -63,7 +63,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			Dictionary<IDataSourceContainer, List<IDataItem>> dataItemsToResolve = globalTags
 				.SelectMany((IGlobalDataItem a) => targets, (IGlobalDataItem a, (string Name, IDataSourceContainer Container) dsc) => (GlobalDataItem: a, Name: dsc.Name, Container: dsc.Container))
 				.SelectMany(x => x.GlobalDataItem.GlobalDataSubItems, (x, ses) => (Container: x.Container, Name: x.Name, SubItem: ses))
-				.Select(x => (Container: x.Container, DataItem: dataItemsByContainer[x.Container].TryGetValue(x.SubItem.IdOrSourceName, out IDataItem dataItem) ? dataItem : null))
+				.Select(x => (Container: x.Container, DataItem: dataItemsByContainer[x.Container].TryGetValue(x.SubItem.DataItems.FirstOrDefault(d => d.DataSourceContainer == x.Container)?.ItemID ?? string.Empty, out IDataItem dataItem) ? dataItem : null))
 				.Where(x => x.DataItem != null)
 				.GroupBy(x => x.Container)
 				.ToDictionary(x => x.Key, x => x.Select(y => y.DataItem).ToList());

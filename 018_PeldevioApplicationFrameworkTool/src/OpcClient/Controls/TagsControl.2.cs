@@ -110,7 +110,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private bool IsUnsynChangedValuesInGlobalContrller()
         {
             //if exist modified values
-            if (baseColumns == null || baseColumns.Count <= 0)
+            if (gridColumns == null || gridColumns.Count <= 0)
             {
                 return false;
             }
@@ -122,7 +122,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             // Checks every tag against every base column, so the cost grows with tags times
             // columns.
-            foreach (var unsynChangedValue in from item in globalStructuredTagItems from column in baseColumns where SetWarningVisibility(item, column.FieldName) select (item, column))
+            foreach (var unsynChangedValue in from item in globalStructuredTagItems from column in gridColumns where SetWarningVisibility(item, column.FieldName) select (item, column))
             {
                 unsynChangedValues.Add(unsynChangedValue);
             }
@@ -147,7 +147,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
             foreach (var item in GetStructedTagItem())
             {
-                foreach (var col in baseColumns)
+                foreach (var col in gridColumns)
                 {
                     if (SetWarningVisibility(item, col.FieldName))
                     {

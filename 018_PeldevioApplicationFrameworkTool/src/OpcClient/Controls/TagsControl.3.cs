@@ -200,7 +200,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             base.OnControllerPropertyChanged(controller, propertyDescriptor);
             // Only a change to the display property rebuilds the column; every other property
             // change stops after the base handling.
-            if (propertyDescriptor.Name != DisplayProperty.Name)
+            if (propertyDescriptor.Name != DataSourceTypePropertyName)
             {
                 return;
             }

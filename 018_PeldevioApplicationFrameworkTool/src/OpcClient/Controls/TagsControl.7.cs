@@ -208,14 +208,14 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 			HashSet<string> variableNames = new HashSet<string>(dependencies);
 
 			// Each column maps to the data source of its lookup or combo editor. Columns without
-			// one fall back to BaseSource. ToDictionary throws if two columns in gridColumns share a
+			// one fall back to the controller the column is named after. ToDictionary throws if two columns in gridColumns share a
 			// FieldName.
 			IDictionary<string, IDataSourceContainer> fieldNameToDataSourceContainer = gridColumns.ToDictionary(
 				keySelector: column => column.FieldName,
 				elementSelector: column => ((column.ColumnEdit as RepositoryItemSearchLookUpEdit)?.DataSource as IDataSourceContainer)
 										?? ((column.ColumnEdit as RepositoryItemGridLookUpEdit)?.DataSource as IDataSourceContainer)
 										?? ((column.ColumnEdit as RepositoryItemComboBox)?.DataSource as IDataSourceContainer)
-										?? DesignerPropertyPageCF.BaseSource);
+										?? GetControllerFromString(column.FieldName));
 
 			// Rows are walked by visible index, so rows hidden by a filter or collapsed group are
 			// not marked.

@@ -16,11 +16,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         private GridBand othersColumnsBand;
         private GridBand bandHistorian;
 
-        // One column per controller, kept by AddedControllerColumn/DeletingControllerColumn.
+        // One column per controller, kept by AddedControllerColumn/DeletingControllerColumn; its
+        // cells are the ones checked for unsynchronized values.
         private readonly List<GridColumn> gridColumns = new List<GridColumn>();
-
-        // The columns whose cells are checked for unsynchronized values.
-        private List<GridColumn> baseColumns;
 
         // Set once the grid has shown the first global controller's tags.
         private bool initialized;

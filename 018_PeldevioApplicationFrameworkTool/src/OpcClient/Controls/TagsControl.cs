@@ -110,7 +110,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             InitializeColumns();
             InitializeLookUpEdits();
             InitializeContextMenu();
-            InitializeStructuredTagButtons();
             InitializeIndexRegisterColumn();
             InitializeFilter();
             InitializeEventHandlers();
@@ -185,17 +184,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         
         private void OnGlobalStructuredTagsListChanged(object sender, ListChangedEventArgs e)
         {
-            foreach (var btnBarItem in GetButtonItems(itm => itm.TagViewType == TagViewType.ClientTag))
+            foreach (var btnBarItem in FindButtons(itm => itm.ButtonType == ButtonType.Sync))
             {
                 // A bar item whose Tag is not a ButtonTag yields a null type. It then stays
-                // enabled only if some instance has a null StructuredType.
-                var type = (btnBarItem.Tag as ButtonTag)?.TagType;
+                // enabled only if some instance has a null ControllerName.
+                var type = (btnBarItem.Tag as ButtonTag)?.ControllerName;
 
                 // A button is enabled only while at least one global structured tag instance of
-                // its type exists. The cast throws if the registered IOpcClientServiceIde service
+                // its controller exists. The cast throws if the registered IOpcClientServiceIde service
                 // does not also implement IOpcClientServiceCF.
                 btnBarItem.Enabled = ((IOpcClientServiceCF)ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController
-                    .GlobalStructuredTags.OfType<IStructuredTagInstance>().Any(t => t.StructuredType == type);
+                    .GlobalStructuredTags.OfType<IStructuredTagInstance>().Any(t => t.ControllerName == type);
             }
         }
 
