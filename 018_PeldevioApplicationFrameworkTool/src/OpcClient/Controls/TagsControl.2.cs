@@ -38,6 +38,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             base.InitializeView(rootDesigner, rootComponent);
 
+            Initialize();
+
             GlobalController.Triggers.ListChanged += OnTriggersListChanged;
 
             ((IBindingList)GlobalController.GlobalStructuredTags).ListChanged += OnGlobalStructuredTagsListChanged;
