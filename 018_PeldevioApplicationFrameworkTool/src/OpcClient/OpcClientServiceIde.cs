@@ -266,9 +266,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 return null;
             }
 
-            // Any existing data item for this controller is first detached from every sub-item and
-            // removed from the controller, so the tag never holds two items for one controller.
-            // This happens even when the id is empty and no new item is added.
+            // Any existing data item for this controller is first detached from every sub-item (with
+            // its name under the controller) and removed from the controller, so the tag never
+            // holds two items for one controller. This happens even when the id is empty and no
+            // new item is added.
             foreach (IGlobalDataSubItem globalDataSubItem in globalDataItem.GlobalDataSubItems)
             {
                 var dataitem = globalDataSubItem.DataItems.Where(d => d.DataSourceContainer.Name == controllerName).FirstOrDefault();
@@ -277,6 +278,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                     globalDataSubItem.DataItems.Remove(dataitem);
                     controller.RemoveDataItem(dataitem);
                 }       
+                globalDataSubItem.DataItemNames.Remove(controllerName);
             }
 
             if (StringIsNullOrWhiteSpace(id))
