@@ -198,8 +198,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             PropertyDescriptor propertyDescriptor)
         {
             base.OnControllerPropertyChanged(controller, propertyDescriptor);
-            // Only a change to the display property rebuilds the column; every other property
-            // change stops after the base handling.
+            // Only a change to the data source type (the column's kind) rebuilds the column; every
+            // other property change stops after the base handling.
             if (propertyDescriptor.Name != DataSourceTypePropertyName)
             {
                 return;

@@ -186,8 +186,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
         {
             foreach (var btnBarItem in FindButtons(itm => itm.ButtonType == ButtonType.Sync))
             {
-                // A bar item whose Tag is not a ButtonTag yields a null type. It then stays
-                // enabled only if some instance has a null ControllerName.
+                // FindButtons yields only bar items whose Tag is a ButtonTag, so each has its
+                // controller's name.
                 var type = (btnBarItem.Tag as ButtonTag)?.ControllerName;
 
                 // A button is enabled only while at least one global structured tag instance of
