@@ -53,8 +53,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
             get
             {
                 // AlwaysLicensed ties this feature to a valid key or lin file instead of any lower
-                // security level.
-                return SecurityLevel.AlwaysLicensed;
+                // security level: the licence level, High.
+                return SecurityLevel.High;
             }
         }
 

@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
       protected override void RegisterFeatureAccess()
       {
          base.RegisterFeatureAccess();
-         RegisterFeatureAccess(feature: new SideBySideInstallationInfoFeature());
+         RegisterFeatureAccess(securedFeature: new SideBySideInstallationInfoFeature());
       }
 
 
@@ -224,7 +224,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
             // already holds it in ShowInfoViaTimerEvent can enter here too.
             if (PeldevioApplication.InvokeRequired)
             {
-               PeldevioApplication.InvokeAsynchronous(method: ShowInfo, arg: driverInternalNameList);
+               PeldevioApplication.InvokeAsynchronous(method: ShowInfo, argument: driverInternalNameList);
                return;
             }
 
@@ -334,7 +334,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
 
             foreach (var dataSourceContainer in mOpcClientService.Value.Controllers)
             {
-               if (dataSourceContainer.DataSourceType == DataSourceType.OPCUA)
+               if (dataSourceContainer.DataSourceType == DataSourceType.DataSourceOpcUaExternal)
                   continue;
 
 
@@ -386,7 +386,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
 
       private static void Wait(int ms)
       {
-         var sw = new Stopwatch();
+         var sw = new System.Diagnostics.Stopwatch();
          sw.Start();
 
 
@@ -517,12 +517,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
             return;
 
 
-         mMessageBoxService.Value.Show("Detected incompatible address space (OPC) profiles and OPC drivers within the same version family. Please check the output window." + PeldevioApplication.Environment.NewLine + PeldevioApplication.Environment.NewLine +
+         mMessageBoxService.Value.Show("Detected incompatible address space (OPC) profiles and OPC drivers within the same version family. Please check the output window." + Environment.NewLine + Environment.NewLine +
                                        "Loading address space profiles will most probably fail when the wrong family folder is loaded on this computer.",
                                        MessageBoxTextsCF.ATTENTION,
-                                       MessageBoxButtons.OK,
-                                       MessageBoxIcon.Warning,
-                                       DialogResult.OK);
+                                       (PeldevioMessageBoxButtons)MessageBoxButtons.OK,
+                                       (PeldevioMessageBoxIcon)MessageBoxIcon.Warning,
+                                       (PeldevioDialogResult)DialogResult.OK);
       }
    }
 }
