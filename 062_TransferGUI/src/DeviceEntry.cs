@@ -58,4 +58,16 @@ internal class DeviceEntry : IEquatable<DeviceEntry>, ICloneable
 		// hash if the terminal info hashes that way.
 		return m_TerminalInfo?.GetHashCode() ?? 0;
 	}
+
+	/// <summary>
+	/// The panel's hardware id: the MAC address its discovery reply holds, by which the transfer finds
+	/// a panel again (<see cref="ITransferService.GetIpAddressAsync"/>).
+	/// </summary>
+	public string SerialNumber => m_TerminalInfo.MacAddress;
+
+	/// <summary>
+	/// How the panel is connected ("USB" skips the upload page's network check); discovery reports no
+	/// connection, so nothing sets it.
+	/// </summary>
+	public string ConnectionType { get; set; }
 }

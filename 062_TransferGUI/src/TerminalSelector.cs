@@ -96,4 +96,23 @@ class TerminalSelector
         });
 
     public Func<string, bool> OpenProjectFromSources { get; }
+
+    /// <summary>
+    /// Whether the panel answers on its transfer port: the typed address where one is given, else
+    /// the address of the first selected device. No address answers false.
+    /// </summary>
+    public async System.Threading.Tasks.Task<bool> IsFirstDeviceAvailable(string ipAddress)
+    {
+        var address = ipAddress ?? ServiceLocator.GetService<TransferStore>().GetState<DeviceFilterState>()
+            .SelectedDevices?.FirstOrDefault()?.TerminalInfo.IpAddress;
+        if (string.IsNullOrEmpty(address))
+            return false;
+
+        var timeout = Transfer.Utilities.TimeoutHelper.AwaitResponseTimeout5SecondsInMs;
+        using (var client = new DeviceClient(address, new Progress<TransferResult>(), timeout, string.Empty))
+        {
+            var result = await client.CheckForActiveDevice(timeout, 1).ConfigureAwait(false);
+            return result.Status == TransferStatus.Verbose;
+        }
+    }
 }

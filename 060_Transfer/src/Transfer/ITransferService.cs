@@ -43,5 +43,7 @@ namespace Transfer
         Task<ITransferModules> GetModulesService(string panelIp);
 
         Task<string> GetTransferLock(string ipAddress, int awaitResponseTimeout, IProgress<TransferResult> progress);
+
+        Task<string> GetIpAddressAsync(string serialNumber);
     }
 }

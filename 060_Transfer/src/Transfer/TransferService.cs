@@ -1528,5 +1528,19 @@ namespace Transfer
             return result.Status == TransferStatus.Verbose;
         }
         #endregion
+
+        /// <summary>
+        /// The address of the panel whose hardware id (<c>DeviceEntry.SerialNumber</c>, the MAC address
+        /// discovery reports) is given: the panels are asked again, so a changed address is found; null
+        /// where that panel does not answer.
+        /// </summary>
+        public async Task<string> GetIpAddressAsync(string serialNumber)
+        {
+            var terminals = await RequestConnectedTerminalsAsync(TimeoutHelper.AwaitResponseTimeout5SecondsInMs,
+                new Progress<TransferResult>(), CancellationToken.None).ConfigureAwait(false);
+
+            return terminals.FirstOrDefault(terminal => string.Equals(terminal.MacAddress, serialNumber,
+                StringComparison.OrdinalIgnoreCase))?.IpAddress;
+        }
     }
 }

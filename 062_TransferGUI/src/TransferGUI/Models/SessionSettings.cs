@@ -11,5 +11,10 @@ namespace TransferGUI.Models
 		public string PreSelectedIpAddress { get; set; }
 		public bool IsIpAddressManuallyEntered { get; set; }
 		public bool ShouldDisableTimeout { get; set; }
+
+		/// <summary>
+		/// The path of the session's project (the upload page hands it to the transfer program).
+		/// </summary>
+		public string ProjectPath { get; set; }
     }
 }

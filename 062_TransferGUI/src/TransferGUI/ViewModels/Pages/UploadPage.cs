@@ -106,10 +106,10 @@ namespace TransferGUI.ViewModels.Pages
         {
             switch (data.CurrentTransferStep)
             {
-                case TransferSteps.StatusCheck:
+                case TransferSteps.Transfer:
                     MainContent = m_OverallUploadStatus;
                     break;
-                case TransferSteps.DeviceSelection:
+                case TransferSteps.Selection:
                     var deviceSelection = m_DeviceSelection;
 
                     MainContent = deviceSelection;
