@@ -1531,13 +1531,15 @@ namespace Transfer
 
         /// <summary>
         /// The address of the panel whose hardware id (<c>DeviceEntry.SerialNumber</c>, the MAC address
-        /// discovery reports) is given: the panels are asked again, so a changed address is found; null
-        /// where that panel does not answer.
+        /// discovery reports) is given: the panels are asked again at the discovery address (the device
+        /// service's), so a changed address is found; null where that panel does not answer.
         /// </summary>
         public async Task<string> GetIpAddressAsync(string serialNumber)
         {
-            var terminals = await RequestConnectedTerminalsAsync(TimeoutHelper.AwaitResponseTimeout5SecondsInMs,
-                new Progress<TransferResult>(), CancellationToken.None).ConfigureAwait(false);
+            var progress = new Progress<TransferResult>();
+            var terminals = await new DeviceService(progress, TimeoutHelper.AwaitResponseTimeout5SecondsInMs, IsTargetWindowsCE)
+                .RequestConnectedTerminalsAsync(TimeoutHelper.AwaitResponseTimeout5SecondsInMs, progress, CancellationToken.None)
+                .ConfigureAwait(false);
 
             return terminals.FirstOrDefault(terminal => string.Equals(terminal.MacAddress, serialNumber,
                 StringComparison.OrdinalIgnoreCase))?.IpAddress;
