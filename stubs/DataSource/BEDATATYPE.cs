@@ -184,5 +184,8 @@ namespace Peldevio.ApplicationFramework.Interop.DataSource
         BEUNKNOWN = BEDATATYPE_INVALID,
         BEDATATYPE_UNKNOWN = BEDATATYPE_INVALID,
         BE_DATATYPE_UNKNOWN = BEDATATYPE_INVALID,
+
+        /// <summary>An array of bits (<see cref="BE_ARRAY"/> with <see cref="BOOL"/>), as the recipe import names it.</summary>
+        BOOLARRAY = BE_ARRAY | BOOL,
     }
 }

@@ -175,13 +175,18 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// </summary>
         private MergeAction AskUser(string name, out bool forAll, out string newName)
         {
+            return AskUser(name, m_GetValidName(name), out forAll, out newName);
+        }
+
+        private MergeAction AskUser(string name, string proposedName, out bool forAll, out string newName)
+        {
             var viewModel = new ImportExportMergeViewModel
             {
                 DialogTitle = TextsIde.SelectImportItemsDialog_WindowTitleItems,
                 ImportedItem = name,
                 ExistingItem = name,
                 CurrentName = name,
-                NewName = m_GetValidName(name),
+                NewName = proposedName,
                 PossibleMergeActions = availableMergeOptions,
                 DefaultButton = defaultMergeAction,
             };
@@ -242,6 +247,68 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         private static string GetName(T item)
         {
             return TypeDescriptor.GetProperties(item)[Peldevio.ApplicationFramework.Common.Constants.Tags.Name]?.GetValue(item) as string;
+        }
+
+        private IDictionary<string, T> filledItems = new Dictionary<string, T>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Whether the user took the last choice of <see cref="GetMergeAction"/> for all further items.
+        /// </summary>
+        public bool ApplyForAllObjects { get; private set; }
+
+        /// <summary>
+        /// Keeps the existing items by name (ignoring case) for the name clash questions that follow.
+        /// </summary>
+        public IDictionary<string, T> FillDictionary(IEnumerable<T> existingItems)
+        {
+            filledItems = new Dictionary<string, T>(StringComparer.OrdinalIgnoreCase);
+            foreach (T item in existingItems)
+            {
+                string name = GetName(item);
+                if (name != null)
+                {
+                    filledItems[name] = item;
+                }
+            }
+
+            return filledItems;
+        }
+
+        /// <summary>
+        /// The item's name followed by the first number (from 1) that gives a name no existing item
+        /// has; the name is written into the properties as the short name.
+        /// </summary>
+        public static string NextFreeName(Dictionary<string, string> properties, GetShortNameDelegate getShortName,
+            SetShortNameDelegate setShortName, GetFullNameDelegate getFullName, IDictionary<string, T> existingItems)
+        {
+            string name = getShortName(ref properties) ?? getFullName(ref properties);
+            for (int number = 1; ; number++)
+            {
+                string freeName = name + number;
+                if (!existingItems.ContainsKey(freeName))
+                {
+                    setShortName(ref properties, freeName);
+                    return freeName;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Asks the user what becomes of an item whose name an existing item has (the merge dialog
+        /// proposes the next free name); a rename hands back the new name in <paramref name="name"/>.
+        /// </summary>
+        public MergeAction GetMergeAction(Dictionary<string, string> properties, ref string name)
+        {
+            string proposedName = NextFreeName(new Dictionary<string, string>(properties), m_GetShortNameFromProperties,
+                m_SetShortNameInProperties, m_GetFullNameFromProperties, filledItems);
+            MergeAction action = AskUser(name, proposedName, out bool forAll, out string newName);
+            ApplyForAllObjects = forAll;
+            if (action == MergeAction.Change)
+            {
+                name = string.IsNullOrEmpty(newName) ? proposedName : newName;
+            }
+
+            return action;
         }
     }
 }

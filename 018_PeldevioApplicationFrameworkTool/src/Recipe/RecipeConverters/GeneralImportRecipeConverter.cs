@@ -6,8 +6,10 @@ using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArrays;
 using Core.Api.Utilities;
 using System;
 using System.Linq;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.InformationDesignerImport;
 using static Peldevio.ApplicationFramework.ICommon.Constant.ConstBase;
+using BeDataType = Peldevio.ApplicationFramework.Interop.DataSource.BEDATATYPE;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
 {
@@ -33,6 +35,19 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
             _converterManager = converterManager;
             _converterApiService = converterApiService;
             _conversionHelperService = conversionHelperService;
+        }
+
+        /// <summary>
+        /// Takes a new recipe file data creator, as the converters' short constructors do.
+        /// </summary>
+        internal GeneralImportRecipeConverter(
+            RecipeConverterResult recipeConverterResult,
+            IConverterManager converterManager,
+            IConversionHelperService conversionHelperService,
+            IConverterApiService converterApiService)
+            : this(recipeConverterResult, new LazyWrapper<IRecipeFileDataCreator>(() => new RecipeFileDataCreator()),
+                converterManager, conversionHelperService, converterApiService)
+        {
         }
 
         /// <inheritdoc/>
@@ -127,12 +142,12 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
             // match. In the second, a BOOLARRAY item matches on the bare address, controller and
             // poll group.
             return (itemLight.Address.Equals(recipeFileData.TagAddress + recipeFileData.OriginalDataType)
-                && itemLight.DataType == recipeFileData.BeDataType
+                && (BeDataType)itemLight.DataType == recipeFileData.BeDataType
                 && itemLight.PollGroup == recipeFileData.PollGroup
                 && itemLight.ControllerNumber == recipeFileData.ControllerNumber)
                     || (recipeFileData.BeDataType == BeDataType.BOOLARRAY
                 && itemLight.Address.Equals(recipeFileData.TagAddress)
-                && (itemLight.DataType == recipeFileData.BeDataType || itemLight.DataType == BeDataType.BOOLARRAY)
+                && ((BeDataType)itemLight.DataType == recipeFileData.BeDataType || (BeDataType)itemLight.DataType == BeDataType.BOOLARRAY)
                     && itemLight.ControllerNumber == recipeFileData.ControllerNumber
                     && itemLight.PollGroup == recipeFileData.PollGroup);
         }

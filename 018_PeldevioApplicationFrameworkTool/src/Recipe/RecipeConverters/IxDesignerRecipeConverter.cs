@@ -10,6 +10,7 @@ using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.Models;
 using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArrays;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Core.Api.Utilities;
+using Core.Api.Service;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
 {
@@ -19,6 +20,19 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
         private readonly ILazy<INameCreationService> _nameCreationService;
         private readonly List<IPollGroup> _pollGroups;
         private readonly ILazy<IRecipeArrayConverterHelper> _recipeArrayConverterHelperLazy;
+        private readonly ILazy<IOpcClientServiceIde> _opcClientService;
+
+        /// <summary>
+        /// Takes the services from the service container, as the base converter does.
+        /// </summary>
+        internal IxDesignerRecipeConverter(bool OPCGtEnabled)
+            : this(OPCGtEnabled,
+                new LazyWrapper<IRecipeFileDataCreator>(() => new RecipeFileDataCreator()),
+                ServiceContainerCF.GetServiceLazy<IOpcClientServiceIde>(),
+                ServiceContainerCF.GetServiceLazy<INameCreationService>(),
+                new LazyWrapper<IRecipeArrayConverterHelper>(() => new IxDesignerRecipeArrayConverterHelper()))
+        {
+        }
         
         internal IxDesignerRecipeConverter(bool OPCGtEnabled, 
             ILazy<IRecipeFileDataCreator> recipeFileLoaderLazy, 
@@ -64,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
             if (_OPCGtEnabled) address = fileData.ControllerName + "_" + address;
             
             // Only non-local controllers get the address suffix; local tags keep the bare name.
-            if (fileData.ControllerNumber != Controller.LocalControllerNumber)
+            if (fileData.ControllerNumber != DataSourceConstant.LocalControllerNumber)
             {
                 address += fileData.TagAddressSuffix;
             }
@@ -93,7 +107,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
 
                 // A local recipe item needs only the global tag; remote items also need a
                 // controller-level tag linked under it.
-                if (recipeFileData.ControllerNumber != Controller.LocalControllerNumber)
+                if (recipeFileData.ControllerNumber != DataSourceConstant.LocalControllerNumber)
                 {
                     UpdateCreatedDataTag(createdDataItem, recipeFileData);
                 }
@@ -105,9 +119,10 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
         {
             IDataSourceContainer selectedController = GetSelectedController(recipeFileData.ControllerNumber,
                 _opcClientService.Value.Controllers);
+            // Offset 0 and gain 1: a default tag, the only kind the import reuses.
             IDataItem dataTag =
                 _opcClientService.Value.AddNewDataItem(string.Empty, recipeFileData.TagAddress, selectedController, false,
-                    true, true, recipeFileData.BeDataType, 1) as IDataItem;
+                    0, 1, recipeFileData.BeDataType, 1) as IDataItem;
             // If no controller tag could be created, the global tag stays without a controller
             // link and no array or data-type update is attempted.
             if (dataTag == null) return;
@@ -147,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
         /// </summary>
         private IDataSourceContainer GetSelectedController(int controllerNumber, IList<IDataSourceContainer> controllers)
         {
-            return controllerNumber == Controller.LocalControllerNumber ?
+            return controllerNumber == DataSourceConstant.LocalControllerNumber ?
                     controllers[controllers.Count - 1] :
                     controllers[controllerNumber - 1];
         }
@@ -199,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
             IList<IGlobalDataItem> filteredItems =
                 GlobalDataItemList.Where(item => RecipeConverterHelper.IsDefaultTagDataItem(item.Offset, item.Gain, item.ReadExpression, item.WriteExpression) && !RecipeArrayConverterHelper.Value.IsArrayItem(item)).ToList();
 
-            if (recipeFileData.ControllerNumber == Controller.LocalControllerNumber)
+            if (recipeFileData.ControllerNumber == DataSourceConstant.LocalControllerNumber)
             {
                 IGlobalDataItem foundItem =
                     filteredItems.FirstOrDefault(item => item.Name.Equals(tagAddress));

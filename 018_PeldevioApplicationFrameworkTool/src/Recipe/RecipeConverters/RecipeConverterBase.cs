@@ -166,20 +166,20 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
         {
             switch (mergeAction)
             {
-                case MergeAction.OverWriteAll:
+                case MergeAction.Overwrite:
                     // Overwrite keeps the source name, so CheckDesignerName sees the same name and
                     // deletes the existing designer first.
                     targetRecipeName = sourceRecipeName;
                     m_RecipeConverterResult.LogWarning(string.Format(TextsIde.OverWriteRecipeName, sourceRecipeName));
                     return true;
 
-                case MergeAction.RenameAll:
+                case MergeAction.Change:
                     m_RecipeConverterResult.LogWarning(string.Format(TextsIde.ChangeRecipeName, 
                         sourceRecipeName, targetRecipeName));
                     
                     return true;
                 
-                case MergeAction.CancelAll:
+                case MergeAction.Cancel:
                     m_RecipeConverterResult.LogWarning(string.Format(TextsIde.CancelRecipeImport, sourceRecipeName));
                     // Cancel-all stays in effect for every later folder, because RefreshRecipeName
                     // then goes straight to ApplyMergeAction with the stored action.
@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
                 m_ProjectItemFinder.Value.GetProjectItems(typeof(RootComponent));
 
             var mergeService =
-                new ImportExport.ListManager<IDesignerProjectItem>(MergeAction.CancelAll, MergeAction.RenameAll)
+                new ImportExport.ListManager<IDesignerProjectItem>(MergeAction.Cancel, MergeAction.Change)
                 {
                     m_GetFullNameFromProperties = GetRecipeName,
                     m_GetShortNameFromProperties = GetRecipeName,
@@ -220,7 +220,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
 
             if (m_OverwriteOrRenameAll)
             {
-                if (m_MergeActionForAllRecipe == MergeAction.RenameAll)
+                if (m_MergeActionForAllRecipe == MergeAction.Change)
                 {
                     // With rename-for-all in effect, the next free name is computed here against
                     // the current project items, and the RenameAll branch of ApplyMergeAction then
