@@ -26,6 +26,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.Views
         {
             _encodingsListManager = new EncodingsListManager();
             InitializeComponent();
+            // Nothing else gives the dialog its view model, which ViewModel reads.
+            DataContext = new ViewModels.ExportRecipeDialogViewModel();
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport.Recipes.Views
         public ImportRecipeDialogView()
         {
             InitializeComponent();
+            // Nothing else gives the dialog its view model, which ViewModel reads.
+            DataContext = new ViewModels.ImportRecipeDialogViewModel();
         }
 
         public IImportRecipeDialogViewModel ViewModel => DataContext as IImportRecipeDialogViewModel;
