@@ -98,6 +98,8 @@ namespace Tests.IdeStart
             ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Tests.CoreParts.TestApplication());
 
             Assert.IsType<DesktopPath>(CreateTool(typeof(PanelPath), typeof(DesktopPath)).Create<IPath>());
+            // The desktop network service's usage is None, 036's name for every platform.
+            Assert.IsType<Peldevio.ApplicationFramework.Tools.Network.NetworkService>(CreateTool(typeof(Peldevio.ApplicationFramework.Tools.Network.NetworkService)).Create<Peldevio.ApplicationFramework.Interfaces.INetworkService>());
             ServiceContainerCF.Instance.Clear();
         }
 

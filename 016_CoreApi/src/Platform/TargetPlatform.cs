@@ -51,10 +51,9 @@ namespace Core.Api.Platform
         Terminal,
         Unknown,
 
-        // No platform in particular: the engine's platform factory takes an implementation of usage
-        // None for every platform, as an implementation for all of them (the desktop network service
-        // names it).
-        None = All,
+        // No platform in particular: 036's platform factory (the IDE's) takes an implementation of usage
+        // None for every platform (the desktop network service names it); a value of its own.
+        None,
         // The platform the project reads when no target is chosen; explicit value after the alias line.
         Control = 8,
 
