@@ -1,10 +1,14 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Core.Controls.Api.AsmMeta;
+using Microsoft.CSharp;
 using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeConverters;
+using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders;
 using Xunit;
 
 namespace Tests.IdeTools
@@ -81,6 +85,44 @@ namespace Tests.IdeTools
             Assert.Equal(typeof(int), sample.Type);
             Assert.Equal(EditorBrowsableState.Advanced, sample.State);
             Assert.Equal("n", sample.Note);
+        }
+
+        private static void Compile(string path, string source)
+        {
+            Assert.False(new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(new[] { "System.dll" }, path), source).Errors.HasErrors);
+        }
+
+        // Reflection-only loads find their references here (the IDE's resolver looks in the Compact Framework SDK first, which this machine lacks).
+        private static Assembly ResolveReflectionOnly(object sender, ResolveEventArgs args)
+        {
+            return Assembly.ReflectionOnlyLoad(args.Name);
+        }
+
+        [Fact]
+        public void TheMetadataAssemblysTypeAndPropertyAttributesReachTheTypeDescription()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Compile(Path.Combine(folder, "Library.dll"), "namespace L { public class Gauge { public int Value { get; set; } } }");
+            Compile(Path.Combine(folder, "Library.asmmeta.dll"), "namespace L { [System.ComponentModel.Category(\"meta\")] public class Gauge { [System.ComponentModel.Description(\"meta\")] public int Value { get; set; } } }");
+            Type type = Assembly.LoadFrom(Path.Combine(folder, "Library.dll")).GetType("L.Gauge");
+
+            TypeDescriptionProvider provider = new AsmMetaTypeDescriptionProviderBuilder(type)
+                .AddAttributeProvider(new AsmMetaAttributeProvider())
+                .AddPropertyDescriptorProvider(new AsmPropertyDescriptorProvider())
+                .Build();
+            TypeDescriptor.AddProvider(provider, type);
+            AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += ResolveReflectionOnly;
+            try
+            {
+                Assert.Equal("meta", ((CategoryAttribute)TypeDescriptor.GetAttributes(type)[typeof(CategoryAttribute)]).Category);
+                Assert.Equal("meta", TypeDescriptor.GetProperties(type)["Value"].Description);
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= ResolveReflectionOnly;
+                TypeDescriptor.RemoveProvider(provider, type);
+            }
         }
     }
 }

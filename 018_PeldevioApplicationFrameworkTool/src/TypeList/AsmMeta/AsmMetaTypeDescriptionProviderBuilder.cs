@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -45,6 +46,7 @@ namespace Core.Controls.Api.AsmMeta
         {
             private readonly IAttributeProvider[] m_AttributeProviders;
             private readonly IPropertyDescriptorProvider[] m_PropertyDescriptorProviders;
+            private readonly ConcurrentDictionary<Type, Attribute[]> m_AddedAttributes = new ConcurrentDictionary<Type, Attribute[]>();
 
             public AsmMetaTypeDescriptionProvider(TypeDescriptionProvider parent,
                 IAttributeProvider[] attributeProviders, IPropertyDescriptorProvider[] propertyDescriptorProviders)
@@ -62,22 +64,38 @@ namespace Core.Controls.Api.AsmMeta
                 {
                     return parentDescriptor;
                 }
-                return new AsmMetaTypeDescriptor(parentDescriptor, type, m_AttributeProviders, m_PropertyDescriptorProviders);
+                return new AsmMetaTypeDescriptor(parentDescriptor, type, m_AddedAttributes.GetOrAdd(type, GetAddedAttributes), m_PropertyDescriptorProviders);
+            }
+
+            /// <summary>
+            /// The providers' attributes for a type, gathered once: of one kind, the first provider's wins.
+            /// </summary>
+            private Attribute[] GetAddedAttributes(Type type)
+            {
+                List<Attribute> added = new List<Attribute>();
+                foreach (Attribute attribute in m_AttributeProviders.SelectMany(attributeProvider => attributeProvider.GetAttributes(type)))
+                {
+                    if (!added.Any(a => a.TypeId.Equals(attribute.TypeId)))
+                    {
+                        added.Add(attribute);
+                    }
+                }
+                return added.ToArray();
             }
         }
 
         private class AsmMetaTypeDescriptor : CustomTypeDescriptor
         {
             private readonly Type m_Type;
-            private readonly IAttributeProvider[] m_AttributeProviders;
+            private readonly Attribute[] m_AddedAttributes;
             private readonly IPropertyDescriptorProvider[] m_PropertyDescriptorProviders;
 
             public AsmMetaTypeDescriptor(ICustomTypeDescriptor parent, Type type,
-                IAttributeProvider[] attributeProviders, IPropertyDescriptorProvider[] propertyDescriptorProviders)
+                Attribute[] addedAttributes, IPropertyDescriptorProvider[] propertyDescriptorProviders)
                 : base(parent)
             {
                 m_Type = type;
-                m_AttributeProviders = attributeProviders;
+                m_AddedAttributes = addedAttributes;
                 m_PropertyDescriptorProviders = propertyDescriptorProviders;
             }
 
@@ -88,20 +106,8 @@ namespace Core.Controls.Api.AsmMeta
             public override AttributeCollection GetAttributes()
             {
                 AttributeCollection attributes = base.GetAttributes();
-                List<Attribute> added = new List<Attribute>();
-                foreach (IAttributeProvider attributeProvider in m_AttributeProviders)
-                {
-                    foreach (Attribute attribute in attributeProvider.GetAttributes(m_Type))
-                    {
-                        if (attributes.Cast<Attribute>().Any(a => a.TypeId.Equals(attribute.TypeId))
-                            || added.Any(a => a.TypeId.Equals(attribute.TypeId)))
-                        {
-                            continue;
-                        }
-                        added.Add(attribute);
-                    }
-                }
-                return added.Count == 0 ? attributes : AttributeCollection.FromExisting(attributes, added.ToArray());
+                Attribute[] added = m_AddedAttributes.Where(attribute => !attributes.Cast<Attribute>().Any(a => a.TypeId.Equals(attribute.TypeId))).ToArray();
+                return added.Length == 0 ? attributes : AttributeCollection.FromExisting(attributes, added);
             }
 
             public override PropertyDescriptorCollection GetProperties()

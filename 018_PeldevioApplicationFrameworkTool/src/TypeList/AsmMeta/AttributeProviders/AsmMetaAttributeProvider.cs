@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Core.Controls.Api.AsmMeta;
+using Peldevio.ApplicationFramework.Common.Ide;
 using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeConverters;
 
 namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
@@ -20,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
             }
             try
             {
-                return CustomAttributeDataConverter.Convert(CustomAttributeData.GetCustomAttributes(metaType));
+                return CustomAttributeDataConverter.Convert(ReflectionOnlyHelper.GetCustomAttributes(metaType) ?? new CustomAttributeData[0]);
             }
             catch (Exception)
             {

@@ -1,17 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Peldevio.ApplicationFramework.Common.Ide;
 using Peldevio.ApplicationFramework.Common.Ide.AssemblyReference;
 
 namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
 {
     /// <summary>
     /// Finds the counterpart of a type in the metadata assembly ("&lt;name&gt;.asmmeta.dll") beside
-    /// its library; each metadata assembly is loaded once, reflection-only.
+    /// its library, loaded reflection-only through <see cref="ReflectionOnlyHelper"/>; each type is looked up once.
     /// </summary>
     internal static class AsmMetaTypes
     {
-        private static readonly Dictionary<string, Assembly> s_MetaAssemblies = new Dictionary<string, Assembly>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<Type, Type> s_MetaTypes = new Dictionary<Type, Type>();
 
         /// <summary>
         /// Returns null when the library has no metadata assembly, it cannot be read, or it has no such type.
@@ -23,34 +24,18 @@ namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
                 return null;
             }
 
-            string location = type.Assembly.Location;
-            if (string.IsNullOrEmpty(location))
+            lock (s_MetaTypes)
             {
-                return null;
-            }
-
-            Assembly metaAssembly;
-            lock (s_MetaAssemblies)
-            {
-                if (!s_MetaAssemblies.TryGetValue(location, out metaAssembly))
+                Type metaType;
+                if (!s_MetaTypes.TryGetValue(type, out metaType))
                 {
-                    string metaPath = AsmMetaFilePath.FromAssembly(location);
-                    if (metaPath != null)
-                    {
-                        try
-                        {
-                            metaAssembly = Assembly.ReflectionOnlyLoadFrom(metaPath);
-                        }
-                        catch (Exception)
-                        {
-                            metaAssembly = null;
-                        }
-                    }
-                    s_MetaAssemblies[location] = metaAssembly;
+                    string metaPath = AsmMetaFilePath.FromAssembly(type.Assembly.Location);
+                    Assembly metaAssembly = metaPath == null ? null : ReflectionOnlyHelper.GetAssemblyFromFile(metaPath);
+                    metaType = metaAssembly == null ? null : metaAssembly.GetType(type.FullName, false);
+                    s_MetaTypes[type] = metaType;
                 }
+                return metaType;
             }
-
-            return metaAssembly == null ? null : metaAssembly.GetType(type.FullName, false);
         }
     }
 }

@@ -1,8 +1,9 @@
 using System;
 using System.ComponentModel;
-using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Core.Controls.Api.AsmMeta;
+using Peldevio.ApplicationFramework.Common.Ide;
 using Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeConverters;
 
 namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
@@ -13,25 +14,25 @@ namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
     /// </summary>
     public class AsmPropertyDescriptorProvider : IPropertyDescriptorProvider
     {
+        // Each property is described once (by reference: a descriptor's Equals ignores its component type).
+        private readonly ConditionalWeakTable<PropertyDescriptor, PropertyDescriptor> m_Described = new ConditionalWeakTable<PropertyDescriptor, PropertyDescriptor>();
+
         public PropertyDescriptorCollection GetProperties(Type type, PropertyDescriptorCollection properties)
         {
             PropertyDescriptor[] result = new PropertyDescriptor[properties.Count];
             bool changed = false;
             for (int i = 0; i < properties.Count; i++)
             {
-                PropertyDescriptor property = properties[i];
-                Attribute[] attributes = GetMetaAttributes(property);
-                if (attributes.Length > 0)
-                {
-                    result[i] = TypeDescriptor.CreateProperty(property.ComponentType, property, attributes);
-                    changed = true;
-                }
-                else
-                {
-                    result[i] = property;
-                }
+                result[i] = m_Described.GetValue(properties[i], Describe);
+                changed |= result[i] != properties[i];
             }
             return changed ? new PropertyDescriptorCollection(result) : properties;
+        }
+
+        private static PropertyDescriptor Describe(PropertyDescriptor property)
+        {
+            Attribute[] attributes = GetMetaAttributes(property);
+            return attributes.Length > 0 ? TypeDescriptor.CreateProperty(property.ComponentType, property, attributes) : property;
         }
 
         private static Attribute[] GetMetaAttributes(PropertyDescriptor property)
@@ -43,8 +44,7 @@ namespace Peldevio.ApplicationFramework.Controls.AsmMeta.AttributeProviders
             }
             try
             {
-                PropertyInfo metaProperty = metaType.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                    .FirstOrDefault(p => p.Name == property.Name);
+                PropertyInfo metaProperty = ReflectionOnlyHelper.GetProperty(metaType.FullName, metaType.Assembly.Location, property.Name);
                 if (metaProperty == null)
                 {
                     return new Attribute[0];
