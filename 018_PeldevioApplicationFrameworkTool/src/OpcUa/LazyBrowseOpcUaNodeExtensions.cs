@@ -14,28 +14,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		}
 
 		/// <summary>
-		/// Orders the children of the result's root and of every node below it by <c>Name</c>
-		/// (CompareOrdinal), the order <see cref="LazyBrowseOpcUaNode"/> gives children it loads.
+		/// Orders the children added to the result's root by <c>Name</c> (CompareOrdinal). The nodes
+		/// below sort the children they load themselves (<see cref="LazyBrowseOpcUaNode"/>), so their
+		/// lazy children are not read here: each read would browse the server.
 		/// </summary>
 		public static void SortChildrenRecursively(this NodeExtractionResult<LazyBrowseOpcUaNode> result)
 		{
-			SortChildrenRecursively(result.ExtractionSource);
-		}
-
-		private static void SortChildrenRecursively(LazyBrowseOpcUaNode node)
-		{
-			if (node == null)
-			{
-				return;
-			}
-
-			var children = node.Children as System.Collections.Generic.List<LazyBrowseOpcUaNode>;
-			children?.Sort((a, b) => string.CompareOrdinal(a.Name, b.Name));
-
-			foreach (var child in node.Children)
-			{
-				SortChildrenRecursively(child);
-			}
+			(result.ExtractionSource?.Children as System.Collections.Generic.List<LazyBrowseOpcUaNode>)?.Sort((a, b) => string.CompareOrdinal(a.Name, b.Name));
 		}
 
 		private class OpcUaParentDescriptor : IOpcUaParentDescriptor
