@@ -11,7 +11,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
         public ReferenceDescriptionCollection References { get; set; } = new ReferenceDescriptionCollection();
 
-        /// <summary>The browsed node when it is a variable type held in the session's node cache.</summary>
+        /// <summary>
+        /// The browsed node as a variable type: a browse gives references only, so it stays null (the
+        /// extractor reads it only for a type definition the session's node cache did not hold).
+        /// </summary>
         public VariableTypeNode Node { get; set; }
     }
 }

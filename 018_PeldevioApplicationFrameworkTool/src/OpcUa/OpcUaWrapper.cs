@@ -45,8 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
                 results.Add(new NodeExtractJsonObject
                 {
                     StatusCode = response.Results[i].StatusCode,
-                    References = response.Results[i].References,
-                    Node = session.Session.NodeCache.Find(nodeIds[i]) as VariableTypeNode
+                    References = response.Results[i].References
                 });
             }
 
