@@ -100,13 +100,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 
         /// <summary>
         /// Walks the subtree of a node just added to <paramref name="nodeElements"/>, once per node,
-        /// and returns the node.
+        /// and returns the node; its id is the identifier and namespace its node info was given from its reference.
         /// </summary>
         private Interfaces.IOpcUaNode RecursiveCracking(Interfaces.IOpcUaNode node, Dictionary<NodeId, Interfaces.IOpcUaNode> nodeElements, string controllerName, string controllerNameOrId)
         {
-            var nodeId = nodeElements.FirstOrDefault(entry => ReferenceEquals(entry.Value, node)).Key;
+            var nodeId = new NodeId(node.NodeInfo.Identifier, node.NodeInfo.NamespaceIndex);
 
-            if (nodeId != null && loadedNodeIds.Add(nodeId))
+            if (loadedNodeIds.Add(nodeId))
             {
                 BuildOpcUaNodeTree(nodeId, node, nodeElements).GetAwaiter().GetResult();
             }
