@@ -15,5 +15,11 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Normal = 0x8,
         Always = Active | Inactive | Acknowledged | Normal,
         All = Always,
+        // The older designer's summary modes, which the designer import reads by name; no code shows
+        // their values, so each takes a bit of its own above the four states.
+        Stacking = 0x10,
+        EventBubbling = 0x20,
+        Bubbling = 0x40,
+        BubblingWithOverFlow = 0x80,
     }
 }

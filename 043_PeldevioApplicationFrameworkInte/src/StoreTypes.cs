@@ -10,6 +10,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The name the alarm events use for <see cref="StoreFirst"/>.
         /// </summary>
-        Local = StoreFirst
+        Local = StoreFirst,
+        // Whether the older designer's alarm server stores its alarms (the designer import sets
+        // them); explicit values, as the alias above would repeat an automatic one.
+        Stored = 2,
+        NotStored = 3
     }
 }

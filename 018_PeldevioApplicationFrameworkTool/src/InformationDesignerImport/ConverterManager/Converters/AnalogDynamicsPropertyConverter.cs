@@ -81,13 +81,13 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 case IDCommonConstants.AnalogValueTolHigh:
 					break;
 				case PropertyNameProvider.Visibility:
-					SetupBoolDynamicWithExpression(BlinkProperties.VisibleDynamicsValueProperty, true);
+					SetupBoolDynamicWithExpression(BlinkProperties.VisibleDynamicsValueProperty, 1);
 					break;
 				case PropertyNameProvider.BlinkingCondition:
 					// The blink interval is set before blinking is enabled, so the control never
 					// blinks at a different rate.
 					BlinkProperties.SetBlinkInterval((FrameworkElement)ConvertedControl, InformationDesignerBlinkFrequency);
-					SetupBoolDynamicWithExpression(BlinkProperties.IsBlinkEnabledProperty, true);
+					SetupBoolDynamicWithExpression(BlinkProperties.IsBlinkEnabledProperty, 1);
 					break;
 				case PropertyNameProvider.Rotation:
 					SetupShapeOrControlForegroundDynamic();
@@ -269,11 +269,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             Rectangle dynamicsRectangle;
             Rectangle substituteRectangle;
 
-            bevelEffectValue = Convert.ToInt32(sourceRectangle.StrokeThickness);
+            bevelEffectValue = System.Convert.ToInt32(sourceRectangle.StrokeThickness);
             ConversionHelper.SetBevelStyle(sourceRectangle, IDCommonConstants.AnalogScaleOrNumericPanelGradColor1, bevelEffectValue);
             // The source rectangle is forced invisible; the two copies below draw the panel in its
             // place.
-            SetupBoolDynamic(sourceRectangle, BlinkProperties.VisibleDynamicsValueProperty, false);
+            SetupBoolDynamic(sourceRectangle, BlinkProperties.VisibleDynamicsValueProperty, 0);
 
             //Non dynamic copy of the base rectangle
             {
@@ -288,7 +288,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 ConverterApiService.LayoutControlOnScreen(substituteRectangle, parentConverter.Left, parentConverter.Top, sourceRectangle.Width, sourceRectangle.Height);
                 ConversionHelper.SetBevelStyle(substituteRectangle, IDCommonConstants.AnalogScaleOrNumericPanelBaseGradColor, bevelEffectValue);
                 // The static copy is always visible and shows the base gradient underneath.
-                SetupBoolDynamic(substituteRectangle, BlinkProperties.VisibleDynamicsValueProperty, true);
+                SetupBoolDynamic(substituteRectangle, BlinkProperties.VisibleDynamicsValueProperty, 1);
             }
 
             //Dynamic copy of the base rectangle
@@ -299,7 +299,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 ConverterApiService.AddControlToScreen(dynamicsRectangle);
                 ConverterApiService.LayoutControlOnScreen(dynamicsRectangle, parentConverter.Left, parentConverter.Top, sourceRectangle.Width, sourceRectangle.Height);
                 ConversionHelper.SetBevelStyle(dynamicsRectangle, IDCommonConstants.AnalogScaleOrNumericPanelGradColor2, bevelEffectValue);
-                SetupBoolDynamic(dynamicsRectangle, BlinkProperties.VisibleDynamicsValueProperty, true);
+                SetupBoolDynamic(dynamicsRectangle, BlinkProperties.VisibleDynamicsValueProperty, 1);
                 BindExpression(dynamicsRectangle, BlinkProperties.VisibleDynamicsValueProperty, PropertyNameProvider.SmallerZero);
             }
         }
@@ -318,7 +318,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 				dependencyProperty = EnabledProperties.EnabledDynamicsValueProperty;
 				if (dependencyProperty != null)
 				{
-					SetupBoolDynamicWithExpression(dependencyProperty, true);
+					SetupBoolDynamicWithExpression(dependencyProperty, 1);
 				}
 				else
 				{

@@ -33,7 +33,7 @@ public partial class DynamicsPropertyConverterBase
         BindExpression(control, dependencyProperty, expression.Name);
     }
 
-    private void BindToDynamicTag(DependencyObject control, DependencyProperty dependencyProperty, IValueConverter converter)
+    protected void BindToDynamicTag(DependencyObject control, DependencyProperty dependencyProperty, IValueConverter converter)
     {
         var source = DataItemBindingSourceDescription.Create(GetDataConnectionString(ConverterTagConstants.PropertyName));
         var binder = ServiceContainerCF.GetServiceSafe<IPropertyBinderFactory>()?.GetPropertyBinder(control) as IPropertyBinderWpf;

@@ -110,8 +110,8 @@ public partial class DynamicsPropertyConverterBase : ConverterBase
 
         AddExpression(Constants.InvertExpressionName, Constants.InvertExpressionDescription, Constants.InvertExpressionScript);
 
-        BindExpression(ConvertedControl, dependencyProperty, Constants.InvertExpressionName);
         SetupBoolDynamic(ConvertedControl, dependencyProperty, trueValue);
+        BindExpression(ConvertedControl, dependencyProperty, Constants.InvertExpressionName);
     }
 
     protected virtual void LogSetupBoolDynamicWithExpressionError()

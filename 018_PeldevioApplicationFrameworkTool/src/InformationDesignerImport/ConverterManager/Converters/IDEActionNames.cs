@@ -7,5 +7,6 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     internal static class IDEActionNames
     {
         public const string JumpToScreenValue = "JumpToScreenValue";
+        public const string WriteActiveAlarmGroup = "WriteActiveAlarmGroup";
     }
 }

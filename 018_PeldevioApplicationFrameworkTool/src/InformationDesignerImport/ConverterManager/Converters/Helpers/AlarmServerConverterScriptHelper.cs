@@ -61,13 +61,13 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             string summary,
             string acknowledge)
         {
-            // Takes the first alias project item that has a designer document; First throws if
+            // Takes the first designer project item (as the global data item script helper looks screens up) that has a designer document; First throws if
             // none exists, so at least one such item must be present before any signals are
             // handled.
-            var projectItem = this.projectItemFinderLazy.Value.GetProjectItems(typeof(IProjectItemAlias))
+            var projectItem = this.projectItemFinderLazy.Value.GetProjectItems(typeof(Core.Component.Api.ComponentModel.RootComponent))
                 .First(p => p.DesignerDocument != null);
             var documentText = projectItem.DesignerDocument.ScriptText;
-            var scriptHelper = new ScriptHelper(documentText);
+            var scriptHelper = new ScriptHelper(projectItem.Name, documentText);
             var eventService = projectItem.DesignerHost
                 .GetService<IScriptEventService>();
             var summaryNameHasValue = string.IsNullOrEmpty(summary) == false;
