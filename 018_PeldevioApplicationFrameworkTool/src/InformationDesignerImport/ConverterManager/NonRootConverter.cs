@@ -6,6 +6,20 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     /// </summary>
     public class NonRootConverter : ConverterBase
     {
+        public NonRootConverter()
+        {
+        }
+
+        /// <summary>
+        /// A converter working on its parent's element: it reads the parent's node, and its logs
+        /// fall back to the parent's object.
+        /// </summary>
+        public NonRootConverter(ConverterBase parentConverter)
+        {
+            ParentConverter = parentConverter;
+            XmlNode = parentConverter.XmlNode;
+        }
+
         protected override ConverterManagerDecorator ConstructManagerDecorator(
             ConverterManagerDecorator decorator)
         {

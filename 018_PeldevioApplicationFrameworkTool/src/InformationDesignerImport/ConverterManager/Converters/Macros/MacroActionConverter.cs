@@ -24,8 +24,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             switch (command)
             {
-                case LanguageSwitchCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.ChangeDisplayLanguageActionUuid, mMacroActionHandler.PressEventName); break;
-                case CancelCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.CancelActionUuid, mMacroActionHandler.PressEventName); break;
+                case LanguageSwitchCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.ChangeDisplayLanguageActionUuid, mMacroActionHandler.PressEventName, null, null); break;
+                case CancelCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.CancelActionUuid, mMacroActionHandler.PressEventName, null, null); break;
                 case ChangeScreenCommand:
                     // The destination is parsed as an integer before the jump is set; the
                     // previous-screen case passes a fixed marker instead.
@@ -35,21 +35,21 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 case PreviousScreenCommand: mMacroActionHandler.SetJumpAction(ActionPreviousScreen); break;
                 case SetBitCommand: SetDataItemProperty(); break;
                 case MacroCommand: AddMacro(); break;
-                case CreateTextCommand: mMacroActionHandler.CreateAndAddAction(CreateTextCommand, mMacroActionHandler.PressEventName); break;
-                case MoveOperatorCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.MoveOperatorActionUuid, mMacroActionHandler.PressEventName); break;
-                case MakeScreenshotCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.ScreenshotActionUuid, mMacroActionHandler.PressEventName); break;
+                case CreateTextCommand: mMacroActionHandler.CreateAndAddAction(CreateTextCommand, mMacroActionHandler.PressEventName, null, null); break;
+                case MoveOperatorCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.MoveOperatorActionUuid, mMacroActionHandler.PressEventName, null, null); break;
+                case MakeScreenshotCommand: mMacroActionHandler.CreateAndAddAction(ConverterConstants.ScreenshotActionUuid, mMacroActionHandler.PressEventName, null, null); break;
                 // These actions are still added, but an error is logged because each needs a
                 // further action set up by hand after import.
                 case StartReportPrintCommand:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.StartReportPrintActionUuid, mMacroActionHandler.PressEventName);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.StartReportPrintActionUuid, mMacroActionHandler.PressEventName, null, null);
                     ConverterManager.ImportLogger.LogError(string.Format(TextsIde.RecipeActionRequired, ConverterConstants.StartReportPrintActionUuid));
                     break;
                 case StartMacroCommand:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.StartMacroActionUuid, mMacroActionHandler.PressEventName);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.StartMacroActionUuid, mMacroActionHandler.PressEventName, null, null);
                     ConverterManager.ImportLogger.LogError(string.Format(TextsIde.RecipeActionRequired, ConverterConstants.StartMacroActionUuid));
                     break;
                 case PrintAlarmCommand:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.PrintAlarmMessageActionUuid, mMacroActionHandler.PressEventName);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.PrintAlarmMessageActionUuid, mMacroActionHandler.PressEventName, null, null);
                     ConverterManager.ImportLogger.LogError(string.Format(TextsIde.RecipeActionRequired, ConverterConstants.PrintAlarmMessageActionUuid));
                     break;
                 // Unknown commands are only warned about, so the button ends up with no action for
@@ -64,19 +64,19 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             {
                 case DataTypeUin:
                 case DataTypeUins:
-                    return GetValueAsUInt(value, address);
+                    return GetValueAsUInt(value, address, 0, true);
                 case DataTypeDwrd:
                 case DataTypeDwds:
                     // Double-word types are read as hexadecimal, so "1F" yields 31; unsigned word
                     // types use the default style.
-                    return GetValueAsUInt(value, address, numberStyle: NumberStyles.HexNumber);
+                    return GetValueAsUInt(value, address, 0, true, NumberStyles.HexNumber);
                 case DataTypeReal:
                 case DataTypeReals:
                 case DataTypeFloat:
                     return GetValueAsDouble(value, address);
                 // Any unlisted or empty suffix falls back to a signed integer parse.
                 default:
-                    return GetValueAsInt(value, address);
+                    return GetValueAsInt(value, address, 0, true);
             }
         }
 
@@ -113,13 +113,13 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             switch (originalEventType)
             {
                 case WmSetHigh:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.SetBitActionUuid, mMacroActionHandler.PressEventName, address);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.SetBitActionUuid, mMacroActionHandler.PressEventName, address, null);
                     break;
                 case WmSetLow:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.ResetBitActionUuid, mMacroActionHandler.PressEventName, address);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.ResetBitActionUuid, mMacroActionHandler.PressEventName, address, null);
                     break;
                 case WTrigger:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.ToggleBitActionUuid, mMacroActionHandler.PressEventName, address);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.ToggleBitActionUuid, mMacroActionHandler.PressEventName, address, null);
                     break;
                 case WmCopyValue:
                     mMacroActionHandler.CreateAndAddAction(ConverterConstants.CopyVariableValueActionUuid, mMacroActionHandler.PressEventName, address, valueParser());
@@ -133,8 +133,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 // Set-while-held becomes two actions: set on the down event and reset on the up
                 // event, so the bit follows the button.
                 case WmSetHighWaitLow:
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.SetBitActionUuid, mMacroActionHandler.DownEventName, address);
-                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.ResetBitActionUuid, mMacroActionHandler.UpEventName, address);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.SetBitActionUuid, mMacroActionHandler.DownEventName, address, null);
+                    mMacroActionHandler.CreateAndAddAction(ConverterConstants.ResetBitActionUuid, mMacroActionHandler.UpEventName, address, null);
                     break;
                 case WmSetInputAnalog:
                     mMacroActionHandler.SetupInputAnalog();
@@ -193,7 +193,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                     case XdCommandTypeScreen:
                         // int.Parse throws on a missing or non-numeric key code, so a malformed
                         // screen command aborts the whole macro rather than being logged.
-                        mMacroActionHandler.CreateAndAddAction(ConverterConstants.ChangeDisplayActionUuid, mMacroActionHandler.PressEventName, GetScreenNameFromBlockNumber(int.Parse(cmd.KeyCode)));
+                        mMacroActionHandler.CreateAndAddAction(ConverterConstants.ChangeDisplayActionUuid, mMacroActionHandler.PressEventName, GetScreenNameFromBlockNumber(int.Parse(cmd.KeyCode)), null);
                         break;
                     case XdCommandTypeIo:
                     {
