@@ -72,5 +72,36 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         /// The property an alarm item's text is translated under (its localizable StaticText).
         /// </summary>
         public const string Content = "StaticText";
+
+        // The older designer's touch key (button) values, named as ConverterTagConstants and the
+        // other converters read them: its texts are Text_0, Text_1, ... (the multi button's text
+        // identifier), its text and symbol positions, its I/O value, its I/O event, its limits.
+        public const string TextStateXmlTag = "Text";
+        public const string ElementPropertyTextAlignment = ConverterManager.ConverterTagConstants.ButtonTextPosition;
+        public const string ElementPropertyImageAlignment = ConverterManager.ConverterTagConstants.ButtonSymbolPosition;
+        public const string ElementPropertyIoAddress = ConverterManager.ConverterTagConstants.GeneralIO;
+        public const string ElementPropertyIoEvent = ConverterManager.ConverterTagConstants.ButtonIOEvent;
+        public const string ElementPropertyMinimum = "Minimum";
+        public const string ElementPropertyMaximum = "Maximum";
+
+        // The button's events actions are added on (its Click, and the WPF events the runtime's
+        // MouseDown and MouseUp map to).
+        public const string ElementPropertyClicked = "Click";
+        public const string ButtonEventMouseDown = "PreviewMouseDown";
+        public const string ButtonEventMouseUp = "PreviewMouseUp";
+
+        // A button's last text state: a touch key's two states, up (the symbol read under the up
+        // button's name) and down. Chosen: no code shows the count.
+        public const int MaxTextStateCount = 1;
+
+        // No code in the repository shows these names, so each stands for its own member name.
+        public const string ElementPropertyButtonStyle = "ElementPropertyButtonStyle";
+        public const string GlobalStringConstantUpButton = "GlobalStringConstantUpButton";
+        public const string ElementPropertyImageLeft = "ElementPropertyImageLeft";
+        public const string MultiLanguageTextStateXmlTag = "MultiLanguageTextStateXmlTag";
+        public const string ScriptNameAppendix = "ScriptNameAppendix";
+        public const string TypeScriptsProjective = "TypeScriptsProjective";
+        public const string Namespace = "Namespace";
+        public const string GotoScreenStringCF = "GotoScreenStringCF";
     }
 }

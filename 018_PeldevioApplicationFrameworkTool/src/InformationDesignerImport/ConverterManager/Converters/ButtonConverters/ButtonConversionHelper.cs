@@ -121,5 +121,24 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 symbol.ImageHeight = symbol.SymbolHeight * originalSize.Y;
             }
         }
+
+        /// <summary>
+        /// The image goes to the left when the older designer put it left of the text; a positioned
+        /// image of a project scaled to the new terminal is stretched to its symbol's size times the
+        /// import's scale.
+        /// </summary>
+        public void ConvertImagePosition(Peldevio.ApplicationFramework.Controls.Button button, bool imageLeft, InformationDesignerElementPosition imagePosition)
+        {
+            if (imageLeft)
+            {
+                button.ImageHorizontalAlignment = HorizontalAlignment.Left;
+            }
+
+            var scale = new Point(importService.Value.ScaleFactorX, importService.Value.ScaleFactorY);
+            if (ShouldUseStretch(button, imagePosition, scale))
+            {
+                AdjustContentSize(button, scale);
+            }
+        }
     }
 }

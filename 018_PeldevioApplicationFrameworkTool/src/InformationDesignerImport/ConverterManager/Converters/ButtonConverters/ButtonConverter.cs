@@ -89,10 +89,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 texts.Add(GetDefaultStringFromMultiLanguage($"{identifier}_{index}"));
             }
 
-            string completeText = texts.Concatenate();
+            string completeText = StringConcatenator.Concatenate(texts);
             // A separator in the joined text means more than one state, so the text item is
             // switched to multi-line. It is never switched back to single-line here.
-            if (completeText.Contains(StringConcatenator.Separator))
+            if (completeText.Contains(StringConcatenator.NewLine))
             {
                 textItem.MultiLine = true;
             }
@@ -152,7 +152,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                     translations.Add(multiLanguageText);
                 }
 
-                string multiLanguageTranslation = translations.Concatenate();
+                string multiLanguageTranslation = StringConcatenator.Concatenate(translations);
                 resourceItem.SetValue(language, multiLanguageTranslation);
 
                 // The resource item is marked active inside the loop, so it stays inactive when
@@ -164,17 +164,17 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         private void SetPosition(InformationDesignerElementPosition position, DependencyProperty horizontalProperty, DependencyProperty verticalProperty)
         {
             // None leaves both alignment properties at their existing values.
-            if (position == InformationDesignerElementPosition.None)
+            if (position == InformationDesignerElementPosition.Undefined)
             {
                 return;
             }
 
-            ConvertedControl.SetValue(horizontalProperty, ButtonConversionHelper.ConvertHorizontalElementPosition(position));
-            ConvertedControl.SetValue(verticalProperty, ButtonConversionHelper.ConvertVerticalElementPosition(position));
+            ConvertedControl.SetValue(horizontalProperty, ButtonConversionHelper.GetHorizontalAlignment(position));
+            ConvertedControl.SetValue(verticalProperty, ButtonConversionHelper.GetVerticalAlignment(position));
 
             // Center turns off the aspect ratio lock and turns on image stretching. This also
             // happens when the call is for text alignment.
-            if (position == InformationDesignerElementPosition.Center)
+            if (position == InformationDesignerElementPosition.MidCenter)
             {
                 ((Button)ConvertedControl).LockAspectRatio = false;
                 ((Button)ConvertedControl).ImageStretch = true;
@@ -260,7 +260,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             string valueVarName = "Value" + controlName;
             string screenName = ConverterApiService.CurrentScreenRootDesigner.ScreenWindow.Name;
 
-            AddNumericInputScript(screenName, controlName, ButtonConversionHelper.CreateNumericInputScript(controlName, valueVarName));
+            AddNumericInputScript(screenName, controlName, ButtonConversionHelper.CreateEditMethod(controlName, valueVarName));
 
             // The position and size are fixed fractions of the screen, the same for every
             // converted button.

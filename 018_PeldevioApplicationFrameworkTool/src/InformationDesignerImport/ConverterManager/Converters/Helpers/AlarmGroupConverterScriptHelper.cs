@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     /// Writes screen script methods that set an alarm group's active and unacknowledged signals. It
     /// then hooks generated handlers to the group's events.
     /// </summary>
-    public class AlarmGroupConverterScriptHelper : IAlarmSummarySignalScriptHelper<IAlarmGroup>
+    public partial class AlarmGroupConverterScriptHelper : IAlarmSummarySignalScriptHelper<IAlarmGroup>
     {
         private const string Tab = "\t";
 
@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             // This uses the first project item that has a designer document. First throws
             // InvalidOperationException if there is none.
-            var screenWrapper = _projectItemFinderLazy.Value.GetProjectItems(typeof(ProjectItemDocument)).First(item => item.DesignerDocument != null);
+            var screenWrapper = _projectItemFinderLazy.Value.GetProjectItems(typeof(Core.Component.Api.ComponentModel.RootComponent)).First(item => item.DesignerDocument != null);
             var scriptEventService = screenWrapper.DesignerHost.GetService<IScriptEventService>();
             // The script is edited in this helper. It is written back to the document only at the
             // end of whichever branch runs.
