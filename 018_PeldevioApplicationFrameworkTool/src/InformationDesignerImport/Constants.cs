@@ -103,5 +103,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         public const string TypeScriptsProjective = "TypeScriptsProjective";
         public const string Namespace = "Namespace";
         public const string GotoScreenStringCF = "GotoScreenStringCF";
+
+        // The ADP button's "maintain aspect ratio" value (ConverterTagConstants).
+        public const string XMLTag_DraftingMode = ConverterManager.ConverterTagConstants.LockAspectRatio;
     }
 }

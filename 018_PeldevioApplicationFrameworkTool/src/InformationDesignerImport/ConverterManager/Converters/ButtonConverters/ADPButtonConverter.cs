@@ -11,7 +11,7 @@ using Peldevio.ApplicationFramework.Resources.Texts;
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.ButtonConverters
 {
     [ElementConverter("ADPGrTouchKey")]
-    public class ADPButtonConverter : ButtonConverter
+    public partial class ADPButtonConverter : ButtonConverter
     {
         private string _type = String.Empty;
 
@@ -163,7 +163,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         {
             // The picture index is both the interval bounds and the index of the transparency
             // field, so picture n reads transparency entry n.
-            control.AddSymbol(new SymbolInterval()
+            ((IMultiSymbol)control).AddSymbol(new SymbolInterval()
             {
                 Value = new MultiSymbolItem()
                 {
