@@ -45,7 +45,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         protected override void DoConvert()
         {
             // The alarm server designer must exist before it is looked up by name just below.
-            AddNewDesigner(typeof(AlarmServerConverter), false, false);
+            AddNewDesigner(typeof(Peldevio.ApplicationFramework.Tools.Alarm.AlarmServer), false, false);
 
             IAlarmServer alarmServer = GlobalReferenceService.GetObject<IAlarmServer>(MivenixNames.AlarmServer);
 

@@ -22,13 +22,14 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         /// </summary>
         private void SetupDependencyPropertyOrLog<T>(UIElement control, DependencyProperty dependencyProperty, T defaultValue)
         {
-            if (!dependencyProperty.IsValidValue(defaultValue))
+            var value = ValueOfPropertyType(dependencyProperty, defaultValue);
+            if (!dependencyProperty.IsValidValue(value))
             {
                 LogConversionSkipped(GetValue(PropertyNameProvider.Name));
                 return;
             }
 
-            control.SetValue(dependencyProperty, defaultValue);
+            control.SetValue(dependencyProperty, value);
             BindToDynamicTag(control, dependencyProperty, new VariantValueConverter());
         }
     }

@@ -28,9 +28,23 @@ public partial class DynamicsPropertyConverterBase
     {
         var expression = AddExpressionWithUniqueExpressionString(guid, expressionString, description);
 
-        control.SetValue(dependencyProperty, defaultValue);
+        control.SetValue(dependencyProperty, ValueOfPropertyType(dependencyProperty, defaultValue));
         BindToDynamicTag(control, dependencyProperty, new VariantValueConverter());
         BindExpression(control, dependencyProperty, expression.Name);
+    }
+
+    /// <summary>
+    /// A number given for a property of another number type (1 for a double thickness) in the
+    /// property's own type, which is the only one a dependency property takes.
+    /// </summary>
+    protected static object ValueOfPropertyType(DependencyProperty dependencyProperty, object value)
+    {
+        if (value == null || !dependencyProperty.PropertyType.IsPrimitive || dependencyProperty.PropertyType.IsInstanceOfType(value))
+        {
+            return value;
+        }
+
+        return System.Convert.ChangeType(value, dependencyProperty.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     protected void BindToDynamicTag(DependencyObject control, DependencyProperty dependencyProperty, IValueConverter converter)
