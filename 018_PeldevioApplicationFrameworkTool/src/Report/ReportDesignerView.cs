@@ -350,7 +350,7 @@ namespace Peldevio.ApplicationFramework.Tools.Report
             } // If.
 
             // Open the report dialog to get the report filename
-            ReportDialog reportDialog = new ReportDialog();
+            ReportDialog reportDialog = new ReportDialog { DataContext = new ReportDialogViewModel() };
             bool? dialogResult = reportDialog.ShowDialog();
 
             // ShowDialog returns a nullable bool. Only an explicit false counts as cancel, so a

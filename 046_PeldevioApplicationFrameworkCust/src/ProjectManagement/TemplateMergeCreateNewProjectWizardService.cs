@@ -79,7 +79,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde.ProjectMan
                 // instance.
                 if (templateProjectSelectionScene == null)
                 {
-                    templateProjectSelectionScene = new TemplateProjectSelectionScene();
+                    templateProjectSelectionScene = new TemplateProjectSelectionScene { DataContext = new InstalledTemplateProjectsViewModel() };
                 }
 
                 return templateProjectSelectionScene;

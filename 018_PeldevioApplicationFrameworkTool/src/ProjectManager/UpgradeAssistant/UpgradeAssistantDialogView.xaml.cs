@@ -1,7 +1,12 @@
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager.UpgradeAssistant
 {
+    using System;
     using System.Windows;
     using System.Windows.Input;
+    using Core.Api.Service;
+    using Peldevio.ApplicationFramework.Interfaces;
+    using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Interfaces;
+    using Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupported.Detector;
 
     /// <summary>
     /// Represents the view class for the UpgradeAssistantDialog.
@@ -16,6 +21,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.UpgradeAssistant
         internal UpgradeAssistantDialogView()
         {
             this.InitializeComponent();
+            // The dialog makes its own view model, with its services from the container; the
+            // upgrade assistant service reads it back from DataContext once the dialog closes.
+            this.DataContext = new UpgradeAssistantDialogViewModel(
+                ServiceContainerCF.GetServiceLazy<IProjectManager>(),
+                new Lazy<IUnsupportedFeaturesDetector>(ServiceContainerCF.GetService<IUnsupportedFeaturesDetector>),
+                new Lazy<IDocumentIoHelper>(ServiceContainerCF.GetService<IDocumentIoHelper>));
             // Ownership is taken from the active window at construction, before the dialog is
             // shown.
             this.MakeActiveWindowOwner();
