@@ -888,7 +888,11 @@ namespace Peldevio.ApplicationFramework.Tools.Database
             SdCard,            
             SdCardRecovery,            
             AppData,            
-            SelectAtRuntime
+            SelectAtRuntime,
+            // Named by the IDE's backup action editor; no backup here handles them.
+            NetworkPathInTerminal,
+            PC,
+            PD
         }
     }
 }

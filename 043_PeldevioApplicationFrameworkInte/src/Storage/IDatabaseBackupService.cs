@@ -8,9 +8,18 @@ namespace Peldevio.ApplicationFramework.Interfaces.Storage
     public interface IDatabaseBackupService
     {
         /// <summary>
-        /// Backs up the chosen databases; source names the target (a Targets value).
+        /// Backs up the chosen databases; target names the target (a Targets value).
         /// </summary>
-        void BackupDatabases(bool backupAlarmLogDatabase, bool backupAuditTrailDatabase, bool backupNonVolatileDatabase, string source);
+        [Action(
+            Name = "BackupDatabases",
+            ActionName = "Backup Databases",
+            Image = "pack://application:,,,/ResourcesIde;component/Images/Actions/Database.png",
+            GroupName = "DatabaseActionGroup",
+            ReferenceType = ReferenceType.Service,
+            EditorTypeName = "Peldevio.ApplicationFramework.Tools.Database.BackupDatabases.BackupDatabasesActionEditor, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
+            KeyPanelIsSupported = KeyPanelSupport.Supported,
+            HeadlessIsSupported = HeadlessSupport.HeadlessAndDisplaysSupported)]
+        void BackupDatabases(bool mainDatabase, bool auditTrail, bool nonVolatileDatabase, string target);
 
         /// <summary>
         /// Backs up to the file paths given; returns false when none is given or a backup fails.

@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             // The view model receives only the result of comparing the current target's Id with 1.
             // The database flags are unboxed with a direct cast, so they must already be stored as
             // bools.
-            var viewModel = new BackupDatabasesViewModel((this.targetService.CurrentTarget.Id == 1))
+            var viewModel = new BackupDatabasesViewModel(((int)this.targetService.CurrentTarget.Id == 1))
             {
                 MainDatabase = (bool)GetActionParameterInfoValue(MainDatabase),
                 AuditTrail = (bool)GetActionParameterInfoValue(AuditTrail),
@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             SetDefaultActionParameterIfNotSet("AddTimestamp", true, null);
             SetDefaultActionParameterIfNotSet("IncludeSettings", false, null);
             SetDefaultActionParameterIfNotSet("IncludeReportData", false, null);
-            SetDefaultActionParameterIfNotSet("BackupLocation", BackupDatabasesViewModel.DefaultTargetforvNext, null);
+            SetDefaultActionParameterIfNotSet(Target, BackupDatabasesViewModel.DefaultTargetforvNext, null);
             // This runs after the defaults are in place, so a new action shows the default
             // location rather than the parse fallback.
             RefreshSelectedBackupLocaction();
@@ -117,11 +117,11 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             get
             {
                 // While the field still holds the enum's default value, the stored
-                // "BackupLocation" string is parsed on first read. Any later value comes from the
+                // target string is parsed on first read. Any later value comes from the
                 // field.
                 if (_selectedBackupLocaction == default)
                 {
-                    _selectedBackupLocaction = ConvertIntoBackupLocation((string)GetActionParameterInfoValue("BackupLocation"));
+                    _selectedBackupLocaction = ConvertIntoBackupLocation((string)GetActionParameterInfoValue(Target));
                 }
                 return _selectedBackupLocaction;
             }
@@ -145,7 +145,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
                 // only holds what was last parsed.
                 if (IsPC)
                 {
-                    _selectedPCBackupLocaction = ConvertIntoPCBackupLocation((string)GetActionParameterInfoValue("PCBackupLocation"));
+                    _selectedPCBackupLocaction = ConvertIntoPCBackupLocation((string)GetActionParameterInfoValue(Target));
                 }
                 return _selectedPCBackupLocaction;
             }
@@ -175,28 +175,28 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
 
         private void RefreshSelectedBackupLocaction()
         {
-            // The same stored "BackupLocation" string is shown through a different enum depending
-            // on the target. For example, "Terminal" appears as AppData on a panel and as PC on a
+            // The same stored target string is shown through a different enum depending
+            // on the target. For example, "AppData" appears as AppData on a panel and as PC on a
             // PC target.
             if (!IsPC)
             {
-                _selectedBackupLocaction = ConvertIntoBackupLocation((string)GetActionParameterInfoValue("BackupLocation"));
+                _selectedBackupLocaction = ConvertIntoBackupLocation((string)GetActionParameterInfoValue(Target));
                 FirePropertyChanged(() => SelectedBackupLocaction);
                 return;
             }
 
-            _selectedPCBackupLocaction = ConvertIntoPCBackupLocation((string)GetActionParameterInfoValue("BackupLocation"));
+            _selectedPCBackupLocaction = ConvertIntoPCBackupLocation((string)GetActionParameterInfoValue(Target));
             FirePropertyChanged(() => SelectedPCBackupLocaction);
         }
 
         private void SetSelectedPCBackupLocaction()
         {
-            SetActionParameter("PCBackupLocation", GetSelectedPCBackupLocaction(), typeof(string));
+            SetActionParameter(Target, GetSelectedPCBackupLocaction(), typeof(string));
         }
 
         private void SetSelectedBackupLocaction()
         {
-            SetActionParameter("BackupLocation", GetSelectedBackupLocaction(), typeof(string));
+            SetActionParameter(Target, GetSelectedBackupLocaction(), typeof(string));
         }
 
         private object GetSelectedBackupLocaction()
@@ -205,10 +205,10 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             switch (_selectedBackupLocaction)
             {
                 case BackupLocation.AppData:
-                    target = DatabaseBackupService.Targets.Terminal.ToString();
+                    target = DatabaseBackupService.Targets.AppData.ToString();
                     break;
                 case BackupLocation.USB:
-                    target = DatabaseBackupService.Targets.UsbStickInTerminal.ToString();
+                    target = DatabaseBackupService.Targets.UsbOrBrowse.ToString();
                     break;
                 case BackupLocation.Network:
                     target = DatabaseBackupService.Targets.NetworkPathInTerminal.ToString();
@@ -238,9 +238,9 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
                     target = DatabaseBackupService.Targets.NetworkPathInTerminal.ToString();
                     break;
                 case PCBackupLocation.PC:
-                    // PCBackupLocation.PC is stored as Terminal, which the reverse mapping turns
+                    // PCBackupLocation.PC is stored as AppData, which the reverse mapping turns
                     // back into PCBackupLocation.PC. The round trip depends on this pairing.
-                    target = DatabaseBackupService.Targets.Terminal.ToString();
+                    target = DatabaseBackupService.Targets.AppData.ToString();
                     break;
                 case PCBackupLocation.PD:
                     target = DatabaseBackupService.Targets.PD.ToString();
@@ -272,13 +272,13 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
         {
             switch (target)
             {
-                case DatabaseBackupService.Targets.Terminal:
+                case DatabaseBackupService.Targets.AppData:
                     return BackupLocation.AppData;
                 case DatabaseBackupService.Targets.PD:
                     return BackupLocation.PerformanceDevice;
                 case DatabaseBackupService.Targets.PC:
                     return BackupLocation.PC;
-                case DatabaseBackupService.Targets.UsbStickInTerminal:
+                case DatabaseBackupService.Targets.UsbOrBrowse:
                     return BackupLocation.USB;
                 case DatabaseBackupService.Targets.NetworkPathInTerminal:
                     return BackupLocation.Network;
@@ -300,8 +300,8 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
         }
 
         /// <summary>
-        /// Only PD, Terminal and NetworkPathInTerminal have a PC-side choice. Every other target,
-        /// such as UsbStickInTerminal, maps to PD.
+        /// Only PD, AppData and NetworkPathInTerminal have a PC-side choice. Every other target,
+        /// such as UsbOrBrowse, maps to PD.
         /// </summary>
         private PCBackupLocation ConvertIntoPCBackupLocation(DatabaseBackupService.Targets target)
         {
@@ -309,7 +309,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             {
                 case DatabaseBackupService.Targets.PD:
                     return PCBackupLocation.PD;
-                case DatabaseBackupService.Targets.Terminal:
+                case DatabaseBackupService.Targets.AppData:
                     return PCBackupLocation.PC;
                 case DatabaseBackupService.Targets.NetworkPathInTerminal:
                     return PCBackupLocation.Network;
