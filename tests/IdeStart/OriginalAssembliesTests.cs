@@ -1,6 +1,11 @@
 using System;
+using System.ComponentModel;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Core.Component.Api.ComponentModel;
+using Peldevio.ApplicationFramework.Attributes;
+using Peldevio.ApplicationFramework.Controls.Designer;
 using Peldevio.ApplicationFramework.IdeStart;
 using Peldevio.ApplicationFramework.Tools.SNTP;
 using Xunit;
@@ -21,6 +26,67 @@ namespace Tests.IdeStart
                 .OfType<PeldevioDesignerAttribute>().Single().DesignerTypeName;
 
             Assert.Equal(typeof(SntpClientRootDesigner), Type.GetType(name));
+        }
+
+        /// <summary>
+        /// Every root designer and property page a built component names by string resolves through the map
+        /// to a built type (only the types no part holds, or still left out, do not), and every root designer
+        /// built is named by a component.
+        /// </summary>
+        [Fact]
+        public void DesignersAndPropertyPagesNamedOnBuiltTypesResolve()
+        {
+            OriginalAssemblies.Register();
+            var names = new[] { typeof(PeldevioDesignerAttribute).Assembly, typeof(DesignerBase).Assembly }
+                .SelectMany(LoadableTypes)
+                .SelectMany(TypeNamesOn)
+                .Distinct().ToList();
+
+            var unresolved = names.Where(name => !Resolves(name)).Select(name => name.Split(',')[0]).OrderBy(n => n);
+            Assert.Equal(new[]
+            {
+                "Peldevio.ApplicationFramework.Tools.Printer.PropertyPages.PrinterPropertyPage",
+                "Peldevio.ApplicationFramework.Tools.Symbol.Design.SymbolRootDesigner",
+                "Peldevio.ApplicationFramework.Tools.Transfer.PropertyPages.ProjectTransferPropertyPage",
+                "Peldevio.ApplicationFramework.Tools.VncServer.PropertyPages.VncServerPropertyPage",
+            }, unresolved);
+
+            var named = names.Where(Resolves).Select(name => Type.GetType(name, false)).ToList();
+            var unnamed = LoadableTypes(typeof(DesignerBase).Assembly)
+                .Where(type => IsRootDesigner(type) && !named.Contains(type));
+            Assert.Empty(unnamed);
+        }
+
+        static Type[] LoadableTypes(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+        }
+
+        static bool IsRootDesigner(Type type)
+        {
+            try { return type.IsSubclassOf(typeof(DesignerBase)) && !type.IsAbstract; }
+            catch (TypeLoadException) { return false; } // a type whose fields are WPF types
+        }
+
+        static string[] TypeNamesOn(Type type)
+        {
+            try
+            {
+                return type.GetCustomAttributesData()
+                    .Where(a => a.AttributeType == typeof(PeldevioDesignerAttribute) || a.AttributeType == typeof(DesignerAttribute) || a.AttributeType == typeof(PropertyPageAttribute))
+                    .Select(a => (string)a.ConstructorArguments[0].Value).ToArray();
+            }
+            catch (FileNotFoundException) { return new string[0]; } // an attribute of a WPF type Mono can't read
+        }
+
+        /// <summary>
+        /// A WPF page stands in the built assembly but can't load under Mono (no PresentationFramework).
+        /// </summary>
+        static bool Resolves(string name)
+        {
+            try { return Type.GetType(name, false) != null; }
+            catch (FileNotFoundException e) when (e.FileName != null && e.FileName.StartsWith("Presentation")) { return true; }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Component.Api.ComponentModel;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -10,6 +11,8 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredType.Model
     /// <summary>
     /// A structured tag: a tag made of member tags (plain or structured) of a structured type.
     /// </summary>
+    [PeldevioDesigner("Peldevio.ApplicationFramework.Tools.StructuredTag.Designers.TagTypeRootDesigner, ToolsIde", "System.ComponentModel.Design.IRootDesigner")]
+    [PeldevioDesignerSerializer("Peldevio.ApplicationFramework.Tools.StructuredType.CodeDOM.StructuredTypeCodeDomSerializer, ToolsIde", "System.ComponentModel.Design.Serialization.TypeCodeDomSerializer, System.Design")]
     public class StructuredTypeRootComponent : DesignerItemBase, IStructuredTypeRootComponent
     {
         private readonly OwnedList<ITag> members;
