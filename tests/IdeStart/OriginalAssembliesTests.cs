@@ -42,16 +42,17 @@ namespace Tests.IdeStart
                 .SelectMany(TypeNamesOn)
                 .Distinct().ToList();
 
-            var unresolved = names.Where(name => !Resolves(name)).Select(name => name.Split(',')[0]).OrderBy(n => n);
-            Assert.Equal(new[]
+            // Named types no part holds (SymbolRootDesigner, the transfer client's page) or files still left out (printer, VNC pages).
+            var absent = new[]
             {
                 "Peldevio.ApplicationFramework.Tools.Printer.PropertyPages.PrinterPropertyPage",
                 "Peldevio.ApplicationFramework.Tools.Symbol.Design.SymbolRootDesigner",
                 "Peldevio.ApplicationFramework.Tools.Transfer.PropertyPages.ProjectTransferPropertyPage",
                 "Peldevio.ApplicationFramework.Tools.VncServer.PropertyPages.VncServerPropertyPage",
-            }, unresolved);
+            };
+            Assert.Empty(names.Where(name => !Resolves(name)).Select(name => name.Split(',')[0]).Except(absent));
 
-            var named = names.Where(Resolves).Select(name => Type.GetType(name, false)).ToList();
+            var named = names.Select(name => Type.GetType(name, false)).ToList();
             var unnamed = LoadableTypes(typeof(DesignerBase).Assembly)
                 .Where(type => IsRootDesigner(type) && !named.Contains(type));
             Assert.Empty(unnamed);
@@ -75,18 +76,11 @@ namespace Tests.IdeStart
             {
                 return type.GetCustomAttributesData()
                     .Where(a => a.AttributeType == typeof(PeldevioDesignerAttribute) || a.AttributeType == typeof(DesignerAttribute) || a.AttributeType == typeof(PropertyPageAttribute))
-                    .Select(a => (string)a.ConstructorArguments[0].Value).ToArray();
+                    .Select(a => a.ConstructorArguments[0].Value).OfType<string>().ToArray();
             }
             catch (FileNotFoundException) { return new string[0]; } // an attribute of a WPF type Mono can't read
         }
 
-        /// <summary>
-        /// A WPF page stands in the built assembly but can't load under Mono (no PresentationFramework).
-        /// </summary>
-        static bool Resolves(string name)
-        {
-            try { return Type.GetType(name, false) != null; }
-            catch (FileNotFoundException e) when (e.FileName != null && e.FileName.StartsWith("Presentation")) { return true; }
-        }
+        static bool Resolves(string name) => Type.GetType(name, false) != null;
     }
 }
