@@ -20,9 +20,7 @@ namespace Tests.IdeFeatures
     /// The tag grid's controller column: an address typed into a tag's cell goes through the
     /// column's property descriptor to the OPC client service, which gives the tag a data item on
     /// that controller. The designer writes the tag's controller links into the project's code; the
-    /// runtime connects the tag by them. A second address on the same controller replaces the first
-    /// (it threw before, the old item's name staying under the controller, and the tag was left
-    /// with no address).
+    /// runtime connects the tag by them. A second address on the same controller replaces the first.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class TagAddressTests : IDisposable
