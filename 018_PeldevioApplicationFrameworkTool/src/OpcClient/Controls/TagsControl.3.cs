@@ -289,7 +289,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             int index = default;
             index = tagsBand.Columns.IndexOf(moduleControllerNameCaptionItem);
             // Deleting and then re-adding the controller recreates its column from scratch; the
-            // display property change is picked up only through this rebuild.
+            // data source type change is picked up only through this rebuild.
             OnControllerDeleting(controller);
             OnControllerAdded(controller);
             moduleControllerNameCaptionItem =
