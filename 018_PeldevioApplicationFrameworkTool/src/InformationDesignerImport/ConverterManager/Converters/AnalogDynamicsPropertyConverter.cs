@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 					SetupPropertyOrLog(ConvertedControl, AnalogNumericFX.NumberOfDecimalsProperty, 4);
 					break;
 				case PropertyNameProvider.ObjectColor:
-					SetupObjectColorDynamic();
+					SetupBackgroundDynamic();
 					break;
 				case PropertyNameProvider.SmallerZero:
                     TrySetupBackgroundDynamicForScaleAndNumericPanel();
