@@ -11,8 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         }
 
         /// <summary>
-        /// A converter working on its parent's element: it reads the parent's node, and its logs
-        /// fall back to the parent's object.
+        /// A converter working on its parent's element: it reads the parent's node.
         /// </summary>
         public NonRootConverter(ConverterBase parentConverter)
         {
