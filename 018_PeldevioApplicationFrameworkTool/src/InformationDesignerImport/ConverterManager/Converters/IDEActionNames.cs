@@ -7,6 +7,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     internal static class IDEActionNames
     {
         public const string JumpToScreenValue = "JumpToScreenValue";
+        // The action (not an event) the alarm server's active group tag runs.
         public const string WriteActiveAlarmGroup = "WriteActiveAlarmGroup";
     }
 }
