@@ -1,8 +1,13 @@
 using System;
 using System.Linq;
+using Core.Api.Actions.Interfaces;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.IdeStart;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels;
+using Tests.CoreParts;
+using Tests.Extensions;
 using Xunit;
 
 namespace Tests.IdeTools
@@ -10,10 +15,17 @@ namespace Tests.IdeTools
     /// <summary>
     /// The IDE opens an action's editor from the type its [Action] attribute names ("…, ToolsIde"):
     /// ActionService takes ActionAttribute.EditorType, which finds the editor in Ide once the start
-    /// registered the map of original assembly names.
+    /// registered the map of original assembly names. The editor then writes the parameters ActionService
+    /// made from the contract's method, by their names.
     /// </summary>
-    public class ActionEditorNamesTests
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class ActionEditorNamesTests : IDisposable
     {
+        public void Dispose()
+        {
+            ServiceContainerCF.Instance.Clear();
+        }
+
         [Fact]
         public void PrintScreenActionNamesItsEditor()
         {
@@ -22,6 +34,24 @@ namespace Tests.IdeTools
                 .GetCustomAttributes(typeof(ActionAttribute), false).Cast<ActionAttribute>().Single();
 
             Assert.Equal(typeof(PrintScreenViewModel), attribute.EditorType);
+        }
+
+        [Fact]
+        public void RunEditorWritesTheProgramAndArgumentsIntoTheRunActionsParameters()
+        {
+            // As ActionService.CreateIActionFrom makes the action (ActionService itself doesn't load under Mono).
+            var parameters = new ActionParameterInfoList();
+            parameters.AddRange(typeof(IRunService).GetMethod(nameof(IRunService.LegacyRun)).GetParameters()
+                .Select(p => new ActionParameterInfo { ParameterType = p.ParameterType, ParameterName = p.Name, Position = p.Position }));
+            IAction action = new Peldevio.ApplicationFramework.Tools.Action.Action(new ActionMethodInfo(nameof(IRunService.LegacyRun)) { ActionParameterInfo = parameters });
+            ServiceContainerCF.Instance.AddService(typeof(ICommandManagerService), new ServiceDouble<ICommandManagerService>().Service);
+            var editor = new RunViewModel();
+            ((IActionEditor)editor).Action = action;
+
+            editor.ExecutableCommand.Execute("report.exe");
+            editor.ArgumentsCommand.Execute("/daily");
+
+            Assert.Equal(new object[] { "report.exe", "/daily" }, action.ActionMethodInfo.ActionParameterInfo.Select(p => p.Value).ToArray());
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels
         // the stored Arguments; an empty string is still stored.
         if (text == null || text.Equals(ArgumentsWatermarkText))
           return;
-        this.SetActionParameter("Arguments", (object)text);
+        this.SetActionParameter("arguments", (object)text);
         })));
         }
       }
@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels
       // unchanged.
       if (text == null || text.Equals(ExecutableWatermarkText))
         return;
-      this.SetActionParameter("Executable", (object)text);
+      this.SetActionParameter("filePath", (object)text);
       })));
       }
     }
