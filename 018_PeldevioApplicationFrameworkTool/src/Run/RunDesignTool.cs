@@ -19,6 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Run
         protected override void Init()
         {
             base.Init();
+            this.GetService<IActionService>().AddActionTypeFromTool(typeof(IRunService));
         }
 
         protected override void RegisterFeatureAccess()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
@@ -6,6 +7,7 @@ using Peldevio.ApplicationFramework.IdeStart;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels;
+using Peldevio.ApplicationFramework.Tools.Run;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -13,13 +15,27 @@ using Xunit;
 namespace Tests.IdeTools
 {
     /// <summary>
-    /// The IDE opens an action's editor from the type its [Action] attribute names ("…, ToolsIde"):
-    /// ActionService takes ActionAttribute.EditorType, which finds the editor in Ide once the start
+    /// The action service the IDE's tools hand their action types to.
+    /// </summary>
+    public sealed class ActionServiceDoubleTool : ServiceDoubleTool
+    {
+        public static readonly List<Type> ToolActionTypes = new List<Type>();
+
+        protected override void RegisterServices()
+        {
+            RegisterService<IActionService>(new ServiceDouble<IActionService>()
+                .On("AddActionTypeFromTool", a => { ToolActionTypes.Add((Type)a[0]); return null; }).Service);
+        }
+    }
+
+    /// <summary>
+    /// The IDE offers the actions of the types its tools hand to the action service, and opens an
+    /// action's editor from the type its [Action] attribute names ("…, ToolsIde"): ActionService takes ActionAttribute.EditorType, which finds the editor in Ide once the start
     /// registered the map of original assembly names. The editor then writes the parameters ActionService
     /// made from the contract's method, by their names.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
-    public sealed class ActionEditorNamesTests : IDisposable
+    public sealed class ActionEditorJoinTests : IDisposable
     {
         public void Dispose()
         {
@@ -52,6 +68,18 @@ namespace Tests.IdeTools
             editor.ArgumentsCommand.Execute("/daily");
 
             Assert.Equal(new object[] { "report.exe", "/daily" }, action.ActionMethodInfo.ActionParameterInfo.Select(p => p.Value).ToArray());
+        }
+
+        [Fact]
+        public void RunDesignToolOffersTheRunAction()
+        {
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.TestTool(typeof(ActionServiceDoubleTool)),
+                Start.RuntimeTool(typeof(RunDesignTool))));
+            toolManager.LoadTools();
+            toolManager.Start();
+
+            Assert.Contains(typeof(IRunService), ActionServiceDoubleTool.ToolActionTypes);
         }
     }
 }
