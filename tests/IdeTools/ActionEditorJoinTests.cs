@@ -43,24 +43,23 @@ namespace Tests.IdeTools
         }
 
         [Fact]
-        public void PrintScreenActionNamesItsEditor()
+        public void PrintScreenActionNamesItsEditorWhichFillsTheActionsParameters()
         {
             OriginalAssemblies.Register();
-            var attribute = typeof(IPrintScreenService).GetMethod(nameof(IPrintScreenService.PrintCurrentScreen))
-                .GetCustomAttributes(typeof(ActionAttribute), false).Cast<ActionAttribute>().Single();
-
+            var method = typeof(IPrintScreenService).GetMethod(nameof(IPrintScreenService.PrintCurrentScreen));
+            var attribute = method.GetCustomAttributes(typeof(ActionAttribute), false).Cast<ActionAttribute>().Single();
             Assert.Equal(typeof(PrintScreenViewModel), attribute.EditorType);
+
+            IAction action = ActionOf(method);
+            ((IActionEditor)new PrintScreenViewModel()).Action = action;
+
+            Assert.Equal(new object[] { "SaveScreenShot", "AppData", "" }, action.ActionMethodInfo.ActionParameterInfo.Select(p => p.Value).ToArray());
         }
 
         [Fact]
         public void RunEditorWritesTheProgramAndArgumentsIntoTheRunActionsParameters()
         {
-            // As ActionService.CreateIActionFrom makes the action (ActionService itself doesn't load under Mono).
-            var parameters = new ActionParameterInfoList();
-            parameters.AddRange(typeof(IRunService).GetMethod(nameof(IRunService.LegacyRun)).GetParameters()
-                .Select(p => new ActionParameterInfo { ParameterType = p.ParameterType, ParameterName = p.Name, Position = p.Position }));
-            IAction action = new Peldevio.ApplicationFramework.Tools.Action.Action(new ActionMethodInfo(nameof(IRunService.LegacyRun)) { ActionParameterInfo = parameters });
-            ServiceContainerCF.Instance.AddService(typeof(ICommandManagerService), new ServiceDouble<ICommandManagerService>().Service);
+            IAction action = ActionOf(typeof(IRunService).GetMethod(nameof(IRunService.LegacyRun)));
             var editor = new RunViewModel();
             ((IActionEditor)editor).Action = action;
 
@@ -80,6 +79,19 @@ namespace Tests.IdeTools
             toolManager.Start();
 
             Assert.Contains(typeof(IRunService), ActionServiceDoubleTool.ToolActionTypes);
+        }
+
+        /// <summary>
+        /// The action as ActionService.CreateIActionFrom makes it from the contract's method (ActionService
+        /// itself doesn't load under Mono); the editors' view model base takes the command manager.
+        /// </summary>
+        private static IAction ActionOf(System.Reflection.MethodInfo method)
+        {
+            ServiceContainerCF.Instance.AddService(typeof(ICommandManagerService), new ServiceDouble<ICommandManagerService>().Service);
+            var parameters = new ActionParameterInfoList();
+            parameters.AddRange(method.GetParameters()
+                .Select(p => new ActionParameterInfo { ParameterType = p.ParameterType, ParameterName = p.Name, Position = p.Position }));
+            return new Peldevio.ApplicationFramework.Tools.Action.Action(new ActionMethodInfo(method.Name) { ActionParameterInfo = parameters });
         }
     }
 }
