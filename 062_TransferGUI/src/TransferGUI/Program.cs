@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Transfer;
-using TransferGUI.Utilities.Enums;
+using Transfer.Enums;
 
 namespace TransferGUI
 {

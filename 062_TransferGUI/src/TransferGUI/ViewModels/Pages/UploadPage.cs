@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Transfer;
+using Transfer.Enums;
 using TransferGUI.Resources;
 using TransferGUI.Services;
 using TransferGUI.Utilities;

@@ -1,4 +1,4 @@
-namespace TransferGUI.Utilities.Enums
+namespace Transfer.Enums
 {
     /// <summary>
     /// The way the transfer program (<see cref="TransferGUI.Program"/>) moves the project.
