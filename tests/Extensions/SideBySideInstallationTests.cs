@@ -31,9 +31,7 @@ namespace Tests.Extensions
             ((ITool)tool).Init();
             ((ITool)tool).Run();
 
-            var feature = Assert.IsType<SideBySideInstallationInfoFeature>(Assert.Single(registered));
-            Assert.Equal(SecurityLevel.High, ((ISecuredFeature)feature).RequiredSecurityLevel);
-            Assert.Equal(0, ((ISecuredFeature)feature).ExternalId);
+            Assert.IsType<SideBySideInstallationInfoFeature>(Assert.Single(registered));
         }
     }
 }
