@@ -7,6 +7,7 @@ using Core.Api.Tools;
 using Newtonsoft.Json.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 using Tests.CoreParts;
+using Tests.Extensions;
 using X3Transfer.Validation.Rules;
 using Xunit;
 
@@ -20,27 +21,6 @@ namespace Tests.IdeAppData
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "AppDataToolTests" + Guid.NewGuid().ToString("N"));
 
-        private sealed class Names : INameService
-        {
-            public event EventHandler<RenameEventArgs> AfterRename { add { } remove { } }
-
-            public void Init() { }
-
-            public string GetProjectName() => "Line 4";
-
-            public string GetObjectName(object obj) => null;
-
-            public bool IsRenameAllowed(object objectToCheck) => false;
-
-            public void RenameObject(object objectToRename, string newName, string oldName = null) { }
-
-            public void RenameObjectWithMessageBox(object objectToRename, string existingName) { }
-
-            public void RenameProject(string newName) { }
-
-            public string ShowRenameDialog(string currentName) => null;
-        }
-
         public void Dispose()
         {
             ServiceContainerCF.Instance.Clear();
@@ -51,7 +31,7 @@ namespace Tests.IdeAppData
         public void BuildWritesTheCurrentProjectsRulesAndAddsNoFiles()
         {
             Directory.CreateDirectory(folder);
-            ServiceContainerCF.Instance.AddService(typeof(INameService), new Names());
+            ServiceContainerCF.Instance.AddService(typeof(INameService), new ServiceDouble<INameService>().On("GetProjectName", a => "Line 4").Service);
             var toolType = typeof(ValidationRulesProvider).Assembly.GetType("Peldevio.ApplicationFramework.Tools.AppData.AppDataToolIde", true);
             var tool = Activator.CreateInstance(toolType, true);
             ((ITool)tool).Owner = ServiceContainerCF.Instance;
