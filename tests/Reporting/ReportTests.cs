@@ -40,7 +40,7 @@ namespace Tests.Reporting
         /// <summary>
         /// The project assembly hosts the run, in simulation as off a panel (the platform factory's candidates).
         /// </summary>
-        internal sealed class ProjectApplication : ICoreApplication
+        private sealed class ProjectApplication : ICoreApplication
         {
             public string BrandName => null;
 
