@@ -20,7 +20,7 @@ namespace Tests.IdeScreen
         [Fact]
         public void RecipeActionParameters_AreTheNamesTheEditorWrites()
         {
-            var written = new HashSet<string>(EditorStringConstants()) { OperationKeys.FILENAME };
+            var written = new HashSet<string>(EditorStringConstants("DatabaseActionEditorBase")) { OperationKeys.FILENAME };
 
             var actionMethods = typeof(Peldevio.ApplicationFramework.Tools.Recipe.Recipe).GetMethods()
                 .Where(method =>
@@ -41,14 +41,14 @@ namespace Tests.IdeScreen
 
         // The editor's type holds WPF controls, which Mono cannot load: its constants are read
         // from the assembly's metadata instead.
-        private static IEnumerable<string> EditorStringConstants()
+        internal static IEnumerable<string> EditorStringConstants(string editorName)
         {
             using (var stream = File.OpenRead(typeof(OperationKeys).Assembly.Location))
             using (var peReader = new PEReader(stream))
             {
                 var reader = peReader.GetMetadataReader();
                 var type = reader.TypeDefinitions.Select(reader.GetTypeDefinition)
-                    .Single(definition => reader.GetString(definition.Name) == "DatabaseActionEditorBase");
+                    .Single(definition => reader.GetString(definition.Name) == editorName);
                 var constants = new List<string>();
                 foreach (var handle in type.GetFields())
                 {
