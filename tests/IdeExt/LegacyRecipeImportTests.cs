@@ -157,5 +157,20 @@ namespace Tests.IdeExt
             Assert.Equal(new[] { "RecipeItem1" }, parsed.ListOfParsedRecipeItems.Select(i => i.RecipeItemName).ToArray());
             Assert.Contains(log, message => message.StartsWith("InvalidRecipeArraySize"));
         }
+
+        [Fact]
+        public void AnArrayWhoseFirstTagHasNoAddressIsRefusedNamingItsFile()
+        {
+            var arrays = (IRecipeArrayConverterHelper)Activator.CreateInstance(typeof(RecipeConverterBase).Assembly.GetType(
+                "Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArrays.IxDesignerRecipeArrayConverterHelper", true), true);
+            var first = new ArrayItemRecipeFileData { ArrayIndex = 0, OriginalRecipeValue = "5", RecipeFileName = "Bread" };
+            arrays.AddRecipeFileDataArray(new[] { first });
+
+            var (success, errorDescription) = arrays.UpdateRecipeArrayTagAddress(first,
+                new ServiceDouble<IDataItem>().Service, new ServiceDouble<IDataSourceContainer>().Service);
+
+            Assert.False(success);
+            Assert.Contains("Bread", errorDescription);
+        }
     }
 }
