@@ -313,11 +313,17 @@ namespace Peldevio.ApplicationFramework.Tools.About
     }
 
     /// <summary>
-    /// Registers the branded-features access next to the base tool's features.
+    /// Registers the branded-features access next to the base tool's features, and the About box's service.
     /// </summary>
     [PeldevioTool]
     internal class FeatureConfigurationToolIde : Peldevio.ApplicationFramework.Common.Tools.ToolBaseIde
     {
+        protected override void RegisterServices()
+        {
+            base.RegisterServices();
+            RegisterService<IAboutService>(new AboutService());
+        }
+
         protected override void RegisterFeatureAccess()
         {
             base.RegisterFeatureAccess();
