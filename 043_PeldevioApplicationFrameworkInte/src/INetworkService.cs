@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Peldevio.ApplicationFramework.Interfaces.Constants;
+using Peldevio.ApplicationFramework.Interfaces.Features;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -11,6 +13,8 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The IP settings dialog of older panels.
         /// </summary>
+        [Action(Name = ActionConstants.ShowIpSettingsResourceKey, ActionName = ActionConstants.ShowIpSettingsActionName,
+            FeatureType = typeof(IIpSettingsActionFeature), ReferenceType = ReferenceType.Service)]
         [Obsolete]
         void LegacyShowIpSettings();
 

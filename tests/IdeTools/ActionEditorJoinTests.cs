@@ -5,9 +5,15 @@ using Core.Api.Actions.Interfaces;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.IdeStart;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Constants;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels;
+using Peldevio.ApplicationFramework.Tools.Backlight;
+using Peldevio.ApplicationFramework.Tools.Network;
+using Peldevio.ApplicationFramework.Tools.RegionSettings;
 using Peldevio.ApplicationFramework.Tools.Run;
+using Peldevio.ApplicationFramework.Tools.Screen;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -79,6 +85,35 @@ namespace Tests.IdeTools
             toolManager.Start();
 
             Assert.Contains(typeof(IRunService), ActionServiceDoubleTool.ToolActionTypes);
+        }
+
+        /// <summary>
+        /// The network, backlight, region and screen manager tools hand on the services whose actions
+        /// ActionConstants names (the IP settings action now declared on its contract), and the cleanup
+        /// service DatabaseToolIde hands on declares its action.
+        /// </summary>
+        [Fact]
+        public void ToolsOfferTheActionsOfTheirServices()
+        {
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.TestTool(typeof(ActionServiceDoubleTool)),
+                Start.RuntimeTool(typeof(NetworkToolIde)),
+                Start.RuntimeTool(typeof(BacklightDesignTool)),
+                Start.RuntimeTool(typeof(RegionDesignTool)),
+                Start.RuntimeTool(typeof(ScreenManagerIdeTool))));
+            toolManager.LoadTools();
+            toolManager.Start();
+
+            var offered = ActionServiceDoubleTool.ToolActionTypes.Concat(new[] { typeof(IDatabaseCleanupService) })
+                .SelectMany(t => t.GetMethods())
+                .SelectMany(m => m.GetCustomAttributes(typeof(ActionAttribute), false).Cast<ActionAttribute>())
+                .Select(a => a.Name);
+            Assert.Subset(new HashSet<string>(offered), new HashSet<string>
+            {
+                ActionConstants.ShowIpSettingsResourceKey, ActionConstants.ShowBacklightSettingsActionResourceKey, "ShowRegionSelector",
+                ActionConstants.ShowStartScreenActionResourceKey, ActionConstants.ShowPreviousScreenActionResourceKey,
+                ActionConstants.ShowNextScreenActionResourceKey, ActionConstants.CleanupDatabaseActionResourceKey,
+            });
         }
 
         /// <summary>

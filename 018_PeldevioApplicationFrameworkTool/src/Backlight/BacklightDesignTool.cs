@@ -2,6 +2,7 @@ using System.ComponentModel.Composition;
 using System.Text;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Backlight
 {
@@ -18,11 +19,12 @@ namespace Peldevio.ApplicationFramework.Tools.Backlight
 		}
 
 		/// <summary>
-		/// Only defers to the base; kept as the place for backlight-specific setup.
+		/// Offers the backlight settings action.
 		/// </summary>
 		protected override void Init()
 		{
 			base.Init();
+			GetService<IActionService>().AddActionTypeFromTool(typeof(IBacklightService));
 		}
 
 		protected override void RegisterFeatureAccess()

@@ -1,5 +1,6 @@
 using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Api.DI;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.RegionSettings
 {
@@ -21,8 +22,9 @@ namespace Peldevio.ApplicationFramework.Tools.RegionSettings
         /// <inheritdoc />
         protected override void Init()
         {
-            // Adds no setup of its own; initialization is left entirely to the base tool.
+            // Offers the region selector action.
             base.Init();
+            GetService<IActionService>().AddActionTypeFromTool(typeof(IRegionSettingsService));
         }
     }
 }

@@ -3,6 +3,7 @@ using Core.Api.DI;
 using Core.Api.ProjectTarget;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Screen
 {
@@ -13,6 +14,15 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
     [PeldevioTool]
     public class ScreenManagerIdeTool : ToolBaseIde
     {
+        /// <summary>
+        /// Offers the screen manager's actions (start, previous and next screen).
+        /// </summary>
+        protected override void Init()
+        {
+            base.Init();
+            GetService<IActionService>().AddActionTypeFromTool(typeof(IScreenManager));
+        }
+
         /// <summary>
         /// The screen ID file that ScreenIDsXmlFileWriter writes under the current target's project path.
         /// </summary>
