@@ -9,9 +9,6 @@ using Peldevio.ApplicationFramework.Interfaces.Constants;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels;
-using Peldevio.ApplicationFramework.Tools.Backlight;
-using Peldevio.ApplicationFramework.Tools.Network;
-using Peldevio.ApplicationFramework.Tools.RegionSettings;
 using Peldevio.ApplicationFramework.Tools.Run;
 using Peldevio.ApplicationFramework.Tools.Screen;
 using Tests.CoreParts;
@@ -88,18 +85,14 @@ namespace Tests.IdeTools
         }
 
         /// <summary>
-        /// The network, backlight, region and screen manager tools hand on the services whose actions
-        /// ActionConstants names (the IP settings action now declared on its contract), and the cleanup
-        /// service DatabaseToolIde hands on declares its action.
+        /// The screen manager tool hands on the service whose screen actions ActionConstants names, and
+        /// the cleanup service DatabaseToolIde hands on declares its action.
         /// </summary>
         [Fact]
         public void ToolsOfferTheActionsOfTheirServices()
         {
             var toolManager = Start.CreateToolManager(Start.WriteToolList(
                 Start.TestTool(typeof(ActionServiceDoubleTool)),
-                Start.RuntimeTool(typeof(NetworkToolIde)),
-                Start.RuntimeTool(typeof(BacklightDesignTool)),
-                Start.RuntimeTool(typeof(RegionDesignTool)),
                 Start.RuntimeTool(typeof(ScreenManagerIdeTool))));
             toolManager.LoadTools();
             toolManager.Start();
@@ -110,7 +103,6 @@ namespace Tests.IdeTools
                 .Select(a => a.Name);
             Assert.Subset(new HashSet<string>(offered), new HashSet<string>
             {
-                ActionConstants.ShowIpSettingsResourceKey, ActionConstants.ShowBacklightSettingsActionResourceKey, "ShowRegionSelector",
                 ActionConstants.ShowStartScreenActionResourceKey, ActionConstants.ShowPreviousScreenActionResourceKey,
                 ActionConstants.ShowNextScreenActionResourceKey, ActionConstants.CleanupDatabaseActionResourceKey,
             });

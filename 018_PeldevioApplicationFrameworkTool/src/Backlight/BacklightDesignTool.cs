@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Text;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Common.Tools;
-using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.Backlight
 {
@@ -19,12 +18,11 @@ namespace Peldevio.ApplicationFramework.Tools.Backlight
 		}
 
 		/// <summary>
-		/// Offers the backlight settings action.
+		/// Only defers to the base; kept as the place for backlight-specific setup.
 		/// </summary>
 		protected override void Init()
 		{
 			base.Init();
-			GetService<IActionService>().AddActionTypeFromTool(typeof(IBacklightService));
 		}
 
 		protected override void RegisterFeatureAccess()

@@ -18,7 +18,6 @@ namespace Peldevio.ApplicationFramework.Tools.Network
         protected override void Init()
         {
             base.Init();
-            GetService<IActionService>().AddActionTypeFromTool(typeof(INetworkService));
         }
 
         protected override void RegisterServices()

@@ -1,6 +1,5 @@
 using Peldevio.ApplicationFramework.Common.Tools;
 using Core.Api.DI;
-using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.Tools.RegionSettings
 {
@@ -22,9 +21,8 @@ namespace Peldevio.ApplicationFramework.Tools.RegionSettings
         /// <inheritdoc />
         protected override void Init()
         {
-            // Offers the region selector action.
+            // Adds no setup of its own; initialization is left entirely to the base tool.
             base.Init();
-            GetService<IActionService>().AddActionTypeFromTool(typeof(IRegionSettingsService));
         }
     }
 }
