@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.HardCoded
 			// done, so a busy dispatcher delays them beyond the interval.
 			mIdleTimer = new DispatcherTimer(DispatcherPriority.ApplicationIdle);
 			// Requires the window service to have a main window; Initialize throws if it is null.
-			ServiceContainerCF.GetService<Peldevio.ApplicationFramework.Interfaces.IWindowService>().MainWindow.Activated += MainWindow_Activated;
+			ServiceContainerCF.GetService<Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService>().MainWindow.Activated += MainWindow_Activated;
 			mIdleTimer.Tick += IdleTimer_Tick;
 			mIdleTimer.Interval = TimeSpan.FromSeconds(5.0);
 			mIdleTimer.Start();

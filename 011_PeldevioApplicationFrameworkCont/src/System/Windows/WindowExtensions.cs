@@ -276,7 +276,7 @@ namespace System.Windows
         {
             get
             {
-                var windowService = ServiceContainerCF.GetServiceSafe<Peldevio.ApplicationFramework.Interfaces.IWindowService>();
+                var windowService = ServiceContainerCF.GetServiceSafe<Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService>();
 
                 return windowService?.MainWindow;
             }
