@@ -4,6 +4,7 @@ using System;
 using Core.Api.DI;
 
 using Peldevio.ApplicationFramework.Common.Tools;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Toolbox;
 
 /// <summary>
