@@ -28,6 +28,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 			// here, so the factory reaches them only when it first uses them, not while this tool
 			// registers its services.
 			RegisterService<IServerBrowserFactory>(new ServerBrowserFactory(GetServiceLazy<ITagImportService>(), GetServiceLazy<IMessageBoxServiceIde>()));
+			RegisterService<IOpcUaBrowseNameResolver>(new OpcUaBrowseNameResolver());
 		}
 
 		#endregion

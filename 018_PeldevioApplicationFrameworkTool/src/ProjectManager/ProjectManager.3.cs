@@ -61,6 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             this.RegisterService<INameService>(this.nameService);
             this.RegisterService<ILoadOnDemandService>(new LoadOnDemandService());
             this.RegisterService<INameCreationService>(this.nameCreationService);
+            this.RegisterService<INameCreationServiceCF>(this.nameCreationService);
             this.RegisterService<IProjectManager>(this);
             this.RegisterService<IMessageRecorderService>(new MessageRecorderService(new MessageRecorderViewFactory()));
             // Registers the same rpr object a second time under the

@@ -96,6 +96,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
             // Lets other components such as ScreenGroups obtain this tool as
             // IScreenGroupServiceIde through the service container.
             RegisterService(typeof(IScreenGroupServiceIde));
+            RegisterService<IScreenCacheSetupService>(new global::Peldevio.ApplicationFramework.Tools.Screen.ScreenCacheSetup.ScreenCacheSetupService());
         }
         #endregion
 
