@@ -47,6 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 		{
 			base.RegisterServices();
             RegisterService(typeof(IDesignerHostingService));
+            RegisterService<IDesignerPersistenceService>(new DesignerPersistenceService());
 		}
 
 		/// <summary>

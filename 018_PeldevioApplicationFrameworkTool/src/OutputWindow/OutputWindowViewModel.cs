@@ -7,8 +7,9 @@ namespace Peldevio.ApplicationFramework.Tools.OutputWindow
     using System.Runtime.CompilerServices;
     using System.Windows.Input;
     using Peldevio.ApplicationFramework.Common.Commands;
+    using Peldevio.ApplicationFramework.Interfaces;
 
-    public class OutputWindowViewModel : INotifyPropertyChanged
+    public class OutputWindowViewModel : INotifyPropertyChanged, IOutputWindowService
     {
         private string outputText;
 
@@ -103,5 +104,24 @@ namespace Peldevio.ApplicationFramework.Tools.OutputWindow
             eventHandler(this, new PropertyChangedEventArgs(propertyName));
         }
         #endregion
+
+        /// <summary>
+        /// One message is printed as a line of its own, several as one entry.
+        /// </summary>
+        public void Print(params string[] message)
+        {
+            if (message != null && message.Length == 1)
+            {
+                PrintString(message[0]);
+                return;
+            }
+
+            PrintStringCollection(message);
+        }
+
+        public void Clear()
+        {
+            ClearOutputWindow();
+        }
     }
 }
