@@ -1,6 +1,8 @@
 using Core.Api.DI;
 using Peldevio.ApplicationFramework.Common.Tools;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private;
+using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Converters.Helpers;
+using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters.RecipeArrays;
 
 namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager
 {
@@ -20,6 +22,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             RegisterServiceLazy<IConversionHelperService>(() => new ConversionHelperService());
             RegisterServiceLazy<IOpenFileDialogService>(() => new OpenFileDialogService());
             RegisterServiceLazy<INameCreationHelperService>(() => new NameCreationHelperService());
+            RegisterServiceLazy<IGlobalDataItemScriptHelper>(() => new GlobalDataItemScriptHelper());
+            RegisterServiceLazy<IRecipeArrayConverterHelper>(() => new GeneralImportRecipeArrayConverterHelper());
         }
     }
 }
