@@ -32,11 +32,12 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
 		protected override void RegisterServices()
 		{
 			base.RegisterServices();
-			// One instance backs both controller manager interfaces, so callers of either share
+			// One instance backs all three controller manager interfaces, so callers of any share
 			// the same state.
-			var service = new ControllerManager();
+			var service = new ControllerManagerOpcDa();
 			RegisterService<IControllerManagerServiceCF>(service);
 			RegisterService<IControllerManagerService>(service);
+			RegisterService<IControllerManagerServiceOpcDa>(service);
 			RegisterService<IUpdateDriverService>(new UpdateDriverService());
 			m_controllerManagerService = service;
 		}

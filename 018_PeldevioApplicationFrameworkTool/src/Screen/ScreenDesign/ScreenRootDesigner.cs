@@ -86,6 +86,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// something first asks for IScreenDesignerView.
 			DesignerHost.AddService(typeof(IScreenDesignerView), CreateScreenDesignerView);
 			DesignerHost.AddService(typeof(IAppearanceAdapterService), new global::Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance.AppearanceAdapterService());
+			DesignerHost.AddService(typeof(IScreenRootDesigner), this);
 			SubscribeToEvent();
 		}
 
@@ -791,6 +792,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 				}
 				
 				this.UnsubscribeToEvent();
+				this.DesignerHost.RemoveService(typeof(IScreenRootDesigner));
 				
 				if (this.eventSubscription != null)
 					this.eventSubscription.Dispose();
