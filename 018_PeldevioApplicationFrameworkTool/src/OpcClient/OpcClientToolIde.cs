@@ -84,6 +84,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			var tagService = new TagChangedNotificationService();
 			RegisterService<ITagChangedNotificationServiceCF>(tagService);
 
+			// The project manager asks the project's tags for their loaded types and the minimum
+			// tag file once a project has loaded.
+			RegisterService<IEngineeringProjectTagManagerService>(new EngineeringProjectTagManagerService());
+
 			// The poll group service is only created on first request.
 			RegisterServiceLazy<IPollGroupServiceIde>(() => new PollGroupServiceIde());
 
