@@ -30,6 +30,7 @@ namespace Tests.IdeControls
             var service = ServiceContainerCF.GetService<IOutputWindowService>();
             service.Print("Preparing build");
             service.Print(" ");
+            service.Print();
             service.Print("a", "b");
 
             Assert.Equal(new[] { "Preparing build", "a" + System.Environment.NewLine + "b" }, output.Output);

@@ -106,11 +106,17 @@ namespace Peldevio.ApplicationFramework.Tools.OutputWindow
         #endregion
 
         /// <summary>
-        /// One message is printed as a line of its own, several as one entry.
+        /// One message is printed as a line of its own, several as one entry; no message prints
+        /// nothing (a caller printing one line per skipped item may have none).
         /// </summary>
         public void Print(params string[] message)
         {
-            if (message != null && message.Length == 1)
+            if (message == null || message.Length == 0)
+            {
+                return;
+            }
+
+            if (message.Length == 1)
             {
                 PrintString(message[0]);
                 return;
