@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Peldevio.ApplicationFramework.Interfaces.Constants;
-using Peldevio.ApplicationFramework.Interfaces.Features;
 
 namespace Peldevio.ApplicationFramework.Interfaces
 {
@@ -13,8 +11,6 @@ namespace Peldevio.ApplicationFramework.Interfaces
         /// <summary>
         /// The IP settings dialog of older panels.
         /// </summary>
-        [Action(Name = ActionConstants.ShowIpSettingsResourceKey, ActionName = ActionConstants.ShowIpSettingsActionName,
-            FeatureType = typeof(IIpSettingsActionFeature), ReferenceType = ReferenceType.Service)]
         [Obsolete]
         void LegacyShowIpSettings();
 
