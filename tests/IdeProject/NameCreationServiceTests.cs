@@ -37,6 +37,23 @@ namespace Tests.IdeProject
             }
         }
 
+        // A too long or reserved name is refused with the check's message formatted from the IDE texts.
+        [Fact]
+        public void ATooLongOrReservedNameIsRefusedWithItsMessage()
+        {
+            var constraints = new Constraints();
+            constraints.ReservedSystemNames.Add("tags");
+            INameCreationService service = new NameCreationService(constraints);
+
+            string errorMessage = null;
+            Assert.False(service.IsValidFileName(new string('a', 210), ref errorMessage));
+            Assert.Contains("62", errorMessage);
+
+            errorMessage = null;
+            Assert.False(service.IsValidName("Tags", ref errorMessage));
+            Assert.Contains("Tags", errorMessage);
+        }
+
         private sealed class Valve : Component
         {
         }
