@@ -43,14 +43,11 @@ namespace Tests.Controls
             Register(typeof(IDrawingServiceCF), drawing.Service);
             Register(typeof(IPlatformFactoryService), new PlatformFactory());
             Register(typeof(INativeAPI), new NativeAPIWinForms());
-            try
-            {
-                PeldevioApplication.Initialize();
-            }
-            catch (InvalidOperationException)
-            {
-                // Initialized by an earlier test: the application's thread helper stays for the process.
-            }
+            // The keyboard helper is the first the process made (the desktop's, after a start through the platform factory), which reads the startup path.
+            Register(typeof(Core.Api.Application.ICoreApplication), new Tests.CoreParts.TestApplication());
+            // The application's thread helper may be an earlier test's, of a thread that has ended: this test's thread is the UI thread.
+            typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            PeldevioApplication.Initialize();
             // The proxy factory keeps the proxy of a name, and with it the tag it found first.
             DataItemProxyFactory.Instance.Clear();
             foreach (string name in new[] { "Tags.R0", "Tags.D0", "Tags.D1", "Tags.A0" })
@@ -76,6 +73,7 @@ namespace Tests.Controls
             ServiceContainerCF.Instance.RemoveService(typeof(IDrawingServiceCF));
             ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
             ServiceContainerCF.Instance.RemoveService(typeof(INativeAPI));
+            ServiceContainerCF.Instance.RemoveService(typeof(Core.Api.Application.ICoreApplication));
         }
 
         [Fact]

@@ -68,14 +68,9 @@ namespace Tests.Controls
                 new XElement("TrendViewer", new XAttribute("Name", "Background.Trend1"), new XAttribute("Time", "PT4M"), new XAttribute("HistoryInterval", "300"),
                     new XElement("DataSources", new XElement("DataSource", new XAttribute("Name", "Tags.A0")))))));
             Register(typeof(ITrendDataServiceCF), trendData);
-            try
-            {
-                PeldevioApplication.Initialize();
-            }
-            catch (InvalidOperationException)
-            {
-                // Initialized by an earlier test.
-            }
+            // The application's thread helper may be an earlier test's, of a thread that has ended: this test's thread is the UI thread.
+            typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            PeldevioApplication.Initialize();
         }
 
         public void Dispose()

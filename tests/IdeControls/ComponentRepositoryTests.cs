@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.ComponentLibrary.Model;
 using Peldevio.ApplicationFramework.Interfaces;
 using Tests.CoreParts;
@@ -25,6 +27,8 @@ namespace Tests.IdeControls
         {
             Directory.CreateDirectory(sourceFolder);
             ServiceContainerCF.Instance.Clear();
+            // The IDE's paths keep the brand service they asked for first (in the process): this test's is the one they ask for.
+            typeof(PeldevioApplicationDT).GetField("m_BrandService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ServiceContainerCF.Instance.AddService(typeof(IFileSettingsServiceIde),
                 new ServiceDouble<IFileSettingsServiceIde>().On("get_CommonApplicationDataFolder", args => documents).Service);
             // The import settings (which hold the public documents path) look at the command line and

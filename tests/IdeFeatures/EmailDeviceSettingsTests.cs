@@ -40,6 +40,7 @@ namespace Tests.IdeFeatures
         public void RuntimeLoadsTheEmailDeviceTheIdeSaved()
         {
             Directory.CreateDirectory(folder);
+            ServiceContainerCF.Instance.Clear();
             ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Host { StartupPath = folder });
             var designed = new EmailDevice { SMTPServer = "localhost", Port = 2525, FromEmailAddress = "panel@localhost", FromName = "Line 4" };
 

@@ -17,6 +17,9 @@ namespace Tests.IdeScreen
     /// </summary>
     public sealed class DatabaseActionParameterNamesTests
     {
+        // By name: once a test has loaded every type of the IDE (the editors' base failing under Mono), Mono refuses them all.
+        private const string EditorNamespace = "Peldevio.ApplicationFramework.Tools.Action.ActionEditors.";
+
         [Fact]
         public void RecipeActionParameters_AreTheNamesTheEditorWrites()
         {
@@ -27,8 +30,8 @@ namespace Tests.IdeScreen
                 {
                     var action = method.GetCustomAttribute<ActionAttribute>();
                     return action != null
-                        && (action.EditorTypeName.StartsWith(typeof(RecipeExportActionEditor).FullName + ",")
-                            || action.EditorTypeName.StartsWith(typeof(RecipeImportActionEditor).FullName + ","));
+                        && (action.EditorTypeName.StartsWith(EditorNamespace + nameof(RecipeExportActionEditor) + ",")
+                            || action.EditorTypeName.StartsWith(EditorNamespace + nameof(RecipeImportActionEditor) + ","));
                 })
                 .ToList();
 

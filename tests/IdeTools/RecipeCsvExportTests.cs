@@ -38,6 +38,7 @@ namespace Tests.IdeTools
         public void TheRuntimeImportReadsTheRecipeTheIdeExported()
         {
             Directory.CreateDirectory(folder);
+            ServiceContainerCF.Instance.Clear();
             // Recipe items look up their tags here; these items are bound to none.
             ServiceContainerCF.Instance.AddService(typeof(IGlobalReferenceService), new GlobalReferenceTool());
             var recipe = new Recipe();

@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Registration;
 using Tests.CoreParts;
@@ -25,6 +27,8 @@ namespace Tests.IdeTools
         public void WithoutKeyOrLicenceServerTheProductStaysUnregistered()
         {
             ServiceContainerCF.Instance.Clear();
+            // The IDE's paths keep the brand service they asked for first (in the process): this test's is the one they ask for.
+            typeof(PeldevioApplicationDT).GetField("m_BrandService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ServiceContainerCF.Instance.AddService(typeof(IBrandServiceIde), new ServiceDouble<IBrandServiceIde>()
                 .On("get_RegistrationCodeSeed", a => "seed").On("get_ProductFeatureId", a => 7).Service);
             IRegistrationService service = new RegistrationService();

@@ -41,6 +41,7 @@ namespace Tests.IdeTools
         public void RuntimeReadsTheSettingsTheIdeBuildWrites()
         {
             Directory.CreateDirectory(folder);
+            ServiceContainerCF.Instance.Clear();
             ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Host { StartupPath = folder });
 
             var files = ((IAdditionalStorage)new TimerResolutionToolIde(null)).GetBuildFiles(folder, "Project", TargetPlatform.Windows);
