@@ -80,9 +80,6 @@ namespace Tests.Reporting
         /// </summary>
         internal static void StartRuntime(int port, Type serviceType, object service, out IToolManager toolManager)
         {
-            Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
-            File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
-                "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
             toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
@@ -96,6 +93,10 @@ namespace Tests.Reporting
             ServiceContainerCF.Instance.AddService(typeof(IBrandService), new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);
             ServiceContainerCF.Instance.AddService(serviceType, service);
             new Tools1.Generated.Globals(toolManager);
+            // The settings folder is the running project's (an earlier test's program may have left its own Globals).
+            Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
+            File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
+                "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
             var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
             setup.LoadConfig("Peldevio.ApplicationFramework.Generated", new[] { "Modbus_TCP", "Tags" });
             setup.Start();
