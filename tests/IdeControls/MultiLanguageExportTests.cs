@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Tests.IdeControls
 {
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class MultiLanguageExportTests
     {
         [Fact]

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.IdeControls
 {
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class UndoServiceTests
     {
         sealed class BoxUndoUnit : UndoUnit

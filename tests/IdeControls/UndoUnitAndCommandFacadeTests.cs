@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.IdeControls
 {
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class UndoUnitAndCommandFacadeTests
     {
         /// <summary>A unit that keeps one value of a shared box, as the element units keep property values.</summary>

@@ -16,6 +16,7 @@ using FunctionKeyItem = Peldevio.ApplicationFramework.Controls.FunctionKey.Funct
 
 namespace Tests.IdeExt
 {
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class FunctionKeyCodeGenerationTests
     {
         [Fact]

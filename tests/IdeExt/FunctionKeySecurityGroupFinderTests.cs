@@ -12,6 +12,7 @@ using FunctionKeyItem = Peldevio.ApplicationFramework.Controls.FunctionKey.Funct
 
 namespace Tests.IdeExt
 {
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class FunctionKeySecurityGroupFinderTests
     {
         [Fact]

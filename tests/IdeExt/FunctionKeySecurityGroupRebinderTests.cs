@@ -10,6 +10,7 @@ using FunctionKeyItem = Peldevio.ApplicationFramework.Controls.FunctionKey.Funct
 
 namespace Tests.IdeExt
 {
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class FunctionKeySecurityGroupRebinderTests
     {
         [Fact]

@@ -17,6 +17,7 @@ namespace Tests.IdeExt
     /// Groups numbered by the IDE's security designer helper and a user in one of them, saved to the security file
     /// and read back by the runtime's security serializer.
     /// </summary>
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class SecurityFileRoundTripTests
     {
         [Fact]

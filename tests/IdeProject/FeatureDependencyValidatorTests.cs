@@ -13,6 +13,7 @@ namespace Tests.IdeProject
     // Opening a project checks the features it depends on: an essential feature must be installed
     // and activated, unless it is one of the deprecated features (matched by hash, in any case);
     // features that are not essential are never asked for.
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class FeatureDependencyValidatorTests : IDisposable
     {
         public FeatureDependencyValidatorTests()

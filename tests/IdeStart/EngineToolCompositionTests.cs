@@ -28,6 +28,7 @@ namespace Tests.IdeStart
     /// ones, the importing-constructor tools find the exports they import, and the tool manager
     /// orders the composed tools by DependentUpon (ToolDependencySorter).
     /// </summary>
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class EngineToolCompositionTests
     {
         private static readonly Assembly Ide = typeof(TargetServiceIde).Assembly;

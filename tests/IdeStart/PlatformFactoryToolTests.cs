@@ -21,6 +21,7 @@ namespace Tests.IdeStart
     /// The IDE's platform factory service is 036's PlatformFactoryTool: it reads its candidates from the
     /// composition's [PlatformFactory] exports (not from PlatformFactory.xml) and prefers the design-time one.
     /// </summary>
+    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class PlatformFactoryToolTests
     {
         public interface IClock
