@@ -1,10 +1,12 @@
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 
 namespace Peldevio.ApplicationFramework.IdeStart
 {
     /// <summary>
     /// The IDE's own user-interface start: the main window is shown; the welcome screen tool calls
-    /// StartUi once the tools run, and the main window is already up by then.
+    /// StartUi once the tools run (its caller names this service the welcome screen's provider), and
+    /// StartUi shows the welcome screen, which nothing else shows when the IDE starts.
     /// </summary>
     public sealed class UiBootstrapperService : IUiBootstrapperService
     {
@@ -12,6 +14,7 @@ namespace Peldevio.ApplicationFramework.IdeStart
 
         public void StartUi()
         {
+            ServiceContainerCF.GetService<IWelcomeScreenService>().ShowWelcomeScreen();
         }
     }
 }
