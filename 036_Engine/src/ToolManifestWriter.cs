@@ -54,10 +54,9 @@ internal class ToolManifestWriter
     private static void WriteTool(XmlWriter writer, Type toolType)
     {
         writer.WriteStartElement("Tool");
-        // The ObjectTypeName element holds the module file name and the FileName element holds the
-        // type name. Readers of this file depend on this pairing, not on the element names.
-        writer.WriteElementString("ObjectTypeName", toolType.Assembly.ManifestModule.Name);
-        writer.WriteElementString("FileName", toolType.FullName);
+        // FileName holds the module file name and ObjectTypeName the type name, as the runtime's tool reader reads them.
+        writer.WriteElementString(FileNameElement, toolType.Assembly.ManifestModule.Name);
+        writer.WriteElementString(ObjectTypeNameElement, toolType.FullName);
         writer.WriteEndElement();
     }
 
