@@ -20,6 +20,7 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Generated;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.ProjectInformation;
 using Tests.CoreParts;
 using Tests.Tags;
 using Xunit;
@@ -117,6 +118,13 @@ namespace Tests.Startup
                 tools.Save(toolList);
                 ServiceContainerCF.Instance.Clear();
                 IToolManager toolManager = new ApplicationEngineCe().CreateToolManager(true, application, toolList);
+                // The start shows the test mode notification, which hides itself 15 s later through the UI thread helper
+                // of that time: in this process a later test's, whose thread cannot hide this thread's notifier window
+                // (Mono's Windows Forms then waits for ever). The program's end hides it here, on its own UI thread.
+                NotificationLogic testModeNotification = null;
+                toolManager.ToolInitialized += (tool, e) => testModeNotification = tool is ProjectInformationToolCF
+                    ? (NotificationLogic)typeof(ProjectInformationToolCF).GetField("_notificationLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tool)
+                    : testModeNotification;
                 Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
                 File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
                     "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
@@ -142,6 +150,12 @@ namespace Tests.Startup
                 }
                 finally
                 {
+                    if (testModeNotification != null)
+                    {
+                        ((System.Threading.Timer)typeof(NotificationLogic).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(testModeNotification))?.Dispose();
+                        testModeNotification.HideNotification();
+                    }
+
                     // GlobalsBase.Go's end
                     toolManager.StopStoppable();
                     rootComponents.Stop();
