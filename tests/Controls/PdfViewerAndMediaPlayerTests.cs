@@ -23,7 +23,8 @@ namespace Tests.Controls
         [Fact]
         public void ThePdfViewerOpensWithThePlatformsViewer()
         {
-            // The platform factory gives the simulation viewer here, as PlatformFactory.xml names it.
+            // The platform factory gives the simulation viewer here, as PlatformFactory.xml names it (in place of another test's).
+            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
             ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().On("Create", args => new PdfViewerSim()).Service);
             try
             {
