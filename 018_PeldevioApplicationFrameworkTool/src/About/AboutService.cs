@@ -1,7 +1,7 @@
-using System.ComponentModel;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.WindowManager;
 
 namespace Peldevio.ApplicationFramework.Tools.About
 {
@@ -16,16 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.About
         public void ShowAboutBox()
         {
             var viewModel = new AboutViewModel();
-            var aboutWindow = new AboutWindow { DataContext = viewModel };
-            PropertyChangedEventHandler onClosed = (sender, e) =>
-            {
-                if (e.PropertyName == nameof(AboutViewModel.IsClosed) && viewModel.IsClosed)
-                    aboutWindow.Close();
-            };
-            ((INotifyPropertyChanged)viewModel).PropertyChanged += onClosed;
-            windowServiceIde.Value.SetOwner(aboutWindow);
-            aboutWindow.ShowDialog();
-            ((INotifyPropertyChanged)viewModel).PropertyChanged -= onClosed;
+            ClosingViewModelDialog.Show(windowServiceIde.Value, new AboutWindow { DataContext = viewModel }, viewModel, () => viewModel.IsClosed);
         }
     }
 }

@@ -1,4 +1,4 @@
-using System.ComponentModel;
+using Peldevio.ApplicationFramework.Tools.WindowManager;
 
 namespace Peldevio.ApplicationFramework.Tools.VersionInfoBox
 {
@@ -14,16 +14,7 @@ namespace Peldevio.ApplicationFramework.Tools.VersionInfoBox
                 return;
 
             var viewModel = new VersionInfoViewModel();
-            var versionInfoBox = new VersionInfoBox { DataContext = viewModel };
-            PropertyChangedEventHandler onClosed = (sender, e) =>
-            {
-                if (e.PropertyName == nameof(VersionInfoViewModel.IsClosed) && viewModel.IsClosed)
-                    versionInfoBox.Close();
-            };
-            ((INotifyPropertyChanged)viewModel).PropertyChanged += onClosed;
-            windowServiceIde.Value.SetOwner(versionInfoBox);
-            versionInfoBox.ShowDialog();
-            ((INotifyPropertyChanged)viewModel).PropertyChanged -= onClosed;
+            ClosingViewModelDialog.Show(windowServiceIde.Value, new VersionInfoBox { DataContext = viewModel }, viewModel, () => viewModel.IsClosed);
         }
     }
 }
