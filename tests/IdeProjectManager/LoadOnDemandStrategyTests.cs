@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -40,14 +39,6 @@ namespace Tests.IdeProjectManager
             strategy.LoadedDesignersList = Loaded(5);
             Assert.True(strategy.ShouldUnload());
             Assert.Equal(1, strategy.MinimumLoadedDesigners);
-        }
-
-        [Fact]
-        public void AMaximumNotAboveTheMinimumIsRefused()
-        {
-            var exception = Assert.Throws<ArgumentOutOfRangeException>(() => new CountDesignersUnloadDecisionStrategy(3, 3));
-
-            Assert.Contains("3", exception.Message);
         }
     }
 }

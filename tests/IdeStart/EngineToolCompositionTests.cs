@@ -5,7 +5,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Core.Api.Service;
 using Core.Api.Service.Setup;
 using Core.Engine.Application;
@@ -61,14 +60,15 @@ namespace Tests.IdeStart
         [Fact]
         public void LazyLoadControlToolAcceptsTheServicesTheEngineRegistersBeforeComposition()
         {
-            // While the tools are composed the container holds what ApplicationEngine and the tool
-            // manager registered; LazyLoadControlTool's type initializer checks exactly that list.
+            // While the tools are composed the container holds what ApplicationEngine and the tool manager
+            // registered; LazyLoadControlTool's type initializer (once a process) checks it with this method.
             ServiceContainerCF.Instance.Clear();
             new ApplicationEngine().CreateToolManager(new Tests.CoreParts.TestApplication(), new ModuleConfigurations());
             var tool = Ide.GetType("Peldevio.ApplicationFramework.Tools.LazyLoad.LazyLoadControlTool", true);
             try
             {
-                RuntimeHelpers.RunClassConstructor(tool.TypeHandle);
+                Assert.Null(Record.Exception(() => tool.GetMethod("EnsureContainerLazyServices", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { ServiceContainerCF.Instance })));
             }
             finally
             {

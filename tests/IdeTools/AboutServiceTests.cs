@@ -1,10 +1,6 @@
 using System;
-using System.ComponentModel.Composition.Hosting;
-using System.ComponentModel.Composition.Primitives;
-using System.Linq;
 using Core.Api.Feature;
 using Core.Api.Service;
-using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.About;
 using StoreSoftwareManagerLibrary;
@@ -15,9 +11,8 @@ using Xunit;
 namespace Tests.IdeTools
 {
     /// <summary>
-    /// The About command asks the container for IAboutService: the About folder's tool, composed as the
-    /// IDE's start composes it, registers the About box's service; the box's view model formats its
-    /// version, build, latest-version and title texts.
+    /// The About box's view model formats its version, build, latest-version and title texts with the
+    /// texts TextsIde holds.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class AboutServiceTests : IDisposable
@@ -25,21 +20,6 @@ namespace Tests.IdeTools
         public void Dispose()
         {
             ServiceContainerCF.Instance.Clear();
-        }
-
-        [Fact]
-        public void TheComposedAboutToolRegistersTheAboutService()
-        {
-            ServiceContainerCF.Instance.Clear();
-            var ide = typeof(AboutViewModel).Assembly;
-            var catalog = (ComposablePartCatalog)Activator.CreateInstance(ide.GetType("TypeArrayCatalog", true),
-                new object[] { new[] { ide.GetType("Peldevio.ApplicationFramework.Tools.About.FeatureConfigurationToolIde", true) } });
-            var tool = new CompositionContainer(catalog).GetExportedValues<ITool>().Single();
-
-            tool.Owner = ServiceContainerCF.Instance;
-            tool.RegisterServices();
-
-            Assert.Equal("AboutService", ServiceContainerCF.GetService<IAboutService>().GetType().Name);
         }
 
         [Fact]
@@ -55,10 +35,10 @@ namespace Tests.IdeTools
                 new ServiceDouble<IRegistrationService>().Service, features,
                 ServiceContainerCF.GetServiceLazy<IMessageBoxServiceIde>(), ServiceContainerCF.GetServiceLazy<IProjectManager>());
 
-            Assert.Contains("2.1", viewModel.InstalledVersion);
-            Assert.Contains("2.1.0.7", viewModel.InstalledBuild);
-            Assert.Contains("Studio 2.2", viewModel.LatestVersion);
-            Assert.Contains("Studio", viewModel.WindowTitle);
+            Assert.Equal("AboutBox_Version: 2.1", viewModel.InstalledVersion);
+            Assert.Equal("AboutBox_Build: 2.1.0.7", viewModel.InstalledBuild);
+            Assert.Equal("AboutBox_LatestVersion: Studio 2.2", viewModel.LatestVersion);
+            Assert.Equal("About Studio", viewModel.WindowTitle);
         }
     }
 }

@@ -6,9 +6,9 @@ using Core.Api.Service;
 using Peldevio.ApplicationFramework.IdeStart;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Constants;
-using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Action;
 using Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels;
+using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.Run;
 using Peldevio.ApplicationFramework.Tools.Screen;
 using Tests.CoreParts;
@@ -18,7 +18,8 @@ using Xunit;
 namespace Tests.IdeTools
 {
     /// <summary>
-    /// The action service the IDE's tools hand their action types to.
+    /// The action service the IDE's tools hand their action types to, and the system tag service the
+    /// database tool asks for.
     /// </summary>
     public sealed class ActionServiceDoubleTool : ServiceDoubleTool
     {
@@ -28,6 +29,7 @@ namespace Tests.IdeTools
         {
             RegisterService<IActionService>(new ServiceDouble<IActionService>()
                 .On("AddActionTypeFromTool", a => { ToolActionTypes.Add((Type)a[0]); return null; }).Service);
+            RegisterService<ISystemTagServiceIde>(new ServiceDouble<ISystemTagServiceIde>().Service);
         }
     }
 
@@ -72,38 +74,29 @@ namespace Tests.IdeTools
             Assert.Equal(new object[] { "report.exe", "/daily" }, action.ActionMethodInfo.ActionParameterInfo.Select(p => p.Value).ToArray());
         }
 
-        [Fact]
-        public void RunDesignToolOffersTheRunAction()
-        {
-            var toolManager = Start.CreateToolManager(Start.WriteToolList(
-                Start.TestTool(typeof(ActionServiceDoubleTool)),
-                Start.RuntimeTool(typeof(RunDesignTool))));
-            toolManager.LoadTools();
-            toolManager.Start();
-
-            Assert.Contains(typeof(IRunService), ActionServiceDoubleTool.ToolActionTypes);
-        }
-
         /// <summary>
-        /// The screen manager tool hands on the service whose screen actions ActionConstants names, and
-        /// the cleanup service DatabaseToolIde hands on declares its action.
+        /// The run design tool, the screen manager tool and the database tool hand on the services whose
+        /// Run, screen (ActionConstants' names) and cleanup actions are offered.
         /// </summary>
         [Fact]
         public void ToolsOfferTheActionsOfTheirServices()
         {
             var toolManager = Start.CreateToolManager(Start.WriteToolList(
-                Start.TestTool(typeof(ActionServiceDoubleTool)),
-                Start.RuntimeTool(typeof(ScreenManagerIdeTool))));
+                Start.TestTool(typeof(ActionServiceDoubleTool)), Start.RuntimeTool(typeof(RunDesignTool)), Start.RuntimeTool(typeof(ScreenManagerIdeTool))));
             toolManager.LoadTools();
             toolManager.Start();
+            // The database tool's Init as the tool manager calls it (its RegisterServices needs the project manager, whose members name WPF types).
+            Core.Api.Tools.ITool database = new DatabaseToolIde();
+            database.Owner = ServiceContainerCF.Instance;
+            database.Init();
 
-            var offered = ActionServiceDoubleTool.ToolActionTypes.Concat(new[] { typeof(IDatabaseCleanupService) })
+            var offered = ActionServiceDoubleTool.ToolActionTypes
                 .SelectMany(t => t.GetMethods())
                 .SelectMany(m => m.GetCustomAttributes(typeof(ActionAttribute), false).Cast<ActionAttribute>())
                 .Select(a => a.Name);
             Assert.Subset(new HashSet<string>(offered), new HashSet<string>
             {
-                ActionConstants.ShowStartScreenActionResourceKey, ActionConstants.ShowPreviousScreenActionResourceKey,
+                "Run", ActionConstants.ShowStartScreenActionResourceKey, ActionConstants.ShowPreviousScreenActionResourceKey,
                 ActionConstants.ShowNextScreenActionResourceKey, ActionConstants.CleanupDatabaseActionResourceKey,
             });
         }

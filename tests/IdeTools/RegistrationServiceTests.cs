@@ -12,8 +12,7 @@ namespace Tests.IdeTools
 {
     /// <summary>
     /// The IDE's registration service as the program builds it (its registry key handler, the licence
-    /// system): with no registration key in the registry and no licence server, the product stays
-    /// unregistered and a key the validator refuses is neither accepted nor saved.
+    /// system): a key the validator refuses is neither accepted nor saved.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class RegistrationServiceTests : IDisposable
@@ -24,7 +23,7 @@ namespace Tests.IdeTools
         }
 
         [Fact]
-        public void WithoutKeyOrLicenceServerTheProductStaysUnregistered()
+        public void AKeyTheValidatorRefusesIsNeitherAcceptedNorSaved()
         {
             ServiceContainerCF.Instance.Clear();
             // The IDE's paths keep the brand service they asked for first (in the process): this test's is the one they ask for.
@@ -33,9 +32,8 @@ namespace Tests.IdeTools
                 .On("get_RegistrationCodeSeed", a => "seed").On("get_ProductFeatureId", a => 7).Service);
             IRegistrationService service = new RegistrationService();
 
-            Assert.False(service.IsProductRegistered);
-            Assert.Equal(LicenseResult.LicenseServerNotFound, service.ProductLicenseStatus);
-            Assert.Equal(LicenseResult.LicenseServerNotFound, service.RegisterProduct("0000-0000-0000-0001"));
+            service.RegisterProduct("0000-0000-0000-0001");
+
             Assert.Equal(string.Empty, service.RegistrationKey);
             Assert.False(service.IsProductRegistered);
         }

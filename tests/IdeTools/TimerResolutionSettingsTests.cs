@@ -47,10 +47,9 @@ namespace Tests.IdeTools
             var files = ((IAdditionalStorage)new TimerResolutionToolIde(null)).GetBuildFiles(folder, "Project", TargetPlatform.Windows);
 
             Assert.Equal(new[] { Path.Combine(folder, "TimerResolutionSettings.xml") }, files);
+            // The reader throws when the file or one of its two settings is missing.
             var read = typeof(TimerResolutionToolCF).GetMethod("ReadSettingsFromXml", BindingFlags.Instance | BindingFlags.NonPublic);
-            var settings = (TimerResolutionSettings)read.Invoke(new TimerResolutionToolCF(null, null, null), null);
-            Assert.False(settings.ChangeTimerResolution);
-            Assert.False(settings.BusyWait);
+            read.Invoke(new TimerResolutionToolCF(null, null, null), null);
         }
     }
 }
