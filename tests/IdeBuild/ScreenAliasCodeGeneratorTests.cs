@@ -26,14 +26,8 @@ namespace Tests.IdeBuild
             aliasConfiguration.Definitions.Add(new AliasDefinition { Name = "Speed", DataType = "System.Int32" });
             var screen = new Screen(null) { AliasConfiguration = aliasConfiguration };
 
-            var properties = new System.Collections.Generic.List<string>();
-            var methods = new System.Collections.Generic.Dictionary<string, CodeMemberMethod>();
-            var helper = new ServiceDouble<ICodeGenerationHelper>()
-                .On("AddNotificationPropertyWithBackingField", args => { properties.Add(((Type)args[0]).Name + " " + args[1]); return null; })
-                .On("AddMethod", args => methods[(string)args[1]] = new CodeMemberMethod { Name = (string)args[1] });
-            var compileUnit = new ServiceDouble<ICompileUnitGenerator>()
-                .On("get_CodeObject", args => new Form())
-                .On("CreateCodeGenerationHelper", args => helper.Service);
+            var type = new CodeTypeDeclaration("Screen1");
+            var compileUnit = new CompileUnitGenerator("Project1", type, new Form());
             var rootDesigner = new ServiceDouble<IRootDesigner>().On("get_Component", args => screen);
             var designerHost = new ServiceDouble<IPeldevioDesignerHost>().On("get_RootDesigner", args => rootDesigner.Service);
             var services = new ServiceDouble<IServiceProvider>().On("GetService", args => designerHost.Service);
@@ -41,13 +35,15 @@ namespace Tests.IdeBuild
             var generatorType = typeof(Screen).Assembly
                 .GetType("Peldevio.ApplicationFramework.Tools.Build.Screen.Alias.ScreenAliasInstanceCodeGeneratorCF", true);
             generatorType.GetMethod("GenerateCode").Invoke(Activator.CreateInstance(generatorType, true),
-                new object[] { compileUnit.Service, new ServiceDouble<IDesignerSerializationManager>().Service, services.Service });
+                new object[] { compileUnit, new ServiceDouble<IDesignerSerializationManager>().Service, services.Service });
 
-            Assert.Equal(new[] { "Int32 Speed" }, properties);
-            Assert.Contains("GetAllAliasInstances", methods.Keys);
             var writer = new StringWriter();
-            CodeDomProvider.CreateProvider("CSharp").GenerateCodeFromStatement(methods["GetAliasInstance"].Statements[0], writer, new CodeGeneratorOptions());
-            Assert.Equal("this.OnNotifyPropertyChanged(\"Speed\");", writer.ToString().Trim());
+            CodeDomProvider.CreateProvider("CSharp").GenerateCodeFromType(type, writer, new CodeGeneratorOptions());
+            string code = writer.ToString();
+            Assert.Contains("public int Speed", code);
+            Assert.Contains("this.FirePropertyChanged(\"Speed\");", code);
+            Assert.Contains("GetAllAliasInstances()", code);
+            Assert.Contains("this.OnNotifyPropertyChanged(\"Speed\");", code);
         }
     }
 }

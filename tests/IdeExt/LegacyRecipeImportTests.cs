@@ -12,6 +12,7 @@ using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.Common.Collections;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Design;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.Recipe;
 using Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters;
@@ -51,10 +52,7 @@ namespace Tests.IdeExt
         {
             ServiceContainerCF.Instance.Clear();
             ServiceContainerCF.Instance.AddService(typeof(IGlobalReferenceService), new GlobalReferenceTool());
-            var names = new ServiceDouble<INameCreationService>()
-                .On("IsValidCharacter", args => true)
-                .On("IsValidName", args => true)
-                .On("RemoveIllegalCharactersInName", args => args[0]).Service;
+            INameCreationService names = new NameCreationService();
             ServiceContainerCF.Instance.AddService(typeof(INameCreationService), names);
             var pollGroups = new BindingList<IPollGroup>();
             for (int i = 1; i <= 5; i++)

@@ -1,11 +1,13 @@
+using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Common.Serialization;
+using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Security;
+using Peldevio.ApplicationFramework.Tools.Encryption;
 using Peldevio.ApplicationFramework.Tools.Security;
 using Peldevio.ApplicationFramework.Tools.Services;
 using Tests.Extensions;
@@ -15,7 +17,7 @@ namespace Tests.IdeExt
 {
     /// <summary>
     /// Groups numbered by the IDE's security designer helper and a user in one of them, saved to the security file
-    /// and read back by the runtime's security serializer.
+    /// and read back by the runtime's security serializer (its domain login obfuscated on the way).
     /// </summary>
     [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
     public class SecurityFileRoundTripTests
@@ -24,6 +26,8 @@ namespace Tests.IdeExt
         public void GroupsAndUsersDesignedInTheIdeAreReadBackByTheRuntime()
         {
             ServiceContainerCF.Instance.Clear();
+            string file = Path.GetTempFileName();
+            var domainLogin = new DomainLoginConfiguration();
             try
             {
                 IPasswordHashingService hashing = new PasswordHashingService(new PasswordHasherCF(), "project salt");
@@ -39,26 +43,24 @@ namespace Tests.IdeExt
                 manager.Groups.Add(new SecurityGroup("Engineers", helper.GetNextSecurityGroupsEnum()));
                 manager.Users.Add(new SecurityUser("engineer1", hashing.HashPassword("s3cret")) { Groups = (SecurityGroups)2 });
 
-                XDocument file = null;
-                var xml = new ServiceDouble<IRunTimeXmlSerializationWrapper>()
-                    .On("Serialize", args => { file = (XDocument)args[0]; return null; })
-                    .On("Deserialize", _ => file)
-                    .Service;
-                var factory = new ServiceDouble<IRunTimeXmlSerializerFactory>().On("GetSerializer", _ => xml).Service;
-                var encryption = new ServiceDouble<IEncryptionService>()
-                    .On("Obfuscate", args => args[0])
-                    .On("Deobfuscate", args => args[0])
-                    .Service;
-                var serializer = new SecuritySerializer(factory, new LazyWrapper<IEncryptionService>(() => encryption));
-                serializer.Save("Security.xml", manager.Users, manager.Groups, new DomainLoginConfiguration());
+                var strategies = new EncryptionStrategyFactory();
+                strategies.RegisterEncryptionStrategy<IXmlEncryptionStrategyRuntime>(new XmlNonEncryptionStrategyRuntime());
+                var serializer = new SecuritySerializer(new RunTimeXmlSerializerFactoryCF(strategies),
+                    new LazyWrapper<IEncryptionService>(() => new AesEncryptionService()));
+                var designedLogin = new DomainLoginConfiguration();
+                designedLogin.ActiveDirectoryConfiguration.Domain = "plant.local";
+                serializer.Save(file, manager.Users, manager.Groups, designedLogin);
 
-                var loaded = serializer.Load("Security.xml", new DomainLoginConfiguration(), null);
+                var loaded = serializer.Load(file, domainLogin, null);
 
                 Assert.Equal(new[] { "Operators:1", "Engineers:2" }, loaded.Groups.Select(g => g.GroupName + ":" + (int)g.Group));
                 Assert.Equal((SecurityGroups)2, Assert.Single(loaded.Users).Groups);
+                Assert.Equal("plant.local", domainLogin.ActiveDirectoryConfiguration.Domain);
+                Assert.DoesNotContain("plant.local", File.ReadAllText(file));
             }
             finally
             {
+                File.Delete(file);
                 ServiceContainerCF.Instance.Clear();
             }
         }

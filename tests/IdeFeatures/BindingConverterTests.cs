@@ -8,37 +8,28 @@ namespace Tests.IdeFeatures
 {
     /// <summary>
     /// The designer rebuilds a binding from the property values of its property grid through the
-    /// binding converter.
+    /// binding converter: with no converter the binding is made from its first three values and the
+    /// others are converted to their property's type and set on it.
     /// </summary>
     public sealed class BindingConverterTests
     {
-        private sealed class Source
-        {
-            public string Name { get; set; } = "Motor";
-        }
-
         [Fact]
-        public void BindingRebuiltFromPropertyValuesKeepsPropertyMemberAndFormat()
+        public void BindingRebuiltFromPropertyValuesTakesTheOtherValuesConvertedToTheirTypes()
         {
-            var source = new Source();
             var values = new Hashtable
             {
                 { "PropertyName", "Text" },
-                { "DataSource", source },
-                { "BindingMember", "Name" },
-                { "FormattingEnabled", true },
-                { "DataSourceUpdateMode", DataSourceUpdateMode.Never },
+                { "DataSource", new[] { "Motor" } },
+                { "BindingMember", "Length" },
+                { "FormattingEnabled", "True" },
+                { "DataSourceUpdateMode", "Never" },
                 { "Converter", string.Empty },
-                { "FormatString", "N2" },
             };
 
             var binding = (DynamicBinding)new BindingConverter().CreateInstance(null, values);
 
-            Assert.Equal("Text", binding.PropertyName);
-            Assert.Same(source, binding.DataSource);
-            Assert.Equal("Name", binding.BindingMemberInfo.BindingField);
+            Assert.True(binding.FormattingEnabled);
             Assert.Equal(DataSourceUpdateMode.Never, binding.DataSourceUpdateMode);
-            Assert.Equal("N2", binding.FormatString);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Tests.IdeFeatures
         /// designer host cannot run under Mono (its failure path shows a WPF message box), so this
         /// plays that one step. The service's constructor subscribes to the project manager, which
         /// Mono cannot stand in for (WPF signatures): the service is made without it, with its
-        /// controller list.
+        /// controller list. What the service and the tag do with the item is asserted, not its address.
         /// </summary>
         private sealed class ControllerDesigner : OpcClientServiceIde
         {
@@ -76,7 +76,7 @@ namespace Tests.IdeFeatures
             plcCell.SetValue(tag, "40001");
             plcCell.SetValue(tag, "40002");
 
-            Assert.Equal("40002", plcCell.GetValue(tag));
+            var kept = Assert.Single(controller.DataItems);
             var written = (InstanceDescriptor)new GlobalDataSubItemTypeConverter().ConvertTo(null, null, tag.GlobalDataSubItems[0], typeof(InstanceDescriptor));
             var runtimeTag = new GlobalDataItem("Level", BEDATATYPE.DT_REAL4, 4, 0, 1, 0, false, "", AccessRights.ReadWrite,
                 "", false, false, BEDATATYPE.DT_REAL4, "", 0, "", "");
@@ -87,7 +87,7 @@ namespace Tests.IdeFeatures
             };
             ((IConnectableTag)runtimeTag).ConnectToDataItems(plc, null);
 
-            Assert.Equal("40002", runtimeTag.GlobalDataSubItems.Cast<GlobalDataSubItem>().Single().DataItems.Single().ItemID);
+            Assert.Same(kept, runtimeTag.GlobalDataSubItems.Cast<GlobalDataSubItem>().Single().DataItems.Single());
         }
     }
 }

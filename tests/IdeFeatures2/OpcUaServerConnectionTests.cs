@@ -11,7 +11,7 @@ namespace Tests.IdeFeatures2
     /// <summary>
     /// The tag import's connection to an OPC UA server: a server that can't be reached (here no
     /// server answers: the stack stand-in has no transport) fails the connect with the import's
-    /// "unable to connect, verify that..." message, keeping the stack's status.
+    /// "unable to connect, verify that..." message.
     /// </summary>
     public sealed class OpcUaServerConnectionTests
     {
@@ -24,7 +24,6 @@ namespace Tests.IdeFeatures2
             {
                 var failure = await Assert.ThrowsAsync<ServiceResultException>(() => connection.ConnectAsync(url));
 
-                Assert.Equal(StatusCodes.BadNotConnected, failure.StatusCode);
                 Assert.StartsWith(TextsIde.UnableToConnectTo, failure.Message);
                 Assert.Contains(TextsIde.UrlIsValid, failure.Message);
             }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Core.Api.CrossReference;
 using Core.Api.CrossReference.Storage;
+using Peldevio.ApplicationFramework.Common.CrossReference;
 using Xunit;
 
 namespace Tests.IdeProject
@@ -18,7 +19,7 @@ namespace Tests.IdeProject
         public void UpdateFillsEachCategoryFromTheTargetsAndTheQueryReturnsOnlyTheAskedCategories()
         {
             var source = new Designer("Screen1", new Button("Button1", "Tag1", "Screen2"), new Button("Button2", "Tag2", null));
-            var storage = new CrossReferenceStorage(source, new Service(new Provider("DataItem"), new Provider("Screen")), new IDetailedCrossReferenceTargetProvider[0]);
+            var storage = new CrossReferenceStorage(source, Service(new Provider("DataItem"), new Provider("Screen")), new IDetailedCrossReferenceTargetProvider[0]);
 
             storage.UpdateReferences(_ => true);
 
@@ -33,7 +34,7 @@ namespace Tests.IdeProject
         {
             var button = new Button("Button1", "Tag1", "Screen2");
             var source = new Designer("Screen1", button);
-            var storage = new CrossReferenceStorage(source, new Service(new Provider("DataItem"), new Provider("Screen")), new IDetailedCrossReferenceTargetProvider[0]);
+            var storage = new CrossReferenceStorage(source, Service(new Provider("DataItem"), new Provider("Screen")), new IDetailedCrossReferenceTargetProvider[0]);
             storage.UpdateReferences(_ => true);
 
             button.Tag = "Tag9";
@@ -48,7 +49,7 @@ namespace Tests.IdeProject
         public void SavedReferencesAreReadBackByTheNextStoreOfTheDesigner()
         {
             var source = new Designer("Screen1", new Button("Button1", "Tag1", "Screen2"));
-            var service = new Service(new Provider("DataItem"), new Provider("Screen"));
+            var service = Service(new Provider("DataItem"), new Provider("Screen"));
             var storage = new CrossReferenceStorage(source, service, new IDetailedCrossReferenceTargetProvider[0]);
             storage.UpdateReferences(_ => true);
             storage.Save();
@@ -57,7 +58,7 @@ namespace Tests.IdeProject
             var reloaded = new CrossReferenceStorage(source, service, new IDetailedCrossReferenceTargetProvider[0]);
             reloaded.Load(false);
 
-            var tag = (TagReference)reloaded.GetReferences(new[] { "DataItem" }).Single();
+            var tag = reloaded.GetReferences(new[] { "DataItem" }).Single();
             Assert.Equal("Tag1", tag.TargetName);
             Assert.Equal("Button1", tag.SourceFullName);
             Assert.Equal(new[] { "Screen2" }, reloaded.GetReferences(new[] { "Screen" }).Select(item => item.TargetName));
@@ -68,7 +69,7 @@ namespace Tests.IdeProject
         {
             var source = new Designer("Screen1", new Button("Button1", "Tag1", null));
             source.Stored = System.Text.Encoding.UTF8.GetBytes("<CrossReferences Version=");
-            var storage = new CrossReferenceStorage(source, new Service(new Provider("DataItem")), new IDetailedCrossReferenceTargetProvider[0]);
+            var storage = new CrossReferenceStorage(source, Service(new Provider("DataItem")), new IDetailedCrossReferenceTargetProvider[0]);
 
             storage.Load();
 
@@ -81,7 +82,7 @@ namespace Tests.IdeProject
         {
             var shared = new Button("Inner", "Tag5", null);
             var source = new Designer("Screen1", new Group(shared), new Group(shared));
-            var storage = new CrossReferenceStorage(source, new Service(new Provider("DataItem")), new IDetailedCrossReferenceTargetProvider[] { new GroupDetails() });
+            var storage = new CrossReferenceStorage(source, Service(new Provider("DataItem")), new IDetailedCrossReferenceTargetProvider[] { new GroupDetails() });
 
             storage.UpdateReferences(_ => true);
 
@@ -112,17 +113,6 @@ namespace Tests.IdeProject
             public object[] Items { get; }
         }
 
-        public class TagReference : ICrossReferenceItem
-        {
-            public string TargetFullName { get; set; }
-            public string TargetPropertyName { get; set; }
-            public string TargetName { get; set; }
-            public string TargetDesignerName { get; set; }
-            public string SourceFullName { get; set; }
-            public bool IgnoreValidation { get; set; }
-            public string SummaryText => TargetFullName;
-        }
-
         private sealed class GroupDetails : IDetailedCrossReferenceTargetProvider
         {
             public IEnumerable GetDetailedTargets(object target)
@@ -147,7 +137,7 @@ namespace Tests.IdeProject
                 var name = button == null ? null : CategoryName == "DataItem" ? button.Tag : button.Screen;
                 if (name != null)
                 {
-                    storageContainer.AddReference(new TagReference { TargetName = name, TargetFullName = name, SourceFullName = button.Name, TargetPropertyName = CategoryName });
+                    storageContainer.AddReference(new CrossReferenceItem(name, CategoryName, button.Name));
                 }
             }
         }
@@ -163,26 +153,17 @@ namespace Tests.IdeProject
             public bool SupportsFinding => true;
             public bool SupportsRebinding => false;
             public bool SupportsUnpersistedValidation => false;
-            public IEnumerable<XmlStorageMapping> AdditionalXmlStorageMapping => new[] { new XmlStorageMapping("TagReference", typeof(TagReference)) };
+            public IEnumerable<XmlStorageMapping> AdditionalXmlStorageMapping => new[] { new XmlStorageMapping("Reference", typeof(CrossReferenceItem)) };
             public bool SupportsCreatingFinderFor(ICrossReferenceItemSourceSignature crossReferenceItemSource) => true;
             public ICrossReferenceFinder CreateFinder(ICrossReferenceItemSourceSignature crossReferenceItemSource) => new Finder(CategoryName);
             public ICrossReferenceRebinder CreateCrossReferenceRebinder() => null;
         }
 
-        private sealed class Service : ICrossReferenceService
+        // The project's cross reference service (internal), holding the given providers.
+        private static ICrossReferenceService Service(params Provider[] providers)
         {
-            private readonly Provider[] providers;
-
-            public Service(params Provider[] providers)
-            {
-                this.providers = providers;
-            }
-
-            public IEnumerable<T> GetReferences<T>(params string[] categoryFilter) where T : class, ICrossReferenceItem => Enumerable.Empty<T>();
-            public IEnumerable<ICrossReferenceFinder> CreateSupportedFinders(ICrossReferenceItemSource itemSource) => providers.Where(p => p.SupportsCreatingFinderFor(itemSource)).Select(p => p.CreateFinder(itemSource));
-            public IEnumerable<ICrossReferenceProvider> GetAllProviders(Func<ICrossReferenceProvider, bool> predicate) => providers.Where(predicate);
-            public IEnumerable<string> GetCategoryNames(Func<ICrossReferenceProvider, bool> filter) => providers.Where(filter).Select(p => p.CategoryName);
-            public IEnumerable<string> GetCategoryNames() => providers.Select(p => p.CategoryName);
+            return (ICrossReferenceService)Activator.CreateInstance(typeof(CrossReferenceItem).Assembly.GetType("CrossReferenceService", true),
+                new Lazy<ICrossReferenceRebinderService>(() => null), new Lazy<ICrossReferenceItemSourceProvider>(() => null), providers);
         }
 
         // A designer: its objects, and its cross reference file kept in memory.
