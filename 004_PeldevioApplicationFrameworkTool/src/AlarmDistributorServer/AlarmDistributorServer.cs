@@ -39,6 +39,9 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer;
     "\ue73e")]
 [PropertyPage("Peldevio.ApplicationFramework.Tools.Email.PropertyPages.EmailPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null",
 Title = "EmailPropertyPageTitle", IsFirstPage = true)]
+[PropertyPage("Peldevio.ApplicationFramework.Tools.SMS.PropertyPages.SMSPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "SMSPropertyPageTitle")]
+[PropertyPage("Peldevio.ApplicationFramework.Tools.AlarmDistributorServer.PropertyPages.PrintSettingsPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "PrintSettingsPropertyPageTitle")]
+[PropertyPage("Peldevio.ApplicationFramework.Tools.AlarmDistributorServer.PropertyPages.TCPServerPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "TCPServerPropertyPageTitle")]
 [CustomTypeCodeDomSerializerOptions(true)]
 [DesignerRuntimeInstantiation(true, true, "AlarmDistributor")]
 public class AlarmDistributorServer : DesignerItemBase, ISupportInitialize, IAlarmDistributorServer

@@ -33,6 +33,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     [PropertyPage("Peldevio.ApplicationFramework.Controls.PropertySheet.Views.DisplayPanelPropertyPageView, ControlsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "DisplayPanelPropertyPageTitle")]
     [PropertyPage("Peldevio.ApplicationFramework.Tools.Transfer.PropertyPages.ProjectTransferPropertyPage, TransferClientToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "ProjectTransferPropertyPageTitle")]
     [PropertyPage("Peldevio.ApplicationFramework.Tools.Storage.PropertyPages.StorageProviderPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "StorageProviderPropertyPageTitle")]
+    [PropertyPage("Peldevio.ApplicationFramework.Tools.Ribbon.PropertyPages.AlarmButtonPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "AlarmButtonPropertyPageTitle")]
+    [PropertyPage("Peldevio.ApplicationFramework.Tools.Ribbon.PropertyPages.InputDelayPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "InputDelayPropertyPageTitle")]
+    [PropertyPage("Peldevio.ApplicationFramework.Tools.Ribbon.PropertyPages.VirtualKeyboardPropertyPage, ToolsIde, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", Title = "VirtualKeyboardPropertyPageTitle")]
     public partial class Project : ProjectItem, IProject, INotifyPropertyChanged, IDynamicPropertyPageSource<IProject>, IProjectTreeItem, IAdditionalStorage
     {
         /// <summary>
