@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
                 m_ProjectItemFinder.Value.GetProjectItems(typeof(RootComponent));
 
             var mergeService =
-                new ImportExport.ListManager<IDesignerProjectItem>(MergeAction.Cancel, MergeAction.Change)
+                new ImportExport.ListManager<IDesignerProjectItem>(MergeAction.Cancel, MergeAction.Overwrite | MergeAction.Change | MergeAction.Cancel | MergeAction.Skip)
                 {
                     m_GetFullNameFromProperties = GetRecipeName,
                     m_GetShortNameFromProperties = GetRecipeName,
