@@ -31,7 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
             get
             {
                 var targetService = ServiceContainerCF.GetService<ITargetService>();
-                return Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs\ScreenID.xml");
+                return Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs", ScreenIDSettings.ScreenIDFile);
             }
         }
     }

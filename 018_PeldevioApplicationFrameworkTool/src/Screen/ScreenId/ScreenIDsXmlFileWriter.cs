@@ -20,10 +20,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenId
 		public void CreateScreenIDXmlFile()
 		{
 			// A fixed relative path under the current target's project path.
-			string filePath = global::System.IO.Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs\ScreenID.xml");
+			string filePath = global::System.IO.Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs", ScreenIDSettings.ScreenIDFile);
 			
 			try
 			{
+				global::System.IO.Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(filePath));
 				var screenIds = GetScreenIDInformation();
 				var worker = new global::System.Xml.Serialization.XmlSerializer( typeof(global::System.Collections.Generic.List<ScreenIDInformation>));
 				// The list is written to the handler's TempFilePath, not to filePath itself.

@@ -383,6 +383,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
             {
                 AddContentToGroup(() => entry.Value, entry.Key);
             }
+            // The screen ID file goes where the runtime's ScreenIDSettings reads it: Projects beside the exe.
+            AddContentToGroup(() => ConvertBuildFoldersToXml(new[] { new BuildFileInfo(global::Peldevio.ApplicationFramework.Tools.Screen.ScreenManagerIdeTool.PathToScreenIDsXmlFile, string.Empty) }, "Projects"));
         }
 
         /// <summary>
