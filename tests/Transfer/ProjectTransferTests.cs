@@ -26,7 +26,7 @@ namespace Tests.Transfer
                 { "MAC", "00-11-22-33-44-55" }, { "DHCP", "No" }, { "IP_address", "127.0.0.1" }, { "netmask", "255.0.0.0" },
                 { "memfs", "2.15" }, { "Fw_Name", "Demo.exe" }, { "Konduktor_Version", "2.15" }
             };
-            using (new PanelStandIn(IPAddress.Loopback, Path.GetTempPath(), settings))
+            using (new PanelStandIn(IPAddress.Loopback, settings))
             {
                 var transfer = new ProjectTransfer();
                 transfer.Init();

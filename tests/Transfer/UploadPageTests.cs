@@ -37,7 +37,7 @@ namespace Tests.Transfer
                 ((Task<bool>)selectorType.GetMethod("IsFirstDeviceAvailable").Invoke(selector, new object[] { address })).Result;
 
             string ip;
-            using (new PanelStandIn(IPAddress.Loopback, Path.GetTempPath(), settings))
+            using (new PanelStandIn(IPAddress.Loopback, settings))
             {
                 ip = new TransferService().GetIpAddressAsync((string)deviceType.GetProperty("SerialNumber").GetValue(device)).Result;
 
