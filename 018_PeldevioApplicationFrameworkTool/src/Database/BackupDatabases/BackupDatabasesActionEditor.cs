@@ -91,9 +91,9 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
         {
             // These defaults apply only to parameters that have no value yet, so existing
             // configurations keep their stored values.
-            SetDefaultActionParameterIfNotSet("AddTimestamp", true, null);
-            SetDefaultActionParameterIfNotSet("IncludeSettings", false, null);
-            SetDefaultActionParameterIfNotSet("IncludeReportData", false, null);
+            SetDefaultActionParameterIfNotSet(MainDatabase, true, null);
+            SetDefaultActionParameterIfNotSet(AuditTrail, false, null);
+            SetDefaultActionParameterIfNotSet(NonVolatileDatabase, false, null);
             SetDefaultActionParameterIfNotSet(Target, BackupDatabasesViewModel.DefaultTargetforvNext, null);
             // This runs after the defaults are in place, so a new action shows the default
             // location rather than the parse fallback.
