@@ -96,12 +96,6 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
             }
         }
         
-        public static string ActionTypeScreenJump_Name {
-            get {
-                return ResourceManager.GetString("ActionTypeScreenJump_Name", resourceCulture);
-            }
-        }
-        
         public static string AddingSystemTags {
             get {
                 return ResourceManager.GetString("AddingSystemTags", resourceCulture);

@@ -102,7 +102,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         public const string ScriptNameAppendix = "ScriptNameAppendix";
         public const string TypeScriptsProjective = "TypeScriptsProjective";
         public const string Namespace = "Namespace";
-        public const string GotoScreenStringCF = "GotoScreenStringCF";
+
+        // A button's screen jump hangs on its press (the button converter's IMacroActionHandler.PressEventName).
+        public const string GotoScreenStringCF = ElementPropertyClicked;
 
         // The ADP button's "maintain aspect ratio" value (ConverterTagConstants).
         public const string XMLTag_DraftingMode = ConverterManager.ConverterTagConstants.LockAspectRatio;

@@ -14,9 +14,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         public const string DownEventName = "KeyDown";
         public const string UpEventName = "KeyUp";
 
+        // A function key's screen jump hangs on its press.
+        public const string StringNone = PressEventName;
+
         // No code in the repository shows these names, so each stands for its own member name.
         public const string JumpBackScreenActionClassName = "JumpBackScreenActionClassName";
         public const string ExecuteActionMacroName = "ExecuteActionMacroName";
-        public const string StringNone = "StringNone";
     }
 }

@@ -313,7 +313,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         protected void SetScreenJumpAction(object obj, int blockNumberToJumpTo, string eventName)
         {
             var screenName = GetScreenNameFromBlockNumber(blockNumberToJumpTo);
-            ConverterApiService.CreateAndAddAction(obj, TextsIde.ActionTypeScreenJump_Name, eventName, screenName);
+            ConverterApiService.CreateAndAddAction(obj, Peldevio.ApplicationFramework.Tools.Action.ActionMethodInfo.ScreenSwitchActionName, eventName, screenName);
         }
 
         /// <summary>

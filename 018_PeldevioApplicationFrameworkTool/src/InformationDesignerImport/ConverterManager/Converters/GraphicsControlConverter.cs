@@ -135,8 +135,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         protected virtual void SetSecurityLevel()
         {
             // Zero means no security level and leaves the control unchanged. A level of N is
-            // mapped to the enum member named "GroupN", so a level without a matching member makes
-            // Enum.Parse throw.
+            // mapped to the enum member named "GroupN".
             int iSecurityLevel = GetValueAsInt("SecurityLevel", false);
             if (iSecurityLevel == 0)
                 return;
