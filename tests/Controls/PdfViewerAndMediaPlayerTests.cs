@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Core.Api.DI.PlatformFactory;
-using Core.Api.Service;
+using Core.Engine.DI.PlatformFactory;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Media;
 using Peldevio.ApplicationFramework.Controls.PdfViewer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Resources.Texts;
-using Tests.Extensions;
+using Tests.CoreParts;
 using Xunit;
 
 namespace Tests.Controls
@@ -23,9 +22,10 @@ namespace Tests.Controls
         [Fact]
         public void ThePdfViewerOpensWithThePlatformsViewer()
         {
-            // The platform factory gives the simulation viewer here, as PlatformFactory.xml names it (in place of another test's).
-            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
-            ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().On("Create", args => new PdfViewerSim()).Service);
+            // The runtime's platform factory, which creates what the shipped PlatformFactory.xml names for a simulation.
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(Start.RuntimeTool(typeof(PlatformFactoryToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
             try
             {
                 using (var viewer = new PdfViewerControlCF())
@@ -39,7 +39,7 @@ namespace Tests.Controls
             }
             finally
             {
-                ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
+                toolManager.Stop();
             }
         }
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Core.Api.DataSource;
+using Core.Api.Application;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common;
@@ -17,6 +17,7 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Dialogs.TrendViewer;
 using Peldevio.ApplicationFramework.Controls.Trend;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.TrendViewer;
 using Tests.Extensions;
 using Xunit;
@@ -38,7 +39,7 @@ namespace Tests.Controls
             typeof(IFastLoggingFeatureLogicService), typeof(ITrendDataServiceCF), typeof(IDrawingServiceCF), typeof(IRenderableControlService), typeof(IScreenManager), typeof(INativeAPI)
         };
 
-        private readonly Tag tag = new Tag();
+        private readonly GlobalDataItem tag = new GlobalDataItem();
         private readonly List<Action<int, bool>> ticks = new List<Action<int, bool>>();
         private DateTime now = new DateTime(2026, 12, 13, 14, 0, 0);
 
@@ -94,14 +95,14 @@ namespace Tests.Controls
         [Fact]
         public void TheCurveTakesItsTagsValuesOnEachTick()
         {
-            using (var screen = new Screen())
+            using (var screen = NewScreen())
             {
                 CurveCF curve;
                 TrendViewerCF trend = ShowTrend(screen, out curve);
 
-                tag.Change(20);
+                tag.Value = new VariantValue(20);
                 Tick();
-                tag.Change(80);
+                tag.Value = new VariantValue(80);
                 Tick();
 
                 Assert.Equal(80d, ((VariantValue)((ICurve)curve).GetCurveValueAtTime(now)).Double);
@@ -113,7 +114,7 @@ namespace Tests.Controls
         [Fact]
         public void PressingTheCurvesIconInTheLegendHidesTheCurve()
         {
-            using (var screen = new Screen())
+            using (var screen = NewScreen())
             {
                 Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).Service);
                 CurveCF curve;
@@ -133,13 +134,24 @@ namespace Tests.Controls
         [Fact]
         public void ConfirmingTheHistoryDialogShowsItsRange()
         {
-            using (var screen = new Screen())
+            using (var screen = NewScreen())
             {
                 Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).On("get_OpenScreens", args => new List<IScreen> { screen }).Service);
                 if (GlobalsBase.Instance == null)
                 {
-                    // The running project's globals, whose settings the dialog reads.
-                    new Tests.Tools1.Generated.Globals(new ServiceDouble<Core.Api.Tools.IToolManager>().Service);
+                    // The project's globals, whose settings the dialog reads (their tool manager registers itself and its application).
+                    Type[] types = { typeof(ICoreApplication), typeof(Core.Api.Tools.IToolManager) };
+                    object[] kept = types.Select(type => ServiceContainerCF.Instance.GetService(type)).ToArray();
+                    Array.ForEach(types, type => ServiceContainerCF.Instance.RemoveService(type));
+                    typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { new Peldevio.ApplicationFramework.Generated.Globals() });
+                    for (int i = 0; i < types.Length; i++)
+                    {
+                        ServiceContainerCF.Instance.RemoveService(types[i]);
+                        if (kept[i] != null)
+                        {
+                            ServiceContainerCF.Instance.AddService(types[i], kept[i]);
+                        }
+                    }
                 }
 
                 CurveCF curve;
@@ -181,7 +193,7 @@ namespace Tests.Controls
         /// A trend of one curve on Tags.A0, as the generated screen sets it up, shown and painted
         /// once (which starts it); its history loaded.
         /// </summary>
-        private static TrendViewerCF ShowTrend(Screen screen, out CurveCF curve)
+        private static TrendViewerCF ShowTrend(Form screen, out CurveCF curve)
         {
             var trend = new TrendViewerCF
             {
@@ -195,12 +207,22 @@ namespace Tests.Controls
             curve = new CurveCF { Name = "Curve1", Color = Color.Red, DataSourceName = "Tags.A0" };
             ((System.ComponentModel.ISupportInitialize)trend).BeginInit();
             trend.Curves.Add(curve);
-            screen.Add(trend);
+            trend.ScreenOwnerName = "Background";
+            screen.DrawingPrimitives.Add(trend);
             ((System.ComponentModel.ISupportInitialize)trend).EndInit();
             screen.Show();
-            screen.Paint();
+            using (var bitmap = new Bitmap(screen.ClientSize.Width, screen.ClientSize.Height))
+            {
+                screen.DrawToBitmap(bitmap, new Rectangle(Point.Empty, screen.ClientSize));
+            }
+
             WaitUntil(() => !trend.TrendViewerLogic.IsLoadingData);
             return trend;
+        }
+
+        private static Form NewScreen()
+        {
+            return new Form { ClientSize = new Size(400, 300), FormBorderStyle = FormBorderStyle.None, Background = new BrushCF(Color.Black) };
         }
 
         private void Tick()
@@ -232,30 +254,6 @@ namespace Tests.Controls
             }
         }
 
-        private sealed class Screen : Form
-        {
-            public Screen()
-            {
-                ClientSize = new Size(400, 300);
-                FormBorderStyle = FormBorderStyle.None;
-                Background = new BrushCF(Color.Black);
-            }
-
-            public void Add(BaseObject primitive)
-            {
-                primitive.ScreenOwnerName = "Background";
-                DrawingPrimitives.Add(primitive);
-            }
-
-            public new void Paint()
-            {
-                using (var bitmap = new Bitmap(ClientSize.Width, ClientSize.Height))
-                {
-                    DrawToBitmap(bitmap, new Rectangle(Point.Empty, ClientSize));
-                }
-            }
-        }
-
         private sealed class TrendData : TrendDataServiceCF
         {
             public TrendData(IGlobalReferenceService tags, IDateTimeEditService clock)
@@ -266,28 +264,6 @@ namespace Tests.Controls
             public void Setup(XDocument trendViewers)
             {
                 SetupCachesFromDocumentContent(trendViewers);
-            }
-        }
-
-        /// <summary>
-        /// A tag as the trend sees it: its value.
-        /// </summary>
-        private sealed class Tag : IValue
-        {
-            private object value = new VariantValue(0);
-
-            public event EventHandler<ValueChangedEventArgs> ValueChange;
-
-            public object Value
-            {
-                get { return value; }
-                set { Change(new VariantValue(value).Double); }
-            }
-
-            public void Change(double newValue)
-            {
-                value = new VariantValue(newValue);
-                ValueChange?.Invoke(this, new ValueChangedEventArgs((VariantValue)value));
             }
         }
     }

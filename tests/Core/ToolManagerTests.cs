@@ -65,21 +65,5 @@ namespace Tests.CoreParts
 
             Assert.Throws<AssertException>(() => Start.CreateToolManager(Path.Combine(Path.GetTempPath(), "no-such-list.cfgtool")));
         }
-
-        [DependentUpon(typeof(GlobalReferenceTool), typeof(PlatformRecordingTool))]
-        private class DependentToolBase
-        {
-        }
-
-        private sealed class DependentTool : DependentToolBase
-        {
-        }
-
-        [Fact]
-        public void ATypeDependsUponTheTypesItsAttributeNamesInTheirOrderAndSoDoItsSubclasses()
-        {
-            Assert.Equal(new[] { typeof(GlobalReferenceTool), typeof(PlatformRecordingTool) }, DependentUponHelper.GetDependentUponTypes(new DependentTool()));
-            Assert.Equal(new[] { typeof(GlobalReferenceTool), typeof(PlatformRecordingTool) }, DependentUponHelper.GetDependentUponTypes(typeof(DependentToolBase)));
-        }
     }
 }

@@ -1,94 +1,69 @@
-using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Core.Api.Application;
 using Core.Api.DI.PlatformFactory;
-using Core.Api.Notification;
 using Core.Api.Service;
+using Core.Engine.DI.PlatformFactory;
 using Core.Utilities.Utilities;
+using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Interfaces.FilePath;
+using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
+using Peldevio.ApplicationFramework.Tools.Native;
 using Peldevio.ApplicationFramework.Tools.Screen;
+using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
 
 namespace Tests.Panel
 {
     /// <summary>
-    /// The print screen action saves a picture of the screen, as PNG, at the path the file logic gives for
-    /// the action's destination and the screen's title.
+    /// The print screen action saves a picture of the screen, as PNG, at the path the file logic (the one the
+    /// platform factory creates from PlatformFactory.xml) gives for the action's destination and the screen's title.
     /// </summary>
-    [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
+    [Collection(ServiceContainerCollection.Name)]
     public class PrintScreenTests
     {
-        private sealed class Panel : ICoreApplication
-        {
-            public string BrandName => null;
-
-            public string StartupPath => Path.GetTempPath();
-
-            public string HostingApplication => "Tests";
-
-            public bool IsInSimulationMode => false;
-        }
-
         [Fact]
         public void TheScreenshotIsSavedAsPngWhereTheFileLogicSays()
         {
-            var target = Path.Combine(Path.GetTempPath(), "screenshot-" + Guid.NewGuid().ToString("N") + ".png");
-            TargetPathFileInfo asked = null;
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
+                Start.RuntimeTool(typeof(NativeToolCF)),
+                Start.RuntimeTool(typeof(DateTimeEditToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            // the project is built for the panel (as its Main says), not run as a simulation of another target
+            GlobalsBase.IsCompiledForCE = true;
             var screen = new ServiceDouble<IScreen>().On("get_ScreenTitle", args => "Pumps").Service;
-            var screenManager = new ServiceDouble<IScreenManager>()
+            ServiceContainerCF.Instance.AddService(typeof(IScreenManager), new ServiceDouble<IScreenManager>()
                 .On("get_MainScreen", args => new ServiceDouble<IMainScreen>().Service)
-                .On("get_ActiveScreen", args => screen).Service;
-            var filePathLogic = new ServiceDouble<IFilePathLogic>()
-                .On("GetTargetPathForFile", args => { asked = (TargetPathFileInfo)args[0]; return target; })
-                .On("VerifyDiscSpace", args => true).Service;
-            var platformFactory = new ServiceDouble<IPlatformFactoryService>().On("Create", args => filePathLogic).Service;
-            var services = new object[] { new Panel(), screenManager, platformFactory };
-            var types = new[] { typeof(ICoreApplication), typeof(IScreenManager), typeof(IPlatformFactoryService), typeof(IMultiLanguageServiceCF), typeof(INotifierService) };
-            var previous = types.Select(type => ServiceContainerCF.Instance.GetService(type)).ToArray();
-            Array.ForEach(types, type => ServiceContainerCF.Instance.RemoveService(type));
-            for (int i = 0; i < services.Length; i++)
-            {
-                ServiceContainerCF.Instance.AddService(types[i], services[i]);
-            }
-
+                .On("get_ActiveScreen", args => screen).Service);
+            string folder = ServiceContainerCF.GetService<IPlatformFactoryService>().Create<IFilePathLogic>().GetTargetPathForFile(FileDirectory.Embedded_Project_Directory, false);
             try
             {
                 IPrintScreenService printScreen = new PrintScreenServiceCF(
                     new LazyCF<ISystemSettings>(() => new ServiceDouble<ISystemSettings>().Service));
 
-                printScreen.PrintCurrentScreen(PrintScreenAction.SaveScreenShot, FileDirectory.AppData, string.Empty);
+                printScreen.PrintCurrentScreen(PrintScreenAction.SaveScreenShot, FileDirectory.Embedded_Project_Directory, string.Empty);
 
-                for (int wait = 0; wait < 100 && !File.Exists(target); wait++)
+                string[] saved = null;
+                for (int wait = 0; wait < 100 && (saved = Directory.GetFiles(folder, "Pumps*", SearchOption.AllDirectories)).Length == 0; wait++)
                 {
                     Thread.Sleep(100);
                 }
 
                 Thread.Sleep(200);
-                Assert.Equal(FileDirectory.AppData, asked.FileDirectory);
-                Assert.Equal("Pumps", asked.FileName);
-                using (var saved = Image.FromFile(target))
+                using (var image = Image.FromFile(saved.Single()))
                 {
-                    Assert.Equal(System.Drawing.Imaging.ImageFormat.Png.Guid, saved.RawFormat.Guid);
-                    Assert.Equal(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size, saved.Size);
+                    Assert.Equal(System.Drawing.Imaging.ImageFormat.Png.Guid, image.RawFormat.Guid);
+                    Assert.Equal(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size, image.Size);
                 }
             }
             finally
             {
-                Array.ForEach(types, type => ServiceContainerCF.Instance.RemoveService(type));
-                for (int i = 0; i < types.Length; i++)
-                {
-                    if (previous[i] != null)
-                    {
-                        ServiceContainerCF.Instance.AddService(types[i], previous[i]);
-                    }
-                }
-
-                File.Delete(target);
+                toolManager.Stop();
+                Directory.Delete(folder, true);
             }
         }
     }

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Reflection;
 using Core.Api.Service;
+using Peldevio.ApplicationFramework.Devices.Api.LED;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Leds;
 using Tests.CoreParts;
@@ -14,20 +17,22 @@ namespace Tests.Services
     public class LedToolTests
     {
         [Fact]
-        public void TheLedManagersLedsAreCreatedSetAndResetWithTheLedToolsDevice()
+        public void TheLedManagersLedsSetAndResetTheLedToolsDevice()
         {
             var toolManager = Start.CreateToolManager(Start.WriteToolList(Start.RuntimeTool(typeof(LedToolCF))));
             toolManager.LoadTools();
             toolManager.Start();
+            // the device's LEDs, colour by index
+            var device = (Dictionary<ushort, ushort>)typeof(LedDevice).GetField("colors", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(ServiceContainerCF.GetService<ILedDevice>());
 
             var manager = new LedManager();
             manager.CreateLeds(2);
             manager.Leds[1].SetLedProperties((int)LedColor.Red, (int)LedFrequency.L2);
 
-            Assert.Equal(LedColor.Red, manager.Leds[1].LedColor);
-            Assert.Equal(LedFrequency.L2, manager.Leds[1].LedFrequency);
+            Assert.Equal((ushort)LedColor.Red, device[1]);
             ((ISupportInitialize)manager).EndInit();
-            Assert.Equal(LedColor.Off, manager.Leds[1].LedColor);
+            Assert.Equal((ushort)LedColor.Off, device[1]);
         }
     }
 }
