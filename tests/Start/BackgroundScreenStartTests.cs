@@ -20,6 +20,7 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Generated;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.ProjectInformation;
 using Tests.CoreParts;
 using Tests.Tags;
@@ -125,6 +126,10 @@ namespace Tests.Startup
                 toolManager.ToolInitialized += (tool, e) => testModeNotification = tool is ProjectInformationToolCF
                     ? (NotificationLogic)typeof(ProjectInformationToolCF).GetField("_notificationLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tool)
                     : testModeNotification;
+                // The controllers' comm error status polls on a timer of its own until the process ends: after this start,
+                // its notifications (of this start's notifier, shown on a later start's thread) would hang Mono's Windows Forms.
+                OpcClientToolCF opcClientTool = null;
+                toolManager.ToolInitialized += (tool, e) => opcClientTool = tool as OpcClientToolCF ?? opcClientTool;
                 Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
                 File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
                     "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
@@ -154,6 +159,13 @@ namespace Tests.Startup
                     {
                         ((System.Threading.Timer)typeof(NotificationLogic).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(testModeNotification))?.Dispose();
                         testModeNotification.HideNotification();
+                    }
+
+                    object statusService = typeof(OpcClientToolCF).GetField("_opcClientStatusService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(opcClientTool);
+                    var controllers = (System.Collections.IDictionary)typeof(OPCClientStatusService).GetField("_commErrorInfoLogicMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(statusService);
+                    lock (controllers)
+                    {
+                        controllers.Clear();
                     }
 
                     // GlobalsBase.Go's end
