@@ -121,11 +121,18 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         private static IActionService ActionService => ServiceContainerCF.GetService<IActionService>();
 
         /// <summary>
-        /// Values beyond the action's parameters are left out.
+        /// Values beyond the action's parameters are left out. A screen jump's value is its screen: the object whose
+        /// Show the action calls, as the screen action editor sets it.
         /// </summary>
         private static IAction CreateAction(string actionName, string eventName, object[] parameterValues)
         {
             var action = ActionService.CreateAction(actionName, eventName);
+            if (actionName == Peldevio.ApplicationFramework.Tools.Action.ActionMethodInfo.ScreenSwitchActionName)
+            {
+                action.ActionMethodInfo.ObjectName = (string)parameterValues[0];
+                return action;
+            }
+
             var parameters = action.ActionMethodInfo.ActionParameterInfo;
             for (var i = 0; i < parameterValues.Length && parameters != null && i < parameters.Count; i++)
             {
