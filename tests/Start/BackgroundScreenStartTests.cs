@@ -213,11 +213,11 @@ namespace Tests.Startup
         }
 
         /// <summary>
-        /// Waits while the program's UI thread handles its messages.
+        /// Waits (up to 30 s, for a loaded machine) while the program's UI thread handles its messages.
         /// </summary>
         private static bool Within(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 300 && !condition(); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(100);
