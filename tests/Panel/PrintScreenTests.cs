@@ -19,7 +19,8 @@ namespace Tests.Panel
 {
     /// <summary>
     /// The print screen action saves a picture of the screen, as PNG, at the path the file logic (the one the
-    /// platform factory creates from PlatformFactory.xml) gives for the action's destination and the screen's title.
+    /// platform factory creates from PlatformFactory.xml) gives for the action's destination, named after the
+    /// screen's title and the time.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public class PrintScreenTests
@@ -54,6 +55,9 @@ namespace Tests.Panel
                 }
 
                 Thread.Sleep(200);
+                // the screen's title, the spacer and the date-stamped name, as a PNG file right in the directory
+                Assert.Equal(folder, Path.GetDirectoryName(saved.Single()));
+                Assert.Matches(@"^Pumps__\d{4}(-\d\d){5}\.png$", Path.GetFileName(saved.Single()));
                 using (var image = Image.FromFile(saved.Single()))
                 {
                     Assert.Equal(System.Drawing.Imaging.ImageFormat.Png.Guid, image.RawFormat.Guid);

@@ -584,7 +584,9 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
 
         /// <summary>
         /// Return target path for file: the file is named after the info's file name, or its default name when
-        /// none is given; a name without extension gets none.
+        /// none is given, in the info's subfolder; when the subfolder part names a file (it has an extension, as
+        /// the print screen's date-stamped name), the file is that name after the file name and the spacer, below
+        /// the folder the part may start with, and is not stamped again. A name without extension is a CSV file.
         /// </summary>
         /// <param name="targetPathFileInfo">directory, names and subfolder of the file</param>
         /// <param name="overWrite">over write</param>
@@ -594,9 +596,18 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
         string IFilePathLogic.GetTargetPathForFile(Peldevio.ApplicationFramework.Interfaces.FilePath.TargetPathFileInfo targetPathFileInfo, bool overWrite, bool addSubfolder, bool isFtpFriendly)
         {
             var name = string.IsNullOrEmpty(targetPathFileInfo.FileName) ? targetPathFileInfo.DefaultFileName : targetPathFileInfo.FileName;
-            var path = ((IFilePathLogic)this).GetTargetPathForFile(targetPathFileInfo.FileDirectory, Path.GetFileNameWithoutExtension(name), Path.GetExtension(name).TrimStart('.'), overWrite, addSubfolder, targetPathFileInfo.SubFolder, isFtpFriendly);
+            var subFolder = targetPathFileInfo.SubFolder;
 
-            return path.EndsWith(".", StringComparison.Ordinal) ? path.Substring(0, path.Length - 1) : path;
+            if (Path.HasExtension(subFolder))
+            {
+                name = targetPathFileInfo.FileName + targetPathFileInfo.DefaultFileName + Path.GetFileName(subFolder);
+                subFolder = Path.GetDirectoryName(subFolder);
+                overWrite = true;
+                addSubfolder = subFolder.Length > 0;
+            }
+
+            var extension = Path.GetExtension(name).TrimStart('.');
+            return ((IFilePathLogic)this).GetTargetPathForFile(targetPathFileInfo.FileDirectory, Path.GetFileNameWithoutExtension(name), extension.Length > 0 ? extension : "csv", overWrite, addSubfolder, subFolder, isFtpFriendly);
         }
 
         /// <summary>
