@@ -3,27 +3,15 @@ using System.IO;
 using System.Linq;
 using ADPMacro;
 using Core.Api.Service;
-using Core.Api.Tools;
-using Core.Engine.Utilities;
+using Core.Engine.GlobalReference;
 using MacroExtensions.Interface;
 using MacroExtensions.Macro;
-using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Screen;
 using Tests.CoreParts;
 using Xunit;
 
 namespace Tests.Extensions
 {
-    /// <summary>
-    /// The screen manager the macro actions follow (the runtime's own is not in the build yet).
-    /// </summary>
-    public sealed class ScreenManagerDoubleTool : ServiceDoubleTool
-    {
-        protected override void RegisterServices()
-        {
-            RegisterService<IScreenManager>(new ServiceDouble<IScreenManager>().Service);
-        }
-    }
-
     [Collection(ServiceContainerCollection.Name)]
     public class MacroActionTests
     {
@@ -38,7 +26,8 @@ namespace Tests.Extensions
             try
             {
                 var toolManager = Start.CreateToolManager(Start.WriteToolList(
-                    Start.TestTool(typeof(ScreenManagerDoubleTool)),
+                    Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                    Start.RuntimeTool(typeof(ScreenManagerToolCF)),
                     Start.RuntimeTool(typeof(MacroActionTool))));
                 toolManager.LoadTools();
                 toolManager.Start();

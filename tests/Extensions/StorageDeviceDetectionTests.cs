@@ -4,14 +4,26 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Core.Api.Application;
+using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Tools;
 using Core.Engine.Utilities;
 using Core.Component.Engine.Instantiation;
 using Core.Engine.Application;
+using Core.Engine.DI.PlatformFactory;
 using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.CustomerExtensions.StorageDeviceDetection;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+using Peldevio.ApplicationFramework.Storage.Settings;
+using Peldevio.ApplicationFramework.Threading;
+using Peldevio.ApplicationFramework.Tools.AuditTrail;
+using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
+using Peldevio.ApplicationFramework.Tools.Messagebox;
+using Peldevio.ApplicationFramework.Tools.Security;
+using Peldevio.ApplicationFramework.Tools.Storage;
 using Tests.CoreParts;
 using Xunit;
 
@@ -32,14 +44,11 @@ namespace Tests.Extensions
     }
 
     /// <summary>
-    /// The panel's device driver, which writes each storage device change to the BEDeviceDetectMsg
-    /// queue, and the audit trail (the runtime's own is not in the build yet), which writes down what
-    /// it is given.
+    /// The panel's device driver, which writes each storage device change to the BEDeviceDetectMsg queue.
     /// </summary>
     public sealed class PanelDoubleTool : ServiceDoubleTool
     {
         public static readonly Queue<string> DeviceMessages = new Queue<string>();
-        public static readonly List<string> AuditTrail = new List<string>();
         public static string OpenedQueue;
 
         protected override void RegisterServices()
@@ -60,10 +69,6 @@ namespace Tests.Extensions
                     }
                 })
                 .Service);
-            RegisterService<IAuditTrailService>(new ServiceDouble<IAuditTrailService>()
-                .On("IsLogActionEnabled", args => true)
-                .On("LogMessage", args => { lock (AuditTrail) { AuditTrail.Add(string.Join(" | ", args)); } return null; })
-                .Service);
         }
     }
 
@@ -73,37 +78,62 @@ namespace Tests.Extensions
         [Fact]
         public void InsertedAndRemovedStorageDevicesOfThePanelAreWrittenToTheAuditTrailOnceTheProjectIsLoaded()
         {
-            PanelDoubleTool.AuditTrail.Clear();
             PanelDoubleTool.OpenedQueue = null;
             foreach (var message in new[] { "Insert&USB Hard Disk&D:\\", "Insert&USB Device&E:\\", "Attach&Storage Card&F:\\", "Remove&USB Hard Disk&D:\\" })
             {
                 PanelDoubleTool.DeviceMessages.Enqueue(message);
             }
 
-            var toolList = Start.WriteToolList(
+            string rootDirectory = Path.Combine(Path.GetTempPath(), "Storage devices " + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(rootDirectory);
+            var toolManager = new ApplicationEngineCe().CreateToolManager(true, new PanelApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
                 Start.RuntimeTool(typeof(RootComponentTool)),
+                Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
                 Start.TestTool(typeof(PanelDoubleTool)),
-                Start.RuntimeTool(typeof(StorageDeviceDetectionToolCF)));
-            var toolManager = new ApplicationEngineCe().CreateToolManager(true, new PanelApplication(), toolList);
+                Start.RuntimeTool(typeof(MessageBoxToolCF)),
+                Start.RuntimeTool(typeof(SecurityManagerToolCF)),
+                Start.RuntimeTool(typeof(AuditTrailToolCF)),
+                Start.RuntimeTool(typeof(StorageDeviceDetectionToolCF))));
             toolManager.LoadTools();
             toolManager.Start();
             Assert.Null(PanelDoubleTool.OpenedQueue);
-
-            var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
-            setup.LoadConfig("Tests.Extensions.Generated", new string[0]);
-            setup.Start();
-
-            Assert.Equal("BEDeviceDetectMsg", PanelDoubleTool.OpenedQueue);
-            for (int i = 0; i < 100 && PanelDoubleTool.AuditTrail.Count < 2; i++)
+            // The audit trail's storage as the runtime's storage cache makes it, and the project's AuditTrail component.
+            IStorageService storageService = new StorageServiceCF();
+            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
+            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
+            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
+            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
+            var storageCache = new StorageCacheService(settings);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), storageCache);
+            ServiceContainerCF.Instance.AddService(typeof(IDateTimeEditService), new DateTimeServiceCF());
+            new Peldevio.ApplicationFramework.Tools.AuditTrail.AuditTrail();
+            try
             {
-                Thread.Sleep(50);
-            }
+                var setup = ServiceContainerCF.GetService<IRootComponentServiceSetup>();
+                setup.LoadConfig("Tests.Extensions.Generated", new string[0]);
+                setup.Start();
 
-            // The unknown flag and the device that is no storage device are not written.
-            Assert.Equal(
-                new[] { "Storage device is inserted | USB Hard Disk (D:\\)", "Storage device is removed | USB Hard Disk (D:\\)" },
-                PanelDoubleTool.AuditTrail.ToArray());
+                Assert.Equal("BEDeviceDetectMsg", PanelDoubleTool.OpenedQueue);
+                IList<IAuditStorableItem> items = null;
+                for (int i = 0; i < 100 && (items = ServiceContainerCF.GetService<IAuditTrailService>().GetLogItems())?.Count != 2; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                // The unknown flag and the device that is no storage device are not written.
+                Assert.Equal(
+                    new[] { "Storage device is inserted | USB Hard Disk (D:\\)", "Storage device is removed | USB Hard Disk (D:\\)" },
+                    items.Select(item => item.Message + " | " + item.Description));
+            }
+            finally
+            {
+                toolManager.Stop();
+                storageCache.Dispose();
+                Directory.Delete(rootDirectory, true);
+            }
         }
     }
 }

@@ -18,6 +18,7 @@ using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
 using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
+using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
 using Peldevio.ApplicationFramework.Tools.DriverProperties;
 using Peldevio.ApplicationFramework.Tools.Native;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
@@ -51,26 +52,6 @@ namespace Tests.Reporting
             public string HostingApplication => Path.GetFileName(assembly);
 
             public bool IsInSimulationMode => true;
-        }
-
-        /// <summary>
-        /// A generated project with reports registers its Reports root component under its name, as this does.
-        /// </summary>
-        private sealed class RootIndex : IPathLookupIndex
-        {
-            private readonly object root;
-
-            public RootIndex(string rootName, object root)
-            {
-                RootName = rootName;
-                this.root = root;
-            }
-
-            public string RootName { get; }
-
-            public T GetObject<T>(string path) where T : class => path == RootName ? root as T : null;
-
-            public T[] GetObjects<T>(bool includeMembers = true) where T : class => root is T t ? new[] { t } : new T[0];
         }
 
         /// <summary>
@@ -136,15 +117,17 @@ namespace Tests.Reporting
                 IToolManager toolManager = null;
                 try
                 {
-                    // The date/time tool (not in the build yet) gives the panel's local time for the report's file name.
-                    StartRuntime(port, typeof(IDateTimeEditService), new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", a => DateTime.Now).Service, out toolManager);
+                    // The date/time service the date/time tool registers gives the panel's local time for the report's file name.
+                    StartRuntime(port, typeof(IDateTimeEditService), new DateTimeServiceCF(), out toolManager);
                     string templates = Path.Combine(PeldevioApplication.StartupPath, "Project Files", "Reports", "Templates");
                     Directory.CreateDirectory(templates);
                     template = Path.Combine(templates, "Shift.xlsx");
                     WriteTemplate(template, "[[Tags.D1]]", "Speed [[Tags.A0]] rpm", "[[Tags.NoSuchTag]]");
 
+                    // A project's Reports root, registered under its name by the root component service's own index.
                     var reports = new Reports();
-                    ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex(new RootIndex("Reports", reports));
+                    ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex((IPathLookupIndex)Activator.CreateInstance(
+                        typeof(RootComponentTool).Assembly.GetType("Core.Component.Engine.Instantiation.RootComponentPathLookupIndex", true), "Reports", reports));
                     var report = new Report("Shift.xlsx") { Name = "Shift" };
                     reports.ReportItems.Add(report);
                     reports.GenerateReport(GenerateReportAction.SaveReport, "Shift", FileDirectory.Other, output);

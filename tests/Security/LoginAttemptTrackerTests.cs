@@ -1,71 +1,81 @@
 using System;
+using System.IO;
+using System.Reflection;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Security;
+using Peldevio.ApplicationFramework.Tools.Encryption;
 using Peldevio.ApplicationFramework.Tools.Security;
-using Peldevio.ApplicationFramework.Tools.Security.Audit;
-using Peldevio.ApplicationFramework.Tools.Security.LoginAttempts;
+using Peldevio.ApplicationFramework.Tools.Serialization;
+using Peldevio.ApplicationFramework.Tools.Services;
+using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
 
 namespace Tests.Security
 {
     /// <summary>
-    /// The refused-login rules the security tool rests on: failed passwords are counted, the account locks at the
-    /// threshold and then refuses even its right password, and failures older than the attempt window are forgotten.
-    /// (The security manager is played: its designer item is not in the build yet.)
+    /// The refused-login rules of the security tool with the project's security manager (attempt limit on, no
+    /// progressive delay, its default threshold of 5 and window of 3 hours): failed passwords are counted, the
+    /// account locks at the threshold and then refuses even its right password, and failures older than the
+    /// attempt window are forgotten.
     /// </summary>
-    public class LoginAttemptTrackerTests
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class LoginAttemptTrackerTests : IDisposable
     {
-        private readonly IPasswordHashingService hashing = new PasswordHashingService(new PasswordHasherCF(), "project salt");
+        private readonly ISecurityServiceCF tool;
+        private readonly SecurityUser user;
 
-        private int saves;
-
-        private LoginAttemptTracker CreateTracker(int lockoutThreshold, int windowHours)
+        public LoginAttemptTrackerTests()
         {
-            var securityManager = new ServiceDouble<ISecurityManager>()
-                .On("get_LoginAttemptLimitEnabled", args => true)
-                .On("get_LockoutThreshold", args => lockoutThreshold)
-                .On("get_LoginAttemptWindowHours", args => windowHours)
-                .On("get_CurrentUser", args => string.Empty)
-                .Service;
-            return new LoginAttemptTracker(securityManager, new SecurityAuditLogger(), null, "Security.xml",
-                path => saves++, user => false, new LazyWrapper<IPasswordHashingService>(() => hashing));
+            // The security manager asks the container for the security service (which the security tool registers);
+            // the tool saves the accounts through the serialization and encryption tools' services.
+            Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(ObjectSerializationToolCF)), Start.RuntimeTool(typeof(EncryptionServiceTool)))).LoadTools();
+            IPasswordHashingService hashing = new PasswordHashingService(new PasswordHasherCF(), "project salt");
+            tool = new SecurityManagerToolCF(null, new LazyWrapper<IVisibilityUpdater>(() => new ServiceDouble<IVisibilityUpdater>().Service), null,
+                new LazyWrapper<IMessageBoxServiceCF>(() => null), new LazyWrapper<IPasswordHashingService>(() => hashing));
+            ServiceContainerCF.Instance.AddService(typeof(ISecurityServiceCF), tool);
+            user = new SecurityUser("operator1", hashing.HashPassword("s3cret"));
+            new SecurityManager { LoginAttemptLimitEnabled = true, UseProgressiveDelay = false }.Users.Add(user);
+        }
+
+        public void Dispose()
+        {
+            // A save arms the tool's delayed save (a Windows Forms timer), which would tick in a later test's message loop.
+            ((System.Windows.Forms.Timer)typeof(SecurityManagerToolCF).GetField("m_SaveWithDelayTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tool)).Enabled = false;
+            File.Delete(((SecurityManagerToolCF)tool).FilePath);
         }
 
         [Fact]
         public void RefusedPasswordsLockTheAccountAtTheThresholdAndThenItsRightPasswordIsRefusedToo()
         {
-            var user = new SecurityUser("operator1", hashing.HashPassword("s3cret"));
-            var tracker = CreateTracker(3, 1);
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.False(tool.LoginUser("operator1", "wrong", false, false));
+            }
 
-            Assert.False(tracker.ValidatePasswordAndHandleFailure(user, "wrong", false));
-            Assert.False(tracker.ValidatePasswordAndHandleFailure(user, "Wrong", false));
-            Assert.Equal(2, user.FailedLoginAttempts);
             Assert.False(user.IsLocked);
-            Assert.True(tracker.CanAttemptLogin(user, false));
-
-            Assert.False(tracker.ValidatePasswordAndHandleFailure(user, "s3cret ", false));
+            Assert.False(tool.LoginUser("operator1", "s3cret ", false, false));
 
             Assert.True(user.IsLocked);
-            Assert.False(tracker.CanAttemptLogin(user, false));
-            Assert.True(tracker.ValidatePasswordAndHandleFailure(user, "s3cret", false));
-            Assert.Equal(3, saves);
+            Assert.False(tool.LoginUser("operator1", "s3cret", false, false));
+            Assert.True(string.IsNullOrEmpty(tool.CurrentUser));
         }
 
         [Fact]
         public void FailuresOlderThanTheAttemptWindowAreForgottenBeforeTheNextLogin()
         {
-            var user = new SecurityUser("operator1", hashing.HashPassword("s3cret"));
-            var tracker = CreateTracker(3, 1);
-            tracker.ValidatePasswordAndHandleFailure(user, "wrong", false);
-            tracker.ValidatePasswordAndHandleFailure(user, "wrong", false);
+            for (int i = 0; i < 4; i++)
+            {
+                tool.LoginUser("operator1", "wrong", false, false);
+            }
 
-            user.LastFailedLoginAttempt = DateTime.UtcNow.AddHours(-2);
+            user.LastFailedLoginAttempt = DateTime.UtcNow.AddHours(-4);
 
-            Assert.True(tracker.CanAttemptLogin(user, false));
-            Assert.Equal(0, user.FailedLoginAttempts);
-            Assert.False(tracker.ValidatePasswordAndHandleFailure(user, "wrong", false));
+            Assert.False(tool.LoginUser("operator1", "wrong", false, false));
+            Assert.Equal(1, user.FailedLoginAttempts);
             Assert.False(user.IsLocked);
         }
     }

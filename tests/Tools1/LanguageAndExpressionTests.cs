@@ -26,7 +26,7 @@ namespace Tests.Tools1.Generated
     {
         public VariantValue TimesTen(VariantValue value)
         {
-            return value * 10;
+            return new VariantValue(value.Int * 10);
         }
     }
 
@@ -83,13 +83,13 @@ namespace Tests.Tools1
             toolManager.Start();
             ServiceContainerCF.GetService<IRootComponentServiceSetup>().LoadConfig("Tests.Tools1.Generated", new[] { "Expressions" });
             new Generated.Globals(toolManager);
-            var tagValue = new VariantValue((short)4) { Quality = DataQuality.Good };
+            var tagValue = new VariantValue((short)4) { Quality = DataQuality.Uncertain };
 
             var shown = (VariantValue)((IValueConverterCF)new VariantValueConverterCF("TimesTen")).Convert(tagValue, typeof(VariantValue), null, CultureInfo.InvariantCulture);
             var unchanged = (VariantValue)((IValueConverterCF)new VariantValueConverterCF("NoSuchExpression")).Convert(tagValue, typeof(VariantValue), null, CultureInfo.InvariantCulture);
 
             Assert.Equal(40, shown.Int);
-            Assert.Equal(DataQuality.Good, shown.Quality);
+            Assert.Equal(DataQuality.Uncertain, shown.Quality);
             Assert.Equal(4, unchanged.Int);
         }
     }

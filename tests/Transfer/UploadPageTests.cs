@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using Transfer;
-using Transfer.Communication;
 using TransferPanel;
 using Xunit;
 
@@ -15,37 +14,24 @@ namespace Tests.Transfer
     public class UploadPageTests
     {
         /// <summary>
-        /// The upload page's transfer step: the selected panel's address is found again by its hardware
-        /// id (the transfer service's GetIpAddressAsync with the device entry's SerialNumber), then the
-        /// page checks that the panel answers (TerminalSelector.IsFirstDeviceAvailable); a panel that
-        /// has gone away does not.
+        /// The upload page's transfer step checks that the panel at the typed address answers
+        /// (TerminalSelector.IsFirstDeviceAvailable); a panel that has gone away does not. (Finding
+        /// panels is ProjectTransferTests'.)
         /// </summary>
         [Fact]
-        public void ThePanelIsFoundByItsHardwareIdAndAnswersUntilItGoesAway()
+        public void ThePanelAnswersUntilItGoesAway()
         {
-            var gui = typeof(TransferService).Assembly;
-            var settings = new Dictionary<string, string>
-            {
-                { "MAC", "00-11-22-33-44-55" }, { "DHCP", "No" }, { "IP_address", "127.0.0.1" },
-                { "memfs", "2.15" }, { "Fw_Name", "Demo.exe" }, { "Konduktor_Version", "2.15" }
-            };
-            var deviceType = gui.GetType("DeviceEntry", true);
-            var device = Activator.CreateInstance(deviceType, new TerminalInfo { MacAddress = "00-11-22-33-44-55" });
-            var selectorType = gui.GetType("TerminalSelector", true);
+            var selectorType = typeof(TransferService).Assembly.GetType("TerminalSelector", true);
             var selector = Activator.CreateInstance(selectorType, (ReduiX.Dispatch)(action => { }), null);
-            Func<string, bool> isAvailable = address =>
-                ((Task<bool>)selectorType.GetMethod("IsFirstDeviceAvailable").Invoke(selector, new object[] { address })).Result;
+            Func<bool> isAvailable = () =>
+                ((Task<bool>)selectorType.GetMethod("IsFirstDeviceAvailable").Invoke(selector, new object[] { "127.0.0.1" })).Result;
 
-            string ip;
-            using (new PanelStandIn(IPAddress.Loopback, Path.GetTempPath(), settings))
+            using (new PanelStandIn(IPAddress.Loopback, Path.GetTempPath(), new Dictionary<string, string>()))
             {
-                ip = new TransferService().GetIpAddressAsync((string)deviceType.GetProperty("SerialNumber").GetValue(device)).Result;
-
-                Assert.Equal("127.0.0.1", ip);
-                Assert.True(isAvailable(ip));
+                Assert.True(isAvailable());
             }
 
-            Assert.False(isAvailable(ip));
+            Assert.False(isAvailable());
         }
     }
 }
