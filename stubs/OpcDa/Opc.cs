@@ -66,7 +66,7 @@ namespace Opc
         public string ItemPath { get; set; }
     }
 
-    /// <summary>Credentials for a connection (the in-process model has none to check).</summary>
+    /// <summary>Credentials for a connection (no server connects, so none are checked).</summary>
     public class ConnectData
     {
     }

@@ -45,6 +45,7 @@ namespace Tests.Extensions
             var tool = new SideBySideInstallationInfoToolIde();
             ((IToolIde)tool).RegisterFeatureAccess();
             ((ITool)tool).Init();
+            Assert.True(security.FeatureExists<SideBySideInstallationInfoFeature>());
 
             // No project manager is registered here: a run that watched the project would throw reaching for it.
             Assert.Null(Record.Exception(() => ((ITool)tool).Run()));

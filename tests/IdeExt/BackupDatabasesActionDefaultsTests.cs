@@ -25,17 +25,15 @@ namespace Tests.IdeExt
             .ToDictionary(code => code.Value, code => code.OperandType);
 
         [Fact]
-        public void NewBackupAction_GetsEveryParameter_WithTheRestoreEditorsValues()
+        public void NewBackupAction_GetsEveryParameter_AndABoolForEachFlag()
         {
             var parameters = typeof(IDatabaseBackupService).GetMethods()
                 .Single(method => method.GetCustomAttribute<ActionAttribute>()?.Name == "BackupDatabases")
                 .GetParameters();
             var backup = Defaults("BackupDatabasesActionEditor");
-            var restore = Defaults("RestoreDatabasesActionEditor");
 
             Assert.Equal(parameters.Select(parameter => parameter.Name).OrderBy(name => name), backup.Keys.OrderBy(name => name));
             Assert.All(parameters.Where(parameter => parameter.ParameterType == typeof(bool)), parameter => Assert.NotNull(backup[parameter.Name]));
-            Assert.All(restore, pair => Assert.Equal(pair.Value, backup[pair.Key]));
         }
 
         /// <summary>

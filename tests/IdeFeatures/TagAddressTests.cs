@@ -74,9 +74,11 @@ namespace Tests.IdeFeatures
 
             var plcCell = new GlobalDataItemPropertyDescriptor("PLC");
             plcCell.SetValue(tag, "40001");
+            var first = Assert.Single(controller.DataItems);
             plcCell.SetValue(tag, "40002");
 
             var kept = Assert.Single(controller.DataItems);
+            Assert.NotSame(first, kept);
             var written = (InstanceDescriptor)new GlobalDataSubItemTypeConverter().ConvertTo(null, null, tag.GlobalDataSubItems[0], typeof(InstanceDescriptor));
             var runtimeTag = new GlobalDataItem("Level", BEDATATYPE.DT_REAL4, 4, 0, 1, 0, false, "", AccessRights.ReadWrite,
                 "", false, false, BEDATATYPE.DT_REAL4, "", 0, "", "");

@@ -10,7 +10,6 @@ using System.Text;
 using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.FileParser;
 using Peldevio.ApplicationFramework.Tools.Security;
 using Tests.Extensions;
 using Xunit;
@@ -19,9 +18,8 @@ namespace Tests.IdeSerial
 {
     /// <summary>
     /// An older designer's touch key with a security level and a screen jump. The converters take WPF types,
-    /// which Mono can't load: the file is read by the import's parser, the level is parsed as
-    /// GraphicsControlConverter.SetSecurityLevel parses it, and the names the converters pass on are read from
-    /// their IL in the IDE assembly, the screen's jump action from its [Action] attribute there.
+    /// which Mono can't load: the names the converters parse and pass on are read from their IL in the IDE
+    /// assembly, the screen's jump action from its [Action] attribute there.
     /// </summary>
     public class DesignerImportSecurityAndJumpTests
     {
@@ -30,30 +28,19 @@ namespace Tests.IdeSerial
         [Fact]
         public void ATouchKeysLevelIsTheGroupSeededInThatPlaceAndItsPressJumpsWithTheScreensShowAction()
         {
-            string file = Path.GetTempFileName();
-            try
+            using (var stream = File.OpenRead(typeof(SecurityDesignerHelper).Assembly.Location))
+            using (var pe = new PEReader(stream))
             {
-                File.WriteAllLines(file, new[] { "+#type=Project", "++#type=Screen", "Name;Main", "+++#type=GrTouchKey", "SecurityLevel;3" });
-                var level = new FileParser().ParseFile(file).DocumentElement["Screen"]["GrTouchKey"]["SecurityLevel"].InnerText;
-
-                var group = (SecurityGroups)Enum.Parse(typeof(SecurityGroups), "Group" + level);
-
+                var reader = pe.GetMetadataReader();
+                // SetSecurityLevel parses its prefix and the level into SecurityGroups: level 3 is the third group seeded
+                string prefix = IlStrings(pe, reader, Converters + ".Converters", "GraphicsControlConverter", "SetSecurityLevel").Single(s => s != "SecurityLevel");
                 var groups = new BindingList<ISecurityGroup>();
                 var security = new ServiceDouble<ISecurityService>().On("get_Groups", _ => groups).Service;
                 var helper = new SecurityDesignerHelper(new LazyWrapper<ISecurityService>(() => security));
                 for (int i = 1; i <= 3; i++)
                     groups.Add(new SecurityGroup("GROUP_" + i, helper.GetNextSecurityGroupsEnum()));
-                Assert.Equal(groups[2].Group, group);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+                Assert.Equal(groups[2].Group, (SecurityGroups)Enum.Parse(typeof(SecurityGroups), prefix + 3));
 
-            using (var stream = File.OpenRead(typeof(SecurityDesignerHelper).Assembly.Location))
-            using (var pe = new PEReader(stream))
-            {
-                var reader = pe.GetMetadataReader();
                 Assert.Equal(ShowScreenActionName(reader), Assert.Single(IlStrings(pe, reader, Converters, "ConverterBase", "SetScreenJumpAction")));
                 Assert.Equal(IlStrings(pe, reader, Converters + ".Converters.ButtonConverters", "ButtonConverter", "IMacroActionHandler.get_PressEventName"),
                     IlStrings(pe, reader, Converters + ".Converters.ButtonConverters", "ButtonConverter", "SetJumpAction"));

@@ -14,8 +14,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
         public const string DownEventName = "KeyDown";
         public const string UpEventName = "KeyUp";
 
-        // A function key's screen jump hangs on its press.
-        public const string StringNone = PressEventName;
+        // A function key's screen jump hangs on its down.
+        public const string StringNone = DownEventName;
 
         // No code in the repository shows these names, so each stands for its own member name.
         public const string JumpBackScreenActionClassName = "JumpBackScreenActionClassName";

@@ -584,7 +584,7 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
 
         /// <summary>
         /// Return target path for file: the file is named after the info's file name, or its default name when
-        /// none is given, in the info's subfolder; when the subfolder part names a file (it has an extension, as
+        /// none is given, in the info's subfolder; when the subfolder part names a file (it has an extension of letters, as
         /// the print screen's date-stamped name), the file is that name after the file name and the spacer, below
         /// the folder the part may start with, and is not stamped again. A name without extension is a CSV file.
         /// </summary>
@@ -598,7 +598,7 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
             var name = string.IsNullOrEmpty(targetPathFileInfo.FileName) ? targetPathFileInfo.DefaultFileName : targetPathFileInfo.FileName;
             var subFolder = targetPathFileInfo.SubFolder;
 
-            if (Path.HasExtension(subFolder))
+            if (Path.HasExtension(subFolder) && System.Linq.Enumerable.All(Path.GetExtension(subFolder).Substring(1), char.IsLetter))
             {
                 name = targetPathFileInfo.FileName + targetPathFileInfo.DefaultFileName + Path.GetFileName(subFolder);
                 subFolder = Path.GetDirectoryName(subFolder);
