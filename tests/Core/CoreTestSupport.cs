@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Xml.Linq;
 using Core.Api.Application;
 using Core.Api.Service;
@@ -8,6 +9,7 @@ using Core.Api.Service.Setup;
 using Core.Api.Tools;
 using Core.Engine.Application;
 using Core.Engine.Utilities;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Xunit;
 
 // The runtime keeps process-wide state (services, tag proxies, the application's thread helper): test classes run one after another.
@@ -66,6 +68,49 @@ namespace Tests.CoreParts
         public static IToolManager CreateToolManager(string toolList)
         {
             return new ApplicationEngineCe().CreateToolManager(true, new TestApplication(), toolList);
+        }
+
+        private static readonly List<OpcClientToolCF> OpcClientTools = new List<OpcClientToolCF>();
+
+        /// <summary>
+        /// Keeps a run's controller client tool: its comm error status polls on a timer of its own until the process
+        /// ends, and once the run's device has gone it shows comm errors on a later start's notifier (which, shown and
+        /// hidden nested on that start's thread, hangs Mono's Windows Forms).
+        /// </summary>
+        public static IToolManager KeepOpcClientTool(IToolManager toolManager)
+        {
+            toolManager.ToolInitialized += (tool, e) =>
+            {
+                lock (OpcClientTools)
+                {
+                    if (tool is OpcClientToolCF opcClientTool)
+                    {
+                        OpcClientTools.Add(opcClientTool);
+                    }
+                }
+            };
+            return toolManager;
+        }
+
+        /// <summary>
+        /// Clears the controllers that the comm error status of each kept run watches.
+        /// </summary>
+        public static void StopCommErrorStatus()
+        {
+            lock (OpcClientTools)
+            {
+                foreach (var tool in OpcClientTools)
+                {
+                    object statusService = typeof(OpcClientToolCF).GetField("_opcClientStatusService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tool);
+                    var controllers = (System.Collections.IDictionary)typeof(OPCClientStatusService).GetField("_commErrorInfoLogicMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(statusService);
+                    lock (controllers)
+                    {
+                        controllers.Clear();
+                    }
+                }
+
+                OpcClientTools.Clear();
+            }
         }
     }
 

@@ -61,14 +61,14 @@ namespace Tests.Reporting
         /// </summary>
         internal static void StartRuntime(int port, Type serviceType, object service, out IToolManager toolManager)
         {
-            toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+            toolManager = Start.KeepOpcClientTool(new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
                 Start.RuntimeTool(typeof(RootComponentTool)),
                 Start.RuntimeTool(typeof(NativeToolCF)),
                 Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
                 Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
-                Start.RuntimeTool(typeof(OpcClientToolCF))));
+                Start.RuntimeTool(typeof(OpcClientToolCF)))));
             toolManager.LoadTools();
             toolManager.Start();
             ServiceContainerCF.Instance.AddService(typeof(IBrandService), new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags").Service);

@@ -20,7 +20,6 @@ using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Generated;
 using Peldevio.ApplicationFramework.Interfaces;
-using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.ProjectInformation;
 using Tests.CoreParts;
 using Tests.Tags;
@@ -118,7 +117,9 @@ namespace Tests.Startup
                 string toolList = Path.Combine(Path.GetTempPath(), "Modules." + Guid.NewGuid().ToString("N") + ".cfgtool");
                 tools.Save(toolList);
                 ServiceContainerCF.Instance.Clear();
-                IToolManager toolManager = new ApplicationEngineCe().CreateToolManager(true, application, toolList);
+                // earlier runs' comm error status would show on this start's notifier
+                Start.StopCommErrorStatus();
+                IToolManager toolManager = Start.KeepOpcClientTool(new ApplicationEngineCe().CreateToolManager(true, application, toolList));
                 // The start shows the test mode notification, which hides itself 15 s later through the UI thread helper
                 // of that time: in this process a later test's, whose thread cannot hide this thread's notifier window
                 // (Mono's Windows Forms then waits for ever). The program's end hides it here, on its own UI thread.
@@ -126,10 +127,6 @@ namespace Tests.Startup
                 toolManager.ToolInitialized += (tool, e) => testModeNotification = tool is ProjectInformationToolCF
                     ? (NotificationLogic)typeof(ProjectInformationToolCF).GetField("_notificationLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tool)
                     : testModeNotification;
-                // The controllers' comm error status polls on a timer of its own until the process ends: after this start,
-                // its notifications (of this start's notifier, shown on a later start's thread) would hang Mono's Windows Forms.
-                OpcClientToolCF opcClientTool = null;
-                toolManager.ToolInitialized += (tool, e) => opcClientTool = tool as OpcClientToolCF ?? opcClientTool;
                 Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
                 File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
                     "Host=localhost\nPort=" + port + "\nStation=1\nTimeout=500\n");
@@ -161,12 +158,7 @@ namespace Tests.Startup
                         testModeNotification.HideNotification();
                     }
 
-                    object statusService = typeof(OpcClientToolCF).GetField("_opcClientStatusService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(opcClientTool);
-                    var controllers = (System.Collections.IDictionary)typeof(OPCClientStatusService).GetField("_commErrorInfoLogicMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(statusService);
-                    lock (controllers)
-                    {
-                        controllers.Clear();
-                    }
+                    Start.StopCommErrorStatus();
 
                     // GlobalsBase.Go's end
                     toolManager.StopStoppable();

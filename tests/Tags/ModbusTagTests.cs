@@ -120,12 +120,12 @@ namespace Tests.Tags
         /// </summary>
         internal static object[] StartRuntime(out IToolManager toolManager)
         {
-            toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+            toolManager = Start.KeepOpcClientTool(new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
                 Start.RuntimeTool(typeof(RootComponentTool)),
                 Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
                 Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
-                Start.RuntimeTool(typeof(OpcClientToolCF))));
+                Start.RuntimeTool(typeof(OpcClientToolCF)))));
             toolManager.LoadTools();
             toolManager.Start();
             var brand = new ServiceDouble<IBrandService>().On("get_CompanyName", a => "Test").On("get_ProductFamilyName", a => "Tags");

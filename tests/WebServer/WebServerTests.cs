@@ -276,14 +276,14 @@ namespace Tests.WebServer
             Directory.CreateDirectory(PeldevioApplication.DriverSettingsLocalAppDataFolder);
             File.WriteAllText(Path.Combine(PeldevioApplication.DriverSettingsLocalAppDataFolder, "Modbus_TCP.settings"),
                 "Host=localhost\nPort=" + devicePort + "\nStation=1\nTimeout=500\n");
-            var toolManager = new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
+            var toolManager = Start.KeepOpcClientTool(new ApplicationEngineCe().CreateToolManager(true, new ProjectApplication(), Start.WriteToolList(
                 Start.RuntimeTool(typeof(GlobalReferenceTool)),
                 Start.RuntimeTool(typeof(RootComponentTool)),
                 Start.RuntimeTool(typeof(FastLoggingFeatureLogicToolCF)),
                 Start.RuntimeTool(typeof(DriverPropertiesToolCF)),
                 Start.RuntimeTool(typeof(OpcClientToolCF)),
                 Start.RuntimeTool(typeof(CachedDataItemToolCF)),
-                Start.RuntimeTool(typeof(WebServerConfigToolCF))));
+                Start.RuntimeTool(typeof(WebServerConfigToolCF)))));
             Generated.WebServer webServer = null;
             try
             {
