@@ -1,4 +1,6 @@
+using System.Windows.Controls;
 using Peldevio.ApplicationFramework.Common.HarrisStyleDialog;
+using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.Views;
 
 namespace Peldevio.ApplicationFramework.Tools.Database.RestoreDatabases
 {
@@ -9,11 +11,12 @@ namespace Peldevio.ApplicationFramework.Tools.Database.RestoreDatabases
     {
         /// <summary>
         /// Shows one check box for the main database and one for the non-volatile database, bound
-        /// to RestoreDatabasesViewModel.
+        /// to RestoreDatabasesViewModel, and its confirm and left buttons, which close the dialog.
         /// </summary>
         public RestoreDatabasesDialog()
         {
             InitializeComponent();
+            ((Panel)Content).Children.Add(DialogButtons.Create(this));
         }
     }
 }
