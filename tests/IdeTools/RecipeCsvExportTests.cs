@@ -54,13 +54,13 @@ namespace Tests.IdeTools
             // ExportAsCsv finds the recipe through its project item, whose contract names WPF types Mono
             // cannot load; its rows and its writer are taken here as ExportAsCsv takes them.
             var rows = (List<List<string>>)typeof(RecipeExport).GetMethod("GetRecipeCsvRows", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { recipe });
-            ((ICsvHelperIde)new CsvHelperIde()).ExportDataToCsv(rows, Encoding.UTF8, Path.Combine(folder, "Recipe_Baking.csv"), ",", false);
+            ((ICsvHelperIde)new CsvHelperIde()).ExportDataToCsv(rows, Encoding.UTF8, Path.Combine(folder, "Baking.csv"), ",", false);
 
             IDatabaseImportExportService runtime = new DatabaseImportExportServiceCF(
                 ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>(), new LazyCF<ISystemSettings>(() => null), null, false);
             var read = runtime.ParseCsvFile(new DatabaseExportParams
             {
-                TableName = "Baking", Path = Path.Combine(folder, "Recipe"), FileName = "Baking",
+                TableName = "Baking", Path = folder, FileName = "Baking",
                 DelimitedWithComma = true, SortedColumns = recipe.RecipeItems.GetSortedColumnNames(),
             });
 

@@ -8,6 +8,8 @@ using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.FileLogic;
+using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.NonVolatile;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -29,7 +31,8 @@ namespace Tests.Tools3
     /// <summary>
     /// The databases backed up to the files the caller names, through the database backup service (as the
     /// database tool registers it): the main runtime database by the service itself, the non-volatile one
-    /// by the non-volatile service; each backup opens as a database holding the rows written before it.
+    /// by the non-volatile service; each backup opens as a database holding the rows written before it. A table
+    /// exported to CSV by the import/export service is the file its import reads back.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class DatabaseBackupTests : IDisposable
@@ -131,6 +134,36 @@ namespace Tests.Tools3
 
             Assert.False(File.Exists(scheduled));
             Assert.Equal(1, cache.GetStorage("RuntimeData").Query.Count(NonVolatileStorableItem.StorageTableName));
+        }
+
+        [Fact]
+        public void ATableExportedToCsvIsReadBackByTheImport()
+        {
+            IStorageCacheService cache = storageCache;
+            Store(cache.GetStorage("RuntimeData"), "Speed", "1250");
+            Store(cache.GetStorage("RuntimeData"), "Level", "80");
+            // The panel's runtime (built for CE, as its Main says) in the folder the project directory is under, and
+            // the file logic its PlatformFactory.xml names.
+            GlobalsBase.IsCompiledForCE = true;
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new ServiceDouble<ICoreApplication>().On("get_StartupPath", args => rootDirectory).Service);
+            ServiceContainerCF.Instance.AddService(typeof(global::Storage.Threading.IScopeService), new Peldevio.ApplicationFramework.Common.Utilities.Threading.ScopeServiceCF());
+            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
+            ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().On("Create", args => new FilePathLogicCF()).Service);
+            IDatabaseImportExportService service = new DatabaseImportExportServiceCF(ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>(),
+                new Core.Utilities.Utilities.LazyCF<ISystemSettings>(() => new ServiceDouble<ISystemSettings>().Service), new Peldevio.ApplicationFramework.Common.Threading.ActionConsumer("Export"), true);
+            var exported = new System.Threading.ManualResetEvent(false);
+
+            // As the recipe's export and import actions call the service: a name column, then the value columns.
+            service.Export("RuntimeData", NonVolatileStorableItem.StorageTableName, FileDirectory.Embedded_Project_Directory, string.Empty, "Tags", string.Empty, true, true, false,
+                new[] { NonVolatileStorableItem.TagColumnName, NonVolatileStorableItem.ValueColumnName }, false, false, 0, () => exported.Set());
+            Assert.True(exported.WaitOne(10000));
+            var import = service.CheckAndSetImportPath(new DatabaseExportParams { DatabaseName = "RuntimeData", TableName = NonVolatileStorableItem.StorageTableName,
+                CSVFileDirectory = FileDirectory.Embedded_Project_Directory, GroupName = string.Empty, FileName = "Tags", Overwrite = true, DelimitedWithComma = true,
+                SortedColumns = new[] { NonVolatileStorableItem.ValueColumnName } });
+            var rows = service.ParseCsvFile(import);
+
+            Assert.Equal(new[] { "Tag", "Value" }, rows[0]);
+            Assert.Equal(new[] { new[] { "Level", "80" }, new[] { "Speed", "1250" } }, rows.Skip(1).OrderBy(row => row[0]));
         }
     }
 }

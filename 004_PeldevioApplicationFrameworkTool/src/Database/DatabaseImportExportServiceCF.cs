@@ -586,7 +586,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         /// <returns><see cref="IList{IList<string>}"/> where each outer <see cref="IList{string}"/> is a line of the CSV file, each inner field <see cref="IList{string}"/> is a line entry</returns>
         private IList<IList<string>> ParseCsvFile(IDatabaseExportParams importParams)
         {
-            var csvFile = importParams.Path + Underscore + importParams.FileName + ".csv";
+            var csvFile = Path.Combine(importParams.Path, importParams.FileName + ".csv");
 
             if (!File.Exists(csvFile))
             {
