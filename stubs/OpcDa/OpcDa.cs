@@ -23,9 +23,9 @@ namespace Opc.Da
 
     public class ItemProperty
     {
-        public PropertyID ID { get; set; }
-        public object Value { get; set; }
-        public string ItemName { get; set; }
+        public PropertyID ID { get; }
+        public object Value { get; }
+        public string ItemName { get; }
     }
 
     /// <summary>The properties read for one item; ResultID tells why none were read.</summary>
@@ -41,11 +41,10 @@ namespace Opc.Da
 
         public string ItemName { get; }
         public string ItemPath { get; }
-        public string ResultID { get; set; }
+        public string ResultID { get; }
 
         public ItemProperty this[int index] => properties[index];
         public int Count => properties.Count;
-        public void Add(ItemProperty property) => properties.Add(property);
 
         object ICollection.SyncRoot => this;
         bool ICollection.IsSynchronized => false;
@@ -64,10 +63,10 @@ namespace Opc.Da
     /// <summary>One element a browse finds: a branch or an item.</summary>
     public class BrowseElement
     {
-        public string Name { get; set; }
-        public string ItemName { get; set; }
-        public bool IsItem { get; set; }
-        public bool HasChildren { get; set; }
+        public string Name { get; }
+        public string ItemName { get; }
+        public bool IsItem { get; }
+        public bool HasChildren { get; }
     }
 
     /// <summary>The browse's filters; this stand-in filters nothing.</summary>
