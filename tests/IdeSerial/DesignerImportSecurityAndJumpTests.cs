@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests.IdeSerial
 {
     /// <summary>
-    /// An older designer's touch key with a security level and a screen jump. The converters take WPF types,
+    /// An older designer's screens, and a touch key with a security level and a screen jump. The converters take WPF types,
     /// which Mono can't load: the names the converters parse and pass on are read from their IL in the IDE
     /// assembly, the screen's jump action from its [Action] attribute there.
     /// </summary>
@@ -40,11 +40,40 @@ namespace Tests.IdeSerial
                 for (int i = 1; i <= 3; i++)
                     groups.Add(new SecurityGroup("GROUP_" + i, helper.GetNextSecurityGroupsEnum()));
                 Assert.Equal(groups[2].Group, (SecurityGroups)Enum.Parse(typeof(SecurityGroups), prefix + 3));
+                // a screen's security group is parsed the same way
+                Assert.Equal(prefix, IlStrings(pe, reader, Converters + ".Converters", "GraphicBlockConverter", "SetSecurityGroup").Single(s => s != "SecurityGroup"));
 
                 Assert.Equal(ShowScreenActionName(reader), Assert.Single(IlStrings(pe, reader, Converters, "ConverterBase", "SetScreenJumpAction")));
                 Assert.Equal(IlStrings(pe, reader, Converters + ".Converters.ButtonConverters", "ButtonConverter", "IMacroActionHandler.get_PressEventName"),
                     IlStrings(pe, reader, Converters + ".Converters.ButtonConverters", "ButtonConverter", "SetJumpAction"));
             }
+        }
+
+        [Fact]
+        public void TheContainerNumbersEveryScreenThatTheScreenConvertersAreRegisteredFor()
+        {
+            using (var stream = File.OpenRead(typeof(SecurityDesignerHelper).Assembly.Location))
+            using (var pe = new PEReader(stream))
+            {
+                // the graphic block converter looks its block number up in what Convert collects from these elements
+                var reader = pe.GetMetadataReader();
+                var collected = IlStrings(pe, reader, Converters + ".Converters", "BlockContainerConverter", "Convert");
+                Assert.Contains(ElementName(reader, "GraphicBlockConverter"), collected);
+                Assert.Contains(ElementName(reader, "ADPPopupScreenConverter"), collected);
+            }
+        }
+
+        /// <summary>The element name a converter type's [ElementConverter] gives.</summary>
+        private static string ElementName(MetadataReader reader, string type)
+        {
+            var definition = reader.TypeDefinitions.Select(reader.GetTypeDefinition)
+                .Single(t => reader.GetString(t.Namespace) == Converters + ".Converters" && reader.GetString(t.Name) == type);
+            var attribute = reader.GetCustomAttribute(definition.GetCustomAttributes().Single(h =>
+                reader.GetCustomAttribute(h).Constructor.Kind == HandleKind.MethodDefinition && reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(
+                    (MethodDefinitionHandle)reader.GetCustomAttribute(h).Constructor).GetDeclaringType()).Name) == "ElementConverterAttribute"));
+            var value = reader.GetBlobReader(attribute.Value);
+            value.ReadUInt16();
+            return value.ReadSerializedString();
         }
 
         /// <summary>The name Screen.Show's action is registered under (ActionService takes ActionAttribute.Name).</summary>

@@ -2,14 +2,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 {
     /// <summary>
     /// Names of the older designer's screen (graphic block) elements the block container reads.
-    /// The block number is read under the name the graphic block converter reads it by; no code
-    /// shows the others, so each stands as its own member name.
+    /// The screens are the elements the two screen converters are registered for (GraphicBlock,
+    /// and ADPPopupScreen, which derives from it); the block number is read under the name the
+    /// graphic block converter reads it by. No code shows the others, so each stands as its own
+    /// member name.
     /// </summary>
     internal static class ConverterType
     {
         public const string ScreenNumber = "blockNumber";
-        public const string SubstituteRtfToStaticText = "SubstituteRtfToStaticText";
-        public const string SkipConvert = "SkipConvert";
+        public const string SubstituteRtfToStaticText = "GraphicBlock";
+        public const string SkipConvert = "ADPPopupScreen";
         public const string DataLibarayUsed = "DataLibarayUsed";
         public const string ScriptSheetsUsed = "ScriptSheetsUsed";
         public const string MainScreen = "MainScreen";

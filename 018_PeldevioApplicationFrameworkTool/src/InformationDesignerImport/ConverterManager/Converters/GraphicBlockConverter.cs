@@ -230,12 +230,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return;
             var valueAsInt = GetValueAsInt("SecurityGroup", false);
             // 0 means no level, so the screen keeps its security groups. Any other value n maps to
-            // the enum member "Level" plus n, for example 3 to Level3. Enum.Parse throws if no
-            // such member exists.
+            // the enum member "Group" plus n, for example 3 to Group3.
             if (valueAsInt == 0)
                 return;
             var securityGroups =
-                (SecurityGroups) Enum.Parse(typeof(SecurityGroups), "Level" + valueAsInt);
+                (SecurityGroups) Enum.Parse(typeof(SecurityGroups), "Group" + valueAsInt);
             screenWindow.SecurityGroups = securityGroups;
         }
 
