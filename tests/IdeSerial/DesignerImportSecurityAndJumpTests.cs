@@ -66,11 +66,9 @@ namespace Tests.IdeSerial
         /// <summary>The element name a converter type's [ElementConverter] gives.</summary>
         private static string ElementName(MetadataReader reader, string type)
         {
-            var definition = reader.TypeDefinitions.Select(reader.GetTypeDefinition)
-                .Single(t => reader.GetString(t.Namespace) == Converters + ".Converters" && reader.GetString(t.Name) == type);
-            var attribute = reader.GetCustomAttribute(definition.GetCustomAttributes().Single(h =>
-                reader.GetCustomAttribute(h).Constructor.Kind == HandleKind.MethodDefinition && reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition(
-                    (MethodDefinitionHandle)reader.GetCustomAttribute(h).Constructor).GetDeclaringType()).Name) == "ElementConverterAttribute"));
+            var attribute = Type(reader, Converters + ".Converters", type).GetCustomAttributes().Select(reader.GetCustomAttribute).Single(a =>
+                a.Constructor.Kind == HandleKind.MethodDefinition && reader.GetString(reader.GetTypeDefinition(
+                    reader.GetMethodDefinition((MethodDefinitionHandle)a.Constructor).GetDeclaringType()).Name) == "ElementConverterAttribute");
             var value = reader.GetBlobReader(attribute.Value);
             value.ReadUInt16();
             return value.ReadSerializedString();
@@ -110,11 +108,15 @@ namespace Tests.IdeSerial
             return strings;
         }
 
+        private static TypeDefinition Type(MetadataReader reader, string ns, string type)
+        {
+            return reader.TypeDefinitions.Select(reader.GetTypeDefinition)
+                .Single(t => reader.GetString(t.Namespace) == ns && reader.GetString(t.Name) == type);
+        }
+
         private static MethodDefinition Method(MetadataReader reader, string ns, string type, string method)
         {
-            var definition = reader.TypeDefinitions.Select(reader.GetTypeDefinition)
-                .Single(t => reader.GetString(t.Namespace) == ns && reader.GetString(t.Name) == type);
-            return definition.GetMethods().Select(reader.GetMethodDefinition).Single(m => reader.GetString(m.Name) == method || reader.GetString(m.Name).EndsWith("." + method));
+            return Type(reader, ns, type).GetMethods().Select(reader.GetMethodDefinition).Single(m => reader.GetString(m.Name) == method || reader.GetString(m.Name).EndsWith("." + method));
         }
     }
 }
