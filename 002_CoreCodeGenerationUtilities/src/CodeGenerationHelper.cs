@@ -556,7 +556,7 @@ namespace Core.CodeGenerationUtilities
         IEnumerable<CodeMemberField> GetFields(Type type, MemberAttributes attributes)
         {
             return from field in m_CodeTypeDeclaration.Members.OfType<CodeMemberField>()
-                   where field.Type.BaseType == type.FullName && field.Attributes == attributes
+                   where field.Type.BaseType == type.FullName && (field.Attributes & MemberAttributes.AccessMask) == (attributes & MemberAttributes.AccessMask)
                    select field;
         }
 
@@ -1034,7 +1034,7 @@ namespace Core.CodeGenerationUtilities
             // WPF requires the entry point to run on a single-threaded apartment thread.
             entryPointMethod.CustomAttributes.Add(new CodeAttributeDeclaration("System.STAThreadAttribute"));
 
-            var parameterReference = new CodeMethodReferenceExpression(new CodeTypeReferenceExpression(typeof(Application)), "Run");
+            var parameterReference = new CodeMethodReferenceExpression(new CodeObjectCreateExpression(typeof(Application)), "Run");
             // The startup object's type name is used as given to create the instance that
             // Application.Run receives.
             entryPointMethod.Statements.Add(new CodeMethodInvokeExpression(parameterReference, new CodeObjectCreateExpression(new CodeTypeReference(startupObject))));
@@ -1054,14 +1054,19 @@ namespace Core.CodeGenerationUtilities
             disposeMethod.Statements.Add(codeStatement);
 
             // A field matches only when its type name equals the full name of IContainer and its
-            // attributes are exactly Private.
+            // access is Private.
             foreach (var field in this.GetFields(typeof (IContainer), MemberAttributes.Private))
             {
                 var target = new CodeThisReferenceExpression();
-                // Each matching field is disposed whatever the disposing argument holds, because
-                // no condition is emitted around the call.
-                var codeStatement2 = new CodeMethodInvokeExpression(new CodeFieldReferenceExpression(target, field.Name), DisposeMethodName);
-                disposeMethod.Statements.Add(codeStatement2);
+                // Each matching field is disposed only when disposing is true and the field is
+                // not null.
+                var fieldReference = new CodeFieldReferenceExpression(target, field.Name);
+                var codeStatement2 = new CodeMethodInvokeExpression(fieldReference, DisposeMethodName);
+                var condition = new CodeBinaryOperatorExpression(
+                    new CodeArgumentReferenceExpression(DisposingParameterName),
+                    CodeBinaryOperatorType.BooleanAnd,
+                    new CodeBinaryOperatorExpression(fieldReference, CodeBinaryOperatorType.IdentityInequality, new CodePrimitiveExpression(null)));
+                disposeMethod.Statements.Add(new CodeConditionStatement(condition, new CodeExpressionStatement(codeStatement2)));
             }
         }
 
@@ -1078,9 +1083,9 @@ namespace Core.CodeGenerationUtilities
 
             foreach (var statement in codeStatements)
             {
-                // Every statement is inserted at the same index, so the later ones go in front of
-                // the earlier ones. For example, A then B inserted at 0 end up as B, A.
-                toMethod.Statements.Insert(index, statement);
+                // Each statement is inserted after the previous one, so the order is kept. For
+                // example, A then B inserted at 0 end up as A, B.
+                toMethod.Statements.Insert(index++, statement);
             }
         }
 
@@ -1130,10 +1135,9 @@ namespace Core.CodeGenerationUtilities
                 var baseType = this.FindBaseType(fromClass);
                 if (baseType != null)
                 {
-                    // The replacement is appended at the end of BaseTypes, so its position in the
-                    // list can change.
-                    m_CodeTypeDeclaration.BaseTypes.Remove(baseType);
-                    m_CodeTypeDeclaration.BaseTypes.Add(new CodeTypeReference(toClass));
+                    // The replacement takes the same position in BaseTypes as the old base type.
+                    var position = m_CodeTypeDeclaration.BaseTypes.IndexOf(baseType);
+                    m_CodeTypeDeclaration.BaseTypes[position] = new CodeTypeReference(toClass);
                     return true;
                 }
             }
