@@ -38,12 +38,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
             base.OnListChanged(e);
             lock (_alarmEventListPriorityLocker)
             {
-                // Only an item change with no property descriptor drops both cached orderings;
-                // other change types leave them as they are.
-                if (e.ListChangedType == ListChangedType.ItemChanged && e.PropertyDescriptor == null)
+                // Any change drops both cached orderings, except an item change that names a
+                // property descriptor.
+                if (e.ListChangedType != ListChangedType.ItemChanged || e.PropertyDescriptor == null)
                     _alarmEventListPriority = null;
 
-                if (e.ListChangedType == ListChangedType.ItemChanged && e.PropertyDescriptor == null)
+                if (e.ListChangedType != ListChangedType.ItemChanged || e.PropertyDescriptor == null)
                     _alarmEventListActiveTime = null;
             }
         }
