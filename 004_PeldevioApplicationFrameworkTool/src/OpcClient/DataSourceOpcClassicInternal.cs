@@ -552,8 +552,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         {
             set
             {
-                // Unlike the other members, this setter has no null check. Setting WaitMode before
-                // InitDriver or after Stop throws NullReferenceException.
+                // Like the other members, this setter does nothing while no driver exists, i.e.
+                // before InitDriver or after Stop.
+                if (ControllerDriver == null)
+                {
+                    return;
+                }
+
                 ControllerDriver.WaitMode = value;
             }
         }
