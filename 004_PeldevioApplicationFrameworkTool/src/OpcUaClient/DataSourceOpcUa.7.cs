@@ -44,11 +44,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
             var (blResult, iRecursiveTries, serverError) = await DaClient.SubscribeAsync(clientConnectionId, itemIdsToAdd.ToArray(),
                                                                       itemIntervals, itemQueueSizes, itemFlags, Convert.ToUInt32(itemIdsToAdd.Count)).ConfigureAwait(false);
 
-            // Both the unsubscribe and the subscribe must succeed before the status event fires
-            // and true is returned.
+            // Both the unsubscribe and the subscribe must succeed for true to be returned;
+            // otherwise the timed-out status event fires.
             bool result = rtnStatus && blResult;
 
-            if (result == true)
+            if (result == false)
             {
                 this.FireServerInfo(ServerInfoType.ISSConnectionTimedOut, null);
             }
