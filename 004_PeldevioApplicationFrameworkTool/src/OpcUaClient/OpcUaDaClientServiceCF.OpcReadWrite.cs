@@ -71,6 +71,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
                 List<WriteValue> duplicateList = new List<WriteValue>();
 
+                WriteValueCollection batchWrites = new WriteValueCollection(currentWrites);
+
                 // Duplicates are taken out of the batch before sending, so the server returns
                 // fewer results than values were given.
                 foreach (WriteValueCollection duplicateValues in duplicateValuesList)
@@ -84,23 +86,29 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                     }
                 }
 
-                // Each nonzero status code becomes true in the error list, in the order of the
-                // writes actually sent.
+                // Each nonzero status code becomes true, and every value of the batch takes the
+                // result of the sent write with the same node, attribute and index range.
                 var errors = Opc.OpcUaWriteCF(clientConnectionId, currentWrites, out var requestId);
+                var sentErrors = new List<bool>();
                 foreach (uint error in errors)
                 {
                     if (error != 0)
-                        errorList.Add(true);
+                        sentErrors.Add(true);
                     else
-                        errorList.Add(false);
+                        sentErrors.Add(false);
+                }
+
+                foreach (WriteValue value in batchWrites)
+                {
+                    errorList.Add(sentErrors[currentWrites.FindIndex(w => w.NodeId.Equals(value.NodeId) &&
+                        w.AttributeId.Equals(value.AttributeId) && w.IndexRange == value.IndexRange)]);
                 }
             }
 
             //make sure all arrays are the same length
             Array.Resize(ref cookies, errorList.Count);
-            // Both arrays are cut or padded to the number of results received, so with duplicates
-            // removed the trailing cookies are dropped and results no longer line up by position
-            // with the original input.
+            // Both arrays are sized to the number of results, which holds one entry per input
+            // value, so results line up by position with the original input.
             Array.Resize(ref writeValues, errorList.Count);
 
             OpcUaClientMessageData[] data = new OpcUaClientMessageData[cookies.Length];
