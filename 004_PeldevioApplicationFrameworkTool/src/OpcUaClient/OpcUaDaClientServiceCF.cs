@@ -485,10 +485,12 @@ internal partial class OpcUaDaClientServiceCF : IOpcUaDaClientService, IDisposab
     // Only an exact success code counts as connected; any other return value from the wrapper,
     // including a warning code, is recorded as not connected.
     var connected = errorCode == Constants.S_OK;
-    // Dictionary.Add throws ArgumentException if this id is already present, so a second
-    // ConnectAsync for the same id without removing the entry first fails here after the wrapper
-    // call has already run. The add is also made without taking m_ServerConnectedLock.
-    m_ServerConnected.Add(clientConnectionId, connected);
+    // The indexer stores the latest status, so a second ConnectAsync for the same id replaces
+    // the earlier entry. The update is made under m_ServerConnectedLock.
+    lock (m_ServerConnectedLock)
+    {
+      m_ServerConnected[clientConnectionId] = connected;
+    }
     return connected;
   }
 }
