@@ -155,7 +155,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                 res = await SubscribeInSingleSubscriptionAsync(items, subscribeResults);
             }
 
-            if (res == 0)
             {
                 // write the results back to the positions of the caller's cookies
                 for (uint i = 0; i < itemsCount; i++)
@@ -168,7 +167,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                     }
                 }
             }
-            else if (res == -2147467259) // E_FAIL, error creating new subscriptions
+            if (res == -2147467259) // E_FAIL, error creating new subscriptions
             {
                 // use the common publishing interval from now on
                 m_UseMultipleSubscriptions = true;
