@@ -57,7 +57,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
         {
             // An empty sheet adds no table, which also keeps CreateCellGrid from calling Max on an
             // empty list.
-            if (workbook.Count() == 0)
+            if (!workbook.Any(t => t.Value != null))
                 return;
 
             var cellGrid = CreateCellGrid(workbook);
