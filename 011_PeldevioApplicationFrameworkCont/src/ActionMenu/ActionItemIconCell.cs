@@ -59,8 +59,9 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
             }
 
             // When the cell is larger, bounds already match the image, so offset centres it; e.g.
-            // 48x48 cell, 32x32 image gives offset (8,8). When smaller, the offset is negative.
-            drawbounds.Offset((int)((cellwidth - imgwidth) / 2), (int)((cellheight - imgheight) / 2));
+            // 48x48 cell, 32x32 image gives offset (8,8). When the cell is smaller in both
+            // dimensions, bounds stay cell-sized and the offset is zero.
+            drawbounds.Offset((int)((cellwidth - drawbounds.Width) / 2), (int)((cellheight - drawbounds.Height) / 2));
 
             if (drawTransparent)
             {
