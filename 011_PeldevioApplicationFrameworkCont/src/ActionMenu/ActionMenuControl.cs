@@ -882,9 +882,9 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
 
             this.mToolbar.Invalidated -= this.OnChildControlInvalidated;
 
-            // Items are cleared without unbinding here. Unbinding happens in ClearGroupsContent,
-            // which runs through ClearGroups/Reset.
-            this.mToolbar.Items.Clear();
+            // ClearGroupsContent unbinds the action items' display-name handlers and clears the
+            // items.
+            this.ClearGroupsContent();
 
             this.mToolbar.Dispose();
         }
@@ -1233,8 +1233,8 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
         }
 
         /// <summary>
-        /// Only pages whose list was created are unbound. Pages never shown were never bound,
-        /// because binding happens in AddActionGroupToNewTabpage for every page.
+        /// Every page is unbound, because binding happens in AddActionGroupToNewTabpage for every
+        /// page. Only pages whose list was created have a list to dispose.
         /// </summary>
         private void ClearTabpage()
         {
@@ -1250,9 +1250,9 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
                     iconView.MouseDown -= this.OnAdvancedListMouseDown;
                     iconView.MouseUp -= this.OnAdvancedListMouseUp;
                     iconView.Dispose();
-
-                    this.UnBindActionGroup( page.Tag as IActionGroup );
                 }
+
+                this.UnBindActionGroup( page.Tag as IActionGroup );
             }
 
             this.mTabControl.TabPages.Clear();
