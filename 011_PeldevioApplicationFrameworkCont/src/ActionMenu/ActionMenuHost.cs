@@ -119,8 +119,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
             typeof(ActionMenuHost),
             new FrameworkPropertyMetadata(Brushes.LightGray, OnSeparatorColorChanged));
 
-        // The default here is Image, while the DefaultValue attribute on the ViewType property
-        // says Text.
+        // The default here is Image, matching the DefaultValue attribute on the ViewType property.
         ViewTypeProperty = DependencyProperty.Register(
             "ViewType",
             typeof(ViewType),
@@ -277,7 +276,7 @@ public class ActionMenuHost : RescoHostCFContentHost, ISymbolBaseContainer, IAct
     /// <summary>
     ///     Gets or sets the type of the action menu view
     /// </summary>
-    [DefaultValue(ViewType.Text)]
+    [DefaultValue(ViewType.Image)]
     [DisplayName("Property_ViewType")]
     public ViewType ViewType
     {
