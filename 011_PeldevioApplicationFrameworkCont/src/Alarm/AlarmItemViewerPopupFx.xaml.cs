@@ -386,7 +386,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
                 Color textBackgroundBrush = AlarmItemViewerPopup.BrushCfToColor(BrushConverterHelper.ConvertToBrushCF(TemplateViewer.Foreground), System.Drawing.SystemColors.ControlText).ConvertToFXColor();
 
                 //Check if Black/White or White/Black terminal
-                return (System.Drawing.Brush)new System.Windows.Media.BrushConverter().ConvertFrom(IsNotWhite(textBackgroundBrush) ? "#FF000000" : "#FFFFFFFF");
+                return IsNotWhite(textBackgroundBrush) ? System.Drawing.Brushes.Black : System.Drawing.Brushes.White;
             }
         }
 
