@@ -454,10 +454,9 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
           AlarmColumnInfo v_AlarmColumn;
           IColumnInfo[] retVal = new IColumnInfo[m_GridView.Columns.Count];
 
-          // The loop starts at 1, so slot 0 of the returned array is never filled and stays null.
-          // The array length still equals the column count, for example four columns give one null
-          // and three entries.
-          for(int i = 1; i < m_GridView.Columns.Count; i++)
+          // The array length equals the column count, with one entry for each column in grid
+          // order.
+          for(int i = 0; i < m_GridView.Columns.Count; i++)
           {
             string v_Header = m_GridView.Columns[i].Header.ToString();
             string columnName = GetColumnName(m_GridView.Columns[i]);
