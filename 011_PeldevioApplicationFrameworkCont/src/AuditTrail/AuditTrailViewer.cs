@@ -396,7 +396,7 @@ namespace Peldevio.ApplicationFramework.Controls.AuditTrail
             {
                 return 0;
             }
-            else if(w > 28)
+            else if(w < 28)
             {
                 return 28;
             }
