@@ -600,6 +600,8 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 			// Foreground must be a SolidColorBrush here, otherwise this cast throws.
 			// OnForegroundChanged ignores other brushes, but this line does not.
 			UpdateChartColors(((MediaSolidColorBrush)Foreground).Color);
+
+			base.EndInit();
 		}
 
 		#endregion
