@@ -135,6 +135,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 			set
 			{
 				colorset = value;
+				colors = null;
 				UpdateColors();
 			}
 		}
