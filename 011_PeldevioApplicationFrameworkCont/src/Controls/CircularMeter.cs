@@ -549,6 +549,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             get
             {
                 Size size = new Size(0, 0);
+                RotateTransform rotateTransform = null;
+                double renderTransformAngle = 0;
                 try
                 {   
                     // With no inner indicator, or one that is not a Panel, the size stays 0 x 0.
@@ -561,8 +563,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     // The rotation is zeroed only for the measurement and the saved angle is put
                     // back below. Code added between these two steps must not return early, or the
                     // needle stays pointing at zero.
-                    RotateTransform rotateTransform = ElementHelper.FindTransform<RotateTransform>(panel.RenderTransform);
-                    double renderTransformAngle = 0;
+                    rotateTransform = ElementHelper.FindTransform<RotateTransform>(panel.RenderTransform);
+                    renderTransformAngle = 0;
                     if (rotateTransform != null)
                     {
                         renderTransformAngle = rotateTransform.Angle;
@@ -601,6 +603,11 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 {
                     // Any failure during measuring is reported as a zero size instead of being
                     // passed on to callers of IndicatorLength or IndicatorWidth.
+                    if (rotateTransform != null)
+                    {
+                        rotateTransform.Angle = renderTransformAngle;
+                    }
+
                     return new Size(0, 0);
                 }
             }
