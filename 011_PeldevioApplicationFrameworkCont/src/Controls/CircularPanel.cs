@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <summary>
         /// Center of the Panel.
         /// </summary>
-        public static readonly Point Origin = new Point(7.0, 7.0);
+        public static readonly Point Origin = new Point(0.5, 0.5);
 
         /// <summary>
         /// Start angle of the arc.
@@ -175,11 +175,11 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
             // This is the angular step between neighbouring children: the sweep divided by the
             // number of gaps. For example, a sweep of 180 with 5 children gives a step of 45.
-            var diffrenceAngle = ArcLogic.CalculateSweepAngle(StartAngle, EndAngle)/(Children.Count - 1);
+            var diffrenceAngle = ArcLogic.CalculateSweepAngle(StartAngle, EndAngle)/Math.Max(Children.Count - 1, 1);
 
-            // The counter starts at 1, so the first child is already one step past StartAngle.
-            // With StartAngle 0 and a step of 45, the children sit at -45, -90, -135 and so on.
-            var counter = 1;
+            // The counter starts at 0, so the first child sits at StartAngle.
+            // With StartAngle 0 and a step of 45, the children sit at 0, -45, -90 and so on.
+            var counter = 0;
 
             foreach (UIElement child in Children)
             {
