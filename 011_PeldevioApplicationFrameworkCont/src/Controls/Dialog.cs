@@ -105,10 +105,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 // ShowKeyboard should be called only once the window is shown.
                 var point = this.PointToScreen(new Point(0,0));
                  
-                // Width and Height are the set window dimensions, not ActualWidth and
-                // ActualHeight, and they are truncated to int. When they are unset (NaN), the cast
-                // result is undefined.
-                var size = new System.Drawing.Size((int)this.Width, (int)this.Height);
+                // Width and Height are the set window dimensions, and they are truncated to int.
+                // When they are unset (NaN), ActualWidth and ActualHeight are used instead.
+                var size = new System.Drawing.Size((int)(double.IsNaN(this.Width) ? this.ActualWidth : this.Width), (int)(double.IsNaN(this.Height) ? this.ActualHeight : this.Height));
                 var rect = new System.Drawing.Rectangle((int)point.X, (int)point.Y, size.Width, size.Height);
 
                 return rect;
