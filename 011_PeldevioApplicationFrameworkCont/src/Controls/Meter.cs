@@ -328,9 +328,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         private static void OnRangeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             Meter meter = (Meter)d;
-            // The clamped result is discarded, so this call leaves Value unchanged. Re-reading the
-            // bound source below is what brings Value back within the new range.
-            CoerceValue(meter, meter.Value);
+            // Re-coerces the base value of Value, so it is clamped against the new range.
+            // Re-reading the bound source below also brings a bound Value within the new range.
+            meter.CoerceValue(Meter.ValueProperty);
             BindingExpression bindingExpression = System.Windows.Data.BindingOperations.GetBindingExpression(d, Meter.ValueProperty);
             if (null == bindingExpression)
             {
@@ -338,8 +338,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             }
 
             // UpdateTarget pushes the source value through OnCoerceValue again, so a bound value
-            // is clamped against the new range. An unbound value keeps its old, possibly
-            // out-of-range, value until it is set again.
+            // is clamped against the new range.
             bindingExpression.UpdateTarget();
         }
 
@@ -429,7 +428,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         private static object OnCoerceValue(DependencyObject d, object value)
         {
             string stringValue = value as string; // In case the string is not a valid double
-            if (stringValue != null && stringValue == string.Empty)
+            double parsedValue;
+            if (stringValue != null && !double.TryParse(stringValue, out parsedValue))
             {
                 value = ((Meter)d).Value;
             }
