@@ -566,9 +566,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
       // Clearing first means a rebuild replaces the ticks instead of adding to them.
       m_Ticks.Clear();
 
-      // One tick is made for every third index from 1 up to TotalTickCount, exclusive. For
-      // example, 10 gives i = 1, 4, 7, which is 3 ticks. A count of 1 or less gives no ticks.
-      for (int i = 1; i < TotalTickCount; i = i + 3)
+      // One tick is made for every index from 0 up to TotalTickCount, exclusive. For
+      // example, 10 gives 10 ticks. A count of 0 or less gives no ticks.
+      for (int i = 0; i < TotalTickCount; i++)
       {
         // Each tick comes from CreateTick, so a derived scale can supply its own tick type.
         Tick tick = CreateTick();
