@@ -254,7 +254,14 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             var top = double.IsNaN(thickness.Top) ? 0 : thickness.Top;
             var bottom = double.IsNaN(thickness.Bottom) ? 0 : thickness.Bottom;
 
-            var size = new Size(Width - left - right, Height - top - bottom);
+            var width = Width - left - right;
+            var height = Height - top - bottom;
+            if (width < 0 || height < 0)
+            {
+                return;
+            }
+
+            var size = new Size(width, height);
 
             if (size.IsEmpty)
             {
