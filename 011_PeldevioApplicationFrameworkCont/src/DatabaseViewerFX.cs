@@ -196,7 +196,7 @@ namespace Peldevio.ApplicationFramework.Controls
 
             // A null result means no data; the current grid has already been cleared and stays
             // empty.
-            var dataTable = this.databaseViewerLogic.SelectQuery(sqlQuery.ToLower(), databasePath);
+            var dataTable = this.databaseViewerLogic.SelectQuery(sqlQuery, databasePath);
             if (dataTable == null)
             {
                 return;
