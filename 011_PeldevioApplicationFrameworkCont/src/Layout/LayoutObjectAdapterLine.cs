@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
                 // Sets the width by moving whichever end point is currently rightmost. For
                 // example, end points at 20 and 50 with Left 20 and a value of 40 put that end
                 // point at 60.
-                OriginalOriginalRight = Left + value;
+                OriginalOriginalRight = OriginalOriginalLeft + value;
             }
         }
 
@@ -165,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
             set
             {
                 // Sets the height by moving whichever end point is currently lowest.
-                OriginalOriginalBottom = Top + value;
+                OriginalOriginalBottom = OriginalOriginalTop + value;
             }
         }
 
@@ -550,6 +550,11 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         /// </summary>
         private void UpdateCanvasPositionIfNeeded()
         {
+            if (HasDynamics)
+            {
+                return;
+            }
+
             double left = Canvas.GetLeft(line);
             if (!double.IsNaN(left))
             {
