@@ -88,7 +88,8 @@ namespace Peldevio.ApplicationFramework.Controls.Layout
         {
             // For these fixed corners the size is applied as requested. Any other fixed corner
             // keeps the proportions.
-            if (fixedCorner == Corner.Center || fixedCorner == Corner.Corner || fixedCorner == Corner.Top || fixedCorner == Corner.Left)
+            if (fixedCorner == Corner.Center || fixedCorner == Corner.Corner || fixedCorner == Corner.Top || fixedCorner == Corner.Left
+                || fixedCorner == Corner.Right || fixedCorner == Corner.Bottom)
             {
                 base.Resize(width, height, fixedCorner);
                 return;
