@@ -178,9 +178,9 @@ namespace Peldevio.ApplicationFramework.Controls.Media
                 // path. Without one, for example outside a loaded project, it goes through the
                 // overload without a path.
                 ITargetService targetService = ServiceContainerCF.GetServiceSafe<ITargetService>();
-                if (targetService != null)
+                if (targetService != null && targetService.CurrentTargetInfo != null)
                 {
-                    // CurrentTargetInfo is not null-checked here, unlike in
+                    // CurrentTargetInfo is null-checked here, as in
                     // OnCoerceUseExternalCFcardAsSource.
                     validUrl = UrlValidator.CheckAndCorrectMediaRuntimeUrl(Source, targetService.CurrentTargetInfo.ProjectPath, UseProjectFilesAsSource, UseExternalCFcardAsSource);
                 }
