@@ -848,7 +848,12 @@ namespace Peldevio.ApplicationFramework.Controls.NavigationControls.Carousel
         private void RotationOnAnimationCompleted(object sender, EventArgs eventArgs)
         {
             if (numberOfItems < 2)
+            {
+                animationIsActive = false;
+                if (AutoScroll)
+                    RotateNextItemIn();
                 return;
+            }
 
             if (reverseDirection)
             {
