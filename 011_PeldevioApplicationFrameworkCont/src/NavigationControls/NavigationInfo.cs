@@ -338,14 +338,14 @@ namespace Peldevio.ApplicationFramework.Controls.NavigationControls
 		///<inheritdoc/>
 		double ISymbolBase.SymbolHeight
 		{
-			// Throws when no image is loaded, as Image is null then.
-			get { return this.Image.Height; }
+			// Returns zero when no image is loaded, as Image is null then.
+			get { return this.Image != null ? this.Image.Height : 0; }
 		}
 
 		///<inheritdoc/>
 		double ISymbolBase.SymbolWidth
 		{
-			get { return this.Image.Width; }
+			get { return this.Image != null ? this.Image.Width : 0; }
 		}
 
 		///<inheritdoc/>
