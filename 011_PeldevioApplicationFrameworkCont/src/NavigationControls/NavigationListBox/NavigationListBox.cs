@@ -343,11 +343,11 @@ namespace Peldevio.ApplicationFramework.Controls.NavigationControls.NavigationLi
         {
             base.OnApplyTemplate();
 
+            ElementHelper.FindVisual(this, ref _scrollViewer);
+
             Orientation = Orientation;
 
             SetScrollBarVisibility();
-
-            ElementHelper.FindVisual(this, ref _scrollViewer);
         }
 
         /// <summary>
@@ -426,8 +426,8 @@ namespace Peldevio.ApplicationFramework.Controls.NavigationControls.NavigationLi
                     var slowdown = new DoubleAnimation();
 
                     slowdown.Duration = new TimeSpan(0, 0, 0, 0, 0);
-                    slowdown.From = ZeroScrollValue;
-                    slowdown.To = ZeroScrollValue;
+                    slowdown.From = GetOffset();
+                    slowdown.To = GetOffset();
                     slowdown.SpeedRatio = ScrollSpeed;
                     slowdown.DecelerationRatio = 1;
 
@@ -591,12 +591,12 @@ namespace Peldevio.ApplicationFramework.Controls.NavigationControls.NavigationLi
 
         /// <summary>
         /// Scrolling only happens while the pointer stays strictly inside the control along the
-        /// Orientation axis, measured against Width or Height. elementDragPoint is not used.
+        /// Orientation axis, measured against ActualWidth or Height. elementDragPoint is not used.
         /// </summary>
         private bool CanScroll(Point point, Point elementDragPoint)
         {
             if (Orientation == Orientation.Horizontal && 
-                (point.X <= ZeroScrollValue || !(point.X < Width)))
+                (point.X <= ZeroScrollValue || !(point.X < ActualWidth)))
                 return false;
 
             if (Orientation == Orientation.Vertical && 
