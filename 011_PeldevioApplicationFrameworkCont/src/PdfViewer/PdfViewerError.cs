@@ -58,7 +58,16 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
 		}
 		public void StopWebProcess()
    {
-     PdfProcess.Kill();
+     if (PdfProcess == null)
+       return;
+     try
+     {
+       PdfProcess.Kill();
+     }
+     catch (System.InvalidOperationException)
+     {
+       // No running process is associated with this object.
+     }
    }
 
 		private void Link_clicked(object sender, LinkClickedEventArgs e)
