@@ -462,9 +462,8 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
             }
             set
             {
-                // The getter reads ButtonBackground but the setter applies to the OpacityMask
-                // property name, so a get and a set on this property touch different properties.
-                ApplyButtonBackgroundFillInfo(previewOpacityMaskPropertyName, value);
+                // The getter and the setter both use the ButtonBackground property name.
+                ApplyButtonBackgroundFillInfo(buttonBackgroundPropertyName, value);
             }
         }
 
