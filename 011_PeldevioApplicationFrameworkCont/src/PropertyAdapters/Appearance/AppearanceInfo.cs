@@ -57,12 +57,12 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
         }
 
         /// <summary>
-        /// True when the value comes from a style or the property default, meaning nothing was set
-        /// locally.
+        /// True when the value comes from property inheritance, a style, the theme style or the property
+        /// default, meaning nothing was set locally.
         /// </summary>
         public virtual bool BaseValueWasInherited
         {
-            get { return BaseValueSource == BaseValueSource.Style || BaseValueSource == BaseValueSource.Default; }
+            get { return BaseValueSource == BaseValueSource.Inherited || BaseValueSource == BaseValueSource.Style || BaseValueSource == BaseValueSource.DefaultStyle || BaseValueSource == BaseValueSource.Default; }
         }
         #endregion
 
