@@ -86,9 +86,9 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
 
             int index = propertyName.LastIndexOf("Stroke");
             
-            // Index 0 (the name starts with "Stroke") leaves the name whole, so "Stroke" maps to
-            // "StrokeStrokeThickness" unless a prefix precedes it.
-            if (index > 0)
+            // Index 0 (the name starts with "Stroke") leaves an empty prefix, so "Stroke" maps to
+            // "StrokeThickness".
+            if (index >= 0)
             {
                 propertyName = propertyName.Substring(0, index);
             }
