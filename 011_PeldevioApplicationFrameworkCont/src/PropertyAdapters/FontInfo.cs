@@ -117,9 +117,8 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters
             set
             {
                 // Compares by Source so that a different FontFamily instance naming the same font
-                // does not count as a change. Reads the current font's Source, so the field must
-                // be non-null by this point, and a null value throws here.
-                if (font.Source != value.Source)
+                // does not count as a change. A null font on either side reads as a null Source.
+                if ((font == null ? null : font.Source) != (value == null ? null : value.Source))
                 {
                     font = value;
                     isFontFamilyChanged = true;
