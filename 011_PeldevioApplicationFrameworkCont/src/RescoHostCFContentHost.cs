@@ -39,9 +39,9 @@ namespace Peldevio.ApplicationFramework.Controls
 
 			set
 			{
-				// Design mode keeps the factor at zero, so the hosted control is sized 0 by 0 in
+				// Design mode keeps the factor at one, so the hosted control is sized in units in
 				// the designer.
-				float scaleFactor = 0;
+				float scaleFactor = 1;
 				if (!PeldevioDesignerProperties.IsInDesignMode)
 				{
 					// Converts device-independent units to pixels, e.g. 200 units at 144 DPI gives
