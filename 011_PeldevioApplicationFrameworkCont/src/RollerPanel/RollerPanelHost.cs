@@ -234,9 +234,9 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
         /// </summary>
         public void ResetIntervalMapper()
         {
-            // The mapper is replaced only when it would not be serialized, so a configured mapper
-            // with two or more intervals survives a reset.
-            if (!ShouldSerializeIntervalMapper())
+            // The mapper is replaced only when it would be serialized, so a configured mapper
+            // with two or more intervals is restored to the defaults.
+            if (ShouldSerializeIntervalMapper())
             {
                 IntervalMapper = new StringIntervalMapper(this);
             }
