@@ -26,6 +26,9 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
       /// <summary> The service provider. </summary>
       private IServiceProvider serviceProvider;
 
+      /// <summary> True while the service provider is a container built by this canvas. </summary>
+      private bool ownsServiceProvider;
+
       /// <summary> The services. </summary>
       private readonly List<object> services;
 
@@ -118,6 +121,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
 
             // Assign the container
             this.serviceProvider = value;
+            this.ownsServiceProvider = false;
          }
       }
 
@@ -142,6 +146,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
          this.services.Add(appearanceAdapterService);
 
          this.serviceProvider = serviceContainer;
+         this.ownsServiceProvider = true;
       }
 
       /// <summary> Gets a value indicating whether the runtime. </summary>
@@ -237,7 +242,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
 
             // Only a container this canvas built is disposed; a provider assigned from outside or
             // taken from a parent is left alone.
-            if (this.serviceProvider != null && this.serviceProvider is ServiceContainer)
+            if (this.ownsServiceProvider && this.serviceProvider is ServiceContainer)
             {
                this.serviceProvider.DisposeDisposable();
             }
