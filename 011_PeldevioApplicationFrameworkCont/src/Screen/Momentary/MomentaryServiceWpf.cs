@@ -72,11 +72,11 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary
 
             // Preview then bubbling, matching the real input order, so a held button sees a
             // complete release before the screen goes away.
-            mouseData.Source.RaiseEvent(args);
+            mouseData.Source?.RaiseEvent(args);
             // The same args instance is reused; only its routed event changes between the two
             // raises.
             args.RoutedEvent = Mouse.MouseUpEvent;
-            mouseData.Source.RaiseEvent(args);
+            mouseData.Source?.RaiseEvent(args);
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen.Momentary
         private void OnPreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             // Any mouse button starts a hold; Source may be null if the source is not a UIElement,
-            // and a later screen switch would then fail on RaiseEvent.
+            // and a later screen switch then raises no release.
             this.mouseDownData = new MouseDownData(e.MouseDevice, e.Source as UIElement);
         }
     }
