@@ -1798,7 +1798,7 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
             MarkActivated();
             if (!PopupScreen)
             {
-                if (ScreenManager.ActiveScreen.IsInCache)
+                if (ScreenManager != null && ScreenManager.ActiveScreen != null && ScreenManager.ActiveScreen.IsInCache)
                 {
                     ScreenManager.ActiveScreen.DeactivateProxies();
                     ((ICachedScreenWindow)ScreenManager.ActiveScreen).InvokeClose();
