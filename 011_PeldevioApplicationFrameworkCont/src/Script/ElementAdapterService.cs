@@ -256,11 +256,12 @@ namespace Peldevio.ApplicationFramework.Controls.Script
         /// <returns>true if the <see cref="FrameworkElement"/> has dynamics on its position or size, otherwise false.</returns>
         protected virtual bool HasMoveOrSizeDynamics(FrameworkElement frameworkElement)
         {
-            // Only Width, Height, Canvas.Left and Canvas.Right are checked; bindings on Canvas.Top
-            // or Canvas.Bottom do not count toward this result.
+            // Only Width, Height, Canvas.Left, Canvas.Top and Canvas.Right are checked; bindings on
+            // Canvas.Bottom do not count toward this result.
             return HasDynamics(frameworkElement, FrameworkElement.WidthProperty)
                 || HasDynamics(frameworkElement, FrameworkElement.HeightProperty)
                 || HasDynamics(frameworkElement, Canvas.LeftProperty)
+                || HasDynamics(frameworkElement, Canvas.TopProperty)
                 || HasDynamics(frameworkElement, Canvas.RightProperty);
 
         }
