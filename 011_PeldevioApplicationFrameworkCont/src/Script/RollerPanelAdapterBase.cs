@@ -38,13 +38,13 @@ namespace Peldevio.ApplicationFramework.Controls.Script
         {
             get
             {
-                // The value maps directly onto the host's IsEnabled with no inversion.
-                return this.RollerPanelBaseObject.IsEnabled == true;
+                // The value maps onto the inverse of the host's IsEnabled.
+                return this.RollerPanelBaseObject.IsEnabled == false;
             }
 
             set
             {
-                this.RollerPanelBaseObject.IsEnabled = value == true;
+                this.RollerPanelBaseObject.IsEnabled = value == false;
             }
         }
 
