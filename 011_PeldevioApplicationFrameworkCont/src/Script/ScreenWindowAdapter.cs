@@ -180,9 +180,8 @@ namespace Peldevio.ApplicationFramework.Controls.Script
         {
             set
             {
-                // The Closed event is raised only once per transition. Only OpenCached resets the
-                // field, so a later real close of a screen that was never cached does not raise
-                // Closed again.
+                // The Closed event is raised only once per transition. OpenCached and Canvas.Loaded
+                // reset the field, so Closed is raised again only after the screen has reopened.
                 if (value == IsUnLoadedField)
                 {
                     return;
@@ -260,11 +259,13 @@ namespace Peldevio.ApplicationFramework.Controls.Script
 
         private void OnCanvasLoaded(object sender, System.Windows.RoutedEventArgs e)
         {
+            IsUnLoadedField = false;
             IsLoaded = true;
         }
 
         private void OnScreenWindowClosed(object sender, EventArgs e)
         {
+            IsLoadedField = false;
             IsUnLoaded = true;
         }
 
