@@ -77,6 +77,11 @@ namespace Peldevio.ApplicationFramework.Controls.Security
         {
             var windows = new List<IntPtr>();
 
+            if (Child == null)
+            {
+                return windows;
+            }
+
             windows.Add(Child.Handle);
 
             GatherChildWindowHandles(Child, windows);
