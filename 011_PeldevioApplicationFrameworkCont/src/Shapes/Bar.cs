@@ -53,7 +53,7 @@ namespace Peldevio.ApplicationFramework.Controls.Shapes
 				actualWidth = 0.0;
 			}
 
-			if ((double.IsInfinity(pixelPerValue)) == false)
+			if ((double.IsInfinity(pixelPerValue)) == false && (pixelPerValue < 0.0) == false)
 			{
 				if (Orientation == System.Windows.Controls.Orientation.Horizontal)
 				{
