@@ -232,10 +232,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 				// since afterwards it is lost.
 				this.vectorSymbolWidth = element.Width;
 
-				if (this.vectorSymbolHeight <= 0 && element.Height > 0)
-				{
-					this.vectorSymbolHeight = element.Height;
-				}
+				this.vectorSymbolHeight = element.Height;
 
 				element.VerticalAlignment = VerticalAlignment.Center;
 				element.HorizontalAlignment = HorizontalAlignment.Center;
