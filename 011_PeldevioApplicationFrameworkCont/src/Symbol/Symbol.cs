@@ -916,9 +916,17 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
         {
             var symbolItem = new MultiSymbolItem();
 
-            // The new picture maps to exactly one value, equal to the count before adding. For
-            // example, with three intervals the new picture is shown for value 3.
-            int nextScaleFactor = SymbolIntervals.Count;
+            // The new picture maps to exactly one value, one past the highest end used so far. For
+            // example, with intervals ending at 0, 1 and 2 the new picture is shown for value 3.
+            int nextScaleFactor = 0;
+            for (int i = 0; i < SymbolIntervals.Count; i++)
+            {
+                if (SymbolIntervals[i].End >= nextScaleFactor)
+                {
+                    nextScaleFactor = (int)SymbolIntervals[i].End + 1;
+                }
+            }
+
             var symbolInterval = new SymbolInterval();
             symbolInterval.Value = symbolItem;
             symbolInterval.Start = nextScaleFactor;
