@@ -195,9 +195,9 @@ namespace System.Windows
                 if (activeWindow != null)
                     return new WindowInteropHelper(activeWindow).Handle;
 
-                // Focused is true only when the form itself has focus, not one of its child
-                // controls.
-                var activeForm = Windows.Forms.Application.OpenForms.OfType<Windows.Forms.Form>().FirstOrDefault(x => x.Focused);
+                // ContainsFocus is true when the form itself or one of its child controls has
+                // focus.
+                var activeForm = Windows.Forms.Application.OpenForms.OfType<Windows.Forms.Form>().FirstOrDefault(x => x.ContainsFocus);
                 if (activeForm != null)
                     return activeForm.Handle;
 
