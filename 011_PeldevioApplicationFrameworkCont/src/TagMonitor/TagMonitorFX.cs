@@ -533,9 +533,9 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
         private void TableDataGridBeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
             var numericEntry = (TagMonitorItemFX)e.Row.Item;
-            // The editor gets the screen position of the grid's origin as seen in grid
-            // coordinates, which is the inverse of PointToScreen.
-            numericEntry.Position = ((DataGrid)sender).PointFromScreen(new Point(0, 0));
+            // The editor gets the screen position of the grid's origin, converted from grid
+            // coordinates with PointToScreen.
+            numericEntry.Position = ((DataGrid)sender).PointToScreen(new Point(0, 0));
             numericEntry.BeginEdit();
         }
 
