@@ -71,6 +71,7 @@ namespace Peldevio.ApplicationFramework.Controls
         public TextBox()
         {
             m_textItem = new TextHelper(this);
+            AcceptsReturn = MultiLine;
         }
 
         //
