@@ -77,8 +77,8 @@ namespace Peldevio.ApplicationFramework.Controls
             // applies to it.
             DefaultStyleKeyProperty.OverrideMetadata(typeof(TextBoxBase), new FrameworkPropertyMetadata(typeof(TextBoxBase)));
 
-            var defaultMetadata = new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.None);
-            TransparentProperty = Controls.RenderableControl.TransparentProperty.AddOwner(typeof(TextBoxBase), defaultMetadata);
+            var defaultMetadata = new FrameworkPropertyMetadata(null, OnBackgroundChanged, OnCoerceBackground);
+            TransparentProperty = Controls.RenderableControl.TransparentProperty.AddOwner(typeof(TextBoxBase), new FrameworkPropertyMetadata(Visibility.Visible, FrameworkPropertyMetadataOptions.AffectsRender, OnTransparentPropChanged));
 
             // Background gets metadata with a null default for this type.
             BackgroundProperty.OverrideMetadata(typeof(TextBoxBase), defaultMetadata);
@@ -88,9 +88,6 @@ namespace Peldevio.ApplicationFramework.Controls
 
             defaultMetadata = new FrameworkPropertyMetadata(Visibility.Visible, FrameworkPropertyMetadataOptions.AffectsRender, OnTransparentPropChanged);
             BevelEffectInfoProperty = BevelVisual.BevelEffectInfoProperty.AddOwner(typeof(TextBoxBase), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
-
-            defaultMetadata = new FrameworkPropertyMetadata(BackgroundProperty.DefaultMetadata.DefaultValue, OnBackgroundChanged, OnCoerceBackground);
-            TextProperty.OverrideMetadata(typeof(TextBoxBase), defaultMetadata);
 
             defaultMetadata = new FrameworkPropertyMetadata(IsReadOnlyProperty.DefaultMetadata.DefaultValue, OnIsReadonlyChanged);
             IsReadOnlyProperty.OverrideMetadata(typeof(TextBoxBase), defaultMetadata);
