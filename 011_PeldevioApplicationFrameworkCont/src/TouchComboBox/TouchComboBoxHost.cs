@@ -614,10 +614,10 @@ namespace Peldevio.ApplicationFramework.Controls.TouchComboBox
         /// </summary>
         public void ResetIntervalMapper()
         {
-            // Replaces the mapper only when it holds at most one interval. With two or more
-            // intervals it is left as is. Replacing it runs OnIntervalMapperPropertyChanged, which
+            // Replaces the mapper only when it holds two or more intervals. With at most one
+            // interval it is left as is. Replacing it runs OnIntervalMapperPropertyChanged, which
             // rewires the events and rebuilds the hosted mapper.
-            if (!ShouldSerializeIntervalMapper())
+            if (ShouldSerializeIntervalMapper())
                 IntervalMapper = new StringIntervalMapper(this);
         }
 
