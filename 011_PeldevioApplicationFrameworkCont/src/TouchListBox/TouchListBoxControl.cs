@@ -211,8 +211,8 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         }
 
         /// <summary>
-        /// Only the normal-row check cell gets the new name here. The next template rebuild copies
-        /// it into all three.
+        /// All three check cells get the new name here. The next template rebuild copies it into
+        /// all three as well.
         /// </summary>
         protected virtual string CheckCellDataMemberName
         {
@@ -224,6 +224,8 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
             {
                 _checkCellDataMemberName = value;
                 _imageCell.CheckCellDataMemberName = value;
+                _altImageCell.CheckCellDataMemberName = value;
+                _selectedImageCell.CheckCellDataMemberName = value;
             }
         }
 
