@@ -657,9 +657,9 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// </summary>
         public void ResetIntervalMapper()
         {
-            // The mapper is only replaced when it is already in the default state. A mapper with
-            // two or more intervals is left as it is.
-            if (!ShouldSerializeIntervalMapper())
+            // The mapper is only replaced when it is not in the default state. A mapper that
+            // already counts as the default is left as it is.
+            if (ShouldSerializeIntervalMapper())
             {
                 IntervalMapper = new StringIntervalMapper(this);
             }
