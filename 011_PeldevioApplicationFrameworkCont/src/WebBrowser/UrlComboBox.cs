@@ -130,6 +130,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 
                 // A selection made outside the highlighted box navigates straight away. The
                 // keyboard is then hidden because typing is no longer needed.
+                base.OnSelectionChanged(e);
                 this.UpdateUrlAndNotifyChange();
                 this.HideOnscreenKeyboard();
             }
@@ -160,9 +161,8 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
         private static void OnUrlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             UrlComboBox webBrowser = (UrlComboBox)d;
-            // This throws if Url is set to null, because e.NewValue is cast and dereferenced
-            // without a check.
-            string newUrl = ((Uri)e.NewValue).ToString();
+            // A null Url clears the text.
+            string newUrl = e.NewValue == null ? string.Empty : ((Uri)e.NewValue).ToString();
             // Writing Text here keeps the editable field in step when Url is set from code or a
             // binding, not only from typing.
             webBrowser.Text = newUrl;
@@ -294,9 +294,9 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
             get
             {
                 System.Windows.Point point = this.PointToScreen(new System.Windows.Point(0, 0));
-                // This uses the explicit Width and Height, not ActualWidth and ActualHeight. When
-                // they are unset they are NaN, and the int cast does not give the laid-out size.
-                System.Drawing.Size size = new System.Drawing.Size((int)this.Width, (int)this.Height);
+                // This uses the laid-out ActualWidth and ActualHeight, so no explicit Width or
+                // Height is needed.
+                System.Drawing.Size size = new System.Drawing.Size((int)this.ActualWidth, (int)this.ActualHeight);
                 // Fractional positions and sizes are truncated toward zero. For example, a point
                 // at 10.7 becomes 10.
                 return new Rectangle((int)point.X, (int)point.Y, size.Width, size.Height);
