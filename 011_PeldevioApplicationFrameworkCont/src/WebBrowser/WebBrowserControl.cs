@@ -757,18 +757,18 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 		}
 
 		/// <summary>
-		/// The interface's IsAddressEditable is backed by IsAddressReadOnly, so callers reach the
-		/// same flag under either name.
+		/// The interface's IsAddressEditable is backed by the inverse of IsAddressReadOnly, so
+		/// callers reach the same flag under either name.
 		/// </summary>
 		bool IWebBrowserControl.IsAddressEditable
 		{
 			get
 			{
-				return this.IsAddressReadOnly;
+				return !this.IsAddressReadOnly;
 			}
 			set
 			{
-				this.IsAddressReadOnly = value;
+				this.IsAddressReadOnly = !value;
 			}
 		}
 
