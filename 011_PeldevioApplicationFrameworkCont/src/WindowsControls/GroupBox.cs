@@ -41,13 +41,15 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
             Control.BorderThicknessProperty.OverrideMetadata(typeof(GroupBox), new FrameworkPropertyMetadata(new Thickness(1, 1, 1, 1)));
 
             // Text defaults to an empty string. A change triggers a new measure pass and is copied
-            // into Content.
+            // into Content, except a null Text while Content holds a non-string value.
             FrameworkPropertyMetadata metadata
                = new FrameworkPropertyMetadata(string.Empty,
                    FrameworkPropertyMetadataOptions.AffectsMeasure,
                    delegate (DependencyObject source, DependencyPropertyChangedEventArgs args)
                    {
-                       (source as GroupBox).Content = args.NewValue as string;
+                       GroupBox box = source as GroupBox;
+                       if (args.NewValue != null || box.Content is string)
+                           box.Content = args.NewValue as string;
                    });
             // AddOwner reuses the TextBlock Text property identity with this metadata, so Text and
             // TextBlock.Text are the same property.
