@@ -736,9 +736,11 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
             }
             else if (this.WordWrap)
             {
-                // Width and Height are NaN when unset, and that NaN is passed through as the
-                // constraint.
-                constraint = new Size(this.Width, this.Height);
+                // Width and Height are NaN when unset; the layout constraint is used in their
+                // place.
+                constraint = new Size(
+                    double.IsNaN(this.Width) ? controlWidth.Width : this.Width,
+                    double.IsNaN(this.Height) ? controlWidth.Height : this.Height);
             }
             else
             {
