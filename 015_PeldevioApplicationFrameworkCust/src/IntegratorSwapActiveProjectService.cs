@@ -102,6 +102,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSwapActiveP
             // The inverse of the template check: if the zip is present, the user's project is
             // already the active one.
             bool ok = !File.Exists(Path.Combine(ActiveProjectPath, @"tem_TemplateProject.zip"));
+            if (ok)
+            {
+                using (RegistryKey localMachineKey = Registry.LocalMachine)
+                using (RegistryKey projectKey = localMachineKey.CreateSubKey(ProjectKey))
+                    ok = !string.IsNullOrEmpty(projectKey.GetValue(ExtensionProjectRegistryKeyName) as string);
+            }
             if (!ok)
                 m_MessageBoxService.Value.Show(IntegratorSwapActiveProjectTexts.ExtensionProjectAlreadyRunning);
 
@@ -127,8 +133,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.IntegratorSwapActiveP
             using (RegistryKey localMachineKey = Registry.LocalMachine)
             using (RegistryKey projectKey = localMachineKey.CreateSubKey(ProjectKey))
             {
-                // Yields null if the template was never started from here, and Process.Start is
-                // then called with null.
+                // The precondition check ensures a stored value exists before this is reached.
                 string exeFileName = projectKey.GetValue(ExtensionProjectRegistryKeyName) as string;
                 projectKey.SetValue(ActiveProjectRegistryKeyName, exeFileName);
                 Process.Start(exeFileName, "/WaitForAppShutdown");
