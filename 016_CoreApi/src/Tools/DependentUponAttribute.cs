@@ -54,9 +54,9 @@ namespace Core.Api.Tools {
       // A null subject is passed straight to GetAttributes, so its behaviour on null decides what
       // happens here.
       foreach (var dependentUponAttributes in subject.GetAttributes<DependentUponAttribute>()) {
-        // AddRange throws ArgumentNullException when an attribute built with the parameterless
-        // constructor has a null DependentUponTypes.
-        types.AddRange(dependentUponAttributes.DependentUponTypes);
+        // An attribute built with the parameterless constructor has a null DependentUponTypes
+        // and adds no types.
+        types.AddRange(dependentUponAttributes.DependentUponTypes ?? Type.EmptyTypes);
       }
       return types;
     }
