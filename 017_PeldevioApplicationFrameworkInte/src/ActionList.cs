@@ -17,6 +17,13 @@ namespace Peldevio.ApplicationFramework.Interfaces
             base.InsertItem(index, item);
         }
 
+        protected override void SetItem(int index, IAction item)
+        {
+            UnhookPropertyChanged(Items[index]);
+            HookPropertyChanged(item);
+            base.SetItem(index, item);
+        }
+
         protected override void RemoveItem(int index)
         {
             // The item is read before the base removal, because after it the index no longer
