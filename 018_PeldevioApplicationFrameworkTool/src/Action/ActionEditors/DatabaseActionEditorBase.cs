@@ -275,7 +275,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         private void OnStorageLocationSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
 		{
 			#region OnStorageLocationSelectionChanged
-			var groupActionParameterInfo = GetActionParameterInfo("groupName");
+			var groupActionParameterInfo = GetActionParameterInfo(CsvFileDirectory);
             // The location is written only when the helper accepts the currently selected
             // database.
             if (!DialogHelper.AreDialogSettingsValid(SelectedItem?.ToString(), "groupName"))
