@@ -60,11 +60,12 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
 
         private void ValueControl_KeyDown(object sender, KeyEventArgs e)
         {
-            // Enter restores the text that was last set through SetValue, discarding any edit.
+            // Enter confirms the typed text and saves it.
             this.enterIsPressed = e.Key == Key.Enter;
             if (this.enterIsPressed)
             {
-                this.valueControl.Text = this.lastValueWithEnter;
+                this.lastValueWithEnter = this.valueControl.Text;
+                this.SaveValue();
                 return;
             }
         }
