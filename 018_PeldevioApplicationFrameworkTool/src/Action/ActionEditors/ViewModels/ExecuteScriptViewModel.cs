@@ -169,11 +169,14 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors.ViewModels
                 bool hasParameterMatch = true;
                 ActionParameterInfoList actionParameterInfos = new ActionParameterInfoList();
 
-                for (int i = 0; i < match.Groups["functionParameters"].Captures.Count; i++)
+                string[] parameterTexts = match.Groups["functionParameters"].Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < parameterTexts.Length; i++)
                 {
+                    string[] parts = parameterTexts[i].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                    if (parts.Length == 0) continue;
                     ActionParameterInfo parameter = new ActionParameterInfo();
-                    parameter.ParameterName = match.Groups["functionParameters"].Captures[i].Value;
-                    parameter.ParameterTypeString = match.Groups["functionParameters"].Captures[i].Value;
+                    parameter.ParameterName = parts[parts.Length - 1];
+                    parameter.ParameterTypeString = parts.Length > 1 ? string.Join(" ", parts, 0, parts.Length - 1) : parts[0];
                     // A parameter whose type string resolves to no type drops the whole function
                     // from the list, so only functions with fully typed parameters can be picked.
                     if (parameter.ParameterType is null)
