@@ -531,11 +531,10 @@ namespace Peldevio.ApplicationFramework.Tools.Action
             {
                 if (action is IMultiAction multiAction)
                 {
-                    // The loop variable innerAction is not used. The whole multi action is passed
-                    // once for each of its inner actions.
+                    // Each inner action of the multi action is merged on its own.
                     foreach (var innerAction in multiAction.Actions)
                     {
-                        MergeAction(actionObject, action, activeActions);
+                        MergeAction(actionObject, innerAction, activeActions);
                     }
                 }
                 else
