@@ -58,13 +58,12 @@ namespace Peldevio.ApplicationFramework.Tools.Action {
 			if (!legacyActionParameterInfos.TryGetValue(action.Name, out var actionParameterInfoName)) {
 				return null;
 			}
-			// Matches by the parameter's value text, not its name; a parameter with a null value
-			// never matches.
-			IActionParameterInfo actionParameterInfo = actionParameterInfoList.FirstOrDefault((IActionParameterInfo api) => api.Value?.ToString() == actionParameterInfoName);
+			// Matches by the parameter's name.
+			IActionParameterInfo actionParameterInfo = actionParameterInfoList.FirstOrDefault((IActionParameterInfo api) => api.ParameterName == actionParameterInfoName);
 			if (actionParameterInfo == null) {
 				return null;
 			}
-			return actionParameterInfo.Value.ToString();
+			return actionParameterInfo.Value?.ToString();
 		}
 	}
 }
