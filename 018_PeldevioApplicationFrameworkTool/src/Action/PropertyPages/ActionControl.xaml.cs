@@ -164,6 +164,7 @@ namespace Peldevio.ApplicationFramework.Tools.Action.PropertyPages
             {
                 return;
             }
+            m_EditorContainer.Content = null;
             disposable.Dispose();
             m_ActionEditor = null;
         }
