@@ -152,7 +152,8 @@ namespace Peldevio.ApplicationFramework.Tools.AddressBook
         {
             bool isValid = true;
             Contact contact = new Contact();
-            contact.ContactID = Addressbook.LastUsedId + 1;
+            contact.ContactID = Addressbook.LastUsedContactId + 1;
+            Addressbook.LastUsedContactId = contact.ContactID;
             if (headerRow == null)
                 return null;
 
