@@ -386,8 +386,15 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                     this.barButtonItemAddAlarmGroup.ItemClick -= this.OnClickAddAlarmGroupButton;
                 }
 
-                this.alarmItemReferencesObserver.Dispose();
-                this.alarmGroupNameTextIdObserver.Dispose();
+                if (this.alarmItemReferencesObserver != null)
+                {
+                    this.alarmItemReferencesObserver.Dispose();
+                }
+
+                if (this.alarmGroupNameTextIdObserver != null)
+                {
+                    this.alarmGroupNameTextIdObserver.Dispose();
+                }
 
                 this.alarmGroupTextIdBrowserContainerEdit.Dispose();
                 this.UnsubscribeFromHelpRequests();
