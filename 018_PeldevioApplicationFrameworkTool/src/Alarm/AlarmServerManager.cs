@@ -299,8 +299,9 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
             //Remove if exists
             if (index != -1)
             {
+                var existingAlarm = group.AlarmItems.ElementAt(index);
                 group.AlarmItems.RemoveAt(index);
-                container.Remove(importAlarm);
+                container.Remove(existingAlarm);
             }
         }
 
@@ -314,9 +315,9 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                 // twice in the group or the container.
                 RemoveImportedAlarm(group, importAlarm, designerHost.Container);
 
-                // The item is added to the container under its current site name, so it must
-                // already be sited when MoveAlarm runs.
-                designerHost.Container.Add(importAlarm, importAlarm.Site.Name);
+                // The item is added to the container under its own name; a newly imported item
+                // is not sited yet.
+                designerHost.Container.Add(importAlarm, importAlarm.Name);
                 group.AlarmItems.Add(importAlarm);
                 importAlarm.GroupId = group.Id;
                 trans.Commit();
