@@ -145,11 +145,11 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.PropertyPages
             if (_objectToShow != null)
             {
                 // These three calls bind each selected tag to its server expression through the
-                // property binder. SelectedIBindingSourceDescription is dereferenced without a
-                // null check, so a source must be selected in every selector.
-                UpdateExpressionConverter(LocalizationTool.QueryRemoteExpression, RemoteAcknowledgeDataSourceSelectorViewModel.SelectedIBindingSourceDescription.FullName);
-                UpdateExpressionConverter(LocalizationTool.EnableDisableExpression, EnableDisableAlarmsDataSourceSelectorViewModel.SelectedIBindingSourceDescription.FullName);
-                UpdateExpressionConverter(LocalizationTool.ClearAlarmsExpression, ClearAlarmsDataSourceSelectorViewModel.SelectedIBindingSourceDescription.FullName);
+                // property binder. A selector with no source selected passes null, which clears
+                // that binding.
+                UpdateExpressionConverter(LocalizationTool.QueryRemoteExpression, RemoteAcknowledgeDataSourceSelectorViewModel.SelectedIBindingSourceDescription?.FullName);
+                UpdateExpressionConverter(LocalizationTool.EnableDisableExpression, EnableDisableAlarmsDataSourceSelectorViewModel.SelectedIBindingSourceDescription?.FullName);
+                UpdateExpressionConverter(LocalizationTool.ClearAlarmsExpression, ClearAlarmsDataSourceSelectorViewModel.SelectedIBindingSourceDescription?.FullName);
 
                 // The expression-name object is assigned back to the server before its name is
                 // updated. This is the same instance read in Show, so the server ends up referring
