@@ -565,7 +565,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
         /// <summary>
         /// Runs when focus leaves the job grid while the current row is not a SchedulerJob. The
-        /// pending row edit is cancelled, and then the first job of the route is removed.
+        /// pending row edit is cancelled, and then the last job of the route, added for the new row, is removed.
         /// </summary>
         private void GridControlScheduleJobList_Leave(object sender, EventArgs e)
         {
@@ -578,7 +578,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
             if (SelectedRoute.SchedulerJobs.Count > 0) 
             {
-                SelectedRoute.SchedulerJobs.RemoveAt(0);
+                SelectedRoute.SchedulerJobs.RemoveAt(SelectedRoute.SchedulerJobs.Count - 1);
             }
         }
 
