@@ -86,9 +86,9 @@ public partial class TCPServerPropertyPage : Peldevio.ApplicationFramework.Contr
 
     private bool TryGetPortNumber(out int result)
     {
-        // Surrounding whitespace is ignored and zero passes; any other text, negative number or
+        // Surrounding whitespace is ignored; any other text, a number outside 1 to 65535 or
         // int overflow fails and shows the error box when that service is available.
-        if (int.TryParse(this.m_PortNumberTextBox.Text.Trim(), out result) && result >= 0)
+        if (int.TryParse(this.m_PortNumberTextBox.Text.Trim(), out result) && result > 0 && result <= 65535)
         {
             return true;
         }
