@@ -157,7 +157,7 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail
             if (IsMaxSizeValid(m_DesignerViewControl.MaxSizeTextBox.Text, out errorMessage, out maxSizeInt) == false)
             {
                 m_DesignerViewControl.MaxSizeTextBox.Text = m_AuditTrail.MaxSize.ToString();
-                maxSizeInt = 1;
+                return;
             }
 
             m_AuditTrail.MaxSize = maxSizeInt;
