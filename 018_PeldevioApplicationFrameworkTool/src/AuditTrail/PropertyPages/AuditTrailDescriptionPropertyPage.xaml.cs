@@ -66,7 +66,9 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail.PropertyPages
 			if (dynamicDescription == null)
 			{
 				m_StaticDescriptionRadioButton.IsChecked = true;
+				StaticDescription = String.Empty;
 				DynamicDescription.Clear();
+				base.Show(propertyObject, defaultPropertyName);
 				return;
 			}
 			else if (AuditTrailExtenderProvider.ContainsOnlyStaticDescription(dynamicDescription))
