@@ -228,8 +228,9 @@ namespace Peldevio.ApplicationFramework.Tools.Brand
                 // Each get decodes a new Bitmap, which the caller owns; repeated reads allocate a
                 // new image every time.
                 using (var stream = Assembly.GetEntryAssembly().GetManifestResourceStream(BrandResource.StartButtonImageFile))
+                using (var source = new Bitmap(stream))
                 {
-                    return new Bitmap(stream);
+                    return new Bitmap(source);
                 }
             }
         }
