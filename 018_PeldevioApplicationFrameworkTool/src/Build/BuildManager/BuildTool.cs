@@ -280,9 +280,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                     // This exception was thrown for a user validation error
                     this.OnFailure(TextsIde.BuildFailed, new BuildFailedEventArgs(BuildFailedVariant.Default), exception);
                     // A validation failure marks the project as having a build error and reports
-                    // failure through OnFailure, yet the first tuple value returned here is true.
+                    // failure through OnFailure, and the first tuple value returned here is false.
                     currentProject.SetBuildError(true);
-                    return (true, isFailureOrUserCancellation);
+                    return (false, isFailureOrUserCancellation);
                 }
                 catch (Exception exception)
                 {
