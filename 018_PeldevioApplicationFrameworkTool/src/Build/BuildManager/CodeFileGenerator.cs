@@ -153,8 +153,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
         {
             var scriptFileList = new List<String>();
 
-            // The strategy is requested with true before the loop; the result is not used here.
-            m_EncryptionStrategy.Value.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>(true);
+            // The strategy is requested with true before the loop; it writes the unsaved scripts.
+            var encryption = m_EncryptionStrategy.Value.GetEncryptionStrategy<ICSharpSerializationEncryptionStrategy>(true);
 
             foreach (var projectItem in projectItems)
             {
@@ -165,11 +165,16 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                     if (scriptOwner.ScriptText != string.Empty)
                     {
                         var path = TargetInfo.ProjectPath;
+                        // A dirty item's unsaved script is written to the temp path, so the listed
+                        // file matches the unsaved text.
                         if (projectItem.IsDirty)
-                            path = TargetInfo.ProjectPath;
+                        {
+                            path = TargetInfo.TempPath;
+                            encryption.SaveScriptFile(Path.Combine(path, scriptOwner.ScriptFile), scriptOwner.ScriptText);
+                        }
                
-                        // Only the path is listed, joined from the project path and the item's
-                        // ScriptFile; the file is neither read nor checked for existence.
+                        // Only the path is listed, joined from that path and the item's
+                        // ScriptFile; a saved item's file is neither read nor checked for existence.
                         scriptFileList.Add(Path.Combine(path, scriptOwner.ScriptFile));
                     }
                 }
