@@ -50,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
                 ixSource = ixSource.Substring(0, index);
 
             //check if we have found the correct folder with our 'marker'
-            Assert.IsTrue(_directoryWrapper.Exists(Path.Combine(ixSource, DIRECTORY_BUILD_PROPS)), "IX source folder could not be found at :" + ixSource);
+            Assert.IsTrue(_fileWrapper.Exists(Path.Combine(ixSource, DIRECTORY_BUILD_PROPS)), "IX source folder could not be found at :" + ixSource);
             return ixSource;
         }
 
