@@ -117,7 +117,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
                 // The designer type is checked as well, so support can be reported without reading
                 // the root designer.
                 return typeof(IAdditionalStorage).IsAssignableFrom(designerProjectItem.DesignerType)
-                    || designerProjectItem.DesignerHost.RootDesigner is IAdditionalStorage;
+                    || designerProjectItem.DesignerHost.RootDesigner is IAdditionalStorage
+                    || item.ContainedObject is IAdditionalStorage;
             }
 
             return item.ContainedObject is IAdditionalStorage;
