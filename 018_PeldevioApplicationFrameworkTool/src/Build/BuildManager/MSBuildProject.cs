@@ -221,9 +221,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 
                 if (ReferenceNeedsLocation(remoteAssembly))
                 {
-                    // The assembly location is written as SpecificVersion metadata, not as a
-                    // HintPath.
-                    item.AddMetadata("SpecificVersion", remoteAssembly.Location);
+                    // The assembly location is written as HintPath metadata.
+                    item.AddMetadata("HintPath", remoteAssembly.Location);
                 }
             }
         }
@@ -332,11 +331,15 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
                 targetsElement.SetAttributeValue("BeforeTargets", "Build");
                 targetsElement.SetAttributeValue("ContinueOnError", "false");
 
-                // The new Target holds the mt command in its BeforeTargets attribute and is marked
-                // to continue on error, so a failing manifest step does not stop the build.
-                XElement taskElement = new XElement("Target");
-                taskElement.SetAttributeValue("BeforeTargets", "mt -manifest \"$(ProjectDir)Manifest.xml\" -inputresource:$(TargetPath);#1 -outputresource:$(TargetPath);#1");
-                taskElement.SetAttributeValue("ContinueOnError", "true");
+                // The new Target runs the mt command in an Exec task after Build, marked to
+                // continue on error, so a failing manifest step does not stop the build.
+                XElement taskElement = new XElement(targetsElement.Name);
+                taskElement.SetAttributeValue("Name", "EmbedManifest");
+                taskElement.SetAttributeValue("AfterTargets", "Build");
+                XElement execElement = new XElement(targetsElement.Name.Namespace + "Exec");
+                execElement.SetAttributeValue("Command", "mt -manifest \"$(ProjectDir)Manifest.xml\" -inputresource:$(TargetPath);#1 -outputresource:$(TargetPath);#1");
+                execElement.SetAttributeValue("ContinueOnError", "true");
+                taskElement.Add(execElement);
 
                 targetsElement.AddAfterSelf(taskElement);
 
