@@ -83,11 +83,11 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
     private void AddErrorAboutPasswordForCompiler(string passwordStrengthDisplayName, string componentName, string passwordLabel,
                                                   string password, bool showPasswordLabelWhenEmpty)
     {
-      // A non-empty password gets the invalid-strength text, which includes the password itself.
+      // A non-empty password gets the invalid-strength text, which shows a masked placeholder instead of the password.
       // An empty or null one gets the no-password text, with the label only when
       // showPasswordLabelWhenEmpty is set.
       string message = (!String.IsNullOrEmpty(password)
-                          ? String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Password_Invalid, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Warning, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength, passwordStrengthDisplayName, componentName, passwordLabel, password)
+                          ? String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Password_Invalid, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Warning, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.PasswordStrength, passwordStrengthDisplayName, componentName, passwordLabel, "********")
                           : (!showPasswordLabelWhenEmpty
                                ? String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Password_NoPassword_Generic, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Warning, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Password_NoPassword, componentName)
                                : String.Format(Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Password_NoPassword, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Warning, Peldevio.ApplicationFramework.Resources.Texts.TextsIde.Password_NoPassword, componentName, passwordLabel)));
