@@ -58,8 +58,18 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
 
         public override bool Validate()
         {
-            // Returns true when at least one screen holds a pie, donut or radar chart.
-            return FetchScreensWithRadarChart();
+            // Passes when no screen holds a pie, donut or radar chart, or when no such chart has a
+            // Y tag bound through a dynamic tag; otherwise adds one compiler error and fails.
+            if (!FetchScreensWithRadarChart())
+                return true;
+
+            FetchDynamicTagCrossReferences();
+            var errorMessage = CreateDynamicTagErrorMessage();
+            if (string.IsNullOrEmpty(errorMessage))
+                return true;
+
+            ErrorListService.AddNewCompilerError(errorMessage, false);
+            return false;
         }
 
         private bool FetchScreensWithRadarChart()
