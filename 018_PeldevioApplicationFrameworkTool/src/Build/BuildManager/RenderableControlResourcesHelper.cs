@@ -249,8 +249,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
             var sourceLine = source as Line;
             var targetLine = target as Line;
 
-            // Line coordinates are truncated to int and compared as drawn, without the owning
-            // screen offset used for the bounding boxes.
+            // Line coordinates are truncated to int and moved into the owning screen's space used
+            // for the bounding boxes.
             if (sourceLine != null && targetLine != null)
                 return Intersect(sourceLine, targetLine);
 
@@ -316,8 +316,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
         /// </summary>
         private static bool Intersect(Rect source, Line target)
         {
-            var sPoint = new Point((int)target.X1, (int)target.Y1);
-            var ePoint = new Point((int)target.X2, (int)target.Y2);
+            var owner = GetOwnerScreenElement(target);
+            var sPoint = target.TranslatePoint(new Point((int)target.X1, (int)target.Y1), owner);
+            var ePoint = target.TranslatePoint(new Point((int)target.X2, (int)target.Y2), owner);
             if (LinesIntersect(source.TopLeft, source.TopRight, sPoint, ePoint))
                 return true;
             if (LinesIntersect(source.BottomLeft, source.BottomRight, sPoint, ePoint))
@@ -331,10 +332,12 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 
         private static bool Intersect(Line source, Line target)
         {
-            var pointSource1 = new Point((int)source.X1, (int)source.Y1);
-            var pointSource2 = new Point((int)source.X2, (int)source.Y2);
-            var pointTarget1 = new Point((int)target.X1, (int)target.Y1);
-            var pointTarget2 = new Point((int)target.X2, (int)target.Y2);
+            var sourceOwner = GetOwnerScreenElement(source);
+            var targetOwner = GetOwnerScreenElement(target);
+            var pointSource1 = source.TranslatePoint(new Point((int)source.X1, (int)source.Y1), sourceOwner);
+            var pointSource2 = source.TranslatePoint(new Point((int)source.X2, (int)source.Y2), sourceOwner);
+            var pointTarget1 = target.TranslatePoint(new Point((int)target.X1, (int)target.Y1), targetOwner);
+            var pointTarget2 = target.TranslatePoint(new Point((int)target.X2, (int)target.Y2), targetOwner);
             return LinesIntersect(pointSource1, pointSource2, pointTarget1, pointTarget2);
         }
 
