@@ -5,6 +5,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
     using System.CodeDom.Compiler;
     using System.Diagnostics;
     using System.Resources;
+    using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
 
     using Core.Api.Service;
@@ -222,6 +223,11 @@ namespace Peldevio.ApplicationFramework.Tools.Build
             {
                 results = null;
                 logger.Error(ioException.Message);
+            }
+            catch (SerializationException serializationException)
+            {
+                results = null;
+                logger.Error(serializationException.Message);
             }
 
             return results;
