@@ -99,11 +99,17 @@ namespace Peldevio.ApplicationFramework.Tools.Build
         {
             base.Run();
 
-            // The lookup key is the folder name of the desktop DLL path, and its value is the full
-            // path to that folder.
+            // The lookup key is the file name of each DLL in the desktop folder, and its value is
+            // the full path to that file.
             this.dllNameAndPathOnDesktop = new Dictionary<string, string>();
             var desktopPath = Path.Combine(PeldevioApplication.StartupPath, "CommonDesktopDlls");
-            this.dllNameAndPathOnDesktop.Add(Path.GetFileName(desktopPath), desktopPath);
+            if (Directory.Exists(desktopPath))
+            {
+                foreach (var dllPath in Directory.GetFiles(desktopPath, "*.dll"))
+                {
+                    this.dllNameAndPathOnDesktop.Add(Path.GetFileName(dllPath), dllPath);
+                }
+            }
         }
 
         private Window MainWindow
