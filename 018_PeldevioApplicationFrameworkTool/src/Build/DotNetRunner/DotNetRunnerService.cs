@@ -380,20 +380,20 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
             // Split on ": error" or ": warning", so the part before the key holds the file or
             // project name; errorTexts[1] is the code and message. A colon inside the message text
             // itself is kept, because only the first occurrence with the key matters here.
-            var match = new Regex(@"^(?<fileName>.+\..+)").Match(errorTexts[0]);
+            var match = new Regex(@"^(?<fileName>.+\..+?)(\((?<line>\d+)(,(?<column>\d+))?[^)]*\))?$").Match(errorTexts[0]);
 
             // Only a name containing a dot counts as a file name; anything else falls back to the
             // trimmed text before the key.
             var fileName = match.Success == true ? match.Groups["fileName"].Value : errorTexts[0].Trim();
-            // A name with "(" in it is skipped, so a log line that carries a position in
-            // parentheses after the file name yields no error or warning at all.
+            // A name that still has "(" in it after the position is taken off is skipped and
+            // yields no error or warning at all.
             if (fileName.Contains(@"(") == true)
             {
                 return null;
             }
 
-            // The pattern defines no "line" or "column" group, so these parse empty text, TryParse
-            // fails and both stay 0.
+            // When the text carries no position, these groups are empty, TryParse fails and both
+            // stay 0.
             int.TryParse(match.Groups["line"].Value, out var line);
             int.TryParse(match.Groups["column"].Value, out var column);
             var (errorNumber, errorText) = this.GetCodeAndMessage(errorTexts[1]);
@@ -424,9 +424,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build.DotNetRunner
 
             if (@case is "")
             {
-                // Drops the first two characters, which are the space and the start of the text
-                // after the split key; a message shorter than two characters throws here.
-                @case = rawMessage.Substring(2);
+                // Drops the first character, which is the space after the split key; an empty
+                // message throws here.
+                @case = rawMessage.Substring(1);
             }
 
             // Keeps only the part from a "CS" code onward, for example "CS0103: The name 'x' does
