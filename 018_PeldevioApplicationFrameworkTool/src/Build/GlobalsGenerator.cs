@@ -149,9 +149,10 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 		{
 			get
 			{
-				// Only non-WinCE targets get this text. It is inserted into the class body, and it
-				// also supplies the "using System.IO;" line that GetHeaderSize searches for.
-				return target.Id != Core.Api.Platform.TargetPlatform.WinCE ? "using System.IO;\n\n[DllImport(\"coredll.dll\", EntryPoint=\"SetCurrentDirectoryW\", CallingConvention=CallingConvention.Cdecl)]\r\n    static extern int SetCurrentDirectory(String path);" : string.Empty;
+				// Only non-WinCE targets get the DllImport declaration; WinCE targets get only the
+				// using line. It is inserted into the class body, and it also supplies the
+				// "using System.IO;" line that GetHeaderSize searches for.
+				return target.Id != Core.Api.Platform.TargetPlatform.WinCE ? "using System.IO;\n\n[DllImport(\"coredll.dll\", EntryPoint=\"SetCurrentDirectoryW\", CallingConvention=CallingConvention.Cdecl)]\r\n    static extern int SetCurrentDirectory(String path);" : "using System.IO;";
 			}
 		}
 
@@ -743,7 +744,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build
                         outputStringBuilder.Insert(headerSize, Environment.NewLine + extraScreenCode);
 
                         extraScreenCode = IndexedScreenTemplate.Replace("Instance_Placeholder_ProjectItem", designerProjectItem.Name)
-                                                                .Replace("Instance_Placeholder_IndexedDesignerPrivateObjectName", designerProjectItem.Name + "Indexed");
+                                                                .Replace("Instance_Placeholder_IndexedDesignerPrivateObjectName", designerProjectItem.Name + "Indexed")
+                                                                .Replace("IndexedDesignerInstance_Placeholder_ClassType", GetRampUpNamespace() + "." + new ScreenInstanceIndexerCodeGenerator().Generate(designerProjectItem.Name, screenData.RedundantInstanceNames).Name);
                     }
                     else
                     {
@@ -756,14 +758,15 @@ namespace Peldevio.ApplicationFramework.Tools.Build
                 }
                 else if (IsBaseScreen(designerProjectItem, out adaptedType))
                 {
-                    extraScreenCode = AdaptedPropertyTemplate.Replace("#ADAPTEDDESIGNERTYPE#", ".Adapted" + adaptedType.Name)
-                                                                .Replace("#PlaceholderPrivateObjectName#", projectItem.Name)
-                                                                .Replace("#PlaceholderPublicObjectName#", projectItem.Name);
+                    extraScreenCode = AdaptedPropertyTemplate.Replace("AdaptedDesignerInstance_Placeholder_ClassType", adaptedType.FullName)
+                                                                .Replace("Instance_Placeholder_AdaptedDesignerPrivateObjectName", projectItem.Name)
+                                                                .Replace("Instance_Placeholder_PublicObjectName", projectItem.Name);
                 }
                 else
                 {
-                    extraScreenCode = PropertyTemplate.Replace("#PlaceholderPrivateObjectName#", projectItem.Name)
-                                                        .Replace("#PlaceholderPublicObjectName#", projectItem.Name);
+                    extraScreenCode = PropertyTemplate.Replace("Instance_Placeholder_PrivateObjectName", projectItem.Name)
+                                                        .Replace("Instance_Placeholder_PublicObjectName", projectItem.Name)
+                                                        .Replace("DesignerInstance_Placeholder_ClassType", designerProjectItem.DesignerType.FullName);
                 }
                 // For the indexed case, this insert sits at the same offset as the indexer type
                 // inserted just before it, so the accessor lands above the indexer type.
@@ -782,8 +785,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 				// The property is named after the runtime type of the contained object, while the
 				// lookup key is the item name. Two devices with the same contained type would
 				// produce duplicate property names.
-				var accessor = OutputDevicePropertyTemplate.Replace("#PlaceholderPrivateObjectName#", outputDevice.ContainedObject.GetType().Name)
-					.Replace("#PlaceholderPublicObjectName#", outputDevice.Name);
+				var accessor = OutputDevicePropertyTemplate.Replace("Instance_Placeholder_PrivateObjectName", outputDevice.ContainedObject.GetType().Name)
+					.Replace("Instance_Placeholder_PublicObjectName", outputDevice.Name)
+					.Replace("DesignerInstance_Placeholder_ClassType", outputDevice.ContainedObject.GetType().FullName);
 
 				outputStringBuilder.Insert(headerSize, accessor);
 			}
