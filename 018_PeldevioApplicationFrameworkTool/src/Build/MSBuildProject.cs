@@ -141,9 +141,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 
                 var newFile = Path.Combine(outputPath, Path.GetFileName(file));
 
-                // GetExtension returns only the last extension, ".cs", so this comparison never
-                // matches a ".Globals.cs" name and every file goes to the Compile branch.
-                if (string.Compare(Path.GetExtension(file), ".Globals.cs", true) == 0)
+                // The whole ".Globals.cs" suffix is compared, since GetExtension returns only the
+                // last extension, ".cs".
+                if (file.EndsWith(".Globals.cs", StringComparison.OrdinalIgnoreCase))
                 {
                     if (target.Id == TargetPlatform.Common)
                     {
@@ -374,13 +374,14 @@ namespace Peldevio.ApplicationFramework.Tools.Build
             var doc = XDocument.Load(csProjFilePath);
             // Only the first PropertyGroup in the saved file is relabelled as Release AnyCPU, and
             // an empty ARM group is inserted right after it.
-            var projElement = doc.Root.Element("PropertyGroup");
+            var ns = doc.Root.Name.Namespace;
+            var projElement = doc.Root.Element(ns + "PropertyGroup");
             if (null == projElement)
                 return;
 
             projElement.SetAttributeValue("Condition", @"'$(Configuration)|$(Platform)' == 'Release|AnyCPU'");
             projElement.SetAttributeValue("Label", "ReleaseAnyCPU");
-            XElement appName = new XElement("PropertyGroup");
+            XElement appName = new XElement(ns + "PropertyGroup");
             appName.SetAttributeValue("Condition", @"'$(Configuration)|$(Platform)' == 'Release|ARM'");
             appName.SetAttributeValue("Label", "ReleaseARM");
             projElement.AddAfterSelf(appName);
