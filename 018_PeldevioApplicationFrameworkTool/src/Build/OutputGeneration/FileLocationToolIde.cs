@@ -257,13 +257,14 @@ namespace Peldevio.ApplicationFramework.Tools.Build.OutputGeneration
                            string.Format("{0}" + ribbonCE6 + "{1}", Path.GetFileNameWithoutExtension(filePath), Path.GetExtension(filePath)));
             }
 
-            // Non-x64 names get the ribbon folder text and, on CE8 only, a "ce8" suffix, e.g.
-            // "drv.dll" becomes "drvWindows CE8ce8.dll" on CE8 and "drvWindows CE6.dll" otherwise.
+            // Non-x64 names are placed in the ribbon folder and, on CE8 only, get a "ce8" suffix, e.g.
+            // "drv.dll" becomes "Windows CE8\drvce8.dll" on CE8 and "Windows CE6\drv.dll" otherwise.
             var ce8Folder = platformVersion == TargetPlatformVersion.CE8 ? ribbonCE8 : string.Empty;
 
             return Path.Combine(
                 Path.GetDirectoryName(filePath),
-                string.Format("{0}{2}{3}{1}", Path.GetFileNameWithoutExtension(filePath), Path.GetExtension(filePath), folder, ce8Folder));
+                folder,
+                string.Format("{0}{2}{1}", Path.GetFileNameWithoutExtension(filePath), Path.GetExtension(filePath), ce8Folder));
         }
 
         private string[] GetReferencedFilePaths(Type toolType)
