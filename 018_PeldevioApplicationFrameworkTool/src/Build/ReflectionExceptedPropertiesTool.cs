@@ -189,8 +189,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build
                             modifiers = MemberAttributes.Private;
                             break;
                         case CodeGenerationAttribute.MemberAccess.Internal:
-                            // Internal maps to Family, which CodeDom emits as protected.
-                            modifiers = MemberAttributes.Family;
+                            // Internal maps to Assembly, which CodeDom emits as internal.
+                            modifiers = MemberAttributes.Assembly;
                             break;
                     }
                 }
