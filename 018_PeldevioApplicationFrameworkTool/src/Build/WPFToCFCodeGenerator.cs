@@ -350,8 +350,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 		private void MoveDataBindingsHelper(DependencyObject fromComponent, IComponent toComponent)
 		{
 			var binder = propertyBinderFactoryLazy.Value.GetPropertyBinder(fromComponent) as IPropertyBinderWpf;
-			// The binder is cast without a null check; a binder that is not an IPropertyBinderWpf
-			// throws here.
+			// A binder that is not an IPropertyBinderWpf has no bindings to move.
+			if(binder == null)
+				return;
 			foreach(KeyValuePair<DependencyPropertyDescriptor, System.Windows.Data.BindingExpression> pair in binder.GetBindings(fromComponent))
 			{
 				string name = pair.Key.Name;
