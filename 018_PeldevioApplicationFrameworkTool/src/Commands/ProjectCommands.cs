@@ -772,6 +772,10 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
             // match, the captured value is empty.
             Regex regEx = new Regex(@"(?<=\<Name\>)(.*)(?=\<\/Name\>)");
             string match = regEx.Match(driverFile[0]).Groups[1].Value;
+            if (match.Length == 0)
+            {
+                return;
+            }
             driverFile[0] = driverFile[0].Replace(match, compatibleDriverFileName);
             File.WriteAllLines(driverPath, driverFile);
         }
