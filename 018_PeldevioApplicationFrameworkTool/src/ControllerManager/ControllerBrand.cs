@@ -137,11 +137,15 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
                     }
                 }
 
-                // Counts keys containing the name, so "Modbus" clashing with "Modbus" and "Modbus
+                // Picks the first unused numbered suffix, so "Modbus" clashing with "Modbus" and "Modbus
                 // (1)" becomes "Modbus (2)".
-                int sameKeyPresent = this.controllerProtocolList.Count(p => p.Key.Contains(controllerProtocol.ProtocolName));
-                if (sameKeyPresent > 0)
+                if (this.controllerProtocolList.ContainsKey(controllerProtocol.ProtocolName))
                 {
+                    int sameKeyPresent = 1;
+                    while (this.controllerProtocolList.ContainsKey($"{controllerProtocol.ProtocolName} ({sameKeyPresent.ToString()})"))
+                    {
+                        sameKeyPresent++;
+                    }
                     controllerProtocol.ProtocolName = $"{controllerProtocol.ProtocolName} ({sameKeyPresent.ToString()})";
                 }
             }
