@@ -501,7 +501,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
                 return null;
             }
             var currentTerminal = targetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>();
-            foreach (IControllerBrand cc in GetControllerBrandAndTargetCollection(currentTerminal))
+            foreach (IControllerBrand cc in ((IControllerManagerService)this).GetControllerBrandAndTargetCollection(currentTerminal))
             {
                 // Only GEN2 protocols are considered; they are matched on the initialization
                 // string ignoring case, not on ProgId.
@@ -542,9 +542,9 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
 
         public string GetProgIdFromCorresponding2xProgId(string oldProgId)
         {
-            // These lookups read m_allDriversInfos without the lock and throw if no browse has
-            // filled it yet; when several drivers match, the first one wins.
-            var driverInfo = m_allDriversInfos.FirstOrDefault(a => a.Corresponding2xProgID == oldProgId);
+            // These lookups read m_allDriversInfos without the lock and return null if no browse
+            // has filled it yet; when several drivers match, the first one wins.
+            var driverInfo = m_allDriversInfos?.FirstOrDefault(a => a.Corresponding2xProgID == oldProgId);
             if (driverInfo == null)
             {
                 return null;
@@ -553,7 +553,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
         }
         public string GetProgIdFromNativePredecessorProgId(string nativeProgId)
         {
-            var driverInfo = m_allDriversInfos.FirstOrDefault(a => a.NativePredecessorProgId == nativeProgId);
+            var driverInfo = m_allDriversInfos?.FirstOrDefault(a => a.NativePredecessorProgId == nativeProgId);
             if (driverInfo == null)
             {
                 return null;
@@ -564,7 +564,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
         public string GetInitStringFromProgId(string progId)
         {
             // The given ProgId is compared with NativePredecessorProgId, not with ProgId.
-            var driverInfo = m_allDriversInfos.FirstOrDefault(a => a.NativePredecessorProgId == progId);
+            var driverInfo = m_allDriversInfos?.FirstOrDefault(a => a.NativePredecessorProgId == progId);
             if (driverInfo == null)
             {
                 return null;
@@ -581,7 +581,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
         {
             // Matching ignores case; a driver with a null CorrespondingOldProductName throws on
             // Equals here.
-            var driverInfo = m_allDriversInfos.FirstOrDefault(a => a.CorrespondingOldProductName.Equals(productName, StringComparison.OrdinalIgnoreCase));
+            var driverInfo = m_allDriversInfos?.FirstOrDefault(a => a.CorrespondingOldProductName.Equals(productName, StringComparison.OrdinalIgnoreCase));
             if (driverInfo == null)
             {
                 return null;
@@ -592,7 +592,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
             {
                 return GetGEN2Controller(driverInfo.DriverInitializationString);
             }
-            return GetControllersProtocol(driverInfo.ProgId);
+            return ((IControllerManagerServiceCF)this).GetControllersProtocol(driverInfo.ProgId);
         }
         public string GetCompatibleGde(string initializationString)
         {
