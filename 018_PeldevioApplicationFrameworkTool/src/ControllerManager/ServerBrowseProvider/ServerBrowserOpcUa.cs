@@ -182,7 +182,6 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
             // dialog above leaves the existing tag instances untouched.
             this.DeleteTagInstancesToBeDeleted(tagInstancesToBeDeleted);
             this.structuredTagService.Value.ResolveToValidTagNames(this.controller.Name, structureTagsToImport.OfType<IStructuredReference>());
-            this.CreateTypes(typesToBeCreated);
 
             // The returned mapping replaces the field, so each browse only sees the type names
             // resolved for its own import.
@@ -190,6 +189,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
                 this.controller,
                 typesToBeCreated,
                 this.GetTypeName);
+            this.CreateTypes(typesToBeCreated);
 
             // Must run after ResolveToValidTypeNames has replaced addressToTypeNameMapping; with
             // the fresh mapping from the constructor no reference would be renamed.
@@ -367,8 +367,8 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
 
         private static bool ShouldConflictBeResolved(string message, string caption)
         {
-            // Only an explicit Yes counts as consent; closing the box returns the default, which
-            // is also Yes.
+            // Only a Yes counts as consent; where no one is asked (silent mode) the default
+            // result, Yes, is the answer.
             return ((IMessageBoxServiceCF)ServiceContainerCF.GetService<IMessageBoxServiceIde>()).Show(message, caption, PeldevioMessageBoxButtons.YesNo, PeldevioMessageBoxIcon.Information, PeldevioDialogResult.Yes) == PeldevioDialogResult.Yes;
         }
 
