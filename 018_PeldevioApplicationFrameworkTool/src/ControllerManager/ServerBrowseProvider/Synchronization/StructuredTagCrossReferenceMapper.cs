@@ -172,7 +172,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
 
         /// <summary>
         /// Finds the tag path for an address by controller name and unique identifier. Returns
-        /// false only when nothing matches.
+        /// false when nothing matches, or when several paths match and none ends with the source path.
         /// </summary>
         public static bool FindAddressDescriptorMatchPathRootExcluded(
             IAddressToTagInstancePathMapping addressPathMapping,
@@ -225,7 +225,7 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
                 sourcePath = sourcePath.Substring(firstDelim + 1);
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -273,9 +273,9 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager.ServerBrowseProv
             if (globalData != null)
             {
                 IExtendedBindingList<IGlobalDataSubItem> subItems = globalData.GlobalDataSubItems;
-                // Uses the first key of the first sub item's data item names. First throws if
+                // Uses the first key of the first sub item's data item names. No name is found if
                 // either collection is empty.
-                controllerName = subItems.Select(item => item.DataItemNames.First().Key).First();
+                controllerName = subItems.Select(item => item.DataItemNames.Select(name => name.Key).FirstOrDefault()).FirstOrDefault();
             }
             else
             {
