@@ -86,14 +86,14 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
 			m_brandService = ServiceContainerCF.GetService<IBrandService>();
 			m_applicationSettings = ServiceContainerCF.GetService<IApplicationSettings>();
 
-			// Is3x is set and UpdateDrivers called here, before the getter ever applies the brand
-			// and folder settings.
-			m_IBeUpdateDriverTool7.Is3x = 1;
-			m_IBeUpdateDriverTool7.UpdateDrivers();
-
 			// Resolved lazily, so the options service is only needed when certificate checking is
 			// configured.
 			optionsService = ServiceContainerCF.GetServiceLazy<IIDEOptionsService>();
+
+			// Is3x is set here, and UpdateDrivers is called through the getter so the brand
+			// and folder settings are applied first.
+			m_IBeUpdateDriverTool7.Is3x = 1;
+			UpdateDriverTool.UpdateDrivers();
 
 		}
 
