@@ -611,15 +611,23 @@ namespace Peldevio.ApplicationFramework.Tools.CreateSeries
             // the pasted copies then keep the binding they were copied with.
             if (!string.IsNullOrEmpty(primarySelectedBaseName) && addressIncrement > 0)
             {
-                // If no tag name matches, currentDataItem keeps whatever value it held before,
-                // including one set through ICreateSeriesService.CurrentDataItem.
+                // If no tag name matches, no tags are created and the copies keep their copied
+                // binding.
+                IGlobalDataItem sourceTag = null;
                 foreach (IGlobalDataItem tag in OpcService.GlobalController.DataItemBases)
                 {
                     if (primarySelectedBaseName == tag.Name)
                     {
-                        this.currentDataItem = tag;
+                        sourceTag = tag;
                     }
                 }
+
+                if (sourceTag == null)
+                {
+                    return tags;
+                }
+
+                this.currentDataItem = sourceTag;
 
                 // One tag per copy: the grid cell holding the original is excluded, matching the
                 // number of pastes.
