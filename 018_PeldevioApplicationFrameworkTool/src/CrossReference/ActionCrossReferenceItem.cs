@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference
         /// </summary>
         public override string ToString()
         {
-            return String.Format(CultureInfo.InvariantCulture, "{0}[{1}]->{2}[{3}]-{4}[Event:{5}] Action:{6}(\"{7}\")", SourceFullName, TargetFullName, string.Empty, base.TargetPropertyName, EventName, ActionName, ActionParam);
+            return String.Format(CultureInfo.InvariantCulture, "{0}[{1}]->{2}[{3}]-[Event:{4}] Action:{5}(\"{6}\")", SourceFullName, TargetFullName, string.Empty, base.TargetPropertyName, EventName, ActionName, ActionParam);
         }
 
         #region Explicit implementation
