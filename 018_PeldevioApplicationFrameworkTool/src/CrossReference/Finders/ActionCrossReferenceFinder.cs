@@ -68,11 +68,11 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
 
         protected virtual void FindReferences<TTarget, TSource>(ICrossReferenceContainerSignature storageContainer, IAction action, object target, Action<TTarget, string, TSource> actionToPerform, string propertyPath = null)
         {
-            // Nested actions are walked recursively, but propertyPath is not passed on, so inner
-            // actions lose the container's path.
+            // Nested actions are walked recursively, and propertyPath is passed on, so inner
+            // actions keep the container's path.
             if (action is IMultiAction multiAction)
             {
-                FindReferences(storageContainer, multiAction.Actions, target, actionToPerform);
+                FindReferences(storageContainer, multiAction.Actions, target, actionToPerform, propertyPath);
                 return;
             }
 
