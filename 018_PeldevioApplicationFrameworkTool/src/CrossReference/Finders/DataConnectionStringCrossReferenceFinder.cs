@@ -62,9 +62,13 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
             if (!ShouldAddItemToCrossReference(connectionType))
                 return;
 
-            // The reference name is the marked property's value as text, so this throws if that
-            // value is null.
-            AddCrossReferenceItem(storageContainer, target, property.Name, property.GetValue(target, null).ToString());
+            // The reference name is the marked property's value as text; a null value adds
+            // nothing.
+            var referenceValue = property.GetValue(target, null);
+            if (referenceValue == null)
+                return;
+
+            AddCrossReferenceItem(storageContainer, target, property.Name, referenceValue.ToString());
         }
 
         /// <summary>
