@@ -78,7 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
 		{
 			// Example: screen "Main", element field "_x", state "On" gives "Screen.Main%Invalid
 			// %Invalid %Invalid _x.On.__m_GraphicsQuality" with prefixes as AddFieldPrefix yields.
-			const string format = "Screen.{0}%Invalid %Invalid %Invalid {1}.{2}";
+			const string format = "Screen.{0}{1} %Invalid %Invalid {2}.{3}";
 			return string.Format(
 				format,
 				ElementHelper.GetScreenName(element),
