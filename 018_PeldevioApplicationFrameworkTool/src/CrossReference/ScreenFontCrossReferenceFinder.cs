@@ -57,9 +57,9 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference
                 return;
             }
 
-            // This passes the type of the property-name string, not the element type, to the
+            // This passes the element type to the
             // blacklist check.
-            if (ObjectPropertyService.IsBlacklisted(DynamicPropertyNames.FONT.GetType(), propertyDescriptor))
+            if (ObjectPropertyService.IsBlacklisted(element.GetType(), propertyDescriptor))
             {
                 return;
             }
