@@ -78,9 +78,13 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Shell
 			CheckProjectIsDirty();
 			// The old list and header are reset first, so a parameter that is not a global data
 			// item leaves the window empty with the no-selection header.
+			m_ToolWindow.Value.Show();
+			if (m_Visualizer == null)
+			{
+				CreateUIElement();
+			}
 			m_Visualizer.ItemsSource = null;
 			m_Visualizer.Header = Texts.TextsIde.NoSelection;
-			m_ToolWindow.Value.Show();
 			if (!(parameter is IGlobalDataItem))
 			{
 				return;
