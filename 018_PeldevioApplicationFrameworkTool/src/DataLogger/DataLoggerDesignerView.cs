@@ -173,7 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
         private void gridView_ValidatingEditor(object sender, BaseContainerValidateEditorEventArgs e)
         {
             // This runs before the sender check, so it reads e.Value for every column's edit.
-            string newName = e.Value.ToString();
+            string newName = Convert.ToString(e.Value);
             if (!(sender is GridView view))
                 return;
             // Only edits in the Name column are checked here. This literal has to match
