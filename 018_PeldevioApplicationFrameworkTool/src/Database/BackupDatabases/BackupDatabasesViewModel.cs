@@ -227,13 +227,22 @@ namespace Peldevio.ApplicationFramework.Tools.Database.BackupDatabases
             myTarget = newTarget; // set this before firing property changed so UI is bound to the correct value
 
             string propertyName;
-            // The old target's entry wins when present; since every target is in the table, the
-            // new target's property name is never looked up. A null name is still passed on to
-            // FirePropertyChanged.
-            if (TargetToBrowseFilterProperty.TryGetValue(oldTarget, out propertyName) || TargetToBrowseFilterProperty.TryGetValue(newTarget, out propertyName))
+            // The path properties of both the old and the new target are re-raised, followed by
+            // the radio button properties.
+            if (TargetToBrowseFilterProperty.TryGetValue(oldTarget, out propertyName) && propertyName != null)
             {
                 FirePropertyChanged(propertyName);
             }
+            if (TargetToBrowseFilterProperty.TryGetValue(newTarget, out propertyName) && propertyName != null)
+            {
+                FirePropertyChanged(propertyName);
+            }
+            FirePropertyChanged(nameof(TargetsInternal));
+            FirePropertyChanged(nameof(TargetsAppData));
+            FirePropertyChanged(nameof(TargetsUsbOrBrowse));
+            FirePropertyChanged(nameof(TargetsSdCard));
+            FirePropertyChanged(nameof(TargetsSdCardRecovery));
+            FirePropertyChanged(nameof(TargetsSelectAtRuntime));
         }
         #endregion
 
