@@ -121,7 +121,7 @@ namespace Peldevio.ApplicationFramework.Tools.Debugger
 
             // Set after Debugger in both branches, so the setter's placeholder check also applies
             // to this default.
-            this.Arguments = DebuggerConstants.NotepadExeFileName;
+            this.Arguments = DebuggerConstants.Filenameargument;
         }
 
         /// <summary>
