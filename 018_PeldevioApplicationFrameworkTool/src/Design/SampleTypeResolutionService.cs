@@ -40,8 +40,8 @@ namespace Peldevio.ApplicationFramework.Tools.Design
             }
 
             // The caller must have created loadedAssemblies before this point. Only
-            // ReferenceAssembly does so; otherwise this throws, and GetAssembly with a null
-            // dictionary reaches here.
+            // ReferenceAssembly does so; otherwise this throws, so GetAssembly goes through
+            // ReferenceAssembly.
             this.LoadAssemblyAndAddReferences(assemblyName);
         }
 
@@ -148,7 +148,7 @@ namespace Peldevio.ApplicationFramework.Tools.Design
             {
                 // On a miss this tries to load the assembly and its references. The lookup is then
                 // repeated because a failed load is swallowed and adds nothing.
-                this.FindReferencedAssemblyAndAdd(name);
+                this.ReferenceAssembly(name);
                 if ((this.loadedAssemblies != null) &&
                     (this.loadedAssemblies.ContainsKey(name.FullName) == true))
                 {
@@ -256,10 +256,24 @@ namespace Peldevio.ApplicationFramework.Tools.Design
             // A dotted name is treated as qualified and is never matched by its short segment.
             if (name.Contains(".") == false)
             {
-                Type[] types = assembly.GetTypes();
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types = ex.Types;
+                }
+
                 for (int i = 0; i < types.Length; i++)
                 {
                     Type currentType = types[i];
+                    if (currentType == null)
+                    {
+                        continue;
+                    }
+
                     // For a nested type the full name uses '+', so "Ns.Outer+Inner" has the last
                     // segment "Outer+Inner" and cannot match "Inner". The comparison is always
                     // case-sensitive and ignores ignoreCase.
