@@ -23,8 +23,8 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
         private List<Type> alreadyAddedDeviceTypes;
 
         /// <summary>
-        /// Keeps the last device found by GetOutputDevice, so a later lookup that finds no match
-        /// returns this earlier device if it is also a T.
+        /// Keeps the last device found by GetOutputDevice; it is cleared at the start of each
+        /// lookup.
         /// </summary>
         private IOutputDevice outputDevice;
         #endregion
@@ -203,6 +203,7 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
         /// <returns>An outputdevice of the given type</returns>
         protected T GetOutputDevice<T>() where T : class
         {
+            outputDevice = null;
             foreach (IProjectItem currentItem in OutputDeviceProjectItems)
             {
                 // Takes the first device assignable to T, in project item order.
@@ -213,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
                 }
             }
 
-            // Returns null only when no match was ever found in this service's lifetime.
+            // Returns null when this lookup finds no match.
             return outputDevice as T;
         }
         #endregion
