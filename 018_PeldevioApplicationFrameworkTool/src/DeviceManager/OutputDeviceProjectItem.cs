@@ -225,10 +225,10 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
                 return;
             }
 
-            if (this.RuntimeSerializer != null)
+            if (this.RuntimeSerializer != null && this.outputDevice != null)
             {
                 // Serializes with the runtime type, so a derived device saves its own fields; a
-                // null device throws here.
+                // null device is not written.
                 OutputDeviceSerializerHelper.Save(this.FilePath, this.outputDevice.GetType(), this.outputDevice);
             }
 
