@@ -9,7 +9,7 @@ using Peldevio.ApplicationFramework.Common;
 namespace Peldevio.ApplicationFramework.Tools.DeviceManager
 {
     /// <summary>
-    /// Wraps XML serialization so that failures are logged instead of thrown.
+    /// Wraps XML serialization so that failures are logged.
     /// </summary>
     public class OutputDeviceSerializerHelper
     {
@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
         /// </summary>
         private static readonly ILog LOG = LogManager.GetLogger(typeof(OutputDeviceSerializerHelper));
         /// <summary>
-        /// Errors are logged and swallowed, so callers cannot tell a failed save from a successful
+        /// Errors are logged and then rethrown, so callers can tell a failed save from a successful
         /// one.
         /// </summary>
         public static void Save(string filePath, Type objectType, object objectToSave)
@@ -32,6 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
                 // The file path is not part of the message; only the type name and exception are
                 // logged.
                 LOG.Error("Error Serializing Type: " + objectType.Name.ToString() + " to file path: ", ex);
+                throw;
             }
         }
 
