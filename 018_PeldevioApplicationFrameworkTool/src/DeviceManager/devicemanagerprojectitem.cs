@@ -47,9 +47,9 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager {
         private string Save(string devicemanagerPath) {
             XmlNode main;
             XmlDocument xmlDocument = new XmlDocument();
-            // The root element is named after this item, so Name must stay a valid XML element
-            // name; the default "Device Manager" contains a space.
-            main = xmlDocument.CreateElement(Name);
+            // The root element is named after this item; characters not allowed in an XML name,
+            // such as the space in the default "Device Manager", are encoded.
+            main = xmlDocument.CreateElement(XmlConvert.EncodeName(Name));
             xmlDocument.AppendChild(main);
 
             foreach(IProjectItem item in ProjectItems) {
