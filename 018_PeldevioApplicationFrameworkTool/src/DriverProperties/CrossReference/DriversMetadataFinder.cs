@@ -35,7 +35,9 @@ internal class DriversMetadataFinder : DesignerProjectItemMetadataFinder
 			// The version text is cut at the first newline, so a version of "2.1" followed by a
 			// newline and build notes yields "2.1".
 			var newLineIndex = dataSourceContainer.DriverVersion.IndexOf(Environment.NewLine);
-			driverVersion = dataSourceContainer.DriverVersion.Substring(0, newLineIndex);
+			driverVersion = newLineIndex < 0 ?
+				dataSourceContainer.DriverVersion :
+				dataSourceContainer.DriverVersion.Substring(0, newLineIndex);
 		}
 
 		// For non-feature drivers the name is the text before the first dot, so "My Driver.Server"
