@@ -22,6 +22,7 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions.Validation
         private IDictionary<string, IList<string>> _uniqueReference;
         private IDictionary<string, IList<string>> _cyclicReferenceCheck;
         private ITagsInScriptExtractor _trimmingExtractor;
+        private readonly ITagsInScriptExtractor _suppliedExtractor;
         private readonly ILazy<IOpcClientServiceIde> _opcClient;
 
         /// <summary>
@@ -46,6 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions.Validation
         {
             _opcClient = ua;
             _trimmingExtractor = te;
+            _suppliedExtractor = te;
         }
 
         /// <inheritdoc />
@@ -59,9 +61,9 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions.Validation
 
             _products = new HashSet<string>(_dataItems.Select(x => x.FullName));
 
-            // A supplied extractor is kept as it is; a default one is built only once, from the
-            // tag names of the first Validate.
-            if (_trimmingExtractor == null)
+            // A supplied extractor is kept as it is; a default one is built on every Validate,
+            // from the current tag names.
+            if (_suppliedExtractor == null)
             {
                 _trimmingExtractor = new TagsInScriptExtractor(_products);
             }
