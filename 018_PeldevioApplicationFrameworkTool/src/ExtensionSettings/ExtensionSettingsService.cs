@@ -31,10 +31,11 @@ namespace Peldevio.ApplicationFramework.Tools.ExtensionSettings
             }
 
             // Needs a public parameterless constructor; without one the invoke is skipped and a
-            // default (null for reference types) is added and returned.
+            // default (null for reference types) is returned without being stored.
             var constructor = typeof(T).GetConstructor(new Type[0]);
             var T1 = (T)constructor?.Invoke(new object[0]);
-            project.ExtensionSettings.Add(T1);
+            if (T1 != null)
+                project.ExtensionSettings.Add(T1);
             return T1;
         }
     }
