@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
 
         private int _GetUniqueFontIdentifier(IFontManagerInfo fontInfo)
         {
-            return fontInfo.Bold.GetHashCode() ^ fontInfo.Font.GetHashCode() ^ fontInfo.Italic.GetHashCode() ^ fontInfo.Underline.GetHashCode();
+            return fontInfo.Bold.GetHashCode() ^ fontInfo.Font.GetHashCode() ^ (fontInfo.Italic.GetHashCode() << 1) ^ (fontInfo.Underline.GetHashCode() << 2);
         }
 
         /// <summary>
