@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Media;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -202,9 +203,10 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
             {
                 return fontFiles[0];
             }
-            // The predicate ignores element, so this returns the first file when the conversion
-            // succeeds and null otherwise.
-            return fontFiles.FirstOrDefault(element => _fontConverter.ConvertFromWPFFamily(fontInfo.Font) != null);
+            // Prefers the file whose typeface matches the requested weight and style. Otherwise
+            // this returns the first file when the conversion succeeds and null when it does not.
+            return fontFiles.FirstOrDefault(element => Fonts.GetTypefaces(element).Any(t => (t.Weight >= FontWeights.Bold) == fontInfo.Bold && (t.Style != FontStyles.Normal) == fontInfo.Italic))
+                ?? fontFiles.FirstOrDefault(element => _fontConverter.ConvertFromWPFFamily(fontInfo.Font) != null);
             
         }
 
