@@ -198,7 +198,7 @@ namespace Peldevio.ApplicationFramework.Tools.FunctionKey
                 this.selectedScreenInfo = this.ScreenBrowserComboBox.SelectedScreenInfo;
             }
 
-            this.ScreenBrowserComboBox.SelectedScreenName = this.selectedScreenInfo.Name;
+            this.ScreenBrowserComboBox.SelectedScreenName = this.SelectedScreenName;
 
             // The grid is rebound only when the project item finder service exists and a context
             // matches the screen. Otherwise the previously bound list stays shown.
