@@ -213,7 +213,9 @@ namespace Peldevio.ApplicationFramework.Tools.Help
         /// <returns>The result of the download request</returns>
         private async Task<HttpStatusCode> DownloadAndGenerateControllerHelpAsync(string[] driversFiles, bool isInitialCall)
         {
-            string driversFilesString = String.Join(@"?files[]=", driversFiles);
+            string driversFilesString = driversFiles.Length > 1
+                ? driversFiles[0] + @"?files[]=" + String.Join(@"&files[]=", driversFiles.Skip(1))
+                : String.Join(@"?files[]=", driversFiles);
             // The last element is taken as the driver zip name; an empty array throws here.
             string driverZipName = driversFiles[driversFiles.Length - 1];
             string driverZipNameWithouExtension = Path.GetFileNameWithoutExtension(driverZipName);
