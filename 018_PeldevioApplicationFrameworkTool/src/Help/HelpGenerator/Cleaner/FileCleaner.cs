@@ -98,14 +98,16 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Cleaner
         private static IEnumerable<string> FormatNamedAnchers(IEnumerable<string> content)
         {
             string all = String.Join(Environment.NewLine, content);
+            int offset = 0;
             foreach (System.Text.RegularExpressions.Match item in NamedAnchorRegex.Matches(all))
             {
                 string replace = string.Format(XmlTagBook.NAMED_ANCHOR_REPLACE_FORMAT,
                         item.Groups[1].Value.Replace(XmlTagBook.KEYWORD_KEY_PREFIX, String.Empty).ToUpper(),
                         item.Groups[2].Value);
 
-                // Replaces every copy of the matched text, not just this occurrence.
-                all = all.Replace(item.Value, replace);
+                // Replaces only this occurrence of the matched text.
+                all = all.Remove(item.Index + offset, item.Length).Insert(item.Index + offset, replace);
+                offset += replace.Length - item.Length;
             }
 
             return all.Split(new[] { Environment.NewLine},StringSplitOptions.None).ToList();
@@ -117,11 +119,10 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Cleaner
 
             foreach (string s in UselessHtmlTags)
             {
-                // The tag patterns are built as strings and tested with Contains, not as regular
-                // expressions.
+                // The tag patterns are built as strings and tested as regular expressions.
                 string xmlTag = String.Format(@"^([\s\t]*?)({0})[\s\t]*?$", tag, s);
                 string ignoreCaseXmlTag = String.Format(@"^[ \t\n]*?{0}[ \t\n]*?{1}[ \t\n]*?$", tag, s);
-                if (line.Contains(xmlTag) || line.Contains(ignoreCaseXmlTag))
+                if (Regex.IsMatch(line, xmlTag, RegexOptions.IgnoreCase) || Regex.IsMatch(line, ignoreCaseXmlTag, RegexOptions.IgnoreCase))
                 {
                     return true;
                 }
