@@ -167,7 +167,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 						throw new InvalidOperationException(
 							string.Format(CultureInfo.InvariantCulture, "Insufficient parameter in Code at line {0} for file {1} with\r\n{2}", x, fileName, content));
 					}
-					else
+					else if (multi)
 					{
 						// The last argument names the file, so its content is buffered inline at
 						// this point.
