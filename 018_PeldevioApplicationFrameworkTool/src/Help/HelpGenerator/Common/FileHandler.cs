@@ -117,8 +117,11 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 				_ = Directory.CreateDirectory(Path.Combine(this.settings[LiteralStrings.ImageTarget], path));
 			}
 
-			// File.Copy does not overwrite here, so a name copied twice into one folder throws.
-			File.Copy(source, Path.Combine(this.settings[LiteralStrings.ImageTarget], path, copyName));
+			// A name already copied into this folder is kept as it is.
+			if (!File.Exists(Path.Combine(this.settings[LiteralStrings.ImageTarget], path, copyName)))
+			{
+				File.Copy(source, Path.Combine(this.settings[LiteralStrings.ImageTarget], path, copyName));
+			}
 		}
 	}
 }
