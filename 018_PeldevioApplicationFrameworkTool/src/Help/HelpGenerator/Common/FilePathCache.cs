@@ -16,9 +16,9 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 
         public string GetPath(string fileKey, SettingsDictionary settingsDictionary, bool shouldBranded = true)
         {
-            // The lower-cased key is checked here but the original key is read below, so the cache
+            // The key is checked here and read below as given, so the cache
             // is used in a case-sensitive way.
-            if (!_fileKeyValue.ContainsKey(fileKey.ToLowerInvariant()))
+            if (!_fileKeyValue.ContainsKey(fileKey))
             {
                 // ContainsFile fills the cache when it finds the file.
                 if (!ContainsFile(fileKey, settingsDictionary, shouldBranded))
