@@ -31,9 +31,8 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Html
             foreach (string unprocessedKey in metaKeyWordMap.Keys)
             {
                 string currentKey = htmlReplace.ReplaceWithContent(unprocessedKey, _settingsDictionary);
-                // The level is looked up with the replaced key, so the replaced key must also
-                // exist in the map or this throws KeyNotFoundException.
-                int currentLevel = metaKeyWordMap[currentKey];
+                // The level is looked up with the original key, which is always in the map.
+                int currentLevel = metaKeyWordMap[unprocessedKey];
                 // A level deeper than the skipped section belongs to its subtree, so it is
                 // dropped.
                 if (currentLevel > maxLevel)
