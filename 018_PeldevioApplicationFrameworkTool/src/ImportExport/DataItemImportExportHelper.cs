@@ -148,7 +148,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 return mergeInfo.MergeAction == MergeAction.ModifyExisting || mergeInfo.MergeAction == MergeAction.ModifyExistingAndOverwriteType;
             }
 
-            return true;
+            return false;
         }
 
         private static GlobalDataItem CreateNewGlobalDateItem(DataItemImportInfo dataItemImportInfo)
