@@ -313,7 +313,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 if (comboBox != null)
                 {
                     int column = Convert.ToInt32(comboBox.Tag.ToString());
-                    this.Template.ColumnMapping.Add(column, comboBox.SelectedValue.ToString());
+                    this.Template.ColumnMapping.Add(column, comboBox.SelectedValue != null ? comboBox.SelectedValue.ToString() : this.m_Properties[0]);
                 }
             }
         }
@@ -579,7 +579,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             {
                 ComboBox comboBox = new ComboBox()
                 {
-                    Name = "ComboboxColumn" + columnname,
+                    Name = "ComboboxColumn" + num2,
                     Tag = num2 - 1,
 					Margin = new Thickness(2),
 					ItemsSource = this.m_Properties
@@ -794,7 +794,13 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 }
                 this.Template.FirstImportRow = num;
                 this.StoreColumnMapping();
+                var storedMapping = this.Template.ColumnMapping.ToList();
                 this.RefreshPreview();
+                this.Template.ColumnMapping.Clear();
+                foreach (var entry in storedMapping)
+                {
+                    this.Template.ColumnMapping.Add(entry.Key, entry.Value);
+                }
                 this.ApplyColumnMapping();
             }
             catch (Exception)
