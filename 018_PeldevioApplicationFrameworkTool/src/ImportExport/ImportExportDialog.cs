@@ -173,9 +173,15 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void TextBoxTextChanged(object sender, EventArgs e)
         {
-           // Every edit of the file name stores its directory in the shared options, so a partial
-           // or rooted path updates CurrentPath as the user types.
-           this.options.CurrentPath = Path.GetDirectoryName(((TextBox)sender).Text);
+           // Every edit that leaves a non-empty file name without invalid path characters stores
+           // its directory in the shared options, so a partial or rooted path updates CurrentPath
+           // as the user types.
+           string fileName = ((TextBox)sender).Text;
+           if (!string.IsNullOrEmpty(fileName) && fileName.IndexOfAny(Path.GetInvalidPathChars()) < 0)
+           {
+               this.options.CurrentPath = Path.GetDirectoryName(fileName);
+           }
+
            this.EnableControls();
         }
                 
@@ -184,11 +190,11 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// </summary> 
         private void AddDefaultFileExtension()
         {
-            // Only a name with no extension gets ".csv"; a name that already has any extension is
-            // kept as typed, whatever the module's own FileExtension is.
+            // Only a name with no extension gets the default file extension; a name that already
+            // has any extension is kept as typed.
             if (string.IsNullOrEmpty(Path.GetExtension(this.Filename)))
             {
-                this.Filename += ".csv";
+                this.Filename = Path.ChangeExtension(this.Filename, this.GetDefaultFileExtension());
             }
         }
 
