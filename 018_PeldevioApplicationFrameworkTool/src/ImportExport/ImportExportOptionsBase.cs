@@ -11,7 +11,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 	/// </summary>
 	public abstract class ImportExportOptionsBase : IImportExportOptions, INotifyPropertyChanged
 	{
-		private readonly NotifyPropertyChangedHelperCF notify;
+		private NotifyPropertyChangedHelperCF notify;
 
 		private int selectedModuleIndex;
 
@@ -55,10 +55,15 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 		}
 
 		/// <summary>
-		/// A shallow copy: the clone shares the notify helper, so its change events reach the
-		/// original's subscribers.
+		/// A shallow copy with its own notify helper, so its change events reach only its own
+		/// subscribers.
 		/// </summary>
-		public IImportExportOptions Clone() => (IImportExportOptions)this.MemberwiseClone();
+		public IImportExportOptions Clone()
+		{
+			var clone = (ImportExportOptionsBase)this.MemberwiseClone();
+			clone.notify = new NotifyPropertyChangedHelperCF(clone);
+			return clone;
+		}
 
 		event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
 		{
