@@ -93,9 +93,9 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                     {
                         n++;
                         // The limit is tested before the row is mapped, so an ImportNumberOfRows
-                        // of N yields at most N - 1 rows: with 3, rows 1 and 2 are kept and the
-                        // loop stops on the third. A value of 0 or below means no limit.
-                        if (importNumberOfRows >= 1 && n >= importNumberOfRows)
+                        // of N yields at most N rows: with 3, rows 1 to 3 are kept and the
+                        // loop stops on the fourth. A value of 0 or below means no limit.
+                        if (importNumberOfRows >= 1 && n > importNumberOfRows)
                             break;
                         Dictionary<string, string> propertyValueMap = CreatePropertyValueMapByIndex(line);
                         // CreatePropertyValueMapByIndex always returns a map, so this branch
