@@ -45,12 +45,12 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
                 // Skips the 9 characters of "FindWhat=", so "FindWhat=*abc*" leaves "*abc*".
                 queryText = rule.Substring(9);
                 // Only the first "|||"-separated segment is used as the value to match.
-                queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First();
+                queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First().Trim('*');
             }
             else
             {
                 queryText = rule;
-                queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First();
+                queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First().Trim('*');
             }
 
             return AreTextsSimilarAccordingToRule(queryText, text, queryValue);
