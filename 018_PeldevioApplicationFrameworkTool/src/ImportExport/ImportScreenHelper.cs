@@ -59,8 +59,16 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             int targetTerminalHeight = Convert.ToInt32(targetScreenSize.Height);
             int targetTerminalWidth = Convert.ToInt32(targetScreenSize.Width);
 
-            // If the source file has no screen element with both width and height, the size is
-            // empty (0x0), and these divisions yield infinity or NaN.
+            // Without a screen element carrying both width and height there is no source size to scale from;
+            // a pop-up is still shrunk to fit the terminal.
+            if (sourceScreenSize.Width <= 0 || sourceScreenSize.Height <= 0)
+            {
+                if (targetScreen.PopupScreen)
+                    SetTargetScreenSizeIfNecessary(targetTerminalWidth, targetTerminalHeight);
+                return;
+            }
+
+            // The source size is known to be non-empty here, so these divisions stay finite.
             double widthScale = (double) targetTerminalWidth / sourceScreenSize.Width;
             double heightScale = (double) targetTerminalHeight / sourceScreenSize.Height;
 
