@@ -18,14 +18,12 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         }
 
         /// <summary>
-        /// Splitting on Environment.NewLine with RemoveEmptyEntries drops blank lines, including
-        /// the empty header line of a headerless export. A file with bare "\n" endings stays a
-        /// single line.
+        /// Reads every line of the file, keeping blank lines, including the empty header line of
+        /// a headerless export. "\r\n", "\n" and "\r" line endings are all recognised.
         /// </summary>
         public override string[] GetAllLines(string fileName)
         {
-            string text = File.ReadAllText(fileName);
-            return text.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            return File.ReadAllLines(fileName);
         }
 
         /// <summary>
