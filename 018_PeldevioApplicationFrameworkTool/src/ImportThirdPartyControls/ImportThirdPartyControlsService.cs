@@ -67,29 +67,34 @@ namespace Peldevio.ApplicationFramework.Tools.ImportThirdPartyControls
 
 			// The same domain is handed to the browser and to AddControls, so it must stay loaded
 			// until both are done.
-			using (var form = new ControlBrowserView(GetCurrentThirdPartyControls(), appDomain))
+			try
 			{
-				form.MakeMainWindowOwner();
+				using (var form = new ControlBrowserView(GetCurrentThirdPartyControls(), appDomain))
+				{
+					form.MakeMainWindowOwner();
 
-				if (form.ShowDialog() != true)
-				{
-					return;
-				}
+					if (form.ShowDialog() != true)
+					{
+						return;
+					}
 
-				try
-				{
-					RemoveControls(form.DeselectedControlTypes);
-					AddControls(form.SelectedControlTypes, appDomain);
-				}
-				catch (ApplicationException ex)
-				{
-					ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(ex.Message, TextsIde.ImportControls);
+					try
+					{
+						RemoveControls(form.DeselectedControlTypes);
+						AddControls(form.SelectedControlTypes, appDomain);
+					}
+					catch (ApplicationException ex)
+					{
+						ServiceContainerCF.GetService<IMessageBoxServiceCF>().Show(ex.Message, TextsIde.ImportControls);
+					}
 				}
 			}
+			finally
+			{
+				// Unloaded on every path, including a cancelled dialog, once the browser is disposed.
+				AppDomain.Unload(appDomain);
+			}
 
-			// Not reached when the dialog is cancelled; that path returns early and leaves the
-			// domain loaded.
-			AppDomain.Unload(appDomain);
 			ToolboxTool.UpdateThirdPartyToolboxItems();
 			OnConfigureControlsFinished();
 		}
