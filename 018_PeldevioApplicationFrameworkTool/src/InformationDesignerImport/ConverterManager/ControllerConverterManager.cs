@@ -288,7 +288,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             if (ConverterManager.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.TryGetValue(dataItem.Name, out var value))
             {
                 dataItem2.DataType = BEDATATYPE.BEDATATYPE_STRING;
-                dataItem.Size = value;
+                dataItem2.Size = value;
             }
 
             // The controller data item is attached to the first tag slot only after its address,
