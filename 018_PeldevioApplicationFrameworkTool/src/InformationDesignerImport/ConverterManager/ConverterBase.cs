@@ -437,7 +437,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             if (!bevelDepthString.IsNullOrEmpty())
             {
-                bevelDepth = double.Parse(bevelDepthString);
+                bevelDepth = GetValueAsDouble(bevelDepthString, Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22121));
             }
 
             ConversionHelper.SetBevelStyle(ConvertedControl, bevelType, bevelDepth);
