@@ -66,7 +66,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 // its imported name. Otherwise every group on the alarm server is included.
                 if (hasAlarmGroups)
                 {
-                    return new[] { this.GetGroupNameXML(AlarmBannerXML.AlarmBannerGrpFieldAllGroups) };
+                    return new[] { this.GetGroupNameXML(AlarmBannerXML.AlarmBannerGrpFieldcboGroup) };
                 }
                 return AlarmServer.AlarmGroups.Select(ag => ag.Name);
             }
