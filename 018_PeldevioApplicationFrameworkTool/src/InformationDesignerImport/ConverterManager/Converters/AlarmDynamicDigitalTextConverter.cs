@@ -72,9 +72,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         {
             // First throws if no message matches the text; if off and on texts are equal, both
             // calls resolve to the same message.
-            SetupMultiLanguageResourcesFromTextNumber(offTextNumber, "Message1", messageGroup.Messages.First(IsOffMessage));
+            SetupMultiLanguageResourcesFromTextNumber(offTextNumber, MessageName, messageGroup.Messages.First(IsOffMessage));
 
-            SetupMultiLanguageResourcesFromTextNumber(onTextNumber, "Message1", messageGroup.Messages.First(IsOnMessage));
+            SetupMultiLanguageResourcesFromTextNumber(onTextNumber, MessageName, messageGroup.Messages.First(IsOnMessage));
         }
 
         private IMessageGroup CreateMessageGroup()
