@@ -60,8 +60,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             string connectionNode = GetDataConnectionString("IDStrings.10695");
 
-            // Skips the first ten characters of the connection string; a string shorter than ten
-            // throws.
+            // Skips the first ten characters of the connection string; a missing string or one
+            // shorter than ten leaves the control without a connection.
+            if (connectionNode == null || connectionNode.Length < 10)
+                return;
             var dataItemId = connectionNode.Substring(10);
 
             var createNewDataItem = true;
