@@ -56,8 +56,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                     node.Name == ConverterType.SkipConvert)
                 {
                     CollectScreenInformation(node);
-                    // Runs after collection for the same node, so a screen only matches script
-                    // blocks collected from itself or earlier screens.
+                }
+            }
+
+            foreach (XmlNode node in xmlNode.ChildNodes)
+            {
+                // Runs after all screens are collected, so a screen matches script blocks
+                // listed by any screen in the document.
+                if (node.Name == ConverterType.SubstituteRtfToStaticText ||
+                    node.Name == ConverterType.SkipConvert)
+                {
                     CheckIfImportIsNeeded(node);
                 }
             }
