@@ -427,7 +427,13 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         protected virtual void SetTextAlignment(UIElement control)
         {
             var horizontalAlignment = control as ITextAlignmentItem;
+            // Read first, so the tag is marked handled even on controls without text alignment.
             var alignment = GetValue(TextAlignMentKey);
+            if (horizontalAlignment == null)
+            {
+                return;
+            }
+
             // The compare is case-sensitive against the enum names "Left", "Center" and "Right".
             // Left also centres the text vertically. The other two leave vertical alignment
             // unchanged, and any other value changes nothing.
