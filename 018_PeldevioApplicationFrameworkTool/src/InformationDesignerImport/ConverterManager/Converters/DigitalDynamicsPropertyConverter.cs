@@ -359,7 +359,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return string.Format("NOT(val <= {0} OR val >= {1})", lImax, lImin);
             }
 
-            return lImin == 0 ? string.Format("val >= {0}", lImin) : "val <= {0} OR val >= {1}";
+            return lImin == 0 ? string.Format("val >= {0}", lImin) : string.Format("val <= {0} OR val >= {1}", lImin, lImax);
         }
 
         private void SetupMinMaxLockMinDynamic(UIElement control)
