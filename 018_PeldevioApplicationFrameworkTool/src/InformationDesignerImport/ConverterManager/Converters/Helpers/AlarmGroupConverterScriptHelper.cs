@@ -199,9 +199,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         private static string GetUnAcknowledgeSignalsMethodName(string alarmGroupName)
         {
-            // The name is built from the same pieces as the active-signal method name, so the two
-            // names are equal for a given group.
-            return Resources.ControlShownEvent + alarmGroupName + Resources.SetMethodsSelectedNamePrefix;
+            // The name is built from the same pieces as the active-signal method name, plus an
+            // "UnAcknowledge" part, so the two names differ for a given group.
+            return Resources.ControlShownEvent + alarmGroupName + "UnAcknowledge" + Resources.SetMethodsSelectedNamePrefix;
         }
         private static string GetActiveSignalAuxiliaryMethodName(string alarmGroupName)
         {
