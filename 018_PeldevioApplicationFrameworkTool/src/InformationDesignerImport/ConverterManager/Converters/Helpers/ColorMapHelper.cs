@@ -306,7 +306,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             {
                 // Values 84–101 wrap to rows 0–17, e.g. 84 uses row 0. Example: 1 uses row 1 and
                 // gives red 1, green 33, blue 9.
-                var arrayIndex = colorValue % 84;
+                var arrayIndex = colorValue % 84 % combinationArrayOf25Colors.GetLength(0);
+                if (arrayIndex < 0)
+                    arrayIndex += combinationArrayOf25Colors.GetLength(0);
                 r = combinationArrayOf25Colors[arrayIndex, 0];
                 g = combinationArrayOf25Colors[arrayIndex, 4];
                 b = combinationArrayOf25Colors[arrayIndex, 1];
