@@ -107,9 +107,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 {
                     var isDigitalTag = dbModelElementNode.Name.Equals("db:DigitalTagLink");
 
-                    // The analog link name is matched in its XML-escaped form, with the colon
-                    // written as _x003A_, while the digital link uses the plain prefixed name.
-                    if (dbModelElementNode.Name.Equals("Db_x003A_AnalogTagLink") == false &&
+                    // Both the analog and the digital link are matched by their plain prefixed name.
+                    if (dbModelElementNode.Name.Equals("db:AnalogTagLink") == false &&
                         isDigitalTag == false)
                     {
                         continue;
