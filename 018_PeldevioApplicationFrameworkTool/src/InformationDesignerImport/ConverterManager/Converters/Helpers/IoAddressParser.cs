@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return 0;
             }
 
-            var dataTypeSuffix = match.Groups[1].Value;
+            var dataTypeSuffix = match.Groups[2].Value;
             if (!string.IsNullOrEmpty(dataTypeSuffix))
             {
                 if (dataTypeSuffix.Length == 2 && dataTypeSuffix[0] == 'F')
