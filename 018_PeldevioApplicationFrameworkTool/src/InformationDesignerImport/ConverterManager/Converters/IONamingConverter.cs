@@ -99,9 +99,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         {
             var hasAlreadyProcessed = false;
 
-            // Matches by substring, so any pending key containing this name counts, e.g. "Tag1"
-            // also matches "Tag10".
-            foreach (var item in ConverterManager.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.Where(pair => pair.Key.Contains(tagNameToComponent)))
+            // Matches the whole name and its numbered string copies ("Tag1_1"), so "Tag1" does not
+            // match "Tag10".
+            foreach (var item in ConverterManager.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.Where(pair => pair.Key == tagNameToComponent || (pair.Key.StartsWith(tagNameToComponent + "_") && pair.Key.Substring(tagNameToComponent.Length + 1).All(char.IsDigit))))
             {
                 hasAlreadyProcessed = true;
 
