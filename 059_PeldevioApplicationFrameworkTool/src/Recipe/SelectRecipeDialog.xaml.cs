@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
             get
             {
                 var point = PointToScreen(new System.Windows.Point());
-                var size = new System.Drawing.Size((int)Width, (int)Height);
+                var size = new System.Drawing.Size((int)(double.IsNaN(Width) ? ActualWidth : Width), (int)(double.IsNaN(Height) ? ActualHeight : Height));
                 return new System.Drawing.Rectangle((int)point.X, (int)point.Y, size.Width, size.Height);
             }
         }
