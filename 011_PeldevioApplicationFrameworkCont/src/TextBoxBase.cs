@@ -265,14 +265,14 @@ namespace Peldevio.ApplicationFramework.Controls
 
         /// <summary>
         /// Position and size are truncated to whole pixels, so a box at 10.7 with width 80.9 gives
-        /// X 10 and width 80. This uses Width and Height, not the actual rendered size.
+        /// X 10 and width 80. This uses Width and Height, or the actual rendered size when they are unset.
         /// </summary>
         protected System.Drawing.Rectangle ScreenRectangle
         {
             get 
             {
                 Point p = this.PointToScreen(new Point(0.0, 0.0));
-                System.Drawing.Size size = new System.Drawing.Size((int)this.Width, (int)this.Height);
+                System.Drawing.Size size = new System.Drawing.Size((int)(double.IsNaN(this.Width) ? this.ActualWidth : this.Width), (int)(double.IsNaN(this.Height) ? this.ActualHeight : this.Height));
                 return new System.Drawing.Rectangle((int)p.X, (int)p.Y, size.Width, size.Height);
             }
         }
