@@ -221,10 +221,8 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
 		public void SendSelectQuery(string sqlQuery, string databasePath)
 		{
 			ClearTable();
-			// The query is lowercased as a whole before it is sent, so any text inside it reaches
-			// the logic in lowercase too. The grid is cleared first, so it stays empty when the
-			// logic returns null.
-			DataTable dataTable = databaseViewerLogic.SelectQuery(sqlQuery.ToLower(), databasePath);
+			// The grid is cleared first, so it stays empty when the logic returns null.
+			DataTable dataTable = databaseViewerLogic.SelectQuery(sqlQuery, databasePath);
 			if (dataTable != null)
 			{
 				if (isControlsVisible)
