@@ -418,7 +418,7 @@ namespace Peldevio.ApplicationFramework.Controls.DatabaseViewer
                 databasePath = string.Format(Path.Combine("{0}", "{1}"), this.AbsoluteProjectPath, databasePath);
             }
 
-            var dataTable = this.logic.SelectQuery(sqlQuery.ToLower(), databasePath);
+            var dataTable = this.logic.SelectQuery(sqlQuery, databasePath);
 
             if (dataTable == null)
             {
