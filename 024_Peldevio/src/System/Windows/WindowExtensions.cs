@@ -187,7 +187,7 @@ namespace System.Windows
                     return new System.Windows.Interop.WindowInteropHelper(window).Handle;
                 }
 
-                System.Windows.Forms.Form form = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().FirstOrDefault(f => f.Focused);
+                System.Windows.Forms.Form form = System.Windows.Forms.Application.OpenForms.OfType<System.Windows.Forms.Form>().FirstOrDefault(f => f.ContainsFocus);
                 if (form is not null)
                 {
                     return form.Handle;
