@@ -314,9 +314,9 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 
 		public void ResetIntervalMapper()
 		{
-			// A mapper with more than one interval is kept. Only a default-like mapper is replaced
-			// by a fresh one owned by this control.
-			if (!ShouldSerializeIntervalMapper())
+			// Only a mapper with more than one interval is replaced by a fresh one owned by this
+			// control. A default-like mapper is kept.
+			if (ShouldSerializeIntervalMapper())
 			{
 				this.IntervalMapper = new StringIntervalMapper(this);
 			}
