@@ -293,9 +293,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// </summary>
         public void ResetIntervalMapper()
         {
-            // A mapper with two or more intervals is kept. Only a default-like mapper is swapped
-            // for a fresh one owned by this control.
-            if (!this.ShouldSerializeIntervalMapper())
+            // Only a mapper with two or more intervals is swapped for a fresh one owned by this
+            // control. A default-like mapper is kept.
+            if (this.ShouldSerializeIntervalMapper())
             {
                 this.IntervalMapper = new StringIntervalMapper(this);
             }
