@@ -256,7 +256,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchComboBox
 
         public void ResetIntervalMapper()
         {
-            if (ShouldSerializeIntervalMapper() == false)
+            if (ShouldSerializeIntervalMapper())
                 IntervalMapper = new StringIntervalMapperCF();
         }
 
