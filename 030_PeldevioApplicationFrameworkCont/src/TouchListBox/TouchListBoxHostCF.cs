@@ -330,7 +330,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
         /// </summary>
         public void ResetIntervalMapper()
         {
-            if (ShouldSerializeIntervalMapper() == false)
+            if (ShouldSerializeIntervalMapper())
             {
                 IntervalMapper = new StringIntervalMapperCF();
             }
