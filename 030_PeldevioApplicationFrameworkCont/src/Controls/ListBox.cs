@@ -274,9 +274,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// </summary>
         public void ResetIntervalMapper()
         {
-            // The mapper is replaced with a new empty one only when it has no intervals; a mapper
-            // with intervals is kept.
-            if (!ShouldSerializeIntervalMapper())
+            // The mapper is replaced with a new empty one only when it has intervals; a mapper
+            // without intervals is kept.
+            if (ShouldSerializeIntervalMapper())
             {
                 IntervalMapper = new StringIntervalMapperCF();
             }
