@@ -303,8 +303,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		/// </summary>
 		public void ResetIntervalMapper()
 		{
-			// Replaces only a mapper that has no intervals, so designer edits are kept.
-			if (ShouldSerializeIntervalMapper() == false)
+			// Replaces only a mapper that has intervals, so designer edits are cleared.
+			if (ShouldSerializeIntervalMapper())
 				this.IntervalMapper = new StringIntervalMapperCF();
 		}
 
