@@ -258,6 +258,8 @@ namespace Peldevio.ApplicationFramework.Controls.TouchListBox
             {
                 m_CheckCellDataMemberName = value;
                 m_Indicate.CheckCellDataMemberName = value;
+                m_AlternatingIndicate.CheckCellDataMemberName = value;
+                m_SelectionIndicate.CheckCellDataMemberName = value;
             }
         }
 
