@@ -811,15 +811,16 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 
 		/// <summary>
 		/// Order of choice: the parent Control's inner area, then a fixed resource square when
-		/// AutoSize is on, then the current Width and Height when wrapping. Next comes the previous
-		/// DesiredSize while resizing, and otherwise the offered constraint.
+		/// AutoSize is on, then the current Width and Height when wrapping (the offered constraint for
+		/// an unset one). Next comes the previous DesiredSize while resizing, and otherwise the offered
+		/// constraint.
 		/// </summary>
 		private Size CalculateMeasureArea(Size maxSize)
 		{
 			Size result;
 			if (!CanControlManageAutoSize)
 			{
-				result = (AutoSize ? new Size(ResourceLoader.GetDouble(5), ResourceLoader.GetDouble(5)) : (WordWrap ? new Size(Width, Height) : (IsResizing ? DesiredSize : maxSize)));
+				result = (AutoSize ? new Size(ResourceLoader.GetDouble(5), ResourceLoader.GetDouble(5)) : (WordWrap ? new Size(double.IsNaN(Width) ? maxSize.Width : Width, double.IsNaN(Height) ? maxSize.Height : Height) : (IsResizing ? DesiredSize : maxSize)));
 			}
 			else
 			{
