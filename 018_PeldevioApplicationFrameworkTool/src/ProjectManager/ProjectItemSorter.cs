@@ -79,7 +79,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // listed on its base classes.
                 foreach (Type dependsOn in node.Data.DesignerType.GetCustomAttributes(typeof(DependentUponAttribute), true)
                                                .Cast<DependentUponAttribute>()
-                                               .SelectMany(attribute => attribute.DependentUponTypes))
+                                               .SelectMany(attribute => attribute.DependentUponTypes ?? Type.EmptyTypes))
                 {
                     // Dependencies on types that no item in this set uses are ignored.
                     if (nodesByType.ContainsKey(dependsOn))
