@@ -117,8 +117,8 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger.PropertyPages
             else
             {
                 _dataLogger.LogTrigger = LogTriggerType.LogOnEvent;
-                // Assumes a binding source has been selected; a null selection throws here.
-                _dataLogger.TriggerObject = LogOnEventDataSourceSelectorViewModel.SelectedIBindingSourceDescription.FullName;
+                // With no binding source selected the trigger object is cleared.
+                _dataLogger.TriggerObject = LogOnEventDataSourceSelectorViewModel.SelectedIBindingSourceDescription?.FullName;
                 _expressionName.ExpressionName = LogOnEventDataSourceSelectorViewModel.ExpressionName;
                 _dataLogger.TriggerExpressionName = _expressionName;
             }
