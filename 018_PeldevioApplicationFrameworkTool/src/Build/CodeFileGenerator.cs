@@ -80,14 +80,14 @@ namespace Peldevio.ApplicationFramework.Tools.Build
                 IScriptOwner scriptOwner = projectItem as IScriptOwner;
 
                 // Only owners with non-empty script text are collected. A dirty item's script is
-                // saved first through the encryption strategy so the listed file matches the
+                // saved first to the temp path through the encryption strategy so the listed file matches the
                 // unsaved text. A clean item's file is assumed to be on disk already.
                 if (scriptOwner != null && scriptOwner.ScriptText != string.Empty)
                 {
                     string path = TargetInfo.ProjectPath;
                     if (projectItem.IsDirty)
                     {
-                        path = TargetInfo.ProjectPath;
+                        path = TargetInfo.TempPath;
                         encryption.SaveScriptFile(Path.Combine(path,
                                                                scriptOwner.ScriptFile),
                                                   scriptOwner.ScriptText);
