@@ -30,10 +30,10 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
         protected override void FindReferences<TTarget, TSource>(ICrossReferenceContainerSignature storageContainer, IAction action, object target, Action<TTarget, string, TSource> actionToPerform, string propertyPath = null)
         {
             // A multi-action carries no connection itself, so each of its child actions is
-            // searched instead; the property path is not passed on to them.
+            // searched instead; the property path is passed on to them.
             if (action is IMultiAction multiAction)
             {
-                FindReferences(storageContainer, multiAction.Actions, target, actionToPerform);
+                FindReferences(storageContainer, multiAction.Actions, target, actionToPerform, propertyPath);
                 return;
             }
 
