@@ -27,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
             var redirectVariableActionCanBe = action as IMultiAction;
             if (redirectVariableActionCanBe != null)
             {
-                FindReferences(storageContainer, redirectVariableActionCanBe.Actions, target, actionToPerform);
+                FindReferences(storageContainer, redirectVariableActionCanBe.Actions, target, actionToPerform, propertyPath);
                 return;
             }
 
