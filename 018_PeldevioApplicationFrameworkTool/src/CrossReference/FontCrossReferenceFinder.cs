@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference
             // The FontInfo property is skipped when it is blacklisted, hidden from serialization
             // or not browsable, the same rules that keep it out of the property grid and saved
             // markup.
-            if(ObjectPropertyService.IsBlacklisted(typeof(string), propertyDescriptor))
+            if(ObjectPropertyService.IsBlacklisted(frameworkElement.GetType(), propertyDescriptor))
                 return;
 
             var designerSerializationVisibilityAttribute = propertyDescriptor.Attributes[typeof(DesignerSerializationVisibilityAttribute)] as DesignerSerializationVisibilityAttribute;
