@@ -446,10 +446,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return string.Empty;
             }
 
-            // A tag already registered under a key containing this name with the same data type is
-            // reused, not copied again. When a copy was requested, the original is dropped from
-            // the list.
-            var stringTagExists = converterManager.Value.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.FirstOrDefault(k => k.Key.Contains(tagName) && k.Value == datatype);
+            // A tag already registered under this name or a numbered copy of it ("Tag1_1", not
+            // "Tag10") with the same data type is reused, not copied again. When a copy was
+            // requested, the original is dropped from the list.
+            var stringTagExists = converterManager.Value.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.FirstOrDefault(k => (k.Key == tagName || (k.Key.StartsWith(tagName + "_") && k.Key.Substring(tagName.Length + 1).All(char.IsDigit))) && k.Value == datatype);
             if (!string.IsNullOrEmpty(stringTagExists.Key))
             {
                 if (shouldCreateCopy)
