@@ -160,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 
 		public void ResetIntervalMapper()
 		{
-			if (!this.ShouldSerializeIntervalMapper())
+			if (this.ShouldSerializeIntervalMapper())
 			{
 				this.IntervalMapper = new StringIntervalMapperCF();
 			}
