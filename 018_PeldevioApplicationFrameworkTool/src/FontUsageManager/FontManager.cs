@@ -214,7 +214,7 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
         {
             // The XOR of the hash codes is used as the cache key. Two different inputs with equal
             // results share one cache entry.
-            return fontInfo.Bold.GetHashCode() ^ fontInfo.Font.GetHashCode() ^ fontInfo.Italic.GetHashCode() ^ fontInfo.Underline.GetHashCode();
+            return fontInfo.Bold.GetHashCode() ^ fontInfo.Font.GetHashCode() ^ (fontInfo.Italic.GetHashCode() << 1) ^ (fontInfo.Underline.GetHashCode() << 2);
         }
 
         #endregion
