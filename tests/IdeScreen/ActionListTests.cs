@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Action;
@@ -27,6 +28,23 @@ namespace Tests.IdeScreen
             Assert.Equal(new[] { "Show Screen", "Set Tag" }, flat.Select(a => a.Name).ToArray());
             Assert.Same(showScreen, flat[0]);
             Assert.Equal(2, group.Actions.Count);
+        }
+
+        [Fact]
+        public void Replace_RelaysChangesOfTheNewActionOnly()
+        {
+            // The replaced action once stayed hooked (ItemChanged at -1) and the new one was not hooked.
+            var old = new Action("Set Tag");
+            var replacement = new Action("Show Screen");
+            var list = new ActionList { old };
+            list[0] = replacement;
+            var changes = new List<string>();
+            list.ListChanged += (s, e) => changes.Add(e.ListChangedType + " " + e.NewIndex);
+
+            old.Name = "Old";
+            replacement.Name = "New";
+
+            Assert.Equal(new[] { "ItemChanged 0" }, changes.ToArray());
         }
     }
 }
