@@ -4,11 +4,13 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using Core.Api.Actions.Interfaces;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.ActionMenu;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 using Xunit;
 using Action = Peldevio.ApplicationFramework.Tools.Action.Action;
 using ActionMethodInfo = Peldevio.ApplicationFramework.Tools.Action.ActionMethodInfo;
+using MultiAction = Peldevio.ApplicationFramework.Tools.Action.MultiAction;
 
 namespace Tests.IdeScreen
 {
@@ -41,6 +43,29 @@ namespace Tests.IdeScreen
             finder.FindReferences<object, IAction>(null, target, (t, name, action) => found.Add(action.Name + " " + name));
 
             Assert.Equal(new[] { "Set Tag (Actions.Click.Set Tag)" }, found.ToArray());
+        }
+
+        [Fact]
+        public void FindReferences_KeepsTheContainersPathForActionsInAMultiAction()
+        {
+            // Actions inside a multi action once lost the container's property path.
+            var group = new MultiAction();
+            group.Actions.Add(NewAction("Set Tag", ReferenceType.Tag));
+            var supplier = new ActionSupplierInfo(new ActionList { NewAction("Set Tag", ReferenceType.Tag), group }, null, "Items[0]");
+            var target = new Answers(typeof(IActionContainer), new Dictionary<string, object>
+            {
+                { "GetActions", new List<IActionSupplierInfo> { supplier } }
+            }).GetTransparentProxy();
+            var actionService = (IActionService)new Answers(typeof(IActionService), new Dictionary<string, object>()).GetTransparentProxy();
+            var finder = new ActionCrossReferenceFinder<IDataItemBase>("Actions", new LazyWrapper<IActionService>(() => actionService));
+
+            var found = new List<string>();
+            finder.FindReferences<object, IAction>(null, target, (t, name, action) => found.Add(action.Name + " " + name));
+
+            // The nested action is named as the plain one beside it.
+            Assert.Equal(2, found.Count);
+            Assert.StartsWith("Set Tag Items[0].(Actions.Click", found[0]);
+            Assert.Equal(found[0], found[1]);
         }
 
         private static IAction NewAction(string name, ReferenceType referenceType)
