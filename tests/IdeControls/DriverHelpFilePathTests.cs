@@ -38,6 +38,8 @@ namespace Tests.IdeControls
                 // The anchor and the "Content/" prefix are dropped; the driver copy shadows the common one.
                 Assert.Equal(Path.Combine(driver, "Page.html"), getPath.Invoke(cache, new object[] { "Content/page.html#top", settings, true }));
                 Assert.Equal(Path.Combine(common, "Other.htm"), getPath.Invoke(cache, new object[] { "other.htm", settings, true }));
+                // The same file asked with other casing (was checked lower-cased, read as given: KeyNotFoundException).
+                Assert.Equal(Path.Combine(common, "Other.htm"), getPath.Invoke(cache, new object[] { "Other.htm", settings, true }));
                 Assert.False((bool)contains.Invoke(cache, new object[] { "Missing.htm", settings, true }));
             }
             finally
