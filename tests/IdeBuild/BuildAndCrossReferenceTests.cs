@@ -5,13 +5,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
+using Core.Api.ProjectTarget;
 using Core.Api.Utilities;
 using Core.Api.CrossReference;
 using Core.Api.Service;
+using Peldevio.ApplicationFramework.Common.IO;
 using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Build.BuildManager.Abstractions;
+using Peldevio.ApplicationFramework.Tools.CliProcess;
 using Peldevio.ApplicationFramework.Tools.CrossReference.Finders;
 using Peldevio.ApplicationFramework.Tools.Expressions;
+using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -75,6 +81,24 @@ namespace Tests.IdeBuild
 
             Assert.Equal(new[] { "TAGS.Pump", "TAGS.Level", "TAGS.Pump" }, found.Items.ConvertAll(item => item.SourceFullName));
             Assert.All(found.Items, item => Assert.Equal("Expression.cs", item.TargetFullName));
+        }
+
+        [Fact]
+        public void ACompilerErrorLineGivesItsFileLineColumnAndText()
+        {
+            var serviceType = typeof(ScriptTagCrossReferenceFinder).Assembly
+                .GetType("Peldevio.ApplicationFramework.Tools.Build.DotNetRunner.DotNetRunnerService", true);
+            var service = Activator.CreateInstance(serviceType, new LazyWrapper<ITargetService>(() => null), new LazyWrapper<IProjectExportSettingsService>(() => null),
+                new LazyWrapper<IOutputWindowService>(() => null), new ServiceDouble<IIxEnvironmentService>().On("GetDotNetSdkPath", args => "sdk").Service,
+                new ServiceDouble<ICliProcessWrapper>().Service, new ServiceDouble<IFileWrapper>().Service, new ServiceDouble<IDirectoryWrapper>().Service);
+
+            // The position stayed in the file name, and a name with "(" gave no error at all.
+            var error = (CompilerError)serviceType.GetMethod("GetCompilerError", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(service, new object[] { "Screens/Screen1.cs(12,7): error CS0103: The name 'x' does not exist in the current context" });
+
+            Assert.NotNull(error);
+            Assert.Equal(("Screens/Screen1.cs", 12, 7, "CS0103: The name 'x' does not exist in the current context", false),
+                (error.FileName, error.Line, error.Column, error.ErrorText, error.IsWarning));
         }
 
         private static IExpression Expression(string script)
