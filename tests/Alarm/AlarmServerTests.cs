@@ -126,5 +126,40 @@ namespace Tests.Alarm
             Assert.True(Within(() => server.IsAcknowledged));
             Assert.Equal(1, server.NumberOfAcknowledgedAlarms);
         }
+
+        [Fact]
+        public void TheEventListFollowsAlarmsRaisedAndDeletedAfterItWasRead()
+        {
+            ProjectAlarmServer server = StartAlarmServer();
+            // Room for both alarms (both start at 0 in this build, and then each new alarm replaces the last one).
+            server.MaxNumberOfAlarms = 1000;
+            server.MinimumItemsMultiplier = 1.1;
+            var group = new AlarmGroup { Name = "Pumps" };
+            server.AlarmGroups.Add(group);
+            var first = new AlarmItem { DisplayName = "Overpressure", TriggerValue = 90 };
+            var second = new AlarmItem { DisplayName = "Overheat", TriggerValue = 90 };
+            group.AlarmItems.Add(first);
+            group.AlarmItems.Add(second);
+            ((IAlarmItem)first).EnableValueInput = true;
+            ((IAlarmItem)second).EnableValueInput = true;
+            IAlarmServer alarms = server;
+            Func<IAlarmItem[]> eventList = () => alarms.EventList.Cast<IAlarmEvent>().Select(e => e.AlarmItem).ToArray();
+
+            first.Value = 10;
+            second.Value = 10;
+            first.Value = 95;
+            Assert.True(Within(() => server.NumberOfAlarms == 1));
+            Assert.Equal(new IAlarmItem[] { first }, eventList());
+
+            // The list's sorted view read above must be dropped on a change (AlarmEventList kept it: B missing, A kept after its delete).
+            Thread.Sleep(20);
+            second.Value = 95;
+            Assert.True(Within(() => server.NumberOfAlarms == 2));
+            Assert.Equal(new IAlarmItem[] { second, first }, eventList());
+
+            alarms.DeleteAlarms(new[] { alarms.EventList.Cast<IAlarmEventLight>().Last().Id });
+            Assert.True(Within(() => server.NumberOfAlarms == 1));
+            Assert.Equal(new IAlarmItem[] { second }, eventList());
+        }
     }
 }
