@@ -485,12 +485,9 @@ internal partial class OpcUaDaClientServiceCF : IOpcUaDaClientService, IDisposab
     // Only an exact success code counts as connected; any other return value from the wrapper,
     // including a warning code, is recorded as not connected.
     var connected = errorCode == Constants.S_OK;
-    // The indexer stores the latest status, so a second ConnectAsync for the same id replaces
-    // the earlier entry. The update is made under m_ServerConnectedLock.
-    lock (m_ServerConnectedLock)
-    {
-      m_ServerConnected[clientConnectionId] = connected;
-    }
+    // SetIsServerConnected adds or replaces the status under m_ServerConnectedLock, so a second
+    // ConnectAsync for the same id replaces the earlier entry. Its "changed" result is not needed here.
+    SetIsServerConnected(clientConnectionId, connected);
     return connected;
   }
 }
