@@ -41,10 +41,10 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                 // Any change drops both cached orderings, except an item change that names a
                 // property descriptor.
                 if (e.ListChangedType != ListChangedType.ItemChanged || e.PropertyDescriptor == null)
+                {
                     _alarmEventListPriority = null;
-
-                if (e.ListChangedType != ListChangedType.ItemChanged || e.PropertyDescriptor == null)
                     _alarmEventListActiveTime = null;
+                }
             }
         }
 
