@@ -155,18 +155,17 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                 res = await SubscribeInSingleSubscriptionAsync(items, subscribeResults);
             }
 
+            // write the results back to the positions of the caller's cookies
+            for (uint i = 0; i < itemsCount; i++)
             {
-                // write the results back to the positions of the caller's cookies
-                for (uint i = 0; i < itemsCount; i++)
+                // Duplicate cookies are mapped to their first index, so only that position
+                // receives the result.
+                if (cookieIndexDictionary.TryGetValue(items[i].Cookie, out int index))
                 {
-                    // Duplicate cookies are mapped to their first index, so only that position
-                    // receives the result.
-                    if (cookieIndexDictionary.TryGetValue(items[i].Cookie, out int index))
-                    {
-                        originalSubscribeResults[index] = subscribeResults[i];
-                    }
+                    originalSubscribeResults[index] = subscribeResults[i];
                 }
             }
+
             if (res == -2147467259) // E_FAIL, error creating new subscriptions
             {
                 // use the common publishing interval from now on
