@@ -564,7 +564,6 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     // back below. Code added between these two steps must not return early, or the
                     // needle stays pointing at zero.
                     rotateTransform = ElementHelper.FindTransform<RotateTransform>(panel.RenderTransform);
-                    renderTransformAngle = 0;
                     if (rotateTransform != null)
                     {
                         renderTransformAngle = rotateTransform.Angle;
