@@ -427,15 +427,19 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <returns>Coerced value</returns>
         private static object OnCoerceValue(DependencyObject d, object value)
         {
-            string stringValue = value as string; // In case the string is not a valid double
-            double parsedValue;
-            if (stringValue != null && !double.TryParse(stringValue, out parsedValue))
+            string stringValue = value as string;
+            double doubleValue;
+            if (stringValue == null)
             {
-                value = ((Meter)d).Value;
+                // A value that is not a string (a double, or another convertible type) is converted directly.
+                doubleValue = Convert.ToDouble(value);
+            }
+            else if (!double.TryParse(stringValue, out doubleValue))
+            {
+                // A string that is not a valid double keeps the current Value.
+                doubleValue = ((Meter)d).Value;
             }
 
-            // Following is done to support double, node string values, conversion to object is natural             
-            double doubleValue = Convert.ToDouble(value);
             // The value is clamped between Minimum and Maximum. For example, with a range of 0 to
             // 100, an input of 150 gives 100 and an input of -3 gives 0.
             return CoerceValue((Meter)d, doubleValue);
