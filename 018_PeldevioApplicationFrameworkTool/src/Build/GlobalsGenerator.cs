@@ -745,7 +745,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 
                         extraScreenCode = IndexedScreenTemplate.Replace("Instance_Placeholder_ProjectItem", designerProjectItem.Name)
                                                                 .Replace("Instance_Placeholder_IndexedDesignerPrivateObjectName", designerProjectItem.Name + "Indexed")
-                                                                .Replace("IndexedDesignerInstance_Placeholder_ClassType", GetRampUpNamespace() + "." + new ScreenInstanceIndexerCodeGenerator().Generate(designerProjectItem.Name, screenData.RedundantInstanceNames).Name);
+                                                                .Replace("IndexedDesignerInstance_Placeholder_ClassType", GetRampUpNamespace() + "." + ScreenInstanceIndexerCodeGenerator.GetIndexerClassName(designerProjectItem.Name));
                     }
                     else
                     {

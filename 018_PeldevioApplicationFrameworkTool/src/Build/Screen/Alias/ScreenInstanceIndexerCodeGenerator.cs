@@ -40,7 +40,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.Screen.Alias
             return "__" + GENERATED_PREFIX + screenClassName;
         }
 
-        private static string GetIndexerClassName(string screenClassName)
+        internal static string GetIndexerClassName(string screenClassName)
         {
             return screenClassName + "Indexer";
         }
