@@ -316,9 +316,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
         /// </summary>
         private static bool Intersect(Rect source, Line target)
         {
-            var owner = GetOwnerScreenElement(target);
-            var sPoint = target.TranslatePoint(new Point((int)target.X1, (int)target.Y1), owner);
-            var ePoint = target.TranslatePoint(new Point((int)target.X2, (int)target.Y2), owner);
+            Point sPoint, ePoint;
+            GetScreenEndPoints(target, out sPoint, out ePoint);
             if (LinesIntersect(source.TopLeft, source.TopRight, sPoint, ePoint))
                 return true;
             if (LinesIntersect(source.BottomLeft, source.BottomRight, sPoint, ePoint))
@@ -332,13 +331,20 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager
 
         private static bool Intersect(Line source, Line target)
         {
-            var sourceOwner = GetOwnerScreenElement(source);
-            var targetOwner = GetOwnerScreenElement(target);
-            var pointSource1 = source.TranslatePoint(new Point((int)source.X1, (int)source.Y1), sourceOwner);
-            var pointSource2 = source.TranslatePoint(new Point((int)source.X2, (int)source.Y2), sourceOwner);
-            var pointTarget1 = target.TranslatePoint(new Point((int)target.X1, (int)target.Y1), targetOwner);
-            var pointTarget2 = target.TranslatePoint(new Point((int)target.X2, (int)target.Y2), targetOwner);
+            Point pointSource1, pointSource2, pointTarget1, pointTarget2;
+            GetScreenEndPoints(source, out pointSource1, out pointSource2);
+            GetScreenEndPoints(target, out pointTarget1, out pointTarget2);
             return LinesIntersect(pointSource1, pointSource2, pointTarget1, pointTarget2);
+        }
+
+        /// <summary>
+        /// The line's two end points, truncated to int and moved into its owning screen's space.
+        /// </summary>
+        private static void GetScreenEndPoints(Line line, out Point start, out Point end)
+        {
+            var owner = GetOwnerScreenElement(line);
+            start = line.TranslatePoint(new Point((int)line.X1, (int)line.Y1), owner);
+            end = line.TranslatePoint(new Point((int)line.X2, (int)line.Y2), owner);
         }
 
         /// <summary>
