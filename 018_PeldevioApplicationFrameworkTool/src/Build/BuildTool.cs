@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build
         private EventHandler buildCompleted;
         private EventHandler projectItemBuildCompleted;
         private EventHandler<BuildFailedEventArgs> buildFailed;
-        private Dictionary<string, string> dllNameAndPathOnDesktop;
+        private Lazy<Dictionary<string, string>> dllNameAndPathOnDesktop;
         private IOutputWindowService outputWindow;
         private IErrorListService errorList;
         private bool isBuilding;
@@ -99,17 +99,26 @@ namespace Peldevio.ApplicationFramework.Tools.Build
         {
             base.Run();
 
-            // The lookup key is the file name of each DLL in the desktop folder, and its value is
-            // the full path to that file.
-            this.dllNameAndPathOnDesktop = new Dictionary<string, string>();
+            // The desktop folder is scanned only when a build first needs it, not at start-up.
             var desktopPath = Path.Combine(PeldevioApplication.StartupPath, "CommonDesktopDlls");
+            this.dllNameAndPathOnDesktop = new Lazy<Dictionary<string, string>>(() => GetDllNameAndPathOnDesktop(desktopPath));
+        }
+
+        /// <summary>
+        /// The lookup key is the file name of each DLL in the desktop folder, and its value is the
+        /// full path to that file.
+        /// </summary>
+        private static Dictionary<string, string> GetDllNameAndPathOnDesktop(string desktopPath)
+        {
+            var dllNameAndPath = new Dictionary<string, string>();
             if (Directory.Exists(desktopPath))
             {
                 foreach (var dllPath in Directory.GetFiles(desktopPath, "*.dll"))
                 {
-                    this.dllNameAndPathOnDesktop.Add(Path.GetFileName(dllPath), dllPath);
+                    dllNameAndPath.Add(Path.GetFileName(dllPath), dllPath);
                 }
             }
+            return dllNameAndPath;
         }
 
         private Window MainWindow
@@ -960,9 +969,9 @@ namespace Peldevio.ApplicationFramework.Tools.Build
 
                 var assemblyName = Path.GetFileName(assemblyFileName.FullName);
 
-                if (this.dllNameAndPathOnDesktop.ContainsKey(assemblyName))
+                if (this.dllNameAndPathOnDesktop.Value.ContainsKey(assemblyName))
                 {
-                    var coreDll = Assembly.LoadFile(this.dllNameAndPathOnDesktop[assemblyName]);
+                    var coreDll = Assembly.LoadFile(this.dllNameAndPathOnDesktop.Value[assemblyName]);
                     this.assemblyBinder.AddAssembly(new RemoteAssembly(coreDll));
                     continue;
                 }
