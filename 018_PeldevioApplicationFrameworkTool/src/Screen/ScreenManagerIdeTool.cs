@@ -31,8 +31,16 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
             get
             {
                 var targetService = ServiceContainerCF.GetService<ITargetService>();
-                return Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs", ScreenIDSettings.ScreenIDFile);
+                return ScreenIDsXmlFilePath(targetService.CurrentTargetInfo.ProjectPath);
             }
+        }
+
+        /// <summary>
+        /// The screen ID file under the given project path.
+        /// </summary>
+        internal static string ScreenIDsXmlFilePath(string projectPath)
+        {
+            return Path.Combine(projectPath, @"StandardTags\ScreenIDs", ScreenIDSettings.ScreenIDFile);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenId
 		public void CreateScreenIDXmlFile()
 		{
 			// A fixed relative path under the current target's project path.
-			string filePath = global::System.IO.Path.Combine(targetService.CurrentTargetInfo.ProjectPath, @"StandardTags\ScreenIDs", ScreenIDSettings.ScreenIDFile);
+			string filePath = global::Peldevio.ApplicationFramework.Tools.Screen.ScreenManagerIdeTool.ScreenIDsXmlFilePath(targetService.CurrentTargetInfo.ProjectPath);
 			
 			try
 			{
