@@ -20,6 +20,7 @@ using Peldevio.ApplicationFramework.Tools.FontUsageManager;
 using Core.Api.Tools;
 using Peldevio.ApplicationFramework.Tools.Localization;
 using Peldevio.ApplicationFramework.Tools.OpcClient.Utilities;
+using Peldevio.ApplicationFramework.Tools.Screen;
 using Core.Api.Service;
 using Core.Api.Utilities;
 using Core.Api.ProjectTarget;
@@ -348,7 +349,8 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
         /// <summary>
         /// Gathers the build files from every additional storage tool and puts them in item groups
         /// keyed by the label each file reports. Files without a label go to the file embedding
-        /// group, and each label gets its own labelled ItemGroup.
+        /// group, and each label gets its own labelled ItemGroup. The screen ID file is then added
+        /// under Projects.
         /// </summary>
         private void AddContentToAdditionalFilesGroup()
         {
@@ -384,7 +386,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.Implementations
                 AddContentToGroup(() => entry.Value, entry.Key);
             }
             // The screen ID file goes where the runtime's ScreenIDSettings reads it: Projects beside the exe.
-            AddContentToGroup(() => ConvertBuildFoldersToXml(new[] { new BuildFileInfo(global::Peldevio.ApplicationFramework.Tools.Screen.ScreenManagerIdeTool.PathToScreenIDsXmlFile, string.Empty) }, "Projects"));
+            AddContentToGroup(() => ConvertBuildFoldersToXml(new[] { new BuildFileInfo(ScreenManagerIdeTool.PathToScreenIDsXmlFile, string.Empty) }, "Projects"));
         }
 
         /// <summary>
