@@ -275,14 +275,14 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         private void OnStorageLocationSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
 		{
 			#region OnStorageLocationSelectionChanged
-			var groupActionParameterInfo = GetActionParameterInfo(CsvFileDirectory);
+			var csvFileDirectoryParameterInfo = GetActionParameterInfo(CsvFileDirectory);
             // The location is written only when the helper accepts the currently selected
             // database.
             if (!DialogHelper.AreDialogSettingsValid(SelectedItem?.ToString(), "groupName"))
             {
                 return;
             }
-            SetExportLocationParameterInfoValue(groupActionParameterInfo);
+            SetExportLocationParameterInfoValue(csvFileDirectoryParameterInfo);
 
             // The dialog is only constructed, never shown. Its DataContext is filled from the
             // action parameters and fed back through the same path used after a real dialog
