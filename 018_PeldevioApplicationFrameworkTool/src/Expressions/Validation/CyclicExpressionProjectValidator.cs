@@ -46,7 +46,6 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions.Validation
         public CyclicExpressionProjectValidator(ILazy<IOpcClientServiceIde> ua, ITagsInScriptExtractor te)
         {
             _opcClient = ua;
-            _trimmingExtractor = te;
             _suppliedExtractor = te;
         }
 
@@ -63,10 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.Expressions.Validation
 
             // A supplied extractor is kept as it is; a default one is built on every Validate,
             // from the current tag names.
-            if (_suppliedExtractor == null)
-            {
-                _trimmingExtractor = new TagsInScriptExtractor(_products);
-            }
+            _trimmingExtractor = _suppliedExtractor ?? new TagsInScriptExtractor(_products);
             ValidateReadExpression(_dataItems);
             return ReportCyclicExpressions() == false;
         }
