@@ -149,8 +149,7 @@ namespace Peldevio.ApplicationFramework.Tools.Design
                 // On a miss this tries to load the assembly and its references. The lookup is then
                 // repeated because a failed load is swallowed and adds nothing.
                 this.ReferenceAssembly(name);
-                if ((this.loadedAssemblies != null) &&
-                    (this.loadedAssemblies.ContainsKey(name.FullName) == true))
+                if (this.loadedAssemblies.ContainsKey(name.FullName) == true)
                 {
                     assembly = this.loadedAssemblies[name.FullName];
                 }
