@@ -167,5 +167,14 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             BlockNumberToValidScreenNameDictionary.Add(blockNumber, newName);
 
         }
+
+        /// <summary>
+        /// True for a key in TagsThatNeedsToBeUpdatedToStringType that is the name itself or a
+        /// numbered string copy of it ("Tag1_1"), so "Tag1" does not match "Tag10".
+        /// </summary>
+        public static bool IsNameOrNumberedCopy(string key, string name)
+        {
+            return key == name || (key.StartsWith(name + "_") && key.Substring(name.Length + 1).All(char.IsDigit));
+        }
     }
 }

@@ -101,7 +101,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             // Matches the whole name and its numbered string copies ("Tag1_1"), so "Tag1" does not
             // match "Tag10".
-            foreach (var item in ConverterManager.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.Where(pair => pair.Key == tagNameToComponent || (pair.Key.StartsWith(tagNameToComponent + "_") && pair.Key.Substring(tagNameToComponent.Length + 1).All(char.IsDigit))))
+            foreach (var item in ConverterManager.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.Where(pair => ConverterRepository.IsNameOrNumberedCopy(pair.Key, tagNameToComponent)))
             {
                 hasAlreadyProcessed = true;
 

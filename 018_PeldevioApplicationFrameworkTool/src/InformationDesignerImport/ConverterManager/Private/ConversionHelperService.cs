@@ -449,7 +449,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // A tag already registered under this name or a numbered copy of it ("Tag1_1", not
             // "Tag10") with the same data type is reused, not copied again. When a copy was
             // requested, the original is dropped from the list.
-            var stringTagExists = converterManager.Value.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.FirstOrDefault(k => (k.Key == tagName || (k.Key.StartsWith(tagName + "_") && k.Key.Substring(tagName.Length + 1).All(char.IsDigit))) && k.Value == datatype);
+            var stringTagExists = converterManager.Value.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.FirstOrDefault(k => ConverterRepository.IsNameOrNumberedCopy(k.Key, tagName) && k.Value == datatype);
             if (!string.IsNullOrEmpty(stringTagExists.Key))
             {
                 if (shouldCreateCopy)
