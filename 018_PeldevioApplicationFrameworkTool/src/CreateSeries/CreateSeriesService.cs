@@ -613,15 +613,7 @@ namespace Peldevio.ApplicationFramework.Tools.CreateSeries
             {
                 // If no tag name matches, no tags are created and the copies keep their copied
                 // binding.
-                IGlobalDataItem sourceTag = null;
-                foreach (IGlobalDataItem tag in OpcService.GlobalController.DataItemBases)
-                {
-                    if (primarySelectedBaseName == tag.Name)
-                    {
-                        sourceTag = tag;
-                    }
-                }
-
+                IGlobalDataItem sourceTag = GetGlobalDataItem(primarySelectedBaseName);
                 if (sourceTag == null)
                 {
                     return tags;
