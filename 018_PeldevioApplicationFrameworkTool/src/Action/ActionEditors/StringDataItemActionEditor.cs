@@ -18,8 +18,6 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
     {
         // Fields
         private readonly RibbonTextBoxAdjustableWidth valueControl;
-        private bool enterIsPressed;
-        private string lastValueWithEnter;
 
         // Constructors
         public StringDataItemActionEditor()
@@ -61,19 +59,15 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
         private void ValueControl_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter confirms the typed text and saves it.
-            this.enterIsPressed = e.Key == Key.Enter;
-            if (this.enterIsPressed)
+            if (e.Key == Key.Enter)
             {
-                this.lastValueWithEnter = this.valueControl.Text;
                 this.SaveValue();
-                return;
             }
         }
 
         protected override void SetValue(object value)
         {
             this.valueControl.Text = value as string;
-            this.lastValueWithEnter = this.valueControl.Text;
         }
 
         protected override void SetNullValue()
