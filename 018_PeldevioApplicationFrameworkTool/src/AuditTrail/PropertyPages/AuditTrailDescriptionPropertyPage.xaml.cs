@@ -68,8 +68,6 @@ namespace Peldevio.ApplicationFramework.Tools.AuditTrail.PropertyPages
 				m_StaticDescriptionRadioButton.IsChecked = true;
 				StaticDescription = String.Empty;
 				DynamicDescription.Clear();
-				base.Show(propertyObject, defaultPropertyName);
-				return;
 			}
 			else if (AuditTrailExtenderProvider.ContainsOnlyStaticDescription(dynamicDescription))
 			{
