@@ -51,15 +51,10 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
         /// </summary>
         private void _MapFontToFile(IFontManagerInfo fontInfo, string fileName)
         {
-            int fontIdentifier = _GetUniqueFontIdentifier(fontInfo);
+            int fontIdentifier = FontManager._GetUniqueFontIdentifier(fontInfo);
 
             if (!_fontInfoHashCodeToFontFile.ContainsKey(fontIdentifier))
                 _fontInfoHashCodeToFontFile.Add(fontIdentifier, fileName);
-        }
-
-        private int _GetUniqueFontIdentifier(IFontManagerInfo fontInfo)
-        {
-            return fontInfo.Bold.GetHashCode() ^ fontInfo.Font.GetHashCode() ^ (fontInfo.Italic.GetHashCode() << 1) ^ (fontInfo.Underline.GetHashCode() << 2);
         }
 
         /// <summary>
@@ -67,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
         /// </summary>
         private string _GetFontFile(IFontManagerInfo fontInfo)
         {
-            int fontIdentifier = _GetUniqueFontIdentifier(fontInfo);
+            int fontIdentifier = FontManager._GetUniqueFontIdentifier(fontInfo);
 
             if (_fontInfoHashCodeToFontFile.ContainsKey(fontIdentifier))
                 return _fontInfoHashCodeToFontFile[fontIdentifier];

@@ -210,7 +210,10 @@ namespace Peldevio.ApplicationFramework.Tools.FontUsageManager
             
         }
 
-        private int _GetUniqueFontIdentifier(IFontManagerInfo fontInfo)
+        /// <summary>
+        /// Also the cache key of CachedFontManager.
+        /// </summary>
+        internal static int _GetUniqueFontIdentifier(IFontManagerInfo fontInfo)
         {
             // The XOR of the hash codes is used as the cache key. Two different inputs with equal
             // results share one cache entry.
