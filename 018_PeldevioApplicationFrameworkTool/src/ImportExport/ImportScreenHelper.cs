@@ -59,14 +59,16 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             int targetTerminalHeight = Convert.ToInt32(targetScreenSize.Height);
             int targetTerminalWidth = Convert.ToInt32(targetScreenSize.Width);
 
-            // Without a screen element carrying both width and height there is no source size to scale from;
-            // a pop-up is still shrunk to fit the terminal.
-            if (sourceScreenSize.Width <= 0 || sourceScreenSize.Height <= 0)
+            // A pop-up screen keeps its own size and is only shrunk to fit the terminal, so it
+            // never asks about scaling. This holds even when the source size is unknown.
+            if (targetScreen.PopupScreen)
             {
-                if (targetScreen.PopupScreen)
-                    SetTargetScreenSizeIfNecessary(targetTerminalWidth, targetTerminalHeight);
-                return;
+                SetTargetScreenSizeIfNecessary(targetTerminalWidth, targetTerminalHeight);
             }
+
+            // Without a screen element carrying both width and height there is no source size to scale from.
+            if (sourceScreenSize.Width <= 0 || sourceScreenSize.Height <= 0)
+                return;
 
             // The source size is known to be non-empty here, so these divisions stay finite.
             double widthScale = (double) targetTerminalWidth / sourceScreenSize.Width;
@@ -74,16 +76,10 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 
             Point translation = new Point(0, 0);
 
+            // For a pop-up transformToFloat stays false, which leads to the aspect-ratio query
+            // below.
             bool transformToFloat = false;
-
-            // A pop-up screen keeps its own size and is only shrunk to fit the terminal, so it
-            // never asks about scaling. transformToFloat stays false here, which leads to the
-            // aspect-ratio query below.
-            if (targetScreen.PopupScreen)
-            {
-                SetTargetScreenSizeIfNecessary(targetTerminalWidth, targetTerminalHeight);
-            }
-            else
+            if (!targetScreen.PopupScreen)
             {
                 transformToFloat = CalculateSizeAndTransformationFormat(widthScale, heightScale);
             }
