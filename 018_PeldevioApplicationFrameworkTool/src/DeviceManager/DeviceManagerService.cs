@@ -21,12 +21,6 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
         /// the project item finder instead.
         /// </summary>
         private List<Type> alreadyAddedDeviceTypes;
-
-        /// <summary>
-        /// Keeps the last device found by GetOutputDevice; it is cleared at the start of each
-        /// lookup.
-        /// </summary>
-        private IOutputDevice outputDevice;
         #endregion
 
         #region C'Tors
@@ -203,19 +197,18 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
         /// <returns>An outputdevice of the given type</returns>
         protected T GetOutputDevice<T>() where T : class
         {
-            outputDevice = null;
             foreach (IProjectItem currentItem in OutputDeviceProjectItems)
             {
-                // Takes the first device assignable to T, in project item order.
+                // Takes the first device assignable to T, in project item order; it is returned
+                // only if it is also an IOutputDevice, otherwise the result is null.
                 if (currentItem.ContainedObject is T device)
                 {
-                    outputDevice = device as IOutputDevice;
-                    break;
+                    return (device as IOutputDevice) as T;
                 }
             }
 
             // Returns null when this lookup finds no match.
-            return outputDevice as T;
+            return null;
         }
         #endregion
 
