@@ -32,26 +32,16 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 
         private static bool AreTextsSimilarAccordingToRule(string rule, string text)
         {
-            string queryValue;
-            string queryText;
-
             rule = rule.Trim();
             // A part without '=' must equal the text exactly, after trimming only the rule side.
             if (!rule.Contains("="))
                 return text.Equals(rule);
 
-            if (rule.StartsWith("FindWhat="))
-            {
-                // Skips the 9 characters of "FindWhat=", so "FindWhat=*abc*" leaves "*abc*".
-                queryText = rule.Substring(9);
-                // Only the first "|||"-separated segment is used as the value to match.
-                queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First().Trim('*');
-            }
-            else
-            {
-                queryText = rule;
-                queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First().Trim('*');
-            }
+            // Skips the 9 characters of "FindWhat=", so "FindWhat=*abc*" leaves "*abc*".
+            string queryText = rule.StartsWith("FindWhat=") ? rule.Substring(9) : rule;
+            // Only the first "|||"-separated segment, without its '*' markers, is used as the value
+            // to match.
+            string queryValue = queryText.Split(new[] { "|||" }, StringSplitOptions.RemoveEmptyEntries).First().Trim('*');
 
             return AreTextsSimilarAccordingToRule(queryText, text, queryValue);
         }
