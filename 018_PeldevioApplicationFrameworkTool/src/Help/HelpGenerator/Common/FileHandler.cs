@@ -112,15 +112,17 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Common
 				copyName = fileName;
 			}
 
-			if (!Directory.Exists(Path.Combine(this.settings[LiteralStrings.ImageTarget], path)))
+			string targetFolder = Path.Combine(this.settings[LiteralStrings.ImageTarget], path);
+			if (!Directory.Exists(targetFolder))
 			{
-				_ = Directory.CreateDirectory(Path.Combine(this.settings[LiteralStrings.ImageTarget], path));
+				_ = Directory.CreateDirectory(targetFolder);
 			}
 
 			// A name already copied into this folder is kept as it is.
-			if (!File.Exists(Path.Combine(this.settings[LiteralStrings.ImageTarget], path, copyName)))
+			string targetPath = Path.Combine(targetFolder, copyName);
+			if (!File.Exists(targetPath))
 			{
-				File.Copy(source, Path.Combine(this.settings[LiteralStrings.ImageTarget], path, copyName));
+				File.Copy(source, targetPath);
 			}
 		}
 	}
