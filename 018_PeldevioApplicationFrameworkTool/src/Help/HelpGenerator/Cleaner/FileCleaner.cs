@@ -98,17 +98,10 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator.Cleaner
         private static IEnumerable<string> FormatNamedAnchers(IEnumerable<string> content)
         {
             string all = String.Join(Environment.NewLine, content);
-            int offset = 0;
-            foreach (System.Text.RegularExpressions.Match item in NamedAnchorRegex.Matches(all))
-            {
-                string replace = string.Format(XmlTagBook.NAMED_ANCHOR_REPLACE_FORMAT,
+            // Each match is replaced only at its own position, not every copy of its text.
+            all = NamedAnchorRegex.Replace(all, item => string.Format(XmlTagBook.NAMED_ANCHOR_REPLACE_FORMAT,
                         item.Groups[1].Value.Replace(XmlTagBook.KEYWORD_KEY_PREFIX, String.Empty).ToUpper(),
-                        item.Groups[2].Value);
-
-                // Replaces only this occurrence of the matched text.
-                all = all.Remove(item.Index + offset, item.Length).Insert(item.Index + offset, replace);
-                offset += replace.Length - item.Length;
-            }
+                        item.Groups[2].Value));
 
             return all.Split(new[] { Environment.NewLine},StringSplitOptions.None).ToList();
         }
