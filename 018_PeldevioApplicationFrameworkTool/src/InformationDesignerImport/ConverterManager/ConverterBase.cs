@@ -433,11 +433,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             // Used when no depth tag is present. An empty bevel type leaves the control unchanged.
             double bevelDepth = 5;
-            var bevelDepthString = GetValue(Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22121), false);
+            var bevelDepthKey = Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22121);
+            var bevelDepthString = GetValue(bevelDepthKey, false);
 
             if (!bevelDepthString.IsNullOrEmpty())
             {
-                bevelDepth = GetValueAsDouble(bevelDepthString, Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.ProjectExplorerPackage.nbi(22121));
+                bevelDepth = GetValueAsDouble(bevelDepthString, bevelDepthKey);
             }
 
             ConversionHelper.SetBevelStyle(ConvertedControl, bevelType, bevelDepth);
