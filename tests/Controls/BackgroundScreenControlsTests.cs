@@ -37,7 +37,7 @@ namespace Tests.Controls
             // The project's Globals, whose settings the symbol service reads (made before the tools: it starts a tool manager of its own).
             ServiceContainerCF.Instance.Clear();
             GlobalsBase.IsCompiledForCE = true;
-            typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { new Peldevio.ApplicationFramework.Generated.Globals() });
+            Start.SetGlobals(new Peldevio.ApplicationFramework.Generated.Globals());
             toolManager = Start.CreateToolManager(Start.WriteToolList(
                 Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
                 Start.RuntimeTool(typeof(NativeToolCF)),

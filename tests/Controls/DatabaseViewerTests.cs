@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Platform;
 using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Controls.DatabaseViewer;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Controls.TouchComboBox;
@@ -64,7 +63,7 @@ namespace Tests.Controls
             Directory.CreateDirectory(rootDirectory);
             ServiceContainerCF.Instance.Clear();
             // The project's Globals, whose storage settings the viewer's logic reads (made first: it starts a tool manager of its own).
-            typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { new Peldevio.ApplicationFramework.Generated.Globals() });
+            Start.SetGlobals(new Peldevio.ApplicationFramework.Generated.Globals());
             IStorageService storageService = new StorageServiceCF();
             storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
             ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);

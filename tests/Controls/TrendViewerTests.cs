@@ -143,7 +143,7 @@ namespace Tests.Controls
                     Type[] types = { typeof(ICoreApplication), typeof(Core.Api.Tools.IToolManager) };
                     object[] kept = types.Select(type => ServiceContainerCF.Instance.GetService(type)).ToArray();
                     Array.ForEach(types, type => ServiceContainerCF.Instance.RemoveService(type));
-                    typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { new Peldevio.ApplicationFramework.Generated.Globals() });
+                    Tests.CoreParts.Start.SetGlobals(new Peldevio.ApplicationFramework.Generated.Globals());
                     for (int i = 0; i < types.Length; i++)
                     {
                         ServiceContainerCF.Instance.RemoveService(types[i]);

@@ -9,6 +9,7 @@ using Core.Api.Service.Setup;
 using Core.Api.Tools;
 using Core.Engine.Application;
 using Core.Engine.Utilities;
+using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Xunit;
 
@@ -68,6 +69,14 @@ namespace Tests.CoreParts
         public static IToolManager CreateToolManager(string toolList)
         {
             return new ApplicationEngineCe().CreateToolManager(true, new TestApplication(), toolList);
+        }
+
+        /// <summary>
+        /// Makes the given globals the project's (GlobalsBase.Instance, whose setter is private).
+        /// </summary>
+        public static void SetGlobals(GlobalsBase globals)
+        {
+            typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { globals });
         }
 
         private static readonly List<OpcClientToolCF> OpcClientTools = new List<OpcClientToolCF>();

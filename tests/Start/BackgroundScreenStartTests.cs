@@ -110,7 +110,7 @@ namespace Tests.Startup
                 // Globals.Main, with the tools of Modules.cfgtool but the licence tool, for the project's executable
                 ServiceContainerCF.Instance.Clear();
                 GlobalsBase.IsCompiledForCE = true;
-                typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { new Globals() });
+                Start.SetGlobals(new Globals());
                 var application = new ProjectApplication();
                 XDocument tools = XDocument.Load(Path.Combine(application.StartupPath, "Modules.cfgtool"));
                 tools.Root.Elements("Tool").Where(tool => tool.Element("ObjectTypeName").Value.EndsWith(".LicenseToolCF")).Remove();
