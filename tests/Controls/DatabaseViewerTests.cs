@@ -4,19 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Core.Api.DI.PlatformFactory;
-using Core.Api.Platform;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Controls.DatabaseViewer;
 using Peldevio.ApplicationFramework.Controls.Logic;
 using Peldevio.ApplicationFramework.Controls.TouchComboBox;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Storage.Common;
-using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
-using Peldevio.ApplicationFramework.Storage.Settings;
-using Peldevio.ApplicationFramework.Threading;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Tests.CoreParts;
-using Tests.Extensions;
 using Xunit;
 
 namespace Tests.Controls
@@ -64,15 +59,8 @@ namespace Tests.Controls
             ServiceContainerCF.Instance.Clear();
             // The project's Globals, whose storage settings the viewer's logic reads (made first: it starts a tool manager of its own).
             Start.SetGlobals(new Peldevio.ApplicationFramework.Generated.Globals());
-            IStorageService storageService = new StorageServiceCF();
-            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
-            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
-            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
-            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+            storageCache = Start.SQLiteStorageCache(rootDirectory);
             ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new PlatformFactory());
-            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
-            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
-            storageCache = new StorageCacheService(settings);
             ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), storageCache);
         }
 

@@ -4,13 +4,21 @@ using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
 using Core.Api.Application;
+using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Service.Setup;
 using Core.Api.Tools;
 using Core.Engine.Application;
 using Core.Engine.Utilities;
 using Peldevio.ApplicationFramework.Common.Runtime;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
+using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
+using Peldevio.ApplicationFramework.Storage.Settings;
+using Peldevio.ApplicationFramework.Threading;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
+using Peldevio.ApplicationFramework.Tools.Storage;
+using Tests.Extensions;
 using Xunit;
 
 // The runtime keeps process-wide state (services, tag proxies, the application's thread helper): test classes run one after another.
@@ -77,6 +85,23 @@ namespace Tests.CoreParts
         public static void SetGlobals(GlobalsBase globals)
         {
             typeof(GlobalsBase).GetProperty("Instance").GetSetMethod(true).Invoke(null, new object[] { globals });
+        }
+
+        /// <summary>
+        /// Registers the runtime's storage for SQLite databases in the given folder (the storage service with the SQLite
+        /// provider, a storage client double, and what the scope tool registers on a single core: the storage's write
+        /// thread asks for it) and returns a storage cache on the folder's settings, not registered.
+        /// </summary>
+        public static StorageCacheService SQLiteStorageCache(string rootDirectory)
+        {
+            IStorageService storageService = new StorageServiceCF();
+            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
+            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
+            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
+            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
+            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
+            return new StorageCacheService(settings);
         }
 
         private static readonly List<OpcClientToolCF> OpcClientTools = new List<OpcClientToolCF>();

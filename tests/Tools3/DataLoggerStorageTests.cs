@@ -3,18 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Core.Api.Platform;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
-using Peldevio.ApplicationFramework.Storage.Common;
-using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
-using Peldevio.ApplicationFramework.Storage.Settings;
 using Peldevio.ApplicationFramework.Tools.DataLogger;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Peldevio.ApplicationFramework.Tools.TrendViewer;
-using Peldevio.ApplicationFramework.Threading;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -36,16 +31,7 @@ namespace Tests.Tools3
             Directory.CreateDirectory(rootDirectory);
             ServiceContainerCF.Instance.Clear();
 
-            IStorageService storageService = new StorageServiceCF();
-            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
-            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
-            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
-            // What the scope tool registers on a single core (the storage's write thread asks for it).
-            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
-
-            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
-            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
-            storageCache = new StorageCacheService(settings);
+            storageCache = Start.SQLiteStorageCache(rootDirectory);
         }
 
         public void Dispose()

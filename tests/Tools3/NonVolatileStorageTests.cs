@@ -3,16 +3,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Core.Api.DI.PlatformFactory;
-using Core.Api.Platform;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Controls.NonVolatile;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Storage.Common;
-using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
 using Peldevio.ApplicationFramework.Storage.Query;
-using Peldevio.ApplicationFramework.Storage.Settings;
-using Peldevio.ApplicationFramework.Threading;
 using Peldevio.ApplicationFramework.Tools.NonVolatile;
 using Peldevio.ApplicationFramework.Tools.Storage;
 using Tests.CoreParts;
@@ -36,19 +32,11 @@ namespace Tests.Tools3
             Directory.CreateDirectory(rootDirectory);
             ServiceContainerCF.Instance.Clear();
 
-            IStorageService storageService = new StorageServiceCF();
-            storageService.RegisterStorageProvider(new SQLiteDatabaseProvider());
-            ServiceContainerCF.Instance.AddService(typeof(IStorageService), storageService);
-            ServiceContainerCF.Instance.AddService(typeof(IStorageClientService), new ServiceDouble<IStorageClientService>().Service);
-            ServiceContainerCF.Instance.AddService(typeof(IScopeService), new ScopeServiceCF());
+            storageCache = Start.SQLiteStorageCache(rootDirectory);
             // The backup service the non-volatile service derives from asks the platform factory for its file paths.
             ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().Service);
             // No controller is connected: the service keeps the values it is given.
             ServiceContainerCF.Instance.AddService(typeof(IOpcClientServiceCF), new ServiceDouble<IOpcClientServiceCF>().Service);
-
-            var settings = storageService.CreateProviderSettings("SQLite Database", TargetPlatform.Windows, TargetPlatformVersion.NotApplicable);
-            ((ILocallyHostedStorageProviderSettings)settings).RootDirectory = rootDirectory;
-            storageCache = new StorageCacheService(settings);
             ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), storageCache);
         }
 
