@@ -49,6 +49,20 @@ namespace Tests.CoreParts
         public bool IsInSimulationMode => true;
     }
 
+    /// <summary>
+    /// The application of a runtime (Runtime.exe, not a simulation) started from the folder set as its StartupPath.
+    /// </summary>
+    internal sealed class RuntimeHost : ICoreApplication
+    {
+        public string BrandName => null;
+
+        public string StartupPath { get; set; }
+
+        public string HostingApplication => "Runtime.exe";
+
+        public bool IsInSimulationMode => false;
+    }
+
     internal static class Start
     {
         /// <summary>

@@ -29,17 +29,6 @@ namespace Tests.IdeBuild
         private readonly string project = Path.Combine(Path.GetTempPath(), "ScreenIDsOutputTests" + Guid.NewGuid().ToString("N"));
         private readonly string output = Path.Combine(Path.GetTempPath(), "ScreenIDsOutputTestsExe" + Guid.NewGuid().ToString("N"));
 
-        private sealed class Host : ICoreApplication
-        {
-            public string BrandName => null;
-
-            public string StartupPath { get; set; }
-
-            public string HostingApplication => "Runtime.exe";
-
-            public bool IsInSimulationMode => false;
-        }
-
         public void Dispose()
         {
             ServiceContainerCF.Instance.Clear();
@@ -62,7 +51,7 @@ namespace Tests.IdeBuild
             ServiceContainerCF.Instance.AddService(typeof(ITemplateHandlerService), new ServiceDouble<ITemplateHandlerService>()
                 .On("CreateProjectFromTemplate", a => new XDocument(new XElement("Project"))).On("CreateDriverTargetsFromTemplate", a => new XDocument(new XElement("Project"))).Service);
             ServiceContainerCF.Instance.AddService(typeof(IToolManagerIde), new ServiceDouble<IToolManagerIde>().On("get_Tools", a => new List<global::Core.Api.Tools.ITool>()).Service);
-            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Host { StartupPath = output });
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new RuntimeHost { StartupPath = output });
 
             // The build writes the file, then its project container lists the tools' files handed to the output
             // (AddAdditionalFilesToProject's first half; its second, the fonts, names WPF types Mono lacks).

@@ -19,17 +19,6 @@ namespace Tests.IdeFeatures
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "EmailDeviceSettingsTests" + Guid.NewGuid().ToString("N"));
 
-        private sealed class Host : ICoreApplication
-        {
-            public string BrandName => null;
-
-            public string StartupPath { get; set; }
-
-            public string HostingApplication => "Runtime.exe";
-
-            public bool IsInSimulationMode => false;
-        }
-
         public void Dispose()
         {
             ServiceContainerCF.Instance.Clear();
@@ -41,7 +30,7 @@ namespace Tests.IdeFeatures
         {
             Directory.CreateDirectory(folder);
             ServiceContainerCF.Instance.Clear();
-            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Host { StartupPath = folder });
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new RuntimeHost { StartupPath = folder });
             var designed = new EmailDevice { SMTPServer = "localhost", Port = 2525, FromEmailAddress = "panel@localhost", FromName = "Line 4" };
 
             OutputDeviceSerializerHelper.Save(Path.Combine(folder, "Email.Config.xml"), designed.GetType(), designed);

@@ -20,17 +20,6 @@ namespace Tests.IdeTools
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "TimerResolutionSettingsTests" + Guid.NewGuid().ToString("N"));
 
-        private sealed class Host : ICoreApplication
-        {
-            public string BrandName => null;
-
-            public string StartupPath { get; set; }
-
-            public string HostingApplication => "Runtime.exe";
-
-            public bool IsInSimulationMode => false;
-        }
-
         public void Dispose()
         {
             ServiceContainerCF.Instance.Clear();
@@ -42,7 +31,7 @@ namespace Tests.IdeTools
         {
             Directory.CreateDirectory(folder);
             ServiceContainerCF.Instance.Clear();
-            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Host { StartupPath = folder });
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new RuntimeHost { StartupPath = folder });
 
             var files = ((IAdditionalStorage)new TimerResolutionToolIde(null)).GetBuildFiles(folder, "Project", TargetPlatform.Windows);
 
