@@ -94,12 +94,18 @@ namespace Tests.Controls
             }
         }
 
-        private static Form NewScreen()
+        /// <summary>
+        /// A black borderless screen, the panel's size unless another is given.
+        /// </summary>
+        internal static Form NewScreen(int width = 800, int height = 480)
         {
-            return new Form { ClientSize = new Size(800, 480), FormBorderStyle = FormBorderStyle.None, Background = new BrushCF(Color.Black) };
+            return new Form { ClientSize = new Size(width, height), FormBorderStyle = FormBorderStyle.None, Background = new BrushCF(Color.Black) };
         }
 
-        private static Bitmap Paint(Form screen)
+        /// <summary>
+        /// Shows the screen and paints it on a bitmap of its client area.
+        /// </summary>
+        internal static Bitmap Paint(Form screen)
         {
             screen.Show();
             var bitmap = new Bitmap(screen.ClientSize.Width, screen.ClientSize.Height);

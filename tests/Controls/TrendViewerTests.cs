@@ -22,7 +22,6 @@ using Peldevio.ApplicationFramework.Tools.TrendViewer;
 using Tests.Extensions;
 using Xunit;
 using Form = Peldevio.ApplicationFramework.Controls.Controls.Form;
-using Rectangle = System.Drawing.Rectangle;
 
 namespace Tests.Controls
 {
@@ -95,7 +94,7 @@ namespace Tests.Controls
         [Fact]
         public void TheCurveTakesItsTagsValuesOnEachTick()
         {
-            using (var screen = NewScreen())
+            using (var screen = BackgroundScreenControlsTests.NewScreen(400, 300))
             {
                 CurveCF curve;
                 TrendViewerCF trend = ShowTrend(screen, out curve);
@@ -114,7 +113,7 @@ namespace Tests.Controls
         [Fact]
         public void PressingTheCurvesIconInTheLegendHidesTheCurve()
         {
-            using (var screen = NewScreen())
+            using (var screen = BackgroundScreenControlsTests.NewScreen(400, 300))
             {
                 Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).Service);
                 CurveCF curve;
@@ -134,7 +133,7 @@ namespace Tests.Controls
         [Fact]
         public void ConfirmingTheHistoryDialogShowsItsRange()
         {
-            using (var screen = NewScreen())
+            using (var screen = BackgroundScreenControlsTests.NewScreen(400, 300))
             {
                 Register(typeof(IScreenManager), new ServiceDouble<IScreenManager>().On("get_ActiveScreen", args => screen).On("get_OpenScreens", args => new List<IScreen> { screen }).Service);
                 if (GlobalsBase.Instance == null)
@@ -210,19 +209,10 @@ namespace Tests.Controls
             trend.ScreenOwnerName = "Background";
             screen.DrawingPrimitives.Add(trend);
             ((System.ComponentModel.ISupportInitialize)trend).EndInit();
-            screen.Show();
-            using (var bitmap = new Bitmap(screen.ClientSize.Width, screen.ClientSize.Height))
-            {
-                screen.DrawToBitmap(bitmap, new Rectangle(Point.Empty, screen.ClientSize));
-            }
+            BackgroundScreenControlsTests.Paint(screen).Dispose();
 
             WaitUntil(() => !trend.TrendViewerLogic.IsLoadingData);
             return trend;
-        }
-
-        private static Form NewScreen()
-        {
-            return new Form { ClientSize = new Size(400, 300), FormBorderStyle = FormBorderStyle.None, Background = new BrushCF(Color.Black) };
         }
 
         private void Tick()
