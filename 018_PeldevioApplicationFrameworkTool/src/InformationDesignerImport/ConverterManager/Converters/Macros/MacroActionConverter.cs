@@ -164,9 +164,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return;
             }
 
-            // Sorting by an attribute object relies on XAttribute comparison; commands keep
+            // Sorting uses the attribute's text value; commands keep
             // document order only among equal keys, since OrderBy is stable.
-            var commandXElements = xmlMacro.Elements(Command).OrderBy(a => a.Attribute(CommandEventTypeAttribute));
+            var commandXElements = xmlMacro.Elements(Command).OrderBy(a => (string)a.Attribute(CommandEventTypeAttribute));
 
             foreach (var cmd in commandXElements.Select(xCmd =>
             {
