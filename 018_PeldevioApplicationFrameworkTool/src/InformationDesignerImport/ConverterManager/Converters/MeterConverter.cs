@@ -91,9 +91,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 			}
 			else
 			{
-				// For example, range 100, minor interval 2 and 11 major ticks give floor(50) / 6 =
-				// 8.33, truncated to 8, minus 1 = 7.
-				meter.MinorTickCount = (int)(Math.Floor((meter.Maximum - meter.Minimum) / minorTickInterval) / (majorTickIntervalCoefficient - 5)) - 1;
+				// For example, range 100, minor interval 2 and 11 major ticks give floor(50) / 10 =
+				// 5, minus 1 = 4.
+				meter.MinorTickCount = (int)(Math.Floor((meter.Maximum - meter.Minimum) / minorTickInterval) / (majorTickIntervalCoefficient - 1)) - 1;
 			}
 		}
 
