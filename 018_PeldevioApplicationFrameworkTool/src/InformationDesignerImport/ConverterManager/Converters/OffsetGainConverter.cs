@@ -123,7 +123,10 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             if (existingReadExpression != null)
             {
-                foundTag = ConverterManager.ControllerConverterManager.DataItems.FirstOrDefault(d => d.Name.Contains(originalAddress) && d.ReadExpression == existingReadExpression.Name);
+                var addressTag = ConversionHelper.GetTagByName(originalAddress);
+                foundTag = ConverterManager.ControllerConverterManager.DataItems.FirstOrDefault(d => d.Name.Contains(originalAddress)
+                    && (addressTag == null || d.OriginalName == addressTag.OriginalName)
+                    && d.ReadExpression == existingReadExpression.Name);
             }
 
             // The method returns false even when a matching tag was found through the existing
