@@ -11,8 +11,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
         protected override void AddSymbolsToControl(IMultiSymbol multiSymbol)
         {
-            // Images are added for states 0 through 42, each under its state number.
-            for (int i = 0; i < 43; i++)
+            // Images are added for states 0 through ValueMax - 1, each under its state number.
+            for (int i = 0; i < ValueMax; i++)
             {
                 AddSymbol(multiSymbol, string.Format(@"{0}{1}", PeldevioResources.ElementNames.ImageBaseMultiState, i), i);
             }
