@@ -108,8 +108,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 		{
 			var appearanceAdapter = GetAppearanceAdapter(control);
 
-			// Unlike the other helpers, this does not check for a missing adapter, so a control
-			// without one fails on the assignment below.
+			if (appearanceAdapter == null)
+			{
+				return;
+			}
+
 			IEffectsInfo effectsInfo = new EffectsInfo(control, PeldevioShape.BevelEffectInfoProperty);
 			effectsInfo.BevelStyle = GetBevelStyle(borderStyle);
 			effectsInfo.BevelWidth = borderWidth;
