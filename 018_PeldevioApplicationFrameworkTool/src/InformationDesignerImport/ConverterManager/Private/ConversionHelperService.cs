@@ -113,7 +113,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             dataItemNew.Gain = gain;
 
             // With no name, the tag is named from its address. An existing tag with the same
-            // original name and controller is reused.
+            // original name, controller, offset and gain is reused.
             if (string.IsNullOrEmpty(dataItemName))
             {
                 dataItemName = GetTagName(dataItemNew);
@@ -478,7 +478,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             // Registering the name here also makes IsTagOffsetOrGainExpression true for it, which
             // keeps it out of the plain-tag lookups.
-            converterManager.Value.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType.Add(dataItem.Name, datatype);
+            converterManager.Value.ConverterRepository.TagsThatNeedsToBeUpdatedToStringType[dataItem.Name] = datatype;
             return dataItem.Name;
         }
 
@@ -513,10 +513,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         private string GetTagName(IImportDataItemLight dataItem)
         {
             // Names derived from an address are passed with addCopy true, so a new entry is always
-            // added unless the original name already exists for this controller.
+            // added unless the original name already exists for this controller with the same
+            // offset and gain.
             var tagName = CreateValidTagName(dataItem.Address);
 
-            if (TagNameExistsInRepository(dataItem.OriginalName, dataItem.ControllerNumber, out var tagFound))
+            var tagFound = converterManager.Value.ControllerConverterManager.DataItems.FirstOrDefault(x => string.Compare(x.OriginalName, dataItem.OriginalName, true) == 0 && x.ControllerNumber == dataItem.ControllerNumber && x.Offset.Equals(dataItem.Offset) && x.Gain.Equals(dataItem.Gain));
+            if (tagFound != null)
             {
                 return tagFound.Name;
             }
@@ -544,7 +546,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // created and added.
             if (string.IsNullOrEmpty(existingOffsetGainTagName))
             {
-                existingOffsetGainTag = GetDataItemCopy(tagName);
+                existingOffsetGainTag = GetDataItemCopy(existingTag.Name);
                 AddTagToRepository(existingOffsetGainTag);
             }
 
