@@ -146,9 +146,9 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // Code page 20127 is US-ASCII, so characters outside ASCII become question marks
             // before the illegal characters are removed.
             var asciiBytes = Encoding.GetEncoding(20127).GetBytes(strSource);
-            // Code page 1200 is UTF-16 little endian; the bytes from the ASCII step are decoded
-            // with it.
-            return Encoding.GetEncoding(1200).GetString(asciiBytes); //Unicode
+            // The bytes from the ASCII step are decoded with the same code page, so each byte
+            // becomes one character.
+            return Encoding.GetEncoding(20127).GetString(asciiBytes); //Unicode
         }
 
         private string CreateUniqueName(string name, int index, ICollection<string> items)
