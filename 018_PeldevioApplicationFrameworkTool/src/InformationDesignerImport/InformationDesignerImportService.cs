@@ -177,7 +177,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport
                 var extension = Path.GetExtension(inputFileName);
 
                 //Set OEM / UNICODE configuration
-                conversionHelperService.Value.ConvertOemToUnicode = string.Compare(extension, XmlFileExtensionForA2I, StringComparison.InvariantCulture) != 0;
+                conversionHelperService.Value.ConvertOemToUnicode = string.Compare(extension, XmlFileExtensionForA2I, StringComparison.OrdinalIgnoreCase) != 0;
 
                 //Convert XmlDocument
                 converterManager.Value.Initialize();
