@@ -24,6 +24,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
       private          string          projectName;
       private          ImportLogWindow window;
       private          string          title;
+      private          bool            closeRequested;
 
       public ImportLogViewModel()
             : this(ServiceContainerCF.GetServiceLazy<IBrandServiceIde>())
@@ -204,6 +205,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
                            };
          thread.SetApartmentState(ApartmentState.STA);
 
+         lock (syncObject)
+         {
+            closeRequested = false;
+         }
+
          thread.Start(WindowExtensions.MainWindowHandle);
       }
 
@@ -227,6 +233,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
                // Close must run on the thread that owns the window, so it is queued to that
                // dispatcher.
                window.Dispatcher.BeginInvoke(new Action(CloseWindow));
+            }
+            else
+            {
+               // The dialog thread has not created the window yet; it checks this flag first.
+               closeRequested = true;
             }
          }
       }
@@ -281,6 +292,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.UI.ViewM
       {
          lock (syncObject)
          {
+            if (closeRequested)
+            {
+               closeRequested = false;
+               return;
+            }
+
             window = new ImportLogWindow
                         {
                            DataContext = this
