@@ -53,10 +53,14 @@ namespace Peldevio.ApplicationFramework.Tools.Leds
         {
             get
             {
-                // Throws a NullReferenceException when no single manager was found.
-                string managerName = this.LedManager.Name;
-
+                // Returns an empty list when no single manager was found.
                 var returnedList = new List<string> ();
+                if (this.LedManager == null)
+                {
+                    return returnedList;
+                }
+
+                string managerName = this.LedManager.Name;
 
                 foreach ( var led in this.LedManager.Leds )
                 {
