@@ -80,6 +80,10 @@ namespace Peldevio.ApplicationFramework.Tools.LogCleanup
             {
                 Log.Debug($"Could delete directory: {directory.FullName}", ex);
             }
+            catch (UnauthorizedAccessException ex)
+            {
+                Log.Debug($"Could delete directory: {directory.FullName}", ex);
+            }
         }
 
         private string GetLogFilePath()
