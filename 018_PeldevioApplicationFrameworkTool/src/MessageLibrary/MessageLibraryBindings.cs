@@ -79,10 +79,10 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
         /// <returns>The list of messages for the given message group specified by the masterRow index.</returns>
         System.Collections.IList IRelationList.GetDetailList(int controller, int masterRow)
         {
-            // A masterRow equal to Count passes this test and reaches the indexer, which throws
-            // ArgumentOutOfRangeException.
+            // A masterRow equal to or past Count returns null here and never reaches the
+            // indexer.
             if (this.MessageGroups.Count == 0
-                || this.MessageGroups.Count < masterRow)
+                || this.MessageGroups.Count <= masterRow)
             {
                 return null;
             }
@@ -98,10 +98,10 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
         /// <returns>The message group name, or an empty string.</returns>
         string IRelationList.GetRelationName(int controller, int masterRow)
         {
-            // Follows the same bounds test as GetDetailList, so a row equal to Count reaches the
-            // indexer and throws.
+            // Follows the same bounds test as GetDetailList, so a row equal to Count returns an
+            // empty string.
             if (this.MessageGroups.Count == 0
-                || this.MessageGroups.Count < masterRow)
+                || this.MessageGroups.Count <= masterRow)
             {
                 return string.Empty;
             }
