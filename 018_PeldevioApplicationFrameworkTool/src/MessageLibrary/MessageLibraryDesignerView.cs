@@ -119,7 +119,10 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
             this.textIdProjectObserver = new TextIdProjectObserver(this.textIdBrowserContainerEdit, this.identifierColumn, null, null);
             this.AddRenameGroupMenuItem();
             this.AddPublicMenuItem();
-            this.gridControl.ContextMenuStrip.Opening += this.OnContextMenuOpening;
+            if (this.gridControl.ContextMenuStrip != null)
+            {
+                this.gridControl.ContextMenuStrip.Opening += this.OnContextMenuOpening;
+            }
         }
 
         private void HidePrivateGroups()
@@ -200,7 +203,7 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
 
         private void AddPublicMenuItem()
         {
-            if (!this.featureSecurityServiceLazy.Value.IsActivated<TextLibraryGroupPublicPrivateFeature>())
+            if (this.gridControl.ContextMenuStrip == null || !this.featureSecurityServiceLazy.Value.IsActivated<TextLibraryGroupPublicPrivateFeature>())
             {
                 return;
             }
@@ -527,6 +530,11 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
             // The detail relation index of the master row is used directly as the position in
             // Library.Groups. This assumes one relation per group, in the same order.
             groupIndex = this.masterView.GetVisibleDetailRelationIndex(this.masterView.FocusedRowHandle);
+            if (groupIndex < 0)
+            {
+                return;
+            }
+
             messageGroup = this.Library.Groups[groupIndex];
         }
 
