@@ -435,8 +435,8 @@ namespace Peldevio.ApplicationFramework.Tools.MiniToolbar
 
         private void ContentControl_IsVisibleChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(MiniToolbarLogic.IsShown))
-                _tbc_Loaded(this, new RoutedEventArgs());
+            if (e.PropertyName == nameof(MiniToolbarLogic.IsShown) && !this.structureDisplayTemplateSelector.IsShown)
+                return;
 
             if (e.PropertyName == nameof(MiniToolbarLogic.IsShown) && this.structureDisplayTemplateSelector.IsShown)
             {
@@ -463,6 +463,8 @@ namespace Peldevio.ApplicationFramework.Tools.MiniToolbar
         {
             if (disposing)
             {
+                this.UninstallHooks();
+
                 ((ISelectionService)this.GlobalSelectionService).SelectionChanged -= this.GlobalSelectionService_SelectionChanged;
 
                 m_BindingAddedObserver.BindingAdded -= Binding_Added;
