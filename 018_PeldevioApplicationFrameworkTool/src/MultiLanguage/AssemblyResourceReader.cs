@@ -36,13 +36,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 			if (Path.GetExtension(resourceName) == ".resources")
 			{
 				// When no blacklist file exists this list stays null and every resource file is
-				// rejected, so no system texts are collected.
-				if (assemblyResourceFilesBlacklist != null)
+				// accepted.
+				if (assemblyResourceFilesBlacklist == null || !assemblyResourceFilesBlacklist.Contains(resourceName))
 				{
-					if (!assemblyResourceFilesBlacklist.Contains(resourceName))
-					{
-						return true;
-					}
+					return true;
 				}
 			}
 
