@@ -30,9 +30,9 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
         private object GetSerializer(object serializer, CodeDomLocalizationModel model)
         {
-            // Any model other than None shares the second table, so one inner serializer gets a
-            // single non-None wrapper.
-            return model == CodeDomLocalizationModel.None ? defaultSerializers[serializer] : staticSerializers[serializer];
+            // Any model other than None shares the second table, keyed by inner serializer and
+            // model, so one inner serializer gets one wrapper per non-None model.
+            return model == CodeDomLocalizationModel.None ? defaultSerializers[serializer] : staticSerializers[System.Tuple.Create(serializer, model)];
         }
 
         private object GetSerializer(IDesignerSerializationManager manager, object currentSerializer, System.Type objectType)
@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                     defaultSerializers[currentSerializer] = serializer;
                     return serializer;
                 }
-                staticSerializers[currentSerializer] = serializer;
+                staticSerializers[System.Tuple.Create(currentSerializer, codeDomLocalizationModel)] = serializer;
             }
 
             return serializer;
