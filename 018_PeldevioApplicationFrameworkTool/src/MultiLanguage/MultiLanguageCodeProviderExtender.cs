@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         private void AddApplyTextsMethod(ICodeGenerationHelper codeGenerationHelper, bool isApplyTextsCalledInConstructor)
         {
             CodeMethodInvokeExpression methodInvokeExpression = new CodeMethodInvokeExpression(
-                new CodeThisReferenceExpression(), isApplyTextsCalledInConstructor ? ApplyTextsMethodInternalName.Value : GetPropertyBinderFactoryMethodName);
+                new CodeThisReferenceExpression(), isApplyTextsCalledInConstructor ? ApplyTextsMethodInternalName.Value : ApplyLanguageInternalMethodName);
 
             codeGenerationHelper.AddCodeToConstructor(methodInvokeExpression);
         }
@@ -180,7 +180,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             CodeMemberMethod applyTextsMethod = new CodeMemberMethod()
             {
                 Name = ApplyTextsMethodName,
-                Attributes = (isBaseClassImplemented ? MemberAttributes.Override : MemberAttributes.Public) | MemberAttributes.Final,
+                Attributes = isBaseClassImplemented ? (MemberAttributes.Family | MemberAttributes.Override) : (MemberAttributes.Public | MemberAttributes.Final),
                 ReturnType = new CodeTypeReference(typeof(void))
             };
 
