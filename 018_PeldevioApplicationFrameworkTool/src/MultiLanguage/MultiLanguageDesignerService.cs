@@ -177,7 +177,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             if (component == null)
                 return;
 
-            if (sender == this.designerHost.RootComponent)
+            if (e.Component == this.designerHost.RootComponent)
             {
                 // Renaming the screen changes the prefix and suffix of every resource key, so
                 // every component is re-keyed from the old screen name and none from an old object
@@ -196,8 +196,11 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         {
             // DesignerName改變後前後綴名稱亦改變
             // 因此必須還原前後綴名
-            foreach (IBindableComponent each in this.designerHost.Container.Components)
+            foreach (IComponent item in this.designerHost.Container.Components)
             {
+                var each = item as IBindableComponent;
+                if (each == null)
+                    continue;
 
                 this.MultiLanguagePropertyBinder.UpdateResourceItems(each, oldDesignerName, string.Empty);
             }
