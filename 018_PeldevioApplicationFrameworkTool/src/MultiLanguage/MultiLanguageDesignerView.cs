@@ -1026,10 +1026,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
         private void TextIdsEnabledCheckBox_Click(object sender, EventArgs e)
         {
-            // The handler reads the box state after the click. When it reads unchecked, text IDs
-            // are switched on at once and the box is forced back to checked.
+            // The handler reads the box state after the click. When it reads checked, text IDs
+            // are switched on at once and the box is kept checked.
             var button = (CheckBox)sender;
-            if (!button.Checked)
+            if (button.Checked)
             {
                 this.projectManager.Project.IsMultiLanguageTextIDsEnabled = true;
                 button.Checked = true;
@@ -1037,16 +1037,18 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             }
 
             // Turning text IDs off requires a saved project first. If saving does not happen,
-            // nothing is removed and the box keeps its state.
+            // nothing is removed and the box is set back to checked.
             if (!this.projectManager.EnsureProjectSaved(null))
             {
+                button.Checked = true;
                 return;
             }
 
-            // If the user answers No, the bindings stay, the flag stays on, and the box is left as
-            // it is.
+            // If the user answers No, the bindings stay, the flag stays on, and the box is set
+            // back to checked.
             if (!this.ShowQuestionBoxAndRemvoeBindings())
             {
+                button.Checked = true;
                 return;
             }
 
@@ -1090,15 +1092,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 
         private bool UpdateLanguageReferences(object sender, ExtendedPropertyChangedEventArgs e)
         {
-            // References are rewritten only against a saved project. If the project is not dirty,
-            // or if saving does not succeed, false is returned and no reference, column or
+            // References are rewritten only against a saved project. A dirty project is saved
+            // first; if saving does not succeed, false is returned and no reference, column or
             // translation is touched.
-            if (!this.projectManager.IsProjectDirty)
-            {
-                return false;
-            }
-
-            if (!this.projectManager.SaveProject(null))
+            if (this.projectManager.IsProjectDirty && !this.projectManager.SaveProject(null))
             {
                 return false;
             }
@@ -1218,7 +1215,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 return;
             }
 
-            this.languagesBandedGridView.SelectAndFocusRow(this.languagesBandedGridView.GetRowHandle(rowHandle));
+            this.languagesBandedGridView.SelectAndFocusRow(rowHandle);
             this.languagesBandedGridView.FocusedColumn = this.languageNameGridColumn;
         }
         #endregion
