@@ -47,6 +47,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         {
             if (RootDesigner.DesignerHost.IsViewLoaded == false)
                 HookupViewLoadCompleteEvent();
+            else
+                HookupElementChangeEvent();
 
             base.Initialize();
         }
