@@ -42,11 +42,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.TextID
 
 		protected virtual ITextIDResourceItem CreateTextIDResourceItem()
 		{
-			var lastTextIDResourceItem = multiLanguageServiceCF.Value.MultiLanguageServer.TextIDResourceItems.LastOrDefault();
+			var highestTextID = multiLanguageServiceCF.Value.MultiLanguageServer.TextIDResourceItems.Select(item => item.TextID).DefaultIfEmpty(0u).Max();
 
-			// The next ID is one past the last item in list order, so an empty list starts at 1;
-			// this assumes the list ends with the highest ID.
-			return lastTextIDResourceItem == null ? CreateTextIDResourceItemInternal(1) : CreateTextIDResourceItemInternal(lastTextIDResourceItem.TextID + 1);
+			// The next ID is one past the highest ID in the list, so an empty list starts at 1.
+			return CreateTextIDResourceItemInternal(highestTextID + 1);
 		}
 
 		/// <summary>
