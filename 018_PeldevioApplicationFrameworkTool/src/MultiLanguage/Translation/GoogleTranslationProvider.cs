@@ -88,7 +88,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
         protected override string Translate(string source, string from, string to)
         {
             // Despite its name, this paramString is passed as q below. The request therefore
-            // carries "?v=1.0&q=..." inside the q value, just as batched items do.
+            // carries "?v=1.0&q=..." inside the q value.
             string paramString = this.CreateWebRequestTranslateCommandParamStringOld(source);
             WebRequest serverReq = this.CreateWebRequestTranslateCommand(paramString, from, to);
             string res = string.Empty;
@@ -138,7 +138,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
                     using (IProgressTask task = progress.BeginTask(string.Format(TextsIde.TranslationProgressWindow_TranslatingText, index, sourceCount), true, null, true))
                     {
-                        WebRequest request = this.CreateWebRequestTranslateCommand(sb.ToString(), from, to);
+                        WebRequest request = this.CreateWebRequestTranslateCommand(sb.ToString(3, sb.Length - 3), from, to);
                         string response;
 
                         try
@@ -191,7 +191,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
         private bool AppendItemText(string item, string from, string to, StringBuilder sb)
         {
-            string text = this.CreateWebRequestTranslateCommandParamStringOld(item);
+            string text = HttpUtility.UrlEncode(item);
             // The length is measured on the full v2 query built from the already encoded item. A
             // single text whose query alone exceeds 2000 characters is reported to the user, and
             // an empty q parameter is sent in its place.
@@ -200,19 +200,18 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
                 this.AbortForEnormouslyLongWord(item);
 
                 // try to recover by building a url for an empty string (required for GoogleTranslationProvider)
-                text = this.CreateWebRequestTranslateCommandParamStringOld(string.Empty);
+                text = HttpUtility.UrlEncode(string.Empty);
             }
 
-            // The batch built so far is checked before appending, not after. So one item can still
-            // push the query past 2000 characters, and this only refuses once the buffer is
-            // already over.
-            if (this.CreateWebRequestTranslateCommandParamStringNew(sb.ToString(), from, to).Length > 2000)
+            // The batch built so far is checked together with the new item before appending, so
+            // an item that would push the query past 2000 characters starts the next batch.
+            if (sb.Length > 0 && this.CreateWebRequestTranslateCommandParamStringNew(sb.ToString(3, sb.Length - 3) + "&q=" + text, from, to).Length > 2000)
             {
                 return false;
             }
             // AppendFormat treats text as a format string. Braces must never reach it unencoded;
             // here UrlEncode has already turned { and } into %7b and %7d.
-            sb.AppendFormat(text);
+            sb.AppendFormat("&q=" + text);
             return true;
         }
 
@@ -240,10 +239,12 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
         private string GetResponseString(WebRequest serverReq)
         {
-            WebResponse response = serverReq.GetResponse();
-            Stream stream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(stream);
-            return sr.ReadToEnd();
+            using (WebResponse response = serverReq.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(stream))
+            {
+                return sr.ReadToEnd();
+            }
         }
 
         private bool ParseMultiResponse(string responseString, List<string> responses)
