@@ -125,6 +125,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
                                 if (success.Value)
                                 {
+                                    this.retries = 0;
                                     translations.Add(translation);
                                     ++i;
                                 }
