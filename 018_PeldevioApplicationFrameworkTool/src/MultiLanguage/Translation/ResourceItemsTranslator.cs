@@ -163,6 +163,11 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
             // are written.
             for (int idx = 0; idx < translations.Count; ++idx)
             {
+                if (string.IsNullOrEmpty(translations[idx]))
+                {
+                    continue;
+                }
+
                 resources[idx].LanguageValues[toLanguage.Name] = translations[idx];
             }
         }
