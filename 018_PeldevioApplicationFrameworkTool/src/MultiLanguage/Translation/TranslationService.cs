@@ -324,7 +324,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
                     this.neutralCultureLCIDToSpecificCultureLCIDForImportingTemplates =
                         new Dictionary<int, int>()
                         {
-                            { 1040, 1041 }, // Italian
+                            { 1040, 2064 }, // Italian
                             { 1036, 2060 }, // French
                             { 1043, 2067 }, // Dutch
                             { 1031, 1033 }, // German
