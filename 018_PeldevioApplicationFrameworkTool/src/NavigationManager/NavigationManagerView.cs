@@ -510,8 +510,8 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
             foreach (ISymbol element in diagram.Model.Nodes)
             {
                 var link = element as ILinkSymbol;
-                // Links without a target are skipped and keep their current visibility.
-                if (link == null || link.TargetSymbol == null)
+                // Links without a source or target are skipped and keep their current visibility.
+                if (link == null || link.SourceSymbol == null || link.TargetSymbol == null)
                 {
                     continue;
                 }
@@ -701,7 +701,7 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
 
             if (currentSymbol != null)
             {
-                FindScreenProjectItem(currentSymbol.Name).Show();
+                FindScreenProjectItem(currentSymbol.Name)?.Show();
             }
         }
 
