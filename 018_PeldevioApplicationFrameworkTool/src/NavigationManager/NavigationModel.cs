@@ -379,9 +379,8 @@ namespace Peldevio.ApplicationFramework.Tools.NavigationManager
                 {
                     foreach (IAction action in actions)
                     {
-                        // Here the name is read from ActionMethodInfo, while RemoveLink reads it
-                        // from the action itself.
-                        if (action.ActionMethodInfo.Name != "ShowScreenAction")
+                        // As in RemoveLink, the name is read from the action itself.
+                        if (action.Name != "ShowScreenAction")
                             continue;
                         if (action.ActionMethodInfo.ObjectName == oldTargetSymbol.Name)
                         {
