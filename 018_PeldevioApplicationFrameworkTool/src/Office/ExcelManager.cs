@@ -104,9 +104,9 @@ namespace Peldevio.ApplicationFramework.Tools.Office
 
       var sheetData = GetSheetData();
 
-      // Row indices always restart at 1, so appending to a sheet that already has rows gives
-      // duplicate row numbers.
-      var index = 1;
+      // Row indices continue after the highest existing row, so appended rows follow any rows
+      // already in the sheet.
+      var index = (int)sheetData.Elements<Row>().Select(r => r.RowIndex?.Value ?? 0u).DefaultIfEmpty(0u).Max() + 1;
 
       foreach (var rowData in values)
       {
