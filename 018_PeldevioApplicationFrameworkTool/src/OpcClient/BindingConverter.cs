@@ -41,7 +41,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 // An empty converter entry selects the three-argument constructor, and the other
                 // formatting values are applied afterwards by SetBindingProperty.
-                if (string.IsNullOrEmpty(propertyValues[HeaderText.Converter].ToString()))
+                if (propertyValues[HeaderText.Converter] == null || string.IsNullOrEmpty(propertyValues[HeaderText.Converter].ToString()))
                 {
                     newBinding = new DynamicBinding((string)propertyValues[HeaderText.PropertyName], propertyValues[HeaderText.DataSource],
                         (string)propertyValues[HeaderText.BindingMember]);
