@@ -55,7 +55,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
       {
         // Fallback when no server is configured or the configured ProgId matches no node: the
         // local host node, always added first, is selected.
+        string configuredServer = this.Server;
         m_TreeView.SelectedNode = m_TreeView.Nodes[0];
+        this.Server = configuredServer;
       }
     }
     public void UpdateDataItems()
