@@ -102,9 +102,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
 
         private bool IsSelectedTagARoot()
         {
-            // A tag counts as a root when a top-level entry shares its name, so a nested tag with
-            // the same name as a root also passes this check.
-            return SelectedStructuredTag != null && StructuredTags.Any(st => st.Name == SelectedStructuredTag.Name);
+            // A tag counts as a root only when it is itself one of the top-level entries.
+            return SelectedStructuredTag != null && StructuredTags.Any(st => ReferenceEquals(st, SelectedStructuredTag));
         }
 
         private void DoRenameTag()
