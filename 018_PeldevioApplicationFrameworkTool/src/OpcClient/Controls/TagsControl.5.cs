@@ -49,13 +49,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       if (!this.DoesDataSourceContainerMatchStructuredTagFilters(dataSourceContainer))
         return;
       this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.ButtonClick), TagsControl.ButtonType.StructuredTag);
-      BarButtonItem barButtonItem = new BarButtonItem(this.designerViewControl.AddButtonBarManager, TextsIde.TagsControlAddTag);
-      // The plain add-row entry is inserted at the top of the popup only when the bar manager
-      // holds exactly one item.
-      if (this.designerViewControl.AddButtonBarManager.Items.Count != 1)
-        return;
-      ((BarItem) barButtonItem).ItemClick += new ItemClickEventHandler(this.AddRowButton_Click);
-      ((PopupMenuBase) this.designerViewControl.AddButtonPopupMenu).ItemLinks.Insert(0, (BarItem) barButtonItem);
+      // The popup already starts with the plain add-row entry (m_btnAddTag, added by the
+      // constructor), so only the arrow, hidden by SetExportButtons, is shown to reach the new entry.
       this.designerViewControl.AddButton.DropDownArrowStyle = DropDownArrowStyle.Show;
     }
 
