@@ -89,22 +89,21 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Converters
         }
 
         /// <summary>
-        /// The constructor is looked up from the runtime types of the supplied values, so a value
-        /// of a derived type, or a null, can stop it from matching.
+        /// The constructor is looked up from the declared types of the properties, so values of a
+        /// derived type, or nulls, are passed to the matching constructor.
         /// </summary>
         protected T CreateObjectOfType(IDictionary propertyValues)
         {
             try
             {
-                // A missing dictionary key gives a null argument; its GetType call then throws
-                // NullReferenceException, reported below as ArgumentException.
+                // A missing dictionary key gives a null argument.
                 var argumentValues = GetConstructorArgumentValues(propertyValues);
-                var propertyInfosConstructor = GetPropertiesToCtorArgs(argumentValues);
+                var propertyInfosConstructor = GetConstructorArgumentTypes();
                 var constructor = typeof(T).GetConstructor(propertyInfosConstructor);
                 var constructorExists = constructor != null;
                 if (!constructorExists)
                 {
-                    // Thrown when no constructor takes exactly the value types, in property order.
+                    // Thrown when no constructor takes exactly the property types, in property order.
                     throw new MissingMethodException(string.Format(TextsIde.CouldNotFindAMatchingConstructorOnClassOrDerivate, typeof(T).Name));
                 }
                 return (T)constructor.Invoke(argumentValues);
