@@ -120,7 +120,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			// Only the first line of the file is searched for the type.
 			string ReadDriverConfigurationType(string configurationFilePath)
 			{
-				var regex = new Regex(@"""DriverConfigurationHolder"" type=""(.+?)""");
+				var regex = new Regex(@"""DriverConfigurationHolder"" type=""(?<type>.+?)""");
 				using (var reader = new StreamReader(configurationFilePath))
 				{
 					var match = regex.Match(reader.ReadLine());
