@@ -117,7 +117,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         /// </summary>
         [Browsable(false)]
         [DisplayName(IsExposedPropertyName)]
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         // ^ Serialize to Designer.cs file.
         public bool GetIsExposed(IGlobalDataItem dataItem)
         {
@@ -260,10 +260,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             cSharpCodeProvider.GenerateCodeFromExpression(o, sw, cgo);
 
             string init = sw.ToString();
-            // Drops the last four characters of the generated "new List<string>()" text, leaving
-            // "new System.Collections.Generic.List<string>" so the array initializer built below
+            // Drops the closing parenthesis of the generated "new List<string>()" text, leaving
+            // "new System.Collections.Generic.List<string>(" so the array initializer built below
             // can be appended as the constructor argument.
-            init = init.Substring(0, init.Length - 4);
+            init = init.Substring(0, init.Length - 1);
 
             // The generated list holds whichever value is in the minority, so the runtime check
             // stays short. With 10 entries and 3 matching the default, 3 < 5 means the list holds
@@ -289,7 +289,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 }
             }
 
-            expr.Append("}");
+            expr.Append("})");
             init += expr;
 
             fld.InitExpression = new CodeSnippetExpression(init);
