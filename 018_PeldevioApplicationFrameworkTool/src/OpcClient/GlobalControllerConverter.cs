@@ -155,8 +155,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			// Iterates over a snapshot because Controllers is modified inside the loop.
 			foreach (IDataSourceContainer dataSourceContainer in this._opcClientService.Controllers.ToArray<IDataSourceContainer>())
 			{
-				// The internal variables container is never removed; only real controllers are.
-				if (!dataSourceContainer.IsInternalVariables)
+				// The internal variables container is never removed; only real controllers hidden
+				// by a conversion are.
+				if (!dataSourceContainer.IsInternalVariables && this.IsHiddenController(dataSourceContainer))
 				{
 					IProjectItem projectItem;
 					if ((projectItem = this.ProjectItemFinder.GetProjectItem(dataSourceContainer)) != null)
@@ -173,6 +174,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 					}
 				}
 			}
+		}
+
+		
+		private bool IsHiddenController(IDataSourceContainer dataSourceContainer)
+		{
+			IProjectTreeItem projectTreeItem = this.ProjectItemFinder.GetProjectItem(dataSourceContainer) as IProjectTreeItem;
+			return projectTreeItem != null && projectTreeItem.IsAlwaysHidden;
 		}
 
 		
