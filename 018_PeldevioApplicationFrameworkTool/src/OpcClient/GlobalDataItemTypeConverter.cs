@@ -133,9 +133,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 var arguments = this.GetConstructorArgumentValues(propertyValues);
                 // The constructor is matched on the runtime types of the gathered values, not on
                 // GetConstructorArgumentTypes. A null value, such as a missing name or
-                // description, makes GetType throw NullReferenceException, which the catch below
-                // turns into ArgumentException.
-                argumentTypes = arguments.Select(argument => argument.GetType()).ToArray();
+                // description, can only fill a string parameter, so it is matched as string.
+                argumentTypes = arguments.Select(argument => argument?.GetType() ?? typeof(string)).ToArray();
 
                 // This list of assembly-qualified type names exists only to make the
                 // missing-constructor message say which signature was tried.
@@ -395,7 +394,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             if (propertyValues.Contains(singleStringArgumentName))
             {
                 // Read and write expressions are added as they stand, with no type check. A null
-                // value fails later in GetType.
+                // value is later matched as a string.
                 arguments.Add(propertyValues[singleStringArgumentName]);
             }
 
