@@ -228,17 +228,21 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             var dataItemBases = _controller.DataItemBases.OfType<IDataItemBase>().ToList();
 
             FillGlobalDataItemLookup();
-            var tagInfos = FormatTagInfoLinesForExport(dataItemBases);
-            exportService.Export(tagInfos,
-                _columns.ToArray(),
-                _exportOptions,
-                isExtensionDevice);
-            _fileSettingsService.Value.SaveUserSettings(_exportOptions);
-            // The lookup is filled just before formatting and cleared right after, so each export
-            // sees the current global tags. If the export throws, the entries stay, and the next
-            // FillGlobalDataItemLookup calls Dictionary.Add with the same data items and throws on
-            // the duplicate keys.
-            ClearGlobalDataItemLookup();
+            try
+            {
+                var tagInfos = FormatTagInfoLinesForExport(dataItemBases);
+                exportService.Export(tagInfos,
+                    _columns.ToArray(),
+                    _exportOptions,
+                    isExtensionDevice);
+                _fileSettingsService.Value.SaveUserSettings(_exportOptions);
+            }
+            finally
+            {
+                // The lookup is filled just before formatting and cleared right after, so each export
+                // sees the current global tags. It is cleared even if the export throws.
+                ClearGlobalDataItemLookup();
+            }
         }
 
         private void FillGlobalDataItemLookup()
