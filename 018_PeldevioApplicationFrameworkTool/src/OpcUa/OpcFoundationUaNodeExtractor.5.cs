@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa {
             if(StatusCode.IsBad(results[ii].StatusCode)) {
               // Nodes that fail with this status are queued for the next round, while any other
               // bad status drops the node silently.
-              if(results[ii].StatusCode == 0x803C0000U) {
+              if(results[ii].StatusCode == StatusCodes.BadNoContinuationPoints) {
                 nextRoundBrowseDescriptionCollection.Add(browseDescriptionCollection[ii]);
               }
               continue;
