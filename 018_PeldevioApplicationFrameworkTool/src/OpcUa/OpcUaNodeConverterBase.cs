@@ -130,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		private IStructuredTypeInfo GetCorrectBaseTypeInfo(IStructuredTypeInfo rootType, IOpcUaNode rootNode, ITagImportReference tagReference)
 		{
 			var curType = rootType;
-			var curNode = rootNode;
+			var curNode = TypeNodeOf(rootNode);
 			// Type and node chains are walked in step, which relies on every type's BaseType
 			// having a matching node BaseType.
 			do
@@ -140,10 +140,16 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 					return curType.BaseType;
 				}
 				curType = curType.BaseType;
-				curNode = curNode.BaseType;
+				curNode = TypeNodeOf(curNode.BaseType);
 			} while (curType != null);
 			// Members not found on any base belong to the root type.
 			return rootType;
+		}
+
+		private static IOpcUaNode TypeNodeOf(IOpcUaNode node)
+		{
+			// A node fully described by its base is represented by its base's type.
+			return node != null && node.BaseType != null && node.IsFullyDescribedByBase ? node.BaseType : node;
 		}
 
 		private bool CheckIfTagBelongsToBaseType(IStructuredTypeInfo currentType, IOpcUaNode currentNode, ITagImportReference structuredReference)
