@@ -199,7 +199,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
             }
 
             byte[] raw = certificate.RawData;
-            if (raw == null || raw.Length == 0 || raw.Length > accepted.Length)
+            if (raw == null || raw.Length == 0 || raw.Length != accepted.Length)
             {
                 return false;
             }
