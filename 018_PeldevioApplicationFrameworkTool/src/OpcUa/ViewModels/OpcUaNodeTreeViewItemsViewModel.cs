@@ -340,7 +340,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
         {
             try
             {
-                this.SetupChildren();
+                if (!m_AreChildrenCreated)
+                    this.SetupChildren();
             }
             catch (Exception ex)
             {
