@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.Options
                         PeldevioMessageBoxIcon.Warning,
                         PeldevioDialogResult.Cancel);
 
-                    ((UpdateSoftwareOptions)this.propertyGrid.SelectedObject).EnableCertificateVerification = result == PeldevioDialogResult.OK;
+                    ((UpdateSoftwareOptions)this.propertyGrid.SelectedObject).EnableCertificateVerification = result != PeldevioDialogResult.OK;
                 }
 
                 // Runs for every change to this property, whether it was enabled, confirmed off or
