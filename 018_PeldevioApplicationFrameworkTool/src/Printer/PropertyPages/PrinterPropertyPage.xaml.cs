@@ -194,7 +194,7 @@ namespace Peldevio.ApplicationFramework.Tools.Printer.PropertyPages
             _oDeviceManager.PrinterConnection = this.PrinterConnection;
             _oDeviceManager.Printer = (PrinterType)cmbPrinter.SelectedValue;
             _oDeviceManager.PrinterPath = this.txtPrinterPath.Text;
-            _oDeviceManager.COMPort = this.cmbCom.SelectedValue.ToString();
+            _oDeviceManager.COMPort = this.cmbCom.SelectedValue?.ToString() ?? _oDeviceManager.COMPort;
             _oDeviceManager.BaudRate = System.Convert.ToInt32(cmbBaud.SelectedValue);
             _oDeviceManager.DataBit = System.Convert.ToInt32(cmbData.SelectedValue);
             _oDeviceManager.ParityType = (Parity)cmbParity.SelectedValue;
