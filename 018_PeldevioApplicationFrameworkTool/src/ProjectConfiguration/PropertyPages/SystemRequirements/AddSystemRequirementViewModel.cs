@@ -193,7 +193,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             get
             {
                 // spotless:off
-                return InterfaceSelectedIndex == -1
+                return InterfaceSelectedIndex < 0 || InterfaceSelectedIndex >= AvailableInterfaces.Count
                     ? -1
                     : AvailableInterfaces[InterfaceSelectedIndex];
                 // spotless:on
@@ -426,13 +426,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                 // 0, so the index always points into the fresh list; the reset raises
                 // InterfaceSelectedIndex, which refreshes the Add command again.
                 AvailableInterfaces = GetAvailableInterfaces(SelectedSetting);
+                FirePropertyChanged(nameof(AvailableInterfaceTexts));
+                // If every interface 0 to 3 is already used for this setting, the list is empty
+                // and SelectedInterface returns -1 for index 0.
+                InterfaceSelectedIndex = 0;
                 // Changing the setting changes both the duplicate check and the serial port rules
                 // in CanAdd, so the command state must be re-evaluated.
                 x_AddCommand.RaiseCanExecuteChanged();
-                // If every interface 0 to 3 is already used for this setting, the list is empty
-                // and index 0 makes SelectedInterface throw when CanAdd builds the candidate
-                // requirement.
-                InterfaceSelectedIndex = 0;
             }
             else if (propertyName == nameof(InterfaceSelectedIndex))
             {
