@@ -39,13 +39,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
     }
 
     /// <summary>
-    /// Takes the first SNTP root component found; if none exists, First throws before the
-    /// null-conditional is reached.
+    /// Takes the first SNTP root component found; if none exists, nothing is imported.
     /// </summary>
     public void Import()
     {
       // SNTP
-      var sntpSystemConfiguration = m_ProjectItemFinder.Value.GetProjectItems(typeof(ISntpClientRootComponent)).First()?.ContainedObject as ISntpClientRootComponent;
+      var sntpSystemConfiguration = m_ProjectItemFinder.Value.GetProjectItems(typeof(ISntpClientRootComponent)).FirstOrDefault()?.ContainedObject as ISntpClientRootComponent;
+      if (sntpSystemConfiguration == null)
+      {
+        return;
+      }
       AddSystemRequirementIfNotPresent(SystemSetting.SntpTimeSynchronization);
       m_SettingsViewModelAppender.AppendBoolSystemRequirement(sntpSystemConfiguration.IsEnabled);
       if (sntpSystemConfiguration.IsEnabled)
