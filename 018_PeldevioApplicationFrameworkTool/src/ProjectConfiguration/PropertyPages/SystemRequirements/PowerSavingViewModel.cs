@@ -72,13 +72,13 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             // Setting either state adds the bool requirement if it is missing, so toggling
             // activation also includes the section.
             createPowerSavingBoolRequirement().BoolValue = value;
+            _powerSavingSectionIncluded = true;
             // A deactivated feature keeps no timeout, so the timeout requirement is dropped with
             // it.
             if (!value)
                removePowerSavingTimeout();
             // The section flag is raised as well because adding the bool requirement changes what
-            // the section shows. The stored field is not updated here, so it stays stale until
-            // RefreshProperties runs.
+            // the section shows. The stored field is updated here to match the requirement list.
             FirePropertyChanged(nameof(PowerSavingSectionIncluded));
             FirePropertyChanged(nameof(PowerSavingActivate));
          }
