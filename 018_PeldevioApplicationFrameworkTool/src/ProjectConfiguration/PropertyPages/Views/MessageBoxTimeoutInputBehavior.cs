@@ -196,6 +196,12 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
                     // cancel if can't parse timespan
                     e.CancelCommand();
                 }
+                else
+                {
+                    e.CancelCommand();
+                    this.AssociatedObject.Text = GetTimespanTextSpan(text);
+                    this.AssociatedObject.CaretIndex = 0;
+                }
             }
             else
             {
@@ -219,9 +225,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectConfiguration.PropertyPages
             if (TimeSpan.TryParse(text, out var timeSpan))
             {
                 // Days fold into the hours and signs are dropped, so "1.02:03:04" gives hours
-                // 1*24+2 = 26, minutes 3, seconds 4, and the result "26:3:4".
+                // 1*24+2 = 26, minutes 3, seconds 4, and the result "26:03:04".
                 var hours = Math.Abs(timeSpan.Hours) + Math.Abs(timeSpan.Days) * 24;
-                return $"{hours}:{Math.Abs(timeSpan.Minutes)}:{Math.Abs(timeSpan.Seconds)}";
+                return $"{hours:D2}:{Math.Abs(timeSpan.Minutes):D2}:{Math.Abs(timeSpan.Seconds):D2}";
             }
             else
             {
