@@ -54,8 +54,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 serialPortRequirements.Add(serialPortRequirement);
             }
 
-            // Only drivers outside ICommunicationPortUsage1 contribute TCP and UDP server ports.
-            var serverPortRequirements = GetRouterServerPortRequirements(unusedCommunicationPortUsages);
+            // Every ICommunicationPortUsage driver, including ICommunicationPortUsage1 ones, contributes TCP and UDP server ports.
+            var serverPortRequirements = GetRouterServerPortRequirements(GetCommunicationPortUsages<ICommunicationPortUsage>());
             return new RuntimeRequirements(serialPortRequirements.ToArray(), serverPortRequirements);
         }
 
