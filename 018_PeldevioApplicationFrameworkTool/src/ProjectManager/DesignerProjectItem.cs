@@ -1329,8 +1329,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         /// <summary>
         /// IsLoading guards against re-entry. A nested load during document loading returns early
-        /// instead of building a second document. IsLoading is reset only on success, so an
-        /// exception leaves it true and blocks any later load.
+        /// instead of building a second document. IsLoading is reset when the load ends, whether
+        /// it succeeds or throws.
         /// </summary>
         protected override void Load(string filePath)
         {
@@ -1341,29 +1341,35 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             IsLoading = true;
 
-            ms_Log.InfoFormat("Loading DesignerProjectItem \"{0}\".", Name);
-
-            CreateDesignerDocument();
-
-            // Local services must be registered before the document loads, because deserialization
-            // resolves types and script services through the host.
-            RegisterLocalServicesBeforeLoad();
-
-            LoadDesignerDocument(filePath);
-
-            LoadAdditionalFiles(filePath);
-
-            if (SupportsUnloading)
+            try
             {
-                LoadOnDemandService.DesignerLoaded(this);
+                ms_Log.InfoFormat("Loading DesignerProjectItem \"{0}\".", Name);
+
+                CreateDesignerDocument();
+
+                // Local services must be registered before the document loads, because deserialization
+                // resolves types and script services through the host.
+                RegisterLocalServicesBeforeLoad();
+
+                LoadDesignerDocument(filePath);
+
+                LoadAdditionalFiles(filePath);
+
+                if (SupportsUnloading)
+                {
+                    LoadOnDemandService.DesignerLoaded(this);
+                }
+
+                HookUpEvents();
+
+                // Setting IsLoaded fires HandleProjectLoadedAndDesignerLoaded. IsLoaded must therefore
+                // be set only after the events are hooked.
+                IsLoaded = true;
             }
-
-            HookUpEvents();
-
-            // Setting IsLoaded fires HandleProjectLoadedAndDesignerLoaded. IsLoaded must therefore
-            // be set only after the events are hooked.
-            IsLoaded = true;
-            IsLoading = false;
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         private void LoadDesignerDocument(string filePath)
@@ -2510,10 +2516,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 string directoryName = Path.GetDirectoryName(FilePath);
 
-                // Builds a name such as "Screen1.*.crossreferenceCache.xml". The wildcard is part
-                // of the literal file name.
+                // Builds a name such as "Screen1.crossreferenceCache.xml".
                 string filename =
-                    Path.ChangeExtension(Path.GetFileName(FilePath), "*.crossreferenceCache.xml");
+                    Path.ChangeExtension(Path.GetFileName(FilePath), "crossreferenceCache.xml");
 
                 return Path.Combine(directoryName, filename);
             }
