@@ -507,7 +507,7 @@ Log
                 ?.Value
                 ;
 
-                // Reports true for the Driver type, and otherwise true only for LoggingOnly; a
+                // Reports false for the Driver type, and otherwise true only for LoggingOnly; a
                 // missing attribute gives false.
                 if (dataSourceType != Peldevio.ApplicationFramework.Interfaces.DataSourceType
                 .Driver
@@ -525,7 +525,7 @@ Log
                                 ();
                 }
 
-                return  true;
+                return  false;
             }
         }
 
