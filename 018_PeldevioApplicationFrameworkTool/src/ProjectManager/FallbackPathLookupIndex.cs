@@ -135,9 +135,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 				IDesignerProjectItem[] designerProjectItems = ((IProjectItem)m_ProjectManager.Value.Project).GetDesignerProjectItems();
 				for (int index = 0; index < designerProjectItems.Length; index++) {
 					IDesignerProjectItem designerProjectItem = designerProjectItems[index];
-					// This compares against "ProjectItems\\" plus the name, while the path has
-					// been normalized to start with "My Project/".
-					string itemPath = "ProjectItems\\" + designerProjectItem.Name;
+					// The item name is normalized the same way as the path before comparing.
+					string itemPath = NormalizePath(designerProjectItem.Name);
 					if (path == itemPath) {
 						return designerProjectItem;
 					}
@@ -160,7 +159,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 				if (designerProjectItem != null) {
 					string itemPath = NormalizePath(designerProjectItem.Name);
 					// A path continues into the item only when it starts with the item path
-					// followed by a dot; otherwise a screen item resolves to its root screen's
+					// followed by a slash; otherwise a screen item resolves to its root screen's
 					// alias member and any other item to its contained object.
 					if (IsSubPath(path, itemPath)) {
 						object child = FindChildObject(designerProjectItem.ContainedObject, path);
@@ -189,7 +188,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
 		private static bool IsSubPath(string path, string parentPath)
 		{
-			return path.StartsWith(parentPath + ".");
+			return path.StartsWith(parentPath + "/");
 		}
 
 		private static string GetRootName(string path)
