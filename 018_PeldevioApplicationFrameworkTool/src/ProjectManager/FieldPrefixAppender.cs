@@ -111,12 +111,15 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             if (disposed)
                 return;
 
-            // Names are restored before notifications resume, so listeners never see the prefixed
-            // names.
-            RemovePrefixFromElements(elementsWithPrefixes);
+            if (disposing)
+            {
+                // Names are restored before notifications resume, so listeners never see the prefixed
+                // names.
+                RemovePrefixFromElements(elementsWithPrefixes);
 
-            // Re-enable property change notifications
-            Suppress(false);
+                // Re-enable property change notifications
+                Suppress(false);
+            }
 
             disposed = true;
         }
