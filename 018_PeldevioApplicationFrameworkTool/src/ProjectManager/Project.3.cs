@@ -165,7 +165,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
             AddProjectDependency(new Dotnet(this));
 
-            base.OnProjectCreatedAsync();
+            await base.OnProjectCreatedAsync();
         }
 
         protected override async Task OnProjectOpenedAsync(ProjectOrigin projectOrigin)
