@@ -183,9 +183,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 					string generationText = attributeValue;
 
 					int parsedGeneration;
-					// A missing, empty or non-numeric attribute gives 4, not
-					// FirstProjectGeneration; for example "abc" yields 4 and "3" yields 3.
-					projectGeneration = (int.TryParse(generationText, out parsedGeneration)) ? parsedGeneration : 4;
+					// A missing, empty or non-numeric attribute gives FirstProjectGeneration;
+					// for example "abc" yields FirstProjectGeneration and "3" yields 3.
+					projectGeneration = (int.TryParse(generationText, out parsedGeneration)) ? parsedGeneration : FirstProjectGeneration;
 				}
 
 				return projectGeneration;
