@@ -126,10 +126,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
         /// </summary>
         static ScreenExplorer()
         {
-            // The property is registered under the name "ListBoxItems" and not under the CLR
-            // property name, so XAML bindings and setters must use that registered name.
+            // The property is registered under the CLR property name, so XAML bindings and
+            // setters use that name.
             ListBoxItemsSourceProperty = DependencyProperty.Register(
-                "ListBoxItems",
+                "ListBoxItemsSource",
                 typeof(IEnumerable<IProjectViewItem>),
                 typeof(ScreenExplorer));
 
@@ -308,7 +308,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
                     // An item counts as ungrouped when its group is the literal "Ungrouped",
                     // compared case-sensitively, or is null or empty. Items with an empty Text are
                     // never shown.
-                    if (screenListItem.Group.Equals(UngroupedGroupName, StringComparison.Ordinal) || string.IsNullOrEmpty(screenListItem.Group))
+                    if (string.Equals(screenListItem.Group, UngroupedGroupName, StringComparison.Ordinal) || string.IsNullOrEmpty(screenListItem.Group))
                     {
                         // Unlike ShouldShow, this does not check FilterText for null before
                         // matching.
@@ -461,7 +461,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Con
                     // Dropping on the group the screen already belongs to is shown as not allowed;
                     // any other group allows a move. If no group is under the cursor, e.Effects is
                     // left unchanged.
-                    e.Effects = !screenView.Group.Equals(screenGroup.Name) ? DragDropEffects.Move : DragDropEffects.None;
+                    e.Effects = !string.Equals(screenView.Group, screenGroup.Name) ? DragDropEffects.Move : DragDropEffects.None;
                 }
             }
 
