@@ -108,9 +108,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer.Dat
 
             set
             {
-                // Handlers on a previously assigned item are never removed here; assigning a new
-                // item leaves the old one still able to update this view item, and assigning the
-                // same item twice subscribes twice.
+                // Handlers on a previously assigned item are removed before the new item is
+                // subscribed, so each assignment leaves exactly one subscription.
+                if (_underlyingProjectTreeItem != null)
+                {
+                    _underlyingProjectTreeItem.ItemRenamed -= this.OnProjectItemRenamed;
+                    _underlyingProjectTreeItem.ItemChanged -= this.OnProjectItemChanged;
+                }
+
                 _underlyingProjectTreeItem = value;
 
                 // Подписка на события изменения и переименования элемента.
