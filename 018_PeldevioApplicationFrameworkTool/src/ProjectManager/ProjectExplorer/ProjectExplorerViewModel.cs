@@ -229,10 +229,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
         private IProjectGroupItem GetProjectTreeItemView(string groupName)
         {
             IProjectGroupItem group = null;
-            // The screens group is looked up by its fixed Name because its DisplayName comes from
-            // localized text. Every other group is created with name and display name equal, so
-            // for those a match on DisplayName is enough.
-            if (groupName == "Screens")
+            // The screens and functions groups are looked up by their fixed Name because their
+            // DisplayName comes from localized text. Every other group is created with name and
+            // display name equal, so for those a match on DisplayName is enough.
+            if (groupName == "Screens" || groupName == "Functions")
                 group = FunctionGroups.SingleOrDefault(g => g.Name.Equals(groupName, StringComparison.OrdinalIgnoreCase));
             else
                 group = FunctionGroups.SingleOrDefault(g => g.DisplayName.Equals(groupName, StringComparison.OrdinalIgnoreCase));
@@ -257,9 +257,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectExplorer
             if(newItem is IScreenDesignerProjectItem)
                 return newItem.Name;
             var displayName = DesignerMetadata.GetFunctionDisplayNameFromType(newItem.ContainedObject.GetType());
-            // The metadata display name is used only for items that allow multiple instances, and
-            // only when that name is non-empty. Otherwise the item's own name is shown.
-            return newItem.AllowMultiple && !String.IsNullOrEmpty(displayName) ? displayName : newItem.Name;
+            // The metadata display name is used only for items that do not allow multiple instances,
+            // and only when that name is non-empty. Otherwise the item's own name is shown.
+            return !newItem.AllowMultiple && !String.IsNullOrEmpty(displayName) ? displayName : newItem.Name;
         }
 
         private FontFamily CreateFontFamily(IDesignerProjectItem item)
