@@ -316,7 +316,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private bool VerifyControllerExists(string controllerClass, Peldevio.ApplicationFramework.Interfaces.Constants.DriverFormat format)
         {
-            if (String.IsNullOrEmpty(controllerClass) || format != Peldevio.ApplicationFramework.Interfaces.Constants.DriverFormat.Gen2Format)
+            if (String.IsNullOrEmpty(controllerClass))
+                return false;
+
+            if (format == Peldevio.ApplicationFramework.Interfaces.Constants.DriverFormat.Gen2Format)
                 return controllerManagerService.Value.GetGEN2Controller(controllerClass) != null;
 
             return controllerManagerService.Value.GetControllersProtocol(controllerClass) != null;
