@@ -151,7 +151,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 {
                     if (string.IsNullOrEmpty(returnTreePath))
                     {
-                        returnTreePath = Name;
+                        returnTreePath = string.Format("{0}.{1}", ((IProjectItem)projectTreeItem).Name, Name);
                     }
                     else
                     {
@@ -1006,7 +1006,6 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 if (currProjectItem != null && designerType.IsAssignableFrom(currProjectItem.DesignerType))
                 {
                     returnValue.Add(currProjectItem);
-                    returnValue.AddRange(projItem.GetDesignerProjectItems());
                 }
             }
             return returnValue.ToArray();
@@ -1469,8 +1468,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         {
             get
             {
-                // The cast requires this item to be a DesignerProjectItem.
-                var designerDoc = ((DesignerProjectItem)this).DesignerDocument;
+                // Only a DesignerProjectItem has a designer document; other items have none.
+                var designerDoc = (this as DesignerProjectItem)?.DesignerDocument;
 
                 if (designerDoc != null)
                 {
