@@ -191,7 +191,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                     // written back around the new name, so quoted and unquoted uses keep their
                     // form.
                     scriptCode = new Regex(
-                        string.Format(@"(?<=\b[^']*)(\b|('))(?<IlMatchGroup> {0})('|\b)(?=[^']*\b)", sourceName)).Replace(scriptCode,
+                        string.Format(@"(?<=\b[^']*)(\b|('))(?<IlMatchGroup>{0})('|\b)(?=[^']*\b)", sourceName)).Replace(scriptCode,
                         string.Format(@"$1{0}$3", newName));
                     strategy.SaveScriptFile(newScriptPath, scriptCode);
                 }
