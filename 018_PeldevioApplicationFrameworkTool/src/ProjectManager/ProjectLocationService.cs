@@ -56,9 +56,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
             set
             {
-                // Unlike the getter, this does not call EnsureGlobalProjectSettings, so a set
-                // before any get throws NullReferenceException on the null globalProjectSettings;
-                // the later get would then load the saved settings over this value.
+                // Like the getter, this loads the saved settings first, so a later get keeps
+                // this value.
+                EnsureGlobalProjectSettings();
                 globalProjectSettings.Location = value;
                 SaveLocation();
             }
