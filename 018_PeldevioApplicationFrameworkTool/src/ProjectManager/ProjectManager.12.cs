@@ -39,8 +39,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // A null message falls back to the standard save prompt; Yes is the default button.
             var result = this.messageBoxService.Value.Show(
                 message ?? TextsIde.ToCompleteThisActionProjectNeedsToBeSavedDoYouWishToProceed, TextsIde.SaveProject, PeldevioMessageBoxButtons.YesNoCancel, PeldevioMessageBoxIcon.Question, PeldevioDialogResult.Yes);
-            // Only Cancel stops the action here; both Yes and No go on to save the project.
-            if (result == PeldevioDialogResult.Cancel)
+            // Only Yes goes on to save the project; both No and Cancel stop the action here.
+            if (result != PeldevioDialogResult.Yes)
                 return false;
 
             return this.SaveProject(null);
