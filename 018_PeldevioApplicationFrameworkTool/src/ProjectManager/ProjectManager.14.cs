@@ -93,11 +93,17 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                 // Running is set and ProjectStarted raised right after the process is launched,
                 // before it exits; ProjectStopped follows only when runTask completes.
                 this.IsProjectRunning = true;
-                this.FireProjectStarted();
-                // If runTask throws, ProjectStopped is not raised and IsProjectRunning stays true.
-                await runTask;
-                this.FireProjectStopped();
-                this.IsProjectRunning = false;
+                try
+                {
+                    this.FireProjectStarted();
+                    // If runTask throws, ProjectStopped is still raised and IsProjectRunning is cleared.
+                    await runTask;
+                }
+                finally
+                {
+                    this.FireProjectStopped();
+                    this.IsProjectRunning = false;
+                }
                 return true;
             }
             finally
