@@ -50,12 +50,14 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             // so the loading flag stays set until that callback clears it.
             if (!ServiceContainerCF.GetService<IProjectManagerOpenService>().OpenProject(fileName, OpenProjectCoreLogic))
             {
+               IsProjectLoading = false;
                FireProjectOpenFailed(ErrorCodes.ProjectOpenFailed, fileName, null, null);
                return false;
             }
          }
          catch (WrongFileExtensionException ex)
          {
+            IsProjectLoading = false;
             FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedWrongExtension, fileName, "DoOpenProject", ex);
             ServiceContainerCF.GetService<IErrorReporterService>().ReportAndShow(
                string.Format(TextsIde.ThisProjectFailedToLoadProjectItemsWrongExtension, ex.FileName, ex.FoundExtension));
@@ -85,6 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
                IProject project = projectFactory.OpenProject(filename, out fileExtensionIsReadOnly);
                if (project == null)
                {
+                  IsProjectLoading = false;
                   FireProjectOpenFailed(ErrorCodes.NoProjectFileFound, filename, null, null);
                   return false;
                }
@@ -142,6 +145,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
          }
          catch (WrongFileExtensionException ex)
          {
+            IsProjectLoading = false;
             FireProjectOpenFailed(ErrorCodes.ProjectOpenFailedWrongExtension, filename, "OpenProjectCoreLogic", ex);
             ServiceContainerCF.GetService<IErrorReporterService>().ReportAndShow(
                string.Format(TextsIde.ThisProjectFailedToLoadProjectItemsWrongExtension, ex.FileName, ex.FoundExtension));
