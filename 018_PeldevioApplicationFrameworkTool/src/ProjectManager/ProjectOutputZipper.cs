@@ -53,9 +53,11 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 
         private static string MoveLockedFileToDifferentPath(string zipPath, FileHelper fileHelper)
         {
-            // Every ".zip" in the path is replaced, not just the extension. For example, "out.zip"
+            // ".clone" is inserted before the file extension. For example, "out.zip"
             // becomes "out.clone.zip".
-            var targetFilePath = zipPath.Replace(".zip", ".clone.zip");
+            var targetFilePath = Path.Combine(
+                Path.GetDirectoryName(zipPath) ?? string.Empty,
+                Path.GetFileNameWithoutExtension(zipPath) + ".clone" + Path.GetExtension(zipPath));
             fileHelper.Move(zipPath, targetFilePath);
             
             return targetFilePath;
