@@ -186,7 +186,7 @@ internal partial class ProjectSizeCalculator
 			estimatedSize += 76 * BytesInMegabyte;
 		}
 
-		return !(estimatedSize < int.MaxValue) ? (long)estimatedSize : -1;
+		return estimatedSize < int.MaxValue ? (long)estimatedSize : -1;
 	}
 
 	private bool UsesInvariantGlobalization(string runtimeBinaries)
@@ -459,7 +459,7 @@ internal partial class ProjectSizeCalculator
 			estimatedSize = this.MaximumDatabaseSize;
 
 		if (this.IsSafeDataEnabled)
-			estimatedSize *= BytesInMegabyte;
+			estimatedSize *= 2;
 
 		// The additional database file size is added only when the estimate is positive.
 		if (estimatedSize > 0)
@@ -510,13 +510,13 @@ internal partial class ProjectSizeCalculator
 			{
 				// The cast throws if an alarm group holds an item that is not an AlarmItem.
 				var alarmItem = (AlarmItem)itemResult;
-				if (alarmItem.Text.Length > additionalMessage)
+				if (alarmItem.Text.Length * 4 > additionalMessage)
 					additionalMessage = alarmItem.Text.Length * 4;
 
-				if (alarmItem.Name.Length > name)
+				if (alarmItem.Name.Length * 4 > name)
 					name = alarmItem.Name.Length * 4;
 
-				if (alarmItem.DisplayName.Length > displayText)
+				if (alarmItem.DisplayName.Length * 4 > displayText)
 					displayText = alarmItem.DisplayName.Length * 4;
 			}
 		}
