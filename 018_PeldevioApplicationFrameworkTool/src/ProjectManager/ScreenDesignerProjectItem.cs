@@ -1042,6 +1042,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             {
                 MemoryStream memoryStream = new MemoryStream();
                 fileStream.CopyTo(memoryStream);
+                memoryStream.Position = 0;
                 return new Bitmap(memoryStream);
             }
         }
