@@ -141,7 +141,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
 
             // Delete this item
-            Parent.RemoveItem(this);
+            if (Parent != null) Parent.RemoveItem(this);
         }
 
         /// <summary>
