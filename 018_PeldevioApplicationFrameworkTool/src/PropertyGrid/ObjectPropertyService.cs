@@ -110,6 +110,8 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
             m_displayOrders.Clear();
             m_isBindableNames.Clear();
             m_forcedBlacklist.Clear();
+            m_forcedBindable.Clear();
+            m_forcedBindableForTypeProperty.Clear();
 
             ImportPropertyBlacklist(m_blacklister);
 
@@ -126,9 +128,9 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
                 }
             }
 
-            // m_projectManager must be set here. It is only assigned in RegisterForEvents and is
-            // nulled on dispose, so a target change after disposal would fail.
-            if (m_projectManager.Project.IsKeyPanel)
+            // m_projectManager is only assigned in RegisterForEvents and is nulled on dispose, so
+            // without it the key panel list is skipped.
+            if (m_projectManager != null && m_projectManager.Project.IsKeyPanel)
             {
                 ImportPropertyBlacklist(m_blacklistKeyPanel);
             }
@@ -150,8 +152,8 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
                 return true;
             }
 
-            // Any element carrying a non-empty "name" attribute in a blacklist document is
-            // recorded here as type-qualified. A match with that type-and-property key makes the
+            // Any "onlybindable" element carrying a non-empty "name" attribute in a blacklist document
+            // is recorded here as type-qualified. A match with that type-and-property key makes the
             // property visible, and the forced blacklist is not consulted for it.
             Boolean onlyBindable;
             TryGetLookupResult(objectType, propertyDescriptor, false, m_forcedBindableForTypeProperty.TryGetValue, out onlyBindable);
@@ -289,7 +291,7 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
         private void RegisterForEvents()
         {
             // Both services are optional. Without a project manager no refresh happens on project
-            // open, and a target change will fail in the refresh. The event-broker subscription is
+            // open, and a target change skips the key panel list. The event-broker subscription is
             // not removed on dispose.
             m_projectManager = ServiceContainerCF.GetServiceSafe<IProjectManager>();
             if (m_projectManager != null)
@@ -323,7 +325,6 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
         {
             foreach (var child in xmlToHandle.Root.Elements())
             {
-                AnalyzeDisplayOrder(child);
                 var strPropertyName = AnalyzePropertyDisplayName(child);
 
                 var attribute = child.Attribute("is"); // is the property bindable?
@@ -331,6 +332,7 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
                     && attribute.Value.StartsWith("onlybindable", StringComparison.CurrentCultureIgnoreCase))
                 {
                     m_forcedBindable[strPropertyName] = true;
+                    AnalyzeDisplayOrder(child);
                     continue;
                 }
 
@@ -423,8 +425,8 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
 
         /// <summary>
         /// Only the attribute literally called "name" is read here, whereas
-        /// AnalyzePropertyDisplayName reads XmlConstants.attributeNameName. Entries are never
-        /// cleared by a refresh, so they accumulate over the object's lifetime.
+        /// AnalyzePropertyDisplayName reads XmlConstants.attributeNameName. Entries are cleared
+        /// and rebuilt on each refresh.
         /// </summary>
         private void AnalyzeDisplayOrder(XElement element)
         {
