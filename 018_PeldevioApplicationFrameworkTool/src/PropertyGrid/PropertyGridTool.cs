@@ -195,6 +195,11 @@ namespace Peldevio.ApplicationFramework.Tools.PropertyGrid
         /// </summary>
         private void RefreshSelectedObject()
         {
+            if (selectionService == null)
+            {
+                return;
+            }
+
             try
             {
                 List<object> objects = new List<object>();
