@@ -213,11 +213,10 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe.RecipeConverters
             {
                 case BEDATATYPE.LREAL:
                     // The text is first changed to the local decimal form because the type
-                    // converter parses with the current culture. LREAL is read into a float, so
-                    // precision beyond float is lost.
+                    // converter parses with the current culture. LREAL is read into a double.
                     value = NumberStringConverter.ConvertToLocalDecimalString(value);
 
-                    (object convertedValue, bool isSuccess) tupleReal = ConvertDataValue<float>(value);
+                    (object convertedValue, bool isSuccess) tupleReal = ConvertDataValue<double>(value);
                     return (tupleReal.convertedValue, tupleReal.isSuccess);
 
                 case BEDATATYPE.UINT:
