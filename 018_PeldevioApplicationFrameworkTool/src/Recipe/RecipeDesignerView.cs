@@ -325,14 +325,14 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 
 		/// <summary>
 		/// Every new runtime row gets a unique field name based on "ID". That name is registered
-		/// with the recipe, stored in the row's "VisualSortOrder" column, and then filled with
-		/// existing runtime data.
+		/// with the recipe, stored in the row's "ObjectInspectorRowNbr" column (the field name
+		/// column of the recipe's table), and then filled with existing runtime data.
 		/// </summary>
 		private void OnTableNewRow(object sender, DataTableNewRowEventArgs e)
 		{
 			var fieldName = NameCreationService.CreateUniqueName("ID", m_Recipe.FieldNames, StringComparison.CurrentCulture);
 			m_Recipe.AddFieldName(fieldName, true);
-			e.Row["VisualSortOrder"] = fieldName;
+			e.Row["ObjectInspectorRowNbr"] = fieldName;
 			SetDirty();
 			m_Recipe.UpdateDataRowWithRuntimeData(e.Row, fieldName);
 		}
@@ -343,12 +343,12 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 		}
 
 		/// <summary>
-		/// The field name is read from "VisualSortOrder", the same column OnTableNewRow writes it
-		/// to.
+		/// The field name is read from "ObjectInspectorRowNbr", the same column OnTableNewRow
+		/// writes it to.
 		/// </summary>
 		private void OnRowDeleting(object sender, DataRowChangeEventArgs e)
 		{
-			var fieldName = e.Row["VisualSortOrder"] as string;
+			var fieldName = e.Row["ObjectInspectorRowNbr"] as string;
 
 			SetDirty();
 			m_Recipe.DeleteRuntimeData(fieldName);
