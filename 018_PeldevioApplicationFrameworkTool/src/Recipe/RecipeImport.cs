@@ -84,9 +84,9 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 
                 // Read runtimeData
                 _runtimeDataRows = _csvHelperIde.ImportDataFromCsv(filePath, delimiter);
-                // The header must have at least four columns; an empty file or a shorter header is
+                // The header must have at least two columns; an empty file or a shorter header is
                 // reported as a parse error.
-                if (!_runtimeDataRows.Any() || _runtimeDataRows.First().Count < 4)
+                if (!_runtimeDataRows.Any() || _runtimeDataRows.First().Count < 2)
                 {
                     _recipeConverterResult.LogError(string.Format(TextsIde.ErrorParsingRecipe, filePath));
                     return _recipeConverterResult;
