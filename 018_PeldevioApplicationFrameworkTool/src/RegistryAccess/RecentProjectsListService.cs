@@ -183,11 +183,11 @@ namespace Peldevio.ApplicationFramework.Tools.RegistryAccess
         /// <returns></returns>
         bool RemoveOldestFileIfListIsTooLong()
         {
-            // With a maximum of 5 and 6 names this removes index 4, so the name at index 5 stays
-            // in the list.
+            // With a maximum of 5 and 6 names this removes index 5, the oldest name in the
+            // list.
             if (m_Names.Count <= m_MaxNumberOfEntries)
                 return false;
-            m_Names.RemoveAt(m_MaxNumberOfEntries - 1);
+            m_Names.RemoveAt(m_Names.Count - 1);
             return true;
         }
 
