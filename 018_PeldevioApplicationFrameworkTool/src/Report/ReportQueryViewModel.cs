@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Report
 
         /// <summary>
         /// The stored database alias is normalized on wrap, so any alias other than
-        /// DatabaseAliasName becomes an empty string in the model.
+        /// DatabaseAliasName or DatabaseAliasNameReadonly becomes an empty string in the model.
         /// </summary>
         public ReportQueryViewModel(ReportQuery reportQuery)
         {
@@ -60,8 +60,8 @@ namespace Peldevio.ApplicationFramework.Tools.Report
         #region QueryDatabase
 
         /// <summary>
-        /// The getter and setter are not symmetric: the model stores only DatabaseAliasName or
-        /// empty, while the display shows DatabaseAliasNameReadonly or DatabaseAliasName.
+        /// The getter and setter are not symmetric: the model stores only DatabaseAliasName,
+        /// DatabaseAliasNameReadonly or empty, while the display shows DatabaseAliasNameReadonly or DatabaseAliasName.
         /// </summary>
         public string QueryDatabase
         {
@@ -133,7 +133,8 @@ namespace Peldevio.ApplicationFramework.Tools.Report
         private static string ValidAliasName(string databaseAliasName)
         {
             // Throws if the alias is null, since Equals is called on it.
-            if (databaseAliasName.Equals(ReportDesignerView.DatabaseAliasName))
+            if (databaseAliasName.Equals(ReportDesignerView.DatabaseAliasName)
+                || databaseAliasName.Equals(ReportDesignerView.DatabaseAliasNameReadonly))
             {
                 return databaseAliasName;
             }
