@@ -129,7 +129,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon
         private void OnSelectedIndexChanged(object sender, EventArgs e)
         {
             // SelectedItem's text is taken as the font family name.
-            SelectedFontFamily = _FontConverter.ConvertToWPFFamily(SelectedItem.ToString());
+            SelectedFontFamily = SelectedItem == null ? null : _FontConverter.ConvertToWPFFamily(SelectedItem.ToString());
             OnSelectedFontChanged();
         }
 
