@@ -196,8 +196,8 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
 
         private void SetComponentModifiedName(ref System.Collections.Generic.Dictionary<string, string> importOptions, string name)
         {
-            // This writes under the Name key, while the getters above read ModifiedName.
-            importOptions[Constants.ImportExportOptionsKeys.Name] = name;
+            // This writes under the ModifiedName key, which the getters above read.
+            importOptions[Constants.ImportExportOptionsKeys.ModifiedName] = name;
         }
 
         private void AddComponentsFromCollection(System.Collections.Generic.IList<ISchedulerJob> components)
