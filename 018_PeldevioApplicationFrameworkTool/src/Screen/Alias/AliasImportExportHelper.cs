@@ -403,7 +403,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
         {
           // Only values already following the default are kept; values an instance set explicitly
           // keep their own tag.
-          if (aliasValue.IsDefault == false)
+          if (aliasValue.IsDefault)
           {
             aliasValue.Value = tag;
           }
