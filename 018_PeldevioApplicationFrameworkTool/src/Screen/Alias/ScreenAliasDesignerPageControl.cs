@@ -1021,11 +1021,15 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
             if (disposing)
             {
                 _components?.Dispose();
+
+                // Runs when the events were hooked by InitializeView, so the alias lists and views
+                // no longer call into this control.
+                if (_aliasInstances != null && _aliasDefinitions != null)
+                {
+                    UnregisterEvents();
+                }
             }
 
-            // Runs on both dispose paths so the alias lists and views no longer call into this
-            // control.
-            UnregisterEvents();
             base.Dispose(disposing);
         }
 
