@@ -58,10 +58,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
       base.Activate(reactivation);
       UpdateUI();
 
-      // Handlers are added only on first activation; Deactivate removes them, so a reactivation
-      // after Deactivate runs without the project subscription.
-      if (! reactivation)
-        RegisterEventHandlers();
+      // Handlers are added on every activation because Deactivate removes them; removing first
+      // keeps a single subscription.
+      UnregisterEventHandlers();
+      RegisterEventHandlers();
     }
 
     protected override void Deactivate()
