@@ -63,9 +63,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.CrossReference
                     var type = element.GetType();
 
                     // If the GetKey() method has been removed/renamed retrieve the full namespace of the Element type.
-                    if (type.GetProperty("GetKey") is null)
+                    if (element is not PeldevioWindowsFormsHost)
                     {
-                        // Types without a GetKey property are keyed by their own type name.
+                        // Elements that are not Windows Forms hosts are keyed by their own type name.
                         return GetName(type);
                     }
 
