@@ -91,10 +91,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
 
             const int divisor = 45;
 
-            // This rounds to the nearest 45° step. For example, 30 becomes Truncate(52.5/45)=1,
-            // giving 45. Truncate rounds toward zero, so -30 becomes Truncate(-7.5/45)=0, giving
-            // 0.
-            return Math.Truncate((a + (divisor / 2.0)) / divisor) * divisor;
+            // This rounds to the nearest 45° step. For example, 30 becomes Floor(52.5/45)=1,
+            // giving 45. Floor rounds down, so -40 becomes Floor(-17.5/45)=-1, giving
+            // -45.
+            return Math.Floor((a + (divisor / 2.0)) / divisor) * divisor;
         }
     }
 }
