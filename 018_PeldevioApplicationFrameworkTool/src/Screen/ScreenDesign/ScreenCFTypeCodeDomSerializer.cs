@@ -139,7 +139,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         /// </summary>
         private void RemoveBackgroundFromDefaultTemplateInitialization(ICodeGenerationHelper codeGenerationHelper, RenderModes renderMode, IScreenWindow screenWindow)
         {
-            if (!screenWindow.Background.IsNullOrTransparent())
+            if (screenWindow == null || !screenWindow.Background.IsNullOrTransparent())
             {
                 return;
             }
