@@ -72,13 +72,13 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         private void RegisterPageDesignerEditors()
         {
             // Both editors are registered for ScreenRootDesigner and share the scene editor type,
-            // and they differ only in position. The scene slot uses the scene editor's position,
-            // while the alias holder takes the XAML editor's position.
-            RegisterEditor(new PositioningInfo(SceneEditor.EditorType, SceneEditor.EditorPosition), CreateSceneEditor);
+            // and they differ only in position. The XAML editor holder uses the XAML editor's position,
+            // while the alias holder takes the scene editor's position.
+            RegisterEditor(new PositioningInfo(SceneEditor.EditorType, XamlEditor.EditorPosition), CreateSceneEditor);
 
             // The alias editor holder is created on every call to this factory, and unlike the
             // scene editor it does not depend on feature activation.
-            RegisterEditor(new PositioningInfo(SceneEditor.EditorType, XamlEditor.EditorPosition), sp => new Alias.ScreenAliasEditorHolder(sp));
+            RegisterEditor(new PositioningInfo(SceneEditor.EditorType, SceneEditor.EditorPosition), sp => new Alias.ScreenAliasEditorHolder(sp));
         }
 
         /// <summary>
