@@ -231,16 +231,23 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
         private void RegisterServices()
         {
             var serviceContainer = (IServiceContainer)DesignerHost;
-            // The view's own entry is removed first because AddService rejects a type that is
+            // Each entry is removed first because AddService rejects a type that is
             // already registered. That would happen when the designer is assigned again.
             serviceContainer.RemoveService(typeof(IScreenDesignerView));
             serviceContainer.AddService(typeof(IScreenDesignerView), this);
+            serviceContainer.RemoveService(typeof(ILayoutManager));
             serviceContainer.AddService(typeof(ILayoutManager), new LayoutManager(DesignerHost));
+            serviceContainer.RemoveService(typeof(IDynamicsService));
             serviceContainer.AddService(typeof(IDynamicsService), new DynamicsService(DesignerHost));
+            serviceContainer.RemoveService(typeof(IMouseCommandInvoker));
             serviceContainer.AddService(typeof(IMouseCommandInvoker), new MouseCommandInvoker(DesignerHost));
+            serviceContainer.RemoveService(typeof(IScreenToolController));
             serviceContainer.AddService(typeof(IScreenToolController), new ScreenToolController(DesignerHost));
+            serviceContainer.RemoveService(typeof(ICommandService));
             serviceContainer.AddService(typeof(ICommandService), new ScreenCommandService(DesignerHost));
+            serviceContainer.RemoveService(typeof(IScreenEditorCommands));
             serviceContainer.AddService(typeof(IScreenEditorCommands), new ScreenEditorCommands(this));
+            serviceContainer.RemoveService(typeof(IHotSpotService));
             serviceContainer.AddService(typeof(IHotSpotService), new HotSpotService(DesignerHost));
 
             var undoManager = DesignerHost.GetService<IUndoManager>();
@@ -249,7 +256,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
             if (undoManager != null)
             {
                 var undoService = undoManager.CreateUndoService(DesignerHost);
+                serviceContainer.RemoveService(typeof(IUndoService));
                 serviceContainer.AddService(typeof(IUndoService), undoService);
+                serviceContainer.RemoveService(typeof(IScreenUndoService));
                 serviceContainer.AddService(typeof(IScreenUndoService), undoService);
             }
         }
