@@ -341,8 +341,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// The canvas is sized to ScreenSize on save so the stored layout matches the size
 			// chosen by AdjustScreenSizeIfNeeded.
 			screen.Canvas.Height = screen.ScreenSize.Height;
-			// CurrentTerminal is assumed present here; a missing target service would throw.
-			screen.BorderStyle = CurrentTerminal.BorderStyle;
+			// The border style is taken from the current terminal only when one is present.
+			ITerminal terminal = CurrentTerminal;
+			if (terminal != null)
+				screen.BorderStyle = terminal.BorderStyle;
 			screen.WindowState = this.GetNewWindowState();
 			screen.Canvas.Width = screen.ScreenSize.Width;
 		}
@@ -442,7 +444,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 		private WindowState GetNewWindowState()
 		{
 			// Only full screens can start maximized; popups are always Normal.
-			if (!ScreenWindow.PopupScreen && CurrentTerminal.MaximizeOnStartup)
+			ITerminal terminal = CurrentTerminal;
+			if (!ScreenWindow.PopupScreen && terminal != null && terminal.MaximizeOnStartup)
 			{
 				return WindowState.Maximized;
 			}
