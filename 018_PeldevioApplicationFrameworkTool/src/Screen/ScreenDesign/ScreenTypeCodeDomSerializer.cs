@@ -114,7 +114,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 		{
 			CodeConstructor constructor = CodeGenerationHelper.CreateConstructorWithInitializeComponentCall();
 			CodeThisReferenceExpression thisRef = new CodeThisReferenceExpression();
-			CodeTypeReferenceExpression assemblyVersionAttributes = new CodeTypeReferenceExpression(typeof(AssemblyInformationalVersionAttribute));
+			CodeExpression assemblyVersionAttributes = new CodeCastExpression(typeof(AssemblyInformationalVersionAttribute),
+				new CodeMethodInvokeExpression(new CodeTypeReferenceExpression(typeof(Attribute)), "GetCustomAttribute",
+					new CodePropertyReferenceExpression(new CodeTypeOfExpression(declaration.Name), "Assembly"),
+					new CodeTypeOfExpression(typeof(AssemblyInformationalVersionAttribute))));
 
 			CodeAssignStatement assignStatement = new CodeAssignStatement();
 			assignStatement.Left = new CodePropertyReferenceExpression(thisRef, "Version");
