@@ -47,6 +47,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			// user edit.
 			this.isEditorActive = false;
 			this.syntaxEdit1.Source.Text = this.ScreenDesignerView.Xaml;
+			this.syntaxEdit1.Modified = false;
 
 			designerHost.SavingDesigner += this.OnSavingDesigner;
 			syntaxEdit1.ModifiedChanged += new global::System.EventHandler( this.OnModifiedChanged );
@@ -77,6 +78,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
 			if( this.isEditorActive )
 			{
 				this.ScreenDesignerView.Xaml = this.syntaxEdit1.Source.Text;
+				this.syntaxEdit1.Modified = false;
 			}
 		}
 
