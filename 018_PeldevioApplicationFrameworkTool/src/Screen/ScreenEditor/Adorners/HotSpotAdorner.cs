@@ -249,7 +249,19 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 		private Boolean Paste()
 		{
 			// Replaces the selection, or inserts at the caret when nothing is selected.
-			m_HotSpotTextBox.SelectedText = Clipboard.GetText();
+			try
+			{
+				m_HotSpotTextBox.SelectedText = Clipboard.GetText();
+			}
+			catch (Exception ex)
+			{
+				sm_Logger.Error("Paste failed. ", ex);
+
+				if(m_MsgBoxService != null)
+				{
+					m_MsgBoxService.Show(TextsIde.ClipboardAccessError, TextsIde.Error, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Error, PeldevioDialogResult.Yes);
+				}
+			}
 			return true;
 		}
 
