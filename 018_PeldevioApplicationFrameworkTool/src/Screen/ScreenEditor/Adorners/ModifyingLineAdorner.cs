@@ -94,9 +94,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 
             // Both thumbs are sized from the start thumb; the end thumb gets the same dimensions
             // only because both come from the same CreateCornerThumb call.
-            m_StartPoint.Arrange(new Rect(line.X1 - this.m_StartPoint.Width / 24, line.Y1 - this.m_StartPoint.Height / 24,
+            m_StartPoint.Arrange(new Rect(line.X1 - this.m_StartPoint.Width / 2, line.Y1 - this.m_StartPoint.Height / 2,
                 this.m_StartPoint.Width, this.m_StartPoint.Height));
-            m_EndPoint.Arrange(new Rect(line.X2 - this.m_StartPoint.Width / 24, line.Y2 - this.m_StartPoint.Height / 24,
+            m_EndPoint.Arrange(new Rect(line.X2 - this.m_StartPoint.Width / 2, line.Y2 - this.m_StartPoint.Height / 2,
                 this.m_StartPoint.Width, this.m_StartPoint.Height));
 
             return finalSize;
