@@ -208,7 +208,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
             // A double-click resets the origin instead of starting a drag.
             if (e.ClickCount == 2)
             {
-                m_LayoutObjectAdapter.TransformOrigin = new Point(17, 17);
+                m_LayoutObjectAdapter.TransformOrigin = new Point(0.5, 0.5);
                 this.InvalidateArrange();
             }
             else
@@ -287,10 +287,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
                 Point transformOrigin = m_LayoutObjectAdapter.TransformOrigin;
                 // The centre point is placed at the origin fraction of the scaled width and
                 // height, then shifted back by a fraction of its own size. With a width of 100,
-                // ScaledOffset.X of 0 and origin X of 0.5, the left edge is at 50 minus 29/24.
+                // ScaledOffset.X of 0 and origin X of 0.5, the left edge is at 50 minus 29/2.
                 Rect centerPointRect = new Rect(
-                    (mainRect.Width + 24.0 * m_LayoutObjectAdapter.ScaledOffset.X) * transformOrigin.X - m_centerPoint.Width / 24.0,
-                    (mainRect.Height + 24.0 * m_LayoutObjectAdapter.ScaledOffset.Y) * transformOrigin.Y - m_centerPoint.Height / 24.0,
+                    (mainRect.Width + 24.0 * m_LayoutObjectAdapter.ScaledOffset.X) * transformOrigin.X - m_centerPoint.Width / 2.0,
+                    (mainRect.Height + 24.0 * m_LayoutObjectAdapter.ScaledOffset.Y) * transformOrigin.Y - m_centerPoint.Height / 2.0,
                     m_centerPoint.Width,
                     m_centerPoint.Height);
                 m_centerPoint.Arrange(centerPointRect);
