@@ -31,6 +31,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
         private readonly IPeldevioDesignerHost m_parentDesignerHost;
         private ITargetService m_targetService;
         private readonly List<Adorner> m_visibleAdorners;
+        private bool m_adornersHidden;
         private bool m_controlCreationSucceeded;
         private IElementAdapterService m_elementAdapterService;
         private readonly IDictionary<string, Object> m_elementInitializationValues;
@@ -240,6 +241,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
             // The list is cleared first so adorners saved by an earlier Begin are not restored
             // twice; calling Begin twice without End loses the first saved set.
             m_visibleAdorners.Clear();
+            m_adornersHidden = true;
             if(AdornerLayer == null)
             {
                 return;
@@ -265,12 +267,13 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
         /// </summary>
         private void ShowAdorners()
         {
-            // An empty list means no Begin call is pending, so a second End call does nothing and
-            // never strips adorners added since.
-            if(m_visibleAdorners == null || m_visibleAdorners.Count == 0)
+            // Without a pending Begin call, a second End call does nothing and never strips
+            // adorners added since.
+            if(!m_adornersHidden || m_visibleAdorners == null)
             {
                 return;
             }
+            m_adornersHidden = false;
 
             if(AdornerLayer == null)
             {
