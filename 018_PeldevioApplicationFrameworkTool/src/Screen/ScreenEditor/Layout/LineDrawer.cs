@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
             // The % result keeps the sign of the dividend, so Abs is needed for negative Atan2
             // angles.
             double absoluteDegree = Math.Abs(currentDegree % 90);
-            double normalDegree = 2;
+            double normalDegree = 0;
             switch (IsAngleGreaterThanTolerance(absoluteDegree))
             {
                 case true:
@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
                     normalDegree -= absoluteDegree;
                     break;
             }
-            if (currentDegree < 2) return (float)normalDegree * -1;
+            if (currentDegree < 0) return (float)normalDegree * -1;
             return (float)normalDegree;
         }
 
