@@ -175,6 +175,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor
         public override void EndInit()
         {
             // The handler is attached again before base.EndInit runs.
+            this.RemovePropertyChangeEvent();
             this.AddPropertyChangeEvent();
 
             base.EndInit();
