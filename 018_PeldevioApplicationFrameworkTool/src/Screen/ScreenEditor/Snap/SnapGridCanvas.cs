@@ -100,8 +100,11 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
                     if (HasSnapService == false)
                     {
                         // A new SnapManager is registered only when the provider is a service
-                        // container; its lines are not added to the canvas here.
+                        // container; its lines are then added to the canvas here.
                         AddSnapService();
+                        UpdateGridStyle();
+                        InitializeGrid();
+                        InvalidateGrid();
                     }
                     else
                     {
