@@ -67,19 +67,18 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
 		/// it.
 		/// </summary>
 		private void ResetVariables() {
-			X1 = Double.PositiveInfinity;
-			X2 = Double.PositiveInfinity;
-			Y1 = Double.PositiveInfinity;
-			Y2 = Double.PositiveInfinity;
+			X1 = Double.NaN;
+			X2 = Double.NaN;
+			Y1 = Double.NaN;
+			Y2 = Double.NaN;
 			_currentDistance = double.PositiveInfinity;
 		}
 
 		protected virtual void SetPosition(Rect rectangleToSnapTo, Rect desiredBoundingRect) { }
 
 		/// <summary>
-		/// Grows X1/X2 to span both rectangles. After a reset X1 and X2 are infinite, not NaN, so
-		/// the NaN branch is not taken. Math.Min with +Infinity returns minX, but Math.Max with
-		/// +Infinity stays +Infinity, so X2 only becomes finite once a subclass or caller sets it.
+		/// Grows X1/X2 to span both rectangles. After a reset X1 and X2 are NaN, so the first
+		/// call takes the NaN branch and sets them directly from minX and maxX.
 		/// </summary>
 		protected void SetHorizontalPosition(Rect rectangleToSnapTo, Rect desiredBoundingRect) {
 			var minX = Math.Min(rectangleToSnapTo.Left, desiredBoundingRect.Left);
