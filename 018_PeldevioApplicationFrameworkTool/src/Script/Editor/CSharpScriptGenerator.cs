@@ -134,9 +134,8 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             var paramsList = parameters.Select(p => p.Key + " " + p.Value);
             var paramsBody = string.Join(", ", paramsList);
             if (paramsBody == null) paramsBody = "";
-            // The sender parameter always comes first; with an empty list the result ends in ",
-            // )".
-            return methodSignature + "(" + $"{ScriptPluginSendEventParam.SenderParamName}" + ", " + paramsBody + ")";
+            // The sender parameter always comes first; with an empty list it stands alone.
+            return methodSignature + "(" + $"{ScriptPluginSendEventParam.SenderParamName}" + (paramsBody.Length > 0 ? ", " : "") + paramsBody + ")";
         }
 
         public override string GenerateMethod(string methodSignature, string body)
