@@ -140,7 +140,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             // the old name, such as Button1_Click2 when Button1_Click is renamed.
             var oldEventHandler = new Regex(string.Format(@"\b{0}\b", componentEventNameToken));
 
-            scriptEditor.ScriptText = oldEventHandler.Replace(scriptEditor.ScriptText, string.Format("_{0}", newComponentEventNameToken));
+            scriptEditor.ScriptText = oldEventHandler.Replace(scriptEditor.ScriptText, newComponentEventNameToken);
             scriptEditorService.ScriptEventService.HookupEvent(owner, eventName, newComponentEventNameToken);
         }
         private void OnHookupAllEventHandlerForAllTags(object sender, EventArgs e)
