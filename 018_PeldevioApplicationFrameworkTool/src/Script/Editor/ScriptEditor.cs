@@ -119,9 +119,11 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             }
 			set
 			{
-                // A read-only editor ignores incoming text, so a protected item keeps whatever
-                // text was loaded before the editor was made read-only.
-                if (this.syntaxEdit.Readonly)
+                // A read-only editor ignores incoming text while its item is still protected, so a
+                // protected item keeps whatever text was loaded before the editor was made read-only.
+                IDesignerProjectItem protectedItem = this.ScriptOwner as IDesignerProjectItem;
+                if (this.syntaxEdit.Readonly &&
+                    (protectedItem == null || !this.protectableItemService.Value.IsEnabled(protectedItem.ContainedObject as IProtectableItem)))
                 {
                     return;
                 }
