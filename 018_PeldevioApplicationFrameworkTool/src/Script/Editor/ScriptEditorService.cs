@@ -60,10 +60,12 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
 
             this.ScriptGenerator.CreateEventHandler(eventDescriptor, methodName, scriptOwner.DesignerDocument.Name, ref script, null);
 
-            //스크립트 에디터가 생성되지 않았으면 Editor쪽이 생성될 때 스크립트를 들고가므로
-            //그냥 반환해도 됨
+            //스크립트 에디터가 생성되지 않았으면 소유자의 스크립트에 저장하고
+            //Editor쪽이 생성될 때 그 스크립트를 들고감
             if (this.IsScriptEditorCreated)
                 this.ScriptEditor.ScriptText = script;
+            else
+                this._scriptOwner.ScriptText = script;
         }
 
         // 스크립트에서 사용되지 않는 이벤트에 등록된 메서드를 제거
@@ -141,10 +143,10 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             var containedObject = this._designerProjectItem.ContainedObject;
             var defaultEvent = TypeDescriptor.GetDefaultEvent(containedObject);
 
-            // The default event is hooked up before the editor opens. The as-cast yields null when
-            // the contained object is not a Component.
+            // The default event is hooked up before the editor opens. The contained object is
+            // passed as is, whether or not it is a Component.
             if (defaultEvent != null)
-                this.ScriptEventService.HookupEvent(containedObject as Component, defaultEvent);
+                this.ScriptEventService.HookupEvent(containedObject, defaultEvent);
 
             this.ShowEditor(1);
         }
