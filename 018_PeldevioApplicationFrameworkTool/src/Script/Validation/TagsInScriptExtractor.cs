@@ -69,10 +69,10 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Validation
                         continue;
                     }
 
-                    // At the last character the whole piece is used, otherwise the prefix before
-                    // the stopping character. For piece "Tag1+2" with '+' invalid, the candidate
+                    // If the last character is valid the whole piece is used, otherwise the prefix
+                    // before the stopping character. For piece "Tag1+2" with '+' invalid, the candidate
                     // is "__LTag1".
-                    var substring = string.Concat("__L", j != word.Length - 1 ? word.Substring(0, j) : word);
+                    var substring = string.Concat("__L", nameCreationService.Value.IsValidCharacter(word[j], j) ? word : word.Substring(0, j));
                     // Only names present in the known set are returned; at most one name per
                     // piece.
                     if (!allTagsFullName.Contains(substring))
