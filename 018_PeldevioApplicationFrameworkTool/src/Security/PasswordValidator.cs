@@ -109,11 +109,15 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         result -= 1;
       }
 
-      // The score is clamped at the bottom only, so "abcdefg" (0 - 1 = -1) becomes VeryWeak; the
-      // top is not capped here.
+      // The score is clamped at the bottom, so "abcdefg" (0 - 1 = -1) becomes VeryWeak; the
+      // top is capped at Max.
       if (result < (int)PasswordStrength.VeryWeak)
       {
         result = (int)PasswordStrength.VeryWeak;
+      }
+      else if (result > (int)PasswordStrength.Max)
+      {
+        result = (int)PasswordStrength.Max;
       }
 
 
