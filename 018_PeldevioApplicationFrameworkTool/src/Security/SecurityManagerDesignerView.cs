@@ -428,7 +428,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         {
             return crossReferenceService.Value
                 .GetReferences<ICrossReferenceItem>(new[] { SecurityGroup })
-                .Where(item => item.SourceFullName.Contains(groupName));
+                .Where(item => item.SourceFullName.Split(Constants.CrossReferenceSeperator).Any(name => name.Trim() == groupName));
         }
 
         /// <summary>
