@@ -83,7 +83,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Services
                 if (result == null)
                     return (null, new ConfigurationValidationResultViewModel(false, string.Format(DomainLoginTexts.ValidationCouldNotGetUserFromDomain, username)));
 
-                return (result.Properties["objectSid"][0].ToString(), new ConfigurationValidationResultViewModel(true, DomainLoginTexts.ValidationUserFoundInDomain));
+                return (result.Properties["distinguishedName"][0].ToString(), new ConfigurationValidationResultViewModel(true, DomainLoginTexts.ValidationUserFoundInDomain));
             }
             catch (Exception exception)
             {
@@ -99,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security.Services
                 var groupNames = new List<string>();
 
                 using var directorySearcher = new DirectorySearcher(directoryEntry);
-                // The SID from the user step is escaped the same way before it goes into the
+                // The distinguished name from the user step is escaped the same way before it goes into the
                 // member clause.
                 directorySearcher.Filter = $"(&(objectCategory=group)(member:{FindingNameLdapKey}:={EscapeLdapFilterValue(sid)}))";
                 // Only the name attribute is requested, which is all the report needs.
