@@ -134,7 +134,7 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
             }
             // A remove with nothing currently selected among the given items is a no-op and raises
             // no events.
-            if (selectionType == SelectionTypes.Remove && !CollectionDifferent(components))
+            if (selectionType == SelectionTypes.Remove && !AnySelected(components))
             {
                 return;
             }
@@ -327,8 +327,7 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
         //Check if the given collection is different from the existing selection.
         private bool CollectionDifferent(ICollection components)
         {
-            // Empty or null input reports no difference, which makes a Remove with nothing given
-            // return early.
+            // Empty or null input reports no difference.
             if (components == null || components.Count == 0)
             {
                 return false;
@@ -337,11 +336,26 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
             {
                 return true;
             }
-            // True as soon as one given item is absent from the selection; these are the cases
-            // where SetSelectedComponents returns before removing anything.
+            // True as soon as one given item is absent from the selection.
             foreach (var component in components)
             {
                 if (!_selection.Contains(component))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        //Check if any of the given components is currently selected.
+        private bool AnySelected(ICollection components)
+        {
+            if (components == null)
+            {
+                return false;
+            }
+            foreach (var component in components)
+            {
+                if (_selection.Contains(component))
                 {
                     return true;
                 }
