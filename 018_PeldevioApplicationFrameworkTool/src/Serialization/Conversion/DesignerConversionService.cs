@@ -51,12 +51,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
       // culture, so "X.SCR" matches ".scr".
       if (IsScreenDocument(designerDocumentPath))
       {
-        // A designer converter works on the screen document itself, and the companion is only
-        // reloaded so the pair is saved together. Any other converter works on the companion file
-        // loaded from disk.
+        // A designer converter works on the companion file loaded from disk. Any other converter
+        // works on the screen document itself, and the companion is only reloaded so the pair is
+        // saved together.
         screenResult = converter is IDesignerConverter
-          ? ConvertDesignerDocumentAndScreenDocumentPair(designerContainer, converter)
-          : ConvertScreenDocument(designerContainer, converter);
+          ? ConvertScreenDocument(designerContainer, converter)
+          : ConvertDesignerDocumentAndScreenDocumentPair(designerContainer, converter);
       }
       else
       {
