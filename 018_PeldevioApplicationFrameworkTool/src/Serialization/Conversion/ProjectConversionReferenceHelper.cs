@@ -56,15 +56,15 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     }
 
     /// <summary>
-    /// The combined NewPath is built but never returned. Only the original reference paths that
-    /// exist on disk, relative to the current directory, are yielded.
+    /// Each reference is combined with the given path and the new extension. Only the combined
+    /// paths that exist on disk are yielded.
     /// </summary>
     private static IEnumerable<string> GetExistingFileReferences(string path, IEnumerable<string> references, string newExtension)
     {
       var maps = references
         .Select(x => new {Path = x, NewPath = Path.Combine(path, Path.ChangeExtension(x, newExtension))});
 
-      return maps.Where(x => File.Exists(x.Path)).Select(x => x.Path);
+      return maps.Where(x => File.Exists(x.NewPath)).Select(x => x.NewPath);
     }
     
     private static IEnumerable<string> FindProjectReferencesByType(XDocument project, Type designerType)
