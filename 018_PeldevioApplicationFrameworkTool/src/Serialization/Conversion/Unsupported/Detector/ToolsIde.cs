@@ -278,7 +278,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
                     // The element name is built again for every file. It depends only on
                     // constants, so the result is the same each time.
                     var xframe = XDocument.Load(stream, LoadOptions.SetLineInfo);
-                    var name = XamlConverter.GetFullXamlTypeName("ActionPrintPage", Tools, ActionParameter);
+                    var name = XamlConverter.GetFullXamlTypeName(ActionActionPrintPage, Tools, "ActionPrintPage");
                     var actionPrintPages = xframe.Descendants(name);
                     if (ContainsPrintMessageBox(actionPrintPages))
                     {
@@ -347,7 +347,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion.Unsupport
         /// Built once per instance from the constants above. ActionParameterInfoName returns this
         /// value.
         /// </summary>
-        private readonly XName actionParameterInfoName = XamlConverter.GetFullXamlTypeName(Action, Tools, "Action");
+        private readonly XName actionParameterInfoName = XamlConverter.GetFullXamlTypeName(ActionActionPrintPage, Tools, ActionParameter);
 
     }
 
