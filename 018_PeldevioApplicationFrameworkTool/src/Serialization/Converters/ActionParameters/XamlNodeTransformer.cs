@@ -36,12 +36,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.ActionPar
             // Expects a fixed child layout: the second child node of the parameter holds the
             // value, and its second child is the old typed value. Any other shape leaves the file
             // unchanged.
-            if (!(xElement.FirstNode.NextNode is XElement valueNode))
+            if (!(xElement.FirstNode?.NextNode is XElement valueNode))
             {
                 return;
             }
 
-            if (!(valueNode.FirstNode.NextNode is XElement childNode))
+            if (!(valueNode.FirstNode?.NextNode is XElement childNode))
             {
                 return;
             }
