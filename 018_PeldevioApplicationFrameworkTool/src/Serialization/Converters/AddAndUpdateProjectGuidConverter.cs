@@ -173,7 +173,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         private void ConvertDesignerScreen(XDocument document)
         {
-            XNamespace xmlns = @"xmlns";
+            XNamespace xmlns = XNamespace.Xmlns;
             IEnumerable<XElement> designerRootElements = document.Descendants();
             foreach (XElement element in designerRootElements)
             {
@@ -184,12 +184,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 }
 
                 // Elements that already have the attribute keep their value.
-                if (element.Attribute(prefix) != null)
+                if (element.Attribute(GuidAttribute) != null)
                 {
                     continue;
                 }
 
-                element.SetAttributeValue(prefix, projectGuid);
+                element.SetAttributeValue(GuidAttribute, projectGuid);
             }
         }
 
