@@ -44,12 +44,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             foreach (XAttribute xAttribute in document.Descendants().Attributes())
             {
                 // Attribute values can hold the expanded form of the old element name, for example
-                // "{clr-namespace:...QRCodeControl;assembly=Controls}QRCodeControl". The trailing
-                // local name is dropped, which leaves only the braced namespace
-                // "{clr-namespace:...QRCodeControl;assembly=Controls}".
+                // "{clr-namespace:...QRCodeControl;assembly=Controls}QRCodeControl". The value is
+                // rewritten to the same type name in the new assembly
+                // "{clr-namespace:...QRCodeControl;assembly=QRCodeControl}QRCodeControl".
                 if (xAttribute.Value.Contains(FixAttributeNameFrom))
                 {
-                    xAttribute.Value = xAttribute.Value.Replace(FixAttributeNameFrom, XmlNamespaceToFindReplaceTo);
+                    xAttribute.Value = xAttribute.Value.Replace(FixAttributeNameFrom, XmlNamespaceToFindReplaceTo.Replace(AssemblyNameReplacementStringFrom, AssemblyNameReplacementStringTo) + XmlNamespaceReplaceFrom);
                 }
             }
 
@@ -62,10 +62,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             var xmlns = (XNamespace)"http://schemas.microsoft.com/winfx/2006/xaml";
             var cdl = (XNamespace)"http://schemas.microsoft.com/winfx/2008/xaml";
 
-            // Only FrameworkElement children in the 2006 XAML namespace count here, and only when
+            // Only children of FrameworkElement elements in the 2006 XAML namespace count here, and only when
             // they sit beneath MassiveRefresh_2_0 in the 2008 namespace. Control elements anywhere
             // else in the document are left as they are.
-            IEnumerable<XElement> controlElements = document.Descendants(cdl + "MassiveRefresh_2_0").Descendants(xmlns + "FrameworkElement");
+            IEnumerable<XElement> controlElements = document.Descendants(cdl + "MassiveRefresh_2_0").Descendants(xmlns + "FrameworkElement").Elements();
             foreach (var element in controlElements)
             {
                 if (element != null)
@@ -101,7 +101,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 {
                     if (containsElement.Name.NamespaceName.Contains(namespaceToFind))
                     {
-                        containsElement.Name = namespaceToReplace + containsElement.Name.LocalName;
+                        containsElement.Name = XNamespace.Get(namespaceToReplace) + containsElement.Name.LocalName;
                     }
                 }
             }
