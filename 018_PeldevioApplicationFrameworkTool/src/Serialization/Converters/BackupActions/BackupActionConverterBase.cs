@@ -62,8 +62,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.BackupAct
             // Internal.
             _backupActionConverters = new Dictionary<string, ConverterParameters>
                                           {
-                                              { Enumerations,                    new ConverterParameters(true, false, false, Targets.UsbOrBrowse) },
-                                              { ExportAuditTrailDatabase,        new ConverterParameters(true, false, false, Targets.SdCardRecovery) },
+                                              { Enumerations,                    new ConverterParameters(true, true, true, Targets.UsbOrBrowse) },
+                                              { ExportAuditTrailDatabase,        new ConverterParameters(false, true, false, Targets.SdCardRecovery) },
                                               { BackupDatabase,                  new ConverterParameters(true, true, true, Targets.Internal) },
                                               { BackupProjectArchiveDatabase,    new ConverterParameters(false, true, false, Targets.UsbOrBrowse) }
                                           };
