@@ -93,7 +93,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.BackupAct
             // Parameters are appended before the rename because the lookup key is the old action
             // name, held in actionName.
             XamlActionHelper.AppendNewActionParameterInfos(actionMethodInfoElement, CreateNewActionParameterInfosElement(actionName));
-            XamlActionHelper.SetActionName(actionMethodInfoElement, "SetBackupDatabases", "void Peldevio.ApplicationFramework.Tools.Serialization.Converters.BackupActions.BackupActionConverterBase.SetBackupDatabases(bool, bool, bool, string)");
+            XamlActionHelper.SetActionName(actionMethodInfoElement, "SetBackupDatabases", "void " + typeof(IDatabaseBackupService).FullName + ".SetBackupDatabases(bool, bool, bool, string)");
         }
 
         private XElement CreateNewActionParameterInfosElement(string name)
