@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.BackupAct
 
         private void UpdateAuditTrailBackupActions(System.Xml.Linq.XContainer document)
         {
-            foreach (var actionMethodInfo in XmlConverter.GetElements(document, nameof(ActionParameter), NATAConverter.XamlActionParameterNamespace, "Name"))
+            foreach (var actionMethodInfo in XmlConverter.GetElements(document, ActionMethodInfoOrParamInfoElement, ActionClass, NameAttribute))
             {
                 UpdateAuditTrailBackupAction(actionMethodInfo);
             }
