@@ -107,16 +107,16 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
                 // the file is deleted at the end of this iteration, after CreateControllerFiles
                 // has copied it.
                 XElement settingsElement = XDocument.Load(controllerConfigFile)
-                    .Traverse("Core", "Component", "Application")
+                    .Traverse("Core", "Component", "Controller")
                     .FirstOrDefault();
                 List<string> settingIndex = this.GetControllerNameIndex(settingsElement, "SettingIndex");
                 List<string> controllerNameIndex = this.GetControllerNameIndex(settingsElement, "ControllerNameIndex");
                 this.ReplaceControlTableControllerName(controllerNames, controllerConfigFile);
-                this.ReplaceDataSourceActionControllerName(controllerNames, protocolTableIndexFile, controllerName);
+                this.ReplaceDataSourceActionControllerName(controllerNames, ioTableIndexFile, controllerName);
                 this.ReplaceIoTableControllerName(controllerNames, controlTableIndexFile, controllerName);
                 // Must run before File.Delete below, because it reads the original file's length
                 // for the new table entries.
-                this.ReplaceProtocolTableControllerName(controllerNames, ioTableIndexFile, controllerConfigFile);
+                this.ReplaceProtocolTableControllerName(controllerNames, protocolTableIndexFile, controllerConfigFile);
                 // Must also run before File.Delete: it loads the original file and saves one copy
                 // per port name.
                 this.CreateControllerFiles(controllerNames, settingIndex, controllerNameIndex, controllerConfigFile);
@@ -597,7 +597,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.CanContro
                         string tableKey = canController.TableKey.ReplaceCaseInsensitive("UserAction_", string.Empty).ReplaceCaseInsensitive(@"\\.XPNL1", string.Empty);
                         dataItems
                             .FirstOrDefault(i => i.Attribute("Name")?.Value == tableKey)
-                            .SetAttributeValue("Memo", canController.TableKey);
+                            ?.SetAttributeValue("Memo", canController.TableKey);
                     }
                 }
             }
