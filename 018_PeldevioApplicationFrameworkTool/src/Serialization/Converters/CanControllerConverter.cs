@@ -29,6 +29,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         private ProjectConversionContext context;
 
+        private string currentDriverFileName;
+
         private readonly CanControllerSplitter canControllerSplitter;
 
         public CanControllerConverter()
@@ -101,6 +103,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             foreach (var driverFile in driverFiles)
             {
                 var xDocument = XDocument.Load(driverFile);
+                currentDriverFileName = Path.GetFileNameWithoutExtension(driverFile);
 
                 var elements = xDocument.Elements("Peldevio.ApplicationFramework.Translator.Document").Elements("Core").Elements("TemplateRoot");
 
@@ -167,7 +170,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 XElement templateRoot;
                 // Only a template root whose BrowseName equals the handler's FileName is updated
                 // and marked as removed, so RemoveEventExpression skips it afterwards.
-                if (definedTemplateRts.TryGetValue(expectedHandler.FileName, out templateRoot))
+                if (string.Equals(expectedHandler.DriverFileName, currentDriverFileName) &&
+                    definedTemplateRts.TryGetValue(expectedHandler.FileName, out templateRoot))
                 {
                     templateRoot.SetAttributeValue(XmlSerializationConstants.ExpectedHandlerId, expectedHandler.SerializedArguments);
                     templateRoot.SetAttributeValue(XmlSerializationConstants.ExpectedHandlerType, expectedHandler.ExpectedHandlerDataType);
