@@ -59,7 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // the removed prefix.
             ChangeElementType(ChartNamespace, ChartHostName, ControlsAssemblyName, typeof(ChartHost), document);
             ChangeElementType(ChartNamespace, LabelsListName, LabelsListName, typeof(LabelsList), document);
-            ChangeElementType(ChartNamespace, ChartHostName, SeriesName, typeof(Series), document);
+            ChangeElementType(ChartNamespace, ControlsAssemblyName, SeriesName, typeof(Series), document);
 
             return true;
         }
