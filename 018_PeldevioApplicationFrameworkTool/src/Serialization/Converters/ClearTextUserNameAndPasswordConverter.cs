@@ -110,7 +110,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 XDocument doc = XDocument.Load(file);
                 IReadOnlyList<XElement> dataSourceContainers = XmlTraverserHelper.GetElements(doc, ToolsCF, OpcClient, DataSourceContainer).ToList().AsReadOnly();
 
-                if (!dataSourceContainers.Any() && !IsOpcRootDa(dataSourceContainers))
+                if (!dataSourceContainers.Any() || !IsOpcRootDa(dataSourceContainers))
                 {
                     continue;
                 }
