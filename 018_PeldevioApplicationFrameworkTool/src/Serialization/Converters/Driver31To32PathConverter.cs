@@ -120,9 +120,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             foreach (var attribute in attributes)
             {
-                // The path is cut at the brand folder and rooted under ProgramData, so
+                // The path is cut at the brand folder and rooted under the common application data folder, so
                 // "C:\Users\x\AppData\Roaming\Weldera Electronics AB\d" becomes
-                // "ProgramData\Weldera Electronics AB\d" with no drive letter.
+                // "C:\ProgramData\Weldera Electronics AB\d".
                 var index = attribute.Value.IndexOf(CommonBrandPath, StringComparison.OrdinalIgnoreCase);
                 if (index < 0)
                 {
@@ -130,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 }
 
                 var newPath = attribute.Value.Substring(index);
-                attribute.Value = System.IO.Path.Combine(ProgramDataPath, newPath);
+                attribute.Value = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), newPath);
             }
             // The file is saved even when every attribute was skipped because the brand folder was
             // missing.
