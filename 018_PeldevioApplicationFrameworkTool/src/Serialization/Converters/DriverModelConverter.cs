@@ -114,9 +114,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                     // A file in any other format needs conversion only when no protocol knows its
                     // progid and an installed driver exists under the derived .tmp name.
                     var progIdValue = GetAttributes(embeddedControllers, BackwardsConvertionConstants.PropertyNameOfprogid).FirstOrDefault()?.Value;
-                    var tempName = GetTempName(progIdValue);
+                    var tempName = progIdValue == null ? null : GetTempName(progIdValue);
 
-                    requiresConversion = m_ControllerService.Value.GetControllersProtocol(progIdValue) == null &&
+                    requiresConversion = progIdValue != null &&
+                        m_ControllerService.Value.GetControllersProtocol(progIdValue) == null &&
                         m_ControllerService.Value.GetGEN2Controller(tempName) != null;
                 }
 
@@ -253,8 +254,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             // GetProgId requires that a controller exists for newValue; callers check this before
             // calling.
-            SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfprogIdAttribute, GetProgId(newValue));
-            SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfprogid, newValue);
+            SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfprogIdAttribute, newValue);
+            SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfprogid, GetProgId(newValue));
             // Marking the file relational makes later scans treat it by the relational rules.
             SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfEMBEDDEDCONTROLLERrowType, DriverFormat.Relational.ToString());
         }
@@ -275,7 +276,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 throw new GdeIsMissingException(TextsIde.GdeIsNotInstalled);
             }
 
-            SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfProgId, newValue);
+            SetAttributeValue(selectEmbeddedControllerElements, BackwardsConvertionConstants.PropertyNameOfprogid, newValue);
         }
 
         private string GetProgId(string progIdValue)
