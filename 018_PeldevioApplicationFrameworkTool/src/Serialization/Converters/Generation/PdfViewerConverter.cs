@@ -110,7 +110,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         /// </summary>
         private string GenerateOwnerPrefix(XDocument document, string assembly)
         {
-            string result = assembly;
+            string result = assembly.Split(';')[0].Split('.').Last();
 
             // Counts existing declarations whose prefix starts with the candidate, so a second use
             // yields the candidate plus "1" instead of a duplicate xmlns attribute.
