@@ -201,8 +201,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
                 // Only the obsolete branch sets After. Here the entry keeps After unset and only
                 // names the old type.
                 scriptChangeInfo.Comment = namespaceConversionRule.NamespaceBefore != namespaceConversionRule.NamespaceAfter
-                    ? TextsIde.ScriptChangesTypeNameChanged
-                    : TextsIde.ScriptChangesNamespaceChanged;
+                    ? TextsIde.ScriptChangesNamespaceChanged
+                    : TextsIde.ScriptChangesTypeNameChanged;
             }
             return scriptChangeInfo;
         }
