@@ -59,13 +59,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
 
         private static bool SetElementAttributeOfChildElements(XElement InnerXMLToProcess, string ElementName, string AttributeName, Func<string, string> valueTransform)
         {
-            // The match is on a Value descendant whose type attribute equals the element name, but
-            // the attribute written is on the grandparent of the tag element, not on the matched
-            // descendant.
+            // The match is on a Value descendant whose type attribute equals the element name, and
+            // the attribute is written on that matched descendant.
             if (InnerXMLToProcess?.Descendants(XmlSerializationConstants.ValueTag)?.Any(x => x.Attribute(XmlSerializationConstants.ValueType)?.Value == ElementName) == true)
             {
-                // A tag with fewer than two ancestors cannot be updated and reports no change.
-                var xElement = InnerXMLToProcess.Parent?.Parent;
+                // The first matching Value descendant is the one updated.
+                var xElement = InnerXMLToProcess.Descendants(XmlSerializationConstants.ValueTag).FirstOrDefault(x => x.Attribute(XmlSerializationConstants.ValueType)?.Value == ElementName);
                 if (xElement != null)
                 {
                     var ownerValue = xElement.Attribute(AttributeName)?.Value;
