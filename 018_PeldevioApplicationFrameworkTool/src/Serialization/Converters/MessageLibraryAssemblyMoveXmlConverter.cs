@@ -23,7 +23,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         const string _messageLibraryType = "Peldevio.ApplicationFramework.Common.MessageLibrary.MessageLibrary, CommonCF, Version=";
         /// <summary>
         /// The item prefix ends in a comma and gets " Version=" appended, while the group prefix
-        /// gets the version text with no separator.
+        /// gets ", Version=" appended.
         /// </summary>
         const string _messageItemType = "Peldevio.ApplicationFramework.Common.MessageLibrary.MessageItem, CommonCF,";
         const string _messageGroupType = "Peldevio.ApplicationFramework.Common.MessageLibrary.MessageGroup, CommonCF";
@@ -44,7 +44,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                     $"{_messageItemType} Version={AssemblyVersion.Version4FullStringWithWildcard}{AssemblyVersion.AssemblyPublicKeyTokenFullString}");
             MessageGroupNewType =
                 string.Format(
-                    $"{_messageGroupType}{AssemblyVersion.Version4FullStringWithWildcard}{AssemblyVersion.AssemblyPublicKeyTokenFullString}");
+                    $"{_messageGroupType}, Version={AssemblyVersion.Version4FullStringWithWildcard}{AssemblyVersion.AssemblyPublicKeyTokenFullString}");
         }
 
         /// <inheritdoc />
