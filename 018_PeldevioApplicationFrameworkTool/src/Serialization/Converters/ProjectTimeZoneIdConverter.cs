@@ -59,9 +59,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             }
         }
 
-        private bool IsArm32Platform => targetPlatformAttribute.Value.Equals("ARM32");
+        private bool IsArm32Platform => targetPlatformAttribute?.Value == "ARM32";
 
-        private bool IsPeldevioPlatformVersion => targetPlatformVersionAttribute.Value.Equals("PELDEVIO");
+        private bool IsPeldevioPlatformVersion => targetPlatformVersionAttribute?.Value == "PELDEVIO";
 
         /// <summary>
         /// Returns false and leaves the document untouched when the root, the configuration element
@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // These fields must be set before the lookup below, because TimeZonesDefinition reads
             // them.
             targetPlatformAttribute = moduleConfigurationNode.Attribute("CurrentTargetPlatform");
-            targetPlatformVersionAttribute = moduleConfigurationNode.Attribute("CurrentTargetPlatform");
+            targetPlatformVersionAttribute = moduleConfigurationNode.Attribute(TargetPlatformVersionAttributeName);
 
             // An existing TimeZoneId is overwritten. A missing one is first added as -1 and then
             // replaced by the lookup result.
