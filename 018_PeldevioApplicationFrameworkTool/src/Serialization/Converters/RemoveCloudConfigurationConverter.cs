@@ -54,19 +54,26 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         private static void DeleteCloudConfigurationFiles(string folderPath)
         {
+            var configFolderPath = string.Format(CultureInfo.InvariantCulture, "{0}/Config", folderPath);
+            if (Directory.Exists(configFolderPath) == false)
+            {
+                return;
+            }
+
             for (int i = 0; i < CloudConfigurationFileNameSuffixes.Length; i++)
             {
                 var suffix = CloudConfigurationFileNameSuffixes[i];
-                // Builds paths such as folder/Config/_Connector.xml; the suffixes form the whole
+                // Matches paths such as folder/Config/<prefix>_Connector.xml; the suffixes end the
                 // file name.
-                var filePath = string.Format(CultureInfo.InvariantCulture, "{0}/Config/{1}.xml", folderPath, suffix);
-
-                if (File.Exists(filePath) == false)
+                foreach (var filePath in Directory.GetFiles(configFolderPath, "*" + suffix + ".xml"))
                 {
-                    continue;
-                }
+                    if (File.Exists(filePath) == false)
+                    {
+                        continue;
+                    }
 
-                File.Delete(filePath);
+                    File.Delete(filePath);
+                }
             }
         }
 
