@@ -123,9 +123,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 				// The version written into the type strings is that of the assembly running the
 				// conversion, not one read from the project.
 				var version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-				// The unqualified Type attribute receives the display name, while the namespaced
+				// The DisplayName attribute receives the display name, while the namespaced
 				// type attribute below holds the setting's type string.
-				storageSettingViewModelAsXElement.Add(new XAttribute("Type", storageSettingName));
+				storageSettingViewModelAsXElement.Add(new XAttribute(DisplayNameElementName, storageSettingName));
 				storageSettingViewModelAsXElement.Add(
 					new XAttribute(
 						XName.Get(XmlConverterManager.TypeAttributeName, XmlConverterManager.TypeAttributeNamespace),
