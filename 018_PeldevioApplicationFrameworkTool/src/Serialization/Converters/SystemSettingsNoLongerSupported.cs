@@ -23,7 +23,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         public static bool ConvertRuntimeSettings(string filePath, XDocument document = null)
         {
-            if(document == null)
+            bool loadedFromFile = document == null;
+            if(loadedFromFile)
             {
                 document = XDocument.Load(filePath, LoadOptions.PreserveWhitespace);
             }
@@ -32,6 +33,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             ClearPasswordSettings(document, FtpServerSettingsNode, FtpServerNTLMUserId, FtpServerNTLMPasswordId);
             ClearPasswordSettings(document, VncServerSettingsNode, VncViewOnlyPasswordId, VncFullAccessPasswordId);
             SetShowUnsupportedError(document);
+
+            if(loadedFromFile)
+            {
+                document.Save(filePath, SaveOptions.DisableFormatting);
+            }
 
             // Always reports a change, even when no matching service or credential was found.
             return true;
