@@ -20,17 +20,17 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         #region Protected
 
         /// <summary>
-        /// Returns true only when the project component exists and has no ProjectId yet, so running
-        /// the step again on the same file changes nothing.
+        /// Returns true only when the project component exists and has no show-error flag yet, so
+        /// running the step again on the same file changes nothing.
         /// </summary>
         protected override bool ConvertProject(string projectPath, XDocument projectFile)
         {
             var componentElement = GetComponentElement(projectFile, ProjectComponentName);
             if (componentElement == null)
                 return false;
-            if (componentElement.Attribute("ProjectId") != null)
+            if (componentElement.Attribute(UnsupportedSettingTagValue) != null)
                 return false;
-            componentElement.SetAttributeValue("ProjectId", UnsupportedSettingTagValue);
+            componentElement.SetAttributeValue(UnsupportedSettingTagValue, true);
             return true;
         }
 
