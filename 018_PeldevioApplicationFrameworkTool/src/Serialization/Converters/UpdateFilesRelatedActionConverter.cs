@@ -176,12 +176,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             {
                 saveAction.SetAttributeValue("parameterTypeString", "Peldevio.ApplicationFramework.Tools.ObjectActions.DirectoryObjectPathChooser+ParameterWrapper, Tools");
                 saveAction.SetAttributeValue("primitive.value.type", "Peldevio.ApplicationFramework.Tools.ObjectActions.DirectoryObjectPathChooser+ParameterWrapper, Tools");
-                // The type attribute is looked up in the namespace given by the Tools.Action
-                // constant, not in the serializer namespace.
-                var primitiveValue = saveAction.Descendants().FirstOrDefault(s => s.Name.LocalName == "Object" && (string)s.Attribute(XName.Get("type", Peldevio_ApplicationFramework_Tools_Action)) == "System.String" && (string)s.Attribute(XName.Get("Name")) == "primitive.value");
+                // The type attribute is looked up in the serializer namespace.
+                var primitiveValue = saveAction.Descendants().FirstOrDefault(s => s.Name.LocalName == "Object" && (string)s.Attribute(XName.Get("type", SerializerNamespace)) == "System.String" && (string)s.Attribute(XName.Get("Name")) == "primitive.value");
                 if (primitiveValue != null)
                 {
-                    primitiveValue.SetAttributeValue(XName.Get("type", Peldevio_ApplicationFramework_Tools_Action), "Peldevio.ApplicationFramework.Tools.ObjectActions.DirectoryObjectPathChooser+ParameterWrapper, Tools");
+                    primitiveValue.SetAttributeValue(XName.Get("type", SerializerNamespace), "Peldevio.ApplicationFramework.Tools.ObjectActions.DirectoryObjectPathChooser+ParameterWrapper, Tools");
                     primitiveValue.SetAttributeValue("parameterTypeString", "Peldevio.ApplicationFramework.Tools.ObjectActions.DirectoryObjectPathChooser+ParameterWrapper, Tools");
                 }
             }
