@@ -101,25 +101,30 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             // VisibleEnable maps to Enable like this: None becomes Inherit, TwoSide becomes
             // Inherit plus Insert, and any other value becomes BitState1.
+            bool converted;
             if (enableAttribute.Value == @"None")
             {
-                AddEmptyAttribute(@"Inherit", @"Enable");
+                converted = AddEmptyAttribute(@"Inherit", @"Enable");
             }
             else if (enableAttribute.Value == @"TwoSide")
             {
                 // EnableCondition is set only when an Enable attribute exists to take Inherit.
-                if (AddEmptyAttribute(@"Inherit", @"Enable"))
+                converted = AddEmptyAttribute(@"Inherit", @"Enable");
+                if (converted)
                 {
                     AddEmptyAttribute(@"Insert", @"EnableCondition");
                 }
             }
             else
             {
-                AddEmptyAttribute(@"BitState1", @"Enable");
+                converted = AddEmptyAttribute(@"BitState1", @"Enable");
             }
-            // The old attribute is removed in every branch, even when no Enable attribute was
-            // there to receive its value.
-            enableAttribute.Remove();
+            // The old attribute is removed only when an Enable attribute was there to receive
+            // its value.
+            if (converted)
+            {
+                enableAttribute.Remove();
+            }
         }
 
         private void ChangeEnablePosition()
