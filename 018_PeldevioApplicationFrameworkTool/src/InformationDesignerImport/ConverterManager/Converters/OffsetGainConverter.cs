@@ -202,7 +202,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 return tagWithSameOffsetAndGain;
             }
 
-            var dataItem = ConversionHelper.GetDataItemCopy(address);
+            var dataItem = ConversionHelper.GetDataItemCopy(existingTagWithSameAddressGain.Name);
             dataItem.Offset = offset;
             dataItem.Gain = gain;
 
@@ -235,7 +235,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
                 // A separate tag copy gets its own named expressions. It is then merged into an
                 // equivalent tag if one already exists.
-                var dataItem = ConversionHelper.GetDataItemCopy(address);
+                var dataItem = ConversionHelper.GetDataItemCopy(ConversionHelper.GetTagByName(address).Name);
 
                 ConversionHelper.AddTagToRepository(dataItem);
 
