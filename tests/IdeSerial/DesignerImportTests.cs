@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.ConverterManager.Private;
 using Peldevio.ApplicationFramework.Tools.InformationDesignerImport.FileParser;
 using Xunit;
 
@@ -41,6 +43,16 @@ namespace Tests.IdeSerial
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void AnImportedNameKeepsItsAsciiCharactersAndMarksTheOthers()
+        {
+            // NameCreationHelperService is internal: made as the import's converter tool makes it
+            var names = (INameCreationHelperService)Activator.CreateInstance(typeof(INameCreationHelperService).Assembly.GetType(typeof(INameCreationHelperService).Namespace + ".NameCreationHelperService"));
+
+            Assert.Equal("Tank_1", names.ConvertToUnicode("Tank_1"));
+            Assert.Equal("T?nk", names.ConvertToUnicode("T\u00e4nk"));
         }
     }
 }
