@@ -51,8 +51,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
         IList IRelationList.GetDetailList(int listSourceRow, int relationIndex)
         {
-            // A relationIndex equal to Count passes this guard and makes the indexer throw.
-            if (AlarmGroups.Count == 0 || AlarmGroups.Count < relationIndex)
+            // A relationIndex equal to or past Count returns null here and never reaches the indexer.
+            if (AlarmGroups.Count == 0 || AlarmGroups.Count <= relationIndex)
             {
                 return null;
             }
@@ -60,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         }
         string IRelationList.GetRelationName(int listSourceRow, int relationIndex)
         {
-            if (AlarmGroups.Count == 0 || AlarmGroups.Count < relationIndex)
+            if (AlarmGroups.Count == 0 || AlarmGroups.Count <= relationIndex)
             {
                 return string.Empty;
             }
