@@ -456,6 +456,10 @@ namespace Peldevio.ApplicationFramework.Tools.MessageLibrary
 
             // The new group is created relative to the last message of the focused group.
             var relationIndex = this.masterView.GetVisibleDetailRelationIndex(this.masterView.FocusedRowHandle);
+            if (relationIndex < 0)
+            {
+                return;
+            }
 
             IMessageGroup group = this.Library.Groups[relationIndex];
             MessageGroup message = this.GetLastItem(group.Messages) as MessageGroup;
