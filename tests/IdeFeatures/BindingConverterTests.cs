@@ -31,5 +31,22 @@ namespace Tests.IdeFeatures
             Assert.True(binding.FormattingEnabled);
             Assert.Equal(DataSourceUpdateMode.Never, binding.DataSourceUpdateMode);
         }
+
+        [Fact]
+        public void BindingWithoutAConverterEntryIsRebuiltFromItsFirstThreeValues()
+        {
+            var values = new Hashtable
+            {
+                { "PropertyName", "Text" },
+                { "DataSource", new[] { "Motor" } },
+                { "BindingMember", "Length" },
+                { "Converter", null },
+            };
+
+            var binding = (DynamicBinding)new BindingConverter().CreateInstance(null, values);
+
+            Assert.Equal("Text", binding.PropertyName);
+            Assert.Equal("Length", binding.BindingMemberInfo.BindingMember);
+        }
     }
 }
