@@ -48,6 +48,39 @@ namespace Tests.IdeSerial
             }
         }
 
+        [Fact]
+        public void RowsWrittenIntoAnOpenedWorkbookFollowTheRowsAlreadyInIt()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(directory);
+            try
+            {
+                string file = Path.Combine(directory, "Tags.xlsx");
+                Write(file, new List<List<string>>
+                {
+                    new List<string> { "Name", "DataType" },
+                    new List<string> { "Speed", "INT16" },
+                });
+                using (IExcelManager excel = ExcelManagerFactory.CreateExcelManager())
+                {
+                    excel.Open(file);
+                    excel.WriteValues(new List<List<string>> { new List<string> { "Running", "BIT" } });
+                    excel.Save();
+                    excel.Close();
+                }
+
+                string[] header;
+                string[] rows;
+                Read(file, out header, out rows);
+
+                Assert.Equal(new[] { "Name\tDataType", "\"Speed\"\t\"INT16\"", "\"Running\"\t\"BIT\"" }, rows);
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
         private static void Write(string fileName, List<List<string>> values)
         {
             using (IExcelManager excel = ExcelManagerFactory.CreateExcelManager())
