@@ -31,6 +31,7 @@ namespace Tests.IdeSerial
     public sealed class OpcUaServerBrowseTests : IDisposable
     {
         private readonly List<Tuple<ITagImportReference[], string>> imported = new List<Tuple<ITagImportReference[], string>>();
+        private readonly List<IStructuredTypeInfo> createdTypes = new List<IStructuredTypeInfo>();
 
         public OpcUaServerBrowseTests()
         {
@@ -45,7 +46,8 @@ namespace Tests.IdeSerial
             ServiceContainerCF.Instance.AddService(typeof(IStructuredTypeService),
                 new ServiceDouble<IStructuredTypeService>()
                     .On("GetConflictingTypeNames", args => new IConflict[0])
-                    .On("ResolveToValidTypeNames", args => new AddressToTypeNameMapping()).Service);
+                    .On("ResolveToValidTypeNames", args => new AddressToTypeNameMapping())
+                    .On("CreateType", args => { createdTypes.Add((IStructuredTypeInfo)args[1]); return null; }).Service);
         }
 
         public void Dispose()
@@ -77,12 +79,53 @@ namespace Tests.IdeSerial
             Assert.Equal("Plant.String.Line1.Speed", tag.AddressDescriptor.GetIxControlAddress('.'));
         }
 
+        // A picked object whose type adds nothing to its own base type: each member was placed on
+        // the wrong level of the type chain (the base's own member on the base's base, and the
+        // inherited one on the type itself).
+        [Fact]
+        public async Task APickedObjectsTypeHoldsItsOwnMembersAndItsBaseTypeTheInheritedOnes()
+        {
+            var controller = new DataSourceContainer { Name = "Line", DataSourceType = DataSourceType.OpcUa };
+            var deviceType = Node("DeviceType", null, Node("Name", typeof(string)));
+            var motorType = Node("MotorType", null, Node("Speed", typeof(int)));
+            motorType.BaseType = deviceType;
+            var motor = Node("Motor1", null, Node("Speed", typeof(int)), Node("Name", typeof(string)));
+            motor.BaseType = motorType;
+            var browser = CreateBrowser(controller, new PickedNodes(motor));
+
+            await browser.BrowseAsync(true);
+
+            var type = Assert.Single(createdTypes);
+            Assert.Equal("MotorType", type.TypeName);
+            Assert.Equal("Speed", Assert.Single(type.Members).Name);
+            Assert.Equal("DeviceType", type.BaseType.TypeName);
+            Assert.Equal("Name", Assert.Single(type.BaseType.Members).Name);
+        }
+
         [Fact]
         public async Task ACancelledPickImportsNothing()
         {
             var browser = CreateBrowser(new DataSourceContainer { Name = "Line" }, new PickedNodes(null));
 
             Assert.Empty(await browser.BrowseAsync(true));
+        }
+
+        private static OpcUaNode Node(string name, Type type, params OpcUaNode[] children)
+        {
+            var node = new OpcUaNode
+            {
+                NodeInfo = new OpcUaNodeInfo
+                {
+                    BrowseName = name, DisplayName = name, Identifier = name, IdType = OpcUaNodeUtility.StringIdType,
+                    NamespaceIndex = 2, NamespacePrefix = "Plant", Type = type, ValueRank = -1, UserAccessLevel = AccessLevel.ReadWrite
+                }
+            };
+            foreach (var child in children)
+            {
+                node.Children.Add(child);
+            }
+
+            return node;
         }
 
         private static ServerBrowserOpcUa CreateBrowser(IDataSourceContainer controller, OpcUaNodeSelector selector)
