@@ -1,7 +1,11 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.SystemRequirements;
+using Tests.Extensions;
 using Xunit;
 
 namespace Tests.IdeFeatures
@@ -81,6 +85,25 @@ namespace Tests.IdeFeatures
             Assert.Equal("192.168.1.10", saved.NetworkInterfaceRequirements[1].IPAddress);
             Assert.Equal("255.255.255.0", saved.NetworkInterfaceRequirements[1].SubnetMask);
             Assert.Equal(false, saved.NetworkInterfaceRequirements[1].Dhcp);
+        }
+
+        /// <summary>
+        /// The page's import of a converted project's old settings starts with its SNTP settings;
+        /// a project without an SNTP configuration stopped the import at once (First on no item).
+        /// </summary>
+        [Fact]
+        public void ImportingOldSettingsOfAProjectWithoutSntpConfigurationAddsNoSntpRequirement()
+        {
+            var ide = typeof(ISystemRequirements).Assembly;
+            var requirements = (IList)Activator.CreateInstance(typeof(ObservableCollection<>).MakeGenericType(ide.GetType(Ns + "SystemRequirement", true)));
+            var appender = Activator.CreateInstance(ide.GetType(Ns + "SettingsViewModelAppender", true), null, requirements);
+            var finder = new ServiceDouble<IProjectItemFinder>().On("GetProjectItems", _ => new List<IDesignerProjectItem>()).Service;
+            var importer = Activator.CreateInstance(ide.GetType(Ns + "OldSystemSettingsImporter", true),
+                null, new LazyWrapper<IProjectItemFinder>(() => finder), null, null, requirements, appender);
+
+            importer.GetType().GetMethod("Import").Invoke(importer, null);
+
+            Assert.Empty(requirements);
         }
 
         private static void Set(object target, string property, object value)
