@@ -21,5 +21,17 @@ namespace Tests.IdeProject
             Assert.Equal(UnsupportedFeatureVersion.KeyBeep, document.UpgradeAssistantVersion);
             Assert.Equal(default(UnsupportedFeatureVersion), document.PreviousUpgradeAssistantVersion);
         }
+
+        // A project element without a generation number is an old project of the first generation (2),
+        // as the generation converters also read it, so the old-project checks apply to it.
+        [Fact]
+        public void AProjectWithoutAGenerationNumberIsOfTheFirstGeneration()
+        {
+            var xml = XDocument.Parse("<FrontEndProject><Project /></FrontEndProject>");
+            var type = typeof(IProjectDocument).Assembly.GetType("Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectDocument", true);
+            var document = (IProjectDocument)Activator.CreateInstance(type, xml, "project.neoproj");
+
+            Assert.Equal(2, document.ProjectGeneration);
+        }
     }
 }
