@@ -46,6 +46,8 @@ namespace Tests.IdeFeatures
                 Assert.False(validator.IsStrengthSufficient(validator.GetStrength("Abcdef12")));
                 Assert.Equal(PasswordStrength.Medium, validator.GetStrength("Abcdef13!"));
                 Assert.True(validator.IsStrengthSufficient(validator.GetStrength("Abcdef13!")));
+                // Every point at once (3 + 4 for the length) is still the strongest defined level.
+                Assert.Equal(PasswordStrength.VeryStrong, validator.GetStrength("Abcdefghijkl13!"));
             }
             finally
             {
