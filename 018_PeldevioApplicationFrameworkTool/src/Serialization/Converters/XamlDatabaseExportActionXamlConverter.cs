@@ -269,13 +269,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         protected void SetBoolElementValue(XElement newXElement, bool value)
         {
             // Relies on a fixed layout: the second child node holds the value and its second child
-            // holds the bool. FirstNode must not be null here, because its NextNode is read
-            // without a check.
-            XElement valueElement = newXElement.FirstNode.NextNode as XElement;
+            // holds the bool. Any other shape leaves the copy unchanged.
+            XElement valueElement = newXElement.FirstNode?.NextNode as XElement;
             if (valueElement == null)
                 return;
 
-            XElement boolElement = valueElement.FirstNode.NextNode as XElement;
+            XElement boolElement = valueElement.FirstNode?.NextNode as XElement;
             if (boolElement == null)
                 return;
 
