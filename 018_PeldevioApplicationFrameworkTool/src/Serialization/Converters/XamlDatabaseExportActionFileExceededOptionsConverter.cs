@@ -140,7 +140,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             // The value is found by position: the second child node of the second child node. A
             // layout that differs from this makes the value unchanged.
-            var valueElement = (element.FirstNode.NextNode as XElement)?.FirstNode.NextNode as XElement;
+            var valueElement = (element.FirstNode?.NextNode as XElement)?.FirstNode?.NextNode as XElement;
             if (valueElement == null)
             {
                 return;
