@@ -10,7 +10,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
     {
         public static bool ConvertRuntimeSettings(string filePath, XDocument document = null)
         {
-            if(document == null)
+            bool loadedFromFile = document == null;
+            if(loadedFromFile)
             {
                 document = XDocument.Load(filePath,LoadOptions.PreserveWhitespace);
             }
@@ -27,6 +28,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // Writes "False", the same form bool.TryParse reads back, so a second run finds
             // nothing to do.
             isStructuredTag.Value = false.ToString();
+            if(loadedFromFile)
+            {
+                document.Save(filePath, SaveOptions.DisableFormatting);
+            }
             return true;
         }
     }
