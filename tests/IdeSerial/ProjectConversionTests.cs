@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Serialization.Conversion;
@@ -37,6 +38,21 @@ namespace Tests.IdeSerial
 
             Assert.False(converted);
             Assert.Null(document.Root.Element("Object").Attribute("ScreenCacheDefault"));
+        }
+
+        [Fact]
+        public void TheStorageProviderNameOfAnOlderProjectBecomesTheDisplayNameOfItsStorageSettings()
+        {
+            var document = XDocument.Parse(
+                "<Project xmlns:s=\"urn:Peldevio.ApplicationFramework.Serializer\">" +
+                "<Peldevio.ApplicationFramework.Tools.ProjectManager.Project s:_Type=\"Peldevio.ApplicationFramework.Tools.ProjectManager.Project, Tools\" StorageProviderName=\"SQLite Database\" />" +
+                "</Project>");
+
+            bool converted = ((IXmlConverter)new StorageProviderSettingsConverter()).ConvertProject(string.Empty, document);
+
+            Assert.True(converted);
+            var settings = document.Descendants("StorageProviderSettings").Elements("ViewModels").Single();
+            Assert.Equal("SQLite Database", (string)settings.Attribute("DisplayName"));
         }
     }
 }
