@@ -1728,6 +1728,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             resources.ApplyResources(this.textIdsEnabledCheckBox, "textIdsEnabledCheckBox");
             this.textIdsEnabledCheckBox.Name = "textIdsEnabledCheckBox";
             this.textIdsEnabledCheckBox.UseVisualStyleBackColor = true;
+            this.textIdsEnabledCheckBox.Click += this.TextIdsEnabledCheckBox_Click;
             // 
             // textIdsGridControl
             // 
