@@ -257,7 +257,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
                 if (this._recipeDataTable != null)
                     return this._recipeDataTable;
                 this._recipeDataTable = new DontShowInPropertyGridDataTable(this.TableName);
-                this._recipeDataTable.Columns.Add("ObjectInspectorRowNbr");
+                this._recipeDataTable.Columns.Add("ID");
                 foreach (var recipeColumnName in this.ColumnNames)
                 {
                     var recipeItem = this.findRecipeItem(recipeColumnName);
@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
                 foreach (var fieldName in FieldNames)
                 {
                     var row = this._recipeDataTable.NewRow();
-                    row["ObjectInspectorRowNbr"] = fieldName;
+                    row["ID"] = fieldName;
                     this._recipeDataTable.Rows.Add(row);
                     this.copyRecipeItemValuesToRow(row, fieldName, recipeItems);
                 }

@@ -325,14 +325,14 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 
 		/// <summary>
 		/// Every new runtime row gets a unique field name based on "ID". That name is registered
-		/// with the recipe, stored in the row's "ObjectInspectorRowNbr" column (the field name
-		/// column of the recipe's table), and then filled with existing runtime data.
+		/// with the recipe, stored in the row's "ID" column, and then filled with
+		/// existing runtime data.
 		/// </summary>
 		private void OnTableNewRow(object sender, DataTableNewRowEventArgs e)
 		{
 			var fieldName = NameCreationService.CreateUniqueName("ID", m_Recipe.FieldNames, StringComparison.CurrentCulture);
 			m_Recipe.AddFieldName(fieldName, true);
-			e.Row["ObjectInspectorRowNbr"] = fieldName;
+			e.Row["ID"] = fieldName;
 			SetDirty();
 			m_Recipe.UpdateDataRowWithRuntimeData(e.Row, fieldName);
 		}
@@ -343,12 +343,12 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 		}
 
 		/// <summary>
-		/// The field name is read from "ObjectInspectorRowNbr", the same column OnTableNewRow
-		/// writes it to.
+		/// The field name is read from "ID", the same column OnTableNewRow writes it
+		/// to.
 		/// </summary>
 		private void OnRowDeleting(object sender, DataRowChangeEventArgs e)
 		{
-			var fieldName = e.Row["ObjectInspectorRowNbr"] as string;
+			var fieldName = e.Row["ID"] as string;
 
 			SetDirty();
 			m_Recipe.DeleteRuntimeData(fieldName);
@@ -499,7 +499,7 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
 
 		private void UpdateColumnCaptions()
 		{
-			var column = m_RuntimeDataView.Columns["VisualSortOrder"];
+			var column = m_RuntimeDataView.Columns["ID"];
 			if (column != null)
 				column.Caption = TextsIde.RuntimeRecipeTitle;
 
