@@ -227,9 +227,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
             var dataItemBases = _controller.DataItemBases.OfType<IDataItemBase>().ToList();
 
-            FillGlobalDataItemLookup();
             try
             {
+                FillGlobalDataItemLookup();
                 var tagInfos = FormatTagInfoLinesForExport(dataItemBases);
                 exportService.Export(tagInfos,
                     _columns.ToArray(),
@@ -240,7 +240,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             finally
             {
                 // The lookup is filled just before formatting and cleared right after, so each export
-                // sees the current global tags. It is cleared even if the export throws.
+                // sees the current global tags. It is cleared even if filling or the export throws.
                 ClearGlobalDataItemLookup();
             }
         }
