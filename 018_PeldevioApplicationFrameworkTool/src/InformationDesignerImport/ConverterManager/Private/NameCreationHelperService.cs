@@ -145,10 +145,11 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
         {
             // Code page 20127 is US-ASCII, so characters outside ASCII become question marks
             // before the illegal characters are removed.
-            var asciiBytes = Encoding.GetEncoding(20127).GetBytes(strSource);
+            var ascii = Encoding.GetEncoding(20127);
+            var asciiBytes = ascii.GetBytes(strSource);
             // The bytes from the ASCII step are decoded with the same code page, so each byte
             // becomes one character.
-            return Encoding.GetEncoding(20127).GetString(asciiBytes); //Unicode
+            return ascii.GetString(asciiBytes);
         }
 
         private string CreateUniqueName(string name, int index, ICollection<string> items)
