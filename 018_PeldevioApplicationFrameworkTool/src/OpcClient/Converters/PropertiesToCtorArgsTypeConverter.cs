@@ -110,8 +110,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Converters
             }
             catch (InvalidCastException e)
             {
-                // Bad or missing property values are turned into an ArgumentException on
-                // propertyValues, keeping the original as inner exception.
+                // Cast and null-reference failures, such as a null propertyValues, are turned into
+                // an ArgumentException on propertyValues, keeping the original as inner exception.
                 throw new ArgumentException("GetConstructorArgumentValues do not match type.", "propertyValues", e);
             }
             catch (NullReferenceException e)
@@ -135,11 +135,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Converters
             // False marks the descriptor incomplete, so the serializer may still write property
             // assignments after the constructor call.
             return new InstanceDescriptor(constructor, arguments, false);
-        }
-
-        private static Type[] GetPropertiesToCtorArgs(IEnumerable<object> getConstructorArguments)
-        {
-            return getConstructorArguments.Select(a => a.GetType()).ToArray();
         }
 
         /// <summary>
