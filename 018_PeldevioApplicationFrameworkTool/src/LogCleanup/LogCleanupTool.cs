@@ -72,15 +72,11 @@ namespace Peldevio.ApplicationFramework.Tools.LogCleanup
         {
             try
             {
-                // Deletion is recursive. A folder that is in use throws IOException, gets logged,
-                // and the scan continues.
+                // Deletion is recursive. A folder that is in use or access-denied throws IOException
+                // or UnauthorizedAccessException, gets logged, and the scan continues.
                 directory.Delete(true);
             }
-            catch (IOException ex)
-            {
-                Log.Debug($"Could delete directory: {directory.FullName}", ex);
-            }
-            catch (UnauthorizedAccessException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 Log.Debug($"Could delete directory: {directory.FullName}", ex);
             }
