@@ -435,12 +435,10 @@ namespace Peldevio.ApplicationFramework.Tools.MiniToolbar
 
         private void ContentControl_IsVisibleChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(MiniToolbarLogic.IsShown) && !this.structureDisplayTemplateSelector.IsShown)
-                return;
-
-            if (e.PropertyName == nameof(MiniToolbarLogic.IsShown) && this.structureDisplayTemplateSelector.IsShown)
+            if (e.PropertyName == nameof(MiniToolbarLogic.IsShown))
             {
-                _tbc_Loaded(this, new RoutedEventArgs());
+                if (this.structureDisplayTemplateSelector.IsShown)
+                    _tbc_Loaded(this, new RoutedEventArgs());
                 return;
             }
 
