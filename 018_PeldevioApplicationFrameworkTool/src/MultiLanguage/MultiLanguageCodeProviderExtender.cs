@@ -106,7 +106,6 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         private const string ApplyLanguageFontMethodName = "ApplyLanguageFont";
         private const string GetCurrentLanguageMethodName = "GetCurrentLanguage()";
         private const string FontTemplatesEnabledPropertyName = "FontTemplatesEnabled()";
-        private const string GetPropertyBinderFactoryMethodName = "GetPropertyBinderFactory()";
 
         private IServiceProvider _serviceProvider;
 
@@ -159,10 +158,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             codeGenerationHelper.CodeTypeDeclaration.Members.Add(method);
         }
 
-        private void AddApplyTextsMethod(ICodeGenerationHelper codeGenerationHelper, bool isApplyTextsCalledInConstructor)
+        private void AddApplyTextsMethod(ICodeGenerationHelper codeGenerationHelper)
         {
             CodeMethodInvokeExpression methodInvokeExpression = new CodeMethodInvokeExpression(
-                new CodeThisReferenceExpression(), isApplyTextsCalledInConstructor ? ApplyTextsMethodInternalName.Value : ApplyLanguageInternalMethodName);
+                new CodeThisReferenceExpression(), ApplyLanguageInternalMethodName);
 
             codeGenerationHelper.AddCodeToConstructor(methodInvokeExpression);
         }
@@ -833,7 +832,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                 AddApplyTextsMethodInternal(codeGenerationHelper);
             }
 
-            AddApplyTextsMethod(codeGenerationHelper, isApplyTextsCalledInConstructor);
+            AddApplyTextsMethod(codeGenerationHelper);
         }
 
         #region ICodeGeneration Member
