@@ -1027,12 +1027,11 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         private void TextIdsEnabledCheckBox_Click(object sender, EventArgs e)
         {
             // The handler reads the box state after the click. When it reads checked, text IDs
-            // are switched on at once and the box is kept checked.
+            // are switched on at once and the box stays checked.
             var button = (CheckBox)sender;
             if (button.Checked)
             {
                 this.projectManager.Project.IsMultiLanguageTextIDsEnabled = true;
-                button.Checked = true;
                 return;
             }
 
