@@ -39,9 +39,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             DynamicBinding newBinding = null;
             try
             {
-                // An empty converter entry selects the three-argument constructor, and the other
-                // formatting values are applied afterwards by SetBindingProperty.
-                if (propertyValues[HeaderText.Converter] == null || string.IsNullOrEmpty(propertyValues[HeaderText.Converter].ToString()))
+                // An empty or missing converter entry selects the three-argument constructor, and
+                // the other formatting values are applied afterwards by SetBindingProperty.
+                if (string.IsNullOrEmpty(propertyValues[HeaderText.Converter]?.ToString()))
                 {
                     newBinding = new DynamicBinding((string)propertyValues[HeaderText.PropertyName], propertyValues[HeaderText.DataSource],
                         (string)propertyValues[HeaderText.BindingMember]);
