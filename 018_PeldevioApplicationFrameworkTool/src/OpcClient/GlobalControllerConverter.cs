@@ -157,13 +157,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			{
 				// The internal variables container is never removed; only real controllers hidden
 				// by a conversion are.
-				if (!dataSourceContainer.IsInternalVariables && this.IsHiddenController(dataSourceContainer))
+				if (!dataSourceContainer.IsInternalVariables
+					&& this.ProjectItemFinder.GetProjectItem(dataSourceContainer) is IProjectTreeItem projectTreeItem
+					&& projectTreeItem.IsAlwaysHidden)
 				{
-					IProjectItem projectItem;
-					if ((projectItem = this.ProjectItemFinder.GetProjectItem(dataSourceContainer)) != null)
-					{
-						this.ProjectManagerService.Project.DeleteChildItem(projectItem);
-					}
+					this.ProjectManagerService.Project.DeleteChildItem(projectTreeItem);
 					this._opcClientService.Controllers.Remove(dataSourceContainer);
                     // The global controller's item is queued so it redraws once the removed
                     // controllers are gone.
@@ -174,13 +172,6 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 					}
 				}
 			}
-		}
-
-		
-		private bool IsHiddenController(IDataSourceContainer dataSourceContainer)
-		{
-			IProjectTreeItem projectTreeItem = this.ProjectItemFinder.GetProjectItem(dataSourceContainer) as IProjectTreeItem;
-			return projectTreeItem != null && projectTreeItem.IsAlwaysHidden;
 		}
 
 		
