@@ -43,7 +43,8 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             var communicationPortUsages1 = GetCommunicationPortUsages<ICommunicationPortUsage1>();
             // Drivers already taken as ICommunicationPortUsage1 are removed here so their serial
             // ports are not read a second time through the older interface.
-            var unusedCommunicationPortUsages = GetCommunicationPortUsages<ICommunicationPortUsage>().Except(communicationPortUsages1);
+            var communicationPortUsages = GetCommunicationPortUsages<ICommunicationPortUsage>();
+            var unusedCommunicationPortUsages = communicationPortUsages.Except(communicationPortUsages1);
 
             // if a serial port has been added to the project more than once, filter out duplicates when SerialPortRequirements are created
             var serialPortRequirements = new List<SerialPortRequirement>();
@@ -55,7 +56,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             }
 
             // Every ICommunicationPortUsage driver, including ICommunicationPortUsage1 ones, contributes TCP and UDP server ports.
-            var serverPortRequirements = GetRouterServerPortRequirements(GetCommunicationPortUsages<ICommunicationPortUsage>());
+            var serverPortRequirements = GetRouterServerPortRequirements(communicationPortUsages);
             return new RuntimeRequirements(serialPortRequirements.ToArray(), serverPortRequirements);
         }
 
