@@ -514,11 +514,7 @@ Log
                 .ToString
                 ())
                 {
-                    return  dataSourceTypes
-                                .FirstOrDefault
-                                ()
-                                ?.Value
-
+                    return  dataSourceType
                                 ==
                                 DataSourceType.LoggingOnly.ToString
 
