@@ -211,7 +211,7 @@ internal partial class ProjectSizeCalculator
 		Assert.IsTrue(projectExportSettingsService.Value.DefaultPublishReadyToRunProductionMode,
 			$"{nameof(projectExportSettingsService.Value.DefaultPublishReadyToRunProductionMode)} set to false could cause higher startup times and higher CPU usage ");
 		Assert.IsTrue(projectExportSettingsService.Value.DefaultPublishSelfContained,
-			$"{nameof(projectExportSettingsService.Value.DefaultPublishSelfContained)} set to true will generate app without dependency on NET Framework that is already on target, which will produce unnecessary Mb on HDD in target host. Generated app is already Self contained");
+			$"{nameof(projectExportSettingsService.Value.DefaultPublishSelfContained)} set to false will generate app that depends on the NET runtime already installed on target instead of carrying its own framework binaries. The size estimate assumes a Self contained app");
 
 		Assert.IsFalse(projectExportSettingsService.Value.DefaultPublishTrimmed,
 			$"{nameof(projectExportSettingsService.Value.DefaultPublishTrimmed)} set to true will generate app with Self contained framework binaries where it will try to trim unused methods/binaries which would be problem if we want to decrease file size that is deployed to target");
