@@ -324,28 +324,6 @@ namespace Peldevio.ApplicationFramework.Tools.Selection
         }
 
 
-        //Check if the given collection is different from the existing selection.
-        private bool CollectionDifferent(ICollection components)
-        {
-            // Empty or null input reports no difference.
-            if (components == null || components.Count == 0)
-            {
-                return false;
-            }
-            if (_selection == null || _selection.Count == 0)
-            {
-                return true;
-            }
-            // True as soon as one given item is absent from the selection.
-            foreach (var component in components)
-            {
-                if (!_selection.Contains(component))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
         //Check if any of the given components is currently selected.
         private bool AnySelected(ICollection components)
         {
