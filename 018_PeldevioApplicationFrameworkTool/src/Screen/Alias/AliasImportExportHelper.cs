@@ -401,7 +401,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Alias
         var aliasValue = aliasInstance.Values.FirstOrDefault(x => IsTagOrInstance(x.Name, instanceNameForTag));
         if (aliasValue != null)
         {
-          // Only values already following the default are kept; values an instance set explicitly
+          // Only values following the default get the new tag; values an instance set explicitly
           // keep their own tag.
           if (aliasValue.IsDefault)
           {
