@@ -100,17 +100,13 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Snap
                     if (HasSnapService == false)
                     {
                         // A new SnapManager is registered only when the provider is a service
-                        // container; its lines are then added to the canvas here.
+                        // container; its lines are then added to the canvas below.
                         AddSnapService();
                         UpdateGridStyle();
-                        InitializeGrid();
-                        InvalidateGrid();
                     }
-                    else
-                    {
-                        InitializeGrid();
-                        InvalidateGrid();
-                    }
+
+                    InitializeGrid();
+                    InvalidateGrid();
                 }
             }
         }
