@@ -64,7 +64,8 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Validation
                 // character, whichever comes first.
                 for (var j = 0; j < word.Length; j++)
                 {
-                    if (nameCreationService.Value.IsValidCharacter(word[j], j) && j != word.Length - 1)
+                    var isValidCharacter = nameCreationService.Value.IsValidCharacter(word[j], j);
+                    if (isValidCharacter && j != word.Length - 1)
                     {
                         continue;
                     }
@@ -72,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Validation
                     // If the last character is valid the whole piece is used, otherwise the prefix
                     // before the stopping character. For piece "Tag1+2" with '+' invalid, the candidate
                     // is "__LTag1".
-                    var substring = string.Concat("__L", nameCreationService.Value.IsValidCharacter(word[j], j) ? word : word.Substring(0, j));
+                    var substring = string.Concat("__L", isValidCharacter ? word : word.Substring(0, j));
                     // Only names present in the known set are returned; at most one name per
                     // piece.
                     if (!allTagsFullName.Contains(substring))
