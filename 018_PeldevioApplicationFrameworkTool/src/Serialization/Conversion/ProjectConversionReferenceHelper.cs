@@ -61,10 +61,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Conversion
     /// </summary>
     private static IEnumerable<string> GetExistingFileReferences(string path, IEnumerable<string> references, string newExtension)
     {
-      var maps = references
-        .Select(x => new {Path = x, NewPath = Path.Combine(path, Path.ChangeExtension(x, newExtension))});
-
-      return maps.Where(x => File.Exists(x.NewPath)).Select(x => x.NewPath);
+      return references
+        .Select(x => Path.Combine(path, Path.ChangeExtension(x, newExtension)))
+        .Where(x => File.Exists(x));
     }
     
     private static IEnumerable<string> FindProjectReferencesByType(XDocument project, Type designerType)
