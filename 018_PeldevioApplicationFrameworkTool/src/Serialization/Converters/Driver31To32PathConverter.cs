@@ -21,7 +21,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         #region Private Fields
 
         private const string AppDataRoamingPath    = @"AppData\Roaming";
-        private const string ProgramDataPath       = @"ProgramData";
         private const string CommonBrandPath       = @"Weldera Electronics AB\";
         private const string ToolsCf               = "ToolsCF";
         private const string OpcClientName         = "Peldevio.ApplicationFramework.Tools.OpcClient";
