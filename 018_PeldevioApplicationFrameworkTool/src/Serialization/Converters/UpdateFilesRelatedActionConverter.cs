@@ -36,7 +36,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         private const string TagName = "TagName";
         private const string SerializerNamespace = "urn:Peldevio.ApplicationFramework.Serializer";
 
-        private const string Peldevio_ApplicationFramework_Tools_Action = "Peldevio.ApplicationFramework.Tools.Action";
         private const string Peldevio_ApplicationFramework_Tools_Action_ActionParameterInfo = "Peldevio.ApplicationFramework.Tools.Action.ActionParameterInfo, Tools, Version=2.53.65534.1, Culture=neutral, PublicKeyToken=null";
         private const string System_String = "System.String, mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089";
         private const string Peldevio_ApplicationFramework_Interfaces_ExportLocation = "Peldevio.ApplicationFramework.Interfaces.ExportLocation, InterfacesCF, Culture=neutral, PublicKeyToken=null";
