@@ -60,22 +60,19 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters.Generatio
         private static bool SetElementAttributeOfChildElements(XElement InnerXMLToProcess, string ElementName, string AttributeName, Func<string, string> valueTransform)
         {
             // The match is on a Value descendant whose type attribute equals the element name, and
-            // the attribute is written on that matched descendant.
-            if (InnerXMLToProcess?.Descendants(XmlSerializationConstants.ValueTag)?.Any(x => x.Attribute(XmlSerializationConstants.ValueType)?.Value == ElementName) == true)
+            // the attribute is written on that matched descendant. The first matching Value
+            // descendant is the one updated.
+            var xElement = InnerXMLToProcess?.Descendants(XmlSerializationConstants.ValueTag).FirstOrDefault(x => x.Attribute(XmlSerializationConstants.ValueType)?.Value == ElementName);
+            if (xElement != null)
             {
-                // The first matching Value descendant is the one updated.
-                var xElement = InnerXMLToProcess.Descendants(XmlSerializationConstants.ValueTag).FirstOrDefault(x => x.Attribute(XmlSerializationConstants.ValueType)?.Value == ElementName);
-                if (xElement != null)
-                {
-                    var ownerValue = xElement.Attribute(AttributeName)?.Value;
-                    // The transform receives null when the attribute is missing; SetAttributeValue
-                    // with a null value removes the attribute.
-                    ownerValue = valueTransform(ownerValue);
-                    xElement.SetAttributeValue(AttributeName, ownerValue);
-                    // True means an attribute was written, even when the new value equals the old
-                    // one, so the file may be saved without a real change.
-                    return true;
-                }
+                var ownerValue = xElement.Attribute(AttributeName)?.Value;
+                // The transform receives null when the attribute is missing; SetAttributeValue
+                // with a null value removes the attribute.
+                ownerValue = valueTransform(ownerValue);
+                xElement.SetAttributeValue(AttributeName, ownerValue);
+                // True means an attribute was written, even when the new value equals the old
+                // one, so the file may be saved without a real change.
+                return true;
             }
             return false;
         }
