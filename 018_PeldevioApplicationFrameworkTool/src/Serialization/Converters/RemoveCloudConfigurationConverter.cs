@@ -67,11 +67,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 // file name.
                 foreach (var filePath in Directory.GetFiles(configFolderPath, "*" + suffix + ".xml"))
                 {
-                    if (File.Exists(filePath) == false)
-                    {
-                        continue;
-                    }
-
                     File.Delete(filePath);
                 }
             }
