@@ -168,8 +168,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 expectedHandler.Arguments = eventInfo.Arguments;
 
                 XElement templateRoot;
-                // Only a template root whose BrowseName equals the handler's FileName is updated
-                // and marked as removed, so RemoveEventExpression skips it afterwards.
+                // Only a template root whose BrowseName equals the handler's FileName, in the
+                // handler's own driver file, is updated and marked as removed, so
+                // RemoveEventExpression skips it afterwards.
                 if (string.Equals(expectedHandler.DriverFileName, currentDriverFileName) &&
                     definedTemplateRts.TryGetValue(expectedHandler.FileName, out templateRoot))
                 {
