@@ -58,7 +58,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // Retyping runs after the old declarations are removed, so the new types do not reuse
             // the removed prefix.
             ChangeElementType(ChartNamespace, ControlsAssemblyName, ChartHostName, typeof(ChartHost), document);
-            ChangeElementType(ChartNamespace, LabelsListName, LabelsListName, typeof(LabelsList), document);
+            ChangeElementType(ChartNamespace, ControlsAssemblyName, LabelsListName, typeof(LabelsList), document);
             ChangeElementType(ChartNamespace, ControlsAssemblyName, SeriesName, typeof(Series), document);
 
             return true;
