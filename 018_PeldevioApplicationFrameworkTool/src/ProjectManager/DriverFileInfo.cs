@@ -507,21 +507,12 @@ Log
                 ?.Value
                 ;
 
-                // Reports false for the Driver type, and otherwise true only for LoggingOnly; a
-                // missing attribute gives false.
-                if (dataSourceType != Peldevio.ApplicationFramework.Interfaces.DataSourceType
-                .Driver
-                .ToString
-                ())
-                {
-                    return  dataSourceType
-                                ==
-                                DataSourceType.LoggingOnly.ToString
+                // True only for LoggingOnly; the Driver type and a missing attribute give false.
+                return  dataSourceType
+                            ==
+                            DataSourceType.LoggingOnly.ToString
 
-                                ();
-                }
-
-                return  false;
+                            ();
             }
         }
 
