@@ -69,9 +69,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 }
 
                 var screenSizeAttrString = screenSizeAttr.Value;
-                // The value is split on ':' and only the first part is compared. For example
+                // The value is split on ':' or ',' and only the first part is compared. For example
                 // "1360:768" matches on "1360", and the whole attribute becomes "1366,768".
-                var screenSizeArr = screenSizeAttrString.Split(':');
+                var screenSizeArr = screenSizeAttrString.Split(':', ',');
                 if (screenSizeArr.Length == 0 ||
                     !screenSizeArr[0].Equals(BaseScreenResolution_1360))
                 {
@@ -130,9 +130,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             // Only the first part of the key is kept, so a key like "1360:x" becomes just "1366".
             keyAttr.Value = BaseScreenResolution_1366;
 
-            // This assumes the root carries an x:Shared attribute. Without one, setting Value
-            // throws.
-            document.Root.Attribute("{http://schemas.microsoft.com/winfx/2006/xaml}Shared").Value = "true";
+            // The x:Shared attribute is set on the root, and added when it is missing.
+            document.Root.SetAttributeValue("{http://schemas.microsoft.com/winfx/2006/xaml}Shared", "true");
 
             var firstScreenElm = document.Root;
             var firstScreenElemForCheck = firstScreenElm is XElement ? firstScreenElm.FirstNode : null;
