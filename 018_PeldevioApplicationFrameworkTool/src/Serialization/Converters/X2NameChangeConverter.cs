@@ -221,8 +221,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         }
 
         /// <summary>
-        /// Follows the Key element, then its InstanceDescriptor, then that descriptor's IdList
-        /// child, so the Key attribute is read from the IdList element.
+        /// Follows the Key element, then its InstanceDescriptor, so the Key attribute is read
+        /// from the descriptor element.
         /// </summary>
         private static XElement GetInstanceDescriptor(XElement itemA)
         {
@@ -237,7 +237,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                     return null;
                 }
 
-                return instanceDescriptorElement.Element(IdList);
+                return instanceDescriptorElement;
             }
 
             return null;
