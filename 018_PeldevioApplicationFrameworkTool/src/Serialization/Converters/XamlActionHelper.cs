@@ -88,8 +88,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             actionMethodInfoInActionName = XamlConverter.GetFullXamlTypeName(ActionNamespace, ToolsAssemblyName, "Action.ActionMethodInfo");
             actionMethodInfoInMultiActionName = XamlConverter.GetFullXamlTypeName(ActionNamespace, ToolsAssemblyName, "MultiAction.ActionMethodInfo");
             multiActionName = XamlConverter.GetFullXamlTypeName(ActionNamespace, ToolsAssemblyName, "MultiAction");
-            actionParameterInfoListName = XamlConverter.GetFullXamlTypeName(ActionNamespace, ToolsAssemblyName, "MultiAction.Actions");
-            actionParameterInfoListInMethodInfoName = XamlConverter.GetFullXamlTypeName(ActionNamespace, ToolsAssemblyName, "ActionParameterInfo");
+            actionParameterInfoListName = XamlConverter.GetFullXamlTypeName(InterfacesNamespace, InterfacesAssemblyName, "ActionParameterInfoList");
+            actionParameterInfoListInMethodInfoName = XamlConverter.GetFullXamlTypeName(ActionNamespace, ToolsAssemblyName, "ActionMethodInfo.ActionParameterInfo");
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         }
 
         /// <summary>
-        /// Expects a Name attribute on the action element and at least one descendant parameter
+        /// Expects a Name attribute on the action element and at least one descendant method
         /// info element; otherwise a NullReferenceException or InvalidOperationException is thrown.
         /// </summary>
         public static void ChangeActionMethodName(XElement xActionElement, string actionMethodPath, string methodName)
@@ -110,15 +110,15 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             xActionElement.Attribute("Name").Value = actionMethodPath;
 
             // Only the first matching descendant in document order is renamed.
-            var xMethod = xActionElement.Descendants(actionParameterInfoListInMethodInfoName).First();
+            var xMethod = xActionElement.Descendants(actionMethodInfoName).First();
             xMethod.Attribute("Name").Value = methodName;
         }
 
         public static void AddActionParameter(XElement xActionElement, XElement xActionParameter)
         {
-            // The parameter is appended as the last child of the first parameter info descendant,
-            // so its order follows any existing parameters.
-            var xParameterList = xActionElement.Descendants(actionParameterInfoListInMethodInfoName).First();
+            // The parameter is appended as the last child of the list inside the first parameter
+            // info property element, so its order follows any existing parameters.
+            var xParameterList = xActionElement.Descendants(actionParameterInfoListInMethodInfoName).Elements().First();
             xParameterList.Add(xActionParameter);
         }
 
