@@ -58,7 +58,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             }
 
             // Attempt to get the screen type XML namespace.
-            string screenTypeXmlnsSetter = string.Format("{0}{1}", XNamespace.Xmlns, NamespacePrefix);
+            XName screenTypeXmlnsSetter = XNamespace.Xmlns + NamespacePrefix;
             // The owner value comes from the root's xmlns declaration for NamespacePrefix, so a
             // document lacking that declaration gets no owner set.
             XAttribute screenTypeXmlnsAttribute = document.Root.Attribute(screenTypeXmlnsSetter);
