@@ -36,7 +36,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 					// if at least one viewer had it.
 					if (alarmWindowState == null) continue;
 					status = true;
-					alarmWindowState.SetValue("AlarmViewerState");
+					alarmViewer.SetAttributeValue("AlarmViewerState", alarmWindowState.Value);
+					alarmWindowState.Remove();
 				}
 			}
 			return status;
