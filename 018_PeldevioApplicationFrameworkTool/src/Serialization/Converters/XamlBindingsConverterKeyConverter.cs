@@ -221,7 +221,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
         private bool RemoveExceededAttributes(XElement element)
         {
-            var conversionAttribute = element.Attribute("x:Shared");
+            var conversionAttribute = element.Attribute(KeyXamlName.Namespace + "Shared");
             if (conversionAttribute != null)
             {
                 conversionAttribute.Remove();
