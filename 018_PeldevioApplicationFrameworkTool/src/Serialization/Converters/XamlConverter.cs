@@ -101,8 +101,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
 			foreach (var element in allElements)
 			{
-				RenameElement(element, xamlNamespace, newType.Name);
-
 				// Generally, we want to run the following on every property element
 				// that is encountered.  However, we need to ignore instances of the
 				// type itself (as children).
@@ -126,6 +124,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 							propertyName);
 					}
 				}
+
+				RenameElement(element, xamlNamespace, newType.Name);
 			}
 			return true;
 		}
@@ -222,6 +222,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 			// including prefixes that merely start with this one.
 			var defaultTypePart = string.Format("<{0}", prefix);
 			if (document.ToString().Contains(defaultTypePart))
+			{
+				return false;
+			}
+
+			var valueTypePart = string.Format("{0}:", prefix);
+			if (document.Descendants().Attributes().Any(a => !a.IsNamespaceDeclaration && a.Value.Contains(valueTypePart)))
 			{
 				return false;
 			}
