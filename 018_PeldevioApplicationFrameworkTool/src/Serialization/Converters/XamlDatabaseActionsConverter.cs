@@ -139,13 +139,14 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                     // Export moves to the import/export service and, unlike backup, also has its
                     // database parameter rewritten.
                     n.Attribute(TypeNameAttribute).Value = string.Format(XamlMethodValueFormat, SecondTargetServiceName);
+                    result = true;
                     var toolsReference = XamlConverter.GetFullXamlTypeName(ReferencesAssemblyName, ActionNamespace, ReferencesObjectType);
                     var referenceColectionDescendants = n.Descendants(toolsReference);
                     // Both attributes are read without null checks, so a reference missing
                     // ObjectName or ParameterName throws rather than being skipped.
                     var firstReference = referenceColectionDescendants.FirstOrDefault(r => r.Attribute(ObjectName).Value == ToolkitReferenceName && r.Attribute(ParameterNameAttribute).Value == XamlParameterString);
                     // When no Database.sdf reference is found, the service rename above has still
-                    // been applied but the element is not counted as converted.
+                    // been applied and counted as converted.
                     if (firstReference == null)
                     {
                         continue;
