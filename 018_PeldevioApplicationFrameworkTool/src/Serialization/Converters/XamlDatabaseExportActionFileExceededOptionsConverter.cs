@@ -162,9 +162,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             foreach (XElement element in elements)
             {
                 XAttribute nameAttribute = element.Attribute(XmlTagName_ParameterName);
-                // Only elements whose own ParameterName is "overwrite" start a conversion; every
-                // other element is skipped.
-                if (nameAttribute == null ||
+                // Elements whose own ParameterName is other than "overwrite" are skipped; elements
+                // without a ParameterName start a conversion.
+                if (nameAttribute != null &&
                     !string.Equals(nameAttribute.Value, OverWriteParameterName))
                 {
                     continue;
