@@ -93,9 +93,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             parameterNameAttribute.Value = BoolParameterName;
 
-            // The computed index is written to x:Serialized, not x:Index. If the template has no
-            // x:Serialized attribute, the copy is discarded and never added.
-            XAttribute xamlSerializedAttribute = newElement.Attribute(XName.Get("Serialized", XamlNamespaces.X));
+            // The computed index is written to x:Index. If the template has no
+            // x:Index attribute, the copy is discarded and never added.
+            XAttribute xamlSerializedAttribute = newElement.Attribute(XName.Get("Index", XamlNamespaces.X));
             if (xamlSerializedAttribute == null)
             {
                 return;
