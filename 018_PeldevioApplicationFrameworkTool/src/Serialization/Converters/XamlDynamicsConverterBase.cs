@@ -38,10 +38,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             var elementName = element.Name.LocalName;
             var elementParts = elementName.Split('.');
-            // Only names with exactly four dot-separated parts qualify, and the last part must
-            // equal m_PropertyName. For example, "A.B.C.IsEnabled" passes, but "C.IsEnabled" does
-            // not.
-            if (elementParts.Length == 4)
+            // Only names with at least two dot-separated parts qualify, and the last part must
+            // equal m_PropertyName. For example, "A.B.C.IsEnabled" and "C.IsEnabled" pass, but
+            // "IsEnabled" does not.
+            if (elementParts.Length >= 2)
             {
                 return elementParts.Last() == m_PropertyName;
             }
