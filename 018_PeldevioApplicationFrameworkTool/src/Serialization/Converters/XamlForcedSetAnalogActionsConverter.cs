@@ -23,8 +23,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             List<XElement> analogReadActionElements = document.Descendants(analogReadActionXamlName).ToList();
 
-            // When no analog read actions exist, write actions are not checked either.
-            if (analogReadActionElements.Count == 0)
+            // When no analog read or write actions exist, nothing is checked.
+            if (analogReadActionElements.Count == 0 && !document.Descendants(GetFullXamlTypeName(
+                XamlActionsConstants.AnalogActionWriteNamespace,
+                XamlActionsConstants.ActionAssembly,
+                XamlActionsConstants.AnalogActionWriteTypeName)).Any())
             {
                 return false;
             }
