@@ -215,11 +215,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             var generateReportParameterNode = parameters.SingleOrDefault(Parameter => Parameter.Attribute(ParameterName).Value == GenerateReportParameter);
             if (generateReportParameterNode == null)
             {
-                // The value is the old method name with "GenerateReport" removed, which leaves it
-                // unchanged: "SaveReport" stays "SaveReport" and "PrintReport" stays
-                // "PrintReport". New parameters get positions 0 to 3 so that SortParameters later
-                // puts them in a fixed order.
-                AddParameter(actionMethodInfo, 0, GenerateReportParameter, oldActionName.Replace(GenerateReportActionName, ""), typeof(GenerateReportAction).AssemblyQualifiedName);
+                // The value is the old method name with "Report" removed: "SaveReport" becomes
+                // "Save" and "PrintReport" becomes "Print". New parameters get positions 0 to 3
+                // so that SortParameters later puts them in a fixed order.
+                AddParameter(actionMethodInfo, 0, GenerateReportParameter, oldActionName.Replace("Report", ""), typeof(GenerateReportAction).AssemblyQualifiedName);
             }
 
             // create or update reportName parameter
