@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Controls.Controls;
@@ -111,7 +112,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
 			// Worked example: a maximum of 100 gives a low region maximum of 100000, and a meter
 			// without a Maximum attribute gives 1000000.
-			Double circularMeterLowRegion = 1000 * Convert.ToDouble(maxValue);
+			Double circularMeterLowRegion = 1000 * Convert.ToDouble(maxValue, CultureInfo.InvariantCulture);
 
 			XAttribute circularMeterLowRegionMax = new XAttribute(CircularMeter.LowRegionMaximumProperty.Name, circularMeterLowRegion);
 
@@ -159,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
 			// Worked example: a maximum of 50 gives a high region maximum of 50 and a high region
 			// minimum of 50000.
-			Double circularMeterHighRegion = 1000 * Convert.ToDouble(maxValue);
+			Double circularMeterHighRegion = 1000 * Convert.ToDouble(maxValue, CultureInfo.InvariantCulture);
 
 			XAttribute circularMeter = new XAttribute(CircularMeter.HighRegionMinimumProperty.Name, circularMeterHighRegion);
 
