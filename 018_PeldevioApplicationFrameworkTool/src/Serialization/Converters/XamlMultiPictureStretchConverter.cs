@@ -20,16 +20,16 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             bool convertedVisibility = ConvertVisibility(document);
 
             Type convertToType = typeof(Symbol);
-            // The && means the stretch element is only retyped when some visibility property was
-            // converted; if none was, the type change is skipped and false is returned.
-            return convertedVisibility && ChangeElementType(StretchPropertyName, SymbolAssembly, MultiPicturePropertyName, convertToType, document);
+            // The stretch element is always retyped; true is returned when either step changed the document.
+            bool changedType = ChangeElementType(StretchPropertyName, SymbolAssembly, MultiPicturePropertyName, convertToType, document);
+            return convertedVisibility || changedType;
         }
 
         private bool ConvertVisibility(XDocument documentAsXdoc)
         {
-            // Symbols are looked up under the Controls.Controls namespace here, while the retype
-            // uses the Symbol class from the Controls.Symbol namespace.
-            var xMainWindowCollection = GetFullXamlTypeName("Peldevio.ApplicationFramework.Controls.Controls", "Controls", "Symbol");
+            // Symbols are looked up under the Controls.Symbol namespace, matching the Symbol class
+            // used by the retype.
+            var xMainWindowCollection = GetFullXamlTypeName(SymbolNamespace, SymbolAssembly, SymbolTypeName);
             List<XElement> xMainWindowList = documentAsXdoc.Descendants(xMainWindowCollection).ToList();
 
             bool removedVisibility = false;
