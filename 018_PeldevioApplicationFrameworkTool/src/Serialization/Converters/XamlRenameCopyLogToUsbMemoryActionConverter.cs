@@ -28,10 +28,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         protected override bool ConvertDesigner(string folderPath, XDocument document)
         {
-            // Key is null when a LocalizableString has no Key child, and the rename loop reads an
-            // attribute from each element it gets.
+            // A LocalizableString without a Key child has nothing to rename and is skipped.
             var messageElements = document.Descendants("LocalizableString")
-                .Select(ele => ele.Element("Key"));
+                .Select(ele => ele.Element("Key"))
+                .Where(key => key != null);
             UpdateLocalizableStringElementText(messageElements);
 
             return true;
