@@ -142,14 +142,15 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         private bool ReplaceActionSourceEdn(XDocument document)
         {
             // The query is materialised with ToArray before any attribute is edited, so the edits
-            // cannot disturb the running enumeration. Elements without a Name attribute add null
-            // entries, which UpdateElBaseName does not guard against.
+            // cannot disturb the running enumeration. Elements without a Name attribute are
+            // skipped.
             var changed = document.Descendants("Value")
                 .Where(IsSetLanguageActionFlag)
                 .Descendants("Value")
                 .Where(IsSetLanguageAction)
                 .Descendants("Value")
                 .Select(element => element.Attribute("Name"))
+                .Where(attr => attr != null)
                 .ToArray();
 
             foreach (var element in changed)
@@ -177,6 +178,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                 .Descendants()
                 .Where(IsSetLanguageAction)
                 .Select(element => element.Attribute(XmlConverterManager.NameAttributeName))
+                .Where(attr => attr != null)
                 .ToArray();
 
             foreach (var element in changed)
