@@ -118,7 +118,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             parameterElement.SetAttributeValue("ToolTip", parameterValue);
             parameterElement.SetAttributeValue("ParameterName", "FilterInfo");
-            parameterElement.SetAttributeValue("ParameterValue", "ParameterValue");
+            parameterElement.SetAttributeValue("ParameterValue", parameterValue);
             parameterElement.SetAttributeValue("ValueType", "String");
         }
 
