@@ -80,7 +80,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
                 // Only references that still hold the full converter name are rewritten; any other
                 // value is skipped, which leaves the file unchanged when the step runs again.
-                if (sourceAttribute.Value != VariantValueConverterFullName)
+                if (sourceAttribute == null || sourceAttribute.Value != VariantValueConverterFullName)
                 {
                     continue;
                 }
