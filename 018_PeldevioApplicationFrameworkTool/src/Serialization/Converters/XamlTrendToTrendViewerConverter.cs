@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 				// Mode is dropped first so that ReserveMode can take over its name without a
 				// duplicate.
 				this.replaceWithReserveMode(mode);
-				this.RenameElement(mode, ns, XamlOldType);
+				this.RenameElement(mode, ns, XamlNewType);
 				foreach (XElement modeProperty in mode.Elements())
 				{
 					this.RenameElement(modeProperty, ns, modeProperty.Name.LocalName);
