@@ -55,10 +55,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             if (designerDocumentElement == null || !IsDataAccessServerDesignerDocument)
                 return false;
 
-            // The rename and recording must run before the loop, because the loop's lookup of
-            // collection elements goes through the global data items node.
+            // The collection elements are gathered before the rename, because their lookup goes
+            // through the global data items node by its old name.
+            var dataItemsElements = GetDataItemsElementsFromDesignerDocument().ToList();
             RemoveDataItemNodesInDesignerDocument();
-            foreach (var dataItemsElement in GetDataItemsElementsFromDesignerDocument())
+            foreach (var dataItemsElement in dataItemsElements)
             {
                 ConvertDataItems(dataItemsElement);
                 ConvertDataSubItems(dataItemsElement);
