@@ -488,11 +488,11 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
                 if (this.IsXamlFile(filePath))
                 {
-                    // A change reported by the XAML converters returns immediately, so the
-                    // designer converters are not run on this call.
+                    // A change reported by the XAML converters is recorded, and the designer
+                    // converters still run on this call.
                     if (this.ConvertXaml(currentVersion, converter => converter.ConvertXaml(document)))
                     {
-                        return true;
+                        wasConverted = true;
                     }
                 }
 
