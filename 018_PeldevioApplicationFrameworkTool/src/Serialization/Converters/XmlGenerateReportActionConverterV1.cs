@@ -167,9 +167,9 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
                     return false;
                 }
 
-                // Only the "{{" sequences are stripped; any other characters, including "}}", stay
-                // in the value.
-                tagName = tagName.Replace("{{", string.Empty);
+                // The "{{" and "}}" sequences are stripped; any other characters stay in the
+                // value.
+                tagName = tagName.Replace("{{", string.Empty).Replace("}}", string.Empty);
                 // The tag name now lives only in the generateReportAction parameter, so the
                 // TagName element is cleared here.
                 tagNameElement.SetAttributeValue("primitive.value", string.Empty);
@@ -229,12 +229,12 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             int index;
             index = thirdFileParameterPositions.IndexOf(parameterName);
 
-            // The match compares the Position attribute against the parameter name, not against
-            // ParameterName. SingleOrDefault throws if more than one element matches.
+            // The match compares the ParameterName attribute against the parameter name.
+            // SingleOrDefault throws if more than one element matches.
             XElement currentPosition = parameters
                                     .Nodes()
                                     .OfType<XElement>()
-                                    .SingleOrDefault(x => x.Attribute("Position").Value == parameterName);
+                                    .SingleOrDefault(x => x.Attribute("ParameterName").Value == parameterName);
 
             if (currentPosition != null)
             {
