@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             // Without the element or a GlobalController root, the document is left untouched and
             // reported as unchanged.
-            globalDataItemsElement = document.Root?.Element(actionElement);
+            globalDataItemsElement = document.Root?.Element(globalDataItemName);
             if (globalDataItemsElement == null || !TagsComponentExists)
             {
                 return false;
