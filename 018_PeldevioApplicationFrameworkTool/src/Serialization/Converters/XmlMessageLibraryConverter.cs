@@ -125,15 +125,15 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 				int startvalue = 0;
 				int i = 0;
 
-				// Throws if the parent has no Name attribute, which stops the whole conversion.
-				string messageGroupName = messageElement.Parent.Attribute("Name").Value;
+				// Null if the parent has no Name attribute; items then get no group name added.
+				string messageGroupName = (string)messageElement.Parent.Attribute("Name");
 
 				foreach (XElement item in items)
 				{
 					//Is there a groupname attribute
 					XAttribute attrGroupName = item.Attribute(GroupNameAttribute);
 					// An existing group name is kept; only missing ones take the parent's Name.
-					if (attrGroupName == null)
+					if (attrGroupName == null && messageGroupName != null)
 					{
 						// If there is not a group name attribute ....
 						// add it for later use ....
