@@ -33,7 +33,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             // ToArray materialises the lazy query before anything is removed. Removing attributes
             // while the query is still being enumerated would change the tree underneath it.
-            XAttribute[] tableNameAttributes = dataLoggers.Attributes(FrameworkXmlNamespace + TableNameElementName).ToArray();
+            XAttribute[] tableNameAttributes = dataLoggers.Attributes(XName.Get(TableNameElementName, FrameworkXmlNamespace)).ToArray();
             // Returning false tells the caller this document was left unchanged.
             if (tableNameAttributes.Length == 0)
                 return false;
@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         {
             // The type attribute is looked up without a namespace. Elements that lack it are
             // skipped rather than treated as data loggers.
-            XAttribute typeAttribute = element.Attribute(XName.Get(XmlConverterManager.TypeAttributeName, null));
+            XAttribute typeAttribute = element.Attribute(XName.Get(XmlConverterManager.TypeAttributeName, string.Empty));
             return typeAttribute != null && typeAttribute.Value.Contains(DataLoggerTypeName);
         }
     }
