@@ -322,7 +322,7 @@ internal class XamlUpdateFilesRelatedActionConverter : IXamlConverter
             // Only elements whose chosen attribute equals the old value are touched. Which
             // attribute is checked depends on the caller, either ParameterName or Value.
             var foundValue = makeChange.Attribute(XName.Get(parameters.attribute));
-            if (foundValue.Value != parameters.oldvalue)
+            if (foundValue is null || foundValue.Value != parameters.oldvalue)
             {
                 continue;
             }
