@@ -395,7 +395,7 @@ namespace Peldevio.ApplicationFramework.Tools.Services
             // example "Tank" to "TANK") is dropped here and never reaches RenameObject.
             if (string.Compare(newName.ToUpper(CultureInfo.InvariantCulture), oldName.ToUpper(CultureInfo.InvariantCulture), StringComparison.Ordinal) != 0)
             {
-                RenameObject(sender, newName);
+                RenameObject(sender, newName, oldName);
             }
         }
 
