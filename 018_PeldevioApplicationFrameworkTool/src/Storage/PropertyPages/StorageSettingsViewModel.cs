@@ -256,7 +256,19 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.PropertyPages
       {
         // Convert.ToInt32 throws on a value that is not a number or is outside the int range, and
         // returns 0 for null.
-        int tagIdRange = Convert.ToInt32(idProviderSetting.Value);
+        int tagIdRange;
+        try
+        {
+          tagIdRange = Convert.ToInt32(idProviderSetting.Value);
+        }
+        catch (FormatException)
+        {
+          return false;
+        }
+        catch (OverflowException)
+        {
+          return false;
+        }
 
         // For example, a memory size of 1000 with a divider of 4 gives an upper bound of 250.
         terminalMemorySize = Convert.ToInt32(m_ProjectManager.Value.TerminalMemorySize / OpcUaItemStorageProviderSettings.DynamicDividerIndex);
