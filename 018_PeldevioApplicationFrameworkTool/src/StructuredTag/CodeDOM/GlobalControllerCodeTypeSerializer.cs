@@ -160,8 +160,8 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
          foreach (var initMethod in GetInitializeTreeMethods(classDef))
          {
             // A CodeAssignStatement whose left side is not a field reference makes LeftSide null,
-            // and then FieldName throws.
-            var initCreationStatements = initMethod.Statements.OfType<CodeAssignStatement>().Select(statement => new { Statement = statement, LeftSide = statement.Left as CodeFieldReferenceExpression }).Where(info => lightweightTags.ContainsKey(info.LeftSide.FieldName));
+            // and such statements are skipped.
+            var initCreationStatements = initMethod.Statements.OfType<CodeAssignStatement>().Select(statement => new { Statement = statement, LeftSide = statement.Left as CodeFieldReferenceExpression }).Where(info => info.LeftSide != null && lightweightTags.ContainsKey(info.LeftSide.FieldName));
 
             foreach (var info in initCreationStatements.Select(rightInfo => rightInfo.Statement))
             {
@@ -263,10 +263,9 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
             // Inspect statement to determine it's depenencies.
             var codeStatement = codeMethod.Statements[index];
 
-            // Only ControllerOperationInitializeTag and TagFactoryCreate calls add references.
-            // Locals used by any other kind of statement are not tracked, so a split can separate
-            // such a use from its declaration.
-            if (IsInitializeInvokeStatement(codeStatement) || IsTagCreationInvokeStatement(codeStatement))
+            // Every statement other than a declaration adds the locals it references, so a split
+            // does not separate a use from its declaration.
+            if (!IsVariableDeclStatement(codeStatement))
             {
                GetVariableReferences(codeStatement).Each(current.AddDependency);
             }
@@ -444,6 +443,25 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
                }
 
                methodInvoke.Parameters.OfType<CodeVariableReferenceExpression>().Each(expr => references.Add(expr.VariableName));
+            }
+         }
+
+         var assignStatement = statement as CodeAssignStatement;
+
+         if (assignStatement != null)
+         {
+            string leftReference = GetReferenceName(assignStatement.Left);
+
+            if (!string.IsNullOrEmpty(leftReference))
+            {
+               references.Add(leftReference);
+            }
+
+            string rightReference = GetReferenceName(assignStatement.Right);
+
+            if (!string.IsNullOrEmpty(rightReference))
+            {
+               references.Add(rightReference);
             }
          }
 
