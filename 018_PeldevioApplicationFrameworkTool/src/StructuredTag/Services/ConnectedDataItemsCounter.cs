@@ -69,12 +69,13 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Services
 
         private void StructuredTagsListChanged(object sender, ListChangedEventArgs eventArgs)
         {
-            // A newly added nested mapping only gets handlers; its existing items are not added to
+            // A newly added nested mapping gets handlers, and its existing items are added to
             // the count.
             if (eventArgs.ListChangedType == ListChangedType.ItemAdded)
             {
                 var item = ((IExtendedBindingList<IStructuredTagInstanceMapping>)sender)[eventArgs.NewIndex];
                 SetupListChangedEvent(item);
+                m_DataItemCountingService.AddConnectedDataItems(GetConnectedDataItemsCount(item));
             }
         }
 
