@@ -93,8 +93,13 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Validation
                 }
                 // Nested structured tags are validated recursively against the type their member
                 // refers to.
-                var typeReference = GetTypeReference(structuredTypeRootComponent, tag);
-                if (!ValidateStructuredTag(tag, typeReference.Name))
+                var typeReferenceName = GetTypeReferenceName(structuredTypeRootComponent, tag);
+                if (typeReferenceName == null)
+                {
+                    errorListService.Value.AddNewCompilerError(TextsIde.ValidateMembersOutOfSynchErrorMessage.CurrentCultureFormat(tag.Name, structuredTypeRootComponent.Name), true);
+                    return false;
+                }
+                if (!ValidateStructuredTag(tag, typeReferenceName))
                     return false;
             }
             return true;
@@ -140,9 +145,9 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Validation
 
         /// <summary>
         /// Searches only members that are structured type references, from the type up through its
-        /// bases.
+        /// bases, and gives the referenced type name, or null when no level has such a member.
         /// </summary>
-        private IStructuredTypeRootComponent GetTypeReference(IStructuredTypeRootComponent structuredTypeRootComponent, IName nameToLookup)
+        private string GetTypeReferenceName(IStructuredTypeRootComponent structuredTypeRootComponent, IName nameToLookup)
         {
             while (structuredTypeRootComponent != null)
             {
@@ -150,14 +155,13 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.Validation
                                                                  .OfType<IStructuredTypeReference>()
                                                                  .FirstOrDefault(m => m.Name == nameToLookup.Name);
                 if (memberReference != null)
-                    return structuredTypeService.Value.GetType(memberReference.TypeName);
+                    return memberReference.TypeName;
 
                 structuredTypeRootComponent = structuredTypeRootComponent.BaseType != null ?
                     structuredTypeService.Value.GetType(structuredTypeRootComponent.BaseType.TypeName) :
                     null;
             }
-            // Reached only when no level has a reference member with that name.
-            throw new Exception("StructuredTypeRootComponent not found for name: {0}".CurrentCultureFormat(nameToLookup.Name));
+            return null;
         }
     }
 }
