@@ -54,9 +54,9 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredType.Services
 
             // The flag is per thread, so suppressing events on one thread during a bulk delete
             // does not silence events raised on another thread.
-            m_IsFireEventEnabled = new ThreadLocal<bool>();
-            // This only sets the value for the constructing thread. Other threads read the
-            // default, false, so FireTypesChanged raises nothing there until they set it.
+            m_IsFireEventEnabled = new ThreadLocal<bool>(() => true);
+            // Every thread starts with events enabled, so FireTypesChanged raises events there
+            // until that thread suppresses them.
             m_IsFireEventEnabled.Value = true;
 
             m_OpcClientServiceIde = opcClientServiceIde;
@@ -247,6 +247,13 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredType.Services
 
             if (info.BaseType != null)
             {
+                var existingBaseType = GetType(info.TypeName).BaseType;
+                if (existingBaseType == null || string.Equals(existingBaseType.TypeName, info.BaseType.TypeName, StringComparison.CurrentCultureIgnoreCase) == false)
+                {
+                    errorMessage = Resources.Strings.StructuredTypeService_HasSameTypeDefinitionErrorCode011;
+                    return false;
+                }
+
                 if (HasSameTypeDefinition(info.BaseType, out errorMessage) == false)
                 {
                     return false;
@@ -495,7 +502,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredType.Services
                     {
                         // The unique name avoids the sibling member names and the root component's
                         // own property names.
-                        var uniqueName = m_NameCreationService.CreateUniqueName(memberReference.Name, importReferences.Except(new[] { memberReference }).Select(m => m.Name).Concat(GetStructuredTypeRootComponentProperties().Select(x => x.Name)), StringComparison.CurrentCulture);
+                        var uniqueName = m_NameCreationService.CreateUniqueName(memberReference.Name, importReferences.Except(new[] { memberReference }).Select(m => m.Name).Concat(GetStructuredTypeRootComponentProperties().Select(x => x.Name)), StringComparison.CurrentCultureIgnoreCase);
                         memberReference.Name = uniqueName;
                     }
 
