@@ -37,8 +37,8 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
             {
                 var fileInfo = (OriginalFileInfo)value;
                 // The size goes through the invariant converter so its own separator stays stable;
-                // the whole value then reads like "C:\a.png,<date>,16, 16" only if the size text
-                // has no comma, otherwise the split count changes.
+                // the whole value then reads like "C:\a.png,<date>,16, 16", and the size text is
+                // kept whole as the last part when read back.
                 var sizeString = new SizeConverter().ConvertToInvariantString(fileInfo.CachedImageSize);
                 return $"{fileInfo.FileName},{fileInfo.LastModified},{sizeString}";
             }
@@ -56,9 +56,9 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
 
             try
             {
-                // The text is split on every comma, so a file name or date containing a comma
-                // gives more than three parts and yields null rather than an object.
-                var splitted = ((string)value).Split(',');
+                // The text is split into at most three parts, so the size keeps its own comma;
+                // a file name or date containing a comma shifts the parts and fails to parse.
+                var splitted = ((string)value).Split(new[] { ',' }, 3);
                 if (splitted.Length != 3)
                     return null;
                 var fileName = splitted[0];
