@@ -128,13 +128,13 @@ namespace Peldevio.ApplicationFramework.Tools.SystemInformation
         private bool IsDigitalOutputSupported(ITerminal terminal, string systemTagName)
         {
             // The first output needs at least 1 digital output on the target, the second needs at
-            // least 4; a target with 2 outputs offers only the first.
+            // least 2; a target with 1 output offers only the first.
             if (Equals(systemTagName, ((SystemTag.SystemTagInfo)DigitalOutput1).Name) && terminal.NumberOfDigitalOutputs >= 1)
             {
                 return true;
             }
 
-            if (Equals(systemTagName, ((SystemTag.SystemTagInfo)DigitalOutput2).Name) && terminal.NumberOfDigitalOutputs >= 4)
+            if (Equals(systemTagName, ((SystemTag.SystemTagInfo)DigitalOutput2).Name) && terminal.NumberOfDigitalOutputs >= 2)
             {
                 return true;
             }
