@@ -244,9 +244,12 @@ namespace Peldevio.ApplicationFramework.Tools.SystemTag
 
     private void UpdateInitialValues(ISystemTagInfo info)
     {
-      // Throws when there is no global controller, because the lookup returns null and its length
-      // is read without a check.
+      // Does nothing when there is no global controller, because the lookup then returns null.
       ISystemDataItem[] findings = GetSystemDataItemsFromGlobalController(info);
+      if (findings == null)
+      {
+        return;
+      }
 
       for (int i = 0; i < findings.Length; i++)
       {
