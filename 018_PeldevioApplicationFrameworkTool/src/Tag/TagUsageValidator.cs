@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Tools.Tag
             List<int> usagePosition = new List<int>();
             foreach (string tag in tagBrowseNames)
             {
-                var regex = new Regex(string.Format(TagUsageFormat, tag));
+                var regex = new Regex(string.Format(TagUsageFormat, Regex.Escape(tag)));
                 foreach (Match m in regex.Matches(sourceText))
                 {
                     var tagMatch = m.Groups[1].Value.ToString();
