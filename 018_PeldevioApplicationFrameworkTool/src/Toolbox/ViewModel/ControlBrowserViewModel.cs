@@ -90,9 +90,9 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.ViewModel
 
         public IEnumerable<IRemoteType> SelectedControlTypes
         {
-            // Preselected controls are reported even when unticked, so this set overlaps
-            // DeselectedControlTypes; callers must combine the two.
-            get { return ControlTypes.Where(x => x.IsSelected || Contains(x.ControlType)).Select(x => x.ControlType).Distinct(); }
+            // Only ticked controls are reported, so this set does not overlap
+            // DeselectedControlTypes.
+            get { return ControlTypes.Where(x => x.IsSelected).Select(x => x.ControlType).Distinct(); }
         }
 
         private IEnumerable<ControlTypeViewModel> ControlTypes
