@@ -166,10 +166,15 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.ViewModel
 					// being read is finished before the loop stops.
 					if (cancellationToken.IsCancellationRequested)
 						return;
-					// A file here that is not a valid assembly throws out of this method; unlike
-					// the browse command, nothing catches it.
-					var controlsToAdd = GetControls(externalComponent);
-					AddControls(controlsToAdd);
+					// A file here that is not a managed assembly is skipped and the loop goes on.
+					try
+					{
+						var controlsToAdd = GetControls(externalComponent);
+						AddControls(controlsToAdd);
+					}
+					catch (BadImageFormatException)
+					{
+					}
 				}
 			}
 		}
