@@ -71,6 +71,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 			m_FileWatcher = new FileSystemWatcher(folderToWatch, fileToWatch);
 			m_FileWatcher.EnableRaisingEvents = true;
 			m_FileWatcher.Changed += FileWatcherOnChanged;
+			m_FileWatcher.Created += FileWatcherOnChanged;
 		}
 
 		private void UpdateControls()
@@ -80,6 +81,15 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 
 			XDocument document = null;
 			var path = m_ThirdpartyCustomControlsTypeFilePath();
+
+			// The flag is set before the watcher is built, so the watcher setup is tried only
+			// once, even if the provider is not ready at that moment.
+			if (!m_FileWatcherInitialized)
+			{
+				m_FileWatcherInitialized = true;
+				InitializeFileWatcher();
+			}
+
 			// A missing list file publishes an empty set, which removes every control published
 			// earlier.
 			if (!File.Exists(path))
@@ -89,14 +99,6 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 			}
 
 			var projectManager = ServiceContainerCF.GetService<IProjectManager>();
-
-			// The flag is set before the watcher is built, so the watcher setup is tried only
-			// once, even if the provider is not ready at that moment.
-			if (!m_FileWatcherInitialized)
-			{
-				m_FileWatcherInitialized = true;
-				InitializeFileWatcher();
-			}
 			
 			
 			try
@@ -114,15 +116,20 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 				s_logger.Warn("Third party Control Gallery Adding Failed", exception);
 				return;
 			}
+			catch (IOException exception)
+			{
+				s_logger.Warn("Third party Control Gallery Adding Failed", exception);
+				return;
+			}
 			catch (XmlException exception)
 			{
 				s_logger.Warn($"Third party Control Gallery Adding Failed, invalid XML file", exception);
 				return;
 			}
 
-			// Entries without an assembly or type attribute throw here while the list is being
-			// enumerated, and they are not caught.
+			// Entries without an assembly or type attribute are skipped.
 			var types = document.Root.Elements("add")
+				.Where(element => element.Attribute("assembly") != null && element.Attribute("type") != null)
 				.Select(element => new
 				{
 					Location = element.Attribute("assembly").Value,
