@@ -243,7 +243,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 			{
 				if (GetControlsByFullName(document, type.FullName).Any())
 				{
-                    return;
+                    continue;
                 }
                 XElement root = document.Root;
                 // Each entry is a Types element holding FullName and the Assembly file location.
@@ -285,7 +285,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 
                 if (!controlsToRemove.Any())
                 {
-                    return;
+                    continue;
                 }
 
                 // Only the first matching entry is removed per type, so duplicates with the same
@@ -450,6 +450,11 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 		{
 			lock (syncLock)
 			{
+				if (Controls == null)
+				{
+					return new List<IControlInfo>();
+				}
+
 				return Controls
 					.Where(c => c.Metadata.GroupName != "ThirdPartyControls")
 					.Select(c => new ControlInfo(c.Metadata))
@@ -551,7 +556,7 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 
 				// Each required terminal parameter that the terminal reports as boolean false
 				// makes the designer non-addable. Parameters that are not boolean are ignored.
-				if (info.Metadata.RequiresTerminalSupport.IsNotNullOrEmpty())
+				if (info != null && info.Metadata.RequiresTerminalSupport.IsNotNullOrEmpty())
 				{
 					var requiresTerminalSupport = info.Metadata.RequiresTerminalSupport.ToArray();
 					for (int i = 0; i < requiresTerminalSupport.Length; i++)
