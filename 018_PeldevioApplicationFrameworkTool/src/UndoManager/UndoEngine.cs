@@ -147,9 +147,10 @@ namespace Peldevio.ApplicationFramework.Tools.UndoManager
             catch (UndoOperationNotSupportedException ex)
             {
                 Log.Error(PeldevioResourceManager.Instance.GetLocalizedString("ERR_RedoOperationNotPossible"), ex);
-                // On failure the unit stays on the redo stack and the flag stays set, so later
-                // registrations keep redo history until a redo succeeds.
-                m_EnvisionRedo = true;
+                // On failure the unit is dropped from the redo stack and the flag is cleared, so
+                // later registrations are treated as new user actions.
+                m_EnvisionRedo = false;
+                m_RedoUnits.Pop();
             }
             return undoUnit;
         }
