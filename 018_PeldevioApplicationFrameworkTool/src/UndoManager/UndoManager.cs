@@ -84,7 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.UndoManager
 			}
 			return new UndoService();
 		}
-		IUndoService IUndoManager.ActiveUndoService { get => m_ActiveUndoService; set => m_ActiveUndoService = value; }
+		IUndoService IUndoManager.ActiveUndoService { get => m_ActiveUndoService; set => ActiveUndoService = value; }
 		void IUndoService.RegisterUndoUnit(IUndoUnit undoUnit)
 		{
 			if (ActiveUndoService == null) return;
