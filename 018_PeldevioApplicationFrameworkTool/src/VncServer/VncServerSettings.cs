@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.VncServer
                 if (m_vncTcpPort != value)
                 {
                     m_vncTcpPort = value;
-                    FirePropertyChanged("VncPort");
+                    FirePropertyChanged("VncTcpPort");
                 }
             }
         }
