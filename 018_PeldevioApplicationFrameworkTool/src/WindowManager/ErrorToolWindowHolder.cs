@@ -91,8 +91,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
         }
 
         /// <summary>
-        /// The flag stays set until the window is docked or auto-hidden. A floating window
-        /// therefore keeps the request pending across later activations.
+        /// The flag stays set until the window has been brought up on a later activation.
         /// </summary>
         private void MainWindow_Activated(object sender, EventArgs e)
         {
@@ -104,7 +103,8 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             try
             {
                 if (m_DockingWindow != null
-                    && (m_DockingWindow.State == DockingWindowState.Docked || m_DockingWindow.State == DockingWindowState.AutoHide))
+                    && (m_DockingWindow.State == DockingWindowState.Docked || m_DockingWindow.State == DockingWindowState.AutoHide
+                        || m_DockingWindow.State == DockingWindowState.Float))
                 {
                     ActivateDockingWindow();
                     _closeIfActivated = false;
