@@ -238,7 +238,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
             // Ampersands are removed from the title, so "&Output" becomes "Output".
             var removeWhiteSpaceText = title.Replace(oldValue: "&", newValue: string.Empty);
 
-            var toolWindow = new ToolWindow(m_DockSite, removeWhiteSpaceText, id, null, content)
+            var toolWindow = new ToolWindow(m_DockSite, id, removeWhiteSpaceText, null, content)
             {
                 // 有WindowsFormsHost的，暫時不開放Auto Hide功能
                 CanAutoHide = this.IsWindowsFormsHostContent(content) == false,
