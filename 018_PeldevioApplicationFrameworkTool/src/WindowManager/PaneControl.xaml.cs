@@ -320,7 +320,8 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                 return false;
             }
 
-            if (e.Key == Key.S)
+            Key key = e.Key == Key.System ? e.SystemKey : e.Key;
+            if (key == Key.S)
             {
                 if (!_dataItemUsageValidatorVisible)
                 {
@@ -335,7 +336,7 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                 // gives index 2. The index is checked against the pane count and then used
                 // directly on the bar's children, so button order must match the order panes were
                 // added.
-                int index = e.Key - Key.D1;
+                int index = key - Key.D1;
                 if (index >= 0 && index < count)
                 {
                     ToggleButton button;
