@@ -774,13 +774,13 @@ namespace Peldevio.ApplicationFramework.Tools.WindowManager
                 }
                 else
                 {
-                    Keyboard.Focus(winForm);
-
                     // Release the Mouse and Keyboard Capture when Setting the Focus
                     Keyboard.ClearFocus();
                     winForm.ReleaseMouseCapture();
 
-                    Mouse.Capture(winForm);
+                    Mouse.Capture(null);
+
+                    Keyboard.Focus(winForm);
                 }
             }
             else if (window is Control)
