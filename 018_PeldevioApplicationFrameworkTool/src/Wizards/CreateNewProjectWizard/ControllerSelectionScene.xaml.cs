@@ -491,10 +491,11 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 
 			this.ControllerData.Terminal = terminal;
 
-			// The OPC server group is always hidden here, even though its radio button is enabled.
-			m_OPCServerGroupbox.Visibility = Visibility.Collapsed;
+			// The OPC server group and its radio button follow the terminal's OPC classic support.
+			bool supportsOpcClassic = SupportsOpcClassic;
+			m_OPCServerGroupbox.Visibility = supportsOpcClassic ? Visibility.Visible : Visibility.Collapsed;
 
-			m_ThirdPartyOPCServerRadiobutton.IsEnabled = true;
+			m_ThirdPartyOPCServerRadiobutton.IsEnabled = supportsOpcClassic;
 		}
 
 		[VNextGap(true, true)]
@@ -551,9 +552,9 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 			}
 			else
 			{
-				// Selection is by the saved text, but the items are IOPCServer objects. If this
+				// Selection is by matching the saved text against the server names. If this
 				// finds no match, the first server is selected instead.
-				m_OPCServersCombobox.SelectedItem = savedText;
+				m_OPCServersCombobox.SelectedItem = m_OPCServersCombobox.Items.OfType<IOPCServer>().FirstOrDefault(s => s.Name == savedText || GetOPCServerName(s) == savedText);
 				if (m_OPCServersCombobox.SelectedIndex == -1)
 				{
 					m_OPCServersCombobox.SelectedIndex = 0;
