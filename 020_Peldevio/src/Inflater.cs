@@ -330,7 +330,14 @@ internal sealed class Inflater
 
 		internal void ReadRaw( byte[] e, int offset, int count )
 		{
-			int read = stream.Read( e, offset, count );
+			int read = 0;
+			while ( read < count )
+			{
+				int n = stream.Read( e, offset + read, count - read );
+				if ( n <= 0 )
+					break;
+				read += n;
+			}
 			bitPosition += read << 3;
 		}
 	}
