@@ -24,6 +24,7 @@ namespace Peldevio.ApplicationFramework.Measurement
         [SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters", MessageId = "format")]
         public Stopwatch(string format)
         {
+            Save(format);
         }
 
         /// <summary>
@@ -84,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Measurement
             stopWatch = new System.Diagnostics.Stopwatch();
             Debug.IndentSize = 2;
             stopWatch.Start();
-            // Replaces any ILog given to the constructor with the class's own static logger.
+            // The class's own static logger; the constructor taking an ILog replaces it afterwards.
             logger = log;
         }
 
@@ -97,7 +98,7 @@ namespace Peldevio.ApplicationFramework.Measurement
         protected virtual void Dispose()
         {
             // Conditional on DEBUG, so in other builds this method does nothing. It is a separate
-            // method from IDisposable.Dispose, which only suppresses finalization.
+            // method from IDisposable.Dispose, which calls it and then suppresses finalization.
             string elapsed = null;
             string highResolutionTotal = null;
             stopWatch.Stop();
@@ -439,13 +440,13 @@ namespace Peldevio.ApplicationFramework.Measurement
         #region IDisposable Members
 
         /// <summary>
-        /// Suppresses finalization of this <see cref="Stopwatch"/>.
+        /// Records the elapsed time and suppresses finalization of this <see cref="Stopwatch"/>.
         /// </summary>
         [SuppressMessage("Microsoft.Design", "CA1063:ImplementIDisposableCorrectly")]
         void IDisposable.Dispose()
         {
-            // Only suppresses finalization. The timing output comes from the protected Dispose,
-            // which is not called from here.
+            // The timing output comes from the protected Dispose, called here.
+            Dispose();
             GC.SuppressFinalize(this);
         }
 
