@@ -458,8 +458,8 @@ namespace System.Collections.Generic
         /// <summary>  Compares two IEnumerables to see if they have both the same number of items and if each item in the first list is in the second list. This function can be used to compare IEnumerables that are not ordered the same as the other.
         /// <para>    1.)  Compare the count of items from the first list to the count of items from the second list.
         /// </para> <para>    2.)  If the counts are not the same then return false meaning that these lists are not equal.
-        /// </para> <para>    3.)  If the counts are the same then get the items of the first list that are not in the second list.
-        /// </para> <para>    4.)  If there are no items that are not in the second list then return true meaning that these lists are equal.
+        /// </para> <para>    3.)  If the counts are the same then count how often each item of the first list occurs in each list.
+        /// </para> <para>    4.)  If every item occurs equally often in both lists then return true meaning that these lists are equal.
         /// </para>
         /// </summary>
         /// <typeparam name="T">The type of objects to compare. </typeparam>
@@ -473,10 +473,10 @@ namespace System.Collections.Generic
             {
                 return false;
             }
-            // Determine if all items in first exist in second / return true if all the items exist the lists are the same
+            // Determine if every item in first occurs equally often in second / return true if so the lists are the same
             else
             {
-                return (first.Except(second).Any() == false);
+                return first.GroupBy(x => x).All(g => g.Count() == second.Count(y => EqualityComparer<T>.Default.Equals(y, g.Key)));
             }
         }
 
