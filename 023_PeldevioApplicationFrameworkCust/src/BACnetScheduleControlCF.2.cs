@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             BACnetCalendarEntry entry = new BACnetCalendarEntry();
             entry.Entries = new List<object>();
             // Only the first date or first date range is written; later list items are not sent,
-            // and a weekNDay period adds an empty entry.
+            // and a weekNDay period adds nothing.
             CalendarEntry.Type type = Period.entry.type;
 
             switch (type) {
@@ -72,9 +72,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     break;
             }
 
-            // The entry is added even when no date or range was found, so the special event then
-            // carries a calendar entry with an empty list.
-            bacnetSpecialEvent.calendarEntry.Entries.Add(entry);
+            // Nothing is added when no date or range was found, so the special event then
+            // carries an empty list.
+            foreach (object o in entry.Entries)
+                bacnetSpecialEvent.calendarEntry.Entries.Add(o);
         }
     }
 
