@@ -291,6 +291,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 		{
 			EncodeBuffer buffer = new EncodeBuffer(new byte[13], 1);
             EncodeAPDUStart(buffer, schedule.objectId, BacnetPropertyIds.PROP_WEEKLY_SCHEDULE, BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
 
             return buffer;
 		}
@@ -615,6 +616,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             EncodeBuffer buffer = new EncodeBuffer(new byte[19], 1);
 
             EncodeAPDUStart(buffer, objectId, BacnetPropertyIds.PROP_OBJECT_NAME, BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
 
             // Send packet
             write(buffer.buffer, buffer.GetLength(), stream);
@@ -640,6 +642,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             EncodeBuffer buffer = new EncodeBuffer(new byte[19], 1);
             EncodeAPDUStart(buffer, schedule.objectId, BacnetPropertyIds.PROP_EFFECTIVE_PERIOD,
                     BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
 
             // Send packet
             write(buffer.buffer, buffer.GetLength(), stream);
@@ -679,6 +682,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             EncodeBuffer buffer = new EncodeBuffer(new byte[19], 1);
             EncodeAPDUStart(buffer, schedule.objectId, BacnetPropertyIds.PROP_PRIORITY_FOR_WRITING,
                 BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
 
             // Send packet
             write(buffer.buffer, buffer.GetLength(), stream);
@@ -700,6 +704,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             EncodeBuffer buffer = new EncodeBuffer(new byte[19], 1);
             EncodeAPDUStart(buffer, schedule.objectId, BacnetPropertyIds.PROP_OUT_OF_SERVICE,
                 BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
 
             // Send packet
             write(buffer.buffer, buffer.GetLength(), stream);
@@ -720,6 +725,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             EncodeBuffer buffer = new EncodeBuffer(new byte[19], 1);
             EncodeAPDUStart(buffer, schedule.objectId, BacnetPropertyIds.PROP_LIST_OF_OBJECT_PROPERTY_REFERENCES,
                 BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
 
             // Send packet
             write(buffer.buffer, buffer.GetLength(), stream);
@@ -756,6 +762,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             // Creating buffer to send
             EncodeBuffer buffer = new EncodeBuffer(new byte[19], 1);
             EncodeAPDUStart(buffer, schedule.objectId, BacnetPropertyIds.PROP_EXCEPTION_SCHEDULE, BacnetConfirmedServices.SERVICE_CONFIRMED_READ_PROPERTY);
+            buffer.buffer[0] = station;
             // Send packet
             write(buffer.buffer, buffer.GetLength(), stream);
 
@@ -1013,10 +1020,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                 // Create new object id list
                 sObjectIdArry = new List<BacnetObjectId>();
 
-                // Elements are read one per request, for indices 1 up to count minus 1.
+                // Elements are read one per request, for indices 1 up to count.
                 index = 1;
                 // Iterate over object list
-                while (index < count)
+                while (index <= count)
                 {
                     // Prepare message
                     oidBuffer = readProperty(station, deviceObjectId, BacnetPropertyIds.PROP_OBJECT_LIST,
@@ -1097,8 +1104,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                 oIdList = new List<BacnetObjectId>();
 
                 // Object-list indices are requested in blocks of 30 per ReadPropertyMultiple. With
-                // count 75 the blocks are 1–30, 31–60 and 61–74.
-                for (uint j = 1; j < count; j += 30)
+                // count 75 the blocks are 1–30, 31–60 and 61–75.
+                for (uint j = 1; j <= count; j += 30)
                 {
                     // Creating a new encode buffer
                     encodedBuffer = new EncodeBuffer(new byte[19], 1);
@@ -1115,8 +1122,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     pick = new BacnetReadAccessSpecification();
                     pick.objectIdentifier = deviceObjectId;
                     pick.propertyReferences = new List<BacnetPropertyReference>();
-                    // The upper bound k < count keeps the last block from going past the list.
-                    for (uint k = j; k < j + 30 && k < count; k++)
+                    // The upper bound k <= count keeps the last block from going past the list.
+                    for (uint k = j; k < j + 30 && k <= count; k++)
                     {
                         pick.propertyReferences.Add(new BacnetPropertyReference((uint)BacnetPropertyIds.PROP_OBJECT_LIST, k));
                     }
