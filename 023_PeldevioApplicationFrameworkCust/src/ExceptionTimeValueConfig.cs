@@ -30,7 +30,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 
 			/// <summary>
 			/// Matches on Tag only, so a fresh DataTypeItem finds its entry. If no tag matches, the
-			/// result equals Items.Count, which is one past the last valid index.
+			/// result is 0, the NULL entry.
 			/// </summary>
 			public static int IndexOf(DataTypeItem item)
 			{
@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 					}
 					index++;
 				}
-				return index;
+				return 0;
 			}
 		}
 
@@ -341,6 +341,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 		public void Show(DateTime time, GenericBacnetValue v)
 		{
 			Time = time;
+			Value = v;
 			cbDataType.SelectedIndex = DataTypeList.IndexOf(dataTypeItem);
 			Show();
 		}
@@ -461,6 +462,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 			dtpStart.Enabled = false;
 			dtpPickerEnd.Enabled = false;
 			Date = date;
+			dtpDate.Value = date;
 		}
 
 		public void SetAsDateRange(DateTime start, DateTime end)
@@ -472,6 +474,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 			dtpPickerEnd.Enabled = true;
 			StartDate = start;
 			EndDate = end;
+			dtpStart.Value = start;
+			dtpPickerEnd.Value = end;
 		}
 
 		/// <summary>
