@@ -29,9 +29,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             }
             set
             {
-                // uint.Parse throws on "PresentValue" or any non-numeric text, so only numeric ids
-                // round-trip through this setter.
-                this.value.PropertyId = ((BacnetPropertyIds)((int)uint.Parse(value)));
+                // "PresentValue" maps back to its id; uint.Parse throws on any other non-numeric text,
+                // so only that name and numeric ids round-trip through this setter.
+                this.value.PropertyId = value == "PresentValue" ? BacnetPropertyIds.PROP_PRESENT_VALUE : ((BacnetPropertyIds)((int)uint.Parse(value)));
             }
         }
 
