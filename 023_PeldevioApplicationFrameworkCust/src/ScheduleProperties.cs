@@ -426,8 +426,8 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             if (dlg.DialogResult == DialogResult.Cancel)
                 return;
 
-            // The special event date list has the focus, so a new special event is created
-            if (currentItemIsStart) { // if
+            // The special event date list has the focus or no special event exists, so a new special event is created
+            if (currentItemIsStart || lbSpecialEventDateList.Items.Count == 0) { // if
                 BACnetSpecialEvent newSpecialEvent = new BACnetSpecialEvent();
                 newSpecialEvent.timeValues = new List<BACnetTimeValue>();
 
@@ -631,7 +631,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             {
                 this.weeklyScheduleProperty.writeToSchedule(this.currentSchedule);
             }
-            currentSchedule.PriorityForWriting = Convert.ToUInt32(priorityForWritingTextBox.Text);
+            try
+            {
+                currentSchedule.PriorityForWriting = Convert.ToUInt32(priorityForWritingTextBox.Text);
+            }
+            catch (FormatException) { }
+            catch (OverflowException) { }
 
             OnWrite(System.EventArgs.Empty);
 
@@ -911,6 +916,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                 }
             }// try
             catch (FormatException){ }
+            catch (OverflowException) { }
 
         }
 
@@ -925,6 +931,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     currentSchedule.PriorityForWriting = tmpValue;
             }
             catch (FormatException) { }
+            catch (OverflowException) { }
         }
 
         // writes weeklydaysnvelemnts to current schedule
