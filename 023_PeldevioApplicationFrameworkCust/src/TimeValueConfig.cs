@@ -188,6 +188,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                         catch (FormatException)
                         {
                         }
+                        catch (OverflowException)
+                        {
+                        }
                         bv = new BacnetValue(result);
                     }
                     break;
@@ -201,6 +204,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                         catch (FormatException)
                         {
                         }
+                        catch (OverflowException)
+                        {
+                        }
                         bv = new BacnetValue(result);
                     }
                     break;
@@ -209,9 +215,19 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                         bool result = false;
                         try
                         {
-                            result = System.Convert.ToBoolean(System.Convert.ToUInt32(s));
+                            try
+                            {
+                                result = System.Convert.ToBoolean(s);
+                            }
+                            catch (FormatException)
+                            {
+                                result = System.Convert.ToBoolean(System.Convert.ToUInt32(s));
+                            }
                         }
                         catch (FormatException)
+                        {
+                        }
+                        catch (OverflowException)
                         {
                         }
                         bv = new BacnetValue(result);
@@ -238,6 +254,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                             result = System.Convert.ToUInt32(s);
                         }
                         catch (FormatException)
+                        {
+                        }
+                        catch (OverflowException)
                         {
                         }
                         bv = new BacnetValue(BacnetApplicationTags.BACNET_APPLICATION_TAG_ENUMERATED, result);
