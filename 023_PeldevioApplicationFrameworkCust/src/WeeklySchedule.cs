@@ -133,7 +133,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             }
         }
         private void btnEdit_Click(object sender, EventArgs e) {
-            // currentEntry must be set before Edit is pressed, or this line throws.
+            // Nothing to edit until a row has been selected.
+            if (currentEntry == null) {
+                return;
+            }
             TimeValueConfig tvc = new TimeValueConfig(currentEntry.timeValue.Value.Value.Tag, currentEntry.timeValue.Value);
             tvc.Value = currentEntry.timeValue.Value;
             tvc.Time = currentEntry.timeValue.Time;
