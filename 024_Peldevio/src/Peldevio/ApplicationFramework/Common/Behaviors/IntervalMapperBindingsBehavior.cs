@@ -141,6 +141,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
     private static void RebindOnInitialized(object sender, System.EventArgs e)
     {
       // The handler detaches itself, so rebinding runs once per enable.
+      elementToBeBound = (FrameworkElement)sender;
       elementToBeBound.Initialized -= RebindOnInitialized;
 
       screenWindow = GetIScreenWindow(elementToBeBound);
