@@ -42,7 +42,12 @@ namespace Peldevio.ApplicationFramework.Common.Converters
             }
 
             // Order matters: values[0] must be the margin Thickness and values[1] the outer
-            // CornerRadius. Other types throw InvalidCastException.
+            // CornerRadius. Other types return null.
+            if (!(values[0] is Thickness) || !(values[1] is CornerRadius))
+            {
+                return null;
+            }
+
             Thickness margins = (Thickness)values[0];
             CornerRadius cornerRadius = (CornerRadius)values[1];
             // Each corner shrinks by the mean of its two adjacent margins, for example 10 - (4 +
