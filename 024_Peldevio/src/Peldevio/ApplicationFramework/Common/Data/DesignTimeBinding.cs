@@ -34,6 +34,8 @@ namespace Peldevio.ApplicationFramework.Common.Data
         /// </summary>
         protected override void OnBindingComplete(BindingCompleteEventArgs e)
         {
+            detachDataSourceChanges();
+            detachComponentChanges();
             attachDataSourceChanges();
             attachComponentChanges();
 
