@@ -148,9 +148,10 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
                 clone.BrushIntervalMapper.AddInterval(interval.Start, interval.End, interval.Value);
             }
 
-            // The default brush is copied after the intervals; the expression name is not carried
+            // The default brush is copied after the intervals; the expression name is carried
             // over to the clone.
             clone.BrushIntervalMapper.DefaultValue = BrushIntervalMapper.DefaultValue;
+            clone.ExpressionName = ExpressionName;
             return clone;
         }
         #endregion
