@@ -159,9 +159,9 @@ namespace Peldevio.ApplicationFramework.Common.FileLogic
         private string BrowseFolder()
         {
             var folderDialog = new FolderBrowserDialog();
-            // Browsing is rooted at the desktop, so folders outside it cannot be reached in this
-            // dialog.
-            folderDialog.RootFolder = Environment.SpecialFolder.DesktopDirectory;
+            // Browsing is rooted at the virtual desktop, so all drives and folders can be reached
+            // in this dialog.
+            folderDialog.RootFolder = Environment.SpecialFolder.Desktop;
             if (folderDialog.ShowDialog() != DialogResult.OK)
             {
                 return string.Empty;
