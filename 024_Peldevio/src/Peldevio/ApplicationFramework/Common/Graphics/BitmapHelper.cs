@@ -144,6 +144,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
             {
                 // Do not throw this exception.
                 Log.Error("Can't create image because an exception was thrown: " + e.Message, e);
+                return null;
             }
 
             return bitmapSource;
@@ -320,7 +321,10 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
                 // The encoder leaves the position at the end of the stream, so it is rewound
                 // before GDI+ reads it back.
                 ms.Position = 0;
-                bitmap = new Bitmap(ms);
+                using (var streamBitmap = new Bitmap(ms))
+                {
+                    bitmap = new Bitmap(streamBitmap);
+                }
             }
 
             return bitmap;
@@ -470,7 +474,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
             }
             else
             {
-                elementContainerSize = new Size(element.Width, element.Height);
+                elementContainerSize = new Size(elementWidth, elementHeight);
             }
 
             return CreateBitmapSourceUsingVisualBrush(elements, elementContainerSize, outputSize, useOffset);
