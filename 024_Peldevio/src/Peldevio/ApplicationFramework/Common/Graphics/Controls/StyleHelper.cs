@@ -179,7 +179,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
                             }
                             catch ( Exception ex )
                             {
-                                log.Error ( string.Format( "Key {0} from( {1} )", key ), ex );
+                                log.Error ( string.Format( "Key {0} from( {1} )", key, dictionary.Source ), ex );
                             }
                         }
                     }
@@ -443,7 +443,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
                     }
                     catch ( Exception ex )
                     {
-                        log.Error ( string.Format( "Key {0} from( {1} )", key ), ex );
+                        log.Error ( string.Format( "Key {0} from( {1} )", key, dictionary2.Source ), ex );
                     }
                 }
             }
