@@ -233,7 +233,7 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
 
         private Process GetVisibleOskHost()
         {
-            return Process.GetProcessesByName(getOskHostPath()).FirstOrDefault();
+            return Process.GetProcessesByName(Path.GetFileNameWithoutExtension(getOskHostPath())).FirstOrDefault();
         }
 
         #endregion Methods
