@@ -44,12 +44,12 @@ namespace Peldevio.ApplicationFramework.Common.Logic
         /// <summary>
         /// This is private field for StartAngle property.
         /// </summary>
-        private double startAngle;
+        private double startAngle = DefaultStartAngle;
 
         /// <summary>
         /// This is private field for EndAngle property.
         /// </summary>
-        private double endAngle;
+        private double endAngle = DefaultEndAngle;
 
         /// <summary>
         /// This is private field for Size property.
