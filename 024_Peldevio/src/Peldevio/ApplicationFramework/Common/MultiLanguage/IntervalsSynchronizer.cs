@@ -32,7 +32,8 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
 
             // For unbound intervals the text is taken from the same index as the interval, so
             // texts must have at least as many entries as Intervals.
-            Intervals[index].Value = texts[index];
+            if (Intervals[index] != null)
+                Intervals[index].Value = texts[index];
         }
 
         #endregion overriden methods
