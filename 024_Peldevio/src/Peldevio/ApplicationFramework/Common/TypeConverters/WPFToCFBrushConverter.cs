@@ -177,7 +177,7 @@ namespace Peldevio.ApplicationFramework.Common.TypeConverters
 
       /// <summary>
       /// Reads the first two stops in collection order without sorting. A radial brush with fewer
-      /// than two stops throws here.
+      /// than two stops leaves the missing colors unset.
       /// </summary>
       private BrushCF ConvertRadialBrush(RadialGradientBrush brush)
       {
@@ -187,8 +187,10 @@ namespace Peldevio.ApplicationFramework.Common.TypeConverters
                    FillDirection = FillDirection.Radial
                 };
          GradientStopCollection stops = brush.GradientStops;
-         brushCF.StartColor = ColorConverterFX.ConvertFromFXColor(stops[0].Color);
-         brushCF.EndColor = ColorConverterFX.ConvertFromFXColor(stops[1].Color);
+         if (stops.Count > 0)
+            brushCF.StartColor = ColorConverterFX.ConvertFromFXColor(stops[0].Color);
+         if (stops.Count > 1)
+            brushCF.EndColor = ColorConverterFX.ConvertFromFXColor(stops[1].Color);
          return brushCF;
       }
 
