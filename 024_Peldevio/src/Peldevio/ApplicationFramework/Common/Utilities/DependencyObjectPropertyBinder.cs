@@ -132,7 +132,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 				return false;
 			}
 			string dataItemPropertyName = this.GetDefaultDataItemPropertyName(dependencyProperty);
-			Binding binding = new Binding(string.Format("Node.{0}", dataItem.FullName, dataItemPropertyName))
+			Binding binding = new Binding(string.Format("Node.{0}.{1}", dataItem.FullName, dataItemPropertyName))
 			{
 				Mode = BindingMode.TwoWay,
 				ValidatesOnExceptions = true
@@ -201,6 +201,10 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 			if (obj is VariantValue)
 			{
 				obj = ((VariantValue)obj).Value;
+				if (obj == null)
+				{
+					return null;
+				}
 			}
 			// A Binding stored as a value cannot act as a fallback, so none is used.
 			if (obj is Binding)
@@ -634,7 +638,12 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
 		private Type GetDataSourceType(object dependencyObject, string propertyName)
 		{
-			Binding parentBinding = this.GetBinding(dependencyObject as DependencyObject, propertyName).ParentBinding;
+			BindingExpression bindingExpression = this.GetBinding(dependencyObject as DependencyObject, propertyName);
+			if (bindingExpression == null)
+			{
+				return null;
+			}
+			Binding parentBinding = bindingExpression.ParentBinding;
 			// Providers are asked in the order they were registered, and the first one that
 			// recognises the source decides the type. Null is returned when none does.
 			using (List<IBindingSourceDescriptionProviderWpf>.Enumerator enumerator = BindingSourceDescriptionProviders.GetEnumerator())
