@@ -294,7 +294,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             }
 
             IComponent component = namedObject as IComponent;
-            if (component == null)
+            if (component?.Site == null)
             {
                 return string.Empty;
             }
