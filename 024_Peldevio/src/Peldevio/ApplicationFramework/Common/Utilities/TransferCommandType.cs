@@ -99,12 +99,12 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         }
 
         /// <summary>
-        /// The hash comes from object identity, so two equal instances usually hash differently and
-        /// hashed collections may not find a matching entry.
+        /// The hash comes from the command value, so two equal instances hash alike and
+        /// hashed collections find a matching entry.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.commandType.GetHashCode();
         }
     }
 }
