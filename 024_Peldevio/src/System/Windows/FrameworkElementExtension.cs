@@ -26,11 +26,11 @@ namespace System.Windows
                 return false;
             Size size = new Size(element.Width, element.Height);
 
-            // Gives the normal layout pass a chance first; if measure is still invalid afterwards,
+            // Gives the normal layout pass a chance first; if measure is valid afterwards,
             // the manual pass is skipped.
             element.UpdateLayout();
 
-            if (!element.IsMeasureValid)
+            if (element.IsMeasureValid)
                 return false;
 
             element.Measure(size);
