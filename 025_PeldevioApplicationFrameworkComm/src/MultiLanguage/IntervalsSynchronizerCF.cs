@@ -138,9 +138,9 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             if (Texts == null)
                 return;
 
-            // Appends rather than inserts at newIndex, so Texts stays aligned only when intervals
-            // are added at the end.
-            Texts.Add(Intervals[newIndex].Value);
+            // Inserts at newIndex so Texts stays aligned with Intervals; an index past the end of
+            // Texts appends.
+            Texts.Insert(Math.Min(newIndex, Texts.Count), Intervals[newIndex].Value);
         }
 
         private void interval_Replaced(int newIndex)
