@@ -47,7 +47,7 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter
         protected override ILayoutElement Arrange(Rectangle boundingRect)
         {
             // Rows are pushed in reverse so the first row is popped first; after a failed fit,
-            // Reverse on the stack restores the original order of the unplaced rows.
+            // enumerating the stack yields the unplaced rows in their original order.
             var availableInlines = new Stack<IEnumerable<ITextLayoutElement>>(this.SplitAvailableInlinesIntoRows(boundingRect.Right - boundingRect.Left).Reverse());
             var remainingRect = boundingRect;
 
@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter
 
                     // Everything from the first row that does not fit onward is cloned into a new
                     // layout for the next page; returning null below means every row was placed.
-                    return new InlineCollectionLayout(this.wrapper, availableInlines.Reverse().SelectMany(r => r.Select(i => (ITextLayoutElement)i.Clone())), this.horizontalAlignment, this.wrapping);
+                    return new InlineCollectionLayout(this.wrapper, availableInlines.SelectMany(r => r.Select(i => (ITextLayoutElement)i.Clone())), this.horizontalAlignment, this.wrapping);
                 }
 
                 this.ArrangeRow(inlineRow, remainingRect);
