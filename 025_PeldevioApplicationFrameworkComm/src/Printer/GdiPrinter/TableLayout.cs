@@ -152,6 +152,7 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter
                 // both in pixels, after converting the point total.
                 if (RowDoesntFit(allocatedRect.Height, accumulatedRowHeight + rowHeight))
                 {
+                    rowRect.Height = allocatedRect.Bottom - rowRect.Y;
                     return LayoutRow(currentRow, columnWidths, rowRect, accumulatedRowHeight);
                 }
 
@@ -165,7 +166,7 @@ namespace Peldevio.ApplicationFramework.Common.Printer.GdiPrinter
 
             // If there is no remaining element to be arranged on subsequent pages, return null.
             ActualSize = new Size(allocatedRect.Width,
-                GdiHelper.PointsToPixels(m_Gdi, accumulatedRowHeight) - allocatedRect.Y);
+                GdiHelper.PointsToPixels(m_Gdi, accumulatedRowHeight));
 
             return null;
         }
