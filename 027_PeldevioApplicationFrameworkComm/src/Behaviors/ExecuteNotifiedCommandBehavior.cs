@@ -52,6 +52,11 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
             // Each load builds a fresh one-shot action, so a later unload after reloading can
             // unsubscribe again.
             commandExecuted = ActionExtensions.Once(UnsubscribeFromCommand, false);
+            if (Command != null)
+            {
+                Command.Executed -= AssociatedObject_Executed;
+                Command.Executed += AssociatedObject_Executed;
+            }
         }
 
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
