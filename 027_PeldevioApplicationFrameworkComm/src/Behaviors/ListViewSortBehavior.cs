@@ -288,7 +288,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
       // Only a Binding with a Path gives a name; a MultiBinding or a templated cell yields null.
       if (column.DisplayMemberBinding is Binding binding)
       {
-        return binding.Path.Path;
+        return binding.Path?.Path;
       }
 
       return null;
