@@ -109,6 +109,9 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
         {
             // The new visibility is taken from the event arguments, because IsVisible may not yet
             // reflect it.
+            if (ViewModel == null)
+                return;
+
             UpdateIsInContext((bool)e.NewValue);
         }
 
