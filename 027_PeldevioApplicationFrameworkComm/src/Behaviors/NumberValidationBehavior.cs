@@ -257,9 +257,20 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
                 return;
             }
 
+            object formattedValue;
+            try
+            {
+                formattedValue = FormatValue(outputValue);
+            }
+            catch (OverflowException)
+            {
+                SetTextBoxTextToFormattedValue();
+                return;
+            }
+
             // Assigning Value fires ValuePropertyChangedCallback, which rewrites the box text in
             // the formatted form. For example, "3,14159" shows as "3,14".
-            Value = FormatValue(outputValue);
+            Value = formattedValue;
         }
 
         protected bool IsMaxValueValid(double value)
