@@ -38,7 +38,7 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
 
         /// <summary>
         /// Items are added to the existing Interaction collection and never removed, so each new
-        /// value adds to what is already attached. A null value throws in the loop.
+        /// value adds to what is already attached. A null value adds nothing.
         /// </summary>
         private static void BehaviorsPropertyChangedCallback(DependencyObject source,
             DependencyPropertyChangedEventArgs e)
@@ -47,6 +47,10 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
             // sharing a style instance across several elements needs care.
             var behaviorCollection = Interaction.GetBehaviors(source);
             var list = (StyleBehaviors)e.NewValue;
+            if (list == null)
+            {
+                return;
+            }
             foreach (var behavior in list)
             {
                 behaviorCollection.Add(behavior);
