@@ -19,5 +19,15 @@ namespace Peldevio.ApplicationFramework.Common.Collections
 
             base.InsertItem(index, item);
         }
+
+        protected override void SetItem(int index, Type item)
+        {
+            if (!typeof(T).IsAssignableFrom(item))
+            {
+                throw new ArgumentException(string.Format(Resources.NotOfTypeException, typeof(T).Name));
+            }
+
+            base.SetItem(index, item);
+        }
     }
 }
