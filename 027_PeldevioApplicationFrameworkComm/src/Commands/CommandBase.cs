@@ -117,13 +117,13 @@ public abstract class CommandBase : NotifyPropertyChanged, ICommand, ICommandSta
             return _largeImageUri;
         }
 
-        // Setting a null URI still runs this branch and passes null to BitmapImage.
+        // Setting a null URI clears the image.
         set
         {
             if (_largeImageUri != value)
             {
                 _largeImageUri = value;
-                LargeImage = new BitmapImage(_largeImageUri);
+                LargeImage = _largeImageUri != null ? new BitmapImage(_largeImageUri) : null;
             }
         }
     }
@@ -162,7 +162,7 @@ public abstract class CommandBase : NotifyPropertyChanged, ICommand, ICommandSta
             if (_smallImageUri != value)
             {
                 _smallImageUri = value;
-                SmallImage = new BitmapImage(_smallImageUri);
+                SmallImage = _smallImageUri != null ? new BitmapImage(_smallImageUri) : null;
             }
         }
     }
