@@ -250,8 +250,12 @@ namespace Peldevio.ApplicationFramework.Common.Commands
         /// <inheritdoc cref="LocalDelegateCommand.Execute"/>
         protected override void Execute(object parameter)
         {
-            // Unlike CanExecute there is no null guard here, so a null parameter for a value-type
-            // T throws on the cast.
+            // As in CanExecute, a null parameter cannot be cast to a non-nullable value-type T, so
+            // such a call does nothing instead of throwing on the cast.
+            if (parameter == null && default(T) != null)
+            {
+                return;
+            }
             if (this.m_Execute != null)
             {
                 ((Action<T>)this.m_Execute)((T)parameter);
