@@ -28,22 +28,22 @@ namespace Peldevio.ApplicationFramework.Common.Constants
             // a pair are separated by ";".
             MediaFileDialogFilterCE = TextsIde.VideoFiles + "|*.asf;*.asx;*.dir;*.dxr;*.htm;*.html;*.mp2;*.mp3;*.m3u|" + TextsIde.AllFiles + "|*.*";
 
-            // The trailing ";" is placed where the next pair begins. The dialog splits pairs on
+            // The trailing "|" is placed where the next pair begins. The dialog splits pairs on
             // "|", so the separator between pairs must stay intact or the filter becomes invalid.
-            string mediaFilesExtensionsCE8 = TypeHelper.MediaFileExtensionsCE8 + ";";
+            string mediaFilesExtensionsCE8 = TypeHelper.MediaFileExtensionsCE8 + "|";
             string allFilesExtenstionsCE8 = TypeHelper.AllFileExtensionCE8;
             // The pair order (video, audio, all files) sets the order shown in the dialog and the
             // default filter index.
             MediaFileDialogFilterCE8 = TextsIde.VideoFiles + "|" + mediaFilesExtensionsCE8 +
-                                       TextsIde.AudioFiles + "|" + TypeHelper.AudioFileExtensions + ";" +
+                                       TextsIde.AudioFiles + "|" + TypeHelper.AudioFileExtensions + "|" +
                                        TextsIde.AllFiles + "|" + allFilesExtenstionsCE8;
 
-            string mediaFilesExtensions = TypeHelper.MediaFileExtensions + ";";
+            string mediaFilesExtensions = TypeHelper.MediaFileExtensions + "|";
             string allFilesExtenstions = TypeHelper.AllFileExtensions;
 
             // Same layout as the CE8 filter, but uses the desktop extension lists.
             MediaFileDialogFilter = TextsIde.VideoFiles + "|" + mediaFilesExtensions +
-                                        TextsIde.AudioFiles + "|" + TypeHelper.AudioFileExtensions + ";" +
+                                        TextsIde.AudioFiles + "|" + TypeHelper.AudioFileExtensions + "|" +
                                         TextsIde.AllFiles + "|" + allFilesExtenstions;
 
             // The CE list holds only three patterns, fewer than its dialog filter lists.
