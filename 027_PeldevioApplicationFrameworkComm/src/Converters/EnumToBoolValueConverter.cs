@@ -57,10 +57,10 @@ namespace Peldevio.ApplicationFramework.Common.Converters
       object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
       {
          var boolValue = (bool)value;
-         // Unchecking returns null, so only the control that becomes checked writes a value back.
+         // Unchecking returns Binding.DoNothing, so only the control that becomes checked writes a value back.
          if (!boolValue)
          {
-            return null;
+            return Binding.DoNothing;
          }
 
          var parameterString = parameter as string;
