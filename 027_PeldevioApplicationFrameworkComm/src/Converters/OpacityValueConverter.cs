@@ -49,10 +49,10 @@ namespace Peldevio.ApplicationFramework.Common.Converters
             if (!(targetType == typeof(double) || targetType == typeof(int)))
                 return null;
 
-            // Maps opacity 0..1 to a 0..100 level, rounded to a whole number but returned as a
-            // double. Example: 0.456 becomes 46.
+            // Maps opacity 0..1 to a 0..100 level, rounded to a whole number and returned as the
+            // target type. Example: 0.456 becomes 46.
             if (value is double opacity)
-                return Math.Round(opacity * 100);
+                return targetType == typeof(int) ? (object)(int)Math.Round(opacity * 100) : Math.Round(opacity * 100);
 
             // Non-double sources, including null or a boxed int, also give null.
             return null;
