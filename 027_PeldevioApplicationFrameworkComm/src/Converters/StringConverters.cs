@@ -133,19 +133,20 @@ namespace Peldevio.ApplicationFramework.Common.Converters
 
             // The parameter is read through ToString, so both an int and a string such as "25" are
             // accepted.
+            int maxLength = _defaultConverterParameterValue;
             if (parameter != null)
             {
-                // TryParse writes into the instance field, so the length it sets is the one every
-                // later call on the same instance uses.
-                Int32.TryParse(parameter.ToString(), out _defaultConverterParameterValue);
+                // The parsed length applies to this call only; a failed parse keeps the default.
+                if (Int32.TryParse(parameter.ToString(), out var parsedLength))
+                    maxLength = parsedLength;
             }
 
             // Strings no longer than the limit are shown whole, with no suffix.
-            if (value.ToString().Length > _defaultConverterParameterValue)
+            if (value.ToString().Length > maxLength)
             {
                 // Example: with a limit of 10, "Hello wonderful world" becomes the left part from
                 // TakeLeft plus the static suffix. The suffix is shared by every instance.
-                return String.Format("{0}{1}", (value.ToString().TakeLeft(_defaultConverterParameterValue)),
+                return String.Format("{0}{1}", (value.ToString().TakeLeft(maxLength)),
                                                 TextToAddAfterStrippedString);
             }
             
