@@ -25,6 +25,9 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
 		public DirectoryLoader()
 		{
 			mPathHelper = new PathHelper();
+			CreateAssemblyNameComparer();
+			mFilesToAdd = new Queue<string>();
+			mAssemblyCache = new Dictionary<AssemblyName, string>(AssemblyNameComparer);
 		}
 
 		/// <summary>
@@ -34,9 +37,6 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
 		/// </summary>
 		public DirectoryLoader(string probeDirectory) : this()
 		{
-			CreateAssemblyNameComparer();
-			mFilesToAdd = new Queue<string>();
-			mAssemblyCache = new Dictionary<AssemblyName, string>(AssemblyNameComparer);
 			ProbeDirectory = probeDirectory;
 		}
 
@@ -155,8 +155,8 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
 
 		/// <summary>
 		/// Lazy: each file leaves the queue as it is enumerated, and files that cannot be read as
-		/// assemblies are dropped for good. Add throws if two files share an assembly name under
-		/// the comparer.
+		/// assemblies are dropped for good. A file whose assembly name is already cached under
+		/// the comparer is skipped, so the first one found is kept.
 		/// </summary>
 		private IEnumerable<KeyValuePair<AssemblyName, string>> EnqueueUnprobedFiles()
 		{
@@ -179,6 +179,11 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
 					continue;
 				}
 				catch (BadImageFormatException)
+				{
+					continue;
+				}
+
+				if (mAssemblyCache.ContainsKey(assemblyName))
 				{
 					continue;
 				}
