@@ -100,7 +100,7 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
                 return true;
 
             // Finally check for the R3 assembly specially.
-            var r3Suffix = ".R3.dll";
+            var r3Suffix = ".R3";
             return assembly.Name.EndsWith(r3Suffix, StringComparison.OrdinalIgnoreCase);
         }
 
