@@ -74,6 +74,9 @@ namespace Peldevio.ApplicationFramework.Common.Ide
 		/// <inheritdoc/>
 		public override int GetHashCode() => FullName.GetHashCode() ^ Location.GetHashCode();
 
+		/// <inheritdoc/>
+		public override bool Equals(object obj) => Equals(obj as IRemoteAssembly);
+
 		#endregion
 
 		#region Implementation of IEquatable<IRemoteAssembly>
