@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Common.Ide
         {
             // Returns null instead of throwing when no usable converter is found. So a null result
             // can mean either a missing converter or a converted null.
-            if (typeConverter == null || typeConverter.CanConvertTo(typeof(string)) == false)
+            if (typeConverter == null || typeConverter.CanConvertFrom(null, typeof(string)) == false)
             {
                 return null;
             }
