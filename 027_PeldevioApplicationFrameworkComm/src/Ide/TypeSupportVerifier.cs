@@ -30,14 +30,13 @@ namespace Peldevio.ApplicationFramework.Common.Ide
         /// </summary>
         static TypeSupportVerifier()
         {
-            var cfMscorlibPath = Path.Combine(Core.Controls.Api.Platform.Directories.CompactFrameworkPath, "mscorlib.dll");
             // The compact framework assemblies are loaded reflection-only. Their types cannot be
             // compared with typeof, so they are kept as Type objects and matched through
             // TypeHelper.
             var cfMscorlibAssembly = ReflectionOnlyHelper.GetAssemblyFromQualifiedName("mscorlib.PocketPC");
 
 
-            SystemWindowsFormsType = ReflectionOnlyHelper.GetType(WindowsFormControl, cfMscorlibPath);
+            SystemWindowsFormsType = ReflectionOnlyHelper.GetType(WindowsFormControl, Path.Combine(Core.Controls.Api.Platform.Directories.CompactFrameworkPath, SystemWindowsForms));
             CommonSmartFormType = ReflectionOnlyHelper.GetType("Common.SmartForm", cfMscorlibAssembly.Location);
 
             // These two are ordinary desktop types, resolved directly.
