@@ -57,10 +57,13 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
             // changes or it would keep offering layouts of the previous target.
             targetChangedSubsription = ServiceContainerCF.GetService<IEventBrokerService>().Subscribe<TargetChangedEvent, TargetChangedEventArgs>(TargetChanged, null);
 
-            // The project manager is fetched with the safe lookup, so if no project manager
-            // service is registered this line fails on a null reference and construction does not
-            // complete.
-            this.ProjectManager.ProjectClosed += this.ProjectClosed;
+            // The project manager is fetched with the safe lookup, so it may be missing when no
+            // project manager service is registered.
+            var projectManager = this.ProjectManager;
+            if (projectManager != null)
+            {
+                projectManager.ProjectClosed += this.ProjectClosed;
+            }
         }
 
         #endregion Constructors
