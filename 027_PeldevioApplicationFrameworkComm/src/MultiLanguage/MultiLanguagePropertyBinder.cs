@@ -296,7 +296,10 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             }
 
             //delete the old bindings from collection with all properties
-            target.DataBindings.Remove(currentValue);
+            if (currentValue != null)
+            {
+                target.DataBindings.Remove(currentValue);
+            }
 
             //create new DesignTimeBinding and added it to collection with all properties
             DesignTimeBinding binding = new DesignTimeBinding(propertyName, textIdDesignerResourceItem, PropertyPathHelper.ConverterResourceItemToString, true)
@@ -338,7 +341,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             string variableName = target.GetVariableName();
             // A bound property without a fallback passes an empty string to the text ID service
             // instead of null.
-            object currentValue = BindingOperations.GetBinding(target, dependencyProperty).FallbackValue ?? string.Empty;
+            object currentValue = BindingOperations.GetBinding(target, dependencyProperty)?.FallbackValue ?? string.Empty;
 
             // A null result means the service did not revert the property; the existing text ID
             // binding then stays in place.
@@ -362,7 +365,10 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             }
 
             //delete the old bindings from collection with all properties
-            target.DataBindings.Remove(currentValue);
+            if (currentValue != null)
+            {
+                target.DataBindings.Remove(currentValue);
+            }
 
             string designerName = target.GetDesignerName();
             string variableName = target.GetVariableName();
@@ -1088,6 +1094,10 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             var screenName = target.GetDesignerName();
             string elementName = target.GetVariableName();
             var resourceItem = this._multiLanguageService.FindResourceItem(screenName, elementName, dependencyProperty.Name);
+            if (resourceItem == null)
+            {
+                return;
+            }
 
             // check if property is bound
             var bindingExpression = BindingOperations.GetBindingExpression(target, dependencyProperty);
@@ -1266,7 +1276,7 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             {
                 // When binding a nested object, only the items stored under its own path prefix
                 // are considered. Items of siblings or of the outer object are left alone.
-                if (propertyPath != null && !resourceItem.PropertyName.StartsWith(propertyPath))
+                if (propertyPath != null && !resourceItem.PropertyName.StartsWith(propertyPath + "."))
                 {
                     continue;
                 }
