@@ -155,10 +155,19 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             MultiBinding newMultiBinding = m_multiLanguagePropertyBinder.CloneMultiBinding(cloneMultiBinding);
 
             string propertyName = m_dependencyProperty.Name;
+            // Later resource items move one index up, starting from the last, so indexes never collide.
+            for (int i = m_texts.Count - 2; i >= index; --i)
+            {
+                var shiftedResourceItem = m_multiLanguagePropertyBinder.FindIndexedResourceItem(m_target, propertyName, i);
+                if (shiftedResourceItem != null)
+                {
+                    shiftedResourceItem.PropertyName = String.Format(StringTableMultiLanguageCommonrm.MultiTextDownLevelIndexPropertyNameFormat, propertyName, i + 1);
+                }
+            }
             IDesignerResourceItem designerResourceItem =
                        m_multiLanguagePropertyBinder.GetOrAddResourceItem(m_target, propertyName, index, text, null);
             Binding binding = m_multiLanguagePropertyBinder.CreateBinding(designerResourceItem, null);
-            newMultiBinding.Bindings.Add(binding);
+            newMultiBinding.Bindings.Insert(Math.Min(index, newMultiBinding.Bindings.Count), binding);
 
             // Setting the clone replaces the previous multi-binding on the property.
             BindingOperations.SetBinding(m_target, m_dependencyProperty, newMultiBinding);
