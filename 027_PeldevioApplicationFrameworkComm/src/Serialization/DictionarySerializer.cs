@@ -39,7 +39,7 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
             {
                 // FileMode.Open throws if the file does not exist. No empty dictionary is
                 // substituted.
-                using (var fileStream = new FileStream(filename, FileMode.Open))
+                using (var fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read))
                 using (var xmlTextReader = XmlReader.Create(fileStream))
                 {
                     // ToDictionary throws on a duplicate key in the file and on a null key. An
