@@ -280,6 +280,11 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
 
         private bool ShouldBeSerialized(object o)
         {
+            if (o == null)
+            {
+                return false;
+            }
+
             if (TypeDescriptor.GetAttributes(o.GetType()).Contains(IgnoreSerializationAttribute.Empty))
             {
                 return false;
@@ -630,6 +635,13 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
 
             var doc = node.OwnerDocument;
             foreach (var key in iDictionary.Keys) {
+                // An entry whose value is not written (a null value) is left out whole: a key
+                // without its value could not be read back.
+                if (!ShouldBeSerialized(iDictionary[key]))
+                {
+                    continue;
+                }
+
                 XmlNode objectDictionaryNode, objectKeyNode, subNode;
 
                 object valueObject;
