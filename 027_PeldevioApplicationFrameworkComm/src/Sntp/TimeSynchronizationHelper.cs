@@ -23,10 +23,12 @@ namespace Peldevio.ApplicationFramework.Common.Sntp
 
         private static ISntpClientRootComponent GetSntpClientInstance(IProjectItemFinder projectItemFinder)
         {
-            // Only the first matching project item is used. If none is registered, indexing [0]
-            // throws instead of returning null.
-            return ((IProjectItem)projectItemFinder.GetProjectItems(typeof(ISntpClientRootComponent))[0]).ContainedObject
-                as ISntpClientRootComponent;
+            // Only the first matching project item is used. If none is registered, null is
+            // returned.
+            foreach (var projectItem in projectItemFinder.GetProjectItems(typeof(ISntpClientRootComponent)))
+                return ((IProjectItem)projectItem).ContainedObject
+                    as ISntpClientRootComponent;
+            return null;
         }
     }
 }
