@@ -13,8 +13,8 @@ namespace Peldevio.ApplicationFramework.Common.Test
                 return true;
             }
 
-            FileStream fileStream1 = new FileStream(file1, FileMode.Open);
-            FileStream fileStream2 = new FileStream(file2, FileMode.Open);
+            FileStream fileStream1 = new FileStream(file1, FileMode.Open, FileAccess.Read, FileShare.Read);
+            FileStream fileStream2 = new FileStream(file2, FileMode.Open, FileAccess.Read, FileShare.Read);
             // Files with different lengths cannot match, so the byte loop never runs for them.
             if (fileStream1.Length != fileStream2.Length)
             {
