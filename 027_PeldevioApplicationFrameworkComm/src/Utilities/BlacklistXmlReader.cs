@@ -72,17 +72,21 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
                 XmlReader xmlReader = XmlReader.Create(reader);
 
                 // Repeated calls append again, so entries may be duplicated. ReadElementString
-                // moves the reader past the element, and the next Read continues from there.
+                // moves the reader past the element, and the loop examines that node without another Read.
                 // Element content that is not plain text throws XmlException.
-                while (xmlReader.Read())
+                bool readNext = true;
+                while (!readNext || xmlReader.Read())
                 {
+                    readNext = true;
                     if (xmlReader.Name == Resources.IgnoreExtensionsTag)
                     {
                         AddEntry(ignoreExtensions, xmlReader.ReadElementString());
+                        readNext = false;
                     }
                     else if (xmlReader.Name == Resources.IgnoreFilesTag)
                     {
                         AddEntry(ignoreFiles, xmlReader.ReadElementString());
+                        readNext = false;
                     }
                 }
             }
