@@ -105,10 +105,12 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             rootFolder = NormalizePath(rootFolder);
             potentialSubFolder = NormalizePath(potentialSubFolder);
 
-            // This is a plain string prefix test: "C:\ab" counts as a subfolder of "C:\a". An
+            // The prefix must end at a separator boundary: "C:\ab" is not a subfolder of "C:\a". An
             // equal path after normalization is excluded.
             return potentialSubFolder.StartsWith(rootFolder, StringComparison.OrdinalIgnoreCase) &&
-                   !rootFolder.Equals(potentialSubFolder, StringComparison.OrdinalIgnoreCase);
+                   !rootFolder.Equals(potentialSubFolder, StringComparison.OrdinalIgnoreCase) &&
+                   (potentialSubFolder[rootFolder.Length] == Path.DirectorySeparatorChar ||
+                    potentialSubFolder[rootFolder.Length] == Path.VolumeSeparatorChar);
         }
 
         public bool AreSame(string firstFolder, string secondFolder)
