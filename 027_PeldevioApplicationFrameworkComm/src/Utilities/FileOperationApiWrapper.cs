@@ -83,7 +83,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// <summary>
         /// This struct contains data for shell operation.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Pack = 1)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         private struct SHFILEOPSTRUCT
         {
             public IntPtr hwnd;
