@@ -14,7 +14,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
     {
         public const string ProgramLocationRegistry = "ProgramLocation";
         public const string InstallRegistrySubKey = "Install";
-        private const int MAX_PATH = 46;
+        private const int MAX_PATH = 260;
 
         /// <summary>
         /// Resolved lazily on first use and then cached, so the service container must already hold
