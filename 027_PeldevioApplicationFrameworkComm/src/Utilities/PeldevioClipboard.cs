@@ -72,9 +72,16 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
                 // Collects garbage first so unreferenced clipboard objects from earlier reads are
                 // released before new data is fetched.
                 GC.Collect();
-                // The screen format wins over the properties format when both are present; the
-                // format requested by the caller is not consulted here.
-                if (System.Windows.Clipboard.ContainsData(ScreenDataObject.ClipboardFormat))
+                // The format requested by the caller is used when one is given; otherwise the screen
+                // format wins over the properties format when both are present.
+                if (!string.IsNullOrEmpty(formatParam))
+                {
+                    if (System.Windows.Clipboard.ContainsData(formatParam))
+                    {
+                        outputData = System.Windows.Clipboard.GetData(formatParam);
+                    }
+                }
+                else if (System.Windows.Clipboard.ContainsData(ScreenDataObject.ClipboardFormat))
                 {
                     outputData = System.Windows.Clipboard.GetData(ScreenDataObject.ClipboardFormat);
                 }
@@ -97,6 +104,10 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
             catch (OutOfMemoryException ex)
             {
                 LOGGER.Error("OutOfMemory at GetData()", ex);
+            }
+            catch (Exception ex)
+            {
+                LOGGER.Error("GetData()", ex);
             }
         }
 
@@ -243,8 +254,8 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         {
             outputData = null;
             formatParam = format;
-            // This runs the same worker as GetText, so the result comes from the screen or
-            // properties format rather than the format argument.
+            // This runs the same worker as GetText, which reads the data stored under the format
+            // argument.
             Thread staTaskThread = new Thread(GetData);
             staTaskThread.IsBackground = true;
             staTaskThread.SetApartmentState(ApartmentState.STA);
