@@ -399,7 +399,8 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
         void IDisposable.Dispose()
         {
-            // This only suppresses finalization for the object.
+            // This stops the timer and reports the timing, then suppresses finalization for the object.
+            Dispose();
             GC.SuppressFinalize(this);
         }
 
