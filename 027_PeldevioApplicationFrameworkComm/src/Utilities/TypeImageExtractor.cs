@@ -148,6 +148,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
                         // The library bitmap is re-encoded as PNG so callers get the same kind of
                         // stream as from an embedded resource.
                         image.Save(retval, System.Drawing.Imaging.ImageFormat.Png);
+                        retval.Position = 0;
                     }
                 }
 
