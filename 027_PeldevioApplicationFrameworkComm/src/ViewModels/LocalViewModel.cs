@@ -159,7 +159,8 @@ namespace Peldevio.ApplicationFramework.Common.ViewModels
             if (disposing)
             {
                 // Only the explicit Dispose path reaches this; the class declares no finalizer,
-                // and commands stay registered with the service after disposal.
+                // and commands are unregistered from the service on disposal.
+                IsInContext = false;
                 GC.SuppressFinalize(this);
             }
         }
