@@ -226,7 +226,7 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
 
 				XmlElement rootElement = doc.DocumentElement;
 				// Add custom properties to root element
-                rootElement.SetAttribute("xmlns", DefaultNamespaceMappingPrefix, namespaceMappings);
+                rootElement.SetAttribute("xmlns:" + DefaultNamespaceMappingPrefix, "clr-namespace:" + dhost.RootComponent.Site.Name);
 				// Remove x:Class attribute because -
                 // this is always needed/(managed by us) for the screens - AND -
                 // messes with design time parsing
@@ -339,6 +339,8 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
 
 		private void DeserializeScriptEvents(FrameworkElement element, ScriptEventList eventList)
 		{
+			if (this.ScriptEventService == null)
+				return;
 			EventDescriptorCollection events = this.ScriptEventService.GetEvents(element);
 			foreach (IEventHandlerInfo eventInfo in eventList)
 			{
@@ -360,7 +362,7 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
 		{
 			XmlElement rootElement = doc.DocumentElement;
 			if (rootElement != null)
-				rootElement.RemoveAttribute("xmlns", DefaultNamespaceMappingPrefix);
+				rootElement.RemoveAttribute("xmlns:" + DefaultNamespaceMappingPrefix);
 
 		}
 
@@ -402,8 +404,8 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
 
 		private IScriptEventService ScriptEventService
 		{
-			// This getter assumes a service provider was given; with a null provider it throws.
-			get { return this.serviceProvider.GetService(typeof(IScriptEventService)) as IScriptEventService; }
+			// With a null service provider this getter returns null.
+			get { return this.serviceProvider == null ? null : this.serviceProvider.GetService(typeof(IScriptEventService)) as IScriptEventService; }
 		}
 	}
 }
