@@ -741,6 +741,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart {
             // 200 with left and right margins of 10 gives a chart width of 180.
             m_Chart.Width = (int)(Width - IndicatorMargin.Left - IndicatorMargin.Right);
             m_Chart.Height = (int)(Height - IndicatorMargin.Top - IndicatorMargin.Bottom);
+            UpdateChartBounds();
 
             // Bitmap throws on zero or negative sizes. In that case m_ChartBitmap stays null and
             // DrawIndicator skips drawing.
