@@ -130,9 +130,10 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
             }
             set
             {
-                // Assigning a new set re-selects the add path but does not clear m_CachedColors,
-                // so GetColors may keep returning colours from the previous set.
+                // Assigning a new set re-selects the add path and clears m_CachedColors, so
+                // GetColors builds its colours from the new set.
                 m_ColorSet = value;
+                m_CachedColors = null;
                 SelectAddMethod();
             }
         }
