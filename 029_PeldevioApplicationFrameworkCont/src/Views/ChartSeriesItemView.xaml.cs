@@ -23,8 +23,11 @@ namespace Peldevio.ApplicationFramework.Controls.Chart.Views
             // the old one, so the previous view model stays referenced by this view.
             this.DataContextChanged += (_, __) =>
             {
-                // Assumes the new DataContext is a ChartSeriesItemViewModel; any other value, or
-                // null, makes ColorViewModel null and throws here.
+                // Any DataContext other than a ChartSeriesItemViewModel, or null, is ignored here.
+                if (ColorViewModel == null)
+                {
+                    return;
+                }
                 m_ColorPicker.SelectedColor = ColorViewModel.Color;
                 m_ColorPicker.UpdateSelectedColorImage();
                 ColorViewModel.PropertyChanged += (___, args) =>
