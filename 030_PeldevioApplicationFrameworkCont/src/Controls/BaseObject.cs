@@ -542,6 +542,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             m_Rectangle.Y = (int)((float)m_Rectangle.Y * scaleFactor.Height);
             m_Rectangle.Width = (int)((float)m_Rectangle.Width * scaleFactor.Width);
             m_Rectangle.Height = (int)((float)m_Rectangle.Height * scaleFactor.Height);
+            OnAffectsBackgroundRendering();
             Invalidate();
         }
 
@@ -805,7 +806,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <summary>
         /// Gets or sets a value indicating whether this visible based dynamics is enabled
         /// </summary>
-        [PeldevioDefaultValue(false)]
+        [PeldevioDefaultValue(true)]
         public bool VisibleDynamicsValue
         {
             get
