@@ -37,16 +37,17 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         public void Draw(OffscreenGraphics offscreenGraphics, System.Drawing.Rectangle bounds, System.Drawing.Color color)
         {
-            // Unlike the other overloads this reads bitmapEffect directly, so it throws if the
-            // BitmapEffect property was never read or assigned first.
-            this.Draw(offscreenGraphics, bounds, color, this.bitmapEffect.BevelWidth, null);
+            // This reads the bevel width through the BitmapEffect property, which creates a
+            // default effect when none was assigned first.
+            this.Draw(offscreenGraphics, bounds, color, this.BitmapEffect.BevelWidth, null);
         }
 
         //This method first draws the outside border and then the inside border at the deflated rectangle
         public void Draw(OffscreenGraphics offscreenGraphics, Rectangle bounds, Color backgroundColor, Color borderColor, int borderThickness, Graphics graphics = null)
         {
-            // A bevel width below 1 draws nothing at all.
-            if (this.bitmapEffect.BevelWidth < 1) return;
+            // A bevel width below 1 draws nothing at all. Reading through the BitmapEffect property
+            // creates a default effect when none was assigned, so the reads below find one.
+            if (this.BitmapEffect.BevelWidth < 1) return;
             int inflateAmount = borderThickness - this.bitmapEffect.BevelWidth;
             if (borderThickness > 0)
             {
