@@ -337,9 +337,17 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// </summary>
         Form IOwnedControl.OwnerForm
         {
-            // Returns null when the direct parent is not a Form, for example when the check box
-            // sits inside a panel.
-            get { return Parent as Form; }
+            // Walks up the parent chain to the nearest Form, so a check box inside a panel still
+            // reports its form; returns null when there is none.
+            get
+            {
+                System.Windows.Forms.Control parent = Parent;
+                while (parent != null && !(parent is Form))
+                {
+                    parent = parent.Parent;
+                }
+                return parent as Form;
+            }
         }
 
         void IEnabledBasedDynamicsSupport.ReevaluateEnabled()
