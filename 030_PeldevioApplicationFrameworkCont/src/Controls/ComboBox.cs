@@ -489,7 +489,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		/// <summary>
 		/// Gets or sets a value determining how this control is set visible or hidden.
 		/// </summary>
-		[PeldevioDefaultValue(false)]
+		[PeldevioDefaultValue(true)]
 		public bool VisibleDynamicsValue
 		{
 			get
@@ -794,8 +794,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		void IKeyPanelEditControl.KeyPanelCancelEdit()
 		{
 			// Set first so the selection changes caused by restoring the value are not written
-			// back through OnSelectedValueChanged. cancelEditing stays true until the next edit
-			// session starts.
+			// back through OnSelectedValueChanged. cancelEditing is cleared once the restore is
+			// finished.
 			cancelEditing = true;
 			// Value ignores this call when escValue equals the current value. Its own refresh is
 			// blocked while InEditMode is still true.
@@ -804,6 +804,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			// Runs again after edit mode ends so the restored value is raised and shown, even when
 			// the setter above did nothing.
 			OnValueChange();
+			cancelEditing = false;
 		}
 		#endregion
 	}
