@@ -184,8 +184,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			// Adds one pixel for truncation plus the bottom border and padding, e.g. a 14.6 px
 			// text height gives 14 + 1 + 2 + 3 = 20.
 			Height = (int)size.Height + 1 + VerticalBorderThickness + VerticalPadding;
-			// The width gets only one extra pixel for truncation, with no border or padding.
-			Width = (int)size.Width + 1;
+			// The width adds one pixel for truncation plus everything DrawText subtracts from it.
+			Width = (int)size.Width + 1 + (int)(BorderThickness.Left + BorderThickness.Right) + HorizontalPadding * 2
+				+ (Environment.OSVersion.Platform == PlatformID.WinCE ? FontSizePixels / 2 : 0);
 		}
 
 		private void DrawText(OffscreenGraphics offscreenGraphics)
