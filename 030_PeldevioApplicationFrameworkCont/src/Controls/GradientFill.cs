@@ -175,6 +175,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                         GradientFillRect(hdc, ref r, ToWin32(endColor), ToWin32(startColor), 1);
                         break;
                     case FillDirection.BottomToTop:
+                    case FillDirection.TopToBottom:
                         GradientFillRect(hdc, ref r, ToWin32(startColor), ToWin32(endColor), 2);
                         break;
                     case FillDirection.DiagonalBackward:
@@ -184,6 +185,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                         GradientFillRect(hdc, ref r, ToWin32(endColor), ToWin32(startColor), 3);
                         break;
                     case FillDirection.Triangle:
+                    case FillDirection.Vertical2Left:
                         GradientFillRect(hdc, ref r, ToWin32(startColor), ToWin32(endColor), 4);
                         break;
                     case FillDirection.LeakUp:
@@ -201,8 +203,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     case FillDirection.Ellipse:
                         GradientFillRect(hdc, ref r, ToWin32(startColor), ToWin32(endColor), 9);
                         break;
-                    // Directions not listed, such as TopToBottom, draw nothing on this path but
-                    // still return true.
+                    // Directions not listed draw nothing on this path but still return true.
                     default:
                         break;
                 }
