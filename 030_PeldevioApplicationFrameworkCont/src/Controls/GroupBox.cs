@@ -124,7 +124,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
 		/// <value>
 		/// 	<c>true</c> if <see cref="Control.Visible"/> has dynamics support; otherwise, <c>false</c>.
 		/// </value>
-		[PeldevioDefaultValue(false)]
+		[PeldevioDefaultValue(true)]
 		public bool VisibleDynamicsValue {
 			get { return visibleDynamicsValue; }
 			set {
