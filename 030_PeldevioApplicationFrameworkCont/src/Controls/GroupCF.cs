@@ -416,8 +416,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             m_GroupLogic.InitialTranslationToWCS(Components);
             m_GroupLogic.IsInitialized = true;
             // Defaults are read from the children after initialization. A null or undefined group
-            // value later restores these defaults. StoreDefaultValues uses Add, so it must run
-            // only once for each component.
+            // value later restores these defaults. StoreDefaultValues overwrites stored entries,
+            // so a later BeginInit and EndInit refreshes them.
             StoreDefaultValues();
         }
 
@@ -505,10 +505,10 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 if (adapter == null)
                     continue;
 
-                DefaultBrushes.Add(component, adapter.Fill);
-                DefaultOutlineBrushes.Add(component, adapter.Outline);
-                DefaultOutlineThicknesses.Add(component, adapter.OutlineThickness);
-                DefaultVisibility.Add(component, adapter.Visible);
+                DefaultBrushes[component] = adapter.Fill;
+                DefaultOutlineBrushes[component] = adapter.Outline;
+                DefaultOutlineThicknesses[component] = adapter.OutlineThickness;
+                DefaultVisibility[component] = adapter.Visible;
             }
         }
 
