@@ -72,7 +72,10 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         {
             centerPosition = pos;
             hourglassIsPainted = true;
-            ShowHourglassThreadImp();
+            if (SupportingHourglass())
+            {
+                ShowHourglassThreadImp();
+            }
         }
 
         private Point GetCenterPos()
@@ -97,7 +100,10 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 if (hourglassSurface == null)
                 {
                     hourglassSurface = LoadHourglassBitmap();
-                    hourglassSize = new Size(hourglassSurface.Width, hourglassSurface.Height);
+                    if (hourglassSurface != null)
+                    {
+                        hourglassSize = new Size(hourglassSurface.Width, hourglassSurface.Height);
+                    }
                 }
                 return hourglassSurface;
             }
