@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			base.OnPaint (e);
 			// The image is drawn before the border so the border lines sit on top of it.
 			DrawImage(e);
-			DrawButton(e);
+			DrawButton(new PaintEventArgs(e.Graphics, this.ClientRectangle));
 		}
 
 		private void DrawImage(PaintEventArgs e)
@@ -85,7 +85,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			Rectangle rect;
 			if (img != null)
 			{
-				rect = e.ClipRectangle;
+				rect = this.ClientRectangle;
 				
 				// center the image
 				ix = (rect.Width - m_BtnImg.Width) / 2;
