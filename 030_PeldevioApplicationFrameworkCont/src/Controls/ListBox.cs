@@ -378,7 +378,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             isInitialized = true;
         }
 
-        [PeldevioDefaultValue(false)]
+        [PeldevioDefaultValue(true)]
         public bool VisibleDynamicsValue
         {
             get
