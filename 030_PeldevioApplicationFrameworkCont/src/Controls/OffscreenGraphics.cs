@@ -379,7 +379,7 @@ public class OffscreenGraphics
 			// Estimates a chunk length from the average character width, e.g. a 200px word of 20
 			// characters gives 10px per character, so a 95px width takes 9 characters.
 			float charWidth = slashWordWidth / slashWord.Length;
-			int num = (int)(layoutWidth / charWidth);
+			int num = Math.Max(1, (int)(layoutWidth / charWidth));
 			string text = slashWord.Substring(0, num);
 			SizeF sizeF = TextMeasurementHelper.MeasureString(text, font);
 			// One pixel is taken off the measured width so a chunk that ends exactly at the edge
@@ -414,11 +414,11 @@ public class OffscreenGraphics
 			}
 			else
 			{
-				// When the estimate is too wide, the chunk is shortened by one character; num is
-				// at least 1 here only if a character is narrower than the layout width.
-				string value = slashWord.Substring(0, num - 1);
+				// When the estimate is too wide, the chunk is shortened by one character; every
+				// chunk keeps at least one character.
+				string value = slashWord.Substring(0, Math.Max(1, num - 1));
 				stringBuilder.Append(value);
-				text2 = slashWord.Substring(num - 1);
+				text2 = slashWord.Substring(Math.Max(1, num - 1));
 			}
 			stringBuilder.Append(Environment.NewLine);
 			if (text2.Length == 0)
