@@ -18,7 +18,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 		public BitmapEffectCF BitmapEffect
 		{
-			get { return m_Beveling.BitmapEffect; }
+			get { return m_Beveling == null ? null : m_Beveling.BitmapEffect; }
 			set
 			{
 				// A bevel holder is created only for a non-null effect; assigning null leaves the
@@ -31,7 +31,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 					}
 				}
 
-				m_Beveling.BitmapEffect = value;
+				if (m_Beveling != null)
+					m_Beveling.BitmapEffect = value;
 			}
 		}
 
@@ -63,17 +64,18 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 		private void DrawRectangle( OffscreenGraphics c )
 		{
-			m_Beveling.Draw( c, Rectangle, Fill.StartColor, Stroke_, StrokeThickness, null );
+			if (m_Beveling != null)
+				m_Beveling.Draw( c, Rectangle, Fill.StartColor, Stroke_, StrokeThickness, null );
 		}
 
 		private void StrokeRectangle( OffscreenGraphics c )
 		{
-			c.DrawBorder( Rectangle, Stroke_, StrokeThickness, BitmapEffect.BevelWidth, null );
+			c.DrawBorder( Rectangle, Stroke_, StrokeThickness, BitmapEffect != null ? BitmapEffect.BevelWidth : 0, null );
 		}
 
 		private void DrawFill(OffscreenGraphics c)
 		{
-			c.DrawFill(Rectangle, Fill, StrokeThickness, BitmapEffect.BevelWidth, null);
+			c.DrawFill(Rectangle, Fill, StrokeThickness, BitmapEffect != null ? BitmapEffect.BevelWidth : 0, null);
 		}
 
 
