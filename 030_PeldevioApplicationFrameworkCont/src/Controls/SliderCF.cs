@@ -407,9 +407,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                     double value = this.Value;
                     value = this.roundToStep(value);
                     value -= this.stepValue;
-                    if (value > this.Maximum)
+                    if (value < this.Minimum)
                     {
-                        value = Maximum;
+                        value = Minimum;
                     }
                     Value = value;
                     return true;
