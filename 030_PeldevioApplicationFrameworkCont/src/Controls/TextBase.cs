@@ -88,7 +88,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             get
             {
                 var sf = base.StringFormat;
-                if( ! WordWrap )
+                // The base format always carries NoWrap; it is cleared only when wrapping is on.
+                if( WordWrap )
                     sf.FormatFlags &= ~StringFormatFlags.NoWrap;
                 return sf;
             }
