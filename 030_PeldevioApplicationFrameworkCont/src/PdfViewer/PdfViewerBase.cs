@@ -78,8 +78,7 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
                 m_FileName = value;
 
                 // Loading only happens once EndInit has run and outside the designer, so a name
-                // set during InitializeComponent is just stored here; EndInit itself does not load
-                // it, so the name must be assigned again after setup for the document to open.
+                // set during InitializeComponent is just stored here and EndInit loads it.
                 if( m_Initialized && !PeldevioDesignerProperties.IsInDesignMode ) // do not load if Initializing
                     if(!LoadPdfDocument(m_FileName, 0))
                         m_FileName = "";                
@@ -144,6 +143,8 @@ namespace Peldevio.ApplicationFramework.Controls.PdfViewer
         protected virtual void EndInit()
         {
             m_Initialized = true;
+            if (!string.IsNullOrEmpty(m_FileName))
+                FileName = m_FileName;
         }
 
         protected virtual double CurrentZoomValue
