@@ -120,10 +120,12 @@ namespace Peldevio.ApplicationFramework.Controls.Script
 
         protected virtual void RemoveAdapter(object adaptedObject)
         {
+            IObjectCFAdapter objectAdapter;
+            m_ObjectAdapters.TryGetValue(adaptedObject, out objectAdapter);
             m_ObjectAdapters.Remove(adaptedObject);
 
-            // The component removed from the container is the adapted object, not its adapter.
-            var component = adaptedObject as IComponent;
+            // The component removed from the container is the adapter, not the adapted object.
+            var component = objectAdapter as IComponent;
 
             if (!ReferenceEquals(component, null) && !ReferenceEquals(m_ComponentContainerService, null))
             {
