@@ -278,7 +278,10 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 			{
 				// Returns the cached bitmap to the symbol service so its native handle is
 				// released.
-				SymbolService.CloseSymbol(m_currentBitmap);
+				if (SymbolService != null)
+				{
+					SymbolService.CloseSymbol(m_currentBitmap);
+				}
 			}
 			base.Dispose(disposing);
 		}
