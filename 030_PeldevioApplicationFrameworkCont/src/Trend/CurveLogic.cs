@@ -239,7 +239,7 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
 
             lock (_syncObject)
             {
-                if (IsInFuture(time))
+                if (CurveDataCount == 0 || IsInFuture(time))
                     return null;
 
                 // Searches from the newest sample and returns the latest one at or before the
