@@ -175,14 +175,15 @@ namespace Core.Engine.DI.PlatformFactory
 
         private void ForceLoadFactoryCandidates()
         {
-            // Assigned before the file check, so a missing configuration file leaves an empty list
-            // and is not retried on every access.
-            this.factoryCandidates = new List<FactoryCandidate>();
+            // Created before the file check, so a missing configuration file leaves an empty list
+            // and is not retried on every access. The field is set only once the list is filled.
+            var factoryCandidates = new List<FactoryCandidate>();
 
             var filePath = Path.Combine(coreApplication.Value.StartupPath, ConfigurationFileName);
             // With no configuration file, Create returns null for every requested type.
             if (!File.Exists(filePath))
             {
+                this.factoryCandidates = factoryCandidates;
                 return;
             }
 
@@ -196,8 +197,8 @@ namespace Core.Engine.DI.PlatformFactory
                     string instanceType = candidateElement.Attribute(InstanceTypeAttributeName).Value;
                     string exportType = candidateElement.Attribute(ExportTypeAttributeName).Value;
                     // A missing attribute throws NullReferenceException and a non-numeric value
-                    // throws FormatException. Neither is an ArgumentException, so either one
-                    // escapes the catch below and aborts loading.
+                    // throws FormatException. Both are caught below, so only this candidate is
+                    // skipped and logged.
                     int exportTypePriorityOrder = Convert.ToInt32(candidateElement.Attribute(ExportTypePriorityOrderAttributeName).Value, CultureInfo.InvariantCulture);
                     var factoryCandidate = new FactoryCandidate(instanceType, exportType, exportTypePriorityOrder, null);
 
@@ -230,7 +231,21 @@ namespace Core.Engine.DI.PlatformFactory
                     // candidate.
                     log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
                 }
+                catch (FormatException exception)
+                {
+                    log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
+                }
+                catch (OverflowException exception)
+                {
+                    log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
+                }
+                catch (NullReferenceException exception)
+                {
+                    log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
+                }
             }
+
+            this.factoryCandidates = factoryCandidates;
         }
 
         protected virtual FactoryCandidate SelectCandidate(IEnumerable<FactoryCandidate> candidates)
