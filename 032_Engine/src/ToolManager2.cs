@@ -193,6 +193,7 @@ internal sealed class ToolManager2 : IToolManager
     private void Stop()
     {
         OnStopTools.Fire(this, new EventArgs<string>("Stopping tools"));
+        _isRunning = false;
         StopTools();
     }
 
