@@ -368,8 +368,11 @@ namespace Core.Component.Engine.Design
                 return;
             }
 
-            ((IDisposable) m_DesignerHost).Dispose();
-            this.DisposeDisposable();
+            if (m_DesignerHost != null)
+            {
+                ((IDisposable) m_DesignerHost).Dispose();
+                m_DesignerHost = null;
+            }
         }
 
         public void Dispose()
