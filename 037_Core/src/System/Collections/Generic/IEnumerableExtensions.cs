@@ -370,11 +370,11 @@ namespace System.Collections.Generic
 
         public static bool ContainsSameElements<T>(this IEnumerable<T> x, IEnumerable<T> y)
         {
-            // Only counts and one direction of Except are compared, so {a, a, b} and {a, b, b}
+            // Only counts and both directions of Except are compared, so {a, a, b} and {a, b, b}
             // count as equal.
             if (x.Count() != y.Count())
                 return false;
-            return x.Except(y).Any() == false;
+            return x.Except(y).Any() == false && y.Except(x).Any() == false;
         }
 
         public static TDestination[] ToArray<TSource, TDestination>(this IEnumerable<TSource> x,
