@@ -497,7 +497,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.SideBySideInstallatio
       private void PrintInHeadline(string printText,
                                    string headlineText)
       {
-         Print(printText: string.Format(format: "======    {0}    ======", arg0: printText, arg1: headlineText));
+         Print(printText: string.Format(format: "======    {0}: {1}    ======", arg0: printText, arg1: headlineText));
       }
 
 
