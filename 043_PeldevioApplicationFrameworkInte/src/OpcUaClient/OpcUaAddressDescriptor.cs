@@ -29,12 +29,17 @@ namespace Peldevio.ApplicationFramework.Interfaces.OpcUaClient
             // read the wrong union data.
             if (Type == AddressMethodology.NodeIdAddressing)
             {
-                ((IDisposable)Address.NodeId).Dispose();
+                DisposeInPlace(ref Address.NodeId);
             }
             else if (Type == AddressMethodology.PathBrowseNameAddressing)
             {
-                ((IDisposable)Address.BrowseName).Dispose();
+                DisposeInPlace(ref Address.BrowseName);
             }
+        }
+
+        private static void DisposeInPlace<T>(ref T value) where T : IDisposable
+        {
+            value.Dispose();
         }
     }
 }
