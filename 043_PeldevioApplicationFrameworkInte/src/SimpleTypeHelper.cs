@@ -44,10 +44,10 @@ namespace Peldevio.ApplicationFramework.Interfaces
                 return System.Convert.ToString(value);
             }
 
-            // A float target returns a boxed double, not a float.
+            // A float target returns a boxed float.
             if (targetType == typeof(float))
             {
-                return System.Convert.ToDouble(value);
+                return System.Convert.ToSingle(value);
             }
 
             if (targetType == typeof(double))
