@@ -132,9 +132,9 @@ namespace MacroExtensions.Action
                 return;
             }
 
-            // This looks up the "MacroExtensions" child rather than "Screens", so the handlers
-            // attached in BindProjectManager are not removed through this call.
-            if (_projectManager.Value.Project!.GetChild("MacroExtensions") is Peldevio.ApplicationFramework.Interfaces.IProjectTreeItem item)
+            // This looks up the "Screens" child, so the handlers attached in BindProjectManager
+            // are removed through this call.
+            if (_projectManager.Value.Project!.GetChild("Screens") is Peldevio.ApplicationFramework.Interfaces.IProjectTreeItem item)
             {
                 item.ItemRenaming -= Screen_ItemChanged;
                 item.ItemCreated -= Screen_ItemChanged;
@@ -203,6 +203,9 @@ namespace MacroExtensions.Action
                 // changes.
                 Action.ActionMethodInfo.ActionParameterInfo[1].Value = string.Empty;
             }
+
+            RefreshButtonComboboxItemsSource();
+            RefreshButtonComboboxSelectedItem();
         }
 
         private void Screen_ItemChanged(object? sender, System.EventArgs e)
