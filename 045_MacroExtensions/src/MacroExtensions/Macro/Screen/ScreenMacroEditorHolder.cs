@@ -164,26 +164,26 @@ namespace MacroExtensions.Macro.Screen
 				string NewI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", (object)NewName);
 				string NewI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", (object)NewName);
                 
-				// Missing source files are skipped. Because overwrite is false, an existing target
-				// makes File.Copy throw; the empty catch then ends the method and the remaining
+				// Missing source files are skipped. An existing target is overwritten; any other
+				// failure makes File.Copy throw; the empty catch then ends the method and the remaining
 				// files are not copied.
 				if (System.IO.File.Exists(OldI6Prj))
-					System.IO.File.Copy(OldI6Prj, NewI6Prj, false);
+					System.IO.File.Copy(OldI6Prj, NewI6Prj, true);
 
 				if (System.IO.File.Exists(OldI6Spr))
-					System.IO.File.Copy(OldI6Spr, NewI6Spr, false);
+					System.IO.File.Copy(OldI6Spr, NewI6Spr, true);
 
 				if (System.IO.File.Exists(OldI6Splog))
-					System.IO.File.Copy(OldI6Splog, NewI6Splog, false);
+					System.IO.File.Copy(OldI6Splog, NewI6Splog, true);
 
 				if (System.IO.File.Exists(OldI6F))
-					System.IO.File.Copy(OldI6F, NewI6F, false);
+					System.IO.File.Copy(OldI6F, NewI6F, true);
 
 				if (System.IO.File.Exists(OldI6FI6FPrj))
-					System.IO.File.Copy(OldI6FI6FPrj, NewI6FI6FPrj, false);
+					System.IO.File.Copy(OldI6FI6FPrj, NewI6FI6FPrj, true);
 
 				if (System.IO.File.Exists(OldI6FSpr))
-					System.IO.File.Copy(OldI6FSpr, NewI6FSpr, false);
+					System.IO.File.Copy(OldI6FSpr, NewI6FSpr, true);
 			}
 			catch
 			{
@@ -193,19 +193,19 @@ namespace MacroExtensions.Macro.Screen
 		}
 
 		/// <summary>
-		/// Deletes from the Macro subfolder of the project folder. Files absent there are skipped,
+		/// Deletes from the project folder. Files absent there are skipped,
 		/// and the first failing delete ends the method silently.
 		/// </summary>
 		public void DeleteOldName(string OldName)
 		{
 			try
 			{
-				string OldI6Prj = this.ProjectManager.Project.FolderPath + "\\Macro\\" + string.Format("Macro_{0}.i6p", (object)OldName);
-				string OldI6Spr = this.ProjectManager.Project.FolderPath + "\\Macro\\" + string.Format("Macro_{0}.i6s", (object)OldName);
-				string OldI6Splog = this.ProjectManager.Project.FolderPath + "\\Macro\\" + string.Format("Macro_{0}.log", (object)OldName);
-				string OldI6F = this.ProjectManager.Project.FolderPath + "\\Macro\\" + string.Format("Macro_{0}.i6f", (object)OldName);
-				string OldI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\Macro\\" + string.Format("Macro_{0}.i6fi6fprj ", (object)OldName);
-				string OldI6FSpr = this.ProjectManager.Project.FolderPath + "\\Macro\\" + string.Format("Macro_{0}.i6fi6fspr", (object)OldName);
+				string OldI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", (object)OldName);
+				string OldI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", (object)OldName);
+				string OldI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", (object)OldName);
+				string OldI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", (object)OldName);
+				string OldI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", (object)OldName);
+				string OldI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", (object)OldName);
 
 				if (System.IO.File.Exists(OldI6Prj))
 					System.IO.File.Delete(OldI6Prj);
