@@ -52,9 +52,9 @@ class ProcessEmbedder : IDisposable
     {
         try
         {
-            // Example: "C:\Proj\Macro_Start.i6f /culture:en-US". These arguments are passed only
+            // Example: "\"C:\Proj\Macro_Start.i6f\" /culture:en-US". These arguments are passed only
             // when a document path was given.
-            string args = filename + " /culture:"+CultureInfo.CurrentUICulture.Name;
+            string args = "\"" + filename + "\" /culture:"+CultureInfo.CurrentUICulture.Name;
 
 
             
@@ -101,6 +101,7 @@ class ProcessEmbedder : IDisposable
             shell.CloseMainWindow();
             shell.Close();
             shell.Dispose();
+            shell = null;
         }
 
     }
