@@ -91,9 +91,18 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.MergeUiIde
                     value
                 );
 
-                // Raises DataloggersPermitted so its binding rereads from the newly assigned
+                // Raises every wrapper so its binding rereads from the newly assigned
                 // settings object.
                 FirePropertyChanged( () => DataloggersPermitted );
+                FirePropertyChanged( () => AlarmServerPermitted );
+                FirePropertyChanged( () => ExtensionSetsStartupScreen );
+                FirePropertyChanged( () => PermitExtensionScripts );
+                FirePropertyChanged( () => AlwaysDownloadProjectSources );
+                FirePropertyChanged( () => DownloadProjectSourcesPassword );
+                FirePropertyChanged( () => ExtensionProjectControlsSystemTab );
+                FirePropertyChanged( () => ExtensionPollGroupInterval );
+                FirePropertyChanged( () => AlwaysBackupProjectToMemoryCard );
+                FirePropertyChanged( () => NumberOfBackupsToKeep );
             }
         }
 
