@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Peldevio.ApplicationFramework.Interfaces;
@@ -53,6 +54,26 @@ namespace Tests.IdeSerial
             Assert.True(converted);
             var settings = document.Descendants("StorageProviderSettings").Elements("ViewModels").Single();
             Assert.Equal("SQLite Database", (string)settings.Attribute("DisplayName"));
+        }
+
+        [Fact]
+        public void AScreenOfTheTerminalStoredAt1360By768IsWidenedTo1366By768()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "terminal-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string terminalFile = Path.Combine(folder, "Terminal.xml");
+                File.WriteAllText(terminalFile, "<Terminal><Windows><Object FilePath=\"Screens/Screen1.xaml\" ScreenSize=\"1360,768\" /></Windows></Terminal>");
+
+                ((IXmlConverter)new X2BaseScreenResolutionChangeConverter()).ConvertTerminal(folder);
+
+                Assert.Equal("1366,768", (string)XDocument.Load(terminalFile).Root.Element("Windows").Element("Object").Attribute("ScreenSize"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
