@@ -27,5 +27,16 @@ namespace Tests.IdeSerial
             Assert.NotEqual("clr-namespace:" + OldNamespace + ";assembly=CommonIde", handler.Name.NamespaceName);
             Assert.Equal(handler.Name.Namespace + "EventHandlerInfo.MethodName", Assert.Single(handler.Elements()).Name);
         }
+
+        [Fact]
+        public void TheCopyLogActionKeyIsRenamedInADesignerHoldingAStringWithoutAKey()
+        {
+            var document = XDocument.Parse(
+                "<Designer><LocalizableString /><LocalizableString><Key Message=\"Copy_Log_To_USB_Memory_Stick\" /></LocalizableString></Designer>");
+
+            ((IXmlConverter)new XamlRenameCopyLogToUsbMemoryActionConverter()).ConvertDesigner(string.Empty, document);
+
+            Assert.Equal("Copy_Logs_To_Default_Device", (string)document.Descendants("Key").Single().Attribute("Message"));
+        }
     }
 }
