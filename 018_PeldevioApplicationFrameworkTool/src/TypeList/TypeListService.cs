@@ -376,6 +376,11 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 			{
 				List<IDesignerInfo> list = new List<IDesignerInfo>();
 
+				if (Designers == null)
+				{
+					return list;
+				}
+
 				foreach (Lazy<Component, IDesignerMetadata> designer in Designers)
 				{
 					list.Add(new DesignerInfo(designer.Metadata));
@@ -389,6 +394,11 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 		{
 			lock (syncLock)
 			{
+				if (Designers == null)
+				{
+					return new List<IDesignerInfo>();
+				}
+
 				// The query is deferred. It is enumerated after the lock is released, against
 				// whatever invisibleDesignerTypes holds at that moment.
 				return Designers
@@ -466,6 +476,11 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 		{
 			lock (syncLock)
 			{
+				if (Controls == null)
+				{
+					return new List<IControlInfo>();
+				}
+
 				return Controls
 					.Where(c => c.Metadata.GroupName == "ThirdPartyControls")
 					.Select(c => new ControlInfo(c.Metadata)).ToList<IControlInfo>();
