@@ -26,6 +26,28 @@ namespace Tests.IdeControls
             protected override IUndoUnit CreateRedoUnit() => new BoxUndoUnit(UndoDescription, box);
         }
 
+        sealed class NoRedoUndoUnit : UndoUnit
+        {
+            public NoRedoUndoUnit(string description) : base(description)
+            {
+            }
+
+            protected override void DoUndo()
+            {
+            }
+
+            protected override IUndoUnit CreateRedoUnit() => new NotRedoableUnit(UndoDescription);
+        }
+
+        sealed class NotRedoableUnit : UndoUnit
+        {
+            public NotRedoableUnit(string description) : base(description)
+            {
+            }
+
+            protected override void DoUndo() => throw new UndoOperationNotSupportedException();
+        }
+
         [Fact]
         public void TheStackKeepsTheNewest73UnitsUndoesNewestFirstAndRedoesWhatWasUndone()
         {
@@ -56,6 +78,30 @@ namespace Tests.IdeControls
                 Assert.Equal("v73", box[0]);
                 Assert.Equal("Edit 73", undoService.RedoDescription);
                 Assert.Equal("Edit 72", undoService.UndoDescription);
+            }
+            finally
+            {
+                ServiceContainerCF.Instance.Clear();
+            }
+        }
+
+        [Fact]
+        public void AnEditAfterAFailedRedoLeavesNothingToRedo()
+        {
+            IUndoService undoService = new UndoService();
+            var undoManager = new ServiceDouble<IUndoManager>().On("get_ActiveUndoService", args => undoService).Service;
+            ServiceContainerCF.Instance.Clear();
+            ServiceContainerCF.Instance.AddService(typeof(IUndoManager), undoManager);
+            try
+            {
+                undoService.RegisterUndoUnit(new NoRedoUndoUnit("Edit 1"));
+                undoService.Undo();
+                undoService.Redo();
+
+                undoService.RegisterUndoUnit(new NoRedoUndoUnit("Edit 2"));
+
+                Assert.False(undoService.IsRedoAvailable());
+                Assert.Equal("Edit 2", undoService.UndoDescription);
             }
             finally
             {
