@@ -456,9 +456,19 @@ internal sealed class DeflateDecoder
 
         internal void ReadRaw(byte[] target, int offset, int count)
         {
-            int read = stream.Read(target, offset, count);
-            // Read may return fewer bytes than requested; only the bytes actually read are added,
-            // as bits (times 8).
+            // Read may return fewer bytes than requested, so it is repeated until the count is
+            // filled or the stream ends; the bytes read are added as bits (times 8).
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(target, offset + read, count - read);
+                if (n <= 0)
+                {
+                    break;
+                }
+
+                read += n;
+            }
             Position += read << 3;
         }
     }
