@@ -24,14 +24,15 @@ namespace Peldevio.ApplicationFramework.Common.Dynamics
         /// <returns>A clone.</returns>
         protected virtual object Clone()
         {
-            // Only the four data and property end points are copied; K and M are not set directly
-            // on the clone.
+            // The four data and property end points and the expression name are copied; K and M
+            // are not set directly on the clone.
             var clone = new LinearConverter();
 
             clone.StartDataValue = StartDataValue;
             clone.EndDataValue = EndDataValue;
             clone.StartPropertyValue = StartPropertyValue;
             clone.EndPropertyValue = EndPropertyValue;
+            clone.ExpressionName = ExpressionName;
             return clone;
         }
         #endregion
