@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.DebugLogger
             FolderBrowserDialog folderDialog = new FolderBrowserDialog
             {
                 // Can't select 'My Computer'
-                RootFolder = Environment.SpecialFolder.DesktopDirectory
+                RootFolder = Environment.SpecialFolder.Desktop
             };
 
             // Move all debug file to memory stick
