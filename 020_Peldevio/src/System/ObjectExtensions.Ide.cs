@@ -37,10 +37,10 @@ namespace System
       foreach (var parentProperty in parentProperties)
       {
         foreach (var childProperty in childProperties)
-          if (childProperty.Name == parentProperty.Name && childProperty.PropertyType == parentProperty.PropertyType)
+          if (childProperty.Name == parentProperty.Name && childProperty.PropertyType == parentProperty.PropertyType
+              && childProperty.CanWrite && parentProperty.CanRead)
           {
-            // Throws if the child property has no setter or the parent property no getter, leaving
-            // earlier properties already copied.
+            // Properties where the child has no setter or the parent no getter are skipped.
             childProperty.SetValue(self, parentProperty.GetValue(parent)); 
             break;
           }
