@@ -26,11 +26,12 @@ namespace Core.Utilities.Measurement
 		[SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters", MessageId = "format")]
 		public Stopwatch(string format)
 		{
+			this.Initialize(format);
 		}
 
 		/// <summary>
 		/// Only the logger is set here; the format and inner stopwatch are set by Initialize, which
-		/// nothing shown calls, and it is dropped outside DEBUG builds.
+		/// the other constructor calls first, and it is dropped outside DEBUG builds.
 		/// </summary>
 		public Stopwatch(ILog logger, string format)
 			: this(format)
@@ -42,8 +43,8 @@ namespace Core.Utilities.Measurement
 		[Conditional("DEBUG")]
 		private void Initialize(string format)
 		{
-			// Setting mLogger below overwrites any logger passed to the two-argument constructor
-			// if this runs after it.
+			// This runs before the two-argument constructor sets its logger, so that logger
+			// replaces the default set below.
 			this.mFormat = format;
 			System.Diagnostics.Debug.IndentSize = 2;
 			UseClock = 0;
@@ -318,8 +319,8 @@ namespace Core.Utilities.Measurement
 		[SuppressMessage("Microsoft.Design", "CA1063:ImplementIDisposableCorrectly")]
 		void IDisposable.Dispose()
 		{
-			// The DEBUG-only Dispose is never called from here, so disposing through IDisposable
-			// logs nothing.
+			// The timing output comes from the DEBUG-only Dispose, called here.
+			this.Dispose();
 			GC.SuppressFinalize(this);
 		}
 
