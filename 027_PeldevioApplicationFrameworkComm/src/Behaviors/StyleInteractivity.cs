@@ -72,6 +72,10 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
         {
             var behaviorCollection = Interaction.GetTriggers(source);
             var list = (StyleTriggers)e.NewValue;
+            if (list == null)
+            {
+                return;
+            }
             foreach (var trigger in list)
             {
                 behaviorCollection.Add(trigger);
