@@ -51,5 +51,16 @@ namespace Tests.IdeSerial
 
             Assert.Equal(new[] { "Symbols", "Pumps" }, read.SymbolFolders);
         }
+
+        [Fact]
+        public void AnEntryWithoutValueIsLeftOutAndTheOthersAreReadBack()
+        {
+            var folders = new Dictionary<string, string> { { "Symbols", null }, { "Pumps", @"C:\Symbols\Pumps" } };
+            var serializer = CreateSerializer();
+
+            var read = (Dictionary<string, string>)serializer.DeseralizeString(serializer.SerializeToString(folders));
+
+            Assert.Equal(new Dictionary<string, string> { { "Pumps", @"C:\Symbols\Pumps" } }, read);
+        }
     }
 }
