@@ -125,7 +125,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 // Serializes access to the archive file, which is opened for each lookup.
                 lock (_compressedFilesLock)
                 {
-                    using (var zipFile = new ZipArchive(new FileStream(Path.Combine(PeldevioApplication.StartupPath, CompressedFileImportExport.DefaultCompressedFilesName), FileMode.Open), ZipArchiveMode.Read))
+                    using (var zipFile = new ZipArchive(new FileStream(Path.Combine(PeldevioApplication.StartupPath, CompressedFileImportExport.DefaultCompressedFilesName), FileMode.Open, FileAccess.Read), ZipArchiveMode.Read))
                     {
                         // Matches on the file name without extension, so "Valve" finds
                         // "Valve.png"; the first entry found wins when several share a base name.
