@@ -717,6 +717,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
             this.isConfigured = true;
             this.chart.Width = (int)(this.Width - this.IndicatorMargin.Left - this.IndicatorMargin.Right);
             this.chart.Height = (int)(this.Height - this.IndicatorMargin.Top - this.IndicatorMargin.Bottom);
+            this.UpdateBounds();
             this.UpdateFonts();
             if (this.chart.Width > 0 && this.chart.Height > 0)
             {
