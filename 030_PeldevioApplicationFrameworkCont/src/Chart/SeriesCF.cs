@@ -126,6 +126,7 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 	        set
 	        {
 	            this.colorSet = value;
+	            this.tempColors = null;
                 UpdateAddDelegateIfConverterNecessary();
 	        }
         }
