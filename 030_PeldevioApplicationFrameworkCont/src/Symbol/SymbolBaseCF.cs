@@ -364,7 +364,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
         /// <param name="disposing"><b>True</b> if managed resources should be disposed, otherwise <b>false</b>.</param>
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && SymbolService != null)
             {
                 SymbolService.CloseSymbol(m_NativeBitmap);
             }
