@@ -265,9 +265,15 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
 		#region IOwnedControl
 
 		Form IOwnedControl.OwnerForm {
-			// This is null unless the direct parent is a Form. A group box nested inside another
-			// container reports no owner.
-			get { return Parent as Form; }
+			// Walks up the parent chain to the nearest Form, so a group box nested inside another
+			// container still reports its form; null when there is none.
+			get {
+				System.Windows.Forms.Control parent = Parent;
+				while (parent != null && !(parent is Form)) {
+					parent = parent.Parent;
+				}
+				return parent as Form;
+			}
 		}
 
 		#endregion
