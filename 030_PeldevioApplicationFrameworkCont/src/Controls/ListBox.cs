@@ -597,8 +597,17 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         Form IOwnedControl.OwnerForm
         {
-            // This is null when the direct parent is not a Form.
-            get { return Parent as Form; }
+            // Walks up the parent chain to the nearest Form, so a list box inside a panel still
+            // reports its form; returns null when there is none.
+            get
+            {
+                System.Windows.Forms.Control parent = Parent;
+                while (parent != null && !(parent is Form))
+                {
+                    parent = parent.Parent;
+                }
+                return parent as Form;
+            }
         }
 
         #endregion
