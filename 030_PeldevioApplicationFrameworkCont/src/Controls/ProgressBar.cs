@@ -187,11 +187,20 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		#region implements IOwnedControl
 
 		/// <summary>
-		/// Null when the parent is not a Form.
+		/// The nearest Form up the parent chain, so a progress bar inside a panel still reports its
+		/// form; null when there is none.
 		/// </summary>
 		Form IOwnedControl.OwnerForm
 		{
-			get { return base.Parent as Form; }
+			get
+			{
+				System.Windows.Forms.Control parent = base.Parent;
+				while (parent != null && !(parent is Form))
+				{
+					parent = parent.Parent;
+				}
+				return parent as Form;
+			}
 		}
 
 		#endregion
