@@ -694,13 +694,19 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		}
 
 		/// <summary>
-		/// Gets the containing form of this control.
+		/// Gets the containing form of this control: the nearest Form up the parent chain, so a
+		/// combo box inside a panel still reports its form; null when there is none.
 		/// </summary>
 		Form IOwnedControl.OwnerForm
 		{
 			get
 			{
-				return this.Parent as Form;
+				System.Windows.Forms.Control parent = this.Parent;
+				while (parent != null && !(parent is Form))
+				{
+					parent = parent.Parent;
+				}
+				return parent as Form;
 			}
 		}
 
