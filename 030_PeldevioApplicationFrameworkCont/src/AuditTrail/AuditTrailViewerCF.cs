@@ -688,7 +688,17 @@ namespace Peldevio.ApplicationFramework.Controls.AuditTrail
 
         Peldevio.ApplicationFramework.Controls.Controls.Form IOwnedControl.OwnerForm
         {
-            get { return Parent as Peldevio.ApplicationFramework.Controls.Controls.Form; }
+            // The nearest Form up the parent chain, so an audit trail viewer inside a panel still
+            // reports its form; null when there is none.
+            get
+            {
+                System.Windows.Forms.Control parent = Parent;
+                while (parent != null && !(parent is Peldevio.ApplicationFramework.Controls.Controls.Form))
+                {
+                    parent = parent.Parent;
+                }
+                return parent as Peldevio.ApplicationFramework.Controls.Controls.Form;
+            }
         }
 
         #endregion
