@@ -232,7 +232,14 @@ namespace Peldevio.ApplicationFramework.Controls
             {
                 if (screen == null)
                 {
-                    screen = Parent as Peldevio.ApplicationFramework.Controls.Controls.Form;
+                    // The nearest Form up the parent chain, so a host inside a panel still finds
+                    // its screen.
+                    System.Windows.Forms.Control parent = Parent;
+                    while (parent != null && !(parent is Peldevio.ApplicationFramework.Controls.Controls.Form))
+                    {
+                        parent = parent.Parent;
+                    }
+                    screen = parent as Peldevio.ApplicationFramework.Controls.Controls.Form;
                 }
 
                 if (!PeldevioDesignerProperties.IsInDesignMode && screen != null && IsBlinkEnabled)
