@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         /// <summary>
         /// Determines whether the control visibility is set using dynamics.
         /// </summary>
-        [PeldevioDefaultValueAttribute(false)]
+        [PeldevioDefaultValueAttribute(true)]
         public bool VisibleDynamicsValue
         {
             set
