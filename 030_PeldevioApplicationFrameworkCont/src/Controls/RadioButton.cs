@@ -125,7 +125,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 		#region mutual implemented properties from IVisibilityBasedDynamicsSupport
 
-		[PeldevioDefaultValue(false)]
+		[PeldevioDefaultValue(true)]
 		public bool VisibleDynamicsValue
 		{
 			get { return this.m_VisibleDynamicsValue; }
