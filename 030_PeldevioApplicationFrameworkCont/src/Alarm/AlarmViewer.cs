@@ -885,7 +885,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 		/// <summary>
 		/// Value set by visibility dynamics.
 		/// </summary>
-		[PeldevioDefaultValue( false )]
+		[PeldevioDefaultValue( true )]
 		public bool VisibleDynamicsValue
 		{
 			get { return visibleDynamicsValue; }
