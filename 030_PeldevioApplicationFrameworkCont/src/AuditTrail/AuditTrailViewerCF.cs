@@ -520,7 +520,7 @@ namespace Peldevio.ApplicationFramework.Controls.AuditTrail
         /// <value>
         /// <c>true</c> if visibility dynamics are enabled; otherwise, <c>false</c>.
         /// </value>
-        [PeldevioDefaultValue(false)]
+        [PeldevioDefaultValue(true)]
         public bool VisibleDynamicsValue
         {
             get
