@@ -316,7 +316,7 @@ namespace Peldevio.ApplicationFramework.Controls
         /// on configuration security and IVisibilityBasedDynamicsSupport.BlinkDynamicsValue.
         /// </summary>
         /// <value>Expression bool</value>
-        [PeldevioDefaultValueAttribute(false)]
+        [PeldevioDefaultValueAttribute(true)]
         public bool VisibleDynamicsValue
         {
             get
