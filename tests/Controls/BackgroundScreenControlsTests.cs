@@ -76,6 +76,20 @@ namespace Tests.Controls
         }
 
         [Fact]
+        public void ARectangleWithoutABitmapEffectPaintsItsFill()
+        {
+            using (var screen = NewScreen())
+            {
+                screen.DrawingPrimitives.Add(new RectangleCF { Left = 10, Top = 10, Width = 100, Height = 50, Fill = new BrushCF(Color.Blue), Stroke = new BrushCF(Color.Yellow) });
+
+                using (var bitmap = Paint(screen))
+                {
+                    Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(60, 35).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
         public void ThePictureDrawsItsSymbolOverItsArea()
         {
             using (var screen = NewScreen())
