@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Core.Api.Service;
@@ -85,6 +86,25 @@ namespace Tests.Controls
                 using (var bitmap = Paint(screen))
                 {
                     Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(60, 35).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
+        public void ATextThatMayNotWrapStaysOnOneLine()
+        {
+            using (var screen = NewScreen())
+            {
+                var label = new Label { AutoSize = false, Left = 300, Top = 10, Width = 60, Height = 150, Foreground = Color.White, FontSizePixels = 20 };
+                screen.DrawingPrimitives.Add(label);
+                label.Text = "Outputs Outputs Outputs";
+
+                using (var bitmap = Paint(screen))
+                {
+                    // one line of a 20 px font is less than 40 px high
+                    var rows = Enumerable.Range(10, 150).Where(y => Pixels(bitmap, new Rectangle(300, y, 60, 1)).Contains(Color.White.ToArgb())).ToList();
+                    Assert.NotEmpty(rows);
+                    Assert.True(rows.Last() - rows.First() < 40, "the text spans rows " + rows.First() + " to " + rows.Last());
                 }
             }
         }
