@@ -259,6 +259,26 @@ namespace Tests.Startup
         }
 
         [Fact]
+        public void TheSlidersLeftKeyAtItsMinimumHandsNoValueBelowIt()
+        {
+            RunProgram(device =>
+            {
+                var slider = Control<SliderCF>("m_Slider");
+                Assert.True(Within(() => Shown("m_Slider") == 0));
+                var handed = new System.Collections.Generic.List<double>();
+                ((IInternalValue)slider).InternalValueChanged += (sender, e) => handed.Add(Convert.ToDouble(e.Value));
+
+                // a key panel edit: the Left key, then the end of the edit
+                var edit = (Peldevio.ApplicationFramework.Interfaces.KeyPanel.IKeyPanelEditControl)slider;
+                edit.InEditMode = true;
+                edit.HandleKeyEvent(new Peldevio.ApplicationFramework.Interfaces.Events.TerminalKeyEventArgs(Keys.Left, IntPtr.Zero, Peldevio.ApplicationFramework.Interfaces.Events.TerminalKeyEventArgs.KeyCommand.Key));
+                edit.InEditMode = false;
+
+                Assert.DoesNotContain(handed, value => value < slider.Minimum);
+            });
+        }
+
+        [Fact]
         public void TheSwitchTogglesR0AndItsLampFollows()
         {
             RunProgram(device =>
