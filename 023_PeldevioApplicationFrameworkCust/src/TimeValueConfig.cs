@@ -105,7 +105,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                         return type;
                     type++;
                 }
-                return type;
+                return (int) BacnetApplicationTags.BACNET_APPLICATION_TAG_NULL;
             }
         }
 
