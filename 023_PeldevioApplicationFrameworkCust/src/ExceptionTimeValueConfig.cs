@@ -392,10 +392,17 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 					bool boolValue = false;
 					try
 					{
-						// Booleans are entered as numbers, not words. "0" gives false and any
-						// other uint gives true, for example "2" gives true. "true" fails as a
-						// format error and gives false.
-						boolValue = Convert.ToBoolean(Convert.ToUInt32(s));
+						// Booleans are entered as words or numbers. "true" and "false" give that
+						// value, "0" gives false and any other uint gives true, for example "2"
+						// gives true.
+						try
+						{
+							boolValue = Convert.ToBoolean(s);
+						}
+						catch (FormatException)
+						{
+							boolValue = Convert.ToBoolean(Convert.ToUInt32(s));
+						}
 					}
 					catch (FormatException)
 					{
