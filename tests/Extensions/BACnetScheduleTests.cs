@@ -23,6 +23,8 @@ namespace Tests.Extensions
 
         public readonly List<byte[]> Writes = new List<byte[]>();
 
+        public readonly List<byte> Stations = new List<byte>();
+
         public BACnetGateway(Dictionary<byte, byte[]> properties)
         {
             this.properties = properties;
@@ -61,6 +63,10 @@ namespace Tests.Extensions
                 byte service = request[4];
                 byte property = request[11];
                 byte[] reply;
+                lock (Stations)
+                {
+                    Stations.Add(request[0]);
+                }
                 if (service == 15)
                 {
                     lock (Writes)
@@ -131,6 +137,18 @@ namespace Tests.Extensions
                 Assert.Equal(5u, specialEvent.EventPriority);
                 Assert.Equal(new DateTime(2024, 12, 25), specialEvent.calendarEntry.Date);
                 Assert.Equal("08:00 16", string.Join(",", specialEvent.timeValues.Select(t => t.Time.ToString("HH:mm") + " " + t.Value.Value.Value)));
+            }
+        }
+
+        [Fact]
+        public void ReadingAScheduleAddressesEveryRequestToTheGivenStation()
+        {
+            using (var gateway = new BACnetGateway(Device()))
+            {
+                new Communication(gateway.Port).readSchedule(2, new Schedule("Heating", 1));
+
+                // Weekly, priority, out of service, period, references, the referenced object's name, exceptions.
+                Assert.Equal(new byte[] { 2, 2, 2, 2, 2, 2, 2 }, gateway.Stations);
             }
         }
 
