@@ -63,5 +63,23 @@ namespace Tests.Common
                 "page 2 at 0,0: list now",
             }, page.Printed);
         }
+
+        [Fact]
+        public void AParagraphGoesOnOverSeveralPagesInItsOwnOrder()
+        {
+            var page = new PrinterPage();
+            var document = new FlowDocument { PageMargins = new Thickness(0) };
+            document.Blocks.Add(new Paragraph("one two three four five six seven") { TextWrapping = TextWrapping.Wrap });
+
+            ((IPrinterCF)new GdiPrinterCF(page)).PrintAllPages(document);
+
+            Assert.Equal(new[]
+            {
+                "page 1 at 0,0: one two ",
+                "page 1 at 0,20: three ",
+                "page 2 at 0,0: four five ",
+                "page 2 at 0,20: six seven",
+            }, page.Printed);
+        }
     }
 }
