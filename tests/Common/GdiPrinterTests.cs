@@ -81,5 +81,29 @@ namespace Tests.Common
                 "page 2 at 0,20: six seven",
             }, page.Printed);
         }
+
+        [Fact]
+        public void ABlockAfterATableBelowTheTopOfThePageGoesBelowTheTable()
+        {
+            var page = new PrinterPage();
+            var document = new FlowDocument { PageMargins = new Thickness(0) };
+            var table = new Table();
+            table.Columns.Add(new TableColumn());
+            var row = new TableRow();
+            row.Cells.Add(new TableCell(new Paragraph("list")));
+            table.TableRowGroup.Add(row);
+            document.Blocks.Add(new Paragraph("alarm"));
+            document.Blocks.Add(table);
+            document.Blocks.Add(new Paragraph("now"));
+
+            ((IPrinterCF)new GdiPrinterCF(page)).PrintAllPages(document);
+
+            Assert.Equal(new[]
+            {
+                "page 1 at 0,0: alarm",
+                "page 1 at 0,20: list",
+                "page 2 at 0,0: now",
+            }, page.Printed);
+        }
     }
 }
