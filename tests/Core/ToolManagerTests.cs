@@ -59,6 +59,19 @@ namespace Tests.CoreParts
         }
 
         [Fact]
+        public void AStoppedToolManagerRunsItsToolsAgainWhenStartedAgain()
+        {
+            RecordingTool.Calls.Clear();
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(Start.TestTool(typeof(RecordingTool))));
+
+            toolManager.Start();
+            toolManager.Stop();
+            toolManager.Start();
+
+            Assert.Equal(new[] { "RecordingTool.RegisterServices", "RecordingTool.Init", "RecordingTool.Run", "RecordingTool.Stop", "RecordingTool.Run" }, RecordingTool.Calls);
+        }
+
+        [Fact]
         public void AMissingToolListStopsTheStart()
         {
             Start.WriteToolList();
