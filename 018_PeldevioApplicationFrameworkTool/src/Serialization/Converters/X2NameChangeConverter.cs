@@ -230,14 +230,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             while (keyElement is not null)
             {
-                var instanceDescriptorElement = keyElement.Element(InstanceDescriptor);
-
-                if (instanceDescriptorElement is null)
-                {
-                    return null;
-                }
-
-                return instanceDescriptorElement;
+                return keyElement.Element(InstanceDescriptor);
             }
 
             return null;
