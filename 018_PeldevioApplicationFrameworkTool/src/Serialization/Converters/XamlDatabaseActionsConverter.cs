@@ -154,7 +154,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
                     // The toolkit file reference is replaced by the plain database name.
                     firstReference.Attribute(XamlValueName).Value = DatabaseName;
-                    result = true;
                     continue;
                 }
 
