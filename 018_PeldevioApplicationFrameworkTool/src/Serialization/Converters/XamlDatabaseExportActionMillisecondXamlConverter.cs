@@ -95,13 +95,13 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             // The computed index is written to x:Index. If the template has no
             // x:Index attribute, the copy is discarded and never added.
-            XAttribute xamlSerializedAttribute = newElement.Attribute(XName.Get("Index", XamlNamespaces.X));
-            if (xamlSerializedAttribute == null)
+            XAttribute xamlIndexAttribute = newElement.Attribute(XName.Get("Index", XamlNamespaces.X));
+            if (xamlIndexAttribute == null)
             {
                 return;
             }
 
-            xamlSerializedAttribute.Value = actionParameterIndex.ToString();
+            xamlIndexAttribute.Value = actionParameterIndex.ToString();
 
             XElement parameterValue = newElement.Elements(XName.Get("ParameterValue"))
                                                 .FirstOrDefault();
