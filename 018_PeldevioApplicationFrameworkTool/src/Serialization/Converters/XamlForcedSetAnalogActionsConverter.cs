@@ -23,15 +23,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             List<XElement> analogReadActionElements = document.Descendants(analogReadActionXamlName).ToList();
 
-            // When no analog read or write actions exist, nothing is checked.
-            if (analogReadActionElements.Count == 0 && !document.Descendants(GetFullXamlTypeName(
-                XamlActionsConstants.AnalogActionWriteNamespace,
-                XamlActionsConstants.ActionAssembly,
-                XamlActionsConstants.AnalogActionWriteTypeName)).Any())
-            {
-                return false;
-            }
-
             bool isChanged = false;
 
             // Only a type value equal to the old program type name is replaced; other values stay.
