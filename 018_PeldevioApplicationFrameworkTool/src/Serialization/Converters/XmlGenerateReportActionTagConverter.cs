@@ -45,7 +45,6 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         };
 
         const string generateReportTag = "Generate report";
-        const string actionElement = "Action";
         const string globalDataItemName = "GlobalDataItems";
         const string TagName = "TagName";
 
