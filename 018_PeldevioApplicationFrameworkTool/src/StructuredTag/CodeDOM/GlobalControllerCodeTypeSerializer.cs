@@ -390,22 +390,6 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
          return statement is CodeVariableDeclarationStatement;
       }
 
-      private static bool IsTagCreationInvokeStatement(CodeStatement statement)
-      {
-         var expressionStatement = statement as CodeExpressionStatement;
-
-         if (expressionStatement != null)
-         {
-            var methodInvoke = expressionStatement.Expression as CodeMethodInvokeExpression;
-            if (methodInvoke != null)
-            {
-               return methodInvoke.Method.MethodName.Equals("TagFactoryCreate");
-            }
-         }
-
-         return false;
-      }
-
       private static bool IsInitializeInvokeStatement(CodeStatement statement)
       {
          var expressionStatement = statement as CodeExpressionStatement;
