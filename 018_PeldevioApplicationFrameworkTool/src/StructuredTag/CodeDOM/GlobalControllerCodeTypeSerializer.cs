@@ -269,7 +269,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
             {
                GetVariableReferences(codeStatement).Each(current.AddDependency);
             }
-            else if (IsVariableDeclStatement(codeStatement))
+            else
             {
                string variableName = ((CodeVariableDeclarationStatement)codeStatement).Name;
                current.RemoveDependency(variableName);
