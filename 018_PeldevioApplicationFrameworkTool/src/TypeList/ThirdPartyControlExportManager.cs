@@ -111,11 +111,6 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
 					document = XDocument.Load(reader);
 				}
 			}
-			catch (FileNotFoundException exception)
-			{
-				s_logger.Warn("Third party Control Gallery Adding Failed", exception);
-				return;
-			}
 			catch (IOException exception)
 			{
 				s_logger.Warn("Third party Control Gallery Adding Failed", exception);
