@@ -111,7 +111,7 @@ namespace Peldevio.ApplicationFramework.Tools.Toolbox.ViewModel
         private bool Contains(IRemoteType type)
         {
             // With no preselection nothing counts as previously chosen, so DeselectedControlTypes
-            // is empty and SelectedControlTypes holds only ticked controls.
+            // is empty.
             if (PreSelectedControlTypes == null)
             {
                 return false;
