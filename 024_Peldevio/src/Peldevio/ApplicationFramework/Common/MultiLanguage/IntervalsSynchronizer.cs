@@ -28,12 +28,11 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
                 var textProperty = Intervals[index].GetDependencyProperty("Text");
                 if (BindingOperations.GetBindingExpression(Intervals[index], textProperty) != null)
                     return;
-            }
 
-            // For unbound intervals the text is taken from the same index as the interval, so
-            // texts must have at least as many entries as Intervals.
-            if (Intervals[index] != null)
+                // For unbound intervals the text is taken from the same index as the interval, so
+                // texts must have at least as many entries as Intervals.
                 Intervals[index].Value = texts[index];
+            }
         }
 
         #endregion overriden methods
