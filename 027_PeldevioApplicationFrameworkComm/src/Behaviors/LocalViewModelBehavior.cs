@@ -107,11 +107,11 @@ namespace Peldevio.ApplicationFramework.Common.Behaviors
 
         private void AssociatedObject_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // The new visibility is taken from the event arguments, because IsVisible may not yet
-            // reflect it.
             if (ViewModel == null)
                 return;
 
+            // The new visibility is taken from the event arguments, because IsVisible may not yet
+            // reflect it.
             UpdateIsInContext((bool)e.NewValue);
         }
 
