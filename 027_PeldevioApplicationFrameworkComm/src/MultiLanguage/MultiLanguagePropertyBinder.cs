@@ -293,11 +293,8 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
                 // The old design-time binding is disposed and removed before a new one is added. A
                 // collection of bindings rejects a second binding for the same property.
                 ((IDisposable)currentValue).Dispose();
-            }
 
-            //delete the old bindings from collection with all properties
-            if (currentValue != null)
-            {
+                //delete the old bindings from collection with all properties
                 target.DataBindings.Remove(currentValue);
             }
 
@@ -362,11 +359,8 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
             if (currentValue != null)
             {
                 ((IDisposable)currentValue).Dispose();
-            }
 
-            //delete the old bindings from collection with all properties
-            if (currentValue != null)
-            {
+                //delete the old bindings from collection with all properties
                 target.DataBindings.Remove(currentValue);
             }
 
