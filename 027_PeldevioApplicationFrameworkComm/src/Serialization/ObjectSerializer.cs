@@ -635,16 +635,15 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
 
             var doc = node.OwnerDocument;
             foreach (var key in iDictionary.Keys) {
+                object valueObject = iDictionary[key];
                 // An entry whose value is not written (a null value) is left out whole: a key
                 // without its value could not be read back.
-                if (!ShouldBeSerialized(iDictionary[key]))
+                if (!ShouldBeSerialized(valueObject))
                 {
                     continue;
                 }
 
                 XmlNode objectDictionaryNode, objectKeyNode, subNode;
-
-                object valueObject;
 
                 // add first logic element for each logic element in a dictionary list
                 objectDictionaryNode = doc.CreateElement(SerializedObjectNodes.DictionaryObjectName);
@@ -663,7 +662,6 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
                 objectDictionaryNode.AppendChild(objectValueNode);
 
                 // add object for value
-                valueObject = iDictionary[key];
                 subNode = SerializeMainNode(valueObject, doc);
                 objectValueNode.AppendChild(subNode);
             }
