@@ -212,7 +212,6 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
 
 		private XmlDocument AddNamespaces(XmlDocument doc)
 		{
-            string namespaceMappings = null; ;
             IPeldevioDesignerHost dhost = this.DesignerHost;
 
             if (dhost != null)
@@ -220,10 +219,6 @@ namespace Peldevio.ApplicationFramework.Common.Xaml.Serializer
                 // With a site name of "Screen1" this gives
                 // xmlns:Peldevio.ApplicationFramework.Generated="clr-namespace:Screen1". The prefix
                 // must match the one RemoveNamespaces strips on load.
-                namespaceMappings = String.Format("xmlns:{0}=\"clr-namespace:{1}\"",
-                        DefaultNamespaceMappingPrefix,
-                        this.DesignerHost.RootComponent.Site.Name);
-
 				XmlElement rootElement = doc.DocumentElement;
 				// Add custom properties to root element
                 rootElement.SetAttribute("xmlns:" + DefaultNamespaceMappingPrefix, "clr-namespace:" + dhost.RootComponent.Site.Name);
