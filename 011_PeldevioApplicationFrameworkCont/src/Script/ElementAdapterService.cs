@@ -370,14 +370,6 @@ namespace Peldevio.ApplicationFramework.Controls.Script
             if (adaptedObject == null)
                 return;
 
-            // Adapters that are components are taken out of the component container before the
-            // base removes the map entry, because the entry is needed to find the adapter.
-            if (m_ObjectAdapters.ContainsKey(adaptedObject))
-            {
-                var adapter = m_ObjectAdapters[adaptedObject];
-                if (adapter is IComponent)
-                    m_ComponentContainerService.RemoveComponent((IComponent)adapter);
-            }
             base.RemoveAdapter(adaptedObject);
         }
 
