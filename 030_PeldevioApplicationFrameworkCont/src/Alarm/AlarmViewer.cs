@@ -1159,7 +1159,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 			if( isVisibleDynamicsActive == false )
 				return;
 
-			base.Visible = VisibleDynamicsValue && VisibilityBasedDynamicsHelper.HasHiddenSecurity( this, Parent );
+			base.Visible = VisibleDynamicsValue && VisibilityBasedDynamicsHelper.HasHiddenSecurity( this, ((IOwnedControl)this).OwnerForm );
 		}
 
 		/// <summary>
@@ -1179,7 +1179,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 			if( isEnabledDynamicsActive == false )
 				return;
 
-			base.Enabled = EnabledDynamicsValue && VisibilityBasedDynamicsHelper.HasDisabledSecurity( this, Parent );
+			base.Enabled = EnabledDynamicsValue && VisibilityBasedDynamicsHelper.HasDisabledSecurity( this, ((IOwnedControl)this).OwnerForm );
 		}
 
 		/// <summary>

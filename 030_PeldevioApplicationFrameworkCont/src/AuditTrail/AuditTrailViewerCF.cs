@@ -545,7 +545,7 @@ namespace Peldevio.ApplicationFramework.Controls.AuditTrail
         {
             if (this.isLibraryVisibilityHandled)
                 this.Visible = VisibleDynamicsValue == true &&
-                    VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, Parent);
+                    VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, ((IOwnedControl)this).OwnerForm);
         }
 
         /// <summary>
@@ -587,7 +587,7 @@ namespace Peldevio.ApplicationFramework.Controls.AuditTrail
         {
             if (this.isLibraryEnableHandled)
                 this.Enabled = EnabledDynamicsValue == true &&
-                    VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, Parent);
+                    VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, ((IOwnedControl)this).OwnerForm);
         }
 
         /// <summary>

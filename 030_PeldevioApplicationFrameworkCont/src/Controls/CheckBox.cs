@@ -195,7 +195,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             // Shown only when the dynamic value is true and the security helper also returns true;
             // either one alone can hide the control.
             bool visible = VisibleDynamicsValue
-                && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, Parent);
+                && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, ((IOwnedControl)this).OwnerForm);
 
             Visible = visible;
         }
@@ -252,7 +252,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             // Enabled only when the dynamic value is true and the security helper also returns
             // true; either one alone disables the control.
             bool enabled = EnabledDynamicsValue
-                && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, Parent);
+                && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, ((IOwnedControl)this).OwnerForm);
 
             Enabled = enabled;
         }

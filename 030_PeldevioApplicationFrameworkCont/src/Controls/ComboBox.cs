@@ -519,7 +519,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 			// The control is shown only when the dynamics value is true and the security check
 			// also passes.
-			Visible = VisibleDynamicsValue == true && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, this.Parent);
+			Visible = VisibleDynamicsValue == true && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, ((IOwnedControl)this).OwnerForm);
 		}
 
 		/// <summary>
@@ -564,7 +564,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 			// The control is enabled only when the dynamics value is true and the security check
 			// also passes.
-			Enabled = EnabledDynamicsValue == true && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, Parent);
+			Enabled = EnabledDynamicsValue == true && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, ((IOwnedControl)this).OwnerForm);
 		}
 
 		/// <summary>

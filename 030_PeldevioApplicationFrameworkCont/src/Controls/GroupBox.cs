@@ -150,7 +150,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
 			// The control is shown only when both the dynamics value and the security check pass.
 			// A false from either one hides it, whatever Visible was set to before.
 			this.Visible = VisibleDynamicsValue &&
-			               VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, Parent);
+			               VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, ((IOwnedControl)this).OwnerForm);
 		}
 
 		/// <summary>
@@ -195,7 +195,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
 			// The control is enabled only when both the dynamics value and the security check
 			// pass.
 			this.Enabled = EnabledDynamicsValue &&
-			               VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, Parent);
+			               VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, ((IOwnedControl)this).OwnerForm);
 		}
 
 		/// <summary>

@@ -404,7 +404,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             }
             // The control is shown only when the dynamics value is true and the security check
             // passes.
-            Visible = VisibleDynamicsValue && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, Parent);
+            Visible = VisibleDynamicsValue && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, ((IOwnedControl)this).OwnerForm);
         }
 
         protected virtual void DisableVisibleDynamics()
@@ -439,7 +439,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             {
                 return;
             }
-            Enabled = EnabledDynamicsValue && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, Parent);
+            Enabled = EnabledDynamicsValue && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, ((IOwnedControl)this).OwnerForm);
         }
 
         protected virtual void DisableEnabledDynamics()

@@ -77,7 +77,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
 		    // Shown only when the bound value is true and the helper approves for this control and
 		    // its parent.
-		    base.Visible = (!this.VisibleDynamicsValue == false) && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, base.Parent);
+		    base.Visible = (!this.VisibleDynamicsValue == false) && VisibilityBasedDynamicsHelper.HasHiddenSecurity(this, ((IOwnedControl)this).OwnerForm);
 		}
 
 		protected virtual void DisableVisibleDynamics()
@@ -109,7 +109,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 				return;
 
 			// Enabled only when the bound value is true and the disabled-security check passes.
-			base.Enabled = (!this.EnabledDynamicsValue == false) && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, base.Parent);
+			base.Enabled = (!this.EnabledDynamicsValue == false) && VisibilityBasedDynamicsHelper.HasDisabledSecurity(this, ((IOwnedControl)this).OwnerForm);
 		}
 
 		protected virtual void DisableEnabledDynamics()
