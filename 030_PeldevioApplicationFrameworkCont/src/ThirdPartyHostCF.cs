@@ -234,12 +234,7 @@ namespace Peldevio.ApplicationFramework.Controls
                 {
                     // The nearest Form up the parent chain, so a host inside a panel still finds
                     // its screen.
-                    System.Windows.Forms.Control parent = Parent;
-                    while (parent != null && !(parent is Peldevio.ApplicationFramework.Controls.Controls.Form))
-                    {
-                        parent = parent.Parent;
-                    }
-                    screen = parent as Peldevio.ApplicationFramework.Controls.Controls.Form;
+                    screen = FormHelper.Instance.GetOwnerForm(this) as Peldevio.ApplicationFramework.Controls.Controls.Form;
                 }
 
                 if (!PeldevioDesignerProperties.IsInDesignMode && screen != null && IsBlinkEnabled)

@@ -2531,15 +2531,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 		{
 			// The nearest Form up the parent chain, so an alarm viewer inside a panel still reports
 			// its form; null when there is none.
-			get
-			{
-				System.Windows.Forms.Control parent = Parent;
-				while (parent != null && !(parent is Peldevio.ApplicationFramework.Controls.Controls.Form))
-				{
-					parent = parent.Parent;
-				}
-				return parent as Peldevio.ApplicationFramework.Controls.Controls.Form;
-			}
+			get { return FormHelper.Instance.GetOwnerForm(this) as Peldevio.ApplicationFramework.Controls.Controls.Form; }
 		}
 
 		#region IEnabledBasedDynamicsSupport

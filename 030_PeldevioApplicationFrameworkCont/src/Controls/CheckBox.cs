@@ -339,15 +339,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         {
             // Walks up the parent chain to the nearest Form, so a check box inside a panel still
             // reports its form; returns null when there is none.
-            get
-            {
-                System.Windows.Forms.Control parent = Parent;
-                while (parent != null && !(parent is Form))
-                {
-                    parent = parent.Parent;
-                }
-                return parent as Form;
-            }
+            get { return FormHelper.Instance.GetOwnerForm(this) as Form; }
         }
 
         void IEnabledBasedDynamicsSupport.ReevaluateEnabled()

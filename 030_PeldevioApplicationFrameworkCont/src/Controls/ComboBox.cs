@@ -699,15 +699,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		/// </summary>
 		Form IOwnedControl.OwnerForm
 		{
-			get
-			{
-				System.Windows.Forms.Control parent = this.Parent;
-				while (parent != null && !(parent is Form))
-				{
-					parent = parent.Parent;
-				}
-				return parent as Form;
-			}
+			get { return FormHelper.Instance.GetOwnerForm(this) as Form; }
 		}
 
 		#region Visibility-based member functions wrapper

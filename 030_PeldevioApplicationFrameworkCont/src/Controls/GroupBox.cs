@@ -267,13 +267,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls {
 		Form IOwnedControl.OwnerForm {
 			// Walks up the parent chain to the nearest Form, so a group box nested inside another
 			// container still reports its form; null when there is none.
-			get {
-				System.Windows.Forms.Control parent = Parent;
-				while (parent != null && !(parent is Form)) {
-					parent = parent.Parent;
-				}
-				return parent as Form;
-			}
+			get { return FormHelper.Instance.GetOwnerForm(this) as Form; }
 		}
 
 		#endregion

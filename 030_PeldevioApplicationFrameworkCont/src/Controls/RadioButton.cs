@@ -276,15 +276,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		/// </summary>
 		Form IOwnedControl.OwnerForm
 		{
-			get
-			{
-				System.Windows.Forms.Control parent = base.Parent;
-				while (parent != null && !(parent is Form))
-				{
-					parent = parent.Parent;
-				}
-				return parent as Form;
-			}
+			get { return FormHelper.Instance.GetOwnerForm(this) as Form; }
 		}
 		#endregion
 
