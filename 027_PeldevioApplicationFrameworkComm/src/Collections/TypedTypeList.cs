@@ -10,24 +10,24 @@ namespace Peldevio.ApplicationFramework.Common.Collections
     {
         protected override void InsertItem(int index, Type item)
         {
+            CheckItemType(item);
+            base.InsertItem(index, item);
+        }
+
+        protected override void SetItem(int index, Type item)
+        {
+            CheckItemType(item);
+            base.SetItem(index, item);
+        }
+
+        private static void CheckItemType(Type item)
+        {
             // A null item throws ArgumentNullException from IsAssignableFrom before the check
             // runs.
             if (!typeof(T).IsAssignableFrom(item))
             {
                 throw new ArgumentException(string.Format(Resources.NotOfTypeException, typeof(T).Name));
             }
-
-            base.InsertItem(index, item);
-        }
-
-        protected override void SetItem(int index, Type item)
-        {
-            if (!typeof(T).IsAssignableFrom(item))
-            {
-                throw new ArgumentException(string.Format(Resources.NotOfTypeException, typeof(T).Name));
-            }
-
-            base.SetItem(index, item);
         }
     }
 }
