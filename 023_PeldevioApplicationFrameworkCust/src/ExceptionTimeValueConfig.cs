@@ -395,11 +395,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
 						// Booleans are entered as words or numbers. "true" and "false" give that
 						// value, "0" gives false and any other uint gives true, for example "2"
 						// gives true.
-						try
-						{
-							boolValue = Convert.ToBoolean(s);
-						}
-						catch (FormatException)
+						if (!bool.TryParse(s, out boolValue))
 						{
 							boolValue = Convert.ToBoolean(Convert.ToUInt32(s));
 						}

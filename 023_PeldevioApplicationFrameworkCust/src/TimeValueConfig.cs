@@ -215,11 +215,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                         bool result = false;
                         try
                         {
-                            try
-                            {
-                                result = System.Convert.ToBoolean(s);
-                            }
-                            catch (FormatException)
+                            if (!bool.TryParse(s, out result))
                             {
                                 result = System.Convert.ToBoolean(System.Convert.ToUInt32(s));
                             }
