@@ -225,22 +225,11 @@ namespace Core.Engine.DI.PlatformFactory
                         }
                     }
                 }
-                catch (ArgumentException exception)
+                catch (Exception exception) when (exception is ArgumentException || exception is FormatException
+                                                  || exception is OverflowException || exception is NullReferenceException)
                 {
                     // Logs the offending element on a single line and continues with the next
                     // candidate.
-                    log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
-                }
-                catch (FormatException exception)
-                {
-                    log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
-                }
-                catch (OverflowException exception)
-                {
-                    log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
-                }
-                catch (NullReferenceException exception)
-                {
                     log.Error(String.Format(CultureInfo.InvariantCulture, "Could not load factorycandidate '{0}'!", candidateElement.ToString(SaveOptions.DisableFormatting)), exception);
                 }
             }
