@@ -54,10 +54,9 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredType.Services
 
             // The flag is per thread, so suppressing events on one thread during a bulk delete
             // does not silence events raised on another thread.
-            m_IsFireEventEnabled = new ThreadLocal<bool>(() => true);
             // Every thread starts with events enabled, so FireTypesChanged raises events there
             // until that thread suppresses them.
-            m_IsFireEventEnabled.Value = true;
+            m_IsFireEventEnabled = new ThreadLocal<bool>(() => true);
 
             m_OpcClientServiceIde = opcClientServiceIde;
             m_ProjectManager = projectManager;
