@@ -226,14 +226,7 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
         /// </summary>
         private static XElement GetInstanceDescriptor(XElement itemA)
         {
-            var keyElement = itemA.Element(KeyAttribute);
-
-            while (keyElement is not null)
-            {
-                return keyElement.Element(InstanceDescriptor);
-            }
-
-            return null;
+            return itemA.Element(KeyAttribute)?.Element(InstanceDescriptor);
         }
 
         private bool ConvertResourcesSet(XDocument document)
