@@ -180,7 +180,15 @@ namespace ValleNia
 
         static void ReleaseNamedObject()
         {
-            m_NamedObjectMutex?.ReleaseMutex();
+            try
+            {
+                m_NamedObjectMutex?.ReleaseMutex();
+            }
+            catch (ApplicationException)
+            {
+                // The mutex is not owned by this thread, or was already released.
+            }
+            m_NamedObjectMutex = null;
         }
 
         /// <summary>
@@ -312,7 +320,7 @@ namespace ValleNia
                     // Drops arguments containing "burn." and also null entries, because
                     // null?.Contains yields null, not false. The rest keep their order, joined by
                     // single spaces.
-                    startInfo.Arguments = string.Join(" ", args.Where(x => x?.Contains("burn.") == false));
+                    startInfo.Arguments = string.Join(" ", args.Skip(1).Where(x => x?.Contains("burn.") == false).Select(QuoteArgument));
                 }
 
                 Engine.Log(LogLevel.Verbose, "Process is RESTARTING with Administrative Privileges");
@@ -331,6 +339,14 @@ namespace ValleNia
             }
         }
         
+        private static string QuoteArgument(string arg)
+        {
+            if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t' }) < 0)
+                return arg;
+            var trimmed = arg.TrimEnd('\\');
+            return "\"" + trimmed + new string('\\', (arg.Length - trimmed.Length) * 2) + "\"";
+        }
+
         void LaunchSilent(LaunchAction launchAction)
         {
             StringBuilder errorMessageBuilder = null;
@@ -346,9 +362,15 @@ namespace ValleNia
             this.PlanComplete += (sender, args) =>
             {
                 this.Engine.Log(LogLevel.Verbose, "Plan complete; applying " + launchAction.ToString() + " action on engine.");
-                // Null args or a negative status stops here without applying.
+                // Null args or a negative status quits here without applying.
                 if (args == null || args.Status < 0)
+                {
+                    if (args != null)
+                        EngineQuitResult = args.Status;
+                    this.Engine.Quit(EngineQuitResult);
+                    Dispatcher.InvokeShutdown();
                     return;
+                }
                 
                 this.Engine.Apply(IntPtr.Zero);
             };
@@ -380,7 +402,7 @@ namespace ValleNia
                     this.Engine.Quit(EngineQuitResult);
 
                 // Ends Dispatcher.Run in Run so the silent process can finish.
-                Dispatcher.ExitAllFrames();
+                Dispatcher.InvokeShutdown();
             };
 
             this.Error += (sender, args) =>
