@@ -13,7 +13,7 @@ internal class ControllersExtractor : XmlExtractorBase, IControllersExtractor
 
     private static XName PeldevioName
     {
-        get { return XmlNamespaces.Peldevio + IsPublicAttributeName; }
+        get { return XmlNamespaces.Peldevio + "Name" /* Do not localize */; }
     }
 
     [ImportingConstructor]
