@@ -26,9 +26,9 @@ internal class FilePersister : IFilePersister
     {
         var relativeDirectory = string.Empty;
 
-        // The template root is checked before the extension root. If one root path is a prefix of
+        // The template root is checked before the extension root. If one root folder contains
         // the other, the template branch wins.
-        if (mergedFile.Directory.StartsWith(mergeProjectsInfo.TemplateInfo.ProjectFolderPath))
+        if (IsInFolder(mergedFile.Directory, mergeProjectsInfo.TemplateInfo.ProjectFolderPath))
         {
             // Replace removes every occurrence of the root text, not only the leading one.
             relativeDirectory = mergedFile.Directory.Replace(mergeProjectsInfo.TemplateInfo.ProjectFolderPath, string.Empty);
@@ -42,5 +42,23 @@ internal class FilePersister : IFilePersister
         // relative. For example "\Sub\" becomes "Sub".
         return relativeDirectory.Trim(Path.DirectorySeparatorChar, 
             Path.AltDirectorySeparatorChar, Path.PathSeparator, Path.VolumeSeparatorChar);
+    }
+
+    private static bool IsInFolder(string directory, string folderPath)
+    {
+        if (!directory.StartsWith(folderPath))
+        {
+            return false;
+        }
+
+        if (directory.Length <= folderPath.Length || folderPath.Length == 0)
+        {
+            return true;
+        }
+
+        var last = folderPath[folderPath.Length - 1];
+        var next = directory[folderPath.Length];
+        return last == Path.DirectorySeparatorChar || last == Path.AltDirectorySeparatorChar
+            || next == Path.DirectorySeparatorChar || next == Path.AltDirectorySeparatorChar;
     }
 }
