@@ -111,9 +111,16 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO
       var stream2 = new FileStream(file2, FileMode.Open, FileAccess.Read);
       long length1 = stream1.Length;
       long length2 = stream2.Length;
+      bool equal = length1 == length2;
+      int byte1 = 0;
+      while (equal && byte1 != -1)
+      {
+        byte1 = stream1.ReadByte();
+        equal = byte1 == stream2.ReadByte();
+      }
       stream1.Close();
       stream2.Close();
-      return length1 == length2;
+      return equal;
     }
 
     #region helper
