@@ -28,12 +28,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
             var xDocument = xmlFileInfo.XmlFile;
             var xNamespace = xDocument.Root.Name.Namespace;
             // First takes the earliest script module object that carries the extension screen
-            // identifier attribute. If there is none, it throws instead of returning false.
+            // identifier attribute. If there is none, the module is not an extension module.
             XElement screenElement = xDocument.Descendants(XmlElements.ObjectOf)
                 .Where(s => s.Attribute(xNamespace + XmlElements.ObjectType).Value.StartsWith(typeof(ScriptModule).ToString()))
-                .First(s => s.Attribute(XmlElements.ExtensionScreenIdentifierAttributeName) != null);
+                .FirstOrDefault(s => s.Attribute(XmlElements.ExtensionScreenIdentifierAttributeName) != null);
 
-            return XmlExtensionIdentifyer.IsExtensionElement(screenElement);
+            return screenElement != null && XmlExtensionIdentifyer.IsExtensionElement(screenElement);
         }
     }
 }
