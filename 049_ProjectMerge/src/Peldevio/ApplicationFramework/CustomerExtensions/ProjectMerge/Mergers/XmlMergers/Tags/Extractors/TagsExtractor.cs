@@ -451,7 +451,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
             mergeResult.AddMergeResultStatus(MergeResultStatusSeverity.Information, string.Format(CultureInfo.CurrentCulture, ProjectMergeTextsIde.MergeTags_TemplateControllerTagAddressesRemoved, dataSource));
 
             // Remove Peldevio master data items from target data channels
-            var masterPeldevioItems = changedDataChannels.Elements("RootDataSource").Descendants("DataItems")
+            var masterPeldevioItems = changedDataChannels.Descendants("DataItems")
                 .Where(e => e.Descendants("Area").First().Attribute("DataSource").Value == dataSource);
 
             if (masterPeldevioItems.Any())
