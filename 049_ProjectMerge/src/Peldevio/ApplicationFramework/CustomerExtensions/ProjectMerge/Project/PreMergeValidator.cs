@@ -164,15 +164,15 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
             var extesionDesigners = _projectFileExtractor.ExtractAllDesigners(extensionFile);
 
             // Designers are keyed by the full type name resolved through Type.GetType plus the
-            // Namespace attribute; a type that cannot be resolved, or a missing attribute, ends in
-            // a null dereference.
+            // Namespace attribute; a type that cannot be resolved is keyed by its raw name, and a
+            // missing attribute ends in a null dereference.
             var tempDesignersMap = templateDesigners.Select(designer => new Tuple<string, string>(
-                Type.GetType(designer.Attribute("DesignerName").Value).FullName,
+                ResolveDesignerName(designer.Attribute("DesignerName").Value),
                 designer.Attribute("Namespace").Value)).ToArray();
 
             foreach (var extDesigner in extesionDesigners.Select(designer => new
             {
-                DesignerName = Type.GetType(designer.Attribute("DesignerName").Value).FullName,
+                DesignerName = ResolveDesignerName(designer.Attribute("DesignerName").Value),
                 Namespace = designer.Attribute("Namespace").Value
             }))
             {
@@ -191,6 +191,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project
             }
 
             return status;
+        }
+
+        private static string ResolveDesignerName(string designerName)
+        {
+            var type = Type.GetType(designerName);
+            return type != null ? type.FullName : designerName;
         }
     }
 }
