@@ -116,7 +116,7 @@ class ProjectItemsMerger : IProjectFileCommand, IMergeCommand
 
     // Existing children are cleared first, so running this again leaves exactly one Localization
     // element.
-    localizer.Elements().Each(e => e.Remove());
+    localizer.Elements().Remove();
     var locaizationElement = new XElement("Localization");
     localizer.Add(locaizationElement);
 
