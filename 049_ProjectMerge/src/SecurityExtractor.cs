@@ -15,7 +15,7 @@ internal class SecurityExtractor : XmlExtractorBase, ISecurityExtractor
 
     public bool IsExtensionElement(XElement element) => XmlExtensionIdentifyer.IsExtensionElement(element);
 
-    public IEnumerable<XElement> GetAllGroups(XDocument document) => document.Descendants("Group").Elements();
+    public IEnumerable<XElement> GetAllGroups(XDocument document) => document.Descendants("Groups").Elements();
 
     public IEnumerable<XElement> GetAllExtensionGroups(XDocument document) => GetAllGroups(document).Where(d => XmlExtensionIdentifyer.IsExtensionElement(d));
 
@@ -93,9 +93,9 @@ internal class SecurityExtractor : XmlExtractorBase, ISecurityExtractor
 
     public bool IsGroupIdExtension(XDocument securityDocument, XElement element)
     {
-        // The user group value is compared with each group's GroupName attribute; only exactly one
+        // The user group value is compared with each group's _ID attribute; only exactly one
         // match can count as an extension group.
-        var groups = GetAllGroups(securityDocument).Where(g => g.Attribute("GroupName").Value == GetUserGroupId(element)).ToArray();
+        var groups = GetAllGroups(securityDocument).Where(g => GetGroupId(g) == GetUserGroupId(element)).ToArray();
 
         if (groups.Count() == 1)
             return IsExtensionElement(groups.First());

@@ -69,13 +69,13 @@ internal class SecurityMergeCommand : ISecurityCommand, IMergeCommand
             if (isExtension && !alreadyExists)
             {
                 // The id is taken before AddGroup so the scan sees only the template's existing
-                // groups; the added element is then renamed in place to that id.
+                // groups; the group is renamed to that id before AddGroup copies it into the template.
                 string newGroupId = _securityExtractor.GetNextGroupId(_securitySettings.TemplateSecurityFile.XmlFile);
-                _securityExtractor.AddGroup(_securitySettings.TemplateSecurityFile.XmlFile, group);
                 // Records the old extension id before UpdateGroupId overwrites it, so users that
                 // still reference the old id can be remapped.
                 groupDict[_securityExtractor.GetGroupId(group)] = newGroupId;
                 _securityExtractor.UpdateGroupId(group, newGroupId);
+                _securityExtractor.AddGroup(_securitySettings.TemplateSecurityFile.XmlFile, group);
             }
             else if (alreadyExists && isExtension)
             {
