@@ -74,12 +74,12 @@ class TagsMergeCommand2 : ITagsCommand, IMergeCommand
     {
         var extPollGroups = _tagsExtractor.GetGroupItems(_tagsSettings.ExtensionTagsFile.XmlFile, TagsExtractor.PollGroupsElement.Value).ToArray();
         // The loop indexes templatePollGroups with the same index as extPollGroups, so both files
-        // are taken to hold poll groups in matching positions; a shorter template array throws
-        // IndexOutOfRangeException. An empty extension list gives -1 and the loop does not run.
+        // are taken to hold poll groups in matching positions; extension groups beyond the template
+        // array's length are not visited. An empty extension list gives -1 and the loop does not run.
         var numberOfExtPollGroups = extPollGroups.Count() - 1;
         var templatePollGroups = _tagsExtractor.GetGroupItems(_tagsSettings.TemplateTagsFile.XmlFile, TagsExtractor.PollGroupsElement.Value).ToArray();
 
-        for (var i = numberOfExtPollGroups; i >= 0; i--)
+        for (var i = Math.Min(numberOfExtPollGroups, templatePollGroups.Length - 1); i >= 0; i--)
         {
             var extPollGroup = extPollGroups[i];
             var isExistingPollGroupSameIntervalName = _tagsExtractor.IsPollGroupBeingUsed(_tagsSettings.ExtensionTagsFile.XmlFile, extPollGroup, true);
