@@ -108,7 +108,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.StorageDeviceDetectio
             try
             {
                 ManagementBaseObject mngObj = (ManagementBaseObject)e.NewEvent["TargetInstance"];
-                driveName = mngObj.Properties["DeviceID"].Value.ToString();
+                driveName = mngObj.Properties["Dependent"].Value.ToString();
                 deviceType = mngObj.Properties["__CLASS"].Value.ToString();
             }
             catch (Exception)
