@@ -165,6 +165,11 @@ namespace Peldevio.ApplicationFramework.Tools.Action
 				// first, try to get a type with the full assembly name
 				// this should work for all classes defined in a assembly that
 				// is in the GAC or in the load folder of the runtime
+				if (value == null)
+				{
+					return;
+				}
+
 				var type = Type.GetType(value);
 				// Aliases are tried only after Type.GetType fails, so a full type name always wins
 				// over an alias.
