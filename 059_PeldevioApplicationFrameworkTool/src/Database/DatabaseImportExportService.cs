@@ -70,13 +70,13 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         /// <returns>Persistable With Valid Values.</returns>
         private IDatabaseExportParams VerifyData(IDatabaseExportParams parameters, bool import)
         {
-            // Called off the UI thread, the call is handed to the UI thread and null is returned;
-            // the callers then stop on null parameters.
+            // Called off the UI thread, the call is handed to the UI thread, which updates the same
+            // parameters object that is then returned.
             if(PeldevioApplication.InvokeRequired)
             {
                 VerifyDataDelegate asyncCheckData = VerifyData;
                 var iAsyncResult = PeldevioApplication.InvokeSynchronized(asyncCheckData, parameters, import);
-                return null;
+                return parameters;
             }
 
             bool isGroupFolder = false;
