@@ -115,10 +115,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Bindings.Private
     }
 
     /// <summary>
-    /// Group 1 captures word characters and '$' inside the leading parentheses. The dot before
+    /// Group 1 captures word characters, '$' and '.' inside the leading parentheses. The dot before
     /// "Value" is unescaped, so it matches any character.
     /// </summary>
-    private static readonly Regex _reDataItem = new Regex(@"^\(([\w_$]*)\)*?.Value$", RegexOptions.Singleline);
+    private static readonly Regex _reDataItem = new Regex(@"^\(([\w_$.]*)\)*?.Value$", RegexOptions.Singleline);
 
     #endregion
   }
