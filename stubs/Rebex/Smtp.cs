@@ -18,7 +18,7 @@ namespace Rebex.Net
     public enum TlsCipherSuite : long
     {
         None = 0,
-        TLS_RSA_WITH_RC4_128_SHA = 0x40,
+        Secure = 0x10000,
     }
 
     public class SslSettings

@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.RebexSecureMail
                         if (this.AdvancedEncryption)
                         {
                             SslSettings sslSettings = smtp.Settings;
-                            sslSettings.SslAllowedSuites = TlsCipherSuite.TLS_RSA_WITH_RC4_128_SHA;
+                            sslSettings.SslAllowedSuites = TlsCipherSuite.Secure;
                         }
                         sslMode = this.EncryptionMode == SslEncryptionMode.SSL ? SslMode.Implicit : SslMode.Explicit;
                         break;
