@@ -88,20 +88,20 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         {
             // Markup with no explicit Width gives NaN, which is stored as 0 so the size never
             // stays at -1 and the markup is not parsed again on every read.
-            if (double.IsNaN(frameworkElement.Width))
+            if (base.Width == -1 && double.IsNaN(frameworkElement.Width))
             {
                 Width = 0;
             }
-            else
+            else if (base.Width == -1)
             {
                 // The cast truncates, so a width of 120.7 is stored as 120.
                 Width = (int) frameworkElement.Width;
             }
-            if (double.IsNaN(frameworkElement.Height))
+            if (base.Height == -1 && double.IsNaN(frameworkElement.Height))
             {
                 Height = 0;
             }
-            else
+            else if (base.Height == -1)
             {
                 Height = (int) frameworkElement.Height;
             }
@@ -114,8 +114,8 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
         {
             get
             {
-                // Every read parses the markup again and returns a new element, and it also resets
-                // Width and Height from that element's size. If the root is not a
+                // Every read parses the markup again and returns a new element, and it also fills in
+                // Width and Height from that element's size if not yet set. If the root is not a
                 // FrameworkElement, this returns null and the stored size is left as it was.
                 var symbol = XamlReader.Parse(xaml) as FrameworkElement;
                 if (symbol != null)
