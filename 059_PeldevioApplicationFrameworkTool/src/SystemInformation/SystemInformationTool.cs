@@ -26,7 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemInformation
                     {
                         // If construction throws, the field stays null, so creation is tried again
                         // on the next access.
-                        _performanceCounter = new PerformanceCounter("Process", "% Processor Time", "_Total", true);
+                        _performanceCounter = new PerformanceCounter("Processor", "% Processor Time", "_Total", true);
                     }
                     catch (Exception ex)
                     {
@@ -74,7 +74,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemInformation
         {
             get
             {
-                return (Int32)(this.ApplicationMemoryTotal - ApplicationMemoryUsed / 2);
+                return (Int32)(this.ApplicationMemoryTotal - ApplicationMemoryUsed / (1024 * 1024));
             }
         }
 
