@@ -28,8 +28,7 @@ internal sealed class StorageTableVersionComparer : IEqualityComparer<IStorageTa
     private bool InternalEquals(IStorageTableVersion x, IStorageTableVersion y)
     {
         bool toBeReturned;
-        // Only x's Guid picks the branch, so Equals(x, y) and Equals(y, x) can differ when only
-        // one side has a Guid.
+        // x's Guid picks the branch; a pair where only one side has a Guid is never equal.
         if (x.Guid != null)
         {
             toBeReturned = x.Guid.Equals(y.Guid);
@@ -43,7 +42,7 @@ internal sealed class StorageTableVersionComparer : IEqualityComparer<IStorageTa
         else
         {
             // Without a Guid, isNegativeName makes every pair unequal.
-            toBeReturned = !_isNegativeName && x.Name.Equals(y.Name);
+            toBeReturned = !_isNegativeName && y.Guid == null && x.Name.Equals(y.Name);
         }
         
         if (_checkSchema)
