@@ -64,7 +64,7 @@ internal sealed class TerminalFileService : ITerminalFileService
         var response = await GetFileAsync(targetFolderPath, millisecondsTimeout, null);
         // Only an in-memory file reply is copied out. Any other reply type, or a missing stream,
         // returns false without opening the target stream.
-        if (response.ResponseMessageType != MessageType.TransferMemoryStreamFile)
+        if (response?.ResponseMessageType != MessageType.TransferMemoryStreamFile)
             return false;
         var sourceStream = response.FileInMemory;
         if (sourceStream == null)
