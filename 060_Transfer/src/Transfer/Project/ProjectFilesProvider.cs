@@ -360,7 +360,7 @@ namespace Transfer.Project
                 return false;
             }
 
-            return directoryName.StartsWith($"{StringTable.GetString(20673)}{Path.DirectorySeparatorChar}", StringComparison.InvariantCultureIgnoreCase);
+            return $"{directoryName}{Path.DirectorySeparatorChar}".StartsWith($"{StringTable.GetString(20673)}{Path.DirectorySeparatorChar}", StringComparison.InvariantCultureIgnoreCase);
         }
 
         private static bool IsItemToConfirm(string fileName)
@@ -391,7 +391,7 @@ namespace Transfer.Project
             }
             else if (terminalInfoSubset.GetFolderElement(targetFolder) != null)
             {
-                remoteDateTime = terminalInfoSubset.GetFileDate(projectFolderElement, fileNameWithoutExtension);
+                remoteDateTime = terminalInfoSubset.GetFileDate(terminalInfoSubset.GetFolderElement(targetFolder), fileNameWithoutExtension);
             }
 
             // No recorded date means the file is treated as absent, which later sends it.
