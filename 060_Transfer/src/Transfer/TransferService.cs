@@ -740,7 +740,7 @@ namespace Transfer
                 }
                 catch (Exception ex)
                 {
-                    HandleTerminalCommunicationExceptions(ex, progress, communicationService, cancellationToken);
+                    HandleTerminalCommunicationExceptions(ex, progress, communicationService, cancellationToken, false);
 
                     // Timeouts are reported to the caller as their own result, apart from a plain
                     // mismatch; HandleTerminalCommunicationExceptions skips its stop commands for
@@ -785,6 +785,7 @@ namespace Transfer
 
                     if (response == null)
                     {
+                        await commandService.StartProjectOnTargetAsync(Empty, false);
                         return false;
                     }
 
@@ -796,6 +797,7 @@ namespace Transfer
                     {
                         ReportExtensions.ReportProgress(progress, TransferLibTexts.LocalizedText19,
                             TransferStatus.Failure);
+                        await commandService.StartProjectOnTargetAsync(Empty, false);
                         return false;
                     }
 
@@ -1215,10 +1217,8 @@ namespace Transfer
             ITerminalCommandService commandService, CancellationToken cancellationToken, bool sendStop = true)
         {
             var treatAsTimeout = IsTimeoutException(ex);
-            // The caller's sendStop argument is always overwritten here: only a
-            // TerminalCommunicationException leads to stopping the server and restarting the
-            // project, and every other exception only stops the communication server.
-            sendStop = ex is TerminalCommunicationException;
+            // The caller's sendStop argument decides whether the server is stopped and the
+            // project restarted, or only the communication server is stopped.
 
             // A timeout anywhere in the inner-exception chain returns before anything is reported
             // or sent, so the panel gets no stop command and the progress sink sees no error for
