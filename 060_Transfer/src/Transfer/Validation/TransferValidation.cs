@@ -112,6 +112,10 @@ namespace Transfer.Validation
                             result = acceptPossibleConflicts;
                         }
                     }
+                    else
+                    {
+                        result = acceptPossibleConflicts;
+                    }
                 }
                 else
                 {
