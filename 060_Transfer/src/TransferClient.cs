@@ -86,6 +86,7 @@ internal sealed class TransferClient
                         response = result.Message;
                         break;
                     }
+                    attempts--;
                 }
                 else if (Task.Run(() => IsHostReachable(host)).Result)
                 {
@@ -220,8 +221,8 @@ internal sealed class TransferClient
         }
         catch (Exception)
         {
-            // If the header read fails, this may still hold the text of an earlier message.
-            response.Error = lastResponseText;
+            // A failed read fails the receive, so no response is returned with the stream out of step.
+            throw;
         }
         return response;
     }
