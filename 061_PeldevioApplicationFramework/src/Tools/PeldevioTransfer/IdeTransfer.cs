@@ -75,9 +75,8 @@ namespace Peldevio.ApplicationFramework.Tools.PeldevioTransfer
             ProjectOutputFileProvider = new ProjectFilesProvider(new BlackListWrapper());
             OutputPath = TargetService?.CurrentTargetInfo?.OutputPath;
             PanelBrandId = BrandService?.PanelBrandID.ToString();
-            // If Terminal is null, string.Join receives a null array and throws instead of
-            // producing an empty id.
-            PanelHardwareId = string.Join(";", Terminal?.HardwareIds);
+            // If Terminal is null, an empty list is joined, producing an empty id.
+            PanelHardwareId = string.Join(";", Terminal?.HardwareIds ?? Enumerable.Empty<int>());
             IsTargetWindowsCE = Terminal?.Platform == Core.Api.Platform.TargetPlatform.WindowsCE;
             // Depends on TargetPath, so it falls back to the default folder when none is set.
             ProjectExecutableName = GetProjectExecutableNameAndPath();
@@ -99,9 +98,8 @@ namespace Peldevio.ApplicationFramework.Tools.PeldevioTransfer
             // this is null.
             DTVersion = new Version(m_BrandService.Build);
 
-            // Here KeyboardLayout is dereferenced without a null check, unlike the following
-            // lines.
-            KeyboardLayoutHasIME = ProjectManager.Project.KeyboardLayout.HasIme;
+            // Here KeyboardLayout is null-checked, like the following lines.
+            KeyboardLayoutHasIME = ProjectManager.Project.KeyboardLayout?.HasIme ?? false;
             KeyboardLayoutHKL = ProjectManager.Project.KeyboardLayout?.Hkl;
             DependentFontFile = ProjectManager.Project.KeyboardLayout?.DependentFontFiles?.FirstOrDefault();
             FontLinks = ProjectManager.Project.KeyboardLayout?.FontLinks;
