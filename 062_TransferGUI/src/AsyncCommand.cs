@@ -105,6 +105,7 @@ internal class CancelAsyncCommand : ICommand
 		// cancelled token cannot be reset.
 		if (!m_CancellationTokenSource.IsCancellationRequested)
 		{
+			RaiseCanExecuteChanged();
 			return;
 		}
 		m_CancellationTokenSource = new CancellationTokenSource();
@@ -118,6 +119,7 @@ internal class CancelAsyncCommand : ICommand
 	private void RaiseCanExecuteChanged()
 	{
 		System.Windows.Input.CommandManager.InvalidateRequerySuggested();
+		OnCanExecuteChanged();
 	}
 	bool System.Windows.Input.ICommand.CanExecute(object _)
 	{
@@ -136,9 +138,10 @@ internal class CancelAsyncCommand : ICommand
 			return;
 		}
 		b.Cancel();
+		RaiseCanExecuteChanged();
 	}
 	/// <summary>
-	/// Consumers are notified through CommandManager requery, not through this event.
+	/// Consumers are notified through this event whenever the command state changes.
 	/// </summary>
 	public event System.EventHandler CanExecuteChanged;
 	private void OnCanExecuteChanged()
