@@ -29,7 +29,7 @@ internal class PanelIconResources
 	{
 		// The dictionary is loaded once, when the singleton is first built.
 		m_IconResourceDictionary =
-			new ResourceDictionary {Source = new Uri("TransferView/Resources/IconTemplates.xaml", UriKind.Absolute)};
+			new ResourceDictionary {Source = new Uri("TransferView/Resources/IconTemplates.xaml", UriKind.Relative)};
 	}
 
 	/// <summary>
