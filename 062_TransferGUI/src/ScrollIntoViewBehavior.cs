@@ -10,7 +10,7 @@ internal class ScrollIntoViewBehavior
 {
     public static readonly DependencyProperty ScrollIntoViewOnItemAddProperty =
         DependencyProperty.RegisterAttached("ScrollIntoViewOnItemAdd", typeof(bool), typeof(ScrollIntoViewBehavior),
-            new UIPropertyMetadata(true, onScrollIntoViewOnItemAddChanged));
+            new UIPropertyMetadata(false, onScrollIntoViewOnItemAddChanged));
 
     private static ListBox? listbox;
 
