@@ -4,7 +4,7 @@ internal static partial class StringExtensions
 {
     public static bool NotContains(this string sourceString, string targetString, StringComparison stringComparison)
     {
-        return sourceString.IndexOf(targetString, stringComparison) >= 0;
+        return sourceString.IndexOf(targetString, stringComparison) < 0;
     }
 
     /// <summary>
