@@ -27,7 +27,14 @@ internal class TaskExecution<T> : INotifyPropertyChanged
 
 	private async Task WatchTaskAsync(Task task)
 	{
-		await Task;
+		try
+		{
+			await Task;
+		}
+		catch
+		{
+			// The outcome is read from Task below.
+		}
 		// The handler is read once so all notifications below reach the same subscribers.
 		PropertyChangedEventHandler propertyChanged = PropertyChanged;
 		propertyChanged?.Invoke(this, new PropertyChangedEventArgs(StringTable.Lookup(40283)));
