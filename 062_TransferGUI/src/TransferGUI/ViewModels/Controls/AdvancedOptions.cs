@@ -254,9 +254,9 @@ internal class AdvancedOptions : ReduxViewModelBase<TransferOptionsState>
 
         ShouldDisableTimeout = state.ShouldDisableTimeout;
 
-        // This is true exactly when at least one device is selected. An empty selection gives
+        // This is true exactly when no device is selected. A non-empty selection gives
         // false.
-        HasSelectionError = state.SelectedDevices.Any();
+        HasSelectionError = !state.SelectedDevices.Any();
 
         Password = state.Password;
 
