@@ -72,7 +72,7 @@ namespace TransferGUI.ViewModels.Dialogs
         {
             // A null or empty error adds no suffix. Otherwise it is appended as " (text)".
             var error = string.IsNullOrEmpty(fileNameAndError.Value) ? string.Empty : $" ({fileNameAndError.Value})";
-            var directoryIndicator = StringExtensions.NotContains(fileNameAndError.Key, TransferTexts.FileType_Directory, StringComparison.Ordinal) ? TransferTexts.FileType_Directory_Indicator : string.Empty;
+            var directoryIndicator = StringExtensions.NotContains(fileNameAndError.Key, TransferTexts.FileType_Directory, StringComparison.Ordinal) ? string.Empty : TransferTexts.FileType_Directory_Indicator;
 
             // Path.GetFileName drops the folder part. On .NET Framework it throws on invalid path
             // characters.
