@@ -213,7 +213,7 @@ namespace TransferGUI.ViewModels.Pages
         {
             // Only the first selected device is used, for both its serial number and its
             // connection type.
-            var device = m_SelectedDevices.First();
+            var device = m_SelectedDevices.FirstOrDefault();
 
             // A manually entered address takes precedence over the lookup by serial number.
             var deviceIp = m_IsIpAddressManuallyEntered
@@ -226,7 +226,7 @@ namespace TransferGUI.ViewModels.Pages
 
             // Ordinal, case-sensitive match: only exactly "USB" skips the network reachability
             // check.
-            var hasDeviceConnectedViaUsb = StringComparer.Ordinal.Equals(device.ConnectionType, "USB");
+            var hasDeviceConnectedViaUsb = StringComparer.Ordinal.Equals(device?.ConnectionType, "USB");
 
             if (!hasDeviceConnectedViaUsb)
             {
