@@ -42,14 +42,15 @@ namespace TransferGUI.Views.Controls
                 if (hwnd != null)
                     SendMessage(hwnd.Handle, WM_NCLBUTTONDOWN, (IntPtr)HTCAPTION, IntPtr.Zero);
             };
-            // Preview handlers tunnel, so this runs before the MouseDown handler above. The
-            // WM_SYSCOMMAND with the bottom-right edge value asks Windows to resize the window
-            // from that corner.
+            // Preview handlers tunnel, so this runs before the MouseDown handler above, and marking
+            // it handled keeps that handler from then moving the window. The WM_SYSCOMMAND with the
+            // bottom-right edge value asks Windows to resize the window from that corner.
             PreviewMouseLeftButtonDown += delegate (object sender, MouseButtonEventArgs e)
             {
                 var hwnd = PresentationSource.FromVisual((Visual)sender) as HwndSource;
                 if (hwnd != null)
                     SendMessage(hwnd.Handle, WM_SYSCOMMAND, (IntPtr)((int)ResizeEdge.BottomRight), IntPtr.Zero);
+                e.Handled = true;
             };
         }
     }
