@@ -1385,6 +1385,7 @@ namespace Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase
 
             lock (DatabaseAccessLock)
             {
+                OpenDatabaseConnection();
                 // Use "DELETE FROM" because it is faster
                 using (var command = CreateCommand())
                 {
