@@ -59,7 +59,8 @@ namespace TransferClient {
             }
             catch (Exception ex)
             {
-                ;
+                System.Windows.MessageBox.Show(ex.Message);
+                this.Shutdown(1);
             }
         }
 
