@@ -156,23 +156,24 @@ namespace Peldevio.ApplicationFramework.Transfer
 
         private void Processor()
         {
-            // Up to three attempts one second apart; only SocketException triggers a retry, any
-            // other exception escapes the thread.
+            // Up to three attempts one second apart; only SocketException triggers a retry, a
+            // client closed by Disconnecting ends the thread, any other exception escapes it.
             int retryCount = 3;
             SocketException error = null;
             while (retryCount > 0)
             {
                 try
                 {
-                    m_Client = new TcpClient();
-                    m_Client.Connect(Address, Settings.Port);
+                    var client = new TcpClient();
+                    m_Client = client;
+                    client.Connect(Address, Settings.Port);
 
-                    SetupBinaryWriter(m_Client.GetStream());
+                    SetupBinaryWriter(client.GetStream());
                     FireConnected();
 
                     m_Log.Debug("OnConnected");
                     // read send to downloader
-                    ReceiveMessage(m_Client.GetStream());
+                    ReceiveMessage(client.GetStream());
                     // A normal end of ReceiveMessage counts as success and no error is shown.
                     error = null;
                     break;
@@ -187,6 +188,10 @@ namespace Peldevio.ApplicationFramework.Transfer
                     retryCount--;
 
                     Thread.Sleep(1000);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
                 }
             }
 
