@@ -44,7 +44,7 @@ internal class FilePersister : IFilePersister
             Path.AltDirectorySeparatorChar, Path.PathSeparator, Path.VolumeSeparatorChar);
     }
 
-    private static bool IsInFolder(string directory, string folderPath)
+    internal static bool IsInFolder(string directory, string folderPath)
     {
         if (!directory.StartsWith(folderPath))
         {

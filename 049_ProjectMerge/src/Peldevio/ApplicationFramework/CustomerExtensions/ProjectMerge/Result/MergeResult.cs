@@ -175,7 +175,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Result
             // The template folder is tested first, then the extension folder, then the temporary
             // folder, so a path under more than one of them is made relative to the first match.
             // Replace removes every occurrence of the folder text, not just the leading one.
-            if (fileInfo.Path.StartsWith(mergeProjectsInfo.TemplateInfo.ProjectFolderPath))
+            if (FilePersister.IsInFolder(fileInfo.Path, mergeProjectsInfo.TemplateInfo.ProjectFolderPath))
             {
                 relativeFilePath = fileInfo.Path.Replace(mergeProjectsInfo.TemplateInfo.ProjectFolderPath, string.Empty);
             }
