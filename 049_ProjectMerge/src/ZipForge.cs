@@ -457,14 +457,14 @@ internal sealed class DeflateDecoder
         internal void ReadRaw(byte[] target, int offset, int count)
         {
             // Read may return fewer bytes than requested, so it is repeated until the count is
-            // filled or the stream ends; the bytes read are added as bits (times 8).
+            // filled; a stream that ends first throws. The bytes read are added as bits (times 8).
             int read = 0;
             while (read < count)
             {
                 int n = stream.Read(target, offset + read, count - read);
                 if (n <= 0)
                 {
-                    break;
+                    throw new EndOfStreamException("Unexpected end of deflate stream.");
                 }
 
                 read += n;
