@@ -335,7 +335,7 @@ internal sealed class Inflater
 			{
 				int n = stream.Read( e, offset + read, count - read );
 				if ( n <= 0 )
-					break;
+					throw new EndOfStreamException();
 				read += n;
 			}
 			bitPosition += read << 3;
