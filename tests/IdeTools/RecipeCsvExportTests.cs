@@ -4,11 +4,13 @@ using System.Reflection;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Core.Engine.GlobalReference;
 using Core.Utilities.Utilities;
 using Peldevio.ApplicationFramework.Common.Csv;
+using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Database;
@@ -68,6 +70,48 @@ namespace Tests.IdeTools
             Assert.Equal(new[] { "Bread", "1200", "180" }, read[1].ToArray());
             Assert.Equal(new[] { "Cake", "900", "160" }, read[2].ToArray());
             Assert.Equal(3, read.Count);
+        }
+
+        [Fact]
+        public void TheRecipeImportPathCheckOffTheUiThreadGivesTheCheckedParameters()
+        {
+            Directory.CreateDirectory(folder);
+            // The desktop check hands itself to the UI thread when called elsewhere, as a recipe import
+            // from a script is: a thread helper whose calls run on a thread of their own stands in for it.
+            var helper = typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", BindingFlags.NonPublic | BindingFlags.Static);
+            var before = helper.GetValue(null);
+            helper.SetValue(null, new OtherThreadHelper());
+            try
+            {
+                var checkedParams = ((IDatabaseImportExportService)new DatabaseImportExportService()).CheckAndSetImportPath(
+                    new DatabaseExportParams { TableName = "Baking", CSVFileDirectory = FileDirectory.External, Path = folder, FileName = "Baking" });
+
+                Assert.Equal(folder, checkedParams.Path);
+            }
+            finally
+            {
+                helper.SetValue(null, before);
+            }
+        }
+
+        private sealed class OtherThreadHelper : WindowThreadHelper
+        {
+            private Thread owner;
+
+            public override bool InvokeRequired => Thread.CurrentThread != owner;
+
+            public override void DoEvents() { }
+
+            protected override object MarshalInvokeSynchronized(Delegate method, object[] args)
+            {
+                object result = null;
+                owner = new Thread(() => result = method.DynamicInvoke(args));
+                owner.Start();
+                owner.Join();
+                return result;
+            }
+
+            protected override void MarshalInvokeAsynchronous(Delegate method, object[] args) => MarshalInvokeSynchronized(method, args);
         }
     }
 }
