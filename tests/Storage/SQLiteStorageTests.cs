@@ -5,6 +5,7 @@ using System.Data.SQLite;
 using System.IO;
 using Core.Api.Platform;
 using Peldevio.ApplicationFramework.Storage.Common;
+using Peldevio.ApplicationFramework.Storage.Legacy;
 using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
 using Peldevio.ApplicationFramework.Storage.Query;
 using Peldevio.ApplicationFramework.Storage.Settings;
@@ -117,6 +118,23 @@ namespace Tests.Storage
 
                 List<AuditEntry> later = ReadEntries(storage, WhereExpression.Where("Id").IsGreaterThanOrEqualTo(2L).And("User").IsEqualTo("Operator"));
                 Assert.Equal(new[] { "Setpoint changed" }, later.ConvertAll(e => e.Message));
+            }
+        }
+
+        [Fact]
+        public void ALegacyClearTableOnAStorageJustCreatedEmptiesTheTable()
+        {
+            using (IStorage storage = CreateStorage("AuditTrailDatabase"))
+            {
+                storage.Scheme.EnsureTable(new AuditEntry());
+                storage.Query.Insert(new AuditEntry { Message = "Login", User = "Operator", TimeStamp = new DateTime(2026, 3, 1) });
+            }
+
+            using (IStorage storage = CreateStorage("AuditTrailDatabase"))
+            {
+                ((IDatabaseManagerLegacy)storage).ClearTable("AuditTrail");
+
+                Assert.Equal(0, storage.Query.Count("AuditTrail"));
             }
         }
 
