@@ -133,7 +133,7 @@ internal class SecurityMergeCommand : ISecurityCommand, IMergeCommand
         if (groups.Any())
         {
             if (!result.Result.HasStatusSeverity(MergeResultStatusSeverity.Error))
-                result.AddMergeResultStatus(MergeResultStatusSeverity.Warning, ProjectMergeTextsIde.Use0InUnknownGroupFormat.CurrentCultureFormat(_securityExtractor.GetUserName(extensionUser)));
+                result.AddMergeResultStatus(MergeResultStatusSeverity.Warning, ProjectMergeTextsIde.Use0InUnknownGroupFormat.CurrentCultureFormat(_securityExtractor.GetUserName(extensionUser), string.Join(", ", groups.Select(_securityExtractor.GetUserGroupId))));
 
             groups.Remove();
         }

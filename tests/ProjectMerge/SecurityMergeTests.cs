@@ -18,7 +18,8 @@ using Xunit;
 namespace Tests.ProjectMerge
 {
     // The merge of two projects' security files through the merge's own security command: the
-    // extension's own groups join the template's under new ids, and its users keep their groups.
+    // extension's own groups join the template's under new ids, and its users keep their groups; a group
+    // that no file holds is left out with a warning.
     [Collection(ServiceContainerCollection.Name)]
     public class SecurityMergeTests : IDisposable
     {
@@ -63,7 +64,7 @@ namespace Tests.ProjectMerge
             var template = SecurityFile("Template", Group("peldevio000001", "Operators", templateGuid), "");
             var extension = SecurityFile("Extension",
                 Group("peldevio000001", "Operators", templateGuid) + Group("peldevio000003", "Service", extensionGuid) + Group("peldevio000004", "Visitors", extensionGuid),
-                "<User GUID=\"" + extensionGuid + "\"><Password>Bob</Password><UserGroups><UserGroup>peldevio000003</UserGroup><UserGroup>peldevio000004</UserGroup></UserGroups></User>");
+                "<User GUID=\"" + extensionGuid + "\"><Password>Bob</Password><UserGroups><UserGroup>peldevio000003</UserGroup><UserGroup>peldevio000004</UserGroup><UserGroup>peldevio000009</UserGroup></UserGroups></User>");
 
             var projectFile = new ServiceDouble<IProjectFileExtractor>().On("GetProjectGuid", a => extensionGuid).Service;
             var identifier = new XmlExtensionIdentifierGuid(projectFile);
