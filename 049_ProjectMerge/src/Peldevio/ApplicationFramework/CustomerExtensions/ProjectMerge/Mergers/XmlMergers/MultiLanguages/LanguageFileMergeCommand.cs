@@ -15,8 +15,8 @@ using L = Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.
 namespace Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers.MultiLanguages
 {
     /// <summary>
-    /// Exported also under the MultiLanguageItemMergeCommand type, which is the command that fills
-    /// SupportedLanguages and ExtensionKeys that this command reads.
+    /// Runs after MultiLanguageItemMergeCommand (the last type, the one it depends on), the command
+    /// that fills SupportedLanguages and ExtensionKeys, which this command reads.
     /// </summary>
     [ExportMergeCommand(typeof(IMergeCommand), typeof(T), typeof(IMultiLanguagesCommand), typeof(L))]
     internal class LanguageFileMergeCommand : IMultiLanguagesCommand
