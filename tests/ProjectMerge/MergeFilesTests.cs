@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Constants;
-using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers;
@@ -14,7 +12,6 @@ using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.PostMergeAct
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project;
 using Peldevio.ApplicationFramework.Interfaces;
 using Tests.CoreParts;
-using Tests.Extensions;
 using Xunit;
 using FileInfo = Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO.FileInfo;
 
@@ -23,39 +20,11 @@ namespace Tests.ProjectMerge
     // The merge's own file jobs: where merged files are written, how controller data items are
     // carried over and which script modules count as the extension's.
     [Collection(ServiceContainerCollection.Name)]
-    public class MergeFilesTests : IDisposable
+    public class MergeFilesTests : MergeTestBase
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "merge-" + Guid.NewGuid().ToString("N"));
-        private readonly Guid extensionGuid = Guid.NewGuid();
-
-        public MergeFilesTests()
-        {
-            Directory.CreateDirectory(root);
-            ServiceContainerCF.Instance.Clear();
-            var encryption = new EncryptionStrategyFactory();
-            encryption.RegisterEncryptionStrategy<IXmlEncryptionStrategyDesigntime>(new XmlNonEncryptionStrategyDesigntime());
-            encryption.RegisterEncryptionStrategy<IXmlEncryptionStrategyRuntime>(new XmlNonEncryptionStrategyRuntime());
-            ServiceContainerCF.Instance.AddService(typeof(IEncryptionStrategyFactory), encryption);
-        }
-
-        public void Dispose()
-        {
-            ServiceContainerCF.Instance.Clear();
-            Directory.Delete(root, true);
-        }
-
         private T Create<T>(string name, params object[] args)
         {
             return (T)Activator.CreateInstance(typeof(IFilePersister).Assembly.GetType(name), args);
-        }
-
-        // The merge's GUID identifier, told the extension project's GUID by the project file reader.
-        private IXmlExtensionIdentifierProvider Identifier()
-        {
-            var projectFile = new ServiceDouble<IProjectFileExtractor>().On("GetProjectGuid", a => extensionGuid).Service;
-            var identifier = new XmlExtensionIdentifierGuid(projectFile);
-            identifier.SetExtensionGuid(new XmlFileInfo(Path.Combine(root, "Extension.x4proj")));
-            return Create<IXmlExtensionIdentifierProvider>("XmlExtensionIdentifierProvider", new object[] { new IXmlExtensionIdentifier[] { identifier } });
         }
 
         [Fact]

@@ -2,17 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Core.Api.Service;
-using Peldevio.ApplicationFramework.Common.Serialization.Encryption;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.IO;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers;
 using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers.Security;
-using Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Project;
 using Peldevio.ApplicationFramework.Interfaces;
 using Tests.CoreParts;
-using Tests.Extensions;
 using Xunit;
 
 namespace Tests.ProjectMerge
@@ -21,28 +17,8 @@ namespace Tests.ProjectMerge
     // extension's own groups join the template's under new ids, and its users keep their groups; a group
     // that no file holds is left out with a warning.
     [Collection(ServiceContainerCollection.Name)]
-    public class SecurityMergeTests : IDisposable
+    public class SecurityMergeTests : MergeTestBase
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "merge-" + Guid.NewGuid().ToString("N"));
-        private readonly Guid templateGuid = Guid.NewGuid();
-        private readonly Guid extensionGuid = Guid.NewGuid();
-
-        public SecurityMergeTests()
-        {
-            Directory.CreateDirectory(root);
-            ServiceContainerCF.Instance.Clear();
-            var encryption = new EncryptionStrategyFactory();
-            encryption.RegisterEncryptionStrategy<IXmlEncryptionStrategyDesigntime>(new XmlNonEncryptionStrategyDesigntime());
-            encryption.RegisterEncryptionStrategy<IXmlEncryptionStrategyRuntime>(new XmlNonEncryptionStrategyRuntime());
-            ServiceContainerCF.Instance.AddService(typeof(IEncryptionStrategyFactory), encryption);
-        }
-
-        public void Dispose()
-        {
-            ServiceContainerCF.Instance.Clear();
-            Directory.Delete(root, true);
-        }
-
         // The command looks for the extension file by its bare name; the files here sit in a temp folder.
         private sealed class AnyFileExists : FileHelper
         {
@@ -66,16 +42,12 @@ namespace Tests.ProjectMerge
                 Group("peldevio000001", "Operators", templateGuid) + Group("peldevio000003", "Service", extensionGuid) + Group("peldevio000004", "Visitors", extensionGuid),
                 "<User GUID=\"" + extensionGuid + "\"><Password>Bob</Password><UserGroups><UserGroup>peldevio000003</UserGroup><UserGroup>peldevio000004</UserGroup><UserGroup>peldevio000009</UserGroup></UserGroups></User>");
 
-            var projectFile = new ServiceDouble<IProjectFileExtractor>().On("GetProjectGuid", a => extensionGuid).Service;
-            var identifier = new XmlExtensionIdentifierGuid(projectFile);
-            identifier.SetExtensionGuid(new XmlFileInfo(Path.Combine(root, "Extension.x4proj")));
             var assembly = typeof(ISecuritySettings).Assembly;
-            var provider = (IXmlExtensionIdentifierProvider)Activator.CreateInstance(assembly.GetType("XmlExtensionIdentifierProvider"), new object[] { new IXmlExtensionIdentifier[] { identifier } });
             var settings = (ISecuritySettings)Activator.CreateInstance(assembly.GetType("Peldevio.ApplicationFramework.CustomerExtensions.ProjectMerge.Mergers.XmlMergers.Security.SecuritySettings"), true);
             settings.TemplateSecurityFile = template;
             settings.ExtensionSecurityFile = extension;
             settings.TemplateSecuritySettingsFile = template;
-            var extractor = Activator.CreateInstance(assembly.GetType("SecurityExtractor"), new object[] { provider });
+            var extractor = Activator.CreateInstance(assembly.GetType("SecurityExtractor"), new object[] { Identifier() });
             var command = (IMergeCommand)Activator.CreateInstance(assembly.GetType("SecurityMergeCommand"), new object[] { extractor, settings, new AnyFileExists() });
 
             command.Execute();
