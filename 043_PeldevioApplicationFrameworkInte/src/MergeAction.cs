@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         Skip = 0x10,
         Callback = 0x20,
         Merge = 0x40,            
-        // The names the import/export (018) reads: the same flags under the names it uses, and its further actions.
+        // The names the IDE's import/export reads: the same flags under the names it uses, and its further actions.
         Overwrite = OverWrite,
         Change = ChangeName,
         NotSpecified = None,

@@ -21,7 +21,7 @@ namespace Peldevio.ApplicationFramework.Interfaces
         StandardPanels,
         WidePanels,
         NoGroup = Unknown,
-        // The wizard group whose X3/S7 terminals the limitation validator (018) checks as TxA; no code ties it to another group, a value of its own.
+        // The wizard group whose X3/S7 terminals the IDE's limitation validator checks as TxA; no code ties it to another group, a value of its own.
         Spark = 15
     }
 }

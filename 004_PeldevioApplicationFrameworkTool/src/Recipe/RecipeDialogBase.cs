@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 namespace Peldevio.ApplicationFramework.Tools.Recipe
 {
-    // The controls of 030, not this part's Tools.Controls
+    // The controls of Peldevio.ApplicationFramework.Controls, not Tools.Controls
     using Controls = Peldevio.ApplicationFramework.Controls;
 
     public class RecipeDialogBase : DialogForm

@@ -2069,7 +2069,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         #endregion
 
         protected delegate void ShowStartupScreen(Type screenType);
-        // The desktop tool (059 SecurityManagerTool) overrides these to walk its WPF screens; the base hands the update to the visibility updater.
+        // The desktop tool (the IDE's SecurityManagerTool) overrides these to walk its WPF screens; the base hands the update to the visibility updater.
         protected virtual void UpdateVisibilityWithInvoke()
         {
             m_VisibilityUpdater.Value.UpdateWithInvoke(m_CurrentUser, m_SecurityExtenders, SecurityManager.VisibilityOnAccessDenied);

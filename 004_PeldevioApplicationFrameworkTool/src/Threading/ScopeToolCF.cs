@@ -35,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.Threading
 		{
 			base.RegisterServices();
 			RegisterService<IScopeService>(GetScopeService());
-			// 020's action consumers (the built SQLite storage's) ask for 020's scope contract: its own
+			// The action consumers of Peldevio.ApplicationFramework.Threading (the built SQLite storage's) ask for that namespace's scope contract: its own
 			// service, chosen the same way.
 			RegisterService<Peldevio.ApplicationFramework.Threading.IScopeService>(CpuInfoService.IsSingleCore()
 				? new Peldevio.ApplicationFramework.Threading.ScopeServiceCF()

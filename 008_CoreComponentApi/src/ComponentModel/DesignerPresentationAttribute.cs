@@ -33,7 +33,7 @@ namespace Core.Component.Api.ComponentModel
         }
 
         /// <summary>
-        /// The form the 004 designer items use: also a font icon (a glyph) and dark-theme icons.
+        /// The form the runtime tools' designer items use: also a font icon (a glyph) and dark-theme icons.
         /// </summary>
         public DesignerPresentationAttribute(string groupDisplayName,
                                              string functionDisplayName,

@@ -23,7 +23,7 @@ namespace Core.Api.Feature {
     Exceeded,
 
     /// <summary>
-    /// A capacity reservation's answers as the PC runtime's licence service (059) reads them: only
+    /// A capacity reservation's answers as the PC runtime's licence service (LicenseService) reads them: only
     /// ReservationPossible grants the reservation.
     /// </summary>
     ReservationPossible,

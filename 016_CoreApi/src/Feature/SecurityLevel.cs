@@ -39,7 +39,7 @@ namespace Core.Api.Feature
         // resolver's level, so no resolver grants it; own value.
         False = 6,
 
-        // The level the EMS registration resolver (018 EmsSecuredFeatureAccessResolver) reports for itself;
+        // The level the EMS registration resolver (the IDE's EmsSecuredFeatureAccessResolver) reports for itself;
         // own value, below False.
         Ems = 5
     }

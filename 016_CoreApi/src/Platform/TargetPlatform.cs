@@ -51,7 +51,7 @@ namespace Core.Api.Platform
         Terminal,
         Unknown,
 
-        // No platform in particular: 036's platform factory (the IDE's) takes an implementation of usage
+        // No platform in particular: the IDE's platform factory (PlatformFactoryTool) takes an implementation of usage
         // None for every platform (the desktop network service names it); a value of its own.
         None,
         // The platform the project reads when no target is chosen; explicit value after the alias line.
@@ -76,7 +76,7 @@ namespace Core.Api.Platform
         // The IDE needle appearance tool's name for the Compact Framework platform.
         Cf = WindowsCE,
 
-        // A terminal's platform until its description says otherwise (059's Terminal); a value of its own.
+        // A terminal's platform until its description says otherwise (the IDE's Terminal class); a value of its own.
         HW = 101,
         // The 32-bit x86 target (the assembly validator picks the win-x86 runtime folder for it); explicit value after the alias lines.
         X86 = 14,

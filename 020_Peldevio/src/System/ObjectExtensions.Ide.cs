@@ -1,4 +1,4 @@
-// The members of 024's repeat of System.ObjectExtensions (left out of Ide) that 020's part does not hold, as 024 writes them.
+// The members of the IDE sources' repeat of System.ObjectExtensions (left out of Ide) that ObjectExtensions.cs here does not hold, as that repeat writes them.
 using System.ComponentModel;
 
 namespace System

@@ -1,4 +1,4 @@
-// The members of 024's repeat of System.StringExtensions (left out of Ide) that 020's and 025's parts do not hold, as 024 writes them (OrDefaultPropertyIfNull's assertion is Core.Utilities.Assertion's).
+// The members of the IDE sources' repeat of System.StringExtensions (left out of Ide) that the runtime's other StringExtensions files do not hold, as that repeat writes them (OrDefaultPropertyIfNull's assertion is Core.Utilities.Assertion's).
 using System.IO;
 using System.Text.RegularExpressions;
 

@@ -79,7 +79,7 @@ namespace System
         }
 
         /// <summary>
-        /// Parses a version; an unparsable or null text gives 0.0 (024's StringExtensions.ToVersion, which
+        /// Parses a version; an unparsable or null text gives 0.0 (the IDE sources' StringExtensions.ToVersion, which
         /// stays out as it repeats this class).
         /// </summary>
         public static Version ToVersion(this string version)

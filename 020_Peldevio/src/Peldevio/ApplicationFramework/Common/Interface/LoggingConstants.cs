@@ -7,9 +7,9 @@ namespace Peldevio.ApplicationFramework.Common.Interface
     {
         public const string ArgumentNull = "The value cannot be null";
         public const string ArgumentEmptyString = "The value cannot be null or an empty string";
-        // The system settings tool's name (018 SystemSettingsToolIde); no code shows a value, so the member's own name.
+        // The system settings tool's name (the IDE's SystemSettingsToolIde); no code shows a value, so the member's own name.
         public const string SystemSettingsService = "SystemSettingsService";
-        // The terminal target change tool's name (018 TerminalTargetChangeTool); no code shows a value, so the member's own name.
+        // The terminal target change tool's name (the IDE's TerminalTargetChangeTool); no code shows a value, so the member's own name.
         public const string LoggingService = "LoggingService";
     }
 }

@@ -276,7 +276,7 @@ namespace Core.Engine.DI.PlatformFactory
         {
             // On desktop Windows, usages marked for simulation are excluded here so they are only
             // reachable through the simulation branch. On Windows CE no such exclusion applies.
-            // A usage for every platform (All, the usage attribute's default, or None, 036's wildcard) fits any of them.
+            // A usage for every platform (All, the usage attribute's default, or None, the IDE factory's wildcard) fits any of them.
             return (Platform == PlatformID.WinCE && selectedCandidate.Platform == TargetPlatform.WindowsMobile) || (Platform == PlatformID.Win32NT && selectedCandidate.Platform == TargetPlatform.Windows && !selectedCandidate.ForSimulation)
                 || selectedCandidate.Platform == TargetPlatform.All || selectedCandidate.Platform == TargetPlatform.None;
         }
