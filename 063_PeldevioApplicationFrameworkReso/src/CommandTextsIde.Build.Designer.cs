@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The command texts the server validators (018 FtpServer, OpcUaServer, VncServer) name that CommandTextsIde.Designer.cs does not hold; looked up like its own.
+    ///   The command texts the server validators (the IDE's FtpServer, OpcUaServer, VncServer) name that CommandTextsIde.Designer.cs does not hold; looked up like its own.
     /// </summary>
     public partial class CommandTextsIde {
         

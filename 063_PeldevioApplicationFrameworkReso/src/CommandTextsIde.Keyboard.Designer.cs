@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The command text 040's keyboard ribbon group names that the other CommandTextsIde files do not hold; looked up like their own.
+    ///   The command text the BraroTix keyboard ribbon group names that the other CommandTextsIde files do not hold; looked up like their own.
     /// </summary>
     public partial class CommandTextsIde {
         

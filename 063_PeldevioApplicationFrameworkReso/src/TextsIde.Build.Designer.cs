@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's build, cross reference, system requirements and vNext tools (018 Build, CrossReference,
+    ///   The texts the IDE's build, cross reference, system requirements and vNext tools (Tools.Build, CrossReference,
     ///   SystemRequirements, vNext) name that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's feature tools (018) name that the other TextsIde files do not hold; looked up like theirs.
+    ///   The texts the IDE's feature tools name that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {
         

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's recipe, alarm, data logger, database and other small tools (018) name; looked up like the others.
+    ///   The texts the IDE's recipe, alarm, data logger, database and other small tools name; looked up like the others.
     /// </summary>
     public partial class TextsIde {
         

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's script editor (018 Script), options dialog and print-screen action editor name that the other TextsIde files do not hold; looked up like theirs.
+    ///   The texts the IDE's script editor (Tools.Script), options dialog and print-screen action editor name that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {
         

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's structured tag services (018) name; looked up like the others.
+    ///   The texts the IDE's structured tag services name; looked up like the others.
     /// </summary>
     public partial class TextsIde {
         

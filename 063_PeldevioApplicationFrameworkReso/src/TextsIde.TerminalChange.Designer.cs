@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the terminal target change service (018 Terminal/TerminalChange) names that the other TextsIde files do not hold; looked up like theirs.
+    ///   The texts the terminal target change service (Tools.Terminal.TerminalChange) names that the other TextsIde files do not hold; looked up like theirs.
     /// </summary>
     public partial class TextsIde {
         

@@ -2,7 +2,7 @@ namespace Peldevio.ApplicationFramework.Resources.Texts {
     
     
     /// <summary>
-    ///   The texts the IDE's toolbox and navigation manager (018) name; looked up like the others.
+    ///   The texts the IDE's toolbox and navigation manager name; looked up like the others.
     /// </summary>
     public partial class TextsIde {
         

@@ -1,4 +1,4 @@
-// the mapped CF combo box is Runtime's WinForms ComboBox of the same full name (030), named through the Runtime reference's alias
+// the mapped CF combo box is Runtime's WinForms ComboBox of the same full name, named through the Runtime reference's alias
 extern alias RuntimeCF;
 namespace Peldevio.ApplicationFramework.Controls.Controls
 {

@@ -1,7 +1,7 @@
 namespace Peldevio.ApplicationFramework.Common.Constants
 {
     /// <summary>
-    /// Folder and file names of the transfer client beside the application: 065's program
+    /// Folder and file names of the transfer client beside the application: TransferClient.csproj's program
     /// (namespace TransferClient), built as TransferClient.exe into the IDE's TransferClient folder.
     /// </summary>
     public static class ApplicationPathConstants

@@ -2,7 +2,7 @@ extern alias JetBrainsPackage;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using JetBrains.Annotations;
-// the attribute also stands in Runtime (020's copy): take the package's
+// the attribute also stands in Runtime (its JetBrains.Annotations copy): take the package's
 using NotifyPropertyChangedInvocatorAttribute = JetBrainsPackage::JetBrains.Annotations.NotifyPropertyChangedInvocatorAttribute;
 using Peldevio.ApplicationFramework.Controls.PropertySheet;
 using Peldevio.ApplicationFramework.Interfaces;

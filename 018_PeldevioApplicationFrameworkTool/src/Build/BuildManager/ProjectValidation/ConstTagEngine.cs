@@ -6,7 +6,7 @@ namespace Peldevio.ApplicationFramework.Tools.Build.BuildManager.ProjectValidati
     internal static class ConstTagEngine
     {
         /// <summary>
-        /// The security manager, under the name a generated project gives it (001's Security).
+        /// The security manager, under the name a generated project gives it (Generated.Security).
         /// </summary>
         public const string SecurityManagerTagName = "Security";
     }

@@ -3,7 +3,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
     /// <summary>
     /// The parts of a block's signal value path the generated block-signal bindings name, as the
     /// example binding in <see cref="DynamicsHelper"/> shows them ([Tag1].[Signals].[Value]).
-    /// (Its callers name the first holder Texts; under that name it would hide 013's Texts class.)
+    /// (Its callers name the first holder Texts; under that name it would hide the Resources.Texts.Texts class.)
     /// </summary>
     internal static class BlockSignalPathNames
     {
