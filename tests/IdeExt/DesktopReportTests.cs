@@ -18,7 +18,7 @@ using Xunit;
 namespace Tests.IdeExt
 {
     /// <summary>
-    /// The desktop report provider (059) fills a template's PeldevioFormat cells with the tag values the Modbus device stand-in holds.
+    /// The desktop report provider (the IDE's ReportExcelProvider) fills a template's PeldevioFormat cells with the tag values the Modbus device stand-in holds.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public class DesktopReportTests

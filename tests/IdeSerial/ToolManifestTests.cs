@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Tests.IdeSerial
 {
-    // The tools manifest the IDE's build writes (036's ToolManifestWriter), read back by the runtime's tool reader
-    // (032's XmlToolInfoReader, which reads Modules.cfgtool the same way): FileName is the module, ObjectTypeName the type.
+    // The tools manifest the IDE's build writes (its ToolManifestWriter), read back by the runtime's tool reader
+    // (XmlToolInfoReader, which reads Modules.cfgtool the same way): FileName is the module, ObjectTypeName the type.
     public class ToolManifestTests
     {
         [Fact]

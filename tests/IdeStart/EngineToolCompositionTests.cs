@@ -22,7 +22,7 @@ using Xunit;
 namespace Tests.IdeStart
 {
     /// <summary>
-    /// The IDE starts through 036's engine: its per-assembly catalog (TypeArrayCatalog) hands MEF the
+    /// The IDE starts through its own engine: its per-assembly catalog (TypeArrayCatalog) hands MEF the
     /// types as ExportFilteredType, so [PeldevioTool] tools are ITool exports next to the [Export]
     /// ones, the importing-constructor tools find the exports they import, and the tool manager
     /// orders the composed tools by DependentUpon (ToolDependencySorter).

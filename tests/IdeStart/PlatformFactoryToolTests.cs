@@ -18,7 +18,7 @@ using Xunit;
 namespace Tests.IdeStart
 {
     /// <summary>
-    /// The IDE's platform factory service is 036's PlatformFactoryTool: it reads its candidates from the
+    /// The IDE's platform factory service is its engine's PlatformFactoryTool: it reads its candidates from the
     /// composition's [PlatformFactory] exports (not from PlatformFactory.xml) and prefers the design-time one.
     /// </summary>
     [Collection(Tests.CoreParts.ServiceContainerCollection.Name)]
@@ -99,7 +99,7 @@ namespace Tests.IdeStart
             ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new Tests.CoreParts.TestApplication());
 
             Assert.IsType<DesktopPath>(CreateTool(typeof(PanelPath), typeof(DesktopPath)).Create<IPath>());
-            // The desktop network service's usage is None, 036's name for every platform.
+            // The desktop network service's usage is None, the IDE factory's name for every platform.
             Assert.IsType<Peldevio.ApplicationFramework.Tools.Network.NetworkService>(CreateTool(typeof(Peldevio.ApplicationFramework.Tools.Network.NetworkService)).Create<Peldevio.ApplicationFramework.Interfaces.INetworkService>());
             ServiceContainerCF.Instance.Clear();
         }

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests.Storage
 {
     /// <summary>
-    /// The SQLite storage's action consumer (020's, created by its CommonDatabaseBase) runs its work
+    /// The SQLite storage's action consumer (Peldevio.ApplicationFramework.Threading's, created by its CommonDatabaseBase) runs its work
     /// with the scope service the runtime's scope tool registers.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
