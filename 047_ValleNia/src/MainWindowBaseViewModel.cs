@@ -58,17 +58,17 @@ namespace ValleNia
             // block.
             if (m_CancelAllPackagesDueToRestartRequest && executePackageBeginEventArgs.PackageId == PeldevioPackageId)
             {
-                ValleNialication.Dispatcher.Invoke(
+                ValleNiaApplication.Dispatcher.Invoke(
                     (Action) (() => executePackageBeginEventArgs.Result = Result.Restart));
                 BootstrapperApplication.Engine.Log(LogLevel.Verbose,
                     "Blocking engine on beginning of installation package Peldevio");
-                ValleNialication.Dispatcher.Invoke((Action) AddGoToRestart);
+                ValleNiaApplication.Dispatcher.Invoke((Action) AddGoToRestart);
                 // Blocks indefinitely; the AutoResetEvent is static and starts unset, so exactly
                 // one Set from elsewhere releases exactly one waiting engine callback.
                 AutoBlockingEvent.WaitOne();
                 BootstrapperApplication.Engine.Log(LogLevel.Verbose, "Continuing after blocking...");
-                ValleNialication.Dispatcher.Invoke(
-                    (Action) (() => BootstrapperApplication.Engine.Quit(ValleNialication.QuitRestartRequest)));
+                ValleNiaApplication.Dispatcher.Invoke(
+                    (Action) (() => BootstrapperApplication.Engine.Quit(ValleNiaApplication.QuitRestartRequest)));
             }
         }
 
@@ -172,7 +172,7 @@ namespace ValleNia
             // Detection events arrive on the engine thread, while the wizard collection and its
             // view are bound to WPF, so page changes are marshalled to the dispatcher. The state
             // is captured when the delegate is built on the engine thread.
-            ValleNialication.Dispatcher.Invoke(
+            ValleNiaApplication.Dispatcher.Invoke(
                 (Action) (() => BootstrapperDetectComplete(detectCompleteEventArgs, m_PeldevioPackageState))
             );
         }
@@ -216,7 +216,7 @@ namespace ValleNia
             {
                 process.Exited +=
                     (sender, args) =>
-                        ValleNialication.Dispatcher.Invoke(
+                        ValleNiaApplication.Dispatcher.Invoke(
                             (Action) (() => CanContinueAfterPeldevioApplicationClosed = true));
                 process.EnableRaisingEvents = true;
             }
@@ -283,7 +283,7 @@ namespace ValleNia
             MessageBox.Show("It's recommended that you restart your computer.");
             // Quits the engine with the restart code straight after the user closes the message
             // box.
-            m_BootstrapperApplication.Engine.Quit(ValleNialication.QuitRestartRequest);
+            m_BootstrapperApplication.Engine.Quit(ValleNiaApplication.QuitRestartRequest);
         }
 
         private void OnExecutePackageComplete(object sender,
@@ -297,8 +297,8 @@ namespace ValleNia
             {
                 m_CancelAllPackagesDueToRestartRequest = true;
                 WizardInstallExecuteViewModel.ExecuteProgressRestartRequest = true;
-                ValleNialication.Dispatcher.Invoke(
-                    (Action)(() => ValleNialication.EngineQuitResult = ValleNialication.QuitRestartRequest));
+                ValleNiaApplication.Dispatcher.Invoke(
+                    (Action)(() => ValleNiaApplication.EngineQuitResult = ValleNiaApplication.QuitRestartRequest));
             }
         }
 
@@ -312,7 +312,7 @@ namespace ValleNia
                     WizardUninstallExecuteViewModel;
             GoToView(wizardViewModel);
             BootstrapperApplication.Engine.Plan(LaunchAction.Uninstall);
-            ValleNialication.IsInstallingBundle = true;
+            ValleNiaApplication.IsInstallingBundle = true;
         }
 
         private void OnExecuteRepairCommand()
@@ -325,7 +325,7 @@ namespace ValleNia
             wizardViewModel.ExecuteHeaderText = ApplicationTexts.RepairExecRepairing;
             GoToView(wizardViewModel);
             BootstrapperApplication.Engine.Plan(LaunchAction.Repair);
-            ValleNialication.IsInstallingBundle = true;
+            ValleNiaApplication.IsInstallingBundle = true;
         }
 
         private void AddGoToRestart()
@@ -480,7 +480,7 @@ namespace ValleNia
         protected void UIThreadGoToView(WizardViewModel viewModel)
         {
             // Invoke is synchronous, so the caller waits until the page has changed.
-            ValleNialication.Dispatcher.Invoke(new Action<WizardViewModel>(GoToView), viewModel);
+            ValleNiaApplication.Dispatcher.Invoke(new Action<WizardViewModel>(GoToView), viewModel);
         }
 
         protected void GoToNext()
@@ -493,7 +493,7 @@ namespace ValleNia
         private void OnApplyComplete(object sender, ApplyCompleteEventArgs applyCompleteEventArgs)
         {
             DebugMessage = "Apply Complete";
-            ValleNialication.IsInstallingBundle = false;
+            ValleNiaApplication.IsInstallingBundle = false;
             MainWindow.ChangeCloseButtonEnabledState(true);
             // An obsolete package ends on the obsolete page, so neither the completion page nor
             // the failure page is shown.
@@ -503,15 +503,15 @@ namespace ValleNia
             if (applyCompleteEventArgs.Status >= 0)
             {
                 if (m_CloseAfterApplyComplete)
-                    ValleNialication.Dispatcher.Invoke((Action) OnCloseWindowCommand);
+                    ValleNiaApplication.Dispatcher.Invoke((Action) OnCloseWindowCommand);
                 else
                 {
                     UpdateLaunchInstalledProductPath();
-                    ValleNialication.Dispatcher.Invoke((Action) OnGoToCompleteView);
+                    ValleNiaApplication.Dispatcher.Invoke((Action) OnGoToCompleteView);
                 }
             }
             else
-                ValleNialication.Dispatcher.Invoke(
+                ValleNiaApplication.Dispatcher.Invoke(
                     (Action) (() => OnFailureCommand(applyCompleteEventArgs.Status, m_ErrorMessage)));
         }
 
@@ -547,7 +547,7 @@ namespace ValleNia
 
         protected void UIThreadGoToNext()
         {
-            ValleNialication.Dispatcher.Invoke(new Action(GoToNext));
+            ValleNiaApplication.Dispatcher.Invoke(new Action(GoToNext));
         }
 
         private void OnFailureCommand(int errorCode, string errorMessage)
@@ -592,8 +592,8 @@ namespace ValleNia
         internal static void OnCloseWindowCommand()
         {
             // Both window actions are optional hooks and are skipped while unset.
-            if (ValleNialication.WindowCloseAction != null)
-                ValleNialication.WindowCloseAction();
+            if (ValleNiaApplication.WindowCloseAction != null)
+                ValleNiaApplication.WindowCloseAction();
         }
         
         private void OnContinueIfApplicationClosedCommand()
@@ -617,8 +617,8 @@ namespace ValleNia
 
         private static void OnMinimizeWindowCommand()
         {
-            if (ValleNialication.WindowMinimizeAction != null)
-                ValleNialication.WindowMinimizeAction();
+            if (ValleNiaApplication.WindowMinimizeAction != null)
+                ValleNiaApplication.WindowMinimizeAction();
         }
 
         private string HandleBrowseInstallFolderDialog()

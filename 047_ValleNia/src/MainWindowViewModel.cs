@@ -55,7 +55,7 @@ namespace ValleNia
 				// Plan is called directly with no further Detect, so the wizard stays on the
 				// progress page instead of returning to the prerequisite page.
 				BootstrapperApplication.Engine.Plan(LaunchAction.Install); // Don't call back otherwise we'll Detect after Plan and go back to prereq page
-				ValleNialication.IsInstallingBundle = true;
+				ValleNiaApplication.IsInstallingBundle = true;
 			}
 			else if (IsWindows81 && !IsPackageStateObsoleteOrPresent)
 			{
@@ -117,7 +117,7 @@ namespace ValleNia
 			// When reached from the hotfix continuation this runs on the UI thread through
 			// UIThreadLoadPreInstallCheck.
 			LoadPeldevioMainInstallWorkflow();
-			ValleNialication.Dispatcher.Invoke(new Action(VerifyInstallEnabled));
+			ValleNiaApplication.Dispatcher.Invoke(new Action(VerifyInstallEnabled));
 		}
 
 		private void LoadInstallFailure(string errorMessage)
@@ -130,12 +130,12 @@ namespace ValleNia
 
 		private void UIThreadLoadInstallFailure(string errorMessage)
 		{
-			ValleNialication.Dispatcher.Invoke(new Action<string>(LoadInstallFailure), errorMessage);
+			ValleNiaApplication.Dispatcher.Invoke(new Action<string>(LoadInstallFailure), errorMessage);
 		}
 
 		private void UIThreadLoadPreInstallCheck()
 		{
-			ValleNialication.Dispatcher.Invoke(new Action(LoadPreInstallCheck));
+			ValleNiaApplication.Dispatcher.Invoke(new Action(LoadPreInstallCheck));
 		}
 
 		private void LoadPeldevioMainInstallWorkflow()
@@ -185,7 +185,7 @@ namespace ValleNia
 			WizardInstallExecuteViewModel vm = WizardContent.FirstOrDefault(vm0 => vm0 is WizardInstallExecuteViewModel) as WizardInstallExecuteViewModel;
 			GoToView(vm);
 			BootstrapperApplication.Engine.Plan(LaunchAction.Install); // Don't call back otherwise we'll Detect after Plan and go back to prereq page
-			ValleNialication.IsInstallingBundle = true;
+			ValleNiaApplication.IsInstallingBundle = true;
 		}
 		
 		readonly RelayCommand m_ExecuteInstallCommand;

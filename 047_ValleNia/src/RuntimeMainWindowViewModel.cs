@@ -17,7 +17,7 @@ namespace ValleNia
 	/// </summary>
 	public class RuntimeMainWindowViewModel : MainWindowBaseViewModel
 	{
-		public RuntimeMainWindowViewModel(ValleNialication ba)
+		public RuntimeMainWindowViewModel(ValleNiaApplication ba)
 			: base(ba)
 		{
 			// Install stays disabled until detection completes and the license terms are agreed.
@@ -46,7 +46,7 @@ namespace ValleNia
 				// Plan is called without another Detect so the progress page is not replaced by
 				// the prerequisite page.
 				BootstrapperApplication.Engine.Plan(LaunchAction.Install); // Don't call back otherwise we'll Detect after Plan and go back to prereq page
-				ValleNialication.IsInstallingBundle = true;
+				ValleNiaApplication.IsInstallingBundle = true;
 			}
 			else if (IsWindows81 && !IsPackageStateObsoleteOrPresent)
 			{
@@ -103,7 +103,7 @@ namespace ValleNia
             if (m_PeldevioPackageState == PackageState.Present)
                 return;
             LoadInstallSet();
-            ValleNialication.Dispatcher.Invoke(new Action(VerifyInstallEnabled));
+            ValleNiaApplication.Dispatcher.Invoke(new Action(VerifyInstallEnabled));
         }
 
 		private void LoadInstallSet()
@@ -135,12 +135,12 @@ namespace ValleNia
 			WizardInstallExecuteViewModel vm = WizardContent.FirstOrDefault(vm0 => vm0 is WizardInstallExecuteViewModel) as WizardInstallExecuteViewModel;
 			GoToView(vm);
 			BootstrapperApplication.Engine.Plan(LaunchAction.Install); // Don't call back otherwise we'll Detect after Plan and go back to prereq page
-			ValleNialication.IsInstallingBundle = true;
+			ValleNiaApplication.IsInstallingBundle = true;
 		}
 
         private void UIThreadLoadPreInstallCheck()
         {
-            ValleNialication.Dispatcher.Invoke(new Action(LoadPreInstallCheck));
+            ValleNiaApplication.Dispatcher.Invoke(new Action(LoadPreInstallCheck));
         }
 
 		private bool CanExecuteInstallCommand

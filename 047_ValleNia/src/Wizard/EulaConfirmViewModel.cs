@@ -35,7 +35,7 @@ namespace ValleNia.Wizard
 
         private static void OnShowLicenseCommand()
         {
-            ValleNialication.ShowEulaWindowAction();
+            ValleNiaApplication.ShowEulaWindowAction();
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace ValleNia.Wizard
         {
             get
             {
-                return (ValleNialication.ShowEulaWindowAction != null);
+                return (ValleNiaApplication.ShowEulaWindowAction != null);
             }
         }
 

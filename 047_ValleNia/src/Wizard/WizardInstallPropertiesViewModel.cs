@@ -31,12 +31,12 @@ namespace ValleNia.Wizard
         {
             // Assigning InstallPath also pushes the value to PeldevioInstallFolder through the
             // dispatcher.
-            InstallPath = BootstrapperApp.Engine.StringVariables.Contains(ValleNialication.BurnBundleProductFolder) ?
-                BootstrapperApp.Engine.FormatString(BootstrapperApp.Engine.StringVariables[ValleNialication.BurnBundleProductFolder]) :
+            InstallPath = BootstrapperApp.Engine.StringVariables.Contains(ValleNiaApplication.BurnBundleProductFolder) ?
+                BootstrapperApp.Engine.FormatString(BootstrapperApp.Engine.StringVariables[ValleNiaApplication.BurnBundleProductFolder]) :
                 string.Empty;
 
-            SelectedLanguage = BootstrapperApp.Engine.StringVariables.Contains(ValleNialication.BurnBundleChosenLanguage) ?
-                BootstrapperApp.Engine.StringVariables[ValleNialication.BurnBundleChosenLanguage] : String.Empty;
+            SelectedLanguage = BootstrapperApp.Engine.StringVariables.Contains(ValleNiaApplication.BurnBundleChosenLanguage) ?
+                BootstrapperApp.Engine.StringVariables[ValleNiaApplication.BurnBundleChosenLanguage] : String.Empty;
 
             // find the UI control Language, based on the chosen language code
             if(!string.IsNullOrEmpty(SelectedLanguage))
@@ -51,19 +51,19 @@ namespace ValleNia.Wizard
         {
             // The string comparison is against the unexpanded variable value, so a formatted
             // default may differ and still be written back.
-            if (BootstrapperApp.Engine.StringVariables.Contains(ValleNialication.BurnBundleProductFolder)
-                && InstallPath != BootstrapperApp.Engine.StringVariables[ValleNialication.BurnBundleProductFolder])
+            if (BootstrapperApp.Engine.StringVariables.Contains(ValleNiaApplication.BurnBundleProductFolder)
+                && InstallPath != BootstrapperApp.Engine.StringVariables[ValleNiaApplication.BurnBundleProductFolder])
             {
-                BootstrapperApp.Engine.StringVariables[ValleNialication.BurnBundleProductFolder] = InstallPath;
-                ValleNialication.PeldevioInstallFolder = InstallPath;
+                BootstrapperApp.Engine.StringVariables[ValleNiaApplication.BurnBundleProductFolder] = InstallPath;
+                ValleNiaApplication.PeldevioInstallFolder = InstallPath;
             }
 
             // The language is written only once an item is selected. A loaded code with no
             // matching list item is not written back.
             if (SelectedLanguageItem != null)
             {
-                if (BootstrapperApp.Engine.StringVariables.Contains(ValleNialication.BurnBundleChosenLanguage))
-                    BootstrapperApp.Engine.StringVariables[ValleNialication.BurnBundleChosenLanguage] = SelectedLanguage;
+                if (BootstrapperApp.Engine.StringVariables.Contains(ValleNiaApplication.BurnBundleChosenLanguage))
+                    BootstrapperApp.Engine.StringVariables[ValleNiaApplication.BurnBundleChosenLanguage] = SelectedLanguage;
             }
         }
 
@@ -187,7 +187,7 @@ namespace ValleNia.Wizard
         private void UpdateInstallPath(string path)
         {
             // Invoke blocks the caller until the assignment has run on the dispatcher's thread.
-            ValleNialication.Dispatcher.Invoke((Action)(() => ValleNialication.PeldevioInstallFolder = path));
+            ValleNiaApplication.Dispatcher.Invoke((Action)(() => ValleNiaApplication.PeldevioInstallFolder = path));
         }
         #endregion
     }

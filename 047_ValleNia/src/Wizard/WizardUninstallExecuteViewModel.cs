@@ -125,10 +125,10 @@ namespace ValleNia.Wizard
             // Shows the mapped display name and falls back to the raw package id when it has no
             // entry. It stays empty when no map is loaded.
             string packageName = String.Empty;
-            if (ValleNialication.WixPackageProperties != null)
+            if (ValleNiaApplication.WixPackageProperties != null)
             {
-                packageName = ValleNialication.WixPackageProperties.ContainsKey(executePackageBeginEventArgs.PackageId)
-                    ? ValleNialication.WixPackageProperties[executePackageBeginEventArgs.PackageId]
+                packageName = ValleNiaApplication.WixPackageProperties.ContainsKey(executePackageBeginEventArgs.PackageId)
+                    ? ValleNiaApplication.WixPackageProperties[executePackageBeginEventArgs.PackageId]
                     : executePackageBeginEventArgs.PackageId;
             }
 

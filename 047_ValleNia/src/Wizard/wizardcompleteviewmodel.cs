@@ -91,14 +91,14 @@ namespace ValleNia.Wizard
             string installLocation;
             // A folder chosen in the wizard takes precedence over the bundle's default variable.
             // FormatString expands any variable references held in that default.
-            if (!string.IsNullOrEmpty(ValleNialication.PeldevioInstallFolder))
+            if (!string.IsNullOrEmpty(ValleNiaApplication.PeldevioInstallFolder))
             {
-                installLocation = ValleNialication.PeldevioInstallFolder;
+                installLocation = ValleNiaApplication.PeldevioInstallFolder;
             }
             else
             {
-                installLocation = BootstrapperApp.Engine.StringVariables.Contains(ValleNialication.BurnBundleProductFolder) ?
-                    BootstrapperApp.Engine.FormatString(BootstrapperApp.Engine.StringVariables[ValleNialication.BurnBundleProductFolder]) :
+                installLocation = BootstrapperApp.Engine.StringVariables.Contains(ValleNiaApplication.BurnBundleProductFolder) ?
+                    BootstrapperApp.Engine.FormatString(BootstrapperApp.Engine.StringVariables[ValleNiaApplication.BurnBundleProductFolder]) :
                     string.Empty;
             }
             // For example, folder C:\Tools gives C:\Tools\Bin\PeldevioIDE.exe. An empty folder gives

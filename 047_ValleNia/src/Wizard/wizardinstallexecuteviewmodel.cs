@@ -222,10 +222,10 @@ namespace ValleNia.Wizard
             // Without the properties table the name stays empty. With the table, an id it lacks
             // falls back to the raw package id.
             string currentPackageId = string.Empty;
-            if (ValleNialication.WixPackageProperties != null)
+            if (ValleNiaApplication.WixPackageProperties != null)
             {
-                currentPackageId = ValleNialication.WixPackageProperties.ContainsKey(executePackageBeginEventArgs.PackageId)
-                                ? ValleNialication.WixPackageProperties[executePackageBeginEventArgs.PackageId]
+                currentPackageId = ValleNiaApplication.WixPackageProperties.ContainsKey(executePackageBeginEventArgs.PackageId)
+                                ? ValleNiaApplication.WixPackageProperties[executePackageBeginEventArgs.PackageId]
                                 : executePackageBeginEventArgs.PackageId;
             }
 

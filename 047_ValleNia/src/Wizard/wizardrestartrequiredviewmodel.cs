@@ -42,7 +42,7 @@ namespace ValleNia.Wizard
 
                 // Ensure that user hasn't initiated the reboot
                 if (m_UserInvokedReboot == false)
-                    ValleNialication.Dispatcher.Invoke((System.Action)QuitAndReboot);
+                    ValleNiaApplication.Dispatcher.Invoke((System.Action)QuitAndReboot);
             });
         }
         #endregion

@@ -20,7 +20,7 @@ namespace ValleNia
     /// Burn front end. It allows a single instance, relaunches elevated when needed, then runs
     /// either a silent detect-plan-apply chain or a wizard window on one dispatcher thread.
     /// </summary>
-    public class ValleNialication : BootstrapperApplication
+    public class ValleNiaApplication : BootstrapperApplication
     {
         public static Dispatcher Dispatcher { get; private set; }
         public static Action WindowCloseAction { get; private set; }
@@ -278,10 +278,10 @@ namespace ValleNia
             {
                 // Overwrites only when the engine already defines the variable and the value
                 // differs. PeldevioInstallFolder is set only in that case.
-                if (this.Engine.StringVariables.Contains(ValleNialication.BurnBundleProductFolder) 
-                    && productFolder != this.Engine.StringVariables[ValleNialication.BurnBundleProductFolder])
+                if (this.Engine.StringVariables.Contains(ValleNiaApplication.BurnBundleProductFolder) 
+                    && productFolder != this.Engine.StringVariables[ValleNiaApplication.BurnBundleProductFolder])
                 {
-                    this.Engine.StringVariables[ValleNialication.BurnBundleProductFolder] = productFolder;
+                    this.Engine.StringVariables[ValleNiaApplication.BurnBundleProductFolder] = productFolder;
                     PeldevioInstallFolder = productFolder;
                 }
             }
