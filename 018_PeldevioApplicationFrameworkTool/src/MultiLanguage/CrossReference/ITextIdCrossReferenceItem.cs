@@ -1,20 +1,22 @@
-using System;
+using Core.Api.CrossReference;
+using Peldevio.ApplicationFramework.Interfaces;
+using System.Linq;
+using Core.Api.GlobalReference;
 using Peldevio.ApplicationFramework.Common.MultiLanguage;
 
 namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.CrossReference
 {
-  /// <summary>
-  /// Defines the single interface for all TextId based cross references
-  /// and extends the ICrossReferenceItem to have additional information
-  /// for removing the text id reference.
-  /// </summary>
-  public interface ITextIdCrossReferenceItem : Core.Api.CrossReference.ICrossReferenceItem
-  {
     /// <summary>
-    /// Specifies the reference will be removed from the target object.
+    /// Cross reference to a text id that can also be detached from the item that uses it.
     /// </summary>
-    /// <param name="targetProvider">Representation of the target item.</param>
-    /// <param name="propertyBinder">Object for removing the cross reference.</param>
-    void RemoveReference(Core.Api.GlobalReference.IGlobalReferenceService targetProvider, IMultiLanguagePropertyBinder propertyBinder);
-  }
+    public interface ITextIdCrossReferenceItem : ICrossReferenceItem
+    {
+        /// <summary>
+        /// Remove the text id reference from its target.
+        /// </summary>
+        /// <param name="targetProvider">The target provider</param>
+        /// <param name="propertyBinder">The property binder used by the cross reference</param>
+        void RemoveReference(IGlobalReferenceService targetProvider,
+            IMultiLanguagePropertyBinder propertyBinder);
+    }
 }
