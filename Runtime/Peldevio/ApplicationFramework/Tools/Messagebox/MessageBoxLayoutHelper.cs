@@ -307,50 +307,46 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 
 		private int GetMaximumWindowWidth()
 		{
-			int num = GetCaptionWidth();
-			int val = Math.Max(MaximumWidth, num);
-			Size mainScreenSize;
-			int num2;
-			if (MainScreenSize.Width > 0 && val > 0)
+			int captionWidth = GetCaptionWidth();
+			int requestedWidth = Math.Max(MaximumWidth, captionWidth);
+			int maximumWindowWidth;
+			if (MainScreenSize.Width > 0 && requestedWidth > 0)
 			{
-				mainScreenSize = MainScreenSize;
-				num2 = Math.Min(mainScreenSize.Width, val);
+				maximumWindowWidth = Math.Min(MainScreenSize.Width, requestedWidth);
 			}
 			else
 			{
-				mainScreenSize = MainScreenSize;
-				num2 = Math.Max(mainScreenSize.Width, val);
+				maximumWindowWidth = Math.Max(MainScreenSize.Width, requestedWidth);
 			}
-			return num2;
+			return maximumWindowWidth;
 		}
 
 		public Size CalculateWindowSize(string text)
 		{
-			int num = HasIcon ? (LeftMargin + LeftIconMargin + IconBounds.Width + RightIconMargin) : LeftMargin;
+			int messageTextLeft = HasIcon ? (LeftMargin + LeftIconMargin + IconBounds.Width + RightIconMargin) : LeftMargin;
 			if (!HasIcon)
 			{
-				captionLabelBounds.X = num;
+				captionLabelBounds.X = messageTextLeft;
 			}
-			int num2 = GetMaximumWindowWidth();
-			int captionWidth = Math.Min(CaptionLabelBounds.Width + CaptionLabelBounds.Left, num2);
-			int val = num2 - RightMargin - num;
-			Size size = MeasureMessageText(text, val);
-			Size size2 = GetButtonBarSize();
-			int num3 = num + size.Width + RightMargin;
-			int num4 = LeftMargin + size2.Width + RightMargin;
-			int val2 = Math.Max(Math.Max(num3, num4), captionWidth);
-			if (val2 % 2 != 0)
+			int maximumWindowWidth = GetMaximumWindowWidth();
+			int captionWidth = Math.Min(CaptionLabelBounds.Width + CaptionLabelBounds.Left, maximumWindowWidth);
+			int availableTextWidth = maximumWindowWidth - RightMargin - messageTextLeft;
+			Size messageTextSize = MeasureMessageText(text, availableTextWidth);
+			Size buttonBarSize = GetButtonBarSize();
+			int textRowWidth = messageTextLeft + messageTextSize.Width + RightMargin;
+			int buttonRowWidth = LeftMargin + buttonBarSize.Width + RightMargin;
+			int windowWidth = Math.Max(Math.Max(textRowWidth, buttonRowWidth), captionWidth);
+			if (windowWidth % 2 != 0)
 			{
-				val2++;
+				windowWidth++;
 			}
-			int num5 = TopMargin + CaptionLabelBounds.Height + CaptionLabelBottomMargin + size.Height + IconMessageGap + size2.Height + BottomMargin;
-			Size mainScreenSize = MainScreenSize;
-			int val3 = Math.Max(MaximumHeight, mainScreenSize.Height);
-			int num6 = Math.Min(num5, val3);
-			Size result = new Size(Math.Min(val2, num2), num6);
-			int num7 = num6 - BottomMargin - size2.Height;
-			UpdateIconBounds(CaptionLabelBounds.Bottom + CaptionLabelBottomMargin, num7);
-			UpdateMessageTextBounds(num, size.Width, num7);
+			int contentHeight = TopMargin + CaptionLabelBounds.Height + CaptionLabelBottomMargin + messageTextSize.Height + IconMessageGap + buttonBarSize.Height + BottomMargin;
+			int maximumWindowHeight = Math.Max(MaximumHeight, MainScreenSize.Height);
+			int windowHeight = Math.Min(contentHeight, maximumWindowHeight);
+			Size result = new Size(Math.Min(windowWidth, maximumWindowWidth), windowHeight);
+			int messageSpaceBottom = windowHeight - BottomMargin - buttonBarSize.Height;
+			UpdateIconBounds(CaptionLabelBounds.Bottom + CaptionLabelBottomMargin, messageSpaceBottom);
+			UpdateMessageTextBounds(messageTextLeft, messageTextSize.Width, messageSpaceBottom);
 			return result;
 		}
 
@@ -390,65 +386,65 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 		{
 			availableWidth = (int)(availableWidth * WidthScaleFactor);
 			using Font font = TextMeasurementHelper.CreateFont(fontFamilyName, fontSizeInPixels, false, false, false);
-			string val = text;
+			string remainingText = text;
 			StringBuilder stringBuilder = new StringBuilder();
-			var textWithLineBreak2 = default(string);
-			bool flag = default(bool);
+			var lineBrokenText = default(string);
+			bool endsWithLineBreak = default(bool);
 			bool hasMore = default(bool);
 			do
 			{
-				int num = FindLineBreakPosition(val, font, availableWidth);
-				string text2 = val.Substring(0, num);
-				flag = (text2.Length > 0 && text2[text2.Length - 1] == '\n');
-				stringBuilder.Append(text2);
-				val = val.Substring(num, val.Length - num);
-				hasMore = num > 0 && !string.IsNullOrEmpty(val);
-				if (hasMore && !flag)
+				int lineLength = FindLineBreakPosition(remainingText, font, availableWidth);
+				string line = remainingText.Substring(0, lineLength);
+				endsWithLineBreak = (line.Length > 0 && line[line.Length - 1] == '\n');
+				stringBuilder.Append(line);
+				remainingText = remainingText.Substring(lineLength, remainingText.Length - lineLength);
+				hasMore = lineLength > 0 && !string.IsNullOrEmpty(remainingText);
+				if (hasMore && !endsWithLineBreak)
 				{
 					stringBuilder.Append("\n");
 				}
 			}
 			while (hasMore);
 			Size size = Size.Empty;
-			if (!string.IsNullOrEmpty(val))
+			if (!string.IsNullOrEmpty(remainingText))
 			{
-				textWithLineBreak2 = text;
+				lineBrokenText = text;
 				size = new Size(availableWidth, 30);
 			}
 			else
 			{
-				textWithLineBreak2 = stringBuilder.ToString();
+				lineBrokenText = stringBuilder.ToString();
 				availableWidth = (int)(availableWidth / WidthScaleFactor);
-				size = MeasureText(textWithLineBreak2, availableWidth, font);
+				size = MeasureText(lineBrokenText, availableWidth, font);
 			}
-			textWithLineBreak = textWithLineBreak2;
+			textWithLineBreak = lineBrokenText;
 			return size;
 		}
 
 		private static int FindLineBreakPosition(string text, Font font, int maxWidth)
 		{
-			int num = text.Length;
-			Size empty = Size.Empty;
-			int num2 = 0;
-			while (num2 <= num)
+			int upper = text.Length;
+			Size measuredSize = Size.Empty;
+			int lower = 0;
+			while (lower <= upper)
 			{
-				int num3 = GetMiddle(num2, num);
-				string text2 = text.Substring(0, num3);
-				empty = MeasureText(text2, maxWidth, font);
-				if (empty.Width > maxWidth)
+				int middle = GetMiddle(lower, upper);
+				string candidate = text.Substring(0, middle);
+				measuredSize = MeasureText(candidate, maxWidth, font);
+				if (measuredSize.Width > maxWidth)
 				{
-					num = num3 - 1;
+					upper = middle - 1;
 				}
-				else if (empty.Width < maxWidth)
+				else if (measuredSize.Width < maxWidth)
 				{
-					num2 = num3 + 1;
+					lower = middle + 1;
 				}
 				else
 				{
-					return AdjustToWordBoundary(num3, text);
+					return AdjustToWordBoundary(middle, text);
 				}
 			}
-			return AdjustToWordBoundary(GetMiddle(num2, num), text);
+			return AdjustToWordBoundary(GetMiddle(lower, upper), text);
 		}
 
 		private static int AdjustToWordBoundary(int pos, string text)
@@ -465,15 +461,15 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 			{
 				return pos;
 			}
-			int num = text.LastIndexOf('\n', pos, pos - 1);
-			if (num < 0)
+			int breakIndex = text.LastIndexOf('\n', pos, pos - 1);
+			if (breakIndex < 0)
 			{
-				num = text.LastIndexOf(' ', pos, pos - 1);
+				breakIndex = text.LastIndexOf(' ', pos, pos - 1);
 			}
-			num++;
-			if (num != 0 && num < pos)
+			breakIndex++;
+			if (breakIndex != 0 && breakIndex < pos)
 			{
-				return num;
+				return breakIndex;
 			}
 			return pos;
 		}
