@@ -21,10 +21,8 @@ public static class ReflectionOnlyHelper
 
 	static ReflectionOnlyHelper()
 	{
-		Dictionary<string, ReflectionAssemblyInfo> dictionary = new Dictionary<string, ReflectionAssemblyInfo>();
-		assembliesByPath = dictionary;
-		Dictionary<string, ReflectionAssemblyInfo> dictionary2 = new Dictionary<string, ReflectionAssemblyInfo>();
-		assembliesByName = dictionary2;
+		assembliesByPath = new Dictionary<string, ReflectionAssemblyInfo>();
+		assembliesByName = new Dictionary<string, ReflectionAssemblyInfo>();
 	}
 
 	private static ReflectionAssemblyInfo GetAssemblyInfo(string assemblyFilePath)
@@ -43,11 +41,11 @@ public static class ReflectionOnlyHelper
 			}
 			catch (FileLoadException ex)
 			{
-				Log.Error((object)string.Format(Locale.CommonIdeResourcesIde.String000220, ex.Message), ex);
+				Log.Error(string.Format(Locale.CommonIdeResourcesIde.String000220, ex.Message), ex);
 			}
-			catch (BadImageFormatException ex2)
+			catch (BadImageFormatException ex)
 			{
-				Log.Error((object)string.Format(Locale.CommonIdeResourcesIde.String000221, ex2.Message), ex2);
+				Log.Error(string.Format(Locale.CommonIdeResourcesIde.String000221, ex.Message), ex);
 			}
 			finally
 			{
@@ -81,15 +79,15 @@ public static class ReflectionOnlyHelper
 			}
 			catch (FileLoadException ex)
 			{
-				Log.Error((object)Locale.CommonIdeResourcesIde.String000222, ex);
+				Log.Error(Locale.CommonIdeResourcesIde.String000222, ex);
 			}
-			catch (BadImageFormatException ex2)
+			catch (BadImageFormatException ex)
 			{
-				Log.Error((object)Locale.CommonIdeResourcesIde.String000223, ex2);
+				Log.Error(Locale.CommonIdeResourcesIde.String000223, ex);
 			}
-			catch (FileNotFoundException ex3)
+			catch (FileNotFoundException ex)
 			{
-				Log.Error((object)Locale.CommonIdeResourcesIde.String000224, ex3);
+				Log.Error(Locale.CommonIdeResourcesIde.String000224, ex);
 			}
 			finally
 			{
@@ -122,22 +120,22 @@ public static class ReflectionOnlyHelper
 		catch (FileNotFoundException ex)
 		{
 			string message = string.Format(Locale.CommonIdeResourcesIde.String000225, assemblyLocation);
-			Log.Error((object)message, ex);
+			Log.Error(message, ex);
 		}
-		catch (TypeLoadException ex2)
+		catch (TypeLoadException ex)
 		{
-			string message2 = string.Format(Locale.CommonIdeResourcesIde.String000226, fullTypeName);
-			Log.Error((object)message2, ex2);
+			string message = string.Format(Locale.CommonIdeResourcesIde.String000226, fullTypeName);
+			Log.Error(message, ex);
 		}
-		catch (FileLoadException ex3)
+		catch (FileLoadException ex)
 		{
-			string message3 = string.Format(Locale.CommonIdeResourcesIde.String000226, fullTypeName);
-			Log.Error((object)message3, ex3);
+			string message = string.Format(Locale.CommonIdeResourcesIde.String000226, fullTypeName);
+			Log.Error(message, ex);
 		}
-		catch (MissingMethodException ex4)
+		catch (MissingMethodException ex)
 		{
-			string message4 = string.Format(Locale.CommonIdeResourcesIde.String000226, fullTypeName);
-			Log.Error((object)message4, ex4);
+			string message = string.Format(Locale.CommonIdeResourcesIde.String000226, fullTypeName);
+			Log.Error(message, ex);
 		}
 		finally
 		{
@@ -164,15 +162,15 @@ public static class ReflectionOnlyHelper
 		}
 		catch (FileLoadException ex)
 		{
-			Log.Error((object)Locale.CommonIdeResourcesIde.String000227, ex);
+			Log.Error(Locale.CommonIdeResourcesIde.String000227, ex);
 		}
-		catch (FileNotFoundException ex2)
+		catch (FileNotFoundException ex)
 		{
-			Log.Error((object)Locale.CommonIdeResourcesIde.String000227, ex2);
+			Log.Error(Locale.CommonIdeResourcesIde.String000227, ex);
 		}
-		catch (TypeLoadException ex3)
+		catch (TypeLoadException ex)
 		{
-			Log.Error((object)Locale.CommonIdeResourcesIde.String000227, ex3);
+			Log.Error(Locale.CommonIdeResourcesIde.String000227, ex);
 		}
 		finally
 		{
@@ -211,7 +209,7 @@ public static class ReflectionOnlyHelper
 		catch (FileLoadException ex)
 		{
 			string message = string.Format(Locale.CommonIdeResourcesIde.String000228);
-			Log.Error((object)message, ex);
+			Log.Error(message, ex);
 		}
 		finally
 		{
@@ -234,22 +232,22 @@ public static class ReflectionOnlyHelper
 		catch (FileLoadException ex)
 		{
 			string message = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
-			Log.Error((object)message, ex);
+			Log.Error(message, ex);
 		}
-		catch (TypeLoadException ex2)
+		catch (TypeLoadException ex)
 		{
-			string message2 = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
-			Log.Error((object)message2, ex2);
+			string message = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
+			Log.Error(message, ex);
 		}
-		catch (InvalidOperationException ex3)
+		catch (InvalidOperationException ex)
 		{
-			string message3 = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
-			Log.Error((object)message3, ex3);
+			string message = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
+			Log.Error(message, ex);
 		}
-		catch (Exception arg)
+		catch (Exception ex)
 		{
-			string message4 = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
-			Log.Error((object)message4, arg);
+			string message = string.Format(Locale.CommonIdeResourcesIde.String000229, reflectionOnlyType.FullName);
+			Log.Error(message, ex);
 		}
 		finally
 		{
@@ -268,7 +266,7 @@ public static class ReflectionOnlyHelper
 		catch (FileLoadException ex)
 		{
 			string message = string.Format(Locale.CommonIdeResourcesIde.String000230);
-			Log.Error((object)message, ex);
+			Log.Error(message, ex);
 		}
 		finally
 		{
@@ -289,7 +287,7 @@ public static class ReflectionOnlyHelper
 		catch (FileLoadException ex)
 		{
 			string message = string.Format(Locale.CommonIdeResourcesIde.String000231);
-			Log.Error((object)message, ex);
+			Log.Error(message, ex);
 		}
 		finally
 		{
@@ -341,15 +339,15 @@ public static class ReflectionOnlyHelper
 		{
 			return null;
 		}
-		string text = requestingAssembly.Location;
+		string requestingAssemblyLocation = requestingAssembly.Location;
 		// Location can be empty, for example for an assembly loaded from bytes. Then there is no
 		// folder to search.
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(requestingAssemblyLocation))
 		{
 			return null;
 		}
-		string text2 = assemblyDisplayName.Substring(0, assemblyDisplayName.IndexOf(','));
-		Assembly assembly = LoadFromDirectory(Path.GetDirectoryName(text), text2);
+		string simpleAssemblyName = assemblyDisplayName.Substring(0, assemblyDisplayName.IndexOf(','));
+		Assembly assembly = LoadFromDirectory(Path.GetDirectoryName(requestingAssemblyLocation), simpleAssemblyName);
 		if (assembly != null)
 		{
 			return assembly;
@@ -359,10 +357,10 @@ public static class ReflectionOnlyHelper
 
 	private static Assembly LoadFromDirectory(string directory, string assemblyName)
 	{
-		string text = Path.Combine(directory, assemblyName + ".dll");
-		if (File.Exists(text))
+		string assemblyFilePath = Path.Combine(directory, assemblyName + ".dll");
+		if (File.Exists(assemblyFilePath))
 		{
-			return GetAssemblyFromFile(text);
+			return GetAssemblyFromFile(assemblyFilePath);
 		}
 		return null;
 	}
@@ -371,11 +369,11 @@ public static class ReflectionOnlyHelper
 	{
 		// Only the simple name picks the file. Version and token are checked afterwards by
 		// IsCompatible, and the file is loaded and cached by path even when it is rejected.
-		string text = Path.Combine(Directories.CompactFrameworkPath, new AssemblyName(assemblyDisplayName).Name + ".dll");
+		string assemblyFilePath = Path.Combine(Directories.CompactFrameworkPath, new AssemblyName(assemblyDisplayName).Name + ".dll");
 		Assembly assemblyFromFile;
-		if (File.Exists(text))
+		if (File.Exists(assemblyFilePath))
 		{
-			assemblyFromFile = GetAssemblyFromFile(text);
+			assemblyFromFile = GetAssemblyFromFile(assemblyFilePath);
 			if (IsCompatible(assemblyFromFile, assemblyDisplayName))
 			{
 				return assemblyFromFile;
@@ -390,42 +388,42 @@ public static class ReflectionOnlyHelper
 		{
 			return false;
 		}
-		AssemblyName assemblyName;
-		AssemblyName assemblyName2;
+		AssemblyName candidateAssemblyName;
+		AssemblyName requestedAssemblyName;
 		try
 		{
-			assemblyName = new AssemblyName(assembly.FullName);
-			assemblyName2 = new AssemblyName(assemblyDisplayName);
+			candidateAssemblyName = new AssemblyName(assembly.FullName);
+			requestedAssemblyName = new AssemblyName(assemblyDisplayName);
 		}
-		catch (ArgumentException arg)
+		catch (ArgumentException ex)
 		{
-			Log.Error((object)arg);
+			Log.Error(ex);
 			return false;
 		}
-		if (assemblyName.Name == assemblyName2.Name && assemblyName.Version >= assemblyName2.Version && assemblyName.Flags == assemblyName2.Flags && assemblyName.CultureInfo.LCID == assemblyName2.CultureInfo.LCID)
+		if (candidateAssemblyName.Name == requestedAssemblyName.Name && candidateAssemblyName.Version >= requestedAssemblyName.Version && candidateAssemblyName.Flags == requestedAssemblyName.Flags && candidateAssemblyName.CultureInfo.LCID == requestedAssemblyName.CultureInfo.LCID)
 		{
-			return PublicKeyTokensEqual(assemblyName, assemblyName2);
+			return PublicKeyTokensEqual(candidateAssemblyName, requestedAssemblyName);
 		}
 		return false;
 	}
 
 	private static bool PublicKeyTokensEqual(AssemblyName first, AssemblyName second)
 	{
-		byte[] publicKeyToken = first.GetPublicKeyToken();
-		byte[] publicKeyToken2 = second.GetPublicKeyToken();
+		byte[] firstPublicKeyToken = first.GetPublicKeyToken();
+		byte[] secondPublicKeyToken = second.GetPublicKeyToken();
 		// A name with no token, such as an unsigned assembly or a display name without
 		// PublicKeyToken, never counts as compatible, even against another unsigned name.
-		if (publicKeyToken == null || publicKeyToken2 == null)
+		if (firstPublicKeyToken == null || secondPublicKeyToken == null)
 		{
 			return false;
 		}
-		if (publicKeyToken.Length != publicKeyToken2.Length)
+		if (firstPublicKeyToken.Length != secondPublicKeyToken.Length)
 		{
 			return false;
 		}
-		for (int i = 0; i < publicKeyToken.Length; i++)
+		for (int i = 0; i < firstPublicKeyToken.Length; i++)
 		{
-			if (publicKeyToken[i] != publicKeyToken2[i])
+			if (firstPublicKeyToken[i] != secondPublicKeyToken[i])
 			{
 				return false;
 			}
