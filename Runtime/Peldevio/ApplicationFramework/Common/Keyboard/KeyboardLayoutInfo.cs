@@ -166,117 +166,117 @@ namespace Peldevio.ApplicationFramework.Common.Keyboard
                 return null;                
                 
             KeyboardHostType keyboardHost = KeyboardHostType.SoftKeyboard;
-            var attribute = keyboardElement.Attribute("KeyboardHost");
-            if (attribute != null)
+            var keyboardHostAttribute = keyboardElement.Attribute("KeyboardHost");
+            if (keyboardHostAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute.Value))
+                if (!string.IsNullOrEmpty(keyboardHostAttribute.Value))
                 {
-                    keyboardHost = (KeyboardHostType)Enum.Parse(typeof(KeyboardHostType), attribute.Value, true);
+                    keyboardHost = (KeyboardHostType)Enum.Parse(typeof(KeyboardHostType), keyboardHostAttribute.Value, true);
                 }
             }
 
-            var attribute1 = keyboardElement.Attribute("SipClassID");
+            var sipClassIdAttribute = keyboardElement.Attribute("SipClassID");
             Guid sipClassId = Guid.Empty;
-            if (attribute1 != null)
+            if (sipClassIdAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute1.Value))
+                if (!string.IsNullOrEmpty(sipClassIdAttribute.Value))
                 {
-                    sipClassId = new Guid(attribute1.Value);
+                    sipClassId = new Guid(sipClassIdAttribute.Value);
                 }
             }
 
-            var attribute2 = keyboardElement.Attribute("HKL");
+            var hklAttribute = keyboardElement.Attribute("HKL");
             string hkl = string.Empty;
-            if (attribute2 != null)
+            if (hklAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute2.Value))
+                if (!string.IsNullOrEmpty(hklAttribute.Value))
                 {
-                    hkl = attribute2.Value;
+                    hkl = hklAttribute.Value;
                 }
             }
 
             bool isNumeric = false;
-            var attribute3 = keyboardElement.Attribute("IsNumeric");
-            if (attribute3 != null)
+            var isNumericAttribute = keyboardElement.Attribute("IsNumeric");
+            if (isNumericAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute3.Value))
+                if (!string.IsNullOrEmpty(isNumericAttribute.Value))
                 {
-                    isNumeric = bool.Parse(attribute3.Value);
+                    isNumeric = bool.Parse(isNumericAttribute.Value);
                 }
             }
 
             bool hasIme = false;
-            var attribute4 = keyboardElement.Attribute("HasIme");
-            if (attribute4 != null)
+            var hasImeAttribute = keyboardElement.Attribute("HasIme");
+            if (hasImeAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute4.Value))
+                if (!string.IsNullOrEmpty(hasImeAttribute.Value))
                 {
-                    hasIme = bool.Parse(attribute4.Value);
+                    hasIme = bool.Parse(hasImeAttribute.Value);
                 }
             }
 
             bool ce6Only = false;
-            var attribute5 = keyboardElement.Attribute("CE6Only");
-            if (attribute5 != null)
+            var ce6OnlyAttribute = keyboardElement.Attribute("CE6Only");
+            if (ce6OnlyAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute5.Value))
+                if (!string.IsNullOrEmpty(ce6OnlyAttribute.Value))
                 {
-                    ce6Only = bool.Parse(attribute5.Value);
+                    ce6Only = bool.Parse(ce6OnlyAttribute.Value);
                 }
             }
 
             bool ce6CabOnly = false;
-            var attribute6 = keyboardElement.Attribute("CE6CabOnly");
-            if (attribute6 != null)
+            var ce6CabOnlyAttribute = keyboardElement.Attribute("CE6CabOnly");
+            if (ce6CabOnlyAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute6.Value))
+                if (!string.IsNullOrEmpty(ce6CabOnlyAttribute.Value))
                 {
-                    ce6CabOnly = bool.Parse(attribute6.Value);
+                    ce6CabOnly = bool.Parse(ce6CabOnlyAttribute.Value);
                 }
             }
 
             bool isSystemDefault = false;
-            var attribute7 = keyboardElement.Attribute("IsSystemDefault");
-            if (attribute7 != null)
+            var isSystemDefaultAttribute = keyboardElement.Attribute("IsSystemDefault");
+            if (isSystemDefaultAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute7.Value))
+                if (!string.IsNullOrEmpty(isSystemDefaultAttribute.Value))
                 {
-                    isSystemDefault = bool.Parse(attribute7.Value);
+                    isSystemDefault = bool.Parse(isSystemDefaultAttribute.Value);
                 }
             }
 
             bool hasPasswordApi = false;
             
-            var attribute8 = keyboardElement.Attribute("HasPasswordApi");
-            if (attribute8 != null)
+            var hasPasswordApiAttribute = keyboardElement.Attribute("HasPasswordApi");
+            if (hasPasswordApiAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute8.Value))
+                if (!string.IsNullOrEmpty(hasPasswordApiAttribute.Value))
                 {
-                    hasPasswordApi = bool.Parse(attribute8.Value);
+                    hasPasswordApi = bool.Parse(hasPasswordApiAttribute.Value);
                 }
             }
 
-            var attribute9 = keyboardElement.Attribute("UniscribeMode");
+            var uniscribeModeAttribute = keyboardElement.Attribute("UniscribeMode");
             UniscribeModes uniscribeMode = UniscribeModes.Unknown;
-            if (attribute9 != null)
+            if (uniscribeModeAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute9.Value))
+                if (!string.IsNullOrEmpty(uniscribeModeAttribute.Value))
                 {
-                    if (attribute9.Value == "NeedsUniscribe")
+                    if (uniscribeModeAttribute.Value == "NeedsUniscribe")
                         uniscribeMode = UniscribeModes.NeedsUniscribe;
 
-                    if (attribute9.Value == "NotNeedsUniscribe")
+                    if (uniscribeModeAttribute.Value == "NotNeedsUniscribe")
                         uniscribeMode = UniscribeModes.NotNeedsUniscribe;
                 }
             }
 
             bool supports64BitOs = false;
-            var attribute10 = keyboardElement.Attribute("Supports64BitOs");
-            if (attribute10 != null)
+            var supports64BitOsAttribute = keyboardElement.Attribute("Supports64BitOs");
+            if (supports64BitOsAttribute != null)
             {
-                if (!string.IsNullOrEmpty(attribute10.Value))
+                if (!string.IsNullOrEmpty(supports64BitOsAttribute.Value))
                 {
-                    supports64BitOs = bool.Parse(attribute10.Value);
+                    supports64BitOs = bool.Parse(supports64BitOsAttribute.Value);
                 }
             }
 
