@@ -379,63 +379,63 @@ public class OffscreenGraphics
 			// Estimates a chunk length from the average character width, e.g. a 200px word of 20
 			// characters gives 10px per character, so a 95px width takes 9 characters.
 			float charWidth = slashWordWidth / slashWord.Length;
-			int num = Math.Max(1, (int)(layoutWidth / charWidth));
-			string text = slashWord.Substring(0, num);
-			SizeF sizeF = TextMeasurementHelper.MeasureString(text, font);
+			int chunkLength = Math.Max(1, (int)(layoutWidth / charWidth));
+			string chunk = slashWord.Substring(0, chunkLength);
+			SizeF sizeF = TextMeasurementHelper.MeasureString(chunk, font);
 			// One pixel is taken off the measured width so a chunk that ends exactly at the edge
 			// still counts as fitting.
-			float num2 = sizeF.Width - 1f;
-			string text2 = string.Empty;
-			if (text.Length < slashWord.Length)
+			float chunkWidth = sizeF.Width - 1f;
+			string remainder = string.Empty;
+			if (chunk.Length < slashWord.Length)
 			{
-				text2 = slashWord.Substring(num);
+				remainder = slashWord.Substring(chunkLength);
 			}
-			if (num2 + lineWidth <= layoutWidth)
+			if (chunkWidth + lineWidth <= layoutWidth)
 			{
-				string text3 = string.Empty;
-				float num3 = 0f;
-				if (text2.Length > 0)
+				string longerChunk = string.Empty;
+				float longerChunkWidth = 0f;
+				if (remainder.Length > 0)
 				{
 					// When the estimate fits, one more character is tried so proportional fonts
 					// fill the line as far as they can.
-					text3 = slashWord.Substring(0, num + 1);
-					sizeF = TextMeasurementHelper.MeasureString(text3, font);
-					num3 = sizeF.Width;
+					longerChunk = slashWord.Substring(0, chunkLength + 1);
+					sizeF = TextMeasurementHelper.MeasureString(longerChunk, font);
+					longerChunkWidth = sizeF.Width;
 				}
-				if (text2.Length > 0 && num3 + lineWidth < layoutWidth)
+				if (remainder.Length > 0 && longerChunkWidth + lineWidth < layoutWidth)
 				{
-					stringBuilder.Append(text3);
-					text2 = slashWord.Substring(num + 1);
+					stringBuilder.Append(longerChunk);
+					remainder = slashWord.Substring(chunkLength + 1);
 				}
 				else
 				{
-					stringBuilder.Append(text);
+					stringBuilder.Append(chunk);
 				}
 			}
 			else
 			{
 				// When the estimate is too wide, the chunk is shortened by one character; every
 				// chunk keeps at least one character.
-				string value = slashWord.Substring(0, Math.Max(1, num - 1));
-				stringBuilder.Append(value);
-				text2 = slashWord.Substring(Math.Max(1, num - 1));
+				string shortenedChunk = slashWord.Substring(0, Math.Max(1, chunkLength - 1));
+				stringBuilder.Append(shortenedChunk);
+				remainder = slashWord.Substring(Math.Max(1, chunkLength - 1));
 			}
 			stringBuilder.Append(Environment.NewLine);
-			if (text2.Length == 0)
+			if (remainder.Length == 0)
 			{
 				// Returning zero tells the caller the next word starts a fresh line.
 				return 0f;
 			}
-			sizeF = TextMeasurementHelper.MeasureString(text2, font);
+			sizeF = TextMeasurementHelper.MeasureString(remainder, font);
 			lineWidth = sizeF.Width;
 			if (lineWidth <= layoutWidth)
 			{
-				stringBuilder.Append(text2);
+				stringBuilder.Append(remainder);
 				return lineWidth;
 			}
 			// The remainder is still too wide, so it is measured again and split on the next pass
 			// with a reset line width.
-			slashWord = text2;
+			slashWord = remainder;
 			lineWidth = 0f;
 			sizeF = TextMeasurementHelper.MeasureString(slashWord, font);
 			slashWordWidth = sizeF.Width;
@@ -616,10 +616,10 @@ public class OffscreenGraphics
 	{
 		// Each channel is clamped to 0..255, e.g. R=250 with change 20 gives 255; the result is
 		// always fully opaque.
-		double num = Math.Max(Math.Min(color.R + change, 255), 0);
-		double num2 = Math.Max(Math.Min(color.G + change, 255), 0);
-		double num3 = Math.Max(Math.Min(color.B + change, 255), 0);
-		return Color.FromArgb((int)num, (int)num2, (int)num3);
+		double red = Math.Max(Math.Min(color.R + change, 255), 0);
+		double green = Math.Max(Math.Min(color.G + change, 255), 0);
+		double blue = Math.Max(Math.Min(color.B + change, 255), 0);
+		return Color.FromArgb((int)red, (int)green, (int)blue);
 	}
 
 	/// <summary>
@@ -650,13 +650,13 @@ public class OffscreenGraphics
 	/// </summary>
 	public SolidBrush CreateSolidBrush(Color color)
 	{
-		int num = color.ToArgb();
-		SolidBrush solidBrush = (SolidBrush)cachedBrushes[num];
+		int argb = color.ToArgb();
+		SolidBrush solidBrush = (SolidBrush)cachedBrushes[argb];
 		if (solidBrush == null)
 		{
 			solidBrush = new SolidBrush(color);
 			pensAndBrushes.Add(solidBrush);
-			cachedBrushes.Add(num, solidBrush);
+			cachedBrushes.Add(argb, solidBrush);
 		}
 		return solidBrush;
 	}
@@ -715,15 +715,15 @@ public class OffscreenGraphics
 		}
 		// With a bevel, only the part of the thickness beyond the bevel is drawn as a flat border,
 		// inset by the bevel width; nothing is drawn if the bevel covers it all.
-		int num = borderThickness - bevelWidth;
-		if (num >= 1)
+		int flatBorderWidth = borderThickness - bevelWidth;
+		if (flatBorderWidth >= 1)
 		{
 			bounds.Inflate(-bevelWidth, -bevelWidth);
 			Brush brush = CreateSolidBrush(borderColor);
-			FillRectangle(brush, bounds.Left, bounds.Top, num, bounds.Height, graphics);
-			FillRectangle(brush, bounds.Left, bounds.Top, bounds.Width, num, graphics);
-			FillRectangle(brush, bounds.Left + bounds.Width - num, bounds.Top, num, bounds.Height, graphics);
-			FillRectangle(brush, bounds.Left, bounds.Bottom - num, bounds.Width, num, graphics);
+			FillRectangle(brush, bounds.Left, bounds.Top, flatBorderWidth, bounds.Height, graphics);
+			FillRectangle(brush, bounds.Left, bounds.Top, bounds.Width, flatBorderWidth, graphics);
+			FillRectangle(brush, bounds.Left + bounds.Width - flatBorderWidth, bounds.Top, flatBorderWidth, bounds.Height, graphics);
+			FillRectangle(brush, bounds.Left, bounds.Bottom - flatBorderWidth, bounds.Width, flatBorderWidth, graphics);
 		}
 	}
 
@@ -773,13 +773,13 @@ public class OffscreenGraphics
 	/// </summary>
 	public Rectangle GetContentRectangle(Rectangle bounds, int borderThickness, int bevelWidth)
 	{
-		int num = borderThickness - bevelWidth;
-		int num3 = bevelWidth;
-		if (num > 0)
+		int borderExcess = borderThickness - bevelWidth;
+		int inset = bevelWidth;
+		if (borderExcess > 0)
 		{
-			num3 = borderThickness;
+			inset = borderThickness;
 		}
-		bounds.Inflate(-num3, -num3);
+		bounds.Inflate(-inset, -inset);
 		bounds.Width = Math.Max(0, bounds.Width);
 		bounds.Height = Math.Max(0, bounds.Height);
 		return bounds;
