@@ -173,11 +173,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 					}
 					catch (DllNotFoundException ex)
 					{
-						log.Info((object)ex);
+						log.Info(ex);
 					}
-					catch (MissingMethodException ex2)
+					catch (MissingMethodException ex)
 					{
-						log.Info((object)ex2);
+						log.Info(ex);
 					}
 				}
 				return result;
@@ -204,11 +204,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 				}
 				catch (DllNotFoundException ex)
 				{
-					log.Info((object)ex);
+					log.Info(ex);
 				}
-				catch (MissingMethodException ex2)
+				catch (MissingMethodException ex)
 				{
-					log.Info((object)ex2);
+					log.Info(ex);
 				}
 			}
 		}
@@ -239,11 +239,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			// This fallback takes the same frequency and duration, cast to int. Values above
 			// int.MaxValue become negative.
@@ -251,13 +251,13 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			{
 				Kernel32_Beep((int)frequence, (int)duration);
 			}
-			catch (DllNotFoundException ex3)
+			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex3);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex4)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex4);
+				log.Info(ex);
 			}
 		}
 
@@ -269,11 +269,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			return false;
 		}
@@ -286,11 +286,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			return false;
 		}
@@ -378,11 +378,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			return false;
 		}
@@ -398,11 +398,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 				}
 				catch (DllNotFoundException ex)
 				{
-					log.Info((object)ex);
+					log.Info(ex);
 				}
-				catch (MissingMethodException ex2)
+				catch (MissingMethodException ex)
 				{
-					log.Info((object)ex2);
+					log.Info(ex);
 				}
 			}
 			return false;
@@ -416,11 +416,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			return 0;
 		}
@@ -463,11 +463,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			return 0;
 		}
@@ -539,11 +539,11 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 			}
 			catch (DllNotFoundException ex)
 			{
-				log.Info((object)ex);
+				log.Info(ex);
 			}
-			catch (MissingMethodException ex2)
+			catch (MissingMethodException ex)
 			{
-				log.Info((object)ex2);
+				log.Info(ex);
 			}
 			return false;
 		}
