@@ -99,7 +99,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
             get => m_IsChecked;
             // Each user toggle starts a fresh budget, so the depth and item limits apply per
             // toggle and not to the whole tree.
-            set => this.SetIsChecked(value, new OpcUaNodeTreeViewItemsViewModel.ForceLoadBudget(20, 100_000));
+            set => this.SetIsChecked(value, new OpcUaNodeTreeViewItemsViewModel.ForceLoadBudget(MaxAutomaticExpansionDepth, MaxAutomaticExpansionItems));
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
                 {
                     // A failed browse is only logged; the children stay uncreated and the check
                     // still applies to this node.
-                    OpcUaNodeTreeViewItemsViewModel.log.Error((object)"Failed to browse OPC UA node children", ex);
+                    OpcUaNodeTreeViewItemsViewModel.log.Error("Failed to browse OPC UA node children", ex);
                 }
             }
         }
@@ -345,7 +345,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
             }
             catch (Exception ex)
             {
-                OpcUaNodeTreeViewItemsViewModel.log.Error((object)"Failed to create OPC UA node children on expand", ex);
+                OpcUaNodeTreeViewItemsViewModel.log.Error("Failed to create OPC UA node children on expand", ex);
             }
             finally
             {
@@ -386,7 +386,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa.ViewModels
                 if (m_WarningLogged)
                     return;
                 m_WarningLogged = true;
-                OpcUaNodeTreeViewItemsViewModel.log.Warn((object)string.Format("Automatic loading below node '{0}' stopped; limits are {1} levels and {2} items.", (object)nodeName, (object)20, (object)100000));
+                OpcUaNodeTreeViewItemsViewModel.log.Warn(string.Format("Automatic loading below node '{0}' stopped; limits are {1} levels and {2} items.", nodeName, MaxAutomaticExpansionDepth, MaxAutomaticExpansionItems));
             }
         }
     }
