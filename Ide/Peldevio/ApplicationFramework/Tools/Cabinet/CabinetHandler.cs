@@ -58,7 +58,7 @@ namespace Peldevio.ApplicationFramework.Tools.Cabinet
 
             try
             {
-                log.Debug((object)("Full path of cabinet file: " + cabinetFilePath + ", Unpacking to directory: " + CabinetHandler.TemporaryCabinetUnpackingSubdirectory));
+                log.Debug("Full path of cabinet file: " + cabinetFilePath + ", Unpacking to directory: " + CabinetHandler.TemporaryCabinetUnpackingSubdirectory);
                 // Verification runs before the unpack directory is created or the unpack tool is
                 // started, so a failed check leaves nothing behind.
                 if (!await this.VerifyCabinetFileAsync(cabinetFilePath))
@@ -67,27 +67,27 @@ namespace Peldevio.ApplicationFramework.Tools.Cabinet
                     return false;
                 }
                 this.CleanupUnpack();
-                log.Debug((object)"Starting processing of cabinet file");
+                log.Debug("Starting processing of cabinet file");
                 ICliProcessWrapper cliProcessWrapper = this._cliProcessWrapper;
                 string path = Path.Combine(PeldevioApplication.StartupPath, "Runtime", "WelderaCabinetInstaller", "UnpackWelderaCabinetFile.exe");
                 // Both paths are wrapped in quotes so that paths containing spaces reach the tool
                 // as single arguments.
                 string commandLine = "\"" + cabinetFilePath + "\"" + " " + "\"" + CabinetHandler.TemporaryCabinetUnpackingSubdirectory + "\"";
-                CliProcessOptions options = (CliProcessOptions)null;
-                int num = await cliProcessWrapper.RunAsync(path, commandLine, options);
+                CliProcessOptions options = null;
+                int exitCode = await cliProcessWrapper.RunAsync(path, commandLine, options);
                 // Only a zero exit code from the unpack tool counts as success.
-                return num == 0;
+                return exitCode == 0;
             }
             catch (CryptographicException ex)
             {
                 // Signature errors are logged and rethrown with the file name, so the caller sees
                 // them. Every other exception is swallowed below and reported as false.
-                log.Error((object)("Error during cabinet handling: " + ex.Message));
-                throw new CryptographicException("Error: Cabinet signature is missing or invalid for " + Path.GetFileName(cabinetFilePath) + ". Please ensure you have a valid and trusted certificate installed.", (Exception)ex);
+                log.Error("Error during cabinet handling: " + ex.Message);
+                throw new CryptographicException("Error: Cabinet signature is missing or invalid for " + Path.GetFileName(cabinetFilePath) + ". Please ensure you have a valid and trusted certificate installed.", ex);
             }
             catch (Exception ex)
             {
-                log.Error((object)("Cabinetfile verification failed with exception: " + ex.Message));
+                log.Error("Cabinetfile verification failed with exception: " + ex.Message);
                 Console.WriteLine(ex.Message);
                 return false;
             }
@@ -139,31 +139,31 @@ namespace Peldevio.ApplicationFramework.Tools.Cabinet
             // The arguments are the package, the installer directory and the "__"-joined
             // thumbprint list, each quoted, in the order the verifier receives them.
             string commandLine = "\"" + cabinetFileAbsolutePath + "\"" + " " + "\"" + this.installationDirectory + "\"" + " " + "\"" + customTrustedRootThumbprint + "\"";
-            int num = await this._cliProcessWrapper.RunAsync(fileName, commandLine, (CliProcessOptions)null);
-            return num == 0;
+            int exitCode = await this._cliProcessWrapper.RunAsync(fileName, commandLine, (CliProcessOptions)null);
+            return exitCode == 0;
         }
 
         private string customTrustedRootThumbprint()
         {
-            string b = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_ROOT);
-            string a = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_TRUSTED_ROOT_1);
-            string b1 = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_TRUSTED_ROOT);
+            string rootThumbprint = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_ROOT);
+            string trustedRoot1Thumbprint = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_TRUSTED_ROOT_1);
+            string trustedRootThumbprint = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_TRUSTED_ROOT);
             // The hex strings are joined with "__" in the order ROOT, TRUSTED_ROOT,
             // TRUSTED_ROOT_1. BitConverter gives uppercase dash-separated hex, so bytes {0x0A,
             // 0xFF} become "0A-FF", and three such values become "A__B__C".
-            return b + "__" + b1 + "__" + a;
+            return rootThumbprint + "__" + trustedRootThumbprint + "__" + trustedRoot1Thumbprint;
         }
 
         private bool UseCustomCertificateSelection(string cabinetFileAbsolutePath, string customTrustedRootThumbprint)
         {
             string fileName = Path.Combine(PeldevioApplication.StartupPath, "Runtime", "WelderaCabinetInstaller", "LeAuthenticode2.exe");
-            bool flag = AuthenticodeTools.IsTrusted(fileName);
-            if (flag)
+            bool verified = AuthenticodeTools.IsTrusted(fileName);
+            if (verified)
             {
                 string commandLine = "\"" + cabinetFileAbsolutePath + "\"" + " " + "\"" + this.installationDirectory + "\"" + " " + "\"" + customTrustedRootThumbprint + "\"";
-                flag = this._cliProcessWrapper.Run(fileName, commandLine, (CliProcessOptions)null) == 0;
+                verified = this._cliProcessWrapper.Run(fileName, commandLine, (CliProcessOptions)null) == 0;
             }
-            return flag;
+            return verified;
         }
     }
 
