@@ -74,7 +74,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			m_StorageThread.IsBackground=true;
 			m_StorageThread.Name="AlarmServerStorageThread";
 			m_DeleteItems=new List<IStorableItem>();
-			m_DeleteTimer=new Timer(OnDeleteTimer,null,60000,300000);
+			m_DeleteTimer=new Timer(OnDeleteTimer,null,DeleteTimerDueTime,DeleteTimerPeriod);
 			m_UpdateItems=new List<IStorableItem>();
 			m_DeleteQueries=new List<PendingOperation>();
 			m_DeleteIds=new List<Guid>();
@@ -179,10 +179,10 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 		}
 		private void ProcessQueue()
 		{
-			int num=(!IsLocallyFlushed)?10000:1000;
+			int waitTime=(!IsLocallyFlushed)?DefaultWaitTime:LocalFlushWaitTime;
 			while(!m_IsDisposed)
 			{
-				if(m_WakeUpEvent.WaitOne(num,false))
+				if(m_WakeUpEvent.WaitOne(waitTime,false))
 				{
 					if(m_IsDisposed)
 					{
@@ -242,7 +242,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 		{
 			if(caller!=OperationKind.OverwriteItems)
 			{
-				if(!onlyFullBatches||m_OverwriteItems.Count>=10)
+				if(!onlyFullBatches||m_OverwriteItems.Count>=BatchSize)
 				{
 					this.Execute<IStorableOverwriteItem>(OperationKind.OverwriteItems,m_OverwriteItems);
 					m_OverwriteItems.Clear();
@@ -250,7 +250,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			}
 			if(caller!=OperationKind.UpdateItems)
 			{
-				if(!onlyFullBatches||m_UpdateItems.Count>=10)
+				if(!onlyFullBatches||m_UpdateItems.Count>=BatchSize)
 				{
 					this.Execute<IStorableItem>(OperationKind.UpdateItems,m_UpdateItems);
 					m_UpdateItems.Clear();
@@ -258,7 +258,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			}
 			if(caller!=OperationKind.DeleteItems)
 			{
-				if(!onlyFullBatches||m_DeleteItems.Count>=10)
+				if(!onlyFullBatches||m_DeleteItems.Count>=BatchSize)
 				{
 					this.Execute<IStorableItem>(OperationKind.DeleteItems,m_DeleteItems);
 					m_DeleteItems.Clear();
@@ -266,7 +266,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			}
 			if(caller!=OperationKind.DeleteIds)
 			{
-				if(!onlyFullBatches||m_DeleteIds.Count>=10)
+				if(!onlyFullBatches||m_DeleteIds.Count>=BatchSize)
 				{
 					this.Execute<string>(OperationKind.DeleteIds,m_DeleteIds.ConvertAll<string>(id=>id.ToString()));
 					m_DeleteIds.Clear();
@@ -274,7 +274,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			}
 			if(caller!=OperationKind.DeleteQuery)
 			{
-				if(!onlyFullBatches||m_DeleteQueries.Count>=10)
+				if(!onlyFullBatches||m_DeleteQueries.Count>=BatchSize)
 				{
 					this.Execute<PendingOperation>(OperationKind.DeleteQuery,m_DeleteQueries);
 					m_DeleteQueries.Clear();
@@ -423,7 +423,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			}
 			else
 			{
-				if(m_StorageCheckStopwatch.ElapsedMilliseconds<20000L)
+				if(m_StorageCheckStopwatch.ElapsedMilliseconds<StorageCheckInterval)
 				{
 					return false;
 				}
@@ -443,7 +443,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			{
 				if(EnqueuedStorageOperations.Count>MaxQueueCount)
 				{
-					storageLoad=((m_SystemInformationService.Value.PhysicalMemoryLoad>=90)?StorageLoad.Critical:StorageLoad.High);
+					storageLoad=((m_SystemInformationService.Value.PhysicalMemoryLoad>=CriticalPhysicalMemoryLoad)?StorageLoad.Critical:StorageLoad.High);
 				}
 				else
 				{
@@ -491,9 +491,9 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			{
 				if(!PeldevioApplication.IsWinCEPlatform)
 				{
-					return 100000;
+					return MaxQueueCountDesktop;
 				}
-				return 10000;
+				return MaxQueueCountWinCE;
 			}
 		}
 		private void ShowLoadNotification(string message)
@@ -564,10 +564,10 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			{
 				return;
 			}
-			IEnumerable<IAlarmEventEntry> enumerable;
+			IEnumerable<IAlarmEventEntry> alarmEntries;
 			try
 			{
-				enumerable=m_Storage.Query.Select<IEnumerable<IAlarmEventEntry>>(new Func<IDataReader,IEnumerable<IAlarmEventEntry>>(m_AlarmServer.AlarmEventFactory.Create),TableName,null,null);
+				alarmEntries=m_Storage.Query.Select<IEnumerable<IAlarmEventEntry>>(new Func<IDataReader,IEnumerable<IAlarmEventEntry>>(m_AlarmServer.AlarmEventFactory.Create),TableName,null,null);
 			}
 			catch(StorageReaderException ex)
 			{
@@ -575,7 +575,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 				return;
 			}
 			AlarmEventList alarmEventList=new AlarmEventList();
-			foreach(IAlarmEventEntry current in enumerable)
+			foreach(IAlarmEventEntry current in alarmEntries)
 			{
 				try
 				{
@@ -588,16 +588,16 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 					Log.Error("Cannot delete alarm in the alarm server database: ",e);
 				}
 			}
-			List<IAlarmEventLight> list=alarmEventList.GetSortedByPriority();
-			List<Guid> list2=new List<Guid>();
-			int num=enumerable.Count<IAlarmEventEntry>()-m_AlarmServer.MaxNumberOfAlarms;
-			for(int i=0;i<num;i++)
+			List<IAlarmEventLight> alarmsByPriority=alarmEventList.GetSortedByPriority();
+			List<Guid> idsToDelete=new List<Guid>();
+			int excessCount=alarmEntries.Count<IAlarmEventEntry>()-m_AlarmServer.MaxNumberOfAlarms;
+			for(int i=0;i<excessCount;i++)
 			{
-				list2.Add(list[i].Id);
+				idsToDelete.Add(alarmsByPriority[i].Id);
 			}
-			if(list2.Count>0)
+			if(idsToDelete.Count>0)
 			{
-				EnqueueDeleteIds(list2);
+				EnqueueDeleteIds(idsToDelete);
 			}
 			m_DelayedDelete=false;
 		}
