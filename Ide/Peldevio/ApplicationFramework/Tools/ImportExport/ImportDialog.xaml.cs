@@ -566,31 +566,31 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 
         private int AddMappingComboBoxes(string text, IList<string> columns)
         {
-            int num = columns.Count + 1;
-			this.AddColumns(num, this.m_PreviewGrid);
-			this.AddTitle(text, num, 0, this.m_PreviewGrid);
+            int columnCount = columns.Count + 1;
+			this.AddColumns(columnCount, this.m_PreviewGrid);
+			this.AddTitle(text, columnCount, TitleRow, this.m_PreviewGrid);
 			RowDefinition rowDefinition = new RowDefinition()
 			{
 				Height = new GridLength(30)
 			};
 			this.m_PreviewGrid.RowDefinitions.Add(rowDefinition);
-            int num2 = 1;
+            int column = 1;
             foreach (var columnname in columns)
             {
                 ComboBox comboBox = new ComboBox()
                 {
-                    Name = "ComboboxColumn" + num2,
-                    Tag = num2 - 1,
+                    Name = "ComboboxColumn" + column,
+                    Tag = column - 1,
 					Margin = new Thickness(2),
 					ItemsSource = this.m_Properties
 				};
 				comboBox.Margin = new Thickness(5, 24, 5, 24);
 				this.m_PreviewGrid.Children.Add(comboBox);
-				Grid.SetColumn(comboBox, num2);
-				Grid.SetRow(comboBox, 1);
-				num2++;
+				Grid.SetColumn(comboBox, column);
+				Grid.SetRow(comboBox, MappingRow);
+				column++;
 			}
-            return num;
+            return columnCount;
         }
 
         private void ClearPreviewGrid()
@@ -608,13 +608,13 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         }
         private void AddFilePreviewRows(int columnSpan)
         {
-            this.AddTitle(TextsIde.ImportDialog_BindFileColumnToTagColumn, columnSpan, 2, this.m_PreviewGrid);
+            this.AddTitle(TextsIde.ImportDialog_BindFileColumnToTagColumn, columnSpan, FileTitleRow, this.m_PreviewGrid);
             var columns = this.GetFileColumns();
             // This offset makes the number shown next to a grid row equal to its file line number.
             // For example, FirstPreviewRow 3 gives an offset of 1, so grid row 4 shows 3.
             // FirstPreviewRow 1 gives an offset of 3, so grid row 4 shows 1.
-            int rowNumberOffset = 3 - this.FirstPreviewRow + 1;
-            this.AddPreviewRow(ImportDialog.ImportRowType.Header, 3, columns, rowNumberOffset);
+            int rowNumberOffset = FileHeaderRow - this.FirstPreviewRow + 1;
+            this.AddPreviewRow(ImportDialog.ImportRowType.Header, FileHeaderRow, columns, rowNumberOffset);
             int row = 4;
             int lineIndex = 0;
             // When there is a header, the first preview line is that header. It is already shown
@@ -1015,8 +1015,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             int rows = 2;
             // At most 100 rows are shown. Numbering starts at grid row 2 with an offset of 1, so
             // the first data row is shown as 1.
-            int num2 = Math.Min(100, this.ImportedPreviewData.Count);
-			for (int i = 0; i < num2; i++)
+            int previewRowCount = Math.Min(MaxPreviewLineCount, this.ImportedPreviewData.Count);
+			for (int i = 0; i < previewRowCount; i++)
             {
                 this.AddPreviewRow(ImportDialog.ImportRowType.HeaderImport, rows, this.ImportedPreviewData[i].Values.ToList<string>(), 1);
                 rows++;
