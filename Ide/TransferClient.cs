@@ -54,7 +54,7 @@ internal sealed class TransferClient
     internal async Task<TerminalResponse> ReadCommandAsync(BinaryReader reader, int timeoutMs)
     {
         TerminalResponse response = null;
-        int attempts = 4;
+        int attempts = MaxAttempts;
         Task<ReceiveResult> receiveTask = null;
         CancellationTokenSource cancelSource = null;
 
@@ -321,12 +321,12 @@ internal sealed class TransferClient
 
     internal static async Task CopyStreamAsync(Stream source, Stream target, long remaining)
     {
-        byte[] buffer = new byte[65536];
+        byte[] buffer = new byte[BufferSize];
         while (remaining > 0L)
         {
             // The copy reads at most 64 KiB per pass. For example, 150000 bytes arrive as 65536 +
             // 65536 + 18928.
-            int count = ((long)65536 < remaining) ? 65536 : (int)remaining;
+            int count = ((long)BufferSize < remaining) ? BufferSize : (int)remaining;
             int read = await source.ReadAsync(buffer, 0, count);
             // End of stream ends the copy early, so the target may hold fewer bytes than
             // requested.

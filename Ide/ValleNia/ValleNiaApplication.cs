@@ -397,7 +397,7 @@ namespace ValleNia
 
                 // A required restart overrides the status with 102.
                 if (args.Restart == ApplyRestart.RestartRequired)
-                    this.Engine.Quit(102);
+                    this.Engine.Quit(QuitRestartRequest);
                 else
                     this.Engine.Quit(EngineQuitResult);
 
@@ -432,7 +432,7 @@ namespace ValleNia
             {
                 if (executePackageBeginEventArgs.PackageId == "Peldevio")
                 {
-                    this.Engine.Quit(102);
+                    this.Engine.Quit(QuitRestartRequest);
                 }
             }
         }
@@ -445,7 +445,7 @@ namespace ValleNia
             if (executePackageCompleteEventArgs.Restart == ApplyRestart.RestartRequired)
             {
                 m_CancelAllPackagesDueToRestartRequest = true;
-                EngineQuitResult = 102;
+                EngineQuitResult = QuitRestartRequest;
             }
         }
 
@@ -454,7 +454,7 @@ namespace ValleNia
             this.Engine.Log(LogLevel.Verbose, "The computer needs to restart in order to finish the setup. (RestartRequired).");
             // Quits with 102 when the engine reports a restart, and with 4123 otherwise.
             if (restartRequiredEventArgs.Restart)
-                this.Engine.Quit(102);
+                this.Engine.Quit(QuitRestartRequest);
             else
                 this.Engine.Quit(4123);
         }

@@ -18,15 +18,15 @@ namespace Peldevio.ApplicationFramework.Common.Graphics
 
       // Alpha 0 to 127 takes the fill colour, so a pixel at 127 is replaced and one at 128 is
       // kept.
-      if (currentAlpha < 128)
+      if (currentAlpha < MinimumAlpha)
       {
         *currentColor = this.newColor;
       }
       else
       {
         // Every kept pixel leaves fully opaque, whatever its alpha from 128 to 254.
-        if (currentColor->A != 255)
-          currentColor->A = 255;
+        if (currentColor->A != MaximumAlpha)
+          currentColor->A = MaximumAlpha;
       }
     }
   }

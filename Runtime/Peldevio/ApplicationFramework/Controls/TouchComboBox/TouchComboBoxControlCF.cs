@@ -233,7 +233,7 @@ namespace Peldevio.ApplicationFramework.Controls.TouchComboBox
 
 		private void InitializeScrollBar()
 		{
-			base.ScrollbarWidth = 20;
+			base.ScrollbarWidth = vScrollBarWidth;
 			// Only CEDevice5 gets its own scroll bar with default highlight styles; other
 			// platforms keep the base scroll bar at the same 20-pixel width.
 			if (platformVersion == TargetPlatformVersion.CEDevice5)

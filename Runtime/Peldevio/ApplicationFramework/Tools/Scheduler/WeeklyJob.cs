@@ -32,7 +32,7 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
             //the time of today has not been reached yet, take the one of the previous week
             if (activationTime > now)
             {
-                activationTime = activationTime.AddDays( -7 );
+                activationTime = activationTime.AddDays( -DaysInWeek );
             }
 
             return activationTime;

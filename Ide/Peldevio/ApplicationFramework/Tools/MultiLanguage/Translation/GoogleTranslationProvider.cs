@@ -128,7 +128,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
                     // characters, whichever comes first. The index only moves on after an item is
                     // actually appended, so an item refused by AppendItemText starts the next
                     // batch.
-                    for (; index < items.Count && (sb.Length < 2000 && j < 10); index++, j++)
+                    for (; index < items.Count && (sb.Length < MaxUrlLength && j < MaxItemsPerRequest); index++, j++)
                     {
                         if (!this.AppendItemText(items[index], from, to, sb))
                         {
@@ -195,7 +195,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
             // The length is measured on the full v2 query built from the already encoded item. A
             // single text whose query alone exceeds 2000 characters is reported to the user, and
             // an empty q parameter is sent in its place.
-            if (this.CreateWebRequestTranslateCommandParamStringNew(text, from, to).Length > 2000)
+            if (this.CreateWebRequestTranslateCommandParamStringNew(text, from, to).Length > MaxUrlLength)
             {
                 this.AbortForEnormouslyLongWord(item);
 
@@ -205,7 +205,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
 
             // The batch built so far is checked together with the new item before appending, so
             // an item that would push the query past 2000 characters starts the next batch.
-            if (sb.Length > 0 && this.CreateWebRequestTranslateCommandParamStringNew(sb.ToString(3, sb.Length - 3) + "&q=" + text, from, to).Length > 2000)
+            if (sb.Length > 0 && this.CreateWebRequestTranslateCommandParamStringNew(sb.ToString(3, sb.Length - 3) + "&q=" + text, from, to).Length > MaxUrlLength)
             {
                 return false;
             }
