@@ -34,69 +34,69 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating.Excel
                 return null;
             }
 
-            HashSet<string> hashSet = new HashSet<string>();
+            HashSet<string> usedQueryNames = new HashSet<string>();
             foreach (KeyValuePair<string, (List<string>, string)> item in dictionary)
             {
-                foreach (string item2 in item.Value.Item1)
+                foreach (string field in item.Value.Item1)
                 {
-                    string item3 = item2.Split('.')[0];
-                    hashSet.Add(item3);
+                    string queryName = field.Split('.')[0];
+                    usedQueryNames.Add(queryName);
                 }
             }
 
-            List<ReportQuery> config = globalReferenceService.GetObjects<Reports>(false).FirstOrDefault()?.ReportQueryItems.Where((ReportQuery r) => hashSet.Contains(r.Name)).ToList();
+            List<ReportQuery> config = globalReferenceService.GetObjects<Reports>(false).FirstOrDefault()?.ReportQueryItems.Where((ReportQuery r) => usedQueryNames.Contains(r.Name)).ToList();
             var queryResult = this.queryResult.GetQueryResult(config);
             return ResolveValues(dictionary, queryResult);
         }
 
         private Dictionary<string, List<object>> ResolveValues(Dictionary<string, (List<string>, string)> usedFieldsByKey, Dictionary<string, List<object>> queryResults)
         {
-            Dictionary<string, List<object>> dictionary = new Dictionary<string, List<object>>();
-            List<object> list = new List<object>();
+            Dictionary<string, List<object>> resolvedValuesByKey = new Dictionary<string, List<object>>();
+            List<object> noResults = new List<object>();
             foreach (KeyValuePair<string, (List<string>, string)> item in usedFieldsByKey)
             {
-                List<string> item2 = item.Value.Item1;
-                int num = item2.Max((string x) => queryResults.ContainsKey(x) ? queryResults[x].Count : 0);
-                var list2 = (from r in item2
+                List<string> fields = item.Value.Item1;
+                int rowCount = fields.Max((string x) => queryResults.ContainsKey(x) ? queryResults[x].Count : 0);
+                var fieldPatterns = (from r in fields
                              select new
                              {
                                  key = r,
                                  pattern = "\\{\\s*" + Regex.Escape(r) + "\\s*\\}",
                                  exactPattern = "\\{\\s*" + r + "\\s*\\}"
                              }).ToList();
-                List<object> list3 = new List<object>(num);
-                for (int i = 0; i < num; i++)
+                List<object> resolvedValues = new List<object>(rowCount);
+                for (int i = 0; i < rowCount; i++)
                 {
                     string text = item.Value.Item2;
-                    bool flag = false;
-                    foreach (var item3 in list2)
+                    bool matchedExactly = false;
+                    foreach (var fieldPattern in fieldPatterns)
                     {
-                        if (!queryResults.TryGetValue(item3.key, out var value2))
+                        if (!queryResults.TryGetValue(fieldPattern.key, out var fieldResults))
                         {
-                            value2 = list;
+                            fieldResults = noResults;
                         }
 
-                        object value = ((i < value2.Count) ? value2[i] : string.Empty);
-                        if (text.Equals(item3.exactPattern, StringComparison.OrdinalIgnoreCase))
+                        object value = ((i < fieldResults.Count) ? fieldResults[i] : string.Empty);
+                        if (text.Equals(fieldPattern.exactPattern, StringComparison.OrdinalIgnoreCase))
                         {
-                            list3.Add(value);
-                            flag = true;
+                            resolvedValues.Add(value);
+                            matchedExactly = true;
                             break;
                         }
 
-                        text = Regex.Replace(text, item3.pattern, value.ToString(), RegexOptions.IgnoreCase);
+                        text = Regex.Replace(text, fieldPattern.pattern, value.ToString(), RegexOptions.IgnoreCase);
                     }
 
-                    if (!flag)
+                    if (!matchedExactly)
                     {
-                        list3.Add(text);
+                        resolvedValues.Add(text);
                     }
                 }
 
-                dictionary[item.Key] = list3;
+                resolvedValuesByKey[item.Key] = resolvedValues;
             }
 
-            return dictionary;
+            return resolvedValuesByKey;
         }
 
         private Dictionary<string, (List<string>, string)> GetUsedFields(WorkbookPart workbookPart)
