@@ -151,64 +151,64 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 
         private string CreateName(IContainer container, Type dataType, string prefix)
         {
-            int num = -1;
-            string str = dataType.Name;
+            int underscoreIndex = -1;
+            string baseName = dataType.Name;
             // Anything from the last underscore of the type name on is dropped, so "Valve_V2"
             // becomes "Valve".
-            num = str.LastIndexOf('_');
-            if (num > -1)
+            underscoreIndex = baseName.LastIndexOf('_');
+            if (underscoreIndex > -1)
             {
-                str = str.Remove(num);
+                baseName = baseName.Remove(underscoreIndex);
             }
 
-            str = prefix + str;
+            baseName = prefix + baseName;
             // Without a container no uniqueness check is possible, so the bare base name is
             // returned with no suffix.
             if (container == null)
             {
-                return str;
+                return baseName;
             }
 
-            var num2 = 0;
-            string text;
+            var suffix = 0;
+            string name;
             // Suffixes start at 1 and count up until the container has no component of that name.
             do
             {
-                num2++;
-                text = string.Format("{0}_{1}", str, num2);
-            } while (!IsUniqueName(container, text));
+                suffix++;
+                name = string.Format("{0}_{1}", baseName, suffix);
+            } while (!IsUniqueName(container, name));
 
-            return text;
+            return name;
         }
 
         private string CreateNameSimple(IContainer container, Type dataType)
         {
-            int num = -1;
-            string text = dataType.Name;
-            num = text.LastIndexOf('_');
-            if (num > -1)
+            int underscoreIndex = -1;
+            string baseName = dataType.Name;
+            underscoreIndex = baseName.LastIndexOf('_');
+            if (underscoreIndex > -1)
             {
-                text = text.Remove(num);
+                baseName = baseName.Remove(underscoreIndex);
             }
 
             if (container == null)
             {
-                return text;
+                return baseName;
             }
 
-            string text2 = GetNextSimpleName(text);
-            var num2 = 0;
+            string name = GetNextSimpleName(baseName);
+            var suffix = 0;
             // The counter only tracks names this service produced, so a collision with a name
             // added elsewhere triggers a scan from _1 upward.
-            if (!IsUniqueName(container, text2))
+            if (!IsUniqueName(container, name))
             {
 
                 while (true)
                 {
-                    num2++;
-                    text2 = string.Format("{0}_{1}", text, num2);
+                    suffix++;
+                    name = string.Format("{0}_{1}", baseName, suffix);
 
-                    if (IsUniqueName(container, text2))
+                    if (IsUniqueName(container, name))
                     {
                         break;
                     }
@@ -216,11 +216,11 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 
                 // The counter is reset to the suffix actually used, so the next call continues
                 // after it rather than after the stale value.
-                m_NameCounters.Remove(text);
-                m_NameCounters.Add(text, num2);
+                m_NameCounters.Remove(baseName);
+                m_NameCounters.Add(baseName, suffix);
             }
 
-            return text2;
+            return name;
         }
 
         private string CreateUniqueName(string name, IEnumerable<string> names, StringComparison comparison)
@@ -250,16 +250,16 @@ namespace Peldevio.ApplicationFramework.Tools.Design
         {
             // The base and start number come from any trailing digits: "Motor12" gives base
             // "Motor" and start 12; a name without digits starts at 1.
-            string text = SplitTrailingNumber(name, out BigInteger num);
+            string baseName = SplitTrailingNumber(name, out BigInteger number);
 
-            string text2 = ((tryNameFirst) ? name : string.Empty);
+            string candidate = ((tryNameFirst) ? name : string.Empty);
             int attempts = 0;
             // When tryNameFirst is false the empty start value forces at least one numbered
             // attempt, so the given name itself is never returned unchanged.
-            while (string.IsNullOrEmpty(text2) || !isUnique(text2))
+            while (string.IsNullOrEmpty(candidate) || !isUnique(candidate))
             {
-                text2 = text + num;
-                num++;
+                candidate = baseName + number;
+                number++;
                 attempts++;
 
                 // At most 100 numbered candidates are tried; after that null is returned, so
@@ -270,7 +270,7 @@ namespace Peldevio.ApplicationFramework.Tools.Design
                 }
             }
 
-            return text2;
+            return candidate;
         }
 
         private void ValidateName(string name)
