@@ -52,11 +52,11 @@ internal class XamlIDriveConverter : XamlConverter
         return ConvertDesignerFile(b);
     }
 
-    private bool ConvertProjectFile(XDocument a)
+    private bool ConvertProjectFile(XDocument projectDocument)
     {
         // Matches on a substring of RelativePath, so any path containing the iDriveManager screen
         // file name qualifies.
-        IEnumerable<XElement> val = a.Descendants("ProjectConfiguration")
+        IEnumerable<XElement> pageDefinitions = projectDocument.Descendants("ProjectConfiguration")
             .Select(o => new
             {
                 PageDefinition = o,
@@ -64,34 +64,34 @@ internal class XamlIDriveConverter : XamlConverter
             })
             .Where(o => o.Xaml?.Value.Contains("PageConfigurations.vendor.GameCore.iDrive.Shell.iDriveManager.xaml") ?? false)
             .Select(o => o.PageDefinition);
-        if (!val.Any())
+        if (!pageDefinitions.Any())
         {
             return false;
         }
 
         // Single throws if more than one configuration entry matches. Callers must expect an
         // exception rather than a false result.
-        XElement item = val.Single();
-        XAttribute val2 = item.Attribute("RelativePath");
+        XElement pageDefinition = pageDefinitions.Single();
+        XAttribute relativePathAttribute = pageDefinition.Attribute("RelativePath");
         // throwOnError makes a type that cannot be resolved fail the conversion with an exception
         // instead of writing a null name.
         Type type = Type.GetType("Peldevio.ApplicationFramework.CustomerExtensions.Quaneto.iDrive.Designer.iDriveManager, Extensions, Version=*.*.*.*, Culture=neutral, PublicKeyToken=null", throwOnError: true);
-        val2.SetValue(type.AssemblyQualifiedName);
+        relativePathAttribute.SetValue(type.AssemblyQualifiedName);
         return true;
     }
 
-    private bool ConvertXamlFile(XDocument a)
+    private bool ConvertXamlFile(XDocument xamlDocument)
     {
         string ns_PREFIX = default(string);
         Type type = default(Type);
         bool namespaceRemoved = false;
         // Stops at the first matching attribute, so only one declaration is removed. The loop does
         // not continue after the collection has changed.
-        foreach (XAttribute val in a.Root.Attributes())
+        foreach (XAttribute attribute in xamlDocument.Root.Attributes())
         {
-            if (val.Value.Contains("http://schemas.microsoft.com/winfx/2006/xaml/presentation"))
+            if (attribute.Value.Contains("http://schemas.microsoft.com/winfx/2006/xaml/presentation"))
             {
-                val.Remove();
+                attribute.Remove();
                 namespaceRemoved = true;
                 break;
             }
@@ -104,13 +104,13 @@ internal class XamlIDriveConverter : XamlConverter
             return true;
         }
 
-        IEnumerable<XElement> descendants = a.Descendants();
+        IEnumerable<XElement> descendants = xamlDocument.Descendants();
         // Descendants excludes the root, so a document with only a root element gets no new
         // namespace.
         if (descendants.Count() > 0)
         {
             type = Type.GetType("Peldevio.ApplicationFramework.CustomerExtensions.Quaneto.iDrive.Control.iDriveControl, Extensions, Version=*.*.*.*, Culture=neutral, PublicKeyToken=null", throwOnError: true);
-            AddNamespace(a, type, out ns_PREFIX, out var namepace_NAME);
+            AddNamespace(xamlDocument, type, out ns_PREFIX, out var namepace_NAME);
             foreach (XElement item in descendants)
             {
                 // This is a substring test on the local name, so any element whose name contains
@@ -125,59 +125,57 @@ internal class XamlIDriveConverter : XamlConverter
         return true;
     }
 
-    private bool ConvertDesignerFile(XDocument a)
+    private bool ConvertDesignerFile(XDocument designerDocument)
     {
-        XElement val = a.Root.Element("Element_Category");
-        XElement val2;
+        XElement categoryElement = designerDocument.Root.Element("Element_Category");
         // Only a root category whose type mentions iDriveManager is handled. Every other designer
         // file reports no change.
-        if ((val2 = val) != null)
+        if (categoryElement != null)
         {
-            XAttribute val3 = val2.Attribute(XmlConverterManager.TypeAttributeName);
-            if (val3 != null && val3.Value.Contains("iDrive.iDriveControl.iDriveManager"))
+            XAttribute typeAttribute = categoryElement.Attribute(XmlConverterManager.TypeAttributeName);
+            if (typeAttribute != null && typeAttribute.Value.Contains("iDrive.iDriveControl.iDriveManager"))
             {
-                return ConvertDesignerCategory(a);
+                return ConvertDesignerCategory(designerDocument);
             }
         }
 
         return false;
     }
 
-    private bool ConvertDesignerCategory(XDocument arg)
+    private bool ConvertDesignerCategory(XDocument designerDocument)
     {
-        XElement val = arg.Root.Element("Element_Option");
-        XElement val2;
+        XElement optionElement = designerDocument.Root.Element("Element_Option");
         // A category with no option element counts as converted even though nothing was rewritten.
-        if ((val2 = val) == null)
+        if (optionElement == null)
         {
             return true;
         }
 
-        XAttribute val3 = val2.Attribute(XmlConverterManager.TypeAttributeName);
-        if (val3 == null || !val3.Value.Contains("iDrive.iDriveControl.iDriveItem"))
+        XAttribute typeAttribute = optionElement.Attribute(XmlConverterManager.TypeAttributeName);
+        if (typeAttribute == null || !typeAttribute.Value.Contains("iDrive.iDriveControl.iDriveItem"))
         {
             return false;
         }
 
         Type type = Type.GetType("Peldevio.ApplicationFramework.CustomerExtensions.Quaneto.iDrive.Designer.iDriveItem, Extensions, Version=*.*.*.*, Culture=neutral, PublicKeyToken=null", throwOnError: true);
-        val3.SetValue(type.AssemblyQualifiedName);
+        typeAttribute.SetValue(type.AssemblyQualifiedName);
 
         // Only options nested under Parameter_UserOperationSystemMenuItems are rewritten here.
-        IEnumerable<XElement> val4 = arg.Descendants("Parameter_UserOperationSystemMenuItems").Descendants("Element_Option");
-        bool flag = false;
-        Type type2 = Type.GetType("Peldevio.ApplicationFramework.CustomerExtensions.Quaneto.iDrive.Designer.iDriveItem, Extensions, Version=*.*.*.*, Culture=neutral, PublicKeyToken=null", throwOnError: true);
-        foreach (XElement current in val4)
+        IEnumerable<XElement> menuItemOptions = designerDocument.Descendants("Parameter_UserOperationSystemMenuItems").Descendants("Element_Option");
+        bool menuItemRewritten = false;
+        Type menuItemType = Type.GetType("Peldevio.ApplicationFramework.CustomerExtensions.Quaneto.iDrive.Designer.iDriveItem, Extensions, Version=*.*.*.*, Culture=neutral, PublicKeyToken=null", throwOnError: true);
+        foreach (XElement current in menuItemOptions)
         {
             // Only the first attribute of each option is checked and replaced.
             if (current.FirstAttribute.Value.Contains("iDrive.iDriveControl.iDriveItem"))
             {
-                current.FirstAttribute.SetValue(type2.AssemblyQualifiedName);
-                flag = true;
+                current.FirstAttribute.SetValue(menuItemType.AssemblyQualifiedName);
+                menuItemRewritten = true;
             }
         }
 
         // Returns true only if at least one menu item was rewritten, even though the root option
         // was already changed above.
-        return flag;
+        return menuItemRewritten;
     }
 }
