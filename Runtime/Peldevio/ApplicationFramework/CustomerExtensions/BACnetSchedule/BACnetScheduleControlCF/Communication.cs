@@ -667,13 +667,13 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             write(buffer.buffer, buffer.GetLength(), stream);
 
             // Buffer for read answer:
-            byte[] buffer2 = new byte[bufferSize];
+            byte[] answerBuffer = new byte[bufferSize];
 
             // Read answer
-            if (Read(stream, buffer2, 0, bufferSize, readTimeout) > 1)
+            if (Read(stream, answerBuffer, 0, bufferSize, readTimeout) > 1)
             {
-                int index = DecodeApduStart(buffer2);
-                decodeWeekly(buffer2, index, schedule);
+                int index = DecodeApduStart(answerBuffer);
+                decodeWeekly(answerBuffer, index, schedule);
             }
         }
 
@@ -688,12 +688,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             write(buffer.buffer, buffer.GetLength(), stream);
 
             // Buffer for read answer:
-            byte[] buffer2 = new byte[bufferSize];
+            byte[] answerBuffer = new byte[bufferSize];
 
             // Read answer
-            if (Read(stream, buffer2, 0, bufferSize, readTimeout) > 1)
+            if (Read(stream, answerBuffer, 0, bufferSize, readTimeout) > 1)
             {
-                IList<BacnetValue> values = decodeReadProperty(buffer2, 0);
+                IList<BacnetValue> values = decodeReadProperty(answerBuffer, 0);
                 // The first value is cast to uint. A reply of another type throws.
                 schedule.PriorityForWriting = (uint)values[0].Value;
             }
@@ -710,12 +710,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             write(buffer.buffer, buffer.GetLength(), stream);
 
             // Buffer for read answer:
-            byte[] buffer2 = new byte[bufferSize];
+            byte[] answerBuffer = new byte[bufferSize];
 
             // Read answer
-            if (Read(stream, buffer2, 0, bufferSize, readTimeout) > 1)
+            if (Read(stream, answerBuffer, 0, bufferSize, readTimeout) > 1)
             {
-                IList<BacnetValue> values = decodeReadProperty(buffer2, 0);
+                IList<BacnetValue> values = decodeReadProperty(answerBuffer, 0);
                 schedule.OutOfService = (bool)values[0].Value;
             }
         }
@@ -731,12 +731,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             write(buffer.buffer, buffer.GetLength(), stream);
 
             // Buffer for read answer:
-            byte[] buffer2 = new byte[bufferSize];
+            byte[] answerBuffer = new byte[bufferSize];
 
             // Read answer
-            if (Read(stream, buffer2, 0, bufferSize, readTimeout) > 1)
+            if (Read(stream, answerBuffer, 0, bufferSize, readTimeout) > 1)
             {
-                IList<BacnetValue> values = decodeReadProperty(buffer2, 0);
+                IList<BacnetValue> values = decodeReadProperty(answerBuffer, 0);
                 // Both lists are cleared together so that ObjectReferences and the bound display
                 // list stay index-aligned.
                 schedule.ObjectReferences.Clear();
@@ -767,12 +767,12 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             write(buffer.buffer, buffer.GetLength(), stream);
 
             // Buffer for read answer:
-            byte[] buffer2 = new byte[bufferSize];
+            byte[] answerBuffer = new byte[bufferSize];
             // Read answer
-            if (Read(stream, buffer2, 0, bufferSize, readTimeout) <= 1)
+            if (Read(stream, answerBuffer, 0, bufferSize, readTimeout) <= 1)
                 return;
 
-            IList<BacnetValue> values = decodeReadProperty(buffer2, 0);
+            IList<BacnetValue> values = decodeReadProperty(answerBuffer, 0);
             if (values != null && values.Count > 0)
             {
                 BindingList<SpecialEventModel> tempBindingList = schedule.exceptionScheduleModel.specialEvents;
