@@ -52,42 +52,42 @@ namespace Peldevio.ApplicationFramework.Common.Commands
         {
             add
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 // Lock-free subscribe: combine with a snapshot and publish only if no other thread
                 // changed the field meanwhile, otherwise retry with the newer value.
                 var canExecuteChanged = this.canExecuteChanged;
                 
                 do
                 {
-                    handler2 = canExecuteChanged;
-                    var value2 = (EventHandler)Delegate.Combine(handler2, value);
+                    snapshot = canExecuteChanged;
+                    var combinedHandler = (EventHandler)Delegate.Combine(snapshot, value);
                     canExecuteChanged = Interlocked.CompareExchange(
                         ref this.canExecuteChanged,
-                        value2,
-                        handler2);
+                        combinedHandler,
+                        snapshot);
                 } 
                 
-                while (canExecuteChanged != handler2);
+                while (canExecuteChanged != snapshot);
             }
 
             remove
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 var comparand = this.canExecuteChanged;
                 
                 do
                 {
-                    handler2 = comparand;
+                    snapshot = comparand;
                     // Removing a handler that was never added leaves the list unchanged, so the
                     // loop still ends after one pass.
-                    var value2 = (EventHandler)Delegate.Remove(handler2, value);
+                    var remainingHandler = (EventHandler)Delegate.Remove(snapshot, value);
                     comparand = Interlocked.CompareExchange(
                         ref this.canExecuteChanged,
-                        value2,
-                        handler2);
+                        remainingHandler,
+                        snapshot);
                 }
 
-                while (comparand != handler2);
+                while (comparand != snapshot);
             }
         }
 

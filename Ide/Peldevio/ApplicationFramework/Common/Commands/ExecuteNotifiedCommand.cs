@@ -45,34 +45,34 @@ namespace Peldevio.ApplicationFramework.Common.Commands
         {
             add
             {
-                EventHandler<CommandParameterEventArgs> handler2;
+                EventHandler<CommandParameterEventArgs> snapshot;
                 // Lock-free add: retry the compare-exchange until no concurrent change slipped in
                 // between the read and the write.
                 var executed = this.executed;
                 do
                 {
-                    handler2 = executed;
-                    var value2 = (EventHandler<CommandParameterEventArgs>)Delegate.Combine(handler2, value);
-                    executed = Interlocked.CompareExchange(ref this.executed, value2, handler2);
+                    snapshot = executed;
+                    var combinedHandler = (EventHandler<CommandParameterEventArgs>)Delegate.Combine(snapshot, value);
+                    executed = Interlocked.CompareExchange(ref this.executed, combinedHandler, snapshot);
                 } 
                 
-                while (executed != handler2);
+                while (executed != snapshot);
             }
 
             remove
             {
-                EventHandler<CommandParameterEventArgs> handler2;
+                EventHandler<CommandParameterEventArgs> snapshot;
                 var executed = this.executed;
                 // The loop ends once the field still held the snapshot, so a remove racing with an
                 // add keeps both changes.
                 do
                 {
-                    handler2 = executed;
-                    var value2 = (EventHandler<CommandParameterEventArgs>)Delegate.Remove(handler2, value);
-                    executed = Interlocked.CompareExchange(ref this.executed, value2, handler2);
+                    snapshot = executed;
+                    var remainingHandler = (EventHandler<CommandParameterEventArgs>)Delegate.Remove(snapshot, value);
+                    executed = Interlocked.CompareExchange(ref this.executed, remainingHandler, snapshot);
                 }
                 
-                while (executed != handler2);
+                while (executed != snapshot);
             }
         }
         
