@@ -855,28 +855,28 @@ namespace Peldevio.ApplicationFramework.Tools.Database
                 return false;
             }
 
-            var result1 = true;
-            var result2 = true;
-            var result3 = false;
+            var mainBackedUp = true;
+            var auditTrailBackedUp = true;
+            var nonVolatileBackedUp = false;
 
             if (!string.IsNullOrEmpty(backupDatabasesParams.MainDatabaseFilepath))
             {
-                result1 = this.BackupStorage(RuntimeFilename, backupDatabasesParams.MainDatabaseFilepath, true);
+                mainBackedUp = this.BackupStorage(RuntimeFilename, backupDatabasesParams.MainDatabaseFilepath, true);
             }
 
             if (!string.IsNullOrEmpty(backupDatabasesParams.AuditTrailDatabaseFilepath))
             {
-                result2 = ((DatabaseBackupService)ServiceContainerCF.GetService<IAuditTrailService>()).BackupStorage(AuditTrailStorageName, backupDatabasesParams.AuditTrailDatabaseFilepath, true);
+                auditTrailBackedUp = ((DatabaseBackupService)ServiceContainerCF.GetService<IAuditTrailService>()).BackupStorage(AuditTrailStorageName, backupDatabasesParams.AuditTrailDatabaseFilepath, true);
             }
 
             if (string.IsNullOrEmpty(backupDatabasesParams.NonVolatileDatabaseFilepath))
             {
-                return result1 && result2;
+                return mainBackedUp && auditTrailBackedUp;
             }
 
-            result3 = ((DatabaseBackupService)ServiceContainerCF.GetService<INonVolatileService>()).BackupStorage(NonVolatileStorageName, backupDatabasesParams.NonVolatileDatabaseFilepath, true);
+            nonVolatileBackedUp = ((DatabaseBackupService)ServiceContainerCF.GetService<INonVolatileService>()).BackupStorage(NonVolatileStorageName, backupDatabasesParams.NonVolatileDatabaseFilepath, true);
 
-            return result1 && result2 && result3;
+            return mainBackedUp && auditTrailBackedUp && nonVolatileBackedUp;
         }
 
         #endregion
