@@ -1,910 +1,640 @@
 namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 {
-    #region References
-
-    using System;
-    using System.Collections.Generic;
-    using System.Collections.ObjectModel;
-    using System.ComponentModel;
-    using System.Diagnostics;
-    using System.Drawing;
-    using System.IO;
-    using Core.Api.ProjectOutput;
-    using Core.Api.ProjectTarget;
-    using Core.Api.Service;
-    using Core.Component.Api.ComponentModel;
-    using Microsoft.Win32;
-    using Peldevio.ApplicationFramework.Attributes;
-    using Peldevio.ApplicationFramework.Common.Utilities;
-    using Peldevio.ApplicationFramework.Controls.Commands;
-    using Peldevio.ApplicationFramework.Interfaces;
-    using Peldevio.ApplicationFramework.Interfaces.Build;
-    using Peldevio.ApplicationFramework.Interfaces.NuGetPackages;
-    using Peldevio.ApplicationFramework.Tools.FtpServer;
-
-    #endregion
-
-    public partial class Project : ProjectItem, IProject, IDynamicPropertyPageSource<IProject>, IProjectTreeItem,
-        IAdditionalStorage
-    {
-        #region Properties
-
-        public virtual string MainScreenTitle
-        {
-            get { return this.captionBarText; }
-            set
-            {
-                if (this.captionBarText == value)
-                {
-                    return;
-                }
-
-                this.captionBarText = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public virtual bool Topmost
-        {
-            get { return false; }
-            set
-            {
-                // The getter always returns false, so this value is never read back from the
-                // terminal. The setter writes through only when the editor is loaded and the value
-                // differs.
-                if (!this.IsEditorLoaded() || this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>()
-                        .Topmost == value)
-                {
-                    return;
-                }
-
-                this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().Topmost = value;
-
-                this.FireItemChanged();
-            }
-        }
-
-        public virtual Point StartupLocation
-        {
-            get { return this.windowPosition; }
-            set
-            {
-                if (this.windowPosition == value)
-                {
-                    return;
-                }
-
-                this.windowPosition = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public string Version
-        {
-            get { return this.compilerVersion.ToString(); }
-
-            // The text must be a version string that System.Version accepts. A null, empty or
-            // malformed value throws before any state changes.
-            set
-            {
-                var version = new Version(value);
-
-                if (this.compilerVersion == version)
-                {
-                    return;
-                }
-
-                this.compilerVersion = version;
-                this.FireItemChanged();
-            }
-        }
-
-        /// <summary>
-        /// Reads the version of the assembly this code runs in, not the project's own Version.
-        /// </summary>
-        private static Version Build
-        {
-            get { return System.Reflection.Assembly.GetExecutingAssembly().GetName().Version; }
-        }
-
-        private static List<IDynamicPropertyPageInfoSource<IProject>> ProjectInfoSources
-        {
-            get { return projectComponentsPropertyPageInfoSources; }
-        }
-
-        protected bool IsLoaded { get; private set; }
-
-        public bool UseWideScrollbars
-        {
-            get { return this.rdc; }
-            set
-            {
-                if (this.rdc.Equals(value))
-                {
-                    return;
-                }
-
-                this.rdc = value;
-                this.FireItemChanged();
-            }
-        }
-
-        /// <summary>
-        /// The terminal is read from the current target once and cached. After that the cached
-        /// instance is returned even if the target's terminal description is replaced elsewhere.
-        /// While the editor is not loaded the getter returns null and nothing is cached.
-        /// </summary>
-        protected virtual ITerminal Terminal
-        {
-            get
-            {
-                if (this.terminal != null)
-                {
-                    return this.terminal;
-                }
-
-                if (this.IsEditorLoaded())
-                {
-                    this.terminal = this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>();
-                }
-
-                return this.terminal;
-            }
-
-            // The setter does nothing while the editor is not loaded. The value must implement
-            // ITerminalDescription, or the cast throws. This setter raises no item-changed
-            // notification.
-            set
-            {
-                if (ReferenceEquals(this.terminal, value))
-                {
-                    return;
-                }
-
-                if (!this.IsEditorLoaded())
-                {
-                    return;
-                }
-
-                this.TargetService.CurrentTargetInfo.TerminalDescription = (ITerminalDescription)value;
-
-                this.terminal = value;
-            }
-        }
-
-        /// <summary>
-        /// The getters fall back to fixed defaults when the editor is not loaded: no border,
-        /// 800x600, the Silver group, and not maximized. The setters have no such guard and read
-        /// the current target directly.
-        /// </summary>
-        protected virtual ScreenBorderStyle BorderStyle
-        {
-            get
-            {
-                return this.IsEditorLoaded() ? this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().BorderStyle : ScreenBorderStyle.None;
-            }
-
-            set
-            {
-                if (this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().BorderStyle == value)
-                {
-                    return;
-                }
-
-                this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().BorderStyle = value;
-
-                this.FireItemChanged();
-            }
-        }
-
-        protected virtual System.Windows.Size ScreenSize
-        {
-            get
-            {
-                return this.IsEditorLoaded() ? this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().ScreenSize : new System.Windows.Size(800, 600);
-            }
-
-            set
-            {
-                if (this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().ScreenSize == value)
-                {
-                    return;
-                }
-
-                this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().ScreenSize = value;
-
-                this.FireItemChanged();
-            }
-        }
-
-        protected virtual IScreenRotation ScreenRotation
-        {
-            get
-            {
-                return this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().ScreenRotation;
-            }
-
-            set
-            {
-                // Rotations are compared by reference, so an equal but distinct rotation object is
-                // still assigned and still raises a change.
-                if (ReferenceEquals(this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().ScreenRotation, value))
-                {
-                    return;
-                }
-
-                this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().ScreenRotation = value;
-
-                this.FireItemChanged();
-            }
-        }
-
-        protected virtual TerminalGroup TerminalGroup
-        {
-            get { return this.IsEditorLoaded() ? this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().TerminalGroup : TerminalGroup.Silver; }
-        }
-
-        protected virtual bool MaximizeScreenOnStartup
-        {
-            get
-            {
-                return this.IsEditorLoaded() ? this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().MaximizeOnStartup : false;
-            }
-
-            set
-            {
-                if (this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().MaximizeOnStartup == value)
-                {
-                    return;
-                }
-
-                this.TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().MaximizeOnStartup = value;
-
-                this.FireItemChanged();
-            }
-        }
-
-        protected virtual IKeyboardLayoutInfo KeyboardLayout
-        {
-            // The default layout is taken from the factory on first read and kept afterwards. The
-            // setter raises a change even when the value is unchanged.
-            get { return this.onScreenKeyboardLayout ?? (this.onScreenKeyboardLayout = KeyboardHelperFactory.DefaultLayout); }
-            set
-            {
-                this.onScreenKeyboardLayout = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public virtual bool AutomaticallyTurnOfBacklight
-        {
-            get { return this.rei; }
-            set { this.rei = value; }
-        }
-
-        public virtual double BacklightTimeout
-        {
-            get { return this.rej; }
-            set { this.rej = value; }
-        }
-
-        public virtual IDictionary<ComPort, PortMode> ComPortModes
-        {
-            get { return this.portModes; }
-            set { this.portModes = value; }
-        }
-
-        /// <summary>
-        /// Backlight, beep, time zone and region properties assign their values without raising
-        /// item-changed notifications.
-        /// </summary>
-        public virtual bool KeyBeep
-        {
-            get { return this.rel; }
-            set
-            {
-                this.rel = value;
-            }
-        }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        public virtual bool TouchBeep
-        {
-            get { return this.rem; }
-            set
-            {
-                this.rem = value;
-            }
-        }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public virtual string TimeZoneDisplayName
-        {
-            get { return this.projectTimeZone; }
-            set
-            {
-                this.projectTimeZone = value;
-            }
-        }
-
-        public virtual int TimeZoneId
-        {
-            get { return this.reo; }
-            set
-            {
-                this.reo = value;
-            }
-        }
-
-        public virtual int RegionLCID
-        {
-            get { return this.rep; }
-            set
-            {
-                this.rep = value;
-            }
-        }
-
-        public virtual bool AdjustForDaylightSaving
-        {
-            get { return this.req; }
-            set
-            {
-                this.req = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the GUID.
-        /// </summary>
-        /// <value>The GUID.</value>
-        public virtual Guid Guid
-        {
-            // Reading the Guid assigns a fresh one on first read when it is still empty. Setting
-            // Guid.Empty therefore leads to a new Guid at the next read.
-            get
-            {
-                if (this.id == Guid.Empty)
-                {
-                    this.id = Guid.NewGuid();
-                }
-
-                return this.id;
-            }
-
-            set
-            {
-                this.id = value;
-            }
-        }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        public int ProjectRevision { get; set; }
-
-        [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
-        [ForceProjectSerialization]
-        public virtual Guid TemplateProjectGuid
-        {
-            get { return this.rci; }
-            set
-            {
-                if (this.rci == value)
-                {
-                    return;
-                }
-
-                this.rci = value;
-                this.FireItemChanged();
-            }
-        }
-
-        [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
-        [ForceProjectSerialization]
-        public virtual long TemplateProjectFileTicks { get; set; }
-
-        [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
-        [ForceProjectSerialization]
-        public virtual ITemplateScreen TemplateProjectForcedParentScreen
-        {
-            get
-            {
-                return this.templateScreen;
-            }
-
-            set
-            {
-                if (ReferenceEquals(this.templateScreen, value))
-                {
-                    return;
-                }
-
-                this.templateScreen = value;
-                this.FireItemChanged();
-            }
-        }
-
-        [PeldevioBrowsable(false)]
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Hidden)]
-        [ForceProjectSerialization]
-        public virtual ITemplateProjectSettings TemplateProjectSettings
-        {
-            get
-            {
-                return this.templateProjectSettings;
-            }
-
-            set
-            {
-                if (ReferenceEquals(this.templateProjectSettings, value))
-                {
-                    return;
-                }
-
-                this.templateProjectSettings = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public string AlarmButtonShowScreenTarget
-        {
-            get { return this.rcj; }
-            set
-            {
-                if (this.rcj == value)
-                {
-                    return;
-                }
-
-                this.rcj = value;
-                this.FireItemChanged();
-            }
-        }
-
-        [DefaultValue("")]
-        public string BeShellMenuPassword
-        {
-            get { return this.rck; }
-            set
-            {
-                if (this.rck == value)
-                {
-                    return;
-                }
-
-                this.rck = value;
-                this.FireItemChanged();
-            }
-        }
-
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]
-        public virtual IFtpServerSettings FtpServerSettings
-        {
-            get
-            {
-                return this.ftpServerSettings ?? (this.ftpServerSettings = new FtpServerSettings());
-            }
-            // The old settings object is unsubscribed before it is replaced, so only the current
-            // object notifies this project. Reads within the setter go through the getter, so a
-            // null value is replaced by a new default instance. That instance then receives the
-            // subscription.
-            set
-            {
-                if (this.ftpServerSettings != null)
-                {
-                    this.FtpServerSettings.PropertyChanged -= this.HandleFtpChange;
-                }
-
-                this.ftpServerSettings = value;
-                this.FtpServerSettings.PropertyChanged += this.HandleFtpChange;
-            }
-        }
-
-        /// <summary>
-        /// The FTP friendly-name flag and the watchdog settings notify on every assignment, with no
-        /// equality check.
-        /// </summary>
-        public virtual bool FtpServerFriendlyNamesEnabled
-        {
-            get { return this.rde; }
-            set
-            {
-                this.rde = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public virtual bool EnableWatchDogSettings
-        {
-            get { return this.rdf; }
-            set
-            {
-                this.rdf = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public virtual int WatchDogTimeOut
-        {
-            get { return this.rdg; }
-            set
-            {
-                this.rdg = value;
-                this.FireItemChanged();
-            }
-        }
-
-        public virtual bool StructuredTagsEnabled
-        {
-            get
-            {
-                return this.rdh;
-            }
-            set
-            {
-                // The item-changed notification is raised only when SetAndFirePropertyChanged
-                // reports that the value actually changed.
-                if (this.SetAndFirePropertyChanged(() => this.StructuredTagsEnabled, ref this.rdh, value))
-                {
-                    this.FireItemChanged();
-                }
-            }
-        }
-
-        public virtual bool StructuredTagsVisualizationEnabled
-        {
-            get
-            {
-                return this.rdi;
-            }
-            set
-            {
-                if (this.SetAndFirePropertyChanged(() => this.StructuredTagsVisualizationEnabled, ref this.rdi, value))
-                {
-                    this.FireItemChanged();
-                }
-            }
-        }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        public WarningsBehavior ScriptWarningsBehavior
-        {
-            get { return this.warningsBehavior; }
-            set
-            {
-                if (value == this.warningsBehavior)
-                {
-                    return;
-                }
-
-                this.warningsBehavior = value;
-                this.FireItemChanged();
-            }
-        }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        public NuGetPackageSources NuGetPackageSources
-        {
-            get { return this.packageSources; }
-            set
-            {
-                if (value == this.packageSources)
-                {
-                    return;
-                }
-
-                this.packageSources = value;
-                this.FireItemChanged();
-            }
-        }
-
-        /// <summary>
-        /// The collection is created lazily and hooked to the change handler once. Replacing it is
-        /// not possible, so the handler always stays attached.
-        /// </summary>
-        public ObservableCollection<IPackageReference> InstalledPackages
-        {
-            get
-            {
-                if (this.packageReferences == null)
-                {
-                    this.packageReferences = new ObservableCollection<IPackageReference>();
-                    this.packageReferences.CollectionChanged += this.OnPropertyChanged;
-                }
-
-                return this.packageReferences;
-            }
-        }
-
-        [PeldevioDesignerSerializationVisibility(PeldevioDesignerSerializationVisibility.Content)]
-        public virtual IVncServerSettings VncServerSettings
-        {
-            get
-            {
-                return this.vncServerSettings ?? (this.vncServerSettings = new Tools.VncServer.VncServerSettings());
-            }
-            // Follows the same subscription pattern as FtpServerSettings. A null assignment ends
-            // up as a fresh VncServerSettings that is subscribed.
-            set
-            {
-                if (this.vncServerSettings != null)
-                {
-                    this.VncServerSettings.PropertyChanged -= this.HandleFtpChange;
-                }
-
-                this.vncServerSettings = value;
-                this.VncServerSettings.PropertyChanged += this.HandleFtpChange;
-            }
-        }
-
-        public virtual bool KeepBacklightOnIfNotifierWindowIsVisible
-        {
-            get { return this.ret; }
-            set { this.ret = value; }
-        }
-
-        public virtual string StartupObject
-        {
-            // A name set explicitly always wins. Otherwise the first child of the first project
-            // item that has children is used, so the choice follows the order GetAllProjectItems
-            // returns. With no such item the result is the null backing field.
-            get
-            {
-                if (this.rbp != null)
-                {
-                    return this.rbp;
-                }
-
-                foreach (var item in this.GetAllProjectItems())
-                {
-                    if (!(item.ProjectItems != null && item.ProjectItems.Length > 0))
-                    {
-                        continue;
-                    }
-
-                    return item.ProjectItems[0].Name;
-                }
-
-                return this.rbp;
-            }
-
-            // The old value is captured before assignment so the startup-object event carries both
-            // names. The screen lookup runs after assignment because StartupObjectScreen resolves
-            // through the StartupObject getter.
-            set
-            {
-                var oldValue = this.rbp;
-
-                this.rbp = value;
-
-                var screen = this.StartupObjectScreen;
-                // Whichever screen becomes the startup screen is forced to be a non-popup,
-                // cacheable screen with no security groups. Switching back to another screen does
-                // not restore these values.
-                if (screen != null)
-                {
-                    screen.PopupScreen = false;
-                    screen.SecurityGroups = SecurityGroups.None;
-                    screen.IsCacheable = true;
-                }
-
-                this.FireItemChanged();
-                this.OnProjectPropertyChanging(oldValue, this.rbp);
-            }
-        }
-
-        private IScreen StartupObjectScreen
-        {
-            // Goes from the StartupObject name through the item finder to the designer host's root
-            // designer. It yields null when no item has that name, the item has no designer, or
-            // the root designer is not an IScreenRootDesigner.
-            get { return (ServiceContainerCF.GetService<IProjectItemFinder>().GetProjectItem(this.StartupObject) as IDesignerProjectItem)?.DesignerHost.RootDesigner as IScreenRootDesigner is { } screenRootDesigner ? screenRootDesigner.ScreenWindow : null; }
-        }
-
-        private string FontHeightsCacheLocation
-        {
-            // Every '.' in the full file path becomes '_'. For example "C:\p\a.proj" becomes
-            // "C:\p\a_proj", and a dot in a folder name is replaced too.
-            get { return this.FilePath.Replace('.', '_'); }
-        }
-
-        /// <summary>
-        /// Reports true when the vendor key under HKLM opens with write access and false when
-        /// opening it throws, such as when the process lacks rights to write there. Only the
-        /// absence of an exception is tested; a missing key leaves the key null and still yields
-        /// true.
-        /// </summary>
-        private bool IsUpdateAvailable
-        {
-            get
-            {
-                try
-                {
-                    using (var registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Peldevio\", true))
-                    {
-                    }
-                }
-                catch (Exception)
-                {
-                    return false;
-                }
-
-                return true;
-            }
-        }
-
-        private IDateTimeEditService DateTimeEditService
-        {
-            get { return this.dateTimeEditService ?? (this.dateTimeEditService = ServiceContainerCF.GetServiceSafe<IDateTimeEditService>()); }
-        }
-
-        private string ProjectFolderFilePath
-        {
-            get { return Path.Combine(this.ProjectManager.Project.FolderPath, ""); }
-        }
-
-        private string ProjectFolderSecondFilePath
-        {
-            get { return Path.Combine(this.ProjectManager.Project.FolderPath, ""); }
-        }
-
-        protected override string FolderPath { get; set; }
-
-        /// <summary>
-        /// Renaming a loaded project that already had a name saves it at once. The first naming,
-        /// while the name is still empty, and any naming before load only assign the name.
-        /// </summary>
-        public override string Name
-        {
-            set
-            {
-                var hadName = true;
-
-                if (this.IsLoaded)
-                {
-                    // The emptiness check has to run before base.Name is assigned, because
-                    // afterwards this.Name already holds the new value.
-                    if (string.IsNullOrEmpty(this.Name))
-                    {
-                        hadName = false;
-                    }
-
-                    this.ReplaceAliasIfRenamed();
-                }
-
-                base.Name = value;
-
-                // The main screen title follows the project name only while the title is empty.
-                // Once a title is set, later renames leave it alone.
-                if (string.IsNullOrEmpty(this.MainScreenTitle))
-                {
-                    this.MainScreenTitle = value;
-                }
-
-                if (hadName)
-                {
-                    if (this.IsLoaded)
-                    {
-                        CommandFacade.Instance.SaveProject();
-                    }
-                }
-            }
-        }
-
-        public override string FileExtension
-        {
-            get { return ((IBrandService)this.BrandService).ProjectFileExtension; }
-        }
-
-        /// <summary>
-        /// Setting the file name also renames the project to the file name without its extension.
-        /// That rename goes through the Name setter above, so it can trigger a save. For example
-        /// "Line1.proj" gives the name "Line1".
-        /// </summary>
-        public override string Filename
-        {
-            set
-            {
-                base.Filename = value;
-
-                this.Name = Path.GetFileNameWithoutExtension(value);
-            }
-        }
-
-        private IKeyboardHelper KeyboardHelper
-        {
-            get { return KeyboardHelperFactory.KeyboardHelper; }
-        }
-
-        /// <summary>
-        /// Evaluates the lazily created build helper on first access.
-        /// </summary>
-        protected virtual bool RequiresBuild
-        {
-            get { return this.buildService.Value.RequiresBuild(); }
-        }
-
-        /// <summary>
-        /// This check uses the service lookup that is allowed to fail. It returns false when there
-        /// is no target service, no current target, or no terminal description.
-        /// </summary>
-        private bool IsKeyPanel
-        {
-            get
-            {
-                var targetService = ServiceContainerCF.GetServiceSafe<ITargetService>();
-                if (targetService?.CurrentTargetInfo?.TerminalDescription != null)
-                {
-                    return targetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().IsKeyPanel;
-                }
-
-                return false;
-            }
-        }
-
-        private bool IsEditorLoaded()
-        {
-            return this.TargetService?.CurrentTargetInfo?.TerminalDescription != null;
-        }
-
-        #endregion Properties
-
-        #region Events
-
-        protected virtual event EventHandler<Peldevio.ApplicationFramework.Interfaces.Events.PropertyChangingEventArgs> StartupObjectChanged
-        {
-            [DebuggerStepThrough]
-            add { this.PropertyChanging += value; }
-            [DebuggerStepThrough]
-            remove { this.PropertyChanging -= value; }
-        }
-
-        protected virtual event EventHandler<ReferencedAssemblyEventArg> ReferencedAssemblyAdded
-        {
-            [DebuggerStepThrough]
-            add { this.ReferenceAdded += value; }
-            [DebuggerStepThrough]
-            remove { this.ReferenceAdded -= value; }
-        }
-
-        protected virtual event EventHandler<ReferencedAssemblyEventArg> ReferencedAssemblyRemoved
-        {
-            [DebuggerStepThrough]
-            add { this.ReferenceRemoved += value; }
-            [DebuggerStepThrough]
-            remove { this.ReferenceRemoved -= value; }
-        }
-
-        protected virtual event EventHandler MultiLanguageTextIDsEnabledChanged
-        {
-            [DebuggerStepThrough]
-            add { this.multiLanguageTextIDsEnabledChanged += value; }
-            [DebuggerStepThrough]
-            remove { this.multiLanguageTextIDsEnabledChanged -= value; }
-        }
-
-        #endregion
-
-        #region Methods
-
-        /// <summary>
-        /// Each add or remove of a visible language column raises a change. Whether duplicates are
-        /// kept depends on the type of the collection.
-        /// </summary>
-        public void AddVisibleLanguageColumn(string name)
-        {
-            this.visibleLanguageColumns.Add(name);
-            this.FireItemChanged();
-        }
-
-        public void RemoveVisibleLanguageColumn(string name)
-        {
-            this.visibleLanguageColumns.Remove(name);
-            this.FireItemChanged();
-        }
-
-        #endregion
-    }
+	using System;
+	using System.Collections.Generic;
+	using System.ComponentModel;
+	using System.ComponentModel.Composition;
+	using System.Diagnostics;
+	using System.Globalization;
+	using System.IO;
+	using System.Linq;
+	using System.Threading;
+	using System.Windows;
+	using Common.Utilities;
+	using Core.Api;
+	using Core.Api.Feature;
+	using Core.Api.ProjectTarget;
+	using Interfaces;
+	using Interfaces.Events;
+	using Peldevio.ApplicationFramework.Storage.Common;
+	using Tools.Build.DotNetRunner;
+	using Core.Api.Service;
+	using Core.Api.Tools;
+	using Core.Api.Utilities;
+	using Interfaces.Build;
+	using Peldevio.ApplicationFramework.Interfaces.WindowManagement;
+	using Common.Tools;
+	using Design;
+	using Services;
+	using Tools.Build.BuildManager.Abstractions;
+	using Tools.CliProcess;
+	using AutoUpdateServer;
+	using global::Core.Utilities.Assertion;
+	using OPCDriverManager;
+	using IWindowService = Peldevio.ApplicationFramework.Interfaces.WindowManagement.IWindowService;
+
+	/// <summary>
+	/// This class is the ProjectManager Tool.
+	/// </summary>
+	public partial class ProjectManager : Peldevio.ApplicationFramework.Tools.ToolBaseIde, IProjectManager, INotifyPropertyChanged, IProjectItemFinder
+	{
+		#region Constants
+		private const string buildFiles = "BuildFiles";
+		private const string generatedBuildFiles = @"Generated\BuildFiles";
+		private const int registerFilesButtonIndex = 220;
+		private const int publishProjectButtonIndex = 200;
+		#endregion
+
+		#region fields
+		/// <summary> Current IProject instance. </summary>
+		private IProject? project;
+
+		/// <summary> IProjectFactory instance. </summary>
+		private IProjectFactory projectFactory;
+
+		/// <summary> Service to manage UI of ProjectManagerTool. </summary>
+		private IProjectManagerUI? projectManagerUI;
+
+		/// <summary> Contract to project manager. </summary>
+		readonly INameService nameService;
+		readonly INameCreationService nameCreationService;
+		readonly IProjectManager projectMgr;
+
+		private EventHandler? projectClosing;
+		private EventHandler? projectRunning;
+		private EventHandler<BuildFailedEventArgs>? buildFailed;
+		private EventHandler<ProjectItemFactoryEventArgs>? projectItemAdd;
+		private EventHandler<ProjectItemFactoryEventArgs>? projectItemChange;
+		private EventHandler<ProjectItemFactoryEventArgs>? projectItemDelete;
+		private EventHandler? projectItemDefaultsChanged;
+		private EventHandler<ActivityFailedEventArgs>? projectItemAddFailed;
+		private EventHandler? terminalChanged;
+		private EventHandler<ProjectEventArgs>? projectItemChanged;
+		private EventHandler<ProjectOpenedEventArgs>? projectOpened;
+		private EventHandler<ProjectOpenedEventArgs>? projectClosed;
+		private EventHandler<ActivityFailedEventArgs>? projectItemDeleteFailed;
+		private EventHandler? memoryChanged;
+		private EventHandler<ProjectEventArgs>? projectItemDeleted;
+		private EventHandler? projectRunStarted;
+		private EventHandler? projectRunFinished;
+		private EventHandler? projectRenaming;
+		private EventHandler? projectRenamed;
+		private EventHandler? projectDirtyStateChanged;
+		private EventHandler? projectBuildError;
+		private EventHandler? projectElementsChanged;
+		private EventHandler? projectRecentsChanged;
+		private PropertyChangedEventHandler? propertyChanged;
+		// Backing delegates the event accessors and Fire methods use (no declared field above fits).
+		private EventHandler? m_BuildStarted, m_BuildCompleted, m_ProjectCreated, m_ProjectLoaded, m_ProjectSaved,
+			m_ProjectImported, m_ProjectSavingAs, m_ProjectSavedAs, m_TargetInfoSet;
+		private EventHandler<ActivityFailedEventArgs>? m_ProjectExportFailed, m_ProjectOpenFailed;
+		private EventHandler<ProjectEventArgs>? m_ProjectOpening, m_ProjectClosed;
+		private EventHandler<ProjectOpenedEventArgs>? m_ProjectOpenedOnCommandLine;
+		private EventHandler<ProjectItemFactoryEventArgs>? rpw; // ProjectItemLoaded
+
+		private IRecentProjectsListService recentProjectsList = null!;
+
+		private Process? openPeldevioHydroCloud;
+
+		private IProjectItemFactory? projectItemFactory;
+
+		private ILoadOnDemandService? loadOnDemandService;
+
+		private FileHelper? fileHelper;
+
+		private DirectoryHelper? directoryHelper;
+
+		private IWindowService? windowService;
+
+		private IWindowServiceIde? windowServiceIde;
+
+		private IMessageRecorderService? messageRecorderService;
+
+		private ITerminalManagerService? terminalManagerService;
+
+		private IAutoUpdateService? autoUpdateService;
+		readonly ILazy<ITargetService> targetService;
+		readonly ILazy<IOpcClientServiceIde> opcClientServiceIde;
+		readonly ILazy<IStorageService> storageService = ServiceContainerCF.GetServiceLazy<IStorageService>();
+		readonly ILazy<ITerminalTargetChangeService> terminalTargetChangeService;
+		readonly ILazy<IIDEOptionsService> ideOptionsService;
+		readonly ILazy<IMessageBoxServiceIde> messageBoxService;
+		readonly ILazy<IBrandService> brandService;
+		readonly ILazy<IBuildService> buildService;
+		readonly ILazy<IErrorListService> errorListService;
+		readonly ILazy<ISystemGenerationService> systemGenerationService;
+		readonly ILazy<IDotNetRunnerService> dotNetRunnerService;
+		readonly ILazy<IProjectExporter> projectExporter;
+		readonly ILazy<IIxEnvironmentService> ixEnvironmentService;
+		readonly ILazy<IUpgradeAssistantService> upgradeAssistantService;
+		readonly ILazy<ICommandLineService> commandLineService;
+		readonly ICliProcessWrapper cliProcessWrapper;
+
+		protected virtual double TerminalMemorySize
+		{
+			// The backing field holds megabytes and the getter returns kilobytes, while the setter
+			// stores its value unchanged; a value read here and written back is therefore
+			// multiplied by 1024 again. Example: a field of 64 reads as 65536.
+			get { return terminalMemorySize*1024; }
+			set
+			{
+				terminalMemorySize = value;
+				OnPropertyChanged(nameof(TerminalMemorySize));
+			}
+		}
+		private const string InternalVariables = "InternalVariables";
+		private double terminalMemorySize = PlatformFactory.MemSizeInMBytes;
+		readonly ILazy<IFeatureSecurityServiceIde> featureSecurityServiceIde;
+
+
+		private ITargetService TargetService
+		{
+			get { return targetService.Value; }
+		}
+
+		private bool IsTargetPC
+		{
+			// The terminal description must be an ITerminal; this requires a current target to be
+			// set.
+			get { return TargetService.CurrentTargetInfo.TerminalDescription.CastTo<ITerminal>().IsPC; }
+		}
+
+		/// <summary>
+		/// The list is created on first access, so callers always receive a list rather than null.
+		/// </summary>
+		private List<IProjectItem> MessageListBuilder
+		{
+			get { return recentProjectMessages ??= new List<IProjectItem>(); }
+		}
+
+		private bool isProjectLoading;
+
+		private bool isProjectClosing;
+
+		private bool isProjectRunning;
+
+		private bool isProjectStarting;
+		private bool rsg; // ReadOnlyNeededForAutoTransfer
+		private bool _forceSaveAs;
+
+		private ProjectActivities projectActivity;
+
+		/// <summary>
+		/// Maps a folder key to the entries already processed for it.
+		/// </summary>
+		private Dictionary<string, List<string>> MDFolderProcessedCache =
+			new Dictionary<string, List<string>>();
+
+		private List<IProjectItem>? recentProjectMessages;
+		private IProgressTask? progressTask;
+
+		private CultureInfo terminalCulture;
+		private CultureInfo originalCulture;
+		private bool isIntegratorConnectRequired;
+		private string lastExportFolder;
+		private readonly List<IProjectItem> _itemsToDelete = new List<IProjectItem>();
+		private readonly Dictionary<string, List<string>> m_createdFileNamesPerProject = new Dictionary<string, List<string>>();
+
+		private IProgressTask? publishTask;
+		
+		#endregion
+
+		/// <summary>
+		/// The parameterless constructor resolves every dependency lazily from the service
+		/// container, so no service is created until its Value is first read.
+		/// </summary>
+		public ProjectManager()
+			: this(
+				ServiceContainerCF.GetServiceLazy<ITargetService>(),
+				ServiceContainerCF.GetServiceLazy<IOpcClientServiceIde>(),
+				ServiceContainerCF.GetServiceLazy<ITerminalTargetChangeService>(),
+				ServiceContainerCF.GetServiceLazy<IIDEOptionsService>(),
+				ServiceContainerCF.GetServiceLazy<IMessageBoxServiceIde>(),
+				ServiceContainerCF.GetServiceLazy<IBrandService>(),
+				ServiceContainerCF.GetServiceLazy<IBuildService>(),
+				ServiceContainerCF.GetServiceLazy<IErrorListService>(),
+				ServiceContainerCF.GetServiceLazy<ISystemGenerationService>(),
+				ServiceContainerCF.GetServiceLazy<IDotNetRunnerService>(),
+				ServiceContainerCF.GetServiceLazy<IProjectExporter>(),
+				ServiceContainerCF.GetServiceLazy<IIxEnvironmentService>(),
+				ServiceContainerCF.GetServiceLazy<IUpgradeAssistantService>(),
+				ServiceContainerCF.GetServiceLazy<ICommandLineService>(),
+				new CliProcessWrapper())
+		{
+		}
+
+		public ProjectManager(
+			ILazy<ITargetService> targetService,
+			ILazy<IOpcClientServiceIde> opcClientServiceIde,
+			ILazy<ITerminalTargetChangeService> terminalTargetChangeService,
+			ILazy<IIDEOptionsService> ideOptionsService,
+			ILazy<IMessageBoxServiceIde> messageBoxService,
+			ILazy<IBrandService> brandService,
+			ILazy<IBuildService> buildService,
+			ILazy<IErrorListService> errorListService,
+			ILazy<ISystemGenerationService> systemGenerationService,
+			ILazy<IDotNetRunnerService> dotNetRunnerService,
+			ILazy<IProjectExporter> projectExporter,
+			ILazy<IIxEnvironmentService> ixEnvironmentService,
+			ILazy<IUpgradeAssistantService> upgradeAssistantService,
+			ILazy<ICommandLineService> commandLineService,
+			ICliProcessWrapper cliProcessWrapper)
+		{
+			// Every dependency is checked before any field is assigned.
+			Assert.IsNotNull(targetService, "<assert message>");
+			Assert.IsNotNull(opcClientServiceIde, "<assert message>");
+			Assert.IsNotNull(terminalTargetChangeService, "<assert message>");
+			Assert.IsNotNull(ideOptionsService, "<assert message>");
+			Assert.IsNotNull(messageBoxService, "<assert message>");
+			Assert.IsNotNull(brandService, "<assert message>");
+			Assert.IsNotNull(buildService, "<assert message>");
+			Assert.IsNotNull(errorListService, "<assert message>");
+			Assert.IsNotNull(systemGenerationService, "<assert message>");
+			Assert.IsNotNull(dotNetRunnerService, "<assert message>");
+			Assert.IsNotNull(projectExporter, "<assert message>");
+			Assert.IsNotNull(ixEnvironmentService, "<assert message>");
+			Assert.IsNotNull(upgradeAssistantService, "<assert message>");
+			Assert.IsNotNull(commandLineService, "<assert message>");
+			Assert.IsNotNull(cliProcessWrapper, "<assert message>");
+
+			this.targetService = targetService;
+			this.opcClientServiceIde = opcClientServiceIde;
+			this.terminalTargetChangeService = terminalTargetChangeService;
+			this.ideOptionsService = ideOptionsService;
+			this.messageBoxService = messageBoxService;
+			this.brandService = brandService;
+			this.buildService = buildService;
+			this.errorListService = errorListService;
+			this.systemGenerationService = systemGenerationService;
+			this.dotNetRunnerService = dotNetRunnerService;
+			this.projectExporter = projectExporter;
+			this.ixEnvironmentService = ixEnvironmentService;
+			this.upgradeAssistantService = upgradeAssistantService;
+			this.commandLineService = commandLineService;
+			this.cliProcessWrapper = cliProcessWrapper;
+
+			base.Name = "<tool name>";
+
+			// By default the manager refers to itself; only the overload that takes a projectMgr
+			// argument can point this elsewhere.
+			projectMgr = this;
+			nameService = new NameService();
+
+			ILazy<ITypeListService> typeListService = GetServiceLazy<ITypeListService>();
+			// Names are checked against constraints that depend on the current target and the
+			// known type list, both read lazily.
+			nameCreationService = new NameCreationService(new INamingConstraints[] { new IxNamingConstraints(targetService, typeListService) });
+
+			featureSecurityServiceIde = GetServiceLazy<IFeatureSecurityServiceIde>();
+			// The activity starts as None on every construction path.
+			ProjectActivity = ProjectActivities.Inactive;
+		}
+
+		public ProjectManager(
+			IProjectFactory projectFactory,
+			IProjectManagerUI projectManagerUI,
+			IProjectManager projectMgr,
+			ILazy<IFeatureSecurityServiceIde> featureSecurityServiceIde,
+			INameCreationService nameCreationService,
+			ILazy<ITargetService> targetService,
+			ILazy<IOpcClientServiceIde> opcClientServiceIde,
+			ILazy<ITerminalTargetChangeService> terminalTargetChangeService,
+			ILazy<IIDEOptionsService> ideOptionsService,
+			ILazy<IMessageBoxServiceIde> messageBoxService,
+			ILazy<IBrandService> brandService,
+			ILazy<IBuildService> buildService,
+			ILazy<IErrorListService> errorListService,
+			ILazy<ISystemGenerationService> systemGenerationService,
+			ILazy<IDotNetRunnerService> dotnetRunnerService,
+			ILazy<IProjectExporter> projectExporter,
+			ILazy<IIxEnvironmentService> ixEnvironmentService,
+			ILazy<IUpgradeAssistantService> upgradeAssistantService,
+			ILazy<ICommandLineService> commandLineService,
+			ICliProcessWrapper cliProcessWrapper)
+			: this(targetService, opcClientServiceIde, terminalTargetChangeService, ideOptionsService, messageBoxService,
+				brandService, buildService, errorListService, systemGenerationService, dotnetRunnerService,
+				projectExporter, ixEnvironmentService, upgradeAssistantService, commandLineService, cliProcessWrapper)
+		{
+			// These assignments run after the chained constructor, so values set there, such as
+			// featureSecurityServiceIde, are replaced by the arguments given here.
+			this.projectFactory = projectFactory;
+			this.projectManagerUI = projectManagerUI;
+			this.featureSecurityServiceIde = featureSecurityServiceIde;
+			// The factory and UI fields must be assigned before these initializers are called.
+			SubscribeProjectFactoryEvents();
+			InitializeProjectManagerUI();
+
+			// A null projectMgr falls back to this instance, so projectMgr is never null after
+			// construction.
+			this.projectMgr = projectMgr ?? this;
+			// This replaces the NameService created by the chained constructor, so each instance
+			// of this overload builds two.
+			nameService = new NameService();
+			// This overwrites the name creation service built by the chained constructor with the
+			// one passed in.
+			this.nameCreationService = nameCreationService;
+			ProjectActivity = ProjectActivities.Inactive;
+		}
+
+		#region Properties
+		protected virtual bool IsProjectLoading
+		{
+			get { return isProjectLoading; }
+			private set { isProjectLoading = value; }
+		}
+
+		protected virtual bool IsProjectClosing
+		{
+			get { return isProjectClosing; }
+			private set { isProjectClosing = value; }
+		}
+
+		protected virtual bool IsProjectRunning
+		{
+			get { return isProjectRunning; }
+			private set { isProjectRunning = value; }
+		}
+
+		protected virtual bool IsProjectStarting
+		{
+			get { return isProjectStarting; }
+			private set { isProjectStarting = value; }
+		}
+
+		/// <summary>
+		/// Gets the <see cref="Interfaces.IProject"/> object.
+		/// Null is returns, if there is no project open.
+		/// </summary>
+		private IProject? Project
+		{
+			get { return project; }
+			set
+			{
+				project = value;
+				// The UI root tree item follows the project on every assignment, including null
+				// when the project is closed; this needs projectManagerUI to be set before Project
+				// is assigned.
+				projectManagerUI!.ProjectRootTreeItem = (project as IProjectTreeItem)!;
+			}
+		}
+
+		/// <summary>
+		/// Returns true only when the open project has both a file name and a folder path; it
+		/// requires a project to be open, because Project is dereferenced without a check.
+		/// </summary>
+		private bool IsClosingProjecVersionBump
+		{
+			get
+			{
+				// Check for ProjectFile path to make sure the IsDirty returnes true only during
+				// dirty projects and not because of some invalid file path creation from DataBinding Wizard
+				if (string.IsNullOrEmpty(Project!.Filename))
+					return false;
+
+				// Check for ProjectFolder path to make sure the IsDirty returnes true only during
+				// dirty projects and not because of some invalid file path creation from DataBinding Wizard
+				if (string.IsNullOrEmpty(Project.FolderPath))
+					return false;
+
+				return true;
+			}
+		}
+
+		/// <summary>
+		/// Indicates whether a project is open.
+		/// </summary>
+		protected virtual bool IsProjectOpen
+		{
+			get { return Project != null; }
+		}
+
+		/// <summary>
+		/// Indicates whether a project is dirty.
+		/// </summary>
+		protected virtual bool IsProjectDirty
+		{
+			get
+			{
+				return IsProjectOpen && Project!.IsDirty;
+			}
+		}
+
+		/// <summary>
+		/// Indicates whether a project needs publish or not.
+		/// </summary>
+		protected virtual bool IsProjectPublishNeeded
+		{
+			get
+			{
+				if (!IsProjectOpen)
+					return false;
+				else
+					return Project!.IsDirty ||
+						Project.IsPublishNeeded ||
+						!PublishedDirectoryAvailable();
+			}
+		}
+
+		/// <summary>
+		/// Returns false when the current target or its terminal description is missing or has no
+		/// CPU architecture, since the output directory is named per architecture and cannot be
+		/// resolved without it.
+		/// </summary>
+		private bool PublishedDirectoryAvailable()
+		{
+			var cpuArchitecture = targetService.Value.CurrentTargetInfo?.TerminalDescription?.CpuArchitecture;
+			if (!cpuArchitecture.HasValue) return false;
+			// The publish output path from the CLI configuration is joined under the target's
+			// generated path, so the result depends on both the current target and its CPU
+			// architecture.
+			var platformDir = System.IO.Path.Combine(
+				targetService.Value.CurrentTargetInfo!.GeneratedPath,
+				dotNetRunnerService!.Value!.CLIConfig.GetPublishOutputPath(cpuArchitecture.Value));
+			return DirectoryHelper.Exists(platformDir);
+		}
+
+		/// <summary>
+		/// Indicates whether a project is required build.
+		/// </summary>
+		protected virtual bool ProjectRequiresBuild
+		{
+			get
+			{
+				// IsProjectOpen already checks Project for null, so the second check is redundant
+				// but harmless.
+				return IsProjectOpen && Project != null && project!.RequiresBuild;
+			}
+		}
+
+		protected virtual bool HasProjectBuildError
+		{
+			// Returns false when no project is open, so callers do not need a separate null check.
+			get { return IsProjectOpen && Project!.BuildError; }
+		}
+		protected virtual ProjectActivities ProjectActivity
+		{
+			get { return projectActivity; }
+			private set { projectActivity = value; }
+		}
+		/// <summary>
+		/// A new DriverManager is created on every read, using the brand's driver category, so
+		/// repeated reads query the latest engine version again.
+		/// </summary>
+		protected virtual string GenericDriverEngineVersion
+		{
+			get
+			{
+				DriverManager _manager = new DriverManager
+				{
+					DriverCategory = brandService!.Value!.DriverCategory
+				};
+
+				return _manager.GetLatestGenericDriverEngineVersion();
+			}
+		}
+		private bool isToChangeBuildConfigWhenRun = false;
+		#endregion
+		/// <inheritdoc/>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IProjectItemFactory ProjectItemFactory
+		{
+			get
+			{
+				// When no factory has been set, the shared ProjectItemFactory instance is used; a
+				// factory assigned through the setter takes precedence.
+				if (projectItemFactory == null)
+				{
+					projectItemFactory = global::Peldevio.ApplicationFramework.Tools.ProjectManager.ProjectItemFactory.Instance;
+				}
+				return projectItemFactory;
+			}
+			set { projectItemFactory = value; }
+		}
+
+		/// <inheritdoc/>
+		public ILoadOnDemandService LoadOnDemandService
+		{
+			get
+			{
+				// The service is resolved from the container on first read and cached; assigning
+				// null makes the next read resolve it again.
+				if (loadOnDemandService == null)
+				{ loadOnDemandService = ServiceContainerCF.GetService<ILoadOnDemandService>(); }
+
+				return loadOnDemandService;
+			}
+			set { loadOnDemandService = value; }
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public FileHelper FileHelper
+		{
+			get
+			{
+				// A helper is created on first use; the setter allows another instance to be
+				// supplied, and assigning null makes the next read create a new one.
+				if (fileHelper == null)
+				{
+					fileHelper = new FileHelper();
+				}
+				return fileHelper;
+			}
+			set
+			{
+				fileHelper = value;
+			}
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public DirectoryHelper DirectoryHelper
+		{
+			get
+			{
+				if (directoryHelper == null)
+				{
+					directoryHelper = new DirectoryHelper();
+				}
+				return directoryHelper;
+			}
+			set
+			{
+				directoryHelper = value;
+			}
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IWindowService WindowService
+		{
+			get
+			{
+				// The window service is resolved from the container on first read and then cached,
+				// unless it is replaced through the setter.
+				if (windowService == null)
+				{
+					windowService = ServiceContainerCF.GetService<IWindowService>();
+				}
+
+				return windowService;
+			}
+
+			set
+			{
+				windowService = value;
+			}
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IWindowServiceIde WindowServiceIde
+		{
+			get
+			{
+				if (windowServiceIde == null)
+				{
+					windowServiceIde = ServiceContainerCF.GetService<IWindowServiceIde>();
+				}
+
+				return windowServiceIde;
+			}
+
+			set
+			{
+				windowServiceIde = value;
+			}
+		}
+		private CultureInfo CurrentTerminalCulture
+		{
+			get
+			{
+				// With no terminal culture set, the current thread's UI culture is returned, so
+				// the result can differ between threads.
+				if (terminalCulture == null)
+				{
+					return Thread.CurrentThread.CurrentUICulture;
+				}
+
+				return terminalCulture;
+			}
+			set { terminalCulture = value; }
+		}
+
+		private string folderPath;
+		private string FolderPath
+		{
+			get
+			{
+				// The folder path is copied from the open project only while the cached value is
+				// null or empty; after that it keeps the first value even when another project is
+				// opened, until it is reset through the setter.
+				if (string.IsNullOrEmpty(folderPath))
+				{
+					folderPath = Project!.FolderPath;
+				}
+				return folderPath;
+			}
+			set
+			{
+				folderPath = value;
+			}
+		}
+	}
 }
