@@ -38,42 +38,42 @@ namespace Peldevio.ApplicationFramework.Common.Commands
         {
             add
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 // Same lock-free compare-exchange loop as in DelegateCommand: retry until the
                 // field still holds the snapshot the new list was built from.
                 var canExecuteChanged = this.canExecuteChanged;
  
                 do
                 {
-                    handler2 = canExecuteChanged;
-                    var value2 = (EventHandler)Delegate.Combine(handler2, value);
+                    snapshot = canExecuteChanged;
+                    var combinedHandler = (EventHandler)Delegate.Combine(snapshot, value);
                     canExecuteChanged = Interlocked.CompareExchange(
                         ref this.canExecuteChanged,
-                        value2,
-                        handler2);
+                        combinedHandler,
+                        snapshot);
                 }
                 
-                while (canExecuteChanged != handler2);
+                while (canExecuteChanged != snapshot);
             }
 
             remove
             {
-                EventHandler handler2;
+                EventHandler snapshot;
                 // Delegate.Remove takes out the last matching subscription, so a handler added
                 // twice must be removed twice.
                 var canExecuteChanged = this.canExecuteChanged;
 
                 do
                 {
-                    handler2 = canExecuteChanged;
-                    var value2 = (EventHandler)Delegate.Remove(handler2, value);
+                    snapshot = canExecuteChanged;
+                    var remainingHandler = (EventHandler)Delegate.Remove(snapshot, value);
                     canExecuteChanged = Interlocked.CompareExchange(
                         ref this.canExecuteChanged,
-                        value2,
-                        handler2);
+                        remainingHandler,
+                        snapshot);
                 }
                 
-                while (canExecuteChanged != handler2);
+                while (canExecuteChanged != snapshot);
             }
         }
 
