@@ -28,28 +28,28 @@ internal sealed class StorageSourceServiceIde : IStorageSourceServiceIde
 			// read. Delegate.Combine builds a new delegate, so a subscriber added at the same
 			// moment on another thread is not lost.
 			EventHandler<TableChangedEventArgs> eventHandler = tableNamesChanged;
-			EventHandler<TableChangedEventArgs> eventHandler2;
+			EventHandler<TableChangedEventArgs> snapshot;
 			do
 			{
-				eventHandler2 = eventHandler;
-				EventHandler<TableChangedEventArgs> value2 = (EventHandler<TableChangedEventArgs>)Delegate.Combine(eventHandler2, value);
-				eventHandler = Interlocked.CompareExchange(ref tableNamesChanged, value2, eventHandler2);
+				snapshot = eventHandler;
+				EventHandler<TableChangedEventArgs> combinedHandler = (EventHandler<TableChangedEventArgs>)Delegate.Combine(snapshot, value);
+				eventHandler = Interlocked.CompareExchange(ref tableNamesChanged, combinedHandler, snapshot);
 			}
-			while ((object)eventHandler != eventHandler2);
+			while ((object)eventHandler != snapshot);
 		}
 		remove
 		{
 			// Same retry loop as add. Removing a handler that was never added leaves the list
 			// unchanged.
 			EventHandler<TableChangedEventArgs> eventHandler = tableNamesChanged;
-			EventHandler<TableChangedEventArgs> eventHandler2;
+			EventHandler<TableChangedEventArgs> snapshot;
 			do
 			{
-				eventHandler2 = eventHandler;
-				EventHandler<TableChangedEventArgs> value2 = (EventHandler<TableChangedEventArgs>)Delegate.Remove(eventHandler2, value);
-				eventHandler = Interlocked.CompareExchange(ref tableNamesChanged, value2, eventHandler2);
+				snapshot = eventHandler;
+				EventHandler<TableChangedEventArgs> remainingHandler = (EventHandler<TableChangedEventArgs>)Delegate.Remove(snapshot, value);
+				eventHandler = Interlocked.CompareExchange(ref tableNamesChanged, remainingHandler, snapshot);
 			}
-			while ((object)eventHandler != eventHandler2);
+			while ((object)eventHandler != snapshot);
 		}
 	}
 
