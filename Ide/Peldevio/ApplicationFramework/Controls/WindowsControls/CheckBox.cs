@@ -116,24 +116,24 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 		/// </summary>
 		private static void OnMultiLineChanged(DependencyObject element, DependencyPropertyChangedEventArgs e)
 		{
-			CheckBox obj = (CheckBox)element;
+			CheckBox checkBox = (CheckBox)element;
 			bool lineBreaks = (bool)e.NewValue;
-			if (!string.IsNullOrEmpty(obj.Text))
+			if (!string.IsNullOrEmpty(checkBox.Text))
 			{
-				obj.Text = Peldevio.ApplicationFramework.Controls.Controls.TextBase.RemoveLineBreaks(lineBreaks, obj.Text);
+				checkBox.Text = Peldevio.ApplicationFramework.Controls.Controls.TextBase.RemoveLineBreaks(lineBreaks, checkBox.Text);
 			}
-			obj.m_texthelpers.FireMultiLineChanged();
+			checkBox.m_texthelpers.FireMultiLineChanged();
 		}
 
 		private static void OnWordWrapChanged(DependencyObject element, DependencyPropertyChangedEventArgs e)
 		{
-			CheckBox obj = (CheckBox)element;
+			CheckBox checkBox = (CheckBox)element;
 			if ((bool)e.NewValue)
 			{
-				obj.AutoSize = false;
-				obj.AutoStretchFont = false;
+				checkBox.AutoSize = false;
+				checkBox.AutoStretchFont = false;
 			}
-			obj.m_texthelpers.FireWordWrapChanged();
+			checkBox.m_texthelpers.FireWordWrapChanged();
 		}
 
 		/// <summary>
@@ -142,11 +142,11 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 		/// </summary>
 		private static void OnAutoSizeChanged(DependencyObject element, DependencyPropertyChangedEventArgs e)
 		{
-			CheckBox obj = (CheckBox)element;
+			CheckBox checkBox = (CheckBox)element;
 			if ((bool)e.NewValue)
 			{
-				obj.WordWrap = false;
-				obj.AutoStretchFont = false;
+				checkBox.WordWrap = false;
+				checkBox.AutoStretchFont = false;
 			}
 		}
 
@@ -156,12 +156,12 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 		/// </summary>
 		private static void OnAutoStretchFontChanged(DependencyObject element, DependencyPropertyChangedEventArgs e)
 		{
-			CheckBox obj = (CheckBox)element;
+			CheckBox checkBox = (CheckBox)element;
 			if ((bool)e.NewValue)
 			{
-				obj.WordWrap = false;
-				obj.MultiLine = false;
-				obj.Text = obj.Text;
+				checkBox.WordWrap = false;
+				checkBox.MultiLine = false;
+				checkBox.Text = checkBox.Text;
 			}
 		}
 
@@ -307,11 +307,11 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 			}
 			if (VisualChildrenCount > 0)
 			{
-				UIElement val = (UIElement)GetVisualChild(0);
-				if (val != null)
+				UIElement templateRoot = (UIElement)GetVisualChild(0);
+				if (templateRoot != null)
 				{
-					val.Measure(availableSize);
-					result = val.DesiredSize;
+					templateRoot.Measure(availableSize);
+					result = templateRoot.DesiredSize;
 				}
 			}
 			// During a resize the previous DesiredSize is kept, so the control does not jump while
@@ -331,12 +331,12 @@ namespace Peldevio.ApplicationFramework.Controls.WindowsControls
 			}
 			if (VisualChildrenCount > 0)
 			{
-				UIElement val = (UIElement)GetVisualChild(0);
-				if (val != null)
+				UIElement templateRoot = (UIElement)GetVisualChild(0);
+				if (templateRoot != null)
 				{
-					Size val2 = (AutoSize ? val.DesiredSize : arrangeBounds);
-					val.Arrange(new Rect(val2));
-					return val2;
+					Size arrangedSize = (AutoSize ? templateRoot.DesiredSize : arrangeBounds);
+					templateRoot.Arrange(new Rect(arrangedSize));
+					return arrangedSize;
 				}
 			}
 			return base.ArrangeOverride(arrangeBounds);
