@@ -136,20 +136,20 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 
 		private IList<string> GetInfos()
 		{
-			IList<string> list = null;
-			List<string> list2 = new List<string>();
-			list2 = AddSubItemInfo(m_AdornedElement, list2);
-			list = GetActionInfos();
-			if (list.Count > 0)
+			IList<string> actionInfos = null;
+			List<string> infos = new List<string>();
+			infos = AddSubItemInfo(m_AdornedElement, infos);
+			actionInfos = GetActionInfos();
+			if (actionInfos.Count > 0)
 			{
-				list2.AddRange(list);
+				infos.AddRange(actionInfos);
 			}
 			IList<string> dynamicsInfos = GetDynamicsInfos();
 			if (dynamicsInfos != null && dynamicsInfos.Count > 0)
 			{
-				list2.Add(TextsIde.Dynamics);
+				infos.Add(TextsIde.Dynamics);
 			}
-			return list2;
+			return infos;
 		}
 
 		/// <summary>
@@ -209,46 +209,46 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 			{
 				return null;
 			}
-			IList<string> list = new List<string>();
-			foreach (KeyValuePair<DependencyPropertyDescriptor, BindingExpression> item in bindings)
+			IList<string> dynamicsInfos = new List<string>();
+			foreach (KeyValuePair<DependencyPropertyDescriptor, BindingExpression> binding in bindings)
 			{
 				// A "Value" binding adds no entry; it only sets the name that later entries use.
 				// Entries met before it get a null name.
-				if (item.Key.Name == "Value")
+				if (binding.Key.Name == "Value")
 				{
-					parentBinding = item.Value.ParentBinding;
+					parentBinding = binding.Value.ParentBinding;
 					boundDataItemName = propertyBinderWpf.GetBoundDataItemName(parentBinding);
 				}
 				else
 				{
-					list.Add(item.Key.DisplayName + " - " + boundDataItemName);
+					dynamicsInfos.Add(binding.Key.DisplayName + " - " + boundDataItemName);
 				}
 			}
-			return list;
+			return dynamicsInfos;
 		}
 
 		private IList<string> GetActionInfos()
 		{
 			IActionService service = ServiceContainerCF.GetService<IActionService>();
 			IList<IAction> fullActionList = service.GetFullActionList(m_AdornedElement);
-			IList<string> list = new List<string>();
-			foreach (IAction item in fullActionList)
+			IList<string> actionInfos = new List<string>();
+			foreach (IAction action in fullActionList)
 			{
-				IActionInfo actionInfo = service.GetActionInfo(item.Name);
+				IActionInfo actionInfo = service.GetActionInfo(action.Name);
 				string name = actionInfo.Name;
-				list.Add(name);
+				actionInfos.Add(name);
 			}
-			return list;
+			return actionInfos;
 		}
 
 		private string GetApplication(string nameText)
 		{
 			try
 			{
-				string @string = TextsIde.ResourceManager.GetString(nameText);
-				if (!string.IsNullOrEmpty(@string))
+				string localizedName = TextsIde.ResourceManager.GetString(nameText);
+				if (!string.IsNullOrEmpty(localizedName))
 				{
-					return @string;
+					return localizedName;
 				}
 				return nameText;
 			}
@@ -260,10 +260,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 
 		private string GetShortenedDataItemName(string value)
 		{
-			string value2 = "DataItem";
+			string prefix = "DataItem";
 			// Drops "DataItem" plus the one character after it, e.g. "DataItem.Tag1" becomes
 			// "Tag1"; the string is unchanged when nothing would remain after the prefix.
-			if (value.StartsWith(value2) && value.Length > "DataItem".Length + 1)
+			if (value.StartsWith(prefix) && value.Length > "DataItem".Length + 1)
 			{
 				value = value.Substring("DataItem".Length + 1);
 			}
