@@ -112,10 +112,10 @@ namespace Peldevio.ApplicationFramework.Tools.ControllerManager
                     opcServerList.Add(new OPCServer(opcServers[i].Name, node));
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                m_Log.Error("Error in GetAvailableServers (second try)", ex2);
-                throw new ArgumentException(string.Format(TextsIde.UnableToBrowseOpcServerErrorMessage, ex2.Message), ex2);
+                m_Log.Error("Error in GetAvailableServers (second try)", ex);
+                throw new ArgumentException(string.Format(TextsIde.UnableToBrowseOpcServerErrorMessage, ex.Message), ex);
             }
 
             return opcServerList;

@@ -788,9 +788,9 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                     {
                         ShowAddSymbolFolderError(ex.Message);
                     }
-                    catch (IOException ex2)
+                    catch (IOException ex)
                     {
-                        ShowAddSymbolFolderError(ex2.Message);
+                        ShowAddSymbolFolderError(ex.Message);
                     }
                 }
             }
@@ -931,9 +931,9 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol.Service
                 {
                     m_MessageBoxService.Value.Show(ex.Message);
                 }
-                catch (NotSupportedException ex2)
+                catch (NotSupportedException ex)
                 {
-                    m_MessageBoxService.Value.Show(ex2.Message);
+                    m_MessageBoxService.Value.Show(ex.Message);
                 }
             }
             return addedSymbols;
