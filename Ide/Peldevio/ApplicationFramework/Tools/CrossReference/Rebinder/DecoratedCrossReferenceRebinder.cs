@@ -48,16 +48,16 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Rebinder
         /// </summary>
         private bool RebindWithPropertyPathPrefix(object target, PropertyInfo targetProperty, string oldName, string newName)
         {
-            string str = targetProperty.GetValue(target, null) as string;
+            string path = targetProperty.GetValue(target, null) as string;
             
-            if (str == null || !str.StartsWith(oldName + "."))
+            if (path == null || !path.StartsWith(oldName + "."))
             {
                 return false;
             }
 
             // Removes only the old name and keeps the dot and everything after it.
-            string str2 = str.Remove(0, oldName.Length);
-            targetProperty.SetValue(target, newName + str2, null);
+            string remainingPath = path.Remove(0, oldName.Length);
+            targetProperty.SetValue(target, newName + remainingPath, null);
             return true;
         }
         #endregion
