@@ -160,24 +160,23 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             // Properties must already be filled, and with an empty list this is -1, so no line is
             // padded.
             int maxSeparation = Properties.Count - 1;
-            string[] strArray = elements;
             List<string> stringList = new List<string>();
-            foreach (string str in strArray)
+            foreach (string line in elements)
             {
-                StringBuilder stringBuilder = new StringBuilder(str);
+                StringBuilder stringBuilder = new StringBuilder(line);
                 // Splitting on the separator's first character counts separators even inside
                 // quoted fields. A line that already has enough of them is left unchanged, and
                 // longer lines are never trimmed.
-                int num1 = str.Split(new char[1]
+                int separatorCount = line.Split(new char[1]
                 {
           Separator[0]
                 }).Length - 1;
-                if (num1 < maxSeparation)
+                if (separatorCount < maxSeparation)
                 {
                     // With 4 properties and a line "a;b", 3 separators are expected and 1 is
                     // found, so 2 are appended, giving "a;b;;".
-                    int num2 = maxSeparation - num1;
-                    for (int index = 0; index < num2; ++index)
+                    int missingSeparatorCount = maxSeparation - separatorCount;
+                    for (int index = 0; index < missingSeparatorCount; ++index)
                         stringBuilder.Append(Separator[0]);
                 }
                 stringList.Add(stringBuilder.ToString());
