@@ -25,35 +25,35 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
         /// </summary>
         private static bool IsScreenSelected(ICollection selection)
         {
-            bool flag;
+            bool isScreenSelected;
             if (selection.Count == 1)
             {
-                flag = selection.OfType<IScreen>().Any();
+                isScreenSelected = selection.OfType<IScreen>().Any();
             }
             else
             {
-                flag = false;
+                isScreenSelected = false;
             }
-            return flag;
+            return isScreenSelected;
         }
 
         /// <summary>
-        /// When the selection is unchanged, flag stays true: the tab is still chosen, but the
+        /// When the selection is unchanged, isSelectionSame stays true: the tab is still chosen, but the
         /// ribbon content is not refreshed.
         /// </summary>
         protected override IList<IRibbonContextContainer> Update(ICollection selection, object primarySelection)
         {
-            bool flag = true;
+            bool isSelectionSame = true;
             if (!IsSelectionSame(selection))
             {
                 _visibleContainers = RibbonContextManager.SetVisibleContextContainersForSelection(selection);
                 UpdateSelectedTypeCountByTypeDictionay(selection);
-                flag = false;
+                isSelectionSame = false;
             }
             if (IsScreenSelected(selection))
             {
                 RibbonContextManager.SelectRibbonTab(RibbonNames.GraphicsTabName);
-                if (!flag)
+                if (!isSelectionSame)
                 {
                     RibbonContextManager.UpdateContent(_visibleContainers);
                 }
@@ -76,7 +76,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
                 if (visibleContainer.TabName == selectedTabName)
                 {
                     RibbonContextManager.SelectRibbonTab(selectedTabName);
-                    if (!flag)
+                    if (!isSelectionSame)
                     {
                         RibbonContextManager.UpdateContent(_visibleContainers);
                     }
@@ -90,7 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
                 selectedTabName = RibbonContextManager.GetDefaultRibbonContext(selection);
             }
             RibbonContextManager.SelectRibbonTab(selectedTabName);
-            if (!flag)
+            if (!isSelectionSame)
             {
                 RibbonContextManager.UpdateContent(_visibleContainers);
             }
@@ -109,14 +109,14 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
         private void UpdateSelectedTypeCountByTypeDictionay(ICollection selection)
         {
             _selectedTypeCountByTypes.Clear();
-            foreach (object obj in selection)
+            foreach (object selectedItem in selection)
             {
-                int value;
-                Type type = obj.GetType();
+                int count;
+                Type type = selectedItem.GetType();
                 if (!_selectedTypeCountByTypes.ContainsKey(type))
                 {
-                    value = selection.Cast<object>().Count(a => a.GetType() == type);
-                    _selectedTypeCountByTypes.Add(type, value);
+                    count = selection.Cast<object>().Count(a => a.GetType() == type);
+                    _selectedTypeCountByTypes.Add(type, count);
                 }
             }
         }
@@ -137,9 +137,9 @@ namespace Peldevio.ApplicationFramework.Tools.Ribbon.Strategies
                 {
                     // The indexer cannot miss here, because IsDifferentSelection has already
                     // matched these types to the stored keys.
-                    int num = _selectedTypeCountByTypes[type];
-                    int num2 = selection.Cast<object>().Count(a => a.GetType() == type);
-                    if (num2 == 1 && num > num2 || num == 1 && num2 > num)
+                    int storedCount = _selectedTypeCountByTypes[type];
+                    int currentCount = selection.Cast<object>().Count(a => a.GetType() == type);
+                    if (currentCount == 1 && storedCount > currentCount || storedCount == 1 && currentCount > storedCount)
                     {
                         result = false;
                         break;
