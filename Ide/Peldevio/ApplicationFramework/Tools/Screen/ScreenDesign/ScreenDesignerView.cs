@@ -1218,8 +1218,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenDesign
                 {
                     if (rePosition == SetElementPositionEnum.PasteWithOffset)
                     {
-                        var obj2 = dataObject.GetData(ScreenDataObject.ClipboardFormat) as IScreenDataObject;
-                        AdjustMechanismForUnchangedScreenSize(obj2);
+                        var screenDataObject = dataObject.GetData(ScreenDataObject.ClipboardFormat) as IScreenDataObject;
+                        AdjustMechanismForUnchangedScreenSize(screenDataObject);
                     }
 
                     HandleImplicitDrop(controlTool.Elements, rePosition, startPosition);
