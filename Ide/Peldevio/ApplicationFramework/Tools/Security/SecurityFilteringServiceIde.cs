@@ -18,19 +18,18 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         {
             get
             {
-                IFilterProvider<ISecurityGroup> obj = m_SecurityGroupFilter;
-                if (obj == null)
+                IFilterProvider<ISecurityGroup> groupFilter = m_SecurityGroupFilter;
+                if (groupFilter == null)
                 {
                     List<IFuncFilter<ISecurityGroup>> list = new List<IFuncFilter<ISecurityGroup>>();
-                    List<IFuncFilter<ISecurityGroup>> obj2 = list;
                     // The service is resolved on every evaluation, not when the filter is built,
                     // so building the filter never requires the service to exist yet.
-                    obj2.Add((IFuncFilter<ISecurityGroup>)new ItemFilter<ISecurityGroup>((ISecurityGroup group) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)group), true));
+                    list.Add((IFuncFilter<ISecurityGroup>)new ItemFilter<ISecurityGroup>((ISecurityGroup group) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)group), true));
                     // Built once on first read and cached; without locking, two threads reading at
                     // once may each build one and the last write wins.
-                    obj = m_SecurityGroupFilter = new ItemFilterProvider<ISecurityGroup>(list);
+                    groupFilter = m_SecurityGroupFilter = new ItemFilterProvider<ISecurityGroup>(list);
                 }
-                return obj;
+                return groupFilter;
             }
         }
 
@@ -38,17 +37,16 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         {
             get
             {
-                IFilterProvider<ISecurityUser> obj = m_SecurityUserFilter;
-                if (obj == null)
+                IFilterProvider<ISecurityUser> userFilter = m_SecurityUserFilter;
+                if (userFilter == null)
                 {
                     List<IFuncFilter<ISecurityUser>> list = new List<IFuncFilter<ISecurityUser>>();
-                    List<IFuncFilter<ISecurityUser>> obj2 = list;
                     // The cast assumes every user is also an IProtectableItem; otherwise this
                     // throws when the filter runs.
-                    obj2.Add((IFuncFilter<ISecurityUser>)new ItemFilter<ISecurityUser>((ISecurityUser user) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)user), true));
-                    obj = m_SecurityUserFilter = new ItemFilterProvider<ISecurityUser>(list);
+                    list.Add((IFuncFilter<ISecurityUser>)new ItemFilter<ISecurityUser>((ISecurityUser user) => ServiceContainerCF.GetServiceLazy<IProtectableItemServiceIde>().Value.IsVisible((IProtectableItem)user), true));
+                    userFilter = m_SecurityUserFilter = new ItemFilterProvider<ISecurityUser>(list);
                 }
-                return obj;
+                return userFilter;
             }
         }
     }
