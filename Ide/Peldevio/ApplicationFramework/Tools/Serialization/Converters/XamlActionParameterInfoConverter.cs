@@ -41,19 +41,19 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             }
 
             var document = context.XmlDocument;
-            var name = GetFullXamlTypeName(ActionParameterInfoTypeName, AssemblyName, NameAttributeName);
+            var nameElementName = GetFullXamlTypeName(ActionParameterInfoTypeName, AssemblyName, NameAttributeName);
             // Both queries are materialized with ToList before any attribute is changed, so the
             // later updates do not affect which elements were selected.
-            var list = (from x in document.Descendants(name)
+            var nameElements = (from x in document.Descendants(nameElementName)
                         select x).ToList();
 
-            var name2 = GetFullXamlTypeName(ActionParameterInfoTypeName, AssemblyName, ActionParameterInfoTypeName);
-            var list2 = (from x in document.Descendants(name2)
+            var parameterInfoElementName = GetFullXamlTypeName(ActionParameterInfoTypeName, AssemblyName, ActionParameterInfoTypeName);
+            var parameterInfoElements = (from x in document.Descendants(parameterInfoElementName)
                          select x).ToList();
             // Backup database parameters are converted before location parameters; the two passes
             // work on separate element lists.
-            ConvertBackupDatabasesParameters(list2);
-            ConvertLocationParameters(list);
+            ConvertBackupDatabasesParameters(parameterInfoElements);
+            ConvertLocationParameters(nameElements);
         }
 
         private bool ConvertBackupDatabasesParameters(IEnumerable<XElement> parameters)
@@ -70,18 +70,18 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
                 // Only PCBackupLocation FileDirectory elements beneath a BackupDatabases parameter
                 // are rewritten.
-                var name3 = GetFullXamlTypeName("Peldevio.ApplicationFramework.Interfaces.PCBackupLocation", "Interfaces", "Peldevio.ApplicationFramework.Interfaces.PCBackupLocation*FileDirectory");
-                var list2 = parameter.Descendants(name3).ToList();
+                var fileDirectoryElementName = GetFullXamlTypeName("Peldevio.ApplicationFramework.Interfaces.PCBackupLocation", "Interfaces", "Peldevio.ApplicationFramework.Interfaces.PCBackupLocation*FileDirectory");
+                var fileDirectoryElements = parameter.Descendants(fileDirectoryElementName).ToList();
 
 
-                foreach (var element2 in list2)
+                foreach (var fileDirectoryElement in fileDirectoryElements)
                 {
-                    XAttribute xAttribute = element2.Attribute("Value");
-                    string text = xAttribute?.Value;
+                    XAttribute xAttribute = fileDirectoryElement.Attribute("Value");
+                    string locationValue = xAttribute?.Value;
                     // Only the exact value FileDirectory is replaced. Values already set to
                     // DecideAtRuntime or to anything else are left alone, so running this again
                     // changes nothing.
-                    if (text != "FileDirectory")
+                    if (locationValue != "FileDirectory")
                     {
                         continue;
                     }
