@@ -362,13 +362,13 @@ namespace Peldevio.ApplicationFramework.Common.MultiLanguage
 
       private static bool IsSystemTextSupported(System.Type type)
       {
-         var result1 = MultiLanguageCFExtension.IsSystemTextSupported(type);
+         var isTypeSupported = MultiLanguageCFExtension.IsSystemTextSupported(type);
 
          // An assembly marked as containing system texts is supported even if the type itself is
          // not.
-         var result2 = type.Assembly.GetCustomAttributes(typeof(Attributes.AssemblyContainsSystemTextsAttribute), false).Any();
+         var isAssemblyMarked = type.Assembly.GetCustomAttributes(typeof(Attributes.AssemblyContainsSystemTextsAttribute), false).Any();
 
-         return result1 || result2;
+         return isTypeSupported || isAssemblyMarked;
       }
 
       #endregion
