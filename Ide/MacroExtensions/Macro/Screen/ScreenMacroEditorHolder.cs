@@ -150,19 +150,19 @@ namespace MacroExtensions.Macro.Screen
 			{
 				// File names follow Macro_{name}.ext in the project folder. For example, renaming
 				// "Start" to "Main" copies Macro_Start.i6p to Macro_Main.i6p.
-				string OldI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", (object)OldName);
-				string OldI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", (object)OldName);
-				string OldI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", (object)OldName);
-				string OldI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", (object)OldName);
-				string OldI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", (object)OldName);
-				string OldI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", (object)OldName);
+				string OldI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", OldName);
+				string OldI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", OldName);
+				string OldI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", OldName);
+				string OldI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", OldName);
+				string OldI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", OldName);
+				string OldI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", OldName);
 
-				string NewI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", (object)NewName);
-				string NewI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", (object)NewName);
-				string NewI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", (object)NewName);
-				string NewI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", (object)NewName);
-				string NewI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", (object)NewName);
-				string NewI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", (object)NewName);
+				string NewI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", NewName);
+				string NewI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", NewName);
+				string NewI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", NewName);
+				string NewI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", NewName);
+				string NewI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", NewName);
+				string NewI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", NewName);
                 
 				// Missing source files are skipped. An existing target is overwritten; any other
 				// failure makes File.Copy throw; the empty catch then ends the method and the remaining
@@ -200,12 +200,12 @@ namespace MacroExtensions.Macro.Screen
 		{
 			try
 			{
-				string OldI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", (object)OldName);
-				string OldI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", (object)OldName);
-				string OldI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", (object)OldName);
-				string OldI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", (object)OldName);
-				string OldI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", (object)OldName);
-				string OldI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", (object)OldName);
+				string OldI6Prj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6p", OldName);
+				string OldI6Spr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6s", OldName);
+				string OldI6Splog = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.log", OldName);
+				string OldI6F = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6f", OldName);
+				string OldI6FI6FPrj = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fprj ", OldName);
+				string OldI6FSpr = this.ProjectManager.Project.FolderPath + "\\" + string.Format("Macro_{0}.i6fi6fspr", OldName);
 
 				if (System.IO.File.Exists(OldI6Prj))
 					System.IO.File.Delete(OldI6Prj);
