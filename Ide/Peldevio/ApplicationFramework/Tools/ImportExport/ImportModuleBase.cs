@@ -110,10 +110,10 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             }
             catch (Exception ex)
             {
-                ((IMessageBoxServiceCF)ServiceContainerCF.GetService<IMessageBoxServiceIde>()).Show(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFile, (object)ex.Message), ApplicationFramework.Resources.Texts.TextsIde.ImportFailure, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Asterisk, PeldevioDialogResult.Ok);
+                ((IMessageBoxServiceCF)ServiceContainerCF.GetService<IMessageBoxServiceIde>()).Show(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFile, ex.Message), ApplicationFramework.Resources.Texts.TextsIde.ImportFailure, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Asterisk, PeldevioDialogResult.Ok);
                 // The same failure is recorded with the report wording so it shows up in ErrorInfo
                 // after the message box is dismissed.
-                errorInfo.Add(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFileForErrorReport, (object)ex.Message));
+                errorInfo.Add(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFileForErrorReport, ex.Message));
             }
             // After an exception, the rows mapped before the failure are still returned.
             return mappedTags;
@@ -134,8 +134,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             }
             catch (Exception ex)
             {
-                ((IMessageBoxServiceCF)ServiceContainerCF.GetService<IMessageBoxServiceIde>()).Show(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFile, (object)ex.Message), ApplicationFramework.Resources.Texts.TextsIde.ImportFailure, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Asterisk, PeldevioDialogResult.Ok);
-                errorInfo.Add(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFileForErrorReport, (object)ex.Message));
+                ((IMessageBoxServiceCF)ServiceContainerCF.GetService<IMessageBoxServiceIde>()).Show(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFile, ex.Message), ApplicationFramework.Resources.Texts.TextsIde.ImportFailure, PeldevioMessageBoxButtons.OK, PeldevioMessageBoxIcon.Asterisk, PeldevioDialogResult.Ok);
+                errorInfo.Add(string.Format(ApplicationFramework.Resources.Texts.TextsIde.ImportFailedToOpenFileForErrorReport, ex.Message));
             }
             // Each line is followed by a newline, including the last, and a failed read returns
             // whatever was built before the exception.
