@@ -73,7 +73,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     /// The caption follows the same rule as the name: Synchronization gets the synchronize text and
     /// every other type gets the add-tags text.
     /// </summary>
-    private static string CreateCaptionForDataSourceContainer(string dataSourceName, TagsControl.ButtonType type) => type != TagsControl.ButtonType.Sync ? string.Format(TextsIde.TagControlAddTagsFromOPCServer, (object) dataSourceName) : string.Format(TextsIde.TagsControlSynchronize, (object) dataSourceName);
+    private static string CreateCaptionForDataSourceContainer(string dataSourceName, TagsControl.ButtonType type) => type != TagsControl.ButtonType.Sync ? string.Format(TextsIde.TagControlAddTagsFromOPCServer, dataSourceName) : string.Format(TextsIde.TagsControlSynchronize, dataSourceName);
 
     private static string CreateNameForDataSourceContainer(
       string dataSourceName,
@@ -162,7 +162,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     {
       // The data source may be null, in which case the name is logged as null. The exception is
       // logged before any message box is shown.
-      TagsControl.Log.Error((object) string.Format("User got an error message when trying to add tags from data source \"{0}\". Exception type: {1}", ds != null ? (object) ds.Name : (object) (string) null, (object) exception.GetType()), exception);
+      TagsControl.Log.Error(string.Format("User got an error message when trying to add tags from data source \"{0}\". Exception type: {1}", ds != null ? ds.Name : null, exception.GetType()), exception);
       IMessageBoxServiceIde service = ServiceContainerCF.GetServiceSafe<IMessageBoxServiceIde>();
       // Without a message box service the error is only logged.
       if (service == null)
