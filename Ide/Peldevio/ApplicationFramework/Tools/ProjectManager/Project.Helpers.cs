@@ -111,7 +111,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
       }
       catch (IOException ex)
       {
-        Project.log.Debug((object) Texts.CouldNotFindFileForProjectTransfer, (Exception) ex);
+        Project.log.Debug(Texts.CouldNotFindFileForProjectTransfer, ex);
       }
     }
 
