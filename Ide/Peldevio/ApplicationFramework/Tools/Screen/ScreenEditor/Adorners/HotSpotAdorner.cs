@@ -156,10 +156,10 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 
 		private void UpdateBorderColor()
 		{
-			DependencyProperty text = AdornedElement.GetDependencyProperty(c_text);
-			if (text != null)
+			DependencyProperty textProperty = AdornedElement.GetDependencyProperty(c_text);
+			if (textProperty != null)
 			{
-				System.Windows.Data.Binding binding = BindingOperations.GetBinding(AdornedElement, text);
+				System.Windows.Data.Binding binding = BindingOperations.GetBinding(AdornedElement, textProperty);
 				// Only a TextID binding locks editing; any other binding, or no binding, leaves
 				// the text box editable.
 				if (binding != null  && binding.IsTextIDBinding()) 
