@@ -168,18 +168,18 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 			{
 				return;
 			}
-			string name = "PART_Button_Back";
-			string path2 = $"WebBrowser/{"BackIcon.png"}";
-			this.InitializeButton(name, "PART_Image_Back", path2);
-			string name2 = "PART_Button_Next";
-			string path4 = $"WebBrowser/{"NextIcon.png"}";
-			this.InitializeButton(name2, "PART_Image_Next", path4);
-			string name3 = "PART_Button_Home";
-			string path6 = $"WebBrowser/{"HomeIcon.png"}";
-			this.InitializeButton(name3, "PART_Image_Home", path6);
-			string name4 = "PART_Button_Go";
-			string path8 = $"WebBrowser/{"GoIcon.png"}";
-			this.InitializeButton(name4, "PART_Image_Go", path8);
+			string backButtonName = "PART_Button_Back";
+			string backIconPath = $"WebBrowser/{"BackIcon.png"}";
+			this.InitializeButton(backButtonName, "PART_Image_Back", backIconPath);
+			string nextButtonName = "PART_Button_Next";
+			string nextIconPath = $"WebBrowser/{"NextIcon.png"}";
+			this.InitializeButton(nextButtonName, "PART_Image_Next", nextIconPath);
+			string homeButtonName = "PART_Button_Home";
+			string homeIconPath = $"WebBrowser/{"HomeIcon.png"}";
+			this.InitializeButton(homeButtonName, "PART_Image_Home", homeIconPath);
+			string goButtonName = "PART_Button_Go";
+			string goIconPath = $"WebBrowser/{"GoIcon.png"}";
+			this.InitializeButton(goButtonName, "PART_Image_Go", goIconPath);
 			int num;
 			// In the designer the live browser content of the container is replaced by a static
 			// preview. At run time the templated content is left in place.
@@ -329,9 +329,9 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 				// This uses the same normalization as Address, so the home address also depends on
 				// the source flags at the moment it is set. The field initializer default is
 				// stored as written, without passing through this correction.
-				string text = UrlValidator.CheckAndCorrectUrl(value, this.UseProjectFilesAsSource, this.UseExternalCFcardAsSource);
+				string correctedAddress = UrlValidator.CheckAndCorrectUrl(value, this.UseProjectFilesAsSource, this.UseExternalCFcardAsSource);
 				int num;
-				if (!(this.m_HomeAddress != text))
+				if (!(this.m_HomeAddress != correctedAddress))
 				{
 					num = 0;
 				}
@@ -343,7 +343,7 @@ namespace Peldevio.ApplicationFramework.Controls.WebBrowser
 				{
 					return;
 				}
-				this.m_HomeAddress = text;
+				this.m_HomeAddress = correctedAddress;
 				// Unlike the other setters, this goes through the virtual FirePropertyChanged, so
 				// a derived class can intercept this notification.
 				this.FirePropertyChanged("HomeAddress");
