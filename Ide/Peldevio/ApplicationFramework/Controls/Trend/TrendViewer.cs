@@ -1025,24 +1025,24 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
 
         private static bool ValidateMinorTickCountValue(object value)
         {
-            var val = (int) value;
+            var tickCount = (int) value;
             // Accepts a value only when Between hands it back unchanged, so any value that Between
             // would change is rejected and the property keeps its old value.
-            return val == val.Between(0, 24);
+            return tickCount == tickCount.Between(0, 24);
         }
 
         private static bool ValidateMajorTickCountValue(object value)
         {
-            var val = (int) value;
+            var tickCount = (int) value;
             // The major tick count uses the same rule with the range 2 to 13.
-            return val == val.Between(2, 13);
+            return tickCount == tickCount.Between(2, 13);
         }
 
         private static bool ValidateTickValue(object value)
         {
-            var val = (int) value;
+            var tickCount = (int) value;
             // The time scale tick count uses the same rule with the range 0 to 11.
-            return val == val.Between(0, 11);
+            return tickCount == tickCount.Between(0, 11);
         }
 
         private static void OnValueScaleMaximumChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -1413,8 +1413,8 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
             // Maps the cursor to a time. HairNeedlePos counts pixels from the right edge, so a
             // position of zero is TimeScaleMaximum. For example, with scale 0..100, a 500 px
             // canvas and position 100, the value is 100 - 100 * 100 / 500 = 80.
-            double val = TimeScaleMaximum - ((TimeScaleMaximum - TimeScaleMinimum) * TrendViewerLegendSettings.HairNeedlePos) / m_TrendViewerCanvas.ActualWidth;
-            m_TrendViewerLegend.TimePos = TrendViewerLogic.DoubleToDateTime(val);
+            double hairNeedleTime = TimeScaleMaximum - ((TimeScaleMaximum - TimeScaleMinimum) * TrendViewerLegendSettings.HairNeedlePos) / m_TrendViewerCanvas.ActualWidth;
+            m_TrendViewerLegend.TimePos = TrendViewerLogic.DoubleToDateTime(hairNeedleTime);
         }
 
         private void ShowHistoryInternal(string trendHistoryMode)
