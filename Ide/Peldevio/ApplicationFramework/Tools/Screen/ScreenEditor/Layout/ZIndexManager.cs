@@ -20,16 +20,16 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
 			int zIndex = elements.Count();
 			foreach(FrameworkElement elem in selectedOrdered)
 			{
-				int val = zIndex;
+				int newZIndex = zIndex;
 				zIndex--;
-				Panel.SetZIndex(elem, val);
+				Panel.SetZIndex(elem, newZIndex);
 			}
 
 			foreach(FrameworkElement elem in nonSelectedOrdered)
 			{
-				int val = zIndex;
+				int newZIndex = zIndex;
 				zIndex--;
-				Panel.SetZIndex(elem, val);
+				Panel.SetZIndex(elem, newZIndex);
 			}
 		}
 
@@ -42,16 +42,16 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Layout
 			int zIndex = 1;
 			foreach(FrameworkElement elem in selectedOrdered)
 			{
-				int val = zIndex;
+				int newZIndex = zIndex;
 				zIndex++;
-				Panel.SetZIndex(elem, val);
+				Panel.SetZIndex(elem, newZIndex);
 			}
 
 			foreach(FrameworkElement elem in nonSelectedOrdered)
 			{
-				int val = zIndex;
+				int newZIndex = zIndex;
 				zIndex++;
-				Panel.SetZIndex(elem, val);
+				Panel.SetZIndex(elem, newZIndex);
 			}
 		}
 
