@@ -178,41 +178,41 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 
 		protected object GetFallbackValue(DependencyObject dependencyObject, DependencyProperty dependencyProperty)
 		{
-			object obj = null;
+			object fallbackValue = null;
 			BindingExpression binding = this.GetBinding(dependencyObject, dependencyProperty);
 			if (binding != null && binding.ParentBinding != null)
 			{
-				obj = binding.ParentBinding.FallbackValue;
+				fallbackValue = binding.ParentBinding.FallbackValue;
 			}
 			else
 			{
-				obj = dependencyObject.GetValue(dependencyProperty);
+				fallbackValue = dependencyObject.GetValue(dependencyProperty);
 			}
-			if (obj == null)
+			if (fallbackValue == null)
 			{
 				return null;
 			}
-			if (obj == DependencyProperty.UnsetValue)
+			if (fallbackValue == DependencyProperty.UnsetValue)
 			{
 				return null;
 			}
 			// VariantValue is unwrapped so the fallback holds the plain inner value and not the
 			// wrapper.
-			if (obj is VariantValue)
+			if (fallbackValue is VariantValue)
 			{
-				obj = ((VariantValue)obj).Value;
-				if (obj == null)
+				fallbackValue = ((VariantValue)fallbackValue).Value;
+				if (fallbackValue == null)
 				{
 					return null;
 				}
 			}
 			// A Binding stored as a value cannot act as a fallback, so none is used.
-			if (obj is Binding)
+			if (fallbackValue is Binding)
 			{
 				return null;
 			}
-			obj = DependencyObjectPropertyBinder.ValueConvert(dependencyProperty, obj);
-			return obj;
+			fallbackValue = DependencyObjectPropertyBinder.ValueConvert(dependencyProperty, fallbackValue);
+			return fallbackValue;
 		}
 
 		private static object ValueConvert(DependencyProperty dependencyProperty, object value)
@@ -431,10 +431,10 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 			{
 				return;
 			}
-			object obj = null;
+			object fallbackValue = null;
 			if (restoreFallbackValue)
 			{
-				obj = this.GetFallbackValue(dependencyObject, dependencyProperty);
+				fallbackValue = this.GetFallbackValue(dependencyObject, dependencyProperty);
 			}
 			// The fallback must be read above, while the binding still exists, because after
 			// ClearBinding the old FallbackValue can no longer be reached.
@@ -446,18 +446,18 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 			// Support is checked before clearing, while the expression still has its parent
 			// binding. Only bindings the binding service supports raise a removal event, but the
 			// converter resource is removed either way.
-			bool flag = this.IsBindingSupported(bindingExpression);
+			bool isBindingSupported = this.IsBindingSupported(bindingExpression);
 			BindingOperations.ClearBinding(dependencyObject, dependencyProperty);
 			if (restoreFallbackValue)
 			{
 				// Writes the saved value back as a local value, so the property shows the fallback
 				// instead of dropping to its default. A null fallback is written as null.
-				dependencyObject.SetValue(dependencyProperty, obj);
+				dependencyObject.SetValue(dependencyProperty, fallbackValue);
 			}
 			// Removes only the resource that holds this exact converter instance, matched by
 			// reference, so converters that are registered under other keys stay in place.
 			DependencyObjectPropertyBinder.RemoveConverter(dependencyObject, bindingExpression.ParentBinding.Converter);
-			if (flag)
+			if (isBindingSupported)
 			{
 				if (dependencyObject is FrameworkElement)
 				{
@@ -533,10 +533,10 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
 		{
 			// Objects with sub items may hold a StringIntervalMapper, and each of its intervals is
 			// refreshed recursively as well.
-			bool flag = dependencyObject is ISubItems;
+			bool hasSubItems = dependencyObject is ISubItems;
 			foreach (DependencyProperty dependencyProperty in dependencyObject.GetDependencyProperties())
 			{
-				if (flag)
+				if (hasSubItems)
 				{
 					this.UpdateNumberDependencyProperty(dependencyObject, dependencyProperty);
 				}
