@@ -29,16 +29,16 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     private void DataConfigurationService_OpcClientDataSourceStructureChanged(
       IDataSourceContainer dataSourceContainer)
     {
-      bool flag;
+      bool needsSyncButton;
       // A synchronize button is added only when the project has structured tags enabled and the
       // container is an OPC UA client.
       if (this._projectManager.Value.Project.StructuredTagsEnabled)
-        flag = dataSourceContainer.DataSourceType == DataSourceType.OpcUaClient;
+        needsSyncButton = dataSourceContainer.DataSourceType == DataSourceType.OpcUaClient;
       else
-        flag = false;
+        needsSyncButton = false;
       // The button stays disabled until some global structured tag instance has tags belonging to
       // this data source container.
-      if (!flag)
+      if (!needsSyncButton)
         return;
       ((BarItem) this.AddButton(dataSourceContainer.Name, new Action<object, ItemClickEventArgs>(this.DeleteUnusedTagsForContextDynamicRoutedEvent), TagsControl.ButtonType.Sync)).Enabled = Enumerable.Any<IStructuredTagInstance>(Enumerable.OfType<IStructuredTagInstance>(((IOpcClientServiceCF) ServiceContainerCF.GetService<IOpcClientServiceIde>()).GlobalController.GlobalStructuredTags), (Func<IStructuredTagInstance, bool>) (t => this.TagsInStructuredTagInstanceBelongsToDataSourceContainer(t, dataSourceContainer)));
     }
@@ -60,9 +60,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
       TagsControl.ButtonType buttonType)
     {
       string caption = TagsControl.CreateCaptionForDataSourceContainer(dataSourceName, buttonType);
-      string str = TagsControl.CreateNameForDataSourceContainer(dataSourceName, buttonType);
+      string name = TagsControl.CreateNameForDataSourceContainer(dataSourceName, buttonType);
       BarButtonItem barButtonItem = new BarButtonItem(this.designerViewControl.AddButtonBarManager, caption);
-      ((BarItem) barButtonItem).Name = str;
+      ((BarItem) barButtonItem).Name = name;
       ((BarItem) barButtonItem).Tag = (object) new TagsControl.ButtonTag(dataSourceName, buttonType);
       ((PopupMenuBase) this.designerViewControl.AddButtonPopupMenu).AddItem((BarItem) barButtonItem);
       ((BarItem) barButtonItem).ItemClick += (ItemClickEventHandler) ((_, __) => clickEvent(_, __));
@@ -143,12 +143,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
     private void AddSystemTagsButton_Click(object sender, EventArgs e)
     {
       SystemTagsDialog systemTagsDialog = new SystemTagsDialog();
-      bool? nullable = ((System.Windows.Window) systemTagsDialog).ShowDialog();
-      bool flag = false;
+      bool? dialogResult = ((System.Windows.Window) systemTagsDialog).ShowDialog();
+      bool cancelledResult = false;
       // The dialog result is only skipped when it is false. A null result is treated the same as
       // true, so the selected tags are still created.
-      bool? nullable1 = nullable.HasValue ? new bool?(nullable.GetValueOrDefault() == flag) : new bool?();
-      if (nullable1.GetValueOrDefault())
+      bool? isCancelled = dialogResult.HasValue ? new bool?(dialogResult.GetValueOrDefault() == cancelledResult) : new bool?();
+      if (isCancelled.GetValueOrDefault())
         return;
       foreach (ISystemTagInfo systemTag in (IEnumerable<ISystemTagInfo>) systemTagsDialog.SelectedSystemTags)
         this.SystemTagService.CreateSystemDataItem(systemTag);
