@@ -468,7 +468,7 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         /// </summary>
         private void AddPreviewRow(ImportDialog.ImportRowType rowType, int number, IEnumerable<string> columns, int rowNumberOffset)
         {
-            int num = 1;
+            int column = 1;
             var definition = new RowDefinition()
             {
                 Name = "Preview_Row" + number,
@@ -482,8 +482,8 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             }
             foreach (var text in columns)
             {
-                this.AddTextBlockToRow(text, num, number, rowType);
-                num++;
+                this.AddTextBlockToRow(text, column, number, rowType);
+                column++;
             }
         }
         /// <summary>
@@ -495,12 +495,12 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         {
             get
             {
-                int num = this.Template.FirstImportRow - 2;
-                if (num < 1)
+                int previewRow = this.Template.FirstImportRow - 2;
+                if (previewRow < 1)
                 {
                     return 1;
                 }
-                return num;
+                return previewRow;
             }
         }
         /// <summary>
@@ -512,11 +512,11 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
 			List<string> columns = new List<string>();
             if (string.IsNullOrEmpty(this.m_FileHeader))
             {
-                string[] array = this.m_PreviewLines[0].Split(new char[]
+                string[] fields = this.m_PreviewLines[0].Split(new char[]
 				{
 					this.Separator[0]
 				});
-				for (int i = 1; i <= array.Length; i++)
+				for (int i = 1; i <= fields.Length; i++)
 				{
 					string value = "Spalte" + i.ToString();
 					columns.Add(value);
@@ -786,13 +786,13 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
         {
             try
             {
-                int num;
-                if (int.TryParse(this.m_TextBoxImportStartRow.Text, out num) == false || num < 1)
+                int firstImportRow;
+                if (int.TryParse(this.m_TextBoxImportStartRow.Text, out firstImportRow) == false || firstImportRow < 1)
                 {
-                    num = 1;
+                    firstImportRow = 1;
 					this.m_TextBoxImportStartRow.Text = "1";
                 }
-                this.Template.FirstImportRow = num;
+                this.Template.FirstImportRow = firstImportRow;
                 this.StoreColumnMapping();
                 var storedMapping = this.Template.ColumnMapping.ToList();
                 this.RefreshPreview();
