@@ -94,8 +94,8 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
 
         private string AddUsingAndNamespace(string code)
         {
-            string text = string.Format("using Peldevio.ApplicationFramework.BuiltInFunctions;{0}using static Peldevio.ApplicationFramework.BuiltInFunctions.Functions;{0}using Peldevio.ApplicationFramework.Interfaces;{0}using Peldevio.ApplicationFramework.Common;{0}using Peldevio.ApplicationFramework.PackageMetadata;{0}using System.Linq;", Environment.NewLine);
-            return code.Insert(0, text);
+            string usingLines = string.Format("using Peldevio.ApplicationFramework.BuiltInFunctions;{0}using static Peldevio.ApplicationFramework.BuiltInFunctions.Functions;{0}using Peldevio.ApplicationFramework.Interfaces;{0}using Peldevio.ApplicationFramework.Common;{0}using Peldevio.ApplicationFramework.PackageMetadata;{0}using System.Linq;", Environment.NewLine);
+            return code.Insert(0, usingLines);
         }
 
         private string RemoveNoNullableAndTopNamespace(string code)
@@ -148,15 +148,15 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             // Parameters come from the delegate's Invoke method, so the stub matches the event's
             // delegate signature.
             ParameterInfo[] parameters = eventDescriptor.EventType.GetMethod("Invoke").GetParameters();
-            int num = 0;
+            int writtenCount = 0;
             var stringBuilder = new StringBuilder();
             foreach (ParameterInfo parameterInfo in parameters)
             {
                 string parameterTypeName = GetParameterTypeName(parameterInfo.ParameterType);
                 stringBuilder.AppendFormat("{0} {1}", parameterTypeName, parameterInfo.Name);
-                num++;
+                writtenCount++;
                 // A separator goes between parameters only, never after the last one.
-                if (num < parameters.Length)
+                if (writtenCount < parameters.Length)
                 {
                     stringBuilder.Append(", ");
                 }
@@ -174,10 +174,10 @@ namespace Peldevio.ApplicationFramework.Tools.Script.Editor
             var stringBuilder = new StringBuilder(parameterType.FullName);
             // Cuts the arity suffix from the CLR name, e.g. "System.EventHandler`1[[...]]" becomes
             // "System.EventHandler" before the angle brackets are added.
-            int num = parameterType.FullName.LastIndexOf('`');
-            if (num > 0)
+            int aritySuffixIndex = parameterType.FullName.LastIndexOf('`');
+            if (aritySuffixIndex > 0)
             {
-                stringBuilder.Remove(num, stringBuilder.Length - num);
+                stringBuilder.Remove(aritySuffixIndex, stringBuilder.Length - aritySuffixIndex);
             }
             stringBuilder.Append('<');
             // Only the first generic argument is written, by its short name, so the type name must
