@@ -65,19 +65,19 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // Subscribes before CreateScreen so that the screen item this block adds is captured.
             // The handler is removed again in FinishAddedProjectItems.
             ServiceContainerCF.GetService<IProjectManager>().ProjectItemAdded += OnProjectItemAdded;
-            var num = GetValue("name", true);
-            var valueAsInt = GetValueAsInt("blockNumber");
+            var blockName = GetValue("name", true);
+            var blockNumber = GetValueAsInt("blockNumber");
             // The dictionary indexer throws if the block number has no entry.
-            var str = this.ConverterManager.ConverterRepository.BlockNumberToValidScreenNameDictionary[valueAsInt];
-            ScreenName = ConverterApiService.CreateScreen(str);
+            var requestedScreenName = this.ConverterManager.ConverterRepository.BlockNumberToValidScreenNameDictionary[blockNumber];
+            ScreenName = ConverterApiService.CreateScreen(requestedScreenName);
             this.ConverterManager.ImportLogger.LogInformation(
-                string.Format(TextsIde.ConvertingBlockToScreen, num, str));
+                string.Format(TextsIde.ConvertingBlockToScreen, blockName, requestedScreenName));
             // CreateScreen can return a different name from the one requested, for example when
             // that name is already taken. The new name is logged as an error so the rename stays
             // visible.
-            if (ScreenName != str)
+            if (ScreenName != requestedScreenName)
                 this.ConverterManager.ImportLogger.LogError(
-                    string.Format(TextsIde.ConvertingBlockToScreenWithNewName, str, ScreenName));
+                    string.Format(TextsIde.ConvertingBlockToScreenWithNewName, requestedScreenName, ScreenName));
 
             base.DoConvert();
         }
@@ -111,12 +111,12 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             var propertyValue = GetValue("hiddenDisplaySignalTagName", true);
             if (string.IsNullOrEmpty(propertyValue))
                 return;
-            var str = ConversionHelper.GetTagName(propertyValue);
-            var withGlobalDataItemProperties = ConversionHelper.GetTagWithGlobalDataItemProperties(str);
+            var tagName = ConversionHelper.GetTagName(propertyValue);
+            var withGlobalDataItemProperties = ConversionHelper.GetTagWithGlobalDataItemProperties(tagName);
             if (ConversionHelper.IsDigital(withGlobalDataItemProperties))
-                AddShowScreenAction(str, withGlobalDataItemProperties);
+                AddShowScreenAction(tagName, withGlobalDataItemProperties);
             else
-                AddShowScreenScriptEvent(str, withGlobalDataItemProperties);
+                AddShowScreenScriptEvent(tagName, withGlobalDataItemProperties);
         }
 
         private void AddShowScreenAction(string tagName, IImportGlobalDataItem additionalInfo)
