@@ -29,21 +29,21 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 		public bool Validate(string projectPath, out string error)
 		{
 			int decreaseLength;
-			bool flag = ContainsLongFilePaths(projectPath, out decreaseLength);
-			if (!flag)
+			bool allPathsFit = ContainsLongFilePaths(projectPath, out decreaseLength);
+			if (!allPathsFit)
 			{
 				error = TextsIde.ProjectTooDeep;
 				if (decreaseLength > 0)
 				{
 					error = error + "\r\n" + string.Format(TextsIde.DecreasePath, decreaseLength);
-					return flag;
+					return allPathsFit;
 				}
 			}
 			else
 			{
 				error = null;
 			}
-			return flag;
+			return allPathsFit;
 		}
 
 		private bool ContainsLongFilePaths(string projectPath, out int decreaseLength)
@@ -53,16 +53,16 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 				throw new ArgumentNullException("projectPath");
 			}
 			// Tracks the longest offending path; 0 means none exceeded the limit.
-			int num = 0;
+			int longestPathLength = 0;
 			try
 			{
-				foreach (string item in _filesProvider.GetFileSystemEntries(projectPath))
+				foreach (string entry in _filesProvider.GetFileSystemEntries(projectPath))
 				{
-					if (item.Length > 260)
+					if (entry.Length > 260)
 					{
-						if (item.Length > num)
+						if (entry.Length > longestPathLength)
 						{
-							num = item.Length;
+							longestPathLength = entry.Length;
 						}
 					}
 				}
@@ -72,10 +72,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
 				decreaseLength = 0;
 				return false;
 			}
-			if (num > 0)
+			if (longestPathLength > 0)
 			{
 				// Number of characters to remove, e.g. a longest path of 275 gives 275 - 260 = 15.
-				decreaseLength = num - 260;
+				decreaseLength = longestPathLength - 260;
 				return false;
 			}
 			decreaseLength = 0;
