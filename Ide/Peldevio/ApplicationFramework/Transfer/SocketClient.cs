@@ -73,13 +73,13 @@ namespace Peldevio.ApplicationFramework.Transfer
         {
             get
             {
-                var str = Settings.Address;
+                var address = Settings.Address;
                 // Never returns null, so Connect and the error text always get a string.
-                if(str == null)
+                if(address == null)
                 {
                     return string.Empty;
                 }
-                return str;
+                return address;
             }
             set
             {
@@ -201,18 +201,18 @@ namespace Peldevio.ApplicationFramework.Transfer
             {
                 FireError(new ErrorEventArgs(error));
 
-                string text = string.Format(Resources.Texts.TransferClientTextsIde.FailedToConnectToError,  		  Address, error.Message);
-                FireDisconnected(text);
+                string errorMessage = string.Format(Resources.Texts.TransferClientTextsIde.FailedToConnectToError,  		  Address, error.Message);
+                FireDisconnected(errorMessage);
 
                 // Prefers the hosted message box service and falls back to the WinForms box when
                 // it is not registered.
                 if(MessageBoxService != null)
                 {
-                    MessageBoxService.Show(text, Resources.Texts.TransferClientTextsIde.SocketClient);
+                    MessageBoxService.Show(errorMessage, Resources.Texts.TransferClientTextsIde.SocketClient);
                 }
                 else
                 {
-                    MessageBox.Show(text, Resources.Texts.TransferClientTextsIde.SocketClient);
+                    MessageBox.Show(errorMessage, Resources.Texts.TransferClientTextsIde.SocketClient);
                 }
             }
         }
