@@ -73,11 +73,10 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			{
 				return base.GetBuildFiles(sourcePath, fileName, buildTarget);
 			}
-			string[] obj = new string[1]
+			return new string[1]
 			{
 				GetAlarmImagesPath(serviceSafe.GetAlarmViewers(), sourcePath)
 			};
-			return obj;
 		}
 
 		protected override string[] GetFilesToIgnore(string sourcePath, TargetPlatform buildTarget)
@@ -96,12 +95,11 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 			{
 				return base.GetFilesToIgnore(sourcePath, buildTarget);
 			}
-			string[] obj = new string[2]
+			return new string[2]
 			{
 				AlarmServerService.WwwZip,
 				AlarmServerService.WwwPath
 			};
-			return obj;
 		}
 
 		private bool IsAnyViewerUsingIpAdress(IEnumerable<IAlarmViewerCrossReferenceItem> crossReferenceItems)
