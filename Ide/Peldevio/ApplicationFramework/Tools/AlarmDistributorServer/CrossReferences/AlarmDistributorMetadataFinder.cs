@@ -27,17 +27,17 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer.CrossRefere
 		}
 
 		private static void AddServerDetails(AlarmDistributorServer server, List<DesignerProjectItemMetadataDetail> serverDetails) {
-			var num = 0;
+			var emailReceiverCount = 0;
 			var routeManager = ((IAlarmDistributorServer)server).RouteManager;
 			// A missing route manager or no routes leaves the count at zero.
-			var array = ((routeManager == null) ? null : routeManager.Routes.ToArray());
-			if (array != null && array.Length != 0) {
-				num = array.SelectMany((IRoute route) => route.Receivers).Count((IReceiver receiver) => receiver is EmailReceiver);
+			var routes = ((routeManager == null) ? null : routeManager.Routes.ToArray());
+			if (routes != null && routes.Length != 0) {
+				emailReceiverCount = routes.SelectMany((IRoute route) => route.Receivers).Count((IReceiver receiver) => receiver is EmailReceiver);
 			}
 			// The e-mail receiver count detail is added only when the count is positive; two
 			// routes with one e-mail receiver each give "2".
-			if (num > 0) {
-				serverDetails.Add(new DesignerProjectItemMetadataDetail("ToolTip_EmailReceiversCount", num.ToString()));
+			if (emailReceiverCount > 0) {
+				serverDetails.Add(new DesignerProjectItemMetadataDetail("ToolTip_EmailReceiversCount", emailReceiverCount.ToString()));
 			}
 		}
 	}
