@@ -108,8 +108,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         {
             IDataItemBase dataItemBase = Controller.DataItemBases.LastOrDefault();
             // With no existing tags, the default prefix seeds the name service.
-            string text = ((dataItemBase != null) ? dataItemBase.Name : DefaultTagNamePrefix);
-            return GetNameCreationService().CreateName(DesignerHost.Container, text);
+            string baseName = ((dataItemBase != null) ? dataItemBase.Name : DefaultTagNamePrefix);
+            return GetNameCreationService().CreateName(DesignerHost.Container, baseName);
         }
 
         protected abstract IDataItemBase CreateNewDataItem<T>() where T : IDataItemBase, new();
@@ -149,7 +149,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         /// </summary>
         internal IDataItemBase GetNextDataItem(string name)
         {
-            bool flag = false;
+            bool isNameFound = false;
             using (IEnumerator<IDataItemBase> enumerator = Controller.DataItemBases.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -162,13 +162,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                         continue;
                     }
                     // Checked before the name test so the matching item itself is never returned.
-                    if (flag)
+                    if (isNameFound)
                     {
                         return current;
                     }
                     if (current.Name == name)
                     {
-                        flag = true;
+                        isNameFound = true;
                     }
                 }
             }
@@ -224,9 +224,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 service.SetOwner(controllerSelectionWindow);
             }
             controllerSelectionWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
-            bool? flag = controllerSelectionWindow.ShowDialog();
+            bool? dialogResult = controllerSelectionWindow.ShowDialog();
             // A closed or cancelled dialog returns null, which callers treat as no selection.
-            if (flag.GetValueOrDefault())
+            if (dialogResult.GetValueOrDefault())
             {
                 return controllerSelectionWindow.ProjectSettings;
             }
