@@ -861,9 +861,9 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
                     propertyObject = propertyDescriptor.GetValue(createdObject);
                 }
 
-                object obj = ReadObject(propertyNode.ChildNodes[0], propertyObject);
-                if (obj != null) {
-                    propertyDescriptor.SetValue(createdObject, obj);
+                object propertyValue = ReadObject(propertyNode.ChildNodes[0], propertyObject);
+                if (propertyValue != null) {
+                    propertyDescriptor.SetValue(createdObject, propertyValue);
                 }
             }
         }
@@ -948,14 +948,14 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
             var arguments = new Dictionary<string, object>();
             foreach (var el in firstChildNode.ChildNodes.OfType<XmlElement>())
             {
-                object obj = null;
+                object argument = null;
 
                 var name = el.Attributes[SerializedObjectNodes.NameAttributeName].Value;
                 if (el.Attributes[SerializedObjectNodes.TypeAttributeName] == null)
                 {
                     if (el.HasChildNodes)
                     {
-                        obj = ReadObject(el.FirstChild, null);
+                        argument = ReadObject(el.FirstChild, null);
                     }
                     else
                     {
@@ -966,19 +966,19 @@ namespace Peldevio.ApplicationFramework.Common.Serialization
                 else
                 {
                     var typeInfo = el.Attributes[SerializedObjectNodes.TypeAttributeName].Value;
-                    obj = typeInfo;
+                    argument = typeInfo;
 
                     if (name == "Name" && !string.IsNullOrEmpty(typeInfo))
                     {
-                        obj = DataItemProxyFactory.Instance.GetRealtimeProxy(typeInfo);
-                        if (obj == null)
+                        argument = DataItemProxyFactory.Instance.GetRealtimeProxy(typeInfo);
+                        if (argument == null)
                         {
                             return null;
                         }
                     }
                 }
 
-                arguments.Add(name, obj);
+                arguments.Add(name, argument);
             }
 
             var memberType = firstChildNode.TryParseAttribute(SerializedObjectNodes.TypeAttributeName, MemberTypes.Constructor);
