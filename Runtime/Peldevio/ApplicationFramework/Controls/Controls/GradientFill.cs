@@ -142,9 +142,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
         public static bool Rectangle(System.Drawing.Graphics graphics, Rectangle rect,
             System.Drawing.Color startColor, System.Drawing.Color endColor, FillDirection fillDirection, Region clipRegion)
         {
-            PlatformID vistaOrHigher = System.Environment.OSVersion.Platform;
+            PlatformID platform = System.Environment.OSVersion.Platform;
 
-            if (vistaOrHigher == PlatformID.WinCE)
+            if (platform == PlatformID.WinCE)
             {
                 // The clip is set after GetHdc has been taken and is reset before ReleaseHdc. The
                 // clip region is applied to the Graphics object while the native call draws
@@ -213,20 +213,20 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 return true;
             }
 
-            bool flag = false;
-            // With flag false, this empty rectangle is ignored, and GradientFillByAPI fills the
+            bool quickRedraw = false;
+            // With quickRedraw false, this empty redrawRect is ignored, and GradientFillByAPI fills the
             // whole rect.
-            System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(0, 0, 0, 0);
+            System.Drawing.Rectangle redrawRect = new System.Drawing.Rectangle(0, 0, 0, 0);
 
             switch (fillDirection)
             {
                 case FillDirection.LeftToRight:
                 case FillDirection.DiagonalBackward:
-                    GradientFillByAPI(graphics, rect, startColor, endColor, 0, 0, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, startColor, endColor, 0, 0, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
                 case FillDirection.DiagonalForward:
                 case FillDirection.RightToLeft:
-                    GradientFillByAPI(graphics, rect, endColor, startColor, 0, 0, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, endColor, startColor, 0, 0, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
                 case FillDirection.BottomToTop:
                 // Both directions take the same path. The top half runs start to end and the
@@ -236,12 +236,12 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 // and 4.
                 case FillDirection.TopToBottom:
                     {
-                        Rectangle rectangle1 = rect;
-                        rectangle1.Height /= 2;
-                        GradientFillByAPI(graphics, rectangle1, startColor, endColor, 0, 0, FillDirection.LeftToRight, flag, rectangle, clipRegion);
-                        rectangle1.Y += rectangle1.Height;
-                        rectangle1.Height = rect.Height - rectangle1.Height;
-                        GradientFillByAPI(graphics, rectangle1, endColor, startColor, 0, 0, FillDirection.LeftToRight, flag, rectangle, clipRegion);
+                        Rectangle half = rect;
+                        half.Height /= 2;
+                        GradientFillByAPI(graphics, half, startColor, endColor, 0, 0, FillDirection.LeftToRight, quickRedraw, redrawRect, clipRegion);
+                        half.Y += half.Height;
+                        half.Height = rect.Height - half.Height;
+                        GradientFillByAPI(graphics, half, endColor, startColor, 0, 0, FillDirection.LeftToRight, quickRedraw, redrawRect, clipRegion);
                     }
                     break;
                 case FillDirection.Triangle:
@@ -250,35 +250,35 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 // column.
                 case FillDirection.Vertical2Left:
                     {
-                        Rectangle rectangle1 = rect;
-                        rectangle1.Width /= 2;
-                        GradientFillByAPI(graphics, rectangle1, startColor, endColor, 0, 0, FillDirection.DiagonalBackward, flag, rectangle, clipRegion);
-                        rectangle1.X += rectangle1.Width;
-                        rectangle1.Width = rect.Width - rectangle1.Width;
-                        GradientFillByAPI(graphics, rectangle1, endColor, startColor, 0, 0, FillDirection.DiagonalBackward, flag, rectangle, clipRegion);
+                        Rectangle half = rect;
+                        half.Width /= 2;
+                        GradientFillByAPI(graphics, half, startColor, endColor, 0, 0, FillDirection.DiagonalBackward, quickRedraw, redrawRect, clipRegion);
+                        half.X += half.Width;
+                        half.Width = rect.Width - half.Width;
+                        GradientFillByAPI(graphics, half, endColor, startColor, 0, 0, FillDirection.DiagonalBackward, quickRedraw, redrawRect, clipRegion);
                     }
                     break;
 
                 case FillDirection.LeakUp:
-                    GradientFillByAPI(graphics, rect, startColor, endColor, 0, 0, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, startColor, endColor, 0, 0, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
 
                 case FillDirection.LeakRight:
                     // The x and y arguments are not used by GradientFillByAPI. Shifting is derived
                     // from rect alone.
-                    GradientFillByAPI(graphics, rect, startColor, endColor, rect.Width, 0, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, startColor, endColor, rect.Width, 0, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
 
                 case FillDirection.LeakDown:
-                    GradientFillByAPI(graphics, rect, startColor, endColor, 0, rect.Height, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, startColor, endColor, 0, rect.Height, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
 
                 case FillDirection.LeakLeft:
-                    GradientFillByAPI(graphics, rect, startColor, endColor, rect.Width, rect.Height, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, startColor, endColor, rect.Width, rect.Height, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
 
                 case FillDirection.Ellipse:
-                    GradientFillByAPI(graphics, rect, startColor, endColor, rect.Width / 2, rect.Height / 2, fillDirection, flag, rectangle, clipRegion);
+                    GradientFillByAPI(graphics, rect, startColor, endColor, rect.Width / 2, rect.Height / 2, fillDirection, quickRedraw, redrawRect, clipRegion);
                     break;
 
                 default:
@@ -320,7 +320,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
         private static void GradientFillByAPI(Graphics g, Rectangle rect, Color startColor, Color endColor, int x, int y, FillDirection direction, bool quickRedraw, Rectangle redrawRect, Region clipRegion)
         {
-            Bitmap graphicsEx = null;
+            Bitmap strip = null;
             Graphics gra = null;
             if (rect.Height != 0 && rect.Width != 0)
             {
@@ -360,8 +360,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                         vertices[1].SetValues(1, rect.Height, endColor);
                     }
                     GradientFillAPIWrapper.GRADIENT_RECT[] meshes = new GradientFillAPIWrapper.GRADIENT_RECT[] { new GradientFillAPIWrapper.GRADIENT_RECT(0, 1) };
-                    graphicsEx = new Bitmap(vertices[1].x, vertices[1].y);
-                    gra = Graphics.FromImage(graphicsEx);
+                    strip = new Bitmap(vertices[1].x, vertices[1].y);
+                    gra = Graphics.FromImage(strip);
 
                     if (direction == FillDirection.DiagonalBackward || direction == FillDirection.DiagonalForward)
                     {
@@ -390,8 +390,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                         vertices[1].SetValues(rect.Width * 2 + 1, 1, startColor);
                     }
                     GradientFillAPIWrapper.GRADIENT_RECT[] meshes = new GradientFillAPIWrapper.GRADIENT_RECT[] { new GradientFillAPIWrapper.GRADIENT_RECT(0, 1) };
-                    graphicsEx = new Bitmap(vertices[1].x, vertices[1].y);
-                    gra = Graphics.FromImage(graphicsEx);
+                    strip = new Bitmap(vertices[1].x, vertices[1].y);
+                    gra = Graphics.FromImage(strip);
 
                     FillStrip(gra, vertices, meshes, 0U);
                 }
@@ -423,71 +423,71 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 }
                 if ((height > 0) && (width > 0))
                 {
-                    Region clipRegion2 = new Region(rect);
+                    Region fillClip = new Region(rect);
                     if (clipRegion != null)
                     {
-                        clipRegion2.Intersect(clipRegion);
+                        fillClip.Intersect(clipRegion);
                     }
-                    g.Clip = clipRegion2;
+                    g.Clip = fillClip;
                     if (direction == FillDirection.DiagonalBackward || direction == FillDirection.DiagonalForward)
                     {
-                        for (int j = 0; j < height; j++)
+                        for (int row = 0; row < height; row++)
                         {
-                            if (graphicsEx != null && null != gra)
+                            if (strip != null && null != gra)
                             {
-                                g.DrawImage(graphicsEx, left, top + j);
+                                g.DrawImage(strip, left, top + row);
                             }                            
                         }
                     }
                     else if (direction == FillDirection.LeftToRight || direction == FillDirection.RightToLeft)
                     {
-                        for (int i = 0; i < width; i++)
+                        for (int column = 0; column < width; column++)
                         {
-                            if (graphicsEx != null && null != gra)
+                            if (strip != null && null != gra)
                             {
-                                g.DrawImage(graphicsEx, left + i, top);
+                                g.DrawImage(strip, left + column, top);
                             }
                         }
                     }
                     else if (direction == FillDirection.LeakUp)
                     {
-                        for (int k = 0; k < height; k++)
+                        for (int row = 0; row < height; row++)
                         {
-                            if (graphicsEx != null && null != gra)
+                            if (strip != null && null != gra)
                             {
-                                g.DrawImage(graphicsEx, left - (int)(k * ratio), top + k);
+                                g.DrawImage(strip, left - (int)(row * ratio), top + row);
                             }                            
                         }
                     }
                     else if (direction == FillDirection.LeakRight)
                     {
-                        for (int l = 0; l < height; l++)
+                        for (int row = 0; row < height; row++)
                         {
-                            if (graphicsEx != null && null != gra)
+                            if (strip != null && null != gra)
                             {
                                 // Rows are stamped from the bottom up, which mirrors the slant of
                                 // LeakUp vertically.
-                                g.DrawImage(graphicsEx, left - (int)(l * ratio), (top + height - 1) - l);
+                                g.DrawImage(strip, left - (int)(row * ratio), (top + height - 1) - row);
                             }
                         }
                     }
                     else if (direction == FillDirection.LeakLeft)
                     {
-                        for (int m = 0; m < height; m++)
+                        for (int row = 0; row < height; row++)
                         {
-                            if (graphicsEx != null && null != gra)
+                            if (strip != null && null != gra)
                             {
-                                g.DrawImage(graphicsEx, left - (int)(m * ratio), top + m);
+                                g.DrawImage(strip, left - (int)(row * ratio), top + row);
                             }
                         }
                     }
                     else if (direction == FillDirection.LeakDown)
                     {
-                        for (int n = 0; n < height; n++)
+                        for (int row = 0; row < height; row++)
                         {
-                            if (graphicsEx != null && null != gra)
+                            if (strip != null && null != gra)
                             {
-                                g.DrawImage(graphicsEx, left - (int)(n * ratio), (top + height - 1) - n);
+                                g.DrawImage(strip, left - (int)(row * ratio), (top + height - 1) - row);
                             }                            
                         }
                     }
@@ -497,9 +497,9 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
                 {
                     gra.Dispose();
                 }
-                if (graphicsEx != null)
+                if (strip != null)
                 {
-                    graphicsEx.Dispose();
+                    strip.Dispose();
                 }
             }
         }
