@@ -66,19 +66,19 @@ public partial class DataSourceOpcUa : DataSourceOpcBase, IDataSourceOpcUa, IDat
             return (false, 0.0);
         }
 
-        bool flag = await ReadAllDataItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
-        if (!flag)
+        bool succeeded = await ReadAllDataItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
+        if (!succeeded)
         {
-            flag = await WriteItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
-            if (!flag)
+            succeeded = await WriteItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
+            if (!succeeded)
             {
                 return (false, 0.0);
             }
         }
 
         object value = GetValue(itemId);
-        double val = ConvertToDouble(itemId, value);
-        return (true, val);
+        double doubleValue = ConvertToDouble(itemId, value);
+        return (true, doubleValue);
     }
 
     private async void TryConnect()

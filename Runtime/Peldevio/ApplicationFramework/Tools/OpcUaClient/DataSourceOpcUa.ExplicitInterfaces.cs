@@ -90,8 +90,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private async Task<bool> DisconnectInternalAsync()
 		{
-			bool flag = await this.DaClient.DisconnectAsync(this.clientConnectionId).ConfigureAwait(continueOnCapturedContext: false);
-			return flag;
+			return await this.DaClient.DisconnectAsync(this.clientConnectionId).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		int IDataItemDataSource.GetUpdateRate(int itemIndex)

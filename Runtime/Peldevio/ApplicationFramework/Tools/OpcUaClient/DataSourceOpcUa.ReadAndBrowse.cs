@@ -21,11 +21,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
         public async Task<(bool ValueRead, object Value, bool Qwc)> ReadSingleValueAsync(
             int dataItemId)
         {
-            (bool flag, object[] values, bool[] res) = await this.ReadItemsAsync(new int[1]
+            (bool success, object[] values, bool[] itemSuccess) = await this.ReadItemsAsync(new int[1]
             {
                 dataItemId
             });
-            return !flag ? (false, (object)null, false) : (true, values[0], res[0]);
+            return !success ? (false, (object)null, false) : (true, values[0], itemSuccess[0]);
         }
 
         public async Task<bool> ReadAllDataItemsAsync(int[] itemIds)

@@ -75,18 +75,18 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                 this.DataItemsDictionary[dialToRead[i]].Quality = DataQuality.BAD;
                 this.AddItemValue(dialToRead[i], items[i]);
             }
-            var valueTuple = await this.DaClient.WriteAsync(this.clientConnectionId, dialToRead, items);
-            bool item = valueTuple.Item1;
-            bool[] item2 = valueTuple.Item2;
-            if (!item)
+            var writeResult = await this.DaClient.WriteAsync(this.clientConnectionId, dialToRead, items);
+            bool success = writeResult.Item1;
+            bool[] itemSuccess = writeResult.Item2;
+            if (!success)
             {
                 return false;
             }
             // Indexes the result flags by position in items, so the client must return one flag
             // per written value in the same order.
-            for (int k = 0; k < items.Length; k++)
+            for (int i = 0; i < items.Length; i++)
             {
-                if (item2[k] != true)
+                if (itemSuccess[i] != true)
                 {
                     return false;
                 }

@@ -112,11 +112,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
       }
 
       // Call Server info CallBack
-      var e2 = new ServerInfoArgs(serverInfoType, Convert.ToInt32(clientConnectionId), errorMessage);
+      var serverInfoArgs = new ServerInfoArgs(serverInfoType, Convert.ToInt32(clientConnectionId), errorMessage);
 
       if (m_DoFireServerInfoCallback == null)
         m_DoFireServerInfoCallback = DoFireServerInfo;
-      ThreadPool.QueueUserWorkItem(m_DoFireServerInfoCallback, e2);
+      ThreadPool.QueueUserWorkItem(m_DoFireServerInfoCallback, serverInfoArgs);
     }
 
     private bool SetIsServerConnected(uint clientConnectionId, bool isServerConnnected)
