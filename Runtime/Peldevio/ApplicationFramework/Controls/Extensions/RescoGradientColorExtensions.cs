@@ -24,44 +24,44 @@ namespace Peldevio.ApplicationFramework.Controls.Extensions
         /// </summary>
         public static BrushCF ToBrushCF(this Resco.Controls.AdvancedList.GradientColor c)
         {
-            Color color1;
-            Color color2;
+            Color startColor;
+            Color endColor;
             FillDirection direction;
 
             if (c.FillDirection == Resco.Controls.AdvancedList.FillDirection.ToRight)
             {
-                color1 = c.StartColor;
+                startColor = c.StartColor;
 
                 if (c.MiddleColor1.IsEmpty)
                 {
-                    color2 = c.EndColor;
+                    endColor = c.EndColor;
                     direction = FillDirection.Horizontal;
                 }
                 else
                 {
-                    color2 = c.MiddleColor1;
+                    endColor = c.MiddleColor1;
                     direction = FillDirection.LeftObliqueHorizontal;
                 }
 
-                return new BrushCF(color1, color2, direction);
+                return new BrushCF(startColor, endColor, direction);
             }
 
-            color1 = c.StartColor;
+            startColor = c.StartColor;
 
             // A non-empty first middle colour marks a three-stop gradient written by the oblique
             // cases below.
             if (!c.MiddleColor1.IsEmpty)
             {
-                color2 = c.MiddleColor1;
+                endColor = c.MiddleColor1;
                 direction = FillDirection.LeftObliqueVertical;
             }
             else
             {
-                color2 = c.EndColor;
+                endColor = c.EndColor;
                 direction = FillDirection.Vertical;
             }
 
-            return new BrushCF(color1, color2, direction);
+            return new BrushCF(startColor, endColor, direction);
         }
 
         /// <summary>
@@ -169,42 +169,42 @@ namespace Peldevio.ApplicationFramework.Controls.Extensions
         /// </summary>
         public static BrushCF ToBrushCF(this Resco.Controls.AdvancedComboBox.GradientColor c)
         {
-            Color color1;
-            Color color2;
+            Color startColor;
+            Color endColor;
             FillDirection direction;
 
             if (c.FillDirection == Resco.Controls.AdvancedComboBox.FillDirection.ToRight)
             {
-                color1 = c.StartColor;
+                startColor = c.StartColor;
 
                 if (c.MiddleColor1.IsEmpty)
                 {
-                    color2 = c.EndColor;
+                    endColor = c.EndColor;
                     direction = FillDirection.Horizontal;
                 }
                 else
                 {
-                    color2 = c.MiddleColor1;
+                    endColor = c.MiddleColor1;
                     direction = FillDirection.LeftObliqueHorizontal;
                 }
 
-                return new BrushCF(color1, color2, direction);
+                return new BrushCF(startColor, endColor, direction);
             }
 
-            color1 = c.StartColor;
+            startColor = c.StartColor;
 
             if (!c.MiddleColor1.IsEmpty)
             {
-                color2 = c.MiddleColor1;
+                endColor = c.MiddleColor1;
                 direction = FillDirection.LeftObliqueVertical;
             }
             else
             {
-                color2 = c.EndColor;
+                endColor = c.EndColor;
                 direction = FillDirection.Vertical;
             }
 
-            return new BrushCF(color1, color2, direction);
+            return new BrushCF(startColor, endColor, direction);
         }
 
         /// <summary>
@@ -296,42 +296,42 @@ namespace Peldevio.ApplicationFramework.Controls.Extensions
         /// </summary>
         public static BrushCF ToBrushCF(this Resco.Drawing.GradientColor c)
         {
-            Color color1;
-            Color color2;
+            Color startColor;
+            Color endColor;
             FillDirection direction;
 
             if (c.FillDirection == Resco.Drawing.FillDirection.ToRight)
             {
-                color1 = c.StartColor;
+                startColor = c.StartColor;
 
                 if (c.MiddleColor1.IsEmpty)
                 {
-                    color2 = c.EndColor;
+                    endColor = c.EndColor;
                     direction = FillDirection.Horizontal;
                 }
                 else
                 {
-                    color2 = c.MiddleColor1;
+                    endColor = c.MiddleColor1;
                     direction = FillDirection.LeftObliqueHorizontal;
                 }
 
-                return new BrushCF(color1, color2, direction);
+                return new BrushCF(startColor, endColor, direction);
             }
 
-            color1 = c.StartColor;
+            startColor = c.StartColor;
 
             if (!c.MiddleColor1.IsEmpty)
             {
-                color2 = c.MiddleColor1;
+                endColor = c.MiddleColor1;
                 direction = FillDirection.LeftObliqueVertical;
             }
             else
             {
-                color2 = c.EndColor;
+                endColor = c.EndColor;
                 direction = FillDirection.Vertical;
             }
 
-            return new BrushCF(color1, color2, direction);
+            return new BrushCF(startColor, endColor, direction);
         }
 
         /// <summary>
@@ -425,21 +425,21 @@ namespace Peldevio.ApplicationFramework.Controls.Extensions
         /// </summary>
         public static BrushCF ToBrushCF(this Resco.Controls.CommonControls.GradientColor c)
         {
-            Color color1;
-            Color color2;
+            Color startColor;
+            Color endColor;
 
             if (c.FillDirection == Resco.Controls.CommonControls.FillDirection.ToRight)
             {
-                color1 = c.StartColor;
-                color2 = c.EndColor;
+                startColor = c.StartColor;
+                endColor = c.EndColor;
 
-                return new BrushCF(color1, color2, FillDirection.Horizontal);
+                return new BrushCF(startColor, endColor, FillDirection.Horizontal);
             }
 
-            color1 = c.StartColor;
-            color2 = c.EndColor;
+            startColor = c.StartColor;
+            endColor = c.EndColor;
 
-            return new BrushCF(color1, color2, FillDirection.Vertical);
+            return new BrushCF(startColor, endColor, FillDirection.Vertical);
         }
 
         /// <summary>
@@ -531,42 +531,42 @@ namespace Peldevio.ApplicationFramework.Controls.Extensions
         /// </summary>
         public static BrushCF ToBrushCF(this Resco.Controls.OutlookControls.GradientColor c)
         {
-            Color color1;
-            Color color2;
+            Color startColor;
+            Color endColor;
             FillDirection direction;
 
             if (c.FillDirection == Resco.Controls.OutlookControls.FillDirection.ToRight)
             {
-                color1 = c.StartColor;
+                startColor = c.StartColor;
 
                 if (c.MiddleColor1.IsEmpty)
                 {
-                    color2 = c.EndColor;
+                    endColor = c.EndColor;
                     direction = FillDirection.Horizontal;
                 }
                 else
                 {
-                    color2 = c.MiddleColor1;
+                    endColor = c.MiddleColor1;
                     direction = FillDirection.LeftObliqueHorizontal;
                 }
 
-                return new BrushCF(color1, color2, direction);
+                return new BrushCF(startColor, endColor, direction);
             }
 
-            color1 = c.StartColor;
+            startColor = c.StartColor;
 
             if (!c.MiddleColor1.IsEmpty)
             {
-                color2 = c.MiddleColor1;
+                endColor = c.MiddleColor1;
                 direction = FillDirection.LeftObliqueVertical;
             }
             else
             {
-                color2 = c.EndColor;
+                endColor = c.EndColor;
                 direction = FillDirection.Vertical;
             }
 
-            return new BrushCF(color1, color2, direction);
+            return new BrushCF(startColor, endColor, direction);
         }
 
         /// <summary>
