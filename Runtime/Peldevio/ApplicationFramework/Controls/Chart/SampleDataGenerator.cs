@@ -39,23 +39,23 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 
         public double[] GenerateSample()
         {
-            int num = NumberOfSamples;
-            double num2;
-            double num3;
+            int sampleCount = NumberOfSamples;
+            double upperBound;
+            double lowerBound;
             Random rand;
             double[] sample;
             int i;
-            if (num < 0)
+            if (sampleCount < 0)
             {
                 throw new ArgumentOutOfRangeException("Invalid number of samples");
             }
-            sample = new double[num];
-            num3 = Math.Min(Maximum, Minimum);
+            sample = new double[sampleCount];
+            lowerBound = Math.Min(Maximum, Minimum);
             rand = new Random(seed++);
-            num2 = Math.Max(Maximum, Minimum);
-            for (i = 0; i < num; i += 1)
+            upperBound = Math.Max(Maximum, Minimum);
+            for (i = 0; i < sampleCount; i += 1)
             {
-                sample[i] = rand.NextDouble(num3, num2);
+                sample[i] = rand.NextDouble(lowerBound, upperBound);
             }
             return sample;
         }
