@@ -10,15 +10,14 @@ namespace Storage.Common
 		public static IEnumerable<PersistentPropertyInfo> GetPersistentPropertyInfos(Type type)
 		{
 			var list = new List<PersistentPropertyInfo>();
-			Type type2 = type;
-			if (type2 == null)
+			if (type == null)
 			{
 				throw new ArgumentException("");
 			}
-			PropertyInfo[] array = type.GetProperties(PropertyBindingFlags);
-			for (int i = 0; i < array.Length; i++)
+			PropertyInfo[] properties = type.GetProperties(PropertyBindingFlags);
+			for (int i = 0; i < properties.Length; i++)
 			{
-				PropertyInfo propertyInfo = array[i];
+				PropertyInfo propertyInfo = properties[i];
 				StoragePersistAttribute sPA = GetPersistAttribute(propertyInfo);
 				if (sPA != null)
 				{
@@ -45,12 +44,12 @@ namespace Storage.Common
 					{
 						continue;
 					}
-					Type type2 = current.PropertyInfo.PropertyType;
-					if (type2.IsGenericType && !(type2.GetGenericTypeDefinition() != typeof(Nullable<>)))
+					Type columnType = current.PropertyInfo.PropertyType;
+					if (columnType.IsGenericType && !(columnType.GetGenericTypeDefinition() != typeof(Nullable<>)))
 					{
-						type2 = type2.GetGenericArguments()[0];
+						columnType = columnType.GetGenericArguments()[0];
 					}
-					list.Add(new StorageColumnType(current.PropertyInfo.Name, type2, current.IsPrimaryKey, current.IsAutoIncremented, current.Index));
+					list.Add(new StorageColumnType(current.PropertyInfo.Name, columnType, current.IsPrimaryKey, current.IsAutoIncremented, current.Index));
 				}
 				return list;
 			}
@@ -58,7 +57,7 @@ namespace Storage.Common
 
 		public static int GetPersistentPropertyCount(IStorableItem storableItem)
 		{
-			int num = 0;
+			int count = 0;
 			if (storableItem == null)
 			{
 				throw new ArgumentException("");
@@ -70,15 +69,15 @@ namespace Storage.Common
 					PersistentPropertyInfo current = enumerator.Current;
 					if (current.IsCollection)
 					{
-						foreach (IStorableItem storableItem2 in (System.Collections.IEnumerable)current.PropertyInfo.GetValue(storableItem, null))
+						foreach (IStorableItem childItem in (System.Collections.IEnumerable)current.PropertyInfo.GetValue(storableItem, null))
 						{
-							num += PersistentPropertyInfoHelper.GetPersistentPropertyCount(storableItem2);
+							count += PersistentPropertyInfoHelper.GetPersistentPropertyCount(childItem);
 						}
 						continue;
 					}
-					num++;
+					count++;
 				}
-				return num;
+				return count;
 			}
 		}
 
@@ -89,7 +88,7 @@ namespace Storage.Common
 			{
 				return null;
 			}
-			return (StoragePersistAttribute)(object)customAttributes[0];
+			return (StoragePersistAttribute)customAttributes[0];
 		}
 
 		private static StorageCollectionPersistAttribute GetCollectionPersistAttribute(PropertyInfo propertyInfo)
@@ -99,7 +98,7 @@ namespace Storage.Common
 			{
 				return null;
 			}
-			return (StorageCollectionPersistAttribute)(object)customAttributes[0];
+			return (StorageCollectionPersistAttribute)customAttributes[0];
 		}
 	}
 }
