@@ -12,26 +12,26 @@ namespace Peldevio.ApplicationFramework.Controls.Chart
 			add
 			{
 				EventHandler eventHandler = this.invalidating;
-				EventHandler eventHandler2;
+				EventHandler snapshot;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.invalidating, value2, eventHandler2);
+					snapshot = eventHandler;
+					EventHandler combinedHandler = (EventHandler)Delegate.Combine(snapshot, value);
+					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.invalidating, combinedHandler, snapshot);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != snapshot);
 			}
 			remove
 			{
 				EventHandler eventHandler = this.invalidating;
-				EventHandler eventHandler2;
+				EventHandler snapshot;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.invalidating, value2, eventHandler2);
+					snapshot = eventHandler;
+					EventHandler remainingHandler = (EventHandler)Delegate.Remove(snapshot, value);
+					eventHandler = Interlocked.CompareExchange<EventHandler>(ref this.invalidating, remainingHandler, snapshot);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != snapshot);
 			}
 		}
 
