@@ -32,13 +32,13 @@ internal sealed class MonitorBrightnessControl : IChannelInfo
 
             WmiMethodInvoker methodInfo = new WmiMethodInvoker(@"root/WMI", @"BatteryStatus");
             const string argName1 = "RemainingCapacity";
-            object value1 = value;
+            object remainingCapacity = value;
             var cimType1 = Microsoft.Management.Infrastructure.CimType.UInt8;
-            var parameter1 = new WmiMethodParameter(argName1, value1, cimType1, Microsoft.Management.Infrastructure.CimFlags.In);
+            var parameter1 = new WmiMethodParameter(argName1, remainingCapacity, cimType1, Microsoft.Management.Infrastructure.CimFlags.In);
             const string argName2 = "Timeout";
-            var num2 = 5;
+            var timeout = 5;
             var cimType2 = Microsoft.Management.Infrastructure.CimType.UInt32;
-            var parameter2 = new WmiMethodParameter(argName2, num2, cimType2, Microsoft.Management.Infrastructure.CimFlags.In);
+            var parameter2 = new WmiMethodParameter(argName2, timeout, cimType2, Microsoft.Management.Infrastructure.CimFlags.In);
             WmiMethodParameter[] parameters = {parameter1, parameter2};
             methodInfo.InvokeMethod("SetChargeLevel", parameters);
         }
