@@ -27,13 +27,13 @@ internal abstract class ExportControllerBase {
 		this.messageBoxService = messageBoxService;
 	}
 
-	protected bool CopyFileSafely(string path1, string path2, string path3, string path4) {
+	protected bool CopyFileSafely(string sourceFolder, string sourceFileName, string destinationFolder, string destinationFileName) {
 		try {
-			if(string.IsNullOrEmpty(path1) || string.IsNullOrEmpty(path3))
+			if(string.IsNullOrEmpty(sourceFolder) || string.IsNullOrEmpty(destinationFolder))
 				return false;
 
-			var source = Path.Combine(path1, path2);
-			var destination = Path.Combine(path3, path4);
+			var source = Path.Combine(sourceFolder, sourceFileName);
+			var destination = Path.Combine(destinationFolder, destinationFileName);
 
 			if(string.IsNullOrEmpty(destination))
 				return false;
