@@ -98,19 +98,19 @@ internal class NotificationBar : IDisposable
 
     internal void DrawBackground(Graphics graphics, Rectangle clipRectangle, Boolean isDarkTheme)
     {
-        Color color1, color2;
+        Color startColor, endColor;
         if (isDarkTheme)
         {
-            color1 = Drawing.Color.Black;
-            color2 = Drawing.Color.Black;
+            startColor = Drawing.Color.Black;
+            endColor = Drawing.Color.Black;
         }
         else
         {
-            color1 = Drawing.Color.FromArgb(0xF5, 0xF5, 0xF5);
-            color2 = Drawing.Color.FromArgb(0xF5, 0xF5, 0xF5);
+            startColor = Drawing.Color.FromArgb(0xF5, 0xF5, 0xF5);
+            endColor = Drawing.Color.FromArgb(0xF5, 0xF5, 0xF5);
         }
 
-        BrushCF brush = new BrushCF(color1, color2, Peldevio.ApplicationFramework.Interfaces.FillDirection.HORIZONTAL);
+        BrushCF brush = new BrushCF(startColor, endColor, Peldevio.ApplicationFramework.Interfaces.FillDirection.HORIZONTAL);
 
         GradientFill.Rectangle(graphics, clipRectangle, brush.StartColor, brush.EndColor, brush.FillDirection, null);
     }
