@@ -250,7 +250,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
             }
 
             var previousIndex = 0;
-            TFlxFont font2 = format.Font;
+            TFlxFont runFont = format.Font;
             for (var i = 0; i < stringFromCell.RTFRunCount; )
             {
                 TRTFRun rtfRun = stringFromCell.RTFRun(i);
@@ -258,9 +258,9 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
                 // previous font, starting with the cell format font.
                 text = GetString(cellValue, format).Substring(previousIndex, rtfRun.FirstChar - previousIndex);
 
-                yield return CreateSpan(text, font2);
+                yield return CreateSpan(text, runFont);
 
-                font2 = workbook.GetFont(rtfRun.FontIndex);
+                runFont = workbook.GetFont(rtfRun.FontIndex);
                 previousIndex = rtfRun.FirstChar;
                 i++;
             }
@@ -268,7 +268,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating
             // The tail is cut from the raw value, while the earlier pieces come from the formatted
             // string.
             text = cellValue.Value.ToString().Substring(previousIndex);
-            yield return CreateSpan(text, font2);
+            yield return CreateSpan(text, runFont);
         }
 
         private string GetString(CellValue cellValue, TFlxFormat format)
