@@ -68,15 +68,15 @@ void ExecuteWhenOnAWPFPlatform()
     if (string.IsNullOrEmpty(projectFilePath))
         return;
 
-    bool path1Exists;
-    string xmlFileName2;
-    CheckPathsExist(projectFilePath, out path1Exists, out xmlFileName2);
-    if (path1Exists == false)
+    bool canImport;
+    string securityFileName;
+    CheckPathsExist(projectFilePath, out canImport, out securityFileName);
+    if (canImport == false)
         return;
 
     if (CopyFileSafely(projectFilePath, TextsCF.Table + "_" + TextsCF.Security + ".xml", PeldevioApplication.ProjectLocalAppDataFolder, TextsCF.Table + "_" + TextsCF.Security + ".xml"))
     {
-        securityService.Load(xmlFileName2);
+        securityService.Load(securityFileName);
         ShowImportUserCompleteDialog();
     }
 }
@@ -89,46 +89,46 @@ void ExecuteWhenRunningInCE()
         return;
     }
 
-    bool path1Exists;
-    string xmlFileName2;
-    CheckPathsExist("StartupPath", out path1Exists, out xmlFileName2);
-    if (path1Exists == false)
+    bool canImport;
+    string securityFileName;
+    CheckPathsExist("StartupPath", out canImport, out securityFileName);
+    if (canImport == false)
         return;
 
     if (CopyFileSafely("StartupPath", TextsCF.Table + "_" + TextsCF.Security + ".xml", PeldevioApplication.StartupPath, TextsCF.Table + "_" + TextsCF.Security + ".xml"))
     {
-        securityService.Load(xmlFileName2);
+        securityService.Load(securityFileName);
         ShowImportUserCompleteDialog();
     }
 }
 
-void CheckPathsExist(string path1, out bool path1Exists, out string xmlFileName2)
+void CheckPathsExist(string importFolder, out bool canImport, out string securityFileName)
 {
-    path1Exists = true;
-    string xmlFileName1;
+    canImport = true;
+    string importFileName;
 
-    xmlFileName1 = Path.Combine(path1, TextsCF.Table + "_" + TextsCF.Security + ".xml");
-    xmlFileName2 = Path.Combine(PeldevioApplication.ProjectLocalAppDataFolder, TextsCF.Table + "_" + TextsCF.Security + ".xml");
+    importFileName = Path.Combine(importFolder, TextsCF.Table + "_" + TextsCF.Security + ".xml");
+    securityFileName = Path.Combine(PeldevioApplication.ProjectLocalAppDataFolder, TextsCF.Table + "_" + TextsCF.Security + ".xml");
 
     FileHelperCF fileHelper = new FileHelperCF();
 
-    if (fileHelper.DirectoryExists(path1) == false)
+    if (fileHelper.DirectoryExists(importFolder) == false)
     {
         ShowInsertUsbPrompt();
-        path1Exists = false;
+        canImport = false;
         return;
     }
 
-    if (fileHelper.Exists(xmlFileName1) == false)
+    if (fileHelper.Exists(importFileName) == false)
     {
-        ShowFileExistError(xmlFileName1);
-        path1Exists = false;
+        ShowFileExistError(importFileName);
+        canImport = false;
         return;
     }
 
     if (IsOKToImport() == false)
     {
-        path1Exists = false;
+        canImport = false;
         return;
     }
 }
