@@ -412,10 +412,10 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
         private void RemoveAll()
         {
             tagMonitorTagStorageService.Value.RemoveTags(GetCurrentControlPath());
-            var item2 = this.monitorList.ToArray();
-            for (var c = 0; c < item2.Length; c++)
+            var monitorItems = this.monitorList.ToArray();
+            for (var c = 0; c < monitorItems.Length; c++)
             {
-                var item = item2[c];
+                var item = monitorItems[c];
                 RemoveTag(item);
             }
         }
