@@ -63,10 +63,10 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 			{
 				// A value that cannot be converted becomes negative infinity, so it maps to
 				// whichever interval covers the lowest range rather than throwing.
-				double value2 = double.NegativeInfinity;
+				double doubleValue = double.NegativeInfinity;
 				try
 				{
-					value2 = Convert.ToDouble(value);
+					doubleValue = Convert.ToDouble(value);
 				}
 				catch (InvalidCastException)
 				{
@@ -74,7 +74,7 @@ namespace Peldevio.ApplicationFramework.Controls.Symbol
 				catch (FormatException)
 				{
 				}
-				Value = value2;
+				Value = doubleValue;
 			}
 		}
 
