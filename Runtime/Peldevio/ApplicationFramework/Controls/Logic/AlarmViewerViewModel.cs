@@ -604,10 +604,10 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         if (!this.alarmEventFilter.Contains(str))
           this.alarmEventFilter.Add(str, (IAlarmEventFilterGroup) null);
       }
-      IAlarmEventFilterGroup[] array2 = this.alarmEventFilter.Groups.OfType<IAlarmEventFilterGroup>().ToArray<IAlarmEventFilterGroup>();
-      for (int index = 0; index < array2.Length; ++index)
+      IAlarmEventFilterGroup[] filterGroups = this.alarmEventFilter.Groups.OfType<IAlarmEventFilterGroup>().ToArray<IAlarmEventFilterGroup>();
+      for (int index = 0; index < filterGroups.Length; ++index)
       {
-        IAlarmEventFilterGroup group = array2[index];
+        IAlarmEventFilterGroup group = filterGroups[index];
         if (!((IEnumerable<string>) array).Contains<string>(group.Name))
           ((IList) this.alarmEventFilter.Groups).Remove((object) group);
       }
