@@ -355,9 +355,9 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase, ILocallyHostedS
 						Log.Info(CommonStrings.ExceptionWhileSetingParammeter + aParm, ex);
 						throw;
 					}
-					catch (FormatException ex2)
+					catch (FormatException ex)
 					{
-						Log.Info(CommonStrings.ExceptionWhileSetingParammeter + aParm, ex2);
+						Log.Info(CommonStrings.ExceptionWhileSetingParammeter + aParm, ex);
 						throw;
 					}
 				}

@@ -183,9 +183,9 @@ internal sealed partial class SqlCeStorage : CommonDatabaseBase
           bool isPrimaryKey = !String.IsNullOrEmpty(primaryKeyName) && primaryKeyName == name;
           bool isAutoIncrement = isPrimaryKey && dataTable.Columns[primaryKeyName].AutoIncrement;
 
-          var type2 = new StorageColumnType(name, type, isPrimaryKey, isAutoIncrement, indexDirection);
+          var columnType = new StorageColumnType(name, type, isPrimaryKey, isAutoIncrement, indexDirection);
 
-          storageColumnTypes.Add(type2);
+          storageColumnTypes.Add(columnType);
         }
 
         dataTable.TableName = tableName;

@@ -340,9 +340,9 @@ internal partial class SqliteStorage : CommonDatabaseBase
 		{
 			transaction.Rollback();
 		}
-		catch (SQLiteException ex2)
+		catch (SQLiteException rollbackException)
 		{
-			HandleSqliteError(ex2, null);
+			HandleSqliteError(rollbackException, null);
 		}
 	}
 }
