@@ -13,9 +13,9 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.Bindings
             type = null;
             if (binding.DataSource is IScreen)
             {
-                Type type1 = binding.DataSource.GetType();
+                Type dataSourceType = binding.DataSource.GetType();
                 BindingMemberInfo bindingMemberInfo = binding.BindingMemberInfo;
-                PropertyInfo property = type1.GetProperty(bindingMemberInfo.BindingMember, BindingFlags.Instance | BindingFlags.Public);
+                PropertyInfo property = dataSourceType.GetProperty(bindingMemberInfo.BindingMember, BindingFlags.Instance | BindingFlags.Public);
                 if (property == null)
                     return false;
                 type = property.PropertyType;
