@@ -196,7 +196,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         if (string.IsNullOrEmpty(this.dateTimePattern))
         {
           DateTimeFormatInfo currentInfo = DateTimeFormatInfo.CurrentInfo;
-          this.dateTimePattern = string.Format("{0} {1}", (object) currentInfo.ShortDatePattern, (object) currentInfo.LongTimePattern);
+          this.dateTimePattern = string.Format("{0} {1}", currentInfo.ShortDatePattern, currentInfo.LongTimePattern);
           if (this.alarmViewerGui.ShowMilliseconds)
             this.dateTimePattern = Regex.Replace(this.dateTimePattern, "(:ss|:s)", "");
         }
@@ -294,22 +294,22 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         if (this.AlarmEvents == null || this.FilteredAlarmEvents == null)
         {
           if (this.numberOfDisabledAlarms != 0)
-            return string.Format("{0}: {1}", (object) TextsCF.NumberOfDisabledAlarms.GetTranslation(), (object) this.numberOfDisabledAlarms);
+            return string.Format("{0}: {1}", TextsCF.NumberOfDisabledAlarms.GetTranslation(), this.numberOfDisabledAlarms);
           return string.Empty;
         }
         string str = string.Format("{0}: {1} | {2}: {3} | {4}: {5} | {6}: {7} | {8}: {9} | {10}/{11}", new object[]{
-          (object) TextsCF.ActiveStatus.GetTranslation(),
-          (object) this.NumberOfActive,
-          (object) TextsCF.InActiveStatus.GetTranslation(),
-          (object) this.NumberOfInactive,
-          (object) TextsCF.AcknowledgeStatus.GetTranslation(),
-          (object) this.NumberOfAcknowledged,
-          (object) TextsCF.NormalStatus.GetTranslation(),
-          (object) this.NumberOfNormal,
-          (object) TextsCF.NumberOfDisabledAlarms.GetTranslation(),
-          (object) this.numberOfDisabledAlarms,
-          (object) this.FilteredAlarmEvents.Count,
-          (object) this.alarmClient.AlarmEventsCount
+          TextsCF.ActiveStatus.GetTranslation(),
+          this.NumberOfActive,
+          TextsCF.InActiveStatus.GetTranslation(),
+          this.NumberOfInactive,
+          TextsCF.AcknowledgeStatus.GetTranslation(),
+          this.NumberOfAcknowledged,
+          TextsCF.NormalStatus.GetTranslation(),
+          this.NumberOfNormal,
+          TextsCF.NumberOfDisabledAlarms.GetTranslation(),
+          this.numberOfDisabledAlarms,
+          this.FilteredAlarmEvents.Count,
+          this.alarmClient.AlarmEventsCount
         });
         if (this.AlarmEventFilter.FilterIsActive)
           str = str + " | " + TextsCF.FilterEnabledStatus.GetTranslation();
@@ -590,7 +590,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
       IAlarmServer staticAlarmServer = Core.Api.Service.ServiceContainerCF.GetService<Core.Api.GlobalReference.IGlobalReferenceService>().GetObject<IAlarmServer>("Peldevio.AlarmServer");
       if (staticAlarmServer == null)
       {
-        AlarmViewerViewModel.log.Warn((object) "Alarm server not available form GlobalReferenceService");
+        AlarmViewerViewModel.log.Warn("Alarm server not available form GlobalReferenceService");
         return (IEnumerable<string>) new string[0];
       }
       return staticAlarmServer.AlarmGroups.OfType<IAlarmGroup>().Select<IAlarmGroup, string>((Func<IAlarmGroup, string>) (group => group.Name));
@@ -609,7 +609,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
       {
         IAlarmEventFilterGroup group = filterGroups[index];
         if (!((IEnumerable<string>) array).Contains<string>(group.Name))
-          ((IList) this.alarmEventFilter.Groups).Remove((object) group);
+          ((IList) this.alarmEventFilter.Groups).Remove(group);
       }
     }
 
@@ -750,21 +750,21 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
     {
       if (this.PropertyChanged == null)
         return;
-      this.PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+      this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
     }
 
     private void RaiseAlarmServerChanged()
     {
       if (this.AlarmServerChanged == null)
         return;
-      this.AlarmServerChanged((object) this, EventArgs.Empty);
+      this.AlarmServerChanged(this, EventArgs.Empty);
     }
 
     private void RaiseRefreshStatusChanged()
     {
       if (this.RefreshStatusChanged == null)
         return;
-      this.RefreshStatusChanged((object) this, EventArgs.Empty);
+      this.RefreshStatusChanged(this, EventArgs.Empty);
     }
 
     private void OnAlarmEventsChanged(object sender, EventArgs e)
@@ -834,7 +834,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         if (Core.Controls.Api.Designer.PeldevioDesignerProperties.IsInDesignMode)
           return;
         this.isActivatedState = false;
-        this.updateTimer = new System.Threading.Timer(timerCallback, (object) null, -1, -1);
+        this.updateTimer = new System.Threading.Timer(timerCallback, null, -1, -1);
       }
 
       public bool IsActivatedState
@@ -934,7 +934,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
       protected virtual void Dispose()
       {
         this.Dispose(true);
-        GC.SuppressFinalize((object) this);
+        GC.SuppressFinalize(this);
       }
 
       private void OnIntervalElapsed(object state)
