@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Remoting
         {
             Type registerSerializerType = typeof(T);
 
-            Log.DebugFormat("Installing serializer {0}", (object)registerSerializerType.FullName);
+            Log.DebugFormat("Installing serializer {0}", registerSerializerType.FullName);
 
             if (RegisteredSerializers.Contains(registerSerializerType))
             {
@@ -34,7 +34,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Remoting
 
             DotNetRemoting.BaseCommunication.AddFastSerializerType(registerSerializerType);
             RegisteredSerializers.Add(registerSerializerType);
-            Log.DebugFormat("COMPLETED Installing serializer {0}", (object)registerSerializerType.FullName);
+            Log.DebugFormat("COMPLETED Installing serializer {0}", registerSerializerType.FullName);
         }
     }
 }
