@@ -106,7 +106,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         this.alarmEventFilter = value;
         this.alarmEventFilter.MaximumAlarmRows = this.maximumAlarmViewerRows;
         this.alarmEventFilter.Filter(this.AlarmEvents, (IBindingList) this.filteredAlarmEvents);
-        if (!PeldevioApplication.IsWinCEPlatform && this.filteredAlarmEvents.Any<IAlarmEventLight>((Func<IAlarmEventLight, bool>) (logic => logic.Count > 1)))
+        if (!PeldevioApplication.IsWinCEPlatform && this.filteredAlarmEvents.Any<IAlarmEventLight>(logic => logic.Count > 1))
           this.SetListSorting();
         this.UpdateFilteredAlarmEventsList();
         this.RaisePropertyChanged("CombinedAlarmStatusText");
@@ -593,7 +593,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         AlarmViewerViewModel.log.Warn("Alarm server not available form GlobalReferenceService");
         return (IEnumerable<string>) new string[0];
       }
-      return staticAlarmServer.AlarmGroups.OfType<IAlarmGroup>().Select<IAlarmGroup, string>((Func<IAlarmGroup, string>) (group => group.Name));
+      return staticAlarmServer.AlarmGroups.OfType<IAlarmGroup>().Select<IAlarmGroup, string>(group => group.Name);
     }
 
     private void InitializeAlarmEventFilterGroupsFromAlarmServer()
@@ -619,7 +619,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         return AlarmViewerViewModel.GetAvailableAlarmGroups();
       if (this.alarmClient.AlarmGroups == null)
         return (IEnumerable<string>) new string[0];
-      return this.alarmClient.AlarmGroups.Select<IAlarmGroupInfo, string>((Func<IAlarmGroupInfo, string>) (group => group.Name));
+      return this.alarmClient.AlarmGroups.Select<IAlarmGroupInfo, string>(group => group.Name);
     }
 
     private void RefreshIsPauseRefreshEnabled()
@@ -725,10 +725,10 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
       IAlarmServer service = this.globalReferenceService.GetObject<IAlarmServer>("Peldevio.AlarmServer");
       if (service == null)
         return false;
-      IAlarmGroup alarmGroup = this.alarmServer.AlarmGroups.FirstOrDefault<IAlarmGroup>((Func<IAlarmGroup, bool>) (group => group.Name == rowLogic.AlarmGroupName));
+      IAlarmGroup alarmGroup = this.alarmServer.AlarmGroups.FirstOrDefault<IAlarmGroup>(group => group.Name == rowLogic.AlarmGroupName);
       if (alarmGroup == null)
         return false;
-      IAlarmItem alarmItem = alarmGroup.AlarmItems.FirstOrDefault<IAlarmItem>((Func<IAlarmItem, bool>) (item => item.DisplayName == rowLogic.AlarmItemDisplayName));
+      IAlarmItem alarmItem = alarmGroup.AlarmItems.FirstOrDefault<IAlarmItem>(item => item.DisplayName == rowLogic.AlarmItemDisplayName);
       if (alarmItem == null)
         return false;
       ((IAlarmBase) alarmItem).FireAlarmEventInfoRequestedEvent(rowLogic);
