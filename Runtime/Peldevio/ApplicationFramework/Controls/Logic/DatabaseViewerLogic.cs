@@ -69,9 +69,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 		{
 			get
 			{
-				IStorage storage = Storage;
-				IDatabaseManagerLegacy databaseManagerLegacy = storage as IDatabaseManagerLegacy;
-				return databaseManagerLegacy;
+				return Storage as IDatabaseManagerLegacy;
 			}
 		}
 
@@ -111,8 +109,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 
 		public virtual IEnumerable<string> GetTableNames3xDT(string databasePath)
 		{
-			IEnumerable<string> enumerable = new string[0];
-			return enumerable;
+			return new string[0];
 		}
 
 		public virtual bool IsLocallyHostedStorageProvider
