@@ -93,15 +93,14 @@ internal sealed class ScreenPathLookupIndex : Core.Api.GlobalReference.IPathLook
             {
                   lock (this.syncRoot)
                   {
-                        IScreen screen1;
-                        if (!this.screens.TryGetValue(path, out screen1))
+                        IScreen screen;
+                        if (!this.screens.TryGetValue(path, out screen))
                         {
-                              screen1 = this.CreateScreen(path);
-                              if (screen1 != null)
-                                    this.screens.Add(path, screen1);
+                              screen = this.CreateScreen(path);
+                              if (screen != null)
+                                    this.screens.Add(path, screen);
                         }
-                        IScreen screen2 = screen1;
-                        return screen2;
+                        return screen;
                   }
             }
       }
