@@ -59,8 +59,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
 
 		private async Task<bool> ConnectInternalAsync()
 		{
-			bool result = await this.TryConnectControllerAsync(false).ConfigureAwait(continueOnCapturedContext: false);
-			return result;
+			return await this.TryConnectControllerAsync(false).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
 		bool IDataItemDataSource.GetOffline(int itemIndex)
