@@ -295,8 +295,7 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
                 return false;
             }
 
-            var service1 = notifierService.CreateNotification();
-            this.notification = service1;
+            this.notification = notifierService.CreateNotification();
             this.notification.AutomaticResizing = true;
 
             return false;
