@@ -101,11 +101,11 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			// Inner rectangle is the bounds shrunk by the stroke on every side, e.g. bounds
 			// 10,10,100x50 with thickness 2 gives 12,12,96x46.
 			Rectangle r = new Rectangle();
-			Rectangle r2 = Rectangle;
-			r.X = r2.X + StrokeThickness;
-			r.Width = r2.Width - 2 * StrokeThickness;
-			r.Y = r2.Y + StrokeThickness;
-			r.Height = r2.Height - 2 * StrokeThickness;
+			Rectangle bounds = Rectangle;
+			r.X = bounds.X + StrokeThickness;
+			r.Width = bounds.Width - 2 * StrokeThickness;
+			r.Y = bounds.Y + StrokeThickness;
+			r.Height = bounds.Height - 2 * StrokeThickness;
 
 			// With a fill present, a point inside the inner area is reported as a miss, so only
 			// the stroke band counts as a hit.
