@@ -33,9 +33,9 @@ namespace Peldevio.ApplicationFramework.Controls
             {
                 HandleAlias(screen, exception);
             }
-            catch (AliasInstanceNameArgumentException exception2)
+            catch (AliasInstanceNameArgumentException exception)
             {
-                HandleAlias(screen, exception2);
+                HandleAlias(screen, exception);
             }
         }
     }
