@@ -193,9 +193,9 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 
             if (this.groupsDictionary.ContainsKey(groupName)) {
                 int index = -1;
-                foreach(IAlarmEventFilterGroup group1 in this.groups) {
-                    if(group1.Name == groupName) {
-                        index = this.groups.IndexOf(group1);
+                foreach(IAlarmEventFilterGroup existingGroup in this.groups) {
+                    if(existingGroup.Name == groupName) {
+                        index = this.groups.IndexOf(existingGroup);
                         break;
                     }
                 }
