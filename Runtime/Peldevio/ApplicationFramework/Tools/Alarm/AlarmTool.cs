@@ -85,15 +85,15 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         if (mode == AlarmServerMode.Off || mode == AlarmServerMode.Local)
           continue;
 
-        var attribute2 = setting.Attribute("Port");
-        if (attribute2 == null || string.IsNullOrEmpty(attribute2.Value))
+        var portAttribute = setting.Attribute("Port");
+        if (portAttribute == null || string.IsNullOrEmpty(portAttribute.Value))
           Log.WarnFormat(MultiLanguageStrings.PortPropertyMissingErrorMessage, setting.Value);
         else
-          port = int.Parse(attribute2.Value);
+          port = int.Parse(portAttribute.Value);
 
-        var attribute3 = setting.Attribute("ReconnectTimeout");
-        if (attribute3 != null && !string.IsNullOrEmpty(attribute3.Value))
-          clientReconnectTimeout = int.Parse(attribute3.Value);
+        var reconnectTimeoutAttribute = setting.Attribute("ReconnectTimeout");
+        if (reconnectTimeoutAttribute != null && !string.IsNullOrEmpty(reconnectTimeoutAttribute.Value))
+          clientReconnectTimeout = int.Parse(reconnectTimeoutAttribute.Value);
       }
     }
 
