@@ -400,12 +400,12 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             // ticks, labels are placed every 50 px from the bottom up and read 0, 25, 50, 75 and
             // 100.
             double oneStep = space / (this.MajorTickCount - 1);
-            double step1 = (this.Maximum - this.Minimum) / (this.MajorTickCount - 1);
+            double valueStep = (this.Maximum - this.Minimum) / (this.MajorTickCount - 1);
 
             for (int count = 1; count < this.MajorTickCount; count++)
             {
                 posY -= oneStep;
-                value += step1;
+                value += valueStep;
 
                 text = value.ToString("0.##");
                 size = TextMeasurementHelper.MeasureString(text, this.Font);
