@@ -287,7 +287,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 		{
 			// Reading Handle makes sure the main window exists before the child screen is shown
 			// inside it.
-			IntPtr handle1 = this.Handle;
+			IntPtr handle = this.Handle;
 			screen.Show();
 		}
 
