@@ -183,10 +183,10 @@ namespace Peldevio.ApplicationFramework.Controls.Dialogs.AlarmDistributor
 			}
 			if (ReadWriteRoute == null)
 			{
-				IRoute route2 = routeManager.CreateRoute();
-				route2.Receivers = ReadRoute.Receivers;
-				ReadValuesFromFormFields(route2);
-				routeManager.AddRoute(route2);
+				IRoute createdRoute = routeManager.CreateRoute();
+				createdRoute.Receivers = ReadRoute.Receivers;
+				ReadValuesFromFormFields(createdRoute);
+				routeManager.AddRoute(createdRoute);
 			}
 			else
 			{
