@@ -1090,15 +1090,15 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     return null;
                 }
 
-                IList<BacnetValue> read3 = decodeReadProperty(buffer, 0);
+                IList<BacnetValue> countAnswer = decodeReadProperty(buffer, 0);
 
-                if (read3 == null || read3.Count < 1)
+                if (countAnswer == null || countAnswer.Count < 1)
                 {
                     return null;
                 }
 
                 // Get the count from the answer packet
-                uint count = (uint)read3[0].Value;
+                uint count = (uint)countAnswer[0].Value;
 
                 // create new list of object ids
                 oIdList = new List<BacnetObjectId>();

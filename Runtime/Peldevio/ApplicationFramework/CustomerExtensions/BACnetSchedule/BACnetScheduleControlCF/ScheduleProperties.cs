@@ -440,32 +440,32 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                 }
                 
                 
-                SpecialEventModel sem2 = new SpecialEventModel(newSpecialEvent);
+                SpecialEventModel newSpecialEventModel = new SpecialEventModel(newSpecialEvent);
 
                 newSpecialEvent.calendarEntry = new BACnetCalendarEntry();
                 newSpecialEvent.calendarEntry.Entries = new List<object>();
 
-                sem2.calendarEntry.Entry = newSpecialEvent.calendarEntry;
-                sem2.bacnetSpecialEvent.calendarEntry = sem2.calendarEntry.Entry;
+                newSpecialEventModel.calendarEntry.Entry = newSpecialEvent.calendarEntry;
+                newSpecialEventModel.bacnetSpecialEvent.calendarEntry = newSpecialEventModel.calendarEntry.Entry;
                 if (dlg.isDate == true)
                 {
-                    sem2.calendarEntry.EntryType = CalendarEntryModel.Type.Date;
+                    newSpecialEventModel.calendarEntry.EntryType = CalendarEntryModel.Type.Date;
                 }
                 else
                 {
-                    sem2.calendarEntry.EntryType = CalendarEntryModel.Type.DateRange;
+                    newSpecialEventModel.calendarEntry.EntryType = CalendarEntryModel.Type.DateRange;
                 }
 
-                if (sem2.calendarEntry.EntryType == CalendarEntryModel.Type.Date)
+                if (newSpecialEventModel.calendarEntry.EntryType == CalendarEntryModel.Type.Date)
                 {
 
-                    sem2.calendarEntry.Date = dlg.Date;
-                    this.currentSchedule.Dates.Add(new SpecialEventDateBinding(sem2,  sem2.calendarEntry.Date.ToShortDateString()));
+                    newSpecialEventModel.calendarEntry.Date = dlg.Date;
+                    this.currentSchedule.Dates.Add(new SpecialEventDateBinding(newSpecialEventModel,  newSpecialEventModel.calendarEntry.Date.ToShortDateString()));
 
                 }// if
-                else if (sem2.calendarEntry.EntryType == CalendarEntryModel.Type.DateRange)
+                else if (newSpecialEventModel.calendarEntry.EntryType == CalendarEntryModel.Type.DateRange)
                 {
-                    sem2.calendarEntry.dateRanges.Clear();
+                    newSpecialEventModel.calendarEntry.dateRanges.Clear();
 
                     BacnetDateRange tmp;
 
@@ -476,14 +476,14 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     tmp.endDate = new BacnetDate((byte)(test.Year - 1900), (byte)test.Month, (byte)test.Day);
                     CalendarEntryModel.DateRangeModel tmpDateRange = new CalendarEntryModel.DateRangeModel(tmp);
 
-                    sem2.calendarEntry.dateRanges.Add(tmpDateRange);
+                    newSpecialEventModel.calendarEntry.dateRanges.Add(tmpDateRange);
 
-                    currentSchedule.Dates.Add(new SpecialEventDateBinding(sem2, tmpDateRange.ToString()));
+                    currentSchedule.Dates.Add(new SpecialEventDateBinding(newSpecialEventModel, tmpDateRange.ToString()));
 
                 }// if
 
-                currentSchedule.exceptionScheduleModel.currentSpecialEvent = sem2;
-                currentSchedule.exceptionScheduleModel.specialEvents.Add(sem2);
+                currentSchedule.exceptionScheduleModel.currentSpecialEvent = newSpecialEventModel;
+                currentSchedule.exceptionScheduleModel.specialEvents.Add(newSpecialEventModel);
 
                 lbSpecialEventDateList.SelectedIndex = lbSpecialEventDateList.Items.Count - 1;
 

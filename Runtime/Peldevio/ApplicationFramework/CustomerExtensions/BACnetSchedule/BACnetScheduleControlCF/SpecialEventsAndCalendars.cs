@@ -200,10 +200,10 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     // Clear the current list entries currently in the calender entry
                     bacnetSpecialEvent.calendarEntry.Entries.Clear();
                     
-                    CalendarEntryModel.DateRangeModel temp2 = calendarEntry.dateRanges[0];
+                    CalendarEntryModel.DateRangeModel firstDateRange = calendarEntry.dateRanges[0];
                     // The range object is added as it stands, so edits made through
                     // DateRangeModel.start and end appear in it without another copy.
-                    bacnetSpecialEvent.calendarEntry.Entries.Add(temp2.dateRange);
+                    bacnetSpecialEvent.calendarEntry.Entries.Add(firstDateRange.dateRange);
                 }
                 break;
                 // DATE needs no work here because the Date setter already writes straight into the
