@@ -55,18 +55,18 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         /// <returns>Returns the url of the existing or downloaded file, or the original url when it is not valid.</returns>
         private static string GetDownloadedUrl(string url, bool useProjectFilesAsSource, bool useExternalCFcardAsSource)
         {
-            var url2 = !IsFileUri(url) ? FileSchemaPrefix + url : url;
+            var fileUrl = !IsFileUri(url) ? FileSchemaPrefix + url : url;
 
-            if (!IsUriValid(url2))
+            if (!IsUriValid(fileUrl))
             {
                 return url;
             }
 
-            var localFilePath = new Uri(url2).LocalPath;
+            var localFilePath = new Uri(fileUrl).LocalPath;
 
             if (File.Exists(localFilePath))
             {
-                url = url2;
+                url = fileUrl;
             }
             else
             {
