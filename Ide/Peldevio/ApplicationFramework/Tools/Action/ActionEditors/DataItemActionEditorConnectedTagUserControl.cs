@@ -27,7 +27,7 @@ public class DataItemActionEditorConnectedTagUserControl : UserControl, ICompone
     }
 
     _contentLoaded = true;
-    Uri resourceLocater = new Uri("/Ide;component/action/actioneditors/dataitemactioneditorconnectedtagusercontrol.xaml", UriKind.Relative);
+    Uri resourceLocater = new Uri("/Ide;component/peldevio/applicationframework/tools/action/actioneditors/dataitemactioneditorconnectedtagusercontrol.xaml", UriKind.Relative);
 
     Application.LoadComponent(this, resourceLocater);
   }

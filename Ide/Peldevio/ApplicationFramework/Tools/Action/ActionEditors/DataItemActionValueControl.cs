@@ -102,7 +102,7 @@ public class DataItemActionValueControl
 
     _contentLoaded = true;
     Uri resourceLocater =
-      new Uri("/Ide;component/action/actioneditors/dataitemactionvaluecontrol.xaml", UriKind.Relative);
+      new Uri("/Ide;component/peldevio/applicationframework/tools/action/actioneditors/dataitemactionvaluecontrol.xaml", UriKind.Relative);
 
     Application.LoadComponent(this, resourceLocater);
   }

@@ -86,7 +86,7 @@ public class StorageProviderPropertyPage : PropertyPage, IComponentConnector
 
         this._contentLoaded = true;
         Uri resourceLocater = new Uri(
-            "/Ide;component/storage/propertypages/storageproviderpropertypage.xaml",
+            "/Ide;component/peldevio/applicationframework/tools/storage/propertypages/storageproviderpropertypage.xaml",
             UriKind.Relative);
 
         Application.LoadComponent(this, resourceLocater);

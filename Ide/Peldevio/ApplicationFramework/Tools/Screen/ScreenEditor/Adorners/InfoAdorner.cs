@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Adorners
 		{
 			ResourceDictionary resourceDictionary = new ResourceDictionary
 			{
-				Source = new Uri("/Ide;component/screen/screeneditor/adorners/adornerresources.xaml", UriKind.Relative)
+				Source = new Uri("/Ide;component/peldevio/applicationframework/tools/screen/screeneditor/adorners/adornerresources.xaml", UriKind.Relative)
 			};
 			return resourceDictionary[key];
 		}
