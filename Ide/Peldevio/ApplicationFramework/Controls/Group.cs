@@ -153,12 +153,12 @@ namespace Peldevio.ApplicationFramework.Controls
             // unchanged, so the group's own Background is never altered.
             group.ApplyToItems<IFillInfo>(fi =>
             {
-                Brush brush1;
+                Brush fillBrush;
                 // A null group brush restores the member's stored default fill; if no default was
                 // stored, the member gets null. A non-null group brush always wins.
-                if (brush != null || !group.DefaultFills.TryGetValue(fi.DependencyObject, out brush1))
-                    brush1 = brush;
-                fi.Brush = brush1;
+                if (brush != null || !group.DefaultFills.TryGetValue(fi.DependencyObject, out fillBrush))
+                    fillBrush = brush;
+                fi.Brush = fillBrush;
             });
             return baseValue;
         }
@@ -169,12 +169,12 @@ namespace Peldevio.ApplicationFramework.Controls
             var brush = (Brush) baseValue;
             group.ApplyToItems<IStrokeInfo>(delegate(IStrokeInfo si)
             {
-                Brush brush1;
+                Brush strokeBrush;
                 // Same rule as fill: a null group border brush restores each member's stored
                 // default stroke brush, falling back to null when none was stored.
-                if (brush != null || !group.DefaultStrokeBrushes.TryGetValue(si.DependencyObject, out brush1))
-                    brush1 = brush;
-                si.Brush = brush1;
+                if (brush != null || !group.DefaultStrokeBrushes.TryGetValue(si.DependencyObject, out strokeBrush))
+                    strokeBrush = brush;
+                si.Brush = strokeBrush;
             });
             return baseValue;
         }
@@ -185,21 +185,21 @@ namespace Peldevio.ApplicationFramework.Controls
             var thickness = (Thickness) baseValue;
             group.ApplyToItems<IStrokeInfo>(delegate(IStrokeInfo si)
             {
-                double num;
+                double strokeThickness;
                 // UndefinedThickness, the default of BorderThickness on Group, means no border
                 // thickness is set by the group, so each member reverts to its stored default;
                 // only the Top side of a set thickness is used.
                 if (thickness != UndefinedThickness)
-                    num = thickness.Top;
+                    strokeThickness = thickness.Top;
                 else
-                    group.DefaultStrokeThicknesses.TryGetValue(si.DependencyObject, out num);
+                    group.DefaultStrokeThicknesses.TryGetValue(si.DependencyObject, out strokeThickness);
                 // A nested group receives the value as its own BorderThickness, which runs this
                 // coercion again and passes it down one level further; for example 2 becomes
                 // Thickness(2) on the child group and 2 on its members.
-                if (si.DependencyObject is Group group1)
-                    group1.BorderThickness = new Thickness(num);
+                if (si.DependencyObject is Group childGroup)
+                    childGroup.BorderThickness = new Thickness(strokeThickness);
                 else
-                    si.Thickness = num;
+                    si.Thickness = strokeThickness;
             });
             return baseValue;
         }
