@@ -384,14 +384,14 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
 
             for ( int i = 0; i < mergedDictionariesArray.Length; i++ )
             {
-                ResourceDictionary dictionary2 = mergedDictionariesArray[ i ];
-                availableStyles.AddRange( GetStyleKeyFromDictionary( targetType, exactType, dictionary2 ) );
+                ResourceDictionary mergedDictionary = mergedDictionariesArray[ i ];
+                availableStyles.AddRange( GetStyleKeyFromDictionary( targetType, exactType, mergedDictionary ) );
             }
             mergedDictionariesArray = compactDictionary.MergedDictionaries.ToArray();
             for ( int i = 0; i < mergedDictionariesArray.Length; i++ )
             {
-                ResourceDictionary dictionary2 = mergedDictionariesArray[ i ];
-                availableStyles.AddRange( GetStyleKeyFromDictionary( targetType, exactType, dictionary2 ) );
+                ResourceDictionary mergedDictionary = mergedDictionariesArray[ i ];
+                availableStyles.AddRange( GetStyleKeyFromDictionary( targetType, exactType, mergedDictionary ) );
             }
 
             // The list is sorted case-insensitively using the current culture, so the order can
@@ -410,9 +410,9 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
         private static string[] GetStyleKeyFromDictionary( Type targetType, bool exactType, ResourceDictionary dictionary )
         {
             List<string> matchingStyle = new List<string>();
-            foreach ( ResourceDictionary dictionary2 in dictionary.MergedDictionaries )
+            foreach ( ResourceDictionary mergedDictionary in dictionary.MergedDictionaries )
             {
-                foreach ( var key in dictionary2.Keys )
+                foreach ( var key in mergedDictionary.Keys )
                 {
                     if ( key == null || string.IsNullOrEmpty ( key as string ) )
                     {
@@ -420,15 +420,15 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
                     }
                     try
                     {
-                        var style = dictionary2[ key ] as Style;
+                        var style = mergedDictionary[ key ] as Style;
                         if ( style == null )
                         {
                             continue;
                         }
                         // Styles from a feature dictionary are listed only while that feature is
                         // activated. Styles from any other dictionary are always listed.
-                        if (!(dictionary2 is FeatureResourceDictionary) 
-                            || FeatureSecurityService.IsActivated(((FeatureResourceDictionary)dictionary2).Feature))
+                        if (!(mergedDictionary is FeatureResourceDictionary) 
+                            || FeatureSecurityService.IsActivated(((FeatureResourceDictionary)mergedDictionary).Feature))
                         {
                             // With exactType, only styles whose target type is exactly the given
                             // type count. Otherwise styles for any base class count too, e.g. a
@@ -443,7 +443,7 @@ namespace Peldevio.ApplicationFramework.Common.Graphics.Controls
                     }
                     catch ( Exception ex )
                     {
-                        log.Error ( string.Format( "Key {0} from( {1} )", key, dictionary2.Source ), ex );
+                        log.Error ( string.Format( "Key {0} from( {1} )", key, mergedDictionary.Source ), ex );
                     }
                 }
             }
