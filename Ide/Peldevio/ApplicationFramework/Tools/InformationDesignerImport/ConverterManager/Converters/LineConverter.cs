@@ -48,7 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 offset = double.Parse(lineWidth);
             }
 
-            double x3, y3;
+            double endX, endY;
 
             // A width-1 line with size (0, 1) is drawn one pixel wide to the right from the start
             // point.
@@ -56,59 +56,59 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
             if (bCorrectForLineOffset)
             {
-                x3 = right + 1;
-                y3 = bottom;
+                endX = right + 1;
+                endY = bottom;
             }
             else if (Math.Abs(size.Y - 1) < .001)
             {
                 //line is horizontal
                 if (size.X > 0)
                 {
-                    x3 = right + size.X;
+                    endX = right + size.X;
                 }
                 else
                 {
-                    x3 = right + size.X + 1;
+                    endX = right + size.X + 1;
                     right += 1;
                 }
-                y3 = bottom;
+                endY = bottom;
             }
             else if (Math.Abs(size.X) < .001)
             {
                 //line is vertical
                 if (size.Y > 0)
                 {
-                    y3 = bottom + size.Y;
+                    endY = bottom + size.Y;
                 }
                 else
                 {
-                    y3 = bottom + size.Y + 1;
+                    endY = bottom + size.Y + 1;
                     bottom += 1;
                 }
-                x3 = right;
+                endX = right;
             }
             else
             {
                 //diagonal line
                 if (size.X > 0)
                 {
-                    x3 = right + size.X - 1;
+                    endX = right + size.X - 1;
                 }
                 else
                 {
-                    x3 = right + size.X + 1;
+                    endX = right + size.X + 1;
                 }
                 if (size.Y > 0)
                 {
-                    y3 = bottom + size.Y - 1;
+                    endY = bottom + size.Y - 1;
                 }
                 else
                 {
-                    y3 = bottom + size.Y + 1;
+                    endY = bottom + size.Y + 1;
                 }
             }
-            double dx = right - x3;
-            double dy = bottom - y3;
+            double dx = right - endX;
+            double dy = bottom - endY;
 
             // When either delta is above 25, an axis whose own size is 25 or less is flattened
             // onto the start point. The width-1 case is left as computed.
@@ -117,16 +117,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
                 if (bCorrectForLineOffset == false)
                 {
                     if (Math.Abs(size.X) <= 25)
-                        x3 = right;
+                        endX = right;
                     if (Math.Abs(size.Y) <= 25)
-                        y3 = bottom;
+                        endY = bottom;
                 }
             }
 
             line.X1 = right;
             line.Y1 = bottom;
-            line.X2 = x3;
-            line.Y2 = y3;
+            line.X2 = endX;
+            line.Y2 = endY;
         }
 
         /// <summary>
