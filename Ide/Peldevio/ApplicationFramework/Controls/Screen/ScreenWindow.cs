@@ -1689,10 +1689,10 @@ namespace Peldevio.ApplicationFramework.Controls.Screen
             DependencyObject dependencyObject = element;
             ElementHelper.PerformActionRecursively( dependencyObject, delegate ( DependencyObject child )
             {
-                var element2 = child as IFireEvents;
-                if (element2 != null)
+                var fireEventsChild = child as IFireEvents;
+                if (fireEventsChild != null)
                 {
-                    element2.FireEvents = false;
+                    fireEventsChild.FireEvents = false;
                 }
 
                 BindingOperations.ClearAllBindings( child );
