@@ -542,10 +542,10 @@ namespace Peldevio.ApplicationFramework.Controls.Trend
                 // A new brush is built for every existing polyline. Polylines created later take
                 // the colour in GetPolyline.
                 color = value;
-                var color1 = ColorConverterFX.ConvertToFXColor(color);
+                var mediaColor = ColorConverterFX.ConvertToFXColor(color);
                 foreach (var polyline in polylines)
                 {
-                    polyline.Stroke = new SolidColorBrush(color1);
+                    polyline.Stroke = new SolidColorBrush(mediaColor);
                 }
             }
         }
