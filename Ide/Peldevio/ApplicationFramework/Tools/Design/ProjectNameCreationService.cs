@@ -137,9 +137,9 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 
         private static string GetName(object item)
         {
-            if (item is FrameworkElement name1)
+            if (item is FrameworkElement frameworkElement)
             {
-                return name1.Name;
+                return frameworkElement.Name;
             }
 
             // Components take their name from their site; any other object counts as having an
