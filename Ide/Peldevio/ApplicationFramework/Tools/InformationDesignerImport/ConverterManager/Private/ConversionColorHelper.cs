@@ -126,8 +126,8 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
 
 		internal static System.Windows.Media.Color GetMediaColor(int color)
 		{
-			var color2 = GetDrawingColor(color);
-			return System.Windows.Media.Color.FromArgb(color2.A, color2.R, color2.G, color2.B);
+			var drawingColor = GetDrawingColor(color);
+			return System.Windows.Media.Color.FromArgb(drawingColor.A, drawingColor.R, drawingColor.G, drawingColor.B);
 		}
 
 		internal static Color GetDrawingColor(int color)
