@@ -161,9 +161,9 @@ namespace Peldevio.ApplicationFramework.Common.Ide.AssemblyReference
             {
                 IEnumerable<AssemblyName> designerNames = GetAssemblyNamesFromFiles(path, string.Format("{0}.{1}.Design.dll", assemblyName.Name, directoryPath));
 
-                foreach (AssemblyName name2 in designerNames)
+                foreach (AssemblyName designerName in designerNames)
                 {
-                    yield return name2;
+                    yield return designerName;
                 }
             }
         }
