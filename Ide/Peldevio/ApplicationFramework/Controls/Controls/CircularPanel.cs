@@ -255,10 +255,10 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 
             child.RenderTransform = transformGroup;
 
-            var size1 = child.DesiredSize;
+            var childSize = child.DesiredSize;
             // The base rectangle starts at one third of the panel size minus one third of the
             // child size, and every child's transform is relative to that point.
-            child.Arrange(new Rect((size.Width / 3) - size1.Width / 3, (size.Height / 3) - size1.Height / 3, size1.Width, size1.Height));
+            child.Arrange(new Rect((size.Width / 3) - childSize.Width / 3, (size.Height / 3) - childSize.Height / 3, childSize.Width, childSize.Height));
         }
     }
 }
