@@ -32,10 +32,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             XAttribute attribute = XDocument.Load(resourcesPath, LoadOptions.PreserveWhitespace).Root.Element("Settings").Attribute("HmiId");
             if (attribute == null)
                 return false;
-            string str = attribute.Value.ToString();
+            string hmiId = attribute.Value.ToString();
             // Compared exactly and case-sensitively against the one panel identifier; every other
             // panel is left unchanged.
-            if (string.IsNullOrEmpty(str) || !str.Equals("91F73156-A153-48fb-8828-FA358DA8AAD5"))
+            if (string.IsNullOrEmpty(hmiId) || !hmiId.Equals("91F73156-A153-48fb-8828-FA358DA8AAD5"))
                 return false;
             return DisableSdCardAccess(projectFile);
         }
@@ -51,19 +51,19 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             XAttribute attribute = XDocument.Load(Path.Combine(filePath, "HmiMgr.peldevio"), LoadOptions.PreserveWhitespace).Root.Element("Settings").Attribute("ResourcesPath");
             if (attribute == null)
                 return string.Empty;
-            string path2 = attribute.Value.ToString();
+            string resourcesPath = attribute.Value.ToString();
             // Relative ResourcesPath is resolved under the Script Files folder of the
             // application's resources path.
-            return !string.IsNullOrEmpty(path2) ? Path.Combine(Path.Combine(PeldevioApplication.ResourcesPath, "Script Files"), path2) : string.Empty;
+            return !string.IsNullOrEmpty(resourcesPath) ? Path.Combine(Path.Combine(PeldevioApplication.ResourcesPath, "Script Files"), resourcesPath) : string.Empty;
         }
 
         private bool DisableSdCardAccess(XDocument projectFile)
         {
             // Only the first Item under Item/Reference is changed, even when several match.
-            XElement element1 = projectFile.Descendants(XName.Get("Item")).Descendants(XName.Get("Reference")).Descendants(XName.Get("Item")).FirstOrDefault<XElement>();
-            if (element1 == null)
+            XElement referenceItem = projectFile.Descendants(XName.Get("Item")).Descendants(XName.Get("Reference")).Descendants(XName.Get("Item")).FirstOrDefault<XElement>();
+            if (referenceItem == null)
                 return false;
-            XAttribute attribute = element1.Attribute(XName.Get("HmiReference"));
+            XAttribute attribute = referenceItem.Attribute(XName.Get("HmiReference"));
             if (attribute == null)
                 return false;
             // Sets the attribute text to "False".
