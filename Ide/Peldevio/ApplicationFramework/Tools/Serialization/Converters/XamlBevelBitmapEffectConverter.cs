@@ -178,8 +178,8 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
             XElement bevelEffectInfo = new XElement(GetFullXamlTypeName(typeof(BevelEffectInfo)));
             XAttribute attribute;
             BevelStyle bevelStyle;
-            XAttribute attribute2;
-            double attribute2Value;
+            XAttribute styleDepthAttribute;
+            double styleDepth;
 
             attribute = bevelBitmapEffectElement.Attribute("BevelType");
             bevelStyle = BevelStyle.Normal;
@@ -201,10 +201,10 @@ namespace Peldevio.ApplicationFramework.Tools.Serialization.Converters
 
             bevelEffectInfo.Add(new XAttribute("BevelStyle", bevelStyle));
 
-            attribute2 = bevelBitmapEffectElement.Attribute("StyleDepth");
+            styleDepthAttribute = bevelBitmapEffectElement.Attribute("StyleDepth");
             // With no StyleDepth the depth defaults to 20.
-            attribute2Value = attribute2 == null ? 20.0 : double.Parse(attribute2.Value, CultureInfo.InvariantCulture);
-            bevelEffectInfo.Add(new XAttribute("Depth", attribute2Value));
+            styleDepth = styleDepthAttribute == null ? 20.0 : double.Parse(styleDepthAttribute.Value, CultureInfo.InvariantCulture);
+            bevelEffectInfo.Add(new XAttribute("Depth", styleDepth));
 
             // The parent property element, e.g. Rectangle.BitmapEffect, is renamed to
             // Rectangle.EffectInfo in the control's namespace and reused to hold the new info.
