@@ -206,14 +206,14 @@ internal sealed class StorageSourceServiceIde : IStorageSourceServiceIde
 		}
 		// Type.GetType returns null, not an exception, when the name cannot be resolved. A name
 		// without an assembly part is looked up only in the calling assembly and mscorlib.
-		Type type2 = Type.GetType(customAttribute.DesignerTypeName);
-		if (type2 == (Type)null)
+		Type designerType = Type.GetType(customAttribute.DesignerTypeName);
+		if (designerType == null)
 		{
 			return null;
 		}
 		// The match is by the interface's simple name only, so any interface with the same Name in
 		// another namespace also passes. The result is null when the designer type lacks it.
-		if (type2.GetInterface(type.Name) == (Type)null)
+		if (designerType.GetInterface(type.Name) == null)
 		{
 			return null;
 		}
