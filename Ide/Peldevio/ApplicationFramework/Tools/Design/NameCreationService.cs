@@ -73,20 +73,20 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 
         private string GetNextSimpleName(string baseName)
         {
-            int num = 0;
+            int counter = 0;
 
             // The first request for a base name yields suffix 0 and records 0; later requests
             // increment the stored counter, giving _1, _2 and so on.
             if (!m_NameCounters.ContainsKey(baseName))
             {
                 m_NameCounters.Add(baseName, 0);
-                return string.Format("{0}_{1}", baseName, num);
+                return string.Format("{0}_{1}", baseName, counter);
             }
 
-            num = m_NameCounters[baseName] + 1;
-            m_NameCounters[baseName] = num;
+            counter = m_NameCounters[baseName] + 1;
+            m_NameCounters[baseName] = counter;
 
-            return string.Format("{0}_{1}", baseName, num);
+            return string.Format("{0}_{1}", baseName, counter);
         }
 
         private static Match MatchTrailingNumber(string name)
@@ -406,13 +406,13 @@ namespace Peldevio.ApplicationFramework.Tools.Design
 
             // The provider's own adjustment is tried first; per-character replacement is used only
             // if that still fails validation.
-            string text = m_CodeDomProvider.CreateValidIdentifier(input);
-            if (IsValidName(text))
+            string identifier = m_CodeDomProvider.CreateValidIdentifier(input);
+            if (IsValidName(identifier))
             {
-                return text;
+                return identifier;
             }
 
-            var stringBuilder = new StringBuilder(text);
+            var stringBuilder = new StringBuilder(identifier);
             for (int i = 0; i < stringBuilder.Length; i++)
             {
                 char c = stringBuilder[i];
