@@ -43,17 +43,17 @@ namespace Peldevio.ApplicationFramework.Transfer
                 {
                     var ep = new IPEndPoint(IPAddress.Any, 9999);
                     var bytes = m_UdpListener.Receive(ref ep);
-                    string str = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+                    string reply = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
                     // determine whether this is an answer about connected terminlas, or another messages
-                    int unicodeStartIndex = str.IndexOf(UnicodeSeparator);
+                    int unicodeStartIndex = reply.IndexOf(UnicodeSeparator);
                     if (unicodeStartIndex >= 0)
                     {
                         // there is an optional unicode part
                         unicodeStartIndex += UnicodeSeparator.Length;
-                        str = Encoding.ASCII.GetString(bytes, 0, unicodeStartIndex);
-                        str += Encoding.Unicode.GetString(bytes, unicodeStartIndex, bytes.Length - unicodeStartIndex);
+                        reply = Encoding.ASCII.GetString(bytes, 0, unicodeStartIndex);
+                        reply += Encoding.Unicode.GetString(bytes, unicodeStartIndex, bytes.Length - unicodeStartIndex);
                     }
-                    OnConnectedTerminalReply(new ObjectEventArgs(str));
+                    OnConnectedTerminalReply(new ObjectEventArgs(reply));
                 }
 
             }
