@@ -147,25 +147,25 @@ namespace Peldevio.ApplicationFramework.Tools.Wizards.CreateNewProjectWizard
 				}
 				return importService.ShowOpenFileDialog();
 			};
-			string[] array = service.ShowImportBrowseDialog(selectedTerminal, getImportFile);
+			string[] importFiles = service.ShowImportBrowseDialog(selectedTerminal, getImportFile);
 			// Cleared before every branch so a multi-file selection from an earlier browse never
 			// survives a later single or empty result.
 			this.m_ImportLocationFiles = null;
-			if (array.Length == 0)
+			if (importFiles.Length == 0)
 			{
 				this.ImportLocation = string.Empty;
 			}
-			else if (array.Length == 1)
+			else if (importFiles.Length == 1)
 			{
-				this.ImportLocation = array[0];
+				this.ImportLocation = importFiles[0];
 			}
 			else
 			{
 				// With several files the text box shows only a count message, so the real paths
 				// are kept in m_ImportLocationFiles. Setting ImportLocation first raises
 				// ImportLocationChanged while the old list is still cleared.
-				this.ImportLocation = string.Format(TextsIde.VerifyImportItemsItemsToAdd, array.Length);
-				this.m_ImportLocationFiles = array;
+				this.ImportLocation = string.Format(TextsIde.VerifyImportItemsItemsToAdd, importFiles.Length);
+				this.m_ImportLocationFiles = importFiles;
 			}
 		}
 
