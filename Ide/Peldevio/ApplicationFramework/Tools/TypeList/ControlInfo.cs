@@ -23,15 +23,15 @@ namespace Peldevio.ApplicationFramework.Tools.TypeList
             {
                 // The group name is used as a resource key; when no translation exists it is shown
                 // as is.
-                string str = TextsIde.ResourceManager.GetString(this.Metadata.GroupName, TextsIde.Culture);
-                return string.IsNullOrEmpty(str) ? this.Metadata.GroupName : str;
+                string translatedGroupName = TextsIde.ResourceManager.GetString(this.Metadata.GroupName, TextsIde.Culture);
+                return string.IsNullOrEmpty(translatedGroupName) ? this.Metadata.GroupName : translatedGroupName;
             }
         }
 
         /// <summary>
         /// Falls back to the control type when the metadata names no separate type to create.
         /// </summary>
-        protected virtual Type CreateType => this.Metadata.CreateType != (Type) null ? this.Metadata.CreateType : this.Type;
+        protected virtual Type CreateType => this.Metadata.CreateType != null ? this.Metadata.CreateType : this.Type;
 
         /// <summary>
         /// Explicit interface members route through the virtual properties so subclasses can
