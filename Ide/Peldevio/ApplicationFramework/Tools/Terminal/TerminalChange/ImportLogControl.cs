@@ -191,10 +191,10 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal.TerminalChange
             {
                 foreach (var item in entries)
                 {
-                    string text = item.Item1;
+                    string message = item.Item1;
                     int imageIndex = item.Item2;
 
-                    this.logListView.Items.Add(text, imageIndex);
+                    this.logListView.Items.Add(message, imageIndex);
                 }
 
                 if (this.logListView.Items.Count > 0)
