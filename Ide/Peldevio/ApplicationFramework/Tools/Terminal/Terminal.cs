@@ -1440,8 +1440,7 @@ namespace Peldevio.ApplicationFramework.Tools.Terminal
             }
 
             // When no Description matches, description stays null rather than empty.
-            var str = descriptionNode.InnerText;
-            this.description = str;
+            this.description = descriptionNode.InnerText;
         }
 
         /// <summary>
