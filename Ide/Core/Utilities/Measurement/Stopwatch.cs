@@ -307,7 +307,7 @@ namespace Core.Utilities.Measurement
 				}
 
                 // ReSharper disable once UnusedVariable
-                int num = sCounterCollector[counter];
+                int count = sCounterCollector[counter];
 
                 // The key is kept with a count of 0, so a later increment gives 1.
                 sCounterCollector[counter] = 0;

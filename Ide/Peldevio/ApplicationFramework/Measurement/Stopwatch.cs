@@ -365,8 +365,8 @@ namespace Peldevio.ApplicationFramework.Measurement
                 }
                 else
                 {
-                    int val = counters[counterName] + 1;
-                    counters[counterName] = val;
+                    int count = counters[counterName] + 1;
+                    counters[counterName] = count;
                 }
             }
         }
