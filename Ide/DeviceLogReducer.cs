@@ -386,33 +386,33 @@ internal class DeviceLogReducer : Reducer<List<TransferPanelState>>
     {
         var ts = ServiceLocator.GetService<TransferSettingsService>();
 
-        var str = string.Empty;
+        var message = string.Empty;
 
         switch (ts.TransferType)
         {
             case TransferType.DownloadProject:
-                str = isSuccess ? 
+                message = isSuccess ? 
                     TransferTexts.DownloadSuccessMessage : 
                     TransferTexts.DownloadFailureMessage;
 
                 break;
             case TransferType.UploadProject:
-                str = isSuccess ? 
+                message = isSuccess ? 
                     TransferTexts.UploadSuccessMessage : 
                     TransferTexts.UploadFailureMessage;
 
                 break;
             case TransferType.UploadDatabase:
-                str = isSuccess ?
+                message = isSuccess ?
                     TransferTexts.DatabaseUploadSuccessMessage :
                     TransferTexts.DatabaseUploadFailureMessage;
                 break;
             default:
-                str = "Unhandled transfer type.";
+                message = "Unhandled transfer type.";
                 break;
         }
 
-        return str;
+        return message;
     }
 
     private static string CreateLogFile(IEnumerable<LogItem> logItems, string ipAddress, string terminalType,
