@@ -140,16 +140,16 @@ internal class ExportFilteredType: TypeDelegator
 
     private IEnumerable<Attribute> GetMEFAttributes()
     {
-        var array = typeImpl.GetCustomAttributes(typeof (PeldevioExportAttribute), false) as PeldevioExportAttribute[];
+        var exportAttributes = typeImpl.GetCustomAttributes(typeof (PeldevioExportAttribute), false) as PeldevioExportAttribute[];
 
-        if (array == null || array.Length == 0)
+        if (exportAttributes == null || exportAttributes.Length == 0)
         {
             yield break;
         }
 
         var metas = new Dictionary<string, object>();
 
-        foreach (var exportAttribute in array)
+        foreach (var exportAttribute in exportAttributes)
         {
             // A marker with neither contract name nor contract type yields no Export, but its
             // metadata is still emitted.
