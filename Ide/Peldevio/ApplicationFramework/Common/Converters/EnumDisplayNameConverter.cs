@@ -123,12 +123,12 @@ namespace Peldevio.ApplicationFramework.Common.Converters
 
       private object GetEnumDisplayAttributeFromField(FieldInfo fieldInfo, out EnumDisplayEntry displayEntry)
       {
-         object val = fieldInfo.GetValue(null);
+         object enumValue = fieldInfo.GetValue(null);
          EnumDisplayNameAttribute[] enumDisplayNameAttributes = fieldInfo.GetCustomAttributes(typeof(EnumDisplayNameAttribute), false) as EnumDisplayNameAttribute[];
 
          displayEntry = new EnumDisplayEntry
          {
-            EnumValue = val,
+            EnumValue = enumValue,
             Name = GetDisplayName(enumDisplayNameAttributes)
          };
 
@@ -143,7 +143,7 @@ namespace Peldevio.ApplicationFramework.Common.Converters
 
          // Overrides from XAML are applied after the attribute values, so any non-empty name or
          // description and any set visibility win over the attribute.
-         OverrideEntry(GetDisplayEntryByConvertedFromValue(val), displayEntry);
+         OverrideEntry(GetDisplayEntryByConvertedFromValue(enumValue), displayEntry);
 
          // Runs after the override, so with the feature active a value marked for it becomes
          // visible even if an override hid it.
@@ -160,7 +160,7 @@ namespace Peldevio.ApplicationFramework.Common.Converters
             }
          }
 
-         return val;
+         return enumValue;
       }
 
       private static void OverrideEntry(EnumDisplayEntry overriddenEntry, EnumDisplayEntry destinationEntry)
