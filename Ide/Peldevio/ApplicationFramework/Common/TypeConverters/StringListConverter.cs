@@ -46,11 +46,11 @@ namespace Peldevio.ApplicationFramework.Common.TypeConverters
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
         {
             // A null value throws here.
-            string str = value.ToString();
+            string spaceSeparatedValues = value.ToString();
 
             // Splitting on single spaces keeps empty entries: "a  b" gives "a", "", "b", and an
             // empty string gives one empty entry.
-            IEnumerable<string> values = str.Split(Trim).Cast<string>();
+            IEnumerable<string> values = spaceSeparatedValues.Split(Trim).Cast<string>();
             return values.Select(x => x).ToList<string>();
         }
 
