@@ -496,33 +496,33 @@ namespace Peldevio.ApplicationFramework.Common.Utilities
         private static string[] GetNameParts(object c)
         {
             List<string> list = new List<string>();
-            object obj = c;
-            while (obj != null)
+            object current = c;
+            while (current != null)
             {
                 // For a type carrying the exclusion attribute, exactly one ancestor is skipped:
                 // the walk jumps to the grandparent, or to the parent when there is no
                 // grandparent. For example, Button1 in group G1 on screen Main gives Main.Button1
                 // instead of Main.G1.Button1.
-                if (obj.IsExcludingGroupsFromFullName())
+                if (current.IsExcludingGroupsFromFullName())
                 {
-                    list.Add(GetVariableName(obj));
-                    object parent = GetParent(obj);
+                    list.Add(GetVariableName(current));
+                    object parent = GetParent(current);
                     object grandParent = GetParent(parent);
-                    obj = grandParent ?? parent;
+                    current = grandParent ?? parent;
                     continue;
                 }
 
                 // The first ancestor that yields a designer root name ends the walk, so nothing
                 // above the designed screen is ever included.
-                string rootComponentName = GetRootComponentName(obj);
+                string rootComponentName = GetRootComponentName(current);
                 if (!string.IsNullOrEmpty(rootComponentName))
                 {
                     list.Add(rootComponentName);
                     break;
                 }
 
-                list.Add(GetDisplayName(obj));
-                obj = GetParent(obj);
+                list.Add(GetDisplayName(current));
+                current = GetParent(current);
             }
 
             list.Reverse();
