@@ -122,8 +122,8 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			this.containedControlField = containedControl;
 			this.SuspendLayout();
 			// Keeps the form's own title when the hosted control has no text.
-			bool flag = string.IsNullOrEmpty(containedControl.Text);
-			if (!flag)
+			bool isTextEmpty = string.IsNullOrEmpty(containedControl.Text);
+			if (!isTextEmpty)
 			{
 				this.Text = containedControl.Text;
 			}
