@@ -131,11 +131,11 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
       // Every tick is assumed to be a TickText, since CreateTick only produces that type.
       foreach (TickText tick in m_Ticks)
       {
-        double val = Minimum + (i * stepValue);
+        double tickValue = Minimum + (i * stepValue);
         
         tick.Text = string.Empty;
 
-        SetTickText(tick, val);
+        SetTickText(tick, tickValue);
 
         i += inc;
       }
