@@ -42,14 +42,14 @@ namespace Peldevio.ApplicationFramework.Interfaces
         private static object OnCoerceValueValidate(DependencyObject dependencyObject, object baseValue)
         {
             // Non-string values, including null, pass through unchanged.
-            string val = baseValue as string;
-            if (val != null)
+            string stringValue = baseValue as string;
+            if (stringValue != null)
             {
                 const int AuditTrailMessageMaximumCharacter = 255;
                 // Longer text is cut rather than rejected, for example a 300-character description
                 // keeps its first 255 characters.
-                if (val.Length > AuditTrailMessageMaximumCharacter)
-                    baseValue = val.Substring(0, AuditTrailMessageMaximumCharacter);
+                if (stringValue.Length > AuditTrailMessageMaximumCharacter)
+                    baseValue = stringValue.Substring(0, AuditTrailMessageMaximumCharacter);
             }
 
             return baseValue;
