@@ -283,18 +283,18 @@ namespace Peldevio.ApplicationFramework.Tools.Commands
         private DialogResult ShowWhereToSaveDatabaseMessage(bool initialValueIsSd)
         {
             TextBlock content = new TextBlock() { TextWrapping = System.Windows.TextWrapping.Wrap };
-            string text;
+            string explanationText;
             // The starting value decides which explanation text is shown. The user's answer still
             // comes only from the button pressed.
             if (initialValueIsSd)
             {
-                text = TextsIde.SelectDatabaseLocationTextSd;
+                explanationText = TextsIde.SelectDatabaseLocationTextSd;
             }
             else
             {
-                text = TextsIde.SelectDatabaseLocationTextInternal;
+                explanationText = TextsIde.SelectDatabaseLocationTextInternal;
             }
-            content.Inlines.Add(new System.Windows.Documents.Run(text + "<LineBreak/>"));
+            content.Inlines.Add(new System.Windows.Documents.Run(explanationText + "<LineBreak/>"));
             Hyperlink link = new Hyperlink(new System.Windows.Documents.Run(TextsIde.ReadMore));
             link.NavigateUri = new Uri("https://docs.example/app/build-aps/aps-hmi-backup-transfer/");
             link.TextDecorations = null;
