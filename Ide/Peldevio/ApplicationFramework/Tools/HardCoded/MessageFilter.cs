@@ -34,30 +34,30 @@ namespace Peldevio.ApplicationFramework.Tools.HardCoded
 
 		private static bool IsMouseMessage(int msg)
 		{
-			bool flag = false;
+			bool isMouseMessage = false;
 			// Treats the non-client mouse range, the client mouse range and three further single
 			// message ids as mouse input.
 			if (msg >= 160 && msg < 175)
 			{
-				flag = true;
+				isMouseMessage = true;
 			}
 			else if (msg >= 512 && msg <= 525)
 			{
-				flag = true;
+				isMouseMessage = true;
 			}
 			else if (msg == 673)
 			{
-				flag = true;
+				isMouseMessage = true;
 			}
 			else if (msg == 675)
 			{
-				flag = true;
+				isMouseMessage = true;
 			}
 			else if (msg == 677)
 			{
-				flag = true;
+				isMouseMessage = true;
 			}
-			return flag;
+			return isMouseMessage;
 		}
 
 		private void FireIdleEvent()
