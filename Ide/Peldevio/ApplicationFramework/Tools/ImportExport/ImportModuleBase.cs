@@ -124,11 +124,11 @@ namespace Peldevio.ApplicationFramework.Tools.ImportExport
             StringBuilder stringBuilder = new StringBuilder(string.Empty);
             try
             {
-                string[] strArray = GetLines(fileHeaderType);
-                for (int index = 0; index < strArray.Length; ++index)
+                string[] lines = GetLines(fileHeaderType);
+                for (int index = 0; index < lines.Length; ++index)
                 {
-                    string str = strArray[index];
-                    stringBuilder.Append(str);
+                    string line = lines[index];
+                    stringBuilder.Append(line);
                     stringBuilder.Append(Environment.NewLine);
                 }
             }
