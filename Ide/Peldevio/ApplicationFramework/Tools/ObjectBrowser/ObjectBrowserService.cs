@@ -164,14 +164,14 @@ namespace Peldevio.ApplicationFramework.Tools.ObjectBrowser
         {
             // Lookup is by Name, so an element whose name is shared or empty can match a different
             // node.
-            var obj = FindObjectContainerElement(element, RootObject.Items);
-            if (obj == null)
+            var containerNode = FindObjectContainerElement(element, RootObject.Items);
+            if (containerNode == null)
                 return;
 
             // The node is disposed before being detached from its parent, and Parent must be set
             // at this point.
-            obj.Dispose();
-            obj.Parent.RemoveObject(obj);
+            containerNode.Dispose();
+            containerNode.Parent.RemoveObject(containerNode);
         }
 
 		#region IObjectBrowserService Members
