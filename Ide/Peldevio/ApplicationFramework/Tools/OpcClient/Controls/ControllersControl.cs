@@ -142,9 +142,9 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Controls
             DevExpress.XtraEditors.SimpleButton extraButton = designerViewControl.ExtraButton;
             // Settings and the extra button act on one controller, so they are enabled only when
             // the focused row is enabled and at most one row is selected.
-            bool flag = gridViewControllers.IsRowEnabled(gridViewControllers.FocusedRowHandle) && gridViewControllers.GetSelectedRows().Length <= 1;
-            extraButton.Enabled = flag;
-            settingsButton.Enabled = flag;
+            bool singleEnabledController = gridViewControllers.IsRowEnabled(gridViewControllers.FocusedRowHandle) && gridViewControllers.GetSelectedRows().Length <= 1;
+            extraButton.Enabled = singleEnabledController;
+            settingsButton.Enabled = singleEnabledController;
         }
 
         private IList<IProjectItem> ControllersSelected()
