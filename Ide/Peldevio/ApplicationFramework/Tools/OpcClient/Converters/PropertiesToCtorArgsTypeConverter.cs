@@ -67,8 +67,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Converters
                 // Check if the value passed in is of the proper type
                 if (value is T)
                 {
-                    var obj = (T)value;
-                    return GetInstanceDescriptor(obj);
+                    var instance = (T)value;
+                    return GetInstanceDescriptor(instance);
                 }
             }
 
