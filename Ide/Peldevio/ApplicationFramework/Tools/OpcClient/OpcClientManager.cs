@@ -816,7 +816,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         private bool ValidateProperty(ref Dictionary<string, string> info, ref string errorMessage, string validationRule)
         {
             var deviceCount = _opcClientService.Controllers.Count();
-            string val;
+            string address;
 
             // For the global controller, every controller column present is validated against its
             // controller by position. A missing column is skipped, not rejected.
@@ -824,13 +824,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 for (int i = 0; i < deviceCount; i++)
                 {
-                    if (!info.TryGetValue(string.Format(TextsCommon.ControllerName, i + 1), out val))
+                    if (!info.TryGetValue(string.Format(TextsCommon.ControllerName, i + 1), out address))
                         continue;
 
-                    if (!ValidateScaleProperty(val, validationRule))
+                    if (!ValidateScaleProperty(address, validationRule))
                         return false;
 
-                    if (!ValidateAddress(val, ref errorMessage, _opcClientService.Controllers[i], info))
+                    if (!ValidateAddress(address, ref errorMessage, _opcClientService.Controllers[i], info))
                         return false;
 
                     // The poll group check does not depend on i, so it repeats for each controller
@@ -850,13 +850,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 colName = string.Format(TextsCommon.ControllerName, devIndex + 1);
 
             // A row without an address column passes validation.
-            if (!info.TryGetValue(colName, out val))
+            if (!info.TryGetValue(colName, out address))
                 return true;
 
-            if (!ValidateScaleProperty(val, validationRule))
+            if (!ValidateScaleProperty(address, validationRule))
                 return false;
 
-            return ValidateAddress(val, ref errorMessage, _controller as IDataSourceContainer, info);
+            return ValidateAddress(address, ref errorMessage, _controller as IDataSourceContainer, info);
         }
 
         private bool ValidatePollGroup(Dictionary<string, string> info)
