@@ -159,13 +159,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUa
 		/// </summary>
 		private void ProcessServerIndexValueFromService(object value)
 		{
-			string[] array = value as string[];
-			if (array == null)
+			string[] attributeNames = value as string[];
+			if (attributeNames == null)
 			{
 				throw new ConversionNotSupportedException("The value is not of a supported type.");
 			}
-			attributeNamesCache = new string[array.Length];
-			array.CopyTo(attributeNamesCache, 0);
+			attributeNamesCache = new string[attributeNames.Length];
+			attributeNames.CopyTo(attributeNamesCache, 0);
 		}
 
 		private bool IsNodeIdRootAtService(NodeId nodeId)
