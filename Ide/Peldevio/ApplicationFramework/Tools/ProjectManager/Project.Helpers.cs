@@ -74,10 +74,10 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
     {
       IDictionary<int, string> regions = SystemTimeSettingsHelper.Regions;
       int lcid = CultureInfo.CurrentCulture.LCID;
-      string str;
+      string regionName;
       // The culture's LCID is used only when it is among the known regions. Otherwise RegionLCID
       // stays as it was.
-      if (!regions.TryGetValue(lcid, out str))
+      if (!regions.TryGetValue(lcid, out regionName))
         return;
       this.RegionLCID = lcid;
     }
@@ -207,7 +207,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
         XmlAttributeCollection attributes = extensionSetting.Attributes;
         string settingsType = attributes == null ? null : attributes["extensionSettingsType"].Value;
         string typeName = settingsType.Split(',')[0].Trim();
-        string str = settingsType.Split(',')[1].Trim();
+        string assemblyFilename = settingsType.Split(',')[1].Trim();
         // A setting whose type is already among the loaded extension settings is kept as loaded
         // and not wrapped a second time.
         if (this.ExtensionSettings.Any<Core.Api.Extensions.IExtensionSettings>(settings => settings.GetType().FullName == typeName))
@@ -224,7 +224,7 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
           {
             Value = Convert.ToBase64String(Encoding.UTF8.GetBytes(json)),
             UnsupportedExtensionSettingsTypeNamespace = typeName,
-            UnsupportedExtensionSettingsAssemblyFilename = str
+            UnsupportedExtensionSettingsAssemblyFilename = assemblyFilename
           };
           this.ExtensionSettings.Add((Core.Api.Extensions.IExtensionSettings) extensionSettings);
         }
