@@ -115,25 +115,25 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
 
         public void CopyFormatInfo(object source, object target, IParentUndoUnit parentUndoUnit)
         {
-            IAppearanceAdapter appearanceAdapter1 = AppearanceAdapterService.GetAdapter(source);
-            IAppearanceAdapter appearanceAdapter2 = AppearanceAdapterService.GetAdapter(target);
+            IAppearanceAdapter sourceAppearanceAdapter = AppearanceAdapterService.GetAdapter(source);
+            IAppearanceAdapter targetAppearanceAdapter = AppearanceAdapterService.GetAdapter(target);
             // Both objects must have an appearance adapter, otherwise nothing is copied.
-            if (appearanceAdapter1 == null || appearanceAdapter2 == null)
+            if (sourceAppearanceAdapter == null || targetAppearanceAdapter == null)
                 return;
             // Any exception stops the remaining steps but is swallowed, so a partly painted target
             // is possible.
             try
             {
-                SetInfo<IFillInfo>(appearanceAdapter1, appearanceAdapter2, parentUndoUnit);
-                SetInfo<IFontInfo>(appearanceAdapter1, appearanceAdapter2, parentUndoUnit);
-                SetInfo<IEffectInfo>(appearanceAdapter1, appearanceAdapter2, parentUndoUnit);
+                SetInfo<IFillInfo>(sourceAppearanceAdapter, targetAppearanceAdapter, parentUndoUnit);
+                SetInfo<IFontInfo>(sourceAppearanceAdapter, targetAppearanceAdapter, parentUndoUnit);
+                SetInfo<IEffectInfo>(sourceAppearanceAdapter, targetAppearanceAdapter, parentUndoUnit);
                 // Fill, font and effect are committed before the default-settings flag is copied,
                 // and effects and stroke are applied after it.
-                appearanceAdapter2.CommitAppearance();
+                targetAppearanceAdapter.CommitAppearance();
                 SetPropertyValue(PropertyAdapterBase.PropertyUseDefaultSettings, source, target, parentUndoUnit);
-                SetInfo<IEffectsInfo>(appearanceAdapter1, appearanceAdapter2, parentUndoUnit);
+                SetInfo<IEffectsInfo>(sourceAppearanceAdapter, targetAppearanceAdapter, parentUndoUnit);
                 SetPropertyValue("EffectAllowed", source, target, parentUndoUnit);
-                SetInfo<IStrokeInfo>(appearanceAdapter1, appearanceAdapter2, parentUndoUnit);
+                SetInfo<IStrokeInfo>(sourceAppearanceAdapter, targetAppearanceAdapter, parentUndoUnit);
             }
             catch (Exception ex)
             {
@@ -144,12 +144,12 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
         {
             try
             {
-                PropertyInfo property1 = source.GetType().GetProperty(propertyName);
-                PropertyInfo property2 = target.GetType().GetProperty(propertyName);
-                object obj = null;
+                PropertyInfo sourceProperty = source.GetType().GetProperty(propertyName);
+                PropertyInfo targetProperty = target.GetType().GetProperty(propertyName);
+                object value = null;
                 // A property missing on either object, or bound on the target, is skipped so the
                 // binding is not overwritten.
-                if (property1 == null || property2 == null || BindingFilter(propertyName, target))
+                if (sourceProperty == null || targetProperty == null || BindingFilter(propertyName, target))
                     return;
                 if (parentUndo != null)
                 {
@@ -158,8 +158,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen.ScreenEditor.Tools
                     UndoProperty undoProperty = new UndoProperty((FrameworkElement)target, propertyName, DesignerHost);
                     parentUndo.RegisterUndoUnit((IUndoUnit)undoProperty);
                 }
-                obj = property1.GetValue(source, (object[])null);
-                property2.SetValue(target, obj, (object[])null);
+                value = sourceProperty.GetValue(source, (object[])null);
+                targetProperty.SetValue(target, value, (object[])null);
             }
             catch (Exception ex)
             {
