@@ -178,7 +178,7 @@ namespace Peldevio.ApplicationFramework.Tools.SystemTag
     /// </summary>
     private bool IsSupported(ITerminal terminalDescription, string name)
     {
-      string str = name;
+      string tagName = name;
 
       string getRidOfGlobal(string value)
       {
@@ -190,11 +190,11 @@ namespace Peldevio.ApplicationFramework.Tools.SystemTag
         return value;
       }
 
-      str = getRidOfGlobal(str);
+      tagName = getRidOfGlobal(tagName);
       // The match is against the stored tag name as given, so a stored name that still carries the
       // global prefix will not match the stripped name.
-      ITargetDependentSystemTag systemTag = m_TargetDependentSystemTagInfos.FirstOrDefault(x => x.SystemTagInfo.Name == str);
-      return systemTag == null ? true : systemTag.IsSupported(terminalDescription, str);
+      ITargetDependentSystemTag systemTag = m_TargetDependentSystemTagInfos.FirstOrDefault(x => x.SystemTagInfo.Name == tagName);
+      return systemTag == null ? true : systemTag.IsSupported(terminalDescription, tagName);
     }
 
     private IEnumerable<ISystemTagInfo> SystemTagInfos => m_SystemTagInfos;
