@@ -31,16 +31,16 @@ namespace Peldevio.ApplicationFramework.Tools.Leds
                     var globalReferenceService = ServiceContainerCF.GetServiceSafe<IGlobalReferenceService> ();
                     if (globalReferenceService != null)
                     {
-                        var array = globalReferenceService.GetObjects<LedManager>(false);
+                        var ledManagers = globalReferenceService.GetObjects<LedManager>(false);
 
                         // Returns null unless exactly one LedManager exists, so zero or several
                         // managers count as no manager.
-                        if (array == null || array.Length != 1)
+                        if (ledManagers == null || ledManagers.Length != 1)
                         {
                             return null;
                         }
 
-                        this.ledManager = array[0];
+                        this.ledManager = ledManagers[0];
                     }
                 }
 
