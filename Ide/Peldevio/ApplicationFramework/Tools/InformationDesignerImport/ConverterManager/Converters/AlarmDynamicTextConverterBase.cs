@@ -99,16 +99,16 @@ namespace Peldevio.ApplicationFramework.Tools.InformationDesignerImport.Converte
             // Only the text of the last dynamic item is registered as the multi-language resource.
             var staticText = alarmItem.DynamicString.DynamicItems.Last().Text;
             var variableName = ElementHelper.GetVariableName(alarmItem);
-            var obj = MultiLanguageServiceCF.AddResourceItem(designerName, variableName, (string)Peldevio.ApplicationFramework.Common.Constants.PropertyNames.TextSettings, staticText);
+            var resourceItem = MultiLanguageServiceCF.AddResourceItem(designerName, variableName, (string)Peldevio.ApplicationFramework.Common.Constants.PropertyNames.TextSettings, staticText);
 
             // A resource item without language values has nothing to extend, so the per-language
             // step is skipped.
-            if (obj.LanguageValues == null)
+            if (resourceItem.LanguageValues == null)
             {
                 return;
             }
 
-            ConvertAlarmDynamicTextToMultiLanguageText(obj, staticText);
+            ConvertAlarmDynamicTextToMultiLanguageText(resourceItem, staticText);
         }
 
         /// <summary>
