@@ -217,12 +217,12 @@ namespace System.Windows
                 return sp;
             }
 
-            var obj = dependencyObject as Peldevio.ApplicationFramework.Interfaces.IParentContainer;
-            if (obj != null)
+            var parentContainer = dependencyObject as Peldevio.ApplicationFramework.Interfaces.IParentContainer;
+            if (parentContainer != null)
             {
                 // Recurses on the container's parent; if that parent is not a DependencyObject,
                 // the cast gives null and the recursive call returns null.
-                return (obj.Parent as DependencyObject).GetServiceProvider();
+                return (parentContainer.Parent as DependencyObject).GetServiceProvider();
             }
 
             return null;
