@@ -15,8 +15,7 @@ internal static partial class StringExtensions
     public static string InsertLineBreakAfter(this string inputString, int indexBeforeNewLine)
     {
         var index = inputString.Length;
-        var num = indexBeforeNewLine;
-        if (index <= num)
+        if (index <= indexBeforeNewLine)
         {
             return inputString;
         }
