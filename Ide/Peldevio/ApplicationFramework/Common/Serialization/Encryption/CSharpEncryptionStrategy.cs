@@ -127,14 +127,14 @@ namespace Peldevio.ApplicationFramework.Common.Serialization.Encryption
 
 		public System.IO.Stream GetScriptReadStream(string csFilename)
 		{
-			string text = NormalizeEncryptedScriptFilePath(csFilename);
-			if (!FileHelper.Exists(text))
+			string encryptedFilePath = NormalizeEncryptedScriptFilePath(csFilename);
+			if (!FileHelper.Exists(encryptedFilePath))
 			{
 				return FileHelper.Open(csFilename, FileMode.Open, FileAccess.Read);
 			}
 			System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
 			System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(memoryStream);
-			streamWriter.Write(DecryptFileData(text));
+			streamWriter.Write(DecryptFileData(encryptedFilePath));
 			streamWriter.Flush();
 			memoryStream.Position = 0L;
 			return memoryStream;
@@ -166,11 +166,11 @@ namespace Peldevio.ApplicationFramework.Common.Serialization.Encryption
 			foreach (string path in paths)
 			{
 				string[] files = DirectoryHelper.GetFiles(path, encryptedFileSearchPattern);
-				int num = 0;
-				while (num < files.Length)
+				int index = 0;
+				while (index < files.Length)
 				{
-					DecryptFile(files[num]);
-					num++;
+					DecryptFile(files[index]);
+					index++;
 				}
 			}
 		}
@@ -186,11 +186,11 @@ namespace Peldevio.ApplicationFramework.Common.Serialization.Encryption
 		public IEnumerable<string> GetScriptsFromDirectory(string directoryName)
 		{
 			string encryptedScriptFileSearchPattern = EncryptedFileSearchPattern;
-			IEnumerable<string> enumerable = DirectoryHelper.GetFiles(directoryName, encryptedScriptFileSearchPattern).Select(o => Path.ChangeExtension(o, null));
-			IEnumerable<string> second = from o in DirectoryHelper.GetFiles(directoryName, "*.cs")
+			IEnumerable<string> encryptedScripts = DirectoryHelper.GetFiles(directoryName, encryptedScriptFileSearchPattern).Select(o => Path.ChangeExtension(o, null));
+			IEnumerable<string> unencryptedScripts = from o in DirectoryHelper.GetFiles(directoryName, "*.cs")
 				where FileHelper.Exists(o + ".enc") == false
 				select o;
-			return enumerable.Concat(second);
+			return encryptedScripts.Concat(unencryptedScripts);
 		}
 	}
 }
