@@ -112,8 +112,8 @@ namespace Peldevio.ApplicationFramework.Tools.Cabinet
         /// </summary>
         public bool CabinetFileUsingCustomTrustedRoot(string cabinetFileAbsolutePath)
         {
-            string str = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_ROOT) ?? "";
-            return this.UseCustomCertificateSelection(cabinetFileAbsolutePath, str);
+            string customTrustedRootThumbprint = BitConverter.ToString(PublicKeys.WHITELIST_WELDERA_ROOT) ?? "";
+            return this.UseCustomCertificateSelection(cabinetFileAbsolutePath, customTrustedRootThumbprint);
         }
 
         private async Task<bool> VerifyCabinetFileAsync(string cabinetFileAbsolutePath)
