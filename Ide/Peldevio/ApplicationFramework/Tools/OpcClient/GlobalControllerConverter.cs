@@ -194,20 +194,20 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 			{
                 using (IProgressTask progressTask = ServiceContainerCF.GetService<IInformationProgressService>().BeginTask(string.Format(TextsIde.ConvertingTagsInController, dataSourceContainer.Name), true, null, true))
 				{
-					using (IEnumerator<IDataItemBase> enumerator2 = dataSourceContainer.DataItemBases.GetEnumerator())
+					using (IEnumerator<IDataItemBase> dataItemEnumerator = dataSourceContainer.DataItemBases.GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (dataItemEnumerator.MoveNext())
 						{
 							// Every entry of DataItemBases is cast to IDataItem; any other kind
 							// throws InvalidCastException and aborts the conversion.
-							IDataItem dataItem = (IDataItem)enumerator2.Current;
+							IDataItem dataItem = (IDataItem)dataItemEnumerator.Current;
 							// The global tag is named after its controller and local tag, e.g.
 							// controller "PLC1" and tag "Speed" give "PLC1.Speed".
-							string text = string.Format("{0}.{1}", dataSourceContainer.Name, dataItem.Name);
-							GlobalDataItem globalDataItem = this._opcClientService.AddNewDataItem(text, string.Empty, this._opcClientService.GlobalController) as GlobalDataItem;
+							string globalTagName = string.Format("{0}.{1}", dataSourceContainer.Name, dataItem.Name);
+							GlobalDataItem globalDataItem = this._opcClientService.AddNewDataItem(globalTagName, string.Empty, this._opcClientService.GlobalController) as GlobalDataItem;
 							if (globalDataItem == null)
 							{
-								throw new NullReferenceException(string.Format(TextsIde.UnableToAddGlobalDataitemWhenMappingLocalDataitem, text, dataItem.FullName));
+								throw new NullReferenceException(string.Format(TextsIde.UnableToAddGlobalDataitemWhenMappingLocalDataitem, globalTagName, dataItem.FullName));
 							}
 							GlobalControllerConverter.CopyDataItemProperties(globalDataItem, dataItem);
 							// A local tag with no ItemID has nothing to address on the device, so
