@@ -93,29 +93,29 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.ViewModels
         /// <returns>Value indicating whether the property page was validated successfully.</returns>
         public bool Validate()
         {
-            string text;
+            string errorMessage;
 
             // Both bounds show the same message with the range 1 to the runtime's largest subscription count,
             // so zero and too-large values read identically to the user.
             if (this.MaxSubscriptions.Value < 1)
             {
-                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue);
-                this.MessageBoxService.Show(text, TextsIde.Error);
+                errorMessage = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue);
+                this.MessageBoxService.Show(errorMessage, TextsIde.Error);
                 return false;
             }
 
             if (this.MaxSubscriptions.Value > ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue)
             {
-                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue);
-                this.MessageBoxService.Show(text, TextsIde.Error);
+                errorMessage = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxSubscriptions_ValidationError, 1, ApplicationConstantsCF.OpcUaMaxSubscriptionsMaxValue);
+                this.MessageBoxService.Show(errorMessage, TextsIde.Error);
                 return false;
             }
 
             // Allowed range is 1 to MaxItemsPerSubscription inclusive.
             if (this.MaxSubscriptionItems.Value < 1 || this.MaxSubscriptionItems.Value > OpcUaClientCommunicationSettingsPropertyPageViewModel.MaxItemsPerSubscription)
             {
-                text = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxItemsPerSubscription_ValidationError, 1, OpcUaClientCommunicationSettingsPropertyPageViewModel.MaxItemsPerSubscription);
-                this.MessageBoxService.Show(text, TextsIde.Error);
+                errorMessage = string.Format(TextsIde.OpcUaClientCommunicationSettingsPropertyPage_MaxItemsPerSubscription_ValidationError, 1, OpcUaClientCommunicationSettingsPropertyPageViewModel.MaxItemsPerSubscription);
+                this.MessageBoxService.Show(errorMessage, TextsIde.Error);
                 return false;
             }
 
