@@ -369,18 +369,18 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage.Translation
         {
             T jsonData = default(T);
             DataContractJsonSerializer dataContractJsonResponseSerializer = new DataContractJsonSerializer(typeof(T));
-            using (MemoryStream stream2 = new MemoryStream())
+            using (MemoryStream jsonStream = new MemoryStream())
             {
                 // AutoFlush makes the text reach the MemoryStream before Position is reset.
                 // Without it, ReadObject would see an empty stream. The writer is not disposed, so
                 // the stream stays open until the using block ends.
-                var sw = new StreamWriter(stream2) { AutoFlush = true };
+                var sw = new StreamWriter(jsonStream) { AutoFlush = true };
                 sw.WriteLine(aJsonString);
 
-                stream2.Position = 0;
+                jsonStream.Position = 0;
                 try
                 {
-                    jsonData = dataContractJsonResponseSerializer.ReadObject(stream2) as T;
+                    jsonData = dataContractJsonResponseSerializer.ReadObject(jsonStream) as T;
                 }
                 catch (SerializationException se)
                 {
