@@ -64,11 +64,9 @@ namespace Peldevio.ApplicationFramework.Tools.ProjectManager
             var nodesByType = new Dictionary<Type, List<DesignerProjectItemNode>>(items.Length);
             List<DesignerProjectItemNode> nodes = new List<DesignerProjectItemNode>();
 
-            IDesignerProjectItem[] items1 = items;
-
             for (int i = 0; i < items.Length; i++)
             {
-                DesignerProjectItemNode node = new DesignerProjectItemNode(items1[i]);
+                DesignerProjectItemNode node = new DesignerProjectItemNode(items[i]);
                 AddToNodeTypeDict(nodesByType, node);
                 nodes.Add(node);
             }
