@@ -552,7 +552,7 @@ namespace Peldevio.ApplicationFramework.Tools.StructuredTag.CodeDOM
             }
 
             // Add the statements to the method.
-            var statements = codeMethod.Statements.Cast<CodeStatement>().Where((statement, index2) => index2 >= splitInfo.StartIndex && index2 <= splitInfo.EndIndex).ToArray();
+            var statements = codeMethod.Statements.Cast<CodeStatement>().Where((statement, statementIndex) => statementIndex >= splitInfo.StartIndex && statementIndex <= splitInfo.EndIndex).ToArray();
 
             splitMethod.Statements.AddRange(statements);
 
