@@ -264,7 +264,7 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
         /// </summary>
         public uint TotalMemoryAllocated {
             get {
-                return GetMemoryUsage(2) + TotalMemoryUsed;
+                return GetMemoryUsage(Toolhelp32.LF32_FREE) + TotalMemoryUsed;
             }
         }
 
@@ -282,9 +282,9 @@ namespace Peldevio.ApplicationFramework.Common.Utilities {
         /// </summary>
         public uint TotalMemoryUsed {
             get {
-                uint temp1 = GetMemoryUsage(1);
-                uint temp2 = GetMemoryUsage(16);
-                return temp1 + temp2;
+                uint fixedBlockMemory = GetMemoryUsage(Toolhelp32.LF32_FIXED);
+                uint bigBlockMemory = GetMemoryUsage(Toolhelp32.LF32_BIGBLOCK);
+                return fixedBlockMemory + bigBlockMemory;
             }
         }
 
