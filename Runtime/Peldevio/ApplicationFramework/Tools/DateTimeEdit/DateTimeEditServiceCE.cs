@@ -46,19 +46,19 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
 		protected override void ListenForSystemTimeChanged()
 		{
 			bool timeAdjusted;
-			SYSTEMTIME time1 = new SYSTEMTIME();
-			SYSTEMTIME time2 = new SYSTEMTIME();
+			SYSTEMTIME firstSystemTime = new SYSTEMTIME();
+			SYSTEMTIME secondSystemTime = new SYSTEMTIME();
 			TimeSpan interval;
 
 			while (m_IsSystemTimeChangedThreadRunning)
 			{
-				NativeAPI.GetSystemTime(ref time1);
+				NativeAPI.GetSystemTime(ref firstSystemTime);
 			    //Take samples of our time (two seconds apart). After the 2 second wait, get our current time
 				//and compare them to see if a time change occurred.
-				DateTime firstTime = GetDateTimeFromSystemTime(time1);
+				DateTime firstTime = GetDateTimeFromSystemTime(firstSystemTime);
 				System.Threading.Thread.Sleep(2 * 1000);
-				NativeAPI.GetSystemTime(ref time2);
-				DateTime secondTime = GetDateTimeFromSystemTime(time2);
+				NativeAPI.GetSystemTime(ref secondSystemTime);
+				DateTime secondTime = GetDateTimeFromSystemTime(secondSystemTime);
 
 				interval = firstTime - secondTime;
 
