@@ -132,9 +132,9 @@ namespace Peldevio.ApplicationFramework.Tools.Backlight
             {
                 while (KeepGoing)
                 {
-                    uint ret1 = WaitForSingleObject(_msgQueue, 1000);
+                    uint waitResult = WaitForSingleObject(_msgQueue, 1000);
 
-                    if (KeepGoing && ret1 == 0)
+                    if (KeepGoing && waitResult == 0)
                     {
                         ReadMsgQueue(_msgQueue, buffer, (uint)buffer.Length, ref dwRead, -1, ref dwFlags);
                         var msg = GetUInt(buffer, 4);
