@@ -383,11 +383,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                 configurationNode.Add(controllerNode);
             }
 
-            var document2 = document.ToXmlDocument();
+            var xmlDocument = document.ToXmlDocument();
 
             using (Stream stream = fileHelperCF.CreateWriteThrough(Path.Combine(folderPath, fileName)))
             {
-                document2.Save(stream);
+                xmlDocument.Save(stream);
             }
         }
         #endregion
