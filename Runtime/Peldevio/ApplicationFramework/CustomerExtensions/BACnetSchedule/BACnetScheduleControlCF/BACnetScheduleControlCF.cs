@@ -107,9 +107,9 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                             name = ObjectName + " instance " + bacnetObj.Instance;
                         }
 
-                       Schedule schedule2 = new Schedule(name,bacnetObj.Instance);
-                       schedule2.ObjectName = ObjectName;
-                       schedules.Add(schedule2);
+                       Schedule schedule = new Schedule(name,bacnetObj.Instance);
+                       schedule.ObjectName = ObjectName;
+                       schedules.Add(schedule);
                     }
 
 
@@ -244,15 +244,15 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     astation++)
                 {
                     Station device = new Station();
-                    Schedule sh = new Schedule("schedule 1", 1);
+                    Schedule firstSchedule = new Schedule("schedule 1", 1);
 
-                    device.Schedules.Add(sh);
-                    this.WriteScheduleToControllerCallback(sh);
+                    device.Schedules.Add(firstSchedule);
+                    this.WriteScheduleToControllerCallback(firstSchedule);
 
-                    Schedule sh2 = new Schedule("schedule 2", 2);
+                    Schedule secondSchedule = new Schedule("schedule 2", 2);
 
-                    device.Schedules.Add(sh2);
-                    this.WriteScheduleToControllerCallback(sh2);
+                    device.Schedules.Add(secondSchedule);
+                    this.WriteScheduleToControllerCallback(secondSchedule);
 
                     this.stations.Add(device);
 
