@@ -291,37 +291,37 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 					{
 					case OperationKind.OverwriteItems:
 					{
-						IStorableOverwriteItem[] items0=new List<IStorableOverwriteItem>(list as IEnumerable<IStorableOverwriteItem>).ToArray();
+						IStorableOverwriteItem[] items=new List<IStorableOverwriteItem>(list as IEnumerable<IStorableOverwriteItem>).ToArray();
 						EnqueueAsync(delegate(IStorageQuery q)
 						{
-							q.Replace(items0);
+							q.Replace(items);
 						});
 						break;
 					}
 					case OperationKind.UpdateItems:
 					{
-						IStorableItem[] items1=new List<IStorableItem>(list as IEnumerable<IStorableItem>).ToArray();
+						IStorableItem[] items=new List<IStorableItem>(list as IEnumerable<IStorableItem>).ToArray();
 						EnqueueAsync(delegate(IStorageQuery q)
 						{
-							q.Update(items1,true);
+							q.Update(items,true);
 						});
 						break;
 					}
 					case OperationKind.UpdateItemsSync:
 					{
-						IStorableItem[] items2=new List<IStorableItem>(list as IEnumerable<IStorableItem>).ToArray();
+						IStorableItem[] items=new List<IStorableItem>(list as IEnumerable<IStorableItem>).ToArray();
 						EnqueueSync(delegate(IStorageQuery q)
 						{
-							q.Update(items2,true);
+							q.Update(items,true);
 						});
 						break;
 					}
 					case OperationKind.DeleteItems:
 					{
-						IStorableItem[] items3=new List<IStorableItem>(list as IEnumerable<IStorableItem>).ToArray();
+						IStorableItem[] items=new List<IStorableItem>(list as IEnumerable<IStorableItem>).ToArray();
 						EnqueueAsync(delegate(IStorageQuery q)
 						{
-							q.Delete(items3);
+							q.Delete(items);
 						});
 						break;
 					}
@@ -345,8 +345,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 					}
 					case OperationKind.DeleteQuery:
 					{
-						List<PendingOperation> list2=new List<PendingOperation>(list.OfType<PendingOperation>());
-						using(List<PendingOperation>.Enumerator enumerator=list2.GetEnumerator())
+						List<PendingOperation> deleteQueries=new List<PendingOperation>(list.OfType<PendingOperation>());
+						using(List<PendingOperation>.Enumerator enumerator=deleteQueries.GetEnumerator())
 						{
 							while(enumerator.MoveNext())
 							{
@@ -645,12 +645,12 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 		}
 		void IAlarmServerStorage.Delete(IList<IAlarmEvent> list)
 		{
-			IList<IStorableItem> list2=GetStorableItems(list);
-			if(!list2.Any<IStorableItem>())
+			IList<IStorableItem> storableItems=GetStorableItems(list);
+			if(!storableItems.Any<IStorableItem>())
 			{
 				return;
 			}
-			EnqueueItems(OperationKind.DeleteItems,list2);
+			EnqueueItems(OperationKind.DeleteItems,storableItems);
 		}
 		void IAlarmServerStorage.Delete(IEnumerable<Guid> ids)
 		{
