@@ -64,24 +64,24 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 			// Holds at most 1024 crossings per row; more edges than that crossing one row would
 			// overflow it.
 			int[] nodeX = new int[1024];
-			int num = default;
+			int nodeCount = default;
 			Region region = new Region();
 			region.MakeEmpty();
 			int polyCorners = points.Length;
 			for (int pixelY = clipRect.Top; pixelY < clipRect.Bottom; pixelY++)
 			{
-				num = 0;
+				nodeCount = 0;
 				int j = polyCorners - 1;
 				for (int i = 0; i < polyCorners; j = i++)
 				{
 					// Half-open test on Y counts a vertex shared by two edges only once, and skips
 					// horizontal edges, so the division never has a zero divisor.
 					if (points[i].Y < pixelY && points[j].Y >= pixelY || points[j].Y < pixelY && points[i].Y >= pixelY)
-						nodeX[num++] = (int)(points[i].X + (double)(pixelY - points[i].Y) / (points[j].Y - points[i].Y) * (points[j].X - points[i].X));
+						nodeX[nodeCount++] = (int)(points[i].X + (double)(pixelY - points[i].Y) / (points[j].Y - points[i].Y) * (points[j].X - points[i].X));
 				}
 				// Gnome sort of the crossings; stepping back two lets the swapped value keep
 				// moving left after the loop increment.
-				for (int i = 0; i < num - 1; i++)
+				for (int i = 0; i < nodeCount - 1; i++)
 				{
 					if (nodeX[i] > nodeX[i + 1])
 					{
@@ -94,7 +94,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
 				}
 				// Crossings are taken in pairs as inside spans; since the sort is ascending, the
 				// rest of the row is skipped once a span starts right of the band.
-				for (int i = 0; i < num; i += 2)
+				for (int i = 0; i < nodeCount; i += 2)
 				{
 					if (nodeX[i] >= clipRect.Right)
 						break;
