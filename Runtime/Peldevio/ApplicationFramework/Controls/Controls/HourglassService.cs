@@ -197,12 +197,12 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             {
                 return null;
             }
-            string str = GlobalsBase.ExecutablePath;
+            string executablePath = GlobalsBase.ExecutablePath;
 
-            string file = System.IO.Path.GetFileName(str);
+            string file = System.IO.Path.GetFileName(executablePath);
             // Removes the file name from the executable path to get its folder, so hourglass.bmp
             // is looked up next to the executable.
-            string filename = System.IO.Path.Combine(str.Remove(str.IndexOf(file), file.Length), "hourglass.bmp");
+            string filename = System.IO.Path.Combine(executablePath.Remove(executablePath.IndexOf(file), file.Length), "hourglass.bmp");
             if (System.IO.File.Exists(filename))
             {
                 return new Bitmap(filename);
