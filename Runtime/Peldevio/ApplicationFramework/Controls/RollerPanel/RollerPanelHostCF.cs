@@ -247,11 +247,11 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 
 		protected override void OnBindingContextChanged(EventArgs e)
 		{
-			bool flag = this.m_IsUpdating;
+			bool wasUpdating = this.m_IsUpdating;
 			this.m_IsUpdating = true;
 			base.OnBindingContextChanged(e);
 			this.m_MultiTextLogic.UpdateSelectedItemBasedOnValue();
-			this.m_IsUpdating = flag;
+			this.m_IsUpdating = wasUpdating;
 		}
 
 		protected override void EndInit()
@@ -262,18 +262,18 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 
 		protected virtual void Add(object item)
 		{
-			bool flag = this.m_IsUpdating;
+			bool wasUpdating = this.m_IsUpdating;
 			this.m_IsUpdating = true;
 			this.RollerPanel.Add(item);
-			this.m_IsUpdating = flag;
+			this.m_IsUpdating = wasUpdating;
 		}
 
 		protected virtual void Clear()
 		{
-			bool flag = this.m_IsUpdating;
+			bool wasUpdating = this.m_IsUpdating;
 			this.m_IsUpdating = true;
 			this.RollerPanel.Clear();
-			this.m_IsUpdating = flag;
+			this.m_IsUpdating = wasUpdating;
 		}
 
 		protected override void Dispose(bool disposing)
