@@ -16,10 +16,10 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 
 		private int Compare(IAlarmEventLight x, IAlarmEventLight y)
 		{
-			int num = CompareDateTime(y.ActiveTime, x.ActiveTime);
-			if (num != 0)
+			int comparison = CompareDateTime(y.ActiveTime, x.ActiveTime);
+			if (comparison != 0)
 			{
-				return num;
+				return comparison;
 			}
 
 			if (x.SortIndex != 0 && y.SortIndex != 0)
@@ -27,14 +27,14 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
 				return x.SortIndex.CompareTo(y.SortIndex);
 			}
 
-			if ((num = CompareState(x.State, y.State)) != 0)
+			if ((comparison = CompareState(x.State, y.State)) != 0)
 			{
-				return num;
+				return comparison;
 			}
 
-			if ((num = CompareDates(x as IAlarmEventBase, y as IAlarmEventBase)) != 0)
+			if ((comparison = CompareDates(x as IAlarmEventBase, y as IAlarmEventBase)) != 0)
 			{
-				return num;
+				return comparison;
 			}
 
 			return x.GetHashCode().CompareTo(y.GetHashCode());
