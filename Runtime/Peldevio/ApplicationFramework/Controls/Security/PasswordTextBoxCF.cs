@@ -128,13 +128,13 @@ namespace Peldevio.ApplicationFramework.Controls.Security
                 }
                 else
                 {
-                    int num = 0;
+                    int characterCount = 0;
                     foreach (var _ in Text)
                     {
-                        ++num;
+                        ++characterCount;
                     }
 
-                    forWINCEProcessingString = forWINCEProcessingString + new string(PasswordChar, num);
+                    forWINCEProcessingString = forWINCEProcessingString + new string(PasswordChar, characterCount);
                 }
             }
 
