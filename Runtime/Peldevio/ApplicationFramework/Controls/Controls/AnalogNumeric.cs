@@ -681,9 +681,7 @@ namespace Peldevio.ApplicationFramework.Controls.Controls
             if (keyboardHelper == null)
                 return;
             IKeyboardHelperData keyboardHelperData = new KeyboardHelperData();
-            IKeyboardHelperData keyboardHelperData1 = keyboardHelperData;
-            string str = Text;
-            keyboardHelperData1.Text = str;
+            keyboardHelperData.Text = Text;
             // The limits are passed only when input validation is on. Otherwise the keyboard data
             // keeps its own defaults for MinValue and MaxValue.
             if (ValidateValueOnInput)
