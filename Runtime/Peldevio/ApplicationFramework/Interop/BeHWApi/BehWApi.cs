@@ -137,19 +137,19 @@ namespace Peldevio.ApplicationFramework.Interop.BeHWApi
 				{
 					try
 					{
-						ushort[] array = new ushort[100];
+						ushort[] versionBuffer = new ushort[100];
 						// The string form is tried first. If it returns false or is missing, the
 						// numeric form below builds the version instead.
-						if (BeHWAPI_GetImageVersionString(array, 100))
+						if (BeHWAPI_GetImageVersionString(versionBuffer, 100))
 						{
 							StringBuilder stringBuilder = new StringBuilder();
-							int num = 0;
+							int index = 0;
 							// The buffer holds 16-bit characters ending in a zero terminator. Each
 							// one is copied as a single char until that zero.
-							while (array[num] != 0)
+							while (versionBuffer[index] != 0)
 							{
-								stringBuilder.Append((char)array[num]);
-								num++;
+								stringBuilder.Append((char)versionBuffer[index]);
+								index++;
 							}
 							return stringBuilder.ToString();
 						}
