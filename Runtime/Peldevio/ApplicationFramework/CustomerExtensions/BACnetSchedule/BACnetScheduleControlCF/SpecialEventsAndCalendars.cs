@@ -228,7 +228,7 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
             set {
                 this.fe = value;
 
-                object obj = null;
+                object dateEntry = null;
                 // The scan stops at the first date; ranges seen before it are still kept in
                 // dateRanges even though EntryType becomes DATE.
                 foreach(object o in fe.Entries){
@@ -239,13 +239,13 @@ namespace Peldevio.ApplicationFramework.CustomerExtensions.BACnetSchedule.BACnet
                     }
                     else if(o is BacnetDate){
                         EntryType = Type.DATE;
-                        obj = o;
+                        dateEntry = o;
                         break;
                     }
                 }
-                if (obj != null)
+                if (dateEntry != null)
                 {
-                    BacnetDate date = (BacnetDate)obj;
+                    BacnetDate date = (BacnetDate)dateEntry;
                     // Going through the Date setter clears the entry list and writes back only
                     // this date, which drops any other items, ranges among them.
                     Date = date.toDateTime();
