@@ -98,27 +98,27 @@ namespace Peldevio.ApplicationFramework.Tools.Backlight
 		}
 		private void OnSliderValueChanged(object e, EventArgs p)
 		{
-			int num = System.Convert.ToInt16(((this)).sldBrightness.Value);
-			if (num == 0)
+			int brightness = System.Convert.ToInt16(((this)).sldBrightness.Value);
+			if (brightness == 0)
 			{
-				num = 1;
+				brightness = 1;
 				((this)).sldBrightness.Value = 1;
 			}
-			m_LastValidBrightness = num;
-			BacklightService.SetBacklightBrightLevel(num);
-			txtBrightness.Text = num.ToString();
+			m_LastValidBrightness = brightness;
+			BacklightService.SetBacklightBrightLevel(brightness);
+			txtBrightness.Text = brightness.ToString();
 			Invalidate();
 		}
 		private void ApplyBrightnessText()
 		{
 			try
 			{
-				int num = System.Convert.ToInt32(txtBrightness.Text);
-				if (!(num < 1) && !(num > 100))
+				int brightness = System.Convert.ToInt32(txtBrightness.Text);
+				if (!(brightness < 1) && !(brightness > 100))
 				{
-					BacklightService.SetBacklightBrightLevel(num);
-					SetSliderValue(num);
-					m_LastValidBrightness = num;
+					BacklightService.SetBacklightBrightLevel(brightness);
+					SetSliderValue(brightness);
+					m_LastValidBrightness = brightness;
 				}
 				else
 				{
