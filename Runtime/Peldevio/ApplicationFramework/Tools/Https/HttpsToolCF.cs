@@ -111,9 +111,9 @@ namespace Peldevio.ApplicationFramework.Tools.Https
             var bytes = new byte[hex.Length / 2];
             for (var i = 0; i < bytes.Length; i++)
             {
-                var str = hex.Substring(i * 2, 2);
+                var hexByte = hex.Substring(i * 2, 2);
                 bytes[i] = byte.Parse(
-                    str,
+                    hexByte,
                     NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowHexSpecifier,
                     CultureInfo.InvariantCulture);
             }
