@@ -46,7 +46,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 
     public void UpdateMessage(IDataSourceContainer dataSourceContainer, ServerInfoType infoType, string message)
     {
-      string str = string.Format("{0}: {1}", dataSourceContainer.Name, message);
+      string containerMessage = string.Format("{0}: {1}", dataSourceContainer.Name, message);
       switch (infoType)
       {
         case ServerInfoType.ComErrConnectionTimeOut:
@@ -54,7 +54,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             this.commErrors.Remove(ServerInfoType.FailedAddItems);
           break;
         case ServerInfoType.ComErrLicenseExceeded:
-          this.GetOrCreateEntry(infoType).Message = str;
+          this.GetOrCreateEntry(infoType).Message = containerMessage;
           break;
         case ServerInfoType.ConnectionFailed:
           lock (this.commErrors)
@@ -65,11 +65,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             this.commErrors.Remove(ServerInfoType.FailedAddItemsSync);
           break;
         default:
-          this.GetOrCreateEntry(infoType).Message = str;
+          this.GetOrCreateEntry(infoType).Message = containerMessage;
           if (!string.IsNullOrEmpty(message))
           {
             LatestCommErrorTime = dateTimeEditService.Value.LocalTime;
-            LatestCommErrorMessage = str;
+            LatestCommErrorMessage = containerMessage;
             IsCommErrorActive = true;
           }
           break;
