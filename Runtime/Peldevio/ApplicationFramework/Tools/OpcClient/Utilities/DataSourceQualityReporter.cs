@@ -109,12 +109,12 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Utilities
 
 				//report the next quality item
 				var reportQualityItem = qualityDataItems[this.m_ReportBadOrUnknownQualityIndex];
-				var str = string.Format(TextsCF.OpcUa_ReportDataQuality.GetTranslation(), reportQualityItem.Quality);
-				str += reportQualityItem.ItemID;
+				var qualityMessage = string.Format(TextsCF.OpcUa_ReportDataQuality.GetTranslation(), reportQualityItem.Quality);
+				qualityMessage += reportQualityItem.ItemID;
 				this.m_ReportBadOrUnknownQuality?.Invoke(this,
 					reportQualityItem.Quality == DataQuality.Bad
-						? new ServerInfoArgs(ServerInfoType.CommunicationEvents, 0, str)
-						: new ServerInfoArgs(ServerInfoType.QualityEvents, 0, str));
+						? new ServerInfoArgs(ServerInfoType.CommunicationEvents, 0, qualityMessage)
+						: new ServerInfoArgs(ServerInfoType.QualityEvents, 0, qualityMessage));
 				this.m_ReportBadOrUnknownQualityIndex++;
 			}
 		}
