@@ -64,8 +64,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Utilities
 
         private static string GetStructurePath(string refName, IStructuredTypeRootComponent structure, IGlobalDataItemBase tag)
         {
-            var str = structure.Name.AddPrefix(refName, ".");
-            return tag.Name.AddPrefix(str, ".");
+            var structurePath = structure.Name.AddPrefix(refName, ".");
+            return tag.Name.AddPrefix(structurePath, ".");
         }
 
         #endregion
