@@ -242,8 +242,8 @@ namespace Peldevio.ApplicationFramework.Tools.Scheduler
 			set
 			{
 				DateTime dateTime = _dateTimeEditService.LocalTime.Date;
-				int num = (value - dateTime.DayOfWeek + 7) % 7;
-				StopDate = dateTime.AddDays(num);
+				int daysUntilDay = (value - dateTime.DayOfWeek + 7) % 7;
+				StopDate = dateTime.AddDays(daysUntilDay);
 				StartDate = StopDate;
 			}
 		}
