@@ -54,8 +54,8 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Pipeline.Co
             var id = session.Id;
             var utcNow = DateTime.UtcNow;
             utcNow = utcNow.AddYears(1);
-            var str = utcNow.ToString("ddd, dd MMM yyy hh':'mm':'ss 'GMT'");
-            var sessionCookieValue = String.Format(format, varKey, id, str);
+            var expires = utcNow.ToString("ddd, dd MMM yyy hh':'mm':'ss 'GMT'");
+            var sessionCookieValue = String.Format(format, varKey, id, expires);
             context.Response.AddHeader(HeaderNames.SetCookie,
                 sessionCookieValue);
             return session;
