@@ -64,8 +64,8 @@ internal class SheetCellWriter
                 continue;
             }
 
-            var val = emitValues[(int)i];
-            this.FillExistingCell(cell, val);
+            var emitValue = emitValues[(int)i];
+            this.FillExistingCell(cell, emitValue);
         }
     }
 
@@ -188,8 +188,8 @@ internal class SheetCellWriter
                     break;
                 }
 
-                var str = val?.ToString() ?? string.Empty;
-                this.FillExistingCellTextValue(cell, str);
+                var text = val?.ToString() ?? string.Empty;
+                this.FillExistingCellTextValue(cell, text);
 
                 break;
             }
