@@ -77,11 +77,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
           indices.Clear();
           values.Clear();
         }
-        object obj = await this.HandleSingleItemAsync( writeItem );
-        if ( obj != null )
+        object writeValue = await this.HandleSingleItemAsync( writeItem );
+        if ( writeValue != null )
         {
-          dataSource.SetSetpointValue( cookie, obj );
-          values.Add( obj );
+          dataSource.SetSetpointValue( cookie, writeValue );
+          values.Add( writeValue );
           indices.Add( cookie );
           operationType = itemOperation;
           lastCookie = cookie;
