@@ -297,7 +297,7 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
             return string.Format("{0}: {1}", TextsCF.NumberOfDisabledAlarms.GetTranslation(), this.numberOfDisabledAlarms);
           return string.Empty;
         }
-        string str = string.Format("{0}: {1} | {2}: {3} | {4}: {5} | {6}: {7} | {8}: {9} | {10}/{11}", new object[]{
+        string statusText = string.Format("{0}: {1} | {2}: {3} | {4}: {5} | {6}: {7} | {8}: {9} | {10}/{11}", new object[]{
           TextsCF.ActiveStatus.GetTranslation(),
           this.NumberOfActive,
           TextsCF.InActiveStatus.GetTranslation(),
@@ -312,8 +312,8 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
           this.alarmClient.AlarmEventsCount
         });
         if (this.AlarmEventFilter.FilterIsActive)
-          str = str + " | " + TextsCF.FilterEnabledStatus.GetTranslation();
-        return str;
+          statusText = statusText + " | " + TextsCF.FilterEnabledStatus.GetTranslation();
+        return statusText;
       }
     }
 
