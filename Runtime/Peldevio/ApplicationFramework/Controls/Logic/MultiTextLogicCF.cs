@@ -92,8 +92,8 @@ namespace Peldevio.ApplicationFramework.Controls.Logic
         {
             if (Mappings.Count == 0)
                 return null;
-            string obj = null;
-            return !StringIntervalMapper.GetValueWithoutDefaultValue(value, out obj) ? null : obj;
+            string mappedText = null;
+            return !StringIntervalMapper.GetValueWithoutDefaultValue(value, out mappedText) ? null : mappedText;
         }
 
         protected virtual void InitStringsInControl()
