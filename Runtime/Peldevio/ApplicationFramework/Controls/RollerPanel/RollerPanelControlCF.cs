@@ -130,7 +130,7 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
         protected virtual void FireSelectedValueChanged()
         {
             if (this.m_selectedValueChanged != null)
-                this.m_selectedValueChanged((object)this, EventArgs.Empty);
+                this.m_selectedValueChanged(this, EventArgs.Empty);
         }
 
         private void OnSelectedIndexChanged(object sender, SelectedIndexChangedEventArgs e)

@@ -51,7 +51,7 @@ namespace Peldevio.ApplicationFramework.Controls.Script
         }
         private void FireValueChanged(ValueChangedEventArgs e)
         {
-            if (this.m_ValueChanged != null) this.m_ValueChanged((object)this, e);
+            if (this.m_ValueChanged != null) this.m_ValueChanged(this, e);
         }
         /// <summary>
         /// Explicit interface event routes through the public event so the hook counting stays in
