@@ -87,11 +87,11 @@ namespace Peldevio.ApplicationFramework.Controls.RollerPanel
 				{
 					return;
 				}
-				if (value < 1.0)
+				if (value < MinimumTouchScrollFriction)
 				{
 					return;
 				}
-				if (value > 50000.0)
+				if (value > MaximumTouchScrollFriction)
 				{
 					return;
 				}
