@@ -996,7 +996,7 @@ namespace Peldevio.ApplicationFramework.Common.Runtime
             const int bufSize = 200;
 
             var EntryNo = 0;
-            var retBuf = new byte[200];
+            var retBuf = new byte[bufSize];
 
             var lastUssrName = string.Empty;
             var lastEntries = bufSize;
