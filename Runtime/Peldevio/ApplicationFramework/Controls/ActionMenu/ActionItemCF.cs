@@ -27,8 +27,8 @@ namespace Peldevio.ApplicationFramework.Controls.ActionMenu
         {
             Assert.IsNotNull(serviceLazy);
             propertyChangedHelper = new NotifyPropertyChangedHelperCF(this);
-            symbolWidth = 32;
-            symbolHeight = 32;
+            symbolWidth = ImageSize;
+            symbolHeight = ImageSize;
             drawingServiceLazy = serviceLazy;
         }
 
