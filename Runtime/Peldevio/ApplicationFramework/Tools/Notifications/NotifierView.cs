@@ -298,10 +298,10 @@ namespace Peldevio.ApplicationFramework.Tools.Notifications
 		{
 			base.OnResize(e);
 
-			if (this.Height < 30)
-				this.ClientSize = new Size(this.ClientSize.Width, 30);
-			if (this.Width < 36)
-				this.ClientSize = new Size(36, this.ClientSize.Height);
+			if (this.Height < MinHeight)
+				this.ClientSize = new Size(this.ClientSize.Width, MinHeight);
+			if (this.Width < MinWidth)
+				this.ClientSize = new Size(MinWidth, this.ClientSize.Height);
 
 			IntPtr rgn = CreateRoundRgn(0, 0, this.Width, this.Height, 20, 20);
 			this.Region = Region.FromHrgn(rgn);
