@@ -1231,11 +1231,11 @@ namespace Peldevio.ApplicationFramework.Controls.Alarm
 
 			if( Sum < min )
 			{
-				return 0;
+				return min;
 			}
 			if( currentColorValue + add > max )
 			{
-				return 255;
+				return max;
 			}
 			return ( currentColorValue + add );
 		}
