@@ -85,13 +85,13 @@ internal class ReportTagExtractor
             {
                 return Convert.ToInt32(string.Concat(resolvedValues));
             }
-            var concatenatedStr3 = string.Concat(resolvedValues.Select(ConvertValueToString));
+            var concatenatedText = string.Concat(resolvedValues.Select(ConvertValueToString));
 
-            if (float.TryParse(concatenatedStr3, out var concatenatedValue))
+            if (float.TryParse(concatenatedText, out var concatenatedValue))
             {
                 return concatenatedValue;
             }
-            return concatenatedStr3;
+            return concatenatedText;
         }
 
         if (resolvedValues.All(v => v is string))
