@@ -344,14 +344,14 @@ namespace Peldevio.ApplicationFramework.Controls.TagMonitor
             var tagMonitorItem = this.monitorList.FirstOrDefault(o => o.Name.Equals(item.Name));
             if (tagMonitorItem != null) return;
 
-            var tagMonitorItem2 = new TagMonitorItem(this, item, (Peldevio.ApplicationFramework.Controls.Controls.Form)base.Parent)
+            var newTagMonitorItem = new TagMonitorItem(this, item, (Peldevio.ApplicationFramework.Controls.Controls.Form)base.Parent)
             {
                 ForegroundBrush = new SolidBrush(ItemForegroundColor.StartColor),
                 BackgroundBrush = new SolidBrush(ItemBackgroundColor.StartColor)
             };
-            tagMonitorItem2.OnActivated();
-            tagMonitorTagStorageService.Value.AddTag(GetCurrentControlPath(), tagMonitorItem2.Name);
-            this.monitorList.Add(tagMonitorItem2);
+            newTagMonitorItem.OnActivated();
+            tagMonitorTagStorageService.Value.AddTag(GetCurrentControlPath(), newTagMonitorItem.Name);
+            this.monitorList.Add(newTagMonitorItem);
         }
 
         private void RemoveTag(TagMonitorItem tag)
