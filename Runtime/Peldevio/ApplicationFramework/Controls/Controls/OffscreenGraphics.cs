@@ -279,28 +279,28 @@ public class OffscreenGraphics
 		// The block is already shifted into place, so the copy draws from the top; the caller's
 		// format is left unchanged.
 		stringFormat.LineAlignment = StringAlignment.Near;
-		RectangleF layoutRectangle2 = default(RectangleF);
-		layoutRectangle2.X = layoutRectangle.X;
-		layoutRectangle2.Width = layoutRectangle.Width;
+		RectangleF textBlockRectangle = default(RectangleF);
+		textBlockRectangle.X = layoutRectangle.X;
+		textBlockRectangle.Width = layoutRectangle.Width;
 		if (format.LineAlignment == StringAlignment.Center)
 		{
 			// Centers the measured text block vertically, e.g. a 40px high rectangle at Y=10
 			// holding 16px of text gives Y = 10 + 20 - 8 = 22.
-			layoutRectangle2.Y = layoutRectangle.Y + layoutRectangle.Height / 2f - (float)(size.Height / 2);
+			textBlockRectangle.Y = layoutRectangle.Y + layoutRectangle.Height / 2f - (float)(size.Height / 2);
 		}
 		else
 		{
 			// Far alignment puts the block against the bottom edge of the rectangle.
-			layoutRectangle2.Y = layoutRectangle.Bottom - (float)size.Height;
+			textBlockRectangle.Y = layoutRectangle.Bottom - (float)size.Height;
 		}
-		layoutRectangle2.Height = size.Height;
+		textBlockRectangle.Height = size.Height;
 		if (UseManualWordWrap(wordWrap))
 		{
-			DrawStringLeftTopAlignWithWrap(text, font, brush, layoutRectangle2, stringFormat);
+			DrawStringLeftTopAlignWithWrap(text, font, brush, textBlockRectangle, stringFormat);
 		}
 		else
 		{
-			CurrentGraphics.DrawString(text, font, brush, layoutRectangle2, stringFormat);
+			CurrentGraphics.DrawString(text, font, brush, textBlockRectangle, stringFormat);
 		}
 	}
 
