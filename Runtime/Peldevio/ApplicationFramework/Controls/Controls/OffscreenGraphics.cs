@@ -564,8 +564,7 @@ public class OffscreenGraphics
 
 	public virtual void FillRectangle(int x, int y, int width, int height, Color gradientStartColor, Color gradientEndColor, FillDirection fillDirection, Graphics graphics = null)
 	{
-		FillDirection fillDirection2 = fillDirection;
-		if (fillDirection2 != FillDirection.None)
+		if (fillDirection != FillDirection.None)
 		{
 			GradientFill.Rectangle(graphics ?? CurrentGraphics, new Rectangle(x, y, width, height), gradientStartColor, gradientEndColor, fillDirection, null);
 		}
@@ -573,8 +572,7 @@ public class OffscreenGraphics
 
 	public virtual void FillRectangle(int x, int y, int width, int height, Color gradientStartColor, Color gradientEndColor, FillDirection fillDirection, Region clipRegion, Graphics graphics = null)
 	{
-		FillDirection fillDirection2 = fillDirection;
-		if (fillDirection2 != FillDirection.None)
+		if (fillDirection != FillDirection.None)
 		{
 			GradientFill.Rectangle(graphics ?? CurrentGraphics, new Rectangle(x, y, width, height), gradientStartColor, gradientEndColor, fillDirection, clipRegion);
 		}
@@ -582,8 +580,7 @@ public class OffscreenGraphics
 
 	public virtual void FillRectangle(Rectangle rect, Color gradientStartColor, Color gradientEndColor, FillDirection fillDirection, Graphics graphics = null)
 	{
-		FillDirection fillDirection2 = fillDirection;
-		if (fillDirection2 != FillDirection.None)
+		if (fillDirection != FillDirection.None)
 		{
 			GradientFill.Rectangle((graphics != null) ? graphics : CurrentGraphics, rect, gradientStartColor, gradientEndColor, fillDirection, null);
 		}
