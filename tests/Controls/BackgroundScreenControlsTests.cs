@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security;
 using System.Windows.Forms;
 using Core.Api.Service;
 using Core.Api.Tools;
@@ -12,6 +14,7 @@ using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
 using Peldevio.ApplicationFramework.Controls.Symbol;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Drawing;
 using Peldevio.ApplicationFramework.Tools.Native;
 using Peldevio.ApplicationFramework.Tools.Symbol;
@@ -25,7 +28,7 @@ namespace Tests.Controls
 {
     /// <summary>
     /// The generated Background screen's shapes, texts and picture, painted on a screen through the runtime's
-    /// platform factory, native, drawing and symbol tools (the symbols from the project's Symbols.zip).
+    /// platform factory, native, drawing and symbol tools (the symbols from the project's Symbols.zip, refused once changed).
     /// Its tag-bound controls and clock are tested through the program's start (tests/Start).
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
@@ -125,6 +128,26 @@ namespace Tests.Controls
                     // the project's logo (a blank image) at the middle of the picture, the screen's background beside it
                     Assert.NotEqual(bitmap.GetPixel(700, 400), bitmap.GetPixel(149, 49));
                 }
+            }
+        }
+
+        [Fact]
+        public void AChangedSymbolsArchiveIsRefusedAtEveryLoad()
+        {
+            // An empty archive, whose hash is not the one Symbols.vr beside the program holds
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string zip = Path.Combine(Directory.CreateDirectory(folder).FullName, "Symbols.zip");
+            File.WriteAllBytes(zip, new byte[] { 0x50, 0x4b, 0x05, 0x06, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+            ICompressedBitmaps symbols = new CompressedBitmaps();
+            try
+            {
+                Assert.Throws<SecurityException>(() => symbols.Load(zip, "Symbols/Symbol.xml"));
+                Assert.Throws<SecurityException>(() => symbols.Load(zip, "Symbols/Symbol.xml"));
+            }
+            finally
+            {
+                ((IDisposable)symbols).Dispose();
+                Directory.Delete(folder, true);
             }
         }
 

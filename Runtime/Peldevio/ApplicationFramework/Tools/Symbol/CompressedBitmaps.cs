@@ -119,7 +119,7 @@ namespace Peldevio.ApplicationFramework.Tools.Symbol
         private bool VerifySymbolsZip(string zipSigned, string signing)
         {
             m_signatureIsValid = SymbolsZipFileTamperProtection.VerifySymbolFile(zipSigned, signing);
-            m_hasVerifiedSignature = true;
+            m_hasVerifiedSignature = m_signatureIsValid;
 
             return m_signatureIsValid;
         }
