@@ -20,6 +20,7 @@ using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
 using Peldevio.ApplicationFramework.Tools.DriverProperties;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.WebServer;
+using Peldevio.ApplicationFramework.Tools.WebServer.Website.Shared;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -159,6 +160,11 @@ namespace Tests.WebServer
                     Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
                 }
 
+                // A file in a folder beside the site's, whose name begins with the site folder's name, is not the site's
+                Directory.CreateDirectory(Path.GetDirectoryName(page) + "Old");
+                File.Copy(page, Path.Combine(Path.GetDirectoryName(page) + "Old", Path.GetFileName(page)));
+                Assert.False(new FileReader(null, null).HasFile("../" + DirectoryConstants.WebSiteFolderName + "Old/" + Path.GetFileName(page)));
+
                 File.Copy(page, Path.Combine(Path.GetDirectoryName(page), "index.html"));
                 using (var response = Get(root, cookies))
                 using (var reader = new StreamReader(response.GetResponseStream()))
@@ -170,6 +176,11 @@ namespace Tests.WebServer
             finally
             {
                 File.Delete(Path.Combine(Path.GetDirectoryName(page), "index.html"));
+                if (Directory.Exists(Path.GetDirectoryName(page) + "Old"))
+                {
+                    Directory.Delete(Path.GetDirectoryName(page) + "Old", true);
+                }
+
                 File.Delete(page);
                 setup.Stop();
             }

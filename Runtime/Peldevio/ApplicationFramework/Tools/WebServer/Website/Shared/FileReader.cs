@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.Website.Shared
 
 		private bool HasNecessaryPermissions(string filePath)
 		{
-			if (!filePath.StartsWith(_directoryPath))
+			if (!filePath.StartsWith(_directoryPath + Path.DirectorySeparatorChar))
 			{
 				return false;
 			}
