@@ -931,7 +931,7 @@ namespace Peldevio
 
             public static byte[] UserName
             {
-                get { return m_UserName; }
+                get { return (byte[])m_UserName.Clone(); }
             }
 
             private static byte[] m_Password =
@@ -956,7 +956,7 @@ namespace Peldevio
 
             public static byte[] Password
             {
-                get { return m_Password; }
+                get { return (byte[])m_Password.Clone(); }
             }
 
             private static byte[] m_DomainLoginProviderSetting =
@@ -984,7 +984,7 @@ namespace Peldevio
             /// </summary>
             public static byte[] DomainLoginProviderSetting
             {
-                get { return m_DomainLoginProviderSetting; }
+                get { return (byte[])m_DomainLoginProviderSetting.Clone(); }
             }
 
             private static byte[] m_PasswordStrength =
@@ -998,7 +998,7 @@ namespace Peldevio
             /// </summary>
             public static byte[] PasswordStrength
             {
-                get { return m_PasswordStrength; }
+                get { return (byte[])m_PasswordStrength.Clone(); }
             }
         }
     }
