@@ -19,7 +19,8 @@ namespace Tests.Security
     /// The refused-login rules of the security tool with the project's security manager (attempt limit on, no
     /// progressive delay, its default threshold of 5 and window of 3 hours): failed passwords are counted, the
     /// account locks at the threshold and then refuses even its right password, and failures older than the
-    /// attempt window are forgotten.
+    /// attempt window are forgotten. With progressive delay on and a threshold above 5, a fifth recent failure
+    /// still holds the next login back.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class LoginAttemptTrackerTests : IDisposable
@@ -77,6 +78,17 @@ namespace Tests.Security
             Assert.False(tool.LoginUser("operator1", "wrong", false, false));
             Assert.Equal(1, user.FailedLoginAttempts);
             Assert.False(user.IsLocked);
+        }
+
+        [Fact]
+        public void AFifthRecentFailureUnderAHigherThresholdStillDelaysTheNextLogin()
+        {
+            new SecurityManager { LoginAttemptLimitEnabled = true, LockoutThreshold = 10 }.Users.Add(user);
+            user.FailedLoginAttempts = 5;
+            user.LastFailedLoginAttempt = DateTime.UtcNow;
+
+            Assert.False(tool.LoginUser("operator1", "s3cret", false, false));
+            Assert.True(string.IsNullOrEmpty(tool.CurrentUser));
         }
     }
 }

@@ -538,7 +538,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
                 case 2: return TimeSpan.FromSeconds(30);
                 case 3: return TimeSpan.FromMinutes(2);
                 case 4: return TimeSpan.FromMinutes(5);
-                default: return TimeSpan.Zero;
+                default: return attemptNumber > 4 ? TimeSpan.FromMinutes(5) : TimeSpan.Zero;
             }
         }
 
