@@ -36,7 +36,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         StringResolver.Resolve("", 62539),
         TextsCF.SystemTagNumberOfDisabledAlarmsDescription,
         TextsCF.SystemTagProjectCategory,
-        BEDATATYPE.BOOL,
+        BEDATATYPE.INT32,
         1,
         AccessRights.Read,
         0);
