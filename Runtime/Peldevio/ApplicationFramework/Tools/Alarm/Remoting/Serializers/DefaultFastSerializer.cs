@@ -625,7 +625,8 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Remoting.Serializers
 					WriteArray(obj);
 					return;
 				case ObjType.System_Object:
-					WriteObject(obj);
+					// A plain object holds no value: the object that the reader reads after this type is written as null.
+					m_Writer.Write(NullMarker);
 					return;
 				case ObjType.GENERIC:
 					WriteGeneric(obj);
