@@ -23,5 +23,14 @@ namespace Tests.Alarm
             Assert.Equal("next", items[1]);
         }
 
+        [Fact]
+        public void AGenericArrayIsWrittenFromItsStartPosition()
+        {
+            var stream = new MemoryStream();
+
+            new FSBinWriter(stream).WriteGenericArray(new short[] { 1, 2, 3 }, 2, 4);
+
+            Assert.Equal(new byte[] { 2, 0, 3, 0 }, stream.ToArray());
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm.Remoting.Serializers
         public void WriteGenericArray(Array Src, int StartPosInBytes, int BytesToWrite)
         {
             byte[] dst = new byte[BytesToWrite];
-            System.Buffer.BlockCopy(Src, 0, dst, 0, BytesToWrite);
+            System.Buffer.BlockCopy(Src, StartPosInBytes, dst, 0, BytesToWrite);
             this.writer.Write(dst, 0, BytesToWrite);
         }
 
