@@ -92,6 +92,8 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon
 
         void IAlarmDistributorStorage.SaveItem(ITransferAlarmStorableItem transferAlarmStorable)
         {
+            if (Storage == null)
+                return;
             SaveAlarmStorableObject(transferAlarmStorable);
         }
 
