@@ -87,6 +87,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon
                 {
                     if (EventQueue.Count == 0)
                     {
+                        autoResetEvent.Reset();
                         EventQueue.TrimToSize();
                         wait = true;
                     }
@@ -95,7 +96,6 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorCommon
                 if (wait)
                 {
                     counter = 0;
-                    autoResetEvent.Reset();
                     autoResetEvent.WaitOne();
                 }
                 else if (counter >= sendItemCounter)
