@@ -37,6 +37,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
         public void Start()
         {
+            running = true;
             thread = new Thread(ServerProcess);
             thread.Name = "Alarm distributor server";
             thread.IsBackground = true;
@@ -47,6 +48,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
         {
             if (!running) return;
             running = false;
+            if (server != null) server.Stop();
         }
 
         protected event EventHandler<TransferAlarmEventArgs> m_AlarmEventReceived;
@@ -65,7 +67,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
             {
                 server = new TcpListener(IPAddress.Any, port);
                 server.Start();
-                while (true)
+                while (running)
                 {
                     t = server.AcceptTcpClient();
 
@@ -82,6 +84,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
                     }
                     OnReceivedAlarmEvent(alarmEvent);
                 }
+                server.Stop();
             }
             catch (ThreadAbortException)
             {
