@@ -53,5 +53,16 @@ namespace Tests.Alarm
             Assert.False(receiver.Running);
             Assert.True(SpinWait.SpinUntil(() => !Listening(port), 5000));
         }
+
+        [Fact]
+        public void TheNextSchedulerJobNameFollowsTheRoutesLastJob()
+        {
+            IRoute route = new Route();
+            Assert.Equal("SchedulerJobs0", route.GetSchedulerJobName());
+            // A job under the name the route gave (the scheduler's own job reads hidden texts, which are empty here).
+            route.SchedulerJobs.Add(new ServiceDouble<ISchedulerJob>().On("get_Name", args => "SchedulerJobs0").Service);
+
+            Assert.Equal("SchedulerJobs1", route.GetSchedulerJobName());
+        }
     }
 }

@@ -522,7 +522,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 		{
 			if (SchedulerJobs.Count > 0)
 			{
-				int number = Convert.ToInt32(SchedulerJobs[SchedulerJobs.Count - 1].Name.Substring(12)) + 1;
+				int number = Convert.ToInt32(SchedulerJobs[SchedulerJobs.Count - 1].Name.Substring(c_schedulerJobs.Length)) + 1;
 				return c_schedulerJobs + number;
 			}
 			return c_schedulerJobs + 0;
