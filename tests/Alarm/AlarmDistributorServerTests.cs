@@ -64,5 +64,46 @@ namespace Tests.Alarm
 
             Assert.Equal("SchedulerJobs1", route.GetSchedulerJobName());
         }
+
+        [Fact]
+        public void AMessageTheRouteSendsAtOnceIsCountedOffByTheRouteManager()
+        {
+            ServiceContainerCF.Instance.AddService(typeof(IEmailSenderService), new ServiceDouble<IEmailSenderService>().Service);
+            var emailDistributor = new EmailDistributor();
+            var sent = new ManualResetEvent(false);
+            // The receiver's distributor is looked up while the route manager counts the route's listeners; here it
+            // answers once the route has sent (or after a while), as a busy manager's thread would.
+            var factory = new ServiceDouble<IDistributorFactory>().On("GetDistributor", args => { sent.WaitOne(500); return emailDistributor; }).Service;
+            var server = new ServiceDouble<IAlarmDistributorServer>().On("get_DistributorFactory", args => factory).Service;
+            var references = new ServiceDouble<IGlobalReferenceService>().On("GetObject", args => server).Service;
+
+            // A route with one receiver that reports its message sent as soon as it is routed.
+            int listenerCount = 0;
+            EventHandler<DistributionInfoEventArgs> messageSent = null;
+            var routeDouble = new ServiceDouble<IRoute>();
+            IRoute route = routeDouble.Service;
+            routeDouble.On("get_Id", args => 1)
+                .On("get_Receivers", args => new BindingList<IReceiver> { new ServiceDouble<IReceiver>().Service })
+                .On("SupportsAlarmEvent", args => true)
+                .On("get_MessageSentListenerCount", args => listenerCount)
+                .On("set_MessageSentListenerCount", args => { listenerCount = (int)args[0]; return null; })
+                .On("add_MessageSent", args => { messageSent += (EventHandler<DistributionInfoEventArgs>)args[0]; return null; })
+                .On("remove_MessageSent", args => { messageSent -= (EventHandler<DistributionInfoEventArgs>)args[0]; return null; })
+                .On("RouteMessage", args =>
+                {
+                    messageSent?.Invoke(route, new DistributionInfoEventArgs("sent", false, (ITransferAlarmEvent)args[0]));
+                    sent.Set();
+                    return null;
+                });
+            var routeManager = new RouteManager(new LazyWrapper<IGlobalReferenceService>(() => references), new LazyWrapper<IFeatureSecurityService>(() => null));
+            IRouteManager manager = routeManager;
+            manager.AddRoute(route);
+
+            manager.RouteMessage(new TransferAlarmEvent());
+
+            Assert.True(sent.WaitOne(5000));
+            Assert.True(SpinWait.SpinUntil(() => listenerCount == 0 && messageSent == null, 2000));
+            routeManager.Dispose();
+        }
     }
 }

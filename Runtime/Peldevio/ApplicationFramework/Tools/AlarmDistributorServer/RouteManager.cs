@@ -26,6 +26,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
         private readonly RouteMessageThread routeMessageThread;
         private readonly NotifyPropertyChangedHelperCF notifyPropertyChanged;
         private readonly List<RouteTable> alarmSentInfoList;
+        private readonly object listenerCountLock = new object();
 
         private BindingList<IRoute> routes;
         private IAlarmDistributorServerLogger alarmDistributorServerLogger;
@@ -153,21 +154,24 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
 
             this.TryAddToAlarmSentInfoList(transferAlarmEvent, routeList);
 
-            // For each item in the list send the event (each route)
+            // For each item in the list send the event (each route), once its listeners are counted
             for (int i = 0; i < routeList.Count; i++)
             {
-                // Sent on the route message thread
-                this.routeMessageThread.RouteMessage(routeList[i], transferAlarmEvent);
-
                 for (int j = 0; j < this.GetRouteReceiverEventListenerCount(routeList[i]); j++)
                 {
-                    routeList[i].MessageSentListenerCount++;
-
-                    if (routeList[i].MessageSentListenerCount == 1)
+                    lock (this.listenerCountLock)
                     {
-                        routeList[i].MessageSent += this.OnDistributionInfo;
-                    } // if
+                        routeList[i].MessageSentListenerCount++;
+
+                        if (routeList[i].MessageSentListenerCount == 1)
+                        {
+                            routeList[i].MessageSent += this.OnDistributionInfo;
+                        } // if
+                    }
                 }
+
+                // Sent on the route message thread
+                this.routeMessageThread.RouteMessage(routeList[i], transferAlarmEvent);
             }
         }
 
@@ -338,12 +342,15 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
                 return;
             } // if
 
-            route.MessageSentListenerCount--;
-
-            if (route.MessageSentListenerCount == 0)
+            lock (this.listenerCountLock)
             {
-                route.MessageSent -= this.OnDistributionInfo;
-            } // if
+                route.MessageSentListenerCount--;
+
+                if (route.MessageSentListenerCount == 0)
+                {
+                    route.MessageSent -= this.OnDistributionInfo;
+                } // if
+            }
 
             if (!e.SendOK)
             {
