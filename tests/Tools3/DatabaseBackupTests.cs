@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Core.Api.Application;
@@ -8,9 +9,11 @@ using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Engine.GlobalReference;
 using Peldevio.ApplicationFramework.Common;
+using Peldevio.ApplicationFramework.Common.Database;
 using Peldevio.ApplicationFramework.Common.FileLogic;
 using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.AuditTrail;
 using Peldevio.ApplicationFramework.Controls.NonVolatile;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Storage;
@@ -136,21 +139,28 @@ namespace Tests.Tools3
             Assert.Equal(1, cache.GetStorage("RuntimeData").Query.Count(NonVolatileStorableItem.StorageTableName));
         }
 
+        /// <summary>
+        /// The import/export service on the panel's runtime (built for CE, as its Main says) in the folder the project
+        /// directory is under, with the file logic its PlatformFactory.xml names.
+        /// </summary>
+        private IDatabaseImportExportService ExportService()
+        {
+            GlobalsBase.IsCompiledForCE = true;
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new ServiceDouble<ICoreApplication>().On("get_StartupPath", args => rootDirectory).Service);
+            ServiceContainerCF.Instance.AddService(typeof(global::Storage.Threading.IScopeService), new Peldevio.ApplicationFramework.Common.Utilities.Threading.ScopeServiceCF());
+            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
+            ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().On("Create", args => new FilePathLogicCF()).Service);
+            return new DatabaseImportExportServiceCF(ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>(),
+                new Core.Utilities.Utilities.LazyCF<ISystemSettings>(() => new ServiceDouble<ISystemSettings>().Service), new Peldevio.ApplicationFramework.Common.Threading.ActionConsumer("Export"), true);
+        }
+
         [Fact]
         public void ATableExportedToCsvIsReadBackByTheImport()
         {
             IStorageCacheService cache = storageCache;
             Store(cache.GetStorage("RuntimeData"), "Speed", "1250");
             Store(cache.GetStorage("RuntimeData"), "Level", "80");
-            // The panel's runtime (built for CE, as its Main says) in the folder the project directory is under, and
-            // the file logic its PlatformFactory.xml names.
-            GlobalsBase.IsCompiledForCE = true;
-            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new ServiceDouble<ICoreApplication>().On("get_StartupPath", args => rootDirectory).Service);
-            ServiceContainerCF.Instance.AddService(typeof(global::Storage.Threading.IScopeService), new Peldevio.ApplicationFramework.Common.Utilities.Threading.ScopeServiceCF());
-            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
-            ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new ServiceDouble<IPlatformFactoryService>().On("Create", args => new FilePathLogicCF()).Service);
-            IDatabaseImportExportService service = new DatabaseImportExportServiceCF(ServiceContainerCF.GetServiceLazy<IGlobalReferenceService>(),
-                new Core.Utilities.Utilities.LazyCF<ISystemSettings>(() => new ServiceDouble<ISystemSettings>().Service), new Peldevio.ApplicationFramework.Common.Threading.ActionConsumer("Export"), true);
+            IDatabaseImportExportService service = ExportService();
             var exported = new System.Threading.ManualResetEvent(false);
 
             // As the recipe's export and import actions call the service: a name column, then the value columns.
@@ -164,6 +174,28 @@ namespace Tests.Tools3
 
             Assert.Equal(new[] { "Tag", "Value" }, rows[0]);
             Assert.Equal(new[] { new[] { "Level", "80" }, new[] { "Speed", "1250" } }, rows.Skip(1).OrderBy(row => row[0]));
+        }
+
+        [Fact]
+        public void ATimeExportedWithoutMillisecondsShowsNone()
+        {
+            var stamp = new DateTime(2024, 5, 6, 7, 8, 9, 123);
+            IStorage storage = ((IStorageCacheService)storageCache).GetStorage("RuntimeData");
+            var entry = new AuditStorableItem("Started", new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", args => stamp).Service);
+            storage.Scheme.EnsureTable(entry);
+            storage.Query.Insert(entry);
+            IDatabaseImportExportService service = ExportService();
+            var exported = new System.Threading.ManualResetEvent(false);
+
+            service.Export("RuntimeData", SystemTableNames.AuditTableName, FileDirectory.Embedded_Project_Directory, string.Empty, "Audit", string.Empty, true, true, false,
+                new[] { SystemTableNames.AuditFields.ENERGISE_TIMESTAMP }, false, false, 0, () => exported.Set());
+            Assert.True(exported.WaitOne(10000));
+            var import = service.CheckAndSetImportPath(new DatabaseExportParams { DatabaseName = "RuntimeData", TableName = SystemTableNames.AuditTableName,
+                CSVFileDirectory = FileDirectory.Embedded_Project_Directory, GroupName = string.Empty, FileName = "Audit", Overwrite = true, DelimitedWithComma = true,
+                SortedColumns = new[] { SystemTableNames.AuditFields.ENERGISE_TIMESTAMP } });
+
+            var format = DateTimeFormatInfo.CurrentInfo;
+            Assert.Equal(stamp.ToString(format.ShortDatePattern + " " + format.LongTimePattern), File.ReadAllLines(Path.Combine(import.Path, "Audit.csv"))[1]);
         }
     }
 }

@@ -870,11 +870,13 @@ namespace Peldevio.ApplicationFramework.Tools.Database
         private string GetDateTimeLongTimeFormat(bool showMilliseconds)
         {
             var culture = DateTimeFormatInfo.CurrentInfo;
-            var result = string.Format(@"{0} {1}.fff", culture.ShortDatePattern, culture.LongTimePattern);
+            var result = string.Format(@"{0} {1}", culture.ShortDatePattern, culture.LongTimePattern);
             if (showMilliseconds)
             {
-                result = Regex.Replace(result, @"\s+", " "); //Replace For some Cultures whitespaces with NBSP (Character 160)
+                result += ".fff";
             }
+
+            result = Regex.Replace(result, @"\s+", " "); //Replace For some Cultures whitespaces with NBSP (Character 160)
 
             return result;
         }
