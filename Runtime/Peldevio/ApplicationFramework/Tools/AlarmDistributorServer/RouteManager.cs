@@ -207,7 +207,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
         public void AddToAlarmSentInfoList(IList<IRoute> routes, ITransferAlarmEvent transferAlarmEvent)
         {
             RouteTable routeTransferAlarmEventInfo = new RouteTable(routes, transferAlarmEvent.GuiId);
-            this.alarmSentInfoList.Add(routeTransferAlarmEventInfo);
+            lock (this.alarmSentInfoList) this.alarmSentInfoList.Add(routeTransferAlarmEventInfo);
         }
 
         private IList<IRoute> GetRoutesFromAlarmEvent(ITransferAlarmEvent alarmEvent)
@@ -357,7 +357,7 @@ namespace Peldevio.ApplicationFramework.Tools.AlarmDistributorServer
                 return;
             } // if
 
-            this.UpdateRouteSendInfo(route, e.TransferAlarmEvent);
+            lock (this.alarmSentInfoList) this.UpdateRouteSendInfo(route, e.TransferAlarmEvent);
 
         }
 
