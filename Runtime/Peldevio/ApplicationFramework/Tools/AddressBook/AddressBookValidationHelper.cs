@@ -13,7 +13,7 @@ namespace Peldevio.ApplicationFramework.Tools.AddressBook
                 {
                     return false;
                 }
-                return Regex.Match(phoneNumber.Trim(), @"[00|+][0-9_-]+").Success;            
+                return Regex.Match(phoneNumber.Trim(), @"^(00|\+)[0-9_-]+$").Success;            
             }
 
             return true;
