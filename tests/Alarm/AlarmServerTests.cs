@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Core.Api.Application;
+using Core.Api.Event;
 using Core.Api.Platform;
 using Core.Api.Service;
 using Core.Api.Tools;
@@ -160,6 +161,28 @@ namespace Tests.Alarm
             alarms.DeleteAlarms(new[] { alarms.EventList.Cast<IAlarmEventLight>().Last().Id });
             Assert.True(Within(() => server.NumberOfAlarms == 1));
             Assert.Equal(new IAlarmItem[] { second }, eventList());
+        }
+
+        [Fact]
+        public void TwoRemoteAlarmClientsOnOneAddressKeepTheLargerConfiguredMaximum()
+        {
+            Directory.CreateDirectory(rootDirectory);
+            File.WriteAllText(Path.Combine(rootDirectory, "Service.config"), "<Service>" +
+                "<Client ComponentId=\"Viewer1\" IPAddress=\"127.0.0.2\" ClientPort=\"9000\" MaximumAlarmEvents=\"100\" />" +
+                "<Client ComponentId=\"Viewer2\" IPAddress=\"127.0.0.2\" ClientPort=\"9000\" MaximumAlarmEvents=\"500\" /></Service>");
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new RuntimeHost { StartupPath = rootDirectory });
+            ServiceContainerCF.Instance.AddService(typeof(IRemoteAlarmServerStateService), new ServiceDouble<IRemoteAlarmServerStateService>().Service);
+            EventHandler<EventArgs<ConfigurationLoadingState>> loading = null;
+            IRootComponentService root = new ServiceDouble<IRootComponentService>()
+                .On("add_ConfigurationLoading", a => { loading = (EventHandler<EventArgs<ConfigurationLoadingState>>)a[0]; return null; }).Service;
+
+            using (IAlarmClientService clients = new AlarmClientService(new LazyWrapper<IRootComponentService>(() => root)))
+            {
+                loading(root, new EventArgs<ConfigurationLoadingState>(ConfigurationLoadingState.InstantiationFinished));
+
+                Assert.Same(clients.GetClient("Viewer1"), clients.GetClient("Viewer2"));
+                Assert.Equal(500, ((IRemoteAlarmClient)clients.GetClient("Viewer2")).MaximumAlarmEvents);
+            }
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 								num = int.Parse(val6.Value);
 							}
 							int maxAlarmEvents = int.Parse(val5.Value);
-							AddToClientDictionary(val2.Value, val3.Value, num, delegate
+							AddToClientDictionary(val2.Value, val3.Value, maxAlarmEvents, delegate
 							{
 								int port = num;
 								PeldevioSyncClient val7 = new PeldevioSyncClient();
