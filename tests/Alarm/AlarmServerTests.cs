@@ -92,6 +92,10 @@ namespace Tests.Alarm
             return server;
         }
 
+        private sealed class StoredAlarmEvent : AlarmEventBase
+        {
+        }
+
         private static bool Within(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
@@ -183,6 +187,21 @@ namespace Tests.Alarm
                 Assert.Same(clients.GetClient("Viewer1"), clients.GetClient("Viewer2"));
                 Assert.Equal(500, ((IRemoteAlarmClient)clients.GetClient("Viewer2")).MaximumAlarmEvents);
             }
+        }
+
+        [Fact]
+        public void AnAlarmEventSetUpFromAStoredEntryKeepsItsDynamicValues()
+        {
+            Directory.CreateDirectory(rootDirectory);
+            IAlarmEventEntry entry = new AlarmEventEntry();
+            entry.Id = Guid.NewGuid();
+            entry.AlarmItemName = "Overpressure";
+            entry.DynamicValues = "95|bar";
+            var alarmEvent = new StoredAlarmEvent();
+
+            ((IAlarmEvent)alarmEvent).SetupNewAlarmEvent(null, entry);
+
+            Assert.Equal("95|bar", alarmEvent.DynamicValues);
         }
     }
 }

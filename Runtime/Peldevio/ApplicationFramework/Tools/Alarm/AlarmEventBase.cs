@@ -110,7 +110,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm {
             m_InActiveTime = alarmEventEntry.InactiveTime;
             m_NormalTime = alarmEventEntry.NormalTime;
             m_ActiveTime = alarmEventEntry.ActiveTime;
-            m_DynamicValues = alarmEventEntry.DynamicValues;
+            DynamicValues = alarmEventEntry.DynamicValues;
             m_Count = alarmEventEntry.Count;
             m_SortIndex = AlarmItemSorter.Instance.GetSortIndex(AlarmItemId);
             return true;
