@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -202,6 +203,29 @@ namespace Tests.Alarm
             ((IAlarmEvent)alarmEvent).SetupNewAlarmEvent(null, entry);
 
             Assert.Equal("95|bar", alarmEvent.DynamicValues);
+        }
+
+        [Fact]
+        public void DisablingAnAlarmItemStoresItWhereTheServerReadsItsDisabledItemsAtStart()
+        {
+            ProjectAlarmServer server = StartAlarmServer();
+            var group = new AlarmGroup { Name = "Pumps" };
+            server.AlarmGroups.Add(group);
+            var item = new AlarmItem { Name = "Overpressure", TriggerValue = 90 };
+            group.AlarmItems.Add(item);
+
+            ((IAlarmItem)item).IsEnabledItem = false;
+
+            var storage = ((IStorageCacheService)storageCache).GetStorage("AlarmManagementAlarmItemStorage");
+            Assert.True(storage.Scheme.TableExists("DisabledAlarmItemTable"));
+            var stored = storage.Query.Select(reader =>
+            {
+                var rows = new List<string>();
+                while (reader.Read())
+                    rows.Add(reader["PrimaryKey"] + " " + reader["IsEnabled"]);
+                return rows;
+            }, "DisabledAlarmItemTable");
+            Assert.Equal(new[] { item.Name + " False" }, stored);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         {
             get
             { 
-                 return "ATAlarmView";
+                 return AlarmItemRepository.DisabledAlarmItemTableName;
             }
         }
 

@@ -49,7 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
 
 		void AlarmItemValueChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == "")
+			if (e.PropertyName == "IsEnabled")
 			{
 				if (_AutomaticallyPersistToStorage)
 					DoPersistToStorage();
