@@ -227,5 +227,16 @@ namespace Tests.Alarm
             }, "DisabledAlarmItemTable");
             Assert.Equal(new[] { item.Name + " False" }, stored);
         }
+
+        [Fact]
+        public void TheSharedAlarmItemSorterComparesAfterItsSortJobHasRun()
+        {
+            StartAlarmServer();
+            var groups = new List<IAlarmGroup> { new AlarmGroup { Name = "Line10", Text = "Line 10" }, new AlarmGroup { Name = "Line2", Text = "Line 2" } };
+
+            groups.Sort(AlarmItemSorter.Instance);
+
+            Assert.Equal(new[] { "Line 2", "Line 10" }, groups.Select(g => g.Text));
+        }
     }
 }

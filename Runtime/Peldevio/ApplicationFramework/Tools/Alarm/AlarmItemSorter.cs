@@ -19,7 +19,7 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         private IGlobalReferenceService _globalReferenceService = null;
         private Dictionary<Guid, int> _alarmGroupSortOrders = null;
         private Dictionary<Guid, int> _alarmItemSortOrders = null;
-        private NaturalSortComparer _naturalSortCompare;
+        private NaturalSortComparer _naturalSortCompare = new NaturalSortComparer();
         private readonly object _syncSortOrders = new object();
 
         private AlarmItemSorter()
@@ -93,7 +93,6 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
                 _naturalSortCompare = new NaturalSortComparer();
                 var list = GetSortedGroupList();
                 CreateItemSortOrder(list);
-                _naturalSortCompare = null;
             }
         }
 
