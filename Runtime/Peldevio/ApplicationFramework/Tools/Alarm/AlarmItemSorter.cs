@@ -90,7 +90,6 @@ namespace Peldevio.ApplicationFramework.Tools.Alarm
         {
             lock (_syncSortOrders)
             {
-                _naturalSortCompare = new NaturalSortComparer();
                 var list = GetSortedGroupList();
                 CreateItemSortOrder(list);
             }
