@@ -141,6 +141,7 @@ namespace Tests.WebServer
         {
             var setup = StartWebServer("Tests.WebServer.Generated");
             string page = WritePage();
+            string siblingFolder = Path.GetDirectoryName(page) + "Old";
             try
             {
                 string root = Root;
@@ -161,8 +162,8 @@ namespace Tests.WebServer
                 }
 
                 // A file in a folder beside the site's, whose name begins with the site folder's name, is not the site's
-                Directory.CreateDirectory(Path.GetDirectoryName(page) + "Old");
-                File.Copy(page, Path.Combine(Path.GetDirectoryName(page) + "Old", Path.GetFileName(page)));
+                Directory.CreateDirectory(siblingFolder);
+                File.Copy(page, Path.Combine(siblingFolder, Path.GetFileName(page)));
                 Assert.False(new FileReader(null, null).HasFile("../" + DirectoryConstants.WebSiteFolderName + "Old/" + Path.GetFileName(page)));
 
                 File.Copy(page, Path.Combine(Path.GetDirectoryName(page), "index.html"));
@@ -176,9 +177,9 @@ namespace Tests.WebServer
             finally
             {
                 File.Delete(Path.Combine(Path.GetDirectoryName(page), "index.html"));
-                if (Directory.Exists(Path.GetDirectoryName(page) + "Old"))
+                if (Directory.Exists(siblingFolder))
                 {
-                    Directory.Delete(Path.GetDirectoryName(page) + "Old", true);
+                    Directory.Delete(siblingFolder, true);
                 }
 
                 File.Delete(page);
