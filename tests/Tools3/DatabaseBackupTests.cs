@@ -139,6 +139,21 @@ namespace Tests.Tools3
             Assert.Equal(1, cache.GetStorage("RuntimeData").Query.Count(NonVolatileStorableItem.StorageTableName));
         }
 
+        [Fact]
+        public void TheRestoreSelectionDialogOpensWithNoFileChosenYet()
+        {
+            // What the restore service does when the user asks to restore: the dialog over the backup places of both databases.
+            ServiceContainerCF.Instance.AddService(typeof(INativeAPI), new ServiceDouble<INativeAPI>().Service);
+            var runtime = typeof(DatabaseRestoreService).Assembly;
+            var paths = Activator.CreateInstance(runtime.GetType("BackupPaths"), true, true, (IStorageCacheService)storageCache);
+            using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(typeof(DatabaseRestoreSelectionDialog),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { paths }, null))
+            {
+                // Both databases offered, no backup file picked yet: nothing to restore.
+                Assert.False(dialog.Controls.Find("m_OkButton", true).Single().Enabled);
+            }
+        }
+
         /// <summary>
         /// The import/export service on the panel's runtime (built for CE, as its Main says) in the folder the project
         /// directory is under, with the file logic its PlatformFactory.xml names.

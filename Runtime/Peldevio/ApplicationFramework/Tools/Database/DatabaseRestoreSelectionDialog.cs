@@ -27,8 +27,8 @@ namespace Peldevio.ApplicationFramework.Tools.Database
       m_OkButton.Click += OnOkClicked;
       m_CancelButton.Click += OnCancelClicked;
 
-      var widthProperty = GetType().GetProperty("Width");
-      widthProperty?.SetValue(this, false);
+      var showInTaskbarProperty = GetType().GetProperty("ShowInTaskbar");
+      showInTaskbarProperty?.SetValue(this, false);
 
       UpdateOkButtonStatus();
     }
