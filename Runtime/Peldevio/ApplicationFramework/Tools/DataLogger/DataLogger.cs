@@ -172,13 +172,15 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
 		private static void AddDataLogger(DataLogger dataLogger)
 		{
-			dataloggers.Add(dataLogger);
+			lock (dataloggers)
+				dataloggers.Add(dataLogger);
 		}
 
 		private static void RemoveDataLogger(DataLogger dataLogger)
 		{
-			if (dataloggers.Contains(dataLogger))
-				dataloggers.Remove(dataLogger);
+			lock (dataloggers)
+				if (dataloggers.Contains(dataLogger))
+					dataloggers.Remove(dataLogger);
 		}
 
 		internal static IReadOnlyList<Core.Api.DataLog.DataLogItem> GetPendingDataLogItems()
@@ -469,10 +471,13 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
 			while (dataloggers.Count > 0)
 			{
-				var nextTime = intervalSettings.Min(setting => setting.Interval);
+				TimeSpan nextTime;
+				lock (dataloggers)
+					nextTime = intervalSettings.Min(setting => setting.Interval);
 				bool sleptWholeInterval = HasWaited(nextTime - stopwatch.Elapsed);
 				var loopBegin = stopwatch.Elapsed;
-				HandleMinDelay(intervalSettings, nextTime, loopBegin, sleptWholeInterval);
+				lock (dataloggers)
+					HandleMinDelay(intervalSettings, nextTime, loopBegin, sleptWholeInterval);
 				asyncSaveEvent.WaitOne();
 
 				lock (newLogEntries)
@@ -525,7 +530,10 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
 		private static ILogEntry[] GetLoggerEntries(TimeSpan? minimumSpan, TimeSpan loopBegin, DateTime now)
 		{
-			return dataloggers
+			DataLogger[] loggers;
+			lock (dataloggers)
+				loggers = dataloggers.ToArray();
+			return loggers
 				.Select(dataLogger => dataLogger.GetLogEntry(minimumSpan, loopBegin, now))
 				.Where(logEntry => logEntry != null)
 				.ToArray();
