@@ -41,12 +41,12 @@ namespace Tests.Tools3
             Directory.Delete(rootDirectory, true);
         }
 
-        private static IDataLogger Logger(string name)
+        private static IDataLogger Logger(string name, int maxNumberOfLogItems = 100)
         {
             return new ServiceDouble<IDataLogger>()
                 .On("get_Name", a => name)
                 .On("get_DatabaseTableName", a => name)
-                .On("get_MaxNumberOfLogItems", a => 100)
+                .On("get_MaxNumberOfLogItems", a => maxNumberOfLogItems)
                 .On("get_LogTrigger", a => LogTriggerType.Triggered)
                 .Service;
         }
@@ -103,6 +103,30 @@ namespace Tests.Tools3
             Assert.Equal(new object[] { 71.5, 72.0 }, logData[boiler].Select(d => d.LogValue).ToArray());
             Assert.Equal(new[] { loggedAt, loggedAt.AddSeconds(10) }, logData[boiler].Select(d => d.LogTime).ToArray());
             Assert.Equal(4.0, logData[outdoor][0].LogValue);
+        }
+
+        [Fact]
+        public void MoreRowsThanAskedForGiveTheLastSampleOfEachTimeSlot()
+        {
+            var start = new DateTime(2026, 3, 1, 8, 0, 0);
+            var logger = Logger("Levels", 200);
+            var tank = new LogItem { Name = "Tank" };
+            IDataLoggerStorage loggerStorage = CreateLoggerStorage(logger);
+            // One sample a second for two minutes: far more than two values asked for, so each half is sampled.
+            var entries = Enumerable.Range(0, 120).Select(i => Entry("Levels", start.AddSeconds(i), Tuple.Create("Tank", (object)(double)i))).ToArray();
+            Assert.True(loggerStorage.EnsureTableExists(entries[0]));
+            loggerStorage.SetLogEntryId(entries);
+            using (var saved = new ManualResetEvent(false))
+            {
+                loggerStorage.SaveLogEntriesAsync(entries, () => saved.Set());
+                Assert.True(saved.WaitOne(TimeSpan.FromSeconds(10)));
+            }
+
+            IDictionary<ILogItem, IList<ILogData>> logData = loggerStorage.GetLogData(
+                new ILogItem[] { tank }, new TrendLogFilter(0, start, start.AddSeconds(119), 2));
+
+            Assert.Equal(new object[] { 59.0, 119.0 }, logData[tank].Select(d => d.LogValue).ToArray());
+            Assert.Equal(new[] { start.AddSeconds(59), start.AddSeconds(119) }, logData[tank].Select(d => d.LogTime).ToArray());
         }
     }
 }

@@ -559,8 +559,8 @@ namespace Peldevio.ApplicationFramework.Tools.DataLogger
 
       for (var i = 0; i < numberOfIntervals; i++)
       {
-        var whereExpression = WhereExpression.Where("Id").IsLessThanOrEqualTo(before)
-                                             .And("Id").IsGreaterThanOrEqualTo(after);
+        var whereExpression = WhereExpression.Where("TimeStamp").IsLessThanOrEqualTo(before)
+                                             .And("TimeStamp").IsGreaterThanOrEqualTo(after);
         try
         {
           StorageInstance.Query.Select(logDataFactory.AddFromDataReader, DatabaseTableName, whereExpression, null, 1, orderBy);
