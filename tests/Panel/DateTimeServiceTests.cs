@@ -81,6 +81,50 @@ namespace Tests.Panel
             }
         }
 
+        [Fact]
+        public void ThePanelsDaylightSavingFlagReadsBackWhatWasSet()
+        {
+            // The panel keeps the flag in its registry; where the key is missing here it is made for the test and removed after.
+            string[] path = { "System", @"System\GDI", @"System\GDI\SystemMetrics" };
+            string created = path.FirstOrDefault(key => Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key) == null);
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(path[2]).Dispose();
+            object old;
+            using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path[2]))
+            {
+                old = key.GetValue("SPI_SETWINDOWSTIMEFLAG");
+            }
+
+            try
+            {
+                IDateTimeEditService service = new DateTimeEditServiceCE6();
+                service.AdjustForDaylightSaving = true;
+                Assert.True(service.AdjustForDaylightSaving);
+                service.AdjustForDaylightSaving = false;
+                Assert.False(service.AdjustForDaylightSaving);
+            }
+            finally
+            {
+                if (created != null)
+                {
+                    Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(created);
+                }
+                else
+                {
+                    using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path[2], true))
+                    {
+                        if (old == null)
+                        {
+                            key.DeleteValue("SPI_SETWINDOWSTIMEFLAG", false);
+                        }
+                        else
+                        {
+                            key.SetValue("SPI_SETWINDOWSTIMEFLAG", old);
+                        }
+                    }
+                }
+            }
+        }
+
         private static void SetKeys(System.Collections.Generic.IDictionary<string, string> values)
         {
             var configuration = ConfigurationHelper.GetConfigurationFromAppData();

@@ -805,7 +805,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
 		
 			set
 			{
-				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"System\GDI", true))
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"System\GDI\SystemMetrics", true))
 				{
 					int setValue;
 					if (value)
