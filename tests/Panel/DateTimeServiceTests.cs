@@ -82,6 +82,29 @@ namespace Tests.Panel
         }
 
         [Fact]
+        public void DaylightSavingNeverSetStaysOnAtTheNextStart()
+        {
+            var before = Keys.ToDictionary(k => k, k => ConfigurationHelper.GetConfigurationFromAppData().AppSettings.Settings[k]?.Value);
+            try
+            {
+                // What SaveSettingsToFile writes for a zone chosen without touching daylight saving, and an older file without the key.
+                foreach (var saved in new[] { "", null })
+                {
+                    SetKeys(new System.Collections.Generic.Dictionary<string, string> { { "TimeZone", "Europe/Berlin" }, { "DaylightSaving", saved }, { "RegionSettings", null } });
+                    IDateTimeEditService next = new DateTimeServiceCF();
+                    Assert.True(next.AdjustForDaylightSaving);
+                }
+
+                SetKeys(new System.Collections.Generic.Dictionary<string, string> { { "TimeZone", "Europe/Berlin" }, { "DaylightSaving", false.ToString() } });
+                Assert.False(((IDateTimeEditService)new DateTimeServiceCF()).AdjustForDaylightSaving);
+            }
+            finally
+            {
+                SetKeys(before);
+            }
+        }
+
+        [Fact]
         public void ThePanelsDaylightSavingFlagReadsBackWhatWasSet()
         {
             // The panel keeps the flag in its registry; where the key is missing here it is made for the test and removed after.

@@ -42,7 +42,7 @@ namespace Peldevio.ApplicationFramework.Tools.DateTimeEdit
             if (time != null)
             {
                 TimeZoneInfo = GetTimeZoneInfo(time.Value);
-                DaylightSaving = dst?.Value == true.ToString();
+                DaylightSaving = string.IsNullOrEmpty(dst?.Value) ? (bool?)null : dst.Value == true.ToString();
             }
             else
             {
