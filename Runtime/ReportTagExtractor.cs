@@ -83,7 +83,8 @@ internal class ReportTagExtractor
 
             if (!resolvedValues.Any(val => val is float || val is double))
             {
-                return Convert.ToInt32(string.Concat(resolvedValues));
+                var concatenatedDigits = string.Concat(resolvedValues);
+                return int.TryParse(concatenatedDigits, out var concatenatedNumber) ? concatenatedNumber : (object)concatenatedDigits;
             }
             var concatenatedText = string.Concat(resolvedValues.Select(ConvertValueToString));
 

@@ -122,7 +122,7 @@ namespace Tests.Reporting
                     string templates = Path.Combine(PeldevioApplication.StartupPath, "Project Files", "Reports", "Templates");
                     Directory.CreateDirectory(templates);
                     template = Path.Combine(templates, "Shift.xlsx");
-                    WriteTemplate(template, "[[Tags.D1]]", "Speed [[Tags.A0]] rpm", "[[Tags.NoSuchTag]]");
+                    WriteTemplate(template, "[[Tags.D1]]", "Speed [[Tags.A0]] rpm", "[[Tags.NoSuchTag]]", "[[Tags.D1]][[Tags.D1]][[Tags.D1]]");
 
                     // A project's Reports root, registered under its name by the root component service's own index.
                     var reports = new Reports();
@@ -145,6 +145,8 @@ namespace Tests.Reporting
                         Assert.Equal("1234", CellText(document.WorkbookPart, "A1"));
                         Assert.Equal("Speed 77 rpm", CellText(document.WorkbookPart, "A2"));
                         Assert.Equal("####", CellText(document.WorkbookPart, "A3"));
+                        // Whole numbers whose digits together pass the integer range are kept as their text.
+                        Assert.Equal("123412341234", CellText(document.WorkbookPart, "A4"));
                     }
                 }
                 finally
