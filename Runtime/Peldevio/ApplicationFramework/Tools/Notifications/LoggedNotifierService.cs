@@ -15,9 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.Notifications
     public class LoggedNotifierService : INotifierService
     {
         private readonly BindingList<INotification> _notifications;
-        private readonly int _notificationCount;
         private readonly bool _notificationIsCenteredOnScreen;
-        private readonly IEnumerable<INotification> _notifications1;
         private readonly bool _isReady = true;
 
         public LoggedNotifierService()
@@ -27,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Notifications
 
         int INotifierService.Count
         {
-            get { return _notificationCount; }
+            get { lock (_notifications) { return _notifications.Count; } }
         }
 
         bool INotifierService.IsCenteredOnScreen
@@ -37,7 +35,7 @@ namespace Peldevio.ApplicationFramework.Tools.Notifications
 
         IEnumerable<INotification> INotifierService.Notifications
         {
-            get { return _notifications1; }
+            get { lock (_notifications) { return _notifications.ToList(); } }
         }
 
         bool INotifierService.IsReady { get { return _isReady; } }
