@@ -144,9 +144,10 @@ namespace Peldevio.ApplicationFramework.Tools.Network
         {
             var localOperationalIpAddresses = this.GetOperationalIpAddresses();
             var reconnectedAddresses = localOperationalIpAddresses.Where(IsAnewOperationalIpAddress).ToList();
+            var previousCount = m_CurrentOperationalIpAddresses?.Count ?? 0;
 
             m_CurrentOperationalIpAddresses = localOperationalIpAddresses;
-            return reconnectedAddresses.Count != localOperationalIpAddresses.Count;
+            return reconnectedAddresses.Count != localOperationalIpAddresses.Count || reconnectedAddresses.Count != previousCount;
         }
 
         /// <summary>
