@@ -31,6 +31,9 @@ namespace Tests.Services
             manager.Leds[1].SetLedProperties((int)LedColor.Red, (int)LedFrequency.L2);
 
             Assert.Equal((ushort)LedColor.Red, device[1]);
+            manager.Leds[0].SetLedProperties(LedColor.Green, LedFrequency.L3);
+            Assert.Equal((ushort)LedColor.Green, device[0]);
+            Assert.Equal(LedFrequency.L3, manager.Leds[0].LedFrequency);
             ((ISupportInitialize)manager).EndInit();
             Assert.Equal((ushort)LedColor.Off, device[1]);
         }

@@ -81,7 +81,7 @@ namespace Peldevio.ApplicationFramework.Tools.Leds
       }
 
       [EditorBrowsable(EditorBrowsableState.Always)]
-      public void SetLedProperties(LedColor color, LedColor frequency)
+      public void SetLedProperties(LedColor color, LedFrequency frequency)
       {
          SetLedProperties((int)color, (int)frequency);
       }
