@@ -200,6 +200,12 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox {
             Close();
         }
 
+        private void CloseWithShownResult(DialogResult dialogResult) {
+            if(buttonDescriptors.Any(d => d.Result == dialogResult)) {
+                CloseWithResult(dialogResult);
+            }
+        }
+
         private void Translate() {
             var manager = new System.ComponentModel.ComponentResourceManager(typeof(MessageBoxCF));
             for(var i = 0; i < buttons.Count; i++) {
@@ -218,25 +224,25 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox {
             var keycode = e.KeyCode;
             switch(keycode) {
                 case Keys.A:
-                    CloseWithResult(DialogResult.Abort);
+                    CloseWithShownResult(DialogResult.Abort);
                     break;
                 case Keys.C:
-                    CloseWithResult(DialogResult.Cancel);
+                    CloseWithShownResult(DialogResult.Cancel);
                     break;
                 case Keys.N:
-                    CloseWithResult(DialogResult.No);
+                    CloseWithShownResult(DialogResult.No);
                     break;
                 case Keys.O:
-                    CloseWithResult(DialogResult.OK);
+                    CloseWithShownResult(DialogResult.OK);
                     break;
                 case Keys.I:
-                    CloseWithResult(DialogResult.Ignore);
+                    CloseWithShownResult(DialogResult.Ignore);
                     break;
                 case Keys.R:
-                    CloseWithResult(DialogResult.Retry);
+                    CloseWithShownResult(DialogResult.Retry);
                     break;
                 case Keys.Y:
-                    CloseWithResult(DialogResult.Yes);
+                    CloseWithShownResult(DialogResult.Yes);
                     break;
             }
             base.OnKeyDown(e);
