@@ -1,9 +1,11 @@
 using System.Windows.Forms;
+using Core.Api.GlobalReference;
 using Core.Api.Service;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Headless;
 using Peldevio.ApplicationFramework.Tools.Messagebox;
 using Tests.CoreParts;
+using Tests.Extensions;
 using Xunit;
 
 namespace Tests.Tools
@@ -51,6 +53,21 @@ namespace Tests.Tools
             {
                 Assert.Equal(DialogResult.Retry, retryCancel.Press(Keys.R));
             }
+        }
+
+        [Fact]
+        public void TheMessageTextEndsAboveTheButtonBar()
+        {
+            ServiceContainerCF.Instance.Clear();
+            // no project configuration: the message box's fonts are the defaults
+            ServiceContainerCF.Instance.AddService(typeof(IGlobalReferenceService), new ServiceDouble<IGlobalReferenceService>().Service);
+            var layout = new MessageBoxLayoutHelper { CaptionLabelBounds = new System.Drawing.Rectangle(10, 25, 55, 21), CaptionLabelBottomMargin = 12, NumberOfButtons = 2 };
+
+            var size = layout.CalculateWindowSize("Delete the recipe?");
+
+            // the button bar (40 high) sits at the bottom margin; the text starts below the caption
+            Assert.Equal(25 + 21 + 12, layout.MessageTextBounds.Top);
+            Assert.Equal(size.Height - layout.BottomMargin - 40, layout.MessageTextBounds.Bottom);
         }
     }
 }

@@ -360,7 +360,7 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
 			messageTextBounds.X = left;
 			Rectangle captionLabelBounds = CaptionLabelBounds;
 			messageTextBounds.Y = TopMargin + captionLabelBounds.Height + CaptionLabelBottomMargin;
-			messageTextBounds.Height = spaceBottom;
+			messageTextBounds.Height = spaceBottom - messageTextBounds.Y;
 			messageTextBounds.Width = right;
 		}
 
