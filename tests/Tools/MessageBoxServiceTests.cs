@@ -1,9 +1,14 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
 using Core.Api.GlobalReference;
 using Core.Api.Service;
+using Core.Engine.DI.PlatformFactory;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Tools.Drawing;
 using Peldevio.ApplicationFramework.Tools.Headless;
 using Peldevio.ApplicationFramework.Tools.Messagebox;
+using Peldevio.ApplicationFramework.Tools.Native;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -61,13 +66,55 @@ namespace Tests.Tools
             ServiceContainerCF.Instance.Clear();
             // no project configuration: the message box's fonts are the defaults
             ServiceContainerCF.Instance.AddService(typeof(IGlobalReferenceService), new ServiceDouble<IGlobalReferenceService>().Service);
-            var layout = new MessageBoxLayoutHelper { CaptionLabelBounds = new System.Drawing.Rectangle(10, 25, 55, 21), CaptionLabelBottomMargin = 12, NumberOfButtons = 2 };
+            var layout = new MessageBoxLayoutHelper { CaptionLabelBounds = new Rectangle(10, 25, 55, 21), CaptionLabelBottomMargin = 12, NumberOfButtons = 2 };
 
             var size = layout.CalculateWindowSize("Delete the recipe?");
 
             // the button bar (40 high) sits at the bottom margin; the text starts below the caption
             Assert.Equal(25 + 21 + 12, layout.MessageTextBounds.Top);
             Assert.Equal(size.Height - layout.BottomMargin - 40, layout.MessageTextBounds.Bottom);
+        }
+
+        private sealed class ScreenMessageBoxService : MessageBoxServiceCF
+        {
+            public void ShowNonModal(string text, Action closedAction)
+            {
+                InternalShow(text, "USB", false, false, closedAction);
+            }
+        }
+
+        [Fact]
+        public void ANonModalBoxReportsClosedWhenItCloses()
+        {
+            ServiceContainerCF.Instance.Clear();
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
+                Start.RuntimeTool(typeof(NativeToolCF)),
+                Start.RuntimeTool(typeof(DrawingToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            Form box = null;
+            ServiceContainerCF.Instance.AddService(typeof(IScreenManager), new ServiceDouble<IScreenManager>()
+                .On("RegisterDialog", args => { box = (Form)args[0]; return null; }).Service);
+            var service = new ScreenMessageBoxService();
+            var closed = 0;
+            var closedActions = 0;
+            ((IMessageBoxServiceCF)service).Closed += (sender, e) => closed++;
+            try
+            {
+                service.ShowNonModal("Copied", () => closedActions++);
+                Assert.True(box.Visible);
+                Assert.Equal(0, closed);
+
+                box.Close();
+                Assert.Equal(1, closed);
+                Assert.Equal(1, closedActions);
+            }
+            finally
+            {
+                box?.Dispose();
+                toolManager.Stop();
+            }
         }
     }
 }

@@ -252,12 +252,13 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
                     {
                         messageBox.FormClosed += (a, b) => { messageBoxClosedAction(); };
                     }
+                    messageBox.FormClosed += (a, b) => { FireClosed(); };
                     messageBox.ShowWithActiveWindowOwner();
                 }
             }
             finally
             {
-                FireClosed();
+                if (modal) { FireClosed(); }
             }
 
             return PeldevioDialogResult.Yes;
