@@ -79,5 +79,22 @@ namespace Tests.Tools3
             Assert.Null(nextStart.LoadDataItemValue("Speed", typeof(string)));
             Assert.Null(nextStart.LoadDataItemValue("Unknown", typeof(int)));
         }
+
+        [Fact]
+        public void TheValuesQueuedWhenTheServiceIsDisposedAreStillWritten()
+        {
+            var service = new NonVolatileServiceCF();
+            INonVolatileService running = service;
+            running.Run();
+            running.SaveDataItemValue("Level", typeof(int), new VariantValue(75));
+            ((IDisposable)service).Dispose();
+
+            var watch = Stopwatch.StartNew();
+            while (StoredRows("Level", "75") == 0 && watch.Elapsed < TimeSpan.FromSeconds(15))
+            {
+                Thread.Sleep(200);
+            }
+            Assert.Equal(1, StoredRows("Level", "75"));
+        }
     }
 }

@@ -237,14 +237,16 @@ namespace Peldevio.ApplicationFramework.Tools.NonVolatile
             // ReSharper disable once RedundantNameQualifier
             int scanInterval = IsFlushedIntervaly ? LOOPINTERVAL_MEMORY : LOOPINTERVAL_DEFAULT;
 
-            while (!m_IsDisposed)
+            var stopping = false;
+
+            while (!stopping)
             {
-                if (m_RescanEvent.WaitOne(scanInterval, false))
+                // Read before the queue is taken: the changes queued before Dispose are still written in this last round
+                stopping = m_IsDisposed;
+
+                if (!stopping && m_RescanEvent.WaitOne(scanInterval, false))
                 {
-                    if (m_IsDisposed)
-                    {
-                        break;
-                    }
+                    stopping = m_IsDisposed;
 
                     m_RescanEvent.Reset();
                 }
