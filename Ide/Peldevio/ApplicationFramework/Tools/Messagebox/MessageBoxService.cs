@@ -164,8 +164,12 @@ namespace Peldevio.ApplicationFramework.Tools.Messagebox
         FireShown();
       }
 
-      var result = (PeldevioDialogResult)MessageBoxFX.ShowWithCloseTimeout(OwnerWindowHandle, text, caption, period, modal, messageBoxClosedAction);
-      FireClosed();
+      // A box shown without modal is still open when Show returns: Closed is raised when it closes.
+      var result = (PeldevioDialogResult)MessageBoxFX.ShowWithCloseTimeout(OwnerWindowHandle, text, caption, period, modal, modal ? messageBoxClosedAction : () => { messageBoxClosedAction?.Invoke(); FireClosed(); });
+      if (modal)
+      {
+        FireClosed();
+      }
 
       return result;
     }
