@@ -1,5 +1,7 @@
+using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Core.Api.DataSource;
 using Core.Api.Service;
@@ -91,6 +93,22 @@ namespace Tests.Tools1
             Assert.Equal(40, shown.Int);
             Assert.Equal(DataQuality.Uncertain, shown.Quality);
             Assert.Equal(4, unchanged.Int);
+        }
+
+        [Fact]
+        public void AKeyboardThatNeedsComplexScriptShapingClearsTheDisableValueAndOneThatDoesNotSetsIt()
+        {
+            var helper = typeof(MultiLanguageServiceCF).Assembly.GetType("Peldevio.ApplicationFramework.Tools.MultiLanguage.UniscribeHelperCF");
+            var update = helper.GetMethod("UpdateRegistry", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(UniscribeModes), typeof(int) }, null);
+            Func<UniscribeModes, int, Tuple<bool, int>> written = (mode, disableUniscribe) =>
+            {
+                var response = update.Invoke(null, new object[] { mode, disableUniscribe });
+                return Tuple.Create((bool)response.GetType().GetProperty("SetRegistryRequired").GetValue(response), (int)response.GetType().GetProperty("RegistryValue").GetValue(response));
+            };
+
+            Assert.Equal(Tuple.Create(true, 0), written(UniscribeModes.NeedsUniscribe, 1));
+            Assert.Equal(Tuple.Create(true, 1), written(UniscribeModes.NotNeedsUniscribe, 0));
+            Assert.False(written(UniscribeModes.NeedsUniscribe, 0).Item1);
         }
     }
 }

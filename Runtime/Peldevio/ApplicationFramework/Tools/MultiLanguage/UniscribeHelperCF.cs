@@ -13,8 +13,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
 		private const string SubKey = "DisableUniscribe";
 		
 		private const int DefaultUniscribeValue = 0;
-		private const int UniscribeEnabled = 1;
-		private const int UniscribeDisabled = 0;
+		private const int UniscribeEnabled = 0;
+		private const int UniscribeDisabled = 1;
 
 		internal sealed class UpdateRegistryResponse
 		{
