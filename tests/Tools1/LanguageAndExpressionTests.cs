@@ -96,6 +96,22 @@ namespace Tests.Tools1
         }
 
         [Fact]
+        public void AnItemWithoutAReferenceTextKeepsTheTextSetAsItsCurrentValue()
+        {
+            var toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(GlobalReferenceTool)),
+                Start.RuntimeTool(typeof(MultiLanguageToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            IResourceItem item = new ResourceItem("Pump.Text");
+
+            item.CurrentValue = "Start pump";
+
+            Assert.Equal("Start pump", item.ReferenceValue);
+            Assert.Equal("Start pump", item.CurrentValue);
+        }
+
+        [Fact]
         public void AKeyboardThatNeedsComplexScriptShapingClearsTheDisableValueAndOneThatDoesNotSetsIt()
         {
             var helper = typeof(MultiLanguageServiceCF).Assembly.GetType("Peldevio.ApplicationFramework.Tools.MultiLanguage.UniscribeHelperCF");

@@ -205,8 +205,8 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
         /// <param name="value">The value.</param>
         private bool ValidateTemplates(object value)
         {
-            if (this.referenceValue == null)
-                return false;
+            if (this.referenceValue == null && value == null)
+                return true;
             bool isValid = true;
             if (value == null)
             {
@@ -219,7 +219,7 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
             }
             else if (ResourceItem.templateFilters.Matches(value.ToString()).Count == 0)
                 return true;
-            if (!string.IsNullOrEmpty(this.MultiLanguageService.CurrentLanguage) && ResourceItem.templateFilters.Matches(this.referenceValue.ToString()).Count == 0)
+            if (!string.IsNullOrEmpty(this.MultiLanguageService.CurrentLanguage) && ResourceItem.templateFilters.Matches(Convert.ToString(this.referenceValue)).Count == 0)
                 this.SetAndFirePropertyChanged("ReferenceValue", ref this.referenceValue, this.GenerateMultiLanguageText(value.ToString()));
             foreach (ILanguageInfo languageInfo in (IEnumerable<ILanguageInfo>)this.MultiLanguageService.Languages)
             {
