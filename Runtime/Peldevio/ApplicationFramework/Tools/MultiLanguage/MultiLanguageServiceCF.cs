@@ -656,7 +656,10 @@ namespace Peldevio.ApplicationFramework.Tools.MultiLanguage
                     }
 
                     var destinationFileName = Path.Combine(iMEPath, ApplicationConstantsCF.ModifiedKeysFileName);
-                    File.SetAttributes(destinationFileName, FileAttributes.Normal);
+                    if (File.Exists(destinationFileName))
+                    {
+                        File.SetAttributes(destinationFileName, FileAttributes.Normal);
+                    }
                     File.Copy(modifiedKeysFileName, destinationFileName, true);
 
                     Log.Info("Ime dir found: " + iMEFileName);
