@@ -48,8 +48,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 throw new ArgumentException(string.Format(Properties.Resources.MissingControllerRegistration, controller.Name));
             }
-            manualResetEvent.WaitOne();
-            manualResetEvent.Reset();
+            lock (manualResetEvent)
+            {
+                manualResetEvent.WaitOne();
+                manualResetEvent.Reset();
+            }
             controller.BatchStart();
         }
 

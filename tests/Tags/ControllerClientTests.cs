@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Core.Api.DataSource;
+using Core.Api.Service;
+using Core.Controls.Api.Designer;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interop.DataSource;
+using Peldevio.ApplicationFramework.Tools.OpcClient;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+
+namespace Tests.Tags
+{
+    /// <summary>
+    /// The controller client between the tags and the driver: batches on a controller, the map of
+    /// the driver's cookies to the tags, and what the user is told when a driver or server is not there.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class ControllerClientTests : IDisposable
+    {
+        private readonly List<string> shown = new List<string>();
+
+        public ControllerClientTests()
+        {
+            ServiceContainerCF.Instance.Clear();
+            ServiceContainerCF.Instance.AddService(typeof(IMessageBoxServiceCF), new ServiceDouble<IMessageBoxServiceCF>()
+                .On("Show", args => { shown.Add((string)args[0]); return PeldevioDialogResult.No; }).Service);
+        }
+
+        public void Dispose()
+        {
+            PeldevioDesignerProperties.IsInDesignMode = false;
+            ServiceContainerCF.Instance.Clear();
+        }
+
+        private static IDataSourceContainer Controller(Func<object[], object> batchStart = null, Func<object[], object> batchCommit = null)
+        {
+            IDataSourceContainer controller = null;
+            controller = new ServiceDouble<IDataSourceContainer>()
+                .On("get_Name", args => "PLC1")
+                .On("get_IsActive", args => true)
+                .On("BatchStart", batchStart ?? (args => null))
+                .On("BatchCommit", batchCommit ?? (args => null))
+                .On("GetHashCode", args => 1)
+                .On("Equals", args => ReferenceEquals(args[0], controller))
+                .Service;
+            return controller;
+        }
+
+        [Fact]
+        public void BatchesOfSeveralThreadsOnTheSameControllerRunOneAtATime()
+        {
+            int inBatch = 0, overlaps = 0;
+            var controller = Controller(
+                args => { if (Interlocked.Increment(ref inBatch) > 1) Interlocked.Increment(ref overlaps); return null; },
+                args => { Interlocked.Decrement(ref inBatch); return null; });
+            IBatchService batches = new BatchService();
+            batches.RegisterController(controller);
+
+            var writers = Enumerable.Range(0, 4).Select(i => new Thread(() =>
+            {
+                for (var batch = 0; batch < 500; batch++)
+                {
+                    batches.BatchStart(controller);
+                    batches.BatchCommit(controller);
+                }
+            }) { IsBackground = true }).ToList();
+            writers.ForEach(thread => thread.Start());
+
+            Assert.True(writers.All(thread => thread.Join(20000)));
+            Assert.Equal(0, overlaps);
+        }
+    }
+}
