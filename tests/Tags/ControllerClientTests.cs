@@ -75,5 +75,44 @@ namespace Tests.Tags
             Assert.True(writers.All(thread => thread.Join(20000)));
             Assert.Equal(0, overlaps);
         }
+
+        private sealed class Source : DataSourceOpcBase
+        {
+            public readonly List<int> Updated = new List<int>();
+
+            public void SetAllQualities(DataQuality quality) => UpdateDataItems(quality, 0);
+
+            protected override void UpdateValues(object[] values, int[] cookies, short[] qualities) => Updated.AddRange(cookies);
+
+            protected override BEACTIVETYPE GetActive(int cookie) => BEACTIVETYPE.BEACTIVETYPE_ACTIVE;
+
+            protected override object GetValue(int cookie) => null;
+
+            protected override short GetQuality(int cookie) => 0xC0;
+
+            protected override BEDATATYPE GetDataType(int cookie) => default(BEDATATYPE);
+
+            protected override bool Read(int cookie, bool shouldWaitForPendingWrite) => true;
+        }
+
+        [Fact]
+        public void AQualityUpdateTakesTheTagsMappedWhenItStartsWhileAnotherThreadMapsMore()
+        {
+            IDataSourceOpc source = new Source();
+            var tag = new ServiceDouble<IDataItem>()
+                .On("set_Quality", args =>
+                {
+                    // Another thread maps the driver's next tags, as a start of more tags does.
+                    var mapping = new Thread(() => { for (var cookie = 10; cookie < 20; cookie++) source.AddDataItem(cookie, new ServiceDouble<IDataItem>().Service); });
+                    mapping.Start();
+                    mapping.Join(1000);
+                    return null;
+                }).Service;
+            source.AddDataItem(1, tag);
+
+            ((Source)source).SetAllQualities(DataQuality.Bad);
+
+            Assert.Equal(new[] { 1 }, ((Source)source).Updated);
+        }
     }
 }

@@ -418,7 +418,13 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             short[] qualities;
             int i;
 
-            int numberOfConnectedDataItems = DataItemsDictionary.Count;
+            KeyValuePair<int, IDataItem>[] connectedDataItems;
+            lock (DataItemsDictionaryLock)
+            {
+                connectedDataItems = DataItemsDictionary.ToArray();
+            }
+
+            int numberOfConnectedDataItems = connectedDataItems.Length;
             if (numberOfConnectedDataItems == 0)
             {
                 return;
@@ -429,7 +435,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             qualities = new short[numberOfConnectedDataItems];
 
             i = 0;
-            foreach (var item in DataItemsDictionary)
+            foreach (var item in connectedDataItems)
             {
                 IDataItem dataItem = item.Value;
 
@@ -466,7 +472,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
         /// <returns></returns>
         private IDataItem GetDataItem(int cookie)
         {
-            DataItemsDictionary.TryGetValue(cookie, out var dataItem);
+            IDataItem dataItem;
+            lock (DataItemsDictionaryLock)
+            {
+                DataItemsDictionary.TryGetValue(cookie, out dataItem);
+            }
             return dataItem;
         }
 
