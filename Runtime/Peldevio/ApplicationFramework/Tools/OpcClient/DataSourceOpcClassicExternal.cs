@@ -556,7 +556,10 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                     m_NeedReinitialize = false;
                 }
 
-                DataItemsDictionary.Clear();
+                lock (DataItemsDictionaryLock)
+                {
+                    DataItemsDictionary.Clear();
+                }
 
                 foreach (IDataItem dataItem in DataItems)
                 {
