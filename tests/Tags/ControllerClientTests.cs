@@ -114,5 +114,23 @@ namespace Tests.Tags
 
             Assert.Equal(new[] { 1 }, ((Source)source).Updated);
         }
+
+        [Fact]
+        public void ADriverWhoseInitializationFileIsMissingIsNotLoadedAndTheUserIsTold()
+        {
+            var missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Driver.gde");
+            var controller = Controller();
+            ServiceContainerCF.Instance.AddService(typeof(IControllerManagerServiceCF), new ServiceDouble<IControllerManagerServiceCF>()
+                .On("GetControllersProtocol", args => new ServiceDouble<IControllerProtocol>().Service).Service);
+            PeldevioDesignerProperties.IsInDesignMode = true;
+
+            IControllerDriver driver = new ControllerDriver("Modbus.Driver", missing, controller, new BEDataSourceClass());
+
+            Assert.False(driver.IsDriverLoaded);
+            Assert.Contains("Driver file Modbus.Driver cannot be found.", Assert.Single(shown));
+
+            PeldevioDesignerProperties.IsInDesignMode = false;
+            Assert.Throws<FileNotFoundException>(() => new ControllerDriver("Modbus.Driver", missing, controller, new BEDataSourceClass()));
+        }
     }
 }

@@ -267,6 +267,10 @@ public class ControllerDriver : IControllerDriver
             {
                 m_driver.LoadDriverWithInitializationString(m_driverFileName, driverFileToLoad);
             }
+            else
+            {
+                throw new FileNotFoundException(null, driverFileToLoad);
+            }
         }
         else
         {
