@@ -132,5 +132,35 @@ namespace Tests.Tags
             PeldevioDesignerProperties.IsInDesignMode = false;
             Assert.Throws<FileNotFoundException>(() => new ControllerDriver("Modbus.Driver", missing, controller, new BEDataSourceClass()));
         }
+
+        private sealed class RemoteServer : DataSourceOpcClassicBase
+        {
+            public RemoteServer(IDataSourceContainer controller)
+                : base(controller, null)
+            {
+            }
+
+            public void Create(string node, string server, BEDataSource source)
+            {
+                Node = node;
+                ControllerSource = source;
+                Servername = server;
+            }
+        }
+
+        [Fact]
+        public void AServerThatCannotBeCreatedOnItsNodeOffersToCreateItLocally()
+        {
+            var server = new RemoteServer(Controller());
+            PeldevioDesignerProperties.IsInDesignMode = true;
+            var failing = new ServiceDouble<BEDataSource>()
+                .On("SetServerNameAndServerNode", args => throw new COMException("The node does not answer.")).Service;
+
+            server.Create("Node7", "Vendor.Server.1", failing);
+
+            var text = Assert.Single(shown);
+            Assert.StartsWith("Failed to create OPC server on node ", text);
+            Assert.EndsWith(". Error: " + Environment.NewLine + "Do you want to try create server locally?", text);
+        }
     }
 }

@@ -656,7 +656,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 				{
 					errorMessage = string.Format(TextsCF.FailedToCreateOPCServerOnNode.GetTranslation() + ". Error: {2}", opcServerName, this.Node, string.Empty);
 
-					if (messageBoxService.Show(string.Format("{1}{0}" + TextsCF.DoYouWantToTryCreateServerLocally.GetTranslation(), errorMessage), TextsCF.ErrorCreatingOPCServer.GetTranslation(), PeldevioMessageBoxButtons.YesNo,
+					if (messageBoxService.Show(string.Format("{1}{0}" + TextsCF.DoYouWantToTryCreateServerLocally.GetTranslation(), Environment.NewLine, errorMessage), TextsCF.ErrorCreatingOPCServer.GetTranslation(), PeldevioMessageBoxButtons.YesNo,
 							PeldevioMessageBoxIcon.Exclamation, PeldevioDialogResult.No) == PeldevioDialogResult.Yes)
 					{
 						try
