@@ -334,6 +334,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             {
                 if (m_LastLoseConnectionTime == DateTime.MinValue)
                 {
+                    StopServerLostTimer();
                     return;
                 }
 
