@@ -102,7 +102,7 @@ internal abstract class ExportControllerBase {
 				result.OutputPath = null;
 				return result;
 			}
-			var usersDirectory = Path.Combine(directoryPath, IdentifierExport);
+			var usersDirectory = directoryPath + (directoryPath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? IdentifierExport : Path.Combine(Path.DirectorySeparatorChar.ToString(), IdentifierExport));
 			Directory.CreateDirectory(usersDirectory);
 			result.OutputPath = usersDirectory;
 			result.IsCreated = true;
