@@ -15,9 +15,7 @@ namespace Peldevio.ApplicationFramework.Tools.Notifications
     public class LoggedNotifierService : INotifierService
     {
         private readonly BindingList<INotification> _notifications;
-        private readonly int _notificationCount;
         private readonly bool _notificationIsCenteredOnScreen;
-        private readonly IEnumerable<INotification> _notifications1;
         private readonly bool _isReady = true;
 
         public LoggedNotifierService()
