@@ -36,5 +36,17 @@ namespace Tests.Security
             Assert.Equal("operator1", tool.CurrentUser);
             Assert.Equal(2, visibilityUpdates);
         }
+
+        [Fact]
+        public void AComponentThatIsNoControlHasNoVisibilityRestriction()
+        {
+            ISecurityServiceCF tool = new SecurityManagerToolCF(null, null, null,
+                new LazyWrapper<IMessageBoxServiceCF>(() => null), new LazyWrapper<IPasswordHashingService>(() => null));
+
+            using (var timer = new System.Windows.Forms.Timer())
+            {
+                Assert.Equal(VisibilityModes.SecurityAccessGranted, tool.GetVisibilityMode(timer));
+            }
+        }
     }
 }

@@ -1227,7 +1227,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 
 			if (parentAsControl == null || parentAsControl is IOwnedControl)
 			{
-				parentAsControl = (currentObject as IOwnedControl).OwnerForm;
+				parentAsControl = (currentObject as IOwnedControl)?.OwnerForm;
 
 				if (parentAsControl == null)
 				{
