@@ -147,8 +147,8 @@ namespace Peldevio.ApplicationFramework.Tools.SNTP
 
         private void SetWinCENTPServers_NoService()
         {
-            using (var servicesKey = Registry.LocalMachine.OpenSubKey("System\\ControlSet001\\Services"))
-            using (var controlKey = servicesKey.OpenSubKey("TimeSvc+", true))
+            using (var regKey = Registry.LocalMachine.OpenSubKey(@"comm\timesvc+"))
+            using (var controlKey = regKey.OpenSubKey(@"Parms", true))
             {
                 if (controlKey != null)
                 {
