@@ -1020,6 +1020,8 @@ namespace Peldevio.ApplicationFramework.Tools.Screen
                 return;
             }
 
+            m_HourglassService.Value.PaintHourGlass = false;
+
             foreach (IScreen openScreen in m_OpenScreens)
             {
                 if (openScreen == screen)
