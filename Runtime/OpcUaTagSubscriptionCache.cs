@@ -296,7 +296,7 @@ internal partial class OpcUaTagSubscriptionCache
 
     private void WriteToController(IDictionary<string, VariantValue> tagValues)
     {
-        IBasicTag[] tags = tagValues.Keys.Select((name) => m_UaClientServiceCf.FindTag(name)).ToArray();
+        IBasicTag[] tags = tagValues.Keys.Select((name) => m_UaClientServiceCf.FindTag(name)).OfType<IBasicTag>().ToArray();
 
         //
         // get all data source containers/address spaces
