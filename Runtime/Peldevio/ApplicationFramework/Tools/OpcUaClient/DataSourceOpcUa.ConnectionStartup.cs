@@ -69,7 +69,7 @@ public partial class DataSourceOpcUa : DataSourceOpcBase, IDataSourceOpcUa, IDat
         bool succeeded = await ReadAllDataItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
         if (!succeeded)
         {
-            succeeded = await WriteItemsAsync(new int[1] { itemId }).ConfigureAwait(continueOnCapturedContext: false);
+            succeeded = await WriteCookieSynchronizedAsync(itemId).ConfigureAwait(continueOnCapturedContext: false);
             if (!succeeded)
             {
                 return (false, 0.0);
