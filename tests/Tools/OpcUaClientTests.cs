@@ -61,5 +61,22 @@ namespace Tests.Tools
             Assert.False(read.Item1);
             Assert.Equal(0, writes);
         }
+
+        [Fact]
+        public void AConnectWithoutAUserNameDoesNotKeepTheLastUser()
+        {
+            var type = Runtime.GetType("Peldevio.ApplicationFramework.Tools.OpcUaClient.OpcUaConnection");
+            var configuration = new Opc.Ua.ApplicationConfiguration { CertificateValidator = new Opc.Ua.CertificateValidator(null) };
+            var connection = Activator.CreateInstance(type, configuration, null, null, null, null, null, null);
+            var connect = type.GetMethod("ConnectAsync", Members, null,
+                new[] { typeof(uint), typeof(string), typeof(string), typeof(string), typeof(uint), typeof(uint), typeof(double) }, null);
+            var userIdentity = type.GetProperty("UserIdentity", Members);
+
+            ((Task<int>)connect.Invoke(connection, new object[] { 1u, "opc.tcp://localhost:4840", "operator", "secret", 5u, 500u, 1000.0 })).Wait();
+            var operatorIdentity = userIdentity.GetValue(connection);
+            ((Task<int>)connect.Invoke(connection, new object[] { 1u, "opc.tcp://localhost:4840", null, null, 5u, 500u, 1000.0 })).Wait();
+
+            Assert.NotSame(operatorIdentity, userIdentity.GetValue(connection));
+        }
     }
 }

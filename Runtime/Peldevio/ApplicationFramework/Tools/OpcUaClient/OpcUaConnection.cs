@@ -108,6 +108,10 @@ internal class OpcUaConnection
             {
                 UserIdentity = new UserIdentity(userName, Encoding.UTF8.GetBytes(password));
             }
+            else
+            {
+                UserIdentity = new UserIdentity();
+            }
 
             int result = await ConnectToServerAsync(url, clientConnectionId, maxNumberOfSubscriptions, maxSubscriptionItems, commonPublishingInterval);
 
