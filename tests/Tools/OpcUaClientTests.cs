@@ -43,6 +43,41 @@ namespace Tests.Tools
         }
 
         [Fact]
+        public void CleanUpEmptiesTheStoreWhereTheStackKeepsRejectedCertificates()
+        {
+            // The stack opens the store path "CurrentUser\<name>" as the store <name> of the current user.
+            const string rejectedStore = "OS3_UA_MachineDefault_Client_rejected";
+            var certificate = new X509Certificate2(Convert.FromBase64String(ServerCertificate));
+
+            using (var store = new X509Store(rejectedStore, StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(certificate);
+            }
+
+            try
+            {
+                var type = Runtime.GetType("Peldevio.ApplicationFramework.Tools.OpcUaClient.CertificateHandling.DevModeCertificateStrategy");
+                var strategy = Activator.CreateInstance(type, null, null, null);
+                type.GetMethod("CleanUpRejectedCertificates").Invoke(strategy, null);
+
+                using (var store = new X509Store(rejectedStore, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadOnly);
+                    Assert.Empty(store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false));
+                }
+            }
+            finally
+            {
+                using (var store = new X509Store(rejectedStore, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Remove(certificate);
+                }
+            }
+        }
+
+        [Fact]
         public void AFailedReadOfAnItemIssuesNoWriteAndReportsNoValue()
         {
             var writes = 0;

@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.CertificateHandling
 
         protected virtual X509Certificate2Collection GetRejectedCertificates()
         {
-            using (var store = new X509Store(RejectedCertificatesStorePath, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser))
+            using (var store = new X509Store(RejectedCertificatesStoreName, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser))
             {
                 store.Open(OpenFlags.ReadOnly);
 
@@ -158,7 +158,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.CertificateHandling
         {
             try
             {
-                using var store = new X509Store(RejectedCertificatesStorePath, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
+                using var store = new X509Store(RejectedCertificatesStoreName, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadWrite);
 
                 foreach (var certificate in certificates)
@@ -174,8 +174,8 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient.CertificateHandling
 
         protected virtual void MoveCertificatesToTrusted(X509Certificate2Collection certificates)
         {
-            using (var rejectedStore = new X509Store(RejectedCertificatesStorePath, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser))
-            using (var trustedStore = new X509Store(TrustedCertificatesStorePath, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser))
+            using (var rejectedStore = new X509Store(RejectedCertificatesStoreName, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser))
+            using (var trustedStore = new X509Store(TrustedCertificatesStoreName, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser))
             {
                 rejectedStore.Open(OpenFlags.ReadWrite);
                 trustedStore.Open(OpenFlags.ReadWrite);
