@@ -52,6 +52,9 @@ namespace Opc.Ua.Client
 
         public bool DiscardOldest { get; set; }
 
+        /// <summary>Whether the server created the item on the last apply: with no transport, none is.</summary>
+        public bool Created { get; }
+
         public event MonitoredItemNotificationEventHandler Notification;
 
         /// <summary>Takes the values received since the last call.</summary>

@@ -210,6 +210,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcUaClient
                 RevertAddedItems(monitoredItems);
                 return -2147467259;
             }
+            // the server may reject single items (e.g. an unknown node) while the apply call succeeds
+            foreach (MonitoredItem monitoredItem in monitoredItems)
+            {
+                if (!monitoredItem.Created)
+                {
+                    subscribeResults[Array.IndexOf(clientHandles, monitoredItem.ClientHandle)] = -2147024809;
+                    RevertAddedItems([monitoredItem]);
+                }
+            }
             RecordSubscribeResults(cookies, count, true, subscribeResults, clientHandles);
             return 0;
         }
