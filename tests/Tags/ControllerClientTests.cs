@@ -162,5 +162,25 @@ namespace Tests.Tags
             Assert.StartsWith("Failed to create OPC server on node ", text);
             Assert.EndsWith(". Error: " + Environment.NewLine + "Do you want to try create server locally?", text);
         }
+
+        [Fact]
+        public void RemovingPollGroupsKeepsTheRemainingGroupsIntervalChecked()
+        {
+            ServiceContainerCF.Instance.AddService(typeof(IFastLoggingFeatureLogicService), new ServiceDouble<IFastLoggingFeatureLogicService>()
+                .On("GetPollGroupMinInterval", args => PollGroup.NormalMinInterval).Service);
+            var groups = new PollGroups(null);
+            PollGroup first = new PollGroup(), kept = new PollGroup(), last = new PollGroup();
+            groups.Add(first);
+            groups.Add(kept);
+            groups.Add(last);
+            var asked = new List<IPollGroup>();
+            groups.PollGroupIntervalChanging += (sender, args) => asked.Add(args.PollGroup);
+
+            groups.Remove(first);
+            groups.Remove(last);
+            kept.Interval = 500;
+
+            Assert.Same(kept, Assert.Single(asked));
+        }
     }
 }

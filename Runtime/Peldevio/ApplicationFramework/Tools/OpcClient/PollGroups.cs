@@ -10,6 +10,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
 	public class PollGroups : OwnedList<IPollGroup>
 	{
 		private EventHandler<PollGroupIntervalChangingEventArgs> _pollGroupIntervalChanging;
+		private IPollGroup _removedPollGroup;
 
 		/// <summary>
 		/// This event is used to indicate that a poll group's interval is about to change from its current value.
@@ -45,9 +46,15 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             }
             else if (e.ListChangedType == ListChangedType.ItemDeleted)
             {
-                // Remove listner
-                this[e.NewIndex].IntervalChanging -= this.HandlePollGroupIntervalChanging;
+                // Remove listner from the removed group, which is no longer in the list
+                this._removedPollGroup.IntervalChanging -= this.HandlePollGroupIntervalChanging;
             }
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			this._removedPollGroup = this[index];
+			base.RemoveItem(index);
 		}
 
 		private void HandlePollGroupIntervalChanging(object sender, PollGroupIntervalChangingEventArgs e)
