@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Core.Api.DataSource;
 using Core.Api.Service;
+using Core.Component.Api.Instantiation;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interop.DataSource;
@@ -161,6 +162,28 @@ namespace Tests.Tags
             var text = Assert.Single(shown);
             Assert.StartsWith("Failed to create OPC server on node ", text);
             Assert.EndsWith(". Error: " + Environment.NewLine + "Do you want to try create server locally?", text);
+        }
+
+        [Fact]
+        public void TheDataSourceTypeChosenForAControllerIsKeptWhenItsSettingsAreSavedAndLoadedAgain()
+        {
+            ServiceContainerCF.Instance.AddService(typeof(IRootComponentService), new ServiceDouble<IRootComponentService>().Service);
+            IOpcClientServiceCF service = new OpcClientServiceCF();
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                service.SaveControllerRunTimeSettings(new SortedList<string, ControllerRunTimeSetting>
+                {
+                    ["PLC1"] = new ControllerRunTimeSetting { IsActive = true, Node = "", ServerName = "", Driver = "Modbus.Driver", DataSourceType = DataSourceType.OpcUaClient },
+                }, folder);
+
+                Assert.Equal(DataSourceType.OpcUaClient, service.LoadControllerRunTimeSettings(folder)["PLC1"].DataSourceType);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

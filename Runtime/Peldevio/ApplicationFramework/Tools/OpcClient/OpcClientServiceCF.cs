@@ -328,7 +328,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
                     Node = x.Attribute(nameof(ControllerRunTimeSetting.Node)).Value,
                     ServerName = x.Attribute(nameof(ControllerRunTimeSetting.ServerName)).Value,
                     Driver = x.Attribute(nameof(ControllerRunTimeSetting.Driver)).Value,
-                    DataSourceMode = x.Attribute(nameof(ControllerRunTimeSetting.DataSourceMode)) != null ? x.Attribute(nameof(ControllerRunTimeSetting.DataSourceMode)).Value : string.Empty,
+                    DataSourceMode = x.Attribute(nameof(ControllerRunTimeSetting.DataSourceType)) != null ? x.Attribute(nameof(ControllerRunTimeSetting.DataSourceType)).Value : string.Empty,
                 });
 
             foreach (var controller in controllerList)
