@@ -9,6 +9,7 @@ using Core.Api.Service;
 using Core.Component.Api.Instantiation;
 using Core.Controls.Api.Designer;
 using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Tests.CoreParts;
@@ -162,6 +163,29 @@ namespace Tests.Tags
             var text = Assert.Single(shown);
             Assert.StartsWith("Failed to create OPC server on node ", text);
             Assert.EndsWith(". Error: " + Environment.NewLine + "Do you want to try create server locally?", text);
+        }
+
+        [Fact]
+        public void ASetpointOfADataItemConnectedAfterTheTagIsListenedToReachesTheTag()
+        {
+            var tag = new GlobalDataItem("Level", BEDATATYPE.DT_REAL4, 1, 0, 1, 0, false, "", AccessRights.ReadWrite,
+                "", false, false, BEDATATYPE.DT_REAL4, "", 0, "", "");
+            tag.GlobalDataSubItems.Add(new GlobalDataSubItem(null, 0, new[] { "PLC1" }, new[] { "DataItem1" }, true));
+            tag.AccessRights.Add("PLC1", AccessRights.ReadWrite);
+            var setpoints = new List<object>();
+            ((IBasicTag)tag).SetpointValueChange += (sender, args) => setpoints.Add(args.Value);
+
+            var controller = new DataSourceContainer { Name = "PLC1" };
+            var dataItem = new DataItem("DataItem1", "40001", BEDATATYPE.DT_REAL4, 1, 0, 1);
+            ((IControllerBase)controller).AddDataItem(dataItem);
+            ((IConnectableTag)tag).ConnectToDataItems(new Dictionary<string, IDictionary<string, IDataItem>>
+            {
+                ["PLC1"] = new Dictionary<string, IDataItem> { ["DataItem1"] = dataItem },
+            }, null);
+            ((IDataItem)dataItem).SetValueSilent(1.0, DataQuality.Good);
+            ((IDataItem)dataItem).SetSetpointValue(new VariantValue(42.0));
+
+            Assert.Single(setpoints);
         }
 
         [Fact]

@@ -1532,6 +1532,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             dataItem.ValueChangeOrError -= this.DataItem_ValueChangeOrError;
             dataItem.ValueOn            -= this.DataItem_ValueOn;
             dataItem.ValueOff           -= this.DataItem_ValueOff;
+            dataItem.SetpointValueChange -= this.DataItem_SetpointValueChange;
         }
 
         private void SetupNewQueuedDataItem(IDataItem dataItem)
@@ -1548,6 +1549,11 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient
             dataItem.ValueOff           += this.DataItem_ValueOff;
 
             dataItem.PreventDuplicateEvents = this.PreventDuplicateEvents;
+
+            if (this.setpointValueChangeEvent != null)
+            {
+                dataItem.SetpointValueChange += this.DataItem_SetpointValueChange;
+            }
         }
 
         private void SubscribeChildDataItemsOnSetpointValueChanged()
