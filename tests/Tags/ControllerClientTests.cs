@@ -12,6 +12,8 @@ using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Tag;
 using Peldevio.ApplicationFramework.Interop.DataSource;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
+using Peldevio.ApplicationFramework.Tools.OpcClient.Utilities;
+using Peldevio.ApplicationFramework.Tools.StructuredType.Model;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -228,6 +230,22 @@ namespace Tests.Tags
             kept.Interval = 500;
 
             Assert.Same(kept, Assert.Single(asked));
+        }
+
+        [Fact]
+        public void TheMembersOfANestedStructuredTagHaveTheirPathsThroughTheNestedStructureOnly()
+        {
+            var valve = new StructuredTypeRootComponent { Name = "Valve" };
+            valve.Members.Add(new GlobalDataItem { Name = "Open" });
+            var pump = new StructuredTypeRootComponent { Name = "Pump" };
+            pump.Members.Add(new GlobalDataItem { Name = "Speed" });
+            pump.Members.Add(valve);
+
+            var paths = new RuntimeTagTraverser().GetAllPaths(new ITag[] { pump }).ToList();
+
+            Assert.Contains("Pump.Speed", paths);
+            Assert.Contains("Pump.Valve.Open", paths);
+            Assert.DoesNotContain("Pump.Open", paths);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Peldevio.ApplicationFramework.Tools.OpcClient.Utilities
                     structure.Name.AddPrefix(refName, "."),
                     structure.Members.OfType<IStructuredTypeRootComponent>());
 
-                var noStructured = GetFlattenedDataItems(new[] { structure })
+                var noStructured = GetFlattenedDataItems(structure.Members.Where(a => !a.IsStructured))
                     .Select(a => GetStructurePath(refName, structure, a));
 
                 paths = paths.Concat(new[] { refName }).Concat(subpaths.Concat(noStructured));
