@@ -144,7 +144,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             this.m_CancelButton.Top += deltaHeight;
             this.m_RemoveButton.Top += deltaHeight;
             this.m_OkButton.Top += deltaHeight;
-            this.m_DomainGroupsListBox.Height += deltaHeight - m_DomainGroupsListBox.Top;
+            this.m_DomainGroupsListBox.Height += deltaHeight;
         }
 
         private void StoreDomainGroups()

@@ -434,7 +434,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
 			this.btnCancel.Top += deltaHeight;
 			this.btnNext.Top += deltaHeight;
 			this.btnConfigureAD.Top += deltaHeight;
-			this.tthDomainTable.Height += deltaHeight - this.tthDomainTable.Top;
+			this.tthDomainTable.Height += deltaHeight;
 			this.btnDefaultRoles.Top += deltaHeight;
 			this.btnSaveName.Top += deltaHeight;
 		}

@@ -1,0 +1,120 @@
+using System;
+using System.Reflection;
+using Core.Api.DI.PlatformFactory;
+using Core.Api.Service;
+using Core.Api.Tools;
+using Core.Engine.DI.PlatformFactory;
+using Peldevio.ApplicationFramework.Common.Runtime;
+using Peldevio.ApplicationFramework.Common.Security;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.TouchListBox;
+using Peldevio.ApplicationFramework.Interfaces;
+using Peldevio.ApplicationFramework.Interfaces.Security;
+using Peldevio.ApplicationFramework.Tools.Native;
+using Peldevio.ApplicationFramework.Tools.Security;
+using Tests.CoreParts;
+using Tests.Extensions;
+using Xunit;
+using Control = System.Windows.Forms.Control;
+
+namespace Tests.Security
+{
+    /// <summary>
+    /// The domain login dialogs as they open, with the runtime's platform factory (their lists are its touch list
+    /// boxes): on a screen with room for them, their list grows as much as the dialog.
+    /// </summary>
+    [Collection(ServiceContainerCollection.Name)]
+    public sealed class DomainLoginDialogTests : IDisposable
+    {
+        /// <summary>
+        /// The runtime's platform factory with the panel's touch list box, which a project without lists leaves out.
+        /// </summary>
+        private sealed class PlatformFactory : IPlatformFactoryService
+        {
+            private readonly IPlatformFactoryService runtime;
+
+            public PlatformFactory(IPlatformFactoryService runtime)
+            {
+                this.runtime = runtime;
+            }
+
+            public T Create<T>() where T : class =>
+                typeof(T) == typeof(ITouchListBox) ? (T)(object)new TouchListBoxControlCF()
+                : typeof(T) == typeof(ICheckBoxCell) ? (T)(object)new CheckBoxCellCF() : runtime.Create<T>();
+        }
+
+        private readonly IToolManager toolManager;
+        private readonly GlobalsBase previousGlobals = GlobalsBase.Instance;
+        private readonly GlobalsBase globals;
+
+        public DomainLoginDialogTests()
+        {
+            // The project's Globals, with its 800 x 480 screen (made before the tools: it starts a tool manager of its own).
+            ServiceContainerCF.Instance.Clear();
+            globals = new Peldevio.ApplicationFramework.Generated.Globals();
+            toolManager = Start.CreateToolManager(Start.WriteToolList(
+                Start.RuntimeTool(typeof(PlatformFactoryToolCF)),
+                Start.RuntimeTool(typeof(NativeToolCF))));
+            toolManager.LoadTools();
+            toolManager.Start();
+            var runtime = ServiceContainerCF.GetService<IPlatformFactoryService>();
+            ServiceContainerCF.Instance.RemoveService(typeof(IPlatformFactoryService));
+            ServiceContainerCF.Instance.AddService(typeof(IPlatformFactoryService), new PlatformFactory(runtime));
+            ServiceContainerCF.Instance.AddService(typeof(ISecurityServiceCF), new SecurityManagerToolCF(null, null, null,
+                new LazyWrapper<IMessageBoxServiceCF>(() => null), new LazyWrapper<IPasswordHashingService>(() => null)));
+            ServiceContainerCF.Instance.AddService(typeof(IMessageBoxServiceCF), new ServiceDouble<IMessageBoxServiceCF>().Service);
+        }
+
+        public void Dispose()
+        {
+            Start.SetGlobals(previousGlobals);
+            toolManager.Stop();
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// How much the dialog's list and its button grow on the project's 800 x 480 screen over one with no room.
+        /// </summary>
+        private Tuple<int, int> Growth(Func<DialogForm> open, string list, string button)
+        {
+            Start.SetGlobals(null);
+            int listHeight, buttonTop;
+            using (var small = open())
+            {
+                listHeight = Field<Control>(small, list).Height;
+                buttonTop = Field<BaseObject>(small, button).Top;
+            }
+
+            Start.SetGlobals(globals);
+            using (var large = open())
+            {
+                return Tuple.Create(Field<Control>(large, list).Height - listHeight, Field<BaseObject>(large, button).Top - buttonTop);
+            }
+        }
+
+        [Fact]
+        public void TheDomainGroupListGrowsAsMuchAsTheMappingDialog()
+        {
+            var group = new DomainLoginConfigurationSecurityGroup(new SecurityGroup("Administrators", SecurityGroups.Administrators));
+
+            var growth = Growth(() => new DomainGroupMappingForm(group), "m_DomainGroupsListBox", "m_OkButton");
+
+            Assert.True(growth.Item2 > 0);
+            Assert.Equal(growth.Item2, growth.Item1);
+        }
+
+        [Fact]
+        public void TheSecurityGroupListGrowsAsMuchAsTheDomainLoginWizard()
+        {
+            var growth = Growth(() => new DomainLoginConfigurationWizardForm(), "tthDomainTable", "btnNext");
+
+            Assert.True(growth.Item2 > 0);
+            Assert.Equal(growth.Item2, growth.Item1);
+        }
+    }
+}
