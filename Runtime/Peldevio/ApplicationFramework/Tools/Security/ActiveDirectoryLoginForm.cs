@@ -192,7 +192,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             lblUserName.Left = 122;
             lblUserName.Name = "lblUserName";
             lblUserName.ScreenOwnerName = "ActiveDirectoryLoginForm";
-            lblUserName.Top = 102;
+            lblUserName.Top = 45;
             lblUserName.Width = 57;
             // 
             // lblPassword
@@ -203,7 +203,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             lblPassword.Left = 122;
             lblPassword.Name = "lblPassword";
             lblPassword.ScreenOwnerName = "ActiveDirectoryLoginForm";
-            lblPassword.Top = 45;
+            lblPassword.Top = 102;
             lblPassword.Width = 60;
             // 
             // lblInformation
