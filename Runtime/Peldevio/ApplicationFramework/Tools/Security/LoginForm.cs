@@ -392,7 +392,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             this.userComboLabel.Left = 122;
             this.userComboLabel.Name = "userComboLabel";
             this.userComboLabel.ScreenOwnerName = "";
-            this.userComboLabel.Top = 102;
+            this.userComboLabel.Top = 45;
             this.userComboLabel.Width = 57;
             this.userComboLabel.FontSizePixels = 14;
             this.userComboLabel.Foreground = System.Drawing.Color.FromArgb(255, 255, 255);
@@ -401,7 +401,7 @@ namespace Peldevio.ApplicationFramework.Tools.Security
             this.passwordLabel.Left = 122;
             this.passwordLabel.Name = "passwordLabel";
             this.passwordLabel.ScreenOwnerName = "";
-            this.passwordLabel.Top = 45;
+            this.passwordLabel.Top = 102;
             this.passwordLabel.Width = 60;
             this.passwordLabel.FontSizePixels = 14;
             this.passwordLabel.Foreground = System.Drawing.Color.FromArgb(255, 255, 255);
