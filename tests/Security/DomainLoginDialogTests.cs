@@ -22,7 +22,8 @@ namespace Tests.Security
 {
     /// <summary>
     /// The domain login dialogs as they open, with the runtime's platform factory (their lists are its touch list
-    /// boxes): on a screen with room for them, their list grows as much as the dialog.
+    /// boxes): on a screen with room for them, their list grows as much as the dialog; the domain login dialog opens
+    /// with each caption above its own box.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class DomainLoginDialogTests : IDisposable
@@ -115,6 +116,19 @@ namespace Tests.Security
 
             Assert.True(growth.Item2 > 0);
             Assert.Equal(growth.Item2, growth.Item1);
+        }
+
+        [Fact]
+        public void TheDomainLoginDialogOpensWithEachCaptionAboveItsOwnBox()
+        {
+            var loginParams = new LoginParams { DomainLoginConfiguration = new DomainLoginConfiguration() };
+
+            using (var form = new ActiveDirectoryLoginForm(loginParams, null))
+            {
+                Assert.True(Field<BaseObject>(form, "lblUserName").Top < Field<BaseObject>(form, "tbUserName").Top);
+                Assert.True(Field<BaseObject>(form, "tbUserName").Top < Field<BaseObject>(form, "lblPassword").Top);
+                Assert.True(Field<BaseObject>(form, "lblPassword").Top < Field<BaseObject>(form, "tbPassword").Top);
+            }
         }
     }
 }
