@@ -17,12 +17,14 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Reporting;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
 using Peldevio.ApplicationFramework.Tools.DateTimeEdit;
 using Peldevio.ApplicationFramework.Tools.DriverProperties;
 using Peldevio.ApplicationFramework.Tools.Native;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.Reporting;
+using Peldevio.ApplicationFramework.Tools.Storage;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Tests.Tags;
@@ -161,6 +163,65 @@ namespace Tests.Reporting
                     {
                         Directory.Delete(output, true);
                     }
+                }
+            }
+        }
+
+        [Fact]
+        public void ACellThatIsOneQueryFieldHoldsTheQuerysValue()
+        {
+            int port = ModbusTagTests.FreePort();
+            string output = Path.Combine(Path.GetTempPath(), "report" + Guid.NewGuid().ToString("N"));
+            string databases = Path.Combine(Path.GetTempPath(), "report databases " + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(databases);
+            string template = null;
+            StorageCacheService storageCache = null;
+            using (new ModbusTagTests.Device(port))
+            {
+                IToolManager toolManager = null;
+                try
+                {
+                    StartRuntime(port, typeof(IDateTimeEditService), new DateTimeServiceCF(), out toolManager);
+                    storageCache = Start.SQLiteStorageCache(databases);
+                    ServiceContainerCF.Instance.AddService(typeof(IStorageCacheService), storageCache);
+                    string templates = Path.Combine(PeldevioApplication.StartupPath, "Project Files", "Reports", "Templates");
+                    Directory.CreateDirectory(templates);
+                    template = Path.Combine(templates, "Batch.xlsx");
+                    // The template names the Batch query's Weight column.
+                    WriteTemplate(template, "{Batch.Weight}");
+
+                    var reports = new Reports();
+                    ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex((IPathLookupIndex)Activator.CreateInstance(
+                        typeof(RootComponentTool).Assembly.GetType("Core.Component.Engine.Instantiation.RootComponentPathLookupIndex", true), "Reports", reports));
+                    reports.ReportQueryItems.Add(new ReportQuery { Name = "Batch", QueryDatabase = "Batches", QueryText = "SELECT 12.5 AS Weight" });
+                    reports.ReportItems.Add(new Report("Batch.xlsx") { Name = "Batch" });
+                    reports.GenerateReport(GenerateReportAction.SaveReport, "Batch", FileDirectory.Other, output);
+
+                    for (int i = 0; i < 200 && !(Directory.Exists(output) && Directory.GetFiles(output, "Batch_*.xlsx").Any()); i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    using (var document = SpreadsheetDocument.Open(Assert.Single(Directory.GetFiles(output, "*.xlsx")), false))
+                    {
+                        Assert.Equal("12.5", CellText(document.WorkbookPart, "A1"));
+                    }
+                }
+                finally
+                {
+                    toolManager?.Stop();
+                    storageCache?.Dispose();
+                    if (template != null)
+                    {
+                        File.Delete(template);
+                    }
+
+                    if (Directory.Exists(output))
+                    {
+                        Directory.Delete(output, true);
+                    }
+
+                    Directory.Delete(databases, true);
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating.Excel
     {
         private readonly IExcelQueryResult queryResult;
         private readonly IGlobalReferenceService globalReferenceService;
-        private static readonly Regex FieldPattern = new Regex("(?i)\\{(\\w+)\\}", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static readonly Regex FieldPattern = new Regex("(?i)\\{(\\w+\\.\\w+)\\}", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
         public ExcelQueryResolver(
             IExcelQueryResult excelQueryResult,
