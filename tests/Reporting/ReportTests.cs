@@ -205,6 +205,8 @@ namespace Tests.Reporting
                     using (var document = SpreadsheetDocument.Open(Assert.Single(Directory.GetFiles(output, "*.xlsx")), false))
                     {
                         Assert.Equal("12.5", CellText(document.WorkbookPart, "A1"));
+                        // The value keeps its type: a number cell, not text.
+                        Assert.Equal(CellValues.Number, document.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Cell>().Single(c => c.CellReference == "A1").DataType.Value);
                     }
                 }
                 finally

@@ -62,7 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating.Excel
                              {
                                  key = r,
                                  pattern = "\\{\\s*" + Regex.Escape(r) + "\\s*\\}",
-                                 exactPattern = "\\{\\s*" + r + "\\s*\\}"
+                                 exactPattern = "^\\{\\s*" + Regex.Escape(r) + "\\s*\\}$"
                              }).ToList();
                 List<object> resolvedValues = new List<object>(rowCount);
                 for (int i = 0; i < rowCount; i++)
@@ -77,7 +77,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting.Generating.Excel
                         }
 
                         object value = ((i < fieldResults.Count) ? fieldResults[i] : string.Empty);
-                        if (text.Equals(fieldPattern.exactPattern, StringComparison.OrdinalIgnoreCase))
+                        if (Regex.IsMatch(text, fieldPattern.exactPattern, RegexOptions.IgnoreCase))
                         {
                             resolvedValues.Add(value);
                             matchedExactly = true;
