@@ -43,7 +43,7 @@ namespace Peldevio.ApplicationFramework.Tools.Platform
             var sb = new StringBuilder(250);
             QueryDosDevice(pathRoot, sb, 250);
             if (sb.ToString().Contains(@"ARM"))
-                newRoot = Path.Combine(sb.ToString().Remove(0, 4), path.Replace(Path.GetPathRoot(path), ""));
+                return Path.Combine(sb.ToString().Remove(0, 4), path.Replace(Path.GetPathRoot(path), ""));
             else
                 newRoot = sb.ToString();
             return path.Replace(pathRoot, newRoot);
