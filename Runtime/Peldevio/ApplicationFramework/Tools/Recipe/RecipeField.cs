@@ -109,7 +109,8 @@ namespace Peldevio.ApplicationFramework.Tools.Recipe
             {
                 var list = new List<object>();
                 list.Add(fieldName);
-                foreach (IRecipeItem @field in fieldValues){list.Add(@field.Value);}
+                if (fieldValues != null)
+                {foreach (IRecipeItem @field in fieldValues){list.Add(@field.Value);}}
                 return list.ToArray();
             }
         }
