@@ -217,6 +217,8 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
                                 PeldevioMessageBoxIcon.Error,
                                 PeldevioDialogResult.OK);
                         }
+
+                        return;
                     }
 
                     Log.Debug("file converted: ");

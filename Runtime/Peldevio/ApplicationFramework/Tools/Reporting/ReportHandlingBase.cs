@@ -287,6 +287,7 @@ namespace Peldevio.ApplicationFramework.Tools.Reporting
 
                         messageBoxService?.Show(TextsCF.GeneratingPdfFileFailed.GetTranslation(), TextsCF.Error.GetTranslation(), PeldevioMessageBoxButtons.OK,
                             PeldevioMessageBoxIcon.Error, PeldevioDialogResult.OK);
+                        return;
                     }
 
                     Log.Debug("Generated Pdf");
