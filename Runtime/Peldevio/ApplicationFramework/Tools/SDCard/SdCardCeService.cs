@@ -284,7 +284,7 @@ namespace Peldevio.ApplicationFramework.Tools.SDCard
             {
                 string storagePath = Path.Combine(sdCardPath, storageName + EntirePostfix);
 
-                if (!m_fileHelperCF.Exists(storagePath))
+                if (!m_fileHelperCF.Exists(storagePath) || !m_fileHelperCF.Exists(Path.Combine(commonApplicationData, storageName + EntirePostfix)))
                 {
                     continue;
                 }
