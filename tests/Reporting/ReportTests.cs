@@ -108,6 +108,31 @@ namespace Tests.Reporting
                 : cell.CellValue?.Text ?? cell.InlineString?.InnerText;
         }
 
+        /// <summary>
+        /// A project's Reports root, registered under its name by the root component service's own index.
+        /// </summary>
+        private static Reports RegisteredReports()
+        {
+            var reports = new Reports();
+            ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex((IPathLookupIndex)Activator.CreateInstance(
+                typeof(RootComponentTool).Assembly.GetType("Core.Component.Engine.Instantiation.RootComponentPathLookupIndex", true), "Reports", reports));
+            return reports;
+        }
+
+        /// <summary>
+        /// The one report saved in the folder. It is written on a background task and moved to its time-stamped name
+        /// (the report's name first) when complete.
+        /// </summary>
+        private static string SavedReport(string output, string name)
+        {
+            for (int i = 0; i < 200 && !(Directory.Exists(output) && Directory.GetFiles(output, name + "_*.xlsx").Any()); i++)
+            {
+                Thread.Sleep(100);
+            }
+
+            return Assert.Single(Directory.GetFiles(output, "*.xlsx"));
+        }
+
         [Fact]
         public void ASavedReportHoldsTheTagValuesWhereItsTemplateNamesTheTags()
         {
@@ -126,21 +151,12 @@ namespace Tests.Reporting
                     template = Path.Combine(templates, "Shift.xlsx");
                     WriteTemplate(template, "[[Tags.D1]]", "Speed [[Tags.A0]] rpm", "[[Tags.NoSuchTag]]", "[[Tags.D1]][[Tags.D1]][[Tags.D1]]");
 
-                    // A project's Reports root, registered under its name by the root component service's own index.
-                    var reports = new Reports();
-                    ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex((IPathLookupIndex)Activator.CreateInstance(
-                        typeof(RootComponentTool).Assembly.GetType("Core.Component.Engine.Instantiation.RootComponentPathLookupIndex", true), "Reports", reports));
+                    var reports = RegisteredReports();
                     var report = new Report("Shift.xlsx") { Name = "Shift" };
                     reports.ReportItems.Add(report);
                     reports.GenerateReport(GenerateReportAction.SaveReport, "Shift", FileDirectory.Other, output);
 
-                    // The report is written on a background task and moved to its time-stamped name when complete.
-                    for (int i = 0; i < 200 && !(Directory.Exists(output) && Directory.GetFiles(output, "Shift_*.xlsx").Any()); i++)
-                    {
-                        Thread.Sleep(100);
-                    }
-
-                    string saved = Assert.Single(Directory.GetFiles(output, "*.xlsx"));
+                    string saved = SavedReport(output, "Shift");
                     Assert.StartsWith("Shift_", Path.GetFileName(saved));
                     using (var document = SpreadsheetDocument.Open(saved, false))
                     {
@@ -190,19 +206,12 @@ namespace Tests.Reporting
                     // The template names the Batch query's Weight column.
                     WriteTemplate(template, "{Batch.Weight}");
 
-                    var reports = new Reports();
-                    ServiceContainerCF.GetService<IGlobalReferenceService>().RegisterPathLookupIndex((IPathLookupIndex)Activator.CreateInstance(
-                        typeof(RootComponentTool).Assembly.GetType("Core.Component.Engine.Instantiation.RootComponentPathLookupIndex", true), "Reports", reports));
+                    var reports = RegisteredReports();
                     reports.ReportQueryItems.Add(new ReportQuery { Name = "Batch", QueryDatabase = "Batches", QueryText = "SELECT 12.5 AS Weight" });
                     reports.ReportItems.Add(new Report("Batch.xlsx") { Name = "Batch" });
                     reports.GenerateReport(GenerateReportAction.SaveReport, "Batch", FileDirectory.Other, output);
 
-                    for (int i = 0; i < 200 && !(Directory.Exists(output) && Directory.GetFiles(output, "Batch_*.xlsx").Any()); i++)
-                    {
-                        Thread.Sleep(100);
-                    }
-
-                    using (var document = SpreadsheetDocument.Open(Assert.Single(Directory.GetFiles(output, "*.xlsx")), false))
+                    using (var document = SpreadsheetDocument.Open(SavedReport(output, "Batch"), false))
                     {
                         Assert.Equal("12.5", CellText(document.WorkbookPart, "A1"));
                         // The value keeps its type: a number cell, not text.
