@@ -46,9 +46,9 @@ namespace Peldevio.ApplicationFramework.Tools.Action.PropertyPages
         public MultiActionControl()
         {
             this.DataContext = this;
-            m_ItemContainerHelper = new ItemContainerHelper<ListBoxItem>(m_Actions);
             m_Target = this.SelectionService.PrimarySelection;
             InitializeComponent();
+            m_ItemContainerHelper = new ItemContainerHelper<ListBoxItem>(m_Actions);
             // When the control is not editing a data item, the condition column and the header row
             // are collapsed to zero size.
             if (IsMultiConditionAction == false)
