@@ -291,14 +291,16 @@ namespace Peldevio.ApplicationFramework.Controls
                         false));
 
             // Matches an optional one or two underscores, then one of the three state file names,
-            // then an optional dot. The pattern is not anchored, so Match finds the first
-            // occurrence anywhere in the path. The three names are inserted unescaped and are read
-            // as regex syntax.
+            // then an optional underscore and symbol index (as StateNameFormat appends it), then an
+            // optional dot. The pattern is not anchored, so Match finds the first occurrence
+            // anywhere in the path. The three names are inserted unescaped and are read as regex
+            // syntax.
             SymbolFileRegex = new Regex(
-                string.Format(@"_?_?({0}|{1}|{2})\.?",
+                string.Format(@"_?_?({0}|{1}|{2})(?:_(?<{3}>\d+))?\.?",
                     NormalImageFile,
                     PressedImageFile,
-                    DisabledImageFile),
+                    DisabledImageFile,
+                    SymbolIndexGroupName),
                 RegexOptions.Compiled);
 
             // A bubbling routed event, so containers can handle TextValueChanged raised by
