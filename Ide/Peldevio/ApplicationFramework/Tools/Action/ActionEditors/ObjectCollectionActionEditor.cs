@@ -52,9 +52,9 @@ namespace Peldevio.ApplicationFramework.Tools.Action.ActionEditors
             set
             {
                 base.Action = value;
+                UpdateRootSelectionAsync();
                 _comboBox.SelectedObjectName = GetComboBoxActionObjectName(base.ActionObjectName);
                 _comboBox.UpdateObjects();
-                UpdateRootSelectionAsync();
             }
         }
 
