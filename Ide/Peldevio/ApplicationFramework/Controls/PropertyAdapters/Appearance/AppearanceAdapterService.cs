@@ -15,14 +15,14 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
     {
         #region instance fields
         private bool disposed;
-        private readonly Dictionary<int, IAppearanceAdapter> appearanceAdapters;
+        private readonly Dictionary<object, IAppearanceAdapter> appearanceAdapters;
         #endregion
 
         public AppearanceAdapterService()
         {
-            // Adapters are keyed by the element's hash code, not by reference, so two elements
-            // with equal hash codes share one cached adapter.
-            this.appearanceAdapters = new Dictionary<int, IAppearanceAdapter>();
+            // Adapters are keyed by the element itself. Elements compare by reference, so each
+            // element has its own cached adapter even when two hash codes are equal.
+            this.appearanceAdapters = new Dictionary<object, IAppearanceAdapter>();
         }
 
         #region static methods
@@ -50,7 +50,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
             IAppearanceAdapter appearanceAdapter;
             // A cache hit returns the adapter built on first request, even if design mode has
             // changed since then.
-            if (this.appearanceAdapters.TryGetValue(element.GetHashCode(), out appearanceAdapter))
+            if (this.appearanceAdapters.TryGetValue(element, out appearanceAdapter))
                 return appearanceAdapter;
 
             // Groups get the group adapter only in design mode; otherwise a group is treated like
@@ -64,7 +64,7 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
 
             // Add would throw on a duplicate key, but the lookup above returns before reaching
             // here for any key already cached.
-            this.appearanceAdapters.Add(element.GetHashCode(), appearanceAdapter);
+            this.appearanceAdapters.Add(element, appearanceAdapter);
             return appearanceAdapter;
         }
 
@@ -114,12 +114,11 @@ namespace Peldevio.ApplicationFramework.Controls.PropertyAdapters.Appearance
         }
 
         /// <summary>
-        /// Removal uses the same hash-code key as the cache, so it drops whichever adapter is
-        /// stored under that hash.
+        /// Removal uses the same key as the cache, so it drops only the element's own adapter.
         /// </summary>
         protected virtual void RemoveAppearanceAdapter(object element)
         {
-            this.appearanceAdapters.Remove(element.GetHashCode());
+            this.appearanceAdapters.Remove(element);
         }
         #endregion
 
