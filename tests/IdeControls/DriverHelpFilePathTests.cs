@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Peldevio.ApplicationFramework.Common.Utilities;
+using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Help;
+using Tests.Extensions;
 using Xunit;
 
 namespace Tests.IdeControls
@@ -45,6 +48,32 @@ namespace Tests.IdeControls
             finally
             {
                 Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void NewDriverHelpIsNeededOnlyWhenTheGuideVersionDiffersFromTheDriverVersion()
+        {
+            Type serviceType = typeof(HelpTool).Assembly.GetType("Peldevio.ApplicationFramework.Tools.Help.DriverHelpService", true);
+            object service = Activator.CreateInstance(serviceType,
+                new ServiceDouble<IApplicationSettings>().Service,
+                new ServiceDouble<IControllerManagerServiceCF>().Service,
+                new LazyWrapper<IMessageBoxServiceIde>(() => null),
+                Activator.CreateInstance(typeof(HelpTool).Assembly.GetType("Peldevio.ApplicationFramework.Tools.Help.DriverHelpGeneratorFactory", true)));
+            var isNew = serviceType.GetInterface("IDriverHelpService").GetMethod("IsNewDriverHelpVersion");
+            string versionFile = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(versionFile, "2.1.BETA");
+
+                // The guide was made for this driver version: nothing new to fetch (was true).
+                Assert.False((bool)isNew.Invoke(service, new object[] { versionFile, "2.1.0" }));
+                // The driver has another version: the guide is stale (was false).
+                Assert.True((bool)isNew.Invoke(service, new object[] { versionFile, "2.2.0" }));
+            }
+            finally
+            {
+                File.Delete(versionFile);
             }
         }
     }

@@ -374,9 +374,9 @@ namespace Peldevio.ApplicationFramework.Tools.Help
                 // fails; the parse then throws, and the catch returns false.
                 var newVersion = new Version(currentVersion.Replace(".BETA", ".0"));
 
-                // This returns true only when the versions are equal, despite the method's name; a
-                // missing file, an empty version or an unparsable one gives false.
-                return oldVersion.CompareTo(newVersion) == 0;
+                // True when the guide was made for another driver version; a missing file, an empty
+                // version or an unparsable one gives false.
+                return oldVersion.CompareTo(newVersion) != 0;
             }
             catch (Exception)
             {
