@@ -1,14 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using Core.Api.Service;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.Help;
+using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
 
 namespace Tests.IdeControls
 {
+    [Collection(ServiceContainerCollection.Name)]
     public class DriverHelpFilePathTests
     {
         private static Type HelpType(string name)
@@ -74,6 +79,45 @@ namespace Tests.IdeControls
             finally
             {
                 File.Delete(versionFile);
+            }
+        }
+
+        [Fact]
+        public void AfterCompressedDriverHelpIsExtractedTheTemporaryFolderIsDeletedAndTheDriverFileKept()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "DriverHelpFilePathTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "help"));
+            string driverHelp = Path.Combine(root, "Driver.zip.chm");
+            ServiceContainerCF.Instance.Clear();
+            // The generator looks for the shared help pages in the install folder the brand names.
+            typeof(PeldevioApplicationDT).GetField("m_BrandService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ServiceContainerCF.Instance.AddService(typeof(IBrandServiceIde), new ServiceDouble<IBrandServiceIde>()
+                .On("get_CompanyName", args => "DriverHelpFilePathTests").On("get_ProductFamilyName", args => "Designer").Service);
+            try
+            {
+                File.WriteAllText(Path.Combine(root, "help", "Page.html"), "p");
+                using (var zip = Peldevio.Compression.ZipArchive.Create(driverHelp))
+                {
+                    zip.AddDirectory(Path.Combine(root, "help"), "*", SearchOption.TopDirectoryOnly);
+                }
+                var settings = (IDictionary<string, string>)Activator.CreateInstance(HelpType("Common.SettingsDictionary"));
+                settings.Add("DDFPath", driverHelp);
+                settings.Add("DeleteTempFiles", "TRUE");
+                settings.Add("DefaultHelpFilePath", "default.html");
+                settings.Add("SettingsDefaultFilePath", root);
+                object generator = Activator.CreateInstance(HelpType("MPDHelpGenerator"));
+
+                // (was: the driver file was handed to the folder deletion, which threw)
+                ((Task<string>)generator.GetType().GetMethod("GenerateHelpFileAsync").Invoke(generator, new object[] { settings, false })).Wait();
+
+                Assert.False(Directory.Exists(settings["HelpFilesFolderPath"]));
+                Assert.True(File.Exists(driverHelp));
+            }
+            finally
+            {
+                ServiceContainerCF.Instance.Clear();
+                typeof(PeldevioApplicationDT).GetField("m_BrandService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                Directory.Delete(root, true);
             }
         }
     }

@@ -38,6 +38,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
             }
 
             Exception exception = null;
+            string extractedHelpFolder = null;
             try
             {
                 /** Initialize cached files */
@@ -48,6 +49,7 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
                 if (this.m_Settings[SettingsDictionary.DDFPath].EndsWith(CompressedFileExtension))
                 {
                     this.GenerateHelpFolder();
+                    extractedHelpFolder = this.m_Settings[SettingsDictionary.HelpFilesFolderPath];
                 }
                     
                 // The parser and writer must run after extraction, because extraction replaces the
@@ -57,16 +59,17 @@ namespace Peldevio.ApplicationFramework.Tools.Help.HelpGenerator
             }
             catch (Exception ex)
             {
-                // The exception is kept rather than returned at once, so the temporary folder is
-                // still deleted below.
+                // The exception is kept rather than returned at once, so a temporary folder the help
+                // was extracted to is still deleted below.
                 exception = ex;
             }
 
             // Cleanup runs whether or not generation failed, and runs before the error is
-            // reported.
-            if (this.m_Settings.ContainsKey(SettingsDictionary.DeleteTempFiles))
+            // reported. Only the temporary folder the help was extracted to is deleted; the driver
+            // file and a help folder that was not extracted here stay.
+            if (this.m_Settings.ContainsKey(SettingsDictionary.DeleteTempFiles) && extractedHelpFolder != null)
             {
-                FileHandler.Delete(this.m_Settings[SettingsDictionary.DDFPath]);
+                FileHandler.Delete(extractedHelpFolder);
             }
 
             if (exception != null)
