@@ -3,6 +3,8 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Xml;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Tools.ProjectManager;
 using Peldevio.ApplicationFramework.Common;
@@ -101,6 +103,32 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
                 FireItemChanged();
             }
         }
+
+        /// <summary>
+        /// The known device type named by the root element of the item's file, or null.
+        /// </summary>
+        private Type GetSavedDeviceType()
+        {
+            if (!File.Exists(FilePath))
+            {
+                return null;
+            }
+
+            string rootName;
+            try
+            {
+                using (XmlReader reader = XmlReader.Create(FilePath))
+                {
+                    rootName = reader.MoveToContent() == XmlNodeType.Element ? reader.LocalName : null;
+                }
+            }
+            catch (XmlException)
+            {
+                return null;
+            }
+
+            return ServiceContainerCF.GetService<ITypeListService>().GetDevices().Select(device => device.Type).FirstOrDefault(type => type.Name == rootName);
+        }
         #endregion
 
         #region Overrides
@@ -191,12 +219,14 @@ namespace Peldevio.ApplicationFramework.Tools.DeviceManager
         {
             if (RuntimeSerializer != null)
             {
-                // Only paths starting with "MachineConfig" are read, always as EmailDevice; other
-                // paths leave the device null.
-                if (FilePath.StartsWith("MachineConfig"))
+                // Save writes the device with its own type, so the root element of the file names
+                // that type. It is read as the known device of that name; a missing file or one of
+                // no known device leaves the device null.
+                Type deviceType = GetSavedDeviceType();
+                if (deviceType != null)
                 {
                     this.outputDevice =
-                    OutputDeviceSerializerHelper.Load(this.FilePath, typeof(Peldevio.ApplicationFramework.Tools.Email.EmailDevice));
+                    OutputDeviceSerializerHelper.Load(this.FilePath, deviceType);
                 }
 
                 // Null after a failed or skipped load, leaving the item without a device and
