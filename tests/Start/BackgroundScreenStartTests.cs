@@ -101,9 +101,6 @@ namespace Tests.Startup
             using (var device = new ModbusTagTests.Device(port, "1=42", "3=500"))
             {
                 DataItemProxyFactory.Instance.Clear();
-                // other tests in this process point the storage cache's shared settings at their own folders;
-                // the program starts with none set, and the project's are read
-                typeof(Peldevio.ApplicationFramework.Tools.Storage.StorageCacheService).GetField("settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 typeof(PeldevioApplication).GetProperty("PeldevioThreadHelper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 LookUpGlobalReferenceServiceAgain();
 

@@ -115,6 +115,16 @@ namespace Tests.Tools3
         }
 
         [Fact]
+        public void ACacheOpenedOnTheBackupFolderLeavesTheOtherCachesStoragesInTheirOwnFolder()
+        {
+            backupCache = new StorageCacheService(Settings(backupDirectory));
+            Store(((IStorageCacheService)storageCache).GetStorage("NonVolatile"), "Speed", "1250");
+
+            Assert.True(File.Exists(Path.Combine(rootDirectory, "NonVolatile.db")));
+            Assert.False(File.Exists(Path.Combine(backupDirectory, "NonVolatile.db")));
+        }
+
+        [Fact]
         public void AScheduledRestoreOfTheMainDatabaseRestoresItsBackupAtStart()
         {
             IStorageCacheService cache = storageCache;

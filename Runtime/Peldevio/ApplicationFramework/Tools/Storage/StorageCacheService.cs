@@ -20,7 +20,7 @@ public sealed class StorageCacheService : IStorageCacheService, IDisposable
     private readonly Dictionary<string, IStorage> storageCollection;
     private readonly ILazy<IStorageService> storageServiceLazy;
     private readonly ILazy<IStorageClientService> storageClientServiceLazy;
-    private static IStorageProviderSettings settings;
+    private IStorageProviderSettings settings;
 
     public StorageCacheService()
         : this(GetServiceLazy<IStorageService>(), GetServiceLazy<IStorageClientService>())
@@ -30,7 +30,7 @@ public sealed class StorageCacheService : IStorageCacheService, IDisposable
     public StorageCacheService(IStorageProviderSettings settings)
         : this()
     {
-        StorageCacheService.settings = settings;
+        this.settings = settings;
     }
 
     private StorageCacheService(ILazy<IStorageService> storageServiceLazy,
@@ -44,7 +44,7 @@ public sealed class StorageCacheService : IStorageCacheService, IDisposable
 
     private IStorageService storageService => storageServiceLazy.Value;
 
-    private static IStorageProviderSettings storageSettings
+    private IStorageProviderSettings storageSettings
     {
         get
         {
@@ -94,7 +94,7 @@ public sealed class StorageCacheService : IStorageCacheService, IDisposable
         return storageCached;
     }
 
-    private static ILocallyHostedStorageProviderSettings getLocallyHostedStorageProviderSettings(
+    private ILocallyHostedStorageProviderSettings getLocallyHostedStorageProviderSettings(
         string storagePath)
     {
         string rootDirectory;
