@@ -125,6 +125,19 @@ namespace Tests.Tools3
         }
 
         [Fact]
+        public void ABackupToValidateIsCopiedUnderTheNameItsStorageOpens()
+        {
+            // What the storage client does first when the restore checks a backup's schema: copy it into a folder of its own.
+            string backup = Path.Combine(backupDirectory, "Speed.db");
+            File.WriteAllText(backup, string.Empty);
+            string copies = Path.Combine(rootDirectory, "Check");
+            typeof(StorageClientToolCF).GetMethod("CopyLocalSchemaFilesToSdCard", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Invoke(null, new object[] { backup, copies, ".db" });
+
+            Assert.True(File.Exists(Path.Combine(copies, "Speed.db")));
+        }
+
+        [Fact]
         public void AScheduledRestoreOfTheMainDatabaseRestoresItsBackupAtStart()
         {
             IStorageCacheService cache = storageCache;

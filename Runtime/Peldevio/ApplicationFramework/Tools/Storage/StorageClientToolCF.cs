@@ -1509,7 +1509,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 			{
 				return fileName;
 			}
-			return fileName.TrimEnd(currentSchemaFileExtension.ToCharArray()) + currentSchemaFileExtension;
+			return fileName + currentSchemaFileExtension;
 		}
 
 		private static void CleanUpDatabases(string directory)
