@@ -25,7 +25,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
         public StorageColumnInfo(string name, Type type)
         {
             this.Name = name;
-            this.TypeName = type.FullName;
+            this.TypeName = type.AssemblyQualifiedName;
         }
 
         #region IStorageColumnInfo
@@ -55,7 +55,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage
 
             set
             {
-                TypeName = value.FullName;
+                TypeName = value.AssemblyQualifiedName;
             }
         }
 
