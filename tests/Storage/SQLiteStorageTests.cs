@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
 using Core.Api.Platform;
+using Peldevio.ApplicationFramework.Interfaces.Storage;
 using Peldevio.ApplicationFramework.Storage.Common;
 using Peldevio.ApplicationFramework.Storage.Legacy;
 using Peldevio.ApplicationFramework.Storage.Providers.SQLiteDatabase;
 using Peldevio.ApplicationFramework.Storage.Query;
 using Peldevio.ApplicationFramework.Storage.Settings;
+using Peldevio.ApplicationFramework.Tools.Storage.SystemTable;
 using Xunit;
 
 namespace Tests.Storage
@@ -135,6 +138,22 @@ namespace Tests.Storage
                 ((IDatabaseManagerLegacy)storage).ClearTable("AuditTrail");
 
                 Assert.Equal(0, storage.Query.Count("AuditTrail"));
+            }
+        }
+
+        [Fact]
+        public void ATableVersionReadBackFromTheDatabaseHasNoColumnTypes()
+        {
+            using (IStorage storage = CreateStorage("Schema"))
+            {
+                storage.Scheme.EnsureTable(new StorageTableVersion());
+                storage.Query.Insert(new StorageTableVersion("Speeds", Guid.NewGuid(), 2, 0));
+
+                // As the storage client reads the versions a database holds.
+                IStorageTableVersion version = storage.Query.Select<IEnumerable<StorageTableVersion>>(StorageTableVersion.Create, StorageTableVersion.TableVersionTableName).Single();
+
+                Assert.Equal(2, version.SchemaVersion);
+                Assert.Null(version.StorageColumnTypes);
             }
         }
 

@@ -105,7 +105,7 @@ namespace Peldevio.ApplicationFramework.Tools.Storage.SystemTable
             }
         }
 
-        IEnumerable<IStorageColumnType> IStorageTableVersion.StorageColumnTypes => StorageColumnTypes.Cast<IStorageColumnType>().ToList();
+        IEnumerable<IStorageColumnType> IStorageTableVersion.StorageColumnTypes => StorageColumnTypes?.Cast<IStorageColumnType>().ToList();
 
         public static IEnumerable<StorageTableVersion> Create(IDataReader reader)
         {
