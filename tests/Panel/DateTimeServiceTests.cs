@@ -148,6 +148,19 @@ namespace Tests.Panel
             }
         }
 
+        [Fact]
+        public void TheTimeTagsUpdateThatEndsAfterTheToolStoppedLeavesItStopped()
+        {
+            var tool = new Peldevio.ApplicationFramework.Tools.TimeInformation.TimeInformationToolCF(
+                new LazyWrapper<IDateTimeEditService>(() => new ServiceDouble<IDateTimeEditService>().Service));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            tool.GetType().GetField("systemTagServiceCF", flags).SetValue(tool, new ServiceDouble<ISystemTagServiceCF>().Service);
+            ((Core.Api.Lifecycle.IStoppable)tool).Stop();
+
+            // The timer's update that was under way when the tool stopped: it ends without re-arming the timer.
+            tool.GetType().GetMethod("UpdateTimeTags", flags).Invoke(tool, new object[] { null });
+        }
+
         private static void SetKeys(System.Collections.Generic.IDictionary<string, string> values)
         {
             var configuration = ConfigurationHelper.GetConfigurationFromAppData();

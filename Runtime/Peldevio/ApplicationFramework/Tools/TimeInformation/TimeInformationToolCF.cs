@@ -25,6 +25,8 @@ namespace Peldevio.ApplicationFramework.Tools.TimeInformation
 
 		private Timer timeInformationTimer;
 
+		private readonly object timerLock = new object();
+
 		protected SystemTagInfo SecondTimeTagInfo { get; private set; }
 
 		protected SystemTagInfo MinuteTimeTagInfo { get; private set; }
@@ -167,11 +169,14 @@ namespace Peldevio.ApplicationFramework.Tools.TimeInformation
 
 		protected override void Stop()
 		{
-			if (this.timeInformationTimer != null)
+			lock (this.timerLock)
 			{
-				this.timeInformationTimer.Change(-1, -1);
-				this.timeInformationTimer.Dispose();
-				this.timeInformationTimer = null;
+				if (this.timeInformationTimer != null)
+				{
+					this.timeInformationTimer.Change(-1, -1);
+					this.timeInformationTimer.Dispose();
+					this.timeInformationTimer = null;
+				}
 			}
 			base.Stop();
 		}
@@ -192,7 +197,10 @@ namespace Peldevio.ApplicationFramework.Tools.TimeInformation
 		private void UpdateTimeTags(object state)
 		{
 			this.UpdateDateTimeVariables();
-			this.timeInformationTimer.Change(this.WaitTimeBetweenTagUpdatesInMS, this.IntervalTimeBetweenTagUpdatesInMS);
+			lock (this.timerLock)
+			{
+				this.timeInformationTimer?.Change(this.WaitTimeBetweenTagUpdatesInMS, this.IntervalTimeBetweenTagUpdatesInMS);
+			}
 		}
 
 		private void UpdateDateTimeVariables()
