@@ -183,6 +183,46 @@ namespace Tests.Controls
             }
         }
 
+        [Fact]
+        public void ADataLoggerClearedWhileItsCachesTakeASampleWaitsForTheSample()
+        {
+            var sampling = new System.Threading.ManualResetEvent(false);
+            var release = new System.Threading.ManualResetEvent(false);
+            var source = new ServiceDouble<IValue>().On("get_Value", args =>
+            {
+                sampling.Set();
+                release.WaitOne(10000);
+                return new VariantValue(1);
+            }).Service;
+            var logItem = new ServiceDouble<ILogItem>().On("get_FullName", args => "Tags.A0").Service;
+            EventHandler cleared = null;
+            var logger = new ServiceDouble<IDataLogger>().On("get_Name", args => "Logger1")
+                .On("get_LogItems", args => new System.ComponentModel.BindingList<ILogItem> { logItem })
+                .On("add_Cleared", args =>
+                {
+                    cleared = (EventHandler)args[0];
+                    return null;
+                }).Service;
+            var tags = new ServiceDouble<IGlobalReferenceService>().On("GetObject", args => source).On("GetObjects", args => new[] { logger }).Service;
+            Register(typeof(IGlobalReferenceService), tags);
+            var trendData = new TrendData(tags, new ServiceDouble<IDateTimeEditService>().On("get_LocalTime", args => now).Service);
+            trendData.Setup(new XDocument(new XElement("TrendViewers",
+                new XElement("TrendViewer", new XAttribute("Name", "Background.Trend1"), new XAttribute("Time", "PT4M"), new XAttribute("HistoryInterval", "300"),
+                    new XElement("DataSources", new XElement("DataSource", new XAttribute("Name", "Tags.A0")))))));
+
+            // The sampling timer's update, under way on its own thread, while the data logger is cleared.
+            var update = typeof(TrendDataServiceCF).GetMethod("UpdateCurveDataCache", BindingFlags.Instance | BindingFlags.NonPublic);
+            var sampler = new System.Threading.Thread(() => update.Invoke(trendData, new object[] { trendData.SamplingInterval }));
+            sampler.Start();
+            Assert.True(sampling.WaitOne(10000));
+            var clearing = System.Threading.Tasks.Task.Run(() => cleared(logger, EventArgs.Empty));
+
+            Assert.False(clearing.Wait(500));
+            release.Set();
+            Assert.True(clearing.Wait(10000));
+            sampler.Join();
+        }
+
         private static void Press(Control control, string handler, MouseEventArgs e)
         {
             typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
@@ -255,6 +295,8 @@ namespace Tests.Controls
             {
                 SetupCachesFromDocumentContent(trendViewers);
             }
+
+            public int SamplingInterval => CurveDataCacheManager.SamplingIntervals.Single();
         }
     }
 }

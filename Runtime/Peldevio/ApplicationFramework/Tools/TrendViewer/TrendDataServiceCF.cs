@@ -86,7 +86,10 @@ namespace Peldevio.ApplicationFramework.Tools.TrendViewer
         private void DataLoggerCleared(object sender, EventArgs e)
         {
             var dataLogger = (IDataLogger) sender;
-            CurveDataCacheManager.ClearCurveDataCachesForLogItems(_dataLoggersByName[dataLogger.Name].LogItems);
+            lock (_lockObject)
+            {
+                CurveDataCacheManager.ClearCurveDataCachesForLogItems(_dataLoggersByName[dataLogger.Name].LogItems);
+            }
             _dataLoggerCleared.Fire(this, new DataLoggerEventArgs(dataLogger.Name));
         }
 
