@@ -25,6 +25,8 @@ using Peldevio.ApplicationFramework.Threading;
 using Peldevio.ApplicationFramework.Tools.Database;
 using Peldevio.ApplicationFramework.Tools.NonVolatile;
 using Peldevio.ApplicationFramework.Tools.Storage;
+using Peldevio.ApplicationFramework.Tools.StorageSelector;
+using Peldevio.ApplicationFramework.Tools.StorageSelector.Model;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -174,6 +176,30 @@ namespace Tests.Tools3
             {
                 // Both databases offered, no backup file picked yet: nothing to restore.
                 Assert.False(dialog.Controls.Find("m_OkButton", true).Single().Enabled);
+            }
+        }
+
+        [Fact]
+        public void TheFileSelectorGivesThePathOfTheBackupFileChosen()
+        {
+            // In development the project's file storage folder, where the selector looks for backups, is the startup folder.
+            ServiceContainerCF.Instance.AddService(typeof(ICoreApplication), new ServiceDouble<ICoreApplication>().On("get_StartupPath", args => backupDirectory).Service);
+            string backupFile = Path.Combine(backupDirectory, "RuntimeData.db");
+            // The form's drive images are not in this build, so it is not constructed: only its files list, holding the backup as the form lists it.
+            var type = typeof(FileSelectorForm);
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            object form = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            GC.SuppressFinalize(form);
+            typeof(StorageSelectorForm).GetField("_exportPath", flags).SetValue(form, string.Empty);
+            using (var files = new NodeImageComboBox())
+            {
+                files.Items.Add(new Node("RuntimeData.db\tSize:0.00 MB\tModified:2026-12-13 14:00", NodeType.AppData, null, backupFile));
+                files.SelectedIndex = 0;
+                type.GetField("m_FilesComboBox", flags).SetValue(form, files);
+
+                type.GetMethod("FilesComboBox_IndexChanged", flags).Invoke(form, new object[] { files, EventArgs.Empty });
+
+                Assert.Equal(backupFile, type.GetProperty("SelectedFilePath", flags).GetValue(form));
             }
         }
 

@@ -76,7 +76,7 @@ namespace Peldevio.ApplicationFramework.Tools.Database
 
                     if (!string.IsNullOrWhiteSpace(chosen))
                     {
-                        Selection.FilePath = chosen.Split('(')[0].TrimEnd();
+                        Selection.FilePath = chosen;
 
                         Selection.ValidateSchema();
                     }

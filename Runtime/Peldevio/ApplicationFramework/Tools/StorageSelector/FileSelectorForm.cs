@@ -54,9 +54,9 @@ namespace Peldevio.ApplicationFramework.Tools.StorageSelector
         }
         private void FilesComboBox_IndexChanged(object sender, EventArgs e)
         {
-            SelectedFilePath = null != m_FilesComboBox.SelectedItem ? Path.Combine(
-                ResolveExportPath(GetResolvedExportPath()),
-                m_FilesComboBox.SelectedItem.ToString()) : string.Empty ;
+            SelectedFilePath = null != m_FilesComboBox.SelectedItem
+                ? ((Node)m_FilesComboBox.SelectedItem).FileSystemPath
+                : string.Empty ;
         }
         private void RefreshFilesInComboBox()
         {
