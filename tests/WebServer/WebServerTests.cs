@@ -20,6 +20,7 @@ using Peldevio.ApplicationFramework.Tools.Datalogger.Features;
 using Peldevio.ApplicationFramework.Tools.DriverProperties;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.WebServer;
+using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authentication;
 using Peldevio.ApplicationFramework.Tools.WebServer.Website.Shared;
 using Tests.CoreParts;
 using Tests.Extensions;
@@ -250,6 +251,17 @@ namespace Tests.WebServer
                 File.Delete(page);
                 setup.Stop();
             }
+        }
+
+        [Fact]
+        public void ASessionStartsWhenTheSessionsAtTheLimitHaveExpired()
+        {
+            var config = new ServiceDouble<IWebServerConfigService>().On("get_MaxSessions", args => 1).Service;
+            var sessions = new SessionManager(config, TimeSpan.FromMilliseconds(1));
+            Assert.NotNull(sessions.StartNewSession());
+            Thread.Sleep(20);
+
+            Assert.NotNull(sessions.StartNewSession());
         }
 
         /// <summary>

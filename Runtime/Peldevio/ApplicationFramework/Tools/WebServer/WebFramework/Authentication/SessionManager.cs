@@ -36,15 +36,16 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authenticat
 
         public ISession StartNewSession()
         {
-            if (_currentSessions.Count >= maxSession)
-            {
-                Log.Debug(string.Format("_currentSessions.Count>={0}", maxSession));
-                return null;
-            }
             DateTime now = DateTime.UtcNow;
             DateTime expireTime = now.Add(_sessionTimeout);
             lock (_syncRoot)
             {
+                ClearExpiredSessions();
+                if (_currentSessions.Count >= maxSession)
+                {
+                    Log.Debug(string.Format("_currentSessions.Count>={0}", maxSession));
+                    return null;
+                }
                 string uniqueCode;
                 ISession session;
                 uniqueCode = CreateSessionId();
