@@ -21,7 +21,10 @@ using Peldevio.ApplicationFramework.Tools.DriverProperties;
 using Peldevio.ApplicationFramework.Tools.OpcClient;
 using Peldevio.ApplicationFramework.Tools.WebServer;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authentication;
+using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Codecs;
+using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Host;
 using Peldevio.ApplicationFramework.Tools.WebServer.Website.Shared;
+using Peldevio.ApplicationFramework.Tools.WebServer.Website.Tags;
 using Tests.CoreParts;
 using Tests.Extensions;
 using Xunit;
@@ -262,6 +265,16 @@ namespace Tests.WebServer
             Thread.Sleep(20);
 
             Assert.NotNull(sessions.StartNewSession());
+        }
+
+        [Fact]
+        public void AFormFillsABooleanMemberOfItsResource()
+        {
+            var request = new ServiceDouble<IRequest>().On("get_Body", args => "batch.includeTagMetadata=true").Service;
+
+            var batch = (BatchTagOperationDto)new WwwUrlFormReader().ReadFrom(request, typeof(BatchTagOperationDto), "batch");
+
+            Assert.True(batch.includeTagMetadata);
         }
 
         /// <summary>

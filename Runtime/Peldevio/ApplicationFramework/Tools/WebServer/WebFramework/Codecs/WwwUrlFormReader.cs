@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Globalization;
 using Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Host;
 using System.Reflection;
 
@@ -26,7 +27,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Codecs
                     continue;
 
                 value = Uri.UnescapeDataString(value);
-                property.SetValue(binding, value, null);
+                property.SetValue(binding, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture), null);
             }
 
             return binding;
