@@ -10,11 +10,11 @@ using Xunit;
 namespace Tests.IdeBuild
 {
     // The cross reference's query of the tags a controller exposes to the data exchange (DDX):
-    // a tag is referenced once for each of its controller addresses that has an access right.
+    // a tag is referenced once when any of its controller addresses has an access right.
     public class DataExchangeCrossReferenceTests
     {
         [Fact]
-        public void EachTagIsReferencedOncePerAccessibleAddress()
+        public void EachTagWithAnAccessibleAddressIsReferencedOnce()
         {
             var pump = Tag("Pump", AccessRights.Read, AccessRights.None);
             var level = Tag("Level", AccessRights.ReadWrite, AccessRights.Write);
@@ -25,7 +25,7 @@ namespace Tests.IdeBuild
 
             new DDXCrossReferenceFinder().FindReferences<object, object>(found, controller, null);
 
-            Assert.Equal(new[] { "Pump", "Level", "Level" }, found.Items.ConvertAll(item => item.SourceFullName));
+            Assert.Equal(new[] { "Pump", "Level" }, found.Items.ConvertAll(item => item.SourceFullName));
             Assert.All(found.Items, item => Assert.Equal(item.SourceFullName, item.TargetFullName));
         }
 

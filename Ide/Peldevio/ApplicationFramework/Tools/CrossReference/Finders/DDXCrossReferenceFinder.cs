@@ -42,8 +42,8 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
         }
 
         /// <summary>
-        /// Yields the owning global data item once for every contained data item with some access
-        /// right, so one item can be yielded several times and each yield adds another reference.
+        /// Yields each global data item once when at least one of its contained data items has some
+        /// access right.
         /// </summary>
         private static IEnumerable<IGlobalDataItem> GetAllDataItems(IGlobalController source)
         {
@@ -62,6 +62,7 @@ namespace Peldevio.ApplicationFramework.Tools.CrossReference.Finders
                         continue;
                     }
                     yield return deviceController;
+                    break;
                 }
             }
 
