@@ -268,6 +268,17 @@ namespace Tests.WebServer
         }
 
         [Fact]
+        public void AClientReturningAfterItsSessionExpiredGetsNoSession()
+        {
+            var config = new ServiceDouble<IWebServerConfigService>().On("get_MaxSessions", args => 2).Service;
+            var sessions = new SessionManager(config, TimeSpan.FromMilliseconds(1));
+            var session = sessions.StartNewSession();
+            Thread.Sleep(20);
+
+            Assert.Null(sessions.GetSessionAndRenewLease(session.Id));
+        }
+
+        [Fact]
         public void AFormFillsABooleanMemberOfItsResource()
         {
             var request = new ServiceDouble<IRequest>().On("get_Body", args => "batch.includeTagMetadata=true").Service;

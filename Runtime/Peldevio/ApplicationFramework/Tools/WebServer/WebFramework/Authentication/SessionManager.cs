@@ -61,6 +61,7 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authenticat
         {
             lock (_syncRoot)
             {
+                ClearExpiredSessions();
                 if (_currentSessions.ContainsKey(sessionId))
                 {
                     ISession session = _currentSessions[sessionId];
@@ -68,7 +69,6 @@ namespace Peldevio.ApplicationFramework.Tools.WebServer.WebFramework.Authenticat
 
                     session.RenewLease(now.Add(_sessionTimeout));
 
-                    ClearExpiredSessions();
                     return session;
                 }
             }
