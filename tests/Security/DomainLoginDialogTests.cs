@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Reflection;
 using Core.Api.DI.PlatformFactory;
 using Core.Api.Service;
@@ -8,6 +10,7 @@ using Peldevio.ApplicationFramework.Common.Runtime;
 using Peldevio.ApplicationFramework.Common.Security;
 using Peldevio.ApplicationFramework.Common.Utilities;
 using Peldevio.ApplicationFramework.Controls.Controls;
+using Peldevio.ApplicationFramework.Controls.Symbol;
 using Peldevio.ApplicationFramework.Controls.TouchListBox;
 using Peldevio.ApplicationFramework.Interfaces;
 using Peldevio.ApplicationFramework.Interfaces.Security;
@@ -23,7 +26,7 @@ namespace Tests.Security
     /// <summary>
     /// The domain login dialogs as they open, with the runtime's platform factory (their lists are its touch list
     /// boxes): on a screen with room for them, their list grows as much as the dialog; the domain login dialog opens
-    /// with each caption above its own box.
+    /// with each caption above its own box; the users dialog and its wizard open with their picture.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class DomainLoginDialogTests : IDisposable
@@ -128,6 +131,37 @@ namespace Tests.Security
                 Assert.True(Field<BaseObject>(form, "lblUserName").Top < Field<BaseObject>(form, "tbUserName").Top);
                 Assert.True(Field<BaseObject>(form, "tbUserName").Top < Field<BaseObject>(form, "lblPassword").Top);
                 Assert.True(Field<BaseObject>(form, "lblPassword").Top < Field<BaseObject>(form, "tbPassword").Top);
+            }
+        }
+
+        /// <summary>
+        /// A security service with the one user and a message box service that notes each message and answers yes.
+        /// </summary>
+        private static List<string> UseUsers(ISecurityUser user)
+        {
+            ServiceContainerCF.Instance.RemoveService(typeof(ISecurityServiceCF));
+            ServiceContainerCF.Instance.AddService(typeof(ISecurityServiceCF), new ServiceDouble<ISecurityServiceCF>()
+                .On("get_Users", args => new BindingList<ISecurityUser> { user })
+                .On("get_CurrentUser", args => "admin")
+                .On("get_Groups", args => new BindingList<ISecurityGroup>())
+                .On("GetSecurityGroups", args => args[0] is string ? null : new List<ISecurityGroup>()).Service);
+            var shown = new List<string>();
+            ServiceContainerCF.Instance.RemoveService(typeof(IMessageBoxServiceCF));
+            ServiceContainerCF.Instance.AddService(typeof(IMessageBoxServiceCF), new ServiceDouble<IMessageBoxServiceCF>()
+                .On("Show", args => { shown.Add(args[1] + ": " + args[0]); return PeldevioDialogResult.Yes; }).Service);
+            return shown;
+        }
+
+        [Fact]
+        public void TheUsersDialogAndItsWizardOpenWithTheUserPicture()
+        {
+            UseUsers(new SecurityUser { Username = "op" });
+
+            using (var form = new UsersForm())
+            using (var wizard = new UsersWizardForm())
+            {
+                Assert.NotNull(Field<PictureCF>(form, "m_selectedUserPictureCF").CurrentBitmap);
+                Assert.NotNull(Field<PictureCF>(wizard, "ImageControl").CurrentBitmap);
             }
         }
     }
