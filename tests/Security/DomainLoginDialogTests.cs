@@ -26,7 +26,8 @@ namespace Tests.Security
     /// <summary>
     /// The domain login dialogs as they open, with the runtime's platform factory (their lists are its touch list
     /// boxes): on a screen with room for them, their list grows as much as the dialog; the domain login dialog opens
-    /// with each caption above its own box; the users dialog and its wizard open with their picture.
+    /// with each caption above its own box; the users dialog and its wizard open with their picture, and the users
+    /// dialog asks under the lock caption and then says the user is locked.
     /// </summary>
     [Collection(ServiceContainerCollection.Name)]
     public sealed class DomainLoginDialogTests : IDisposable
@@ -163,6 +164,21 @@ namespace Tests.Security
                 Assert.NotNull(Field<PictureCF>(form, "m_selectedUserPictureCF").CurrentBitmap);
                 Assert.NotNull(Field<PictureCF>(wizard, "ImageControl").CurrentBitmap);
             }
+        }
+
+        [Fact]
+        public void TheUsersDialogAsksUnderTheLockCaptionAndThenSaysTheUserIsLocked()
+        {
+            var user = new SecurityUser { Username = "op" };
+            var shown = UseUsers(user);
+
+            using (var form = new UsersForm())
+            {
+                Field<TouchListBoxHostCF>(form, "m_usersTouchListBoxHostCF").SelectedItem = user;
+                form.GetType().GetMethod("OnLockButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+            }
+
+            Assert.Equal(new[] { "Lock: Lock user op?", "Success: User op locked" }, shown);
         }
     }
 }

@@ -241,16 +241,16 @@ namespace Peldevio.ApplicationFramework.Tools.Security
         {
             UnlockUnlockUser(SecurityService.UnlockUser,
                 "TextsCF.UnlockUserQuestion",
-                "TextsCF.UserUnlockSucessfull",
-                "TextsCF.UserUnlockFailed");
+                "m_unlockButton.Text",
+                "TextsCF.UserUnlockSucessfull");
         }
 
         private void OnLockButtonClicked(object sender, EventArgs e)
         {
             UnlockUnlockUser(SecurityService.LockUser,
                 "TextsCF.LockUserQuestion",
-                "TextsCF.UserLockSucessfull",
-                "TextsCF.UserLockFailed");
+                "m_lockButton.Text",
+                "TextsCF.UserLockSucessfull");
         }
 
         private void UnlockUnlockUser(Action<string> serviceMethod, string question, string questionTitle, string success)
