@@ -91,11 +91,11 @@ void ExecuteWhenRunningInCE()
 
     bool canImport;
     string securityFileName;
-    CheckPathsExist("StartupPath", out canImport, out securityFileName);
+    CheckPathsExist(HardDiskPath, out canImport, out securityFileName);
     if (canImport == false)
         return;
 
-    if (CopyFileSafely("StartupPath", TextsCF.Table + "_" + TextsCF.Security + ".xml", PeldevioApplication.StartupPath, TextsCF.Table + "_" + TextsCF.Security + ".xml"))
+    if (CopyFileSafely(HardDiskPath, TextsCF.Table + "_" + TextsCF.Security + ".xml", PeldevioApplication.ProjectLocalAppDataFolder, TextsCF.Table + "_" + TextsCF.Security + ".xml"))
     {
         securityService.Load(securityFileName);
         ShowImportUserCompleteDialog();
